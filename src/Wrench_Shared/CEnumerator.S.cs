@@ -2082,7 +2082,7 @@ namespace Wrench_Shared
         /// <summary>States values as the callers name them; spellings of one name are aliases.</summary>
         public enum States
         {
-            WF_APPROVAL = 1,
+            WF_APPROVAL = (int)TRLRequestStatus.Approved,
             WF_REJECT = (int)TRLRequestStatus.Rejected,
         }
 

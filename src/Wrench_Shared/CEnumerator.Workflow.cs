@@ -424,7 +424,7 @@ namespace Wrench_Shared
                 UpdateRoutingDetails = UPDATE_ROUTING_DETAILS,
                 VerifyGenaralWFDetails = 133,
                 View = 134,
-                WFApproval = 135,
+                WFApproval = COMPLETE,
                 WFProcessList = 136,
                 WorkflowActivateStage = 137,
                 WorkflowDeActivateStage = DE_ACTIVATE_STAGE,

@@ -359,7 +359,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void TimeRequestWithRemarksIsSubmittedToItsApprover()
+        public void TimeRequestWithRemarksIsSubmittedAndApproved()
         {
             CBaton oBaton;
             CTimeSheet oTimeSheet = Open(61400, out oBaton);
@@ -381,6 +381,17 @@ namespace PelvaNix.Tests
             Assert.Equal(2, Convert.ToInt32(oRead["STATUS"]));
             Assert.Equal("Please come at 7", oRead["REMARKS"]);
             Assert.Equal(1.5m, Convert.ToDecimal(oRead["DURATION"]));
+            // Approved by its approver: reviewed (ProcessRequest), its run completed (WFApproval) and the request approved (4).
+            DataSet oApprove = oTimeSheet.GetSchemaApproveTimeRequest();
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1);
+            DataRow oRow = oApprove.Tables["APPROVE_DTL"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["REQUEST_ID"] = iRequestId;
+            oApprove.Tables["APPROVE_DTL"].Rows.Add(oRow);
+            Assert.True(oTimeSheet.ApproveTimeRequest(oApprove) == ReturnCode.Success, Errors(oBaton));
+            oRead = Assert.Single(oTimeSheet.GetTimeRequestDetails(Convert.ToInt32(sUserId), 0, "").Tables[0].Rows.Cast<DataRow>().Where(r => Convert.ToInt32(r["REQUEST_ID"]) == iRequestId));
+            Assert.Equal((int)CEnumerator.TRLRequestStatus.Approved, Convert.ToInt32(oRead["STATUS"]));
+            Assert.Equal("4", Scalar("SELECT STATUS FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TRQ'", iRequestId.ToString()).ToString());
         }
 
         [Fact]

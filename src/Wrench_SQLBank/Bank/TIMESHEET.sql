@@ -106,3 +106,5 @@ SELECT '{0}'::timestamp + coalesce(nullif('{1}', '')::interval, interval '0') AS
 SELECT R.REQUEST_ID, R.USER_ID, U.LOGIN_NAME, R.STATUS FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID WHERE R.REQUEST_ID IN ({0})
 --#95@CTimeSheet.24 ApproveTimeRequest: those of the time requests {0} that user {1} must review first (submitted, 2, not yet reviewed)
 SELECT R.REQUEST_ID, R.USER_ID FROM TSHT_REQUEST R WHERE R.REQUEST_ID IN ({0}) AND R.STATUS = 2
+--#1@CTimeSheet.24 ApproveTimeRequest (FIND_IS_COMPLETED): sets status {1} (States.WF_APPROVAL, approved) on time request {0} once its run is completed
+UPDATE TSHT_REQUEST SET STATUS = {1} WHERE REQUEST_ID = {0}
