@@ -359,7 +359,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void TimeRequestWithRemarksStartsItsRunButItsSendAsksAStageOwner()
+        public void TimeRequestWithRemarksIsSubmittedAndApproved()
         {
             CBaton oBaton;
             CTimeSheet oTimeSheet = Open(61400, out oBaton);
@@ -373,14 +373,25 @@ namespace PelvaNix.Tests
             DataSet oSubmit = oTimeSheet.GetSchemaSubmitTimeRequest();
             oSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
             oSubmit.Tables["SUBMIT_DTL"].Rows.Add(1, iRequestId, "Please approve");
-            // The run is started on object type 98, the time request (ValidateAssign's time-request case); its send to the approver
-            // (RESOURCE_TYPE 2, the standard resource) is refused, as the send asks a stage owner (ResourceType.OwnerRole), and rolled back.
-            Assert.NotEqual(ReturnCode.Success, oTimeSheet.submitTimeRequest(oSubmit));
-            Assert.Contains("Every stage the run is sent on to needs a stage owner among its resources.", Errors(oBaton));
+            // The run is started on object type 98, the time request, on team 1 (ValidateAssign's time-request case) and sent on to
+            // its approver at stage 2 (RESOURCE_TYPE 2, the stage owner); the request is submitted (2) and its run waits at the approver.
+            Assert.True(oTimeSheet.submitTimeRequest(oSubmit) == ReturnCode.Success, Errors(oBaton));
+            Assert.Equal("ADMIN", Scalar("SELECT LOGIN_NAME FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TRQ' AND SENT_TO_STAGE_ID = 2 AND IS_ACTIVE = 1", iRequestId.ToString()));
             DataRow oRead = Assert.Single(oTimeSheet.GetTimeRequestDetails(Convert.ToInt32(sUserId), 0, "").Tables[0].Rows.Cast<DataRow>().Where(r => Convert.ToInt32(r["REQUEST_ID"]) == iRequestId));
-            Assert.Equal(1, Convert.ToInt32(oRead["STATUS"]));
+            Assert.Equal(2, Convert.ToInt32(oRead["STATUS"]));
             Assert.Equal("Please come at 7", oRead["REMARKS"]);
             Assert.Equal(1.5m, Convert.ToDecimal(oRead["DURATION"]));
+            // Approved by its approver: reviewed (ProcessRequest), its run completed (WFApproval) and the request approved (4).
+            DataSet oApprove = oTimeSheet.GetSchemaApproveTimeRequest();
+            oApprove.Tables["INPUT_MAIN"].Rows.Add(1);
+            DataRow oRow = oApprove.Tables["APPROVE_DTL"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["REQUEST_ID"] = iRequestId;
+            oApprove.Tables["APPROVE_DTL"].Rows.Add(oRow);
+            Assert.True(oTimeSheet.ApproveTimeRequest(oApprove) == ReturnCode.Success, Errors(oBaton));
+            oRead = Assert.Single(oTimeSheet.GetTimeRequestDetails(Convert.ToInt32(sUserId), 0, "").Tables[0].Rows.Cast<DataRow>().Where(r => Convert.ToInt32(r["REQUEST_ID"]) == iRequestId));
+            Assert.Equal((int)CEnumerator.TRLRequestStatus.Approved, Convert.ToInt32(oRead["STATUS"]));
+            Assert.Equal("4", Scalar("SELECT STATUS FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TRQ'", iRequestId.ToString()).ToString());
         }
 
         [Fact]
