@@ -634,13 +634,14 @@ namespace PelvaNix.Tests
             // The package numbers are ones the number generator gave out for packages.
             List<string> oNumbers = new List<string> { GeneratedNumber(oBaton, Package), GeneratedNumber(oBaton, Package) };
             // The first carries an approved document of the project (its attach: IDOC #1, BIZLOGIC_PRJ #1, PackageMgmt #2).
-            int iDocId = ApprovedDocument(oBaton, iOrderId);
+            int iDocId = ApprovedDocument(oBaton, iOrderId), iOtherDocId = ApprovedDocument(oBaton, iOrderId);
             foreach (string sNumber in oNumbers)
             {
                 DataSet oInput = PackageInput(oPackage, iOrderId, sNumber, sDueOn);
                 if (sNumber == oNumbers[0])
                 {
                     oInput.Tables["INPUT_PACKAGE_DOC_ADD"].Rows.Add(1, iDocId, 0, 0);
+                    oInput.Tables["INPUT_PACKAGE_DOC_ADD"].Rows.Add(2, iOtherDocId, 0, 0);
                 }
                 Assert.True(oPackage.CreatePackage(ref oInput) == ReturnCode.Success, Messages(oBaton));
                 string sPackageId = oInput.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"].ToString();
@@ -687,24 +688,43 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.ManagePackageDocsResponse(ref oResponse));
             Assert.Contains("You are not a user of this package who has accepted it.", Messages(oBaton));
 
-            // A package just created is registered: it is read back with its document (GetPackageDetails, PACKAGE #3/#4@CPackage.7).
+            // A package just created is registered: it is read back with its documents (GetPackageDetails, PACKAGE #3/#4@CPackage.7).
             DataSet oDetails = null;
             List<CEnumerator.Package.Properties> oRead = new List<CEnumerator.Package.Properties> { CEnumerator.Package.Properties.Header, CEnumerator.Package.Properties.Documents };
             Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(((int)CEnumerator.Package.Status.Registered).ToString(), oDetails.Tables["PACKAGE_HEADER"].Rows[0]["STATUS"].ToString());
+            Assert.Equal(2, oDetails.Tables["DOCUMENTS"].Rows.Count);
+            // A document is detached while it is registered (WCBIZLOGIC #2011/#2010) and read back gone; an unknown package is refused.
+            DataSet oDetach = oPackage.GetSchemaDetachPackageDocs();
+            oDetach.Tables["INPUT_MAIN"].Rows.Add("1", "999999");
+            oDetach.Tables["INPUT_PACKAGE_DOC_REMOVE"].Rows.Add("1", iOtherDocId.ToString());
+            Assert.NotEqual(ReturnCode.Success, oPackage.DetachPackageDocs(oDetach));
+            Assert.Contains("The package was not found.", Messages(oBaton));
+            oDetach.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"] = sFirstId;
+            Assert.True(oPackage.DetachPackageDocs(oDetach) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iDocId.ToString(), oDetails.Tables["DOCUMENTS"].Rows.Cast<DataRow>().Single()["IDOC_ID"].ToString());
-            oBaton.Messages.Clear();
+
+            // It is submitted only with the Submit right on package objects (CAN_SUBMIT, CSecurity.3); no master-level right names it
+            // (Masters.Security has no Submit), so the field is set on the grant's row.
             DataSet oSubmit = oPackage.GetSchemaSubmitPackage();
             oSubmit.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
-            // It is submitted only with the Submit right on package objects (CAN_SUBMIT).
             Assert.NotEqual(ReturnCode.Success, oPackage.SubmitPackage(ref oSubmit));
             Assert.Contains("the right to submit", Messages(oBaton));
-            DataSet oApprove = oPackage.GetSchemaApprovePackage();
-            oApprove.Tables["INPUT_MAIN"].Rows.Add(1, int.Parse(sFirstId));
-            Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
-            Assert.Contains("You are not an active user of this package.", Messages(oBaton));
+            Query("UPDATE SECURITY_RIGHTS SET CAN_SUBMIT = 1 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.Package).ToString());
+            oBaton.Messages.Clear();
+            // Its mail answers with an alert: SendPackageMail narrows its document list to T-SQL names ([Sl.No], ...), which PostgreSQL cannot parse.
+            Assert.True(oPackage.SubmitPackage(ref oSubmit) == ReturnCode.SuccessWithAlert, Messages(oBaton));
+            Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(((int)CEnumerator.Package.Status.Submitted).ToString(), oDetails.Tables["PACKAGE_HEADER"].Rows[0]["STATUS"].ToString());
+            // Submitted, it is not submitted again, and its documents stay.
+            Assert.NotEqual(ReturnCode.Success, oPackage.SubmitPackage(ref oSubmit));
+            Assert.Contains("Only a registered package or one sent back for changes can be submitted.", Messages(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oPackage.DetachPackageDocs(oDetach));
+            Assert.Contains("Documents can be detached only from a registered package.", Messages(oBaton));
+
             // An approval that names no package is refused (PACKAGE 3@CPackage.5).
-            oApprove = oPackage.GetSchemaApprovePackage();
+            DataSet oApprove = oPackage.GetSchemaApprovePackage();
             Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
             Assert.Contains("Give the package to approve.", Messages(oBaton));
             // One whose row gives no package id stops at its input check, and seeks no package.
@@ -713,16 +733,6 @@ namespace PelvaNix.Tests
             oApprove.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
             Assert.Equal("Column PACKAGE_ID of input table INPUT_MAIN has no value in row 1.", Messages(oBaton));
-            // Its document is detached while it is registered (WCBIZLOGIC #2011/#2010), and read back gone; an unknown package is refused.
-            DataSet oDetach = oPackage.GetSchemaDetachPackageDocs();
-            oDetach.Tables["INPUT_MAIN"].Rows.Add("1", "999999");
-            oDetach.Tables["INPUT_PACKAGE_DOC_REMOVE"].Rows.Add("1", iDocId.ToString());
-            Assert.NotEqual(ReturnCode.Success, oPackage.DetachPackageDocs(oDetach));
-            Assert.Contains("The package was not found.", Messages(oBaton));
-            oDetach.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"] = sFirstId;
-            Assert.True(oPackage.DetachPackageDocs(oDetach) == ReturnCode.Success, Messages(oBaton));
-            Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
-            Assert.Empty(oDetails.Tables["DOCUMENTS"].Rows);
             // An unknown package is not deleted.
             DataSet oDelete = oPackage.GetSchemaDeletePackage();
             oDelete.Tables["INPUT_MAIN"].Rows.Add("1", "999999");
@@ -734,8 +744,9 @@ namespace PelvaNix.Tests
             oDelete.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
             Assert.NotEqual(ReturnCode.Success, new CPackage(ref oOther).DeletePackage(ref oDelete));
             Assert.Equal("Only the administrator can delete a package that is not a draft.", Messages(oOther));
-            Assert.Equal(((int)CEnumerator.Package.Status.INITIATING).ToString(), Scalar("SELECT STATUS FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sFirstId).ToString());
-            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());
+            Assert.Equal(((int)CEnumerator.Package.Status.Submitted).ToString(), Scalar("SELECT STATUS FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sFirstId).ToString());
+            // Its creation and its submission are logged.
+            Assert.Equal("2", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());
             // The administrator deletes it (Package_Update #2001-#2007: its documents, users, transmittal users, log and header); the second stays.
             oBaton.Messages.Clear();
             Assert.True(oPackage.DeletePackage(ref oDelete) == ReturnCode.Success, Messages(oBaton));

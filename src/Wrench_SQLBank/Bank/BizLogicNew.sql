@@ -1,5 +1,7 @@
 --#1 GetPackageStatus (ValidateSubmitPackage, ValidateApprovePackage): package {0} as PACKAGE_HDR keeps it, narrowed by the callers to STATUS, VERSION_NO, PACKAGE_CATEGORY
 SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
+--#2 GetPackageAttachments (ValidateSubmitPackage, ValidateApprovePackage): what is attached to package {0} at its version {1} (COUNT(*) as the caller names it): its documents (PACKAGE_DOC_DET, keyed by package and version as this query is), the one thing an entry attaches to a package; they keep no category, so each counts for {2} (application or DigiCert)
+SELECT * FROM PACKAGE_DOC_DET WHERE PACKAGE_ID = {0} AND VERSION_NO = {1}
 --#3 GetPackageDocs (ValidateSubmitPackage): how many documents package {0} holds (DOCS_COUNT)
 SELECT COUNT(*) AS DOCS_COUNT FROM PACKAGE_DOC_DET WHERE PACKAGE_ID = {0}
 --#10 ValidateDetachPackageDocs: whether document {1} of package {0} is in use beyond the package, as the transmittal the package was sent in carries it (CNT)

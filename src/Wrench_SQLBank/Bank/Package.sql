@@ -30,3 +30,15 @@ SELECT U.* FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = {0} AND U.TYPE = {1
 SELECT U.* FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = {0} AND U.TYPE IN ({1}) ORDER BY U.VERSION_NO, U.SEQUENCE, U.PACKAGE_SUB_ID
 --#7@CPackage.7 GetPackageDetails (GetPackageTransUsers, TRANSMITTAL_USERS): the transmittal users of package {0}
 SELECT T.* FROM PACKAGE_TRANS_USERS T WHERE T.PACKAGE_ID = {0}
+--#3@CPackage.5 SubmitPackage, ApprovePackage (GetPackageDetails): package {0} as PACKAGE_HDR keeps it, narrowed by the callers to VERSION_NO, PACKAGE_NUMBER, PACKAGE_CATEGORY, LEAD_REVIEWER
+SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
+--#7@CPackage.5 SubmitPackage, ApprovePackage (MarkComplete): hands package {0}, version {1}, to the users of the types {2} (a list): the rows of every other type that are not complete yet are marked complete (PackageUsersStatus.Completed 1)
+UPDATE PACKAGE_USERS_HISTORY SET STATUS = 1 WHERE PACKAGE_ID = {0} AND VERSION_NO = {1} AND coalesce(TYPE, 0) NOT IN ({2}) AND coalesce(STATUS, 0) <> 1
+--#11@CPackage.5 SubmitPackage, ApprovePackage (UpdatePackageMaster): package {1} takes the SET list {0}
+UPDATE PACKAGE_HDR SET {0} WHERE PACKAGE_ID = {1}
+--#12@CPackage.5 SubmitPackage, ApprovePackage (UpdatePackageUsers): the users of package {1}, version {2}, of type {3} take the SET list {0}
+UPDATE PACKAGE_USERS_HISTORY SET {0} WHERE PACKAGE_ID = {1} AND VERSION_NO = {2} AND TYPE = {3}
+--#7@CPackage.13 SendPackageMail (GetVersionNoandPkgNumber): package {0} as PACKAGE_HDR keeps it, narrowed by the caller to VERSION_NO, PACKAGE_NUMBER, PACKAGE_CATEGORY
+SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
+--#5@CPackage.13 SendPackageMail (GetDocuments): the documents of package {0} at its current version as the mail's table lists them (the caller narrows it to the T-SQL names [Sl.No], [Document Number], [Description], [Due On])
+SELECT * FROM (SELECT row_number() OVER (ORDER BY D.IDOC_ID) AS "Sl.No", I.DOC_NO AS "Document Number", I.DOC_DESCRIPTION AS "Description", H.COMPLETION_DUE_ON AS "Due On" FROM PACKAGE_DOC_DET D INNER JOIN PACKAGE_HDR H ON H.PACKAGE_ID = D.PACKAGE_ID AND H.VERSION_NO = D.VERSION_NO LEFT JOIN DOC_INFO I ON I.IDOC_ID = D.IDOC_ID WHERE D.PACKAGE_ID = {0}) P
