@@ -4033,6 +4033,9 @@ ALTER TABLE SUBMITTAL_DET ADD COLUMN IF NOT EXISTS REGISTERED_BY varchar(100), A
 ALTER TABLE PACKAGE_USERS_HISTORY ADD COLUMN IF NOT EXISTS RESPONSE integer;
 -- Job 37 SubmitPackage: the day a package was submitted.
 ALTER TABLE PACKAGE_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp;
+-- Job 37 ApprovePackage: the day a package was approved, the day each reviewer finished, and the process mark it clears.
+ALTER TABLE PACKAGE_HDR ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp;
+ALTER TABLE PACKAGE_USERS_HISTORY ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp, ADD COLUMN IF NOT EXISTS PROCESS_ID integer;
 -- Jobs 63/65: a mail's push notification is sent once (CMail.PushNotification reads the status and sets it to 1 once sent).
 ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS PUSH_NOTIFICATION_STATUS integer NOT NULL DEFAULT 0;
 -- Job 35 DetachTransmittalDocs: a document detached from a released transmittal is logged (its id from CONFIG_TRANSMITTAL's

@@ -29,7 +29,9 @@ namespace Wrench_SQLBank
                 public const string Type = "TYPE";
                 public const string Sequence = "SEQUENCE";
                 public const string NextSequence = "NEXT_SEQUENCE";
-                public const string Count = "COUNT(*)";
+                // The count column the attachment count (BizLogicNew #2) gives: selected by name (the submit aliases it) and read back
+                // by name (the approval reads the field itself), which an unnamed COUNT(*) cannot be
+                public const string Count = "COUNT";
             }
         }
 

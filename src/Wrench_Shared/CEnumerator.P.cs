@@ -214,7 +214,9 @@ namespace Wrench_Shared
             /// <summary>UserStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum UserStatus
             {
-                Active = 1,
+                // The row ValidateApprovePackage reads as the user's active one is the row that SubmitPackage puts due and that
+                // ApprovePackage then reads as due (PackageUsersStatus.Due)
+                Active = (int)PackageUsersStatus.Due,
                 TEMPORARY = 2,
             }
             /// <summary>UserStatusHistory values as the callers name them; spellings of one name are aliases.</summary>
@@ -322,9 +324,9 @@ namespace Wrench_Shared
         /// <summary>PackageStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum PackageStatus
         {
-            // PACKAGE_HDR.STATUS, the column Package.Status numbers too: the same states take its values, ApprovePackage's
-            // approval one apart from them
-            Approved = 11,
+            // PACKAGE_HDR.STATUS, the column Package.Status numbers too: the same states take its values; the package its
+            // reviewers approved is the live one whose document responses ManagePackageDocsResponse takes from its accepted users
+            Approved = (int)Package.Status.LIVE,
             Closed = (int)Package.Status.CLOSED,
             Open = (int)Package.Status.Registered,
             Rejected = (int)Package.Status.ChangesRequested,
@@ -340,8 +342,10 @@ namespace Wrench_Shared
         /// <summary>PackageUsers values as the callers name them; spellings of one name are aliases.</summary>
         public enum PackageUsers
         {
-            Approver = 1,
-            Deployer = 2,
+            // The approvers SubmitPackage puts due are the package's reviewers, the TYPE CreatePackage takes from its input and
+            // GetPackageDetails lists as APPROVERS (Package.ApprovalType.Reviewer), which ValidateApprovePackage reads as QcReviewer
+            Approver = (int)Package.ApprovalType.Reviewer,
+            Deployer = 7,
             Developer = 3,
             Reviewer = 4,
             SubmittedBy = 5,

@@ -733,6 +733,17 @@ namespace PelvaNix.Tests
             oApprove.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
             Assert.Equal("Column PACKAGE_ID of input table INPUT_MAIN has no value in row 1.", Messages(oBaton));
+            // Its reviewer approves it: the submit put the reviewers' rows due, the approval records his result and makes it live
+            // (PackageStatus.Approved, Package.Status.LIVE), read back by GetPackageDetails; approved, his row is done and it is not approved again.
+            oBaton.Messages.Clear();
+            oApprove.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"] = int.Parse(sFirstId);
+            ReturnCode eApproved = oPackage.ApprovePackage(ref oApprove);
+            Assert.Contains(eApproved, new[] { ReturnCode.Success, ReturnCode.SuccessWithAlert });
+            Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(((int)CEnumerator.Package.Status.LIVE).ToString(), oDetails.Tables["PACKAGE_HEADER"].Rows[0]["STATUS"].ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
+            Assert.Contains("You are not an active user of this package.", Messages(oBaton));
             // An unknown package is not deleted.
             DataSet oDelete = oPackage.GetSchemaDeletePackage();
             oDelete.Tables["INPUT_MAIN"].Rows.Add("1", "999999");
@@ -744,9 +755,9 @@ namespace PelvaNix.Tests
             oDelete.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
             Assert.NotEqual(ReturnCode.Success, new CPackage(ref oOther).DeletePackage(ref oDelete));
             Assert.Equal("Only the administrator can delete a package that is not a draft.", Messages(oOther));
-            Assert.Equal(((int)CEnumerator.Package.Status.Submitted).ToString(), Scalar("SELECT STATUS FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sFirstId).ToString());
-            // Its creation and its submission are logged.
-            Assert.Equal("2", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());
+            Assert.Equal(((int)CEnumerator.Package.Status.LIVE).ToString(), Scalar("SELECT STATUS FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sFirstId).ToString());
+            // Its creation, its submission and its approval are logged.
+            Assert.Equal("3", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());
             // The administrator deletes it (Package_Update #2001-#2007: its documents, users, transmittal users, log and header); the second stays.
             oBaton.Messages.Clear();
             Assert.True(oPackage.DeletePackage(ref oDelete) == ReturnCode.Success, Messages(oBaton));

@@ -1,7 +1,7 @@
 --#1 GetPackageStatus (ValidateSubmitPackage, ValidateApprovePackage): package {0} as PACKAGE_HDR keeps it, narrowed by the callers to STATUS, VERSION_NO, PACKAGE_CATEGORY
 SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
---#2 GetPackageAttachments (ValidateSubmitPackage, ValidateApprovePackage): what is attached to package {0} at its version {1} (COUNT(*) as the caller names it): its documents (PACKAGE_DOC_DET, keyed by package and version as this query is), the one thing an entry attaches to a package; they keep no category, so each counts for {2} (application or DigiCert)
-SELECT * FROM PACKAGE_DOC_DET WHERE PACKAGE_ID = {0} AND VERSION_NO = {1}
+--#2 GetPackageAttachments (ValidateSubmitPackage, ValidateApprovePackage): what is attached to package {0} at its version {1} (its COUNT, which the callers select and read by that name): its documents (PACKAGE_DOC_DET, keyed by package and version as this query is), the one thing an entry attaches to a package; they keep no category, so each counts for {2} (application or DigiCert)
+SELECT * FROM (SELECT COUNT(*) AS COUNT FROM PACKAGE_DOC_DET WHERE PACKAGE_ID = {0} AND VERSION_NO = {1}) A
 --#3 GetPackageDocs (ValidateSubmitPackage): how many documents package {0} holds (DOCS_COUNT)
 SELECT COUNT(*) AS DOCS_COUNT FROM PACKAGE_DOC_DET WHERE PACKAGE_ID = {0}
 --#4 GetUserReviewSeq (ValidateApprovePackage): the rows of user {2} in package {0}, version {1}, with the sequence due next: the lowest sequence among the version's rows not complete yet (PackageUsersStatus.Completed 1) (PACKAGE_SUB_ID, TYPE, SEQUENCE, NEXT_SEQUENCE)

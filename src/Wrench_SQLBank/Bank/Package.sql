@@ -38,6 +38,18 @@ UPDATE PACKAGE_USERS_HISTORY SET STATUS = 1 WHERE PACKAGE_ID = {0} AND VERSION_N
 UPDATE PACKAGE_HDR SET {0} WHERE PACKAGE_ID = {1}
 --#12@CPackage.5 SubmitPackage, ApprovePackage (UpdatePackageUsers): the users of package {1}, version {2}, of type {3} take the SET list {0}
 UPDATE PACKAGE_USERS_HISTORY SET {0} WHERE PACKAGE_ID = {1} AND VERSION_NO = {2} AND TYPE = {3}
+--#2@CPackage.5 ApprovePackage (ClearProcessIdFromPackageUsers): the users of package {0}, version {1}, lose their process mark
+UPDATE PACKAGE_USERS_HISTORY SET PROCESS_ID = NULL WHERE PACKAGE_ID = {0} AND VERSION_NO = {1}
+--#4@CPackage.5 ApprovePackage (GetPackageUsers): the rows of user {3} in package {0}, version {1}, with status {2} (Due), narrowed by the caller to SEQUENCE, TYPE
+SELECT * FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0} AND VERSION_NO = {1} AND STATUS = {2} AND upper(LOGIN_NAME) = upper('{3}') ORDER BY SEQUENCE, PACKAGE_SUB_ID
+--#5@CPackage.5 ApprovePackage (GetPackageUserType): the type of the row of user {3} in package {0}, version {1}, with status {2} (Due), the user who approves now (TYPE)
+SELECT * FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0} AND VERSION_NO = {1} AND STATUS = {2} AND upper(LOGIN_NAME) = upper('{3}') ORDER BY SEQUENCE, PACKAGE_SUB_ID
+--#6@CPackage.5 ApprovePackage (GetProcessId): how many rows of package {0}, version {1}, with status {2} (Due) belong to users other than {3}, the approvals still owed besides this one (CNT)
+SELECT COUNT(*) AS CNT FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0} AND VERSION_NO = {1} AND STATUS = {2} AND upper(LOGIN_NAME) <> upper('{3}')
+--#8@CPackage.5 ApprovePackage (PackageResponseUpdate): the rows of user {3} in package {1}, version {2}, with status {4} (Due) take the SET list {0} (the approval result)
+UPDATE PACKAGE_USERS_HISTORY SET {0} WHERE PACKAGE_ID = {1} AND VERSION_NO = {2} AND upper(LOGIN_NAME) = upper('{3}') AND STATUS = {4}
+--#9@CPackage.5 ApprovePackage (PackageUserFinish): the rows of package {1}, version {2}, with status {3} (Due) of user {4} take the SET list {0} (completed, and when)
+UPDATE PACKAGE_USERS_HISTORY SET {0} WHERE PACKAGE_ID = {1} AND VERSION_NO = {2} AND STATUS = {3} AND upper(LOGIN_NAME) = upper('{4}')
 --#7@CPackage.13 SendPackageMail (GetVersionNoandPkgNumber): package {0} as PACKAGE_HDR keeps it, narrowed by the caller to VERSION_NO, PACKAGE_NUMBER, PACKAGE_CATEGORY
 SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
 --#5@CPackage.13 SendPackageMail (GetDocuments): the documents of package {0} at its current version as the mail's table lists them (the caller narrows it to the T-SQL names [Sl.No], [Document Number], [Description], [Due On])
