@@ -30,3 +30,29 @@ SELECT U.* FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = {0} AND U.TYPE = {1
 SELECT U.* FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = {0} AND U.TYPE IN ({1}) ORDER BY U.VERSION_NO, U.SEQUENCE, U.PACKAGE_SUB_ID
 --#7@CPackage.7 GetPackageDetails (GetPackageTransUsers, TRANSMITTAL_USERS): the transmittal users of package {0}
 SELECT T.* FROM PACKAGE_TRANS_USERS T WHERE T.PACKAGE_ID = {0}
+--#3@CPackage.5 SubmitPackage, ApprovePackage (GetPackageDetails): package {0} as PACKAGE_HDR keeps it, narrowed by the callers to VERSION_NO, PACKAGE_NUMBER, PACKAGE_CATEGORY, LEAD_REVIEWER
+SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
+--#7@CPackage.5 SubmitPackage, ApprovePackage (MarkComplete): hands package {0}, version {1}, to the users of the types {2} (a list): the rows of every other type that are not complete yet are marked complete (PackageUsersStatus.Completed 1)
+UPDATE PACKAGE_USERS_HISTORY SET STATUS = 1 WHERE PACKAGE_ID = {0} AND VERSION_NO = {1} AND coalesce(TYPE, 0) NOT IN ({2}) AND coalesce(STATUS, 0) <> 1
+--#11@CPackage.5 SubmitPackage, ApprovePackage (UpdatePackageMaster): package {1} takes the SET list {0}
+UPDATE PACKAGE_HDR SET {0} WHERE PACKAGE_ID = {1}
+--#12@CPackage.5 SubmitPackage, ApprovePackage (UpdatePackageUsers): the users of package {1}, version {2}, of type {3} take the SET list {0}
+UPDATE PACKAGE_USERS_HISTORY SET {0} WHERE PACKAGE_ID = {1} AND VERSION_NO = {2} AND TYPE = {3}
+--#2@CPackage.5 ApprovePackage (ClearProcessIdFromPackageUsers): the users of package {0}, version {1}, lose their process mark
+UPDATE PACKAGE_USERS_HISTORY SET PROCESS_ID = NULL WHERE PACKAGE_ID = {0} AND VERSION_NO = {1}
+--#4@CPackage.5 ApprovePackage (GetPackageUsers): the rows of user {3} in package {0}, version {1}, with status {2} (Due), narrowed by the caller to SEQUENCE, TYPE
+SELECT * FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0} AND VERSION_NO = {1} AND STATUS = {2} AND upper(LOGIN_NAME) = upper('{3}') ORDER BY SEQUENCE, PACKAGE_SUB_ID
+--#5@CPackage.5 ApprovePackage (GetPackageUserType): the type of the row of user {3} in package {0}, version {1}, with status {2} (Due), the user who approves now (TYPE)
+SELECT * FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0} AND VERSION_NO = {1} AND STATUS = {2} AND upper(LOGIN_NAME) = upper('{3}') ORDER BY SEQUENCE, PACKAGE_SUB_ID
+--#6@CPackage.5 ApprovePackage (GetProcessId): how many rows of package {0}, version {1}, with status {2} (Due) belong to users other than {3}, the approvals still owed besides this one (CNT)
+SELECT COUNT(*) AS CNT FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0} AND VERSION_NO = {1} AND STATUS = {2} AND upper(LOGIN_NAME) <> upper('{3}')
+--#8@CPackage.5 ApprovePackage (PackageResponseUpdate): the rows of user {3} in package {1}, version {2}, with status {4} (Due) take the SET list {0} (the approval result)
+UPDATE PACKAGE_USERS_HISTORY SET {0} WHERE PACKAGE_ID = {1} AND VERSION_NO = {2} AND upper(LOGIN_NAME) = upper('{3}') AND STATUS = {4}
+--#9@CPackage.5 ApprovePackage (PackageUserFinish): the rows of package {1}, version {2}, with status {3} (Due) of user {4} take the SET list {0} (completed, and when)
+UPDATE PACKAGE_USERS_HISTORY SET {0} WHERE PACKAGE_ID = {1} AND VERSION_NO = {2} AND STATUS = {3} AND upper(LOGIN_NAME) = upper('{4}')
+--#7@CPackage.13 SendPackageMail (GetVersionNoandPkgNumber): package {0} as PACKAGE_HDR keeps it, narrowed by the caller to VERSION_NO, PACKAGE_NUMBER, PACKAGE_CATEGORY
+SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
+--#5@CPackage.13 SendPackageMail (GetDocuments): the documents of package {0} at its current version as the mail's table lists them (the caller narrows it to the T-SQL names [Sl.No], [Document Number], [Description], [Due On])
+SELECT * FROM (SELECT row_number() OVER (ORDER BY D.IDOC_ID) AS "Sl.No", I.DOC_NO AS "Document Number", I.DOC_DESCRIPTION AS "Description", H.COMPLETION_DUE_ON AS "Due On" FROM PACKAGE_DOC_DET D INNER JOIN PACKAGE_HDR H ON H.PACKAGE_ID = D.PACKAGE_ID AND H.VERSION_NO = D.VERSION_NO LEFT JOIN DOC_INFO I ON I.IDOC_ID = D.IDOC_ID WHERE D.PACKAGE_ID = {0}) P
+--#5@Package.ValidateApi ManagePackageDocsResponse's check (IS_NEXT_PROCESSOR): the rows of user {2} in package {0}, version {1}, with the sequence due next, as BizLogicNew #4 gives them to the approval's check (PACKAGE_SUB_ID, TYPE, SEQUENCE, NEXT_SEQUENCE)
+SELECT * FROM (SELECT U.PACKAGE_SUB_ID, U.TYPE, U.SEQUENCE, U.LOGIN_NAME, (SELECT min(N.SEQUENCE) FROM PACKAGE_USERS_HISTORY N WHERE N.PACKAGE_ID = U.PACKAGE_ID AND N.VERSION_NO = U.VERSION_NO AND coalesce(N.STATUS, 0) <> 1) AS NEXT_SEQUENCE FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = {0} AND U.VERSION_NO = {1} AND upper(U.LOGIN_NAME) = upper('{2}')) R ORDER BY R.SEQUENCE, R.PACKAGE_SUB_ID
