@@ -39,6 +39,19 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A released workflow team (stages 1 and 2) made on a session of the login.</summary>
+        /// <summary>The change request's request is accepted ("Fits") by ADMIN once he may edit the part's node.</summary>
+        private static void AcceptedByAnEditor(CBaton oBaton, CChangeManagement oChange, int iNode, int iCrId)
+        {
+            TestSession.GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Part.Security.Edit);
+            DataSet oAccept = oChange.GetSchemaAcceptRequest();
+            DataRow oAcceptRow = oAccept.Tables["INPUT_MAIN"].NewRow();
+            oAcceptRow["PROCESS_ID"] = 1;
+            oAcceptRow["CR_ID"] = iCrId;
+            oAccept.Tables["INPUT_MAIN"].Rows.Add(oAcceptRow);
+            oAccept.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, System.Convert.ToInt32(TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString())), "Fits");
+            Assert.Equal(ReturnCode.Success, oChange.AcceptRequest(oAccept));
+        }
+
         internal static int ReleasedTeam(int iLoginId)
         {
             string sToken = TestSession.Open(iLoginId);
@@ -255,14 +268,7 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message == "The workflow can be completed only at its end stage.");
             // Once submitted, its request is accepted by a user who may edit the part (1, with the acceptance on the request and its
             // object row, and a comment).
-            TestSession.GrantOnNode(oBaton, 67922, "ADMIN", (int)CEnumerator.Part.Security.Edit);
-            DataSet oAccept = oChange.GetSchemaAcceptRequest();
-            DataRow oAcceptRow = oAccept.Tables["INPUT_MAIN"].NewRow();
-            oAcceptRow["PROCESS_ID"] = 1;
-            oAcceptRow["CR_ID"] = iCrId;
-            oAccept.Tables["INPUT_MAIN"].Rows.Add(oAcceptRow);
-            oAccept.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, System.Convert.ToInt32(TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString())), "Fits");
-            Assert.Equal(ReturnCode.Success, oChange.AcceptRequest(oAccept));
+            AcceptedByAnEditor(oBaton, oChange, 67922, iCrId);
             Assert.Equal("1 1 Fits 1", TestSession.Scalar("SELECT R.REQUEST_STATUS || ' ' || O.REQUEST_STATUS || ' ' || O.ACCEPTED_REMARKS || ' ' || (SELECT count(*) FROM CR_REQUEST_COMMENTS C WHERE C.REQUEST_ID = R.REQUEST_ID) FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID WHERE R.CR_ID = {0}::int AND R.ACCEPTED_BY IS NOT NULL", iCrId.ToString()).ToString());
             // The flush ends the run and puts the change request back in the backlog (2), its submission cleared.
             Assert.Equal(ReturnCode.Success, oChange.FlushCRWorkflow(new FlushCRWF { CR_ID = iCrId, PROCESS_ID = 1 }));
@@ -293,14 +299,7 @@ namespace PelvaNix.Tests
                 if (bOwner)
                 {
                     // At its end stage, once its request is accepted, it is approved (its run completed, Completed: ChangeProposal's APPROVED) and closed.
-                    TestSession.GrantOnNode(oBaton, 71702, "ADMIN", (int)CEnumerator.Part.Security.Edit);
-                    DataSet oAccept = oChange.GetSchemaAcceptRequest();
-                    DataRow oAcceptRow = oAccept.Tables["INPUT_MAIN"].NewRow();
-                    oAcceptRow["PROCESS_ID"] = 1;
-                    oAcceptRow["CR_ID"] = iCrId;
-                    oAccept.Tables["INPUT_MAIN"].Rows.Add(oAcceptRow);
-                    oAccept.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, System.Convert.ToInt32(TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString())), "Fits");
-                    Assert.Equal(ReturnCode.Success, oChange.AcceptRequest(oAccept));
+                    AcceptedByAnEditor(oBaton, oChange, 71702, iCrId);
                     DataSet oApprove = oChange.GetSchemaApproveCR();
                     oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iCrId, 0, 0, 0);
                     Assert.True(oChange.ApproveCR(oApprove) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));

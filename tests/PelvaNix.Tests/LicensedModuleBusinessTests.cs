@@ -467,12 +467,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "Give the description of the snag." }, oBaton.Messages.Select(m => m.Message));
 
             // The second snag's parent task must be a task of the order's WBS (TASK #1@CDefectManagement.19): one that is not is refused.
-            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
-            PlanningTests.GrantWBSRights(25006, "ADMIN", CEnumerator.Masters.Security.Edit);
-            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (25010, {0}::int, 1, 'T25010', 'Tasks', '25010') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)CEnumerator.Objects.TASK).ToString());
-            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES (25010) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
-            PlanningTests.GrantTaskRights(25007, 25010, "ADMIN", CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit);
-            Assert.True(PlanningTests.CreateTask(oWBS, System.Convert.ToInt32(TestSession.Scalar("SELECT WBS_ID FROM WBS_HEADER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "Handrails", 25010, out int iParentTask) == ReturnCode.Success, Messages(oBaton));
+            int iParentTask = PlanningTests.TaskOfTheOrder(oBaton, iOrderId, 25006, 25007, 25010, "Handrails");
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.CreateSnag(new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-9", SNAG_DESCRIPTION = "Loose rail", ORIGIN_ID = 25000, APPROVER = oBaton.iUserId, PARENT_TASK_ID = int.MaxValue } }));
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM SNAG_HDR WHERE SNAG_REF_NO = 'SN-9'")));

@@ -673,6 +673,21 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A task created by ManageTask in a WBS on a task genealogy node, as the host sends it; oMore sets more of its input.</summary>
+        /// <summary>
+        /// A task of the order's WBS, made through ManageTask in a task folder of its own once ADMIN has the WBS Edit right and
+        /// the task folder's Create and Edit rights (the parent task that defects name).
+        /// </summary>
+        internal static int TaskOfTheOrder(CBaton oBaton, int iOrderId, int iWBSLogin, int iTaskLogin, int iNode, string sName)
+        {
+            GrantWBSRights(iWBSLogin, "ADMIN", CEnumerator.Masters.Security.Edit);
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES ({1}::int, {0}::int, 1, {2}, 'Tasks', {1}) ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)CEnumerator.Objects.TASK).ToString(), iNode.ToString(), "T" + iNode);
+            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES ({0}::int) ON CONFLICT DO NOTHING RETURNING GENO_KEY", iNode.ToString());
+            GrantTaskRights(iTaskLogin, iNode, "ADMIN", CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit);
+            int iWBSId = Convert.ToInt32(TestSession.Scalar("SELECT WBS_ID FROM WBS_HEADER WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            Assert.True(CreateTask(new CWorkBreakdownStructure(ref oBaton), iWBSId, sName, iNode, out int iTaskId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            return iTaskId;
+        }
+
         internal static ReturnCode CreateTask(CWorkBreakdownStructure oWBS, int iWBSId, string sName, int iGenoKey, out int iTaskId, Action<DataRow, DataSet> oMore = null)
         {
             DataSet oInput = null;

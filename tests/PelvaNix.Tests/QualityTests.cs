@@ -155,13 +155,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The defect category of the issue does not exist." }, oBaton.Messages.Select(m => m.Message));
 
             // The second issue's parent task is a task of the order's WBS (DEFECTMANAGEMENT #2@CDefectManagement.ValidateCreateIssue); one that is not is refused.
-            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
-            int iWBSId = System.Convert.ToInt32(TestSession.Scalar("SELECT WBS_ID FROM WBS_HEADER WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
-            PlanningTests.GrantWBSRights(32006, "ADMIN", CEnumerator.Masters.Security.Edit);
-            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (32010, {0}::int, 1, 'T32010', 'Tasks', '32010') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)CEnumerator.Objects.TASK).ToString());
-            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES (32010) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
-            PlanningTests.GrantTaskRights(32005, 32010, "ADMIN", CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit);
-            Assert.True(PlanningTests.CreateTask(oWBS, iWBSId, "Glazing", 32010, out int iParentTask) == ReturnCode.Success, Messages(oBaton));
+            int iParentTask = PlanningTests.TaskOfTheOrder(oBaton, iOrderId, 32006, 32005, 32010, "Glazing");
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.CreateIssue(new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-9", ISSUE_DESCRIPTION = "Loose handle", ORIGIN_ID = 32000, PARENT_TASK_ID = int.MaxValue } }));
             Assert.Contains("The parent task of the issue is not a task of the order.", oBaton.Messages.Select(m => m.Message));
@@ -276,12 +270,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.CreateNCR(new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-5", NCR_DESCRIPTION = "Cold joint", ORIGIN_ID = 32100, DEFECT_CATEGORY_ID = 32100, PARENT_TASK_ID = int.MaxValue } }));
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM NCR_HDR WHERE NCR_REF_NO = 'NCR-5' AND ORDER_ID = {0}", iOrderId.ToString())));
             Assert.Contains("The parent task of the NCR is not a task of its order.", oBaton.Messages.Select(m => m.Message));
-            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
-            PlanningTests.GrantWBSRights(32106, "ADMIN", CEnumerator.Masters.Security.Edit);
-            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (32110, {0}::int, 1, 'T32110', 'Tasks', '32110') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)CEnumerator.Objects.TASK).ToString());
-            TestSession.Query("INSERT INTO DP_LEVEL_TASK (GENO_KEY) VALUES (32110) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
-            PlanningTests.GrantTaskRights(32107, 32110, "ADMIN", CEnumerator.Task.Security.Create, CEnumerator.Task.Security.Edit);
-            Assert.True(PlanningTests.CreateTask(oWBS, System.Convert.ToInt32(TestSession.Scalar("SELECT WBS_ID FROM WBS_HEADER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "Slab pour", 32110, out int iParentTask) == ReturnCode.Success, Messages(oBaton));
+            int iParentTask = PlanningTests.TaskOfTheOrder(oBaton, iOrderId, 32106, 32107, 32110, "Slab pour");
             NCRList oChild = new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-5", NCR_DESCRIPTION = "Cold joint", ORIGIN_ID = 32100, DEFECT_CATEGORY_ID = 32100, PARENT_TASK_ID = iParentTask } };
             Assert.True(oDefects.CreateNCR(oChild) == ReturnCode.NCRReview, Messages(oBaton));
             Assert.Equal(iParentTask, System.Convert.ToInt32(Rows(oDefects.GetNCRDetails(By(("NCR_ID", (long)oChild.nCRHeader.NCR_ID), ("NCR_PROPERTIES", 0L))), "NCR_HEADER", oBaton)[0]["PARENT_TASK_ID"]));
