@@ -4154,3 +4154,7 @@ ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS DOC_NO_REQ_SCHE integer NOT N
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_INTR_STAT_ID integer, ADD COLUMN IF NOT EXISTS PREV_LCS_STATUS_ID integer, ADD COLUMN IF NOT EXISTS PREV_USER_REV_NO_VALUE varchar(50);
 -- Job 35: what a transmittal's release writes on its header (QMS #14/#12@CTransmittal.12).
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RELEASED_ON_SYS timestamp, ADD COLUMN IF NOT EXISTS HAS_TRANS_WF_RUN_STARTED integer NOT NULL DEFAULT 0;
+-- Job 53: who revised a tender's revision and when (ReviseTender, CTender.21, writes them through TENDER #1001; GetTenderRevisions #12 reads them).
+ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS REVISED_BY integer, ADD COLUMN IF NOT EXISTS REVISED_ON timestamp;
+-- T-SQL's + of two texts in the given SQL (ReviseTender's REVISION, CTender.21: RIGHT('00' + CAST(... as NVARCHAR), 2)).
+DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '+' AND oprleft = 'text'::regtype AND oprright = 'text'::regtype) THEN CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat); END IF; END $$;

@@ -39,7 +39,7 @@ namespace Wrench_SQLBank
         /// <summary>The day-first form CTools.GetDate gives (CustomDateFormat.dd_slash_mm_slash_yyyy), read before the invariant month-first one.</summary>
         private static readonly string[] masDayFirstDates = { "dd/MM/yyyy" };
         private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");
-        private static readonly Regex moNumberExpression = new Regex(@"^\s*(?:[A-Za-z_][\w.]*(?:\(\s*[A-Za-z_][\w.]*\s*,\s*\d+\s*\))?\s*[+-]\s*\d+|[A-Za-z_][\w.]*\('(?:[^']|'')*'\)|[A-Za-z_]\w*\.[A-Za-z_]\w*)\s*$");
+        private static readonly Regex moNumberExpression = new Regex(@"^\s*(?:[A-Za-z_][\w.]*(?:\(\s*[A-Za-z_][\w.]*\s*,\s*\d+\s*\))?\s*[+-]\s*\d+|[A-Za-z_][\w.]*\('(?:[^']|'')*'\)|[A-Za-z_]\w*\.[A-Za-z_]\w*|[A-Za-z_]\w*\(.*\*_NCS_SINGLE_QUOTES_\*.*\))\s*$");
         private static readonly Regex moEntry = new Regex(@"^--#(\d+)(@[\w.]+)?(?=\s|$)");
         private static readonly Lazy<Dictionary<int, Dictionary<string, string>>> moBank =
             new Lazy<Dictionary<int, Dictionary<string, string>>>(LoadBank);
@@ -352,7 +352,8 @@ namespace Wrench_SQLBank
                     }
                     // Callers give a number as an expression the database works out: a column raised or lowered by a number
                     // ("NEXT_ID+1", "ISNULL(C, 0) + 1"), a function of a quoted text ("dbo.fnGetuserID('name')") or a column of
-                    // another row of the statement ("D.COLUMN", CGenealogy.8).
+                    // another row of the statement ("D.COLUMN", CGenealogy.8), or a function of the column and a text the caller
+                    // marks with SINGLE_QUOTES (ReviseTender's "RIGHT('00' + CAST((CAST(REVISION AS INT) + 1) as NVARCHAR), 2)", CTender.21).
                     if (moNumberExpression.IsMatch(sValue))
                     {
                         return sValue;

@@ -243,6 +243,15 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ObsoleteTender(oObsolete) == ReturnCode.Success, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.TenderStatus.Obsoleted, Convert.ToInt32(Field(oTender.GetTenderList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["TENDER_LIST"].First(r => Convert.ToInt32(Field(r, "TENDER_ID")) == oOther.tenderDetails.TENDER_ID), "TENDER_STATUS")));
             Assert.Equal(((int)CEnumerator.TenderStatus.BID_OPENED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
+            // ReviseTender copies the tender (bids opened, Ready) into its next revision: GetTenderRevisions lists both, and
+            // GetTenderDetails reads the new revision and the earlier one; the obsoleted tender cannot be revised.
+            Assert.True(oTender.ReviseTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(new[] { 1, 0 }, oTender.GetTenderRevisions(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value))).DataList["TENDER_REVISION"].Select(r => Convert.ToInt32(Field(r, "INT_REV_NO"))));
+            DataResponse Revision(long iRevision) => oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", iRevision), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
+            Assert.Equal("01", Field(Assert.Single(Revision(1).DataList["TENDER_DETAILS"]), "REVISION").ToString());
+            Assert.Equal((int)CEnumerator.TenderStatus.BID_OPENED, Convert.ToInt32(Field(Assert.Single(Revision(0).DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
+            Assert.NotEqual(ReturnCode.Success, oTender.ReviseTender(oObsolete));
+            Assert.Contains("cannot be revised", Said(oBaton));
         }
 
         /// <summary>

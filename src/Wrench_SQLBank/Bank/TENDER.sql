@@ -193,3 +193,31 @@ UPDATE TENDER_DTL SET LAST_EDITED_ON = getdate() WHERE TENDER_ID = (SELECT B.TEN
 UPDATE BOQ_ITEM_DTL SET TENDER_FLAG = {1} WHERE BOQ_ITEM_ID = (SELECT B.BOQ_ITEM_ID FROM TENDER_BOQ B WHERE B.TENDER_BOQ_ID = {0})
 --#2010@CTender.11 ManageBOQ: removes tender BOQ line {0}
 DELETE FROM TENDER_BOQ WHERE TENDER_BOQ_ID = {0}
+--#12 GetTenderRevisions (TENDER_REVISION): the revisions of tender {0}, one row per internal revision of its header, the latest first (ReviseTender #3001 writes each new one), {1} the caller's filter
+SELECT T.TENDER_ID, T.INT_REV_NO, T.REVISION, T.TENDER_REF_NO, T.TENDER_DESCRIPTION, T.CATEGORY, T.TENDER_STATUS, T.ORDER_ID, T.DRAFT_BY, D.USER_NAME AS DRAFT_BY_NAME, T.DRAFT_ON, T.REVISED_BY, R.USER_NAME AS REVISED_BY_NAME, T.REVISED_ON, T.LAST_EDITED_BY, T.LAST_EDITED_ON FROM TENDER_DTL T LEFT JOIN USER_MSTR D ON D.USER_ID = T.DRAFT_BY LEFT JOIN USER_MSTR R ON R.USER_ID = T.REVISED_BY WHERE T.TENDER_ID = {0} {1} ORDER BY T.INT_REV_NO DESC
+--#3001 ReviseTender: the header of tender {0} at its latest revision is copied into the next internal revision by user {1} at {2}; #1001 then writes the revision's status, number and reviser on the copy, and the earlier revision stays as it was (GetTenderDetails #2 and GetTenderRevisions #12 read both)
+INSERT INTO TENDER_DTL (TENDER_ID, ORDER_ID, TENDER_REF_NO, INT_REV_NO, REVISION, TENDER_DESCRIPTION, CATEGORY, TENDER_STATUS, EXTENDED_STATUS, BID_SUBMISSION_DATE, TENDER_CLOSING_DATE, BID_OPENING_DATE, BID_START_DATE, BID_END_DATE, COST_CODE_ID, TASK_ID, CURRENCY_ID, REMARKS, SESSION_TIME, MIN_BID_DECREMENT, MAX_BID_DECREMENT, BID_EVAL_OTP_VERIFIED, DRAFT_BY, DRAFT_ON, LAST_EDITED_BY, LAST_EDITED_ON, SESSION_ID, BID_OPENED_BY, BID_OPENED_ON, BID_EVAL_OTP_GENERATED_ON, NEXT_BID_END_DATE, CREATED_BY, CREATED_ON, PUBLISHED_BY, PUBLISHED_ON) SELECT T.TENDER_ID, T.ORDER_ID, T.TENDER_REF_NO, T.INT_REV_NO + 1, coalesce(T.REVISION, '00'), T.TENDER_DESCRIPTION, T.CATEGORY, T.TENDER_STATUS, T.EXTENDED_STATUS, T.BID_SUBMISSION_DATE, T.TENDER_CLOSING_DATE, T.BID_OPENING_DATE, T.BID_START_DATE, T.BID_END_DATE, T.COST_CODE_ID, T.TASK_ID, T.CURRENCY_ID, T.REMARKS, T.SESSION_TIME, T.MIN_BID_DECREMENT, T.MAX_BID_DECREMENT, T.BID_EVAL_OTP_VERIFIED, T.DRAFT_BY, T.DRAFT_ON, {1}, '{2}', T.SESSION_ID, T.BID_OPENED_BY, T.BID_OPENED_ON, T.BID_EVAL_OTP_GENERATED_ON, T.NEXT_BID_END_DATE, T.CREATED_BY, T.CREATED_ON, T.PUBLISHED_BY, T.PUBLISHED_ON FROM TENDER_DTL T WHERE T.TENDER_ID = {0} AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {0})
+--#3002 ReviseTender: the bid evaluators of tender {0} validate their OTP again on the new revision (user {1}, {2}), as #1001 clears the revision's BID_EVAL_OTP_GENERATED_ON and BID_EVAL_OTP_VERIFIED that #125/#1027 write from them
+UPDATE TENDER_BID_EVALUATORS SET BID_EVAL_OTP_VALIDATED_ON = NULL WHERE TENDER_ID = {0}
+--#3003 ReviseTender: the bid settings of tender {0} (user {1}, {2}) hold no revision: GetTenderDetails #9 reads them by the tender alone, so the new revision keeps them as they stand and nothing is copied
+SELECT count(*) AS CNT FROM TENDER_SETTINGS WHERE TENDER_ID = {0}
+--#3004 ReviseTender: the specialisations of tender {0} (user {1}, {2}) hold no revision: GetTenderDetails #4 reads them by the tender alone, so the new revision keeps them and nothing is copied
+SELECT count(*) AS CNT FROM TENDER_SPECIALISATION WHERE TENDER_ID = {0}
+--#3005 ReviseTender: the locations of tender {0} (user {1}, {2}) hold no revision: GetTenderDetails #5 reads them by the tender alone, so the new revision keeps them and nothing is copied
+SELECT count(*) AS CNT FROM TENDER_LOCATION WHERE TENDER_ID = {0}
+--#3006 ReviseTender: the internal distribution list of tender {0} (user {1}, {2}) holds no revision: GetTenderDetails #3 reads it by the tender alone, so the new revision keeps it and nothing is copied
+SELECT count(*) AS CNT FROM TENDER_INT_DISTRIBUTION_LIST WHERE TENDER_ID = {0}
+--#3007 ReviseTender: the attachments of tender {0} (user {1}, {2}) hold no revision: GetTenderDetails #6 reads them by the tender alone, so the new revision keeps them and nothing is copied
+SELECT count(*) AS CNT FROM TENDER_ATTACHMENTS WHERE TENDER_ID = {0}
+--#3008 ReviseTender: the BOQ lines of tender {0} (user {1}, {2}) hold no revision: GetTenderDetails #7/#26 read them by the tender alone, so the new revision keeps them and nothing is copied
+SELECT count(*) AS CNT FROM TENDER_BOQ WHERE TENDER_ID = {0}
+--#3009 ReviseTender: the vendors of tender {0} (user {1}, {2}) hold no revision: GetTenderDetails #8 reads them by the tender alone (their bids carry the tender revision, TENDER_INT_REV_NO), so the new revision keeps them and nothing is copied
+SELECT count(*) AS CNT FROM TENDER_VENDORS WHERE TENDER_ID = {0}
+--#3010 ReviseTender: the management team of tender {0} (user {1}, {2}) holds no revision: GetTenderDetails #127 reads it by the tender alone, so the new revision keeps it and nothing is copied
+SELECT count(*) AS CNT FROM TENDER_MANAGEMENT_TEAM WHERE TENDER_ID = {0}
+--#3016 ReviseTender: the bid evaluators of tender {0} (user {1}, {2}) hold no revision: GetTenderDetails #128 reads them by the tender alone, so the new revision keeps them (#3002 cleared their OTP validation) and nothing is copied
+SELECT count(*) AS CNT FROM TENDER_BID_EVALUATORS WHERE TENDER_ID = {0}
+--#3017 ReviseTender: the stage document templates of tender {0} (user {1}, {2}) hold no revision: they are kept by the tender alone, so the new revision keeps them and nothing is copied
+SELECT count(*) AS CNT FROM TENDER_STAGE_DOC_TEMPLATES WHERE TENDER_ID = {0}
+--#1028 ReviseTender: the reset after the revision of tender {0} (after #1001 cleared the revision's bid opening and OTP): its vendors submit again on the new revision, so their submission time is cleared, as RePublishTender clears it on the vendor row (their bids of the earlier revision keep TENDER_INT_REV_NO)
+UPDATE TENDER_VENDORS SET SUBMITTED_ON = NULL WHERE TENDER_ID = {0}
