@@ -144,6 +144,7 @@ namespace PelvaNix
 			DataSet oDsFieldInfo = null;
             DataSet oDsPackageDocs = null;
             bool bAddCommitResponse = false;
+            bool bCompleteResponse = false;
             try
 			{
 				oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Methods);
@@ -212,6 +213,7 @@ namespace PelvaNix
                         {
                             bAddCommitResponse = true;
                         }
+                        bCompleteResponse |= iResponse == (int)CEnumerator.Package.DocResponse.COMPLETE;
                     }
 				}
 
@@ -300,6 +302,11 @@ namespace PelvaNix
                     {
                         return eReturnCode;
                     }
+                }
+                if (bCompleteResponse && ClosePackage(oCDBManager, iPackageId, iCurrentStage,
+                        oDsInput.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_SUB_ID"].ToString()) != CEnumerator.ReturnCode.SUCCESS)
+                {
+                    return eReturnCode;
                 }
                 if (bAddCommitResponse)
                 {

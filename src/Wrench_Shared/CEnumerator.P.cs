@@ -44,6 +44,11 @@ namespace Wrench_Shared
             public enum DocResponse
             {
                 BRIEF_TO_OTHERS = 1,
+                // The response that asks for a revision (ManagePackageDocsResponse reads it as PackageResponse.RequestRevision)
+                REQUEST_REVISION = PackageResponse.RequestRevision,
+                // The response that closes the package once every document has it: the 3 ValidateManagePackageDocsResponse
+                // counts the documents still without (GET_LOGIN_RESPONSE_COUNT) and the "Closed By" row's response type
+                COMPLETE = 3,
             }
             /// <summary>Identifiers values as the callers name them; spellings of one name are aliases.</summary>
             public enum Identifiers
@@ -105,7 +110,7 @@ namespace Wrench_Shared
             /// <summary>ResponseType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ResponseType
             {
-                COMPLETE = 1,
+                COMPLETE = DocResponse.COMPLETE,
             }
             /// <summary>Roles values as the callers name them; spellings of one name are aliases. INITIATOR is the TYPE of the
             /// initiator's package user row, apart from the user types a package takes (Allocation 1-3, the lead reviewer's 4).</summary>
@@ -150,8 +155,10 @@ namespace Wrench_Shared
             /// <summary>Statuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum Statuses
             {
-                Closed = 1,
-                Completed = 2,
+                // CompletePackage writes Closed on PACKAGE_HDR.STATUS (Package.Status) and Completed on the completing user's
+                // PACKAGE_USERS_HISTORY.STATUS (PackageUsersStatus)
+                Closed = (int)Status.CLOSED,
+                Completed = (int)PackageUsersStatus.Completed,
                 New = 3,
                 Ongoing = 4,
                 Published = 5,
@@ -223,7 +230,8 @@ namespace Wrench_Shared
             public enum UserStatusHistory
             {
                 ACCEPTED = 1,
-                RESPONDED = 2,
+                // The "Closed By" row: the user whose complete response closed the package, apart from Completed 1 and Due 2
+                RESPONDED = 6,
             }
             /// <summary>UserType values as the callers name them; spellings of one name are aliases.</summary>
             public enum UserType
@@ -301,7 +309,8 @@ namespace Wrench_Shared
         /// <summary>PackageResponse values as the callers name them; spellings of one name are aliases.</summary>
         public enum PackageResponse
         {
-            RequestRevision = 1,
+            // apart from Package.DocResponse.BRIEF_TO_OTHERS (1), a response of its own
+            RequestRevision = 2,
         }
 
         /// <summary>PackageSQLs values as the callers name them; spellings of one name are aliases.</summary>

@@ -758,6 +758,35 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
             Assert.Contains("You are not an active user of this package.", Messages(oBaton));
+            // Live, its reviewer responds on its document from his row (PACKAGE_SUB_ID, as APPROVERS lists it): a brief to others is refused
+            // for a packaging package (PACKAGE 37); the complete response is recorded (BIZLOGIC_COMMON__Package #1013/#1006) and, the last one
+            // due (PACKAGE #2), closes the package; both read back by GetPackageDetails.
+            Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, new List<CEnumerator.Package.Properties> { CEnumerator.Package.Properties.Approvers }) == ReturnCode.Success, Messages(oBaton));
+            oResponse = oPackage.GetSchemaManagePackageDocsResponse();
+            oResponse.Tables["INPUT_MAIN"].Rows.Add(1, int.Parse(sFirstId), oDetails.Tables["APPROVERS"].Rows.Cast<DataRow>().Single(r => r["LOGIN_NAME"].ToString() == "ADMIN")["PACKAGE_SUB_ID"]);
+            oResponse.Tables["INPUT_RESPONSE"].Rows.Add(1, iDocId, ((int)CEnumerator.Package.DocResponse.BRIEF_TO_OTHERS).ToString(), "brief");
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oPackage.ManagePackageDocsResponse(ref oResponse));
+            Assert.Equal("A brief to others is not a response a packaging package takes.", Messages(oBaton));
+            oBaton.Messages.Clear();
+            oResponse.Tables["INPUT_RESPONSE"].Rows[0]["RESPONSE"] = ((int)CEnumerator.Package.DocResponse.COMPLETE).ToString();
+            oResponse.Tables["INPUT_RESPONSE"].Rows[0]["COMMENTS"] = "complete";
+            Assert.True(oPackage.ManagePackageDocsResponse(ref oResponse) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(((int)CEnumerator.Package.Status.CLOSED).ToString(), oDetails.Tables["PACKAGE_HEADER"].Rows[0]["STATUS"].ToString());
+            Assert.Equal(new[] { ((int)CEnumerator.Package.DocResponse.COMPLETE).ToString(), "complete" }, new[] { oDetails.Tables["DOCUMENTS"].Rows[0]["RESPONSE"].ToString(), oDetails.Tables["DOCUMENTS"].Rows[0]["COMMENTS"].ToString() });
+            // Closed, it is completed once its documents are sent on a transmittal (PACKAGE #3/#1@Package.ValidateApi): refused before (PACKAGE 36).
+            Assert.NotEqual(ReturnCode.Success, oPackage.CompletePackage(ref oComplete));
+            Assert.Contains("The closed package's documents have not been sent on a transmittal since it was closed.", Messages(oBaton));
+            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
+            CTransmittal oTransmittal = new CTransmittal(ref oBaton);
+            DataSet oTrans = TransmittalInput(oTransmittal, iOrderId, Unique("TR"));
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oTrans) == ReturnCode.Success, Messages(oBaton));
+            Attach(oTransmittal, oBaton, Convert.ToInt32(oTrans.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]), iDocId);
+            oBaton.Messages.Clear();
+            Assert.True(oPackage.CompletePackage(ref oComplete) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { "ADMIN", oTrans.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"].ToString() }, new[] { oDetails.Tables["PACKAGE_HEADER"].Rows[0]["COMPLETED_BY"].ToString(), oDetails.Tables["PACKAGE_HEADER"].Rows[0]["TRANS_ID"].ToString() });
             // An unknown package is not deleted.
             DataSet oDelete = oPackage.GetSchemaDeletePackage();
             oDelete.Tables["INPUT_MAIN"].Rows.Add("1", "999999");
@@ -769,9 +798,9 @@ namespace PelvaNix.Tests
             oDelete.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
             Assert.NotEqual(ReturnCode.Success, new CPackage(ref oOther).DeletePackage(ref oDelete));
             Assert.Equal("Only the administrator can delete a package that is not a draft.", Messages(oOther));
-            Assert.Equal(((int)CEnumerator.Package.Status.LIVE).ToString(), Scalar("SELECT STATUS FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sFirstId).ToString());
-            // Its creation, its submission and its approval are logged.
-            Assert.Equal("3", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());
+            Assert.Equal(((int)CEnumerator.Package.Status.CLOSED).ToString(), Scalar("SELECT STATUS FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sFirstId).ToString());
+            // Its creation, its submission, its approval and its completion are logged.
+            Assert.Equal("4", Scalar("SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}", sFirstId).ToString());
             // The administrator deletes it (Package_Update #2001-#2007: its documents, users, transmittal users, log and header); the second stays.
             oBaton.Messages.Clear();
             Assert.True(oPackage.DeletePackage(ref oDelete) == ReturnCode.Success, Messages(oBaton));
