@@ -4158,3 +4158,8 @@ ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RELEASED_ON_SYS timestamp, 
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS REVISED_BY integer, ADD COLUMN IF NOT EXISTS REVISED_ON timestamp;
 -- T-SQL's + of two texts in the given SQL (ReviseTender's REVISION, CTender.21: RIGHT('00' + CAST(... as NVARCHAR), 2)).
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '+' AND oprleft = 'text'::regtype AND oprright = 'text'::regtype) THEN CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat); END IF; END $$;
+-- Job 37 ManagePackageDocsResponse: a package document's response, its comments and the package user (PACKAGE_SUB_ID) who gave it;
+-- the "Closed By" user row's response type; CompletePackage's completing user and day on the header.
+ALTER TABLE PACKAGE_DOC_DET ADD COLUMN IF NOT EXISTS RESPONSE integer, ADD COLUMN IF NOT EXISTS COMMENTS varchar(4000), ADD COLUMN IF NOT EXISTS PACKAGE_SUB_ID integer;
+ALTER TABLE PACKAGE_USERS_HISTORY ADD COLUMN IF NOT EXISTS RESPONSE_TYPE integer;
+ALTER TABLE PACKAGE_HDR ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp;
