@@ -1000,6 +1000,7 @@ namespace PelvaNix
                         for (int i = 0; i < oDsData.Tables["INPUT_RESOURCES"].Rows.Count; i++)
                         {
                             dr = dsSchema.Tables["INPUT_MAIN"].NewRow();
+                            dr["PROCESS_ID"] = i + 1;
                             dr["LOG_TIME"] = DateTime.Parse(sLogDatetime);
                             dr["USER_ID"] = moBaton.iUserId;
                             dr["RUN_ID"] = iRunId;

@@ -281,7 +281,7 @@ namespace Wrench_Shared
         public enum AddUpdateDeleteReOpen
         {
             Add = 1,
-            Undefined = 2,
+            Undefined = 0,
         }
 
         /// <summary>Adjustment groups the enums below.</summary>

@@ -138,7 +138,7 @@ namespace Wrench_Shared
                 WF_CONFIG_ACTIVATION_ID = ACTIVATION_ID,
                 WF_CONFIG_ACTIVE_ERR_LOG_ID = LOG_ID,
                 WF_MESSAGE_CONTENT_MASTER = MEET_DIA_ID,
-                WFRunRouting = ROUTING_ID,
+                WFRunRouting = MEET_DIA_ID,
                 WFRUNSTAGERESOURCELIST = 18,
                 WORKFLOW_ID = 19,
                 WorkflowRun = RUN_ID,

@@ -257,10 +257,9 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             CProjects oProjects = new CProjects(ref oBaton);
             DataSet oRefresh = ProjectTests.ProjectInput(oProjects.GetSchemaRefreshWorkflow(), iOrderId);
-            Assert.NotEqual(ReturnCode.Success, oProjects.RefreshWorkflow(ref oRefresh));
-            // The stage-resource change reads the stage (WORKFLOW #20118/#20114/#20112/#20116/#20111@CWorkflow.30) and stops at the routing checklist clean-up (#20124, tables the schema lacks), handing back each document's process.
-            Assert.Equal(asDocNos.OrderBy(s => s), oRefresh.Tables["PROCESS_DETAILS"].AsEnumerable().Select(r => r["OBJECT_DESC"].ToString()).OrderBy(s => s));
-            Assert.Contains("no query 20124 for module WORKFLOW", Messages(oBaton));
+            Assert.True(oProjects.RefreshWorkflow(ref oRefresh) == ReturnCode.Success, Messages(oBaton));
+            // The stage-resource change (ProcessModifyStageResource, WORKFLOW #20109-#20130@CWorkflow.30) gives each running document's stage the new user.
+            Assert.Equal((long)asDocNos.Length, Convert.ToInt64(Scalar("SELECT count(DISTINCT RUN_ID) FROM WF_RUN_STAGE_RES_LIST WHERE LOGIN_NAME = {0}", sNewUser)));
 
             oBaton.Messages.Clear();
             DataSet oEmpty = oProjects.GetSchemaRefreshWorkflow();
@@ -485,7 +484,18 @@ namespace PelvaNix.Tests
             oHandOver.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", DBNull.Value, DBNull.Value, DBNull.Value);
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_DELEGATION, ref oHandOver));
-            Assert.StartsWith("You have not been given the right to reassign remove on the genealogy level 2. | You have not been given the right to reassign resources", Messages(oBaton));
+            Assert.StartsWith("You have not been given the right to reassign remove on the genealogy level 2.", Messages(oBaton));
+            // With its check skipped (as the scheduled reassignment hands it over) the step is handed to the delegate
+            // (ProcessModifyStageResource): the forwardee's entry is closed as reassigned and a new entry is sent to ADMIN.
+            if (!oHandOver.Tables["INPUT_MAIN"].Columns.Contains("SKIP_REASSIGN_SECURITY"))
+                oHandOver.Tables["INPUT_MAIN"].Columns.Add("SKIP_REASSIGN_SECURITY", typeof(int));
+            oHandOver.Tables["INPUT_MAIN"].Rows[0]["SKIP_REASSIGN_SECURITY"] = 1;
+            oBaton.Messages.Clear();
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_DELEGATION, ref oHandOver) != ReturnCode.Failure, Messages(oBaton));
+            DataSet oHanded = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oHanded));
+            Assert.Equal(2, oHanded.Tables[0].Select("SENT_TO = 'ADMIN' AND ROUTING_ID = " + oSent["ROUTING_ID"]).Length);
+            Assert.Equal("7", Scalar("SELECT STATUS FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}::int AND ROUTING_SUB_ID = {1}::int", sRunId, oToOther["ROUTING_SUB_ID"].ToString()).ToString());
 
             // Nor is its routing closed (RUN_CLOSE reads the run's object, BIZ #1@CWorkflow.15: only a document under design or review),
             // nor sent on by hand from a stage that does not route on by itself (RUN_ROUTING_MANUALLY: its team stage's AUTO_ROUTE).

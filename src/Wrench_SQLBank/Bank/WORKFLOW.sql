@@ -216,6 +216,45 @@ WHERE H.RUN_ID = {0} AND H.ROUTING_ID = {1} AND H.ROUTING_SUB_ID = {2}
 SELECT U.USER_ID AS USERNAME_ID FROM USER_MSTR U WHERE U.LOGIN_NAME = '{0}'
 --#20111@CWorkflow.30 ProcessModifyStageResource (GetMessageContentId): a stored message text {1} of length {0}
 SELECT M.MESSAGE_CONTENT_ID FROM MESSAGE_CONTENT_MASTER M WHERE length(M.MESSAGE_CONTENT) = {0} AND M.MESSAGE_CONTENT = '{1}' ORDER BY M.MESSAGE_CONTENT_ID LIMIT 1
+--#20113@CWorkflow.30 ProcessModifyStageResource (GetRunChecklist): the user that entry {1} of run {0} was sent to (USER_NAME, for the operation log)
+SELECT H.SENT_TO, U.USER_NAME FROM WF_RUN_ROUTING_HISTORY H LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = H.SENT_TO WHERE H.RUN_ID = {0} AND H.ROUTING_SUB_ID = {1}
+--#20110@CWorkflow.30 ProcessModifyStageResource (GetActiveUser): whether the open routing of stage {1} of run {0} is held, by whom and since when
+SELECT S.ROUTING_ID, S.IS_HELD, S.HELD_BY, S.HELD_DATE FROM WF_RUN_STAGE_STATUS S WHERE S.RUN_ID = {0} AND S.STAGE_ID = {1} AND S.STATUS = 0
+--#20119@CWorkflow.30 ProcessModifyStageResource (InsertResource): login {4}, whose entry {3} of routing {2} is handed on, stays a resource of stage {1} of run {0} (once)
+INSERT INTO WF_RUN_STAGE_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME, MANUALLY_ADDED) SELECT {0}, {1}, '{4}', 1
+WHERE NOT EXISTS (SELECT 1 FROM WF_RUN_STAGE_RES_LIST L WHERE L.RUN_ID = {0} AND L.STAGE_ID = {1} AND L.LOGIN_NAME = '{4}')
+--#20120@CWorkflow.30 ProcessModifyStageResource (InsertResourceCC): login {2} is a CC user of stage {1} of run {0} (once)
+INSERT INTO WF_RUN_STAGE_CC_RES_LIST (RUN_ID, STAGE_ID, LOGIN_NAME, MANUALLY_ADDED) SELECT {0}, {1}, '{2}', 1
+WHERE NOT EXISTS (SELECT 1 FROM WF_RUN_STAGE_CC_RES_LIST L WHERE L.RUN_ID = {0} AND L.STAGE_ID = {1} AND L.LOGIN_NAME = '{2}')
+--#20121@CWorkflow.30 ProcessModifyStageResource (ModifyResource): entry {2} of run {1} sent as route sub type {3} takes the SET list {0} (reassigned: its status and comments)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_SUB_ID = {2} AND ROUTE_SUB_TYPE = {3}
+--#20125@CWorkflow.30 ProcessModifyStageResource (ReopenResource): entry {3} of run {1} at stage {2}, sent as route sub type {4}, takes the SET list {0} (handed on: its status, reassign date and operation)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND SENT_TO_STAGE_ID = {2} AND ROUTING_SUB_ID = {3} AND ROUTE_SUB_TYPE = {4}
+--#20115@CWorkflow.30 ProcessModifyStageResource (GetRunRoutingData): entry {1} of run {0} with the text of its comments (ROUTING_COMMENTS; the caller picks its fields)
+SELECT * FROM (SELECT H.*, M.MESSAGE_CONTENT AS ROUTING_COMMENTS FROM WF_RUN_ROUTING_HISTORY H LEFT JOIN MESSAGE_CONTENT_MASTER M ON M.MESSAGE_CONTENT_ID = H.ROUTING_COMMENTS_ID
+WHERE H.RUN_ID = {0} AND H.ROUTING_SUB_ID = {1}) R
+--#20126@CWorkflow.30 ProcessModifyStageResource (ReopenResourceRun): entry {2} of run {1} takes the SET list {0} (reopened)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_SUB_ID = {2}
+--#20127@CWorkflow.30 ProcessModifyStageResource (ReplaceRoutingHistory): the entries of routing {2} of run {1} at stage {3} sent to login {4} as route sub type {5} take the SET list {0}
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND SENT_TO_STAGE_ID = {3} AND SENT_TO = '{4}' AND ROUTE_SUB_TYPE = {5}
+--#20124@CWorkflow.30 ProcessModifyStageResource (RemoveChecklistStageResources): the active workflow stages of the action-list entries (route sub type 19, ResourceType.ActionList) of routing {0}, before the checklists are reassigned
+DELETE FROM WF_RUN_STAGES W WHERE W.ROUTING_ID = {0} AND W.ROUTING_SUB_ID IN (SELECT H.ROUTING_SUB_ID FROM WF_RUN_ROUTING_HISTORY H WHERE H.ROUTING_ID = {0} AND H.ROUTE_SUB_TYPE = 19)
+--#20122@CWorkflow.30 ProcessModifyStageResource (RemoveChecklistRespHistory): the responses of the action-list entries (route sub type 19) of routing {0}
+UPDATE WF_RUN_ROUTING_HISTORY SET RESPONSE_ID = NULL, RESPONSE_COMMENTS_ID = NULL WHERE ROUTING_ID = {0} AND ROUTE_SUB_TYPE = 19
+--#20123@CWorkflow.30 ProcessModifyStageResource (RemoveChecklistRoutHistory): the action-list entries (route sub type 19) of routing {0}
+DELETE FROM WF_RUN_ROUTING_HISTORY WHERE ROUTING_ID = {0} AND ROUTE_SUB_TYPE = 19
+--#20128@CWorkflow.30 ProcessModifyStageResource (UnHoldUnReadResource): the entries of run {0} just handed on (ROUTE_STATUS 8, unrouted) are unread and not held
+UPDATE WF_RUN_ROUTING_HISTORY SET IS_READ = 0, HELD_ON = NULL, HOLD_DURATION = NULL WHERE RUN_ID = {0} AND ROUTE_STATUS = 8
+--#20109@CWorkflow.30 ProcessModifyStageResource (ActiveUserPropagation): the object's active workflow stages (WF_RUN_STAGES, as #1021@CWorkflow.29 writes them) follow the open entries of run {0}: an entry no longer open leaves them, an open one not yet there joins them
+DELETE FROM WF_RUN_STAGES W WHERE W.RUN_ID = {0} AND EXISTS (SELECT 1 FROM WF_RUN_ROUTING_HISTORY H WHERE H.ROUTING_ID = W.ROUTING_ID AND H.ROUTING_SUB_ID = W.ROUTING_SUB_ID AND H.STATUS <> 0);
+INSERT INTO WF_RUN_STAGES (RUN_ID, ROUTING_ID, ROUTING_SUB_ID, STAGE_TYPE, IS_EXTERNAL, OBJECT_ID, OBJECT_TYPE, STATUS, SENT_TO_STAGE_ID, APPROVAL_OF_STAGE, WF_TEAM_ID, LOGIN_NAME, IS_ACTIVE)
+SELECT H.RUN_ID, H.ROUTING_ID, H.ROUTING_SUB_ID, S.STAGE_TYPE, S.IS_EXTERNAL, R.OBJECT_ID, R.OBJECT_TYPE, S.STATUS, H.SENT_TO_STAGE_ID, S.APPROVAL_OF_STAGE, R.WF_TEAM_ID, H.SENT_TO, 1
+FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = H.ROUTING_ID AND S.STATUS = 0 JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID
+WHERE H.RUN_ID = {0} AND H.STATUS = 0 AND NOT EXISTS (SELECT 1 FROM WF_RUN_STAGES W WHERE W.ROUTING_ID = H.ROUTING_ID AND W.ROUTING_SUB_ID = H.ROUTING_SUB_ID)
+--#20130@CWorkflow.30 ProcessModifyStageResource (UpdateHeldStatus): routing {2} of run {1} takes the SET list {0} (held by the new user)
+UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2}
+--#20129@CWorkflow.30 ProcessModifyStageResource (UpdateHeldRoutingHistory): the entries of routing {2} of run {1} sent to login {3}, not accepted ({4}) nor routed on ({5}), take the SET list {0} (the hold's details)
+UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND SENT_TO = '{3}' AND STATUS <> {4} AND ROUTE_SUB_TYPE <> {5}
 --#38@CWorkflow.43 SaveOldRoutingDetails: the stage resources of run {0} (kept as the object's last assignees before a flush)
 SELECT STAGE_ID, LOGIN_NAME, SEQUENCE, SEND_MAIL, PLAN_DATE, LOCK_SEQUENCE FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID = {0} ORDER BY STAGE_ID, SEQUENCE
 --#39@CWorkflow.43 SaveOldRoutingDetails: the CC users of the stages of run {0}
