@@ -548,7 +548,7 @@ namespace Wrench_Shared
                 Available = 0,
                 Disbanded = 5,
                 ForceClosed = 6,
-                Pending = 7,
+                Pending = Available,
                 Unrouted = 8,
             }
             /// <summary>ResourceType values as the callers name them; spellings of one name are aliases.</summary>

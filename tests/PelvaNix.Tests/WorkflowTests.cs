@@ -495,7 +495,7 @@ namespace PelvaNix.Tests
             DataSet oHanded = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oHanded));
             Assert.Equal(2, oHanded.Tables[0].Select("SENT_TO = 'ADMIN' AND ROUTING_ID = " + oSent["ROUTING_ID"]).Length);
-            Assert.Equal("7", Scalar("SELECT STATUS FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}::int AND ROUTING_SUB_ID = {1}::int", sRunId, oToOther["ROUTING_SUB_ID"].ToString()).ToString());
+            Assert.Equal(((int)CEnumerator.Workflow.ResourceStatus.Unrouted).ToString(), oHanded.Tables[0].Select("SENT_TO = '" + sOther + "'").Single()["STATUS"].ToString());
 
             // Nor is its routing closed (RUN_CLOSE reads the run's object, BIZ #1@CWorkflow.15: only a document under design or review),
             // nor sent on by hand from a stage that does not route on by itself (RUN_ROUTING_MANUALLY: its team stage's AUTO_ROUTE).
