@@ -138,7 +138,7 @@ namespace Wrench_Shared
                 WF_CONFIG_ACTIVATION_ID = ACTIVATION_ID,
                 WF_CONFIG_ACTIVE_ERR_LOG_ID = LOG_ID,
                 WF_MESSAGE_CONTENT_MASTER = MEET_DIA_ID,
-                WFRunRouting = ROUTING_ID,
+                WFRunRouting = MEET_DIA_ID,
                 WFRUNSTAGERESOURCELIST = 18,
                 WORKFLOW_ID = 19,
                 WorkflowRun = RUN_ID,
@@ -548,7 +548,7 @@ namespace Wrench_Shared
                 Available = 0,
                 Disbanded = 5,
                 ForceClosed = 6,
-                Pending = 7,
+                Pending = Available,
                 Unrouted = 8,
             }
             /// <summary>ResourceType values as the callers name them; spellings of one name are aliases.</summary>
