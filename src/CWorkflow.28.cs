@@ -145,7 +145,7 @@ namespace PelvaNix
                             }
                             else
                             {
-                                iMessageContentId = GetNextId(CEnumerator.Workflow.Identifiers.MessageContent);
+                                iMessageContentId = GetNextId(CEnumerator.Workflow.Identifiers.WFRunRouting);
                                 // insert a new message                                
                                 oDs = new DataSet();
                                 CSQLManager.MakeParm(ref oDs, "MESSAGE_CONTENT_ID", CEnumerator.DBManager.DataTypes.Number, iMessageContentId.ToString(), CEnumerator.DBManager.DBOperators.Equals);
