@@ -245,7 +245,8 @@ namespace Wrench_Shared
         /// <summary>ResourceType values as the callers name them; spellings of one name are aliases.</summary>
         public enum ResourceType
         {
-            Employee = 1,
+            // RejectTimeRequest gives the requester as the reject stage's resource: the stage's standard resource (its owner).
+            Employee = (int)Workflow.ResourceType.Resource,
             ExternalOperation = 2,
             User = 3,
         }

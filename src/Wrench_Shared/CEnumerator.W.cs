@@ -382,8 +382,9 @@ namespace Wrench_Shared
         /// <summary>WfStages values as the callers name them; spellings of one name are aliases.</summary>
         public enum WfStages
         {
-            MIDDLE_APPROVAL = 1,
-            MIDDLE_REJECT = 2,
+            // submitTimeRequest sends a request to its approvers at stage 2 of team 1; rejected there, it goes back over the link 2->1 to its requester's stage 1.
+            MIDDLE_APPROVAL = 2,
+            MIDDLE_REJECT = 1,
             REVIEWER_REJECT = 3,
         }
 

@@ -429,7 +429,8 @@ namespace Wrench_Shared
                 WFProcessList = 136,
                 WorkflowActivateStage = 137,
                 WorkflowDeActivateStage = DE_ACTIVATE_STAGE,
-                WorkflowMiddleToApproval = 139,
+                // RejectTimeRequest sends a request's run on to its reject stage with the send input (run, routing, stages, resources).
+                WorkflowMiddleToApproval = SEND,
             }
             /// <summary>OutboxStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum OutboxStatus

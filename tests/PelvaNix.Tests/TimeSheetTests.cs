@@ -392,6 +392,12 @@ namespace PelvaNix.Tests
             oRead = Assert.Single(oTimeSheet.GetTimeRequestDetails(Convert.ToInt32(sUserId), 0, "").Tables[0].Rows.Cast<DataRow>().Where(r => Convert.ToInt32(r["REQUEST_ID"]) == iRequestId));
             Assert.Equal((int)CEnumerator.TRLRequestStatus.Approved, Convert.ToInt32(oRead["STATUS"]));
             Assert.Equal("4", Scalar("SELECT STATUS FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TRQ'", iRequestId.ToString()).ToString());
+            // An approved request is not rejected (TIMESHEET 135).
+            DataSet oReject = oTimeSheet.GetSchemaRejectTimeRequest();
+            oReject.Tables["INPUT_MAIN"].Rows.Add(1);
+            oReject.Tables["REJECT_DTL"].Rows.Add(1, iRequestId, "Too late");
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.RejectTimeRequest(oReject));
+            Assert.Contains("A time request that is approved, pending", Errors(oBaton));
         }
 
         [Fact]
@@ -417,7 +423,7 @@ namespace PelvaNix.Tests
             Assert.Null(Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss")));
         }
         [Fact]
-        public void TimeRequestReviewFindsNoWorkflowStepOfItsRequestAndIsRefused()
+        public void TimeRequestSubmittedIsReviewedByItsProjectApprover()
         {
             CBaton oBaton;
             CTimeSheet oTimeSheet = Open(67040, out oBaton);
@@ -426,44 +432,52 @@ namespace PelvaNix.Tests
             DataSet oInput = TimeRequest(oTimeSheet, dtStart, 1m, out sUserId);
             Assert.True(oTimeSheet.CreateTimeRequest(oInput) == ReturnCode.Success, Errors(oBaton));
             string sRequestId = Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss")).ToString();
-            // Given by hand the status submit writes (2; its workflow start refuses time requests), on a project whose timesheet approver is ADMIN.
-            Scalar("UPDATE TSHT_REQUEST SET STATUS = 2, ORDER_ID = '67040' WHERE REQUEST_ID = {0} RETURNING STATUS", sRequestId);
-            Scalar("INSERT INTO TSHT_APPROVAL_SETTINGS (ORDER_ID, APPROVER, USERS) VALUES (67040, 'ADMIN', 'ADMIN') RETURNING ORDER_ID");
+            // On a project whose timesheet approver is ADMIN (given by hand: a create on a project stops at its origin check,
+            // BIZLOGIC #83), submitted (2) by its entry.
+            Scalar("UPDATE TSHT_REQUEST SET ORDER_ID = '67040' WHERE REQUEST_ID = {0} RETURNING ORDER_ID", sRequestId);
+            Scalar("INSERT INTO TSHT_APPROVAL_SETTINGS (ORDER_ID, APPROVER, USERS) SELECT 67040, 'ADMIN', 'ADMIN' WHERE NOT EXISTS (SELECT 1 FROM TSHT_APPROVAL_SETTINGS WHERE ORDER_ID = 67040) RETURNING ORDER_ID");
+            Scalar("INSERT INTO TSHT_APROVERS_MST (APPROVER_USER_ID, USER_ID) SELECT USER_ID, USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' ON CONFLICT DO NOTHING RETURNING USER_ID");
+            DataSet oSubmit = oTimeSheet.GetSchemaSubmitTimeRequest();
+            oSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
+            oSubmit.Tables["SUBMIT_DTL"].Rows.Add(1, int.Parse(sRequestId), "Please approve");
+            Assert.True(oTimeSheet.submitTimeRequest(oSubmit) == ReturnCode.Success, Errors(oBaton));
             DataSet oReview = oTimeSheet.GetSchemaReviewTimeRequest();
             oReview.Tables["INPUT_MAIN"].Rows.Add(1);
             oReview.Tables["REVIEW_DTL"].Rows.Add(1, int.Parse(sRequestId), "Looks right");
-            // No open step of the request (WORKFLOW #149): the send (ProcessRequest) on no run is refused and nothing is approved.
-            Assert.NotEqual(ReturnCode.Success, oTimeSheet.ReviewTimeRequest(oReview));
-            Assert.Equal("The workflow run or team asked for is not found.", Errors(oBaton));
-            Assert.Equal("2", Scalar("SELECT STATUS FROM TSHT_REQUEST WHERE REQUEST_ID = {0}", sRequestId).ToString());
+            // Reviewed by its approver: its run is sent on (ProcessRequest) and the request is approved by its reviewer.
+            Assert.True(oTimeSheet.ReviewTimeRequest(oReview) == ReturnCode.Success, Errors(oBaton));
+            Assert.Equal(((int)CEnumerator.WRTimeStatus.Approved).ToString(), Scalar("SELECT STATUS FROM TSHT_REQUEST WHERE REQUEST_ID = {0}", sRequestId).ToString());
             oBaton.Messages = new CMessages();
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.ReviewTimeRequest(new DataSet()));
             Assert.Equal("The time requests to review are missing.", Errors(oBaton));
         }
 
         [Fact]
-        public void TimeRequestSubmittedIsRejectableButOneApprovedByItsReviewerIsRefused()
+        public void TimeRequestSubmittedIsRejectedOnceAndThenRefused()
         {
             CBaton oBaton;
             CTimeSheet oTimeSheet = Open(67220, out oBaton);
+            Scalar("INSERT INTO TSHT_APROVERS_MST (APPROVER_USER_ID, USER_ID) SELECT USER_ID, USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' ON CONFLICT DO NOTHING RETURNING USER_ID");
             DateTime dtStart = DateTime.Today.AddHours(17).AddSeconds(new Random().Next(1, 3000));
             string sUserId;
             Assert.True(oTimeSheet.CreateTimeRequest(TimeRequest(oTimeSheet, dtStart, 1m, out sUserId)) == ReturnCode.Success, Errors(oBaton));
             string sRequestId = Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss")).ToString();
+            DataSet oSubmit = oTimeSheet.GetSchemaSubmitTimeRequest();
+            oSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
+            oSubmit.Tables["SUBMIT_DTL"].Rows.Add(1, int.Parse(sRequestId), "Please approve");
+            Assert.True(oTimeSheet.submitTimeRequest(oSubmit) == ReturnCode.Success, Errors(oBaton));
             DataSet oReject = oTimeSheet.GetSchemaRejectTimeRequest();
             oReject.Tables["INPUT_MAIN"].Rows.Add(1);
             oReject.Tables["REJECT_DTL"].Rows.Add(1, int.Parse(sRequestId), "Not this week");
-            // Submitted (2, as submitTimeRequest writes it; its workflow start refuses time requests): the checks pass and the
-            // reject looks for the request's open step (run code TRQ), which no run gives here.
-            Scalar("UPDATE TSHT_REQUEST SET STATUS = 2 WHERE REQUEST_ID = {0} RETURNING STATUS", sRequestId);
-            Assert.NotEqual(ReturnCode.Success, oTimeSheet.RejectTimeRequest(oReject));
-            Assert.Equal("The time request has not reached you in its workflow.", Errors(oBaton));
-            Assert.Equal("2", Scalar("SELECT STATUS FROM TSHT_REQUEST WHERE REQUEST_ID = {0}", sRequestId).ToString());
-            // Approved by its reviewer (ReviewTimeRequest's WRTimeStatus.Approved): TIMESHEET 135 refuses it.
+            // Rejected at its approver's stage 2: its run goes back over the link 2->1 to its requester, and the request is rejected (3).
+            Assert.True(oTimeSheet.RejectTimeRequest(oReject) == ReturnCode.Success, Errors(oBaton));
+            DataRow oRead = Assert.Single(oTimeSheet.GetTimeRequestDetails(Convert.ToInt32(sUserId), 0, "").Tables[0].Rows.Cast<DataRow>().Where(r => r["REQUEST_ID"].ToString() == sRequestId));
+            Assert.Equal((int)CEnumerator.TRLRequestStatus.Rejected, Convert.ToInt32(oRead["STATUS"]));
+            Assert.Equal("ADMIN", Scalar("SELECT LOGIN_NAME FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TRQ' AND SENT_TO_STAGE_ID = 1 AND IS_ACTIVE = 1", sRequestId));
+            // A second rejection finds the request back at its requester's stage, with no link on to a reject stage: refused, still rejected.
             oBaton.Messages = new CMessages();
-            Scalar("UPDATE TSHT_REQUEST SET STATUS = {1} WHERE REQUEST_ID = {0} RETURNING STATUS", sRequestId, ((int)CEnumerator.WRTimeStatus.Approved).ToString());
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.RejectTimeRequest(oReject));
-            Assert.Contains("A time request that is approved, pending", Errors(oBaton));
+            Assert.Equal("3", Scalar("SELECT STATUS FROM TSHT_REQUEST WHERE REQUEST_ID = {0}", sRequestId).ToString());
             oBaton.Messages = new CMessages();
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.RejectTimeRequest(new DataSet()));
             Assert.Equal("The time requests to reject are missing.", Errors(oBaton));

@@ -78,6 +78,8 @@ FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID WHERE R.REQUEST_ID
 SELECT R.REQUEST_ID, CAST(R.ORDER_ID AS integer) AS ORDER_ID, S.APPROVER, A.USER_ID AS APPROVER_USER_ID FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID
     JOIN TSHT_APPROVAL_SETTINGS S ON S.ORDER_ID = CAST(NULLIF(R.ORDER_ID, '') AS integer) AND S.USERS = U.LOGIN_NAME JOIN USER_MSTR A ON A.LOGIN_NAME = S.APPROVER
 WHERE NULLIF(R.ORDER_ID, '') IS NOT NULL AND CAST(R.ORDER_ID AS integer) IN ({0})
+--#1010@CTimesheet.27 ReviewTimeRequest: sets status {1} (WRTimeStatus.Approved, approved by its reviewer) on time request {0} once its run is sent on
+UPDATE TSHT_REQUEST SET STATUS = {1} WHERE REQUEST_ID = {0}
 --#5@CTimeSheet.28 ValidateReSubmitTimeSheet (ValidateSubmittedTimeSheets): the time logs {0} that may not be resubmitted, those in a status of the list {1} (GEN_LOV type, then its ids: Draft, ReSubmission)
 SELECT T.TL_ID, T.STATUS FROM TSHT_TIME_LOGS T JOIN GEN_LOV L ON L.LOV_VALUE = T.STATUS AND L.LOV_TYPE = (ARRAY[{1}])[1] AND L.LOV_ID = ANY ((ARRAY[{1}])[2:])
 WHERE T.TL_ID IN ({0})
