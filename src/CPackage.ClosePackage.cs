@@ -26,13 +26,13 @@ namespace PelvaNix
                 return CEnumerator.ReturnCode.SUCCESS;
             }
 
-            CTools oCTools = new CTools(ref moBaton);
+            string sNow = new CTools(ref moBaton).GetDate(CEnumerator.TimeAccuracy.DateTime, true);
             List<string> sSQLList = new List<string>();
             DataSet oDsFieldInfo = new DataSet();
             CSQLManager.MakeParm(ref oDsFieldInfo, "STATUS", CEnumerator.DBManager.DataTypes.INT, ((int)CEnumerator.Package.Status.CLOSED).ToString());
             CSQLManager.MakeParm(ref oDsFieldInfo, "LAST_EDITED_BY", CEnumerator.DBManager.DataTypes.TEXT, moBaton.msLoginName);
             CSQLManager.MakeParm(ref oDsFieldInfo, "LAST_EDITED_ON", CEnumerator.DBManager.DataTypes.DATE_TIME,
-                    oCTools.GetDate(CEnumerator.TimeAccuracy.DateTime, true), CEnumerator.DBManager.DBOperators.Equals);
+                    sNow, CEnumerator.DBManager.DBOperators.Equals);
             sSQLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC_COMMON__Package, 1002,
                     new List<string> { CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsFieldInfo), iPackageId.ToString() }));
 
@@ -40,7 +40,7 @@ namespace PelvaNix
             CSQLManager.MakeParm(ref oDsFieldInfo, "STATUS", CEnumerator.DBManager.DataTypes.INT, ((int)CEnumerator.Package.UserStatusHistory.RESPONDED).ToString());
             CSQLManager.MakeParm(ref oDsFieldInfo, "RESPONSE_TYPE", CEnumerator.DBManager.DataTypes.INT, ((int)CEnumerator.Package.ResponseType.COMPLETE).ToString());
             CSQLManager.MakeParm(ref oDsFieldInfo, "COMPLETED_ON", CEnumerator.DBManager.DataTypes.DATE_TIME,
-                    oCTools.GetDate(CEnumerator.TimeAccuracy.DateTime, true), CEnumerator.DBManager.DBOperators.Equals);
+                    sNow, CEnumerator.DBManager.DBOperators.Equals);
             sSQLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC_COMMON__Package, 1016,
                     new List<string> { CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsFieldInfo), iPackageId.ToString(), iVersionNo.ToString(), sPackageSubId }));
 

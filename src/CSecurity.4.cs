@@ -64,11 +64,12 @@ namespace PelvaNix
 
                 // ALL_OPERATIONS (a numbering template's create) maps to no one field: it is every right of the type, Create, Edit,
                 // View and Delete, each read as its own action; the first that is not allowed answers for all.
-                if (tSecurityType.GetType().IsEnum && Array.Exists(Enum.GetNames(tSecurityType.GetType()), s => s == "ALL_OPERATIONS" && Enum.Parse(tSecurityType.GetType(), s).Equals(tSecurityType)))
+                Type oRightType = tSecurityType.GetType();
+                if (oRightType.IsEnum && Enum.IsDefined(oRightType, "ALL_OPERATIONS") && Enum.Parse(oRightType, "ALL_OPERATIONS").Equals(tSecurityType))
                 {
                     foreach (string sRight in new[] { "CREATE", "EDIT", "VIEW", "DELETE" })
                     {
-                        eHasUserAccess = GetSecurityAccess(eSecurityLevel, (T)Enum.Parse(tSecurityType.GetType(), sRight, true), sLoginName, ref sMessage, iLevelRelatedId, iObjectId);
+                        eHasUserAccess = GetSecurityAccess(eSecurityLevel, (T)Enum.Parse(oRightType, sRight, true), sLoginName, ref sMessage, iLevelRelatedId, iObjectId);
                         if (eHasUserAccess != CEnumerator.SecurityAccess.Allow)
                         {
                             break;
