@@ -41,8 +41,9 @@ namespace PelvaNix.Tests
             CBaton oBaton = ProjectTests.SignedIn(41000);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(41000, oBaton), TestSession.Unique("P20"));
             string sCode = TestSession.Unique("T");
-            TestSession.Query("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_TYPE_ID, TRANS_CODE, TRANS_DESC, CATEGORY) VALUES ((SELECT coalesce(max(TRANS_TYPE_ID), 0) + 1 FROM TRANSMITTAL_TYPE_MSTR), {0}, {0}, 1), ((SELECT coalesce(max(TRANS_TYPE_ID), 0) + 2 FROM TRANSMITTAL_TYPE_MSTR), {1}, {1}, 0) RETURNING TRANS_TYPE_ID", sCode + "A", sCode + "B");
-            string sTemplate = TestSession.Scalar("INSERT INTO NGEN_TEMPLATE_MASTER (TEMPLATE_ID, TEMPLATE_CODE) VALUES ((SELECT coalesce(max(TEMPLATE_ID), 0) + 1 FROM NGEN_TEMPLATE_MASTER), {0}) RETURNING TEMPLATE_ID", sCode).ToString();
+            // Ids above those the counters (CONFIG_TRANSMITTAL, CONFIG_NGEN) give out, so types and templates created later through the entries never meet them.
+            TestSession.Query("INSERT INTO TRANSMITTAL_TYPE_MSTR (TRANS_TYPE_ID, TRANS_CODE, TRANS_DESC, CATEGORY) VALUES ((SELECT greatest(coalesce(max(TRANS_TYPE_ID), 0), 900000000) + 1 FROM TRANSMITTAL_TYPE_MSTR), {0}, {0}, 1), ((SELECT greatest(coalesce(max(TRANS_TYPE_ID), 0), 900000000) + 2 FROM TRANSMITTAL_TYPE_MSTR), {1}, {1}, 0) RETURNING TRANS_TYPE_ID", sCode + "A", sCode + "B");
+            string sTemplate = TestSession.Scalar("INSERT INTO NGEN_TEMPLATE_MASTER (TEMPLATE_ID, TEMPLATE_CODE) VALUES ((SELECT greatest(coalesce(max(TEMPLATE_ID), 0), 900000000) + 1 FROM NGEN_TEMPLATE_MASTER), {0}) RETURNING TEMPLATE_ID", sCode).ToString();
             CProjects oProjects = new CProjects(ref oBaton);
             DataSet Types(params string[] asCodes)
             {
@@ -194,7 +195,7 @@ namespace PelvaNix.Tests
             CProjects oProjects = new CProjects(ref oBaton);
             string sType = TestSession.Unique("D");
             TestSession.Query("INSERT INTO ORDER_TRANSMITTAL_TYPES (ORDER_ID, TRANS_TYPE_CODE) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sType);
-            string sList = TestSession.Scalar("INSERT INTO DISTRIBUTION_LIST_MSTR (DIST_LIST_ID, DIST_LIST_CODE) VALUES ((SELECT coalesce(max(DIST_LIST_ID), 0) + 1 FROM DISTRIBUTION_LIST_MSTR), {0}) RETURNING DIST_LIST_ID", sType).ToString();
+            string sList = TestSession.Scalar("INSERT INTO DISTRIBUTION_LIST_MSTR (DIST_LIST_ID, DIST_LIST_CODE) VALUES ((SELECT greatest(coalesce(max(DIST_LIST_ID), 0), 900000000) + 1 FROM DISTRIBUTION_LIST_MSTR), {0}) RETURNING DIST_LIST_ID", sType).ToString();
             string[] asUsers = { TestSession.Unique("U20"), TestSession.Unique("U20") };
             List<string> oUserIds = asUsers.Select(s => TestSession.Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", s).ToString()).ToList();
             DataSet oResources = ProjectTests.ResourcesInput(oProjects, iOrderId, asUsers);
