@@ -423,30 +423,67 @@ namespace PelvaNix.Tests
             Assert.Null(Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss")));
         }
         [Fact]
-        public void TimeRequestSubmittedIsReviewedByItsProjectApprover()
+        public void TimeRequestOnAProjectIsReviewedByItsProjectApproverAndAnotherRejected()
         {
             CBaton oBaton;
             CTimeSheet oTimeSheet = Open(67040, out oBaton);
             DateTime dtStart = DateTime.Today.AddHours(15).AddSeconds(new Random().Next(1, 3000));
             string sUserId;
             DataSet oInput = TimeRequest(oTimeSheet, dtStart, 1m, out sUserId);
-            Assert.True(oTimeSheet.CreateTimeRequest(oInput) == ReturnCode.Success, Errors(oBaton));
-            string sRequestId = Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.ToString("yyyy-MM-dd HH:mm:ss")).ToString();
-            // On a project whose timesheet approver is ADMIN (given by hand: a create on a project stops at its origin check,
-            // BIZLOGIC #83), submitted (2) by its entry.
-            Scalar("UPDATE TSHT_REQUEST SET ORDER_ID = '67040' WHERE REQUEST_ID = {0} RETURNING ORDER_ID", sRequestId);
-            Scalar("INSERT INTO TSHT_APPROVAL_SETTINGS (ORDER_ID, APPROVER, USERS) SELECT 67040, 'ADMIN', 'ADMIN' WHERE NOT EXISTS (SELECT 1 FROM TSHT_APPROVAL_SETTINGS WHERE ORDER_ID = 67040) RETURNING ORDER_ID");
-            Scalar("INSERT INTO TSHT_APROVERS_MST (APPROVER_USER_ID, USER_ID) SELECT USER_ID, USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' ON CONFLICT DO NOTHING RETURNING USER_ID");
-            DataSet oSubmit = oTimeSheet.GetSchemaSubmitTimeRequest();
-            oSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
-            oSubmit.Tables["SUBMIT_DTL"].Rows.Add(1, int.Parse(sRequestId), "Please approve");
-            Assert.True(oTimeSheet.submitTimeRequest(oSubmit) == ReturnCode.Success, Errors(oBaton));
+            DataRow oMain = oInput.Tables["INPUT_MAIN"].Rows[0];
+            oMain["ORDER_ID"] = PlanningTests.PutProject(67040, "P67040");
+            oMain["REMARKS"] = "On site 67040";
+            // An origin that none of the project's booking codes is linked to is refused (BIZLOGIC #83).
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeRequest(oInput));
+            Assert.Contains("The origin of the time request is not one of its project.", Errors(oBaton));
+            // The project takes the activity, a booking code linked to the origin and the activity, and ADMIN as approver of his time.
+            GrantOnNode(oBaton, 1, "ADMIN", (int)CEnumerator.Project.Security.Update);
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oSetUp = oProjects.GetSchemaManageTimesheetActivity();
+            oSetUp.Tables["INPUT_MAIN"].Rows.Add(1, 67040);
+            oSetUp.Tables["ADD_TIMESHEET_ACTIVITY"].Rows.Add(1, oMain["ACTIVITY_ID"]);
+            Assert.True(oProjects.ManageTimesheetActivity(oSetUp) == ReturnCode.Success, Errors(oBaton));
+            oSetUp = oProjects.GetSchemaManageTimeSheetBookingCode();
+            oSetUp.Tables["INPUT_MAIN"].Rows.Add(1, 67040);
+            oSetUp.Tables["ADD_BOOKING_CODE"].Rows.Add(1, "BC-67040", "Site", 1);
+            Assert.True(oProjects.ManageTimeSheetBookingCode(oSetUp) == ReturnCode.Success, Errors(oBaton));
+            object oCode = Scalar("SELECT BOOKING_CODE_ID FROM ORDER_TIMELOG_BOOKINGCODE WHERE ORDER_ID = 67040");
+            oSetUp = oProjects.GetSchemaManageTimeSheetBookingCodeLink();
+            oSetUp.Tables["INPUT_MAIN"].Rows.Add(1, 67040);
+            oSetUp.Tables["BOOKINGCODE_DISCIPLINE_LINK"].Rows.Add(1, oCode, oMain["ORIGIN_ID"]);
+            oSetUp.Tables["BOOKINGCODE_ACTIVITY_LINK"].Rows.Add(1, oCode, oMain["ORIGIN_ID"], oMain["ACTIVITY_ID"]);
+            Assert.True(oProjects.ManageTimeSheetBookingCodeLink(oSetUp) == ReturnCode.Success, Errors(oBaton));
+            oSetUp = oProjects.GetSchemaManageTimesheetUsers();
+            oSetUp.Tables["INPUT_MAIN"].Rows.Add(1, 67040);
+            oSetUp.Tables["ADD_TIMESHEET_USERS"].Rows.Add(1, "ADMIN", "ADMIN", 0);
+            Assert.True(oProjects.ManageTimesheetUsers(oSetUp) == ReturnCode.Success, Errors(oBaton));
+            // Two requests on the project, each submitted (2) to the project's approver by its entry.
+            int[] aiRequests = new int[2];
+            for (int i = 0; i < 2; i++)
+            {
+                oMain["START_TIME"] = dtStart.AddHours(2 * i);
+                oMain["END_TIME"] = dtStart.AddHours(2 * i + 1);
+                oBaton.Messages = new CMessages();
+                Assert.True(oTimeSheet.CreateTimeRequest(oInput) == ReturnCode.Success, Errors(oBaton));
+                aiRequests[i] = Convert.ToInt32(Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sUserId, dtStart.AddHours(2 * i).ToString("yyyy-MM-dd HH:mm:ss")));
+                DataSet oSubmit = oTimeSheet.GetSchemaSubmitTimeRequest();
+                oSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
+                oSubmit.Tables["SUBMIT_DTL"].Rows.Add(1, aiRequests[i], "Please approve");
+                Assert.True(oTimeSheet.submitTimeRequest(oSubmit) == ReturnCode.Success, Errors(oBaton));
+            }
             DataSet oReview = oTimeSheet.GetSchemaReviewTimeRequest();
             oReview.Tables["INPUT_MAIN"].Rows.Add(1);
-            oReview.Tables["REVIEW_DTL"].Rows.Add(1, int.Parse(sRequestId), "Looks right");
-            // Reviewed by its approver: its run is sent on (ProcessRequest) and the request is approved by its reviewer.
+            oReview.Tables["REVIEW_DTL"].Rows.Add(1, aiRequests[0], "Looks right");
+            // Reviewed by its project's approver: its run is sent on (ProcessRequest) and the request is approved by its reviewer.
             Assert.True(oTimeSheet.ReviewTimeRequest(oReview) == ReturnCode.Success, Errors(oBaton));
-            Assert.Equal(((int)CEnumerator.WRTimeStatus.Approved).ToString(), Scalar("SELECT STATUS FROM TSHT_REQUEST WHERE REQUEST_ID = {0}", sRequestId).ToString());
+            DataSet oReject = oTimeSheet.GetSchemaRejectTimeRequest();
+            oReject.Tables["INPUT_MAIN"].Rows.Add(1);
+            oReject.Tables["REJECT_DTL"].Rows.Add(1, aiRequests[1], "Not this day");
+            Assert.True(oTimeSheet.RejectTimeRequest(oReject) == ReturnCode.Success, Errors(oBaton));
+            DataRow[] aoRead = oTimeSheet.GetTimeRequestDetails(Convert.ToInt32(sUserId), 0, "").Tables[0].Rows.Cast<DataRow>()
+                .Where(r => aiRequests.Contains(Convert.ToInt32(r["REQUEST_ID"]))).OrderBy(r => Convert.ToInt32(r["REQUEST_ID"])).ToArray();
+            Assert.Equal(new[] { (int)CEnumerator.WRTimeStatus.Approved, (int)CEnumerator.TRLRequestStatus.Rejected }, aoRead.Select(r => Convert.ToInt32(r["STATUS"])));
+            Assert.All(aoRead, r => Assert.Equal("On site 67040 67040", r["REMARKS"] + " " + r["ORDER_ID"]));
             oBaton.Messages = new CMessages();
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.ReviewTimeRequest(new DataSet()));
             Assert.Equal("The time requests to review are missing.", Errors(oBaton));

@@ -1000,3 +1000,16 @@ WHERE D.WBS_ID = {0} AND (D.ACT_FINISH_DATE IS NOT NULL OR coalesce(D.PERCENT_CO
     OR ({4} = 1 AND coalesce(D.FORECAST_FINISH_DATE, D.PLAN_FINISH_DATE, '{2}'::timestamp) >= '{2}'::timestamp)
     OR ({5} = 1 AND coalesce(D.FORECAST_FINISH_DATE, D.PLAN_FINISH_DATE, '{2}'::timestamp) < '{2}'::timestamp))
 ORDER BY D.SLNO, D.TASK_ID
+--#83@CTimeSheet.21 ValidateTimeRequest: origin {1} is one of project {0}'s time-log origins, those its booking codes are linked to (ORDER_TIMELOG_BOOKINGCODE_ORIGIN, ManageTimeSheetBookingCodeLink); no row: not of the project
+SELECT O.ORIGIN_ID FROM ORDER_TIMELOG_BOOKINGCODE B JOIN ORDER_TIMELOG_BOOKINGCODE_ORIGIN O ON O.BOOKING_CODE_ID = B.BOOKING_CODE_ID WHERE B.ORDER_ID = {0} AND O.ORIGIN_ID = {1} LIMIT 1
+--#87@CTimeSheet.21 ValidateTimeRequest: a row when origin {1} is an absence origin of project {0} (its booking codes link it to no activity) and the project has time requests with an activity, not rejected or cancelled, between {2} and {3}
+SELECT R.REQUEST_ID FROM TSHT_REQUEST R WHERE R.ORDER_ID = '{0}' AND coalesce(R.ACTIVITY_ID, '') NOT IN ('', '0', '-1') AND coalesce(R.STATUS, 0) NOT IN (3, 5)
+    AND R.START_TIME < '{3}'::timestamp AND R.END_TIME > '{2}'::timestamp
+    AND NOT EXISTS (SELECT 1 FROM ORDER_TIMELOG_BOOKINGCODE B JOIN ORDER_TIMELOG_BOOKINGCODE_ORIGIN O ON O.BOOKING_CODE_ID = B.BOOKING_CODE_ID
+        JOIN ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL A ON A.BOOKING_CODE_ORIGIN_ID = O.BOOKING_CODE_ORIGIN_ID WHERE B.ORDER_ID = {0} AND O.ORIGIN_ID = {1})
+LIMIT 1
+--#97@CTimeSheet.21 ValidateTimeRequest: as CNT, the time requests of user {2} on project {0} other than request {8}, not rejected or cancelled, and his time logs there, whose times overlap {3} to {4} (times are kept as entered, on the client's clock)
+SELECT (SELECT COUNT(*) FROM TSHT_REQUEST R WHERE R.USER_ID = {2} AND R.ORDER_ID = '{0}' AND R.REQUEST_ID <> {8} AND coalesce(R.STATUS, 0) NOT IN (3, 5)
+        AND R.START_TIME < '{4}'::timestamp AND R.END_TIME > '{3}'::timestamp)
+    + (SELECT COUNT(*) FROM TSHT_TIME_LOGS T JOIN USER_MSTR U ON U.LOGIN_NAME = T.LOGIN_NAME WHERE U.USER_ID = {2} AND T.ORDER_ID = {0}
+        AND T.START_TIME < '{4}'::timestamp AND T.END_TIME > '{3}'::timestamp) AS CNT
