@@ -33,7 +33,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 20: two transmittal types set up on a project created from the start through ManageTranstype are read back by
         /// GetProjectDetails (TRANSMITTAL_DETAILS), one is changed (a change the project's Xchange incoming type may not take is refused), a mail template and Xchange origins are set on them and taken off (an origin given twice is refused), and a status code of the project's lifecycle given to both through ManageTransTypeLCS
-        /// is read back (TRANS_TYPE_LCS_DTL), and each given to a user group (ManageGroupWiseTransmittalTypeForProject, ManageGroupWiseSubmittalTypeForProject for the submittal type), the transmittal type taken from it again (ManageGroupWiseTransTypeForProject); a type named twice in one request is refused.
+        /// is read back (TRANS_TYPE_LCS_DTL), and each given to a user group (ManageGroupWiseTransmittalTypeForProject, ManageGroupWiseSubmittalTypeForProject for the submittal type), the transmittal type taken from it again (ManageGroupWiseTransTypeForProject); a type removed through ManageTranstype is gone from those reads (removed again, refused); a type named twice in one request is refused.
         /// </summary>
         [Fact]
         public void TransmittalTypesSetUpForAProjectAreReadBack()
@@ -175,6 +175,26 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageGroupWiseTransTypeForProject(oGroupWise));
             Assert.Contains("The project does not exist.", oBaton.Messages.Select(m => m.ToString()));
+
+            // Type A (with its block, option, LCS status and submittal group) removed: gone from the project's types, LCS and group-wise reads; removed again, refused.
+            string Submittals()
+            {
+                DataSet oSubmittals = null;
+                Assert.Equal(ReturnCode.Success, oProjects.GetGroupWiseSubmittalTypeForProject(iOrderId, "ADMIN", ref oSubmittals));
+                return string.Join("|", oSubmittals.Tables["SUBMITTAL_TYPE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"]));
+            }
+            Assert.Equal(sCode + "A", Submittals());
+            DataSet oRemove = ProjectTests.ProjectInput(oProjects.GetSchemaManageTranstype(), iOrderId);
+            oRemove.Tables["REMOVE_TRANS_TYPE"].Rows.Add(1, sCode + "A");
+            oBaton.Messages.Clear();
+            Assert.True(oProjects.ManageTranstype(oRemove) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.ResponseLetters, CEnumerator.Project.ProjectProperties.TransTypeLcs }));
+            Assert.Equal(sCode + "B", string.Join("|", oDetails.Tables["TRANSMITTAL_DETAILS"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"])));
+            Assert.Equal(sCode + "B", string.Join("|", oDetails.Tables["TRANS_TYPE_LCS_DTL"].Rows.Cast<DataRow>().Select(r => r["TRANS_TYPE_CODE"])));
+            Assert.Equal(0, oDetails.Tables["TRANS_AUTO_GEN_VALUES"].Rows.Count);
+            Assert.Equal("", Submittals());
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageTranstype(oRemove));
+            Assert.Contains("A transmittal type is not in the transmittal type master, or is not set up for the project.", oBaton.Messages.Select(m => m.ToString()));
 
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageTranstype(Types(sCode + "C", sCode + "C")));
             Assert.Contains("A transmittal type is named twice, or is already set up for the project.", oBaton.Messages.Select(m => m.ToString()));

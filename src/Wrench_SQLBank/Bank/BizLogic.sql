@@ -1000,3 +1000,34 @@ WHERE D.WBS_ID = {0} AND (D.ACT_FINISH_DATE IS NOT NULL OR coalesce(D.PERCENT_CO
     OR ({4} = 1 AND coalesce(D.FORECAST_FINISH_DATE, D.PLAN_FINISH_DATE, '{2}'::timestamp) >= '{2}'::timestamp)
     OR ({5} = 1 AND coalesce(D.FORECAST_FINISH_DATE, D.PLAN_FINISH_DATE, '{2}'::timestamp) < '{2}'::timestamp))
 ORDER BY D.SLNO, D.TASK_ID
+--#30217@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_TYPES_ALL): transmittal type {1} comes off project {0} with its set-up (mail templates, Xchange origins, lifecycle statuses, distribution users and groups) and all its rows, the group-wise ones too; the project's lifecycle statuses and Xchange incoming type no longer name it
+DELETE FROM ORDER_TRANS_TYPE_MAIL_TMPL WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}';
+DELETE FROM ORDER_TRANS_TYPE_XCHANGE_ORIGIN WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}';
+DELETE FROM ORDER_TRANSMITTAL_TYPES_LCS WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}';
+DELETE FROM ORDER_TRANS_DISTRIBUTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}';
+DELETE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}';
+UPDATE ORDER_LCS SET TRANS_TYPE_CODE = NULL WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}';
+UPDATE ORDER_MASTER SET XCHANGE_INCOMING_TRANS_TYPE_CODE = NULL WHERE ORDER_ID = {0} AND XCHANGE_INCOMING_TRANS_TYPE_CODE = '{1}';
+DELETE FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}'
+--#30216@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOCS_BLKS): the numbering blocks reserved for transmittal type {1} on project {0}
+DELETE FROM ORDER_TRANS_AUTO_GEN_VALUES WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}'
+--#30215@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOCS): the documents of the transmittals of type {1} of project {0}: the log of those detached, their client details and the document rows
+DELETE FROM TRANS_DOC_DET_DEL WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}');
+DELETE FROM TRANSMITTAL_DETAILS WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}');
+DELETE FROM TRANS_DOC_DET WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}')
+--#4@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOC_REFERENCE): what names a transmittal of type {1} of project {0}: a document sent with it is marked as sent with the latest transmittal still holding it (none when no other does, as DetachTransmittalDocs does, DOCUMENT #1027), a review package made for it no longer names it
+UPDATE DOC_INFO SET TRANS_ID = (SELECT max(D.TRANS_ID) FROM TRANS_DOC_DET D WHERE D.IDOC_ID = DOC_INFO.IDOC_ID) WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}');
+UPDATE PACKAGE_HDR SET TRANS_ID = NULL WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}')
+--#5@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_FILES): the files of the transmittals of type {1} of project {0}: distribution option files, attachments and acknowledgement attachments
+DELETE FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}');
+DELETE FROM TRANSMITTAL_ATTACHMENT WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}');
+DELETE FROM TRANS_ACK_ATTACHMENT WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}')
+--#28@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOC_MARKUP): no table here holds markups of a transmittal (DOC_MARKUPS are the document's, which stays); the nearest rows, the kinds of document each transmittal of type {1} of project {0} distributes, go
+DELETE FROM DISTRIBUTION_OPTION_TRANSMITTAL WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}')
+--#29@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOC_RESERVE): no table here reserves documents for a transmittal (the type's numbering blocks go with #30216); the rows that keep each transmittal of type {1} of project {0} for Xchange origins (TRANS_ORIGIN) go
+DELETE FROM TRANS_ORIGIN WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}')
+--#8@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_RELEASE_HISTORY): the log (creation, release, acknowledgement...) of the transmittals of type {1} of project {0}
+DELETE FROM TRANSMITTAL_OPERATION_LOG WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}')
+--#9@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOC_SEAL): no table here holds seals; the last of the transmittal deletes takes the recipients of the transmittals of type {1} of project {0}, then the transmittals, after the rows that name them
+DELETE FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}');
+DELETE FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}'

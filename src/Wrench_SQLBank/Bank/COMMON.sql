@@ -52,3 +52,7 @@ SELECT FIELD_NAME, CHAR_NAME FROM CUSTOM_OBJECT_TYPE_CHAR_LINK WHERE OBJECT_TYPE
 --#15 InheritCustomProperties (after ReviseCustomProperties): the custom fields (FIELD_NAME) of the classes linked to object {1} of type {0} whose values are not kept on revise (INHERIT_ON_REVISE 0, set per class link by CMaster.49/CCustomProperties.13 and read nowhere else); the caller saves them empty, so the new revision takes their defaults
 SELECT DISTINCT CM.FIELD_NAME FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID AND CC.IS_OBSOLETE = 0
 JOIN CUSTOM_CHAR_MSTR CM ON CM.CHAR_ID = CC.CHAR_ID WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1} AND coalesce(CC.INHERIT_ON_REVISE, 0) = 0
+--#10@CProjects.38 ManageTranstype (COMMON_DEL_OUTGOING_MAIL_ADDRESS): the outside e-mail addresses transmittal type {1} of project {0} sends to (ORDER_TRANS_DISTRIBUTION_EXT); the owning control tables {2} (ORDER_TRANSMITTAL_TYPES) and {3} (ORDER_TRANSMITTAL_DOCS) name no column here
+DELETE FROM ORDER_TRANS_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}'
+--#11@CProjects.38 ManageTranstype (COMMON_DEL_OUTGOING_MAIL_ATTACH): the kinds of document transmittal type {1} of project {0} attaches to what it sends (ORDER_TRANS_DISTRIBUTION_OPTION); {2}, {3} as #10@CProjects.38
+DELETE FROM ORDER_TRANS_DISTRIBUTION_OPTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}'
