@@ -236,6 +236,34 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oBlock.BLOCK_ID, null);
             Assert.NotEqual(ReturnCode.Success, oGenerator.GenerateNumber(ref oUnknown));
             Assert.NotEmpty(oBaton.Messages);
+
+            // The delete takes the template with its blocks and the numbers it gave (NUM_GEN #2001-#2008); one a project uses is refused.
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.Remove);
+            DataSet Removal(string sId)
+            {
+                DataSet oRemove = null;
+                oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Delete, ref oRemove);
+                oRemove.Tables["INPUT_MAIN"].Rows.Add(1, sId);
+                oBaton.Messages.Clear();
+                return oRemove;
+            }
+            DataSet oRemoval = Removal(sTemplateId);
+            Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Delete, ref oRemoval) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.DoesNotContain(new GateWay.CMaster().GetNumberingTemplateMasterList(new DataRequest { Token = sToken }).DataList["TemplateList"], r => Convert.ToString(Field(r, "TEMPLATE_ID")) == sTemplateId);
+            Assert.Empty(new GateWay.CMaster().GetNumberingTemplateMasterDetails(Request(sToken, ("TEMPLATE_ID", sTemplateId))).DataList["BlockDetails"]);
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT (SELECT COUNT(*) FROM NGEN_NUMBER_DETAILS WHERE TEMPLATE_ID = {0}::int) + (SELECT COUNT(*) FROM NGEN_AUTO_VALUE WHERE TEMPLATE_ID = {0}::int)", sTemplateId)));
+            CBaton oAdmin = ProjectTests.SignedIn(18101);
+            int iOrderId = ProjectTests.CreatedProject(oAdmin, ProjectTests.ProjectNode(18101, oAdmin), Unique("P11"));
+            CProjects oProjects = new CProjects(ref oAdmin);
+            DataSet oUse = ProjectTests.ProjectInput(oProjects.GetSchemaManageNumberingTemplate(), iOrderId);
+            DataRow oRow = oUse.Tables["ADD_DOC_NUM_TEMPLATE"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["DOC_NUM_TEMPLATE_ID"] = sOtherId;
+            oUse.Tables["ADD_DOC_NUM_TEMPLATE"].Rows.Add(oRow);
+            Assert.True(oProjects.ManageNumberingTemplate(oUse) == ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+            oRemoval = Removal(sOtherId);
+            Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Delete, ref oRemoval));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The numbering template is used by a project: it cannot be removed.");
         }
         /// <summary>
         /// A pre-defined block (DATA_TYPE PRE-DEFINED of an automatic block, which no block entry writes) gives its value list in order from the template's
