@@ -336,7 +336,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void MeetingTemplatesOfAProjectAreReadBackRemovedAndNotAddedTwice()
+        public void MeetingTemplatesAndBoardsOfAProjectAreReadBackRemovedAndNotAddedTwice()
         {
             CBaton oBaton = ProjectTests.SignedIn(47040);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(47040, oBaton), Unique("P41"));
@@ -360,9 +360,30 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oProjects.ManageMeetingTemplates(oInput));
             Assert.Equal(6, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM ORDER_MEETING_TEMPLATES WHERE ORDER_ID = {0}", iOrderId.ToString())));
 
-            // ManageMeetingBoard: a board the project does not have is not updated.
+            // ManageMeetingBoard: two boards are added and read back, and not added twice; a board made the default
+            // takes it from the other; a removed board is gone and is not updated.
             DataSet oBoards = oProjects.GetSchemaManageMeetingBoard();
             oBoards.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            oBoards.Tables["ADD_MOM_BOARD"].Rows.Add(1, "B1", 5, 1);
+            oBoards.Tables["ADD_MOM_BOARD"].Rows.Add(2, "B2", 1, null);
+            Assert.Equal(ReturnCode.Success, oProjects.ManageMeetingBoard(oBoards));
+            Assert.NotEqual(ReturnCode.Success, oProjects.ManageMeetingBoard(oBoards));
+            Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("The code is already in use"));
+            Func<string> fnBoards = () =>
+            {
+                Assert.Equal(ReturnCode.Success, oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails, new List<CEnumerator.Project.ProjectProperties> { CEnumerator.Project.ProjectProperties.Boards }));
+                return string.Join(" ", oDetails.Tables["BOARDS_DETAILS"].AsEnumerable().Select(r => r["BOARD_CODE"] + ":" + r["NEXT_SERIAL_NO"] + ":" + r["IS_DEFAULT"]));
+            };
+            Assert.Equal("B1:5:1 B2:1:0", fnBoards());
+            oBoards.Tables["ADD_MOM_BOARD"].Rows.Clear();
+            oBoards.Tables["UPDATE_MOM_BOARD"].Rows.Add(1, "B2", 7, 1);
+            Assert.Equal(ReturnCode.Success, oProjects.ManageMeetingBoard(oBoards));
+            Assert.Equal("B1:5:0 B2:7:1", fnBoards());
+            oBoards.Tables["UPDATE_MOM_BOARD"].Rows.Clear();
+            oBoards.Tables["REMOVE_MOM_BOARD"].Rows.Add(1, "B1");
+            Assert.Equal(ReturnCode.Success, oProjects.ManageMeetingBoard(oBoards));
+            Assert.Equal("B2:7:1", fnBoards());
+            oBoards.Tables["REMOVE_MOM_BOARD"].Rows.Clear();
             oBoards.Tables["UPDATE_MOM_BOARD"].Rows.Add(1, "B1", 5, 1);
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageMeetingBoard(oBoards));
             Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m.Contains("The code is not valid"));
