@@ -318,7 +318,8 @@ namespace PelvaNix
                     oGenerateOTP.OBJECT_TYPE != (int)Wrench_Shared.CEnumerator.Utilities.ObjectType.DEVICE_PROFILING_CONFIGURATION &&
                     oGenerateOTP.OBJECT_TYPE != (int)Wrench_Shared.CEnumerator.Utilities.ObjectType.ACTIVITY_DETAIL &&
                     oGenerateOTP.OBJECT_TYPE != (int)Wrench_Shared.CEnumerator.Utilities.ObjectType.SMS_SERVER_CONFIGURATION_SETTING &&
-                    oGenerateOTP.OBJECT_TYPE != (int)Wrench_Shared.CEnumerator.Objects.WRENCH_XCHANGE)
+                    oGenerateOTP.OBJECT_TYPE != (int)Wrench_Shared.CEnumerator.Objects.WRENCH_XCHANGE &&
+                    oGenerateOTP.OBJECT_TYPE != (int)Wrench_Shared.CDBEnumManager.EnumObjectType.Tender)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BIZ_LOGIC, 208),
                     sTimeStamp: "",

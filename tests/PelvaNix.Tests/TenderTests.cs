@@ -529,23 +529,20 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oTender.GenerateBidEvaluatorsOTP(new Wrench_DataContract.Utilities.WrenchOTP { OBJECT_ID = -34100, OBJECT_TYPE = oOTP.OBJECT_TYPE }));
             Assert.Contains("The tender was not found.", Said(oBaton));
-            // Each evaluator validates its own code (written here as GenerateOTP writes it: GenerateBidEvaluatorsOTP stops at
-            // its object-type check); only one that has not validated yet is taken, and once all have, the tender is verified
-            // and no new codes are made.
+            // GenerateBidEvaluatorsOTP gives each evaluator a code (as mailed to it); each validates its own, only one that has
+            // not validated yet is taken, and once all have, the tender is verified and no new codes are made.
             object oSecondId = Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", sEvaluator + "B", sEvaluator + "B@example.com");
             AddEvaluator(oSecondId);
-            foreach (object oUser in new[] { oEvaluatorId, oSecondId })
-            {
-                Query("INSERT INTO WRENCH_OTP (OTP_ID, AUTHENTICATION_TYPE, AUTHENTICATION_ID, OTP, OBJECT_TYPE, OBJECT_ID, OTP_COUNTER) SELECT greatest(coalesce(max(OTP_ID), 0) + 1, 67880), 1, {0}, '67880', 90, {1}::int, 1 FROM WRENCH_OTP RETURNING OTP_ID", oUser.ToString(), oDraft.tenderDetails.TENDER_ID.ToString());
-            }
             oBaton.Messages.Clear();
-            Wrench_DataContract.Mail.OTPVerification oRight = new Wrench_DataContract.Mail.OTPVerification { OBJECT_ID = oOTP.OBJECT_ID, OBJECT_TYPE = oOTP.OBJECT_TYPE, USER_ID = Convert.ToInt32(oEvaluatorId), OTP = "67880" };
+            Assert.True(oTender.GenerateBidEvaluatorsOTP(oOTP) == ReturnCode.Success, Said(oBaton));
+            string OTPOf(object oUser) => Scalar("SELECT OTP FROM WRENCH_OTP WHERE AUTHENTICATION_ID = {0} AND OBJECT_TYPE = 90 AND OBJECT_ID = {1}::int", oUser.ToString(), oDraft.tenderDetails.TENDER_ID.ToString()).ToString();
+            Wrench_DataContract.Mail.OTPVerification oRight = new Wrench_DataContract.Mail.OTPVerification { OBJECT_ID = oOTP.OBJECT_ID, OBJECT_TYPE = oOTP.OBJECT_TYPE, USER_ID = Convert.ToInt32(oEvaluatorId), OTP = OTPOf(oEvaluatorId) };
             Assert.True(oTender.ValidateBidEvaluatorsOTP(oRight) == ReturnCode.Success, Said(oBaton));
             Assert.NotEqual(ReturnCode.Success, oTender.ValidateBidEvaluatorsOTP(oRight));
             Assert.Contains("already validated", Said(oBaton));
             Assert.Equal("0", Scalar("SELECT coalesce(max(BID_EVAL_OTP_VERIFIED), 0)::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oDraft.tenderDetails.TENDER_ID.ToString()));
             oBaton.Messages.Clear();
-            Assert.True(oTender.ValidateBidEvaluatorsOTP(new Wrench_DataContract.Mail.OTPVerification { OBJECT_ID = oOTP.OBJECT_ID, OBJECT_TYPE = oOTP.OBJECT_TYPE, USER_ID = Convert.ToInt32(oSecondId), OTP = "67880" }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.ValidateBidEvaluatorsOTP(new Wrench_DataContract.Mail.OTPVerification { OBJECT_ID = oOTP.OBJECT_ID, OBJECT_TYPE = oOTP.OBJECT_TYPE, USER_ID = Convert.ToInt32(oSecondId), OTP = OTPOf(oSecondId) }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_EVALUATORS WHERE TENDER_ID = {0}::int AND BID_EVAL_OTP_VALIDATED_ON IS NOT NULL", oDraft.tenderDetails.TENDER_ID.ToString())));
             Assert.NotEqual(ReturnCode.Success, oTender.GenerateBidEvaluatorsOTP(oOTP));
             Assert.Contains("have all validated", Said(oBaton));
