@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Wrench_MessageBank;
 using Wrench_Shared;
 using Wrench_SQLBank;
@@ -373,6 +374,7 @@ namespace PelvaNix
             List<string> sql_list = null;
 
             List<string> saFieldList = null;
+            string sCounts = "TOTAL_DOCUMENTS_COUNT,UNREAD_COUNT,ACTIONS_COUNT,INFORMATION_COUNT,FORWARD_COUNT,DUE_ON_TODAY,OVERDUE_DOCUMENTS";
 
             saFieldList = null;
             try
@@ -393,7 +395,7 @@ namespace PelvaNix
                 }
                 if (((sFieldList == null) || string.IsNullOrEmpty(sFieldList)) || sFieldList.ToString().Length == 0)
                 {
-                    sFieldList = "TOTAL_DOCUMENTS_COUNT,UNREAD_COUNT,ACTIONS_COUNT,INFORMATION_COUNT,FORWARD_COUNT,DUE_ON_TODAY,OVERDUE_DOCUMENTS";
+                    sFieldList = sCounts;
                 }
                 if (((sFilterCondition != null) && !string.IsNullOrEmpty(sFilterCondition)) && sFilterCondition.ToString().Trim().Length > 0 && sFilterCondition.ToString().Trim().Substring(0, 3).ToUpper() != "AND")
                 {
@@ -412,6 +414,8 @@ namespace PelvaNix
                 {
                     saFieldList.Add(string.Empty);
                 }
+                // The document columns the field list names beside the counts (IDOC_ID, DOC_TYPE, ...) give the counts of each of their values
+                saFieldList.Add(string.Concat(sFieldList.Split(',').Select(f => f.Trim()).Where(f => !sCounts.Split(',').Contains(f.ToUpper())).Select(f => ", " + f)));
 
                 sql_list.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.MOD_WRENCH, (int)CEnumerator.SQL.workspace_count, saFieldList), sFieldList));
 

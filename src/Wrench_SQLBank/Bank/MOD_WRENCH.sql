@@ -24,17 +24,17 @@ SELECT * FROM (SELECT R.OBJECT_ID AS IDOC_ID, H.* FROM WF_RUN_ROUTING_HISTORY H 
 --#49 my_actions_count: the routings sent to user {0} on documents that wait for its action ({1} not read); the caller counts them and appends its filter
 SELECT * FROM (SELECT R.OBJECT_ID AS IDOC_ID, H.* FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID
     WHERE R.OBJECT_TYPE = 'DOC' AND H.SENT_TO = '{0}' AND H.ACTION_TAKEN IS NULL) ACTION_ROUTINGS
---#62 workspace_count: the counts of the document workspace of user {0} (as #46) under the filter {1} ("AND ..."): all documents, unread, waiting for its action, on which it is copied for information, that it sent on, due today and overdue
+--#62 workspace_count: the counts of the document workspace of user {0} (as #46) under the filter {1} ("AND ..."), grouped by the document columns {2} (", IDOC_ID, ...": one row each; none: one row): all documents, unread, waiting for its action, on which it is copied for information, that it sent on, due today and overdue
 SELECT * FROM (SELECT count(*) AS TOTAL_DOCUMENTS_COUNT, count(*) FILTER (WHERE W.IS_READ = 0) AS UNREAD_COUNT,
     count(*) FILTER (WHERE W.ROUTING_ID IS NOT NULL AND W.ACTION_TAKEN IS NULL) AS ACTIONS_COUNT,
     count(*) FILTER (WHERE EXISTS (SELECT 1 FROM WF_RUN R JOIN WF_RUN_STAGE_CC_RES_LIST C ON C.RUN_ID = R.RUN_ID WHERE R.OBJECT_TYPE = 'DOC' AND R.OBJECT_ID = W.IDOC_ID AND C.LOGIN_NAME = '{0}')) AS INFORMATION_COUNT,
     count(*) FILTER (WHERE EXISTS (SELECT 1 FROM WF_RUN R JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = R.RUN_ID WHERE R.OBJECT_TYPE = 'DOC' AND R.OBJECT_ID = W.IDOC_ID AND H.SENT_BY = '{0}')) AS FORWARD_COUNT,
     count(*) FILTER (WHERE W.ACTION_TAKEN IS NULL AND CAST(W.DUE_DATE AS date) = CURRENT_DATE) AS DUE_ON_TODAY,
-    count(*) FILTER (WHERE W.ACTION_TAKEN IS NULL AND CAST(W.DUE_DATE AS date) < CURRENT_DATE) AS OVERDUE_DOCUMENTS
+    count(*) FILTER (WHERE W.ACTION_TAKEN IS NULL AND CAST(W.DUE_DATE AS date) < CURRENT_DATE) AS OVERDUE_DOCUMENTS{2}
     FROM (SELECT DOC_INFO.*, WR.ROUTING_ID, WR.PLAN_DATE AS DUE_DATE, WR.ACTION_TAKEN, coalesce(WR.IS_READ, 1) AS IS_READ
         FROM DOC_INFO LEFT JOIN (SELECT DISTINCT ON (R.OBJECT_ID) H.*, R.OBJECT_ID FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID
             WHERE R.OBJECT_TYPE = 'DOC' AND H.SENT_TO = '{0}' ORDER BY R.OBJECT_ID, H.SENT_DATE DESC) WR ON WR.OBJECT_ID = DOC_INFO.IDOC_ID
-        WHERE isnull(DOC_INFO.IS_DELETED, 0) = 0 AND (DOC_INFO.CREATED_BY = '{0}' OR WR.ROUTING_ID IS NOT NULL)) W WHERE 1 = 1 {1}) WORKSPACE_COUNT
+        WHERE isnull(DOC_INFO.IS_DELETED, 0) = 0 AND (DOC_INFO.CREATED_BY = '{0}' OR WR.ROUTING_ID IS NOT NULL)) W WHERE 1 = 1 {1} GROUP BY (){2}) WORKSPACE_COUNT
 --#47 get_workspace_my: the documents user {1} registered, then {3} (the documents asked for, "AND DOC_INFO.IDOC_ID IN (...)", and the order); {0} the row limit as T-SQL writes it ("TOP n") is not PostgreSQL and is left out, {2} the custom field columns are not held here; the caller narrows it to its fields
 SELECT DOC_INFO.* FROM DOC_INFO WHERE isnull(DOC_INFO.IS_DELETED, 0) = 0 AND DOC_INFO.CREATED_BY = '{1}' {3}
 --#63 workspace_my_count: the documents user {0} registered; the caller counts them
