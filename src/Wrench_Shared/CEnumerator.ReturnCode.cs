@@ -142,7 +142,7 @@ namespace Wrench_Shared
             DefaultReturnCode = Failure,
             Defaults = None,
             Defective = 101,
-            DevelopmentError = Failure,
+            DevelopmentError = 117, // CWorkflow.39 LogOperation answers it when it finds no entry to log (a delegation names no run), apart from Failure (no result, an exception), the answer WFOperations warns of
             Done = Success,
             DV_EXCEPTION = Exception,
             DV_FAILURE = Failure,

@@ -1495,7 +1495,7 @@ namespace PelvaNix.Tests
         /// (GetSchemaStartWorkFlow gives the assign input) and reads the task (BizLogic #30187); a task without an id is refused,
         /// and so is a user without the task's start-workflow right on its genealogy node (CAN_START_WORKFLOW); once it is granted the
         /// right passes, the workflow's assign validation takes the task (its project, GANTT #4; the objects mapped to it, ATTACHMENT #82;
-        /// its documents' check-out, TASKMANAGER #3) and the run is written under TSK with its first routing; its mail goes without links (WORKFLOW #107, see README row 25).
+        /// its documents' check-out, TASKMANAGER #3) and the run is written under TSK with its first routing; its mail reads its link settings (WORKFLOW #107@CUtility.18).
         /// </summary>
         [Fact]
         public void TaskWorkflowStartsOnceItsStartRightIsGiven()
@@ -1527,7 +1527,7 @@ namespace PelvaNix.Tests
                 ReturnCode eStart = oWBS.StartWorkFlow(oStart);
                 string sMessages = string.Join(" | ", oBaton.Messages.Select(m => m.Message));
                 Assert.True((eStart == ReturnCode.Success) == (sTask == "granted"), sMessages);
-                Assert.True(sTask == "" ? sMessages == "The task whose workflow is to start is not given." : sTask == "granted" ? sMessages == "The SQL bank has no query 107 for module WORKFLOW." : sMessages.Contains(sNoRight), sMessages);
+                Assert.True(sTask == "" ? sMessages == "The task whose workflow is to start is not given." : sTask == "granted" ? sMessages == "" : sMessages.Contains(sNoRight), sMessages);
             }
             Assert.Equal("1 0", TestSession.Scalar("SELECT COUNT(*) || ' ' || min(S.STAGE_ID - 1) FROM WF_RUN R JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID WHERE R.OBJECT_ID = {0} AND R.OBJECT_TYPE = 'TSK' AND R.WF_TEAM_ID = {1}", iTaskId.ToString(), iTeamId.ToString()));
             Assert.Equal(sUser + ":Task Review has been assigned to you in its workflow by Planner 66050.", TestSession.Scalar("SELECT R.MAIL_TO || ':' || B.SUBJECT FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OBJECT_TYPE = {1} AND B.OPERATION_ID = 54", iTaskId.ToString(), ((int)CEnumerator.Objects.TASK).ToString()));

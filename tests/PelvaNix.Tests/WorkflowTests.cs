@@ -61,12 +61,11 @@ namespace PelvaNix.Tests
             DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
-            // The start is committed and its assignment mail saved for its resource (mail operation 54, Operations.Route); only the
-            // mail's link settings stay unread (WORKFLOW #107 is asked by workflow operation, a key no mail settings table keeps).
-            // The run is kept under the document code (DOC) that CMail.15 reads it by, so the mail link seeks the open routing
-            // entries sent to the workspace (SENT_TO_WS 2), which nothing writes.
+            // The start is committed and its assignment mail saved for its resource (mail operation 54, Operations.Route, whose
+            // link settings WORKFLOW #107 reads). The run is kept under the document code (DOC) that CMail.15 reads it by, so the
+            // mail link seeks the open routing entries sent to the workspace (SENT_TO_WS 2), which nothing writes.
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
-            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW. | The routing details were not found.", Messages(oBaton));
+            Assert.Equal("The routing details were not found.", Messages(oBaton));
             string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1} AND OBJECT_TYPE = 'DOC'", iDocId.ToString(), iTeamId.ToString()).ToString();
             string sMails = "SELECT string_agg(R.MAIL_TO || ':' || B.SUBJECT, ' | ' ORDER BY B.MAIL_ID) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OBJECT_TYPE = 0 AND B.OPERATION_ID = 54";
             Assert.Equal("ADMIN:Document " + Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()) + " has been assigned to you in its workflow by Administrator.", Scalar(sMails, iDocId.ToString()));
@@ -139,8 +138,8 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute) != ReturnCode.Failure, Messages(oBaton));
             // Past the commit the route reads the stage resources (ModGeneric #5@CWorkflow.46) and the routed object (OWM #1), and its
-            // mail, about the run's object, is saved for the stage's resource; as the start's, it stops at its link settings (#107) and its link finds no entry sent to the workspace.
-            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW. | The routing details were not found.", Messages(oBaton));
+            // mail, about the run's object, is saved for the stage's resource; as the start's, its link finds no entry sent to the workspace.
+            Assert.Equal("The routing details were not found.", Messages(oBaton));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OBJECT_TYPE = 0 AND B.OPERATION_ID = 54 AND R.MAIL_TO = 'ADMIN'", iDocId.ToString())));
             // The check stage's routing is closed and the document waits at the approve stage, read back by GetRoutingDetails.
             Assert.Equal(2, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
@@ -485,17 +484,16 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_DELEGATION, ref oHandOver));
             Assert.StartsWith("You have not been given the right to reassign remove on the genealogy level 2.", Messages(oBaton));
-            // With its check skipped (as the scheduled reassignment hands it over) the step is handed to the delegate
-            // (ProcessModifyStageResource): the forwardee's entry is closed as reassigned and a new entry is sent to ADMIN.
-            if (!oHandOver.Tables["INPUT_MAIN"].Columns.Contains("SKIP_REASSIGN_SECURITY"))
-                oHandOver.Tables["INPUT_MAIN"].Columns.Add("SKIP_REASSIGN_SECURITY", typeof(int));
-            oHandOver.Tables["INPUT_MAIN"].Rows[0]["SKIP_REASSIGN_SECURITY"] = 1;
+            // With the rights (CWorkflow.18: DeleteResources, ReassignResources) the step is handed to the delegate with success
+            // (ProcessModifyStageResource): the forwardee's entry is closed as reassigned, a new entry and a mail are sent to ADMIN.
+            GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.DeleteResources, (int)CEnumerator.Document.Security.ReassignResources);
             oBaton.Messages.Clear();
-            Assert.True(oWorkflow.WFOperations(Operations.RUN_DELEGATION, ref oHandOver) != ReturnCode.Failure, Messages(oBaton));
+            Assert.Equal(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_DELEGATION, ref oHandOver));
             DataSet oHanded = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oHanded));
             Assert.Equal(2, oHanded.Tables[0].Select("SENT_TO = 'ADMIN' AND ROUTING_ID = " + oSent["ROUTING_ID"]).Length);
             Assert.Equal(((int)CEnumerator.Workflow.ResourceStatus.Unrouted).ToString(), oHanded.Tables[0].Select("SENT_TO = '" + sOther + "'").Single()["STATUS"].ToString());
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0}::int AND B.OPERATION_ID = 54 AND R.MAIL_TO = 'ADMIN' AND B.MESSAGE LIKE 'Delegated%'", sDoc)));
 
             // Nor is its routing closed (RUN_CLOSE reads the run's object, BIZ #1@CWorkflow.15: only a document under design or review),
             // nor sent on by hand from a stage that does not route on by itself (RUN_ROUTING_MANUALLY: its team stage's AUTO_ROUTE).
@@ -531,12 +529,12 @@ namespace PelvaNix.Tests
 
             // With no responses it is sent on by hand to the stage its link leads to, to that stage's resources of the run (WF #131),
             // through ProcessRoute as a send; the attempt is counted on the routing (WORKFLOW #28@CWorkflow.52). As RUN_ROUTE's, its
-            // mail stops at its link settings (#107) and its link finds no entry sent to the workspace.
+            // mail's link finds no entry sent to the workspace.
             Query("DELETE FROM WF_TEAM_STAGE_RESPONSE_DET WHERE WF_TEAM_ID = (SELECT WF_TEAM_ID FROM WF_RUN WHERE RUN_ID = {0}::int) RETURNING WF_TEAM_ID", sRunId);
             oBaton.Messages.Clear();
             oSend = Input(oWorkflow, Operations.RUN_ROUTING_MANUALLY, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])));
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTING_MANUALLY, ref oSend) != ReturnCode.Failure, Messages(oBaton));
-            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW. | The routing details were not found. | The SQL bank has no query 107 for module WORKFLOW. | The routing details were not found.", Messages(oBaton));
+            Assert.Equal("The routing details were not found. | The routing details were not found.", Messages(oBaton));
             Assert.Equal(("2", "1"), (Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId).ToString(), Scalar("SELECT AUTO_CLOSE_ATTEMPT FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}", oSent["ROUTING_ID"].ToString()).ToString()));
             DataSet oRouted = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouted));
@@ -580,8 +578,8 @@ namespace PelvaNix.Tests
             Assert.True(oWorkflow.GetWFRoutingMessages(ref oInput) == ReturnCode.Success, Messages(oBaton));
             DataRow oMain = oInput.Tables["INPUT_MAIN"].Rows[0];
             Assert.Equal(("For your information.", true), (oMain["ROUTE_SUBJECT"].ToString(), oMain["ROUTE_MESSAGE"].ToString().Contains(Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()).ToString())));
-            // Its message stops only at the link settings (WORKFLOW #107), as the route's mail does. An input with no operation is refused.
-            Assert.Equal("The SQL bank has no query 107 for module WORKFLOW.", Messages(oBaton));
+            // Its message reads the link settings (WORKFLOW #107), as the route's mail does, with nothing to tell. An input with no operation is refused.
+            Assert.Equal("", Messages(oBaton));
             oMain["OPERATION"] = DBNull.Value;
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oWorkflow.GetWFRoutingMessages(ref oInput));

@@ -437,3 +437,5 @@ UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AN
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
 --#180 the latest run of an object on a workflow team (CWorkflow.33 GetWFResources: {0} object id, {1} object type code, {2} WF_TEAM_ID; RUN_ID and INT_REV_NO, the revision the run was started for, are read)
 SELECT R.RUN_ID, S.INT_REV_NO FROM WF_RUN R LEFT JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID WHERE R.OBJECT_ID = {0} AND R.OBJECT_TYPE = '{1}' AND R.WF_TEAM_ID = {2} ORDER BY R.RUN_ID DESC, S.ROUTING_ID LIMIT 1
+--#107@CUtility.18 GetWebLinkSetting: the web-link flags (ENABLE_LINK_IN_INT_MAIL, ENABLE_LINK_IN_EXT_MAIL) of the mails of workflow operation {0}; every workflow operation's mail is saved under the workflow routing mail operation (CEnumerator.Operations.Route 54: CWorkflow.52, GetMailDetails), whose system mail settings hold them
+SELECT ENABLE_LINK_IN_INT_MAIL, ENABLE_LINK_IN_EXT_MAIL FROM MAIL_SETTINGS_SYS WHERE OPERATION_ID = 54
