@@ -90,36 +90,42 @@ namespace PelvaNix
                             break;
                         case Objects.Task:
                             break;
+                        case Objects.Order: // CreateNotificationConfiguration writes these rules under the order (project)
                         case Objects.Incident: // action/audition/NCR/risk
 
                             switch ((Objects)iObjectSubType) 
                             {
                                 case Objects.AAR: //action
                                     break;
+                                case Objects.SNAG: // as CreateNotificationConfiguration writes it
                                 case Objects.DQT: //audition
                                     if (oCSecurity.CheckSecurity(Objects.DQT, iIssueObjectId, SnagList.Security.AddEdit, moBaton.msLoginName) != SecurityAccess.Yes)
                                     {
                                         return oReturnCode;
                                     }
                                     break;
+                                case Objects.Issue: // as CreateNotificationConfiguration writes it
                                 case Objects.NCR: //NCR
                                     if (oCSecurity.CheckSecurity(Objects.NCR, iIssueObjectId, IssueList.Security.AddEdit, moBaton.msLoginName) != SecurityAccess.Yes)
                                     {
                                         return oReturnCode;
                                     }
                                     break;
+                                case Objects.NCRSafety: // as CreateNotificationConfiguration writes it
                                 case Objects.HSF: // NCR safety
                                     if (oCSecurity.CheckSecurity(Objects.HSF, iIssueObjectId, NCRSafety.Security.AddEdit, moBaton.msLoginName) != SecurityAccess.Yes)
                                     {
                                         return oReturnCode;
                                     }
                                     break;
+                                case Objects.NCRQuality: // as CreateNotificationConfiguration writes it
                                 case Objects.QUA: // NCR quality
                                     if (oCSecurity.CheckSecurity(Objects.QUA, iIssueObjectId, NCRQuality.Security.AddEdit, moBaton.msLoginName) != SecurityAccess.Yes)
                                     {
                                         return oReturnCode;
                                     }
                                     break;
+                                case Objects.Risk: // as CreateNotificationConfiguration writes it
                                 case Objects.RRE: // risk
                                     if (oCSecurity.CheckSecurity(Objects.Risk, iIssueObjectId, Risk.Security.AddEdit, moBaton.msLoginName) != SecurityAccess.Yes)
                                     {

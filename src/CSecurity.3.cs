@@ -115,6 +115,8 @@ namespace PelvaNix
                         // The edit right UpdateCustomCharMaster names for a characteristic (EDIT_RIGHT).
                         case nameof(CEnumerator.Masters.Security.EDIT_RIGHT):
                         case nameof(CEnumerator.SnagList.Security.xModify):
+                        // Removing a notification rule on snags, issues, NCRs or risks (ValidateRemoveNotificationConfiguration's AddEdit) is that type's Edit right.
+                        case nameof(CEnumerator.SnagList.Security.AddEdit):
                         // Writing on the distribution list master section (UpdateDLMaster) is the Edit right of the masters, beside
                         // the VIEW its create and the DEL its remove ask of them.
                         case nameof(CEnumerator.Masters.Security.APPLICATIONS_DISTRIBUTION_LIST_MASTER):
@@ -171,6 +173,12 @@ namespace PelvaNix
                         case nameof(CEnumerator.Masters.Security.CustomPropertyTemplate):
                         // Reading a risk (MoveRisk's check, Risk.Security.READ) is the View right of risk objects.
                         case nameof(CEnumerator.Risk.Security.READ):
+                        // Setting a notification rule on a project's snags, issues, NCRs or risks (ValidateCreateNotificationConfiguration) asks the View right of that type.
+                        case nameof(CEnumerator.SnagList.Security.SnagListView):
+                        case nameof(CEnumerator.IssueList.Security.IssueListView):
+                        case nameof(CEnumerator.NCRSafety.Security.NCRSafetyView):
+                        case nameof(CEnumerator.NCRQuality.Security.NCRQualityView):
+                        case nameof(CEnumerator.Risk.Security.RiskView):
 
                             sUserAccess = "CAN_VIEW";
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 64).ToString();

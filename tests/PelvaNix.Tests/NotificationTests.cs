@@ -115,6 +115,25 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, new CNotifications(ref oBaton).UpdateNotificationConfiguration(null));
             Assert.Contains("The notification configuration is missing.", oBaton.Messages.Select(m => m.Message));
+
+            // A rule on a project's snags is removed and gone from the read; the user-group rule's removal is refused.
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(16001, oBaton), Unique("NTF"));
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.SnagList, "ADMIN", (int)CEnumerator.Masters.Security.VIEW, (int)CEnumerator.Masters.Security.Edit);
+            NotificationConfiguration oSnagRule = new NotificationConfiguration
+            {
+                notificationSettings = new NotificationSettings { OBJECT_TYPE = (int)CEnumerator.Objects.Order, OBJECT_SUB_TYPE = (int)CEnumerator.Objects.SNAG, OBJECT_ID = iOrderId, NOTIFICATION_EVENT_TYPE = (int)CEnumerator.Notification.EventType.MAIL, NOTIFICATION_TRIGGERING_TYPE = (int)CEnumerator.Notification.TriggeringType.Event, DESCRIPTION = "Snags" },
+                notificationResources = new List<NotificationResource> { Resource(1, 1) }
+            };
+            Assert.True(new CNotifications(ref oBaton).CreateNotificationConfiguration(oSnagRule) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Func<int?, NotificationConfiguration> oById = i => new NotificationConfiguration { notificationSettings = new NotificationSettings { NOTIFICATION_ID = i } };
+            Assert.True(new CNotifications(ref oBaton).RemoveNotificationConfiguration(oById(oSnagRule.notificationSettings.NOTIFICATION_ID)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            oRead = new CNotifications(ref oBaton).GetNotificationDetails(Request(null, ("NOTIFICATION_ID", (long)oSnagRule.notificationSettings.NOTIFICATION_ID)));
+            Assert.Empty(oRead.DataList["NOTIFICATION_CONFIG_DETAILS"]);
+            Assert.Empty(oRead.DataList["NOTIFICATION_CONFIG_USER"]);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, new CNotifications(ref oBaton).RemoveNotificationConfiguration(oById(oRule.notificationSettings.NOTIFICATION_ID)));
+            Assert.Contains("cannot be removed", string.Join(" ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(sId, Scalar("SELECT NOTIFICATION_ID FROM NOTIFICATION_CONFIG WHERE NOTIFICATION_ID = {0}::int", sId).ToString());
         }
 
         [Fact]
