@@ -497,6 +497,11 @@ namespace Wrench_Shared
                 Approve = 84,
                 // The release right of an object type (CAN_RELEASE), which a transmittal's release checks (RELEASE, RELEASE_PUBLIC).
                 Release = 82,
+                // The submit, publish and budget-edit rights of an object type (CAN_SUBMIT, CAN_PUBLISH, CAN_EDIT_CST_BUDGET), which a package's
+                // and a submittal's submit (Submit, SUBMIT_SUBMITTAL), a prequalification's publish (PUBLISH) and a budget's payment terms (BUDGET_EDIT) check.
+                Submit = 85,
+                Publish = 86,
+                EditBudget = 87,
             }
             /// <summary>Seed values as the callers name them; spellings of one name are aliases.</summary>
             public enum Seed

@@ -54,13 +54,12 @@ namespace PelvaNix.Tests
         {
             (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(67628);
             CCost oCost = new CCost(ref oBaton);
-            // No master-level right names EditBudget, so its field is set as ManageSecurity sets a field.
-            string sRight = "UPDATE SECURITY_RIGHTS SET CAN_EDIT_CST_BUDGET = {0}::int WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {1}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID";
-            Query(sRight, "0", ((int)CEnumerator.Objects.COST).ToString());
+            // The right is withdrawn first (another test may hold it), then granted through ManageSecurity.
+            Query("UPDATE SECURITY_RIGHTS SET CAN_EDIT_CST_BUDGET = 0 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.COST).ToString());
             PaymentTerm oTerm = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_BUDGET_LINEITEM, PAYMENT_TERM_DESC = "Budget stage", PAYMENT_PERCENTAGE = 100, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 4, 30), CERT_PLAN_AMOUNT = 1000, SPENT_PLAN_DATE = new DateTime(2026, 5, 15) } };
             Assert.NotEqual(ReturnCode.Success, oCost.CreatePaymentTerms(oTerm));
             Assert.Contains("budget", Said(oBaton));
-            Query(sRight, "1", ((int)CEnumerator.Objects.COST).ToString());
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.COST, "ADMIN", (int)CEnumerator.Masters.Security.EditBudget);
             oBaton.Messages.Clear();
             Assert.True(oCost.CreatePaymentTerms(oTerm) == ReturnCode.Success, Said(oBaton));
             // GetPaymentTerms and GetPaymentTermsDetails read only commitment and vendor-request terms: the row is read here.
@@ -347,7 +346,7 @@ namespace PelvaNix.Tests
             oOrders = oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal("Rebar order, revised", Field(Assert.Single(oOrders.DataList["CHANGE_ORDER_ITEM_DTL"]), "CHANGE_ORDER_REMARKS").ToString());
             // Approving the order (the cost objects' approve right, CAN_COMPLETE at master level) stamps its approver (UpdateChangeOrder stamps at 3 and 4).
-            Query("UPDATE SECURITY_RIGHTS SET CAN_COMPLETE = 1 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.COST).ToString());
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.COST, "ADMIN", (int)CEnumerator.Masters.Security.Approve);
             oBaton.Messages.Clear();
             aoOrders[1].changeOrderHeader.CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.Approved;
             aoOrders[1].changeOrderDetail = new List<ChangeOrderDetail>();

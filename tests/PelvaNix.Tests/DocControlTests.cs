@@ -719,13 +719,12 @@ namespace PelvaNix.Tests
             Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iDocId.ToString(), oDetails.Tables["DOCUMENTS"].Rows.Cast<DataRow>().Single()["IDOC_ID"].ToString());
 
-            // It is submitted only with the Submit right on package objects (CAN_SUBMIT, CSecurity.3); no master-level right names it
-            // (Masters.Security has no Submit), so the field is set on the grant's row.
+            // It is submitted only with the Submit right on package objects (CAN_SUBMIT, CSecurity.3), granted by ManageSecurity.
             DataSet oSubmit = oPackage.GetSchemaSubmitPackage();
             oSubmit.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
             Assert.NotEqual(ReturnCode.Success, oPackage.SubmitPackage(ref oSubmit));
             Assert.Contains("the right to submit", Messages(oBaton));
-            Query("UPDATE SECURITY_RIGHTS SET CAN_SUBMIT = 1 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID", ((int)CEnumerator.Objects.Package).ToString());
+            Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Submit);
             oBaton.Messages.Clear();
             // Its mail answers with an alert: SendPackageMail narrows its document list to T-SQL names ([Sl.No], ...), which PostgreSQL cannot parse.
             Assert.True(oPackage.SubmitPackage(ref oSubmit) == ReturnCode.SuccessWithAlert, Messages(oBaton));
@@ -1350,7 +1349,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 36 SubmitSubmittal and CompleteSubmittal, each refused without its right on the submittal object type
-        /// (SUBMIT_SUBMITTAL is its Submit right, CAN_SUBMIT; COMPLETE_SUBMITTAL its Complete right, CAN_COMPLETE): a
+        /// (SUBMIT_SUBMITTAL is its Submit right, CAN_SUBMIT; COMPLETE_SUBMITTAL its Complete right, CAN_COMPLETE, granted as Approve): a
         /// submittal with a file is submitted and then completed, each read back by GetSubmittalDetails.
         /// </summary>
         [Fact]
@@ -1359,7 +1358,7 @@ namespace PelvaNix.Tests
             CBaton oBaton = SignedIn(67620);
             Grant(oBaton, CEnumerator.Objects.SUBMITTAL, (int)CEnumerator.Masters.Security.Create);
             Grant(oBaton, CEnumerator.Objects.SUBMITTAL, (int)CEnumerator.Masters.Security.Edit);
-            // No master-level right names Submit or Complete, so their fields are set as ManageSecurity sets a field.
+            // Both are withdrawn first (another test may hold them) and granted through ManageSecurity below.
             void Right(string sField, string sValue) => Query("UPDATE SECURITY_RIGHTS SET " + sField + " = {0}::int WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {1}::int AND LOGIN_NAME = 'ADMIN' RETURNING RELATED_ID",
                 sValue, ((int)CEnumerator.Objects.SUBMITTAL).ToString());
             Right("CAN_SUBMIT", "0");
@@ -1396,7 +1395,7 @@ namespace PelvaNix.Tests
             oSubmit.Tables["INPUT_MAIN"].Rows.Add("1", sId);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
             Assert.Contains("the right to submit", Messages(oBaton));
-            Right("CAN_SUBMIT", "1");
+            Grant(oBaton, CEnumerator.Objects.SUBMITTAL, (int)CEnumerator.Masters.Security.Submit);
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.SubmitSubmittal, ref oSubmit) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
@@ -1431,7 +1430,7 @@ namespace PelvaNix.Tests
             oComplete.Tables["INPUT_MAIN"].Rows.Add("1", sId);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CompleteSubmittal, ref oComplete));
             Assert.Contains("the right to approve or release", Messages(oBaton));
-            Right("CAN_COMPLETE", "1");
+            Grant(oBaton, CEnumerator.Objects.SUBMITTAL, (int)CEnumerator.Masters.Security.Approve);
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CompleteSubmittal, ref oComplete) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("2", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
@@ -1606,7 +1605,7 @@ namespace PelvaNix.Tests
             Right("0");
             Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
             Assert.Contains("the right to approve or release", Messages(oBaton));
-            Right("1");
+            Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Release);
             // A release transmittal (TRANS_CATEGORY 1) of a lifecycle status of type 1 sends documents in status 1 or 3 alone.
             Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE, STATUS_DESC, STATUS_TYPE) SELECT 'DC-REL1', 'Release', 1 WHERE NOT EXISTS (SELECT 1 FROM LIFECYCLE_STATUS_MASTER WHERE STATUS_CODE = 'DC-REL1') RETURNING STATUS_CODE");
             Query("UPDATE TRANSMITTAL_MST SET TRANS_CATEGORY = 1, LCS_CODE = 'DC-REL1' WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());

@@ -294,12 +294,12 @@ namespace PelvaNix.Tests
             Assert.Equal(iOffered, Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM VENDOR_PREQUALIFICATION_HDR WHERE PREQUALIFICATION_ID = {0}::int", iFirst.ToString())));
 
             // Publishing asks for the right to publish on vendor management objects (CAN_PUBLISH, read at master level
-            // on the object type; ManageSecurity's master rights offer no Publish, so it is set on the row of the Edit grant above).
+            // on the object type), granted by ManageSecurity.
             VendorPrequalificationHeader oPublish = new VendorPrequalificationHeader { PREQUALIFICATION_ID = oSecond.vendorPrequalificationHeader.PREQUALIFICATION_ID };
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oVendor.PublishPrequalificationDetails(oPublish));
             Assert.Contains("right to publish", Said(oBaton));
-            Scalar("UPDATE SECURITY_RIGHTS SET CAN_PUBLISH = 1 WHERE SECURITY_LEVEL = 9 AND RELATED_ID = {0}::int AND LOGIN_NAME = {1} RETURNING RELATED_ID", ((int)CEnumerator.Objects.VendorManagement).ToString(), oBaton.msLoginName);
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.VendorManagement, oBaton.msLoginName, (int)CEnumerator.Masters.Security.Publish);
             Assert.True(oVendor.PublishPrequalificationDetails(oPublish) == ReturnCode.Success, Said(oBaton));
             oList = oVendor.GetPrequalificationList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal(new[] { 1, 3 }, oList.DataList["PREQUALIFICATION_LIST"].OrderBy(r => Field(r, "PREQUALIFICATION_REF_NO").ToString()).Select(r => Convert.ToInt32(Field(r, "STATUS"))));
