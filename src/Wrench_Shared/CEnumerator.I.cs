@@ -25,8 +25,9 @@ namespace Wrench_Shared
         /// <summary>IDCTenderStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum IDCTenderStatus
         {
-            // The tender status ValidatePublishTender reads (TENDER_DTL.TENDER_STATUS), which the tender code names TenderStatus.Negotiation.
-            NEGOTIATION = TenderStatus.Negotiation,
+            // The status ValidatePublishTender takes an approval (category 2) in: the one PublishTender publishes from, which
+            // SubmitTender (and CreateReverseBid through it) writes.
+            NEGOTIATION = Tender.TenderStatus.SUBMITTED,
         }
 
         /// <summary>IDCTenderVendorStatus values as the callers name them; spellings of one name are aliases.</summary>

@@ -429,7 +429,8 @@ namespace Wrench_Shared
                 Ready_For_Publish = SUBMITTED,
                 Re_bid = 8,
                 RECOMMENDED = 9,
-                SUBMITTED = 10,
+                /// <summary>SubmitTender's status, the one PublishTender publishes; not 10, a status ValidatePublishTender's literals (1, 5, 10, 11) refuse.</summary>
+                SUBMITTED = 27,
                 Submitted = SUBMITTED,
                 TENDER_CANCELLED = 11,
                 TENDER_CLOSED = 12,

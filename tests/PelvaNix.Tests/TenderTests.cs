@@ -119,15 +119,16 @@ namespace PelvaNix.Tests
                 ((int)CEnumerator.Objects.TENDER).ToString(), sTenderId, ((int)CEnumerator.NotificationEventType.TenderReminderMail).ToString())));
             Assert.Equal("Paving and kerbs", Field(Assert.Single(Details().DataList["TENDER_DETAILS"]), "TENDER_DESCRIPTION").ToString());
             Assert.Equal("Sealed bids", Field(Assert.Single(Details().DataList["BID_SETTINGS"]), "BIDDING_INSTRUCTION").ToString());
-            Tender oOther = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Kerbs" } };
-            Assert.True(oTender.DraftTender(oOther) == ReturnCode.Success, Said(oBaton));
-            Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID, TENDER_REF_NO = oOther.tenderDetails.TENDER_REF_NO } }));
+            Tender oTaken = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Kerbs" } };
+            Assert.True(oTender.DraftTender(oTaken) == ReturnCode.Success, Said(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID, TENDER_REF_NO = oTaken.tenderDetails.TENDER_REF_NO } }));
             Assert.Contains("already used by another tender", Said(oBaton));
             oBaton.Messages.Clear();
-            // A draft of category 1 (set by hand on this tender)
-            // changes its settings under UPDATE_PROPOSED_CONTRACT_TENDER, the right to edit tenders; refused without it.
+            // A request for tender (category 1, with a specialisation: master data, as job 13 keeps it) is drafted; the draft changes its settings under UPDATE_PROPOSED_CONTRACT_TENDER, the right to edit tenders; refused without it.
+            Query("INSERT INTO SPECIALISATION_MASTER (SPECIALISATION_ID, SPECIALISATION_NAME) VALUES (63800, 'Paving') ON CONFLICT DO NOTHING RETURNING SPECIALISATION_ID");
+            Tender oOther = new Tender { PROCESS_ID = 4, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Kerbs", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12), CURRENCY_ID = 69240 }, tenderSpecialisation = new List<TenderSpecialisation> { new TenderSpecialisation { SPECIALISATION_ID = 63800 } } };
+            Assert.True(oTender.DraftTender(oOther) == ReturnCode.Success, Said(oBaton));
             string sOtherId = oOther.tenderDetails.TENDER_ID.Value.ToString();
-            Query("UPDATE TENDER_DTL SET CATEGORY = 1 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sOtherId);
             Tender oCategory1 = new Tender { tenderSettings = new TenderSettings { TENDER_ID = oOther.tenderDetails.TENDER_ID, BIDDING_INSTRUCTION = "Two envelopes" } };
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderSettings(oCategory1));
             Assert.Contains("right to edit tenders", Said(oBaton));
@@ -137,7 +138,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Two envelopes", Scalar("SELECT BIDDING_INSTRUCTION FROM TENDER_SETTINGS WHERE TENDER_ID = {0}::int", sOtherId));
             // A project tender (category 2) is changed under the right to update the project's details, the project's Edit right
             // (ProjectDetailsTab), which ADMIN holds on the project's node.
-            Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3) }, tenderSettings = new TenderSettings() };
+            Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3), CURRENCY_ID = 69240 }, tenderSettings = new TenderSettings() };
             Assert.True(oTender.DraftTender(oReverse) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID, TENDER_DESCRIPTION = "Reverse auction" } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("Reverse auction", Scalar("SELECT TENDER_DESCRIPTION FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oReverse.tenderDetails.TENDER_ID.ToString()));
@@ -205,8 +206,9 @@ namespace PelvaNix.Tests
             Assert.True(oDetails?.DataList != null, Said(oBaton));
             Assert.False(oDetails.DataList.ContainsKey("TENDER_MANAGEMENT_TEAM_DETAILS") && oDetails.DataList["TENDER_MANAGEMENT_TEAM_DETAILS"].Count > 0);
             // The tender of category 2 is published as ValidatePublishTender's approval (its literals: 1 a tender, 2 an approval),
-            // under the right to publish tenders on the project's node and only in negotiation (nothing writes that status: set
-            // by hand); its vendors are then Tender_Published. Without the right, and as a draft, it is refused.
+            // under the right to publish tenders on the project's node and only in negotiation, the submitted status (SubmitTender
+            // under RevTenderSubmit) that PublishTender publishes from; its vendors are then Tender_Published. Without the right,
+            // and as a draft, it is refused.
             string sReverseId = oReverse.tenderDetails.TENDER_ID.Value.ToString();
             Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oReverse.tenderDetails.TENDER_ID, BOQ_ITEM_ID = aiItems[0] } }) == ReturnCode.Success, Said(oBaton));
@@ -214,13 +216,26 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishReverse));
             Assert.Contains("right to publish tenders", Said(oBaton));
-            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.PUBLISHTENDER);
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.PUBLISHTENDER,
+                (int)CEnumerator.Project.Security.RevTenderSubmit);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishReverse));
             Assert.Contains("only in negotiation", Said(oBaton));
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.Negotiation).ToString(), sReverseId);
+            Assert.True(oTender.SubmitTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
             oBaton.Messages.Clear();
             Assert.True(oTender.PublishTender(oPublishReverse) == ReturnCode.OK, Said(oBaton));
+            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.Published).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sReverseId));
+            // The tender of category 1 is published once its vendors are invited (InviteTender, before its submission) and it is
+            // submitted (TenderSubmit, the right RevTenderSubmit maps to): ValidatePublishTender refuses its draft and takes the submitted tender.
+            Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oOther.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oOther.tenderDetails.TENDER_ID, BOQ_ITEM_ID = aiItems[1] } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.InviteTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = 17, TENDER_ID = oOther.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.Success, Said(oBaton));
+            Tender oPublishOther = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oOther.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishOther));
+            Assert.True(oTender.SubmitTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.PublishTender(oPublishOther) == ReturnCode.OK, Said(oBaton));
+            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.Published).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sOtherId));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int", sReverseId, ((int)CEnumerator.Tender.TenderVendorStatus.Tender_Published).ToString())));
             // RePublishTender's check reads the tender's status, submission date and project and each vendor (CTENDER #10/#9/#11):
             // a tender whose bids were opened (GetTenderComparisonDetails), republished to a vendor without contact, is refused
