@@ -54,7 +54,8 @@ namespace Wrench_Shared
                 PURCHASE = 5,
                 PURCHASE_ORDER = 6,
                 SALES = 7,
-                SINGLESQUID = 8,
+                /// <summary>CreateBid's auction, whose bid keeps the session it is made in: the reverse auction of category 2 (TenderTypes.OVERALL).</summary>
+                SINGLESQUID = 2,
             }
             /// <summary>Columns values as the callers name them; spellings of one name are aliases.</summary>
             public enum Columns

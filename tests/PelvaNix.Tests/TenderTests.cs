@@ -365,13 +365,6 @@ namespace PelvaNix.Tests
             Assert.Contains("BOQ item that does not exist", Said(oBaton));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_DTL WHERE BOQ_ITEM_ID = -61100")));
             oBaton.Messages.Clear();
-            // On a reverse auction (category 2, TenderTypes.OVERALL; set by hand) a new line is refused outside the auction's
-            // bidding session (TENDER 113@CTender.47).
-            Query("UPDATE TENDER_DTL SET CATEGORY = 2 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
-            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = aiItems[0], RATE = 1m, AMOUNT = 4m } } }));
-            Assert.Contains("not in its bidding session", Said(oBaton));
-            Query("UPDATE TENDER_DTL SET CATEGORY = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.Category.OPEN).ToString(), sTenderId);
-            oBaton.Messages.Clear();
             // Attachments put on a bid (Add, which the writer reads as Operation.I) of stored files are written to
             // TENDER_BID_ATTACHMENTS, then one is changed (Edit) and one removed (Delete); a file that is not stored is refused,
             // and one with no file is left out, so the change is not a full success.
@@ -493,15 +486,27 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oAuction.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(((int)CEnumerator.Tender.TenderStatus.CLOSED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oAuction.tenderDetails.TENDER_ID.ToString()));
-            Tender oRevAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Reverse", CURRENCY_ID = 61100, SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) }, tenderSettings = new TenderSettings() };
+            Tender oRevAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Reverse", CURRENCY_ID = 61100, SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3) }, tenderSettings = new TenderSettings(),
+                tenderBOQ = new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, BOQ_ITEM_ID = aiItems[0] } }, tenderVendor = new List<TenderVendor> { new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, ORIGIN_ID = aiVendors[0] } } };
             Assert.NotEqual(ReturnCode.Success, oTender.CreateReverseBid(oRevAuction));
             Assert.Contains("right to edit tenders", Said(oBaton));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_DTL WHERE TENDER_REF_NO = {0}", oRevAuction.tenderDetails.TENDER_REF_NO)));
-            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.RevTenderSubmit);
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.RevTenderSubmit, (int)CEnumerator.Project.Security.PUBLISHTENDER);
             oBaton.Messages.Clear();
             oRevAuction.tenderDetails.TENDER_ID = null;
             Assert.True(oTender.CreateReverseBid(oRevAuction) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(((int)CEnumerator.Tender.TenderStatus.SUBMITTED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_REF_NO = {0}", oRevAuction.tenderDetails.TENDER_REF_NO));
+            // The auction (its BOQ line and vendor given with it; its bidding session two days ahead) is published to the vendor,
+            // which accepts it; CreateBid makes its bid (category 2, the single-squid auction CreateBid takes); a line put on it
+            // outside the bidding session is refused (TENDER 113@CTender.47).
+            int? iRevId = oRevAuction.tenderDetails.TENDER_ID;
+            Assert.True(oTender.PublishTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = iRevId }, tenderMail = new TenderMail { SUBJECT = "Auction", MESSAGE = "Please bid" }, tenderVendor = new List<TenderVendor> { new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] } } }) == ReturnCode.OK, Said(oBaton));
+            Assert.True(oTender.AcceptTender(new Bid { bidHeader = new BidHeader { TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] } }) == ReturnCode.Success, Said(oBaton));
+            Bid oRevBid = new Bid { bidHeader = new BidHeader { TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0], TENDER_INT_REV_NO = 0 } };
+            Assert.True(oTender.CreateBid(oRevBid) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_HDR WHERE BID_ID = {0}::int", oRevBid.bidHeader.BID_ID.ToString())));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = oRevBid.bidHeader.BID_ID, TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = aiItems[0], RATE = 1m, AMOUNT = 4m } } }));
+            Assert.Contains("not in its bidding session", Said(oBaton));
 
             // A bid on an unknown tender is refused.
             oBaton.Messages.Clear();

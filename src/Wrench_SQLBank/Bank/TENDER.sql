@@ -221,3 +221,5 @@ SELECT count(*) AS CNT FROM TENDER_BID_EVALUATORS WHERE TENDER_ID = {0}
 SELECT count(*) AS CNT FROM TENDER_STAGE_DOC_TEMPLATES WHERE TENDER_ID = {0}
 --#1028 ReviseTender: the reset after the revision of tender {0} (after #1001 cleared the revision's bid opening and OTP): its vendors submit again on the new revision, so their submission time is cleared, as RePublishTender clears it on the vendor row (their bids of the earlier revision keep TENDER_INT_REV_NO)
 UPDATE TENDER_VENDORS SET SUBMITTED_ON = NULL WHERE TENDER_ID = {0}
+--#1025@CTender.3 DraftTender: the closing statement after the BOQ of new tender {0} is saved (ManageBOQ): its latest revision is marked edited now, as #1022 closes a publishing
+UPDATE TENDER_DTL SET LAST_EDITED_ON = getdate() WHERE TENDER_ID = {0} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {0})
