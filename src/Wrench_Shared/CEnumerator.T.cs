@@ -666,7 +666,8 @@ namespace Wrench_Shared
             Draft = 1,
             LIVE = 18,
             Negotiation = 19,
-            Open = 20,
+            /// <summary>The tender open for bids, which ManageTenderAttachments takes addenda on: the published tender (RePublishTender writes it with the publisher, as PublishTender writes Published).</summary>
+            Open = Published,
             PENDING = 21,
             PendingTender_Disp = 22,
             Published = 23,

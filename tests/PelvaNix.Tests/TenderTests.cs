@@ -168,14 +168,14 @@ namespace PelvaNix.Tests
             Assert.True(oDetails?.DataList != null, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.TenderStatus.Published, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT PUBLISHED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
-            // ManageTenderAttachments refuses a published tender; it takes an open one (RePublishTender writes Open, and stops at
-            // the project right PUBLISHTENDER, so the status is set by hand); GetTenderDetails reads the attachment back.
-            List<TenderAttachment> oAttachments = new List<TenderAttachment> { new TenderAttachment { OPERATION_ID = (int)CEnumerator.Operations.ADD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, SOURCE = (int)CEnumerator.TenderAttachmentSourceType.Addenda, ATTACHMENT_DESCRIPTION = "Addendum 1", CATEGORY = 1, FILE_ID = 63800, FILE_NAME = "addendum.pdf" } };
+            // ManageTenderAttachments refuses a draft; it takes an open one, the published tender (Open, which RePublishTender
+            // writes with the publisher as PublishTender writes Published); GetTenderDetails reads the attachment back.
+            Func<int?, List<TenderAttachment>> fAddendum = iTender => new List<TenderAttachment> { new TenderAttachment { OPERATION_ID = (int)CEnumerator.Operations.ADD, TENDER_ID = iTender, SOURCE = (int)CEnumerator.TenderAttachmentSourceType.Addenda, ATTACHMENT_DESCRIPTION = "Addendum 1", CATEGORY = 1, FILE_ID = 63800, FILE_NAME = "addendum.pdf" } };
+            List<TenderAttachment> oAttachments = fAddendum(oDraft.tenderDetails.TENDER_ID);
             oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderAttachments(oAttachments));
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderAttachments(fAddendum(oTaken.tenderDetails.TENDER_ID)));
             Assert.Contains("present status", Said(oBaton));
             oBaton.Messages.Clear();
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Open).ToString(), sTenderId);
             // An addendum without a description is refused with its message.
             Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderAttachments(new List<TenderAttachment> { new TenderAttachment { OPERATION_ID = (int)CEnumerator.Operations.ADD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, SOURCE = (int)CEnumerator.TenderAttachmentSourceType.Addenda, CATEGORY = 1, FILE_ID = 63800, FILE_NAME = "addendum.pdf" } }));
             Assert.Contains("An addendum of the tender needs a description.", Said(oBaton));
