@@ -272,7 +272,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 54: three vendors (origins made as job 56's tests make them) are put on an open tender by ManageVendor; two accept
         /// its invitation and bid (one changes its bid), the third declines; GetLiveBidSessionDetail and the bid comparison
-        /// (job 55) read the bids back; the bid room (enter, exit) and the auction's closing run. A second bid, a change of an unknown bid, a bid on a
+        /// (job 55) read the bids back; a reverse auction is published, accepted and bid on, and its bid room (enter, exit), session and closing run. A second bid, a change of an unknown bid, a bid on a
         /// closed tender and a bid on an unknown tender are refused.
         /// </summary>
         [Fact]
@@ -423,33 +423,8 @@ namespace PelvaNix.Tests
             Assert.Equal("10 2 10 2", sMinRates());
             Assert.Equal("12.5 4", sMinRates(aiVendors[0]));
 
-            // The reverse auction runs (its first session of 30 minutes began an hour ago): the first vendor enters the bid
-            // room, sees its bid and leaves; the auction records its third session and closes by itself in it, and a bid on
-            // it is then refused.
-            Query("UPDATE TENDER_DTL SET BID_START_DATE = now() - interval '61 minutes', BID_END_DATE = now() + interval '1 hour', SESSION_TIME = 30 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
-            DataResponse oRoom = oTender.EnterBidRoom(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("ORIGIN_ID", (long)aiVendors[0]), ("TENDER_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { (int)CEnumerator.Tender.BidProperties.BID_HEADER_DATA, (int)CEnumerator.Tender.BidProperties.BID_DATA }))));
-            Assert.True(oRoom?.DataList != null && oRoom.DataList.ContainsKey("BID_HEADER_DETAILS"), Said(oBaton));
-            Assert.Equal(aiVendors[0], Convert.ToInt32(Field(Assert.Single(oRoom.DataList["BID_HEADER_DETAILS"]), "ORIGIN_ID")));
-            Assert.Equal("12.5 4", string.Join(" ", oRoom.DataList["BID_ITEM_DETAILS"].Select(r => Convert.ToDecimal(Field(r, "RATE")).ToString("0.##"))));
-            Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT USER_ID FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sTenderId)));
-            oTender.ExitBidRoom(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value)));
-            Assert.True(oBaton.Messages.ProcessStatus == 1, Said(oBaton));
-            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sTenderId)));
-            Assert.True(oTender.UpdateSessionStatus(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
-            Assert.Equal(3, Convert.ToInt32(Scalar("SELECT SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
-            Assert.True(oTender.AutoCloseBid(true, oDraft.tenderDetails.TENDER_ID.Value) == ReturnCode.Success, Said(oBaton));
-            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.CLOSED) + " 3", Scalar("SELECT TENDER_STATUS || ' ' || SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
-
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1] } }));
-            Assert.Contains("not open for bids", Said(oBaton));
-            oBaton.Messages.Clear();
-            // Closing it by hand is refused: the status 13 that AutoCloseBid writes is the TenderStatus.CLOSED CloseReverseBid reads.
-            Assert.NotEqual(ReturnCode.Success, oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }));
-            Assert.Contains("already closed", Said(oBaton));
-            oBaton.Messages.Clear();
-
-            // Job 55: once the bids are opened (and the opening date is over: set here), the vendor that submitted its bid, one
+            // Job 55: once the bids are opened (and the opening date is over: set here, as UpdateTenderProperties refuses an
+            // opening date before the submission date and that before now), the vendor that submitted its bid, one
             // proceeded with, is recommended for the award under the Edit right of the tender object type; the one whose bid
             // is still pending is refused. The tender and the vendor are RECOMMENDED (GetTenderDetails). RemoveRecommendation
             // (the tender module's Edit right) takes the recommendation off: the vendor is up for re-solicitation and the tender
@@ -507,6 +482,31 @@ namespace PelvaNix.Tests
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_HDR WHERE BID_ID = {0}::int", oRevBid.bidHeader.BID_ID.ToString())));
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = oRevBid.bidHeader.BID_ID, TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = aiItems[0], RATE = 1m, AMOUNT = 4m } } }));
             Assert.Contains("not in its bidding session", Said(oBaton));
+            // The auction runs (its first session of 30 minutes began an hour ago: a start in the past, which DraftTender and
+            // ValidatePublishTender refuse (TENDER #120), is written here): the vendor enters the bid room, sees its bid and
+            // leaves; the auction records its third session and closes by itself in it, and a bid on it is then refused.
+            string sRevId = iRevId.ToString();
+            Query("UPDATE TENDER_DTL SET BID_START_DATE = now() - interval '61 minutes', BID_END_DATE = now() + interval '1 hour' WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sRevId);
+            DataResponse oRoom = oTender.EnterBidRoom(Request(sToken, ("TENDER_ID", (long)iRevId.Value), ("ORIGIN_ID", (long)aiVendors[0]), ("TENDER_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { (int)CEnumerator.Tender.BidProperties.BID_HEADER_DATA, (int)CEnumerator.Tender.BidProperties.BID_DATA }))));
+            Assert.True(oRoom?.DataList != null && oRoom.DataList.ContainsKey("BID_HEADER_DETAILS"), Said(oBaton));
+            Assert.Equal(aiVendors[0], Convert.ToInt32(Field(Assert.Single(oRoom.DataList["BID_HEADER_DETAILS"]), "ORIGIN_ID")));
+            Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT USER_ID FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sRevId)));
+            oTender.ExitBidRoom(Request(sToken, ("TENDER_ID", (long)iRevId.Value)));
+            Assert.True(oBaton.Messages.ProcessStatus == 1, Said(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sRevId)));
+            Assert.True(oTender.UpdateSessionStatus(new Tender { tenderDetails = new TenderDetails { TENDER_ID = iRevId } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(3, Convert.ToInt32(Scalar("SELECT SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sRevId)));
+            Assert.True(oTender.AutoCloseBid(true, iRevId.Value) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.CLOSED) + " 3", Scalar("SELECT TENDER_STATUS || ' ' || SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sRevId));
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] } }));
+            Assert.Contains("no longer open for bids", Said(oBaton));
+            oBaton.Messages.Clear();
+            // Closing it by hand is refused: the status 13 that AutoCloseBid writes is the TenderStatus.CLOSED CloseReverseBid reads.
+            Assert.NotEqual(ReturnCode.Success, oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = iRevId } }));
+            Assert.Contains("already closed", Said(oBaton));
+            oBaton.Messages.Clear();
 
             // A bid on an unknown tender is refused.
             oBaton.Messages.Clear();
