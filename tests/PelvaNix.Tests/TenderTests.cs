@@ -247,7 +247,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.RePublishTender(new Tender { tenderDetails = oPublish.tenderDetails, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.OPERATIONS.VendorResponsibility_Provide_Quote, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(aiVendors.Select(v => v + ":" + (int)CEnumerator.Vendor.VendorStatus.QuoteInvitationPending), Details().DataList["VENDOR_DETAILS"].Where(r => aiVendors.Contains(Convert.ToInt32(Field(r, "ORIGIN_ID")))).Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "VENDOR_STATUS")));
-            // ObsoleteTender obsoletes the category-1 draft under the project right ManageCostTender (the right to obsolete
+            // ObsoleteTender obsoletes the published category-1 tender under the project right ManageCostTender (the right to obsolete
             // tenders): refused without it; with it the tender is Obsoleted, read back by GetTenderList.
             Tender oObsolete = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID } };
             oBaton.Messages.Clear();
