@@ -54,7 +54,8 @@ namespace Wrench_Shared
                 PURCHASE = 5,
                 PURCHASE_ORDER = 6,
                 SALES = 7,
-                SINGLESQUID = 8,
+                /// <summary>CreateBid's auction, whose bid keeps the session it is made in: the reverse auction of category 2 (TenderTypes.OVERALL).</summary>
+                SINGLESQUID = 2,
             }
             /// <summary>Columns values as the callers name them; spellings of one name are aliases.</summary>
             public enum Columns
@@ -429,7 +430,8 @@ namespace Wrench_Shared
                 Ready_For_Publish = SUBMITTED,
                 Re_bid = 8,
                 RECOMMENDED = 9,
-                SUBMITTED = 10,
+                /// <summary>SubmitTender's status, the one PublishTender publishes; not 10, a status ValidatePublishTender's literals (1, 5, 10, 11) refuse.</summary>
+                SUBMITTED = 27,
                 Submitted = SUBMITTED,
                 TENDER_CANCELLED = 11,
                 TENDER_CLOSED = 12,

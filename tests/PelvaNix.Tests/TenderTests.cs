@@ -119,15 +119,16 @@ namespace PelvaNix.Tests
                 ((int)CEnumerator.Objects.TENDER).ToString(), sTenderId, ((int)CEnumerator.NotificationEventType.TenderReminderMail).ToString())));
             Assert.Equal("Paving and kerbs", Field(Assert.Single(Details().DataList["TENDER_DETAILS"]), "TENDER_DESCRIPTION").ToString());
             Assert.Equal("Sealed bids", Field(Assert.Single(Details().DataList["BID_SETTINGS"]), "BIDDING_INSTRUCTION").ToString());
-            Tender oOther = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Kerbs" } };
-            Assert.True(oTender.DraftTender(oOther) == ReturnCode.Success, Said(oBaton));
-            Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID, TENDER_REF_NO = oOther.tenderDetails.TENDER_REF_NO } }));
+            Tender oTaken = new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Kerbs" } };
+            Assert.True(oTender.DraftTender(oTaken) == ReturnCode.Success, Said(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID, TENDER_REF_NO = oTaken.tenderDetails.TENDER_REF_NO } }));
             Assert.Contains("already used by another tender", Said(oBaton));
             oBaton.Messages.Clear();
-            // A draft of category 1 (set by hand on this tender)
-            // changes its settings under UPDATE_PROPOSED_CONTRACT_TENDER, the right to edit tenders; refused without it.
+            // A request for tender (category 1, with a specialisation: master data, as job 13 keeps it) is drafted; the draft changes its settings under UPDATE_PROPOSED_CONTRACT_TENDER, the right to edit tenders; refused without it.
+            Query("INSERT INTO SPECIALISATION_MASTER (SPECIALISATION_ID, SPECIALISATION_NAME) VALUES (63800, 'Paving') ON CONFLICT DO NOTHING RETURNING SPECIALISATION_ID");
+            Tender oOther = new Tender { PROCESS_ID = 4, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Kerbs", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12), CURRENCY_ID = 69240 }, tenderSpecialisation = new List<TenderSpecialisation> { new TenderSpecialisation { SPECIALISATION_ID = 63800 } } };
+            Assert.True(oTender.DraftTender(oOther) == ReturnCode.Success, Said(oBaton));
             string sOtherId = oOther.tenderDetails.TENDER_ID.Value.ToString();
-            Query("UPDATE TENDER_DTL SET CATEGORY = 1 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sOtherId);
             Tender oCategory1 = new Tender { tenderSettings = new TenderSettings { TENDER_ID = oOther.tenderDetails.TENDER_ID, BIDDING_INSTRUCTION = "Two envelopes" } };
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderSettings(oCategory1));
             Assert.Contains("right to edit tenders", Said(oBaton));
@@ -137,7 +138,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Two envelopes", Scalar("SELECT BIDDING_INSTRUCTION FROM TENDER_SETTINGS WHERE TENDER_ID = {0}::int", sOtherId));
             // A project tender (category 2) is changed under the right to update the project's details, the project's Edit right
             // (ProjectDetailsTab), which ADMIN holds on the project's node.
-            Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3) }, tenderSettings = new TenderSettings() };
+            Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3), CURRENCY_ID = 69240 }, tenderSettings = new TenderSettings() };
             Assert.True(oTender.DraftTender(oReverse) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID, TENDER_DESCRIPTION = "Reverse auction" } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("Reverse auction", Scalar("SELECT TENDER_DESCRIPTION FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oReverse.tenderDetails.TENDER_ID.ToString()));
@@ -167,14 +168,14 @@ namespace PelvaNix.Tests
             Assert.True(oDetails?.DataList != null, Said(oBaton));
             Assert.Equal((int)CEnumerator.Tender.TenderStatus.Published, Convert.ToInt32(Field(Assert.Single(oDetails.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT PUBLISHED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
-            // ManageTenderAttachments refuses a published tender; it takes an open one (RePublishTender writes Open, and stops at
-            // the project right PUBLISHTENDER, so the status is set by hand); GetTenderDetails reads the attachment back.
-            List<TenderAttachment> oAttachments = new List<TenderAttachment> { new TenderAttachment { OPERATION_ID = (int)CEnumerator.Operations.ADD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, SOURCE = (int)CEnumerator.TenderAttachmentSourceType.Addenda, ATTACHMENT_DESCRIPTION = "Addendum 1", CATEGORY = 1, FILE_ID = 63800, FILE_NAME = "addendum.pdf" } };
+            // ManageTenderAttachments refuses a draft; it takes an open one, the published tender (Open, which RePublishTender
+            // writes with the publisher as PublishTender writes Published); GetTenderDetails reads the attachment back.
+            Func<int?, List<TenderAttachment>> fAddendum = iTender => new List<TenderAttachment> { new TenderAttachment { OPERATION_ID = (int)CEnumerator.Operations.ADD, TENDER_ID = iTender, SOURCE = (int)CEnumerator.TenderAttachmentSourceType.Addenda, ATTACHMENT_DESCRIPTION = "Addendum 1", CATEGORY = 1, FILE_ID = 63800, FILE_NAME = "addendum.pdf" } };
+            List<TenderAttachment> oAttachments = fAddendum(oDraft.tenderDetails.TENDER_ID);
             oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderAttachments(oAttachments));
+            Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderAttachments(fAddendum(oTaken.tenderDetails.TENDER_ID)));
             Assert.Contains("present status", Said(oBaton));
             oBaton.Messages.Clear();
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.TenderStatus.Open).ToString(), sTenderId);
             // An addendum without a description is refused with its message.
             Assert.NotEqual(ReturnCode.Success, oTender.ManageTenderAttachments(new List<TenderAttachment> { new TenderAttachment { OPERATION_ID = (int)CEnumerator.Operations.ADD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, SOURCE = (int)CEnumerator.TenderAttachmentSourceType.Addenda, CATEGORY = 1, FILE_ID = 63800, FILE_NAME = "addendum.pdf" } }));
             Assert.Contains("An addendum of the tender needs a description.", Said(oBaton));
@@ -205,8 +206,9 @@ namespace PelvaNix.Tests
             Assert.True(oDetails?.DataList != null, Said(oBaton));
             Assert.False(oDetails.DataList.ContainsKey("TENDER_MANAGEMENT_TEAM_DETAILS") && oDetails.DataList["TENDER_MANAGEMENT_TEAM_DETAILS"].Count > 0);
             // The tender of category 2 is published as ValidatePublishTender's approval (its literals: 1 a tender, 2 an approval),
-            // under the right to publish tenders on the project's node and only in negotiation (nothing writes that status: set
-            // by hand); its vendors are then Tender_Published. Without the right, and as a draft, it is refused.
+            // under the right to publish tenders on the project's node and only in negotiation, the submitted status (SubmitTender
+            // under RevTenderSubmit) that PublishTender publishes from; its vendors are then Tender_Published. Without the right,
+            // and as a draft, it is refused.
             string sReverseId = oReverse.tenderDetails.TENDER_ID.Value.ToString();
             Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oReverse.tenderDetails.TENDER_ID, BOQ_ITEM_ID = aiItems[0] } }) == ReturnCode.Success, Said(oBaton));
@@ -214,13 +216,26 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishReverse));
             Assert.Contains("right to publish tenders", Said(oBaton));
-            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.PUBLISHTENDER);
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.PUBLISHTENDER,
+                (int)CEnumerator.Project.Security.RevTenderSubmit);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishReverse));
             Assert.Contains("only in negotiation", Said(oBaton));
-            Query("UPDATE TENDER_DTL SET TENDER_STATUS = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.TenderStatus.Negotiation).ToString(), sReverseId);
+            Assert.True(oTender.SubmitTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
             oBaton.Messages.Clear();
             Assert.True(oTender.PublishTender(oPublishReverse) == ReturnCode.OK, Said(oBaton));
+            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.Published).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sReverseId));
+            // The tender of category 1 is published once its vendors are invited (InviteTender, before its submission) and it is
+            // submitted (TenderSubmit, the right RevTenderSubmit maps to): ValidatePublishTender refuses its draft and takes the submitted tender.
+            Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oOther.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oOther.tenderDetails.TENDER_ID, BOQ_ITEM_ID = aiItems[1] } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.InviteTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = 17, TENDER_ID = oOther.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.Success, Said(oBaton));
+            Tender oPublishOther = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oOther.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishOther));
+            Assert.True(oTender.SubmitTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
+            Assert.True(oTender.PublishTender(oPublishOther) == ReturnCode.OK, Said(oBaton));
+            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.Published).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sOtherId));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int", sReverseId, ((int)CEnumerator.Tender.TenderVendorStatus.Tender_Published).ToString())));
             // RePublishTender's check reads the tender's status, submission date and project and each vendor (CTENDER #10/#9/#11):
             // a tender whose bids were opened (GetTenderComparisonDetails), republished to a vendor without contact, is refused
@@ -232,7 +247,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.RePublishTender(new Tender { tenderDetails = oPublish.tenderDetails, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.OPERATIONS.VendorResponsibility_Provide_Quote, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(aiVendors.Select(v => v + ":" + (int)CEnumerator.Vendor.VendorStatus.QuoteInvitationPending), Details().DataList["VENDOR_DETAILS"].Where(r => aiVendors.Contains(Convert.ToInt32(Field(r, "ORIGIN_ID")))).Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "VENDOR_STATUS")));
-            // ObsoleteTender obsoletes the category-1 draft under the project right ManageCostTender (the right to obsolete
+            // ObsoleteTender obsoletes the published category-1 tender under the project right ManageCostTender (the right to obsolete
             // tenders): refused without it; with it the tender is Obsoleted, read back by GetTenderList.
             Tender oObsolete = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID } };
             oBaton.Messages.Clear();
@@ -257,7 +272,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 54: three vendors (origins made as job 56's tests make them) are put on an open tender by ManageVendor; two accept
         /// its invitation and bid (one changes its bid), the third declines; GetLiveBidSessionDetail and the bid comparison
-        /// (job 55) read the bids back; the bid room (enter, exit) and the auction's closing run. A second bid, a change of an unknown bid, a bid on a
+        /// (job 55) read the bids back; a reverse auction is published, accepted and bid on, and its bid room (enter, exit), session and closing run. A second bid, a change of an unknown bid, a bid on a
         /// closed tender and a bid on an unknown tender are refused.
         /// </summary>
         [Fact]
@@ -350,13 +365,6 @@ namespace PelvaNix.Tests
             Assert.Contains("BOQ item that does not exist", Said(oBaton));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_DTL WHERE BOQ_ITEM_ID = -61100")));
             oBaton.Messages.Clear();
-            // On a reverse auction (category 2, TenderTypes.OVERALL; set by hand) a new line is refused outside the auction's
-            // bidding session (TENDER 113@CTender.47).
-            Query("UPDATE TENDER_DTL SET CATEGORY = 2 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
-            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = aiItems[0], RATE = 1m, AMOUNT = 4m } } }));
-            Assert.Contains("not in its bidding session", Said(oBaton));
-            Query("UPDATE TENDER_DTL SET CATEGORY = {0}::int WHERE TENDER_ID = {1}::int RETURNING TENDER_ID", ((int)CEnumerator.Tender.Category.OPEN).ToString(), sTenderId);
-            oBaton.Messages.Clear();
             // Attachments put on a bid (Add, which the writer reads as Operation.I) of stored files are written to
             // TENDER_BID_ATTACHMENTS, then one is changed (Edit) and one removed (Delete); a file that is not stored is refused,
             // and one with no file is left out, so the change is not a full success.
@@ -415,33 +423,8 @@ namespace PelvaNix.Tests
             Assert.Equal("10 2 10 2", sMinRates());
             Assert.Equal("12.5 4", sMinRates(aiVendors[0]));
 
-            // The reverse auction runs (its first session of 30 minutes began an hour ago): the first vendor enters the bid
-            // room, sees its bid and leaves; the auction records its third session and closes by itself in it, and a bid on
-            // it is then refused.
-            Query("UPDATE TENDER_DTL SET BID_START_DATE = now() - interval '61 minutes', BID_END_DATE = now() + interval '1 hour', SESSION_TIME = 30 WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sTenderId);
-            DataResponse oRoom = oTender.EnterBidRoom(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("ORIGIN_ID", (long)aiVendors[0]), ("TENDER_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { (int)CEnumerator.Tender.BidProperties.BID_HEADER_DATA, (int)CEnumerator.Tender.BidProperties.BID_DATA }))));
-            Assert.True(oRoom?.DataList != null && oRoom.DataList.ContainsKey("BID_HEADER_DETAILS"), Said(oBaton));
-            Assert.Equal(aiVendors[0], Convert.ToInt32(Field(Assert.Single(oRoom.DataList["BID_HEADER_DETAILS"]), "ORIGIN_ID")));
-            Assert.Equal("12.5 4", string.Join(" ", oRoom.DataList["BID_ITEM_DETAILS"].Select(r => Convert.ToDecimal(Field(r, "RATE")).ToString("0.##"))));
-            Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT USER_ID FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sTenderId)));
-            oTender.ExitBidRoom(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value)));
-            Assert.True(oBaton.Messages.ProcessStatus == 1, Said(oBaton));
-            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sTenderId)));
-            Assert.True(oTender.UpdateSessionStatus(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
-            Assert.Equal(3, Convert.ToInt32(Scalar("SELECT SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
-            Assert.True(oTender.AutoCloseBid(true, oDraft.tenderDetails.TENDER_ID.Value) == ReturnCode.Success, Said(oBaton));
-            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.CLOSED) + " 3", Scalar("SELECT TENDER_STATUS || ' ' || SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
-
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[1] } }));
-            Assert.Contains("not open for bids", Said(oBaton));
-            oBaton.Messages.Clear();
-            // Closing it by hand is refused: the status 13 that AutoCloseBid writes is the TenderStatus.CLOSED CloseReverseBid reads.
-            Assert.NotEqual(ReturnCode.Success, oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }));
-            Assert.Contains("already closed", Said(oBaton));
-            oBaton.Messages.Clear();
-
-            // Job 55: once the bids are opened (and the opening date is over: set here), the vendor that submitted its bid, one
+            // Job 55: once the bids are opened (and the opening date is over: set here, as UpdateTenderProperties refuses an
+            // opening date before the submission date and that before now), the vendor that submitted its bid, one
             // proceeded with, is recommended for the award under the Edit right of the tender object type; the one whose bid
             // is still pending is refused. The tender and the vendor are RECOMMENDED (GetTenderDetails). RemoveRecommendation
             // (the tender module's Edit right) takes the recommendation off: the vendor is up for re-solicitation and the tender
@@ -478,15 +461,52 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oAuction.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(((int)CEnumerator.Tender.TenderStatus.CLOSED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", oAuction.tenderDetails.TENDER_ID.ToString()));
-            Tender oRevAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Reverse", CURRENCY_ID = 61100, SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10) }, tenderSettings = new TenderSettings() };
+            Tender oRevAuction = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("R54"), TENDER_DESCRIPTION = "Reverse", CURRENCY_ID = 61100, SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3) }, tenderSettings = new TenderSettings(),
+                tenderBOQ = new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, BOQ_ITEM_ID = aiItems[0] } }, tenderVendor = new List<TenderVendor> { new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, ORIGIN_ID = aiVendors[0] } } };
             Assert.NotEqual(ReturnCode.Success, oTender.CreateReverseBid(oRevAuction));
             Assert.Contains("right to edit tenders", Said(oBaton));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_DTL WHERE TENDER_REF_NO = {0}", oRevAuction.tenderDetails.TENDER_REF_NO)));
-            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.RevTenderSubmit);
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.TenderRFTCreator, (int)CEnumerator.Project.Security.RevTenderSubmit, (int)CEnumerator.Project.Security.PUBLISHTENDER);
             oBaton.Messages.Clear();
             oRevAuction.tenderDetails.TENDER_ID = null;
             Assert.True(oTender.CreateReverseBid(oRevAuction) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(((int)CEnumerator.Tender.TenderStatus.SUBMITTED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_REF_NO = {0}", oRevAuction.tenderDetails.TENDER_REF_NO));
+            // The auction (its BOQ line and vendor given with it; its bidding session two days ahead) is published to the vendor,
+            // which accepts it; CreateBid makes its bid (category 2, the single-squid auction CreateBid takes); a line put on it
+            // outside the bidding session is refused (TENDER 113@CTender.47).
+            int? iRevId = oRevAuction.tenderDetails.TENDER_ID;
+            Assert.True(oTender.PublishTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = iRevId }, tenderMail = new TenderMail { SUBJECT = "Auction", MESSAGE = "Please bid" }, tenderVendor = new List<TenderVendor> { new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] } } }) == ReturnCode.OK, Said(oBaton));
+            Assert.True(oTender.AcceptTender(new Bid { bidHeader = new BidHeader { TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] } }) == ReturnCode.Success, Said(oBaton));
+            Bid oRevBid = new Bid { bidHeader = new BidHeader { TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0], TENDER_INT_REV_NO = 0 } };
+            Assert.True(oTender.CreateBid(oRevBid) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_HDR WHERE BID_ID = {0}::int", oRevBid.bidHeader.BID_ID.ToString())));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = oRevBid.bidHeader.BID_ID, TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = aiItems[0], RATE = 1m, AMOUNT = 4m } } }));
+            Assert.Contains("not in its bidding session", Said(oBaton));
+            // The auction runs (its first session of 30 minutes began an hour ago: a start in the past, which DraftTender and
+            // ValidatePublishTender refuse (TENDER #120), is written here): the vendor enters the bid room, sees its bid and
+            // leaves; the auction records its third session and closes by itself in it, and a bid on it is then refused.
+            string sRevId = iRevId.ToString();
+            Query("UPDATE TENDER_DTL SET BID_START_DATE = now() - interval '61 minutes', BID_END_DATE = now() + interval '1 hour' WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sRevId);
+            DataResponse oRoom = oTender.EnterBidRoom(Request(sToken, ("TENDER_ID", (long)iRevId.Value), ("ORIGIN_ID", (long)aiVendors[0]), ("TENDER_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { (int)CEnumerator.Tender.BidProperties.BID_HEADER_DATA, (int)CEnumerator.Tender.BidProperties.BID_DATA }))));
+            Assert.True(oRoom?.DataList != null && oRoom.DataList.ContainsKey("BID_HEADER_DETAILS"), Said(oBaton));
+            Assert.Equal(aiVendors[0], Convert.ToInt32(Field(Assert.Single(oRoom.DataList["BID_HEADER_DETAILS"]), "ORIGIN_ID")));
+            Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT USER_ID FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sRevId)));
+            oTender.ExitBidRoom(Request(sToken, ("TENDER_ID", (long)iRevId.Value)));
+            Assert.True(oBaton.Messages.ProcessStatus == 1, Said(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_BID_PARTICIPANTS WHERE TENDER_ID = {0}::int", sRevId)));
+            Assert.True(oTender.UpdateSessionStatus(new Tender { tenderDetails = new TenderDetails { TENDER_ID = iRevId } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(3, Convert.ToInt32(Scalar("SELECT SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sRevId)));
+            Assert.True(oTender.AutoCloseBid(true, iRevId.Value) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(((int)CEnumerator.Tender.TenderStatus.CLOSED) + " 3", Scalar("SELECT TENDER_STATUS || ' ' || SESSION_ID FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sRevId));
+
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.CreateBid(new Bid { bidHeader = new BidHeader { TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] } }));
+            Assert.Contains("no longer open for bids", Said(oBaton));
+            oBaton.Messages.Clear();
+            // Closing it by hand is refused: the status 13 that AutoCloseBid writes is the TenderStatus.CLOSED CloseReverseBid reads.
+            Assert.NotEqual(ReturnCode.Success, oTender.CloseReverseBid(new Tender { tenderDetails = new TenderDetails { TENDER_ID = iRevId } }));
+            Assert.Contains("already closed", Said(oBaton));
+            oBaton.Messages.Clear();
 
             // A bid on an unknown tender is refused.
             oBaton.Messages.Clear();
