@@ -410,10 +410,8 @@ namespace PelvaNix
                                                 oDBM.GetFieldValue<int>("CHECKLIST_TRIGGER_HDR", "CHECKLIST_TRIGGER_ID", ref iChkListTriggerObjid, odsTriggerHeaderExistance)
                                                 == CEnumerator.ReturnCode.Failure)
                                             {
-                                                lstParameter = new List<string>();
-                                                lstParameter.Add("Workflow");
-                                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflow, 3, lstParameter), "");
-                                                return iRetCode;
+                                                // Not triggered yet on this routing for this user: a new trigger is made below.
+                                                iChkListTriggerObjid = 0;
                                             }
 
                                             if (iChkListTriggerObjid < 1)

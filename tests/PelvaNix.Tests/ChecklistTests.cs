@@ -258,7 +258,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 40: a checklist of job 39 is assigned by hand to a registered document (the SetChecklist right on its genealogy node),
-        /// read back through GetAssignedChecklists; removing an assignment that does not exist is refused.
+        /// read back through GetAssignedChecklists, triggered by the start of a workflow on the document, filled, closed and auto-closed;
+        /// removing an assignment that does not exist is refused.
         /// </summary>
         [Fact]
         public void ChecklistAssignedToADocumentIsReadBack()
@@ -273,15 +274,23 @@ namespace PelvaNix.Tests
             TestSession.AssertSucceeded(oOther);
             int iOther = (int)oOther.ObjectInfo[0].ObjectId;
 
-            new DocumentTests();
-            CDocument oDocument = DocumentTests.SignedIn(38001, out CBaton oBaton);
-            DataSet oInput = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
-            Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oInput));
-            int iDoc = System.Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
-            TestSession.GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.SetChecklist);
+            System.Func<int, int> fItem = iId => System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", iId.ToString()));
+            int iItem = fItem(iChecklist);
 
-            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iChecklist, iDoc, null, CEnumerator.Operations.Save)));
-            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iOther, iDoc, null, CEnumerator.Operations.Save)));
+            // Both checklists are assigned to a new document with a rule validating on create that the document meets; starting a
+            // workflow on it (RUN_ASSIGN, CWorkflow.24) triggers each on the routing it opens, pending with its user ADMIN (CChecklist.17).
+            (CDocument _, CWorkflow _, CBaton oBaton, int iDoc, string _) = WorkflowTests.Started(38001, null, (oReady, iDocId) =>
+            {
+                TestSession.GrantOnNode(oReady, 2, "ADMIN", (int)CEnumerator.Document.Security.SetChecklist, (int)CEnumerator.Document.Security.iDocWorkflow);
+                foreach (int iId in new[] { iChecklist, iOther })
+                {
+                    ChecklistRuleRequest oOnStart = Rule(sToken, iId, fItem(iId), "ON START");
+                    oOnStart.checklistRule[0].checklistRuleHeader.VALIDATE_EVENT = (int)CEnumerator.MessageEvent.Create;
+                    oOnStart.checklistRule[0].checklistRuleHeader.RULE_TEXT = "DOC_INFO.IDOC_ID = " + iDocId;
+                    TestSession.AssertSucceeded(oGateway.CreateCheckListRule(oOnStart));
+                    TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iId, iDocId, null, CEnumerator.Operations.Save)));
+                }
+            });
 
             DataResponse oRead = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
             Assert.Contains(oRead.DataList["ASSIGN_HEADER"], r => iChecklist.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
@@ -297,21 +306,6 @@ namespace PelvaNix.Tests
                 { PROCESS_ID = 1, checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail { CHECKLIST_ASSIGN_ID = 999999999, CHECKLIST_ITEM_ID = 1, MANUAL_ITEM_DESCRIPTION = "extra" } } } } });
             Assert.Contains("The checklist assignment was not found or is not active.", oNoCheckpoint.ProcessDetails.SelectMany(d => d.Errors));
 
-            // Triggering is not joined: the checklist is triggered on the document by hand, pending with ADMIN.
-            int iItem = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", iChecklist.ToString()));
-            string sUser = TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN").ToString();
-
-            // A rule validating on create, on the checklist assigned to the document, is read by the trigger with its assignment
-            // (CHECKLIST #3@CChecklist.17); it has no rule text and the document no workflow routing, so nothing is triggered.
-            ChecklistRuleRequest oOnCreate = Rule(sToken, iChecklist, iItem, "ON CREATE");
-            oOnCreate.checklistRule[0].checklistRuleHeader.VALIDATE_EVENT = (int)CEnumerator.MessageEvent.Create;
-            TestSession.AssertSucceeded(oGateway.CreateCheckListRule(oOnCreate));
-            // A rule saved with no validating event (NULL, which the trigger cannot read) on a checklist not assigned to the document is not read.
-            int iUnassigned = (int)oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL"))).ObjectInfo[0].ObjectId;
-            int iUnassignedItem = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", iUnassigned.ToString()));
-            TestSession.AssertSucceeded(oGateway.CreateCheckListRule(Rule(sToken, iUnassigned, iUnassignedItem, "NO EVENT")));
-            Assert.Equal(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = 0 }));
-            Assert.Equal("0", TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_TRIGGER_HDR WHERE OBJECT_ID = {0}::int", iDoc.ToString()).ToString());
             // A trigger on a document (type 0, TxnObjectTypes.IDOC) that does not exist is refused.
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = 999999999, OBJECT_TYPE = 0 }));
@@ -327,10 +321,9 @@ namespace PelvaNix.Tests
             TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> {
                 new ChecklistTransaction { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = 999999999, OBJECT_TYPE = 0 } } } }));
             Assert.Equal(2, oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"].Count);
-            int iTrigger = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CHECKLIST_TRIGGER_HDR (CHECKLIST_TRIGGER_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, TRIGGERED_USER_ID) "
-                + "VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int, {3}::int) RETURNING CHECKLIST_TRIGGER_ID", iChecklist.ToString(), iDoc.ToString(), ((int)CEnumerator.ObjectType.DOC).ToString(), sUser));
-            TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_DTL (CHECKLIST_TRIGGER_ID, CHECKLIST_ITEM_ID) VALUES ({0}::int, {1}::int)", iTrigger.ToString(), iItem.ToString());
-            TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_USERS (CHECKLIST_TRIGGER_ID, TRIGGERED_USER_ID) VALUES ({0}::int, {1}::int)", iTrigger.ToString(), sUser);
+            System.Func<DataResponse> fTriggered = () => oGateway.GetTriggeredCheckLists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
+            Assert.Equal(new[] { iChecklist.ToString(), iOther.ToString() }, fTriggered().DataList["TRIGGER_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
+            int iTrigger = System.Convert.ToInt32(TestSession.Field(fTriggered().DataList["TRIGGER_HEADER"][0], "CHECKLIST_TRIGGER_ID"));
 
             System.Func<ChecklistTransactionRequest> fFill = () => new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
             {
@@ -339,13 +332,13 @@ namespace PelvaNix.Tests
                 checklistTransactionDetails = new List<ChecklistTransactionDetail> { new ChecklistTransactionDetail { CHECKLIST_TRIGGER_ID = iTrigger, CHECKLIST_ITEM_ID = iItem, CHECK_RESULT = 1, ITEM_REMARKS = "passed" } }
             } } };
             TestSession.AssertSucceeded(oGateway.UpdateTriggeredChecklist(fFill()));
-            System.Func<DataResponse> fHistory = () => oGateway.GetCheckListHistory(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC)));
-            DataResponse oHistory = fHistory();
-            Assert.Equal("checked", TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_REMARKS"));
-            Assert.Equal("passed", TestSession.Field(oHistory.DataList["CHECKLIST_DETAILS"].Single(), "ITEM_REMARKS"));
-            DataResponse oTriggered = oGateway.GetTriggeredCheckLists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC)));
-            Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_HEADER"].Single(), "IS_PENDING_WITH_USER")));
-            Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_DETAILS"].Single(), "CHECK_RESULT")));
+            System.Func<DataResponse> fHistory = () => oGateway.GetCheckListHistory(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
+            System.Func<string, string, string[]> fHistoryOf = (sTable, sField) => fHistory().DataList[sTable].Select(r => System.Convert.ToString(TestSession.Field(r, sField))).ToArray();
+            Assert.Equal(new[] { "checked", "" }, fHistoryOf("CHECKLIST_HEADER", "CHECKLIST_REMARKS"));
+            Assert.Equal(new[] { "passed", "" }, fHistoryOf("CHECKLIST_DETAILS", "ITEM_REMARKS"));
+            DataResponse oTriggered = fTriggered();
+            Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_HEADER"][0], "IS_PENDING_WITH_USER")));
+            Assert.Equal("1", System.Convert.ToString(TestSession.Field(oTriggered.DataList["TRIGGER_DETAILS"][0], "CHECK_RESULT")));
             // Evidence: a file attached to the check point (AttachmentOperation.New) is stored and shows in the trigger's IMAGES; handed back as replaced it goes.
             string sEvidence = System.IO.Path.GetTempFileName();
             System.IO.File.WriteAllText(sEvidence, "evidence");
@@ -363,9 +356,9 @@ namespace PelvaNix.Tests
             Assert.Empty(fImages());
             oAttach.checklistTransaction[0].checklistTriggerAttachments[0] = new ChecklistTriggerAttachment { OPERATION_ID = (int)CEnumerator.AttachmentOperation.New, CHECKLIST_TRIGGER_ID = iTrigger, CHECKLIST_ITEM_ID = iItem, FILE_ID = 999999999 };
             Assert.Contains("The file of the attachment was not found.", oGateway.UpdateTriggeredChecklist(oAttach).ProcessDetails.SelectMany(d => d.Errors));
-            DataRequest oCommon = TestSession.Request(sToken, ("OBJECT_TYPE", (long)CEnumerator.ObjectType.DOC));
+            DataRequest oCommon = TestSession.Request(sToken, ("OBJECT_TYPE", 0L));
             oCommon.objectProperties.Add(new ObjectProperty { PROPERTY = "OBJECT_ID", PROPERTY_VALUE = Newtonsoft.Json.Linq.JArray.FromObject(new[] { iDoc }) });
-            Assert.Equal(iChecklist.ToString(), System.Convert.ToString(TestSession.Field(oGateway.GetCommonTriggerCheckList(oCommon).DataList["TRIGGER_HEADER"].Single(), "CHECKLIST_ID")));
+            Assert.Equal(new[] { iChecklist.ToString(), iOther.ToString() }, oGateway.GetCommonTriggerCheckList(oCommon).DataList["TRIGGER_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
 
             System.Func<int, ChecklistClosureRequest> fClose = iId => new ChecklistClosureRequest { Token = sToken,
                 checklistClosureDetails = new List<ChecklistClosureDetail> { new ChecklistClosureDetail { PROCESS_ID = 1, CHECKLIST_TRIGGER_ID = iId, CHECKLIST_REMARKS = "closed" } } };
@@ -375,27 +368,23 @@ namespace PelvaNix.Tests
             Assert.Equal("closed", TestSession.Field(oTrigger.DataList["CHECKLIST_TRIGGER_HEADER"].Single(), "CHECKLIST_REMARKS"));
             Assert.Equal("passed", TestSession.Field(oTrigger.DataList["CHECKLIST_TRIGGER_DETAILS"].Single(), "ITEM_REMARKS"));
             Assert.Empty(oTrigger.DataList["IMAGES"]);
-            oHistory = fHistory();
-            Assert.Equal("1", System.Convert.ToString(TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_STATUS")));
-            Assert.Equal("closed", TestSession.Field(oHistory.DataList["CHECKLIST_HEADER"].Single(), "CHECKLIST_REMARKS"));
+            Assert.Equal(new[] { "1", "0" }, fHistoryOf("CHECKLIST_HEADER", "CHECKLIST_STATUS"));
             Assert.Contains("The triggered checklist is closed and cannot be changed.", oGateway.UpdateTriggeredChecklist(fFill()).ProcessDetails.SelectMany(d => d.Errors));
 
-            // A second checklist triggered on the document is closed by the automatic close of the document's checklists pending with ADMIN.
-            TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_HDR (CHECKLIST_TRIGGER_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int)",
-                iOther.ToString(), iDoc.ToString(), ((int)CEnumerator.ObjectType.DOC).ToString());
-            TestSession.Query("INSERT INTO CHECKLIST_TRIGGER_USERS (CHECKLIST_TRIGGER_ID, TRIGGERED_USER_ID) VALUES ({0}::int + 9000000, {1}::int)", iOther.ToString(), sUser);
+            // The second checklist triggered on the document is closed by the automatic close of the document's checklists pending with ADMIN.
             TestSession.AssertSucceeded(oGateway.AutoCloseChecklist(new ChecklistAutoClosureRequest { Token = sToken, checklistAutoClosureDetails = new List<ChecklistAutoClosureDetail>
-                { new ChecklistAutoClosureDetail { PROCESS_ID = 1, TRIGGER_OBJECT_ID = iDoc, TRIGGER_OBJECT_TYPE = (int)CEnumerator.ObjectType.DOC, VALIDATE_EVENT = System.DateTime.Now } } }));
-            Assert.Equal(new[] { "closed", "Auto close" }, fHistory().DataList["CHECKLIST_HEADER"].Select(r => (string)TestSession.Field(r, "CHECKLIST_REMARKS")));
+                { new ChecklistAutoClosureDetail { PROCESS_ID = 1, TRIGGER_OBJECT_ID = iDoc, TRIGGER_OBJECT_TYPE = 0, VALIDATE_EVENT = System.DateTime.Now } } }));
+            Assert.Equal(new[] { "closed", "Auto close" }, fHistoryOf("CHECKLIST_HEADER", "CHECKLIST_REMARKS"));
 
-            // An assigned checklist is not removed (job 39: BizLogic_Checklist 17); its assignment is removed (CHECKLIST #10/#9/#1@CChecklist.22) and is gone from the read.
+            // An assigned checklist is not removed (job 39: BizLogic_Checklist 17); its assignment, triggered, is kept inactive and its run removed (CHECKLIST #10/#9/#2/#4/#3@CChecklist.22).
             Grant(sToken, CEnumerator.Masters.Security.DELETE);
             Assert.Contains("The checklist is in use and cannot be removed.", oGateway.RemoveCheckList(Checklist(sToken, iOther, "")).ProcessDetails.SelectMany(d => d.Errors));
             int iOtherAssignment = System.Convert.ToInt32(TestSession.Field(oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"]
                 .Single(r => iOther.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")))), "CHECKLIST_ASSIGN_ID"));
             TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(Assignment(sToken, iOther, iDoc, iOtherAssignment, CEnumerator.Operations.Delete)));
-            Assert.Equal(new[] { iChecklist.ToString() }, oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"]
-                .Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
+            Assert.Equal(new[] { iChecklist + " 1", iOther + " 0" }, oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"]
+                .Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")) + " " + System.Convert.ToString(TestSession.Field(r, "IS_ACTIVE"))));
+            Assert.Equal(new[] { iChecklist.ToString() }, fTriggered().DataList["TRIGGER_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
         }
 
         /// <summary>
@@ -427,16 +416,20 @@ namespace PelvaNix.Tests
             TestSession.AssertSucceeded(new GateWay.CCustomProperties().ManageObjectCustomProperty(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
                 classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1,
                     customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iChar, OPERATION_ID = 0 } } } } }));
-            CCustomProperties oCustom = new CCustomProperties(ref oBaton);
-            DataSet oInput = oCustom.GetSchemaSaveCustomProperties();
-            DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
-            oRow["PROCESS_ID"] = 1; oRow["OBJECT_ID"] = iDoc; oRow["OBJECT_TYPE"] = 0; oRow["OBJECT_REV_NO"] = System.DBNull.Value;
-            oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
-            oRow = oInput.Tables["INPUT_PROPERTIES"].NewRow();
-            oRow["PROCESS_ID"] = 1; oRow["CHAR_FIELD"] = "CL_AREA"; oRow["CHAR_VALUE"] = "North";
-            oInput.Tables["INPUT_PROPERTIES"].Rows.Add(oRow);
-            oInput.AcceptChanges();
-            Assert.True(oCustom.SaveCustomProperties(ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            System.Action<string> fArea = sArea =>
+            {
+                CCustomProperties oCustom = new CCustomProperties(ref oBaton);
+                DataSet oInput = oCustom.GetSchemaSaveCustomProperties();
+                DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
+                oRow["PROCESS_ID"] = 1; oRow["OBJECT_ID"] = iDoc; oRow["OBJECT_TYPE"] = 0; oRow["OBJECT_REV_NO"] = System.DBNull.Value;
+                oInput.Tables["INPUT_MAIN"].Rows.Add(oRow);
+                oRow = oInput.Tables["INPUT_PROPERTIES"].NewRow();
+                oRow["PROCESS_ID"] = 1; oRow["CHAR_FIELD"] = "CL_AREA"; oRow["CHAR_VALUE"] = sArea;
+                oInput.Tables["INPUT_PROPERTIES"].Rows.Add(oRow);
+                oInput.AcceptChanges();
+                Assert.True(oCustom.SaveCustomProperties(ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            };
+            fArea("North");
             Assert.Equal("North", TestSession.Scalar("SELECT CL_AREA FROM CUSTOM_OBJECT_CHAR_DETAILS WHERE OBJECT_TYPE = 0 AND OBJECT_ID = {0}::int", iDoc.ToString()));
 
             // Three checklists with a rule on the area each (CL_AREA = North, South, North): the automatic assignment assigns the first and third.
@@ -455,16 +448,21 @@ namespace PelvaNix.Tests
                     { OPERATION_ID = (int)CEnumerator.Operation.Insert, SL_NO = 1, PROPERTY_ID = iChar, PROPERTY_TYPE = (int)CEnumerator.PersonalFolder.PropertyType.Custom, OPERATOR = (int)CEnumerator.Utilities.Operator.Equal, PROPERTY_VALUE = asAreas[i] } };
                 TestSession.AssertSucceeded(oGateway.CreateCheckListRule(oRule));
             }
-            // A document is object type 0, as ProcessCheckList's callers pass it (CDocument.14/.18).
-            // An automatic assignment of the first checklist that was taken off (inactive; written here: the removal stops at
-            // CHECKLIST #10/#11@CChecklist.13): the rule is met, so it is made active again (#14@CChecklist.13); the third, never
-            // assigned, gets a new assignment (not the first one's id left by the look-up before).
-            TestSession.Query("INSERT INTO CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, IS_ACTIVE, ASSIGN_TYPE) VALUES ({0}::int + 9000000, {0}::int, {1}::int, {2}::int, 0, {3}::int)",
-                aiChecklists[0].ToString(), iDoc.ToString(), "0", ((int)CEnumerator.Checklist.AssignType.Direct).ToString());
-            TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
-                { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = 0 } } } }));
-            DataResponse oAssigned = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
-            Assert.Equal(new[] { aiChecklists[0].ToString() + " 1", aiChecklists[2].ToString() + " 1" }, oAssigned.DataList["ASSIGN_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")) + " " + System.Convert.ToString(TestSession.Field(r, "IS_ACTIVE"))).OrderBy(s => s.Length).ThenBy(s => s));
+            // A document is object type 0, as ProcessCheckList's callers pass it (CDocument.14/.18). The automatic assignment assigns the
+            // checklists whose rule the document meets; in the South it makes those of the North inactive (#10/#11/#13@CChecklist.13) and
+            // assigns the second; back in the North it makes the first and third active again (#14@CChecklist.13), the second inactive.
+            System.Func<string[]> fAuto = () =>
+            {
+                TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+                    { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = iDoc, OBJECT_TYPE = 0 } } } }));
+                return oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"]
+                    .Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")) + " " + System.Convert.ToString(TestSession.Field(r, "IS_ACTIVE"))).OrderBy(s => s.Length).ThenBy(s => s).ToArray();
+            };
+            Assert.Equal(new[] { aiChecklists[0] + " 1", aiChecklists[2] + " 1" }, fAuto());
+            fArea("South");
+            Assert.Equal(new[] { aiChecklists[0] + " 0", aiChecklists[1] + " 1", aiChecklists[2] + " 0" }, fAuto());
+            fArea("North");
+            Assert.Equal(new[] { aiChecklists[0] + " 1", aiChecklists[1] + " 0", aiChecklists[2] + " 1" }, fAuto());
         }
 
         /// <summary>A checklist made through the gateway by ADMIN, signed in as iLoginId and given the Create right on checklists.</summary>

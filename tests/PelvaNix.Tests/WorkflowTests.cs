@@ -306,10 +306,11 @@ namespace PelvaNix.Tests
             return oRoute;
         }
 
-        /// <summary>A document started on a released team (as the routing test starts one), with its run id.</summary>
-        internal static (CDocument, CWorkflow, CBaton, int, string) Started(int iLoginId, Action<CDocument, DataSet> fnAdd = null)
+        /// <summary>A document started on a released team (as the routing test starts one; fnReady given it first), with its run id.</summary>
+        internal static (CDocument, CWorkflow, CBaton, int, string) Started(int iLoginId, Action<CDocument, DataSet> fnAdd = null, Action<CBaton, int> fnReady = null)
         {
             (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, int iTeamId, DataSet _) = Ready(iLoginId, fnAdd);
+            fnReady?.Invoke(oBaton, iDocId);
             DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);

@@ -139,3 +139,24 @@ DELETE FROM CHECKLIST_TRIGGER_DTL D WHERE {0} > 0 AND NOT EXISTS (SELECT 1 FROM 
 DELETE FROM CHECKLIST_ASSIGNMENT_HDR WHERE CHECKLIST_ASSIGN_ID = {0}
 --#5@CChecklist.22 ManageManualChecklistAssignment Delete (FetchChecklistAssignment): the checklist and object of an assignment ({0} checklist assignment id)
 SELECT H.CHECKLIST_ASSIGN_ID, H.CHECKLIST_ID, H.OBJECT_ID, H.OBJECT_TYPE FROM CHECKLIST_ASSIGNMENT_HDR H WHERE H.CHECKLIST_ASSIGN_ID = {0}
+--#14@CChecklist.17 TriggerChecklist WF_ITEMS_CREATE_ON_IDOC: the open routings of the document's running workflows when the document meets the rule ({0} document id, {1} " AND ( <rule text> )" on DOC_INFO columns)
+SELECT S.ROUTING_ID FROM DOC_INFO JOIN WF_RUN R ON R.OBJECT_ID = DOC_INFO.IDOC_ID AND R.OBJECT_TYPE = 'DOC' AND R.STATUS = 0 JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID AND S.STATUS = 0
+WHERE DOC_INFO.IDOC_ID = {0} {1}
+--#13@CChecklist.17 TriggerChecklist GET_TRIGGER_USER: the users a routing is sent to, whom the checklist triggered on it waits on ({0} routing id)
+SELECT DISTINCT S.ROUTING_ID AS TRIGGER_OBJECT_ID, U.USER_ID FROM WF_RUN_STAGES S JOIN USER_MSTR U ON U.LOGIN_NAME = S.LOGIN_NAME WHERE S.ROUTING_ID = {0}
+--#5@CChecklist.17 TriggerChecklist CHECK_TRIGGERED: the routings an assignment's checklist was already triggered on for an event ({0} checklist assignment id, {1} validating event)
+SELECT DISTINCT H.TRIGGER_OBJECT_ID FROM CHECKLIST_TRIGGER_HDR H WHERE H.CHECKLIST_ASSIGN_ID = {0} AND H.VALIDATE_EVENT = {1}
+--#2@CChecklist.17 TriggerChecklist CHECK_DTL_LIST_ITEM: the checklist items a rule is filtered to, which its trigger takes ({0} rule id, {1} checklist assignment id)
+SELECT I.CHECKLIST_ITEM_ID, I.PARENT_ITEM_ID, CAST(NULL AS varchar) AS MANUAL_ITEM_DESCRIPTION FROM CHECKLIST_RULE_FILTER F JOIN CHECKLIST_ITEM_DETAILS I ON I.CHECKLIST_ITEM_ID = F.CHECKLIST_ITEM_ID
+WHERE F.RULE_ID = {0} AND {1} > 0 ORDER BY I.ITEM_LEVEL, I.SL_NO
+--#11@CChecklist.17 TriggerChecklist GET_DIS_NON_CHECK_LST_ITEM: a rule filtered to no item triggers the checklist's items and the check points added by hand to the assignment ({0} checklist assignment id, {1} checklist id)
+SELECT I.CHECKLIST_ITEM_ID, I.PARENT_ITEM_ID, CAST(NULL AS varchar) AS MANUAL_ITEM_DESCRIPTION FROM CHECKLIST_ITEM_DETAILS I WHERE I.CHECKLIST_ID = {1}
+UNION SELECT D.CHECKLIST_ITEM_ID, D.PARENT_ITEM_ID, D.MANUAL_ITEM_DESCRIPTION FROM CHECKLIST_ASSIGNMENT_DTL D WHERE D.CHECKLIST_ASSIGN_ID = {0} AND D.IS_MANUAL = 1
+--#12@CChecklist.17 TriggerChecklist GET_MNUAL_LIST_ITEM: the check points added by hand to an assignment, which a filtered rule's trigger takes too ({0} checklist assignment id)
+SELECT D.CHECKLIST_ITEM_ID, D.PARENT_ITEM_ID, D.MANUAL_ITEM_DESCRIPTION FROM CHECKLIST_ASSIGNMENT_DTL D WHERE D.CHECKLIST_ASSIGN_ID = {0} AND D.IS_MANUAL = 1
+--#10@CChecklist.13 ManageAutoChecklistAssignment DELETE_CHECKLIST_C_TYPE_TRACK: an assignment whose rule the object no longer meets loses its triggered runs ({0} checklist assignment id)
+DELETE FROM CHECKLIST_TRIGGER_HDR WHERE CHECKLIST_ASSIGN_ID = {0}
+--#11@CChecklist.13 ManageAutoChecklistAssignment DELETE_CHECKLIST_D_TYPE_TRACK: and the items of the runs #10 removed (run after it: the item rows no run holds any more; {0} checklist assignment id)
+DELETE FROM CHECKLIST_TRIGGER_DTL D WHERE {0} > 0 AND NOT EXISTS (SELECT 1 FROM CHECKLIST_TRIGGER_HDR H WHERE H.CHECKLIST_TRIGGER_ID = D.CHECKLIST_TRIGGER_ID)
+--#13@CChecklist.13 ManageAutoChecklistAssignment MARK_CHECKLIST_AS_DELETE: the assignment is made inactive ({0} SET list, {1} checklist assignment id)
+UPDATE CHECKLIST_ASSIGNMENT_HDR SET {0} WHERE CHECKLIST_ASSIGN_ID = {1}
