@@ -497,22 +497,24 @@ namespace PelvaNix.Tests
             int iWBSId = PlanningTests.WBSForTasks(oBaton, "ADMIN", 71382, 71380, "CLT");
             Assert.Equal(ReturnCode.Success, PlanningTests.CreateTask(new CWorkBreakdownStructure(ref oBaton), iWBSId, "Inspect", 71390, out int iTask));
             // A checklist is assigned to a task (the checklist type 1, a project task, as both validators read it) only with the task's
-            // SetChecklist right; with it the assignment stops at TASKMANAGER #1 (the task's users), so it and its check point are
-            // written by hand.
+            // SetChecklist right, passed on to the task's users (TASKMANAGER #1@CChecklist.22) and triggered again on the task and the
+            // tasks under it (CHECKLIST #6@CChecklist.22).
             string sChecklist = iChecklist.ToString();
             ChecklistTransactionRequest oAssign = Assignment(sToken, iChecklist, iTask, null, CEnumerator.Operations.Save);
             oAssign.checklistTransaction[0].checklistTransactionHeader.OBJECT_TYPE = (int)CEnumerator.CMObjectType.Task;
-            int iAssignment = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE, IS_ACTIVE, ASSIGN_TYPE) "
-                + "VALUES ({0}::int + 9000000, {0}::int, {1}::int, 1, 1, 1) RETURNING CHECKLIST_ASSIGN_ID", sChecklist, iTask.ToString()));
-            TestSession.Query("INSERT INTO CHECKLIST_ASSIGNMENT_DTL (CHECKLIST_ASSIGN_ID, CHECKLIST_ITEM_ID, IS_MANUAL, MANUAL_ITEM_DESCRIPTION) VALUES ({0}::int, {0}::int, 1, 'Site photos') RETURNING CHECKLIST_ITEM_ID", iAssignment.ToString());
-
             Assert.Contains(oGateway.ManageManualChecklistAssignment(oAssign).ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("the right to assign checklists"));
-            ProcessResponse oRefused = oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, iAssignment, null, CEnumerator.ClientState.DELETE));
-            Assert.Contains(oRefused.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("the right to update multiple checklist"));
-            PlanningTests.GrantTaskRights(71385, 71390, "ADMIN", CEnumerator.Task.Security.MANAGE_CHECKLIST);
+            PlanningTests.GrantTaskRights(71385, 71390, "ADMIN", CEnumerator.Task.Security.SetChecklist);
+            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(oAssign));
             DataResponse oRead = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iTask), ("OBJECT_TYPE", (long)CEnumerator.CMObjectType.Task)));
             Assert.Equal(sChecklist, System.Convert.ToString(TestSession.Field(oRead.DataList["ASSIGN_HEADER"].Single(), "CHECKLIST_ID")));
-            TestSession.AssertSucceeded(oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, iAssignment, null, CEnumerator.ClientState.DELETE)));
+            int iAssignment = System.Convert.ToInt32(TestSession.Field(oRead.DataList["ASSIGN_HEADER"].Single(), "CHECKLIST_ASSIGN_ID"));
+
+            ProcessResponse oRefused = oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, 1, "Site photos", CEnumerator.ClientState.NEW_ADD_TO_ALL));
+            Assert.Contains(oRefused.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("the right to update multiple checklist"));
+            PlanningTests.GrantTaskRights(71385, 71390, "ADMIN", CEnumerator.Task.Security.SetChecklist, CEnumerator.Task.Security.MANAGE_CHECKLIST);
+            TestSession.AssertSucceeded(oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, 1, "Site photos", CEnumerator.ClientState.NEW_ADD_TO_ALL)));
+            int iCheckpoint = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ASSIGNMENT_DTL WHERE CHECKLIST_ASSIGN_ID = {0}::int", iAssignment.ToString()));
+            TestSession.AssertSucceeded(oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, iCheckpoint, null, CEnumerator.ClientState.DELETE)));
             Assert.Equal("0", TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_ASSIGNMENT_DTL WHERE CHECKLIST_ASSIGN_ID = {0}::int", iAssignment.ToString()).ToString());
         }
 

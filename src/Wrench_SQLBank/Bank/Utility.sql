@@ -118,3 +118,5 @@ SELECT CHECKLIST_ASSIGN_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE FROM CHECKLIST_
 DELETE FROM CHECKLIST_ASSIGNMENT_DTL WHERE PARENT_ITEM_ID = {0}
 --#6@CChecklist.15 REMOVE_CHECKLIST_ASSIGNMENT_ITEMS: removes a check point of a checklist assignment ({0} checklist item id)
 DELETE FROM CHECKLIST_ASSIGNMENT_DTL WHERE CHECKLIST_ITEM_ID = {0}
+--#4@CChecklist.15 ManageManualCheckpointAssignment GET_OBJECTID_FOR_PLAYER: the task whose checklist took a check point, triggered again ({0} the calling user's id, {1} TASK_ID, {2} the task object type; OBJECT_ID is read)
+SELECT D.TASK_ID AS OBJECT_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {1} AND {0} > 0 AND {2} > 0

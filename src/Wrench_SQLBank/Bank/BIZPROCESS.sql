@@ -1,0 +1,2 @@
+--#2@CChecklist.15 ManageManualCheckpointAssignment GET_GENERIC_CHECKLIST_ASSIGNMENT: the data records (checklist object type 3) whose checklist assignments a task passed on to them, which take a check point added to the task's checklist too ({0} TASK_ID, {1} the generic check point category; OBJECT_ID is read)
+SELECT DISTINCT A.OBJECT_ID FROM CHECKLIST_ASSIGNMENT_HDR A WHERE A.INHERITED_OBJECT_ID = {0} AND A.OBJECT_TYPE = 3 AND {1} > 0
