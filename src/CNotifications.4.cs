@@ -105,6 +105,7 @@ namespace PelvaNix
                     // sSecurityName stays empty.
                     switch (eObjectType)
                     {
+                        case CEnumerator.Objects.Order: // CreateNotificationConfiguration writes project rules under the order
                         case CEnumerator.Objects.TRANSMITTAL:
                             // The sub type selects which read permission is checked against the
                             // stored OBJECT_ID. An unknown sub type is rejected with message 19.
@@ -112,6 +113,7 @@ namespace PelvaNix
                             {
                                 // The transmittal type is validated only when OBJECT_SUB_ID is
                                 // supplied. sSecurityName stays empty on this branch.
+                                case CEnumerator.Objects.Transmittal: // as CreateNotificationConfiguration writes it
                                 case CEnumerator.Objects.TRANSMITTAL_TYPE:
                                     if (oNotificationConfiguration.notificationSettings.OBJECT_SUB_ID != null)
                                     {
@@ -126,6 +128,7 @@ namespace PelvaNix
                                         }
                                     }
                                     break;
+                                case CEnumerator.Objects.SNAG: // as CreateNotificationConfiguration writes it
                                 case CEnumerator.Objects.SNAGLIST:
                                     sSecurityName = "SnagList";
                                     // The user needs read (R) access to the record. Anything other
@@ -135,6 +138,7 @@ namespace PelvaNix
                                         return eReturnCode;
                                     }
                                     break;
+                                case CEnumerator.Objects.Issue: // as CreateNotificationConfiguration writes it
                                 case CEnumerator.Objects.ISSUELIST:
                                     sSecurityName = "IssueList";
                                     if (oSec.CheckSecurity<CEnumerator.IssueList.Security>(CEnumerator.Objects.ISSUELIST, iObjectId, CEnumerator.IssueList.Security.R, moBaton.msLoginName) != CEnumerator.SecurityAccess.GRANTED)
@@ -142,6 +146,7 @@ namespace PelvaNix
                                         return eReturnCode;
                                     }
                                     break;
+                                case CEnumerator.Objects.NCRSafety: // as CreateNotificationConfiguration writes it
                                 case CEnumerator.Objects.NCR_S:
                                     sSecurityName = "NCRSafety";
                                     if (oSec.CheckSecurity<CEnumerator.NCRSafety.Security>(CEnumerator.Objects.NCR_S, iObjectId, CEnumerator.NCRSafety.Security.R, moBaton.msLoginName) != CEnumerator.SecurityAccess.GRANTED)
@@ -149,6 +154,7 @@ namespace PelvaNix
                                         return eReturnCode;
                                     }
                                     break;
+                                case CEnumerator.Objects.NCRQuality: // as CreateNotificationConfiguration writes it
                                 case CEnumerator.Objects.NCR_Q:
                                     sSecurityName = "NCRQuality";
                                     if (oSec.CheckSecurity<CEnumerator.NCRQuality.Security>(CEnumerator.Objects.NCR_Q, iObjectId, CEnumerator.NCRQuality.Security.R, moBaton.msLoginName) != CEnumerator.SecurityAccess.GRANTED)

@@ -179,6 +179,8 @@ namespace PelvaNix
                         case nameof(CEnumerator.NCRSafety.Security.NCRSafetyView):
                         case nameof(CEnumerator.NCRQuality.Security.NCRQualityView):
                         case nameof(CEnumerator.Risk.Security.RiskView):
+                        // Changing such a rule (ValidateUpdateNotificationConfiguration) asks its read right, R, which is the View right too.
+                        case nameof(CEnumerator.NCRSafety.Security.R):
 
                             sUserAccess = "CAN_VIEW";
                             sMessage = CMsgManager.GetMessage(Modules.NONE, 64).ToString();
@@ -2004,7 +2006,8 @@ namespace PelvaNix
                         case Objects.SNAGGING:
                             if (eSecrurityLevel == SecurityLevel.MODULE)
                             {
-                                if (securityModel == nameof(SecurityTypes.Edit) || securityModel == nameof(SecurityTypes.Create))
+                                // The module keeps no read field: reading its list on a project (R, ValidateUpdateNotificationConfiguration) asks its one right.
+                                if (securityModel == nameof(SecurityTypes.Edit) || securityModel == nameof(SecurityTypes.Create) || securityModel == nameof(CEnumerator.SnagList.Security.R))
                                 {
                                     sUserAccess = "EDIT_SNAG";
                                     sMessage = CMsgManager.GetMessage(Modules.NONE, 167).ToString();
@@ -2016,7 +2019,8 @@ namespace PelvaNix
                         case Objects.ISSUES:
                             if (eSecrurityLevel == SecurityLevel.MODULE)
                             {
-                                if (securityModel == nameof(SecurityTypes.Edit) || securityModel == nameof(SecurityTypes.Create))
+                                // The module keeps no read field: reading its list on a project (R, ValidateUpdateNotificationConfiguration) asks its one right.
+                                if (securityModel == nameof(SecurityTypes.Edit) || securityModel == nameof(SecurityTypes.Create) || securityModel == nameof(CEnumerator.SnagList.Security.R))
                                 {
                                     sUserAccess = "EDIT_ISSUE";
                                     sMessage = CMsgManager.GetMessage(Modules.NONE, 168).ToString();

@@ -116,9 +116,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, new CNotifications(ref oBaton).UpdateNotificationConfiguration(null));
             Assert.Contains("The notification configuration is missing.", oBaton.Messages.Select(m => m.Message));
 
-            // A rule on a project's snags is removed and gone from the read; the user-group rule's removal is refused.
+            // A rule on a project's snags is changed (a resource added), removed and gone from the read; the user-group rule's removal is refused.
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(16001, oBaton), Unique("NTF"));
             GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.SnagList, "ADMIN", (int)CEnumerator.Masters.Security.VIEW, (int)CEnumerator.Masters.Security.Edit);
+            QualityTests.Grant(oBaton, CEnumerator.Modules.SNG, (int)CEnumerator.SnagList.Security.CREATE);
             NotificationConfiguration oSnagRule = new NotificationConfiguration
             {
                 notificationSettings = new NotificationSettings { OBJECT_TYPE = (int)CEnumerator.Objects.Order, OBJECT_SUB_TYPE = (int)CEnumerator.Objects.SNAG, OBJECT_ID = iOrderId, NOTIFICATION_EVENT_TYPE = (int)CEnumerator.Notification.EventType.MAIL, NOTIFICATION_TRIGGERING_TYPE = (int)CEnumerator.Notification.TriggeringType.Event, DESCRIPTION = "Snags" },
@@ -126,6 +127,11 @@ namespace PelvaNix.Tests
             };
             Assert.True(new CNotifications(ref oBaton).CreateNotificationConfiguration(oSnagRule) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Func<int?, NotificationConfiguration> oById = i => new NotificationConfiguration { notificationSettings = new NotificationSettings { NOTIFICATION_ID = i } };
+            NotificationConfiguration oSnagChange = oById(oSnagRule.notificationSettings.NOTIFICATION_ID);
+            oSnagChange.notificationResources = new List<NotificationResource> { Resource(CEnumerator.EditOperationType.ADD, 2) };
+            Assert.True(new CNotifications(ref oBaton).UpdateNotificationConfiguration(oSnagChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            oRead = new CNotifications(ref oBaton).GetNotificationDetails(Request(null, ("NOTIFICATION_ID", (long)oSnagRule.notificationSettings.NOTIFICATION_ID)));
+            Assert.Equal(2, oRead.DataList["NOTIFICATION_CONFIG_USER"].Count);
             Assert.True(new CNotifications(ref oBaton).RemoveNotificationConfiguration(oById(oSnagRule.notificationSettings.NOTIFICATION_ID)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             oRead = new CNotifications(ref oBaton).GetNotificationDetails(Request(null, ("NOTIFICATION_ID", (long)oSnagRule.notificationSettings.NOTIFICATION_ID)));
             Assert.Empty(oRead.DataList["NOTIFICATION_CONFIG_DETAILS"]);
