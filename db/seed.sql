@@ -440,3 +440,22 @@ INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_
     (4103, 41, 'CUSTOMER', 'Customer', 1, 0, 0, 0, NULL, NULL, 3),
     (4201, 42, 'INTR_STAT_CODE', 'Internal status code', 1, 1, 1, 1, NULL, NULL, 1),
     (4202, 42, 'DESCRIPTION', 'Description', 1, 0, 0, 0, NULL, NULL, 2) ON CONFLICT DO NOTHING;
+-- job 67: the genealogy root part levels are created under (CreateGenealogy takes a parent and its object type, Objects.PART;
+-- nothing creates a root), with the part-level settings a level takes from its parent (DP_LEVEL_PART, GENEALOGY_CONFIG_TABLES: no limits)
+INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (3, NULL, 449, 1, 'PARTS', 'Parts') ON CONFLICT DO NOTHING;
+INSERT INTO DP_LEVEL_PART (GENO_KEY) VALUES (3) ON CONFLICT DO NOTHING;
+-- the settings of part levels (object type 10, genealogy levels; sub type 449, parts), kept in DP_LEVEL_PART, which ManagePart
+-- reads (PART #103 and the level's revision series); a level takes them from its parent (CGenealogy.InheritOrExtendGenealogySettings)
+INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, OBJECT_SUB_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, DEFAULT_VALUE) VALUES
+(4491, 'Revision series of parts', 10, 449, 'DP_LEVEL_PART', 'REVISION_SERIES_ID', 2, NULL),
+(4492, 'No spaces in part numbers', 10, 449, 'DP_LEVEL_PART', 'RESTRICT_SPACE_IN_PART_NO', 2, '0'),
+(4493, 'Length of part numbers', 10, 449, 'DP_LEVEL_PART', 'PART_NO_LEN', 2, '0'),
+(4494, 'Length of part descriptions', 10, 449, 'DP_LEVEL_PART', 'PART_DESC_LEN', 2, '0'),
+(4495, 'Length of long part descriptions', 10, 449, 'DP_LEVEL_PART', 'PART_LONG_DESC_LEN', 2, '0') ON CONFLICT DO NOTHING;
+-- job 67: the part-type master of the master engine (PART_TYPE_MASTER by PART_TYPE_ID and PART_TYPE_CODE, as CUtility.GetTableKeyFields
+-- keys it; a part create names its type, PART 69; no entry writes it and no first-commit line numbers its master: 57 here)
+INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (57, 'Part types', 'PART_TYPE_MASTER') ON CONFLICT DO NOTHING;
+INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
+    (5701, 57, 'PART_TYPE_ID', 'Part type id', 2, 1, 0, 0, NULL, NULL, 1),
+    (5702, 57, 'PART_TYPE_CODE', 'Part type code', 1, 0, 1, 1, NULL, NULL, 2),
+    (5703, 57, 'PART_TYPE_DESC', 'Part type', 1, 0, 0, 0, NULL, NULL, 3) ON CONFLICT DO NOTHING;

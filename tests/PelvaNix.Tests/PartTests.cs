@@ -14,45 +14,45 @@ namespace PelvaNix.Tests
     /// <summary>Job 67: parts through the gateway CPart (ManagePart, GetPartDetails).</summary>
     public class PartTests
     {
-        /// <summary>A part genealogy level with its number rules, a part type, a unit and ADMIN's default plant, as an installation has them.</summary>
-        private static int Prepare(int iGenoKey)
-        {
-            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({0}, {1}, 1, {2}, 'Parts') ON CONFLICT DO NOTHING RETURNING GENO_KEY",
-                  iGenoKey.ToString(), ((int)CEnumerator.Objects.PART).ToString(), "PARTS" + iGenoKey);
-            Query("INSERT INTO DP_LEVEL_PART (GENO_KEY, REVISION_SERIES_ID, PART_NO_LEN, PART_DESC_LEN) VALUES ({0}, 1, 20, 200) ON CONFLICT DO NOTHING RETURNING GENO_KEY", iGenoKey.ToString());
-            Query("INSERT INTO PART_TYPE_MASTER (PART_TYPE_ID, PART_TYPE_DESC) VALUES (1, 'Component') ON CONFLICT DO NOTHING RETURNING PART_TYPE_ID");
-            Query("INSERT INTO UOM_MSTR (UOM_ID, UOM_CODE, UOM_DESC) VALUES (1, 'EA', 'Each') ON CONFLICT DO NOTHING RETURNING UOM_ID");
-            Query("INSERT INTO PLANT_MSTR (PLANT_ID, PLANT_CODE, PLANT_NAME) VALUES (8100, 'MAIN', 'Main plant') ON CONFLICT DO NOTHING RETURNING PLANT_ID");
-            Query("INSERT INTO USER_PLANTS (USER_ID, LOGIN_NAME, PLANT_ID, IS_DEFAULT) SELECT 1, 'ADMIN', 8100, 1 WHERE NOT EXISTS (SELECT 1 FROM USER_PLANTS WHERE LOGIN_NAME = 'ADMIN' AND IS_DEFAULT = 1) RETURNING PLANT_ID");
-            return Convert.ToInt32(Query("SELECT PLANT_ID FROM USER_PLANTS WHERE LOGIN_NAME = 'ADMIN' AND IS_DEFAULT = 1").Rows[0][0]);
-        }
+        private static int miPlant;
 
-        [Fact]
-        public void PartOfThePlantIsReadBackByItsDetailsWithItsPlant()
+        /// <summary>
+        /// Through the entries, as on a fresh installation: a part level under the shipped parts root (CreateGenealogy, its settings
+        /// from the root; a revision series given to it), a part type (master 57) and a unit (master 56) through the master engine, and once a plant (SavePlant)
+        /// made ADMIN's default (UpdateUser: added, then made the default).
+        /// </summary>
+        private static (int, int, int) Prepare(string sToken)
         {
-            string sPlantId = Prepare(81001).ToString();
-            Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, UOM_ID, PART_TYPE_ID, PART_STATUS, PLANT_ID) VALUES (810010, 'P-81001', 'Bearing housing', 81001, 0, 1, 1, 0, {0}) RETURNING PART_ID", sPlantId);
-            Query("INSERT INTO PART_PLANTS (PART_PLANT_ID, PART_ID, PLANT_ID) VALUES (810011, 810010, {0}) RETURNING PART_PLANT_ID", sPlantId);
-
-            DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = TestSession.Open(8100), PART_ID = 810010 });
-            Assert.True(oRead.DataList != null && oRead.DataList.ContainsKey("PART_DETAILS"), string.Join(" | ", oRead.ProcessDetails.SelectMany(p => p.Errors)));
-            Dictionary<string, object> oRow = oRead.DataList["PART_DETAILS"].Single().ToDictionary(x => x.FieldName, x => (object)x.Value);
-            Assert.Equal("P-81001", oRow["PART_NO"].ToString());
-            Assert.Equal("Bearing housing", oRow["PART_DESC"].ToString());
-            Dictionary<string, object> oPlant = oRead.DataList["Part_Plant_details"].Single().ToDictionary(x => x.FieldName, x => (object)x.Value);
-            Assert.Equal(sPlantId, oPlant["PLANT_ID"].ToString());
-            Assert.Empty(oRead.DataList["PartVendors"]);
+            CBaton oAdmin = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
+            Wrench_DataContract.Genealogy.Genealogy oLevel = new Wrench_DataContract.Genealogy.Genealogy { PARENT_GENO_KEY = 3, LEVEL_CODE = Unique("L"), LEVEL_DESCRIPTION = "Parts" };
+            Assert.True(new CGenealogy(ref oAdmin).CreateGenealogy(oLevel) == CEnumerator.ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+            // Its revision series (master 53, revisions A and B by ManageRevisionSeriesList), its part setting 4491 (SaveGenealogySettings).
+            int iSeries = ProjectTests.AddedMaster(oAdmin, 53, ("REV_SERIES_NAME", Unique("RS")), ("USE_MINOR", "0"));
+            new PelvaNix.GateWay.CMaster().ManageRevisionSeriesList(new Wrench_DataContract.Master.RevisionSeriesListMasterRequest { Token = sToken, revisionSeriesListMaster = new List<Wrench_DataContract.Master.RevisionSeriesListMaster> { new Wrench_DataContract.Master.RevisionSeriesListMaster { PROCESS_ID = 1, REV_SERIES_ID = iSeries,
+                revisionSeriesList = new[] { "A", "B" }.Select((r, i) => new Wrench_DataContract.Master.RevisionSeriesListItem { OPERATION_ID = 0, INTERNAL_REV_NO = i, EXTERNAL_REV_NO = r }).ToList() } } });
+            Assert.True(new CGenealogy(ref oAdmin).SaveGenealogySettings(new Wrench_DataContract.Genealogy.GenealogySettings { GENO_KEY = oLevel.GENO_KEY.Value, basicSettings = new List<Config> { new Config { CONFIG_ID = 4491, OPERATION_ID = 2, VALUE = iSeries } } }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+            if (miPlant == 0)
+            {
+                miPlant = new CMaster(ref oAdmin).SavePlant(new Wrench_DataContract.Master.Plant { PLANT_CODE = Unique("PL"), PLANT_NAME = "Main plant", IS_ACTIVE = 1 });
+                Func<int, int, Wrench_DataContract.Master.UserPlants> fnPlant = (iOperation, iDefault) => new Wrench_DataContract.Master.UserPlants { OPERATION_ID = iOperation, PLANT_ID = miPlant, IS_DEFAULT = iDefault };
+                Assert.True(new CMaster(ref oAdmin).UpdateUser(new Wrench_DataContract.Master.User { PROCESS_ID = 1, userInfo = new Wrench_DataContract.Master.UserInfo { USER_ID = 1 },
+                    userPlants = new List<Wrench_DataContract.Master.UserPlants> { fnPlant((int)CEnumerator.OperationType.Add, 0), fnPlant((int)CEnumerator.OperationType.Update, 1) } }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oAdmin.Messages));
+            }
+            return (oLevel.GENO_KEY.Value, ProjectTests.AddedMaster(oAdmin, 57, ("PART_TYPE_CODE", Unique("T")), ("PART_TYPE_DESC", "Component")), ProjectTests.AddedMaster(oAdmin, 56, ("UOM_CODE", Unique("U")), ("UOM", "Each")));
         }
 
         [Fact]
         public void ValidPartIsRefusedByThePartRightsOfTheUserAndNotStored()
         {
-            Prepare(81002);
+            string sToken = TestSession.Open(8101);
+            (int iLevel, int iType, int iUnit) = Prepare(sToken);
             string sPartNo = "P-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             PartRequests oRequest = new PartRequests
             {
-                Token = TestSession.Open(8101),
-                Part = new List<Part> { new Part { PROCESS_ID = 1, PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sPartNo, PART_DESC = "Shaft", GENO_KEY = 81002, PART_TYPE_ID = 1, UOM_ID = 1, APPROVAL_MODE = 0 } } }
+                Token = sToken,
+                Part = new List<Part> { new Part { PROCESS_ID = 1, PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sPartNo, PART_DESC = "Shaft", GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit, APPROVAL_MODE = 0 } } }
             };
 
             PartResponse oCreated = new PelvaNix.GateWay.CPart().ManagePart(oRequest);
@@ -73,25 +73,22 @@ namespace PelvaNix.Tests
         [Fact]
         public void PartCreatedOnAGrantedLevelIsApprovedReleasedRevisedAndReadBackWithItsHistory()
         {
-            Prepare(81003);
-            Query("INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (1, 0, 'A'), (1, 1, 'B') ON CONFLICT DO NOTHING RETURNING REV_SERIES_ID");
             string sToken = TestSession.Open(17201);
+            (int iLevel, int iType, int iUnit) = Prepare(sToken);
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
-            GrantOnNode(oAdmin, 81003, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Revise, (int)CEnumerator.Part.Security.PartsView, (int)CEnumerator.Part.Security.Reject, (int)CEnumerator.Part.Security.Revoke, (int)CEnumerator.Part.Security.ReplacePart);
+            GrantOnNode(oAdmin, iLevel, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Revise, (int)CEnumerator.Part.Security.PartsView, (int)CEnumerator.Part.Security.Reject, (int)CEnumerator.Part.Security.Revoke, (int)CEnumerator.Part.Security.ReplacePart);
 
-            // The unit is added through the master engine (master 56, UOM_MSTR), as on a fresh installation.
-            Wrench_DataContract.Master.MasterDataRequest oUnit = new Wrench_DataContract.Master.MasterDataRequest { Token = sToken, MasterId = 56, Operation = (int)CEnumerator.Masters.Operations.Add };
-            oUnit.InputMasterData.Add(new List<Dictionary<string, object>> { new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "UOM_CODE", Unique("U") }, { "UOM", "Each" } } });
-            int iUnit = Convert.ToInt32(Assert.Single(new PelvaNix.GateWay.CMaster().ManageMaster(oUnit).ObjectInfo).ObjectId);
-            Func<string, PartInfo> fnNew = sNo => new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Pump " + sNo, GENO_KEY = 81003, PART_TYPE_ID = 1, UOM_ID = iUnit, APPROVAL_MODE = 0, REV_SERIES_ID = 1, REV_NO_INDEX = 0 };
+            Func<string, PartInfo> fnNew = sNo => new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Pump " + sNo, GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit, APPROVAL_MODE = 0 };
             Assert.Contains("The part number must be given.", Manage(sToken, fnNew(""), out PartResponse oEmpty));
             Assert.Null(oEmpty.OutputCreatePart);
             PartInfo oUnknown = fnNew(Unique("P"));
             oUnknown.SHAPE_ID = 81003;
             oUnknown.SOURCE_ID = 81003;
+            oUnknown.PART_TYPE_ID = 81003;
             List<string> oUnknownErrors = Manage(sToken, oUnknown, out PartResponse _);
+            Assert.Contains("The part type is not valid.", oUnknownErrors);
             Assert.Contains("The shape of the part is not valid.", oUnknownErrors);
             Assert.Contains("The source of the part is not valid.", oUnknownErrors);
             string sNo1 = Unique("P"), sNo2 = Unique("P");
@@ -169,6 +166,7 @@ namespace PelvaNix.Tests
             DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = iHousing });
             Assert.Equal(sNo2, oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_NO").Value.ToString());
             Assert.Equal("Pump housing", oRead.DataList["PART_DETAILS"].Single().Single(x => x.FieldName == "PART_DESC").Value.ToString());
+            Assert.Equal(miPlant.ToString(), oRead.DataList["Part_Plant_details"].Single().Single(x => x.FieldName == "PLANT_ID").Value.ToString());
             // The revised first part (installed in the housing, as its delete asks) is deleted (as its revise, it reports that it
             // saved no custom properties, none being defined for parts); a second delete finds no part.
             oErrors = Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.DELETE, PART_ID = iPart, INT_REV_NO = 1 }, out PartResponse _);
@@ -180,20 +178,20 @@ namespace PelvaNix.Tests
         [Fact]
         public void DocumentsAttachedByAnUpdateAreReadBackAndAnUnknownOneIsRefused()
         {
-            Prepare(81004);
             string sToken = TestSession.Open(72600);
+            (int iLevel, int iType, int iUnit) = Prepare(sToken);
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
-            GrantOnNode(oAdmin, 81004, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.PartsView);
+            GrantOnNode(oAdmin, iLevel, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.PartsView);
             string sNo = Unique("P");
-            Func<int, PartInfo> fnInfo = iOperation => new PartInfo { OPERATION_ID = iOperation, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = 81004, PART_TYPE_ID = 1, UOM_ID = 1, APPROVAL_MODE = 0 };
+            Func<int, PartInfo> fnInfo = iOperation => new PartInfo { OPERATION_ID = iOperation, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit, APPROVAL_MODE = 0 };
             Manage(sToken, fnInfo((int)CEnumerator.PartOperation.CREATE), out PartResponse oCreated);
             int iPart = (int)oCreated.OutputCreatePart.Single().PART_ID;
             Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, DOC_STATUS, INT_REV_NO) VALUES (726001, 'D-726001', 0, 0), (726002, 'D-726002', 0, 0) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
             // UpdatePart attaches the documents AttachDocument takes (OPERATION_ID 10; link type 1, which asks no delta, ECO or ECR).
             Func<int[], PartResponse> fnUpdate = aDocs => new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { new Part { PROCESS_ID = 1,
-                PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.UPDATE, PART_ID = iPart, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = 81004, PART_TYPE_ID = 1, UOM_ID = 1 },
+                PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.UPDATE, PART_ID = iPart, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit },
                 PartDocuments = aDocs.Select(d => new PartDocuments { IDOC_ID = d, LINK_TYPE = 1, OPERATION_ID = 10 }).ToList() } } });
             PartResponse oAttached = fnUpdate(new[] { 726001, 726002 });
             Assert.True(oAttached.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oAttached.ProcessDetails.SelectMany(p => p.Errors)));
@@ -206,7 +204,7 @@ namespace PelvaNix.Tests
             // Source vendors (origins of the vendor type, ORIGIN 1) are added by OPERATION_ID 14; a row taking off a vendor the part lacks (15) is not added with them.
             Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) VALUES (726101, 'Vendor A', 1), (726102, 'Vendor B', 1), (726103, 'Office', 0) ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
             Func<(int, int)[], PartResponse> fnVendors = aVendors => new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { new Part { PROCESS_ID = 1,
-                PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.UPDATE, PART_ID = iPart, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = 81004, PART_TYPE_ID = 1, UOM_ID = 1 },
+                PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.UPDATE, PART_ID = iPart, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit },
                 PartSourceVendorDetails = aVendors.Select(v => new PartSourceVendorDetails { VENDOR_ID = v.Item1, OPERATION_ID = v.Item2, PRIORITY = 1, REMARKS = "" }).ToList() } } });
             PartResponse oVendors = fnVendors(new[] { (726101, 14), (726102, 15) });
             Assert.True(oVendors.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oVendors.ProcessDetails.SelectMany(p => p.Errors)));
@@ -217,7 +215,7 @@ namespace PelvaNix.Tests
             // Orders (projects) are linked by OPERATION_ID 20 and read back as the part's UsageInformation; an order that does not exist, or one the revision uses already, is refused.
             Query("INSERT INTO ORDER_MASTER (ORDER_ID, ORDER_NO, ORDER_DESCRIPTION, GENO_KEY) VALUES (811201, 'PRJ-811201', 'Parts', 1), (811202, 'PRJ-811202', 'Parts', 1) ON CONFLICT DO NOTHING RETURNING ORDER_ID");
             Func<int[], PartResponse> fnOrders = aOrders => new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { new Part { PROCESS_ID = 1,
-                PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.UPDATE, PART_ID = iPart, INT_REV_NO = 0, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = 81004, PART_TYPE_ID = 1, UOM_ID = 1 },
+                PartInfo = new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.UPDATE, PART_ID = iPart, INT_REV_NO = 0, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit },
                 PartOrders = aOrders.Select(o => new PartOrders { ORDER_ID = o, OPERATION_ID = 20 }).ToList() } } });
             PartResponse oOrders = fnOrders(new[] { 811201, 811202 });
             Assert.True(oOrders.ProcessDetails.All(p => p.ProcessStatus == 1), string.Join(" | ", oOrders.ProcessDetails.SelectMany(p => p.Errors)));
