@@ -61,15 +61,19 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// A transmittal created by TransmittalOperations Create on a project of its own for login iLoginId, who is given the
-        /// create right on transmittals; its TRANS_ID.
+        /// create right on transmittals (sent to sRecipient when given); its TRANS_ID.
         /// </summary>
-        private static int CreatedTransmittal(int iLoginId, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId)
+        internal static int CreatedTransmittal(int iLoginId, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId, string sRecipient = null)
         {
             oBaton = SignedIn(iLoginId);
             Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Create);
             iOrderId = PutProject(iLoginId);
             oTransmittal = new CTransmittal(ref oBaton);
             DataSet oInput = TransmittalInput(oTransmittal, iOrderId, Unique("TR"));
+            if (sRecipient != null)
+            {
+                oInput.Tables["INPUT_TRANS_MAIL_DETAILS_ADD"].Rows.Add(1, sRecipient, (int)CTransmittal.e_MailUserType.CC_USER);
+            }
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Create, ref oInput) == ReturnCode.Success, Messages(oBaton));
             return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_ID"]);
         }

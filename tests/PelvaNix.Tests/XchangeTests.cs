@@ -157,18 +157,20 @@ namespace PelvaNix.Tests
         {
             PelvaNix.StandIns.CStandIns.EnsureStarted();
             string sSystem = Scalar("UPDATE SYS_CONFIG SET ORGANISATION_NAME = 'Tests', ORG_EMAIL = 'xchange@localhost', WRENCH_XCHANGE_ENABLED = 2 RETURNING SYSTEM_ID").ToString();
-            CBaton oBaton = Session(Open(55001));
-            // The partner system has enrolled with the exchange service and is kept as an origin's exchange details.
-            int iPartner = Partner(oBaton, "55001");
-            Query("INSERT INTO TRANSMITTAL_MST (TRANS_ID, TRANS_REF_NO, TRANS_DESC, CREATED_BY) VALUES (55001, 'TR-55001', 'Sent by Xchange', 'ADMIN') RETURNING TRANS_ID");
-            Query("INSERT INTO TRANS_ORIGIN (TRANS_ORIGIN_ID, TRANS_ID, ORIGIN_ID) VALUES (55001, 55001, {0}::int) RETURNING TRANS_ID", iPartner.ToString());
+            // The partner system has enrolled with the exchange service and is kept as an origin's exchange details; the
+            // transmittal (TransmittalOperations Create) goes to a user of that origin.
+            int iPartner = Partner(Session(Open(55002)), "55001");
+            string sRecipient = Unique("P").Replace(" ", "");
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, ORIGIN_ID) VALUES ({0}, {0}, {1}::int) RETURNING USER_ID", sRecipient, iPartner.ToString());
+            Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) VALUES (55001, 0) RETURNING ORDER_ID");
+            string sTransId = DocControlTests.CreatedTransmittal(55001, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId, sRecipient).ToString();
 
             CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
-            Assert.True(oXchange.CreateXchangeRequest(new XchangeDetail { OBJECT_ID = 55001, OBJECT_TYPE = (int)CEnumerator.ObjectType.Transmittal }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            string sCode = (int)CEnumerator.ObjectType.Transmittal + "-55001-" + sSystem;
+            Assert.True(oXchange.CreateXchangeRequest(new XchangeDetail { OBJECT_ID = int.Parse(sTransId), OBJECT_TYPE = (int)CEnumerator.ObjectType.Transmittal }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string sCode = (int)CEnumerator.ObjectType.Transmittal + "-" + sTransId + "-" + sSystem;
             List<BaseDataType> oSent = oXchange.GetXChangeOutbox(new DataRequest()).DataList["WRENCH_XCHANGE_DETAILS"].Single(r => Field(r, "XCHANGE_CODE").ToString() == sCode);
             Assert.Equal("Partner 55001", Field(oSent, "ORIGIN_NAME").ToString());
-            Assert.Equal("3", Scalar("SELECT XCHANGE_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = 55001").ToString());
+            Assert.Equal("3", Scalar("SELECT XCHANGE_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}::int", sTransId).ToString());
 
             // The request's files are sent again through the file share; a file the request does not carry is refused.
             int iXchange = System.Convert.ToInt32(Field(oSent, "XCHANGE_ID"));
