@@ -161,7 +161,7 @@ namespace PelvaNix.Tests
             // transmittal (TransmittalOperations Create) goes to a user of that origin.
             int iPartner = Partner(Session(Open(55002)), "55001");
             string sRecipient = Unique("P").Replace(" ", "");
-            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, ORIGIN_ID) VALUES ({0}, {0}, {1}::int) RETURNING USER_ID", sRecipient, iPartner.ToString());
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, ORIGIN_ID) VALUES (55001, {0}, {0}, {1}::int) RETURNING USER_ID", sRecipient, iPartner.ToString());
             Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) VALUES (55001, 0) RETURNING ORDER_ID");
             string sTransId = DocControlTests.CreatedTransmittal(55001, out CBaton oBaton, out CTransmittal oTransmittal, out int iOrderId, sRecipient).ToString();
 
