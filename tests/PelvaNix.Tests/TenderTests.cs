@@ -290,7 +290,7 @@ namespace PelvaNix.Tests
             Assert.True(oBaton.Messages.Count == 0, Said(oBaton));
 
             // The tender's bill of quantities: two BOQ items (as job 58 writes them) put on the tender by ManageBOQ.
-            int[] aiItems = new[] { 4m, 10m }.Select(q => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 61100), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), q.ToString()))).ToArray();
+            int[] aiItems = new[] { 4m, 10m }.Select(q => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY, ESTIMATED_RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 61100), {0}, {0}, {1}::numeric, 25 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), q.ToString()))).ToArray();
             Assert.True(oTender.ManageBOQ(aiItems.Select(i => new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, BOQ_ITEM_ID = i }).ToList()) == ReturnCode.Success, Said(oBaton));
             // PublishTender publishes the submitted tender (ready for publishing) to the two vendors; AcceptTender reads the status
             // it writes as TenderStatus.TenderPublished.
@@ -487,6 +487,17 @@ namespace PelvaNix.Tests
             // leaves; the auction records its third session and closes by itself in it, and a bid on it is then refused.
             string sRevId = iRevId.ToString();
             Query("UPDATE TENDER_DTL SET BID_START_DATE = now() - interval '61 minutes', BID_END_DATE = now() + interval '1 hour' WHERE TENDER_ID = {0}::int RETURNING TENDER_ID", sRevId);
+            // Its first bid is bounded by the starting amount (the BOQ's estimate, 4 x 25 = 100) less the decrements (5 and 1):
+            // 100 is refused, 97 taken; the next is bounded by the winning 97 (92 to 96), so 96.5 is refused.
+            Bid Line(decimal dAmount) => new Bid { bidHeader = new BidHeader { BID_ID = oRevBid.bidHeader.BID_ID, TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.ADD, BOQ_ITEM_ID = aiItems[0], RATE = dAmount / 4, AMOUNT = dAmount } } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(Line(100m)));
+            Assert.Contains("above the highest amount the next bid", Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.True(oTender.UpdateBid(Line(97m)) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(97m, Convert.ToDecimal(Scalar("SELECT sum(AMOUNT) FROM TENDER_BID_DTL WHERE BID_ID = {0}::int", oRevBid.bidHeader.BID_ID.ToString())));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(Line(96.5m)));
+            Assert.Contains("above the highest amount the next bid", Said(oBaton));
             DataResponse oRoom = oTender.EnterBidRoom(Request(sToken, ("TENDER_ID", (long)iRevId.Value), ("ORIGIN_ID", (long)aiVendors[0]), ("TENDER_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { (int)CEnumerator.Tender.BidProperties.BID_HEADER_DATA, (int)CEnumerator.Tender.BidProperties.BID_DATA }))));
             Assert.True(oRoom?.DataList != null && oRoom.DataList.ContainsKey("BID_HEADER_DETAILS"), Said(oBaton));
             Assert.Equal(aiVendors[0], Convert.ToInt32(Field(Assert.Single(oRoom.DataList["BID_HEADER_DETAILS"]), "ORIGIN_ID")));
