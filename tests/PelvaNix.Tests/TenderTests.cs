@@ -498,6 +498,11 @@ namespace PelvaNix.Tests
             Assert.Equal(97m, Convert.ToDecimal(Scalar("SELECT sum(AMOUNT) FROM TENDER_BID_DTL WHERE BID_ID = {0}::int", oRevBid.bidHeader.BID_ID.ToString())));
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(Line(96.5m)));
             Assert.Contains("above the highest amount the next bid", Said(oBaton));
+            // A second bid of 94 is taken in the session and is the winning amount (not 97 + 94): the next is bounded by 89 to 93.
+            oBaton.Messages.Clear();
+            Assert.True(oTender.UpdateBid(Line(94m)) == ReturnCode.Success && oBaton.Messages.Count == 0, Said(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(Line(93.5m)));
+            Assert.Contains("above the highest amount the next bid", Said(oBaton));
             DataResponse oRoom = oTender.EnterBidRoom(Request(sToken, ("TENDER_ID", (long)iRevId.Value), ("ORIGIN_ID", (long)aiVendors[0]), ("TENDER_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { (int)CEnumerator.Tender.BidProperties.BID_HEADER_DATA, (int)CEnumerator.Tender.BidProperties.BID_DATA }))));
             Assert.True(oRoom?.DataList != null && oRoom.DataList.ContainsKey("BID_HEADER_DETAILS"), Said(oBaton));
             Assert.Equal(aiVendors[0], Convert.ToInt32(Field(Assert.Single(oRoom.DataList["BID_HEADER_DETAILS"]), "ORIGIN_ID")));
