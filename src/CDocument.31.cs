@@ -85,9 +85,9 @@ namespace PelvaNix
                         CSQLManager.MakeParm(ref oDsSQLManagerParamList, "OBJECT_ID", CEnumerator.DBManager.DataTypes.NumberDataType, nObjectID.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
                         CSQLManager.MakeParm(ref oDsSQLManagerParamList, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.TextDataType, CSQLManager.GetObjectTypeCode(CEnumerator.Objects.Document, CEnumerator.Modules.Document), CEnumerator.DBManager.DBOperators.EqualTo);
                         // Looks up the workflow run for this document by object id and object
-                        // type. A failed lookup stops the method before anything is written. A run
-                        // id that is not positive means there is no run to complete.
-                        if (oWrenchDataMgr.GetFieldValue<int>("WF_RUN", "RUN_ID", ref nRunID, oDsSQLManagerParamList) == CEnumerator.ReturnCode.Failure)
+                        // type. A failed lookup stops the method before anything is written. A
+                        // document with no run (and a run id that is not positive) has none to complete.
+                        if (oWrenchDataMgr.GetRowCount("WF_RUN", "RUN_ID", oDsSQLManagerParamList) > 0 && oWrenchDataMgr.GetFieldValue<int>("WF_RUN", "RUN_ID", ref nRunID, oDsSQLManagerParamList) == CEnumerator.ReturnCode.Failure)
                         {
                             this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Document, 274), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure, null);
                             return nReturnCode;

@@ -52,11 +52,12 @@ namespace PelvaNix
                 // status at the time of the check.
                 eStatus = oDoc.GetStatus(iObjectId);
 
-                // A status with no case here leaves both the field name and sMessage unchanged.
-                // The caller then gets an empty field name and whatever message it passed in.
+                // A status with no case of its own (Active, Confirmed and the others UpdateDocument writes
+                // before a release, a transmittal or the end of a workflow) is still work in progress.
                 switch (eStatus)
                 {
                     case CEnumerator.Document.Status.WorkInProgress:
+                    default:
                         // Matching uses the upper-cased name of the action (the SecurityTypes
                         // spelling among the member's aliases, else its own name), so these labels
                         // must stay in step with the member names of the security-type enum. A

@@ -140,13 +140,7 @@ namespace PelvaNix.Tests
         {
             int iDocId = PutDocument(oBaton, iOrderId);
             GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.EditWorkInProgress);
-            DataSet oApprove = new CDocument(ref oBaton).GetSchemaUpdateDocument();
-            DataRow oApproved = oApprove.Tables["INPUT_MAIN"].NewRow();
-            oApproved["PROCESS_ID"] = "1";
-            oApproved["IDOC_ID"] = iDocId.ToString();
-            oApproved["DOC_STATUS"] = "1";
-            oApprove.Tables["INPUT_MAIN"].Rows.Add(oApproved);
-            Assert.True(new CDocument(ref oBaton).UpdateDocument(oApprove) == ReturnCode.Success, Messages(oBaton));
+            WorkflowTests.SetStatus(oBaton, iDocId.ToString(), 1);
             return iDocId;
         }
 
@@ -468,9 +462,9 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 35 ManageTransmitalQueue for documents a workflow drives: at an active record stage (BIZLOGIC #69@CWorkflow.4) the
-        /// routing that reached the stage, from the routing it was sent from (WORKFLOW #1@CTransmittal.19), is queued for transmittal,
-        /// one entry per document; a second call for the same stage adds none.
+        /// Job 35 ManageTransmitalQueue for documents a workflow drives: at an active record stage (BIZLOGIC #69@CWorkflow.4; the
+        /// first stage of a run started by RUN_ASSIGN, sent from no routing) the routing that reached the stage (WORKFLOW #1@CTransmittal.19)
+        /// is queued for transmittal, one entry per document; a second call for the same stage adds none.
         /// </summary>
         [Fact]
         public void TransmittalQueueTakesTheNextRoutingOfADocumentAtARecordStage()
@@ -478,24 +472,14 @@ namespace PelvaNix.Tests
             CBaton oBaton = SignedIn(66000);
             int iOrderId = PutProject(66000);
             CTransmittal oTransmittal = new CTransmittal(ref oBaton);
-            int[] aiDocIds = { PutDocument(oBaton, iOrderId), PutDocument(oBaton, iOrderId) };
+            Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
+            int[] aiDocIds = new[] { 66002, 66004 }.Select(i => WorkflowTests.Started(i, (d, oAdd) => oAdd.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = iOrderId).Item4).ToArray();
             foreach (int iDocId in aiDocIds)
             {
-                string sRun = (660000 + iDocId % 10000).ToString(), sSent = (6600000 + iDocId % 100000).ToString(), sRecord = (6700000 + iDocId % 100000).ToString();
-                Query("UPDATE DOC_INFO SET DOC_WF_TEAM_ID = 2 WHERE IDOC_ID = {0} RETURNING IDOC_ID", iDocId.ToString());
-                Query("INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS) VALUES ({0}, {1}, 'DOC', 2, 0) RETURNING RUN_ID", sRun, iDocId.ToString());
-                Query("INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, FROM_ROUTING_ID, STATUS) VALUES ({0}, 1, {1}, 0, 1) RETURNING ROUTING_ID", sSent, sRun);
-                Query("INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, FROM_ROUTING_ID, STATUS, GUIDED_UNGUIDED, REQUEST) VALUES ({0}, 1, {1}, {2}, 0, 1, 'Record it'), ({0}, 2, {1}, {2}, 0, 1, 'Record it') RETURNING ROUTING_ID", sRecord, sRun, sSent);
-                Query("INSERT INTO WF_RUN_STAGE_STATUS (ROUTING_ID, RUN_ID, STAGE_ID, STATUS, STAGE_TYPE) VALUES ({0}, {1}, 2, 1, 1) RETURNING ROUTING_ID", sRecord, sRun);
-
+                string sRun = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0}", iDocId.ToString()).ToString();
                 Assert.True(oTransmittal.ManageTransmitalQueue(-1, iDocId, CEnumerator.Objects.DOCUMENT) == ReturnCode.Success, Messages(oBaton));
-                DataTable oQueue = Query("SELECT ROUTING_ID, NEXT_ROUTING_ID, NEXT_STAGE_USER_COUNT, RUN_ID, REQUEST FROM TRANS_QUEUE WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'DOC'", iDocId.ToString());
-                Assert.Single(oQueue.Rows);
-                Assert.Equal(sSent, oQueue.Rows[0]["ROUTING_ID"].ToString());
-                Assert.Equal(sRecord, oQueue.Rows[0]["NEXT_ROUTING_ID"].ToString());
-                Assert.Equal("2", oQueue.Rows[0]["NEXT_STAGE_USER_COUNT"].ToString());
-                Assert.Equal(sRun, oQueue.Rows[0]["RUN_ID"].ToString());
-                Assert.Equal("Record it", oQueue.Rows[0]["REQUEST"].ToString());
+                DataRow oQueued = Assert.Single(Query("SELECT ROUTING_ID, NEXT_ROUTING_ID, NEXT_STAGE_USER_COUNT, RUN_ID FROM TRANS_QUEUE WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'DOC'", iDocId.ToString()).AsEnumerable());
+                Assert.Equal(("", Scalar("SELECT ROUTING_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0}", sRun).ToString(), "1", sRun), (oQueued["ROUTING_ID"].ToString(), oQueued["NEXT_ROUTING_ID"].ToString(), oQueued["NEXT_STAGE_USER_COUNT"].ToString(), oQueued["RUN_ID"].ToString()));
                 Assert.Equal(ReturnCode.SucceedWithExceptions, oTransmittal.ManageTransmitalQueue(-1, iDocId, CEnumerator.Objects.DOCUMENT));
                 Assert.Equal("1", Scalar("SELECT COUNT(*) FROM TRANS_QUEUE WHERE OBJECT_ID = {0}", iDocId.ToString()).ToString());
             }
@@ -526,7 +510,9 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 35 ManageTransmitalQueue, task branch: a document task at an active record stage of its workflow run is queued with
         /// the routing it came from and the routing it is headed for (TASK #5, #1, #3@CTransmittal.19), once; a task that is no
-        /// document task needs none; a task not given and an unknown one are refused.
+        /// document task needs none; a task not given and an unknown one are refused. (The run is written here: a document task made by
+        /// ManageTask stops at the task's FullControl right, which maps to no rights field, CWorkBreakdownStructure.46; its stage is
+        /// active as the run writes it, STATUS 0.)
         /// </summary>
         [Fact]
         public void TransmittalQueueTakesADocumentTaskAtARecordStage()
@@ -540,7 +526,7 @@ namespace PelvaNix.Tests
                 Query("INSERT INTO WF_RUN (RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS) VALUES ({0}, {1}, 'TSK', 2, 0) RETURNING RUN_ID", sRun, sTask);
                 Query("INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, FROM_ROUTING_ID, STATUS) VALUES ({0}, 1, {1}, 0, 1) RETURNING ROUTING_ID", sSent, sRun);
                 Query("INSERT INTO WF_RUN_ROUTING_HISTORY (ROUTING_ID, ROUTING_SUB_ID, RUN_ID, FROM_ROUTING_ID, STATUS, GUIDED_UNGUIDED, REQUEST) VALUES ({0}, 1, {1}, {2}, 0, 1, 'Record it') RETURNING ROUTING_ID", sRecord, sRun, sSent);
-                Query("INSERT INTO WF_RUN_STAGE_STATUS (ROUTING_ID, RUN_ID, STAGE_ID, STATUS, STAGE_TYPE) VALUES ({0}, {1}, 2, 1, 1) RETURNING ROUTING_ID", sRecord, sRun);
+                Query("INSERT INTO WF_RUN_STAGE_STATUS (ROUTING_ID, RUN_ID, STAGE_ID, STATUS, STAGE_TYPE) VALUES ({0}, {1}, 2, 0, 1) RETURNING ROUTING_ID", sRecord, sRun);
 
                 Assert.True(oTransmittal.ManageTransmitalQueue(iTaskId, 0, CEnumerator.Objects.TASK) == ReturnCode.Success, Messages(oBaton));
                 DataTable oQueue = Query("SELECT ROUTING_ID, NEXT_ROUTING_ID, NEXT_STAGE_USER_COUNT, RUN_ID, REQUEST FROM TRANS_QUEUE WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK'", sTask);
@@ -1610,9 +1596,10 @@ namespace PelvaNix.Tests
             // A release transmittal (TRANS_CATEGORY 1) of a lifecycle status of type 1 sends documents in status 1 or 3 alone.
             Query("INSERT INTO LIFECYCLE_STATUS_MASTER (STATUS_CODE, STATUS_DESC, STATUS_TYPE) SELECT 'DC-REL1', 'Release', 1 WHERE NOT EXISTS (SELECT 1 FROM LIFECYCLE_STATUS_MASTER WHERE STATUS_CODE = 'DC-REL1') RETURNING STATUS_CODE");
             Query("UPDATE TRANSMITTAL_MST SET TRANS_CATEGORY = 1, LCS_CODE = 'DC-REL1' WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());
+            GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.EditWorkInProgress);
             foreach (string sStatus in new[] { "2", "3" })
             {
-                Query("UPDATE DOC_INFO SET DOC_STATUS = {0}::int WHERE IDOC_ID = {1}::int RETURNING IDOC_ID", sStatus, iDocId.ToString());
+                WorkflowTests.SetStatus(oBaton, iDocId.ToString(), int.Parse(sStatus));
                 oBaton.Messages.Clear();
                 Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today));
                 Assert.Equal(sStatus == "2", Messages(oBaton).Contains("A document is not in a status that can be released."));

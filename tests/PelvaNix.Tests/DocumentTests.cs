@@ -1587,7 +1587,7 @@ namespace PelvaNix.Tests
             // Routed on to the end stage, the holder's release takes his resource (TO) entry there (WORKFLOW #54@CDocument.Release), passes
             // the completion's stage checks and stops at its NEED_RELEASED_OBJECT check, which refuses the document that Release has just
             // released in its transaction (WORKFLOW 65): the release is rolled back and the run stays open.
-            Query("UPDATE DOC_INFO SET DOC_STATUS = {0}::int WHERE IDOC_ID = {1}::int RETURNING IDOC_ID", ((int)CEnumerator.Document.Status.Confirmed).ToString(), iDocId.ToString());
+            WorkflowTests.SetStatus(oBaton, iDocId.ToString(), (int)CEnumerator.Document.Status.Confirmed);
             DataSet oRouting = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
             DataSet oRoute = WorkflowTests.RouteToApprove(oWorkflow, sRunId, oRouting.Tables[0].Rows[0]);

@@ -175,11 +175,19 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSecurity.CheckCustomPropertySecurity(49900, CEnumerator.Objects.ORDER, ref oRights, "ADMIN"));
             Assert.Contains("The project was not found.", oBaton.Messages.Select(x => x.Message));
 
-            Query("INSERT INTO DOC_INFO (IDOC_ID, GENO_KEY, CREATED_BY, DOC_NO, DOC_STATUS) VALUES (49900, 1, 'W.SEC.AUTHOR', 'V-DOC-49900', 0) RETURNING IDOC_ID");
-            Assert.Equal(CEnumerator.SecurityAccess.CAN_ACCESS, oSecurity.CheckCommentManageSecurity(49900, "W.SEC.AUTHOR"));
-            Assert.Equal(CEnumerator.SecurityAccess.CANT_ACCESS, oSecurity.CheckCommentManageSecurity(49900, "W.SEC.READER"));
-            Query("UPDATE DOC_INFO SET DOC_STATUS = 4 WHERE IDOC_ID = 49900 RETURNING IDOC_ID");
-            Assert.Equal(CEnumerator.SecurityAccess.CANT_ACCESS, oSecurity.CheckCommentManageSecurity(49900, "W.SEC.READER"));
+            // A document registered by ADMIN (AddDocument), then made obsolete (Obsolete).
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(49901, out CBaton oAuthor);
+            DataSet oAdd = DocumentTests.AddInput(oDocument, Unique("SEC"));
+            Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, string.Join(" | ", oAuthor.Messages.Select(m => m.Message)));
+            int iDocId = System.Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            Assert.Equal(CEnumerator.SecurityAccess.CAN_ACCESS, oSecurity.CheckCommentManageSecurity(iDocId, "ADMIN"));
+            Assert.Equal(CEnumerator.SecurityAccess.CANT_ACCESS, oSecurity.CheckCommentManageSecurity(iDocId, "W.SEC.READER"));
+            GrantOnNode(oAuthor, 2, "ADMIN", (int)CEnumerator.Document.Security.Obsolete);
+            DataSet oObsolete = oDocument.GetSchemaObsolete();
+            oObsolete.Tables["INPUT_MAIN"].Rows.Add(1, iDocId, "Superseded");
+            Assert.True(oDocument.Obsolete(oObsolete) == ReturnCode.Success, string.Join(" | ", oAuthor.Messages.Select(m => m.Message)));
+            Assert.Equal(CEnumerator.SecurityAccess.CANT_ACCESS, oSecurity.CheckCommentManageSecurity(iDocId, "W.SEC.READER"));
             Assert.Contains("The document is obsolete.", oBaton.Messages.Select(x => x.Message));
         }
 

@@ -128,13 +128,7 @@ namespace PelvaNix.Tests
 
             // Confirmed through UpdateDocument, the document passes the status check and the stage, mandatory-details, link and
             // checklist checks behind it, and a run with no BOM view links past the BOM check (WORKFLOW #6@CWorkflow.13): it is routed on.
-            DataSet oConfirm = oDocument.GetSchemaUpdateDocument();
-            DataRow oConfirmed = oConfirm.Tables["INPUT_MAIN"].NewRow();
-            oConfirmed["PROCESS_ID"] = "1";
-            oConfirmed["IDOC_ID"] = iDocId.ToString();
-            oConfirmed["DOC_STATUS"] = ((int)CEnumerator.Document.Status.Confirmed).ToString();
-            oConfirm.Tables["INPUT_MAIN"].Rows.Add(oConfirmed);
-            Assert.True(oDocument.UpdateDocument(oConfirm) == ReturnCode.Success, Messages(oBaton));
+            SetStatus(oBaton, iDocId.ToString(), (int)CEnumerator.Document.Status.Confirmed);
             oBaton.Messages.Clear();
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute) != ReturnCode.Failure, Messages(oBaton));
             // Past the commit the route reads the stage resources (ModGeneric #5@CWorkflow.46) and the routed object (OWM #1), and its
@@ -320,17 +314,23 @@ namespace PelvaNix.Tests
             return (oDocument, oWorkflow, oBaton, iDocId, sRunId);
         }
 
+        /// <summary>The document's status written by UpdateDocument, the entry that writes it.</summary>
+        internal static void SetStatus(CBaton oBaton, string sDocId, int iStatus)
+        {
+            DataSet oUpdate = new CDocument(ref oBaton).GetSchemaUpdateDocument();
+            DataRow oRow = oUpdate.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = "1";
+            oRow["IDOC_ID"] = sDocId;
+            oRow["DOC_STATUS"] = iStatus.ToString();
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            Assert.True(new CDocument(ref oBaton).UpdateDocument(oUpdate) == ReturnCode.Success, Messages(oBaton));
+        }
+
         /// <summary>A document started on a released team, set to a status, with its run's routing (GetRoutingDetails).</summary>
         private static (CWorkflow, CBaton, string, DataSet) StartedAt(int iLoginId, CEnumerator.Document.Status eStatus)
         {
             (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(iLoginId);
-            DataSet oUpdate = oDocument.GetSchemaUpdateDocument();
-            DataRow oRow = oUpdate.Tables["INPUT_MAIN"].NewRow();
-            oRow["PROCESS_ID"] = "1";
-            oRow["IDOC_ID"] = iDocId.ToString();
-            oRow["DOC_STATUS"] = ((int)eStatus).ToString();
-            oUpdate.Tables["INPUT_MAIN"].Rows.Add(oRow);
-            Assert.True(oDocument.UpdateDocument(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            SetStatus(oBaton, iDocId.ToString(), (int)eStatus);
             DataSet oRouting = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
             return (oWorkflow, oBaton, sRunId, oRouting);
@@ -417,10 +417,9 @@ namespace PelvaNix.Tests
             Assert.Equal("The Document is not in a state that allows this workflow operation.", Messages(oBaton));
             // An approved one (DOC_STATUS 1, as CDocument.30 reads it) is resumed by the user who held it (ProcessResume: the
             // routing no longer held, the hold's duration and end kept on its entry and its WF_RUN_HELD row).
-            // (UpdateDocument refuses DOC_STATUS 1 with a right that names no rights field, "You have not been given  on the genealogy
-            // level 2.", and no other entry approves a document outside its workflow: set here.)
+            // (UpdateDocument writes it; an active document is edited with the work-in-progress right, CSecurity.2.)
             string sDoc = Scalar("SELECT OBJECT_ID FROM WF_RUN WHERE RUN_ID = {0}::int", sRunId).ToString();
-            Scalar("UPDATE DOC_INFO SET DOC_STATUS = 1 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", sDoc);
+            SetStatus(oBaton, sDoc, 1);
             oBaton.Messages.Clear();
             Assert.True(oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume) != ReturnCode.Failure, Messages(oBaton));
             Assert.Equal(("0", ""), (Scalar("SELECT IS_HELD FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}::int", oSent["ROUTING_ID"].ToString()).ToString(), Scalar("SELECT coalesce(HELD_BY, '') FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}::int", oSent["ROUTING_ID"].ToString()).ToString()));
@@ -430,7 +429,9 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume));
             Assert.Equal("The workflow of the document is not on hold: only a held workflow is resumed.", Messages(oBaton));
-            Scalar("UPDATE DOC_INFO SET DOC_STATUS = {1}::int WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", sDoc, ((int)CEnumerator.Document.Status.Active).ToString());
+            // Made active again through UpdateDocument, which edits a document of status 1 (transmittal released) with that status's right.
+            GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.EditTransmittalReleased);
+            SetStatus(oBaton, sDoc, (int)CEnumerator.Document.Status.Active);
 
             // Acknowledging has its own status rule: only a draft or revised document is acknowledged.
             oBaton.Messages.Clear();
