@@ -76,7 +76,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Grants a user rights on a genealogy node through CSecurity.ManageSecurity, as the administrator of the baton does.
+        /// Grants a user rights on a genealogy node through CSecurity.ManageSecurity, as the administrator of the baton does (a negative right takes it back).
         /// </summary>
         public static void GrantOnNode(CBaton oBaton, int iNode, string sUser, params int[] aiRights)
         {
@@ -87,7 +87,7 @@ namespace PelvaNix.Tests
             oGrant.Tables["INPUT_USERS"].Rows.Add(1, sUser);
             foreach (int iRight in aiRights)
             {
-                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, iRight, 1);
+                oGrant.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, Math.Abs(iRight), iRight > 0 ? 1 : 0);
             }
             Assert.True(oSecurity.ManageSecurity(CEnumerator.SecurityLevel.Genealogy, ref oGrant) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
         }

@@ -432,6 +432,7 @@ namespace PelvaNix.Tests
             // Made active again through UpdateDocument, which edits a document of status 1 (transmittal released) with that status's right.
             GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.EditTransmittalReleased);
             SetStatus(oBaton, sDoc, (int)CEnumerator.Document.Status.Active);
+            GrantOnNode(oBaton, 2, "ADMIN", -(int)CEnumerator.Document.Security.EditTransmittalReleased);
 
             // Acknowledging has its own status rule: only a draft or revised document is acknowledged.
             oBaton.Messages.Clear();
