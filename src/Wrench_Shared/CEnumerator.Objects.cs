@@ -523,7 +523,8 @@ namespace Wrench_Shared
             ORDER_TYPE_ITEM = 441,
             ORD_ORDER = 442,
             ORIGIN = 38,
-            oSPECIALISATION = 444,
+            /// <summary>A specialisation as the custom properties of its BOQ items name it (GetBOQItemDetails, ValidateManageBOQ): the specialisation type CheckCustomPropertySecurity takes.</summary>
+            oSPECIALISATION = LRP_SPECIALISATION,
             OtherSendMail = 445,
             PACKAGE = 446,
             Package = PACKAGE,

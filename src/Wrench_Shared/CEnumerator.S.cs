@@ -1719,7 +1719,7 @@ namespace Wrench_Shared
             CorrespondenceMaster = 5,
             DocumentMaster = (int)Objects.DOCUMENT,
             estimatingItem = (int)Objects.oBILLOFQUANTITY, // the BOQ item: GetBOQItemDetails asks its table pair (CUSTOM_BOQ_CHAR_DETAILS) under oBILLOFQUANTITY
-            estimatingItemRevision = 8,
+            estimatingItemRevision = (int)Objects.oSPECIALISATION, // the BOQ items of a specialisation, on which ValidateManageBOQ checks a new item's properties (CoreModules.ORDER_SPECIALISATION): the BOQ table pair
             GenericMaster = (int)Objects.Independant_Column,
             GenericObject = 10,
             GenericObjectRevision = 11,

@@ -14,18 +14,14 @@ namespace PelvaNix.Tests
     public class BillOfQuantityTests
     {
         /// <summary>
-        /// Job 58: a BOQ is created for each of two specialisations of a project and read back through GetBOQList;
-        /// a second BOQ for the same specialisation is refused.
+        /// Job 58: a BOQ is created (CreateBOQ, as ManageOrderSpecialisation runs it) for each of two specialisations of a project
+        /// and read back through GetBOQList; a second BOQ for the same specialisation is refused.
         /// </summary>
         [Fact]
         public void BOQsOfAProjectAreCreatedAndReadBackAndASecondForOneSpecialisationIsRefused()
         {
             (CBaton oBaton, int iOrderId, int[] aiSpec) = ProjectWithSpecialisations(37000);
             CBillOfQuantity oBOQ = new CBillOfQuantity(ref oBaton);
-            foreach (int iSpec in aiSpec)
-            {
-                Assert.True(oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = iSpec }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
-            }
             int[] aiBOQ = Query("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_ID = {0}::int ORDER BY BOQ_ID", iOrderId.ToString()).Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
             Assert.Equal(2, aiBOQ.Length);
 
@@ -72,12 +68,8 @@ namespace PelvaNix.Tests
         {
             (CBaton oBaton, int iOrderId, int[] aiSpec) = ProjectWithSpecialisations(67060);
             CBillOfQuantity oBOQ = new CBillOfQuantity(ref oBaton);
-            foreach (int iSpec in aiSpec)
-            {
-                Assert.True(oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = iSpec }) == ReturnCode.Success, TenderTests.Said(oBaton));
-            }
             int[] aiBOQ = Query("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_ID = {0}::int ORDER BY BOQ_ID", iOrderId.ToString()).Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r[0])).ToArray();
-            Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ID, BOQ_ITEM_TYPE, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_STATUS, QTY, RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 67060), {0}::int, 1, 0, 'I1', 0, 5, 10 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", aiBOQ[1].ToString());
+            Components(oBaton, aiBOQ[1], 1);
 
             Assert.True(oBOQ.RemoveBOQ(new BOQHdr { PROCESS_ID = 1, BOQ_ID = aiBOQ[0] }) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal(new[] { aiBOQ[1] }, Query("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_ID = {0}::int", iOrderId.ToString()).Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r[0])));
@@ -100,8 +92,7 @@ namespace PelvaNix.Tests
         {
             (CBaton oBaton, int iOrderId, int[] aiSpec) = ProjectWithSpecialisations(67061);
             CBillOfQuantity oBOQ = new CBillOfQuantity(ref oBaton);
-            Assert.True(oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = aiSpec[0] }) == ReturnCode.Success, TenderTests.Said(oBaton));
-            int iBOQ = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            int iBOQ = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_SPECIALISATION_ID = {0}::int", aiSpec[0].ToString()));
             GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.BillOfQuantity, "ADMIN", (int)CEnumerator.Masters.Security.Create, (int)CEnumerator.Masters.Security.VIEW);
             Assert.True(oBOQ.ManageBOQ(new BOQItem { PROCESS_ID = 1, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 0, BOQ_ID = iBOQ, BOQ_ITEM_TYPE = (int)CEnumerator.BOQItem.Grouping, BOQ_ITEM_CODE = "G1", BOQ_ITEM_DESCRIPTION = "Works" } }) == ReturnCode.Success, TenderTests.Said(oBaton));
 
@@ -139,8 +130,7 @@ namespace PelvaNix.Tests
         {
             (CBaton oBaton, int iOrderId, int[] aiSpec) = ProjectWithSpecialisations(67900);
             CBillOfQuantity oBOQ = new CBillOfQuantity(ref oBaton);
-            Assert.True(oBOQ.CreateBOQ(new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = aiSpec[0] }) == ReturnCode.Success, TenderTests.Said(oBaton));
-            int iBOQ = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            int iBOQ = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_SPECIALISATION_ID = {0}::int", aiSpec[0].ToString()));
             GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.BillOfQuantity, "ADMIN", (int)CEnumerator.Masters.Security.Create);
             Func<int, string, int?, BOQItem> fGroup = (iProcess, sCode, iParent) => new BOQItem { PROCESS_ID = iProcess, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 0, BOQ_ID = iBOQ,
                 BOQ_ITEM_TYPE = (int)CEnumerator.BOQItem.Grouping, BOQ_PARENT_ITEM_ID = iParent, BOQ_ITEM_CODE = sCode, BOQ_ITEM_DESCRIPTION = "Works " + sCode } };
@@ -213,16 +203,16 @@ namespace PelvaNix.Tests
             Assert.True(oBOQ.ManageBOQ(fDelete(9, iG21)) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.True(oBOQ.ManageBOQ(fDelete(10, iG2)) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal(new[] { "G1" }, oBOQ.GetBOQList(Request(null, ("BOQ_ID", (long)iBOQ))).DataList["BOQ_ITEM_DETAILS"].Select(r => Field(r, "BOQ_ITEM_CODE").ToString()));
-            // A quantity component (written here: ManageBOQ stops before writing one) with 40 of its 50 allocated to a task (the task's
-            // budgeted quantity, WBS_DETAILS naming the item) cannot be given a quantity below 40 (BOQQuantity #3).
-            int iComponent = Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ID, BOQ_ITEM_TYPE, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, BOQ_ITEM_STATUS, QTY, RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 67900), {0}::int, 1, 0, 'C1', 'Concrete', 1, 50, 10 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", iBOQ.ToString()));
+            // A quantity component (ManageBOQ) with 40 of its 50 allocated to a task (the task's budgeted quantity, WBS_DETAILS naming
+            // the item: test data of the planning jobs) cannot be given a quantity below 40 (BOQQuantity #3).
+            int iComponent = Components(oBaton, iBOQ, 1)[0];
             Query("INSERT INTO WBS_DETAILS (TASK_ID, WBS_ID, TASK_NAME, BOQ_ITEM_ID, BUDGETED_QUANTITY) SELECT greatest(coalesce(max(TASK_ID), 0) + 1, 67900), 67900, 'Pour', {0}::int, 40 FROM WBS_DETAILS RETURNING TASK_ID", iComponent.ToString());
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(new BOQItem { PROCESS_ID = 5, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 1, BOQ_ITEM_ID = iComponent, IS_RATE_ONLY = 0, QTY = 35 } }));
             Assert.Contains("The quantity cannot be less than the quantity already allocated.", TenderTests.Said(oBaton));
         }
 
-        /// <summary>A project on login iLoginId's genealogy node, where ADMIN holds the project right CreateBOQ, with two specialisations.</summary>
+        /// <summary>A project on login iLoginId's genealogy node, where ADMIN holds the project right CreateBOQ, with two specialisations and their BOQs.</summary>
         private static (CBaton, int, int[]) ProjectWithSpecialisations(int iLoginId)
         {
             string sToken = Open(iLoginId);
@@ -233,8 +223,41 @@ namespace PelvaNix.Tests
             // CreateBOQ and RemoveBOQ check the project right CreateBOQ: ADMIN is given it on the project's genealogy node.
             GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.nCreateBOQ);
             int iOrderId = ProjectTests.CreatedProject(oBaton, iNode, Unique("P58"));
-            int[] aiSpec = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORDER_SPECIALISATION (ORDER_SPECIALISATION_ID, ORDER_ID, SPECIALISATION_ID) SELECT greatest(coalesce(max(ORDER_SPECIALISATION_ID), 0) + 1, {1}::int), {0}::int, 1 FROM ORDER_SPECIALISATION RETURNING ORDER_SPECIALISATION_ID", iOrderId.ToString(), iLoginId.ToString()))).ToArray();
-            return (oBaton, iOrderId, aiSpec);
+            return (oBaton, iOrderId, new[] { 0, 1 }.Select(i => Specialised(oBaton, iOrderId, iLoginId + i)).ToArray());
+        }
+
+        /// <summary>
+        /// Specialisation iSpecialisation (a master row: no entry writes specialisations) put on project iOrderId by ManageOrderSpecialisation,
+        /// which creates its BOQ through CreateBOQ (the project right CreateBOQ); the order specialisation's id.
+        /// </summary>
+        internal static int Specialised(CBaton oBaton, int iOrderId, int iSpecialisation, List<Wrench_DataContract.Projects.SpecialisationResource> oResources = null)
+        {
+            Query("INSERT INTO SPECIALISATION_MASTER (SPECIALISATION_ID, SPECIALISATION_NAME) VALUES ({0}::int, 'Works') ON CONFLICT DO NOTHING RETURNING SPECIALISATION_ID", iSpecialisation.ToString());
+            // ManageOrderSpecialisation asks the edit right on the object type Order (the project object type, master level).
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.PROJECT, "ADMIN", (int)CEnumerator.Masters.Security.EDIT);
+            Wrench_DataContract.Projects.Specialisation oAdded = new Wrench_DataContract.Projects.Specialisation { PROCESS_ID = 1, specialisationResources = oResources,
+                specialisationDetails = new Wrench_DataContract.Projects.SpecialisationDetails { OPERATION_ID = 0, ORDER_ID = iOrderId, SPECIALISATION_ID = iSpecialisation } };
+            Assert.True(new CProjects(ref oBaton).ManageOrderSpecialisation(oAdded) == ReturnCode.Success, TenderTests.Said(oBaton));
+            return oAdded.specialisationDetails.ORDER_SPECIALISATION_ID.Value;
+        }
+
+        /// <summary>
+        /// Components (ManageBOQ, OPERATION_ID 0, the Create right of the BOQ object type) of quantity 50 at rate 100 on BOQ iBOQ, coded
+        /// I1, I2, ...: in a unit added through the master engine (master 56), of a BOQ type and currency (master rows: no entry writes them).
+        /// </summary>
+        internal static int[] Components(CBaton oBaton, int iBOQ, int iCount)
+        {
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.BillOfQuantity, "ADMIN", (int)CEnumerator.Masters.Security.Create);
+            Query("INSERT INTO BOQ_TYPE_MASTER (BOQ_TYPE_ID, BOQ_TYPE_NAME) VALUES (1, 'Measured') ON CONFLICT DO NOTHING RETURNING BOQ_TYPE_ID");
+            Query("INSERT INTO CURRENCY_MASTER (CURRENCY_ID, CURRENCY_CODE, DESCRIPTION) VALUES (1, 'EUR', 'Euro') ON CONFLICT DO NOTHING RETURNING CURRENCY_ID");
+            int iUnit = ProjectTests.AddedMaster(oBaton, 56, ("UOM_CODE", Unique("M3")), ("UOM", "Cubic metre"));
+            return Enumerable.Range(1, iCount).Select(i =>
+            {
+                BOQItem oItem = new BOQItem { PROCESS_ID = i, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 0, BOQ_ID = iBOQ, BOQ_ITEM_TYPE = (int)CEnumerator.BOQItem.Component,
+                    BOQ_ITEM_CODE = "I" + i, BOQ_ITEM_DESCRIPTION = "Item " + i, BOQ_TYPE_ID = 1, UOM_ID = iUnit, CURRENCY_ID = 1, IS_RATE_ONLY = 0, QTY = 50, RATE = 100 } };
+                Assert.True(new CBillOfQuantity(ref oBaton).ManageBOQ(oItem) == ReturnCode.Success, TenderTests.Said(oBaton));
+                return oItem.boqItemDetails.BOQ_ITEM_ID.Value;
+            }).ToArray();
         }
     }
 }

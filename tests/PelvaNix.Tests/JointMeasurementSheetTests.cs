@@ -22,7 +22,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 59: on a project with a budget (CostTests.Budgeted), a BOQ (CreateBOQ) and a commitment on two of its items
+        /// Job 59: on a project with a budget (CostTests.Budgeted), a specialisation with its BOQ (ManageOrderSpecialisation) and a commitment on two of its items (ManageBOQ)
         /// (CreateCommitment), two sheets measuring the committed lines are recorded (ManageJMS) and listed (GetJMSList); a sheet
         /// measuring more than is committed is refused. One is submitted (SubmitJMS) and read back (GetJMSDetails, GetJMSSummary),
         /// the other edited and removed; each with the right on the project's node, refused without it.
@@ -34,12 +34,8 @@ namespace PelvaNix.Tests
             int iNode = Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
             GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.nCreateBOQ, (int)CEnumerator.Project.Security.isJMSCreate);
 
-            int iSpec = Convert.ToInt32(Scalar("INSERT INTO ORDER_SPECIALISATION (ORDER_SPECIALISATION_ID, ORDER_ID, SPECIALISATION_ID) SELECT greatest(coalesce(max(ORDER_SPECIALISATION_ID), 0) + 1, 45000), {0}::int, 1 FROM ORDER_SPECIALISATION RETURNING ORDER_SPECIALISATION_ID", iOrderId.ToString()));
-            BOQHdr oBOQ = new BOQHdr { PROCESS_ID = 1, ORDER_ID = iOrderId, ORDER_SPECIALISATION_ID = iSpec };
-            Assert.True(new CBillOfQuantity(ref oBaton).CreateBOQ(oBOQ) == ReturnCode.Success, Said(oBaton));
-            int iBOQId = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_SPECIALISATION_ID = {0}::int", iSpec.ToString()));
-            // The BOQ items are written here: ManageBOQ adds groupings, but a component stops at its custom property check (BizLogic #25@CCustomProperties.8, job 58).
-            int[] aiItems = new[] { 1, 2 }.Select(i => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ID, BOQ_ITEM_TYPE, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, BOQ_ITEM_STATUS, QTY, RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 45000), {0}::int, 1, 0, {1}, {2}, 0, 50, 100 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", iBOQId.ToString(), "I" + i, "Item " + i))).ToArray();
+            int iBOQId = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_SPECIALISATION_ID = {0}::int", BillOfQuantityTests.Specialised(oBaton, iOrderId, 45000).ToString()));
+            int[] aiItems = BillOfQuantityTests.Components(oBaton, iBOQId, 2);
 
             CCost oCost = new CCost(ref oBaton);
             Commitment oCommitment = new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoBudget[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM59"), COMMITMENT_DESCRIPTION = "Measured works", COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "3000", CURRENCY_ID = 1,
