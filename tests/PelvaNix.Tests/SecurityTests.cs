@@ -62,7 +62,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A session of a new user who is not the administrator (a login row and its token, as TestSession.Open makes them).</summary>
-        private static CBaton SignedInAs(int iLoginId, out string sUser)
+        internal static CBaton SignedInAs(int iLoginId, out string sUser)
         {
             sUser = "R" + iLoginId + Unique("").Trim();
             Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {1}) RETURNING USER_ID", sUser, sUser);

@@ -124,7 +124,7 @@ SELECT REQUEST_ID, STATUS, USER_ID FROM TSHT_REQUEST WHERE REQUEST_ID = {0}
 SELECT R.ORDER_ID FROM ORDER_RESOURCES R JOIN USER_MSTR U ON U.LOGIN_NAME = R.LOGIN_NAME WHERE U.USER_ID = {0}
 --#1009@CTimeSheet.22 UpdateTimeRequest: sets {0} on time request {1}
 UPDATE TSHT_REQUEST SET {0} WHERE REQUEST_ID = {1}
---#9301 HasLevelPrivilege: the rights a user holds at a security level on its related record ({0} login, {1} object type, {2} related id, {3} level): a module's (level 10) as one row of the fields every module he holds names (each module names its own fields); a genealogy node's (level 5) from the node, then its parents, nearest first; a master item's (9) from the item; a workflow's (32, {2} a run of it) from the stages of the run's team whose resource he is
+--#9301 HasLevelPrivilege: the rights a user holds at a security level on its related record ({0} login, {1} object type, {2} related id, {3} level): a module's (level 10) as one row of the fields every module he holds names (each module names its own fields); a genealogy node's (level 5) from the node, then its parents, nearest first; a master item's (9) from the item; a workflow's (32, {2} a run of it) from the stages of the run's team whose resource he is; an order specialisation's (17, CheckSpecialisationObjectSecurity) from his resource row on it, the CAN_*_BOQ rights ManageOrderSpecialisation gives
 WITH RECURSIVE NODES (GENO_KEY, DEPTH) AS (SELECT {2}::int, 0 UNION ALL SELECT G.PARENT_GENO_KEY, N.DEPTH + 1 FROM GENEALOGY G JOIN NODES N ON G.GENO_KEY = N.GENO_KEY WHERE {3}::int = 5 AND G.PARENT_GENO_KEY IS NOT NULL AND N.DEPTH < 100)
     , RIGHTS AS (SELECT S.*, N.DEPTH AS NODE_DEPTH FROM SECURITY_RIGHTS S LEFT JOIN NODES N ON N.GENO_KEY = S.RELATED_ID
 WHERE S.SECURITY_LEVEL = {3}::int
@@ -136,6 +136,9 @@ AND ((S.SECURITY_LEVEL = 10 OR (S.SECURITY_LEVEL <> 32 AND N.GENO_KEY IS NOT NUL
 UNION ALL
 (SELECT (jsonb_populate_record(NULL::SECURITY_RIGHTS, jsonb_object_agg(E.key, E.value))).* FROM RIGHTS, jsonb_each(to_jsonb(RIGHTS)) E
  WHERE {3}::int = 10 AND E.value <> 'null'::jsonb HAVING count(*) > 0)
+UNION ALL
+(SELECT (jsonb_populate_record(NULL::SECURITY_RIGHTS, to_jsonb(R))).* FROM ORDER_SPECIALISATION_RESOURCES R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID
+ WHERE {3}::int = 17 AND R.ORDER_SPECIALISATION_ID = {2}::int AND upper(U.LOGIN_NAME) = upper({0}::text))
 --#9302 WithLevelPrivilege: the same rights held by the user or through the groups he is in (at level 10 a first row of the fields the module rows name, then the rows)
 WITH RECURSIVE NODES (GENO_KEY, DEPTH) AS (SELECT {2}::int, 0 UNION ALL SELECT G.PARENT_GENO_KEY, N.DEPTH + 1 FROM GENEALOGY G JOIN NODES N ON G.GENO_KEY = N.GENO_KEY WHERE {3}::int = 5 AND G.PARENT_GENO_KEY IS NOT NULL AND N.DEPTH < 100)
     , RIGHTS AS (SELECT S.*, N.DEPTH AS NODE_DEPTH FROM SECURITY_RIGHTS S LEFT JOIN NODES N ON N.GENO_KEY = S.RELATED_ID
@@ -149,6 +152,9 @@ AND ((S.SECURITY_LEVEL = 10 OR (S.SECURITY_LEVEL <> 32 AND N.GENO_KEY IS NOT NUL
  WHERE {3}::int = 10 AND E.value <> 'null'::jsonb HAVING count(*) > 0)
 UNION ALL
 (SELECT (jsonb_populate_record(NULL::SECURITY_RIGHTS, to_jsonb(RIGHTS))).* FROM RIGHTS ORDER BY NODE_DEPTH)
+UNION ALL
+(SELECT (jsonb_populate_record(NULL::SECURITY_RIGHTS, to_jsonb(R))).* FROM ORDER_SPECIALISATION_RESOURCES R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID
+ WHERE {3}::int = 17 AND R.ORDER_SPECIALISATION_ID = {2}::int AND upper(U.LOGIN_NAME) = upper({0}::text))
 --#1@CWorkBreakdownStructure a WBS with its own status and lock and the dates, calendar and progress settings of its project ({0} WBS_ID; CWorkBreakdownStructure.101 reads STATUS, .132 CALENDAR_ID and START_DATE)
 SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, H.STATUS, H.WBS_REVNO, H.IS_LOCKED, H.LOCKED_BY, O.START_DATE, O.END_DATE, O.CALENDAR_ID,
                       O.IS_PACKAGE_BASED_PROGRESS, O.CALC_PROGRESS_BASED_ON
