@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Wrench_DataContract.Cost;
+using Wrench_DataContract.JointMeasurementSheet;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
 using Wrench_Shared;
@@ -505,17 +506,21 @@ namespace PelvaNix.Tests
         public void ACommitmentWithNonConformancesOnItsSheetsIsNotRemoved()
         {
             (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoBudget) = Budgeted(63400);
-            int[] aiItems = new[] { 1, 2 }.Select(i => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_TYPE, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_STATUS, QTY, RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 63400), 1, 0, {0}, 0, 50, 100 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", "I634" + i))).ToArray();
+            // The BOQ items through ManageOrderSpecialisation and ManageBOQ (job 58), the sheet through ManageJMS (job 59).
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.nCreateBOQ, (int)CEnumerator.Project.Security.isJMSCreate);
+            int[] aiItems = BillOfQuantityTests.Components(oBaton, Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_SPECIALISATION_ID = {0}::int", BillOfQuantityTests.Specialised(oBaton, iOrderId, 63400).ToString())), 2);
             CCost oCost = new CCost(ref oBaton);
             Commitment oCommitment = new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoBudget[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM50"), COMMITMENT_DESCRIPTION = "Measured works", COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "2000", CURRENCY_ID = 1,
                 CommitmentBOQ = aiItems.Select(i => new CommitmentBOQ { OPERATION_ID = (int)CEnumerator.Cost.CommitmentOperation.NEW, BOQ_ITEM_ID = i, QUANTITY = "10", RATE = "100" }).ToList() };
             Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
-            // A sheet on the commitment's first line, and a non-conformance referred to by that line (test data: the NCR module is another job).
+            // A sheet on the commitment's first line referring to a non-conformance (test data: the NCR module is another job).
             string sLine = Scalar("SELECT COMMITMENT_BOQ_ID FROM COST_COMMITMENT_BOQ WHERE BOQ_ITEM_ID = {0}::int", aiItems[0].ToString()).ToString();
-            string sSheet = Scalar("INSERT INTO JMS_HDR (JMS_ID, ORDER_ID, COMMITMENT_ID, JMS_REF_NO) SELECT greatest(coalesce(max(JMS_ID), 0) + 1, 63400), {0}::int, {1}::int, 'JMS-634' FROM JMS_HDR RETURNING JMS_ID", iOrderId.ToString(), oCommitment.COMMITMENT_ID.ToString()).ToString();
-            string sSheetLine = Scalar("INSERT INTO JMS_DTL (JMS_ITEM_ID, JMS_ID, COMMITMENT_BOQ_ID) SELECT greatest(coalesce(max(JMS_ITEM_ID), 0) + 1, 63400), {0}::int, {1}::int FROM JMS_DTL RETURNING JMS_ITEM_ID", sSheet, sLine).ToString();
             string sNCR = Scalar("INSERT INTO NCR_HDR (NCR_ID, ORDER_ID, NCR_REF_NO) SELECT greatest(coalesce(max(NCR_ID), 0) + 1, 63400), {0}::int, 'NCR-634' FROM NCR_HDR RETURNING NCR_ID", iOrderId.ToString()).ToString();
-            Scalar("INSERT INTO JMS_REFFERENCES (JMS_ITEM_ID, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int, {1}::int, 383) RETURNING JMS_ITEM_ID", sSheetLine, sNCR);
+            JMS oSheet = new JMS { jmsDetails = new JmsDetails { OPERATION_ID = (int)CEnumerator.Operation.ADD, ORDER_ID = iOrderId, COMMITMENT_ID = oCommitment.COMMITMENT_ID, JMS_REF_NO = "JMS-634", JMS_DESCRIPTION = "Measured" },
+                jmsItems = new List<JMSItems> { new JMSItems { OPERATION_ID = (int)CEnumerator.Operation.ADD, COMMITMENT_BOQ_ID = int.Parse(sLine), ITEM_SLNO = 1, WORK_DESCRIPTION = "Line 1", SUBMITTED_QTY = 1,
+                    JMSReferences = new List<JMSReference> { new JMSReference { OPERATION_ID = (int)CEnumerator.Operation.ADD, OBJECT_ID = int.Parse(sNCR), OBJECT_TYPE = 383 } } } } };
+            Assert.True(new CJointMeasurementSheet(ref oBaton).ManageJMS(oSheet) == ReturnCode.Success, Said(oBaton));
+            string sSheet = oSheet.jmsDetails.JMS_ID.ToString(), sSheetLine = Scalar("SELECT JMS_ITEM_ID FROM JMS_DTL WHERE JMS_ID = {0}::int", sSheet).ToString();
 
             // UpdateCommitment: a changed BOQ row measured on the sheet is refused, naming the sheet; the other row is
             // updated (operation 24), then removed (25), and its BOQ item goes back to added (1).
@@ -552,7 +557,13 @@ namespace PelvaNix.Tests
             Assert.Equal("JMS-634", Assert.Single(oBaton.Messages.Single().SubObjects).SubObjectDesc);
             Assert.Equal(2, Convert.ToInt32(Scalar("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID = {0}::int", aiItems[0].ToString())));
 
-            Scalar("DELETE FROM JMS_REFFERENCES WHERE JMS_ITEM_ID = {0}::int RETURNING JMS_ITEM_ID", sSheetLine);
+            // The sheet's line no longer refers to the non-conformance (ManageJMS edits the line, the edit right on the project's node).
+            GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.EditJointMeasurementSheet, (int)CEnumerator.Project.Security.ViewJointMeasurementSheet);
+            oSheet.jmsDetails.OPERATION_ID = oSheet.jmsItems[0].OPERATION_ID = (int)CEnumerator.Operation.EDIT;
+            oSheet.jmsItems[0].JMS_ITEM_ID = int.Parse(sSheetLine);
+            oSheet.jmsItems[0].JMSReferences[0].OPERATION_ID = (int)CEnumerator.Operation.DELETE;
+            oBaton.Messages.Clear();
+            Assert.True(new CJointMeasurementSheet(ref oBaton).ManageJMS(oSheet) == ReturnCode.Success, Said(oBaton));
             Assert.True(oCost.RemoveCommitment(oRemove) == ReturnCode.Success, Said(oBaton));
             Assert.Empty(oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_LISTS"]);
             Assert.Equal(new[] { 1, 1 }, Query("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0}::int, {1}::int) ORDER BY BOQ_ITEM_ID", aiItems[0].ToString(), aiItems[1].ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
