@@ -113,13 +113,13 @@ namespace PelvaNix.Tests
             Assert.Contains("already", TenderTests.Said(oBaton));
             // A project member who is not its consultant admin revises the BOQ once ManageOrderSpecialisation makes him a resource
             // of its specialisation with CAN_EDIT_BOQ (the order level right, CSecurity.32); before, he is refused.
-            CBaton oMember = SecurityTests.SignedInAs(67063, out string sMember);
+            CBaton oMember = SecurityTests.SignedInAs(67063, out string sMember, 67063);
             Assert.True(new CProjects(ref oBaton).ManageResource(ProjectTests.ResourcesInput(new CProjects(ref oBaton), iOrderId, new[] { sMember })) == ReturnCode.Success, TenderTests.Said(oBaton));
             Func<ReturnCode> fMemberRevises = () => new CBillOfQuantity(ref oMember).ReviseBOQ(new BOQRevision { BOQ_ID = iBOQ, REVISION_NUMBER = Unique("R58") });
             Assert.NotEqual(ReturnCode.Success, fMemberRevises());
             Assert.Contains("You do not have the project specialisation right", TenderTests.Said(oMember));
             Assert.True(new CProjects(ref oBaton).ManageOrderSpecialisation(new Wrench_DataContract.Projects.Specialisation { PROCESS_ID = 1, specialisationDetails = new Wrench_DataContract.Projects.SpecialisationDetails { OPERATION_ID = 1, ORDER_SPECIALISATION_ID = aiSpec[0] },
-                specialisationResources = new List<Wrench_DataContract.Projects.SpecialisationResource> { new Wrench_DataContract.Projects.SpecialisationResource { OPERATION_ID = 0, USER_ID = Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", sMember)), CAN_EDIT_BOQ = 1 } } }) == ReturnCode.Success, TenderTests.Said(oBaton));
+                specialisationResources = new List<Wrench_DataContract.Projects.SpecialisationResource> { new Wrench_DataContract.Projects.SpecialisationResource { OPERATION_ID = 0, USER_ID = 67063, CAN_EDIT_BOQ = 1 } } }) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.True(fMemberRevises() == ReturnCode.Success, TenderTests.Said(oMember));
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.ReviseBOQ(new BOQRevision { BOQ_ID = int.MaxValue, REVISION_NUMBER = Unique("R58") }));

@@ -1026,7 +1026,7 @@ namespace PelvaNix.Tests
             Assert.Equal("2", oWorkspace.Tables[0].Rows[0]["TOTAL_DOCUMENTS_COUNT"].ToString());
             // A document column in the field list gives the counts of each document (job 28, issue 55).
             Assert.True(oDocument.GetDocumentWorkspaceCount("ADMIN", "IDOC_ID, TOTAL_DOCUMENTS_COUNT, UNREAD_COUNT", "ORDER_ID = " + iOrderId, ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
-            Assert.Equal(new[] { iFirst + "/1/0", iSecond + "/1/0" }, oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"] + "/" + r["TOTAL_DOCUMENTS_COUNT"] + "/" + r["UNREAD_COUNT"]).OrderBy(s => s));
+            Assert.Equal(new[] { iFirst + "/1/0", iSecond + "/1/0" }, oWorkspace.Tables[0].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt64(r["IDOC_ID"])).Select(r => r["IDOC_ID"] + "/" + r["TOTAL_DOCUMENTS_COUNT"] + "/" + r["UNREAD_COUNT"]));
 
             Assert.True(oDocument.GetMyDocumentWorkspaceData(ref oWorkspace, "ADMIN", 0, "IDOC_ID, DOC_NO", new[] { iSecond }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { iSecond.ToString() }, oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"].ToString()));

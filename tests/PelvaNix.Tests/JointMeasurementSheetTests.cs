@@ -22,8 +22,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 59: on a project with a budget (CostTests.Budgeted), a specialisation with its BOQ (ManageOrderSpecialisation) and a commitment on two of its items (ManageBOQ)
-        /// (CreateCommitment), two sheets measuring the committed lines are recorded (ManageJMS) and listed (GetJMSList); a sheet
+        /// Job 59: on a project with a budget (CostTests.Budgeted), a specialisation with its BOQ (ManageOrderSpecialisation), two
+        /// components of it (ManageBOQ) and a commitment on them (CreateCommitment), two sheets measuring the committed lines are recorded (ManageJMS) and listed (GetJMSList); a sheet
         /// measuring more than is committed is refused. One is submitted (SubmitJMS) and read back (GetJMSDetails, GetJMSSummary),
         /// the other edited and removed; each with the right on the project's node, refused without it.
         /// </summary>

@@ -61,11 +61,11 @@ namespace PelvaNix.Tests
             return oInput;
         }
 
-        /// <summary>A session of a new user who is not the administrator (a login row and its token, as TestSession.Open makes them).</summary>
-        internal static CBaton SignedInAs(int iLoginId, out string sUser)
+        /// <summary>A session of a new user who is not the administrator (a login row and its token, as TestSession.Open makes them), with USER_ID iUserId when given.</summary>
+        internal static CBaton SignedInAs(int iLoginId, out string sUser, int? iUserId = null)
         {
             sUser = "R" + iLoginId + Unique("").Trim();
-            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {1}) RETURNING USER_ID", sUser, sUser);
+            Query(iUserId == null ? "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {1}) RETURNING USER_ID" : "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, USER_ID) VALUES ({0}, {1}, {2}::int) RETURNING USER_ID", sUser, sUser, iUserId.ToString());
             Query("INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}::int, {1}, '127.0.0.1', 'tests', '1') RETURNING LOGIN_ID", iLoginId.ToString(), sUser);
             CBaton oBaton = new CBaton();
             string sToken = new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sUser, "127.0.0.1", "");
