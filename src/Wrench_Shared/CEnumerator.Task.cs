@@ -296,6 +296,8 @@ namespace Wrench_Shared
                 FLUSH_WORKFLOW = 37,
                 FULL_CONTROL = 38,
                 FullControl = FULL_CONTROL,
+                // Full control of a task (ValidateAssignWF) maps to no one field: it is every right of the type, as ALL_OPERATIONS reads (CSecurity.4).
+                ALL_OPERATIONS = FULL_CONTROL,
                 GENEALOGY_EDIT_TARGET = 39,
                 GN_TSK_MAIN_ADD_REV = 40,
                 iTaskWorkflow = 41,

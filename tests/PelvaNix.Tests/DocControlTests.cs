@@ -514,9 +514,9 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 35 ManageTransmitalQueue, task branch: a document task at an active record stage of its workflow run is queued with
         /// the routing it came from and the routing it is headed for (TASK #5, #1, #3@CTransmittal.19), once; a task that is no
-        /// document task needs none; a task not given and an unknown one are refused. (The run is written here: a document task made by
-        /// ManageTask stops at the task's FullControl right, which maps to no rights field, CWorkBreakdownStructure.46; its stage is
-        /// active as the run writes it, STATUS 0.)
+        /// document task needs none; a task not given and an unknown one are refused. (The run is written here at a record stage, which
+        /// StartWorkFlow alone does not reach (it starts a task's run at its first stage, PlanningTests); its stage is active as the run
+        /// writes it, STATUS 0.)
         /// </summary>
         [Fact]
         public void TransmittalQueueTakesADocumentTaskAtARecordStage()

@@ -1491,7 +1491,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: StartWorkFlow takes a task on its released workflow team (job 13) through the workflow's assign validation
+        /// Job 25: StartWorkFlow takes a task on its released workflow team (job 13), which ManageTask's create gives it (AssignWF: the
+        /// task's FullControl, every right of the type on its node; the team not among those checked in, WF #58), through the workflow's assign validation
         /// (GetSchemaStartWorkFlow gives the assign input) and reads the task (BizLogic #30187); a task without an id is refused,
         /// and so is a user without the task's start-workflow right on its genealogy node (CAN_START_WORKFLOW); once it is granted the
         /// right passes, the workflow's assign validation takes the task (its project, GANTT #4; the objects mapped to it, ATTACHMENT #82;
@@ -1504,8 +1505,9 @@ namespace PelvaNix.Tests
             int iWBSId = WBSForTasks(oBaton, sUser, 66051, 66050, "SWF");
             int iTeamId = ChangeRequestTests.ReleasedTeam(66054);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
-            Succeeded(CreateTask(oWBS, iWBSId, "Review", 66060, out int iTaskId), oBaton);
-            TestSession.Query("UPDATE WBS_DETAILS SET WF_TEAM_ID = {0}::int WHERE TASK_ID = {1}::int RETURNING TASK_ID", iTeamId.ToString(), iTaskId.ToString());
+            GrantTaskRights(66055, 66060, sUser, CEnumerator.Task.Security.View, CEnumerator.Task.Security.DELETE);
+            Succeeded(CreateTask(oWBS, iWBSId, "Review", 66060, out int iTaskId, (oRow, oInput) => oRow["WF_TEAM_ID"] = iTeamId), oBaton);
+            Assert.Equal(iTeamId.ToString(), TestSession.Scalar("SELECT WF_TEAM_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iTaskId.ToString()).ToString());
             const string sNoRight = "You have not been given the right to start workflow on the object, which is secured at the security genealogy T66060. Ask the administrator for the right.";
             foreach (string sTask in new[] { "", iTaskId.ToString(), "granted" })
             {
