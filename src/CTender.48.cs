@@ -359,6 +359,9 @@ namespace PelvaNix
                             loBindVars.Add(lsSql);
                             loBindVars.Add(lnBidId.ToString());
                             loBindVars.Add(lnIsExisting.ToString());
+                            // The AMOUNT given (-1 when none) is kept, else the update works it out
+                            // as for an added line: the rate times the required quantity.
+                            loBindVars.Add((lnRevisedBidDetails[iIndex].AMOUNT ?? -1).ToString());
                             // The update targets the row by bid id and BOQ item id, so one row
                             // exists per item in a bid.
                             lsSQLS.Add(CSQLManager.GetSQL(CEnumerator.Modules.TENDER, CEnumerator.Tender.SQLS.UPDATE_REVISED_BID, loBindVars));

@@ -347,8 +347,10 @@ namespace PelvaNix.Tests
             // Changing a bid takes the published tender too.
             int iBidId = Convert.ToInt32(Field(oLive.DataList["LIVE_BID_SESSTION_DETAIL"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[0]), "BID_ID"));
             Query("UPDATE TENDER_BID_HDR SET LAST_EDITED_BY = NULL WHERE BID_ID = {0}::int RETURNING BID_ID", iBidId.ToString());
-            // The change revises the rate of the second item (a REVISED line updates the bid's line of that item).
-            Assert.True(oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.REVISED, BOQ_ITEM_ID = aiItems[1], RATE = 4m } } }) == ReturnCode.Success, Said(oBaton));
+            // The change revises the rate of the second item (a REVISED line updates the bid's line of that item); the AMOUNT
+            // given with it is kept, and the next changes, without one, give rate x quantity (40, in the comparison below).
+            Assert.True(oTender.UpdateBid(new Bid { bidHeader = new BidHeader { BID_ID = iBidId, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = aiVendors[0] }, bidDetails = new List<BidDetails> { new BidDetails { OPERATION_ID = (int)CEnumerator.Tender.Operations.REVISED, BOQ_ITEM_ID = aiItems[1], RATE = 4m, AMOUNT = 41m } } }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(41m, Convert.ToDecimal(Scalar("SELECT AMOUNT FROM TENDER_BID_DTL WHERE BID_ID = {0}::int AND BOQ_ITEM_ID = {1}::int", iBidId.ToString(), aiItems[1].ToString())));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT LAST_EDITED_BY FROM TENDER_BID_HDR WHERE BID_ID = {0}::int", iBidId.ToString())));
             // A revised line's rate split-up: added (ADD_SPLIT_UP), then revised (REVISED_SPLIT_UP) after its rate type is
             // checked against RATE_TYPE_MASTER (TENDER #68); an unknown rate type is refused.
@@ -414,7 +416,7 @@ namespace PelvaNix.Tests
             DataResponse oSummary = oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 1, 2, 3 }))));
             Assert.True(oSummary?.DataList != null && oSummary.DataList.ContainsKey("BID_SUMMARY"), Said(oBaton));
             Assert.Equal(aiItems, oSummary.DataList["TENDER_BOQ"].Select(r => Convert.ToInt32(Field(r, "BOQ_ITEM_ID"))));
-            Assert.Equal(new[] { aiVendors[0] + ":M0:12.5", aiVendors[0] + ":M1:4", aiVendors[1] + ":M0:10", aiVendors[1] + ":M1:2" }, oSummary.DataList["BID_DETAILS"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "MAKE") + ":" + Convert.ToDecimal(Field(r, "VENDOR_RATE")).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
+            Assert.Equal(new[] { aiVendors[0] + ":M0:12.5:50", aiVendors[0] + ":M1:4:40", aiVendors[1] + ":M0:10:40", aiVendors[1] + ":M1:2:20" }, oSummary.DataList["BID_DETAILS"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "MAKE") + ":" + Convert.ToDecimal(Field(r, "VENDOR_RATE")).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ":" + Convert.ToDecimal(Field(r, "VENDOR_AMOUNT")).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
             Assert.Equal(new[] { aiVendors[0] + ":1", aiVendors[1] + ":1", iDecliner + ":0" }, oSummary.DataList["BID_SUMMARY"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "BID_COUNT")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT BID_OPENED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
             // Section 2 with the lowest vendor (MV, TENDER #1@CTender.28): the lowest rate of each item among the vendors

@@ -94,8 +94,8 @@ SELECT B.BID_INT_REV_NO AS SUBMISSION FROM TENDER_BID_HDR B WHERE B.BID_ID = {0}
 SELECT count(*) AS IS_REVERSE_BID_EXIST FROM TENDER_BID_DTL D WHERE D.BID_ID = {0}
 --#4@CTender.48 ManageBidDetails (UPDATE_BID_SPLIT_UP): the rate split-up of rate type {3} of item {2} of bid {1} takes the SET list {0}
 UPDATE TENDER_BID_DTL_RATE_SPLITUP SET {0} WHERE BID_ID = {1} AND BOQ_ITEM_ID = {2} AND RATE_TYPE_ID = {3}
---#5@CTender.48 ManageBidDetails (UPDATE_REVISED_BID): the line of item {2} of bid {1} takes the SET list {0}
-UPDATE TENDER_BID_DTL SET {0} WHERE BID_ID = {1} AND BOQ_ITEM_ID = {2}
+--#5@CTender.48 ManageBidDetails (UPDATE_REVISED_BID): the line of item {2} of bid {1} takes the SET list {0}, then its AMOUNT as an added line's: the AMOUNT given {3} unless -1, else its rate (0 when none or -1) times the item's required quantity (1 when none)
+UPDATE TENDER_BID_DTL SET {0} WHERE BID_ID = {1} AND BOQ_ITEM_ID = {2}; UPDATE TENDER_BID_DTL D SET AMOUNT = coalesce(nullif({3}, -1), coalesce(nullif(D.RATE, -1), 0) * coalesce((SELECT I.QTY FROM BOQ_ITEM_DTL I WHERE I.BOQ_ITEM_ID = D.BOQ_ITEM_ID), 1)) WHERE D.BID_ID = {1} AND D.BOQ_ITEM_ID = {2}
 --#5311 SubmitBid (GetBidHeaderDetailsForDML): bid {0} at its latest revision with its tender (reference, status at the latest revision), vendor origin and the vendor's status
 SELECT B.BID_ID, B.BID_INT_REV_NO, B.TENDER_INT_REV_NO, V.VENDOR_STATUS, V.TENDER_ID, V.ORIGIN_ID, T.TENDER_REF_NO, T.TENDER_STATUS FROM TENDER_BID_HDR B JOIN TENDER_VENDORS V ON V.TENDER_VENDOR_ID = B.TENDER_VENDOR_ID JOIN TENDER_DTL T ON T.TENDER_ID = V.TENDER_ID AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = V.TENDER_ID) WHERE B.BID_ID = {0} ORDER BY B.BID_INT_REV_NO DESC LIMIT 1
 --#5312 SubmitBid (UpdateBidHeader): the vendor row of bid {1} takes the SET list {0} (VENDOR_STATUS, SUBMITTED_ON: RePublishTender resets the two on the vendor row; the refusals read the vendor's status)
