@@ -82,7 +82,7 @@ namespace PelvaNix
                     }
 
                     // If STATUS or CR_CATEGORY does not parse, TryParse sets the value to 0, not
-                    // -1. A status of 0 then skips both status branches above.
+                    // -1. A status of 0 is that of a new (drafted) change request, the first branch below.
                     Int32.TryParse(odsGetCR.Tables[0].Rows[0]["STATUS"].ToString(), out iCRStatus);
                     Int32.TryParse(odsGetCR.Tables[0].Rows[0]["CR_CATEGORY"].ToString(), out iCRCategory);
 

@@ -661,7 +661,8 @@ namespace Wrench_Shared
                 CRProposed = 8,
                 // The status CreateCR writes for a new change request (CRStatus.NEW), which ValidateSubmitCR reads as ECR.CRStatus.Draft.
                 DRAFT = CRStatus.NEW,
-                Drafted = 10,
+                // ValidateRejectCR's drafted change request: the new one CreateCR writes.
+                Drafted = DRAFT,
                 Established = 11,
                 InProcess = 12,
                 // The Active change request SubmitCR writes just before it starts the run, which ValidateAssign takes only New or InProgress.

@@ -629,8 +629,8 @@ namespace Wrench_Shared
         /// <summary>BomStatus: the names the callers read (CChangeManagement.20.cs).</summary>
         public enum BomStatus
         {
-            Approved = 1,
-            InDevelopment = 2,
+            Approved = ObjectLockStatus.CheckedIn,
+            InDevelopment = ObjectLockStatus.Pending,
         }
         /// <summary>MessageRank: the names the callers read (CCost.42.cs).</summary>
         public enum MessageRank
@@ -814,7 +814,7 @@ namespace Wrench_Shared
         /// <summary>PartStatus: the names the callers read (CChangeManagement.20.cs).</summary>
         public enum PartStatus
         {
-            Approved = 1,
+            Approved = Part.Status.Approved,
         }
         /// <summary>ENUM_TYPE: the names the callers read (CChangeManagement.20.cs). WORK is the genealogy node whose key
         /// CreateCR's custom properties take as OBJECT_ID: ValidateSaveCustomProperties reads such a key as Independant_Column.</summary>

@@ -14,26 +14,36 @@ namespace PelvaNix.Tests
     /// </summary>
     public class ChangeRequestTests
     {
-        /// <summary>
-        /// CreateCR on an approved part of its own (genealogy node iNode, part iNode * 10) of a project made by ProjectWithCategory
-        /// (category iCategory), with one request; the change management object that made it.
-        /// </summary>
-        private static CChangeManagement CreatedOnAPart(CBaton oBaton, int iCategory, int iOrderId, int iNode, string sPart, string sChange, string sReason)
+        /// <summary>A part made and approved through ManagePart on a level of PartTests' set-up (its create and approve rights given to ADMIN), on the baton's session: its id, its level in iNode.</summary>
+        private static int ApprovedPart(CBaton oBaton, string sPart, out int iNode)
         {
-            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES ({1}::int, {0}::int, 1, {2}, 'Parts') ON CONFLICT DO NOTHING RETURNING GENO_KEY", ((int)Wrench_Shared.CEnumerator.Objects.PART).ToString(), iNode.ToString(), "PARTS" + iNode);
-            TestSession.Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, PART_STATUS) VALUES ({2}::int, {0}, {3}, {4}::int, 0, {1}::int) RETURNING PART_ID", TestSession.Unique("P"), ((int)Wrench_Shared.CEnumerator.PartStatus.Approved).ToString(), (iNode * 10).ToString(), sPart, iNode.ToString());
+            (int iLevel, int iType, int iUnit) = PartTests.Prepare(oBaton.msToken);
+            TestSession.GrantOnNode(oBaton, iNode = iLevel, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Approve);
+            PartTests.Manage(oBaton.msToken, new Wrench_DataContract.Part.PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = TestSession.Unique("P"), PART_DESC = sPart, GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit, APPROVAL_MODE = 0 }, out Wrench_DataContract.Part.PartResponse oCreated);
+            int iPart = (int)System.Linq.Enumerable.Single(oCreated.OutputCreatePart).PART_ID;
+            Assert.Empty(PartTests.Manage(oBaton.msToken, new Wrench_DataContract.Part.PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.APPROVE, PART_ID = iPart }, out _));
+            return iPart;
+        }
+
+        /// <summary>
+        /// CreateCR on a part of its own made and approved through ManagePart (its level iNode, its id iPart) of a project made by
+        /// ProjectWithCategory (category iCategory), with one request; the change management object that made it.
+        /// </summary>
+        private static CChangeManagement CreatedOnAPart(CBaton oBaton, int iCategory, int iOrderId, string sPart, string sChange, string sReason, out int iNode, out int iPart)
+        {
+            iPart = ApprovedPart(oBaton, sPart, out iNode);
             CChangeManagement oChange = new CChangeManagement(ref oBaton);
             DataSet oInput = oChange.GetSchemaCreateCR();
             oInput.Tables["INPUT_MAIN"].Rows.Add(1, TestSession.Unique("CR"), 0, iCategory, iOrderId, "Remarks");
             DataRow oObject = oInput.Tables["INPUT_CR_OBJECTS"].NewRow();
             oObject["PROCESS_ID"] = 1;
-            oObject["OBJECT_ID"] = iNode * 10;
+            oObject["OBJECT_ID"] = iPart;
             oObject["OBJECT_TYPE"] = (int)Wrench_Shared.CEnumerator.Objects.PART;
             oObject["INT_REV_NO"] = 0;
             oObject["NEXT_USER_REV_NO_VALUE"] = "B";
             oObject["NEXT_USER_REV_NO_INDEX"] = 1;
             oInput.Tables["INPUT_CR_OBJECTS"].Rows.Add(oObject);
-            oInput.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, iNode * 10, (int)Wrench_Shared.CEnumerator.Objects.PART, sChange, sReason, System.DBNull.Value, System.DBNull.Value, "Request");
+            oInput.Tables["INPUT_CR_REQUESTS"].Rows.Add(1, iPart, (int)Wrench_Shared.CEnumerator.Objects.PART, sChange, sReason, System.DBNull.Value, System.DBNull.Value, "Request");
             Assert.True(oChange.CreateCR(oInput) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
             return oChange;
         }
@@ -122,21 +132,25 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oChange.CloseCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
             Assert.Contains(oBaton.Messages, m => m.Message == "Only a completed change request can be closed.");
             // A part added by UpdateCR must be in the change request's project (CHANGEMANAGEMENT #17: its documents, DOC_INFO, and parts, PART_ORDER).
-            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (81781, {0}::int, 1, 'PARTS81781', 'Parts') RETURNING GENO_KEY", ((int)CEnumerator.Objects.PART).ToString());
-            TestSession.Query("INSERT INTO PART_MASTER (PART_ID, PART_NO, PART_DESC, GENO_KEY, INT_REV_NO, PART_STATUS) VALUES (81780, {0}, 'Gear', 81781, 0, {1}::int) RETURNING PART_ID", TestSession.Unique("P"), ((int)CEnumerator.PartStatus.Approved).ToString());
-            CR oAdd = new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId }, cRObjects = new System.Collections.Generic.List<CRObject> { new CRObject { cRObjectDetails = new CRObjectDetails { OPERATION_ID = 0, OBJECT_ID = 81780, OBJECT_TYPE = (int)CEnumerator.Objects.PART, NEXT_USER_REV_NO_VALUE = "B", NEXT_USER_REV_NO_INDEX = "1" } } } };
+            int iGear = ApprovedPart(oBaton, "Gear", out int _);
+            CR oAdd = new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId }, cRObjects = new System.Collections.Generic.List<CRObject> { new CRObject { cRObjectDetails = new CRObjectDetails { OPERATION_ID = 0, OBJECT_ID = iGear, OBJECT_TYPE = (int)CEnumerator.Objects.PART, NEXT_USER_REV_NO_VALUE = "B", NEXT_USER_REV_NO_INDEX = "1" } } } };
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oChange.UpdateCR(oAdd));
             Assert.Contains(oBaton.Messages, m => m.Message == "The object is not in the project of the change request.");
-            TestSession.Query("INSERT INTO PART_ORDER (PART_ID, INT_REV_NO, ORDER_ID) VALUES (81780, 0, {0}::int) RETURNING PART_ID", iOrderId.ToString());
+            TestSession.Query("INSERT INTO PART_ORDER (PART_ID, INT_REV_NO, ORDER_ID) VALUES ({1}::int, 0, {0}::int) RETURNING PART_ID", iOrderId.ToString(), iGear.ToString());
             oBaton.Messages.Clear();
             Assert.True(oChange.UpdateCR(oAdd) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
             oResponse = new Wrench_DataContract.Utilities.DataResponse();
             Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", new System.Collections.Generic.List<int> { 3 })), ref oResponse));
-            Assert.Equal("81780", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_OBJECTS"]), "OBJECT_ID").ToString());
+            Assert.Equal(iGear.ToString(), TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_OBJECTS"]), "OBJECT_ID").ToString());
             Assert.Equal(ReturnCode.Success, oChange.RemoveCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
             Assert.Equal("1", TestSession.Scalar("SELECT count(*) FROM CR_MST WHERE ORDER_ID = {0}::int AND CR_CATEGORY = 65900", iOrderId.ToString()).ToString());
             iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            // A new change request is rejected only where its category approves without submission (ValidateRejectCR, message 92).
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "A change request of this category cannot be rejected before it is submitted.");
+            TestSession.Query("UPDATE CR_CATEGORY_MSTR SET APPROVE_CR_WITHOUT_SUBMISSION = 1 WHERE CATEGORY_ID = 65900 RETURNING CATEGORY_ID");
             // Its notification goes to the change request's creator and submitter (CHANGEMANAGEMENT #51/#45@CChangeManagement.22).
             Assert.Equal(ReturnCode.Success, oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
             oResponse = new Wrench_DataContract.Utilities.DataResponse();
@@ -155,11 +169,11 @@ namespace PelvaNix.Tests
         public void ChangeRequestOnAPartIsCreatedAndReadBack()
         {
             int iOrderId = ProjectWithCategory(66650, out CBaton oBaton);
-            CChangeManagement oChange = CreatedOnAPart(oBaton, 66650, iOrderId, 66651, "Bearing housing", "Change the bore", "Wrong bore");
+            CChangeManagement oChange = CreatedOnAPart(oBaton, 66650, iOrderId, "Bearing housing", "Change the bore", "Wrong bore", out int iPartNode, out int iPart);
             long iCrId = System.Convert.ToInt64(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
             Wrench_DataContract.Utilities.DataResponse oResponse = new Wrench_DataContract.Utilities.DataResponse();
             Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", new System.Collections.Generic.List<int> { 0, 1, 3, 5, 6, 7, 8 })), ref oResponse));
-            Assert.Equal("666510", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_OBJECTS"]), "OBJECT_ID").ToString());
+            Assert.Equal(iPart.ToString(), TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_OBJECTS"]), "OBJECT_ID").ToString());
             Assert.Equal("Change the bore", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_REQUESTS"]), "CHANGE_DESCRIPTION").ToString());
             // A new change request is a draft: its header is updated and read back.
             Assert.True(oChange.UpdateCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId, REMARKS = "Bore to be checked" } }) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
@@ -184,11 +198,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
             Assert.Contains(oBaton.Messages, m => m.Message == "The object of the request is checked out.");
-            TestSession.Query("UPDATE CR_OBJECTS SET OBJECT_TYPE = {1}::int, OBJECT_ID = 666510 WHERE CR_ID = {0}::int RETURNING CR_OBJ_ID", iCrId.ToString(), ((int)Wrench_Shared.CEnumerator.Objects.PART).ToString());
-            // RejectCR (ValidateRejectCR) refuses a change request while a request is still open (Requested, a new request).
-            oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.Success, oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
-            Assert.Contains(oBaton.Messages, m => m.Message == "The change request cannot be rejected in its status.");
+            TestSession.Query("UPDATE CR_OBJECTS SET OBJECT_TYPE = {1}::int, OBJECT_ID = {2}::int WHERE CR_ID = {0}::int RETURNING CR_OBJ_ID", iCrId.ToString(), ((int)Wrench_Shared.CEnumerator.Objects.PART).ToString(), iPart.ToString());
             // RejectRequest (CHANGEMANAGEMENT #1-#3/#60/#61@CChangeManagement.8): a new request is rejected only where its category
             // approves without submission; rejected, it is read back by GetCRDetails with its comment, and not rejected twice.
             oBaton.Messages.Clear();
@@ -199,7 +209,7 @@ namespace PelvaNix.Tests
             TestSession.Query("INSERT INTO FILE_INDEX (FILE_ID, IS_CHECKEDOUT) VALUES (81142, 0) RETURNING FILE_ID");
             TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, FILE_ID, GENO_KEY, DOC_STATUS) VALUES (81142, 81142, 81141, 0) RETURNING IDOC_ID");
             CRRequests oRevoke = new CRRequests { CR_ID = (int)iCrId, cRRequestList = new System.Collections.Generic.List<CRRequestListItem> { new CRRequestListItem { REQUEST_ID = iRequestId } } };
-            foreach ((CEnumerator.Objects eType, int iObject, int iNode, int iRight) in new[] { (CEnumerator.Objects.DOCUMENT, 81142, 81141, (int)CEnumerator.Document.Security.EditWorkInProgress), (CEnumerator.Objects.PART, 666510, 66651, (int)CEnumerator.Part.Security.Edit) })
+            foreach ((CEnumerator.Objects eType, int iObject, int iNode, int iRight) in new[] { (CEnumerator.Objects.DOCUMENT, 81142, 81141, (int)CEnumerator.Document.Security.EditWorkInProgress), (CEnumerator.Objects.PART, iPart, iPartNode, (int)CEnumerator.Part.Security.Edit) })
             {
                 TestSession.Query("UPDATE CR_OBJECTS SET OBJECT_TYPE = {1}::int, OBJECT_ID = {2}::int WHERE CR_ID = {0}::int RETURNING CR_OBJ_ID", iCrId.ToString(), ((int)eType).ToString(), iObject.ToString());
                 oRevoke.cRRequestList[0].COMMENTS = "Kept " + iObject;
@@ -215,6 +225,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oChange.RejectRequest(oReject));
             Assert.Contains(oBaton.Messages, m => m.Message == "The approval of the change request has not started.");
             TestSession.Query("UPDATE CR_CATEGORY_MSTR SET APPROVE_CR_WITHOUT_SUBMISSION = 1 WHERE CATEGORY_ID = 66650 RETURNING CATEGORY_ID");
+            // RejectCR (ValidateRejectCR) refuses a change request while a request is still open (Requested, a new request).
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The change request cannot be rejected in its status.");
             oBaton.Messages.Clear();
             Assert.True(oChange.RejectRequest(oReject) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
             oResponse = new Wrench_DataContract.Utilities.DataResponse();
@@ -246,7 +260,7 @@ namespace PelvaNix.Tests
         {
             int iTeamId = ReleasedTeam(67920);
             int iOrderId = ProjectWithCategory(67921, out CBaton oBaton);
-            CChangeManagement oChange = CreatedOnAPart(oBaton, 67921, iOrderId, 67922, "Gear", "Change the teeth", "Worn");
+            CChangeManagement oChange = CreatedOnAPart(oBaton, 67921, iOrderId, "Gear", "Change the teeth", "Worn", out int iPartNode, out int _);
             int iCrId = System.Convert.ToInt32(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
             int iAdmin = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN"));
             oBaton.Messages.Clear();
@@ -268,7 +282,7 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message == "The workflow can be completed only at its end stage.");
             // Once submitted, its request is accepted by a user who may edit the part (1, with the acceptance on the request and its
             // object row, and a comment).
-            AcceptedByAnEditor(oBaton, oChange, 67922, iCrId);
+            AcceptedByAnEditor(oBaton, oChange, iPartNode, iCrId);
             Assert.Equal("1 1 Fits 1", TestSession.Scalar("SELECT R.REQUEST_STATUS || ' ' || O.REQUEST_STATUS || ' ' || O.ACCEPTED_REMARKS || ' ' || (SELECT count(*) FROM CR_REQUEST_COMMENTS C WHERE C.REQUEST_ID = R.REQUEST_ID) FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID WHERE R.CR_ID = {0}::int AND R.ACCEPTED_BY IS NOT NULL", iCrId.ToString()).ToString());
             // The flush ends the run and puts the change request back in the backlog (2), its submission cleared.
             Assert.Equal(ReturnCode.Success, oChange.FlushCRWorkflow(new FlushCRWF { CR_ID = iCrId, PROCESS_ID = 1 }));
@@ -288,7 +302,7 @@ namespace PelvaNix.Tests
             int iAdmin = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN"));
             foreach (bool bOwner in new[] { true, false })
             {
-                CChangeManagement oChange = CreatedOnAPart(oBaton, 71701, iOrderId, bOwner ? 71702 : 71703, "Gear", "Change the teeth", "Worn");
+                CChangeManagement oChange = CreatedOnAPart(oBaton, 71701, iOrderId, "Gear", "Change the teeth", "Worn", out int iPartNode, out int _);
                 int iCrId = System.Convert.ToInt32(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
                 oBaton.Messages.Clear();
                 System.Collections.Generic.List<SubmitWFResource> loResources = new System.Collections.Generic.List<SubmitWFResource> { new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 1, RESOURCE_TYPE = (int)CEnumerator.Workflow.ResourceType.Resource }, new SubmitWFResource { USER_ID = iAdmin, STAGE_ID = 2, RESOURCE_TYPE = (int)(bOwner ? CEnumerator.Workflow.ResourceType.OwnerRole : CEnumerator.Workflow.ResourceType.CC) } };
@@ -299,7 +313,7 @@ namespace PelvaNix.Tests
                 if (bOwner)
                 {
                     // At its end stage, once its request is accepted, it is approved (its run completed, Completed: ChangeProposal's APPROVED) and closed.
-                    AcceptedByAnEditor(oBaton, oChange, 71702, iCrId);
+                    AcceptedByAnEditor(oBaton, oChange, iPartNode, iCrId);
                     DataSet oApprove = oChange.GetSchemaApproveCR();
                     oApprove.Tables["INPUT_MAIN"].Rows.Add(1, iCrId, 0, 0, 0);
                     Assert.True(oChange.ApproveCR(oApprove) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));

@@ -21,7 +21,7 @@ namespace PelvaNix.Tests
         /// from the root; a revision series given to it), a part type (master 57) and a unit (master 56) through the master engine, and once a plant (SavePlant)
         /// made ADMIN's default (UpdateUser: added, then made the default).
         /// </summary>
-        private static (int, int, int) Prepare(string sToken)
+        internal static (int, int, int) Prepare(string sToken)
         {
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
@@ -64,7 +64,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>ManagePart on one part of a request, as the host sends it; answers the errors of the request.</summary>
-        private static List<string> Manage(string sToken, PartInfo oInfo, out PartResponse oResponse)
+        internal static List<string> Manage(string sToken, PartInfo oInfo, out PartResponse oResponse)
         {
             oResponse = new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { new Part { PROCESS_ID = 1, PartInfo = oInfo } } });
             return oResponse.ProcessDetails.SelectMany(p => p.Errors).ToList();
