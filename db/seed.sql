@@ -459,3 +459,6 @@ INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_
     (5701, 57, 'PART_TYPE_ID', 'Part type id', 2, 1, 0, 0, NULL, NULL, 1),
     (5702, 57, 'PART_TYPE_CODE', 'Part type code', 1, 0, 1, 1, NULL, NULL, 2),
     (5703, 57, 'PART_TYPE_DESC', 'Part type', 1, 0, 0, 0, NULL, NULL, 3) ON CONFLICT DO NOTHING;
+-- job 37: the mail operation of the package mails (Mail.MailOperations.Send 3, the OPERATION_ID CPackage.SendPackageMail saves its
+-- submit and approval mails under), saved as internal mails
+INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (3, 'Package', 1) ON CONFLICT DO NOTHING;

@@ -239,6 +239,8 @@ namespace Wrench_SQLBank
             {
                 return FilterFields(responseString, headerFields.Substring(oTop.Length)) + " LIMIT " + oTop.Groups[1].Value;
             }
+            // T-SQL's bracketed names ([Sl.No], SendPackageMail's list) are PostgreSQL's quoted identifiers: "Sl.No".
+            headerFields = Regex.Replace(headerFields ?? string.Empty, @"\[([^\]]+)\]", "\"$1\"");
             if (string.IsNullOrEmpty(headerFields) || !FindSelectList(responseString, out iSelect, out iFrom))
             {
                 return responseString;

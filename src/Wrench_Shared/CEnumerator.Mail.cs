@@ -888,7 +888,7 @@ namespace Wrench_Shared
                 MailHarvet = EXTERNAL_MAIL, // CMail.RetryFailedExternalMail sends the reset mail again on the external-mail schema (MAIL_ID, EXT_MAIL_TYPE 1, SEND_RECEIVE 0)
                 MAIL_INSERT = 36,
                 MAIL_OPERATION_APPLICATION = 37,
-                MailOperations = 38,
+                MailOperations = INTERNAL_MAIL, // CPackage.SendPackageMail fills the internal-mail schema (INPUT_MAIN, internal recipients by LOGIN_NAME and MAIL_MODE) and reads MAIL_ID back
                 MAIL_PROCESS = 39,
                 MailSave = INTERNAL_MAIL, // CDocument.SendCorrespondenceInternalMail saves its mails in the internal-mail schema and reads MAIL_ID back
                 MailSend = 41,

@@ -66,7 +66,8 @@ namespace Wrench_Shared
             public enum Operations
             {
                 AdminRecipient = 1,
-                Approved = 2,
+                // The approval's mail (ApprovePackage hands SendPackageMail the approver's sequence, which its Reply case alone reads)
+                Approved = Reply,
                 Close = 3,
                 CREATE = 4,
                 Reject = 5,
@@ -74,7 +75,8 @@ namespace Wrench_Shared
                 RequestRevision = 7,
                 SecondLevelApprover = 8,
                 Submit = 9,
-                Submitted = 10,
+                // The submit's mail: SubmitPackage sends it as Submitted, SendPackageMail reads it as Submit
+                Submitted = Submit,
                 TopLevelApprover = 11,
                 UPDATE = 12,
             }
@@ -87,8 +89,10 @@ namespace Wrench_Shared
             /// <summary>PackageUserType values as the callers name them; spellings of one name are aliases.</summary>
             public enum PackageUserType
             {
-                Approver = 1,
-                Initiator = 2,
+                // The users SubmitPackage puts due and ApprovePackage reads as approvers (PackageUsers.Approver), the TYPE SendPackageMail selects them by
+                Approver = PackageUsers.Approver,
+                // The initiator's row CreatePackage writes (Roles.INITIATOR)
+                Initiator = Roles.INITIATOR,
                 PackageComplete = 3,
                 Recipient = 4,
             }

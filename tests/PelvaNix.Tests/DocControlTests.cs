@@ -716,8 +716,11 @@ namespace PelvaNix.Tests
             Assert.Contains("the right to submit", Messages(oBaton));
             Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Submit);
             oBaton.Messages.Clear();
-            // Its mail answers with an alert: SendPackageMail narrows its document list to T-SQL names ([Sl.No], ...), which PostgreSQL cannot parse.
-            Assert.True(oPackage.SubmitPackage(ref oSubmit) == ReturnCode.SuccessWithAlert, Messages(oBaton));
+            // Its reviewer is mailed its document list (SendPackageMail's T-SQL names [Sl.No], ... are quoted identifiers), an internal mail.
+            Assert.True(oPackage.SubmitPackage(ref oSubmit) == ReturnCode.Success, Messages(oBaton));
+            string sMail = "SELECT R.MAIL_TO || ': ' || B.SUBJECT || B.MESSAGE FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.MAIL_ID = {0}::int";
+            string sDocument = "<td>1</td><td>" + oDetails.Tables["DOCUMENTS"].Rows[0]["DOC_NO"] + "</td>";
+            Assert.Matches("(?s)^ADMIN: On .*, Package Number " + oNumbers[0] + " is submitted to you for review\\..*" + sDocument, Scalar(sMail, oSubmit.Tables["INPUT_MAIN"].Rows[0]["MAIL_IDS"].ToString()).ToString());
             Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(((int)CEnumerator.Package.Status.Submitted).ToString(), oDetails.Tables["PACKAGE_HEADER"].Rows[0]["STATUS"].ToString());
             // Submitted, it is not submitted again, and its documents stay.
@@ -740,8 +743,9 @@ namespace PelvaNix.Tests
             // (PackageStatus.Approved, Package.Status.LIVE), read back by GetPackageDetails; approved, his row is done and it is not approved again.
             oBaton.Messages.Clear();
             oApprove.Tables["INPUT_MAIN"].Rows[0]["PACKAGE_ID"] = int.Parse(sFirstId);
-            ReturnCode eApproved = oPackage.ApprovePackage(ref oApprove);
-            Assert.Contains(eApproved, new[] { ReturnCode.Success, ReturnCode.SuccessWithAlert });
+            Assert.True(oPackage.ApprovePackage(ref oApprove) == ReturnCode.Success, Messages(oBaton));
+            // Its reviewers from his turn on are mailed it with its document list (SendPackageMail's reply).
+            Assert.Matches("(?s)^ADMIN: On .*, Package Number " + oNumbers[0] + " is submitted to you for review\\..*" + sDocument, Scalar(sMail, oApprove.Tables["INPUT_MAIN"].Rows[0]["MAIL_IDS"].ToString()).ToString());
             Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(((int)CEnumerator.Package.Status.LIVE).ToString(), oDetails.Tables["PACKAGE_HEADER"].Rows[0]["STATUS"].ToString());
             oBaton.Messages.Clear();

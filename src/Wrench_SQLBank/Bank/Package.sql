@@ -52,6 +52,10 @@ UPDATE PACKAGE_USERS_HISTORY SET {0} WHERE PACKAGE_ID = {1} AND VERSION_NO = {2}
 UPDATE PACKAGE_USERS_HISTORY SET {0} WHERE PACKAGE_ID = {1} AND VERSION_NO = {2} AND STATUS = {3} AND upper(LOGIN_NAME) = upper('{4}')
 --#7@CPackage.13 SendPackageMail (GetVersionNoandPkgNumber): package {0} as PACKAGE_HDR keeps it, narrowed by the caller to VERSION_NO, PACKAGE_NUMBER, PACKAGE_CATEGORY
 SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
+--#2@CPackage.13 SendPackageMail (GetAllPackageUsers): the users of package {0}, version {1}, whose turn is at sequence {2} or later (the approver's when he replies; -1 when it is submitted: every user with a turn, not the initiator's or submitter's rows), the mail's recipients (LOGIN_NAME, PACKAGE_SUB_ID, TYPE)
+SELECT * FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0} AND VERSION_NO = {1} AND SEQUENCE >= {2} ORDER BY SEQUENCE, PACKAGE_SUB_ID
+--#4@CPackage.13 SendPackageMail (GetCurrentPackageUsers): the users of package {0}, version {1}, of type {2} (Recipient: whether the submit's read-receipt mail goes) (LOGIN_NAME, PACKAGE_SUB_ID, TYPE)
+SELECT * FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0} AND VERSION_NO = {1} AND TYPE = {2} ORDER BY PACKAGE_SUB_ID
 --#5@CPackage.13 SendPackageMail (GetDocuments): the documents of package {0} at its current version as the mail's table lists them (the caller narrows it to the T-SQL names [Sl.No], [Document Number], [Description], [Due On])
 SELECT * FROM (SELECT row_number() OVER (ORDER BY D.IDOC_ID) AS "Sl.No", I.DOC_NO AS "Document Number", I.DOC_DESCRIPTION AS "Description", H.COMPLETION_DUE_ON AS "Due On" FROM PACKAGE_DOC_DET D INNER JOIN PACKAGE_HDR H ON H.PACKAGE_ID = D.PACKAGE_ID AND H.VERSION_NO = D.VERSION_NO LEFT JOIN DOC_INFO I ON I.IDOC_ID = D.IDOC_ID WHERE D.PACKAGE_ID = {0}) P
 --#5@Package.ValidateApi ManagePackageDocsResponse's check (IS_NEXT_PROCESSOR): the rows of user {2} in package {0}, version {1}, with the sequence due next, as BizLogicNew #4 gives them to the approval's check (PACKAGE_SUB_ID, TYPE, SEQUENCE, NEXT_SEQUENCE)
