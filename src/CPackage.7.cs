@@ -271,7 +271,7 @@ namespace PelvaNix
 
                     if (iCountRequired == 1)
                     {
-                        sCountSql = CSQLManager.GetSQL(CEnumerator.Modules.PACKAGE, (int)CEnumerator.Queries.PACKAGE.GetUnapprovedPackagesCount, sParams);
+                        sCountSql = CSQLManager.GetSQL(CEnumerator.Modules.PACKAGE, (int)CEnumerator.Queries.PACKAGE.GetFailedPackagesCount, sParams);
                     }
                 }
 

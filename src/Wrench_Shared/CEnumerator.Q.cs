@@ -78,6 +78,8 @@ namespace Wrench_Shared
                 GetUnassignedPackages = 10,
                 GetUnassignedPackagesCount = 11,
                 UpdatePackageSubId = 12,
+                // The count of GetFailedPackages' list, as GetPackageWorkspace's FailedWork asks it (it named GetUnapprovedPackagesCount, whose statuses it lacks)
+                GetFailedPackagesCount = 13,
             }
         }
 

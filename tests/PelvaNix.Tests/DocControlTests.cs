@@ -806,7 +806,9 @@ namespace PelvaNix.Tests
             Assert.Contains(oNumbers[1], oListed);
             Assert.DoesNotContain(oNumbers[0], oListed);
             Assert.Equal(oListed.Count.ToString(), oWorkspace.Tables[1].Rows[0]["TOTAL_COUNT"].ToString());
-            Assert.Empty(oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.FailedWork, "", 0, 0).Tables[0].Rows.Cast<DataRow>().Where(r => r["PACKAGE_NUMBER"].ToString() == oNumbers[1]));
+            oWorkspace = oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.FailedWork, "", 0, 0, 1);
+            Assert.Empty(oWorkspace.Tables[0].Rows.Cast<DataRow>().Where(r => r["PACKAGE_NUMBER"].ToString() == oNumbers[1]));
+            Assert.Equal(oWorkspace.Tables[0].Rows.Count.ToString(), oWorkspace.Tables[1].Rows[0]["TOTAL_COUNT"].ToString());
             Assert.Empty(oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.UnapprovedPackages, "", 0, 0).Tables[0].Rows.Cast<DataRow>().Where(r => r["PACKAGE_NUMBER"].ToString() == oNumbers[1]));
             Assert.Equal("Give a valid login name or package.", Assert.ThrowsAny<Exception>(() => oPackage.GetPackageWorkspace("", CEnumerator.Package.WorkStatus.UnassignedWork, "", 0, 0)).Message);
         }

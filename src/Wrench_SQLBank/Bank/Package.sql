@@ -12,6 +12,8 @@ SELECT * FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}
 UPDATE PACKAGE_HDR SET {0} WHERE PACKAGE_ID = {1}
 --#1@CPackage.7 GetPackageWorkspace (GetFailedPackages): the packages in whose current version user {0} gave the approval result {1} (Rejected)
 SELECT H.* FROM PACKAGE_HDR H WHERE EXISTS (SELECT 1 FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = H.PACKAGE_ID AND U.VERSION_NO = H.VERSION_NO AND upper(U.LOGIN_NAME) = upper('{0}') AND U.RESPONSE = {1})
+--#13@CPackage.7 GetPackageWorkspace (GetFailedPackagesCount): how many packages #1 lists for the same user and result (TOTAL_COUNT)
+SELECT COUNT(*) AS TOTAL_COUNT FROM PACKAGE_HDR H WHERE EXISTS (SELECT 1 FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = H.PACKAGE_ID AND U.VERSION_NO = H.VERSION_NO AND upper(U.LOGIN_NAME) = upper('{0}') AND U.RESPONSE = {1})
 --#8@CPackage.7 GetPackageWorkspace (GetUnapprovedPackages): the packages in the statuses {2} (a list) in whose current version user {0} is a user with the approval result {1} (Pending) or none yet
 SELECT H.* FROM PACKAGE_HDR H WHERE H.STATUS IN ({2}) AND EXISTS (SELECT 1 FROM PACKAGE_USERS_HISTORY U WHERE U.PACKAGE_ID = H.PACKAGE_ID AND U.VERSION_NO = H.VERSION_NO AND upper(U.LOGIN_NAME) = upper('{0}') AND coalesce(U.RESPONSE, {1}) = {1})
 --#9@CPackage.7 GetPackageWorkspace (GetUnapprovedPackagesCount): how many packages #8 lists for the same user, result and statuses (TOTAL_COUNT)
