@@ -149,6 +149,12 @@ namespace PelvaNix {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 2, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.ERROR, null, CEnumerator.ReturnCode.NONE, null);
                         return oReturnCode;
                 }
+                // A type whose objects have no custom field tables (GetCustomObjectTableName names no pair) takes no class: it is refused
+                // as the switch refuses an unknown type.
+                if (GetCustomObjectTableName(oCustomCharClassObjectLinkMaster.OBJECT_TYPE.Value).Length == 0) {
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 2, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.ERROR, null, CEnumerator.ReturnCode.NONE, null);
+                    return oReturnCode;
+                }
                 // Each link is checked on its own. A missing class adds one error per link, so a
                 // class id repeated in the request can report the same error more than once.
                 for (int i = 0; i < oCustomCharClassObjectLinkMaster.customCharClassLinks.Count; i++) {

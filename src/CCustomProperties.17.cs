@@ -38,6 +38,10 @@ namespace PelvaNix
                     // Every case sets both names of a pair, the live table and its _REV twin. A
                     // new object type needs both names, because column adds and drops always touch
                     // the two tables together.
+                    // A class that ManageCustomCharClassObjectLink links to one of the objects its validation
+                    // takes (a document organisation, a part group, a transmittal type, ...) gives its fields to
+                    // the objects of that kind, so the link type shares their pair.
+                    case (int)SharedEnumerators.Modules.DOC_ORGANIZATION:
                     case (int)SharedEnumerators.SQLObjectTypes.DocumentMaster:
                         if (!bRevTable)
                         {
@@ -60,6 +64,7 @@ namespace PelvaNix
                         }
                         break;
 
+                    case (int)SharedEnumerators.Modules.BOM_MO_COMPONENT:
                     case (int)SharedEnumerators.SQLObjectTypes.PartMaster:
                         if (!bRevTable)
                         {
@@ -126,6 +131,7 @@ namespace PelvaNix
                         }
                         break;
 
+                    case (int)SharedEnumerators.Modules.CONTROLLED_DISTRIBUTION_OUTGOING:
                     case (int)SharedEnumerators.SQLObjectTypes.TransmittalIssueMaster:
                         if (!bRevTable)
                         {
@@ -140,6 +146,7 @@ namespace PelvaNix
                     // Receipts use the issue table pair, so one custom field shows on both the
                     // issue and the receipt. GetCustomFieldObjectType folds the receipt type into
                     // the issue type in the same way.
+                    case (int)SharedEnumerators.Modules.CONTROLLED_DISTRIBUTION_INCOMING:
                     case (int)SharedEnumerators.SQLObjectTypes.TransmittalReceiptMaster:
                         if (!bRevTable)
                         {
@@ -162,6 +169,7 @@ namespace PelvaNix
                         }
                         break;
 
+                    case (int)SharedEnumerators.Modules.BOM_MO_USAGE:
                     case (int)SharedEnumerators.SQLObjectTypes.BOMMaster:
                         if (!bRevTable)
                         {
@@ -205,6 +213,7 @@ namespace PelvaNix
                             strTableName = "CUSTOM_PRODUCT_SYSTEM_CHAR_DETAILS_REV";
                         }
                         break;
+                    case (int)SharedEnumerators.Modules.BOM_MO:
                     case (int)SharedEnumerators.SQLObjectTypes.ProjectOrderTypeMaster:
                         if (!bRevTable)
                         {
@@ -353,6 +362,7 @@ namespace PelvaNix
                             strTableName = "CUSTOM_PROJECT_ORDER_TYPE_CHAR_DETAILS_REV";
                         }
                         break;
+                    case (int)SharedEnumerators.Modules.SPECIALISATION_CATALOG:
                     case (int)SharedEnumerators.SQLObjectTypes.estimatingItemRevision:
                         if (!bRevTable)
                         {

@@ -955,6 +955,8 @@ namespace PelvaNix
                 {
                     strMsgParams.Add(intModuleID.ToString());
                 }
+                // The object too: a document has the classes linked to its organisation as well.
+                strMsgParams.Add(intObjectID.ToString());
 
                 oSQLDtls = new List<Wrench_DataContract.Utilities.SQL>();
                 oSQLDtls.Add(new Wrench_DataContract.Utilities.SQL() { Query = Wrench_SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.BizLogic, 14), Parameter = strMsgParams });
@@ -1002,6 +1004,7 @@ namespace PelvaNix
                     {
                         arrChkReqParams.Add(intModuleID.ToString());
                     }
+                    arrChkReqParams.Add(intObjectID.ToString());
 
                     oSQLDtls = new List<Wrench_DataContract.Utilities.SQL>();
                     oSQLDtls.Add(new Wrench_DataContract.Utilities.SQL() { Query = CSQLManager.FilterFields(Wrench_SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.BizLogic, 1),

@@ -170,11 +170,11 @@ WHERE DOC.IDOC_ID = {0}
 SELECT RFI_ID, ORDER_ID, RFI_STATUS, RFI_COORDINATOR FROM RFI_HDR WHERE RFI_ID = {0}
 --#1@CWorkflow the object and workflow team of a workflow run ({0} RUN_ID)
 SELECT RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID FROM WF_RUN WHERE RUN_ID = {0}
---#1@CCustomProperties the definition of a custom property field for an object type at a genealogy node or user group ({0} field name, {1} object type, {2} genealogy key or group id)
+--#1@CCustomProperties the definition of a custom property field for an object type at a genealogy node or user group ({0} field name, {1} object type, {2} genealogy key or group id; {3} the object, a document of which has too the classes linked to its organisation, as BASE #2)
 SELECT * FROM (SELECT C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME, C.DATA_TYPE, C.FIELD_SIZE, C.DECIMAL_SIZE, CC.IS_MANDATORY, C.LOV_TYPE, C.DEFAULT_VALUE, C.TABLE_ID,
                       CC.CLASS_ID, CC.IS_OBSOLETE, CC.MULTIPLE_LOV, L.OBJ_TYPE_ID, L.OBJ_TYPE, L.IS_MODIFIED
                FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID) P
-WHERE upper(P.FIELD_NAME) = upper({0}) AND P.OBJ_TYPE = {1} AND P.OBJ_TYPE_ID = {2}
+WHERE upper(P.FIELD_NAME) = upper({0}) AND (P.OBJ_TYPE = {1} AND P.OBJ_TYPE_ID = {2} OR {1} = 0 AND P.OBJ_TYPE = 578 AND P.OBJ_TYPE_ID::text = (SELECT D.DOC_ORIGIN_TYPE FROM DOC_INFO D WHERE D.IDOC_ID = {3}))
 --#3@CGenealogy.11 a genealogy level ({0} GENO_KEY; the file-link check reads OBJECT)
 SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
 --#15@CProjects.44 the status of the WBS of a project that is to be completed ({0} ORDER_ID; 2 marks the WBS for completion)
@@ -533,10 +533,10 @@ SELECT * FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND RULE_ID = {1}
 SELECT S.* FROM WBS_TASK_RULES S JOIN WBS_TASK_RULES P ON P.TASK_ID = S.TASK_ID AND P.RULE_ID = {1} WHERE S.TASK_ID = {0} AND S.SL_NO > P.SL_NO ORDER BY S.SL_NO
 --#6@CCustomProperties.8 ValidateSaveCustomProperties: the custom property row an object ({0} object type, {1} object id) already has in its object type's table {2}, with its field columns (read for the fields the input does not give)
 SELECT * FROM {2} WHERE OBJECT_ID = {1}
---#25@CCustomProperties.8 ValidateSaveCustomProperties: the custom field columns (FIELDS_LIST: A,B,C) that the stored row of object {1} of type {0} at revision {2} is read with: the fields of the characteristics linked to the object type that stand as columns of the custom property tables
+--#25@CCustomProperties.8 ValidateSaveCustomProperties: the custom field columns (FIELDS_LIST: A,B,C) that the stored row of object {1} of type {0} at revision {2} is read with: the fields of the characteristics linked to the object type (documents' also those of the classes linked to document organisations, DOC_ORGANIZATION 578) that stand as columns of the custom property tables
 SELECT coalesce(string_agg(DISTINCT CH.FIELD_NAME, ','), '') AS FIELDS_LIST
 FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID
-WHERE L.OBJ_TYPE = {0} AND EXISTS (SELECT 1 FROM information_schema.columns IC WHERE IC.table_name LIKE 'custom\_%\_char\_details' AND IC.column_name = lower(CH.FIELD_NAME))
+WHERE (L.OBJ_TYPE = {0} OR {0} = 0 AND L.OBJ_TYPE = 578) AND EXISTS (SELECT 1 FROM information_schema.columns IC WHERE IC.table_name LIKE 'custom\_%\_char\_details' AND IC.column_name = lower(CH.FIELD_NAME))
 --#10@CCustomProperties.8 ValidateSaveCustomProperties: the stored custom property row of object {1} of type {0} at revision {2} with the fields {3}: from its object type's table {4}, else from its revision table {5}
 SELECT * FROM (SELECT 0 AS SRC, OBJECT_ID, OBJECT_REV_NO, {3} FROM {4} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}
 UNION ALL SELECT 1, OBJECT_ID, OBJECT_REV_NO, {3} FROM {5} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}) V ORDER BY SRC
@@ -778,10 +778,10 @@ WITH RECURSIVE P AS (SELECT D.PARENT_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {0}
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#30043 GET_TASK_NOTIFICATION_BY_TASK_ID_AND_LOGIN_NAMES_AND_OPTION_IDS (CWorkBreakdownStructure ValidateManageNotification): how many notifications task {0} already has for the (login, event type) pairs of condition {1}, as COUNT
 SELECT COUNT(*) AS COUNT FROM WBS_TASK_NOTIFICATION WHERE TASK_ID = {0} AND ({1})
---#14@CCustomProperties.8 ValidateSaveCustomProperties: the mandatory custom property fields of an object type at a genealogy node or user group, which the input or the stored row must give ({0} object type, {1} genealogy key or group id)
+--#14@CCustomProperties.8 ValidateSaveCustomProperties: the mandatory custom property fields of an object type at a genealogy node or user group, which the input or the stored row must give ({0} object type, {1} genealogy key or group id; {2} the object, a document of which has too the classes linked to its organisation, as BASE #2)
 SELECT C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME
 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
-WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1} AND CC.IS_MANDATORY = 1 AND coalesce(CC.IS_OBSOLETE, 0) = 0
+WHERE (L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1} OR {0} = 0 AND L.OBJ_TYPE = 578 AND L.OBJ_TYPE_ID::text = (SELECT D.DOC_ORIGIN_TYPE FROM DOC_INFO D WHERE D.IDOC_ID = {2})) AND CC.IS_MANDATORY = 1 AND coalesce(CC.IS_OBSOLETE, 0) = 0
 --#69@CWorkflow.4 GetObjectWiseRoutingDetails: the routing entries of the workflow runs of objects {1} (a list of ids) of type {0}, each with its stage's type and status (callers filter on STAGE_TYPE, STAGE_STATUS, ROUTING_ID, WH_STATUS, SENT_TO_WS)
 SELECT * FROM (SELECT WR.RUN_ID, WR.OBJECT_ID, WR.OBJECT_TYPE, WR.WF_TEAM_ID, WR.STATUS AS RUN_STATUS, RH.ROUTING_ID, RH.ROUTING_SUB_ID,
         RH.FROM_ROUTING_ID, RH.FROM_ROUTING_SUB_ID, RH.SENT_BY, RH.SENT_DATE, RH.SENT_TO, RH.SENT_TO_STAGE_ID, RH.SENT_TO_WS, RH.STATUS AS WH_STATUS,

@@ -37,10 +37,10 @@ SELECT DISTINCT CC.CHAR_ID FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_CLASS_CHAR
 JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CO.CLASS_ID AND L.OBJ_TYPE_ID = {1} AND L.OBJ_TYPE = {2} WHERE CC.CLASS_ID IN ({0}) AND CC.IS_OBSOLETE = 0
 --#3@CCustomProperties.14 CHK_WF_TEAM_STAGE_VALID: stage {1} of workflow team {0}
 SELECT WF_TEAM_ID, STAGE_ID FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = {0} AND STAGE_ID = {1}
---#25@CCustomProperties SaveCustomProperties: the custom field columns (FIELDS_LIST: A,B,C) of object {1} of type {0} at revision {2}: the fields of the characteristics linked to its object type that stand as columns of the custom property tables
+--#25@CCustomProperties SaveCustomProperties: the custom field columns (FIELDS_LIST: A,B,C) of object {1} of type {0} at revision {2}: the fields of the characteristics linked to its object type (documents' also those of the classes linked to document organisations, DOC_ORGANIZATION 578) that stand as columns of the custom property tables
 SELECT coalesce(string_agg(DISTINCT CH.FIELD_NAME, ','), '') AS FIELDS_LIST
 FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID
-WHERE L.OBJ_TYPE = {0} AND EXISTS (SELECT 1 FROM information_schema.columns IC WHERE IC.table_name LIKE 'custom\_%\_char\_details' AND IC.column_name = lower(CH.FIELD_NAME))
+WHERE (L.OBJ_TYPE = {0} OR {0} = 0 AND L.OBJ_TYPE = 578) AND EXISTS (SELECT 1 FROM information_schema.columns IC WHERE IC.table_name LIKE 'custom\_%\_char\_details' AND IC.column_name = lower(CH.FIELD_NAME))
 --#6@CCustomProperties SaveCustomProperties of an old revision (below 0, AddDocument's REVISION_STATUS 1): the row of object {1} of type {0} in its object type's table {2}, whose custom fields give the old values for the change log
 SELECT * FROM {2} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1}
 --#10@CCustomProperties SaveCustomProperties: the custom property row of object {1} of type {0} at revision {2} with the fields {3}, from its object type's table {4}, else from its revision table {5}

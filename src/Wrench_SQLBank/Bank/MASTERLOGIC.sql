@@ -15,8 +15,8 @@ SELECT DISTINCT L.OBJ_TYPE AS OBJECT_TYPE FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN
     JOIN CUSTOM_CHAR_MSTR M ON M.CHAR_ID = C.CHAR_ID WHERE M.FIELD_NAME = '{0}'
 --#138 ValidateRemoveCustomCharMaster: the values kept for field {0} in table {1} (an empty text, as a copied or inherited empty field keeps, is none)
 SELECT COUNT(*) AS CNT FROM {1} T WHERE NULLIF(to_jsonb(T) ->> lower('{0}'), '') IS NOT NULL
---#2037 RemoveCustomCharMaster: characteristic {0} leaves its classes
-DELETE FROM CUSTOM_CLASS_CHAR_MSTR WHERE CHAR_ID = {0}
+--#2037 RemoveCustomCharMaster: characteristic {0} leaves its classes and the object types that had it as a field (CUSTOM_OBJECT_TYPE_CHAR_LINK, which a new characteristic of the id freed would else find)
+WITH T AS (DELETE FROM CUSTOM_OBJECT_TYPE_CHAR_LINK WHERE CHAR_ID = {0}) DELETE FROM CUSTOM_CLASS_CHAR_MSTR WHERE CHAR_ID = {0}
 --#139 RemoveCustomCharMaster: the constraints (NAME) on field {1} of table {0}
 SELECT CON.CONNAME AS NAME FROM pg_constraint CON JOIN pg_class T ON T.oid = CON.conrelid
     JOIN pg_attribute A ON A.attrelid = T.oid AND A.attnum = ANY (CON.conkey) WHERE T.relname = lower('{0}') AND A.attname = lower('{1}')
