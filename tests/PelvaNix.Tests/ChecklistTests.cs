@@ -388,11 +388,12 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Jobs 39/40 with rule texts: ManageObjectCustomProperty adds a characteristic of a class linked to documents as a field of the
-        /// document table pair and builds the view CUSTOM_OBJECT_CHAR_DETAILS over the per-object-type tables (BIZLOGIC #73-#75), where a
-        /// value SaveCustomProperties writes shows; ManageAutoChecklistAssignment makes the assignment of the checklist whose rule text meets
-        /// that value active again (#4/#14@CChecklist.13), assigns another whose rule it meets for the first time, and assigns not the one
-        /// whose rule does not, read back through GetAssignedChecklists.
+        /// Jobs 39/40 with rule texts: ManageCustomCharClassObjectLink links a class to a document organisation, whose documents' table
+        /// pair takes its characteristic as a field (ManageObjectCustomProperty, which builds the view CUSTOM_OBJECT_CHAR_DETAILS over the
+        /// per-object-type tables, BIZLOGIC #73-#75), where a value SaveCustomProperties writes on a document of it shows;
+        /// ManageAutoChecklistAssignment makes the assignment of the checklist whose rule text meets that value active again
+        /// (#4/#14@CChecklist.13), assigns another whose rule it meets for the first time, and assigns not the one whose rule does not,
+        /// read back through GetAssignedChecklists.
         /// </summary>
         [Fact]
         public void ChecklistRulesOnCustomValuesAssignChecklists()
@@ -401,21 +402,20 @@ namespace PelvaNix.Tests
             Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW, CEnumerator.Masters.Security.Edit);
             int iChar = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO CUSTOM_CHAR_MSTR (CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, FIELD_SIZE) SELECT greatest(coalesce(max(CHAR_ID), 0) + 1, 66800), 'Area', 'CL_AREA', {0}::int, 20 FROM CUSTOM_CHAR_MSTR RETURNING CHAR_ID",
                 ((int)CEnumerator.DBManager.DataTypes.String).ToString()));
-            TestSession.Scalar("INSERT INTO CUSTOM_CLASS_CHAR_MSTR (CLASS_ID, CHAR_ID) VALUES ({0}::int, {0}::int)", iChar.ToString());
+            // Its class, linked to the vendors' document organisation (1), whose documents take it as a field.
+            MasterSetupTests.Grant(sToken, CEnumerator.Objects.CUSTOM_PROPERTIES, CEnumerator.Masters.Security.ADD);
+            string sClass = TestSession.Unique("Areas");
+            TestSession.AssertSucceeded(new GateWay.CMaster().CreateCustomCharClassMaster(new Wrench_DataContract.Master.CustomCharClassMasterRequest { Token = sToken, oCustomCharClassMaster = new List<Wrench_DataContract.Master.CustomCharClassMaster> { new Wrench_DataContract.Master.CustomCharClassMaster { PROCESS_ID = 1, CLASS_NAME = sClass } } }));
+            int iClass = System.Convert.ToInt32(TestSession.Scalar("SELECT CLASS_ID FROM CUSTOM_CLASS_MSTR WHERE CLASS_NAME = {0}", sClass));
+            TestSession.AssertSucceeded(new GateWay.CCustomProperties().ManageCustomCharClassLink(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMasterRequest { Token = sToken, customCharClassLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { PROCESS_ID = 1, CLASS_ID = iClass,
+                customCharClassChars = new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = iChar, OPERATION_ID = 0 } } } } }));
+            TestSession.AssertSucceeded(MasterSetupTests.LinkClass(sToken, (int)CEnumerator.Modules.DOC_ORGANIZATION, 1, iClass));
             new DocumentTests();
             CDocument oDocument = DocumentTests.SignedIn(66801, out CBaton oBaton);
             DataSet oDoc = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
+            oDoc.Tables["INPUT_MAIN"].Rows[0]["DOC_ORIGIN_TYPE"] = "1";
             Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oDoc));
             int iDoc = System.Convert.ToInt32(oDoc.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
-            // The document moves to a genealogy node of its own (a copy of its node), so the class links below reach no other test's documents.
-            TestSession.Query("INSERT INTO GENEALOGY SELECT (jsonb_populate_record(NULL::GENEALOGY, to_jsonb(G) || '{\"geno_key\": 66849}')).* FROM GENEALOGY G WHERE G.GENO_KEY = (SELECT GENO_KEY FROM DOC_INFO WHERE IDOC_ID = {0}::int) AND NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE GENO_KEY = 66849)", iDoc.ToString());
-            TestSession.Query("UPDATE DOC_INFO SET GENO_KEY = 66849 WHERE IDOC_ID = {0}::int", iDoc.ToString());
-            // The class linked to documents at the document's genealogy node and to the document (ManageCustomCharClassObjectLink's part).
-            TestSession.Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) SELECT GENO_KEY, 0, {1}::int FROM DOC_INFO WHERE IDOC_ID = {0}::int UNION ALL SELECT {0}::int, 0, {1}::int", iDoc.ToString(), iChar.ToString());
-            // The views are built anew: a rebuild of views that stand stops at ALTER VIEW ... AS, which PostgreSQL cannot parse.
-            TestSession.AssertSucceeded(new GateWay.CCustomProperties().ManageObjectCustomProperty(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
-                classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1,
-                    customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iChar, OPERATION_ID = 0 } } } } }));
             System.Action<string> fArea = sArea =>
             {
                 CCustomProperties oCustom = new CCustomProperties(ref oBaton);

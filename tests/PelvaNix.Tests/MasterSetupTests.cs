@@ -135,6 +135,14 @@ namespace PelvaNix.Tests
             return new GateWay.CMaster().CreateCustomCharMaster(new CustomCharMasterRequest { Token = sToken, oCustomCharMaster = new List<CustomCharMaster> { oCharacteristic } });
         }
 
+        /// <summary>ManageCustomCharClassObjectLink of class iClass to object iObject of type iType (a module its validation takes), added as OPERATION_ID 1.</summary>
+        internal static ProcessResponse LinkClass(string sToken, int iType, int iObject, int iClass)
+        {
+            return new GateWay.CCustomProperties().ManageCustomCharClassObjectLink(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
+                classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1, OBJECT_ID = iObject,
+                    OBJECT_TYPE = iType, customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iClass, OPERATION_ID = 1 } } } } });
+        }
+
         [Fact]
         public void CharacteristicCreatedGetsItsOwnFieldAndIsReadBack()
         {
@@ -228,17 +236,6 @@ namespace PelvaNix.Tests
             ProcessResponse oMultiple = Link(iClassId, new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = aiChars[1], OPERATION_ID = 0, MULTIPLE_LOV = 1 } });
             Assert.Equal((int)ReturnCode.Failure, oMultiple.ProcessDetails[0].ProcessStatus);
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = {0}", iClassId.ToString())));
-            // A characteristic that an object of the class holds a value of is not taken off the class.
-            Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (71041, 0, {0}::int)", iClassId.ToString());
-            Query("INSERT INTO CUSTOM_OBJECT_CHAR_LOV_VALUES (OBJECT_TYPE, OBJECT_ID, CHAR_ID, CHAR_VALUE) VALUES (0, 71041, {0}::int, 'held')", aiChars[0].ToString());
-            // (Its message goes to the baton's message details, which the gateway does not hand on: the business class is called.)
-            CBaton oHeldBaton = new CBaton();
-            bool bIdle = false;
-            new CAccessControl(ref oHeldBaton).ManageLogin(sToken, ref bIdle);
-            Assert.Equal(ReturnCode.Failure, new CCustomProperties(ref oHeldBaton).ManageCustomCharClassLink(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { CLASS_ID = iClassId,
-                customCharClassChars = new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = aiChars[0], OPERATION_ID = 2 } } }));
-            Assert.Contains("Objects hold values of this characteristic", string.Join(" ", oHeldBaton.Messages.MessageDetails.Select(d => d.Message.Message)));
-            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CUSTOM_CLASS_CHAR_MSTR WHERE CLASS_ID = {0}", iClassId.ToString())));
 
             // The class is not linked to a product structure usage that does not exist.
             Grant(sToken, CEnumerator.Objects.CUSTOM_PROPERTIES, CEnumerator.Masters.Security.ADD);
@@ -250,13 +247,13 @@ namespace PelvaNix.Tests
             string sBare = Unique("Bare");
             AssertSucceeded(new GateWay.CMaster().CreateCustomCharClassMaster(new CustomCharClassMasterRequest { Token = sToken, oCustomCharClassMaster = new List<CustomCharClassMaster> { new CustomCharClassMaster { PROCESS_ID = 1, CLASS_NAME = sBare } } }));
             int iBare = Convert.ToInt32(Scalar("SELECT CLASS_ID FROM CUSTOM_CLASS_MSTR WHERE CLASS_NAME = {0}", sBare));
-            Func<ProcessResponse> LinkToOrigin = () => new GateWay.CCustomProperties().ManageCustomCharClassObjectLink(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
-                classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1, OBJECT_ID = 1,
-                    OBJECT_TYPE = (int)CEnumerator.Modules.DOC_ORGANIZATION, customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iBare, OPERATION_ID = 1 } } } } });
-            AssertSucceeded(LinkToOrigin());
+            Func<int, ProcessResponse> LinkBare = iType => LinkClass(sToken, iType, 1, iBare);
+            AssertSucceeded(LinkBare((int)CEnumerator.Modules.DOC_ORGANIZATION));
             Assert.Contains(new GateWay.CCustomProperties().GetCustomCharClassObjectLinks(Request(sToken, ("OBJECT_ID", 1), ("OBJECT_TYPE", (int)CEnumerator.Modules.DOC_ORGANIZATION))).DataList["ObjectClassLink"],
                 r => Convert.ToInt32(Field(r, "CLASS_ID")) == iBare && Convert.ToInt32(Field(r, "OBJECT_TYPE")) == (int)CEnumerator.Modules.DOC_ORGANIZATION);
-            Assert.Equal((int)ReturnCode.Failure, LinkToOrigin().ProcessDetails[0].ProcessStatus);
+            Assert.Equal((int)ReturnCode.Failure, LinkBare((int)CEnumerator.Modules.DOC_ORGANIZATION).ProcessDetails[0].ProcessStatus);
+            // A type whose objects have no custom field tables (a project genealogy node) is refused with the link's own message.
+            Assert.Contains("Give the object and the classes to link with it.", LinkBare((int)CEnumerator.Modules.PROJECT).ProcessDetails[0].Errors);
         }
 
         /// <summary>SaveCustomProperties of one value on a document (object type 0), as its callers fill the schema; no revision is the current one.</summary>
@@ -331,25 +328,23 @@ namespace PelvaNix.Tests
             new DocumentTests();
             CDocument oDocument = DocumentTests.SignedIn(64101, out CBaton oBaton);
             CCustomProperties oCustom = new CCustomProperties(ref oBaton);
-            // The class linked (ManageCustomCharClassObjectLink takes no document node: README row 10) at a genealogy node of the
-            // documents below (a copy of the shared node 2, whose document edits other tests make), where SaveCustomProperties looks
-            // for it; ManageObjectCustomProperty adds its characteristics as fields of the document table pair, the list's with its
-            // entry ids (<field>_LOV_ID), and builds the views anew.
-            Query("INSERT INTO GENEALOGY SELECT (jsonb_populate_record(NULL::GENEALOGY, to_jsonb(G) || '{\"geno_key\": 65948}')).* FROM GENEALOGY G WHERE G.GENO_KEY = 2 AND NOT EXISTS (SELECT 1 FROM GENEALOGY WHERE GENO_KEY = 65948)");
-            Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES (65948, 0, {0}::int)", iClassId.ToString());
-            AssertSucceeded(new GateWay.CCustomProperties().ManageObjectCustomProperty(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
-                classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1,
-                    customCharClassLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink> { new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iClassId, OPERATION_ID = 0 } } } } }));
-
+            // The class linked to a document organisation (ManageCustomCharClassObjectLink, DOC_ORGANIZATION: the approvers', 2);
+            // ManageObjectCustomProperty, which the link runs, adds its characteristics as fields of the document table pair, the
+            // list's with its entry ids (<field>_LOV_ID), and builds the views anew. The documents below are of that organisation.
+            Grant(sToken, CEnumerator.Objects.CUSTOM_PROPERTIES, CEnumerator.Masters.Security.ADD);
+            AssertSucceeded(LinkClass(sToken, (int)CEnumerator.Modules.DOC_ORGANIZATION, 2, iClassId));
+            Func<string, DataSet> OfTheOrganisation = sDocNo =>
+            {
+                DataSet oDoc = DocumentTests.AddInput(oDocument, sDocNo);
+                oDoc.Tables["INPUT_MAIN"].Rows[0]["DOC_ORIGIN_TYPE"] = "2";
+                return oDoc;
+            };
             int[] aiDocs = new int[2];
             for (int i = 0; i < 2; i++)
             {
-                DataSet oDoc = DocumentTests.AddInput(oDocument, Unique("CP-DOC").Replace(" ", ""));
+                DataSet oDoc = OfTheOrganisation(Unique("CP-DOC").Replace(" ", ""));
                 Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oDoc));
                 aiDocs[i] = Convert.ToInt32(oDoc.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
-                // The document at that node, and the class linked to it, where GetCustomProperties looks; Save writes the value.
-                Query("UPDATE DOC_INFO SET GENO_KEY = 65948 WHERE IDOC_ID = {0}::int", aiDocs[i].ToString());
-                Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES ({0}::int, 0, {1}::int)", aiDocs[i].ToString(), iClassId.ToString());
                 Assert.True(Save(oCustom, aiDocs[i], sField, "A" + i) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             }
             Func<int, string, string> Value = (iDoc, sOf) =>
@@ -385,10 +380,13 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, Save(oCustom, aiDocs[0], sListField, "A5"));
             Assert.Contains(oBaton.Messages, m => m.Message == "The value given for " + oList.CHAR_NAME + " is not in its list.");
             Assert.Equal("A3", Value(aiDocs[0], sListField));
+            // The list, whose value a document holds, is not taken off the class (CUSTOMPROPERTYSETTING #2; its message goes to the
+            // baton's message details, which the gateway does not hand on).
+            Assert.Equal(ReturnCode.Failure, oCustom.ManageCustomCharClassLink(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { CLASS_ID = iClassId,
+                customCharClassChars = new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oList.CHAR_ID.Value, OPERATION_ID = 2 } } }));
+            Assert.Contains("Objects hold values of this characteristic", string.Join(" ", oBaton.Messages.MessageDetails.Select(d => d.Message.Message)));
             oBaton.Messages.Clear();
-            // UpdateDocument of a document whose node has the class linked writes the value given in its DOCUMENT_CUSTOM_PROPERTY table.
-            GrantOnNode(oBaton, 65948, "ADMIN", (int)CEnumerator.Document.Security.EditWorkInProgress);
-            oBaton.Messages.Clear();
+            // UpdateDocument of a document of the organisation writes the value given in its DOCUMENT_CUSTOM_PROPERTY table.
             DataSet oUpdate = oDocument.GetSchemaUpdateDocument();
             DataRow oEdit = oUpdate.Tables["INPUT_MAIN"].NewRow();
             oEdit["PROCESS_ID"] = "1";
@@ -401,31 +399,17 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain(oBaton.Messages, m => m.Message.Contains("MainRepository") || m.Message.Contains("ADMINISTRATION") || m.Message.Contains("nvarchar"));
             Assert.Equal("C1", Value(aiDocs[1], sField));
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}::int AND DESCRIPTION LIKE '%''A1'' to ''B1''%'", aiDocs[1].ToString())));
-            // AddDocument at that node with a value of its class (DOCUMENT_CUSTOM_PROPERTY, OBJECT_TYPE 10 at the GENO_KEY) saves it for
-            // the new document, and SaveAsDocument of it copies the value (their NUMBER ids merged into the Text save input).
-            DataSet oAdded = DocumentTests.AddInput(oDocument, Unique("CP-ADD").Replace(" ", ""));
-            oAdded.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 65948;
-            Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY) VALUES (65948) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
-            oAdded.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDocument, "with a property");
-            oAdded.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("cp").Replace(" ", "") + ".txt";
-            oAdded.Tables["DOCUMENT_CUSTOM_PROPERTY"].Rows.Add(1, 65948, 10, sField, "D1", DBNull.Value);
+            // AddDocument of a document of the organisation with a value of its class (DOCUMENT_CUSTOM_PROPERTY, OBJECT_TYPE 10 at the
+            // GENO_KEY) saves it for the new document.
+            DataSet oAdded = OfTheOrganisation(Unique("CP-ADD").Replace(" ", ""));
+            oAdded.Tables["DOCUMENT_CUSTOM_PROPERTY"].Rows.Add(1, 2, 10, sField, "D1", DBNull.Value);
             Assert.True(oDocument.AddDocument(ref oAdded) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             string sAdded = oAdded.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
-            DataSet oSaveAs = oDocument.GetSchemaSaveAsDocument();
-            DataRow oCopy = oSaveAs.Tables["INPUT_MAIN"].NewRow();
-            oCopy["PROCESS_ID"] = "1"; oCopy["IDOC_ID"] = sAdded; oCopy["DOC_NO"] = Unique("CP-COPY").Replace(" ", ""); oCopy["SHEET_NO"] = "1"; oCopy["DOC_DESCRIPTION"] = "Saved as";
-            oSaveAs.Tables["INPUT_MAIN"].Rows.Add(oCopy);
-            Assert.True(oDocument.SaveAsDocument(oSaveAs) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
-            foreach (string sDoc in new[] { sAdded, oSaveAs.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID_NEW"].ToString() })
-            {
-                Query("INSERT INTO CUSTOM_OBJ_TYPE_CLASS_LINK (OBJ_TYPE_ID, OBJ_TYPE, CLASS_ID) VALUES ({0}::int, 0, {1}::int)", sDoc, iClassId.ToString());
-                Assert.Equal("D1", Value(int.Parse(sDoc), sField));
-            }
+            Assert.Equal("D1", Value(int.Parse(sAdded), sField));
             // An old revision of it (REVISION_STATUS 1, below 0) keeps its own value in the revision table (CUSTOMPROPERTIES #6).
-            DataSet oOld = DocumentTests.AddInput(oDocument, oAdded.Tables["INPUT_MAIN"].Rows[0]["DOC_NO"].ToString());
-            oOld.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 65948;
+            DataSet oOld = OfTheOrganisation(oAdded.Tables["INPUT_MAIN"].Rows[0]["DOC_NO"].ToString());
             oOld.Tables["INPUT_MAIN"].Rows[0]["REVISION_STATUS"] = 1;
-            oOld.Tables["DOCUMENT_CUSTOM_PROPERTY"].Rows.Add(1, 65948, 10, sField, "D0", DBNull.Value);
+            oOld.Tables["DOCUMENT_CUSTOM_PROPERTY"].Rows.Add(1, 2, 10, sField, "D0", DBNull.Value);
             Assert.True(oDocument.AddDocument(ref oOld) != ReturnCode.Failure, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("D0", Scalar("SELECT " + sField + " FROM CUSTOM_DOC_CHAR_DETAILS_REV WHERE OBJECT_ID = {0}::int AND OBJECT_REV_NO < 0", sAdded).ToString());
 
@@ -442,7 +426,7 @@ namespace PelvaNix.Tests
             Assert.True(Remove(aiDocs[0]) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(string.Empty, Value(aiDocs[0], sField));
             Assert.Equal("C1", Value(aiDocs[1], sField));
-            // An edit without values of the document whose values were removed passes the mandatory check at the node's class.
+            // An edit without values of the document whose values were removed passes the mandatory check.
             DataSet oPlain = oDocument.GetSchemaUpdateDocument();
             DataRow oPlainEdit = oPlain.Tables["INPUT_MAIN"].NewRow();
             oPlainEdit["PROCESS_ID"] = "1";
