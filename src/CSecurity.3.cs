@@ -1226,7 +1226,7 @@ namespace PelvaNix
 
                             break;
 
-                        // A task genealogy node keeps the rights to make, edit, view and delete the tasks under it, and to start their workflow.
+                        // A task genealogy node keeps the rights to make, edit, view and delete the tasks under it, and to start and flush their workflow.
                         case Objects.TASK:
 
                             if (eSecrurityLevel == SecurityLevel.OBJECT)
@@ -1257,6 +1257,11 @@ namespace PelvaNix
                                     case nameof(SecurityTypes.StartWorkFlow):
                                         sUserAccess = "CAN_START_WORKFLOW";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 82).ToString();
+                                        break;
+                                    // Flushing a task's run (ValidateFlushWF, as RemoveTask removes it) is the flush right a document node keeps.
+                                    case nameof(SecurityTypes.FlushWorkflow):
+                                        sUserAccess = "CAN_FLUSH_WORKFLOW";
+                                        sMessage = CMsgManager.GetMessage(Modules.NONE, 85).ToString();
                                         break;
                                     // Attaching related files to a task (ValidateCreateRelatedFile, CWorkBreakdownStructure.101) is the right
                                     // AddRelatedFiles is on a document: adding related files.

@@ -116,6 +116,7 @@ namespace PelvaNix
 							oDrNew = null;
 
 							oDrNew = oDsInputWf.Tables["INPUT_MAIN"].NewRow();
+							oDrNew["PROCESS_ID"] = 1;
 							oDrNew["RUN_ID"] = int.Parse(oDsTmp.Tables[0].Rows[i]["RUN_ID"].ToString());
 							oDsInputWf.Tables["INPUT_MAIN"].Rows.Add(oDrNew);
 							oDsInputWf.AcceptChanges();

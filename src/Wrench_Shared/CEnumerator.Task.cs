@@ -294,6 +294,8 @@ namespace Wrench_Shared
                 // The edit right ValidateRemoveTask checks on each task it removes: editing the task.
                 EDIT_TASK = EDIT,
                 FLUSH_WORKFLOW = 37,
+                // Flushing a task's workflow (ValidateFlushWF) is the FlushWorkflow right (CAN_FLUSH_WORKFLOW) that CSecurity.3 maps.
+                FlushWorkflow = FLUSH_WORKFLOW,
                 FULL_CONTROL = 38,
                 FullControl = FULL_CONTROL,
                 // Full control of a task (ValidateAssignWF) maps to no one field: it is every right of the type, as ALL_OPERATIONS reads (CSecurity.4).

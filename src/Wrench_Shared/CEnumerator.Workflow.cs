@@ -365,7 +365,8 @@ namespace Wrench_Shared
                 Regret = REGRET,
                 REJECT = 83,
                 Reject = REJECT,
-                Remove = 84,
+                // RemoveTask removes a task's run before the task with the flush input (PROCESS_ID, RUN_ID): FLUSH_WF is the operation that ends a run (ProcessFlushWF).
+                Remove = FLUSH_WF,
                 RemoveFlow = 85,
                 RESET = 86,
                 Resource = 87,

@@ -167,6 +167,22 @@ namespace PelvaNix.Tests
             return oInput;
         }
 
+        /// <summary>StartWorkFlow's input (the assign input GetSchemaStartWorkFlow gives) that sends a task's first stage to the user.</summary>
+        internal static DataSet StartInput(CWorkBreakdownStructure oWBS, int iTaskId, string sUser)
+        {
+            DataSet oStart = oWBS.GetSchemaStartWorkFlow();
+            DataRow oRow = oStart.Tables["INPUT_MAIN"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["OBJECT_ID"] = iTaskId;
+            oRow["OBJECT_TYPE"] = (int)CEnumerator.Objects.TASK;
+            oRow["WF_ID"] = 0;
+            oRow["ROUTING_COMMENTS"] = "Please review";
+            oRow["MAIL_REQUIRED"] = 0;
+            oStart.Tables["INPUT_MAIN"].Rows.Add(oRow);
+            oStart.Tables["INPUT_RESOURCES"].Rows.Add(1, sUser, 1, (int)CEnumerator.Workflow.ResourceType.Resource);
+            return oStart;
+        }
+
         /// <summary>ManageTask's update input that keeps a task's name and sets one field of its details.</summary>
         private static DataSet TaskUpdate(CWorkBreakdownStructure oWBS, int iTaskId, string sName, string sField, object oValue)
         {
@@ -1497,6 +1513,7 @@ namespace PelvaNix.Tests
         /// and so is a user without the task's start-workflow right on its genealogy node (CAN_START_WORKFLOW); once it is granted the
         /// right passes, the workflow's assign validation takes the task (its project, GANTT #4; the objects mapped to it, ATTACHMENT #82;
         /// its documents' check-out, TASKMANAGER #3) and the run is written under TSK with its first routing; its mail reads its link settings (WORKFLOW #107@CUtility.18).
+        /// Job 24: ManageTask then removes the started task, its run flushed first.
         /// </summary>
         [Fact]
         public void TaskWorkflowStartsOnceItsStartRightIsGiven()
@@ -1505,7 +1522,7 @@ namespace PelvaNix.Tests
             int iWBSId = WBSForTasks(oBaton, sUser, 66051, 66050, "SWF");
             int iTeamId = ChangeRequestTests.ReleasedTeam(66054);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
-            GrantTaskRights(66055, 66060, sUser, CEnumerator.Task.Security.View, CEnumerator.Task.Security.DELETE);
+            GrantTaskRights(66055, 66060, sUser, CEnumerator.Task.Security.View, CEnumerator.Task.Security.DELETE, CEnumerator.Task.Security.FLUSH_WORKFLOW);
             Succeeded(CreateTask(oWBS, iWBSId, "Review", 66060, out int iTaskId, (oRow, oInput) => oRow["WF_TEAM_ID"] = iTeamId), oBaton);
             Assert.Equal(iTeamId.ToString(), TestSession.Scalar("SELECT WF_TEAM_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iTaskId.ToString()).ToString());
             const string sNoRight = "You have not been given the right to start workflow on the object, which is secured at the security genealogy T66060. Ask the administrator for the right.";
@@ -1515,24 +1532,28 @@ namespace PelvaNix.Tests
                 {
                     GrantTaskRights(69082, 66060, sUser, CEnumerator.Task.Security.START_WORKFLOW);
                 }
-                DataSet oStart = oWBS.GetSchemaStartWorkFlow();
-                DataRow oRow = oStart.Tables["INPUT_MAIN"].NewRow();
-                oRow["PROCESS_ID"] = 1;
-                oRow["OBJECT_ID"] = sTask == "" ? 0 : iTaskId;
-                oRow["OBJECT_TYPE"] = (int)CEnumerator.Objects.TASK;
-                oRow["WF_ID"] = 0;
-                oRow["ROUTING_COMMENTS"] = "Please review";
-                oRow["MAIL_REQUIRED"] = 0;
-                oStart.Tables["INPUT_MAIN"].Rows.Add(oRow);
-                oStart.Tables["INPUT_RESOURCES"].Rows.Add(1, sUser, 1, (int)CEnumerator.Workflow.ResourceType.Resource);
                 oBaton.Messages.Clear();
-                ReturnCode eStart = oWBS.StartWorkFlow(oStart);
+                ReturnCode eStart = oWBS.StartWorkFlow(StartInput(oWBS, sTask == "" ? 0 : iTaskId, sUser));
                 string sMessages = string.Join(" | ", oBaton.Messages.Select(m => m.Message));
                 Assert.True((eStart == ReturnCode.Success) == (sTask == "granted"), sMessages);
                 Assert.True(sTask == "" ? sMessages == "The task whose workflow is to start is not given." : sTask == "granted" ? sMessages == "" : sMessages.Contains(sNoRight), sMessages);
             }
             Assert.Equal("1 0", TestSession.Scalar("SELECT COUNT(*) || ' ' || min(S.STAGE_ID - 1) FROM WF_RUN R JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID WHERE R.OBJECT_ID = {0} AND R.OBJECT_TYPE = 'TSK' AND R.WF_TEAM_ID = {1}", iTaskId.ToString(), iTeamId.ToString()));
             Assert.Equal(sUser + ":Task Review has been assigned to you in its workflow by Planner 66050.", TestSession.Scalar("SELECT R.MAIL_TO || ':' || B.SUBJECT FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OBJECT_TYPE = {1} AND B.OPERATION_ID = 54", iTaskId.ToString(), ((int)CEnumerator.Objects.TASK).ToString()));
+            // RemoveTask ends the run first with Remove, the flush (the task's FlushWorkflow right): the run is flushed (4), its routing
+            // closed and its active stage and resources gone; GetTaskList no longer lists the task.
+            DataSet oRemove = TaskInput(oWBS, TaskOperations.Delete, iTaskId);
+            Succeeded(oWBS.ManageTask(ref oRemove, TaskOperations.Delete), oBaton);
+            DataSet oTasks = null;
+            Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
+            Assert.Empty(oTasks.Tables["TASKS"].Rows);
+            Assert.Equal("4 0 0", RunLeft(iTaskId));
+        }
+
+        /// <summary>What is left of a task's run: its status, its open routings and its active stage and resource rows.</summary>
+        internal static object RunLeft(int iTaskId)
+        {
+            return TestSession.Scalar("SELECT R.STATUS || ' ' || (SELECT count(*) FROM WF_RUN_STAGE_STATUS S WHERE S.RUN_ID = R.RUN_ID AND S.STATUS = 0) || ' ' || ((SELECT count(*) FROM WF_RUN_STAGES S WHERE S.RUN_ID = R.RUN_ID) + (SELECT count(*) FROM WF_RUN_STAGE_RES_LIST S WHERE S.RUN_ID = R.RUN_ID)) FROM WF_RUN R WHERE R.OBJECT_ID = {0} AND R.OBJECT_TYPE = 'TSK'", iTaskId.ToString());
         }
 
         /// <summary>
