@@ -1513,7 +1513,7 @@ namespace PelvaNix.Tests
         /// and so is a user without the task's start-workflow right on its genealogy node (CAN_START_WORKFLOW); once it is granted the
         /// right passes, the workflow's assign validation takes the task (its project, GANTT #4; the objects mapped to it, ATTACHMENT #82;
         /// its documents' check-out, TASKMANAGER #3) and the run is written under TSK with its first routing; its mail reads its link settings (WORKFLOW #107@CUtility.18).
-        /// Job 24: ManageTask then removes the started task, its run flushed first.
+        /// Job 24: ManageTask then removes the started task with its run (flushed first) and the run's routing rows.
         /// </summary>
         [Fact]
         public void TaskWorkflowStartsOnceItsStartRightIsGiven()
@@ -1540,20 +1540,28 @@ namespace PelvaNix.Tests
             }
             Assert.Equal("1 0", TestSession.Scalar("SELECT COUNT(*) || ' ' || min(S.STAGE_ID - 1) FROM WF_RUN R JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID WHERE R.OBJECT_ID = {0} AND R.OBJECT_TYPE = 'TSK' AND R.WF_TEAM_ID = {1}", iTaskId.ToString(), iTeamId.ToString()));
             Assert.Equal(sUser + ":Task Review has been assigned to you in its workflow by Planner 66050.", TestSession.Scalar("SELECT R.MAIL_TO || ':' || B.SUBJECT FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OBJECT_TYPE = {1} AND B.OPERATION_ID = 54", iTaskId.ToString(), ((int)CEnumerator.Objects.TASK).ToString()));
-            // RemoveTask ends the run first with Remove, the flush (the task's FlushWorkflow right): the run is flushed (4), its routing
-            // closed and its active stage and resources gone; GetTaskList no longer lists the task.
+            // RemoveTask flushes the run first with Remove (the task's FlushWorkflow right), then its batch removes the run with its
+            // routings, stages, logs and lock (#2013); GetTaskList no longer lists the task.
+            string sRunId = RunOf(iTaskId);
             DataSet oRemove = TaskInput(oWBS, TaskOperations.Delete, iTaskId);
             Succeeded(oWBS.ManageTask(ref oRemove, TaskOperations.Delete), oBaton);
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Empty(oTasks.Tables["TASKS"].Rows);
-            Assert.Equal("4 0 0", RunLeft(iTaskId));
+            Assert.Equal("", RunLeft(sRunId));
         }
 
-        /// <summary>What is left of a task's run: its status, its open routings and its active stage and resource rows.</summary>
-        internal static object RunLeft(int iTaskId)
+        /// <summary>The run of a task (WF_RUN of its id and type TSK).</summary>
+        internal static string RunOf(int iTaskId)
         {
-            return TestSession.Scalar("SELECT R.STATUS || ' ' || (SELECT count(*) FROM WF_RUN_STAGE_STATUS S WHERE S.RUN_ID = R.RUN_ID AND S.STATUS = 0) || ' ' || ((SELECT count(*) FROM WF_RUN_STAGES S WHERE S.RUN_ID = R.RUN_ID) + (SELECT count(*) FROM WF_RUN_STAGE_RES_LIST S WHERE S.RUN_ID = R.RUN_ID)) FROM WF_RUN R WHERE R.OBJECT_ID = {0} AND R.OBJECT_TYPE = 'TSK'", iTaskId.ToString());
+            return TestSession.Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0}::int AND OBJECT_TYPE = 'TSK'", iTaskId.ToString()).ToString();
+        }
+
+        /// <summary>The workflow run tables (WF_RUN*, the operation logs) that still hold rows of a run: none once its task is removed.</summary>
+        internal static object RunLeft(string sRunId)
+        {
+            return TestSession.Scalar("WITH T AS MATERIALIZED (SELECT TABLE_NAME::text AS N FROM information_schema.columns WHERE TABLE_SCHEMA = 'public' AND COLUMN_NAME = 'run_id' AND (TABLE_NAME LIKE 'wf_run%' OR TABLE_NAME LIKE '%operation_log')) "
+                + "SELECT coalesce(string_agg(N, ' '), '') FROM T WHERE (xpath('/row/c/text()', query_to_xml(format('SELECT count(*) AS c FROM %I WHERE RUN_ID = %s', N, {0}::int), false, true, '')))[1]::text <> '0'", sRunId);
         }
 
         /// <summary>

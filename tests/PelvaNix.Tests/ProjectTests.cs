@@ -290,7 +290,7 @@ namespace PelvaNix.Tests
         /// Job 17: RemoveProject of a project made by CreateProject whose WBS holds a task made by ManageTask, given its team and started
         /// by StartWorkFlow, takes each task through ValidateRemoveTask (the task and the tasks under it, the WBS's remove-task right, each
         /// task's edit right, the WBS's lock): a WBS locked by LockUnlockWBS is refused with its message, and everything is rolled back: the
-        /// project, its WBS and the task stay; unlocked, the project is removed with them and the task's run is flushed (RemoveTask's Remove).
+        /// project, its WBS and the task stay; unlocked, the project is removed with them and with the task's run and its routing rows.
         /// </summary>
         [Fact]
         public void ProjectWhoseWBSIsLockedIsNotRemovedWithItsTasks()
@@ -302,6 +302,7 @@ namespace PelvaNix.Tests
             PlanningTests.GrantTaskRights(66855, 66860, sUser, CEnumerator.Task.Security.View, CEnumerator.Task.Security.DELETE, CEnumerator.Task.Security.START_WORKFLOW, CEnumerator.Task.Security.FLUSH_WORKFLOW);
             Assert.True(PlanningTests.CreateTask(oWBS, iWBSId, "Survey", 66860, out int iTaskId, (oRow, oInput) => oRow["WF_TEAM_ID"] = iTeamId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oWBS.StartWorkFlow(PlanningTests.StartInput(oWBS, iTaskId, sUser)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string sRunId = PlanningTests.RunOf(iTaskId);
             Assert.True(oWBS.LockUnlockWBS(new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 1 } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             int iOrderId = Convert.ToInt32(TestSession.Scalar("SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString()));
             CProjects oProjects = new CProjects(ref oBaton);
@@ -318,7 +319,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oProjects.GetProjectDetails(iOrderId, sUser, ref oDetails));
             Assert.Equal(0, PlanningTests.WBSCount(iOrderId));
             Assert.Null(TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iTaskId.ToString()));
-            Assert.Equal("4 0 0", PlanningTests.RunLeft(iTaskId));
+            Assert.Equal("", PlanningTests.RunLeft(sRunId));
         }
 
         /// <summary>
