@@ -1758,7 +1758,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 22, task level: actual effort booked on a task by role (ManageRoleActualDuration, WBS_TASK_GROUP_ACTUAL) and by resource
         /// (ManageResourceActualDuration, WBS_TASK_RESOURCE_ACTUAL). Two rows of each go in; the second is changed (the update reads the
-        /// task's rows back) and the first removed; a date before the project's start is refused, as is a booking code the project does not open. The user has the task View right.
+        /// task's rows back) and the first removed, as each kind's list and details read them with the task's name; a date before the project's start is refused, as is a booking code the project does not open. The user has the task View right.
         /// </summary>
         [Fact]
         public void ActualDurationsOfATaskAreBookedByRoleAndByResource()
@@ -1777,6 +1777,16 @@ namespace PelvaNix.Tests
             {
                 Func<DataSet> Schema = () => iKind == 0 ? oWBS.GetSchemaManageRoleActualDuration() : oWBS.GetSchemaManageResourceActualDuration();
                 Func<DataSet, ReturnCode> Manage = oIn => iKind == 0 ? oWBS.ManageRoleActualDuration(oIn) : oWBS.ManageResourceActualDuration(oIn);
+                // The rows are read back by GetRoleActualDurationList/Details (WBS #11/#10/#13@CWorkBreakdownStructure.87) and
+                // GetResourceActualDurationList/Details (WORKBREAKDOWNSTRUCTURE #20/#21/#22@CWorkBreakdownStructure.97), empty before the first.
+                Func<int, DataSet> Read = iId =>
+                {
+                    DataSet oRead = null;
+                    Succeeded(iId == 0 ? (iKind == 0 ? oWBS.GetRoleActualDurationList(" AND TASK_ID = " + iTaskId, ref oRead) : oWBS.GetResourceActualDurationList(" AND TASK_ID = " + iTaskId, ref oRead))
+                        : iKind == 0 ? oWBS.GetRoleActualDurationDetails(iId, ref oRead) : oWBS.GetResourceActualDurationDetails(iId, ref oRead), oBaton);
+                    return oRead;
+                };
+                Assert.Empty(Read(0).Tables[0].Rows);
                 Action<DataRow, DateTime, decimal> Fill = (oRow, dtDate, dHours) =>
                 {
                     oRow["PROCESS_ID"] = 1;
@@ -1826,15 +1836,8 @@ namespace PelvaNix.Tests
                 Succeeded(Manage(oChange), oBaton);
                 Assert.Equal(aiIds[1] + " 2026-03-04 8", string.Join(",", TestSession.Query("SELECT " + sIdColumn + ", ACTUAL_DATE, ACTUAL_DURATION FROM " + asTable[iKind] + " WHERE TASK_ID = {0}::int", iTaskId.ToString()).Rows.Cast<DataRow>()
                     .Select(r => r[0] + " " + Convert.ToDateTime(r[1]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r[2]).ToString("0"))));
-                if (iKind == 0)
-                {
-                    // The role's rows are read back by GetRoleActualDurationList/Details (WBS #11/#10/#13@CWorkBreakdownStructure.87).
-                    DataSet oList = null, oDetails = null;
-                    Succeeded(oWBS.GetRoleActualDurationList(" AND TASK_ID = " + iTaskId, ref oList), oBaton);
-                    Succeeded(oWBS.GetRoleActualDurationDetails(aiIds[1], ref oDetails), oBaton);
-                    Assert.Equal("Pour 2026-03-04 Role 67340,Pour 2026-03-04 Role 67340", string.Join(",", new[] { oList, oDetails }.SelectMany(d => d.Tables[0].Rows.Cast<DataRow>())
-                        .Select(r => r["TASK_NAME"] + " " + Convert.ToDateTime(r["ACTUAL_DATE"]).ToString("yyyy-MM-dd") + " " + r["GROUP_NAME"])));
-                }
+                Assert.Equal("Pour 2026-03-04 Role 67340,Pour 2026-03-04 Role 67340", string.Join(",", new[] { Read(0), Read(aiIds[1]), Read(aiIds[0]) }.SelectMany(d => d.Tables[0].Rows.Cast<DataRow>())
+                    .Select(r => r["TASK_NAME"] + " " + Convert.ToDateTime(r["ACTUAL_DATE"]).ToString("yyyy-MM-dd") + " " + r["GROUP_NAME"])));
             }
         }
     

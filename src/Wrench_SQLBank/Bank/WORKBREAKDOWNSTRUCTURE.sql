@@ -122,6 +122,14 @@ UPDATE WBS_DETAILS SET {0} WHERE IS_SUMMARY = {1} AND TASK_ID = {2}
 DELETE FROM WBS_TASK_RESOURCE_ACTUAL WHERE WBS_TASK_RESOURCE_ACTUAL_ID = {0}
 --#23@CWorkBreakdownStructure.97 UPDATE_RESOURCE_ACTUAL_DURATION: changes an actual duration booked on a task by resource ({0} the SET list, {1} WBS_TASK_RESOURCE_ACTUAL_ID)
 UPDATE WBS_TASK_RESOURCE_ACTUAL SET {0} WHERE WBS_TASK_RESOURCE_ACTUAL_ID = {1}
+--#22@CWorkBreakdownStructure.97 GetResourceActualDurationList/Details (SELECT_WBS_TASK_RESOURCE_ACTUAL_NUMERIC): the name of a task (row prefix {0}; WBS_LEVEL_DISPLAY_STYLE Numeric, the default), as the role twins' WBS #13@CWorkBreakdownStructure.87
+{0}TASK_NAME
+--#19@CWorkBreakdownStructure.97 the same (SELECT_WBS_TASK_RESOURCE_ACTUAL_ALPHABETIC, WBS_LEVEL_DISPLAY_STYLE Alphabetic): no line names the task otherwise under it (the module's #19 is GET_WBS)
+#22@CWorkBreakdownStructure.97
+--#20@CWorkBreakdownStructure.97 GetResourceActualDurationList (it reads SELECT_WBS_TASK_RESOURCE_ACTUAL_DETAILS): the actual durations resources booked on tasks, with the task's name {1} (#22) and WBS, the resource's and the role's names ({0} a condition on them that starts with AND, or nothing; as WBS #11@CWorkBreakdownStructure.87 gives the roles')
+SELECT * FROM (SELECT RA.*, {1} AS TASK_NAME, WD.WBS_ID, U.USER_NAME, G.GROUP_NAME FROM WBS_TASK_RESOURCE_ACTUAL RA JOIN WBS_DETAILS WD ON WD.TASK_ID = RA.TASK_ID LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = RA.LOGIN_NAME LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = RA.GROUP_ID) T WHERE 1 = 1 {0} ORDER BY ACTUAL_DATE, WBS_TASK_RESOURCE_ACTUAL_ID
+--#21@CWorkBreakdownStructure.97 GetResourceActualDurationDetails (it reads SELECT_WBS_TASK_RESOURCE_ACTUAL_LIST): an actual duration a resource booked on a task, with the task's name {1} (#22) and WBS, the resource's and the role's names ({0} WBS_TASK_RESOURCE_ACTUAL_ID; as WBS #10@CWorkBreakdownStructure.87 gives a role's)
+SELECT RA.*, {1} AS TASK_NAME, WD.WBS_ID, U.USER_NAME, G.GROUP_NAME FROM WBS_TASK_RESOURCE_ACTUAL RA JOIN WBS_DETAILS WD ON WD.TASK_ID = RA.TASK_ID LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = RA.LOGIN_NAME LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = RA.GROUP_ID WHERE RA.WBS_TASK_RESOURCE_ACTUAL_ID = {0}
 --#6@CWorkBreakdownStructure.47 Resources: the resources a task revision already has ({0} TASK_ID, {1} TASK_REVNO; TASK_ID and LOGIN_NAME are kept, a login given twice is refused)
 SELECT TASK_ID, LOGIN_NAME FROM WBS_TASK_RESOURCE_DUR WHERE TASK_ID = {0} AND TASK_REVNO = {1}
 --#10@CWorkBreakdownStructure.105 GET_PLANNED_PROGRESSED_BASED_ON_SUBLEVEL_WITH_TASK_ID_FOR_TIME_PROGRESS: the planned progress of a task by time on a date: the share of its planned period (PLAN_START_DATE to PLAN_FINISH_DATE) gone by then (0 before its start or with no dates, 100 from its finish on) ({0} TASK_ID, {1} the date as yyyy/MM/dd HH:mm:ss)
