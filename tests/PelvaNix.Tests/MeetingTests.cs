@@ -415,9 +415,10 @@ namespace PelvaNix.Tests
         }
     
         /// <summary>A scheduled meeting of the organiser and one participant, with a minute for each of them; gives the minute ids.</summary>
-        private static int ScheduledMeetingWithMinutes(string sToken, string sParticipant, out int iOwnMinuteId, out int iOtherMinuteId, int iParticipantType = (int)CEnumerator.UserType.Invitee)
+        private static int ScheduledMeetingWithMinutes(string sToken, string sParticipant, out int iOwnMinuteId, out int iOtherMinuteId, int iParticipantType = (int)CEnumerator.UserType.Invitee, int? iOrderId = null)
         {
             Meeting oMeeting = NewMeeting(Unique("MTG-"), new DateTime(2027, 7, 1, 10, 0, 0), new DateTime(2027, 7, 1, 11, 0, 0));
+            oMeeting.meetingHeader.ORDER_ID = iOrderId;
             oMeeting.meetingUsers = new List<MeetingUser> { new MeetingUser { LOGIN_NAME = sParticipant, USER_TYPE = iParticipantType } };
             MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
             Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
@@ -809,8 +810,12 @@ namespace PelvaNix.Tests
             string sToken = TestSession.Open(72060);
             string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
             string sParticipantToken = OpenUser(72061, sParticipant);
+            // The meeting is of a project whose WBS has a task (an action item of its minutes).
+            CBaton oPlanner = ProjectTests.SignedIn(72066);
+            int iWBSId = PlanningTests.WBSForTasks(oPlanner, "ADMIN", 72067, 72070, "MIN");
+            Assert.Equal(ReturnCode.Success, PlanningTests.CreateTask(new CWorkBreakdownStructure(ref oPlanner), iWBSId, "Survey", 72080, out int iTaskId));
             int iOwnMinuteId, iOtherMinuteId;
-            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId, iOrderId: Convert.ToInt32(Scalar("SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString())));
             Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO) VALUES (7206001, 'DWG-7206001', 2, 1), (7206002, 'DWG-7206002', 3, 1) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
             Func<int[], Minute> fnAttach = aiDocs => new Minute
             {
@@ -833,6 +838,14 @@ namespace PelvaNix.Tests
             Assert.Contains("An item to be removed was attached to the minutes by another user.", Errors(Operate(sParticipantToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oRemove })));
             AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oRemove }));
             Assert.Equal("7206001", Field(new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iOwnMinuteId }).DataList["MINUTES_ATTACHMENTS"].Single(), "OBJECT_ID").ToString());
+
+            // An action item (the task, object type 1) is attached beside the document and read back; given with a task id that does not exist, it is refused.
+            Minute oActionItems = fnAttach(new[] { iTaskId, 987654321 });
+            oActionItems.MinuteAttachment.ForEach(a => a.OBJECT_TYPE = (int)CEnumerator.MODULE.NONE);
+            Assert.Contains("An action item (a task) to be attached to the minutes does not exist.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oActionItems })));
+            oActionItems.MinuteAttachment.RemoveAt(1);
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { oActionItems }));
+            Assert.Contains(iTaskId + " 1", new GateWay.CMeeting().GetMinutesDetails(new GetMinute { Token = sToken, MINUTES_ID = iOwnMinuteId }).DataList["MINUTES_ATTACHMENTS"].Select(r => Field(r, "OBJECT_ID") + " " + Field(r, "OBJECT_TYPE")));
 
             // A minute created with a document attached keeps the document's revision.
             Minute oNew = fnAttach(new[] { 7206002 });
