@@ -902,6 +902,10 @@ namespace PelvaNix.Tests
             List<string> oFound = oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()).ToList();
             Assert.Contains(iFirst.ToString(), oFound);
             Assert.DoesNotContain(iSecond.ToString(), oFound);
+            // So does one by Title, the description AddDocument wrote.
+            Assert.True(oSearch.Search(DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", "DOC_DESCRIPTION", "Description of " + sFirstNo), CEnumerator.Search.SearchableObject.DOCUMENT,
+                ref oResults, "", CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { iFirst.ToString() }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
             // By content (the vault's files, SEARCH #106/#107) it finds the document whose file holds the word, not the others.
             string sWord = "w" + Guid.NewGuid().ToString("N").Substring(0, 10);
             CDocument oDocument = new CDocument(ref oBaton);
@@ -1084,7 +1088,7 @@ namespace PelvaNix.Tests
                 CEnumerator.Search.SearchType.Direct, ref oCriteria) == ReturnCode.OK, Messages(oBaton));
             List<string> oFields = oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["FIELD_NAME"].ToString()).ToList();
             Assert.Contains("DOC_NO", oFields);
-            Assert.Contains("DOC_TITLE", oFields);
+            Assert.Contains("DOC_DESCRIPTION", oFields);
             Assert.Contains("CHAR_63203", oFields);
 
             DataSet oInput = DocumentSearchInput(oSearch, "INPUT_CUST_CRITERIA_DETAILS", "CHAR_NONE", "X");
