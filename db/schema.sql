@@ -4179,3 +4179,7 @@ BEGIN
     RETURN NEW;
 END $$;
 CREATE OR REPLACE TRIGGER CHECKLIST_TRIGGER_HDR_OBJECT BEFORE INSERT ON CHECKLIST_TRIGGER_HDR FOR EACH ROW EXECUTE FUNCTION checklist_trigger_hdr_object();
+-- Job 40: the view over the object types' custom property tables, which CCustomProperties.ModifyCustomObjectView builds again with
+-- their fields once a class is linked to an object type. A fresh installation has it with its keys alone, so that the checklist rule
+-- queries that join it (#4@CChecklist.13, #14@CChecklist.17) run before any class is linked.
+CREATE OR REPLACE VIEW CUSTOM_OBJECT_CHAR_DETAILS AS SELECT CAST(NULL AS integer) AS OBJECT_TYPE, CAST(NULL AS integer) AS OBJECT_ID, CAST(NULL AS integer) AS OBJECT_REV_NO WHERE false;

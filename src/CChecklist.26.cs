@@ -148,7 +148,7 @@ namespace PelvaNix
                 }
 
 
-                if (string.IsNullOrEmpty(triggredItemIds) || timelineObjectId < 0)
+                if (string.IsNullOrEmpty(triggredItemIds))
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ACTIVITY, 2), "", -1, -1, "", (int)CEnumerator.Modules.BIZLOGIC_CHECHKLIST, MessageType: CEnumerator.MessageType.ERROR);
                     moBaton.Messages.ProcessStatus = -1;

@@ -393,7 +393,8 @@ namespace PelvaNix.Tests
         /// per-object-type tables, BIZLOGIC #73-#75), where a value SaveCustomProperties writes on a document of it shows;
         /// ManageAutoChecklistAssignment makes the assignment of the checklist whose rule text meets that value active again
         /// (#4/#14@CChecklist.13), assigns another whose rule it meets for the first time, and assigns not the one whose rule does not,
-        /// read back through GetAssignedChecklists.
+        /// read back through GetAssignedChecklists. A workflow started on a document that meets the rules of its active assignments triggers
+        /// their checklists (GetTriggeredCheckLists, GetTriggredItemStatus); one started on a document that does not triggers none.
         /// </summary>
         [Fact]
         public void ChecklistRulesOnCustomValuesAssignChecklists()
@@ -463,6 +464,34 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { aiChecklists[0] + " 0", aiChecklists[1] + " 1", aiChecklists[2] + " 0" }, fAuto());
             fArea("North");
             Assert.Equal(new[] { aiChecklists[0] + " 1", aiChecklists[1] + " 0", aiChecklists[2] + " 1" }, fAuto());
+
+            // A workflow started (RUN_ASSIGN) on a new document of the North, assigned as above, triggers the checklists of the North: the
+            // trigger's query (#14@CChecklist.17) joins the document's custom values as #4@CChecklist.13 does. A document moved to the
+            // West (no rule's area) after its assignment starts too, and its assignments' rules, not met, trigger nothing.
+            foreach (string sArea in new[] { "North", "West" })
+            {
+                WorkflowTests.Started(sArea == "North" ? 66810 : 66820, (_, oAdd) => oAdd.Tables["INPUT_MAIN"].Rows[0]["DOC_ORIGIN_TYPE"] = "1", (_, iStarted) =>
+                {
+                    iDoc = iStarted;
+                    fArea("North");
+                    Assert.Equal(new[] { aiChecklists[0] + " 1", aiChecklists[2] + " 1" }, fAuto());
+                    fArea(sArea);
+                });
+                DataResponse oTriggered = oGateway.GetTriggeredCheckLists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L)));
+                Assert.Equal(sArea == "North" ? new[] { aiChecklists[0].ToString(), aiChecklists[2].ToString() } : new string[0],
+                    oTriggered.DataList["TRIGGER_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
+                if (sArea == "North")
+                {
+                    // GetTriggredItemStatus answers the status of the items of the triggers given, narrowed to the items given (#76@CChecklist.26).
+                    List<BaseDataType> oItem = oTriggered.DataList["TRIGGER_DETAILS"][0];
+                    DataResponse oStatus = oGateway.GetTriggredItemStatus(TestSession.Request(sToken,
+                        ("CHECKLIST_TRIGGER_IDS", Newtonsoft.Json.Linq.JArray.FromObject(oTriggered.DataList["TRIGGER_HEADER"].Select(r => System.Convert.ToInt64(TestSession.Field(r, "CHECKLIST_TRIGGER_ID"))))),
+                        ("CHECKLIST_ITEM_ID", Newtonsoft.Json.Linq.JArray.FromObject(new[] { System.Convert.ToInt64(TestSession.Field(oItem, "CHECKLIST_ITEM_ID")) }))));
+                    Assert.Equal(System.Convert.ToString(TestSession.Field(oItem, "CHECKLIST_TRIGGER_ID")), System.Convert.ToString(TestSession.Field(oStatus.DataList["TRIGGRED_ITEM_STATUS"].Single(), "CHECKLIST_TRIGGER_ID")));
+                }
+            }
+            // A request naming no trigger is refused (ACTIVITY 2@CChecklist.26; the gateway then reads the null response, as its code has it).
+            Assert.Contains("Give the ids of the triggered checklists.", oGateway.GetTriggredItemStatus(TestSession.Request(sToken)).ProcessDetails.SelectMany(d => d.Errors));
         }
 
         /// <summary>A checklist made through the gateway by ADMIN, signed in as iLoginId and given the Create right on checklists.</summary>

@@ -139,8 +139,9 @@ DELETE FROM CHECKLIST_TRIGGER_DTL D WHERE {0} > 0 AND NOT EXISTS (SELECT 1 FROM 
 DELETE FROM CHECKLIST_ASSIGNMENT_HDR WHERE CHECKLIST_ASSIGN_ID = {0}
 --#5@CChecklist.22 ManageManualChecklistAssignment Delete (FetchChecklistAssignment): the checklist and object of an assignment ({0} checklist assignment id)
 SELECT H.CHECKLIST_ASSIGN_ID, H.CHECKLIST_ID, H.OBJECT_ID, H.OBJECT_TYPE FROM CHECKLIST_ASSIGNMENT_HDR H WHERE H.CHECKLIST_ASSIGN_ID = {0}
---#14@CChecklist.17 TriggerChecklist WF_ITEMS_CREATE_ON_IDOC: the open routings of the document's running workflows when the document meets the rule ({0} document id, {1} " AND ( <rule text> )" on DOC_INFO columns)
+--#14@CChecklist.17 TriggerChecklist WF_ITEMS_CREATE_ON_IDOC: the open routings of the document's running workflows when the document meets the rule ({0} document id, {1} " AND ( <rule text> )", the rule text naming DOC_INFO and CUSTOM_OBJECT_CHAR_DETAILS columns, joined as #4@CChecklist.13 joins them)
 SELECT S.ROUTING_ID FROM DOC_INFO JOIN WF_RUN R ON R.OBJECT_ID = DOC_INFO.IDOC_ID AND R.OBJECT_TYPE = 'DOC' AND R.STATUS = 0 JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID AND S.STATUS = 0
+LEFT JOIN CUSTOM_OBJECT_CHAR_DETAILS ON CUSTOM_OBJECT_CHAR_DETAILS.OBJECT_TYPE = 0 AND CUSTOM_OBJECT_CHAR_DETAILS.OBJECT_ID = DOC_INFO.IDOC_ID
 WHERE DOC_INFO.IDOC_ID = {0} {1}
 --#13@CChecklist.17 TriggerChecklist GET_TRIGGER_USER: the users a routing is sent to, whom the checklist triggered on it waits on ({0} routing id)
 SELECT DISTINCT S.ROUTING_ID AS TRIGGER_OBJECT_ID, U.USER_ID FROM WF_RUN_STAGES S JOIN USER_MSTR U ON U.LOGIN_NAME = S.LOGIN_NAME WHERE S.ROUTING_ID = {0}
@@ -163,3 +164,6 @@ UPDATE CHECKLIST_ASSIGNMENT_HDR SET {0} WHERE CHECKLIST_ASSIGN_ID = {1}
 --#6@CChecklist.22 ManageManualChecklistAssignment FetchTaskHierarchy: the task whose checklists changed and the tasks under it, each triggered again ({0} the calling user's id, {1} TASK_ID, {2} the task base type; OBJECT_ID is read)
 WITH RECURSIVE T AS (SELECT D.TASK_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {1} UNION SELECT C.TASK_ID FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID AND C.TASK_ID <> T.TASK_ID)
 SELECT T.TASK_ID AS OBJECT_ID FROM T WHERE {0} > 0 AND {2} >= 0
+--#76@CChecklist.26 GetTriggredItemStatus TRIGGRED_ITEM_STATUS: the status of the items of the triggered checklists ({0} checklist trigger ids, comma-separated; {1} " AND <checklist item ids, comma-separated>" as the caller splices them, narrowing to those items, or empty)
+SELECT D.CHECKLIST_TRIGGER_ID, D.CHECKLIST_ITEM_ID, I.PARENT_ITEM_ID, I.ITEM_DESCRIPTION, D.ITEM_STATUS, D.CHECK_RESULT, D.ITEM_REMARKS FROM CHECKLIST_TRIGGER_DTL D LEFT JOIN CHECKLIST_ITEM_DETAILS I ON I.CHECKLIST_ITEM_ID = D.CHECKLIST_ITEM_ID
+WHERE D.CHECKLIST_TRIGGER_ID IN ({0}) AND ('{1}' = '' OR D.CHECKLIST_ITEM_ID::text = ANY (string_to_array(replace('{1}', ' AND ', ''), ','))) ORDER BY D.CHECKLIST_TRIGGER_ID, I.ITEM_LEVEL, I.SL_NO
