@@ -319,8 +319,11 @@ namespace Wrench_Utilities
         #region Transactions
 
         /// <summary>
-        /// Begins, commits or rolls back the baton's transaction. Begins nest: only the outermost
-        /// commit commits; a rollback rolls back the whole transaction.
+        /// Begins, commits or rolls back the baton's transaction. Begins nest: a Begin inside the
+        /// open transaction sets a savepoint of its depth; a nested Commit keeps the nested work
+        /// for the outer one, a nested Rollback undoes it back to its savepoint (after an error too)
+        /// and leaves the outer transaction open. Only the outermost Commit or Rollback ends the
+        /// transaction; with none open, Commit and Rollback answer Failure.
         /// </summary>
         public ReturnCode DBTransaction(DBManager.DBTransactionCode eCode)
         {
@@ -335,6 +338,10 @@ namespace Wrench_Utilities
                         oCommand.Transaction = oConnection.BeginTransaction();
                         moBaton.moCMD = oCommand;
                         moBaton.miTransactionDepth = 0;
+                    }
+                    else
+                    {
+                        ((NpgsqlTransaction)oTransaction).Save("depth" + (moBaton.miTransactionDepth + 1));
                     }
                     moBaton.miTransactionDepth++;
                     return ReturnCode.Success;
@@ -354,6 +361,11 @@ namespace Wrench_Utilities
                     if (oTransaction == null)
                     {
                         return ReturnCode.Failure;
+                    }
+                    if (moBaton.miTransactionDepth > 1)
+                    {
+                        ((NpgsqlTransaction)oTransaction).Rollback("depth" + moBaton.miTransactionDepth--);
+                        return ReturnCode.Success;
                     }
                     oTransaction.Rollback();
                     EndTransaction();

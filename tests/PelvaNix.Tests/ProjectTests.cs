@@ -290,7 +290,10 @@ namespace PelvaNix.Tests
         /// Job 17: RemoveProject of a project made by CreateProject whose WBS holds a task made by ManageTask, given its team and started
         /// by StartWorkFlow, takes each task through ValidateRemoveTask (the task and the tasks under it, the WBS's remove-task right, each
         /// task's edit right, the WBS's lock): a WBS locked by LockUnlockWBS is refused with its message, and everything is rolled back: the
-        /// project, its WBS and the task stay; unlocked, the project is removed with them and with the task's run and its routing rows.
+        /// project, its WBS and the task stay. Unlocked, the flush of the task's run (WFOperations, inside RemoveProject's transaction) is
+        /// refused without the task's FlushWorkflow right: its own rollback undoes only its part, and RemoveProject's rolls back the rest (the
+        /// WBS header RemoveWBS deletes after the failed task removal): the project, its WBS, the task and its run stay. With the right the
+        /// project is removed with them and with the task's run and its routing rows.
         /// </summary>
         [Fact]
         public void ProjectWhoseWBSIsLockedIsNotRemovedWithItsTasks()
@@ -299,7 +302,7 @@ namespace PelvaNix.Tests
             int iWBSId = PlanningTests.WBSForTasks(oBaton, sUser, 66851, 66850, "P17R", CEnumerator.Project.Security.Delete);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             int iTeamId = ChangeRequestTests.ReleasedTeam(66854);
-            PlanningTests.GrantTaskRights(66855, 66860, sUser, CEnumerator.Task.Security.View, CEnumerator.Task.Security.DELETE, CEnumerator.Task.Security.START_WORKFLOW, CEnumerator.Task.Security.FLUSH_WORKFLOW);
+            PlanningTests.GrantTaskRights(66855, 66860, sUser, CEnumerator.Task.Security.View, CEnumerator.Task.Security.DELETE, CEnumerator.Task.Security.START_WORKFLOW);
             Assert.True(PlanningTests.CreateTask(oWBS, iWBSId, "Survey", 66860, out int iTaskId, (oRow, oInput) => oRow["WF_TEAM_ID"] = iTeamId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oWBS.StartWorkFlow(PlanningTests.StartInput(oWBS, iTaskId, sUser)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             string sRunId = PlanningTests.RunOf(iTaskId);
@@ -313,8 +316,14 @@ namespace PelvaNix.Tests
             Assert.True(oProjects.GetProjectDetails(iOrderId, sUser, ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(1, PlanningTests.WBSCount(iOrderId));
             Assert.Equal(iTaskId.ToString(), TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString()).ToString());
-            // Unlocked, the project is removed with its WBS and its task.
             Assert.True(oWBS.LockUnlockWBS(new Wrench_DataContract.WorkBreakdownStructure.WBS { PROCESS_ID = 1, wbsHeader = new Wrench_DataContract.WorkBreakdownStructure.WBSHeader { WBS_ID = iWBSId, IS_LOCKED = 0 } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oProjects.RemoveProject(ProjectInput(oProjects.GetSchemaRemoveProject(), iOrderId)));
+            Assert.Equal("You have not been given the right to flush workflow on the object, which is secured at the security genealogy T66860. Ask the administrator for the right.", string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(iOrderId + " " + iWBSId + " " + iTaskId + " " + sRunId, TestSession.Scalar("SELECT O.ORDER_ID || ' ' || H.WBS_ID || ' ' || D.TASK_ID || ' ' || R.RUN_ID FROM ORDER_MASTER O JOIN WBS_HEADER H ON H.ORDER_ID = O.ORDER_ID "
+                + "JOIN WBS_DETAILS D ON D.WBS_ID = H.WBS_ID JOIN WF_RUN R ON R.OBJECT_ID = D.TASK_ID AND R.OBJECT_TYPE = 'TSK' WHERE O.ORDER_ID = {0}::int", iOrderId.ToString()).ToString());
+            // With the right, the project is removed with its WBS and its task.
+            PlanningTests.GrantTaskRights(66856, 66860, sUser, CEnumerator.Task.Security.FLUSH_WORKFLOW);
             Assert.True(oProjects.RemoveProject(ProjectInput(oProjects.GetSchemaRemoveProject(), iOrderId)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(ReturnCode.Failure, oProjects.GetProjectDetails(iOrderId, sUser, ref oDetails));
             Assert.Equal(0, PlanningTests.WBSCount(iOrderId));
