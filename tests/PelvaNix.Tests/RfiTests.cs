@@ -58,7 +58,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 43: two RFIs raised on a project are read back through GetRFIDetails; the second is sent, clarified, answered,
-        /// forwarded and replied to, the first edited, closed and reopened, each read back through GetRFIDetails and
+        /// forwarded, replied to and removed (a second removal refused), the first edited, closed and reopened, each read back through GetRFIDetails and
         /// GetRFIConversations; closing a closed RFI and an RFI without its subject are refused.
         /// </summary>
         [Fact]
@@ -134,11 +134,15 @@ namespace PelvaNix.Tests
             Assert.Equal("You are not a recipient of the conversation you reply to.", Assert.Single(oBaton.Messages).Message);
             List<string> oTexts = oConversations.DataList["RFI_CONVERSATIONS"].Select(r => Field(r, "CONVERSATION_TEXT").ToString()).ToList();
             Assert.Subset(new HashSet<string>(oTexts), new HashSet<string> { "Which cement?", "C30 with CEM II", "Please confirm the cover", "Cover 50 mm" });
-            // Removing it clears its conversations (RemoveRFI deletes the RFI's rows of its satellite tables and conversations).
+            // Removing it removes the RFI with its conversations (RemoveRFI deletes its rows of the satellite tables, its conversations and
+            // its RFI_HDR row): GetRFIDetails no longer reads it, and a second removal is refused.
             Assert.True(oRfi.RemoveRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = iSecond } }) == ReturnCode.Success, TenderTests.Said(oBaton));
-            oConversations = new DataResponse();
-            Assert.True(oRfi.GetRFIConversations(Request(sToken, ("RFI_ID", (long)iSecond)), ref oConversations) == ReturnCode.Success, TenderTests.Said(oBaton));
-            Assert.Empty(oConversations.DataList["RFI_CONVERSATIONS"]);
+            DataResponse oGone = new DataResponse();
+            Assert.NotEqual(ReturnCode.Success, oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", (long)iSecond), ("RFI_PROPERTIES", new List<int> { 0 })), ref oGone));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM RFI_CONVERSATIONS WHERE RFI_ID = {0}::int", iSecond.ToString())));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRfi.RemoveRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = iSecond } }));
+            Assert.Equal("The RFI does not exist.", Assert.Single(oBaton.Messages).Message);
 
             // An RFI without recipients is not sent, nor one without its coordinator submitted.
             oBaton.Messages.Clear();
