@@ -67,6 +67,7 @@ namespace PelvaNix
                       (eObjectType == CEnumerator.Objects.ADDUP_TYPE_PARM) ||
                       (eObjectType == CEnumerator.Objects.CUSTOM_TEXT_MASTER) ||
                       (eObjectType == CEnumerator.Objects.LRP_SPECIALISATION) ||
+                      (eObjectType == CEnumerator.Objects.oBILLOFQUANTITY) || // a BOQ item, as ValidateManageBOQ checks an edited item (CoreModules.ORDER_OPERATIONS)
                       (eObjectType == CEnumerator.Objects.USER) ||
                       (eObjectType == CEnumerator.Objects.GROUP) ||
                       (eObjectType == CEnumerator.Objects.CORE_APP)))

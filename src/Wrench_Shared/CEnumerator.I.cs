@@ -521,7 +521,7 @@ namespace Wrench_Shared
         /// <summary>ItemStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum ItemStatus
         {
-            ADDED = 1,
+            ADDED = 0, // a component nothing holds: ValidateManageBOQ removes only a BOQ_ITEM_STATUS of 0
         }
 
         /// <summary>ItemType values as the callers name them; spellings of one name are aliases.</summary>

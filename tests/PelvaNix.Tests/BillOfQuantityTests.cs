@@ -133,7 +133,8 @@ namespace PelvaNix.Tests
         /// Job 58: ManageBOQ adds a grouping to a BOQ (the Create right of the bill of quantities object type, which it asks as
         /// Insert); BulkImportBOQ adds a grouping and one below it that names its parent by the parent's PROCESS_ID (an item's
         /// OPERATION_ID 0 is an add; its progress is kept on the bulk operation given, and it refuses no request); GetBOQItemHierarchy reads them back; a second grouping with a code its level holds is refused.
-        /// An edit (OPERATION_ID 1) needs the Edit right of the object type (asked as Update), is logged and read back.
+        /// An edit (OPERATION_ID 1) needs the Edit right of the object type (asked as Update), is logged and read back. A component
+        /// is edited, moved and deleted; a zero rate is refused.
         /// </summary>
         [Fact]
         public void BOQItemsAreAddedByManageBOQAndBulkImportAndADuplicateCodeIsRefused()
@@ -220,6 +221,21 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(new BOQItem { PROCESS_ID = 5, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 1, BOQ_ITEM_ID = iComponent, IS_RATE_ONLY = 0, QTY = 35 } }));
             Assert.Contains("The quantity cannot be less than the quantity already allocated.", TenderTests.Said(oBaton));
+            // The component's quantity, rate and description are edited and GetBOQList reads them back with its amount; a zero rate is
+            // refused; it moves under G1 and, nothing holding it, is deleted (a committed one is refused: CostTests).
+            Func<int, decimal?, decimal?, int?, BOQItem> fEdit = (iProcess, dQty, dRate, iParent) => new BOQItem { PROCESS_ID = iProcess, boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 1,
+                BOQ_ITEM_ID = iComponent, QTY = dQty, RATE = dRate, BOQ_PARENT_ITEM_ID = iParent, BOQ_ITEM_DESCRIPTION = dQty == null ? null : "Item 1, revised" } };
+            oBaton.Messages.Clear();
+            Assert.True(oBOQ.ManageBOQ(fEdit(11, 45, 120, null)) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Func<string[], string> fRead = asFields => string.Join("/", asFields.Select(f => Field(oBOQ.GetBOQList(Request(null, ("BOQ_ID", (long)iBOQ))).DataList["BOQ_ITEM_DETAILS"].Single(r => Field(r, "BOQ_ITEM_CODE").ToString() == "I1"), f)).Select(o => o is decimal d ? d.ToString("0.##") : o.ToString()));
+            Assert.Equal("45/120/5400/Item 1, revised", fRead(new[] { "QTY", "RATE", "TOTAL_AMOUNT", "BOQ_ITEM_DESCRIPTION" }));
+            Assert.NotEqual(ReturnCode.Success, oBOQ.ManageBOQ(fEdit(12, null, 0, null)));
+            Assert.Contains("A component needs an estimated rate above zero.", TenderTests.Said(oBaton));
+            oBaton.Messages.Clear();
+            Assert.True(oBOQ.ManageBOQ(fEdit(13, null, null, iG1)) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal(iG1 + "/1/45", fRead(new[] { "BOQ_PARENT_ITEM_ID", "LEVEL", "QTY" }));
+            Assert.True(oBOQ.ManageBOQ(fDelete(14, iComponent)) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal(new[] { "G1" }, oBOQ.GetBOQList(Request(null, ("BOQ_ID", (long)iBOQ))).DataList["BOQ_ITEM_DETAILS"].Select(r => Field(r, "BOQ_ITEM_CODE").ToString()));
         }
 
         /// <summary>A project on login iLoginId's genealogy node, where ADMIN holds the project right CreateBOQ, with two specialisations and their BOQs.</summary>

@@ -499,7 +499,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 50: RemoveCommitment refuses a commitment on BOQ items while a non-conformance is raised on a joint measurement sheet of
-        /// those items, and otherwise removes it: its sheets lose it, its BOQ items go back from committed (2) to added (1). UpdateCommitment
+        /// those items, and otherwise removes it: its sheets lose it, its BOQ items go back from committed (2) to added (0). UpdateCommitment
         /// refuses a change to a BOQ row measured on a sheet, and updates and removes the other rows.
         /// </summary>
         [Fact]
@@ -523,7 +523,7 @@ namespace PelvaNix.Tests
             string sSheet = oSheet.jmsDetails.JMS_ID.ToString(), sSheetLine = Scalar("SELECT JMS_ITEM_ID FROM JMS_DTL WHERE JMS_ID = {0}::int", sSheet).ToString();
 
             // UpdateCommitment: a changed BOQ row measured on the sheet is refused, naming the sheet; the other row is
-            // updated (operation 24), then removed (25), and its BOQ item goes back to added (1).
+            // updated (operation 24), then removed (25), and its BOQ item goes back to added (0).
             int iOtherLine = Convert.ToInt32(Scalar("SELECT COMMITMENT_BOQ_ID FROM COST_COMMITMENT_BOQ WHERE BOQ_ITEM_ID = {0}::int", aiItems[1].ToString()));
             oBaton.Messages.Clear();
             oCommitment.CommitmentBOQ = new List<CommitmentBOQ> { new CommitmentBOQ { OPERATION_ID = 24, COMMITMENT_BOQ_ID = int.Parse(sLine), QUANTITY = "12" } };
@@ -548,7 +548,7 @@ namespace PelvaNix.Tests
             oCost.GetCommitmentDetails(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Contains("Give the commitment", Said(oBaton));
             Scalar("UPDATE COST_COMMITMENT SET TENDER_ID = NULL WHERE COMMITMENT_ID = {0}::int RETURNING COMMITMENT_ID", oCommitment.COMMITMENT_ID.ToString());
-            Assert.Equal(new[] { 2, 1 }, Query("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0}::int, {1}::int) ORDER BY BOQ_ITEM_ID", aiItems[0].ToString(), aiItems[1].ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
+            Assert.Equal(new[] { 2, 0 }, Query("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0}::int, {1}::int) ORDER BY BOQ_ITEM_ID", aiItems[0].ToString(), aiItems[1].ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
 
             oBaton.Messages.Clear();
             Commitment oRemove = new Commitment { COMMITMENT_ID = oCommitment.COMMITMENT_ID, CommitmentBOQ = aiItems.Select(i => new CommitmentBOQ { OPERATION_ID = (int)CEnumerator.Operations.INSERT, BOQ_ITEM_ID = i }).ToList() };
@@ -556,6 +556,11 @@ namespace PelvaNix.Tests
             Assert.Contains("non-conformances", Said(oBaton));
             Assert.Equal("JMS-634", Assert.Single(oBaton.Messages.Single().SubObjects).SubObjectDesc);
             Assert.Equal(2, Convert.ToInt32(Scalar("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID = {0}::int", aiItems[0].ToString())));
+            // The committed BOQ item is not removed from its BOQ (ManageBOQ delete, job 58).
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.BillOfQuantity, "ADMIN", (int)CEnumerator.Masters.Security.Delete);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, new CBillOfQuantity(ref oBaton).ManageBOQ(new Wrench_DataContract.BillOfQuantity.BOQItem { PROCESS_ID = 1, boqItemDetails = new Wrench_DataContract.BillOfQuantity.BOQItemBoqItemDetails { OPERATION_ID = 2, BOQ_ITEM_ID = aiItems[0] } }));
+            Assert.Contains("The component is in use and cannot be removed.", Said(oBaton));
 
             // The sheet's line no longer refers to the non-conformance (ManageJMS edits the line, the edit right on the project's node).
             GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.EditJointMeasurementSheet, (int)CEnumerator.Project.Security.ViewJointMeasurementSheet);
@@ -566,7 +571,7 @@ namespace PelvaNix.Tests
             Assert.True(new CJointMeasurementSheet(ref oBaton).ManageJMS(oSheet) == ReturnCode.Success, Said(oBaton));
             Assert.True(oCost.RemoveCommitment(oRemove) == ReturnCode.Success, Said(oBaton));
             Assert.Empty(oCost.GetCommitmentList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_LISTS"]);
-            Assert.Equal(new[] { 1, 1 }, Query("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0}::int, {1}::int) ORDER BY BOQ_ITEM_ID", aiItems[0].ToString(), aiItems[1].ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
+            Assert.Equal(new[] { 0, 0 }, Query("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0}::int, {1}::int) ORDER BY BOQ_ITEM_ID", aiItems[0].ToString(), aiItems[1].ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
             Assert.True(Scalar("SELECT COMMITMENT_ID FROM JMS_HDR WHERE JMS_ID = {0}::int", sSheet) is DBNull);
         }
     }

@@ -177,8 +177,8 @@ SELECT DENSE_RANK() OVER (ORDER BY CB.BOQ_ITEM_ID) AS RNK, JH.JMS_ID, JH.JMS_REF
 FROM JMS_HDR JH JOIN JMS_DTL JD ON JD.JMS_ID = JH.JMS_ID JOIN COST_COMMITMENT_BOQ CB ON CB.COMMITMENT_BOQ_ID = JD.COMMITMENT_BOQ_ID LEFT JOIN BOQ_ITEM_DTL BI ON BI.BOQ_ITEM_ID = CB.BOQ_ITEM_ID
 WHERE CB.BOQ_ITEM_ID IN ({0}) AND EXISTS (SELECT 1 FROM JMS_REFFERENCES R JOIN NCR_HDR N ON N.NCR_ID = R.OBJECT_ID WHERE R.JMS_ITEM_ID = JD.JMS_ITEM_ID AND R.OBJECT_TYPE = 383)
 GROUP BY CB.BOQ_ITEM_ID, BI.BOQ_ITEM_CODE, JH.JMS_ID, JH.JMS_REF_NO ORDER BY CB.BOQ_ITEM_ID, JH.JMS_REF_NO
---#12@CCosts RemoveCommitment of CCost (SUM_UPDATE_BOQ_ITEM): the BOQ items {0} (ids "a,b,...") of a removed commitment stay committed (status 2, as CreateCommitment marks them, iCost #1) while another commitment holds them, else go back to added (1)
-UPDATE BOQ_ITEM_DTL SET BOQ_ITEM_STATUS = CASE WHEN EXISTS (SELECT 1 FROM COST_COMMITMENT_BOQ CB WHERE CB.BOQ_ITEM_ID = BOQ_ITEM_DTL.BOQ_ITEM_ID) THEN 2 ELSE 1 END WHERE BOQ_ITEM_ID IN ({0})
+--#12@CCosts RemoveCommitment of CCost (SUM_UPDATE_BOQ_ITEM): the BOQ items {0} (ids "a,b,...") of a removed commitment stay committed (status 2, as CreateCommitment marks them, iCost #1) while another commitment holds them, else go back to added (0)
+UPDATE BOQ_ITEM_DTL SET BOQ_ITEM_STATUS = CASE WHEN EXISTS (SELECT 1 FROM COST_COMMITMENT_BOQ CB WHERE CB.BOQ_ITEM_ID = BOQ_ITEM_DTL.BOQ_ITEM_ID) THEN 2 ELSE 0 END WHERE BOQ_ITEM_ID IN ({0})
 --#13@CCosts RemoveCommitment of CCost (UPDATE_CHANGE_ORDER_STATUS): change order {0}, made on the commitment being removed, is rejected (4, ChangeOrderStatus.REJECTED)
 UPDATE COST_CHANGE_ORDER_HDR SET CHANGE_ORDER_STATUS = 4 WHERE CHANGE_ORDER_ID = {0}
 --#14@CCosts RemoveCommitment of CCost (UPDATE_CHANGE_REQUEST_STATUS): change request {0}, made on the commitment being removed, is rejected
@@ -202,8 +202,8 @@ WHERE JD.COMMITMENT_BOQ_ID IN ({0})
 GROUP BY CB.BOQ_ITEM_ID, BI.BOQ_ITEM_CODE, JH.JMS_ID, JH.JMS_REF_NO ORDER BY CB.BOQ_ITEM_ID, JH.JMS_REF_NO
 --#1013 UpdateCommitment of CCost: the SET statement {0} on the commitment BOQ row {1}
 UPDATE COST_COMMITMENT_BOQ SET {0} WHERE COMMITMENT_BOQ_ID = {1}
---#1014 UpdateCommitment of CCost: the BOQ items {0} (ids "a,b,...") of the saved commitment and of its removed rows stay committed (status 2, iCost #1) while a commitment holds them, else go back to added (1)
-UPDATE BOQ_ITEM_DTL SET BOQ_ITEM_STATUS = CASE WHEN EXISTS (SELECT 1 FROM COST_COMMITMENT_BOQ CB WHERE CB.BOQ_ITEM_ID = BOQ_ITEM_DTL.BOQ_ITEM_ID) THEN 2 ELSE 1 END WHERE BOQ_ITEM_ID IN ({0})
+--#1014 UpdateCommitment of CCost: the BOQ items {0} (ids "a,b,...") of the saved commitment and of its removed rows stay committed (status 2, iCost #1) while a commitment holds them, else go back to added (0)
+UPDATE BOQ_ITEM_DTL SET BOQ_ITEM_STATUS = CASE WHEN EXISTS (SELECT 1 FROM COST_COMMITMENT_BOQ CB WHERE CB.BOQ_ITEM_ID = BOQ_ITEM_DTL.BOQ_ITEM_ID) THEN 2 ELSE 0 END WHERE BOQ_ITEM_ID IN ({0})
 --#1015 UpdateCommitment of CCost: the SET statement {0} on the commitment attachment {1}
 UPDATE COST_COMMITMENT_ATTACHMENTS SET {0} WHERE COMMITMENT_ATTACHMENT_ID = {1}
 --#2030 UpdateCommitment of CCost: removes the commitment attachment {0}
