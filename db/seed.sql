@@ -50,10 +50,11 @@ INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABL
 INSERT INTO CONFIG_ORDER (NEXT_ORDER_ID, NEXT_OPERATION_LOG_ID, AUTO_ADD_USER_ROLE, CALC_PROGRESS_BASED_ON) VALUES (1, 1, 0, 0);
 INSERT INTO CONFIG_DOC (ALLOW_DUPLICATE_FILE_NAME) VALUES (0);
 INSERT INTO CONFIG_WBS (AUTO_GEN_WBS, AUTO_GEN_ENQ_WBS, DEF_GENO_KEY) VALUES (NULL, NULL, NULL);
-INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (1, NULL, 490, 1, 'PROJECTS', 'Projects');
+INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (1, NULL, 490, 1, 'PROJECTS', 'Projects', 'PROJECTS');
 INSERT INTO DP_LEVEL_PROJECT (GENO_KEY, PROJECT_REVISION_SERIES_ID, TIMESHEET_LEVEL_ID) VALUES (1, NULL, NULL);
 -- Documents: the genealogy root document folders are created under (CreateGenealogy takes a parent; nothing creates a root).
-INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (2, NULL, 0, 1, 'DOCUMENTS', 'Documents', '2');
+-- A root's GENEALOGY_STRING is its code; CreateGenealogy gives a level its parent's string followed by its code (MASTERDATA #4).
+INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (2, NULL, 0, 1, 'DOCUMENTS', 'Documents', 'DOCUMENTS');
 -- Its document-level settings (DP_LEVEL_DOC, defaults), which a folder takes from its parent as project levels do (CONFIG_MSTR
 -- object type 10, sub type 0, documents; CreateGenealogy -> InheritOrExtendGenealogySettings); Checkin reads INC_REV_NO_ON_REPLACE there.
 INSERT INTO DP_LEVEL_DOC (GENO_KEY) VALUES (2);
@@ -442,7 +443,7 @@ INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_
     (4202, 42, 'DESCRIPTION', 'Description', 1, 0, 0, 0, NULL, NULL, 2) ON CONFLICT DO NOTHING;
 -- job 67: the genealogy root part levels are created under (CreateGenealogy takes a parent and its object type, Objects.PART;
 -- nothing creates a root), with the part-level settings a level takes from its parent (DP_LEVEL_PART, GENEALOGY_CONFIG_TABLES: no limits)
-INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (3, NULL, 449, 1, 'PARTS', 'Parts') ON CONFLICT DO NOTHING;
+INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (3, NULL, 449, 1, 'PARTS', 'Parts', 'PARTS') ON CONFLICT DO NOTHING;
 INSERT INTO DP_LEVEL_PART (GENO_KEY) VALUES (3) ON CONFLICT DO NOTHING;
 -- the settings of part levels (object type 10, genealogy levels; sub type 449, parts), kept in DP_LEVEL_PART, which ManagePart
 -- reads (PART #103 and the level's revision series); a level takes them from its parent (CGenealogy.InheritOrExtendGenealogySettings)

@@ -168,6 +168,8 @@ namespace PelvaNix
                  /// Call the 'GetSQL' method to get genealogy access type
                  /// </summary>
                  oParams.Add(CSQLManager.GetSQL(CEnumerator.Modules.COMMON, CEnumerator.GenealogyProcedureId.GetGenealogyAccessType, oSQLSecurityList));
+                 // The new level's genealogy string (its parent's string followed by its code), as UpdateGenealogy recalculates it.
+                 oParams.Add(CSQLManager.GetSQL(CEnumerator.Modules.MASTERDATA, CEnumerator.Sourcing.MARK_GENO_FOR_DATA_RECALC, oSQLSecurityList));
                  /// <summary>
                  /// Call DBTransaction function 
                  /// </summary>

@@ -103,6 +103,54 @@ namespace PelvaNix.Tests
             Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.RemoveGenealogy(new Genealogy { GENO_KEY = oLevel.GENO_KEY }));
             Assert.Empty(TestSession.Query("SELECT GENO_KEY FROM GENEALOGY WHERE GENO_KEY = {0}", oLevel.GENO_KEY.ToString()).Rows);
         }
+        /// <summary>
+        /// Issue 77 item 3: a folder's GENEALOGY_STRING is its parent's string followed by its code, from CreateGenealogy and
+        /// after a move (the levels under it follow), so a rights refusal names it and a Folder search (a prefix) finds its documents.
+        /// </summary>
+        [Fact]
+        public void FolderCarriesItsGenealogyStringThroughAMove()
+        {
+            CDocument oDocument = DocumentTests.SignedIn(77310, out CBaton oBaton);
+            CGenealogy oGenealogy = new CGenealogy(ref oBaton);
+            string sCode = "F" + System.Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            // A documents root of its own (the seeded one takes other tests' documents, so it stays without sub-folders).
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (773100, 0, 1, 'D77310', 'Documents', 'D77310') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            Genealogy oFolder = new Genealogy { PARENT_GENO_KEY = 773100, LEVEL_CODE = sCode + "_A", LEVEL_DESCRIPTION = "Folder" };
+            Genealogy oOther = new Genealogy { PARENT_GENO_KEY = 773100, LEVEL_CODE = sCode + "_B", LEVEL_DESCRIPTION = "Other folder" };
+            Assert.True(oGenealogy.CreateGenealogy(oFolder, false) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oGenealogy.CreateGenealogy(oOther, false) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Genealogy oSub = new Genealogy { PARENT_GENO_KEY = oFolder.GENO_KEY, LEVEL_CODE = "SUB", LEVEL_DESCRIPTION = "Sub-folder" };
+            Assert.True(oGenealogy.CreateGenealogy(oSub, false) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            System.Func<Genealogy, string> fnString = oLevel =>
+            {
+                DataRequest oDetails = new DataRequest();
+                oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "GENO_KEY", PROPERTY_VALUE = oLevel.GENO_KEY.Value });
+                DataResponse oRead = new DataResponse();
+                Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.GetGenealogyDetails(oDetails, ref oRead));
+                return TestSession.Field(oRead.DataList["GENEALOGY_DETAILS"].Single(), "GENEALOGY_STRING").ToString();
+            };
+            Assert.Equal("D77310" + sCode + "_ASUB", fnString(oSub));
+
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.UpdateGenealogy(new Genealogy { GENO_KEY = oFolder.GENO_KEY, PARENT_GENO_KEY = oOther.GENO_KEY }));
+            string sMoved = "D77310" + sCode + "_B" + sCode + "_ASUB";
+            Assert.Equal(sMoved, fnString(oSub));
+
+            TestSession.Query("INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (1, 0, '0') ON CONFLICT DO NOTHING RETURNING REV_SERIES_ID");
+            DataSet oAdd = DocumentTests.AddInput(oDocument, sCode);
+            oAdd.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = oSub.GENO_KEY.Value;
+            Assert.True(oDocument.AddDocument(ref oAdd) != CEnumerator.ReturnCode.Failure, string.Join(" | ", oBaton.Messages));
+            DataSet oDelete = oDocument.GetSchemaDeleteDocument();
+            oDelete.Tables["INPUT_MAIN"].Rows.Add(1, oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"], -1);
+            Assert.NotEqual(CEnumerator.ReturnCode.Success, oDocument.DeleteDocument(oDelete));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "You have not been given the right to delete on the genealogy level " + sMoved + ".");
+
+            DataSet oSearch = oDocument.GetSchemaDocumentSearch(), oFound = null;
+            oSearch.Tables["INPUT_MAIN"].Rows.Add(1, 100, 1, (int)CEnumerator.Document.SearchType.Project, System.DBNull.Value);
+            oSearch.Tables["INPUT_DOC_CRITERIA_DETAILS"].Rows.Add(1, "GENEALOGY_STRING", "D77310" + sCode + "_B", System.DBNull.Value, System.DBNull.Value);
+            Assert.True(oDocument.SearchDocument(oSearch, ref oFound) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(new[] { oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString() }, oFound.Tables[0].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
+        }
+
         [Fact]
         public void LevelsAreMovedUnderAnotherLevelButNotUnderThemselves()
         {

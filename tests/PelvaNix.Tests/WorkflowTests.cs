@@ -486,7 +486,7 @@ namespace PelvaNix.Tests
             oHandOver.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", DBNull.Value, DBNull.Value, DBNull.Value);
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_DELEGATION, ref oHandOver));
-            Assert.StartsWith("You have not been given the right to reassign remove on the genealogy level 2.", Messages(oBaton));
+            Assert.StartsWith("You have not been given the right to reassign remove on the genealogy level DOCUMENTS.", Messages(oBaton));
             // With the rights (CWorkflow.18: DeleteResources, ReassignResources) the step is handed to the delegate with success
             // (ProcessModifyStageResource): the forwardee's entry is closed as reassigned, a new entry and a mail are sent to ADMIN.
             GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.DeleteResources, (int)CEnumerator.Document.Security.ReassignResources);
