@@ -1903,9 +1903,10 @@ namespace PelvaNix.Tests
             DataSet oRead = null;
             Succeeded(oWBS.GetResourceLoadingDetails(oBookings.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])).ToList(), ref oRead), oBaton);
             Assert.Equal("69080 16,69081 20,69080 20", string.Join(",", oRead.Tables["RES_LOADING_HDR"].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
-            foreach (bool bOfWBS in new[] { false, true })
+            // The task's list, the WBS's list of the task and the task's summary (GetResourceLoadingSummaryList) read the same bookings.
+            foreach (int iRead in new[] { 0, 1, 2 })
             {
-                Succeeded(bOfWBS ? oWBS.GetResourceLoadingList(iWBSId, new List<int> { iTaskId }, "", ref oRead) : oWBS.GetResourceLoadingList(iTaskId, ref oRead), oBaton);
+                Succeeded(iRead == 1 ? oWBS.GetResourceLoadingList(iWBSId, new List<int> { iTaskId }, "", ref oRead) : iRead == 0 ? oWBS.GetResourceLoadingList(iTaskId, ref oRead) : oWBS.GetResourceLoadingSummaryList(iTaskId, ref oRead), oBaton);
                 Assert.Equal("69080 16,69081 20,69080 20", string.Join(",", oRead.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
             }
 
