@@ -452,7 +452,7 @@ namespace PelvaNix
                 oDTInput = new DataTable();
                 oDTInput.TableName = "INPUT_GROUPS";
                 oTools.AddInputDataColumn(ref oDTInput, "PROCESS_ID", CEnumerator.DBManager.DataTypes.STRING, false, false);
-                oTools.AddInputDataColumn(ref oDTInput, "GROUP_ID", CEnumerator.DBManager.DataTypes.STRING, true, false);
+                oTools.AddInputDataColumn(ref oDTInput, "GROUP_ID", CEnumerator.DBManager.DataTypes.IntegerType, true, false);
                 oDsInput.Tables.Add(oDTInput);
 
                 //========================================================================

@@ -253,6 +253,43 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain("You have not been given the rights of this module on the project.", Messages(oUser));
         }
 
+        /// <summary>Issue 77: a module and a master grant to a user and a group read back through GetSecurityDetails; a level with no grant reads back empty.</summary>
+        [Fact]
+        public void ModuleAndMasterGrantsReadBackThroughGetSecurityDetails()
+        {
+            CBaton oAdmin = Administrator(10070);
+            string sUser = "R10070" + Unique("").Trim();
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sUser);
+            int iGroup = System.Convert.ToInt32(Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", Unique("Group")));
+            Give(oAdmin, SecurityLevel.Module, d =>
+            {
+                d.Tables["INPUT_MAIN"].Rows.Add(1, (int)CEnumerator.Modules.SNG);
+                d.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+                d.Tables["INPUT_GROUPS"].Rows.Add(1, iGroup);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.SnagList.Security.CREATE, 1);
+            });
+            Give(oAdmin, SecurityLevel.Master, d =>
+            {
+                d.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Workflow).ToString());
+                d.Tables["INPUT_USERS"].Rows.Add("1", sUser);
+                d.Tables["INPUT_GROUPS"].Rows.Add("1", iGroup);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add("1", ((int)CEnumerator.Masters.Security.Create).ToString(), "1");
+            });
+
+            CSecurity oSecurity = new CSecurity(ref oAdmin);
+            foreach ((SecurityLevel eLevel, int iId, string sField) in new[] { (SecurityLevel.NC_SHELL_MODULE_SECURITY, (int)CEnumerator.Modules.SNG, "EDIT_SNAG"), (SecurityLevel.NC_SHELL_MASTER_SECURITY, (int)CEnumerator.Objects.Workflow, "CAN_ADD"), (SecurityLevel.NC_SHELL_MASTER_SECURITY, (int)CEnumerator.Objects.COST, null) })
+            {
+                foreach (bool bUser in new[] { true, false })
+                {
+                    DataSet oInput = oSecurity.GetSchemaGetSecurityDetails(eLevel, bUser);
+                    oInput.Tables["INPUT_MAIN"].Rows.Add(bUser ? (object)sUser : iGroup, iId);
+                    DataRow[] oRights = oSecurity.GetSecurityDetails(eLevel, oInput).Tables["SECURITY_SETTINGS"].Select();
+                    Assert.Equal(sField == null ? 0 : 1, oRights.Length);
+                    Assert.All(oRights, r => Assert.Equal(1, System.Convert.ToInt32(r[sField])));
+                }
+            }
+        }
+
         #endregion
 
         #region Genealogy level (jobs 17, 60) and the security operation log
