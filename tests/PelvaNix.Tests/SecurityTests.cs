@@ -259,8 +259,8 @@ namespace PelvaNix.Tests
         {
             CBaton oAdmin = Administrator(10070);
             string sUser = "R10070" + Unique("").Trim();
-            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sUser);
-            int iGroup = System.Convert.ToInt32(Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_NAME) VALUES ({0}) RETURNING GROUP_CODE", Unique("Group")));
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (10070, {0}, {0}) RETURNING USER_ID", sUser);
+            int iGroup = System.Convert.ToInt32(Scalar("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (10070, {0}) RETURNING GROUP_CODE", Unique("Group")));
             Give(oAdmin, SecurityLevel.Module, d =>
             {
                 d.Tables["INPUT_MAIN"].Rows.Add(1, (int)CEnumerator.Modules.SNG);
