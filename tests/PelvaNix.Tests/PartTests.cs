@@ -114,6 +114,7 @@ namespace PelvaNix.Tests
                 oErrors = Manage(sToken, new PartInfo { OPERATION_ID = (int)eOperation, PART_ID = iPart }, out PartResponse oDone);
                 Assert.True(oDone.ProcessDetails.All(p => p.ProcessStatus == 1), eOperation + ": " + string.Join(" | ", oErrors));
             }
+            Assert.Contains("The part is released already.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.RELEASE, PART_ID = iPart }, out PartResponse _));
             // The revision is kept; with no custom properties defined for parts the revise still reports it saved none.
             Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.REVISE, PART_ID = iPart }, out PartResponse _);
 

@@ -1839,6 +1839,9 @@ namespace PelvaNix.Tests
                 Assert.Equal("Pour 2026-03-04 Role 67340,Pour 2026-03-04 Role 67340", string.Join(",", new[] { Read(0), Read(aiIds[1]), Read(aiIds[0]) }.SelectMany(d => d.Tables[0].Rows.Cast<DataRow>())
                     .Select(r => r["TASK_NAME"] + " " + Convert.ToDateTime(r["ACTUAL_DATE"]).ToString("yyyy-MM-dd") + " " + r["GROUP_NAME"])));
             }
+            DataSet oNone = null;
+            Assert.NotEqual(ReturnCode.Success, oWBS.GetResourceActualDurationDetails(0, ref oNone));
+            Assert.Equal("The id of the resource's actual duration (or, in a booking check, of its project) is missing.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
         }
     
 

@@ -117,6 +117,11 @@ namespace PelvaNix.Tests
             DataSet oInput = TimeLog(oTimeSheet, sRemarks, "25", out iActivityId);
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oInput));
             Assert.Contains("cannot be more than 24 hours", Errors(oBaton));
+            // A time log (not a booking) on a future date is refused too.
+            oInput.Tables["INPUT_MAIN"].Rows[0]["DURATION"] = "2";
+            oInput.Tables["INPUT_MAIN"].Rows[0]["TL_DATE"] = DateTime.Today.AddDays(3);
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oInput));
+            Assert.Contains("Time cannot be logged on a future date: only a booking can be made for it.", Errors(oBaton));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TSHT_TIME_LOGS WHERE REMARKS = {0}", sRemarks)));
             // A create without time logs is refused with its message (QMS 2@CTimeSheet.5, which had no text).
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oTimeSheet.GetSchemaCreateTimeSheet()));
