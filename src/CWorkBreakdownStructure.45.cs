@@ -420,10 +420,10 @@ namespace PelvaNix
 							lnParentId.ToString(),
 							Wrench_Shared.CEnumerator.DBManager.DBOperators.Equal);
 
-					// A return of -1 means the lookup itself failed, not that no row matched. On
-					// that failure the tasks are already deleted and committed, so only the
-					// recalculation is skipped.
-					if ((int)oDbManager.GetFieldValue<int>("WBS_DETAILS", "TASK_ID", ref lnTaskId, oDsParams) == -1)
+					// GetFieldValue answers -1 also when no row matches (no task left under the
+					// parent): only a -1 while a task is still there is a failed lookup. On that
+					// failure the tasks are already deleted, so only the recalculation is skipped.
+					if ((int)oDbManager.GetFieldValue<int>("WBS_DETAILS", "TASK_ID", ref lnTaskId, oDsParams) == -1 && oDbManager.GetRowCount("WBS_DETAILS", "TASK_ID", oDsParams) > 0)
 					{
 						moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BizLogic, 515),
 										"",

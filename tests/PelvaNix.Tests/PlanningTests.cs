@@ -286,11 +286,23 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageWBS(WBSOperations.REMOVE, ref oRemove), oBaton);
             Assert.Null(Header(oWBS, iEmptyWBSId));
             Assert.NotNull(Header(oWBS, iWBSId));
-            // A WBS that holds tasks is removed with them (each through ManageTask's removal).
+            // The last child of a summary task is removed by ManageTask, which asks for the summary task's completion to be recalculated;
+            // a WBS that holds tasks, a summary task with a started child among them, is removed with them and the run (each through ManageTask's removal).
+            Succeeded(CreateTask(oWBS, iWBSId, "Phase", 21010, out int iPhaseId, (oRow, oInput) => { oRow["IS_SUMMARY"] = 1; oRow["WBS_CODE"] = "PHASE"; }), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Dig", 21010, out int iDigId, (oRow, oInput) => oRow["PARENT_ID"] = iPhaseId), oBaton);
+            DataSet oDelete = TaskInput(oWBS, TaskOperations.Delete, iDigId);
+            Succeeded(oWBS.ManageTask(ref oDelete, TaskOperations.Delete), oBaton);
+            Assert.Equal(iPhaseId + " " + (int)CEnumerator.Objects.Task + " 1", TestSession.Scalar("SELECT OBJECT_ID || ' ' || OBJECT_TYPE || ' ' || OPERATION_ID FROM SCHEDULED_PROCESS_LIST ORDER BY BACKGROUND_PROCESS_ID DESC LIMIT 1"));
+            int iTeamId = ChangeRequestTests.ReleasedTeam(21007);
+            GrantTaskRights(21008, 21010, sUser, CEnumerator.Task.Security.View, CEnumerator.Task.Security.DELETE, CEnumerator.Task.Security.START_WORKFLOW, CEnumerator.Task.Security.FLUSH_WORKFLOW);
+            Succeeded(CreateTask(oWBS, iWBSId, "Pour", 21010, out int iPourId, (oRow, oInput) => { oRow["PARENT_ID"] = iPhaseId; oRow["WF_TEAM_ID"] = iTeamId; }), oBaton);
+            Succeeded(oWBS.StartWorkFlow(StartInput(oWBS, iPourId, sUser)), oBaton);
+            string sRunId = RunOf(iPourId);
             oRemove.Tables["INPUT_MAIN"].Rows[0]["WBS_ID"] = iWBSId;
             Succeeded(oWBS.ManageWBS(WBSOperations.REMOVE, ref oRemove), oBaton);
             Assert.Null(Header(oWBS, iWBSId));
             Assert.Equal(0L, TestSession.Scalar("SELECT count(*) FROM WBS_DETAILS WHERE WBS_ID = {0}::int", iWBSId.ToString()));
+            Assert.Equal("", RunLeft(sRunId));
         }
 
         /// <summary>
