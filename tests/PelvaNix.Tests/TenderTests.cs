@@ -446,6 +446,16 @@ namespace PelvaNix.Tests
             Assert.Contains("already exists", Said(oBaton));
             oBaton.Messages.Clear();
             QualityTests.Grant(oBaton, CEnumerator.Modules.TND, (int)CEnumerator.Tender.Security.Edit);
+            // GetRecommendationDetails reads the recommendation back with a new file attached to it (operation 25); a request
+            // without its properties is refused.
+            Assert.True(oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 25, TENDER_ID = oDraft.tenderDetails.TENDER_ID, OBJECT_TYPE = (int)CEnumerator.Document.ObjectTypes.DOCUMENTS, OBJECT_ID = 0, FILE_NAME = "award.txt", FILE_URL = DocumentTests.TempFile(new CDocument(ref oBaton), "award"), DESCRIPTION = "Award" } }) == ReturnCode.Success, Said(oBaton));
+            DataResponse oAward = oTender.GetRecommendationDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L)));
+            Assert.True(oAward?.DataList != null, Said(oBaton));
+            Assert.Equal(aiVendors[0], Convert.ToInt32(Field(Assert.Single(oAward.DataList["RECOMMENDATION_VENDORS"]), "ORIGIN_ID")));
+            Assert.Equal("award.txt:Award", string.Join(",", oAward.DataList["RECOMMENDATION_ATTACHMENTS"].Select(r => Field(r, "FILE_NAME") + ":" + Field(r, "DESCRIPTION"))));
+            Assert.Null(oTender.GetRecommendationDetails(null));
+            Assert.Contains("Give the tender whose recommendation is asked for.", Said(oBaton));
+            oBaton.Messages.Clear();
             object oRecommendation = Scalar("SELECT RECOMMENDATION_ID FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int", sTenderId);
             Assert.True(oTender.RemoveRecommendation(new TenderRecommendation { recommendationDetail = new RecommendationDetail { OPERATION_ID = 24, TENDER_ID = oDraft.tenderDetails.TENDER_ID, RECOMMENDATION_ID = Convert.ToInt32(oRecommendation) } }) == ReturnCode.Success, Said(oBaton));
             oRecommended = fRecommended();
