@@ -120,8 +120,8 @@ namespace PelvaNix.Tests
             return iOrderId;
         }
 
-        /// <summary>A document registered in the project under genealogy node 2, as the host registers it (AddDocument).</summary>
-        private static int PutDocument(CBaton oBaton, int iOrderId, string sFileContent = null)
+        /// <summary>A document registered in the project under genealogy node 2 (or iGenoKey), as the host registers it (AddDocument).</summary>
+        private static int PutDocument(CBaton oBaton, int iOrderId, string sFileContent = null, int iGenoKey = 2)
         {
             Query("INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (1, 0, '0') ON CONFLICT DO NOTHING RETURNING REV_SERIES_ID");
             Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (2, 0, 1, 'DOCUMENTS', 'Documents', '2') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
@@ -130,12 +130,15 @@ namespace PelvaNix.Tests
             CDocument oDocument = new CDocument(ref oBaton);
             DataSet oInput = DocumentTests.AddInput(oDocument, Unique("DOC").Replace(' ', '-'));
             oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = iOrderId;
+            oInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = iGenoKey;
             if (sFileContent != null)
             {
                 oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDocument, sFileContent);
                 oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("file").Replace(' ', '-') + ".txt";
             }
-            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            // (In a level without document settings, DP_LEVEL_DOC, it is added with a warning.)
+            ReturnCode eAdded = oDocument.AddDocument(ref oInput);
+            Assert.True(eAdded == ReturnCode.Success || iGenoKey != 2 && eAdded == ReturnCode.Warning, Messages(oBaton));
             return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
         }
 
@@ -906,6 +909,25 @@ namespace PelvaNix.Tests
             Assert.True(oSearch.Search(DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", "DOC_DESCRIPTION", "Description of " + sFirstNo), CEnumerator.Search.SearchableObject.DOCUMENT,
                 ref oResults, "", CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { iFirst.ToString() }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
+            // By Folder (GENEALOGY_STRING, no operator: DocumentControl #1, a prefix) it finds the documents of the levels under a level (a level
+            // with levels under it holds none), not those of its sibling, whose string differs only where the level's code has an underscore.
+            // (Under a documents root of its own: the seeded one holds documents, so no level is added below it.)
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (604000, 0, 1, 'D60400', 'Documents', 'D60400') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            string sCode = "F_" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            CGenealogy oGenealogy = new CGenealogy(ref oBaton);
+            Wrench_DataContract.Genealogy.Genealogy oLevel = new Wrench_DataContract.Genealogy.Genealogy { PARENT_GENO_KEY = 604000, LEVEL_CODE = sCode, LEVEL_DESCRIPTION = "Searched" };
+            Wrench_DataContract.Genealogy.Genealogy oUnder = new Wrench_DataContract.Genealogy.Genealogy { LEVEL_CODE = "SUB", LEVEL_DESCRIPTION = "Under" };
+            Wrench_DataContract.Genealogy.Genealogy oSibling = new Wrench_DataContract.Genealogy.Genealogy { PARENT_GENO_KEY = 604000, LEVEL_CODE = sCode.Replace('_', 'X'), LEVEL_DESCRIPTION = "Sibling" };
+            Assert.True(oGenealogy.CreateGenealogy(oLevel, false) == ReturnCode.Success && oGenealogy.CreateGenealogy(oSibling, false) == ReturnCode.Success, Messages(oBaton));
+            oUnder.PARENT_GENO_KEY = oLevel.GENO_KEY;
+            Assert.True(oGenealogy.CreateGenealogy(oUnder, false) == ReturnCode.Success, Messages(oBaton));
+            string sUnder = PutDocument(oBaton, iOrderId, null, oUnder.GENO_KEY.Value).ToString();
+            PutDocument(oBaton, iOrderId, null, oSibling.GENO_KEY.Value);
+            DataSet oFolder = DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", "GENEALOGY_STRING", "D60400" + sCode);
+            oFolder.Tables["INPUT_CRITERIA_DETAILS"].Rows[0]["OPERATOR"] = DBNull.Value;
+            Assert.True(oSearch.Search(oFolder, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
+                CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { sUnder }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
             // By content (the vault's files, SEARCH #106/#107) it finds the document whose file holds the word, not the others.
             string sWord = "w" + Guid.NewGuid().ToString("N").Substring(0, 10);
             CDocument oDocument = new CDocument(ref oBaton);
