@@ -976,6 +976,8 @@ namespace PelvaNix
                                         break;
 
                                     case nameof(SecurityTypes.View):
+                                    // Listing a project's RFIs (GetRFIList's ViewRFI) is the project's View right, as its RFI right is its Edit.
+                                    case nameof(CEnumerator.Project.Security.ViewRFI):
                                         sUserAccess = "CAN_VIEW";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 64).ToString();
 

@@ -59,7 +59,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 43: two RFIs raised on a project are read back through GetRFIDetails; the second is sent, clarified, answered,
         /// forwarded, replied to and removed (a second removal refused), the first edited, closed and reopened, each read back through GetRFIDetails and
-        /// GetRFIConversations; closing a closed RFI and an RFI without its subject are refused.
+        /// GetRFIConversations, and listed by GetRFIList without the removed one; closing a closed RFI and an RFI without its subject are refused.
         /// </summary>
         [Fact]
         public void TwoRfisGoThroughTheirLifecycleAndAreReadBackAndAnRfiWithoutSubjectIsRefused()
@@ -209,6 +209,12 @@ namespace PelvaNix.Tests
             ReturnCode eSubmitted = oRfi.SubmitRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oWindows.rfiDetails.RFI_ID } });
             Assert.True(eSubmitted == ReturnCode.Success, eSubmitted + ": " + TenderTests.Said(oBaton));
             Assert.Equal((int)CEnumerator.RFIStatus.PENDING, Status(oRfi, sToken, oWindows.rfiDetails.RFI_ID.Value));
+            // GetRFIList (the project's View right, ViewRFI) lists the two of ADMIN's RFIs left, the removed one gone, with their counts.
+            DataResponse oList = new DataResponse();
+            Assert.True(oRfi.GetRFIList(Request(sToken, ("ORDER_ID", (long)iOrderId), ("SHOW_ONLY_MY_RFIS", 1L), ("RFI_CREATED_BY_ME", 1L)), ref oList) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal(new[] { iFirst, oWindows.rfiDetails.RFI_ID.Value }, oList.DataList["RFI_LIST"].Select(r => Convert.ToInt32(Field(r, "RFI_ID"))).ToArray());
+            Assert.Equal(2L, Convert.ToInt64(Field(Assert.Single(oList.DataList["RFI_TOTAL_COUNT"]), "TOTAL_COUNT")));
+            Assert.Equal(new[] { 1L, 1L }, oList.DataList["RFI_STATUS_COUNT"].Select(r => Convert.ToInt64(Field(r, "STATUS_COUNT"))).ToArray());
 
             oBaton.Messages.Clear();
             RFI oNoSubject = NewRfi(iOrderId, iTypeId, "");
