@@ -356,6 +356,13 @@ namespace PelvaNix.Tests
             DataSet oList = null;
             Succeeded(oProjects.GetResourceLoadingList(iOrderId, ref oList), oBaton);
             Assert.Equal(new[] { "21200 40", "21201 41" }, oList.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")).OrderBy(s => s));
+            // Time booked on the project itself keeps it booking at project level: UpdateProject to task level (1) is refused (Projects #219, 170).
+            DataSet oLevel = ProjectTests.ProjectInput(oProjects.GetSchemaUpdateProject(), iOrderId);
+            oLevel.Tables["INPUT_MAIN"].Rows[0]["TIME_BOOKING_LEVEL"] = 1;
+            Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oLevel));
+            Assert.Contains("The project has time booked on the project itself (project bookings, or time logs on no task), which booking at task level cannot read: it cannot be set to book time at task level.", oBaton.Messages.Select(m => m.ToString()));
+            Succeeded(oProjects.GetProjectDetails(iOrderId, sUser, ref oDetails), oBaton);
+            Assert.NotEqual("1", oDetails.Tables["ORDER_DETAILS"].Rows[0]["TIME_BOOKING_LEVEL"].ToString());
             // A booking's plan dates and hours are changed through the update table of the same schema (it typed them as whole numbers,
             // so no date could be given), read back by the list; a uniform spread with no week day is refused.
             int iSecond = Convert.ToInt32(TestSession.Scalar("SELECT ORDER_GROUP_BOOKING_ID FROM ORDER_GROUP_BOOKING WHERE ORDER_ID = {0}::int AND GROUP_ID = 21201", iOrderId.ToString()));

@@ -157,6 +157,15 @@ namespace PelvaNix.Tests
             oUpdate.Tables["INPUT_MAIN"].Rows[0]["ORDER_DESCRIPTION"] = "Revised " + sFirst;
             Assert.True(oProjects.UpdateProject(oUpdate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("Revised " + sFirst, TestSession.Scalar("SELECT ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()));
+            // Job 22's task bookings need a project that books time at task level: UpdateProject sets TIME_BOOKING_LEVEL 1 on one with no
+            // time booked (Projects #219) and 0 again (#218), each read back by GetProjectDetails.
+            foreach (int iLevel in new[] { 1, 0 })
+            {
+                DataSet oLevel = ProjectInput(oProjects.GetSchemaUpdateProject(), iSecond), oLevelRead = null;
+                oLevel.Tables["INPUT_MAIN"].Rows[0]["TIME_BOOKING_LEVEL"] = iLevel;
+                Assert.True(oProjects.UpdateProject(oLevel) == ReturnCode.Success && oProjects.GetProjectDetails(iSecond, "ADMIN", ref oLevelRead) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+                Assert.Equal(iLevel.ToString(), oLevelRead.Tables["ORDER_DETAILS"].Rows[0]["TIME_BOOKING_LEVEL"].ToString());
+            }
             oUpdate.Tables["INPUT_MAIN"].Rows[0]["CALENDAR_ID"] = 990000;
             oUpdate.Tables["INPUT_MAIN"].Rows[0]["PF_FOLDER_ID"] = 990000;
             oUpdate.Tables["INPUT_MAIN"].Rows[0]["XCHANGE_INCOMING_TRANS_TYPE_CODE"] = "NOTYPE";

@@ -162,3 +162,9 @@ SELECT USER_GROUP_ID, LOGIN_NAME, RESOURCE_TYPE FROM ORDER_AREA_RESOURCES WHERE 
 SELECT LOGIN_NAME FROM ORDER_RESOURCES WHERE LOGIN_NAME = {0} AND ORDER_ID = {1}
 --#14@CTimeSheet.24 ApproveTimeRequest (WF_RUNID_DETAILS): the open workflow step of time request {0} (object type code {1}, "TRQ") held by login {2}, as WORKFLOW #149: its run, routing, sub entry and the stage it was sent to
 SELECT RUN_ID, ROUTING_ID, ROUTING_SUB_ID, SENT_TO_STAGE_ID FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1 ORDER BY ROUTING_ID DESC, ROUTING_SUB_ID DESC
+--#219@CProjects.21 ValidateUpdateProject, to booking at task level (1): the time project {0} books on itself, which task level reads nowhere (CTimeSheet.19 level 1 reads by task, CProjects.91 refuses project bookings): its role and resource bookings and its time logs on no task, as COUNT
+SELECT (SELECT COUNT(*) FROM ORDER_RESOURCE_BOOKING WHERE ORDER_ID = {0}) + (SELECT COUNT(*) FROM ORDER_GROUP_BOOKING WHERE ORDER_ID = {0})
+    + (SELECT COUNT(*) FROM TSHT_TIME_LOGS WHERE ORDER_ID = {0} AND COALESCE(TASK_ID, 0) = 0) AS "COUNT"
+--#218@CProjects.21 ValidateUpdateProject, from booking at task level (1) to project level (0) or both (2): the role and resource bookings on the tasks of project {0}, which level 0 reads nowhere and level 2 checks against project bookings that level 1 never made (CWorkBreakdownStructure.89, .97), as COUNT
+SELECT (SELECT COUNT(*) FROM WBS_TASK_RESOURCE_BOOKING B JOIN WBS_DETAILS D ON D.TASK_ID = B.TASK_ID JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0})
+    + (SELECT COUNT(*) FROM WBS_TASK_GROUP_BOOKING B JOIN WBS_DETAILS D ON D.TASK_ID = B.TASK_ID JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0}) AS "COUNT"
