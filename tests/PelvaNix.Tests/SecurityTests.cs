@@ -149,6 +149,47 @@ namespace PelvaNix.Tests
             Assert.Equal(CEnumerator.SecurityAccess.Allow, oSecurity.CheckSecurity(CEnumerator.Objects.DOCUMENT, 10010, CEnumerator.Document.Security.EDIT_PROPERTY, "R10010.EDITOR"));
         }
 
+        /// <summary>Issue 81: a group's object grant reads back and lets a member pass the document check; a user's grant
+        /// applied to all in the genealogy reaches a second document of the level.</summary>
+        [Fact]
+        public void ObjectGrantsToAGroupAndToEveryDocumentOfTheLevelReachTheirMembersAndDocuments()
+        {
+            CBaton oUser = SignedInAs(10080, out string sUser, 10080);
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(10081, out CBaton oAdmin);
+            int[] aiDocs = new int[2];
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oAdd = DocumentTests.AddInput(oDocument, Unique("SEC"));
+                Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, string.Join(" | ", Messages(oAdmin)));
+                aiDocs[i] = System.Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            }
+            Wrench_DataContract.Master.UserGroupMaster oGroup = new Wrench_DataContract.Master.UserGroupMaster { GROUP_DESC = Unique("Group") };
+            Assert.Equal(ReturnCode.Success, new CMaster(ref oAdmin).CreateUserGroupMaster(oGroup));
+            Assert.Equal(ReturnCode.Success, new CMaster(ref oAdmin).ManageUsersInGroup(new Wrench_DataContract.Master.GroupUsersInfo { PROCESS_ID = 1, GROUP_CODE = oGroup.GROUP_CODE.Value, groupUsers = new List<Wrench_DataContract.Master.GroupUsers> { new Wrench_DataContract.Master.GroupUsers { USER_ID = 10080 } } }));
+            CSecurity oCheck = new CSecurity(ref oUser);
+
+            Give(oAdmin, SecurityLevel.Object, d =>
+            {
+                d.Tables["INPUT_MAIN"].Rows.Add(1, aiDocs[0], 0, 0);
+                d.Tables["INPUT_GROUPS"].Rows.Add(1, oGroup.GROUP_CODE);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Delete, 1);
+            });
+            DataSet oRead = new CSecurity(ref oAdmin).GetSchemaGetSecurityDetails(SecurityLevel.NC_SHELL_SECURITY, false);
+            oRead.Tables["INPUT_MAIN"].Rows.Add(oGroup.GROUP_CODE, 0, aiDocs[0]);
+            Assert.Equal(1, System.Convert.ToInt32(new CSecurity(ref oAdmin).GetSecurityDetails(SecurityLevel.NC_SHELL_SECURITY, oRead).Tables["SECURITY_SETTINGS"].Rows[0]["CAN_DELETE"]));
+            Assert.Equal(CEnumerator.SecurityAccess.Allow, oCheck.CheckSecurity(CEnumerator.Objects.Document, aiDocs[0], CEnumerator.Document.Security.Delete, sUser));
+            Assert.Equal(CEnumerator.SecurityAccess.Deny, oCheck.CheckSecurity(CEnumerator.Objects.Document, aiDocs[1], CEnumerator.Document.Security.Delete, sUser));
+
+            Give(oAdmin, SecurityLevel.Object, d =>
+            {
+                d.Tables["INPUT_MAIN"].Rows.Add(1, aiDocs[0], 0, 1);
+                d.Tables["INPUT_USERS"].Rows.Add(1, sUser);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Document.Security.Delete, 1);
+            });
+            Assert.Equal(CEnumerator.SecurityAccess.Allow, oCheck.CheckSecurity(CEnumerator.Objects.Document, aiDocs[1], CEnumerator.Document.Security.Delete, sUser));
+        }
+
         [Fact]
         public void ObjectTypeCheckWithNoRuleRefusesWithAMessageInsteadOfThrowing()
         {

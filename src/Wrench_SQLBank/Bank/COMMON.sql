@@ -11,6 +11,21 @@ INSERT INTO OBJECT_USER_SECURITY (OBJECT_TYPE, OBJECT_ID, LOGIN_NAME, CREATED_BY
 SELECT {0}, {1}, '{2}', '{3}', '{4}', {5} WHERE NOT EXISTS (SELECT 1 FROM OBJECT_USER_SECURITY WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND LOGIN_NAME = '{2}')
 --#20499 UpdateUserOnObject: sets the rights of a user on an object ({0} the SET list, {1} login, {2} object type, {3} object id)
 UPDATE OBJECT_USER_SECURITY SET {0} WHERE LOGIN_NAME = '{1}' AND OBJECT_TYPE = {2} AND OBJECT_ID = {3}
+--#20500 AddUserTransaction_Version: a user's rights row on every document of a genealogy level, once each ({0} GENO_KEY, {1} login, {2} object type, {3} by, {4} on, {5} object id)
+INSERT INTO OBJECT_USER_SECURITY (OBJECT_TYPE, OBJECT_ID, LOGIN_NAME, CREATED_BY, CREATED_ON, IS_MODIFIED)
+SELECT {2}, D.IDOC_ID, '{1}', '{3}', '{4}', {5} FROM DOC_INFO D WHERE D.GENO_KEY = {0} AND NOT EXISTS (SELECT 1 FROM OBJECT_USER_SECURITY S WHERE S.OBJECT_TYPE = {2} AND S.OBJECT_ID = D.IDOC_ID AND S.LOGIN_NAME = '{1}')
+--#20501 UpdateUserOnObject_Version: sets the rights of a user on every document of a genealogy level ({0} the SET list, {1} GENO_KEY, {2} login, {3} object type)
+UPDATE OBJECT_USER_SECURITY SET {0} WHERE LOGIN_NAME = '{2}' AND OBJECT_TYPE = {3} AND OBJECT_ID IN (SELECT IDOC_ID FROM DOC_INFO WHERE GENO_KEY = {1})
+--#20502 AddGroupToObject: a group's rights row on an object, once ({0} object type, {1} object id, {2} group id, {3} by, {4} on, {5} object id)
+INSERT INTO OBJECT_GROUP_SECURITY (OBJECT_TYPE, OBJECT_ID, GROUP_ID, CREATED_BY, CREATED_ON, IS_MODIFIED)
+SELECT {0}, {1}, {2}, '{3}', '{4}', {5} WHERE NOT EXISTS (SELECT 1 FROM OBJECT_GROUP_SECURITY WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND GROUP_ID = {2})
+--#20503 UpdateGroupOnObject: sets the rights of a group on an object ({0} the SET list, {1} group id, {2} object type, {3} object id)
+UPDATE OBJECT_GROUP_SECURITY SET {0} WHERE GROUP_ID = {1} AND OBJECT_TYPE = {2} AND OBJECT_ID = {3}
+--#20504 AddGroupToObject_Version: a group's rights row on every document of a genealogy level, once each ({0} GENO_KEY, {1} group id, {2} object type, {3} by, {4} on, {5} object id)
+INSERT INTO OBJECT_GROUP_SECURITY (OBJECT_TYPE, OBJECT_ID, GROUP_ID, CREATED_BY, CREATED_ON, IS_MODIFIED)
+SELECT {2}, D.IDOC_ID, {1}, '{3}', '{4}', {5} FROM DOC_INFO D WHERE D.GENO_KEY = {0} AND NOT EXISTS (SELECT 1 FROM OBJECT_GROUP_SECURITY S WHERE S.OBJECT_TYPE = {2} AND S.OBJECT_ID = D.IDOC_ID AND S.GROUP_ID = {1})
+--#20505 UpdateGroupOnObject_Version: sets the rights of a group on every document of a genealogy level ({0} the SET list, {1} GENO_KEY, {2} group id, {3} object type)
+UPDATE OBJECT_GROUP_SECURITY SET {0} WHERE GROUP_ID = {2} AND OBJECT_TYPE = {3} AND OBJECT_ID IN (SELECT IDOC_ID FROM DOC_INFO WHERE GENO_KEY = {1})
 --#1035 GetNextID of CTimeSheet: advances counter {1} of table {0} by {2} and returns its new value
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
 --#13 GetOrderFileDetailsSp: whether files of a type may be linked in a project ({0} ORDER_ID, {1} file extension)
