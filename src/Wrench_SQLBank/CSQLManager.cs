@@ -172,11 +172,12 @@ namespace Wrench_SQLBank
 
         /// <summary>
         /// The "COLUMN = value, ..." list of an UPDATE from a parameter set; date-times given in the
-        /// client's time zone are stored in the server's.
+        /// client's time zone are stored in the server's. A column given twice (two rights that map to one
+        /// field) is set once, to the value given last.
         /// </summary>
         public static string GetSetStatement(TimeZoneInfo oClientTimeZone, DataSet oDataSet)
         {
-            return string.Join(", ", ParmRows(oDataSet).Select(r => r["FIELD_NAME"] + " = " + Literal(r, oClientTimeZone)));
+            return string.Join(", ", ParmRows(oDataSet).GroupBy(r => r["FIELD_NAME"].ToString().ToUpperInvariant()).Select(g => g.Last()).Select(r => r["FIELD_NAME"] + " = " + Literal(r, oClientTimeZone)));
         }
 
         /// <summary>

@@ -373,7 +373,13 @@ namespace PelvaNix.Tests
                 d.Tables["INPUT_USERS"].Rows.Add(1, sUser);
                 d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.AddProject, 1);
                 d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CreateCertificateOfPayment, 1);
+                // Issue 81: two rights that map to one field (CAN_EDIT_TENDER) in one grant.
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.RevTenderSubmit, 1);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.UPDATE_PROPOSED_CONTRACT_TENDER, 1);
             });
+            DataSet oRead = new CSecurity(ref oAdmin).GetSchemaGetSecurityDetails(SecurityLevel.NC_SHELL_GENO_SECURITY, true);
+            oRead.Tables["INPUT_MAIN"].Rows.Add(sUser, 10040);
+            Assert.Equal(1, System.Convert.ToInt32(new CSecurity(ref oAdmin).GetSecurityDetails(SecurityLevel.NC_SHELL_GENO_SECURITY, oRead).Tables["SECURITY_SETTINGS"].Rows[0]["CAN_EDIT_TENDER"]));
             oProjects.CreateProject(oProject);
             Assert.DoesNotContain(Messages(oUser), m => m.StartsWith("You have not been given"));
             new CCertificateOfPayment(ref oUser).CreateCOP(oCOP);
@@ -381,7 +387,7 @@ namespace PelvaNix.Tests
 
             DataResponse oLog = new CSecurity(ref oAdmin).GetSecuirtyOperationLog(Request(null));
             List<List<BaseDataType>> oGiven = oLog.DataList["SECURITY_OPERATION_LOG"].Where(r => System.Convert.ToString(Field(r, "RESOURCE_NAME")) == sUser).ToList();
-            Assert.Equal(new[] { "CAN_ADD", "CAN_ADD_COP" }, oGiven.Select(r => Field(r, "FIELD_NAME").ToString()).OrderBy(f => f));
+            Assert.Equal(new[] { "CAN_ADD", "CAN_ADD_COP", "CAN_EDIT_TENDER", "CAN_EDIT_TENDER" }, oGiven.Select(r => Field(r, "FIELD_NAME").ToString()).OrderBy(f => f));
             Assert.All(oGiven, r => Assert.Equal("10040", Field(r, "OBJECT_ID").ToString()));
         }
 
