@@ -439,7 +439,7 @@ namespace PelvaNix.Tests
         /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails, then loses one and has its
         /// captions changed; a detach of a reply in a thread takes it out of the thread; a detach of an unknown correspondence and an unknown related minute item are refused;
         /// a task with no name is refused; a new task past its forecast start is listed as behind schedule, and a finished one is refused a workflow team;
-        /// a related item's weightage is updated, and a task with none is refused; a user is taken off the task's access list.
+        /// a related item's weightage is updated, and a task with none is refused; a user is taken off the task's access list; two users are given to the task as its resources and one taken off again.
         /// The user is given the WBS edit right and the task create right on a task genealogy node.
         /// </summary>
         [Fact]
@@ -618,6 +618,27 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageTask(ref oAccess, TaskOperations.Update), oBaton);
             Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iFirstTaskId, 0), oBaton);
             Assert.Equal(new[] { sUser }, oDetails.Tables["TASK_ACCESS_RESOURCE"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
+            // Two users of the project in a user group are given to the task with their durations (INPUT_TASK_RESOURCES_CREATE, WBS_TASK_RESOURCE_DUR), read back by GetTaskDetails,
+            // and GetTaskList gives the budgeted duration they add up to (WBS #1117); one is removed (INPUT_TASK_RESOURCES_REMOVE), the other left; a login that is no user is refused.
+            string[] asResources = { TestSession.Unique("R24"), TestSession.Unique("R24") };
+            TestSession.Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (21520, {0}, {0}), (21521, {1}, {1}) RETURNING USER_ID", asResources);
+            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (21520, 'G21520') RETURNING GROUP_CODE");
+            TestSession.Query("INSERT INTO USERS_IN_GROUP (GROUP_CODE, USER_ID, LOGIN_NAME) SELECT 21520, USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN (21520, 21521) RETURNING USER_ID");
+            Succeeded(oProjects.ManageResource(ProjectTests.ResourcesInput(oProjects, Convert.ToInt32(oSystems.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"]), asResources)), oBaton);
+            string Resources(string sTable, params object[] aoRows)
+            {
+                DataSet oResources = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
+                Array.ForEach(aoRows, o => oResources.Tables[sTable].Rows.Add(sTable.EndsWith("CREATE") ? new[] { 1, o, o.Equals(asResources[0]) ? 8 : 4 } : new[] { 1, o }));
+                oBaton.Messages.Clear();
+                Assert.True(oWBS.ManageTask(ref oResources, TaskOperations.Update) == ReturnCode.Success == aoRows.All(o => asResources.Contains(o)), string.Join(" | ", oBaton.Messages));
+                Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iFirstTaskId, 0), oBaton);
+                Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "BUDGETED_DURATION" }, false, ref oTasks), oBaton);
+                return string.Join("|", oDetails.Tables["TASK_RESOURCE"].Rows.Cast<DataRow>().OrderByDescending(r => r["DURATION"]).Select(r => r["LOGIN_NAME"] + " " + Convert.ToInt32(r["DURATION"]))) + " of " + Convert.ToInt32(oTasks.Tables["TASKS"].Select("TASK_NAME = 'Survey'")[0]["BUDGETED_DURATION"]);
+            }
+            Assert.Equal(asResources[0] + " 8|" + asResources[1] + " 4 of 12", Resources("INPUT_TASK_RESOURCES_CREATE", asResources[0], asResources[1]));
+            Assert.Equal(asResources[1] + " 4 of 4", Resources("INPUT_TASK_RESOURCES_REMOVE", asResources[0]));
+            Assert.Equal(asResources[1] + " 4 of 4", Resources("INPUT_TASK_RESOURCES_CREATE", "NOBODY21529"));
+            Assert.Contains("A resource given to the task is not a user.", oBaton.Messages.Select(m => m.ToString()));
             // ManageTask removes a summary task with its child task, a task with its related items, users and correspondence, and a completed task
             // (RemoveTask): GetTaskList lists Design alone, in first place, and no row names the removed tasks.
             foreach (int iRemove in new[] { iPhaseId, iFirstTaskId, iDoneId })

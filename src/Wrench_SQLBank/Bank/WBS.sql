@@ -173,6 +173,14 @@ DELETE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0}
 DELETE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0} AND PRE_TASK_ID = {1}
 --#2016@CWorkBreakdownStructure.24 RemoveTaskResource: removes login {1} from the access list of task {0} (WBS_TASK_USERS, TASK_ACCESS_RESOURCE of GetTaskResourceDetails)
 DELETE FROM WBS_TASK_USERS WHERE TASK_ID = {0} AND LOGIN_NAME = {1}
+--#2017@CWorkBreakdownStructure.24 RemoveTaskResource: removes login {1} from the resources of task {0} at its revision (WBS_TASK_RESOURCE_DUR, a row per role of the user, as AddTaskResource writes them; TASK_RESOURCE of GetTaskResourceDetails)
+DELETE FROM WBS_TASK_RESOURCE_DUR WHERE TASK_ID = {0}::int AND LOGIN_NAME = {1} AND TASK_REVNO = (SELECT coalesce(TASK_REVNO, 0) FROM WBS_DETAILS WHERE TASK_ID = {0}::int)
+--#1117 AddTaskResource, RemoveTaskResource, once a task's resources changed: its budgeted duration is the sum of their durations at its revision (the man-hours UpdateTask prices with the project's MAN_HOUR_RATE) and its outstanding duration that less its actual duration, not below 0, as UpdateTask keeps it ({0} TASK_ID, bound)
+UPDATE WBS_DETAILS D SET (BUDGETED_DURATION, OUTSTANDING_DURATION) = (SELECT R.DURATION, greatest(R.DURATION - coalesce(D.ACTUAL_DURATION, 0), 0)
+FROM (SELECT coalesce(sum(U.DURATION), 0) AS DURATION FROM WBS_TASK_RESOURCE_DUR U WHERE U.TASK_ID = D.TASK_ID AND U.TASK_REVNO = coalesce(D.TASK_REVNO, 0)) R) WHERE D.TASK_ID = {0}::int
+--#1125 AddTaskResource, RemoveTaskResource, then: its budgeted cost is the sum of its resources' durations times the man-hour rate of its project, as PasteTask works it out for a copied task's resources (none found: 0) ({0} TASK_ID, bound)
+UPDATE WBS_DETAILS D SET BUDGETED_COST = (SELECT coalesce(sum(U.DURATION), 0) FROM WBS_TASK_RESOURCE_DUR U WHERE U.TASK_ID = D.TASK_ID AND U.TASK_REVNO = coalesce(D.TASK_REVNO, 0))
+* coalesce((SELECT O.MAN_HOUR_RATE FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID WHERE H.WBS_ID = D.WBS_ID), 0) WHERE D.TASK_ID = {0}::int
 --#26@CWorkBreakdownStructure.87 CheckResourceBookingAllowed (AddNewTask): the project of a task's WBS ({0} TASK_ID, bound; FilterFields keeps TIME_BOOKING_LEVEL: 0 the project level, 1 the task level, 2 both, as CTimeSheet.19 reads it; the method labels 0 ResourceBookedLevels.TaskLevel, a level its caller never refuses)
 SELECT * FROM (SELECT D.TASK_ID, O.ORDER_ID, O.TIME_BOOKING_LEVEL FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) T WHERE T.TASK_ID = {0}::int
 --#4@CWorkBreakdownStructure.87 CheckResourceBookingAllowed (GetCInfigureTask): the type of a task, as WSA_WI_WBS #368 ({0} TASK_ID; CONFIGURE_TYPE and TASK_NAME are read)
