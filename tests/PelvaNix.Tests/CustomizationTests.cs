@@ -160,6 +160,25 @@ namespace PelvaNix.Tests
             oDefault.Tables["INPUT_MAIN"].Rows.Add(1, 1560300, iView);
             Assert.Equal(ReturnCode.Success, oUtility.ManageCustomUIView(CEnumerator.Utilities.CustomUIViewOperation.DEFAULT_CUST_VIEW, ref oDefault));
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT IS_DEFAULT FROM CUSTOM_UI_VIEW_LINK WHERE GENO_KEY = 1560300 AND CUST_UI_VIEW_ID = {0}", iView.ToString())));
+
+            // A second view linked to the level (CustomUIViewLink) and de-linked (CustomUIViewDeLink): the level lists the first only
+            DataSet oOther = fnInput(CEnumerator.Utilities.CustomUIViewOperation.ADD_CUST_VIEW);
+            oOther.Tables["INPUT_MAIN"].Rows.Add(1, sName + " 2", 6, 1560300);
+            Assert.True(oUtility.ManageCustomUIView(CEnumerator.Utilities.CustomUIViewOperation.ADD_CUST_VIEW, ref oOther) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            int iOther = Convert.ToInt32(Scalar("SELECT CUST_UI_VIEW_ID FROM CUSTOM_UI_VIEW_HEADER WHERE CUST_UI_VIEW_NAME = {0}", sName + " 2"));
+            Func<int, DataSet> fnDeLink = i =>
+            {
+                DataSet oDeLink = oUtility.GetSchemaCustomUIViewDeLink();
+                oDeLink.Tables["INPUT_MAIN"].Rows.Add(1, 1560300);
+                oDeLink.Tables["INPUT_VIEW_DTL"].Rows.Add(1, i);
+                return oDeLink;
+            };
+            Assert.True(oUtility.CustomUIViewDeLink(fnDeLink(iOther)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            DataSet oLinked = null;
+            Assert.Equal(ReturnCode.Success, oUtility.GetUICustomizationViewList(1560300, -1, default(CEnumerator.Utilities.UserInterface), -1, ref oLinked));
+            Assert.Equal(new[] { iView }, oLinked.Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["CUST_UI_VIEW_ID"])));
+            Assert.NotEqual(ReturnCode.Success, oUtility.CustomUIViewDeLink(fnDeLink(1560399)));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "One of the views is not linked to this genealogy node.");
             DataSet oRemove = fnInput(CEnumerator.Utilities.CustomUIViewOperation.DEL_CUST_VIEW);
             oRemove.Tables["INPUT_MAIN"].Rows.Add(1, iView);
             Assert.True(oUtility.ManageCustomUIView(CEnumerator.Utilities.CustomUIViewOperation.DEL_CUST_VIEW, ref oRemove) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
