@@ -1887,16 +1887,29 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 22: a task takes a role booking (CWorkBreakdownStructure.ManageResourceLoading, WBS_TASK_GROUP_BOOKING) only when its
-        /// project books time at task level (TIME_BOOKING_LEVEL 1, which a task's BOOK_RESOURCE needs); at project level (0) it is refused.
-        /// Then the task-level bulk booking, beta spread and spread-details entries, and a resource booking on a project that books resources.
+        /// project books time at task level (TIME_BOOKING_LEVEL 1 by UpdateProject, which a task's BOOK_RESOURCE needs); at project level (0) it is refused.
+        /// Then the task-level bulk booking, beta spread and spread-details entries, the move to both levels (2) refused while the task holds
+        /// bookings (171), and a resource booking on a project that books resources.
         /// </summary>
         [Fact]
         public void TaskTakesRoleBookingsOnlyWhenItsProjectBooksAtTaskLevel()
         {
             CBaton oBaton = SignedInAs(69080, out string sUser);
-            int iWBSId = WBSForTasks(oBaton, sUser, 69081, 69080, "BKG");
+            int iWBSId = WBSForTasks(oBaton, sUser, 69081, 69080, "BKG", CEnumerator.Project.Security.TimeBooking);
+            int iOrderId = Convert.ToInt32(TestSession.Scalar("SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString()));
+            CProjects oProjects = new CProjects(ref oBaton);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Formwork", 69090, out int iTaskId), oBaton);
+            // The project's time booking level, set by UpdateProject (row 17) as ADMIN (no rights field holds its OverwriteSchedule right).
+            CBaton oAdmin = ProjectTests.SignedIn(69084);
+            CProjects oAdminProjects = new CProjects(ref oAdmin);
+            ReturnCode Level(int iLevel)
+            {
+                DataSet oLevel = ProjectTests.ProjectInput(oAdminProjects.GetSchemaUpdateProject(), iOrderId);
+                oLevel.Tables["INPUT_MAIN"].Rows[0]["TIME_BOOKING_LEVEL"] = iLevel;
+                oAdmin.Messages.Clear();
+                return oAdminProjects.UpdateProject(oLevel);
+            }
             TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (69080, 'Role 69080') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
             // A booking of a role in process iProcess of a ManageResourceLoading input; with a spread, its plan dates and beta curve.
             void Book(DataSet oIn, int iProcess, int iRole, decimal dHours, bool bSpread)
@@ -1921,7 +1934,7 @@ namespace PelvaNix.Tests
             }
             foreach (int iLevel in new[] { 0, 1 })
             {
-                TestSession.Query("UPDATE ORDER_MASTER SET TIME_BOOKING_MODE = 0, TIME_BOOKING_LEVEL = {0}::int WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {1}::int) RETURNING ORDER_ID", iLevel.ToString(), iWBSId.ToString());
+                Succeeded(Level(iLevel), oAdmin);
                 DataSet oLoading = oWBS.GetSchemaManageResourceLoading();
                 Book(oLoading, 1, 69080, 16, false);
                 oBaton.Messages.Clear();
@@ -1980,9 +1993,29 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.GetResourceLoadingDetails(Convert.ToInt32(oBookings.Rows[0][0]), ref oRead), oBaton);
             Assert.Equal("2026-03-02 9,2026-03-03 7", string.Join(",", oRead.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Select(r => Convert.ToDateTime(r["DISTRIBUTION_DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
 
-            // Booked at both levels (2) and checked: a role's task bookings (69080: 16 + 20) stay within its project booking (40); a role with none is refused.
-            TestSession.Query("UPDATE ORDER_MASTER SET TIME_BOOKING_LEVEL = 2, VALIDATE_RESOURCE_BOOKING = 1 WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
-            TestSession.Query("INSERT INTO ORDER_GROUP_BOOKING (ORDER_GROUP_BOOKING_ID, ORDER_ID, GROUP_ID, BUDGETED_DURATION) SELECT 69080, ORDER_ID, 69080, 40 FROM WBS_HEADER WHERE WBS_ID = {0}::int RETURNING ORDER_ID", iWBSId.ToString());
+            // Task bookings keep the project at task level: UpdateProject to both levels (2) is refused (Projects #218, 171) until ManageResourceLoading takes them off.
+            Assert.NotEqual(ReturnCode.Success, Level(2));
+            Assert.Equal("The project has bookings on its tasks made while it booked time at task level only: its time booking level cannot be changed from task level.", string.Join(",", oAdmin.Messages.Select(m => m.ToString())));
+            foreach (DataRow oBooking in oBookings.Rows)
+            {
+                DataSet oRemove = oWBS.GetSchemaManageResourceLoading();
+                oRemove.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+                oRemove.Tables["INPUT_REMOVE_RESOURCE_BOOKING"].Rows.Add(1, oBooking[0]);
+                Succeeded(oWBS.ManageResourceLoading(oRemove), oBaton);
+            }
+            Succeeded(Level(2), oAdmin);
+            // Booked at both levels (2) and checked: a role's task bookings (69080: 36 + 4) stay within its project booking (40, CProjects.ManageResourceLoading);
+            // a role with none is refused. No entry writes VALIDATE_RESOURCE_BOOKING (UpdateProject's schema has no such column).
+            TestSession.Query("UPDATE ORDER_MASTER SET VALIDATE_RESOURCE_BOOKING = 1 WHERE ORDER_ID = {0}::int RETURNING ORDER_ID", iOrderId.ToString());
+            DataSet oProjectBooking = oProjects.GetSchemaManageResourceLoading();
+            oProjectBooking.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            DataRow oProjectRow = oProjectBooking.Tables["INPUT_ADD_RESOURCE_BOOKING"].NewRow();
+            oProjectRow["PROCESS_ID"] = 1; oProjectRow["RESOURCE_ID"] = 69080; oProjectRow["BUDGETED_DURATION"] = 40;
+            oProjectBooking.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows.Add(oProjectRow);
+            Succeeded(oProjects.ManageResourceLoading(oProjectBooking), oBaton);
+            DataSet oUndated = oWBS.GetSchemaManageResourceLoading();
+            Book(oUndated, 1, 69080, 36, false);
+            Succeeded(oWBS.ManageResourceLoading(oUndated), oBaton);
             foreach ((int iRole, decimal dHours, string sRefusal) in new[] { (69080, 5m, "The hours booked on the tasks would be more than the hours booked on the project."), (69081, 1m, "The role has no booking on the project to take the hours of its task bookings."), (69080, 4m, null) })
             {
                 DataSet oLoading = oWBS.GetSchemaManageResourceLoading();
