@@ -262,7 +262,7 @@ namespace PelvaNix
                                 // A failed lookup stops the whole delete before anything is
                                 // executed. A lookup that finds no row leaves the id at zero or
                                 // below, and that user is skipped.
-                                if (oDBManager.GetFieldValue<int>("CHECKLIST_ASSIGNMENT_HDR", "CHECKLIST_ASSIGN_ID", ref iChkListId, dsCount) == CEnumerator.ReturnCode.Failed)
+                                if (oDBManager.GetRowCount("CHECKLIST_ASSIGNMENT_HDR", "CHECKLIST_ASSIGN_ID", dsCount) > 0 && oDBManager.GetFieldValue<int>("CHECKLIST_ASSIGNMENT_HDR", "CHECKLIST_ASSIGN_ID", ref iChkListId, dsCount) == CEnumerator.ReturnCode.Failed)
                                 {
                                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Checklist.CMessage.UnableToFetchDB, null),
                                                string.Empty, -1, -1, string.Empty, (int)CEnumerator.StackTraceType.Next, (int)CEnumerator.MessageType.Error);
@@ -457,8 +457,9 @@ namespace PelvaNix
 
                                 // This lookup matches any assignment of the checklist to the user,
                                 // direct or inherited. So a user who already has it never gets a
-                                // second row.
-                                if (oDBManager.GetFieldValue<int>("CHECKLIST_ASSIGNMENT_HDR", "CHECKLIST_ASSIGN_ID", ref iChkListId, dsCount) == CEnumerator.ReturnCode.Failed)
+                                // second row; one who has none is left at zero and gets a new row.
+                                iChkListId = 0;
+                                if (oDBManager.GetRowCount("CHECKLIST_ASSIGNMENT_HDR", "CHECKLIST_ASSIGN_ID", dsCount) > 0 && oDBManager.GetFieldValue<int>("CHECKLIST_ASSIGNMENT_HDR", "CHECKLIST_ASSIGN_ID", ref iChkListId, dsCount) == CEnumerator.ReturnCode.Failed)
                                 {
                                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Checklist.CMessage.UnableToFetchDB, null),
                                                string.Empty, -1, -1, string.Empty, (int)CEnumerator.StackTraceType.Next, (int)CEnumerator.MessageType.Error);

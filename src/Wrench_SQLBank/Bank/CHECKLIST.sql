@@ -161,6 +161,8 @@ DELETE FROM CHECKLIST_TRIGGER_HDR WHERE CHECKLIST_ASSIGN_ID = {0}
 DELETE FROM CHECKLIST_TRIGGER_DTL D WHERE {0} > 0 AND NOT EXISTS (SELECT 1 FROM CHECKLIST_TRIGGER_HDR H WHERE H.CHECKLIST_TRIGGER_ID = D.CHECKLIST_TRIGGER_ID)
 --#13@CChecklist.13 ManageAutoChecklistAssignment MARK_CHECKLIST_AS_DELETE: the assignment is made inactive ({0} SET list, {1} checklist assignment id)
 UPDATE CHECKLIST_ASSIGNMENT_HDR SET {0} WHERE CHECKLIST_ASSIGN_ID = {1}
+--#8@CChecklist.22 ManageManualChecklistAssignment (InheritChecklistAssignUpdate): a user of a task who already holds the checklist keeps his assignment, passed on from the task as the row the same save inserts for a user without one: active, inherited (ASSIGN_TYPE 2) from the task (INHERITED_OBJECT_TYPE 1) ({0} checklist assignment id, {1} TASK_ID)
+UPDATE CHECKLIST_ASSIGNMENT_HDR SET IS_ACTIVE = 1, ASSIGN_TYPE = 2, INHERITED_OBJECT_ID = {1}, INHERITED_OBJECT_TYPE = 1 WHERE CHECKLIST_ASSIGN_ID = {0}
 --#6@CChecklist.22 ManageManualChecklistAssignment FetchTaskHierarchy: the task whose checklists changed and the tasks under it, each triggered again ({0} the calling user's id, {1} TASK_ID, {2} the task base type; OBJECT_ID is read)
 WITH RECURSIVE T AS (SELECT D.TASK_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {1} UNION SELECT C.TASK_ID FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID AND C.TASK_ID <> T.TASK_ID)
 SELECT T.TASK_ID AS OBJECT_ID FROM T WHERE {0} > 0 AND {2} >= 0
