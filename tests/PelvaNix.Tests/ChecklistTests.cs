@@ -6,6 +6,7 @@ using Wrench_DataContract.Utilities;
 using Wrench_Shared;
 using Xunit;
 using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
+using TaskOperations = Wrench_Shared.CEnumerator.Task.Operations;
 
 namespace PelvaNix.Tests
 {
@@ -514,8 +515,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// A checklist is assigned to a task only by a user who holds the task's SetChecklist right on its genealogy node (CAN_ASSIGN_CHEKLIST,
-        /// as a document's), and a check point is removed by hand from a task's checklist (object type 1) only with its MANAGE_CHECKLIST
-        /// right (CAN_UPDATE_MULT_CHECKLIST, as a document's MAINTAIN_CHECKPOINTS).
+        /// as a document's) and reaches the task's users, and a check point is removed by hand from a task's checklist (object type 1) only with its MANAGE_CHECKLIST
+        /// right (CAN_UPDATE_MULT_CHECKLIST, as a document's MAINTAIN_CHECKPOINTS); removing the task's assignment makes its users' inactive.
         /// </summary>
         [Fact]
         public void ManualCheckpointsOnATasksChecklistNeedTheTasksChecklistRight()
@@ -524,10 +525,20 @@ namespace PelvaNix.Tests
             int iChecklist = CreatedChecklist(oGateway, 71380, out string sToken);
             CBaton oBaton = ProjectTests.SignedIn(71381);
             int iWBSId = PlanningTests.WBSForTasks(oBaton, "ADMIN", 71382, 71380, "CLT");
-            Assert.Equal(ReturnCode.Success, PlanningTests.CreateTask(new CWorkBreakdownStructure(ref oBaton), iWBSId, "Inspect", 71390, out int iTask));
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Assert.Equal(ReturnCode.Success, PlanningTests.CreateTask(oWBS, iWBSId, "Inspect", 71390, out int iTask));
+            // The task is given a resource of its project (ManageResource) as its user, with ADMIN, who keeps the task's rights (INPUT_TASK_ACCESS_RESOURCES_CREATE).
+            string sUser = TestSession.Unique("U40");
+            TestSession.Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (71391, {0}, {0}) RETURNING USER_ID", sUser);
+            CProjects oProjects = new CProjects(ref oBaton);
+            Assert.Equal(ReturnCode.Success, oProjects.ManageResource(ProjectTests.ResourcesInput(oProjects, System.Convert.ToInt32(TestSession.Scalar("SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString())), new[] { sUser })));
+            DataSet oUsers = PlanningTests.TaskInput(oWBS, TaskOperations.Update, iTask);
+            oUsers.Tables["INPUT_TASK_ACCESS_RESOURCES_CREATE"].Rows.Add(1, "ADMIN");
+            oUsers.Tables["INPUT_TASK_ACCESS_RESOURCES_CREATE"].Rows.Add(1, sUser);
+            Assert.True(oWBS.ManageTask(ref oUsers, TaskOperations.Update) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // A checklist is assigned to a task (the checklist type 1, a project task, as both validators read it) only with the task's
-            // SetChecklist right, passed on to the task's users (TASKMANAGER #1@CChecklist.22) and triggered again on the task and the
-            // tasks under it (CHECKLIST #6@CChecklist.22).
+            // SetChecklist right, passed on to the task's users (TASKMANAGER #1@CChecklist.22: GetAssignedChecklists of the user, object type 2)
+            // and triggered again on the task and the tasks under it (CHECKLIST #6@CChecklist.22).
             string sChecklist = iChecklist.ToString();
             ChecklistTransactionRequest oAssign = Assignment(sToken, iChecklist, iTask, null, CEnumerator.Operations.Save);
             oAssign.checklistTransaction[0].checklistTransactionHeader.OBJECT_TYPE = (int)CEnumerator.CMObjectType.Task;
@@ -537,6 +548,9 @@ namespace PelvaNix.Tests
             DataResponse oRead = oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iTask), ("OBJECT_TYPE", (long)CEnumerator.CMObjectType.Task)));
             Assert.Equal(sChecklist, System.Convert.ToString(TestSession.Field(oRead.DataList["ASSIGN_HEADER"].Single(), "CHECKLIST_ID")));
             int iAssignment = System.Convert.ToInt32(TestSession.Field(oRead.DataList["ASSIGN_HEADER"].Single(), "CHECKLIST_ASSIGN_ID"));
+            System.Func<string> fOfUser = () => string.Join("|", oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", 71391L), ("OBJECT_TYPE", (long)CEnumerator.CMObjectType.User)))
+                .DataList["ASSIGN_HEADER"].Select(r => TestSession.Field(r, "CHECKLIST_ID") + " " + TestSession.Field(r, "IS_ACTIVE")));
+            Assert.Equal(sChecklist + " 1", fOfUser());
 
             ProcessResponse oRefused = oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, 1, "Site photos", CEnumerator.ClientState.NEW_ADD_TO_ALL));
             Assert.Contains(oRefused.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("the right to update multiple checklist"));
@@ -545,6 +559,11 @@ namespace PelvaNix.Tests
             int iCheckpoint = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ASSIGNMENT_DTL WHERE CHECKLIST_ASSIGN_ID = {0}::int", iAssignment.ToString()));
             TestSession.AssertSucceeded(oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, iCheckpoint, null, CEnumerator.ClientState.DELETE)));
             Assert.Equal("0", TestSession.Scalar("SELECT COUNT(*) FROM CHECKLIST_ASSIGNMENT_DTL WHERE CHECKLIST_ASSIGN_ID = {0}::int", iAssignment.ToString()).ToString());
+            // Removing the task's assignment makes the user's inactive.
+            ChecklistTransactionRequest oRemove = Assignment(sToken, iChecklist, iTask, iAssignment, CEnumerator.Operations.Delete);
+            oRemove.checklistTransaction[0].checklistTransactionHeader.OBJECT_TYPE = (int)CEnumerator.CMObjectType.Task;
+            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(oRemove));
+            Assert.Equal(sChecklist + " 0", fOfUser());
         }
 
         /// <summary>

@@ -159,7 +159,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>ManageTask's input for an operation on one task: its schema with the INPUT_MAIN row of process 1 and the task.</summary>
-        private static DataSet TaskInput(CWorkBreakdownStructure oWBS, TaskOperations eOperation, object oTaskId)
+        internal static DataSet TaskInput(CWorkBreakdownStructure oWBS, TaskOperations eOperation, object oTaskId)
         {
             DataSet oInput = null;
             oWBS.GetInputSchemaManageTask(eOperation, ref oInput);
@@ -446,7 +446,7 @@ namespace PelvaNix.Tests
         /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails, then loses one and has its
         /// captions changed; a detach of a reply in a thread takes it out of the thread; a detach of an unknown correspondence and an unknown related minute item are refused;
         /// a task with no name is refused; a new task past its forecast start is listed as behind schedule, and a finished one is refused a workflow team;
-        /// a related item's weightage is updated, and a task with none is refused; a user is taken off the task's access list; two users are given to the task as its resources and one taken off again.
+        /// a related item's weightage is updated, and a task with none is refused; three users are given to the task's access list (not one who is no resource of the project, nor one twice) and one taken off, and a user not on it is refused the task; two users are given to the task as its resources and one taken off again.
         /// The user is given the WBS edit right and the task create right on a task genealogy node.
         /// </summary>
         [Fact]
@@ -618,20 +618,35 @@ namespace PelvaNix.Tests
             }
             Assert.Contains("The task has no related items.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal("3/40", TestSession.Scalar("SELECT WEIGHTAGE::int || '/' || PERCENTAGE_PROGRESS::int FROM WBS_OBJECTS WHERE TASK_ID = {0}::int", iFirstTaskId.ToString()));
-            // A user is taken off the task's access list (INPUT_TASK_ACCESS_RESOURCES_REMOVE); GetTaskDetails reads the list back.
-            TestSession.Query("INSERT INTO WBS_TASK_USERS (TASK_ID, LOGIN_NAME) VALUES ({0}::int, {1}), ({0}::int, 'GONE21500') RETURNING TASK_ID", iFirstTaskId.ToString(), sUser);
-            DataSet oAccess = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
-            oAccess.Tables["INPUT_TASK_ACCESS_RESOURCES_REMOVE"].Rows.Add(1, "GONE21500");
-            Succeeded(oWBS.ManageTask(ref oAccess, TaskOperations.Update), oBaton);
-            Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iFirstTaskId, 0), oBaton);
-            Assert.Equal(new[] { sUser }, oDetails.Tables["TASK_ACCESS_RESOURCE"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
-            // Two users of the project in a user group are given to the task with their durations (INPUT_TASK_RESOURCES_CREATE, WBS_TASK_RESOURCE_DUR), read back by GetTaskDetails,
-            // and GetTaskList gives the budgeted duration they add up to (WBS #1117); one is removed (INPUT_TASK_RESOURCES_REMOVE), the other left; a login that is no user is refused.
+            // Two users in a user group are made resources of the project (ManageResource). They are given to the task's access list with the signed-in
+            // user, its project manager, who keeps the task's rights (INPUT_TASK_ACCESS_RESOURCES_CREATE); a login that is no resource of the project and
+            // one already on the list are refused; one is taken off (INPUT_TASK_ACCESS_RESOURCES_REMOVE); GetTaskDetails reads the list back.
             string[] asResources = { TestSession.Unique("R24"), TestSession.Unique("R24") };
             TestSession.Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (21520, {0}, {0}), (21521, {1}, {1}) RETURNING USER_ID", asResources);
             TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (21520, 'G21520') RETURNING GROUP_CODE");
             TestSession.Query("INSERT INTO USERS_IN_GROUP (GROUP_CODE, USER_ID, LOGIN_NAME) SELECT 21520, USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN (21520, 21521) RETURNING USER_ID");
             Succeeded(oProjects.ManageResource(ProjectTests.ResourcesInput(oProjects, Convert.ToInt32(oSystems.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"]), asResources)), oBaton);
+            foreach (var oCase in new[] { (new[] { sUser, asResources[0], asResources[1] }, ""), (new[] { "NOBODY21529" }, "A user given to the access list of the task is not a resource of its project."),
+                (new[] { sUser }, "A user given to the task is already on it or is given twice.") })
+            {
+                DataSet oAccess = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
+                Array.ForEach(oCase.Item1, s => oAccess.Tables["INPUT_TASK_ACCESS_RESOURCES_CREATE"].Rows.Add(1, s));
+                oBaton.Messages.Clear();
+                Assert.True(oWBS.ManageTask(ref oAccess, TaskOperations.Update) == ReturnCode.Success == (oCase.Item2 == ""), string.Join(" | ", oBaton.Messages));
+                Assert.True(oCase.Item2 == "" || oBaton.Messages.Any(m => m.ToString() == oCase.Item2), string.Join(" | ", oBaton.Messages));
+            }
+            DataSet oTakeOff = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
+            oTakeOff.Tables["INPUT_TASK_ACCESS_RESOURCES_REMOVE"].Rows.Add(1, asResources[1]);
+            Succeeded(oWBS.ManageTask(ref oTakeOff, TaskOperations.Update), oBaton);
+            Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iFirstTaskId, 0), oBaton);
+            Assert.Equal(new[] { sUser, asResources[0] }.OrderBy(s => s), oDetails.Tables["TASK_ACCESS_RESOURCE"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()).OrderBy(s => s));
+            // ADMIN, not on the list, is refused the task (CSecurity.5).
+            CBaton oAdmin = ProjectTests.SignedIn(21504);
+            DataSet oOther = TaskUpdate(oWBS, iFirstTaskId, "Survey", "BETA_INTERVAL", 0);
+            Assert.NotEqual(ReturnCode.Success, new CWorkBreakdownStructure(ref oAdmin).ManageTask(ref oOther, TaskOperations.Update));
+            Assert.Contains("The task is open only to the users on its access list, and you are not one of them.", oAdmin.Messages.Select(m => m.ToString()));
+            // The two users are given to the task with their durations (INPUT_TASK_RESOURCES_CREATE, WBS_TASK_RESOURCE_DUR), read back by GetTaskDetails,
+            // and GetTaskList gives the budgeted duration they add up to (WBS #1117); one is removed (INPUT_TASK_RESOURCES_REMOVE), the other left; a login that is no user is refused.
             string Resources(string sTable, params object[] aoRows)
             {
                 DataSet oResources = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);

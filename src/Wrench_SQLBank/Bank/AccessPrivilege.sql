@@ -1,0 +1,2 @@
+--#1 FetchAccessPrivForAutoAssign (CWorkBreakdownStructure.47 ValidateAddTaskResource): how many of the users given to a task's access list ({1}, quoted login names, comma separated) are resources of the project of its WBS ({0} ORDER_ID; ORDER_RESOURCES, as ManageResource writes them); the caller reads the first column and compares it with the count it gave
+SELECT count(DISTINCT LOGIN_NAME) AS "COUNT" FROM ORDER_RESOURCES WHERE ORDER_ID = {0} AND LOGIN_NAME IN ({1})
