@@ -618,7 +618,7 @@ CREATE TABLE ORDER_MASTER (
     SRV_ID                                           integer,
     PROJECT_MANAGER                                  varchar(4000),
     PM_DESIGNATION                                   varchar(4000),
-    MAN_HOUR_RATE                                    integer,
+    MAN_HOUR_RATE                                    numeric,
     REV_SERIES_ID                                    integer,
     AGING_DAYS                                       integer,
     MAIL_ID                                          varchar(4000),

@@ -143,10 +143,10 @@ namespace Wrench_SQLBank
             return ReturnCode.Success;
         }
 
-        /// <summary>An INSERT of the parameter set's columns and values into a table.</summary>
+        /// <summary>An INSERT of the parameter set's columns and values into a table; a column given twice is written once, with the value given last.</summary>
         public static string GetSQL(string strPXName, DataSet oDataSet)
         {
-            List<DataRow> oRows = ParmRows(oDataSet);
+            List<DataRow> oRows = LastOfEachField(oDataSet);
             return "INSERT INTO " + strPXName + " (" + string.Join(", ", oRows.Select(r => r["FIELD_NAME"].ToString())) + ") VALUES (" +
                    string.Join(", ", oRows.Select(r => Literal(r, null))) + ")";
         }
@@ -177,7 +177,7 @@ namespace Wrench_SQLBank
         /// </summary>
         public static string GetSetStatement(TimeZoneInfo oClientTimeZone, DataSet oDataSet)
         {
-            return string.Join(", ", ParmRows(oDataSet).GroupBy(r => r["FIELD_NAME"].ToString().ToUpperInvariant()).Select(g => g.Last()).Select(r => r["FIELD_NAME"] + " = " + Literal(r, oClientTimeZone)));
+            return string.Join(", ", LastOfEachField(oDataSet).Select(r => r["FIELD_NAME"] + " = " + Literal(r, oClientTimeZone)));
         }
 
         /// <summary>
@@ -320,6 +320,12 @@ namespace Wrench_SQLBank
             }
             DataTable oTable = oDataSet.Tables.Contains(PARM_TABLE) ? oDataSet.Tables[PARM_TABLE] : oDataSet.Tables[0];
             return oTable.Rows.Cast<DataRow>().ToList();
+        }
+
+        /// <summary>The parameter rows with a column named twice kept once, as the row given last.</summary>
+        private static List<DataRow> LastOfEachField(DataSet oDataSet)
+        {
+            return ParmRows(oDataSet).GroupBy(r => r["FIELD_NAME"].ToString().ToUpperInvariant()).Select(g => g.Last()).ToList();
         }
 
         /// <summary>A parameter row's value as an SQL literal of its kind.</summary>

@@ -373,6 +373,27 @@ namespace PelvaNix.Tests
             Assert.Equal("1 28", TestSession.Scalar(sLock, iOrderId.ToString()).ToString());
         }
 
+        /// <summary>
+        /// A man-hour rate: CreateProject puts MAN_HOUR_RATE into its insert twice (as given and as the decimal it prices with) and
+        /// keeps it once; UpdateProject changes it; GetProjectDetails reads back both rates with their decimals.
+        /// </summary>
+        [Fact]
+        public void ProjectManHourRateIsCreatedAndUpdatedWithItsDecimals()
+        {
+            CBaton oBaton = SignedIn(19017);
+            int iOrderId = CreatedProject(oBaton, ProjectNode(19017, oBaton), TestSession.Unique("P17"), r => r["MAN_HOUR_RATE"] = 45.5m);
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oDetails = null;
+            Assert.True(oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(45.5m, Convert.ToDecimal(oDetails.Tables["ORDER_DETAILS"].Rows[0]["MAN_HOUR_RATE"]));
+
+            DataSet oUpdate = ProjectInput(oProjects.GetSchemaUpdateProject(), iOrderId);
+            oUpdate.Tables["INPUT_MAIN"].Rows[0]["MAN_HOUR_RATE"] = 52.75m;
+            Assert.True(oProjects.UpdateProject(oUpdate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oProjects.GetProjectDetails(iOrderId, "ADMIN", ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(52.75m, Convert.ToDecimal(oDetails.Tables["ORDER_DETAILS"].Rows[0]["MAN_HOUR_RATE"]));
+        }
+
         [Fact]
         public void ProjectWithoutOrderNumberIsRefusedAndOnlyKeyColumnsAreDemanded()
         {
