@@ -151,6 +151,40 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString() }, oFound.Tables[0].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
         }
 
+        /// <summary>
+        /// Issue 85 item 3: a level moved under its own grand-child is not refused (UpdateGenealogy has no check for it); the
+        /// recalculation of the strings (MASTERDATA #4) ends when it comes back to the level, and the level is read and moved back.
+        /// </summary>
+        [Fact]
+        public void LevelMovedUnderItsOwnGrandChildIsRecalculatedOnceAndMovedBack()
+        {
+            CBaton oBaton;
+            CGenealogy oGenealogy = Open(68901, out oBaton);
+            AddRoot(689011);
+            Genealogy oTop = new Genealogy { PARENT_GENO_KEY = 689011, LEVEL_CODE = "TOP", LEVEL_DESCRIPTION = "Top" };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oTop, false));
+            Genealogy oChild = new Genealogy { PARENT_GENO_KEY = oTop.GENO_KEY, LEVEL_CODE = "CHILD", LEVEL_DESCRIPTION = "Child" };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oChild, false));
+            Genealogy oGrandChild = new Genealogy { PARENT_GENO_KEY = oChild.GENO_KEY, LEVEL_CODE = "GRAND", LEVEL_DESCRIPTION = "Grand-child" };
+            Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.CreateGenealogy(oGrandChild, false));
+            System.Func<Genealogy, string> fnRead = oLevel =>
+            {
+                DataRequest oDetails = new DataRequest();
+                oDetails.objectProperties.Add(new ObjectProperty { PROPERTY = "GENO_KEY", PROPERTY_VALUE = oLevel.GENO_KEY.Value });
+                DataResponse oRead = new DataResponse();
+                Assert.Equal(CEnumerator.ReturnCode.Success, oGenealogy.GetGenealogyDetails(oDetails, ref oRead));
+                List<BaseDataType> oRow = oRead.DataList["GENEALOGY_DETAILS"].Single();
+                return TestSession.Field(oRow, "GENEALOGY_STRING") + ":" + TestSession.Field(oRow, "LEVEL_NUMBER");
+            };
+
+            Assert.True(oGenealogy.UpdateGenealogy(new Genealogy { GENO_KEY = oTop.GENO_KEY, PARENT_GENO_KEY = oGrandChild.GENO_KEY }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("TOPCHILDGRANDTOP:5", fnRead(oTop));
+            Assert.Equal("TOPCHILDGRANDTOPCHILDGRAND:7", fnRead(oGrandChild));
+
+            Assert.True(oGenealogy.UpdateGenealogy(new Genealogy { GENO_KEY = oTop.GENO_KEY, PARENT_GENO_KEY = 689011 }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("TOPCHILDGRAND:4", fnRead(oGrandChild));
+        }
+
         [Fact]
         public void LevelsAreMovedUnderAnotherLevelButNotUnderThemselves()
         {
