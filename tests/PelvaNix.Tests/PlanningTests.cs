@@ -623,8 +623,8 @@ namespace PelvaNix.Tests
             // one already on the list are refused; one is taken off (INPUT_TASK_ACCESS_RESOURCES_REMOVE); GetTaskDetails reads the list back.
             string[] asResources = { TestSession.Unique("R24"), TestSession.Unique("R24") };
             TestSession.Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (21520, {0}, {0}), (21521, {1}, {1}) RETURNING USER_ID", asResources);
-            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (21520, 'G21520') RETURNING GROUP_CODE");
-            TestSession.Query("INSERT INTO USERS_IN_GROUP (GROUP_CODE, USER_ID, LOGIN_NAME) SELECT 21520, USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN (21520, 21521) RETURNING USER_ID");
+            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (21520, 'G21520'), (21521, 'G21521') RETURNING GROUP_CODE");
+            TestSession.Query("INSERT INTO USERS_IN_GROUP (GROUP_CODE, USER_ID, LOGIN_NAME) SELECT G.GROUP_CODE, U.USER_ID, U.LOGIN_NAME FROM USER_MSTR U JOIN USER_GROUP_MSTR G ON G.GROUP_CODE IN (21520, U.USER_ID) WHERE U.USER_ID IN (21520, 21521) RETURNING USER_ID");
             Succeeded(oProjects.ManageResource(ProjectTests.ResourcesInput(oProjects, Convert.ToInt32(oSystems.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"]), asResources)), oBaton);
             foreach (var oCase in new[] { (new[] { sUser, asResources[0], asResources[1] }, ""), (new[] { "NOBODY21529" }, "A user given to the access list of the task is not a resource of its project."),
                 (new[] { sUser }, "A user given to the task is already on it or is given twice.") })
@@ -646,11 +646,12 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, new CWorkBreakdownStructure(ref oAdmin).ManageTask(ref oOther, TaskOperations.Update));
             Assert.Contains("The task is open only to the users on its access list, and you are not one of them.", oAdmin.Messages.Select(m => m.ToString()));
             // The two users are given to the task with their durations (INPUT_TASK_RESOURCES_CREATE, WBS_TASK_RESOURCE_DUR), read back by GetTaskDetails,
-            // and GetTaskList gives the budgeted duration they add up to (WBS #1117); one is removed (INPUT_TASK_RESOURCES_REMOVE), the other left; a login that is no user is refused.
+            // and GetTaskList gives the budgeted duration they add up to (WBS #1117); the second, in two user groups, has his duration changed (INPUT_TASK_RESOURCES_UPDATE,
+            // BIZPRESENTATIONONLYTASK #1039; no #1117 follows); one is removed (INPUT_TASK_RESOURCES_REMOVE), the other left; a login that is no user is refused.
             string Resources(string sTable, params object[] aoRows)
             {
                 DataSet oResources = TaskInput(oWBS, TaskOperations.Update, iFirstTaskId);
-                Array.ForEach(aoRows, o => oResources.Tables[sTable].Rows.Add(sTable.EndsWith("CREATE") ? new[] { 1, o, o.Equals(asResources[0]) ? 8 : 4 } : new[] { 1, o }));
+                Array.ForEach(aoRows, o => oResources.Tables[sTable].Rows.Add(!sTable.EndsWith("REMOVE") ? new[] { 1, o, sTable.EndsWith("UPDATE") ? 6 : o.Equals(asResources[0]) ? 8 : 4 } : new[] { 1, o }));
                 oBaton.Messages.Clear();
                 Assert.True(oWBS.ManageTask(ref oResources, TaskOperations.Update) == ReturnCode.Success == aoRows.All(o => asResources.Contains(o)), string.Join(" | ", oBaton.Messages));
                 Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iFirstTaskId, 0), oBaton);
@@ -658,8 +659,9 @@ namespace PelvaNix.Tests
                 return string.Join("|", oDetails.Tables["TASK_RESOURCE"].Rows.Cast<DataRow>().OrderByDescending(r => r["DURATION"]).Select(r => r["LOGIN_NAME"] + " " + Convert.ToInt32(r["DURATION"]))) + " of " + Convert.ToInt32(oTasks.Tables["TASKS"].Select("TASK_NAME = 'Survey'")[0]["BUDGETED_DURATION"]);
             }
             Assert.Equal(asResources[0] + " 8|" + asResources[1] + " 4 of 12", Resources("INPUT_TASK_RESOURCES_CREATE", asResources[0], asResources[1]));
-            Assert.Equal(asResources[1] + " 4 of 4", Resources("INPUT_TASK_RESOURCES_REMOVE", asResources[0]));
-            Assert.Equal(asResources[1] + " 4 of 4", Resources("INPUT_TASK_RESOURCES_CREATE", "NOBODY21529"));
+            Assert.Equal(asResources[0] + " 8|" + asResources[1] + " 6 of 12", Resources("INPUT_TASK_RESOURCES_UPDATE", asResources[1]));
+            Assert.Equal(asResources[1] + " 6 of 6", Resources("INPUT_TASK_RESOURCES_REMOVE", asResources[0]));
+            Assert.Equal(asResources[1] + " 6 of 6", Resources("INPUT_TASK_RESOURCES_CREATE", "NOBODY21529"));
             Assert.Contains("A resource given to the task is not a user.", oBaton.Messages.Select(m => m.ToString()));
             // ManageTask removes a summary task with its child task, a task with its related items, users and correspondence, and a completed task
             // (RemoveTask): GetTaskList lists Design alone, in first place, and no row names the removed tasks.

@@ -1,2 +1,6 @@
 --#5 ValidateUpdateTaskResource, ValidateRemoveTaskResource: a task with its WBS, project and status ({0} TASK_ID; WBS_ID, ORDER_ID and TASK_STATUS read; a task in no WBS is refused with 88)
 SELECT * FROM (SELECT D.TASK_ID, D.WBS_ID, H.ORDER_ID, D.STATUS AS TASK_STATUS FROM WBS_DETAILS D LEFT JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID) T WHERE T.TASK_ID = {0}::int
+--#1039 UpdateTaskResource (INPUT_TASK_RESOURCES_UPDATE): sets {0}, the DURATION given to login {2}, on task {1} at its revision (WBS_TASK_RESOURCE_DUR, as WBS #2017 takes the login off), shared out evenly over the login's rows, one a role, as AddTaskResource splits it, so that GetTaskResourceDetails (#208, their sum) reads it back
+UPDATE WBS_TASK_RESOURCE_DUR SET {0} WHERE TASK_ID = {1} AND LOGIN_NAME = '{2}' AND TASK_REVNO = (SELECT coalesce(TASK_REVNO, 0) FROM WBS_DETAILS WHERE TASK_ID = {1});
+UPDATE WBS_TASK_RESOURCE_DUR U SET DURATION = U.DURATION / (SELECT count(*) FROM WBS_TASK_RESOURCE_DUR C WHERE C.TASK_ID = U.TASK_ID AND C.LOGIN_NAME = U.LOGIN_NAME AND C.TASK_REVNO = U.TASK_REVNO)
+WHERE U.TASK_ID = {1} AND U.LOGIN_NAME = '{2}' AND U.TASK_REVNO = (SELECT coalesce(TASK_REVNO, 0) FROM WBS_DETAILS WHERE TASK_ID = {1})
