@@ -446,7 +446,7 @@ namespace PelvaNix.Tests
         /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails, then loses one and has its
         /// captions changed; a detach of a reply in a thread takes it out of the thread; a detach of an unknown correspondence and an unknown related minute item are refused;
         /// a task with no name is refused; a new task past its forecast start is listed as behind schedule, and a finished one is refused a workflow team;
-        /// a related item's weightage is updated, and a task with none is refused; three users are given to the task's access list (not one who is no resource of the project, nor one twice) and one taken off, and a user not on it is refused the task; two users are given to the task as its resources and one taken off again.
+        /// a related item's weightage is updated, and a task with none is refused; three users are given to the task's access list (not one who is no resource of the project, nor one twice) and one taken off, and a user not on it is refused the task; two users are given to the task as its resources, one has his duration changed and the other is taken off again.
         /// The user is given the WBS edit right and the task create right on a task genealogy node.
         /// </summary>
         [Fact]
