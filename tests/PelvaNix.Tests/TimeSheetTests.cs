@@ -64,8 +64,42 @@ namespace PelvaNix.Tests
             Assert.Contains("The discipline is not one of the disciplines of the project.", Errors(oBaton));
             Scalar("INSERT INTO ORDER_RES_DISCIPLINE (ORDER_ID, LOGIN_NAME, DISCIPLINE_CODE) VALUES (80340, 'ADMIN', {0}) RETURNING ORDER_ID", oInput.Tables["INPUT_MAIN"].Rows[0]["DISCIPLINE_CODE"].ToString());
             oBaton.Messages.Clear();
-            oTimeSheet.CreateTimeSheet(oInput);
-            Assert.DoesNotContain("disciplines of the project", Errors(oBaton));
+            Assert.True(oTimeSheet.CreateTimeSheet(oInput) == ReturnCode.Success, Errors(oBaton));
+        }
+
+        /// <summary>
+        /// A project that locks its timesheets weekly (CreateProject) takes a log of today and refuses one dated before the day the
+        /// lock last fell on (TIMESHEET #6@CTimeSheet.29), until a lock exception of the user (UpdateProject, #5) lets that day in.
+        /// </summary>
+        [Fact]
+        public void TimeLogOnALockedProjectBeforeTheLastLockDayIsRefused()
+        {
+            CTimeSheet oTimeSheet = Open(80361, out CBaton oBaton);
+            DataSet oInput = TimeLog(oTimeSheet, Unique("Locked"), "1", out int iActivityId);
+            DateTime dtLock = DateTime.Today.AddDays(-3);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(80361, oBaton), Unique("P61"), r =>
+            {
+                r["ENABLE_TIMESHEET_LOCKING"] = 1;
+                r["LOCKING_INTERVAL_TYPE"] = (int)CEnumerator.Project.LockingIntervelType.Weekly;
+                r["LOCKING_INTERVAL_VALUE"] = (int)dtLock.DayOfWeek + 1;
+            });
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oSetUp = ProjectTests.ProjectInput(oProjects.GetSchemaUpdateProject((int)CEnumerator.CopyProjectUpdateType.TimesheetActivities), iOrderId, "ADD_TIMESHEET_ACTIVITY", iActivityId);
+            Assert.True(oProjects.UpdateProject(oSetUp) == ReturnCode.Success, Errors(oBaton));
+            oSetUp = ProjectTests.ProjectInput(oProjects.GetSchemaUpdateProject((int)CEnumerator.CopyProjectUpdateType.Disciplines), iOrderId);
+            oSetUp.Tables["ADD_USER_DISCIPLINE"].Rows.Add(1, "ADMIN", oInput.Tables["INPUT_MAIN"].Rows[0]["DISCIPLINE_CODE"]);
+            Assert.True(oProjects.UpdateProject(oSetUp) == ReturnCode.Success, Errors(oBaton));
+            oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = iOrderId;
+            DataSet oOld = oInput.Copy();
+            Assert.True(oTimeSheet.CreateTimeSheet(oInput) == ReturnCode.Success, Errors(oBaton));
+            oOld.Tables["INPUT_MAIN"].Rows[0]["TL_DATE"] = dtLock.AddDays(-1);
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oOld));
+            Assert.Contains("Time cannot be logged on the project before " + dtLock.ToString("dd"), Errors(oBaton));
+            oSetUp = ProjectTests.ProjectInput(oProjects.GetSchemaUpdateProject((int)CEnumerator.CopyProjectUpdateType.TimesheetLockExceptions), iOrderId);
+            oSetUp.Tables["ADD_TIMELOG_LOCK_EXCEPTIONS"].Rows.Add(1, oBaton.iUserId, dtLock.AddDays(-7), dtLock, DateTime.Today);
+            Assert.True(oProjects.UpdateProject(oSetUp) == ReturnCode.Success, Errors(oBaton));
+            Assert.True(oTimeSheet.CreateTimeSheet(oOld) == ReturnCode.Success, Errors(oBaton));
+            Assert.Equal(2, oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "ORDER_ID = " + iOrderId).Tables[0].Rows.Count);
         }
 
         [Fact]

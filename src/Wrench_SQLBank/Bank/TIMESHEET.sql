@@ -104,6 +104,17 @@ SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
 SELECT (now() AT TIME ZONE Z.TIME_ZONE_ID) - (now() AT TIME ZONE 'UTC') AS TIME_ZONE_OFFSET FROM TIME_ZONE_MASTER Z WHERE Z.TIME_ZONE_INT_ID = {0}
 --#2@CTimeSheet.29 GetClientDate (GET_CLIENTDATE_BASEDON_TIMEZONE): the server time {0} at the client's UTC offset {1} (none when empty)
 SELECT '{0}'::timestamp + coalesce(nullif('{1}', '')::interval, interval '0') AS CL_DATE
+--#6@CTimeSheet.29 ValidateTimeLogBasedProjectLocking (VALIDATE_TIMELOG_BASED_PROJECT_LOCKING): the lower limit of project {1}'s timesheet locking, the last day on or before the client's today (UTC offset {3}) that the lock fell on (LOCKING_INTERVAL_TYPE 2 weekly: the weekday LOCKING_INTERVAL_VALUE, 1 Sunday; 1 monthly: that date, a shorter month's last day; 3 at the end of each month: the month's first day), and IS_VALID 1 when the client's log day {0} is on or after it; no row when the project does not lock its timesheets ({2}, the log's time zone, is already in {0})
+SELECT CASE WHEN CAST('{0}' AS timestamp) >= L.LOWER_LIMIT THEN 1 ELSE 0 END AS IS_VALID, L.LOWER_LIMIT FROM (
+SELECT (SELECT max(D) FROM generate_series(T.TODAY - interval '31 day', T.TODAY, interval '1 day') D
+    WHERE (O.LOCKING_INTERVAL_TYPE = 2 AND extract(dow FROM D) + 1 = O.LOCKING_INTERVAL_VALUE)
+    OR (O.LOCKING_INTERVAL_TYPE = 1 AND extract(day FROM D) = least(O.LOCKING_INTERVAL_VALUE, extract(day FROM date_trunc('month', D) + interval '1 month - 1 day')))
+    OR (O.LOCKING_INTERVAL_TYPE = 3 AND extract(day FROM D) = 1)) AS LOWER_LIMIT
+FROM ORDER_MASTER O, (SELECT date_trunc('day', (now() AT TIME ZONE 'UTC') + coalesce(nullif('{3}', '')::interval, interval '0')) AS TODAY) T
+WHERE O.ORDER_ID = {1} AND O.ENABLE_TIMESHEET_LOCKING = 1) L
+--#5@CTimeSheet.29 ValidateTimeLogBasedProjectLocking (LAST_TIMESHEET_LOCKED_BEYOND_PROJECT_SUBMISSION_THRESHOLD): the timesheet lock exception of user {1} on project {0} (ManageTimeSheetLockExceptions) that lets the user log day {2} before the lower limit: active (STATUS 1), its period holding the day and its validity date not passed
+SELECT EXCEPTION_ID FROM ORDER_TIMELOG_LOCK_EXCEPTIONS WHERE ORDER_ID = {0} AND USER_ID = {1} AND STATUS = 1
+    AND CAST('{2}' AS timestamp) BETWEEN DATE_FROM AND DATE_TO AND VALIDITY_DATE >= CAST(now() AS date)
 --#96@CTimeSheet.24 ApproveTimeRequest: the time requests {0} that user {1} approves, with their requester's login and status
 SELECT R.REQUEST_ID, R.USER_ID, U.LOGIN_NAME, R.STATUS FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID WHERE R.REQUEST_ID IN ({0})
 --#95@CTimeSheet.24 ApproveTimeRequest: those of the time requests {0} that user {1} must review first (submitted, 2, not yet reviewed)
