@@ -69,7 +69,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// A project that locks its timesheets weekly (CreateProject) takes a log of today and refuses one dated before the day the
-        /// lock last fell on (TIMESHEET #6@CTimeSheet.29), until a lock exception of the user (UpdateProject, #5) lets that day in.
+        /// lock last fell on (TIMESHEET #6@CTimeSheet.29), until the user's log of today is submitted (a locked timesheet after that day, #5).
         /// </summary>
         [Fact]
         public void TimeLogOnALockedProjectBeforeTheLastLockDayIsRefused()
@@ -95,9 +95,11 @@ namespace PelvaNix.Tests
             oOld.Tables["INPUT_MAIN"].Rows[0]["TL_DATE"] = dtLock.AddDays(-1);
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oOld));
             Assert.Contains("Time cannot be logged on the project before " + dtLock.ToString("dd"), Errors(oBaton));
-            oSetUp = ProjectTests.ProjectInput(oProjects.GetSchemaUpdateProject((int)CEnumerator.CopyProjectUpdateType.TimesheetLockExceptions), iOrderId);
-            oSetUp.Tables["ADD_TIMELOG_LOCK_EXCEPTIONS"].Rows.Add(1, oBaton.iUserId, dtLock.AddDays(-7), dtLock, DateTime.Today);
-            Assert.True(oProjects.UpdateProject(oSetUp) == ReturnCode.Success, Errors(oBaton));
+            Scalar("INSERT INTO TSHT_APROVERS_MST (APPROVER_USER_ID, USER_ID) SELECT USER_ID, USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' ON CONFLICT DO NOTHING RETURNING USER_ID");
+            DataSet oSubmit = oTimeSheet.GetSchemaSubmitTimeSheet();
+            oSubmit.Tables["INPUT_MAIN"].Rows.Add(1);
+            oSubmit.Tables["SUBMIT_DTL"].Rows.Add(1, oInput.Tables["INPUT_MAIN"].Rows[0]["TL_ID"], "Locked");
+            Assert.True(oTimeSheet.SubmitTimeSheet(oSubmit) == ReturnCode.Success, Errors(oBaton));
             Assert.True(oTimeSheet.CreateTimeSheet(oOld) == ReturnCode.Success, Errors(oBaton));
             Assert.Equal(2, oTimeSheet.GetTimeSheetDetails("ADMIN", 0, "ORDER_ID = " + iOrderId).Tables[0].Rows.Count);
         }

@@ -112,9 +112,9 @@ SELECT (SELECT max(D) FROM generate_series(T.TODAY - interval '31 day', T.TODAY,
     OR (O.LOCKING_INTERVAL_TYPE = 3 AND extract(day FROM D) = 1)) AS LOWER_LIMIT
 FROM ORDER_MASTER O, (SELECT date_trunc('day', (now() AT TIME ZONE 'UTC') + coalesce(nullif('{3}', '')::interval, interval '0')) AS TODAY) T
 WHERE O.ORDER_ID = {1} AND O.ENABLE_TIMESHEET_LOCKING = 1) L
---#5@CTimeSheet.29 ValidateTimeLogBasedProjectLocking (LAST_TIMESHEET_LOCKED_BEYOND_PROJECT_SUBMISSION_THRESHOLD): the timesheet lock exception of user {1} on project {0} (ManageTimeSheetLockExceptions) that lets the user log day {2} before the lower limit: active (STATUS 1), its period holding the day and its validity date not passed
-SELECT EXCEPTION_ID FROM ORDER_TIMELOG_LOCK_EXCEPTIONS WHERE ORDER_ID = {0} AND USER_ID = {1} AND STATUS = 1
-    AND CAST('{2}' AS timestamp) BETWEEN DATE_FROM AND DATE_TO AND VALIDITY_DATE >= CAST(now() AS date)
+--#5@CTimeSheet.29 ValidateTimeLogBasedProjectLocking (LAST_TIMESHEET_LOCKED_BEYOND_PROJECT_SUBMISSION_THRESHOLD): a locked (submitted or approved) time log of user {1} on project {0} dated on or after the log day {2}; one lets the user log that day before the lower limit
+SELECT L.TL_ID FROM TSHT_TIME_LOGS L JOIN USER_MSTR U ON U.LOGIN_NAME = L.LOGIN_NAME WHERE L.ORDER_ID = {0} AND U.USER_ID = {1} AND L.STATUS IN (1, 2)
+    AND L.TL_DATE >= CAST('{2}' AS timestamp)
 --#96@CTimeSheet.24 ApproveTimeRequest: the time requests {0} that user {1} approves, with their requester's login and status
 SELECT R.REQUEST_ID, R.USER_ID, U.LOGIN_NAME, R.STATUS FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID WHERE R.REQUEST_ID IN ({0})
 --#95@CTimeSheet.24 ApproveTimeRequest: those of the time requests {0} that user {1} must review first (submitted, 2, not yet reviewed)
