@@ -567,6 +567,38 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 40: checklists assigned directly to a user (object type 2) are read back active on the user by GetAssignedChecklists and
+        /// triggered again on him (CHECKLIST #7@CChecklist.22); one removed is taken off the user (never triggered: #1@CChecklist.22), the other kept.
+        /// </summary>
+        [Fact]
+        public void ChecklistsAssignedToAUserAreReadBackAndOneIsRemoved()
+        {
+            GateWay.CChecklist oGateway = new GateWay.CChecklist();
+            int iChecklist = CreatedChecklist(oGateway, 73370, out string sToken);
+            ProcessResponse oOther = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+            TestSession.AssertSucceeded(oOther);
+            int[] aiChecklists = { iChecklist, (int)oOther.ObjectInfo[0].ObjectId };
+            int iUser = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"));
+            System.Func<int, int?, CEnumerator.Operations, ChecklistTransactionRequest> fOnUser = (iId, iAssignment, eOperation) =>
+            {
+                ChecklistTransactionRequest oRequest = Assignment(sToken, iId, iUser, iAssignment, eOperation);
+                oRequest.checklistTransaction[0].checklistTransactionHeader.OBJECT_TYPE = (int)CEnumerator.CMObjectType.User;
+                return oRequest;
+            };
+            System.Func<List<List<BaseDataType>>> fOfUser = () => oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iUser), ("OBJECT_TYPE", (long)CEnumerator.CMObjectType.User)))
+                .DataList["ASSIGN_HEADER"].Where(r => aiChecklists.Contains(System.Convert.ToInt32(TestSession.Field(r, "CHECKLIST_ID")))).OrderBy(r => System.Convert.ToInt32(TestSession.Field(r, "CHECKLIST_ID"))).ToList();
+            foreach (int iId in aiChecklists)
+            {
+                TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(fOnUser(iId, null, CEnumerator.Operations.Save)));
+            }
+            Assert.Equal(new[] { aiChecklists[0] + " 1", aiChecklists[1] + " 1" }, fOfUser().Select(r => TestSession.Field(r, "CHECKLIST_ID") + " " + TestSession.Field(r, "IS_ACTIVE")));
+
+            int iAssignment = System.Convert.ToInt32(TestSession.Field(fOfUser()[0], "CHECKLIST_ASSIGN_ID"));
+            TestSession.AssertSucceeded(oGateway.ManageManualChecklistAssignment(fOnUser(iChecklist, iAssignment, CEnumerator.Operations.Delete)));
+            Assert.Equal(new[] { aiChecklists[1] + " 1" }, fOfUser().Select(r => TestSession.Field(r, "CHECKLIST_ID") + " " + TestSession.Field(r, "IS_ACTIVE")));
+        }
+
+        /// <summary>
         /// Job 40: check points added by hand to a checklist assigned to a document (ManageManualCheckpointAssignment, given the
         /// document's MAINTAIN_CHECKPOINTS right on its genealogy node) are written to the assignment once each; a description
         /// the assignment already has is refused.

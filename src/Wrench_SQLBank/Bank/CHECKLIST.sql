@@ -103,6 +103,8 @@ WHERE 1 = 1 {0} ORDER BY R.PROPERTY_ID, R.LOV_ID
 SELECT DOC_INFO.IDOC_ID FROM DOC_INFO LEFT JOIN CUSTOM_OBJECT_CHAR_DETAILS ON CUSTOM_OBJECT_CHAR_DETAILS.OBJECT_TYPE = 0 AND CUSTOM_OBJECT_CHAR_DETAILS.OBJECT_ID = DOC_INFO.IDOC_ID WHERE 1 = 1 {0}
 --#14@CChecklist.13 MODIFY_ASSIGN_RECORD: an assignment of the checklist whose rule the object meets is active again, assigned now ({0} checklist assignment id)
 UPDATE CHECKLIST_ASSIGNMENT_HDR SET IS_ACTIVE = 1, ASSIGNED_ON = getdate() WHERE CHECKLIST_ASSIGN_ID = {0}
+--#7@CChecklist.13 CHECKLIST_AUTO_ASSGN_LIB_TASK_MOD_CHK_LST_ID: a sub-task's document that already holds the checklist whose rule the task meets keeps its assignment, as the row the same path inserts for a document without one: active, assigned now, inherited (ASSIGN_TYPE 2) from the sub-task (INHERITED_OBJECT_TYPE 1, a task) ({0} checklist assignment id, {1} the sub-task's TASK_ID)
+UPDATE CHECKLIST_ASSIGNMENT_HDR SET IS_ACTIVE = 1, ASSIGN_TYPE = 2, ASSIGNED_ON = getdate(), INHERITED_OBJECT_ID = {1}, INHERITED_OBJECT_TYPE = 1 WHERE CHECKLIST_ASSIGN_ID = {0}
 --#4@CChecklist.9 UpdateCheckListRule (CHECKLIST_RULE_MANAGE_UPDATE_RULE_HEADER): sets a rule's header fields ({0} SET list, {1} rule id)
 UPDATE CHECKLIST_RULE_HEADER SET {0} WHERE RULE_ID = {1}
 --#1@CChecklist.9 UpdateCheckListRule (CHECKLIST_RULE_MANAGE_UPDATE_RULE_DETAILS_FOR_DELETE): removes a rule condition ({0} rule detail id)
@@ -166,6 +168,8 @@ UPDATE CHECKLIST_ASSIGNMENT_HDR SET IS_ACTIVE = 1, ASSIGN_TYPE = 2, INHERITED_OB
 --#6@CChecklist.22 ManageManualChecklistAssignment FetchTaskHierarchy: the task whose checklists changed and the tasks under it, each triggered again ({0} the calling user's id, {1} TASK_ID, {2} the task base type; OBJECT_ID is read)
 WITH RECURSIVE T AS (SELECT D.TASK_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {1} UNION SELECT C.TASK_ID FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID AND C.TASK_ID <> T.TASK_ID)
 SELECT T.TASK_ID AS OBJECT_ID FROM T WHERE {0} > 0 AND {2} >= 0
+--#7@CChecklist.22 ManageManualChecklistAssignment FetchUserHierarchy: the user whose checklists changed, triggered again (no table holds users under a user) ({0} the calling user's id, {1} the user id, {2} the user base type; OBJECT_ID is read)
+SELECT U.USER_ID AS OBJECT_ID FROM USER_MSTR U WHERE U.USER_ID = {1} AND {0} > 0 AND {2} >= 0
 --#76@CChecklist.26 GetTriggredItemStatus TRIGGRED_ITEM_STATUS: the status of the items of the triggered checklists ({0} checklist trigger ids, comma-separated; {1} " AND <checklist item ids, comma-separated>" as the caller splices them, narrowing to those items, or empty)
 SELECT D.CHECKLIST_TRIGGER_ID, D.CHECKLIST_ITEM_ID, I.PARENT_ITEM_ID, I.ITEM_DESCRIPTION, D.ITEM_STATUS, D.CHECK_RESULT, D.ITEM_REMARKS FROM CHECKLIST_TRIGGER_DTL D LEFT JOIN CHECKLIST_ITEM_DETAILS I ON I.CHECKLIST_ITEM_ID = D.CHECKLIST_ITEM_ID
 WHERE D.CHECKLIST_TRIGGER_ID IN ({0}) AND ('{1}' = '' OR D.CHECKLIST_ITEM_ID::text = ANY (string_to_array(replace('{1}', ' AND ', ''), ','))) ORDER BY D.CHECKLIST_TRIGGER_ID, I.ITEM_LEVEL, I.SL_NO
