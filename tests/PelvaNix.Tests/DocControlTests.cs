@@ -909,20 +909,24 @@ namespace PelvaNix.Tests
             Assert.True(oSearch.Search(DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", "DOC_DESCRIPTION", "Description of " + sFirstNo), CEnumerator.Search.SearchableObject.DOCUMENT,
                 ref oResults, "", CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { iFirst.ToString() }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
-            // By Folder (GENEALOGY_STRING, no operator: DocumentControl #1, a prefix) it finds the documents of the levels under a level (a level
-            // with levels under it holds none), not those of its sibling, whose string differs only where the level's code has an underscore.
+            // By Folder (GENEALOGY_STRING, no operator: DocumentControl #1) it finds the documents of the levels under a level (a level with levels
+            // under it holds none), not those of its sibling, whose string begins with the level's, nor one deleted (DeleteDocument).
             // (Under a documents root of its own: the seeded one holds documents, so no level is added below it.)
             Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (604000, 0, 1, 'D60400', 'Documents', 'D60400') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
             string sCode = "F_" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
             CGenealogy oGenealogy = new CGenealogy(ref oBaton);
             Wrench_DataContract.Genealogy.Genealogy oLevel = new Wrench_DataContract.Genealogy.Genealogy { PARENT_GENO_KEY = 604000, LEVEL_CODE = sCode, LEVEL_DESCRIPTION = "Searched" };
             Wrench_DataContract.Genealogy.Genealogy oUnder = new Wrench_DataContract.Genealogy.Genealogy { LEVEL_CODE = "SUB", LEVEL_DESCRIPTION = "Under" };
-            Wrench_DataContract.Genealogy.Genealogy oSibling = new Wrench_DataContract.Genealogy.Genealogy { PARENT_GENO_KEY = 604000, LEVEL_CODE = sCode.Replace('_', 'X'), LEVEL_DESCRIPTION = "Sibling" };
+            Wrench_DataContract.Genealogy.Genealogy oSibling = new Wrench_DataContract.Genealogy.Genealogy { PARENT_GENO_KEY = 604000, LEVEL_CODE = sCode + "X", LEVEL_DESCRIPTION = "Sibling" };
             Assert.True(oGenealogy.CreateGenealogy(oLevel, false) == ReturnCode.Success && oGenealogy.CreateGenealogy(oSibling, false) == ReturnCode.Success, Messages(oBaton));
             oUnder.PARENT_GENO_KEY = oLevel.GENO_KEY;
             Assert.True(oGenealogy.CreateGenealogy(oUnder, false) == ReturnCode.Success, Messages(oBaton));
             string sUnder = PutDocument(oBaton, iOrderId, null, oUnder.GENO_KEY.Value).ToString();
             PutDocument(oBaton, iOrderId, null, oSibling.GENO_KEY.Value);
+            GrantOnNode(oBaton, oUnder.GENO_KEY.Value, "ADMIN", (int)CEnumerator.Document.Security.Delete);
+            DataSet oDeleted = new CDocument(ref oBaton).GetSchemaDeleteDocument();
+            oDeleted.Tables["INPUT_MAIN"].Rows.Add(1, PutDocument(oBaton, iOrderId, null, oUnder.GENO_KEY.Value), -1);
+            Assert.True(new CDocument(ref oBaton).DeleteDocument(oDeleted) == ReturnCode.Success, Messages(oBaton));
             DataSet oFolder = DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", "GENEALOGY_STRING", "D60400" + sCode);
             oFolder.Tables["INPUT_CRITERIA_DETAILS"].Rows[0]["OPERATOR"] = DBNull.Value;
             Assert.True(oSearch.Search(oFolder, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
