@@ -1108,7 +1108,7 @@ namespace PelvaNix.Tests
             int iRevNo = Convert.ToInt32(Scalar("SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}", liDocIds[0].ToString()));
             DataSet oUsage = oDocument.GetUsageInformation(liDocIds[0], iRevNo);
             Assert.Equal(12, oUsage.Tables.Count);
-            Assert.Equal(liDocIds.Skip(1).Select(i => i.ToString()), oUsage.Tables["LINKEDDOC_INFO"].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"].ToString()).OrderBy(s => s));
+            Assert.Equal(liDocIds.Skip(1).Select(i => i.ToString()), oUsage.Tables["LINKEDDOC_INFO"].Rows.Cast<DataRow>().Select(r => r["IDOC_ID"].ToString()).OrderBy(s => Convert.ToInt64(s)));
             Assert.Empty(oDocument.GetUsageInformation(liDocIds[1], iRevNo).Tables["LINKEDDOC_INFO"].Rows);
 
             Assert.Equal("The document was not found, or its usage information could not be read.", Assert.Throws<NucleusException>(() => oDocument.GetUsageInformation(99962000, 0)).Message);
