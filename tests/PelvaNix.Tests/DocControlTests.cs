@@ -120,8 +120,8 @@ namespace PelvaNix.Tests
             return iOrderId;
         }
 
-        /// <summary>A document registered in the project under genealogy node 2 (or iGenoKey), as the host registers it (AddDocument).</summary>
-        private static int PutDocument(CBaton oBaton, int iOrderId, string sFileContent = null, int iGenoKey = 2)
+        /// <summary>A document registered in the project under genealogy node 2 (or iGenoKey), in system oSystemId if given, as the host registers it (AddDocument).</summary>
+        private static int PutDocument(CBaton oBaton, int iOrderId, string sFileContent = null, int iGenoKey = 2, object oSystemId = null)
         {
             Query("INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (1, 0, '0') ON CONFLICT DO NOTHING RETURNING REV_SERIES_ID");
             Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (2, 0, 1, 'DOCUMENTS', 'Documents', '2') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
@@ -131,6 +131,7 @@ namespace PelvaNix.Tests
             DataSet oInput = DocumentTests.AddInput(oDocument, Unique("DOC").Replace(' ', '-'));
             oInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] = iOrderId;
             oInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = iGenoKey;
+            oInput.Tables["INPUT_MAIN"].Rows[0]["SYSTEM_ID"] = oSystemId ?? DBNull.Value;
             if (sFileContent != null)
             {
                 oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDocument, sFileContent);
@@ -951,6 +952,21 @@ namespace PelvaNix.Tests
             Assert.True(oSearch.Search(oContent, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
                 CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { iSecond.ToString(), oHolder.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString() }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
+            // By group (GROUP_CODE, GROUP_DESC: SEARCH #9/#10@CSearch.2), the project system (ManageSystem) AddDocument sets as SYSTEM_ID: its document, not another group's.
+            Query("INSERT INTO PART_GROUP_MSTR (GROUP_ID, GROUP_CODE, GROUP_DESC) VALUES (60400, 'G60400', 'Group 60400'), (60401, 'G60401', 'Group 60401') ON CONFLICT DO NOTHING RETURNING GROUP_ID");
+            CProjects oProjects = new CProjects(ref oBaton);
+            DataSet oSystems = ProjectTests.ProjectInput(oProjects.GetSchemaManageSystem(), iOrderId);
+            oSystems.Tables["ADD_SYSTEM"].Rows.Add(1, "G60400", null, null, 1);
+            oSystems.Tables["ADD_SYSTEM"].Rows.Add(1, "G60401", null, null, 1);
+            Assert.True(oProjects.ManageSystem(oSystems) == ReturnCode.Success, Messages(oBaton));
+            string sGrouped = PutDocument(oBaton, iOrderId, null, 2, Scalar("SELECT ORD_SYS_ID FROM ORDER_SYSTEM WHERE ORDER_ID = {0}::int AND SYSTEM_CODE = 'G60400'", iOrderId.ToString())).ToString();
+            PutDocument(oBaton, iOrderId, null, 2, Scalar("SELECT ORD_SYS_ID FROM ORDER_SYSTEM WHERE ORDER_ID = {0}::int AND SYSTEM_CODE = 'G60401'", iOrderId.ToString()));
+            foreach ((string sField, string sValue) in new[] { ("GROUP_CODE", "G60400"), ("GROUP_DESC", "Group 60400") })
+            {
+                Assert.True(oSearch.Search(DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", sField, sValue), CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
+                    CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal(new[] { sGrouped }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
+            }
 
             // A criterion given without a value is refused with its name.
             oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows[0]["FIELD_VALUE"] = "";

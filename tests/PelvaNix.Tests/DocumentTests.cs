@@ -1361,7 +1361,7 @@ namespace PelvaNix.Tests
             Scalar("INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME) VALUES (59000, 0, 0, 1, 3, 'BRANCH_ID', 'Branch') ON CONFLICT DO NOTHING RETURNING SEARCH_CRITERIA_ID");
             DataSet oCriteria = null;
             Assert.True(oSearch.GetSearchCriteria(CEnumerator.Search.SearchableObject.DOCUMENT, CEnumerator.Search.SearchType.Advanced, ref oCriteria) == ReturnCode.OK, Messages(oBaton));
-            Assert.Equal(new[] { "DOC_NO", "DOC_DESCRIPTION", "GENEALOGY_STRING" }, oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
+            Assert.Equal(new[] { "DOC_NO", "DOC_DESCRIPTION", "GENEALOGY_STRING", "GROUP_CODE", "GROUP_DESC" }, oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
             Assert.Equal("Document No", oCriteria.Tables[0].Rows[0]["CRITERIA_NAME"]);
 
             DataSet oDisplay = null;

@@ -2,6 +2,10 @@
 DELETE FROM VIEW_CRITERIA_KEY_VALUES WHERE VIEW_CRITERIA_ID = {0}
 --#10 DELETE_VIEW_CRITERIA: view criterion {0}
 DELETE FROM VIEW_CRITERIA WHERE VIEW_CRITERIA_ID = {0}
+--#9@CSearch.2 Search, a direct document search with a criterion or a filter on GROUP_CODE, GROUP_DESC or GROUPCODE_ID: the join of a document to its group, the system of its project it is set to (DOC_INFO.SYSTEM_ID, as AddDocument checks it: an ORD_SYS_ID of the project's ORDER_SYSTEM, whose SYSTEM_CODE is a group code of PART_GROUP_MSTR and DESCRIPTION that group's GROUP_DESC, as ManageSystem writes them); #10 gives its columns
+LEFT JOIN ORDER_SYSTEM OS ON OS.ORDER_ID = DOC_INFO.ORDER_ID AND OS.ORD_SYS_ID = DOC_INFO.SYSTEM_ID
+--#10@CSearch.2 Search: the columns of the group #9 joins, added to the documents for the criterion that names them (GROUP_CODE its code, GROUP_DESC its description, GROUPCODE_ID its id in the project)
+OS.SYSTEM_CODE AS GROUP_CODE, OS.DESCRIPTION AS GROUP_DESC, OS.ORD_SYS_ID AS GROUPCODE_ID
 --#38 Search: the columns a document search (not an association search) returns beside ITEM_ID when the caller names none (IDOC_ID is its default order)
 IDOC_ID, DOC_NO, DOC_DESCRIPTION, ORDER_ID, DOC_STATUS
 --#44 MakeQueryCreation: a document search over the documents not deleted (as DMS #1); {0} the columns returned, {1} the columns added to the documents (",'' AS TEMP_DOC_NO ...", custom property fields), {2} the joins, {3} the WHERE (it may name the added columns), {4} the visibility condition; GENEALOGY_STRING, the string of the document's level, is there for the Folder criterion
