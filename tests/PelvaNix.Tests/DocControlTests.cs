@@ -966,6 +966,12 @@ namespace PelvaNix.Tests
                 Assert.True(oSearch.Search(DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", sField, sValue), CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
                     CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
                 Assert.Equal(new[] { sGrouped }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
+                // CDocument.SearchDocument by the same criterion (BizLogic #24/#4@CDocument.69).
+                DataSet oByDocument = oDocument.GetSchemaDocumentSearch(), oDocuments = null;
+                oByDocument.Tables["INPUT_MAIN"].Rows.Add(1, 100, 1, (int)CEnumerator.Document.SearchType.Project, DBNull.Value);
+                oByDocument.Tables["INPUT_DOC_CRITERIA_DETAILS"].Rows.Add(1, sField, sValue, DBNull.Value, DBNull.Value);
+                Assert.True(oDocument.SearchDocument(oByDocument, ref oDocuments) == ReturnCode.Success, Messages(oBaton));
+                Assert.Equal(new[] { sGrouped }, oDocuments.Tables[0].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
             }
 
             // A criterion given without a value is refused with its name.

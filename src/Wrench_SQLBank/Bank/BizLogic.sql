@@ -740,6 +740,10 @@ SELECT DISTINCT O.TASK_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O
 WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0} AND M.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE = 1
 --#86@CWorkflow.26 GetRevisionDetails: the revision of the document workflow run {0} routes (internal, user and version numbers); no row for other objects
 SELECT D.INT_REV_NO, D.INT_USER_REV_NO, D.VERSION_NO FROM WF_RUN R INNER JOIN DOC_INFO D ON D.IDOC_ID = R.OBJECT_ID AND R.OBJECT_TYPE IN ('DOC', 'DOCUMENT') WHERE R.RUN_ID = {0}
+--#24@CDocument.69 SearchDocument TablePRProjectGroupINDOCUMENTTABLE, a document search with a criterion on GROUP_CODE or GROUP_DESC: the join of a document to its group, as SEARCH #9@CSearch.2 (the project system AddDocument sets as DOC_INFO.SYSTEM_ID); #4 gives its columns
+LEFT JOIN ORDER_SYSTEM OS ON OS.ORDER_ID = DOC_INFO.ORDER_ID AND OS.ORD_SYS_ID = DOC_INFO.SYSTEM_ID
+--#4@CDocument.69 SearchDocument FindGroupMatchInDocumentTable: the columns of the group #24 joins, added to the documents for the criterion that names them, as SEARCH #10@CSearch.2
+OS.SYSTEM_CODE AS GROUP_CODE, OS.DESCRIPTION AS GROUP_DESC, OS.ORD_SYS_ID AS GROUPCODE_ID
 --#30182@CDocument.69 SearchDocument SimpleSearchFilterFieldsDefaultFields: the columns a document search returns beside ITEM_ID when no filter fields are named (IDOC_ID is its order)
 IDOC_ID, DOC_NO, DOC_DESCRIPTION, ORDER_ID, DOC_STATUS
 --#5@CWorkBreakdownStructure.136 GetProjectDeadlineDate: the calendar and end date of the project of WBS {0} (CALENDAR_ID is kept)
