@@ -289,7 +289,8 @@ namespace PelvaNix
                                     CSQLManager.MakeParm(ref oParm, Checklist.checklistAssign.OBJECT_ID.ToString(), DBManager.DataTypes.INT, iChkObjId.ToString(), DBManager.DBOperators.Equals);
                                     CSQLManager.MakeParm(ref oParm, Checklist.checklistAssign.OBJECT_TYPE.ToString(), DBManager.DataTypes.INT, ((int)CEnumerator.Checklist.HeaderObjTypes.IDOC).ToString(), DBManager.DBOperators.Equals);
 
-                                    if (oDBMgr.GetFieldValue("CHECKLIST_ASSIGNMENT_HDR", Checklist.checklistAssign.CHECKLIST_ASSIGN_ID.ToString(), ref iChkLstAssignId, oParm) == CEnumerator.ReturnCode.Failure)
+                                    iChkLstAssignId = -1;
+                                    if (oDBMgr.GetRowCount("CHECKLIST_ASSIGNMENT_HDR", Checklist.checklistAssign.CHECKLIST_ASSIGN_ID.ToString(), oParm) > 0 && oDBMgr.GetFieldValue("CHECKLIST_ASSIGNMENT_HDR", Checklist.checklistAssign.CHECKLIST_ASSIGN_ID.ToString(), ref iChkLstAssignId, oParm) == CEnumerator.ReturnCode.Failure)
                                     {
                                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Checklist.Messages.ERR_GET_CHKLST_ASSGN_HEADER, null), "", -1, -1, "", (int)CEnumerator.MessageResource.DATABASE, null, CEnumerator.MessageType.Error, null);
                                         return eReturnCode;

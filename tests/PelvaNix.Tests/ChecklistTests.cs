@@ -495,6 +495,50 @@ namespace PelvaNix.Tests
             Assert.Contains("Give the ids of the triggered checklists.", oGateway.GetTriggredItemStatus(TestSession.Request(sToken)).ProcessDetails.SelectMany(d => d.Errors));
         }
 
+        /// <summary>
+        /// Job 40 on a task: ManageAutoChecklistAssignment on a task (object type 1) assigns the checklist whose task rule the task meets
+        /// (CHECKLIST #5/#6@CChecklist.13), not the one whose rule it does not, and passes it on, inherited from the task, to the document
+        /// linked to the task (DMSMAIN #1@CChecklist.13), read back through GetAssignedChecklists; a second call keeps both (#14/#7@CChecklist.13).
+        /// </summary>
+        [Fact]
+        public void ChecklistRulesATaskMeetsAssignChecklistsToItsDocuments()
+        {
+            GateWay.CChecklist oGateway = new GateWay.CChecklist();
+            int iChecklist = CreatedChecklist(oGateway, 74380, out string sToken);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW, CEnumerator.Masters.Security.Edit);
+            ProcessResponse oOther = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+            TestSession.AssertSucceeded(oOther);
+            int[] aiChecklists = { iChecklist, (int)oOther.ObjectInfo[0].ObjectId };
+            CBaton oBaton = ProjectTests.SignedIn(74381);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Assert.Equal(ReturnCode.Success, PlanningTests.CreateTask(oWBS, PlanningTests.WBSForTasks(oBaton, "ADMIN", 74382, 74380, "CLA"), "Inspect", 74390, out int iTask));
+            // A document linked to the task (WBS_OBJECTS, object type 0), written as PlanningTests writes it: ManageTask's attach of a
+            // related document stops before it (DOCUMENT #1@CWorkBreakdownStructure.37, TASK #1@CWorkBreakdownStructure.30).
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(74385, out CBaton _);
+            DataSet oDoc = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
+            Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oDoc));
+            int iDoc = System.Convert.ToInt32(oDoc.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            TestSession.Query("INSERT INTO WBS_OBJECTS (TASK_ID, TASK_REV_NO, LINK_TYPE, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int, 0, 0, {1}::int, 0) RETURNING TASK_ID", iTask.ToString(), iDoc.ToString());
+            // Task rules (object type 1) on the task's columns (WD, WBS_DETAILS): the first checklist's names the task, the second's another.
+            for (int i = 0; i < 2; i++)
+            {
+                ChecklistRuleRequest oRule = Rule(sToken, aiChecklists[i], System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", aiChecklists[i].ToString())), "TASK " + i);
+                oRule.checklistRule[0].checklistRuleHeader.OBJECT_TYPE = (int)CEnumerator.CMObjectType.Task;
+                oRule.checklistRule[0].checklistRuleHeader.RULE_TEXT = "WD.TASK_ID = " + (i == 0 ? iTask : -iTask);
+                TestSession.AssertSucceeded(oGateway.CreateCheckListRule(oRule));
+            }
+            System.Func<long, long, string[]> fAssigned = (iObject, iType) => oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", iObject), ("OBJECT_TYPE", iType))).DataList["ASSIGN_HEADER"]
+                .Select(r => TestSession.Field(r, "CHECKLIST_ID") + " " + TestSession.Field(r, "IS_ACTIVE") + " " + TestSession.Field(r, "ASSIGN_TYPE")).ToArray();
+            for (int iCall = 0; iCall < 2; iCall++)
+            {
+                TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
+                    { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = iTask, OBJECT_TYPE = (int)CEnumerator.CMObjectType.Task } } } }));
+                Assert.Equal(new[] { iChecklist + " 1 1" }, fAssigned(iTask, (long)CEnumerator.CMObjectType.Task));
+                Assert.Equal(new[] { iChecklist + " 1 2" }, fAssigned(iDoc, 0L));
+            }
+        }
+
         /// <summary>A checklist made through the gateway by ADMIN, signed in as iLoginId and given the Create right on checklists.</summary>
         private static int CreatedChecklist(GateWay.CChecklist oGateway, int iLoginId, out string sToken)
         {

@@ -101,6 +101,11 @@ SELECT R.* FROM (SELECT DISTINCT LM.CHAR_ID AS PROPERTY_ID, 2 AS PROPERTY_TYPE, 
 WHERE 1 = 1 {0} ORDER BY R.PROPERTY_ID, R.LOV_ID
 --#4@CChecklist.13 CHECKLIST_AUTO_ASGN_LIB_IDOC_ON_RULE: the document when it meets a checklist's rule ({0}: " AND DOC_INFO.IDOC_ID = <id> AND (<rule text>) ", the rule text naming DOC_INFO and CUSTOM_OBJECT_CHAR_DETAILS columns)
 SELECT DOC_INFO.IDOC_ID FROM DOC_INFO LEFT JOIN CUSTOM_OBJECT_CHAR_DETAILS ON CUSTOM_OBJECT_CHAR_DETAILS.OBJECT_TYPE = 0 AND CUSTOM_OBJECT_CHAR_DETAILS.OBJECT_ID = DOC_INFO.IDOC_ID WHERE 1 = 1 {0}
+--#5@CChecklist.13 CHECKLIST_AUTO_ASGN_LIB_TASK: the task rules of the checklists that may be assigned to a task, on its genealogy node or on none, as #3@CChecklist.13 gives a document's ({0} TASK_ID; a new assignment takes the rule's RECURRING_TYPE)
+SELECT R.CHECKLIST_ID, R.RULE_ID, R.RULE_TEXT, R.RECURRING_TYPE FROM CHECKLIST_RULE_HEADER R
+WHERE R.OBJECT_TYPE = 1 AND EXISTS (SELECT 1 FROM WBS_DETAILS W WHERE W.TASK_ID = {0} AND (R.GENO_KEY IS NULL OR R.GENO_KEY = W.GENO_KEY))
+--#6@CChecklist.13 CHECKLIST_AUTO_ASGN_LIB_TASK_ON_RULE: the task when it meets a checklist's rule, as #4@CChecklist.13 the document ({0}: " AND WD.TASK_ID = <id> AND (<rule text>) ", the rule text naming WD (WBS_DETAILS) and CUSTOM_OBJECT_CHAR_DETAILS columns; a task's custom values are kept as object type 1, as CWorkBreakdownStructure.28 saves them)
+SELECT WD.TASK_ID FROM WBS_DETAILS WD LEFT JOIN CUSTOM_OBJECT_CHAR_DETAILS ON CUSTOM_OBJECT_CHAR_DETAILS.OBJECT_TYPE = 1 AND CUSTOM_OBJECT_CHAR_DETAILS.OBJECT_ID = WD.TASK_ID WHERE 1 = 1 {0}
 --#14@CChecklist.13 MODIFY_ASSIGN_RECORD: an assignment of the checklist whose rule the object meets is active again, assigned now ({0} checklist assignment id)
 UPDATE CHECKLIST_ASSIGNMENT_HDR SET IS_ACTIVE = 1, ASSIGNED_ON = getdate() WHERE CHECKLIST_ASSIGN_ID = {0}
 --#7@CChecklist.13 CHECKLIST_AUTO_ASSGN_LIB_TASK_MOD_CHK_LST_ID: a sub-task's document that already holds the checklist whose rule the task meets keeps its assignment, as the row the same path inserts for a document without one: active, assigned now, inherited (ASSIGN_TYPE 2) from the sub-task (INHERITED_OBJECT_TYPE 1, a task) ({0} checklist assignment id, {1} the sub-task's TASK_ID)

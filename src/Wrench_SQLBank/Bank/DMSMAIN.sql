@@ -1,0 +1,4 @@
+--#1@CChecklist.13 ManageAutoChecklistAssignment DMS_MAIN_FIND_SUB_TASK: the documents linked (WBS_OBJECTS, object type 0 a document) to a task and to the tasks under it, as #6@CChecklist.22 walks them, which take the task's automatic checklists inherited from the task that holds them; a task not active is left out ({0} TASK_ID, {1} the inactive state; TASK_ID and OBJECT_ID, the document, are read)
+WITH RECURSIVE T AS (SELECT D.TASK_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {0} UNION SELECT C.TASK_ID FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID AND C.TASK_ID <> T.TASK_ID)
+SELECT O.TASK_ID, O.OBJECT_ID FROM T JOIN WBS_DETAILS W ON W.TASK_ID = T.TASK_ID JOIN WBS_OBJECTS O ON O.TASK_ID = T.TASK_ID AND O.OBJECT_TYPE = 0
+WHERE 1 - coalesce(W.IS_INACTIVE, 0) <> {1} ORDER BY O.TASK_ID, O.OBJECT_ID
