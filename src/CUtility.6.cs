@@ -227,7 +227,7 @@ namespace PelvaNix
                         Int32.TryParse(oDsInput.Tables["INPUT_VIEW_USER_DEFAULTS_ADD"].Rows[iRow]["OBJECT_ID"].ToString(), out iTryParseObject);
                         Int32.TryParse(oDSUserLoginExists.Tables[0].Rows[0]["OBJECT_TYPE"].ToString(), out iTryParseObjectType);
 
-                        if (isValidObject(iTryParseObject, iTryParseObjectType) == false)
+                        if (isValidObject(iTryParseObject, iTryParseObjectType, iTryParseModule) == false)
                         {
                             moBaton.Messages.Add(
                                 CMsgManager.GetMessage(CEnumerator.Modules.UTILITIES, 287, null), "",

@@ -300,6 +300,21 @@ namespace PelvaNix.Tests
             Assert.True(oUtility.ManagePublishView(oExtend) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(sFolderView, Scalar("SELECT FIRST_VIEW_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID = 1560101").ToString());
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT IS_DEFAULT FROM VIEW_PUBLISH WHERE VIEW_ID = {0} AND GROUP_CODE = 15601 AND OBJECT_ID = 1560101", sFolderView)));
+            // The folder view made two users' default for the folder (UpdateView's user defaults), read back by GetViewUsageInfo; a login named twice refused
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) SELECT 'VIEW.USER', 'View user' WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'VIEW.USER') RETURNING USER_ID");
+            Func<string[], DataSet> fnDefaults = asLogins =>
+            {
+                DataSet oDefaults = oUtility.GetSchemaUpdateView();
+                oDefaults.Tables["INPUT_MAIN"].Rows.Add(1, sFolderView);
+                Array.ForEach(asLogins, s => oDefaults.Tables["INPUT_VIEW_USER_DEFAULTS_ADD"].Rows.Add(1, s, "1560100", "1"));
+                return oDefaults;
+            };
+            Assert.True(oUtility.UpdateView(fnDefaults(new[] { "ADMIN", "VIEW.USER" })) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            DataSet oUsage = null;
+            Assert.Equal(ReturnCode.Success, oUtility.GetViewUsageInfo(int.Parse(sFolderView), ref oUsage));
+            Assert.Equal(new[] { "ADMIN", "VIEW.USER" }, oUsage.Tables["DEFAULT_USER_VIEW_INFO"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
+            Assert.NotEqual(ReturnCode.Success, oUtility.UpdateView(fnDefaults(new[] { "ADMIN", "ADMIN" })));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "A login name is given more than once for the view's defaults.");
             // The child folder's publications copied onto its parent (ManagePublishView(folder, new folder)); a folder id 0 refused
             int iParentRows = Query("SELECT VIEW_ID FROM VIEW_PUBLISH WHERE OBJECT_ID = 1560100").Rows.Count;
             Assert.Equal(ReturnCode.Success, oUtility.ManagePublishView(1560101, 1560100));

@@ -4,3 +4,5 @@ SELECT COUNT(*) AS "COUNT" FROM USERS_IN_GROUP WHERE {0}
 SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
 --#1@CUtility GetUserData: user {0} with the flags and dates that decide whether it may work
 SELECT USER_ID, LOGIN_NAME, USER_NAME, USERDISABLED, VALID_FROM, VALID_TO FROM USER_MSTR WHERE USER_ID = {0}
+--#8 ValidateUpdateView: the users among the login names given a view's default ({0}: the quoted login names, comma separated)
+SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME IN ({0})

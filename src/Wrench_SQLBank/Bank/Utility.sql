@@ -12,6 +12,12 @@ DELETE FROM VIEW_USER_VISIBILITY WHERE VIEW_ID = {0}
 UPDATE VIEW_HEADER SET IS_MODULE_DEFAULT = 0 WHERE MODULE = {0} AND OBJECT_TYPE = {1}
 --#5@CUtility.7 UPDATE_VIEWS: sets ({0} the SET list) view {1}
 UPDATE VIEW_HEADER SET {0} WHERE VIEW_ID = {1}
+--#6@CUtility.7 REMOVE_VIEW_USER_DEFAULTS_IS_MODULE_DEFAULT: the default of user {3} for object {4} ("=id" or "IS NULL") leaves the views of module {0}, object type {1} and view type {2} (the data management utility's grid and table schema views, each of the pair)
+DELETE FROM VIEW_USER_DEFAULTS WHERE LOGIN_NAME = '{3}' AND OBJECT_ID {4} AND VIEW_ID IN (SELECT VIEW_ID FROM VIEW_HEADER WHERE MODULE = {0} AND OBJECT_TYPE = {1} AND VIEW_TYPE = {2})
+--#7@CUtility.7 TRANSFER_ASC_UTILITY_VIEW_IS_MODULE_DEFAULT: the default of user {3} for object {4} ("=id" or "IS NULL") leaves the utility views of module {0} and object type {1} of view type {2} or {6} and usage {5} (a usage other than grid read as table schema, as the caller does), for the view being saved to take it
+DELETE FROM VIEW_USER_DEFAULTS WHERE LOGIN_NAME = '{3}' AND OBJECT_ID {4} AND VIEW_ID IN (SELECT VIEW_ID FROM VIEW_HEADER WHERE MODULE = {0} AND OBJECT_TYPE = {1} AND VIEW_TYPE IN ({2}, {6}) AND isnull(USAGE, 2) = {5})
+--#8@CUtility.7 TRANSFER_ASC_UTILITY_VIEW_IS_MODULE_DEFAULT_PERSONAL: the default of user {2} for object {3} ("=id" or "IS NULL"), personal module default or not, leaves the views of module {0}, object type {1}, usage {4} (a usage other than grid read as table schema) and sub category {5} (" = n" or ">=-1"; none read as 0, as the caller does), for the view being saved to take it
+DELETE FROM VIEW_USER_DEFAULTS WHERE LOGIN_NAME = '{2}' AND OBJECT_ID {3} AND VIEW_ID IN (SELECT VIEW_ID FROM VIEW_HEADER WHERE MODULE = {0} AND OBJECT_TYPE = {1} AND isnull(USAGE, 2) = {4} AND isnull(OBJECT_SUB_CATEGORY, 0) {5})
 --#1@CUtility.71 UTILITY_REMOVELINK_VALIDATE: the link {0} and who made it
 SELECT LINK_ID, CREATED_BY, OBJECT_TYPE FROM LINK_HDR WHERE LINK_ID = {0}
 --#20179 RemoveLink: the objects link {0} shares
