@@ -301,7 +301,7 @@ namespace PelvaNix.Tests
             Assert.Equal(sFolderView, Scalar("SELECT FIRST_VIEW_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID = 1560101").ToString());
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT IS_DEFAULT FROM VIEW_PUBLISH WHERE VIEW_ID = {0} AND GROUP_CODE = 15601 AND OBJECT_ID = 1560101", sFolderView)));
             // The folder view made two users' default for the folder (UpdateView's user defaults), read back by GetViewUsageInfo; a login named twice refused
-            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) SELECT 'VIEW.USER', 'View user' WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'VIEW.USER') RETURNING USER_ID");
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (15602, 'VIEW.USER', 'View user') ON CONFLICT DO NOTHING RETURNING USER_ID");
             Func<string[], DataSet> fnDefaults = asLogins =>
             {
                 DataSet oDefaults = oUtility.GetSchemaUpdateView();
