@@ -160,6 +160,17 @@ namespace PelvaNix.Tests
             oDefault.Tables["INPUT_MAIN"].Rows.Add(1, 1560300, iView);
             Assert.Equal(ReturnCode.Success, oUtility.ManageCustomUIView(CEnumerator.Utilities.CustomUIViewOperation.DEFAULT_CUST_VIEW, ref oDefault));
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT IS_DEFAULT FROM CUSTOM_UI_VIEW_LINK WHERE GENO_KEY = 1560300 AND CUST_UI_VIEW_ID = {0}", iView.ToString())));
+            // The view read by id, and by level with its property set (GetUICustomizationView); the level's default view; a level it is not linked to refused
+            DataSet oRead = null;
+            Assert.Equal(ReturnCode.Success, oUtility.GetUICustomizationView(iView, ref oRead));
+            Assert.Equal("Title", oRead.Tables[0].Rows.Cast<DataRow>().Single()["PROPERTY_DISPLAY_NAME"]);
+            Assert.True(oUtility.GetUICustomizationView(1560300, iView, ref oRead) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(sName, oRead.Tables["PROPERTY_SET_HEADER"].Rows.Cast<DataRow>().Single()["PROPERTY_SET_NAME"]);
+            Assert.Equal("Hello", oRead.Tables["PROPERTY_SET_DTL"].Rows.Cast<DataRow>().Single()["PROPERTY_VALUE"]);
+            Assert.Equal(ReturnCode.Success, oUtility.GetDefaultUICustomizationView(1560300, -1, default(CEnumerator.Utilities.UserInterface), ref oRead));
+            Assert.Equal(new[] { iView }, oRead.Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["CUST_UI_VIEW_ID"])));
+            Assert.NotEqual(ReturnCode.Success, oUtility.GetUICustomizationView(1560399, iView, ref oRead));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "The view is not linked to this genealogy node.");
 
             // A second view linked to the level (CustomUIViewLink) and de-linked (CustomUIViewDeLink): the level lists the first only
             DataSet oOther = fnInput(CEnumerator.Utilities.CustomUIViewOperation.ADD_CUST_VIEW);
@@ -183,60 +194,6 @@ namespace PelvaNix.Tests
             oRemove.Tables["INPUT_MAIN"].Rows.Add(1, iView);
             Assert.True(oUtility.ManageCustomUIView(CEnumerator.Utilities.CustomUIViewOperation.DEL_CUST_VIEW, ref oRemove) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(new object[] { 0L, 0L, 0L, 0L }, Query("SELECT (SELECT COUNT(*) FROM CUSTOM_UI_VIEW_HEADER WHERE CUST_UI_VIEW_ID = {0}), (SELECT COUNT(*) FROM CUSTOM_UI_VIEW_DTL WHERE CUST_UI_VIEW_ID = {0}), (SELECT COUNT(*) FROM CUSTOM_UI_VIEW_LINK WHERE CUST_UI_VIEW_ID = {0}), (SELECT COUNT(*) FROM CUSTOM_UI_VIEW_PROPERTY_SET WHERE PROPERTY_SET_NAME = {1})", iView.ToString(), sName).Rows[0].ItemArray);
-        }
-
-        [Fact]
-        public void LinkedViewIsReadWithItsPropertySetAndADefaultViewWithItsUsage()
-        {
-            SignedIn(15604, out CBaton oBaton);
-            CUtility oUtility = new CUtility(ref oBaton);
-            string sName = Unique("Read view");
-            Query("INSERT INTO UI_MASTER (UI_ID, UI_DESCRIPTION, UI_TYPE, OBJECT_TYPE, UI_CATEGORY, SYSTEM_UI_ID, UI_ACCESSIBILITY, STATUS) VALUES (6, 'Master data', 2, 490, 1, 6, 1, 1) ON CONFLICT DO NOTHING RETURNING UI_ID");
-            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (1560400, 490, 1, 'READ', 'Read', 'Read') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
-            Query("INSERT INTO PROPERTY_MASTER (PROPERTY_ID, OBJECT_TYPE_ID, FIELD_NAME, DISPLAY_FIELD_NAME, MANDATORY) VALUES (1560401, 490, 'TITLE', 'Title', 0) ON CONFLICT DO NOTHING RETURNING PROPERTY_ID");
-            DataSet oGroup = oUtility.GetSchemaCreatePropertyGroup();
-            oGroup.Tables["INPUT_MAIN"].Rows.Add(1, sName, 490);
-            Assert.Equal(ReturnCode.Success, oUtility.CreatePropertyGroup(oGroup));
-            int iGroup = Convert.ToInt32(Scalar("SELECT PROPERTY_GROUP_ID FROM PROPERTY_GROUP_MASTER WHERE PROPERTY_GROUP_NAME = {0}", sName));
-            Func<CEnumerator.Utilities.CustomUIViewOperation, Action<DataSet>, int> fnManage = (e, fnRows) =>
-            {
-                DataSet oInput = null;
-                Assert.Equal(ReturnCode.Success, oUtility.GetInputSchemaManageCustomUIView(e, ref oInput));
-                fnRows(oInput);
-                Assert.True(oUtility.ManageCustomUIView(e, ref oInput) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
-                return Convert.ToInt32(Scalar("SELECT MAX(CUST_UI_VIEW_ID) FROM CUSTOM_UI_VIEW_HEADER"));
-            };
-            int iView = fnManage(CEnumerator.Utilities.CustomUIViewOperation.ADD_CUST_VIEW, o => { o.Tables["INPUT_MAIN"].Rows.Add(1, sName, 6, 1560400); o.Tables["INPUT_PROPERTY_DTL"].Rows.Add(1, 1560401, "Title", 0, 0, iGroup, 1); });
-            int iOther = fnManage(CEnumerator.Utilities.CustomUIViewOperation.ADD_CUST_VIEW, o => o.Tables["INPUT_MAIN"].Rows.Add(1, sName + " 2", 6, 1560400));
-            fnManage(CEnumerator.Utilities.CustomUIViewOperation.ADD_PROPERTY_SET, o => { o.Tables["INPUT_MAIN"].Rows.Add(1, sName, iView, 1560400, 1); o.Tables["ADD_PROPERTY_DTL"].Rows.Add(1, 1560401, "Hello", 0, null); });
-            fnManage(CEnumerator.Utilities.CustomUIViewOperation.DEFAULT_CUST_VIEW, o => o.Tables["INPUT_MAIN"].Rows.Add(1, 1560400, iView));
-
-            DataSet oRead = null;
-            Assert.Equal(ReturnCode.Success, oUtility.GetUICustomizationView(iOther, ref oRead));
-            Assert.Equal(sName + " 2", oRead.Tables[0].Rows[0]["CUST_UI_VIEW_NAME"]);
-            Assert.True(oUtility.GetUICustomizationView(1560400, iView, ref oRead) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
-            Assert.Equal("Title", oRead.Tables["VIEW_INFO"].Rows.Cast<DataRow>().Single()["PROPERTY_DISPLAY_NAME"]);
-            Assert.Equal(sName, oRead.Tables["PROPERTY_SET_HEADER"].Rows.Cast<DataRow>().Single()["PROPERTY_SET_NAME"]);
-            Assert.Equal("Hello", oRead.Tables["PROPERTY_SET_DTL"].Rows.Cast<DataRow>().Single()["PROPERTY_VALUE"]);
-            Assert.Equal(ReturnCode.Success, oUtility.GetDefaultUICustomizationView(1560400, -1, default(CEnumerator.Utilities.UserInterface), ref oRead));
-            Assert.Equal(new[] { iView }, oRead.Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["CUST_UI_VIEW_ID"])));
-            Assert.NotEqual(ReturnCode.Success, oUtility.GetUICustomizationView(1560499, iView, ref oRead));
-            Assert.Contains(oBaton.Messages, m => m.ToString() == "The view is not linked to this genealogy node.");
-
-            // A saved view made its module's default and published to a group as its default: GetViewUsageInfo says where
-            DataSet oSaved = oUtility.GetSchemaCreateView();
-            oSaved.Tables["INPUT_MAIN"].Rows.Add(1, sName, null, 1, (int)CEnumerator.Modules.Document, (int)CEnumerator.Objects.DOCUMENT, 1, 1, 1, null);
-            Assert.Equal(ReturnCode.Success, oUtility.CreateView(oSaved));
-            int iSaved = Convert.ToInt32(oSaved.Tables["INPUT_MAIN"].Rows[0]["VIEW_ID"]);
-            Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES (15604, {0}) ON CONFLICT DO NOTHING RETURNING GROUP_CODE", sName);
-            DataSet oPublish = oUtility.GetSchemaPublishView();
-            oPublish.Tables["INPUT_MAIN"].Rows.Add(1, iSaved, null, 0);
-            oPublish.Tables["INPUT_PUBLISH_USER_GROUP"].Rows.Add(1, 15604, 1);
-            Assert.Equal(ReturnCode.Success, oUtility.ManagePublishView(oPublish));
-            Assert.Equal(ReturnCode.Success, oUtility.GetViewUsageInfo(iSaved, ref oRead));
-            Assert.Equal(15604, Convert.ToInt32(oRead.Tables["DEFAULT_USER_GROUP_VIEW_INFO"].Rows.Cast<DataRow>().Single()["GROUP_CODE"]));
-            Assert.Equal(sName, oRead.Tables["DEFAULT_CONTROL_PANEL_VIEW_INFO"].Rows.Cast<DataRow>().Single()["VIEW_NAME"]);
-            Assert.Empty(oRead.Tables["DEFAULT_USER_VIEW_INFO"].Rows);
         }
 
         [Fact]
@@ -313,6 +270,8 @@ namespace PelvaNix.Tests
             DataSet oUsage = null;
             Assert.Equal(ReturnCode.Success, oUtility.GetViewUsageInfo(int.Parse(sFolderView), ref oUsage));
             Assert.Equal(new[] { "ADMIN", "VIEW.USER" }, oUsage.Tables["DEFAULT_USER_VIEW_INFO"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
+            Assert.Equal(new[] { "ADMIN", "VIEW.USER" }, oUsage.Tables["DEFAULT_PERSONAL_PREFERENCE_VIEW_INFO"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
+            Assert.Contains(oUsage.Tables["DEFAULT_USER_GROUP_VIEW_INFO"].Rows.Cast<DataRow>(), r => Convert.ToInt32(r["GROUP_CODE"]) == 15601);
             Assert.NotEqual(ReturnCode.Success, oUtility.UpdateView(fnDefaults(new[] { "ADMIN", "ADMIN" })));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "A login name is given more than once for the view's defaults.");
             // The child folder's publications copied onto its parent (ManagePublishView(folder, new folder)); a folder id 0 refused
