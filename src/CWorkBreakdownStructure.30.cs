@@ -134,7 +134,7 @@ namespace PelvaNix
 
 					switch (eObjects)
 					{
-						case Objects.DocumentInformation:
+						case Objects.DOCUMENT:
 
 							#region Sync Document
 
@@ -299,7 +299,7 @@ namespace PelvaNix
                     // Look up the workflow run for this object, keyed by the workflow object-type
                     // code rather than the numeric OBJECT_TYPE. Only a Failure result aborts, so a
                     // missing run still lets the link be created.
-                    if ((oDBManager.GetFieldValue("WF_RUN", "RUN_ID", ref iWFRunId, oDsExistingItems) == ReturnCode.Failure))
+                    if (oDBManager.GetRowCount("WF_RUN", "RUN_ID", oDsExistingItems) > 0 && (oDBManager.GetFieldValue("WF_RUN", "RUN_ID", ref iWFRunId, oDsExistingItems) == ReturnCode.Failure))
                     {
                         // ErrorMsg: Unable to fetch WFMDWKEY
                         moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.Task, (int)Error.NoMDWKey), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
@@ -383,7 +383,7 @@ namespace PelvaNix
                 {
                     int.TryParse(oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows[i]["OBJECT_ID"].ToString(), out iObjectID);
 
-                    if (oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows[0]["OBJECT_TYPE"].ToString().Equals(((int)Objects.DocumentInformation).ToString()))
+                    if (oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows[0]["OBJECT_TYPE"].ToString().Equals(((int)Objects.DOCUMENT).ToString()))
                     {
                         #region Manage Trn Queues for Documents
                         oDsWorkAutomation = new DataSet();

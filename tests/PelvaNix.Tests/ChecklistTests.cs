@@ -512,14 +512,9 @@ namespace PelvaNix.Tests
             CBaton oBaton = ProjectTests.SignedIn(74381);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Assert.Equal(ReturnCode.Success, PlanningTests.CreateTask(oWBS, PlanningTests.WBSForTasks(oBaton, "ADMIN", 74382, 74380, "CLA"), "Inspect", 74390, out int iTask));
-            // A document linked to the task (WBS_OBJECTS, object type 0), written as PlanningTests writes it: ManageTask's attach of a
-            // related document stops before it (DOCUMENT #1@CWorkBreakdownStructure.37, TASK #1@CWorkBreakdownStructure.30).
-            new DocumentTests();
-            CDocument oDocument = DocumentTests.SignedIn(74385, out CBaton _);
-            DataSet oDoc = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
-            Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oDoc));
-            int iDoc = System.Convert.ToInt32(oDoc.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
-            TestSession.Query("INSERT INTO WBS_OBJECTS (TASK_ID, TASK_REV_NO, LINK_TYPE, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int, 0, 0, {1}::int, 0) RETURNING TASK_ID", iTask.ToString(), iDoc.ToString());
+            // A document linked to the task (WBS_OBJECTS, object type 0) by ManageTask's update (INPUT_TASK_RELATED_ITEMS_CREATE).
+            int iDoc = PlanningTests.RelatedDocument(74385);
+            Assert.Equal(ReturnCode.Success, PlanningTests.RelateDocument(oWBS, iTask, iDoc));
             // Task rules (object type 1) on the task's columns (WD, WBS_DETAILS): the first checklist's names the task, the second's another.
             for (int i = 0; i < 2; i++)
             {

@@ -608,16 +608,17 @@ namespace PelvaNix.Tests
                 Assert.Equal(iItem == 67619, oBaton.Messages.Any(m => m.ToString() == "The minute item related to the task does not exist."));
             }
             // A related item's weightage and progress are updated (INPUT_TASK_RELATED_ITEMS_UPDATE); a task with no related items is refused.
-            TestSession.Query("INSERT INTO WBS_OBJECTS (TASK_ID, TASK_REV_NO, LINK_TYPE, OBJECT_ID, OBJECT_TYPE, WEIGHTAGE) VALUES ({0}::int, 0, 0, 68365, 0, 1) RETURNING TASK_ID", iFirstTaskId.ToString());
+            int iLinked = RelatedDocument(21505);
+            Succeeded(RelateDocument(oWBS, iFirstTaskId, iLinked), oBaton);
             foreach (string sTask in new[] { "Survey", "Design" })
             {
                 DataSet oUpdate = TaskInput(oWBS, TaskOperations.Update, TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = {1}", iWBSId.ToString(), sTask));
-                oUpdate.Tables["INPUT_TASK_RELATED_ITEMS_UPDATE"].Rows.Add(1, 68365, 0, 3, 40);
+                oUpdate.Tables["INPUT_TASK_RELATED_ITEMS_UPDATE"].Rows.Add(1, iLinked, 0, 3, 40);
                 oBaton.Messages.Clear();
                 Assert.Equal(sTask == "Survey", oWBS.ManageTask(ref oUpdate, TaskOperations.Update) == ReturnCode.Success);
             }
             Assert.Contains("The task has no related items.", oBaton.Messages.Select(m => m.ToString()));
-            Assert.Equal("3/40", TestSession.Scalar("SELECT WEIGHTAGE::int || '/' || PERCENTAGE_PROGRESS::int FROM WBS_OBJECTS WHERE TASK_ID = {0}::int", iFirstTaskId.ToString()));
+            Assert.Equal("3/40", TestSession.Scalar("SELECT WEIGHTAGE::int || '/' || PERCENTAGE_PROGRESS::int FROM WBS_OBJECTS WHERE TASK_ID = {0}::int AND OBJECT_ID = {1}::int", iFirstTaskId.ToString(), iLinked.ToString()));
             // Two users in a user group are made resources of the project (ManageResource). They are given to the task's access list with the signed-in
             // user, its project manager, who keeps the task's rights (INPUT_TASK_ACCESS_RESOURCES_CREATE); a login that is no resource of the project and
             // one already on the list are refused; one is taken off (INPUT_TASK_ACCESS_RESOURCES_REMOVE); GetTaskDetails reads the list back.
@@ -1464,7 +1465,7 @@ namespace PelvaNix.Tests
                 DataSet oAdd = DocumentTests.AddInput(oDocument, TestSession.Unique("ISS").Replace(' ', '-'));
                 Succeeded(oDocument.AddDocument(ref oAdd), oDocBaton);
                 liDocs.Add(Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]));
-                TestSession.Query("INSERT INTO WBS_OBJECTS (TASK_ID, TASK_REV_NO, LINK_TYPE, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int, 0, 0, {1}::int, 0) RETURNING TASK_ID", liTasks[i].ToString(), liDocs[i].ToString());
+                Succeeded(RelateDocument(oWBS, liTasks[i], liDocs[i]), oBaton);
             }
             for (int i = 0; i < 2; i++)
             {
@@ -1512,7 +1513,7 @@ namespace PelvaNix.Tests
             foreach (string sName in new[] { "Drawing", "Check", "Report" })
             {
                 Succeeded(CreateTask(oWBS, iWBSId, sName, 61780, out int iTaskId), oBaton);
-                TestSession.Query("INSERT INTO WBS_OBJECTS (TASK_ID, TASK_REV_NO, LINK_TYPE, OBJECT_ID, OBJECT_TYPE) VALUES ({0}::int, 0, 0, {1}::int, 0) RETURNING TASK_ID", iTaskId.ToString(), liDocs[sName == "Report" ? 1 : 0].ToString());
+                Succeeded(RelateDocument(oWBS, iTaskId, liDocs[sName == "Report" ? 1 : 0]), oBaton);
             }
             Func<string> fProgress = () =>
             {
@@ -2087,6 +2088,63 @@ namespace PelvaNix.Tests
             DataSet oDetails = null;
             Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.RelatedFiles }, ref oDetails, iTaskId), oBaton);
             Assert.Equal("76040,76041", string.Join(",", oDetails.Tables["RELATED_FILE_DETAILS"].Rows.Cast<DataRow>().Select(r => r["FILE_ID"])));
+        }
+
+        /// <summary>
+        /// Job 24: ManageTask's update relates a document to a task (INPUT_TASK_RELATED_ITEMS_CREATE, WBS_OBJECTS) and BulkAttachRelatedItems a
+        /// second, read back by GetTaskDetails' RelatedItems; the bulk row of a document that does not exist is refused with its message;
+        /// one document is taken off again (INPUT_TASK_RELATED_ITEMS_REMOVE).
+        /// </summary>
+        [Fact]
+        public void TaskUpdateRelatesDocuments()
+        {
+            CBaton oBaton = SignedInAs(76200, out string sUser, true);
+            int iWBSId = WBSForTasks(oBaton, sUser, 76201, 76200, "RLD");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Draw", 76210, out int iTaskId), oBaton);
+            int[] aiDocs = { RelatedDocument(76205), RelatedDocument(76205) };
+            Succeeded(RelateDocument(oWBS, iTaskId, aiDocs[0]), oBaton);
+            // The bulk input (GetSchemaBulkImport) names the task in a row of its own for each document: the second and one that does not exist.
+            DataSet oBulk = oWBS.GetSchemaBulkImport();
+            foreach (int iDoc in new[] { aiDocs[1], 76299 })
+            {
+                int iProcess = oBulk.Tables["INPUT_MAIN"].Rows.Count + 1;
+                oBulk.Tables["INPUT_MAIN"].Rows.Add(oBulk.Tables["INPUT_MAIN"].Columns.Cast<DataColumn>().Select(c => c.ColumnName == "PROCESS_ID" ? iProcess
+                    : c.ColumnName == "TASK_ID" ? iTaskId : c.AllowDBNull ? DBNull.Value : c.DataType == typeof(string) ? "" : (object)0).ToArray());
+                oBulk.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows.Add(iProcess, 0, iDoc, 0, 1, 0);
+            }
+            Assert.NotEqual(ReturnCode.Success, oWBS.BulkAttachRelatedItems(ref oBulk));
+            Assert.Equal((int)ReturnCode.Success, Convert.ToInt32(oBulk.Tables["INPUT_MAIN"].Rows[0]["_PROCESS_STATUS_"]));
+            Assert.Contains("The document related to the task does not exist.", oBulk.Tables["INPUT_MAIN"].Rows[1]["_NUCLEUS_ERROR_MESSAGE_"].ToString());
+            Func<IEnumerable<int>> fRelated = () =>
+            {
+                DataSet oDetails = null;
+                Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.RelatedItems }, ref oDetails, iTaskId), oBaton);
+                return oDetails.Tables["RELATED_ITEM_DETAILS"].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["OBJECT_ID"]));
+            };
+            Assert.Equal(aiDocs, fRelated());
+            DataSet oRemove = TaskInput(oWBS, TaskOperations.Update, iTaskId);
+            oRemove.Tables["INPUT_TASK_RELATED_ITEMS_REMOVE"].Rows.Add(1, aiDocs[0], 0);
+            Succeeded(oWBS.ManageTask(ref oRemove, TaskOperations.Update), oBaton);
+            Assert.Equal(new[] { aiDocs[1] }, fRelated());
+        }
+
+        /// <summary>A document added by DocumentTests' signed-in user iLoginId.</summary>
+        internal static int RelatedDocument(int iLoginId)
+        {
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(iLoginId, out CBaton oDocBaton);
+            DataSet oAdd = DocumentTests.AddInput(oDocument, TestSession.Unique("RLD").Replace(' ', '-'));
+            Succeeded(oDocument.AddDocument(ref oAdd), oDocBaton);
+            return Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+        }
+
+        /// <summary>ManageTask's update that relates document iDocId to task iTaskId (INPUT_TASK_RELATED_ITEMS_CREATE: a link of type 0, weightage 1).</summary>
+        internal static ReturnCode RelateDocument(CWorkBreakdownStructure oWBS, int iTaskId, int iDocId)
+        {
+            DataSet oInput = TaskInput(oWBS, TaskOperations.Update, iTaskId);
+            oInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows.Add(1, 0, iDocId, 0, 1, 0);
+            return oWBS.ManageTask(ref oInput, TaskOperations.Update);
         }
 
         /// <summary>

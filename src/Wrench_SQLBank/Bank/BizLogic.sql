@@ -738,6 +738,10 @@ UPDATE DOC_CORRESPONDENCE SET {0} WHERE CORR_ID = {1}
 --#30059 CompleteLinkedTasks: the tasks linked to a document whose workflow is complete (WBS_OBJECTS, object type 0 a document), in projects that complete such tasks (ORDER_MASTER.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE) ({0} IDOC_ID)
 SELECT DISTINCT O.TASK_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O.TASK_ID JOIN WBS_HEADER H ON H.WBS_ID = W.WBS_ID JOIN ORDER_MASTER M ON M.ORDER_ID = H.ORDER_ID
 WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0} AND M.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE = 1
+--#30058 CompleteDocumentLinkedTask: task {0} when documents are linked to it (WBS_OBJECTS, object type 0) and every one of them is released (DOC_STATUS 12, as Release writes it), in a project that completes such tasks (as #30059) and not yet completed or closed; ACT_FINISH_DATE the last release
+SELECT W.TASK_ID, max(D.RELEASED_ON) AS ACT_FINISH_DATE FROM WBS_DETAILS W JOIN WBS_HEADER H ON H.WBS_ID = W.WBS_ID JOIN ORDER_MASTER M ON M.ORDER_ID = H.ORDER_ID
+JOIN WBS_OBJECTS O ON O.TASK_ID = W.TASK_ID AND O.OBJECT_TYPE = 0 LEFT JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID
+WHERE W.TASK_ID = {0} AND M.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE = 1 AND isnull(W.STATUS, 0) NOT IN (3, 4) GROUP BY W.TASK_ID HAVING bool_and(isnull(D.DOC_STATUS, 0) = 12)
 --#86@CWorkflow.26 GetRevisionDetails: the revision of the document workflow run {0} routes (internal, user and version numbers); no row for other objects
 SELECT D.INT_REV_NO, D.INT_USER_REV_NO, D.VERSION_NO FROM WF_RUN R INNER JOIN DOC_INFO D ON D.IDOC_ID = R.OBJECT_ID AND R.OBJECT_TYPE IN ('DOC', 'DOCUMENT') WHERE R.RUN_ID = {0}
 --#24@CDocument.69 SearchDocument TablePRProjectGroupINDOCUMENTTABLE, a document search with a criterion on GROUP_CODE or GROUP_DESC: the join of a document to its group, as SEARCH #9@CSearch.2 (the project system AddDocument sets as DOC_INFO.SYSTEM_ID); #4 gives its columns
