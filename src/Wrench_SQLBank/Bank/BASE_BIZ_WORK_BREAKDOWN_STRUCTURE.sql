@@ -13,6 +13,6 @@ UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
 --#1118 RemoveRelatedItem, after the status change: the first of three refreshes of task {0} (bound) where AttachRelatedItem refreshes the task's templates of processes (TASK #1@CWorkBreakdownStructure.30); no table holds them: changes nothing
 SELECT {0}::integer AS TASK_ID WHERE false
 --#1120 RemoveRelatedItem, then: as TASK #5@CWorkBreakdownStructure.30, the templates of workflow activities of task {0} (bound); no table holds them: changes nothing
-SELECT {0}::integer AS TASK_ID WHERE false
+#1118
 --#1122 RemoveRelatedItem, then: as TASK #6@CWorkBreakdownStructure.30, the templates of workflow items of task {0} (bound); no table holds them: changes nothing
-SELECT {0}::integer AS TASK_ID WHERE false
+#1118

@@ -72,13 +72,13 @@ SELECT COUNT(*) AS CNT FROM WBS_DETAILS WHERE PARENT_ID = {0} AND TASK_ID IN ({1
 --#1@CWorkBreakdownStructure.30 AttachRelatedItem UpdateTaskTemplateForAllProcesses: no table holds a task's templates of processes ({0} TASK_ID): changes nothing
 SELECT {0}::integer AS TASK_ID WHERE false
 --#5@CWorkBreakdownStructure.30 AttachRelatedItem UpdateTaskTemplateForAllWFActivities: no table holds a task's templates of workflow activities ({0} TASK_ID): changes nothing
-SELECT {0}::integer AS TASK_ID WHERE false
+#1@CWorkBreakdownStructure.30
 --#6@CWorkBreakdownStructure.30 AttachRelatedItem UpdateTaskTemplateForAllWFItems: no table holds a task's templates of workflow items ({0} TASK_ID): changes nothing
-SELECT {0}::integer AS TASK_ID WHERE false
+#1@CWorkBreakdownStructure.30
 --#7@CWorkBreakdownStructure.30 AttachRelatedItem UpdateTaskTemplateItemDetails (a related item has a workflow run): no table holds a task's template item details ({0} TASK_ID, bound): changes nothing
-SELECT {0}::integer AS TASK_ID WHERE false
+#1@CWorkBreakdownStructure.30
 --#2@CWorkBreakdownStructure.30 AttachRelatedItem InsertIntoTaskTemplateItemDetails (no related item has a workflow run): no table holds a task's template item details ({0} TASK_ID, bound): adds nothing
-SELECT {0}::integer AS TASK_ID WHERE false
+#1@CWorkBreakdownStructure.30
 --#8@CWorkBreakdownStructure.30 AttachRelatedItem UpdateWorkStatus: the links of tasks to document {0} (WBS_OBJECTS, object type 0) take the document's completion, as the link just made does and as CWorkflow.53 writes it when the document's run moves
 UPDATE WBS_OBJECTS SET PERCENTAGE_PROGRESS = isnull(D.PERCENTAGE_COMPLETED_DOC, 0) FROM DOC_INFO D WHERE D.IDOC_ID = {0} AND WBS_OBJECTS.OBJECT_ID = D.IDOC_ID AND WBS_OBJECTS.OBJECT_TYPE = 0
 --#3@CWorkBreakdownStructure.30 AttachRelatedItem UpdateTask: sets the columns of a task ({0} SET list of DOC_CREATED_ON and STATUS_UPDATE_METHOD, {1} TASK_ID), as #1003@CWorkBreakdownStructure
