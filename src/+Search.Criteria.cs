@@ -622,15 +622,15 @@ namespace PelvaNix
                                                     {
                                                         if ((arrDrLovFields[iRow]["FIELD_NAME"].ToString()).Equals("WBS_CODE"))
                                                         {
-                                                            if (Convert.ToInt32(arrDrLovFields[iRow]["OPERATOR"].ToString()) == 0)
+                                                            if (iOperatorVal == 0)
                                                             {
                                                                 eOperator = CEnumerator.Utilities.Operator.IsEqual;
                                                             }
-                                                            else if (Convert.ToInt32(arrDrLovFields[iRow]["OPERATOR"].ToString()) == 6)
+                                                            else if (iOperatorVal == 6)
                                                             {
                                                                 eOperator = CEnumerator.Utilities.Operator.EndsWith;
                                                             }
-                                                            else if (Convert.ToInt32(arrDrLovFields[iRow]["OPERATOR"].ToString()) == 9)
+                                                            else if (iOperatorVal == 9)
                                                             {
                                                                 eOperator = CEnumerator.Utilities.Operator.Contains;
                                                             }
