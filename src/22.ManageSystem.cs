@@ -369,12 +369,13 @@ namespace PelvaNix
                             blnValid = false;
                         }
 
-                        if (oDsInput.Tables["UPDATE_SYSTEM"].Rows[idx]["PART_ID"] != DBNull.Value)
+                        if (oDsInput.Tables["UPDATE_SYSTEM"].Rows[idx]["PART_ID"] != null)
                         {
                             if (oDsInput.Tables["UPDATE_SYSTEM"].Rows[idx]["PART_ID"].ToString().Trim().Length > 0)
                             {
                                 lstExcludObj.Add("" + " SYSTEM_CODE=" + "*_ZENDAVO_SINGLE_QUOTES_*" + sSQL + "*_ZENDAVO_SINGLE_QUOTES_*"
-                                                    + " AND PART_ID = " + oDsInput.Tables["UPDATE_SYSTEM"].Rows[idx]["PART_ID"].ToString().Trim());
+                                                    + " AND PART_ID = " + oDsInput.Tables["UPDATE_SYSTEM"].Rows[idx]["PART_ID"].ToString().Trim()
+                                                    + " AND ORD_SYS_ID <> " + oDsInput.Tables["UPDATE_SYSTEM"].Rows[idx]["ORD_SYS_ID"].ToString() + " ");
                             }
                             else
                             {
