@@ -170,7 +170,8 @@ namespace PelvaNix
                     }
 
                     for (int iRow = 0; iRow < oDataSet.Tables[0].Rows.Count; iRow++)
-                        ScheduledProcessRequest(int.Parse(oDataSet.Tables[0].Rows[iRow]["TASK_ID"].ToString()), CEnumerator.Objects.PROCESS, iOperationId, iParentProcessId);
+                        if (ScheduledProcessRequest(int.Parse(oDataSet.Tables[0].Rows[iRow]["TASK_ID"].ToString()), CEnumerator.Objects.PROCESS, iOperationId, iParentProcessId) != CEnumerator.ReturnCode.Success)
+                            return eReturnCode;
                     eReturnCode = CEnumerator.ReturnCode.Success;
                     return eReturnCode;
                 }
