@@ -618,12 +618,13 @@ namespace PelvaNix
                     sRequiredField = CBizLogicConstants.FIELDS_INPUT_SUBMITTAL_FILES_DETACH;
                     sFilter = CBizLogicConstants.FIELDS_INPUT_SUBMITTAL_FILES_DETACH_FILTER;
 
-                    // Only the table name and the required-field list are passed to this check.
+                    // The table name, the required-field list and the filter are passed to this check.
                     isValidInputSubmittalFile = oTools.ValidateInputDataTable(
                       (int)CEnumerator.Modules.BIZ_LOGIC, ref messageList
                       , ref oDsInput
                       , sTableName
-                      , sRequiredField);
+                      , sRequiredField
+                      , sFilter);
                     #endregion
 
                     // Success is set only when both the main table and the files-detach table
