@@ -248,7 +248,7 @@ namespace PelvaNix
                             }
                         }
                     }
-                    if (sPassword.Length < iLENGTH_FROM || sPassword.Length > iLENGTH_TO)
+                    if (sPassword.Length < iLENGTH_FROM || (iLENGTH_TO > 0 && sPassword.Length > iLENGTH_TO))
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ACCESS_CONTROL, (int)CEnumerator.AppMessages.Password_Match_Failed), "", -1, -1, string.Empty, (int)CEnumerator.MessageType.Error);
                         return bResult;

@@ -203,10 +203,9 @@ namespace PelvaNix
                             }
                         }
 
-                        // Both limits default to 0 when the policy row leaves them blank. With the
-                        // strong policy on and CHAR_LENGTH_TO empty, any non-empty password
-                        // exceeds the upper limit and is refused.
-                        if (sNewPasswordInput_Decrypted.Length < iCharLengthFrom || sNewPasswordInput_Decrypted.Length > iCharLengthTo)
+                        // Both limits default to 0 when the policy row leaves them blank; an empty
+                        // CHAR_LENGTH_TO sets no upper limit.
+                        if (sNewPasswordInput_Decrypted.Length < iCharLengthFrom || (iCharLengthTo > 0 && sNewPasswordInput_Decrypted.Length > iCharLengthTo))
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic_Masters, CEnumerator.MessageCode.QA064, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.False, null);
                             return CEnumerator.ReturnCode.False;
