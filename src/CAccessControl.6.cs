@@ -318,7 +318,7 @@ namespace PelvaNix
                 oQueries = new Dictionary<string, string>();
                 CDBManager oDBManager = new CDBManager(ref moBaton);
                 oSQLParameters = new List<string>();
-                oSQLParameters.Add(sRegistrationCode);
+                oSQLParameters.Add(sRegistrationCode.Replace("'", "''"));
                 if (sFilterCondition.Length > 0)
                 {
                     oSQLParameters.Add(sFilterCondition);
