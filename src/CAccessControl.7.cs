@@ -286,7 +286,7 @@ namespace PelvaNix
 
                 oMail = new CMail(ref this.moBaton);
                 oDBManager.GetFieldValue<int>("CONFIG_ACCESS_CONTROL", "MAIL_TEMPLATE_ID_FORGOT_PASSWORD", ref iMailTmpId);
-                if (iMailTmpId > 1)  // There is a mail template to get
+                if (iMailTmpId > 0)  // There is a mail template to get
                 {
                     Dictionary<string, List<string>> oContextItems = new Dictionary<string, List<string>>();
                     oContextItems.Add("USER_PWD", new List<string>() { sTemporaryPwd });
