@@ -141,7 +141,7 @@ namespace PelvaNix
                     if (lstUpdateSQL.Count > 0 && oDBManager.ExecuteSQL(lstUpdateSQL) != CEnumerator.ReturnCode.RC_SUCCESS)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ACCESS_CONTROL, 26), CMessage.CATEGORY_FATAL, -1);
-                        return iLoginStatus;
+                        return CEnumerator.ReturnCode.RC_FAILURE;
                     }
 
                     // Update User ID
