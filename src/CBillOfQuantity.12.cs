@@ -169,8 +169,10 @@ namespace PelvaNix
                 lstDataToSQLReplace = new List<string>();
                 lstDataToSQLReplace.Add(iBOQId.ToString());
                 lstDataToSQLReplace.Add(iBOQRevId.ToString());
+                if (lstItemIds != null && lstItemIds.Count > 0 && !lstItemIds.Contains(0))
+                    sWhereClause = sWhereClause + " AND BIDR.BOQ_ITEM_ID IN(" + string.Join(",", lstItemIds.ToArray()) + ")";
                 lstDataToSQLReplace.Add(sWhereClause);
-                if (lstItemIds == null || lstItemIds.Contains(0))
+                if (lstItemIds == null || lstItemIds.Count > 0)
                     oDicSQL.Add("BOQ_ITEM_DETAILS", CSQLManager.GetSQL(Modules.BILLOFQUANTITY, (int)SQLs.BOQ_SELECT_ITEM_DETAILS, lstDataToSQLReplace));
 
                 oDBManager = new CDBManager(ref moBaton);
