@@ -211,6 +211,7 @@ public partial class CBillOfQuantity
                 larrErrors = new List<string>();
                 larrErrors.Add(e.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BILLOFQUANTITY, 1, larrErrors));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnType.FAILURE;
             }
             finally
             {
