@@ -242,7 +242,7 @@ namespace PelvaNix
                                                         sColName = "Item Code";
                                                         break;
                                                     case "BOQ_ITEM_DESCRIPTION":
-                                                        sColName = "Item Code";
+                                                        sColName = "Item Description";
                                                         break;
                                                     case "QTY":
                                                         sColName = "Quantity";
@@ -276,7 +276,7 @@ namespace PelvaNix
                                     // Decimal columns are compared as numbers, so "5.00" against
                                     // "5" is not audited. Text that fails to parse becomes 0 on
                                     // that side.
-                                    if (oDsOldData.Tables[sTableName].Columns.Contains(sColName) && oDsOldData.Tables[sTableName].Columns[sColName].DataType == typeof(decimal))
+                                    if (oDsOldData.Tables[sTableName].Columns.Contains(oDsInput.Tables[sTableName].Columns[iRowIndex].ColumnName) && oDsOldData.Tables[sTableName].Columns[oDsInput.Tables[sTableName].Columns[iRowIndex].ColumnName].DataType == typeof(decimal))
                                     {
                                         double.TryParse(sOldValue, out dblOldQty);
                                         double.TryParse(sNewValue, out dblNewQty);
@@ -326,6 +326,7 @@ namespace PelvaNix
                                     {
                                         // For example, area A1 with quantity 10 gives "Area A1
                                         // with QTY:10".
+                                        sColName = "Area " + sNewValue;
                                         sExtraMsg = "Area " + sNewValue + " with QTY:" + ((Convert.ToDecimal(oDsInput.Tables[sTableName].Rows[iRowIndex]["QTY"].ToString()) == decimal.MinValue) ? "0" : oDsInput.Tables[sTableName].Rows[iRowIndex]["QTY"].ToString());
                                     }
                                 }
@@ -344,12 +345,11 @@ namespace PelvaNix
                                         // replaced by the rate.
                                         sColName = "Rate Type " + sNewValue;
 
-                                        sNewValue = ((Convert.ToDecimal(oDsInput.Tables[sTableName].Rows[iRowIndex]["BOQ_ITEM_RATE"].ToString()) == decimal.MinValue) ? "0" : oDsInput.Tables[sTableName].Rows[iRowIndex]["BOQ_ITEM_RATE"].ToString());
-
                                         // This replaces any area message for the same row.
-                                        // sNewValue already holds the rate at this point, so the
-                                        // rate appears twice in the text.
+                                        // sNewValue still holds the rate type description here.
                                         sExtraMsg = "Rate type " + sNewValue + " with Rate:" + ((Convert.ToDecimal(oDsInput.Tables[sTableName].Rows[iRowIndex]["BOQ_ITEM_RATE"].ToString()) == decimal.MinValue) ? "0" : oDsInput.Tables[sTableName].Rows[iRowIndex]["BOQ_ITEM_RATE"].ToString());
+
+                                        sNewValue = ((Convert.ToDecimal(oDsInput.Tables[sTableName].Rows[iRowIndex]["BOQ_ITEM_RATE"].ToString()) == decimal.MinValue) ? "0" : oDsInput.Tables[sTableName].Rows[iRowIndex]["BOQ_ITEM_RATE"].ToString());
                                         if (oDsInput.Tables[sTableName].Rows[iRowIndex]["BOQ_ITEM_TAX_PERCENTAGE"] != DBNull.Value)
                                         {
                                             sExtraMsg = sExtraMsg + " Tax %:" + ((Convert.ToDecimal(oDsInput.Tables[sTableName].Rows[iRowIndex]["BOQ_ITEM_TAX_PERCENTAGE"].ToString()) == decimal.MinValue) ? "0" : oDsInput.Tables[sTableName].Rows[iRowIndex]["BOQ_ITEM_TAX_PERCENTAGE"].ToString());
@@ -487,7 +487,7 @@ namespace PelvaNix
                 olstParams.Add(obOQItems[0].boqItemDetails.BOQ_ID.Value.ToString());
                 olstParams.Add(oTools.GetLanguageSpecificField("DESCRIPTION"));
 
-                odsItemDetails = oDBM.GetData(CSQLManager.GetSQL(CEnumerator.Modules.BILL_OF_QUANTITY, (int)CEnumerator.BillOfQuantity.Queries.RemovedBOQItems, olstParams));
+                odsItemDetails = obOQItems.Any(x => x.boqItemDetails.OPERATION_ID == (int)CEnumerator.BillOfQuantity.Operations.DELETE) ? oDBM.GetData(CSQLManager.GetSQL(CEnumerator.Modules.BILL_OF_QUANTITY, (int)CEnumerator.BillOfQuantity.Queries.RemovedBOQItems, olstParams)) : null;
 
                 if (odsItemDetails != null && odsItemDetails.Tables.Count > 0 && odsItemDetails.Tables[0].Rows.Count > 0)
                 {
