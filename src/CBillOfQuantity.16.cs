@@ -96,11 +96,9 @@ namespace PelvaNix
             {
                 if (oBOQItem.boqItemRateSplitUp[i].RATE_TYPE_ID == 12)
                 {
-                    // The Where matches every row with rate type 12, so all of them are
-                    // overwritten with row i's rate, tax and total. FirstOrDefault only forces
-                    // evaluation of the first match, so only the first matching row is actually
-                    // rewritten. Decimal.MinValue and null are both read as 0.
-                    oBOQItem.boqItemRateSplitUp[i].BOQ_ITEM_RATE = oBOQItem.boqItemRateSplitUp.Where(x => x.RATE_TYPE_ID == oBOQItem.boqItemRateSplitUp[i].RATE_TYPE_ID.Value).Select(x =>
+                    // The Where matches only row i, so row i's own rate, tax and total are
+                    // normalised in place. Decimal.MinValue and null are both read as 0.
+                    oBOQItem.boqItemRateSplitUp[i].BOQ_ITEM_RATE = oBOQItem.boqItemRateSplitUp.Where(x => ReferenceEquals(x, oBOQItem.boqItemRateSplitUp[i])).Select(x =>
                     {
                         x.BOQ_ITEM_RATE = oBOQItem.boqItemRateSplitUp[i].BOQ_ITEM_RATE.HasValue && oBOQItem.boqItemRateSplitUp[i].BOQ_ITEM_RATE.Value != Decimal.MinValue ? oBOQItem.boqItemRateSplitUp[i].BOQ_ITEM_RATE.Value : Convert.ToDecimal("0");
                         x.BOQ_ITEM_TAX_PERCENTAGE = oBOQItem.boqItemRateSplitUp[i].BOQ_ITEM_TAX_PERCENTAGE.HasValue && oBOQItem.boqItemRateSplitUp[i].BOQ_ITEM_TAX_PERCENTAGE.Value != Decimal.MinValue ? oBOQItem.boqItemRateSplitUp[i].BOQ_ITEM_TAX_PERCENTAGE.Value : Convert.ToDecimal("0");
@@ -184,6 +182,7 @@ namespace PelvaNix
             catch (Exception ex)
             {
                 UtilityMethods.ProcessException(ex, "ValidateBOQItemCategoryInformation", DateTime.Now);
+                bReturnStatus = false;
                 if (ex.Message.Contains("DeadLock") == true)
                 {
                     bReturnStatus = false;
