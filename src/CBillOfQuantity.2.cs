@@ -81,7 +81,7 @@ namespace PelvaNix
 						moDataSet = new DataSet();
 						CSQLManager.MakeParm(ref moDataSet, "ORDER_SPECIALISATION_ID", DBManager.DataTypes.nTypeNumber, oboqHdr.ORDER_SPECIALISATION_ID.Value.ToString(), DBManager.DBOperators.nEqual);
 
-						if (oDBManager.GetFieldValue("ORDER_SPECIALISATION", "ORDER_ID", ref lnOrderID, moDataSet) != ReturnCode.nSuccess)
+						if (oDBManager.GetFieldValue("ORDER_SPECIALISATION", "ORDER_ID", ref lnOrderID, moDataSet) == ReturnCode.nSuccess)
 						{
 							if (lnOrderID != oboqHdr.ORDER_ID.Value)
 							{
