@@ -644,7 +644,7 @@ namespace PelvaNix
                                         oBOQItem.boqItemImages[i].FILE_URL, "", 0, ref iFileId,
                                        "", -1, string.Empty, string.Empty, decimal.Zero, decimal.Zero, 0f, null) != CEnumerator.ReturnCode.SUCCESS)
                                     {
-                                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECT, (int)CEnumerator.BillOfQuantity.Messages.ACTION_FAILED
+                                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BILLOFQUANTITY, (int)CEnumerator.BillOfQuantity.Messages.ACTION_FAILED
                                         , null, (int)CEnumerator.LoggerType.Error));
 
                                         return _ReturnCode;
