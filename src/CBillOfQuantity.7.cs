@@ -104,10 +104,10 @@ namespace PelvaNix
                 oSQLs = new Dictionary<string, string>();
                 oSQLParams = new List<string>();
                 // The values are passed by position to the BOQ_ITEM_HEADERS statement: the BOQ id
-                // first, then the exclude clause. When no item is excluded, the clause is an empty
-                // string.
+                // first, then the exclude clause followed by the filter clause. When no item is
+                // excluded and no filter is given, the clause is an empty string.
                 oSQLParams.Add(iBOQID.ToString());
-                oSQLParams.Add(sExcludeClause);
+                oSQLParams.Add(sExcludeClause + sFilterClause);
                 oSQLs.Add("BOQ_ITEM_HEADERS", Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.BILLOFQUANTITY, (int)Wrench_Shared.CEnumerator.BillOfQuantity.BOQ_ITEM_HEADERS, oSQLParams));
                 oDataResponse = oDBManager.GetData(oSQLs, false, (Dictionary<string, string>)null);
                 // ProcessStatus is set to 1 only after GetData returns. If GetData throws, this
