@@ -274,7 +274,7 @@ namespace PelvaNix
                     return oResp;
                 }
 
-                if (intOrdID > 1 && intBOQID < 1)
+                if (intOrdID >= 1 && intBOQID < 1)
                 {
                     oParamDS = new DataSet();
                     CSQLManager.MakeParm(ref oParamDS, CConstant.BOQHeaderTable.ORDER_SPECIALISATION_ID, CEnumerator.DBManager.DataTypes.Id, intOrdID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
