@@ -236,7 +236,7 @@ namespace PelvaNix
 
                 if ((oDataSet != null) && (oDataSet.Tables.Count > 0) && (oDataSet.Tables[0].Rows.Count > 0))
                 {
-                    boqIdList = oDataSet.Tables[0].AsEnumerable().Select(r => r.Field<int>(0)).ToList();
+                    boqIdList = oDataSet.Tables[0].AsEnumerable().Select(r => r.Field<int>("BOQ_ITEM_ID")).ToList();
 
                     oDataRequest_BOQItem = new DataRequest();
                     oDataRequest_BOQItem.objectProperties.Add(new ObjectProperty { PROPERTY = "BOQ_ID", PROPERTY_VALUE = ln_BOQ_ID });
