@@ -102,6 +102,7 @@ namespace PelvaNix
                 olstFilterCriteria = new Dictionary<string, string>();
                 olstRetValues = new List<string>();
                 olstRetValues.Add(iROrderId.ToString());
+                olstRetValues.Add(strWhereClause);
                 // The log query is keyed by COP_OPERATION_LOG and ordered by LOG_TIME ascending.
                 olstFilterCriteria.Add("COP_OPERATION_LOG", CSQLManager.MakeOrder(CSQLManager.GetSQL(CEnumerator.Modules.CertificateOfPayment, CEnumerator.CertificateOfPayment.COPQueries.GetOperationLog, olstRetValues), "LOG_TIME", CEnumerator.DBManager.OrderBy.Ascending));
 
@@ -323,7 +324,7 @@ namespace PelvaNix
                     odsRetVal = new DataSet();
                     CSQLManager.MakeParm(ref odsRetVal, "CURRENCY_ID", CEnumerator.DBManager.DataTypes.NumberType, ocop.copDetails.CURRENCY_ID.ToString());
 
-                    if (oDBManager.GetRowCount("CURRENCY_MASTER", "CURRENCY_ID", odsRetVal) < 0)
+                    if (oDBManager.GetRowCount("CURRENCY_MASTER", "CURRENCY_ID", odsRetVal) < 1)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CertificateOfPayment, (int)CEnumerator.CertificateOfPayment.Messages.INVALID_CURRENCY_ID, null, CEnumerator.MessageResourceType.FILE_CONTENT), "", -1, -1, "", (int)CEnumerator.MessageProcess.Technical, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure);
                         binValidationStatus = false;
