@@ -225,7 +225,7 @@ namespace PelvaNix {
 					_oDs = new System.Data.DataSet();
 					Wrench_SQLBank.CSQLManager.MakeParm(ref _oDs, nameof(ocop.copDetails.CURRENCY_ID), Wrench_Shared.CEnumerator.DBManager.DataTypes.Int,
 						ocop.copDetails.CURRENCY_ID.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.Assign);
-					if (_oDBManager.GetRowCount("CURRENCY_MASTER", "CURRENCY_ID", _oDs) < 0) {
+					if (_oDBManager.GetRowCount("CURRENCY_MASTER", "CURRENCY_ID", _oDs) <= 0) {
 						moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.COP,
 						(int)Wrench_Shared.CEnumerator.Message.CurrencyNotFound, (System.Collections.Generic.List<string>)null
 						, (int)Wrench_Shared.CEnumerator.MessageType.InternalError));
@@ -331,9 +331,8 @@ namespace PelvaNix {
 						Wrench_Shared.CEnumerator.DBManager.DataTypes.Int, ocop.copDetails.CURRENCY_ID.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.Assign);
 				}
 
-				// Unlike CreateCOP, DateTime.MinValue is not filtered out here and is written as
-				// sent.
-				if (ocop.copDetails.CERTIFIED_ON.HasValue) {
+				// As in CreateCOP, DateTime.MinValue is treated as no date and is not written.
+				if (ocop.copDetails.CERTIFIED_ON.HasValue && ocop.copDetails.CERTIFIED_ON.Value != System.DateTime.MinValue) {
 					Wrench_SQLBank.CSQLManager.MakeParm(ref _oDs, nameof(Wrench_DataContract.CertificateOfPayment.COPDetails.CERTIFIED_ON),
 						Wrench_Shared.CEnumerator.DBManager.DataTypes.Date, ocop.copDetails.CERTIFIED_ON.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.Assign);
 				}
