@@ -142,7 +142,7 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref loDs, "COP_ID", CEnumerator.DBManager.DataTypes.Number,
                                 lnJOCId.ToString(), CEnumerator.DBManager.DBOperators.EqualsOperator);
                             CSQLManager.MakeParm(ref loDs, "OBJECT_ID", CEnumerator.DBManager.DataTypes.Number,
-                                ocop.copAttachments[i].OBJECT_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.EqualsOperator);
+                                (ocop.copAttachments[i].OBJECT_ID ?? -1).ToString(), CEnumerator.DBManager.DBOperators.EqualsOperator);
                             CSQLManager.MakeParm(ref loDs, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.Number,
                                 ocop.copAttachments[i].OBJECT_TYPE.Value.ToString(), CEnumerator.DBManager.DBOperators.EqualsOperator);
 
@@ -338,14 +338,15 @@ namespace PelvaNix
                             lcParamList));
                     }
 
-                    // This check runs only when at least one object is not being deleted. The sum,
-                    // however, covers every object with a positive certifying amount, whatever its
-                    // operation. For example, 300 + 500 = 800 is rejected against a certification
+                    // This check runs only when at least one object is not being deleted. The sum
+                    // covers every object not being deleted with a positive certifying amount.
+                    // For example, 300 + 500 = 800 is rejected against a certification
                     // amount of 750.
                     if (ocop.copObjects.Where(x => x.OPERATION_ID != (int)CEnumerator.OperationType.Delete)
                         .ToList().Count > 0)
                     {
-                        if (ocop.copObjects.Where(x => x.CERTIFYING_AMOUNT > 0)
+                        if (ocop.copObjects.Where(x => x.OPERATION_ID != (int)CEnumerator.OperationType.Delete
+                            && x.CERTIFYING_AMOUNT > 0)
                         .Sum(x => x.CERTIFYING_AMOUNT.Value) > lnCertAmount)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage
@@ -424,7 +425,7 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref loDs, "COP_BANK_INSTRUMENT_DTL_ID", CEnumerator.DBManager.DataTypes.Number,
                                     ocop.copBankInstrumentDetails[i].COP_BANK_INSTRUMENT_DTL_ID.ToString(),
                                     CEnumerator.DBManager.DBOperators.EqualsOperator);
-                            if (loDB.GetRowCount("COP_BANK_INSTRUMENT_DTL", "COP_BANK_INSTRUMENT_DTL_ID", loDs) < 0)
+                            if (loDB.GetRowCount("COP_BANK_INSTRUMENT_DTL", "COP_BANK_INSTRUMENT_DTL_ID", loDs) < 1)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage
                                                 (CEnumerator.Modules.CCertificateOfPayment, 31, null));
@@ -478,7 +479,7 @@ namespace PelvaNix
                             if (lcOPItems != null && lcOPItems.Count > 0)
                             {
                                 TempCOPItems lcRemoveTemp = lcOPItems
-                                       .Single(r => r.COP_ITEM_ID == ocop.copItems[i].COP_ITEM_ID);
+                                       .SingleOrDefault(r => r.COP_ITEM_ID == ocop.copItems[i].COP_ITEM_ID);
                                 if (lcRemoveTemp != null)
                                 {
                                     lcOPItems.Remove(lcRemoveTemp);
@@ -535,7 +536,7 @@ namespace PelvaNix
                                         lnJOCId.ToString(), CEnumerator.DBManager.DBOperators.EqualsOperator);
                                 CSQLManager.MakeParm(ref loDs, "COP_ITEM_ID", CEnumerator.DBManager.DataTypes.Number,
                                         ocop.copItems[i].COP_ITEM_ID.ToString(), CEnumerator.DBManager.DBOperators.EqualsOperator);
-                                if (loDB.GetRowCount("COP_ITEMS", "COP_ID", loDs) < 0)
+                                if (loDB.GetRowCount("COP_ITEMS", "COP_ID", loDs) < 1)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage
                                                     (CEnumerator.Modules.CCertificateOfPayment, 18, null),
@@ -808,7 +809,7 @@ namespace PelvaNix
                                     // quantity was returned, and the check is then skipped.
                                     lnSORCompletedLatestQty = lcOPItems.Where
                                         (b => b.COMMITMENT_BOQ_ID.Value == lcOPItems[i].COMMITMENT_BOQ_ID.Value).
-                                        Sum(x => x.OPENING_QUANTITY.Value + x.QUANTITY.Value);
+                                        Sum(x => (x.OPENING_QUANTITY ?? 0) + x.QUANTITY.Value);
 
                                     if (lnJMSItemQty != -1 && lnSORCompletedLatestQty > lnJMSItemQty)
                                     {
@@ -898,13 +899,14 @@ namespace PelvaNix
                                 }
                                 else if (lnCERTIFIED_AMOUNT > lnJMSItemQty)
                                 {
+                                    lnJMSCOPItemQty = 0;
                                     if (loCODs.Tables[0].Rows[0]["JMS_COP_ITEM_QTY"] != DBNull.Value)
                                     {
                                         lnJMSCOPItemQty = Convert.ToDecimal(loCODs.Tables[0].Rows[0]["JMS_COP_ITEM_QTY"].ToString());
                                     }
                                     lcParamList = new List<string>();
-                                    // lnJMSCOPItemQty keeps its last assigned value when this row
-                                    // has no certified JMS quantity.
+                                    // lnJMSCOPItemQty is 0 when this row has no certified JMS
+                                    // quantity.
                                     lcParamList.Add((lnJMSItemQty - lnJMSCOPItemQty).ToString());
                                     moBaton.Messages.Add(CMsgManager.GetMessage
                                         (CEnumerator.Modules.CCertificateOfPayment, 22, lcParamList),
