@@ -60,11 +60,12 @@ namespace PelvaNix
             // each Add branch overwrites it with a fresh id before use.
             int cOPItemId = -1;
             decimal approvedQuantity = decimal.MinusOne;
+            decimal storedQuantity = decimal.Zero;
+            decimal storedOpeningQuantity = decimal.Zero;
             decimal rate = decimal.MinusOne;
             int destinationObjectRevisionNumber = -1;
-            // internalRevNumber is not reset per attachment, so an added non-document attachment
-            // whose lookup succeeds carries its own revision, while a document attachment writes
-            // whatever value the previous iteration left (or -1 on the first).
+            // internalRevNumber is -1 for an added file and is read from DOC_INFO for an added
+            // document, so each row carries the revision of its own object.
             int internalRevNumber = -1;
 
             try
@@ -125,6 +126,9 @@ namespace PelvaNix
                                     // the stored file.
                                     ocop.copAttachments[i].OBJECT_ID = destinationObjectRevisionNumber;
                                 }
+
+                                // A file has no revision of its own.
+                                internalRevNumber = -1;
                             }
                             else
                             {
@@ -337,10 +341,15 @@ namespace PelvaNix
                             {
                                 MakeParm(ref dsParm, "QUANTITY", CEnumerator.DBManager.DataTypes.Decimal, ocop.copItems[i].QUANTITY.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             }
-                            // Recomputed from the values sent in this request, not from stored
-                            // ones, so an update that omits OPENING_QUANTITY sets APPROVED_QTY to
-                            // QUANTITY alone. QUANTITY must be present here too.
-                            approvedQuantity = ocop.copItems[i].QUANTITY.Value + (ocop.copItems[i].OPENING_QUANTITY.HasValue && ocop.copItems[i].OPENING_QUANTITY.Value > 0 ? ocop.copItems[i].OPENING_QUANTITY.Value : 0);
+                            // Recomputed from the values sent in this request; a value that is
+                            // omitted is taken from the stored row instead.
+                            storedQuantity = decimal.Zero;
+                            storedOpeningQuantity = decimal.Zero;
+                            dsPayment = new DataSet();
+                            MakeParm(ref dsPayment, "COP_ITEM_ID", CEnumerator.DBManager.DataTypes.Int, ocop.copItems[i].COP_ITEM_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                            if (ocop.copItems[i].QUANTITY == null && dbMgr.GetFieldValue("COP_ITEMS", "QUANTITY", ref storedQuantity, dsPayment) != CEnumerator.ReturnCode.Success) { storedQuantity = decimal.Zero; }
+                            if (ocop.copItems[i].OPENING_QUANTITY == null && dbMgr.GetFieldValue("COP_ITEMS", "OPENING_QUANTITY", ref storedOpeningQuantity, dsPayment) != CEnumerator.ReturnCode.Success) { storedOpeningQuantity = decimal.Zero; }
+                            approvedQuantity = (ocop.copItems[i].QUANTITY ?? storedQuantity) + ((ocop.copItems[i].OPENING_QUANTITY ?? storedOpeningQuantity) > 0 ? (ocop.copItems[i].OPENING_QUANTITY ?? storedOpeningQuantity) : 0);
                             MakeParm(ref dsParm, "APPROVED_QTY", DataTypes.Decimal, approvedQuantity.ToString(), DBOperators.Equal);
 
                             // APPROVED_QTY is always added above, so this set is never empty for
