@@ -260,7 +260,7 @@ namespace PelvaNix
                     {
                         if (oDataRequest.filterProperties != null)
                         {
-                            lcPivotPropertyString = string.Join(",", oDataRequest.filterProperties.Where(x => x.ToUpper().StartsWith("RATE_") || x.ToUpper().StartsWith("RATETAX_") || x.ToUpper().StartsWith("RATETAXRATE_")).ToList());
+                            lcPivotPropertyString = string.Join(",", oDataRequest.filterProperties.Where(x => x.ToUpper().StartsWith("RATE_") || x.ToUpper().StartsWith("RATETAX_") || x.ToUpper().StartsWith("RATETAXRATE_")).Where(x => x.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.')).ToList());
                         }
 
                         moParameters = new List<string>();

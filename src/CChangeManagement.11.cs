@@ -97,7 +97,11 @@ namespace PelvaNix
 
                 if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Count > 0)
                 {
-                    poParameter.Add("," + String.Concat(oDataRequest.filterProperties.ToArray()) + "");
+                    if (oDataRequest.filterProperties.Any(p => p == null || p.Length == 0 || !p.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.')))
+                    {
+                        throw new ArgumentException("Invalid filter property name.");
+                    }
+                    poParameter.Add("," + String.Join(",", oDataRequest.filterProperties.ToArray()) + "");
                 }
                 else
                 {

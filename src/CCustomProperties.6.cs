@@ -76,6 +76,10 @@ namespace PelvaNix
                     // Convert Requested Filter Fields to comma seperated String
                     if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Count > 0)
                     {
+                        if (oDataRequest.filterProperties.Any(p => p != null && !p.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.')))
+                        {
+                            throw new ArgumentException("Invalid filter property name.");
+                        }
                         lcFilterFields = string.Join(",", oDataRequest.filterProperties);
                     }
                     else

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Wrench_DataContract;
 using Wrench_DataContract.Master;
 using Wrench_DataContract.Utilities;
@@ -160,6 +161,10 @@ namespace PelvaNix
                 }
                 if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Count > 0)
                 {
+                    if (oDataRequest.filterProperties.Any(p => p != null && !p.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.')))
+                    {
+                        throw new ArgumentException("Invalid filter property name.");
+                    }
                     sFilterProperties = string.Join(",", oDataRequest.filterProperties.ToArray());
                 }
 

@@ -241,6 +241,8 @@ namespace PelvaNix
 
                 if (oRequest.filterProperties != null && oRequest.filterProperties.Count > 0)
                 {
+                    if (oRequest.filterProperties.Any(p => p != null && !p.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.')))
+                        throw new ArgumentException("Invalid filter property name.");
                     sFilterFields = string.Join(",", oRequest.filterProperties.ToArray());
 
                     if (sSortField.Trim().Length == 0 || sSortField.Contains("USER_NAME"))
@@ -483,6 +485,8 @@ namespace PelvaNix
                     if (sFilterQuery.Length > 0)
                         sFilterQuery = (" AND " + sFilterQuery).Trim();
                 }
+                if (oRequest.filterProperties != null && oRequest.filterProperties.Any(p => p != null && !p.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.')))
+                    throw new ArgumentException("Invalid filter property name.");
                 if (oRequest.filterProperties != null && oRequest.filterProperties.Count > 0)
                     sFilterFields = string.Join(",", oRequest.filterProperties.ToArray());
                 #endregion

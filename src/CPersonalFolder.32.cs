@@ -127,6 +127,8 @@ namespace PelvaNix
                     }
                 }
 
+                if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Any(p => p != null && p.Split(',').Any(f => !f.Trim().All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.'))))
+                    throw new ArgumentException("Invalid filter property name.");
                 if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Count > 0)
                     sFilterFields = string.Join(",", oDataRequest.filterProperties);
                 if (oDataRequest.groupByProperties != null && oDataRequest.groupByProperties.Count > 0)

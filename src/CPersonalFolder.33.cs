@@ -97,6 +97,7 @@ namespace PelvaNix
                     else if (oDataRequest.objectProperties[iIndex].PROPERTY.ToUpper() == "ALLOW_DIRTY_READS" && oDataRequest.objectProperties[iIndex].PROPERTY_VALUE is bool) { bAllowDirtyReads = (bool)oDataRequest.objectProperties[iIndex].PROPERTY_VALUE; }
                 }
 
+                if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Any(p => p != null && p.Split(',').Any(f => !f.Trim().All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.')))) { throw new ArgumentException("Invalid filter property name."); }
                 if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Count > 0) { sListOfFields = String.Join(",", oDataRequest.filterProperties); }
                 if (oDataRequest.groupByProperties != null && oDataRequest.groupByProperties.Count > 0) { lstGroupByFields = oDataRequest.groupByProperties; }
                 if (oDataRequest.sortByProperties != null && oDataRequest.sortByProperties.Count > 0) { sOrderByFields = String.Join(",", oDataRequest.sortByProperties); }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Threading.Tasks;
 using Task = System.Threading.Tasks.Task;
 using Wrench_DataContract.Mail;
@@ -57,6 +58,10 @@ namespace PelvaNix
 
                 if (oGetVendorRegistrationList.filterProperties != null && oGetVendorRegistrationList.filterProperties.Count > 0)
                 {
+                    if (oGetVendorRegistrationList.filterProperties.Any(p => p != null && !p.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.')))
+                    {
+                        throw new ArgumentException("Invalid filter property name.");
+                    }
                     msFilterFields = String.Join(",", oGetVendorRegistrationList.filterProperties);
                 }
 
@@ -286,6 +291,10 @@ namespace PelvaNix
                 
                 if (oGetVendorRegistrationNotificationPoolRequest.filterProperties != null && oGetVendorRegistrationNotificationPoolRequest.filterProperties.Count > 0)
                 {
+                    if (oGetVendorRegistrationNotificationPoolRequest.filterProperties.Any(p => p != null && !p.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.')))
+                    {
+                        throw new ArgumentException("Invalid filter property name.");
+                    }
                     msFilterFields = String.Join(",", oGetVendorRegistrationNotificationPoolRequest.filterProperties);
                 }
 

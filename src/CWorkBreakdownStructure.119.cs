@@ -130,6 +130,10 @@ namespace PelvaNix
                
                 if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Count > 0)
                 {
+                    if (oDataRequest.filterProperties.Any(p => p != null && !p.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.')))
+                    {
+                        throw new ArgumentException("Invalid filter property name.");
+                    }
                     sSelect = string.Join(",", oDataRequest.filterProperties.ToArray());
 
                 }
