@@ -348,6 +348,10 @@ namespace PelvaNix
                             nPartCount = 0;
                             nPartCount2 = 0;
                             nInputDocId = 0;
+                            nThisDocCnt = -1;
+                            nPartStatus = -1;
+                            nNewStattus = -1;
+                            nThisOutStatus = -1;
                             sMessage = String.Empty;
                             if (dsCheckoutsAndChangeRequests.Tables[0].Rows[j]["OBJECT_TYPE"].ToString().Length > 0)
                             {
@@ -466,10 +470,9 @@ namespace PelvaNix
                                                     int.TryParse(dsCheckPartsCnt.Tables[0].Rows[0]["CR_COUNT"].ToString(), out nThisDocCnt);
                                                 }
                                             }
-                                            // nThisDocCnt starts at -1 and is never reset per row.
-                                            // When the count query returns nothing for the first
-                                            // such document, the check fails. A later document may
-                                            // reuse an earlier count.
+                                            // nThisDocCnt is reset to -1 per row. When the count
+                                            // query returns nothing for a document, the check
+                                            // fails.
                                             if (nThisDocCnt < 1)
                                             {
                                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ChangeRequest, 51), String.Empty, -1, -1, String.Empty, 1);
@@ -586,8 +589,8 @@ namespace PelvaNix
                             {
                                 if (dsCNCount.Tables[0].Rows[0]["CN_COUNT"].ToString().Length > 0)
                                 {
-                                    // nNewStattus is not reset per row. When CN_COUNT is blank,
-                                    // the value from an earlier object is reused.
+                                    // nNewStattus is reset per row. When CN_COUNT is blank,
+                                    // it stays at -1.
                                     int.TryParse(dsCNCount.Tables[0].Rows[0]["CN_COUNT"].ToString(), out nNewStattus);
                                 }
 
@@ -616,8 +619,8 @@ namespace PelvaNix
                             {
                                 if (dsApprove.Tables[0].Rows[0]["STATUS"].ToString().Length > 0)
                                 {
-                                    // nThisOutStatus is also kept across rows. A blank STATUS
-                                    // keeps the previous object's value.
+                                    // nThisOutStatus is also reset per row. A blank STATUS
+                                    // leaves it at -1.
                                     int.TryParse(dsApprove.Tables[0].Rows[0]["STATUS"].ToString(), out nThisOutStatus);
                                 }
                                 if (nThisOutStatus == 2)
