@@ -306,9 +306,8 @@ namespace PelvaNix
                                             oParameter.Add(iReferenceFileID.ToString());
                                             oParameter.Add(moBaton.iServerId.ToString());
                                             oDsDocuments = oDB.GetData(CSQLManager.GetSQL(CEnumerator.Modules.UTILITIES, Convert.ToInt32(CEnumerator.Document.DOC_STORED_PROC.DOC_VERSION_GET_SERVER_MAPPING), oParameter));
-                                            // If no mapping row comes back, sCopyFromPath stays
-                                            // empty and processing goes on with an empty source
-                                            // path.
+                                            // If no mapping row comes back, the approval is
+                                            // aborted as for an unmapped file.
                                             if (oDsDocuments != null && oDsDocuments.Tables.Count > 0 && oDsDocuments.Tables[0].Rows.Count > 0)
                                             {
                                                 int.TryParse(oDsDocuments.Tables[0].Rows[0]["STATUS"].ToString(), out iNewDocumentStatus);
@@ -321,6 +320,11 @@ namespace PelvaNix
                                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.UTILITIES, 159, null, 1));
                                                     return eFunctionReturnValue;
                                                 }
+                                            }
+                                            else
+                                            {
+                                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.UTILITIES, 159, null, 1));
+                                                return eFunctionReturnValue;
                                             }
                                         }
                                         else
@@ -818,9 +822,10 @@ namespace PelvaNix
                             if (iObjectType == (int)CEnumerator.Objects.Document)
                             {
                                 // Tables[0] is cleared while rows go into INPUT_MAIN and
-                                // INPUT_LINK_DOC_DETAILS. Only the first table is emptied between
-                                // iterations.
+                                // INPUT_LINK_DOC_DETAILS. Both the first table and the link
+                                // details are emptied between iterations.
                                 oDsLinkDoc.Tables[0].Rows.Clear();
+                                oDsLinkDoc.Tables["INPUT_LINK_DOC_DETAILS"].Rows.Clear();
                                 oDrInputNewRow = oDsLinkDoc.Tables["INPUT_MAIN"].NewRow();
                                 oDrInputNewRow["PROCESS_ID"] = (int)CEnumerator.Generic.ProcessId.UI;
                                 oDrInputNewRow["IDOC_ID"] = iObjectID;
@@ -954,9 +959,9 @@ namespace PelvaNix
                     if (oDB.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Commit) != CEnumerator.ReturnCode.Success)
                     {
                         oTools.TransactionErrorLogger("Method Name : Approve CR" + "\t" + " Transaction Commit Failed");
-                        // eFunctionReturnValue is set back to Success a few lines below, so a
-                        // failed commit here is only logged and the result still reports Success.
+                        // A failed commit is logged and the method returns Failed.
                         eFunctionReturnValue = CEnumerator.ReturnCode.Failed;
+                        return eFunctionReturnValue;
                     }
                 }
 
