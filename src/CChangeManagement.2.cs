@@ -323,6 +323,8 @@ namespace PelvaNix
                                 if (oChangeRequest.cRObjects[j].cRObjectDetails.CR_OBJ_ID != null)
                                 {
                                     nCrObjectId = (int)oChangeRequest.cRObjects[j].cRObjectDetails.CR_OBJ_ID;
+                                    int.TryParse(oChangeRequest.cRObjects[j].cRObjectDetails.OBJECT_ID.ToString(), out nCrAssetId);
+                                    int.TryParse(oChangeRequest.cRObjects[j].cRObjectDetails.OBJECT_TYPE.ToString(), out iCrStatusInNumber);
                                 }
                                 else
                                 {
@@ -458,7 +460,7 @@ namespace PelvaNix
                                     if (oChangeRequest.cRObjects[j].cRObjectDetails.EXPECTED_COMP_DATE != null)
                                     {
                                         CSQLManager.MakeParm(ref oDS, "EXPECTED_COMP_DATE",
-                                                                      CEnumerator.DBManager.DataTypes.NUMERIC,
+                                                                      CEnumerator.DBManager.DataTypes.DATE,
                                                                       oChangeRequest.cRObjects[j].cRObjectDetails.EXPECTED_COMP_DATE.ToString(),
                                                                       CEnumerator.DBManager.DBOperators.Along
                                                                       );
@@ -759,6 +761,10 @@ namespace PelvaNix
                                                                                      );
                                                                 return CEnumerator.ReturnCode.Failed;
                                                             }
+                                                        }
+                                                        else
+                                                        {
+                                                            int.TryParse(oChangeRequest.cRObjects[j].cRObjectChangeRequests[r].cRRequestAttachments[k].OBJECT_ID.ToString(), out nAttachObjId);
                                                         }
                                                     }
                                                     else
