@@ -269,7 +269,7 @@ namespace PelvaNix
                                 case (int)Objects.Document:
 
                                     if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"] != DBNull.Value
-                                    || oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString().Length > 0)
+                                    && oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString().Length > 0)
                                     {
                                         // check for project match strictly
                                         oDsReprocess = new DataSet();
@@ -300,6 +300,7 @@ namespace PelvaNix
                                     // below to tie the requested lifecycle code to the document's
                                     // project. If it stays at or below 0, the project-lifecycle
                                     // relation check is skipped.
+                                    iOrderId = -1;
                                     if (oDBManager.GetFieldValue(TABLES.DOC_INFO, "ORDER_ID", ref iOrderId, oDs) == ReturnCode.Failure)
                                     {
                                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Modules.Change,
@@ -420,6 +421,7 @@ namespace PelvaNix
                                                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Modules.AtpChanegManagement,
                                                                            (int)CMsgChangeManagement.LCSProjectRleationDoesnotexists,
                                                                            null, (int)MessageSeverity.Error));
+                                                    blSucess = false;
                                                     enRetVal = ReturnCode.Failure;    
                                                 }
                                             }
@@ -580,7 +582,7 @@ namespace PelvaNix
                                                 blSucess = false;
                                             }
 
-                                            if (oDs.Tables[0].Rows[0]["FAST_TRACK_REVISABLE"].ToString().Equals("0"))
+                                            else if (oDs.Tables[0].Rows[0]["FAST_TRACK_REVISABLE"].ToString().Equals("0"))
                                             {
                                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Modules.AtpChanegManagement,
                                                                        (int)CMsgChangeManagement.CRIDIgnoredasfasttrackrevisionsarenotallowedforthedoctype,
