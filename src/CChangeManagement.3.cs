@@ -636,7 +636,7 @@ namespace PelvaNix
                                 // in this order: the next LCS series if positive, then the
                                 // document's user series, then its main series. This check is
                                 // skipped when the override flag is 1.
-                                if (oChangeRequest.cRObjects[iOblCnt].cRObjectDetails.NEXT_USER_REV_NO_INDEX.ToString().Length > 0 && !oChangeRequest.cRObjects[iOblCnt].cRObjectDetails.NEXT_USER_REV_NO_INDEX.ToString().Equals(" -1") && iChkHistULTflag != 1)
+                                if (oChangeRequest.cRObjects[iOblCnt].cRObjectDetails.NEXT_USER_REV_NO_INDEX.ToString().Length > 0 && !oChangeRequest.cRObjects[iOblCnt].cRObjectDetails.NEXT_USER_REV_NO_INDEX.ToString().Equals("-1") && iChkHistULTflag != 1)
                                 {
                                     oDataSet = new DataSet();
 
