@@ -109,6 +109,7 @@ namespace PelvaNix
                         liParms.Add("BOM");
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CORE, 3, liParms));
                         bPassedTest = false;
+                        return bPassedTest;
                     }
                     if (!dsResults.Tables[0].Rows[0]["BOM_STATUS"].ToString().Equals(((int)CEnumerator.ObjectLockStatus.CheckedIn).ToString()))
                     {
@@ -141,6 +142,7 @@ namespace PelvaNix
                         liParms.Add("Part");
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CORE, 3, liParms));
                         bPassedTest = false;
+                        return bPassedTest;
                     }
                     if (!dsResults.Tables[0].Rows[0]["PART_STATUS"].ToString().Equals(((int)CEnumerator.ObjectLockStatus.CheckedIn).ToString()))
                     {
