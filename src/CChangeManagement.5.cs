@@ -110,6 +110,7 @@ namespace PelvaNix
                         }
                     }
                     else if(iCRStatus == (int)CEnumerator.ChangeProposal.Status.Completed 
+                        || iCRStatus == (int)CEnumerator.ChangeProposal.Status.Closed
                         || iCRStatus == (int)CEnumerator.ChangeProposal.Status.Rejected)
                     {
                         bResult = false;
