@@ -52,6 +52,7 @@ namespace PelvaNix
             int nProcessId = -1;
             DataSet oDsMailSchema = new DataSet();
             DataRow dr;
+            Action oPendingMail = null;
 
             try
             {
@@ -221,10 +222,10 @@ namespace PelvaNix
                             // so mail errors never change the return code.
                             CBaton oCopy = oUtiltiy.CopyBaton(moBaton);
                             CMail oMailThread = new CMail(ref oCopy);
-                            Task.Factory.StartNew(() =>
+                            oPendingMail = () =>
                             {
                                 oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.MainOperation, ref oDsMailSchema, true, true);
-                            });
+                            };
                         }
                     }
                 }
@@ -280,9 +281,9 @@ namespace PelvaNix
                     {
                         isEMail_Failed_WF = true;
                     }
-                    if (eWFReturnCode == CEnumerator.ReturnCode.ExecutedSuccessfullyWithResult && oDsWFInp.Tables["INPUT_MAIN"].Columns.Contains("MAIL_IDS"))
+                    if (eWFReturnCode == CEnumerator.ReturnCode.ExecutedSuccessfullyWithResult && oParamSet.Tables["INPUT_MAIN"].Columns.Contains("MAIL_IDS"))
                     {
-                        string sMailIDs = oDsWFInp.Tables["INPUT_MAIN"].Rows[0]["MAIL_IDS"].ToString();
+                        string sMailIDs = oParamSet.Tables["INPUT_MAIN"].Rows[0]["MAIL_IDS"].ToString();
 
                         if (!string.IsNullOrEmpty(sMailIDs))
                         {
@@ -304,10 +305,10 @@ namespace PelvaNix
                             }
                             CBaton oCopy = oUtiltiy.CopyBaton(moBaton);
                             CMail oMailThread = new CMail(ref oCopy);
-                            Task.Factory.StartNew(() =>
+                            oPendingMail = () =>
                             {
                                 oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.MainOperation, ref oDsMailSchema, true, true);
-                            });
+                            };
                         }
                     }
                 }
@@ -366,6 +367,10 @@ namespace PelvaNix
                 loDetails = null;
             }
 
+            if (eReturnCode == CEnumerator.ReturnCode.ExecutedSuccessfullyWithResult && oPendingMail != null)
+            {
+                Task.Factory.StartNew(oPendingMail);
+            }
             // The warning is applied only after a successful commit, so a commit failure still
             // reports ErrorInExecution and not a warning.
             if (eReturnCode == CEnumerator.ReturnCode.ExecutedSuccessfullyWithResult && isEMail_Failed_WF == true)
