@@ -63,7 +63,7 @@ namespace PelvaNix
                 CSecurity oSecurity = new CSecurity(ref moBaton);
                 // MANAGE rights on change requests are required. A denial clears bSuccess without
                 // adding a message of its own.
-                if (oSecurity.CheckSecurity(Enumerator.Objects.ChangeRequest, 3, (Enumerator.ChangeProposal.Security)Enumerator.ChangeManagement.Security.MANAGE, moBaton.msLoginName, false) != Enumerator.SecurityAccess.Granted)
+                if (oSecurity.CheckSecurity(Enumerator.Objects.ChangeRequest, iCrId, (Enumerator.ChangeProposal.Security)Enumerator.ChangeManagement.Security.MANAGE, moBaton.msLoginName, false) != Enumerator.SecurityAccess.Granted)
                 {
                     bSuccess = false;
                 }
@@ -158,13 +158,14 @@ namespace PelvaNix
                 szParams.Add(iCr_Id.ToString());
                 szSQLs.Add(CSQLManager.GetSQL(Enumerator.Modules.ChangeManagement, (int)Enumerator.ChangeManagement.CR_SQLS.SEL_CRVALIDATE, szParams));
                 oRequestDataSet = DBManager.GetData(szSQLs, false);
-                // A missing dataset, or a first table with no rows, means the CR does not exist.
-                // The INVALID_CR message is queued, but the checks that follow still run.
-                if (oRequestDataSet == null || (oRequestDataSet != null && oRequestDataSet.Tables.Count > 0 && oRequestDataSet.Tables[0].Rows.Count == 0))
+                // A missing dataset, no table, or a first table with no rows, means the CR does not exist.
+                // The INVALID_CR message is queued and validation ends there.
+                if (oRequestDataSet == null || oRequestDataSet.Tables.Count == 0 || oRequestDataSet.Tables[0].Rows.Count == 0)
                 {
                     moBaton.Messages.Add(MessageBank.CMsgManager.GetMessage(Enumerator.Modules.ChangeManagement,
                                (int)Enumerator.ChangeManagement.ENU_CHG_MNG.MSGS_ERROR_ID.INVALID_CR), "", -1, -1, "");
                     bSuccess = false;
+                    return iReturnValue;
                 }
 
                 Int32.TryParse(oRequestDataSet.Tables[0].Rows[0]["CR_CATEGORY"].ToString(), out iCRCategoryId);
@@ -243,11 +244,12 @@ namespace PelvaNix
 
                     szSQLs.Add(CSQLManager.GetSQL(Enumerator.Modules.ChangeManagement, (int)Enumerator.ChangeManagement.CR_SQLS.SEL_CRVALIDATE1, szParams));
                     oBODataSet = DBManager.GetData(szSQLs, false);
-                    // If the request lookup returns no tables, the request fails without adding a
+                    // A request that the lookup does not find in the CR fails with the request-list
                     // message, and its remaining checks are skipped.
-                    if (oBODataSet == null || (oBODataSet != null && oBODataSet.Tables.Count == 0))
+                    if (oBODataSet == null || (oBODataSet != null && oBODataSet.Tables.Count == 0) || oBODataSet.Tables[0].Rows.Count == 0)
                     {
-
+                        moBaton.Messages.Add(MessageBank.CMsgManager.GetMessage(Enumerator.Modules.ChangeManagement,
+                                  (int)Enumerator.ChangeManagement.ENU_CHG_MNG.MSGS_ERROR_ID.INVALID_REQUESTLIST), "", -1, -1, "");
                         bSuccess = false;
                     }
                     else
@@ -264,7 +266,7 @@ namespace PelvaNix
                         }
 
                         // A request is refused while any of its units has IS_CHECKEDOUT = 1.
-                        if (oAssigneesSet != null && oAssigneesSet.Tables[0].Select("IS_CHECKEDOUT=1").Count() > 0)
+                        if (oAssigneesSet != null && oAssigneesSet.Tables.Count > 0 && oAssigneesSet.Tables[0].Select("IS_CHECKEDOUT=1").Count() > 0)
                         {
                             moBaton.Messages.Add(MessageBank.CMsgManager.GetMessage(Enumerator.Modules.ChangeManagement,
                                    (int)Enumerator.ChangeManagement.ENU_CHG_MNG.MSGS_ERROR_ID.CANNOT_PROCEED_DUE_EXTERNAL_FILE), "", -1, -1, "");
@@ -485,7 +487,7 @@ namespace PelvaNix
                     CSQLManager.MakeParm(ref oMyDataSet, "REQUEST_ID", Enumerator.DBManager.DataTypes.Integer, iReqId.ToString(), Enumerator.DBManager.DBOperators.Equal);
                     CSQLManager.MakeParm(ref oMyDataSet, "COMMENT_ID", Enumerator.DBManager.DataTypes.Integer, iId.ToString(), Enumerator.DBManager.DBOperators.Equal);
                     CSQLManager.MakeParm(ref oMyDataSet, "COMMENT_TYPE", Enumerator.DBManager.DataTypes.Integer, ((int)Enumerator.ChangeManagement.CommentType.REJECTED).ToString(), Enumerator.DBManager.DBOperators.Equal);
-                    CSQLManager.MakeParm(ref oMyDataSet, "COMMENT", Enumerator.DBManager.DataTypes.String, oCRRequestProcess.cRRequestList[iFor].COMMENTS.ToString(), Enumerator.DBManager.DBOperators.Equal);
+                    CSQLManager.MakeParm(ref oMyDataSet, "COMMENT", Enumerator.DBManager.DataTypes.String, oCRRequestProcess.cRRequestList[iFor].COMMENTS == null ? string.Empty : oCRRequestProcess.cRRequestList[iFor].COMMENTS.ToString(), Enumerator.DBManager.DBOperators.Equal);
                     CSQLManager.MakeParm(ref oMyDataSet, "COMMENTED_BY", Enumerator.DBManager.DataTypes.Integer, moBaton.iUserId.ToString(), Enumerator.DBManager.DBOperators.Equal);
                     CSQLManager.MakeParm(ref oMyDataSet, "COMMENTED_ON", Enumerator.DBManager.DataTypes.DateTime, oCTools.GetDate(Enumerator.TimeAccuracy.Exact, false), Enumerator.DBManager.DBOperators.Equal);
                     szSQLs.Add(CSQLManager.GetSQL("CR_REQUEST_COMMENTS", oMyDataSet));
