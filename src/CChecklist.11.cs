@@ -37,7 +37,6 @@ namespace PelvaNix {
                     return loResponse;
                 }
                 #endregion
-                loDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
                 loEntityList = new List<Int64>();
 
                 var loCUtility = new CUtility(ref moBaton);
@@ -123,6 +122,7 @@ namespace PelvaNix {
                 loMsgParams = new List<string>();
                 loMsgParams.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, 1, loMsgParams, 1));
+                moBaton.Messages.ProcessStatus = (int)CUtility.ExecutionStatus.Failure;
             } finally {
                 loDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
                 loDiag = null;

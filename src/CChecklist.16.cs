@@ -178,6 +178,7 @@ namespace PelvaNix
                 loSqlInjectionCheck.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST,
                                                (int)CEnumerator.MessageID.INVALID_EXCEPTION, loSqlInjectionCheck));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.FAIL;
             }
             #endregion
 

@@ -118,6 +118,7 @@ namespace PelvaNix
                 lstMessages = new List<string>();
                 lstMessages.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, 1, lstMessages, 1), "", -1, -1, "");
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {

@@ -152,6 +152,7 @@ namespace PelvaNix
                 lsParameter = new List<string>();
                 lsParameter.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ChecklistMasterBIZ, 1, lsParameter, 1), "", -1, -1, "");
+                moBaton.Messages.ProcessStatus = -1;
 
             }
             finally

@@ -187,11 +187,12 @@ namespace PelvaNix
             }
             catch (Exception error)
             {
-                // The error is logged, but ProcessStatus is not set here. The return value is null
+                // The error is logged and ProcessStatus is set to -1. The return value is null
                 // if the failure happened before GetData returned.
                 oErrorMessages = new List<string>();
                 oErrorMessages.Add(error.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, 1, oErrorMessages), "", -1, -1, "", (int)CEnumerator.Modules.BIZLOGIC_CHECHKLIST, MessageType: CEnumerator.MessageType.ERROR);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {

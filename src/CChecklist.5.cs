@@ -178,6 +178,7 @@ namespace PelvaNix
                 loStringParams = new List<string>();
                 loStringParams.Add(e.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Messages.EXCEPTION, loStringParams));
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {

@@ -154,10 +154,11 @@ public partial class CChecklist
             catch (Exception ex)
             {
                 // On an exception, the response is null if the failure came before line 86, and
-                // otherwise the empty response created there. ProcessStatus is not changed here.
+                // otherwise the empty response created there. ProcessStatus is set to -1.
                 laParam = new List<string>();
                 laParam.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Messages.EXCEPTION_MSG, laParam));
+                moBaton.Messages.ProcessStatus = (-1);
                 return loObjectResponse;
             }
             finally
