@@ -250,7 +250,7 @@ namespace PelvaNix
                         lsSQL = CSQLManager.GetSQL("CHECKLIST_RULE_FILTER", oDs);
                         oSQL.Add(new SQL { Query = lsSQL });
                     }
-                    if (oDBManager.ExecuteSQL(oSQL) == CEnumerator.ReturnCode.Failure)
+                    if (oSQL != null && oDBManager.ExecuteSQL(oSQL) == CEnumerator.ReturnCode.Failure)
                     {
                         return eReturnCode;
                     }
