@@ -164,18 +164,21 @@ namespace PelvaNix
                             sSQLBankSQL = CSQLManager.GetSQL(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Checklist.ChecklistAutoAssignmentSQLs.CHECKLIST_AUTO_ASGN_LIB_DUMMY_COLUMN_COMPUTED_VIEW, sParam);
                         }
 
-                        sParam = new List<string>();
-                        sParam.Add(iObjectType.ToString());
-                        sParam.Add(sSQLBankSQL.Replace("'", "*_NCS_SINGLE_QUOTES_*"));
-                        sSQLList = new List<string>();
-                        sSQLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Checklist.ChecklistAutoAssignmentSQLs.GET_DUMMY_COLUMN, sParam));
-
-                        oGetDummyColumn = new DataSet();
-                        oGetDummyColumn = oDBMgr.GetData(sSQLList, false);
-
-                        if (oGetDummyColumn == null || oGetDummyColumn.Tables.Count <= 0 || oGetDummyColumn.Tables[0].Rows.Count <= 0)
+                        if (!string.IsNullOrEmpty(sInputMain) || !string.IsNullOrEmpty(sInputCustProp))
                         {
-                            return CEnumerator.ReturnCode.Success;
+                            sParam = new List<string>();
+                            sParam.Add(iObjectType.ToString());
+                            sParam.Add(sSQLBankSQL.Replace("'", "*_NCS_SINGLE_QUOTES_*"));
+                            sSQLList = new List<string>();
+                            sSQLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Checklist.ChecklistAutoAssignmentSQLs.GET_DUMMY_COLUMN, sParam));
+
+                            oGetDummyColumn = new DataSet();
+                            oGetDummyColumn = oDBMgr.GetData(sSQLList, false);
+
+                            if (oGetDummyColumn == null || oGetDummyColumn.Tables.Count <= 0 || oGetDummyColumn.Tables[0].Rows.Count <= 0)
+                            {
+                                return CEnumerator.ReturnCode.Success;
+                            }
                         }
                     }
 
@@ -228,6 +231,13 @@ namespace PelvaNix
                     }
                     catch (Exception)
                     {
+                        if (oChkLstAssgn != null && oChkLstAssgn.Tables.Count > 0)
+                        {
+                            foreach (DataRow oKeptRow in oChkLstAssgn.Tables[0].Select("CHECKLIST_ID = " + iCheckListId))
+                            {
+                                oChkLstAssgn.Tables[0].Rows.Remove(oKeptRow);
+                            }
+                        }
                     }
 
                     if (oChksTsk != null && oChksTsk.Tables.Count > 0 && oChksTsk.Tables[0].Rows.Count > 0)
