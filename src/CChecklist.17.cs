@@ -46,6 +46,7 @@ namespace PelvaNix
             int iCheckTriggerStaus = -1;
             int iCheckWFStatus = -1;
             bool blSkipItems = false;
+            bool blRuleNotChecked = false;
             int iChkListAssignHDRId = -1;
             int iCheckListTriggerObjId = -1;
             int iChkListTriggerObjid = -1;
@@ -186,6 +187,7 @@ namespace PelvaNix
                                 }
                                 catch (System.Exception Ex)
                                 {
+                                    blRuleNotChecked = true;
                                     continue;
                                 }
 
@@ -218,6 +220,7 @@ namespace PelvaNix
                             }
                             catch (System.Exception Ex)
                             {
+                                blRuleNotChecked = true;
                                 continue;
                             }
 
@@ -235,6 +238,7 @@ namespace PelvaNix
                         for (int iSiteRow = 0; iSiteRow < lstRoutingIds.Count; iSiteRow++)
                         {
                             iRoutingId = lstRoutingIds[iSiteRow];
+                            blSkipItems = false;
 
                             //Create trigger detail if the rule applies
                             lstParam = new List<string>();
@@ -650,7 +654,7 @@ namespace PelvaNix
                         }
                     }
                 }
-                if (oSQLCollection != null && oSQLCollection.Count > 0)
+                if (!blRuleNotChecked && oSQLCollection != null && oSQLCollection.Count > 0)
                 {
                     if (oDBM.ExecuteSQL(oSQLCollection) == CEnumerator.ReturnCode.Failure)
                     {
