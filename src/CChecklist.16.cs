@@ -30,7 +30,7 @@ namespace PelvaNix
             long nId = -1;
             long nType = -1;
 
-            List<int> loTypeList = null;
+            List<long> loTypeList = null;
 
             CUtility loUtility = null;
             List<int> loModuleList = new List<int>();
@@ -68,8 +68,8 @@ namespace PelvaNix
                         }
                         else if (oCheckListAssignDetailsRequest.objectProperties[nElements].PROPERTY_VALUE.ToObject<List<long>>() is List<long>)
                         {
-                            loTypeList = new List<int>();
-                            loTypeList.AddRange(oCheckListAssignDetailsRequest.objectProperties[nElements].PROPERTY_VALUE.ToObject<List<int>>());
+                            loTypeList = new List<long>();
+                            loTypeList.AddRange(oCheckListAssignDetailsRequest.objectProperties[nElements].PROPERTY_VALUE.ToObject<List<long>>());
                         }
                     }
                     if (oCheckListAssignDetailsRequest.objectProperties[nElements].PROPERTY is string

@@ -26,12 +26,12 @@ namespace PelvaNix
             long checkListId = -1;
             long objectId = -1;
             Dictionary<string, string> sql = null;
-            List<int> requestList = null;
+            List<long> requestList = null;
             string joinedString = string.Empty;
             try
             {
                 moDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.API);
-                requestList = new List<int>();
+                requestList = new List<long>();
                 if (oTriggeredCheckListDetailsRequest == null || oTriggeredCheckListDetailsRequest.objectProperties == null)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, 2, null, 1), "", -1, -1, "");
@@ -49,7 +49,7 @@ namespace PelvaNix
                         {
                             if ((oTriggeredCheckListDetailsRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>() is List<long>))
                             {
-                                requestList.AddRange(oTriggeredCheckListDetailsRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<int>>());
+                                requestList.AddRange(oTriggeredCheckListDetailsRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>());
                             }
                         }
                     }
@@ -106,11 +106,11 @@ namespace PelvaNix
 
                 sql.Add("TRIGGER_DETAILS", CSQLManager.GetSQL(CEnumerator.Modules.CHECKLIST, 48, lstProperties));
 
-                response = moDBManager.GetData(sql);
                 lstProperties = new List<string>();
                 lstProperties.Add(string.IsNullOrEmpty(joinedString) ? checkListId.ToString() : joinedString);
                 lstProperties.Add(objectId.ToString());
                 sql.Add("CHECKLIST_ATTACHMENT_DETAILS", CSQLManager.GetSQL(CEnumerator.Modules.CHECKLIST, 80, lstProperties));
+                response = moDBManager.GetData(sql);
                 moBaton.Messages.ProcessStatus = 1;
             }
             catch (Exception oException)

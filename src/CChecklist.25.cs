@@ -31,7 +31,7 @@ namespace PelvaNix
             Dictionary<string, string> dicSql = null;
             DataResponse oResponse = null;
             long iRecordId = -1;
-            List<int> lstUserIds = null;
+            List<long> lstUserIds = null;
             try
             {
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.START);
@@ -53,10 +53,8 @@ namespace PelvaNix
                         {
                             // A later OBJECT_ID entry replaces the list built from an earlier one,
                             // so only the last entry counts.
-                            lstUserIds = new List<int>();
-                            // The value is read a second time as List<int>, so an id outside the
-                            // int range throws here even though the List<long> read passed.
-                            lstUserIds.AddRange(oCommonTriggerCheckListRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<int>>());
+                            lstUserIds = new List<long>();
+                            lstUserIds.AddRange(oCommonTriggerCheckListRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>());
                         }
                     }
 

@@ -95,9 +95,9 @@ namespace PelvaNix
             Dictionary<string, string> roQueries = null;
             DataResponse oResponse = null;
             long timelineObjectId = -1;
-            List<int> datasetIdsfrominput = null;
+            List<long> datasetIdsfrominput = null;
             string triggredItemIds = string.Empty;
-            List<int> datasetIds = new List<int>() { };
+            List<long> datasetIds = new List<long>() { };
             string datasetidQry = string.Empty;
 
             try
@@ -122,13 +122,10 @@ namespace PelvaNix
                 {
                     if (oTriggredItemStatus.objectProperties[i].PROPERTY is string && oTriggredItemStatus.objectProperties[i].PROPERTY.ToUpper() == "CHECKLIST_TRIGGER_IDS")
                     {
-                        // The value is first tested as a list of longs and then read as ints. An
-                        // id outside the int range fails the conversion and ends in the catch
-                        // block.
                         if (oTriggredItemStatus.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>() is List<long>)
                         {
-                            datasetIdsfrominput = new List<int>();
-                            datasetIdsfrominput.AddRange(oTriggredItemStatus.objectProperties[i].PROPERTY_VALUE.ToObject<List<int>>());
+                            datasetIdsfrominput = new List<long>();
+                            datasetIdsfrominput.AddRange(oTriggredItemStatus.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>());
                         }
 
                     }
@@ -136,8 +133,8 @@ namespace PelvaNix
                     {
                         if (oTriggredItemStatus.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>() is List<long>)
                         {
-                            datasetIds = new List<int>();
-                            datasetIds.AddRange(oTriggredItemStatus.objectProperties[i].PROPERTY_VALUE.ToObject<List<int>>());
+                            datasetIds = new List<long>();
+                            datasetIds.AddRange(oTriggredItemStatus.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>());
                         }
                     }
                 }
