@@ -270,6 +270,7 @@ namespace PelvaNix
                                 default:
                                     break;
                             }
+                            if (oCheckListItemDetailAdd[index].PARENT_ITEM_ID == null) continue;
                             xDataSet = new DataSet();
                             CSQLManager.MakeParm(ref xDataSet, "CHECKLIST_ITEM_ID", CEnumerator.DBManager.DataTypes.VARCHAR, oCheckListItemDetailAdd[index].PARENT_ITEM_ID.Value.ToString(),
                             CEnumerator.DBManager.DBOperators.EqualTo);
@@ -286,6 +287,7 @@ namespace PelvaNix
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ChecklistManager, 3, null));
                                     xbSuccess = false;
                                 }
+                                continue;
                             }
                             itemType = Convert.ToInt32(xItemType);
                             if (itemType == (int)CEnumerator.Checklist.ItemType.Child)
