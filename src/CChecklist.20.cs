@@ -372,8 +372,8 @@ namespace PelvaNix
                             {
                                 moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                                 // Stops processing this checklist's items only. The outer loop
-                                // continues, and CHECKLIST_ID.Value below throws if no header was
-                                // ever created.
+                                // continues, and a checklist with no created header is marked as
+                                // failed below.
                                 break;
                             }
                             // The first saved header fixes CHECKLIST_ID for the whole checklist;
@@ -425,9 +425,16 @@ namespace PelvaNix
 
                     oObjectInfo = new ObjectInfo();
                     oObjectInfo.ProcessId = ((ProcessRequest)oCheckListRequest.checklist[iCount]).PROCESS_ID.Value;
-                    // Throws when the checklist had no Header item before any other item, because
-                    // CHECKLIST_ID is then still null; the catch ends the whole import.
-                    oObjectInfo.ObjectId = oCheckListSorted.checklistHeader.CHECKLIST_ID.Value;
+                    // When the checklist had no Header item before any other item, CHECKLIST_ID is
+                    // still null; that checklist is marked as failed and the import continues.
+                    if (oCheckListSorted.checklistHeader.CHECKLIST_ID != null)
+                    {
+                        oObjectInfo.ObjectId = oCheckListSorted.checklistHeader.CHECKLIST_ID.Value;
+                    }
+                    else
+                    {
+                        moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
+                    }
                     oProcessResponse.ObjectInfo.Add(oObjectInfo);
 
                     if (iBulkOperationId > 0)
