@@ -533,8 +533,7 @@ namespace PelvaNix
                         if (oDBManager.ExecuteSQL(arldartaResults) == CEnumerator.ReturnCode.Failed)
                             return rc;
                     }
-                    else
-                        oChkLstManualAssgn.CHECKLIST_ASSIGN_ID = iCheckLstAsgnId;
+                    oChkLstManualAssgn.CHECKLIST_ASSIGN_ID = iChkLstAsgnId > 0 ? iChkLstAsgnId : iCheckLstAsgnId;
                 }
                 // After either operation the checklist is re-triggered for the affected hierarchy.
                 // On delete, iObjType and iObjId come from the fetched row. On save, they come
