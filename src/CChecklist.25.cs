@@ -101,8 +101,8 @@ namespace PelvaNix
                 dicSql.Add("TRIGGER_DETAILS", CSQLManager.GetSQL(Modules.APP_DASHBOARD, 66, lstBindList));
 
                 oResponse = oDBManager.GetData(dicSql);
-                // ProcessStatus is set to 1 only on success. In the catch path it keeps its prior
-                // value while oResponse may still be a new, empty DataResponse.
+                // ProcessStatus is set to 1 only on success. In the catch path it is set to -1
+                // while oResponse may still be a new, empty DataResponse.
                 moBaton.Messages.ProcessStatus = 1;
 
             }
@@ -111,6 +111,7 @@ namespace PelvaNix
                 oErrorMessageArgs = new List<string>();
                 oErrorMessageArgs.Add(Excp.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.APP_DASHBOARD, 1, oErrorMessageArgs), "", -1, -1, "", (int)CEnumerator.ModuleType.Blot, null, CEnumerator.MessageType.Error, null, (CEnumerator.ReturnCode)(-1), null);
+                moBaton.Messages.ProcessStatus = -1;
                 
             }
             finally
