@@ -161,6 +161,7 @@ namespace PelvaNix
                 odataParams = new List<string>();
                 odataParams.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CHECKLISTTRGGERDETAILS, 1, odataParams), "", -1);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
