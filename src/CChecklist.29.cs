@@ -31,6 +31,7 @@ namespace PelvaNix
                 foreach (DataTable dt in oDsInput.Tables)
                 {
                     List<string> arlColumnNames = new List<string>();
+                    sCustomColumnNames = new List<string>();
                     if (bConsiderNull)
                         sChrFieldParams = (from row in dt.AsEnumerable()
                                            select "*_NCS_SINGLE_QUOTES_*" + row.Field<string>("CHAR_FIELD") + "*_NCS_SINGLE_QUOTES_*").Distinct().ToList();
@@ -207,7 +208,7 @@ namespace PelvaNix
                     }
                     else
                     {
-                        sCHAR_VALUE = dtLOV.Rows[iCtr]["CHAR_VALUE"].ToString();
+                        sCHAR_VALUE = dtLOV.Rows[iCtr]["CHAR_VALUE"].ToString().Replace("'", "''");
                         if (isCurrentRevNoEqualToMaxRevNo)
                         {
                             sParameters = new List<string>();
@@ -305,6 +306,16 @@ namespace PelvaNix
                         }
                     case (int)CEnumerator.Objects.Task:
                         {
+                            sParameters = new List<string>();
+                            sParameters.Add(iObjectId.ToString());
+                            SQLs = new List<SQL>();
+                            SQLs.Add(new SQL
+                            {
+                                Query = CSQLManager.GetSQL(CEnumerator.Modules.Schedule, 4),
+                                Parameter = sParameters
+                            });
+                            oData = oDBManager.GetData(SQLs);
+                            oData.Tables[0].TableName = "INPUT_MAIN";
                             break;
                         }
                 }
