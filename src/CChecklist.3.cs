@@ -137,7 +137,7 @@ namespace PelvaNix
                           strFields = CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Checklist.SQL.GetChecklistItemDetails, lstParameters),"SL_NO,ITEM_DESCRIPTION");
                             dsCheckListitem = new DataSet();
                             dsCheckListitem = myDBManager.GetData(strFields);
-                            if (dsCheckListitem == null || dsCheckListitem.Tables.Count < 1 || dsCheckListitem.Tables[0].Rows.Count < 0)
+                            if (dsCheckListitem == null || dsCheckListitem.Tables.Count < 1 || dsCheckListitem.Tables[0].Rows.Count < 1)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Checklist.Errors.UNABLE_TO_GET_CHECKLIST_ITEM, null));
                                 return retVal;
@@ -220,6 +220,7 @@ namespace PelvaNix
                                 if (myDBManager.GetFieldValue("CHECKLIST_ITEM_DETAILS", "ITEM_LEVEL_CODE_INT", ref strLevelCodeInt, dsLevelIntCode) == CEnumerator.ReturnCode.FAILED)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Checklist.Errors.UNABLE_TO_GET_CHECKLIST_ITEM, null));
+                                    return retVal;
                                 }
 
                                 // The hierarchy code is the parent's code with the new id
@@ -321,7 +322,7 @@ namespace PelvaNix
                                     return retVal;
                                 }
                             }
-                            else if (newChecklsistItemDetils[i].ITEM_TYPE == 2)
+                            else if (newChecklsistItemDetils[i].ITEM_TYPE == 2 || newChecklsistItemDetils[i].CHECK_POINT_ID == null || newChecklsistItemDetils[i].CHECK_POINT_ID == int.MinValue)
                             {
                                 checklistitemdescription = newChecklsistItemDetils[i].ITEM_DESCRIPTION.ToString();
                             }
@@ -425,7 +426,7 @@ namespace PelvaNix
                                     strFields = CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Checklist.SQL.GetChecklistItemDetails, lstParameters),"ITEM_DESCRIPTION");
                                     dsCheckListitem = new DataSet();
                                     dsCheckListitem = myDBManager.GetData(strFields);
-                                    if (dsCheckListitem == null || dsCheckListitem.Tables.Count < 1 || dsCheckListitem.Tables[0].Rows.Count < 0)
+                                    if (dsCheckListitem == null || dsCheckListitem.Tables.Count < 1 || dsCheckListitem.Tables[0].Rows.Count < 1)
                                     {
                                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CHECKLIST, (int)CEnumerator.Checklist.Errors.UNABLE_TO_GET_CHECKLIST_ITEM, null));
                                         return retVal;
