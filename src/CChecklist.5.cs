@@ -78,7 +78,7 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref loDSCheckListLink, "CHECKLIST_ITEM_ID", CEnumerator.DBManager.DataTypes.eNumber, (loCheckListDeletedRecords[i].CHECKLIST_ITEM_ID).Value.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                             CSQLManager.MakeParm(ref loDSCheckListLink, "GROUP_CODE", CEnumerator.DBManager.DataTypes.eNumber, (loCheckListDeletedRecords[i].GROUP_CODE).Value.ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
-                            if (loDBManager.GetRowCount("CHECKLIST_USER_GROUP_LINK", "CHECKLIST_ITEM_ID", loDSCheckListLink) < 1)
+                            if (loDBManager.GetRowCount("CHECKLIST_USER_GROUP_LINK", "CHECKLIST_ITEM_ID", loDSCheckListLink) > 0)
                             {                               
                                 loDSCheckListLink = new DataSet();
 
