@@ -217,7 +217,8 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref oDS, "VALIDATE_EVENT", CEnumerator.DBManager.DataTypes.dtINTEGER, oCreateCheckListRule.checklistRuleHeader.VALIDATE_EVENT.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                         }
                     }
-                    CSQLManager.MakeParm(ref oDS, "RELATED_RULE_ID", CEnumerator.DBManager.DataTypes.dtINTEGER, oCreateCheckListRule.checklistRuleHeader.RELATED_RULE_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                    if (oCreateCheckListRule.checklistRuleHeader.RELATED_RULE_ID != null)
+                        CSQLManager.MakeParm(ref oDS, "RELATED_RULE_ID", CEnumerator.DBManager.DataTypes.dtINTEGER, oCreateCheckListRule.checklistRuleHeader.RELATED_RULE_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     sQuery = CSQLManager.GetSQL("CHECKLIST_RULE_HEADER", oDS);
                     olstSql.Add(new Wrench_DataContract.Utilities.SQL() {Query = sQuery });
 
