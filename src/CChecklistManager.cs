@@ -110,7 +110,7 @@ namespace PelvaNix
                     oSQLs = new List<SQL>();
                     oParameter = new List<string>();
                     oParameter.Add(iTriggerId.ToString());
-                    sSQL = CSQLManager.GetSQL(Modules.DEFINITION, (Int32)(Wrench_Shared.CEnumerator.Checklist.Checklist_Assign.GET_VALIDATE));
+                    sSQL = CSQLManager.GetSQL(Modules.CHECKLIST, (Int32)(Wrench_Shared.CEnumerator.Checklist.Checklist_Assign.GET_VALIDATE));
                     oSelectSQL = new DataSet();
                     oSQLs.Add(new SQL() { Query = sSQL, Parameter = oParameter });
                     oSelectSQL = oDBManager.GetData(oSQLs);
