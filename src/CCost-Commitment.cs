@@ -495,8 +495,8 @@ namespace PelvaNix
                             }
                         }
                         // Reaching this point means validation passed. The result is Successful
-                        // even when the batch was empty.
-                        return ReturnCode.Successful;
+                        // when the batch was empty, and otherwise reflects the batch outcome.
+                        return oSQLStatements.Count > 0 ? oReturn : ReturnCode.Successful;
                     }
                     else
                     {
