@@ -376,10 +376,11 @@ namespace PelvaNix
                         arrRequest.Add(sCommitmentBoqIds);
                         arrStatements.Add(CSQLManager.GetSQL((Wrench_Shared.CEnumerator.Modules.iCost),
                         (int)Wrench_Shared.CEnumerator.Cost.Statement_Identifiers.COMMITMENT_BOQ_ADDITIONFROMCOMMITMENT, arrRequest));
-                        // Only an explicit failure code returns here. retVal is already iSuccess
-                        // at this point.
+                        // Only an explicit failure code returns here, and the create then
+                        // reports failure.
                         if (arrStatements.Count > 0 && oDBManager.ExecuteSQL(arrStatements) == Wrench_Shared.CEnumerator.ReturnCode.iFailure)
                         {
+                            retVal = Wrench_Shared.CEnumerator.ReturnCode.iFailure;
                             return retVal;
                         }
                     }
@@ -400,8 +401,9 @@ namespace PelvaNix
             }
             catch (Exception e)
             {
-                // The exception text is passed into the general-exception message. retVal keeps
-                // whatever value it held when the exception was raised.
+                // The exception text is passed into the general-exception message. retVal is set
+                // to failure.
+                retVal = Wrench_Shared.CEnumerator.ReturnCode.iFailure;
                 arrErrMessages = new List<string> { e.Message };
                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage
                     (Wrench_Shared.CEnumerator.Modules.iCost,
