@@ -146,6 +146,7 @@ namespace PelvaNix
                 sTemp = new List<string>();
                 sTemp.Add(ex.Message);
                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CostPCM, 1, sTemp, 1),"");
+                moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ReturnCode.Error;
             }
             finally
             {
