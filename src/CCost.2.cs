@@ -127,10 +127,10 @@ namespace PelvaNix
                         objNumGen.UpdateNumberGenerationStatus(
                             oBudgetLineItemRequest.BUDGET_LINEITEM_NO,
                             (int)CEnumerator.Modules.BIZ_COST, nLastInsertedId);
-                        // The message has no spaces around the number, so it reads e.g. "Budget
-                        // line itemBL-7has been created".
+                        // The message has spaces around the number, so it reads e.g. "Budget
+                        // line item BL-7 has been created".
                         LogOperation(CEnumerator.Cost.Operations.CREATE, nLastInsertedId,
-                            "Budget line item" + oBudgetLineItemRequest.BUDGET_LINEITEM_NO + "has been created");
+                            "Budget line item " + oBudgetLineItemRequest.BUDGET_LINEITEM_NO + " has been created");
                     }
                 }
             }

@@ -107,7 +107,7 @@ namespace PelvaNix
                             oNumberGenerator.UpdateNumberGenerationStatus(oBudgetLineItemRequest.BUDGET_LINEITEM_NO, (int)CEnumerator.Data.ModuleDetails.BudgetLineItem,
                                                                       oBudgetLineItemRequest.BUDGET_LINEITEM_ID.Value, false);
                         }
-                        LogOperation(CEnumerator.Cost.Operations.Updated, oBudgetLineItemRequest.BUDGET_LINEITEM_ID.Value, "Budget line item" + oBudgetLineItemRequest.BUDGET_LINEITEM_NO + "has been updated");
+                        LogOperation(CEnumerator.Cost.Operations.Updated, oBudgetLineItemRequest.BUDGET_LINEITEM_ID.Value, "Budget line item " + oBudgetLineItemRequest.BUDGET_LINEITEM_NO + " has been updated");
                     }
                 }
             }
