@@ -267,10 +267,9 @@ namespace PelvaNix
 
                     oDataSet = new DataSet();
                     // When a task is given, the rule must belong to that task; without a task, the
-                    // rule only has to exist in WBS_TASK_RULES. This check uses HasValue alone, so
-                    // a TASK_ID of Int32.MinValue still becomes a filter, even though the task
-                    // check above skipped it.
-                    if (oPaymentTerm.paymentTermDetail.TASK_ID.HasValue)
+                    // rule only has to exist in WBS_TASK_RULES. As in the task check above, a
+                    // TASK_ID of Int32.MinValue counts as no task and adds no filter.
+                    if ((oPaymentTerm.paymentTermDetail.TASK_ID.HasValue) && (oPaymentTerm.paymentTermDetail.TASK_ID != Int32.MinValue))
                         CSQLManager.MakeParm(ref oDataSet,
                                          "TASK_ID",
                                          CEnumerator.DBManager.DataTypes.Integer,
