@@ -118,7 +118,7 @@ namespace PelvaNix
 
         /// <summary>
         /// Deletes one payment term with its dependent rows, then resets the parent's summary flag
-        /// if the parent still has children. All statements go to the database as one ExecuteSQL
+        /// if the parent has no children left. All statements go to the database as one ExecuteSQL
         /// batch, and the removal is logged only when that batch succeeds.
         /// </summary>
         public WrenchReturnCode RemovePaymentTerms(PaymentTerm oPaymentTerm)
@@ -158,6 +158,8 @@ namespace PelvaNix
                 // The parent ID has to be read before the delete statements run. Once the term's
                 // row is gone there is no way to find its parent.
                 oDBManager.GetFieldValue<int>("COST_COMMITMENT_PAYMENT_TERMS", "PARENT_PAYMENT_TERM_ID", ref _iParentPaymentTermID, oDataSet);
+                // The description is also read before the batch runs, while the row still exists.
+                oDBManager.GetFieldValue<string>("COST_COMMITMENT_PAYMENT_TERMS", "PAYMENT_TERM_DESC", ref _sPaymentTermDesc, oDataSet);
 
                 oSQL = new List<string>();
                 oColumns = new List<string>();
@@ -182,9 +184,9 @@ namespace PelvaNix
                     if(oResult!=null && oResult.Tables.Count>0 && oResult.Tables[0].Rows.Count>0)
                     {
                         int.TryParse(oResult.Tables[0].Rows[0]["CHILD_COUNT"].ToString(),out _iChildCount);
-                        // IS_SUMMARY is set to 0 only when the count is above zero. A parent with
-                        // no children left is not touched by this batch.
-                        if (_iChildCount > 0)
+                        // IS_SUMMARY is set to 0 only when the removed term is the last child. A
+                        // parent with other children left is not touched by this batch.
+                        if (_iChildCount == 1)
                         {
                             oDataSet = new DataSet();
                             CSQLManager.MakeParm(ref oDataSet, "IS_SUMMARY", DBManager.DataTypes.INTEGER, "0", DBManager.DBOperators.EqualTo);
@@ -208,9 +210,6 @@ namespace PelvaNix
                     iReturnCode = WrenchReturnCode.SuccessWithData;
                     oDataSet = new DataSet();
                     CSQLManager.MakeParm(ref oDataSet, "PAYMENT_TERM_ID", DBManager.DataTypes.INTEGER, oPaymentTerm.paymentTermDetail.PAYMENT_TERM_ID.ToString(), DBManager.DBOperators.EqualTo);
-                    // The description is read after the batch has run. If the delete removed the
-                    // row, _sPaymentTermDesc stays empty and the log text has a blank name.
-                    oDBManager.GetFieldValue<string>("COST_COMMITMENT_PAYMENT_TERMS", "PAYMENT_TERM_DESC", ref _sPaymentTermDesc, oDataSet);
                     LogOperation(CEnumerator.Cost.Operations.PAYMENT_TERM_DELETED, System.Convert.ToInt32(oPaymentTerm.paymentTermDetail.PAYMENT_TERM_ID), "Payment trem " + _sPaymentTermDesc + " has been removed.");
                 }
             }
