@@ -134,6 +134,7 @@ namespace PelvaNix
                 lstErrorMessageParams = new List<string>();
                 lstErrorMessageParams.Add(Ex.Message);
                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BIZLOGIC, 1, lstErrorMessageParams));
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {
