@@ -80,6 +80,14 @@ namespace PelvaNix
                         return oProcessResponse;
                     }
 
+                    if (oPaymentTerm.paymentTerms.Exists(x => !x.paymentTermDetail.PARENT_PAYMENT_TERM_ID.HasValue))
+                    {
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Cost,
+                            (int)CEnumerator.MsgId.M_PRIMARY_PAYMENT_TERM_MISSING_FAIL));
+                        moBaton.Messages.ProcessStatus = -1;
+                        return oProcessResponse;
+                    }
+
                     if (oPaymentTerm.BULK_OPERATION_ID.HasValue)
                         iBULKOPERATIONId = oPaymentTerm.BULK_OPERATION_ID.Value;
 
@@ -108,10 +116,8 @@ namespace PelvaNix
 
                     for (int i = 0; i < ParentPaymentId.Count; i++)
                     {
-                        // A term with no parent stops the whole request at this point. Groups that
-                        // came earlier in the list have already been written. The bulk-operation
-                        // row keeps its total and the progress reached so far, but never gets a
-                        // final status.
+                        // A term with no parent has already rejected the whole request above,
+                        // before anything is written.
                         if (ParentPaymentId[i].HasValue)
                             int.TryParse(ParentPaymentId[i].ToString(), out iParentPaymentTermId);
                         else
@@ -231,8 +237,8 @@ namespace PelvaNix
                                         {
                                             // bInsert is never reset between the plan and forecast
                                             // checks. If either date fails to match, a new row is
-                                            // added carrying both of the term's values. This can
-                                            // happen even when the other date was applied to an
+                                            // added carrying the term's values, except the plan
+                                            // values when the plan was already applied to an
                                             // existing row.
                                             bInsert = true;
                                         }
@@ -241,7 +247,7 @@ namespace PelvaNix
                                     // The forecast date is looked up in the plan column first, so
                                     // a forecast that falls on an existing plan date lands on the
                                     // same row.
-                                    foundRow = dsData.Tables[1].Select("CERT_PLAN_FINISH_DATE = '" + IndvPaymentTerms[j].paymentTermDetail.CERT_FORECAST_FINISH_DATE.Value.ToString() + "'");
+                                    foundRow = IndvPaymentTerms[j].paymentTermDetail.CERT_FORECAST_FINISH_DATE.HasValue ? dsData.Tables[1].Select("CERT_PLAN_FINISH_DATE = '" + IndvPaymentTerms[j].paymentTermDetail.CERT_FORECAST_FINISH_DATE.Value.ToString() + "'") : null;
                                     if (foundRow != null && foundRow.Length > 0)
                                     {
                                         if(IndvPaymentTerms[j].paymentTermDetail.CERT_FORECAST_AMOUNT.HasValue){
@@ -277,7 +283,7 @@ namespace PelvaNix
                                             foundRow[0]["CERT_ACTUAL_DATE"] = IndvPaymentTerms[j].paymentTermDetail.CERT_ACTUAL_DATE.Value;
                                         }
                                     }
-                                    else
+                                    else if (IndvPaymentTerms[j].paymentTermDetail.CERT_FORECAST_FINISH_DATE.HasValue)
                                     {
                                         foundRow = dsData.Tables[1].Select("CERT_FORECAST_FINISH_DATE = '" + IndvPaymentTerms[j].paymentTermDetail.CERT_FORECAST_FINISH_DATE.Value.ToString() + "'");
                                         if (foundRow != null && foundRow.Length > 0)
@@ -316,7 +322,7 @@ namespace PelvaNix
 
                                     // A row marked 9 is created in the apply loop with
                                     // IS_BETA_DISTRIBUTED 1 and PAYMENT_TERM_TYPE 1, and with
-                                    // whichever dates and amounts the term carries.
+                                    // whichever dates and amounts are set on the row below.
                                     if (bInsert)
                                     {
                                         drTemp = dsData.Tables[1].NewRow();
@@ -324,11 +330,11 @@ namespace PelvaNix
                                         drTemp["EDIT_STATUS"] = 9;//None - Insertion
                                         drTemp["PARENT_PAYMENT_TERM_ID"] = iParentPaymentTermId;
 
-                                        if (IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_FINISH_DATE.HasValue)
+                                        if (!bIsAdded && IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_FINISH_DATE.HasValue)
                                         {
                                             drTemp["CERT_PLAN_FINISH_DATE"] = IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_FINISH_DATE.Value;
                                         }
-                                        if (IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_AMOUNT.HasValue)
+                                        if (!bIsAdded && IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_AMOUNT.HasValue)
                                         {
                                             drTemp["CERT_PLAN_AMOUNT"] = IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_AMOUNT.Value;
                                         }
@@ -848,12 +854,12 @@ namespace PelvaNix
                             }
                         }
 
-                        // Progress is counted per parent group, not per term. With three groups,
-                        // the bulk row reports 1, 2 and then 3, against a total that counts terms.
+                        // Progress is written once per parent group and advances by the number of
+                        // terms in that group, so it ends at the total, which counts terms.
                         if (iBULKOPERATIONId > 0)
                         {
                             //Add process count
-                            iProcessCount += 1;
+                            iProcessCount += IndvPaymentTerms.Count;
 
                             dsBatchLog = new DataSet();
                             dsBatchLog = oUtility.GetSchemaBulkOperation();
