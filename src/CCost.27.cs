@@ -50,7 +50,7 @@ namespace PelvaNix
 
                 // An empty property list is rejected with message 2 and ProcessStatus
                 // ValidationFailed, and the response returned is null.
-                if (oDataRequest.objectProperties != null && oDataRequest.objectProperties.Count < 1)
+                if (oDataRequest.objectProperties == null || oDataRequest.objectProperties.Count < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 2, null),
                           "", -1, -1, "", (int)CEnumerator.ExceptionType.Handled, null,
