@@ -182,6 +182,7 @@ namespace PelvaNix
                               "", -1, -1, "", (int)CEnumerator.ExceptionType.Handled, null,
                                   CEnumerator.MessageType.Error, null,
                                   CEnumerator.ReturnCode.ValidationFailed, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.ValidationFailed;
             }
             finally
             {

@@ -12,8 +12,7 @@ namespace PelvaNix
 
         /// <summary>
         /// Returns null on any validation failure or exception, with the reason added to
-        /// moBaton.Messages. Validation failures also set ProcessStatus to -1; the catch path does
-        /// not set it.
+        /// moBaton.Messages. Validation failures and the catch path also set ProcessStatus to -1.
         /// </summary>
         public Wrench_DataContract.Utilities.DataResponse GetVOWDConvertedCashFlow(Wrench_DataContract.Utilities.DataRequest oDataRequest)
         {
@@ -150,6 +149,7 @@ namespace PelvaNix
                 loStrings = new List<string>();
                 loStrings.Add(ex.Message);
                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Cost, 1, loStrings, 1), MessageLocation: "", MessageLine: -1, MessageColumn: -1, Terminator: "", MessageLevel: 1, iErrorCode: null, MessageType: Wrench_Shared.CEnumerator.MessageType.Error_3, iRowNumber: null, returnCode: Wrench_Shared.CEnumerator.ReturnCode.Failure);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {

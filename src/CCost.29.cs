@@ -174,11 +174,12 @@ namespace PelvaNix
             }
             catch (Exception loEx)
             {
-                // An exception adds a message but leaves ProcessStatus unchanged. The method then
+                // An exception adds a message and sets ProcessStatus to failed. The method then
                 // returns whatever loDataResponse held, which is null if GetData never finished.
                 loParamList = new List<string>();
                 loParamList.Add(loEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ORDER, 001, loParamList));
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {

@@ -178,6 +178,7 @@ namespace PelvaNix
 
                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CASH_FLOW_BUDGET, 1, parameters), "", -1, -1, "", 1, null,
                     Wrench_Shared.CEnumerator.MessageType.Error, null, Wrench_Shared.CEnumerator.ReturnCode.Exception);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {

@@ -149,11 +149,12 @@ namespace PelvaNix
             }
             catch (Exception exc)
             {
-                // On an exception the message is logged but ProcessStatus is not set here, and the
+                // On an exception the message is logged and ProcessStatus set to -1, and the
                 // response stays null unless GetData had already returned.
                 lstParam = new List<string>();
                 lstParam.Add(exc.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CASH_FLOW_EDIT, (int)CEnumerator.CashFlowEditCodes.Exception, lstParam));
+                this.moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {

@@ -199,6 +199,7 @@ namespace PelvaNix
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CCONTROL, CEnumerator.MessageId.EXCEPTION, oTerminators), string.Empty, -1, -1,
 
                             Terminator: string.Empty);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.FAIL;
             }
             finally
             {
