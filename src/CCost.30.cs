@@ -55,9 +55,9 @@ namespace PelvaNix
 
 
 
-                // Only an empty list is rejected here. When this happens, the method returns a
+                // A null or empty list is rejected here. When this happens, the method returns a
                 // null response and sets ProcessStatus to -1.
-                if (oDataRequest.objectProperties != null && oDataRequest.objectProperties.Count < 1)
+                if (oDataRequest.objectProperties == null || oDataRequest.objectProperties.Count < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COST,
                                                                  (int)CEnumerator.ExpenseMessages.DataNotAvailable,
@@ -161,9 +161,9 @@ namespace PelvaNix
                 // distribution day.
                 lsParameters.Add(lCostCodeId.ToString());
                 lsParameters.Add(lOrderId.ToString());
-                // In a custom format string "/" is replaced by the current culture's date
-                // separator. On a culture that uses '-', this prints year-month-day with dashes.
-                lsParameters.Add(dtDate.ToString("yyyy/MM/dd"));
+                // The invariant culture keeps "/" as the date separator and the Gregorian
+                // calendar, whatever the current culture is.
+                lsParameters.Add(dtDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                 lsParameters.Add(lDistributionInterval.ToString());
                 lsParameters.Add(weekstart.ToString());
                 lsParameters.Add(distributionday.ToString());

@@ -108,9 +108,8 @@ namespace PelvaNix
                 moParam = new List<string>();
                 moParam.Add(mlCostCodeId.ToString());
                 moParam.Add(mlOrderId.ToString());
-                // The "/" in the format is the culture's date separator, so the text can differ
-                // from 2024/03/05 under a culture that uses another separator.
-                moParam.Add(mdDate.ToString("yyyy/MM/dd"));
+                // The invariant culture keeps the text as 2024/03/05 under any current culture.
+                moParam.Add(mdDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                 moParam.Add(mlDistributionInterval.ToString());
                 moParam.Add(msWeekStart.ToString());
                 moParam.Add(msDistributionDay.ToString());

@@ -130,9 +130,9 @@ namespace PelvaNix
                 asVariables1 = new List<string>();
                 asVariables1.Add(lCostCodeId.ToString());
                 asVariables1.Add(lOrderId.ToString());
-                // The date is formatted without a time part. The "/" is the culture's date
-                // separator, so the text can differ by thread culture.
-                asVariables1.Add(dDate.ToString("yyyy/MM/dd"));
+                // The date is formatted without a time part, in the invariant culture so that the
+                // "/" stays under any thread culture.
+                asVariables1.Add(dDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                 // Zero or negative intervals are not checked and are passed through as given.
                 asVariables1.Add(lDistributionInterval.ToString());
                 asVariables1.Add(sWeekStart.ToString());

@@ -897,8 +897,8 @@ namespace PelvaNix
 
                                     oDBInputs = new List<string>();
                                     oDBInputs.Add(lstDelegationResources[i].USER_ID.ToString());
-                                    oDBInputs.Add(dtFromDate.ToString("yyyy/MM/dd HH:mm:ss"));
-                                    oDBInputs.Add(dtToDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                                    oDBInputs.Add(dtFromDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
+                                    oDBInputs.Add(dtToDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                     oDBInputs.Add(nDelegationID.ToString());
                                     oDataSet = oDBManager.GetData(CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.CHECK_RESOURCE_DELEGATION, oDBInputs));
 
@@ -935,8 +935,8 @@ namespace PelvaNix
                                 oDBInputs.Add(nFromUser.ToString());
                                 oDBInputs.Add(nDelegationItemID.ToString());
                                 oDBInputs.Add(lstDelegationFilterObjects[i].OBJECT_ID.ToString());
-                                oDBInputs.Add(dtFromDate.ToString("yyyy/MM/dd"));
-                                oDBInputs.Add(dtToDate.ToString("yyyy/MM/dd"));
+                                oDBInputs.Add(dtFromDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
+                                oDBInputs.Add(dtToDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                 oDBInputs.Add(nDelegationID.ToString());
                                 oDBInputs.Add("1");
                                 oDataSet = oDBManager.GetData(CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.CHECK_PROJECT_DELEGATION, oDBInputs));
@@ -957,8 +957,8 @@ namespace PelvaNix
                         {
                             oDBInputs = new List<string>();
                             oDBInputs.Add(nFromUser.ToString());
-                            oDBInputs.Add(dtFromDate.ToString("yyyy/MM/dd"));
-                            oDBInputs.Add(dtToDate.ToString("yyyy/MM/dd"));
+                            oDBInputs.Add(dtFromDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
+                            oDBInputs.Add(dtToDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                             oDBInputs.Add(nDelegationID.ToString());
                             oDataSet = oDBManager.GetData(CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.CHECK_USER_DELEGATION, oDBInputs));
 
@@ -973,8 +973,8 @@ namespace PelvaNix
                             oDBInputs = new List<string>();
                             oDBInputs.Add(nFromUser.ToString());
                             oDBInputs.Add(nDelegationItemID.ToString());
-                            oDBInputs.Add(dtFromDate.ToString("yyyy/MM/dd"));
-                            oDBInputs.Add(dtToDate.ToString("yyyy/MM/dd"));
+                            oDBInputs.Add(dtFromDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
+                            oDBInputs.Add(dtToDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                             oDBInputs.Add(nDelegationID.ToString());
                             oDBInputs.Add("1");
                             oDataSet = oDBManager.GetData(CSQLManager.GetSQL(Modules.Delegation, (int)Procedures.CHECK_ITEM_DELEGATION, oDBInputs));

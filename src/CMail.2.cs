@@ -92,7 +92,7 @@ namespace PelvaNix
                     if (eExtMailProcType == CEnumerator.Mail.ExternalMailType.INCOMING)
                     {
                         sLocalSql = new List<string>();
-                        sLocalSql.Add(dtExpiryDate.ToString("yyyy/MM/dd"));
+                        sLocalSql.Add(dtExpiryDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                         sLocalSql.Add(sServerIdFilter);
                         // MakeDistinct is applied only on the server-wide path. This keeps a mail
                         // matched by more than one LIKE term from being processed twice.
@@ -101,7 +101,7 @@ namespace PelvaNix
                     else if (eExtMailProcType == CEnumerator.Mail.ExternalMailType.OUTGOING)
                     {
                         sLocalSql = new List<string>();
-                        sLocalSql.Add(dtExpiryDate.ToString("yyyy/MM/dd"));
+                        sLocalSql.Add(dtExpiryDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                         sLocalSql.Add(sServerIdFilter);
                         sSqlFragments.Add(CSQLManager.MakeDistinct(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.MAIL, (int)CEnumerator.Mail.MailFunctionals.EXT_MAILS_OUT, sLocalSql), "MAIL_ID"), 0, ""));
                     }
@@ -128,14 +128,14 @@ namespace PelvaNix
                         {
                             sLocalSql = new List<string>();
                             sLocalSql.Add(sLoginName);
-                            sLocalSql.Add(dtExpiryDate.ToString("yyyy/MM/dd"));
+                            sLocalSql.Add(dtExpiryDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                             sSqlFragments.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.MAIL, (int)CEnumerator.Mail.MailFunctionals.INCOMING_EXT_MAILS, sLocalSql), "MAIL_ID"));
                         }
                         else if (eExtMailProcType == CEnumerator.Mail.ExternalMailType.OUTGOING)
                         {
                             sLocalSql = new List<string>();
                             sLocalSql.Add(sLoginName);
-                            sLocalSql.Add(dtExpiryDate.ToString("yyyy/MM/dd"));
+                            sLocalSql.Add(dtExpiryDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                             sSqlFragments.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.MAIL, (int)CEnumerator.Mail.MailFunctionals.OUTGOING_EXT_MAILS, sLocalSql), "MAIL_ID"));
                         }
                     }
@@ -143,7 +143,7 @@ namespace PelvaNix
                     {
                         sLocalSql = new List<string>();
                         sLocalSql.Add(sLoginName);
-                        sLocalSql.Add(dtExpiryDate.ToString("yyyy/MM/dd"));
+                        sLocalSql.Add(dtExpiryDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                         sSqlFragments.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.MAIL, (int)CEnumerator.Mail.MailFunctionals.PENDING_EXT_MAILS, sLocalSql), "MAIL_ID"));
                     }
                 }

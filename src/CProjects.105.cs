@@ -231,7 +231,7 @@ namespace PelvaNix
 								oParameters = new List<string>();
 								oDs = new DataSet();
 								oParameters.Add(pCalendarId.ToString());
-								oParameters.Add(pdDate.ToString("yyyy/MM/dd"));
+								oParameters.Add(pdDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
 								lStrBuilder = CSQLManager.GetSQL(CEnumerator.Modules.Calendar, 47, oParameters);
 								oDs = oDBManager.GetData(lStrBuilder);
 								if (oDs != null && oDs.Tables.Count > 0 && oDs.Tables[0].Rows.Count > 0)
@@ -503,7 +503,7 @@ namespace PelvaNix
 								oParameters = new List<string>();
 								oDs = new DataSet();
 								oParameters.Add(pCalendarId.ToString());
-								oParameters.Add(pdDate.ToString("yyyy/MM/dd"));
+								oParameters.Add(pdDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
 								lStrBuilder = CSQLManager.GetSQL(CEnumerator.Modules.Calendar, 47, oParameters);
 								oDs = oDBManager.GetData(lStrBuilder);
 								if (oDs != null && oDs.Tables.Count > 0 && oDs.Tables[0].Rows.Count > 0)

@@ -305,7 +305,7 @@ namespace PelvaNix
                     return CEnumerator.ReturnCode.SUCCESS;
                 }
 
-                sTlDate = dtTlDate.ToString("yyyy/MM/dd HH:mm");
+                sTlDate = dtTlDate.ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
 
 
                 if (iOrderId > 0 && iActvityID > 0 && sDiscipline!=null && sDiscipline.Length > 0)

@@ -340,8 +340,8 @@ namespace PelvaNix
                         sMessageArguments.Add(oDsInput.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows[0]["RESOURCE_ID"].ToString());
                         sMessageArguments.Add(nActivityId.ToString());
                         sMessageArguments.Add(sDisciplineCode);
-                        sMessageArguments.Add(dBookStart.ToString("yyyy/MM/dd HH:mm:ss.fff"));
-                        sMessageArguments.Add(dBookFinish.ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                        sMessageArguments.Add(dBookStart.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
+                        sMessageArguments.Add(dBookFinish.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
                         // The final argument is the booking ID to exclude. A new booking has none,
                         // so 0 is passed; updates pass their own ID so the booking does not match
                         // itself.
@@ -635,8 +635,8 @@ namespace PelvaNix
                         sMessageArguments.Add(sResourceId);
                         sMessageArguments.Add(nActivityId.ToString());
                         sMessageArguments.Add(sDisciplineCode);
-                        sMessageArguments.Add(dBookStart.ToString("yyyy/MM/dd HH:mm:ss.fff"));
-                        sMessageArguments.Add(dBookFinish.ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                        sMessageArguments.Add(dBookStart.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
+                        sMessageArguments.Add(dBookFinish.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
                         // The booking's own ID is passed so that it is excluded from its own
                         // duplicate search.
                         sMessageArguments.Add(nBookingID.ToString());

@@ -188,7 +188,7 @@ namespace PelvaNix
                                 arrStrCalendarID = new List<string>();
                                 oDsCalendarDetailInfo = new DataSet();
                                 arrStrCalendarID.Add(lnCalendarId.ToString());
-                                arrStrCalendarID.Add(ldFromInputDate.ToString("yyyy/MM/dd"));
+                                arrStrCalendarID.Add(ldFromInputDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                 lChkField = CSQLManager.GetSQL(CEnumerator.Modules.Admin, 47, arrStrCalendarID);
                                 oDsCalendarDetailInfo = oCDBManager.GetData(lChkField);
 
@@ -383,7 +383,7 @@ namespace PelvaNix
                                 arrStrCalendarID = new List<string>();
                                 oDsCalendarDetailInfo = new DataSet();
                                 arrStrCalendarID.Add(lnCalendarId.ToString());
-                                arrStrCalendarID.Add(ldFromInputDate.ToString("yyyy/MM/dd"));
+                                arrStrCalendarID.Add(ldFromInputDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                 lChkField = CSQLManager.GetSQL(CEnumerator.Modules.Admin, 47, arrStrCalendarID);
                                 oDsCalendarDetailInfo = oCDBManager.GetData(lChkField);
 

@@ -163,7 +163,7 @@ namespace PelvaNix
                     colParams = new List<string>();
                     colSQLS = new List<string>();
                     colParams.Add(iCalID.ToString());
-                    colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss"));
+                    colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                     colSQLS.Add(CSQLManager.GetSQL(CEnumerator.Modules.TSHEET, (int)CEnumerator.TSHEET.SCR_GET_WEEK_DETAILS, colParams));
                     dRSCal = oDBManager.GetData(colSQLS);
                     if (dRSCal != null && dRSCal.Tables.Count > 0 && dRSCal.Tables[0].Rows.Count > 0)
@@ -179,7 +179,7 @@ namespace PelvaNix
                         colParams.Add("1");
                         colParams.Add(moBaton.msLoginName);
                         colParams.Add(iCalID.ToString());
-                        colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss"));
+                        colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                         colParams.Add(oCUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
                         colSQLS.Add(CSQLManager.GetSQL(CEnumerator.Modules.TSHEET, (Int32)CEnumerator.TSHEET.SCR_CHECK_LOCK_SQL, colParams));
                         dRSCal = oDBManager.GetData(colSQLS);
@@ -226,7 +226,7 @@ namespace PelvaNix
                                 colSQLS = new List<string>();
                                 colParams.Add(moBaton.msLoginName);
                                 colParams.Add(iCalID.ToString());
-                                colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss"));
+                                colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                 colParams.Add(iMaxWeekMonth.ToString());
                                 colParams.Add((iMonth - 1).ToString());
                                 colParams.Add(oCUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
@@ -248,7 +248,7 @@ namespace PelvaNix
                                 colSQLS = new List<string>();
                                 colParams.Add(moBaton.msLoginName);
                                 colParams.Add(iCalID.ToString());
-                                colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss"));
+                                colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                 colParams.Add((iWeekMonth - 1).ToString());
                                 colParams.Add(iMonth.ToString());
                                 colParams.Add(oCUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
@@ -271,7 +271,7 @@ namespace PelvaNix
                             colSQLS = new List<string>();
                             colParams.Add(moBaton.msLoginName);
                             colParams.Add(iCalID.ToString());
-                            colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss"));
+                            colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                             colParams.Add((iWeekYear - 1).ToString());
                             colParams.Add(oCUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
                             colSQLS.Add(CSQLManager.GetSQL(CEnumerator.Modules.TSHEET, (Int32)CEnumerator.TSHEET.SCR_CHECK_LOCK_WEEK_YEAR, colParams));
@@ -293,7 +293,7 @@ namespace PelvaNix
                         colSQLS = new List<string>();
                         colParams.Add(moBaton.msLoginName);
                         colParams.Add(iCalID.ToString());
-                        colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss"));
+                        colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                         colParams.Add((iMonth - 1).ToString());
                         colParams.Add(oCUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
                         colSQLS.Add(CSQLManager.GetSQL(CEnumerator.Modules.TSHEET, (Int32)CEnumerator.TSHEET.SCR_CHECK_LOCK_MONTH, colParams));

@@ -139,7 +139,7 @@ namespace PelvaNix
                 moParam.Add(iTLID.ToString());
                 moParam.Add(oUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
                 DateTime.TryParse(EffectFrom.ToString(), out moCreationDate);
-                moParam.Add(moCreationDate.ToString("yyyy/MM/dd"));
+                moParam.Add(moCreationDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                 moInput.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.TIMESETUP, (int)CEnumerator.SQL.TimeSheet.GetTLEnterDate, moParam), "TL_ID, TL_DATE,EFFECT_FROM"));
                 moTLDS = oDBManager.GetData(moInput);
                 if (moTLDS == null || moTLDS.Tables.Count == 0 || moTLDS.Tables[0].Rows.Count == 0)
@@ -157,7 +157,7 @@ namespace PelvaNix
                 moInput = new List<string>();
                 moParam = new List<string>();
                 moParam.Add(iCalendarId.ToString());
-                moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                 moInput.Add(CSQLManager.GetSQL(CEnumerator.Modules.TIMESETUP, (int)CEnumerator.SQL.TimeSheet.CalendarYear, moParam));
                 moConfigDS = oDBManager.GetData(moInput);
                 if (moConfigDS != null && moConfigDS.Tables.Count > 0 && moConfigDS.Tables[0].Rows.Count > 0)
@@ -173,8 +173,8 @@ namespace PelvaNix
                     moParam = new List<string>();
                     moParam.Add(moBaton.msLoginName);
                     moParam.Add(iCalendarId.ToString());
-                    moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss"));
-                    moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                    moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
+                    moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                     moParam.Add(oUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
                     moInput.Add(CSQLManager.GetSQL(CEnumerator.Modules.TIMESETUP, (int)CEnumerator.SQL.TimeSheet.LastCountWeek, moParam));
                     moConfigDS = oDBManager.GetData(moInput);
@@ -208,7 +208,7 @@ namespace PelvaNix
                             moParam.Add((iMonthCount - 1).ToString());
                             moParam.Add(moTLModifyDate.Year.ToString());
                             moParam.Add(iCalendarId.ToString());
-                            moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                            moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 
                             moInput.Add(CSQLManager.GetSQL(CEnumerator.Modules.TIMESETUP, (int)CEnumerator.SQL.TimeSheet.MaxMonthWeek, moParam));
                             moConfigDS = oDBManager.GetData(moInput);
@@ -222,10 +222,10 @@ namespace PelvaNix
                                 moParam = new List<string>();
                                 moParam.Add(moBaton.msLoginName);
                                 moParam.Add(iCalendarId.ToString());
-                                moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                                moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                 moParam.Add(iMonthDayCount.ToString());
                                 moParam.Add((iMonthCount - 1).ToString());
-                                moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                                moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                 moParam.Add(oUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
 
                                 moInput.Add(CSQLManager.GetSQL(CEnumerator.Modules.TIMESETUP, (int)CEnumerator.SQL.TimeSheet.LastCountMonthWeek, moParam));
@@ -246,10 +246,10 @@ namespace PelvaNix
                             moParam = new List<string>();
                             moParam.Add(moBaton.msLoginName);
                             moParam.Add(iCalendarId.ToString());
-                            moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                            moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                             moParam.Add((iWeekMonthCount - 1).ToString());
                             moParam.Add(iMonthCount.ToString());
-                            moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                            moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                             moParam.Add(oUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
 
                             moInput.Add(CSQLManager.GetSQL(CEnumerator.Modules.TIMESETUP, (int)CEnumerator.SQL.TimeSheet.LastCountMonthWeek, moParam));
@@ -270,9 +270,9 @@ namespace PelvaNix
                         moParam = new List<string>();
                         moParam.Add(moBaton.msLoginName);
                         moParam.Add(iCalendarId.ToString());
-                        moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                        moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                         moParam.Add((iWeekCount - 1).ToString());
-                        moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                        moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                         moParam.Add(oUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
 
                         moInput.Add(CSQLManager.GetSQL(CEnumerator.Modules.TIMESETUP, (int)CEnumerator.SQL.TimeSheet.LastCountYearWeek, moParam));
@@ -294,9 +294,9 @@ namespace PelvaNix
                     moParam = new List<string>();
                     moParam.Add(moBaton.msLoginName);
                     moParam.Add(iCalendarId.ToString());
-                    moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                    moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                     moParam.Add((iMonthCount - 1).ToString());
-                    moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                    moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                     moParam.Add(oUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
                     moInput.Add(CSQLManager.GetSQL(CEnumerator.Modules.TIMESETUP, (int)CEnumerator.SQL.TimeSheet.LastCountMonth, moParam));
                     moConfigDS = oDBManager.GetData(moInput);

@@ -612,7 +612,7 @@ namespace PelvaNix
                 liLogFilter.Add(iUserId.ToString());
                 // The date is formatted with an explicit pattern, so the query text does not
                 // change with the thread culture.
-                liLogFilter.Add(dtLogDate.ToString("yyyy/MM/dd"));
+                liLogFilter.Add(dtLogDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                 liLogFilter.Add(iTlID.ToString());
                 // The offset comes from the session's client time zone, not from iTimeZone, so the
                 // query shifts dates using the current user's zone.

@@ -72,7 +72,7 @@ namespace PelvaNix
                     return CEnumerator.ReturnCode.Sucess;
                 }
 
-                sDate = dtTlDate.ToString("yyyy/MM/dd HH:mm");
+                sDate = dtTlDate.ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                 oReplacements = new List<string>();
 
                 if (iTimeBookingLevel == 0)//0,ORDER LEVEL AND 1 FOR WBS LEVEL

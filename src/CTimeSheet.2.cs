@@ -562,7 +562,7 @@ namespace PelvaNix
 											if (iIsOverTimeLogOnly == 0)
 											{
 												lstSubParams.Add(item: moBaton.msLoginName);
-												lstSubParams.Add(item: dtTimeLog.ToString(format: "yyyy/MM/dd"));
+												lstSubParams.Add(item: dtTimeLog.ToString(format: "yyyy/MM/dd", provider: System.Globalization.CultureInfo.InvariantCulture));
 												lstSubParams.Add(item: strTimeLogsDatewise.ToString());
 												lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 												lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 66, forParams: lstSubParams));
@@ -788,8 +788,8 @@ namespace PelvaNix
 
 										lstSubParams = new List<string>();
 										lstSubParams.Add(item: moBaton.msLoginName);
-										lstSubParams.Add(item: date1.ToString(format: "yyyy/MM/dd"));
-										lstSubParams.Add(item: date2.ToString(format: "yyyy/MM/dd"));
+										lstSubParams.Add(item: date1.ToString(format: "yyyy/MM/dd", provider: System.Globalization.CultureInfo.InvariantCulture));
+										lstSubParams.Add(item: date2.ToString(format: "yyyy/MM/dd", provider: System.Globalization.CultureInfo.InvariantCulture));
 										lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 										strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 49, forParams: lstSubParams);
 										oDs1 = new DataSet();
@@ -1156,7 +1156,7 @@ namespace PelvaNix
 						_ = DateTime.TryParse(s: oDs2.Tables[0].Rows[0]["TL_DATE"].ToString(), result: out dtDateForEndDayCheck);
 					}
 
-					lstSubParams.Add(item: dtDateForEndDayCheck.ToString(format: "yyyy/MM/dd"));
+					lstSubParams.Add(item: dtDateForEndDayCheck.ToString(format: "yyyy/MM/dd", provider: System.Globalization.CultureInfo.InvariantCulture));
 					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 					strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 8, forParams: lstSubParams);
 					oDs1 = new DataSet();
@@ -1180,7 +1180,7 @@ namespace PelvaNix
 						lstSubParams = new List<string>();
 						lstForCheckAdmin = new List<string>();
 						lstSubParams.Add(item: calendar_id.ToString());
-						lstSubParams.Add(item: dtDateForEndDayCheck.ToString(format: "yyyy/MM/dd"));
+						lstSubParams.Add(item: dtDateForEndDayCheck.ToString(format: "yyyy/MM/dd", provider: System.Globalization.CultureInfo.InvariantCulture));
 						lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 17, forParams: lstSubParams));
 						oDsTemp4 = new DataSet();
 						int iWeekYear = 0;

@@ -76,7 +76,7 @@ namespace PelvaNix
                 ca = new List<string>();
                 // The project locking query is run against the client-local date, so a log near
                 // midnight is judged by the day the client sees.
-                ca.Add(dtClientDate.ToString("yyyy/MM/dd"));
+                ca.Add(dtClientDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
                 ca.Add(iOrderId.ToString());
                 ca.Add(iTimeZone.ToString());
                 // The UTC offset comes from the session's client time zone, which may differ from
@@ -122,7 +122,7 @@ namespace PelvaNix
                         ca = new List<string>();
                         ca.Add(iOrderId.ToString());
                         ca.Add(moBaton.iUserId.ToString());
-                        ca.Add(dtLogDate.ToString("yyyy/MM/dd"));
+                        ca.Add(dtLogDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
 
                         sSQL = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: (int)CEnumerator.TimeSheetSQLCommand.LAST_TIMESHEET_LOCKED_BEYOND_PROJECT_SUBMISSION_THRESHOLD, forParams: ca);
 
@@ -234,7 +234,7 @@ namespace PelvaNix
 
                 ca = new List<string>();
                 ca.Add(iUserId.ToString());
-                ca.Add(dtClientDate.ToString("yyyy/MM/dd"));
+                ca.Add(dtClientDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
                 // The time-log id is passed so the query can leave the entry being edited out of
                 // the used hours, as the remaining values are compared against the full new
                 // duration.
@@ -523,7 +523,7 @@ namespace PelvaNix
                 sa = new List<string>();
                 // The server time is sent with seconds in a fixed 24-hour pattern so the database
                 // reads it the same way whatever the culture.
-                sa.Add(dtTime.ToString("yyyy/MM/dd HH:mm:ss"));
+                sa.Add(dtTime.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture));
                 sa.Add(sTZOffset.ToString());
                 sSQL = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: (int)CEnumerator.TimeSheetSQLCommand.GET_CLIENTDATE_BASEDON_TIMEZONE, forParams: sa);
 

@@ -193,7 +193,7 @@ namespace PelvaNix
                     oLstSubParm = new List<string>();
                     oDsTemp = new DataSet();
                     oLstSubParm.Add(_iCalId.ToString());
-                    oLstSubParm.Add(TZdt.ToString("yyyy/MM/dd"));
+                    oLstSubParm.Add(TZdt.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                     oLstParm1.Add(CSQLManager.GetSQL(CEnumerator.Modules.MD_TIMESHEET,
                         (int)CEnumerator.Timesheet.CHECK_HOLIDAY_STATUS, oLstSubParm));
                     oDsTemp = oDBManager.GetData(oLstParm1, false);
@@ -755,7 +755,7 @@ namespace PelvaNix
                                 oLstParm.Add(dDuration.ToString());
                                 oLstParm.Add(iOrderId.ToString());
                                 oLstParm.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["DISCIPLINE_CODE"].ToString());
-                                oLstParm.Add(_dt.ToString("yyyy/MM/dd HH:mm:ss"));
+                                oLstParm.Add(_dt.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                 oLstParm.Add(moBaton.iUserId.ToString());
                                 oLstParm.Add(_iActivityId.ToString());
                                 oLstParm.Add(_iTaskId.ToString());

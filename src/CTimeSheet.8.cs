@@ -417,7 +417,7 @@ namespace PelvaNix
                             DateTime.TryParse(oDsTempTS.Tables[0].Rows[0]["TL_DATE"].ToString(),
                                                 out dtTemp);
                         }
-                        lsParms.Add(dtTemp.ToString("yyyy/MM/dd"));
+                        lsParms.Add(dtTemp.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                         lsParms.Add(nId.ToString());
                         lsParms.Add(oDsTempTS.Tables[0].Rows[0]["DURATION"].ToString());
                         // The UTC offset passed to query 58 is taken, in order, from the

@@ -361,7 +361,7 @@ namespace PelvaNix
                     if (bForward)
                     {
                         //used for Due date calculation
-                        lsMessageParams.Add(Convert.ToDateTime(ldStartDate).ToString("yyyy/MM/dd"));
+                        lsMessageParams.Add(Convert.ToDateTime(ldStartDate).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                         lsMessageParams.Add(liCalendarID.ToString());
                         lsMessageParams.Add("<=");
                         lsMessageParams.Add(">=");
@@ -371,7 +371,7 @@ namespace PelvaNix
                     else
                     {
                         //used when its scenario for Start date calculation
-                        lsMessageParams.Add(Convert.ToDateTime(ldStartDate).ToString("yyyy/MM/dd"));
+                        lsMessageParams.Add(Convert.ToDateTime(ldStartDate).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                         lsMessageParams.Add(liCalendarID.ToString());
                         lsMessageParams.Add(">=");
                         lsMessageParams.Add("<=");

@@ -67,7 +67,7 @@ namespace PelvaNix
                                 slstCondition = new List<string>();
                                 slstPara1 = new List<string>();
                                 slstPara1.Add(iCalendarID.ToString());
-                                slstPara1.Add(dtStart.ToString("yyyy/MM/dd"));
+                                slstPara1.Add(dtStart.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                 slstCondition.Add(CSQLManager.GetSQL(CEnumerator.Modules.BZL, (int)CEnumerator.SQLs.BZL_GET_CALENDAR_STARTTIME, slstPara1));
 
                                 oDs = new DataSet();
@@ -228,7 +228,7 @@ namespace PelvaNix
                 {
                     slstConditions = new List<string>();
                     slstParas = new List<string>();
-                    slstParas.Add(dCurDate.ToString("yyyy/MM/dd"));
+                    slstParas.Add(dCurDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                     slstConditions.Add(CSQLManager.GetSQL(CEnumerator.Modules.BZL, (int)CEnumerator.SQLs.BZL_GET_CALENDAR_DETAIL_OF_THE_DAY, slstParas));
                 }
                 else
@@ -236,7 +236,7 @@ namespace PelvaNix
                     slstConditions = new List<string>();
                     slstParas = new List<string>();
                     slstParas.Add(iCalendarID.ToString());
-                    slstParas.Add(dCurDate.ToString("yyyy/MM/dd"));
+                    slstParas.Add(dCurDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                     slstConditions.Add(CSQLManager.GetSQL(CEnumerator.Modules.BZL, (int)CEnumerator.SQLs.BZL_GET_CALENDAR_DETAILS_ON_THE_DAY, slstParas));
                 }
 
@@ -513,8 +513,8 @@ namespace PelvaNix
                 slstConditions = new List<string>();
                 slstPara = new List<string>();
                 slstPara.Add(iCalendarID.ToString());
-                slstPara.Add(overallMinDate.ToString("yyyy/MM/dd"));
-                slstPara.Add(overallMaxDate.ToString("yyyy/MM/dd"));
+                slstPara.Add(overallMinDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
+                slstPara.Add(overallMaxDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                 slstConditions.Add(CSQLManager.GetSQL(CEnumerator.Modules.BZL, (int)CEnumerator.SQLs.BZL_GET_CALENDAR_DETAILS_ON_THE_DAYS, slstPara));
 
                 oDsCalendar = new DataSet();

@@ -54,8 +54,8 @@ namespace PelvaNix
                         {
                             rsArgList.Add(iCalendarId.ToString());
                             rsArgList.Add("1");
-                            rsArgList.Add(dtStartDate.ToString("yyyy/MM/dd"));
-                            rsArgList.Add(dtEndDate.ToString("yyyy/MM/dd"));
+                            rsArgList.Add(dtStartDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
+                            rsArgList.Add(dtEndDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                             rsCriteria.Add(CSQLManager.GetSQL(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Query.GetDurationDayCount, rsArgList));
 
                             oDsInput = new DataSet();
@@ -76,8 +76,8 @@ namespace PelvaNix
                         {
                             rsArgList.Add(iCalendarId.ToString());
                             rsArgList.Add("1");
-                            rsArgList.Add(dtEndDate.ToString("yyyy/MM/dd"));
-                            rsArgList.Add(dtStartDate.ToString("yyyy/MM/dd"));
+                            rsArgList.Add(dtEndDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
+                            rsArgList.Add(dtStartDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                             rsCriteria.Add(CSQLManager.GetSQL(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Query.GetDurationDayCount, rsArgList));
 
                             oDsInput = new DataSet();
@@ -160,7 +160,7 @@ namespace PelvaNix
                         {
                             rsArgList.Add(iCalendarId.ToString());
                             rsArgList.Add("1");
-                            rsArgList.Add(dtStartDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                            rsArgList.Add(dtStartDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                             rsArgList.Add(iDuration.ToString());
                             rsCriteria.Add(CSQLManager.GetSQL(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Query.GetDurationNextDate, rsArgList));
 
@@ -171,7 +171,7 @@ namespace PelvaNix
                         {
                             rsArgList.Add(iCalendarId.ToString());
                             rsArgList.Add("1");
-                            rsArgList.Add(dtStartDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                            rsArgList.Add(dtStartDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                             rsArgList.Add((-(iDuration)).ToString());
                             rsCriteria.Add(CSQLManager.GetSQL(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Query.GetDurationPreviousDate, rsArgList));
 

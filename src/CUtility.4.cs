@@ -116,7 +116,7 @@ namespace PelvaNix
                 {
                     // Dates are sent as "yyyy/MM/dd" text, so any time of day on the start date is
                     // dropped for this lookup.
-                    oSqlparams.Add(Convert.ToDateTime(dgetDate).ToString("yyyy/MM/dd"));
+                    oSqlparams.Add(Convert.ToDateTime(dgetDate).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                     oSqlparams.Add(iCalendarId.ToString());
                     oSqlparams.Add("<=");
                     oSqlparams.Add(">=");
@@ -125,7 +125,7 @@ namespace PelvaNix
                 }
                 else
                 {
-                    oSqlparams.Add(Convert.ToDateTime(dgetDate).ToString("yyyy/MM/dd"));
+                    oSqlparams.Add(Convert.ToDateTime(dgetDate).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                     oSqlparams.Add(iCalendarId.ToString());
                     oSqlparams.Add(">=");
                     oSqlparams.Add("<=");
@@ -199,9 +199,9 @@ namespace PelvaNix
                 Wrench_Utilities.CDBManager oUdbManager = new Wrench_Utilities.CDBManager(ref moBaton);
                 // The full timestamp and the date-only form are both passed. The query can then
                 // work from the start time while still matching the calendar day.
-                oSqlparams.Add(Convert.ToDateTime(dStartDate).ToString("yyyy/MM/dd HH:mm:ss"));
+                oSqlparams.Add(Convert.ToDateTime(dStartDate).ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                 oSqlparams.Add(iCalanderID.ToString());
-                oSqlparams.Add(Convert.ToDateTime(dStartDate).ToString("yyyy/MM/dd"));
+                oSqlparams.Add(Convert.ToDateTime(dStartDate).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
 
                 oDs = new DataSet();
                 oDs = oUdbManager.GetData(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.SECURITY, 71, oSqlparams));

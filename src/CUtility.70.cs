@@ -311,7 +311,7 @@ namespace PelvaNix
                     CSQLManager.MakeParm(ref ldsParams, "STATUS", CEnumerator.DBManager.DataTypes.Number, ((int)CEnumerator.LinkOTPStatus.Sent).ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     // The value is formatted without milliseconds to match the seconds precision
                     // of the datetime column.
-                    CSQLManager.MakeParm(ref ldsParams, "GENERATED_ON", CEnumerator.DBManager.DataTypes.DateTime, liGeneratedOn.ToString("yyyy/MM/dd HH:mm:ss"), CEnumerator.DBManager.DBOperators.Equal); // mseconds not required in Date time field
+                    CSQLManager.MakeParm(ref ldsParams, "GENERATED_ON", CEnumerator.DBManager.DataTypes.DateTime, liGeneratedOn.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), CEnumerator.DBManager.DBOperators.Equal); // mseconds not required in Date time field
                     lsSQLs.Add(CSQLManager.GetSQL("LINK_OTP_DTLS", ldsParams));
                 }
                 else
@@ -319,7 +319,7 @@ namespace PelvaNix
                     ldsParams = new DataSet();
                     CSQLManager.MakeParm(ref ldsParams, "OTP", CEnumerator.DBManager.DataTypes.Number, liOTP.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     CSQLManager.MakeParm(ref ldsParams, "STATUS", CEnumerator.DBManager.DataTypes.Number, ((int)CEnumerator.LinkOTPStatus.Resent).ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                    CSQLManager.MakeParm(ref ldsParams, "GENERATED_ON", CEnumerator.DBManager.DataTypes.DateTime, liGeneratedOn.ToString("yyyy/MM/dd HH:mm:ss"), CEnumerator.DBManager.DBOperators.Equal); // No mseconds in Date time field
+                    CSQLManager.MakeParm(ref ldsParams, "GENERATED_ON", CEnumerator.DBManager.DataTypes.DateTime, liGeneratedOn.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), CEnumerator.DBManager.DBOperators.Equal); // No mseconds in Date time field
                     // Clearing VERIFIED_ON means an earlier verification does not carry over to
                     // the new code.
                     CSQLManager.MakeParm(ref ldsParams, "VERIFIED_ON", CEnumerator.DBManager.DataTypes.DateTime, null, CEnumerator.DBManager.DBOperators.Equal);

@@ -166,8 +166,8 @@ namespace PelvaNix
 
                 sSqlParam = new List<String>();
                 sSqlParam.Add(iActvityID.ToString()); //0.Activity ID
-                sSqlParam.Add(dStart.ToString("yyyy/MM/dd"));//1.From 
-                sSqlParam.Add(dEnd.ToString("yyyy/MM/dd"));//2.Upto
+                sSqlParam.Add(dStart.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));//1.From 
+                sSqlParam.Add(dEnd.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));//2.Upto
                 sSqlParam.Add(dDuration.ToString()); //3. Duration
 
                 if (sDisciplineCode.Length > 0)
@@ -258,7 +258,7 @@ namespace PelvaNix
 
                 sSQL = String.Empty;
                 sSqlParam = new List<String>();
-                sSqlParam.Add(dTlDate.Date.ToString("yyyy/MM/dd")); //0.Tldate 
+                sSqlParam.Add(dTlDate.Date.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture)); //0.Tldate 
                 sSqlParam.Add(TimeLimit_Mode.ToString()); //1.Mode
                 sSQL = CSQLManager.GetSQL(CEnumerator.Modules.Utility, /*fn_GetCalenderFromTLDate*/ 60, sSqlParam);
                 oDS = new DataSet();

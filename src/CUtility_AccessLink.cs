@@ -130,7 +130,7 @@ namespace PelvaNix
                     {
                         oDsTempInput = new DataSet();
                         _ = CSQLManager.MakeParm(ref oDsTempInput, $"{nameof(CEnumerator.Link.LinkOTP.STATUS)}", CEnumerator.DBManager.DataTypes.INT, ((int)CEnumerator.Link.LinkOTPStatus.VERIFIED).ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
-                        _ = CSQLManager.MakeParm(ref oDsTempInput, $"{nameof(CEnumerator.Link.LinkOTP.VERIFIED_ON)}", CEnumerator.DBManager.DataTypes.DATETIME, dtCurrentTime.ToString("yyyy/MM/dd HH:mm:ss"), CEnumerator.DBManager.DBOperators.EQUAL);
+                        _ = CSQLManager.MakeParm(ref oDsTempInput, $"{nameof(CEnumerator.Link.LinkOTP.VERIFIED_ON)}", CEnumerator.DBManager.DataTypes.DATETIME, dtCurrentTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), CEnumerator.DBManager.DBOperators.EQUAL);
                         GetSetStatement = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsTempInput);
 
                         oArrSQLParamValues = new List<string>
@@ -157,7 +157,7 @@ namespace PelvaNix
                     _ = CSQLManager.MakeParm(ref oDsTemp, $"{nameof(CEnumerator.Link.Link_AccessFields.OTP_ID)}", CEnumerator.DBManager.DataTypes.INT, "-1", CEnumerator.DBManager.DBOperators.EQUAL);
                 }
 
-                _ = CSQLManager.MakeParm(ref oDsTemp, $"{nameof(CEnumerator.Link.Link_AccessFields.ACCESSED_ON)}", CEnumerator.DBManager.DataTypes.DATETIME, dtCurrentTime.ToString("yyyy/MM/dd HH:mm:ss"), CEnumerator.DBManager.DBOperators.EQUAL);
+                _ = CSQLManager.MakeParm(ref oDsTemp, $"{nameof(CEnumerator.Link.Link_AccessFields.ACCESSED_ON)}", CEnumerator.DBManager.DataTypes.DATETIME, dtCurrentTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), CEnumerator.DBManager.DBOperators.EQUAL);
 
                 oArrSQLToExecute.Add(CSQLManager.GetSQL(CEnumerator.ListOfTables.LINK_ACCESS_DTLS.ToString(), oDsTemp));
 

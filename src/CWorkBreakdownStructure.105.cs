@@ -100,9 +100,9 @@ namespace PelvaNix
                 oSQLs = new List<string>();
                 oVarList = new List<string>();
                 oVarList.Add(iTaskId.ToString());
-                // In a custom format, "/" and ":" are the current culture's date and time
-                // separators, so the text handed to the SQL depends on the thread culture.
-                oVarList.Add(dAsOnDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                // The invariant culture keeps "/" and ":" as the date and time separators, so the
+                // text handed to the SQL does not depend on the thread culture.
+                oVarList.Add(dAsOnDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 
                 // The two flags choose one of four query sets. Only a value type of exactly 1
                 // selects the time-based queries. Any other value, including the default -1,

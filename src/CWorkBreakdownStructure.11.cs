@@ -306,9 +306,9 @@ namespace PelvaNix
                                     // The fixed "yyyy/MM/dd HH:mm:ss" format keeps the value
                                     // independent of the current culture. For example, 5 March
                                     // 2024 14:07:09 becomes "2024/03/05 14:07:09".
-                                    oParam.Add(oDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                                    oParam.Add(oDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                     oParam.Add(hasActFnsDate.ToString());
-                                    oParam.Add(oDate2.ToString("yyyy/MM/dd HH:mm:ss"));
+                                    oParam.Add(oDate2.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                     oParam.Add(iObjectId.ToString());
                                     oSQLDataCnt.Add(new Wrench_DataContract.Utilities.SQL
                                     {
@@ -324,7 +324,7 @@ namespace PelvaNix
                                     // comma decimal separator, 12.5 is written as "12,5".
                                     oParam.Add(dPercentageComplete.ToString());
                                     oParam.Add(hasActStrDate.ToString());
-                                    oParam.Add(oDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                                    oParam.Add(oDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                     oParam.Add(iObjectId.ToString());
                                     oSQLDataCnt.Add(new Wrench_DataContract.Utilities.SQL
                                     {

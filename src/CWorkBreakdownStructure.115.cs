@@ -412,7 +412,7 @@ namespace PelvaNix
                                 // milliseconds, so the row's value must parse as a DateTime. A
                                 // null or empty ACT_FINISH_DATE throws, and the whole linking run
                                 // is reported through the catch block.
-                                loInputs.Add(Convert.ToDateTime(oDs.Tables[0].Rows[iCount]["ACT_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                                loInputs.Add(Convert.ToDateTime(oDs.Tables[0].Rows[iCount]["ACT_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
                                 oDsSubRules = oDB.GetData(CSQLManager.GetSQL((int)CEnumerator.Modules.WRENCH_WORK_BREAKDOWN_STRUCTURE, 338, loInputs));
                                 if (oDsSubRules != null && oDsSubRules.Tables.Count > 0 && oDsSubRules.Tables[0].Rows.Count > 0)
                                 {

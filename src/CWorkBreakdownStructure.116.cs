@@ -84,7 +84,7 @@ namespace PelvaNix
                 // The booking date is passed to the SQL as text in a fixed "yyyy/MM/dd HH:mm"
                 // form, so 5 March 2024 14:07 becomes "2024/03/05 14:07". Seconds are dropped, and
                 // the query must expect this layout.
-                strBookingDate = dtTlDate.ToString("yyyy/MM/dd HH:mm");
+                strBookingDate = dtTlDate.ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
 
                 // All four keys must be positive or non-empty. Otherwise no lookup runs and the
                 // method falls through to message 438 and returns Failure.

@@ -280,8 +280,8 @@ namespace PelvaNix
                         oRepData.Add(iWBSId.ToString());
                         // The bounds are written as text in the form yyyy/MM/dd HH:mm:ss.fff, so 5
                         // March 2024 at midnight becomes "2024/03/05 00:00:00.000".
-                        oRepData.Add(dtFrom.ToString("yyyy/MM/dd HH:mm:ss.fff"));
-                        oRepData.Add(dtTo.ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                        oRepData.Add(dtFrom.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
+                        oRepData.Add(dtTo.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
                         if (lsTaskId.Trim().Length > 0)
                         {
                             // The task filter is spliced into the SQL text as a list of integers,

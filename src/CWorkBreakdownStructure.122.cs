@@ -98,7 +98,7 @@ namespace PelvaNix
                             if (ogetAdvancedTaskList.objectProperties[iproperty].PROPERTY_VALUE is DateTime)
                             {
                                 dSortDate = Convert.ToDateTime(ogetAdvancedTaskList.objectProperties[iproperty].PROPERTY_VALUE);
-                                sDate = dSortDate.ToString("yyyy/MM/dd HH:mm:ss");
+                                sDate = dSortDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -155,8 +155,8 @@ namespace PelvaNix
                                 sFormatParms = new List<string>();
                                 //Current calender dates
                                 sFormatParms.Add(iWBSID.ToString());
-                                sFormatParms.Add(dWeekStart.ToString("yyyy/MM/dd HH:mm:ss.fff"));
-                                sFormatParms.Add(dWeekEnd.ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                                sFormatParms.Add(dWeekStart.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
+                                sFormatParms.Add(dWeekEnd.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
                                 if (sConditions.Length > 0)
                                 {
                                     sFormatParms.Add(sConditions);

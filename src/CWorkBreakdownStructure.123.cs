@@ -83,12 +83,12 @@ namespace PelvaNix
                         if (oGetDPRReportlog.objectProperties[i].PROPERTY.ToString().ToUpper().Equals("FROM_DATE") && oGetDPRReportlog.objectProperties[i].PROPERTY_VALUE is DateTime)
                         {
                             oFromDate = oGetDPRReportlog.objectProperties[i].PROPERTY_VALUE;
-                            sFromDate = oFromDate.ToString("yyyy/MM/dd HH:mm:ss");
+                            sFromDate = oFromDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                         }
                         if (oGetDPRReportlog.objectProperties[i].PROPERTY.ToString().ToUpper().Equals("TO_DATE") && oGetDPRReportlog.objectProperties[i].PROPERTY_VALUE is DateTime)
                         {
                             oToDate = oGetDPRReportlog.objectProperties[i].PROPERTY_VALUE;
-                            sToDate = oToDate.ToString("yyyy/MM/dd HH:mm:ss");
+                            sToDate = oToDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                         }
                     }
                 }

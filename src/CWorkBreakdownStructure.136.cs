@@ -583,7 +583,7 @@ namespace PelvaNix
                 oVariableList.Add(sProcessCode);
                 // Passed with milliseconds in a fixed format, so the text does not depend on the
                 // server culture.
-                oVariableList.Add(oRequest.UncompletedTaskDate.ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                oVariableList.Add(oRequest.UncompletedTaskDate.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
                 oVariableList.Add(iznIncludeZeroTasks.ToString());
                 oVariableList.Add(iznIncludeFinishDateNotElapsedWIPTasks.ToString());
                 oVariableList.Add(iznIncludeFinishDateElapsedTasks.ToString());

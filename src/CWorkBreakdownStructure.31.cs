@@ -150,7 +150,7 @@ namespace PelvaNix
                             // yyyy/MM/dd HH:mm:ss.fff, so for example 5 March 2024 14:07 becomes
                             // 2024/03/05 14:07:00.000. An unparsable sActFinishDate throws here,
                             // and the catch block reports it as a general failure.
-                            loParm.Add(@" AND TR_U.ACT_FINISH_DATE >= N*_NCS_SINGLE_QUOTES_*" + Convert.ToDateTime(sActFinishDate.Trim()).ToString("yyyy/MM/dd HH:mm:ss.fff") + "*_NCS_SINGLE_QUOTES_*");
+                            loParm.Add(@" AND TR_U.ACT_FINISH_DATE >= N*_NCS_SINGLE_QUOTES_*" + Convert.ToDateTime(sActFinishDate.Trim()).ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*");
                         }
                         else
                         {
@@ -440,7 +440,7 @@ namespace PelvaNix
                                 loDsTemp = new DataSet();
                                 loParm = new List<string>();
                                 loParm.Add(iTaskId.ToString()); 
-                                loParm.Add(Convert.ToDateTime(oDsInput.Tables["INPUT_RULE_CREATE"].Rows[i]["ACT_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                                loParm.Add(Convert.ToDateTime(oDsInput.Tables["INPUT_RULE_CREATE"].Rows[i]["ACT_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
 
                                 gsSql = CSQLManager.GetSQL(CEnumerator.Modules.WBS, SQL_TASK_COMPLETION.GET_RULE_WITH_ACT_FIN_DT);
                                 List<SQL> loLstSqlTemp = new List<SQL>();

@@ -343,7 +343,7 @@ namespace PelvaNix
                         oParams.Add(iTaskId.ToString());
                         // This date string is the anchor date given to query 180, which loads the
                         // remaining rules.
-                        oParams.Add(dTempDate.ToString("yyyy/MM/dd HH:mm:ss"));
+                        oParams.Add(dTempDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 
                         oSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.Nucleus, 180, oParams));
 
@@ -399,7 +399,7 @@ namespace PelvaNix
                             oNewRow["PROCESS_ID"] = iTaskId;
                             oNewRow["RULE_ID"] = oDrArray[0]["RULE_ID"];
                             oNewRow["RULE_DESCRIPTION"] = oDrArray[0]["RULE_DESCRIPTION"];
-                            oNewRow["FORECAST_FINISH_DATE"] = dTempDate.ToString("yyyy/MM/dd HH:mm:ss");
+                            oNewRow["FORECAST_FINISH_DATE"] = dTempDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                             oNewRow["FORECASTED_VALUE"] = mActualValue.ToString();
 
                             oDsUpdatedTask.Tables["INPUT_RULE_UPDATE"].Rows.Add(oNewRow);
@@ -437,7 +437,7 @@ namespace PelvaNix
                                     oNewRow["RULE_DESCRIPTION"] = oDsTemp.Tables[0].Rows[i]["RULE_DESCRIPTION"];
                                     // Updated rules receive the date as a formatted string, while
                                     // created rules receive the raw DATE value.
-                                    oNewRow["FORECAST_FINISH_DATE"] = Convert.ToDateTime(oDsInput.Tables["INPUT_BETA_DISTRIBUTION_DTL"].Rows[i]["DATE"]).ToString("yyyy/MM/dd HH:mm:ss");
+                                    oNewRow["FORECAST_FINISH_DATE"] = Convert.ToDateTime(oDsInput.Tables["INPUT_BETA_DISTRIBUTION_DTL"].Rows[i]["DATE"]).ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                                     oNewRow["FORECASTED_VALUE"] = oDsInput.Tables["INPUT_BETA_DISTRIBUTION_DTL"].Rows[i]["VALUE"].ToString();
 
                                     oDsUpdatedTask.Tables["INPUT_RULE_UPDATE"].Rows.Add(oNewRow);

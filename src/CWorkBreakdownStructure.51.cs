@@ -986,7 +986,7 @@ namespace PelvaNix
                                 oParamList.Add(iTaskID.ToString());
                                 // Convert.ToDateTime throws on a non-date value. The catch turns
                                 // that into a generic error and the remaining checks are skipped.
-                                oParamList.Add(Convert.ToDateTime(oDsInput.Tables["INPUT_RULE_CREATE"].Rows[iLoop]["ACT_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                                oParamList.Add(Convert.ToDateTime(oDsInput.Tables["INPUT_RULE_CREATE"].Rows[iLoop]["ACT_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
                                 oDsTaskRuleProgress = oDbManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.TaskManager, CSQLBank.Functions.GetMaxPreviousActualValue, oParamList), false);
 
                                 if ((oDsTaskRuleProgress != null) && (oDsTaskRuleProgress.Tables.Count > 0) && (oDsTaskRuleProgress.Tables[0].Rows.Count > 0))
@@ -1037,7 +1037,7 @@ namespace PelvaNix
                                 oDsTaskRuleProgress = new DataSet();
                                 oParamList = new List<string>();
                                 oParamList.Add(iTaskID.ToString());
-                                oParamList.Add(Convert.ToDateTime(oDsInput.Tables["INPUT_RULE_CREATE"].Rows[iLoop]["ACT_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                                oParamList.Add(Convert.ToDateTime(oDsInput.Tables["INPUT_RULE_CREATE"].Rows[iLoop]["ACT_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
                                 oDsTaskRuleProgress = oDbManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.TaskManager, CSQLBank.Functions.GetNextPreviousActualValue, oParamList), false);
 
                                 if ((oDsTaskRuleProgress != null) && (oDsTaskRuleProgress.Tables.Count > 0) && (oDsTaskRuleProgress.Tables[0].Rows.Count > 0))
@@ -1050,7 +1050,7 @@ namespace PelvaNix
                                         oDsTaskRuleProgress = new DataSet();
                                         oParamList = new List<string>();
                                         oParamList.Add(iTaskID.ToString());
-                                        oParamList.Add(Convert.ToDateTime(oDsInput.Tables["INPUT_RULE_CREATE"].Rows[iLoop]["ACT_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                                        oParamList.Add(Convert.ToDateTime(oDsInput.Tables["INPUT_RULE_CREATE"].Rows[iLoop]["ACT_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
                                         oParamList.Add(dNextPreviousActulQuantity.ToString());
                                         oDsTaskRuleProgress = oDbManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.TaskManager, CSQLBank.Functions.GetNextPreviousTaskRuleEarnedValue, oParamList), false);
 

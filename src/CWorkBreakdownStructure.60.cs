@@ -306,7 +306,7 @@ namespace PelvaNix
                         asSQLs = new List<string>();
                         asInput.Add(iTaskId.ToString());
                         asInput.Add(dCompletionPercentage.ToString());
-                        asInput.Add(dtEndDateReq.ToString("yyyy/MM/dd HH:mm:ss"));
+                        asInput.Add(dtEndDateReq.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                         asSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.WORK_BREAKDOWN_STRUCTURE, CMethodSQL.BZ_GET_AT_EXIST_RULEID_FR_TASK.GetHashCode(), asInput));
                         asInput = new List<string>();
                         asInput.Add(iTaskId.ToString());

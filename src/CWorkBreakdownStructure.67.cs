@@ -246,7 +246,7 @@ namespace PelvaNix
                         // rather than DBNull.
                         oDr["FORECAST_START_DATE"] = Convert.ToDateTime(
                             oDs.Tables["INPUT_MAIN"].Rows[0]["FORECAST_START_DATE"]
-                                ).ToString("yyyy/MM/dd HH:mm");
+                                ).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     if (oDs.Tables["INPUT_MAIN"].Rows[0]["FORECAST_FINISH_DATE"] == DBNull.Value)
@@ -257,7 +257,7 @@ namespace PelvaNix
                     {
                         oDr["FORECAST_FINISH_DATE"] = Convert.ToDateTime(
                                 oDs.Tables["INPUT_MAIN"].Rows[0]["FORECAST_FINISH_DATE"]
-                                ).ToString("yyyy/MM/dd HH:mm");
+                                ).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     if (oDs.Tables["INPUT_MAIN"].Rows[0]["INTR_START_DATE"] == DBNull.Value)
@@ -268,7 +268,7 @@ namespace PelvaNix
                     {
                         oDr["INTR_START_DATE"] = Convert.ToDateTime(
                             oDs.Tables["INPUT_MAIN"].Rows[0]["INTR_START_DATE"]
-                                ).ToString("yyyy/MM/dd HH:mm:ss");
+                                ).ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     if (oDs.Tables["INPUT_MAIN"].Rows[0]["INTR_FINISH_DATE"] == DBNull.Value)
@@ -279,7 +279,7 @@ namespace PelvaNix
                     {
                         oDr["INTR_FINISH_DATE"] = Convert.ToDateTime(
                             oDs.Tables["INPUT_MAIN"].Rows[0]["INTR_FINISH_DATE"]
-                                ).ToString("yyyy/MM/dd HH:mm:ss");
+                                ).ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     if (oDs.Tables["INPUT_MAIN"].Rows[0]["PLAN_START_DATE"] == DBNull.Value)
@@ -290,7 +290,7 @@ namespace PelvaNix
                     {
                         oDr["PLAN_START_DATE"] = Convert.ToDateTime(
                             oDs.Tables["INPUT_MAIN"].Rows[0]["PLAN_START_DATE"]
-                                ).ToString("yyyy/MM/dd HH:mm");
+                                ).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     if (oDs.Tables["INPUT_MAIN"].Rows[0]["PLAN_FINISH_DATE"] == DBNull.Value)
@@ -301,7 +301,7 @@ namespace PelvaNix
                     {
                         oDr["PLAN_FINISH_DATE"] = Convert.ToDateTime(
                             oDs.Tables["INPUT_MAIN"].Rows[0]["PLAN_FINISH_DATE"]
-                                ).ToString("yyyy/MM/dd HH:mm");
+                                ).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     if (oDs.Tables["INPUT_MAIN"].Rows[0]["CONSTRAINT_START"] == DBNull.Value)
@@ -312,7 +312,7 @@ namespace PelvaNix
                     {
                         oDr["CONSTRAINT_START"] = Convert.ToDateTime(
                             oDs.Tables["INPUT_MAIN"].Rows[0]["CONSTRAINT_START"]
-                                ).ToString("yyyy/MM/dd HH:mm");
+                                ).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     if (oDs.Tables["INPUT_MAIN"].Rows[0]["CONSTRAINT_FINISH"] == DBNull.Value)
@@ -322,7 +322,7 @@ namespace PelvaNix
                     else
                     {
                         oDr["CONSTRAINT_FINISH"] = Convert.ToDateTime(oDs.Tables["INPUT_MAIN"].Rows[0]["CONSTRAINT_FINISH"]
-                                ).ToString("yyyy/MM/dd HH:mm");
+                                ).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     // The actual dates are optional columns. When a column is absent, the field
@@ -337,7 +337,7 @@ namespace PelvaNix
                         {
                             oDr["ACT_START_DATE"] = Convert.ToDateTime(
                                 oDs.Tables["INPUT_MAIN"].Rows[0]["ACT_START_DATE"]
-                                    ).ToString("yyyy/MM/dd HH:mm");
+                                    ).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                         }
                     }
 
@@ -351,7 +351,7 @@ namespace PelvaNix
                         {
                             oDr["ACT_FINISH_DATE"] = Convert.ToDateTime(
                                 oDs.Tables["INPUT_MAIN"].Rows[0]["ACT_FINISH_DATE"]
-                                    ).ToString("yyyy/MM/dd HH:mm");
+                                    ).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                         }
                     }
 
@@ -628,7 +628,7 @@ namespace PelvaNix
                     {
                         oDr["EARLY_START_DATE"] = Convert.ToDateTime(
                                 oDs.Tables["INPUT_MAIN"].Rows[0]["EARLY_START_DATE"]
-                                    ).ToString("yyyy/MM/dd HH:mm");
+                                    ).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     if (oDs.Tables["INPUT_MAIN"].Rows[0]["EARLY_FINISH_DATE"] == DBNull.Value)
@@ -639,7 +639,7 @@ namespace PelvaNix
                     {
                         oDr["EARLY_FINISH_DATE"] = Convert.ToDateTime(
                                 oDs.Tables["INPUT_MAIN"].Rows[0]["EARLY_FINISH_DATE"]
-                                    ).ToString("yyyy/MM/dd HH:mm");
+                                    ).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     if (oDs.Tables["INPUT_MAIN"].Rows[0]["EARLY_PERCENT"] == DBNull.Value)
@@ -659,7 +659,7 @@ namespace PelvaNix
                     {
                         oDr["LATE_START_DATE"] = Convert.ToDateTime(
                                 oDs.Tables["INPUT_MAIN"].Rows[0]["LATE_START_DATE"]
-                                ).ToString("yyyy/MM/dd HH:mm");
+                                ).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     if (oDs.Tables["INPUT_MAIN"].Rows[0]["LATE_FINISH_DATE"] == DBNull.Value)
                     {
@@ -669,7 +669,7 @@ namespace PelvaNix
                     {
                         oDr["LATE_FINISH_DATE"] = Convert.ToDateTime(
                                 oDs.Tables["INPUT_MAIN"].Rows[0]["LATE_FINISH_DATE"]
-                                ).ToString("yyyy/MM/dd HH:mm");
+                                ).ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     if (oDs.Tables["INPUT_MAIN"].Rows[0]["LATE_PERCENT"] == DBNull.Value)

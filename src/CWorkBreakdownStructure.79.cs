@@ -430,11 +430,11 @@ namespace PelvaNix
                                 // zero steps, the reference day itself is returned.
                                 if (dDaysExtended == Convert.ToDecimal(0.00))
                                 {
-                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).ToString("yyyy/MM/dd"));
+                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                 }
                                 else
                                 {
-                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).AddDays(1).ToString("yyyy/MM/dd"));
+                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).AddDays(1).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                 }
 
                                 lstParameters.Add(iCalendar.ToString());
@@ -443,11 +443,11 @@ namespace PelvaNix
 
                                 if (dDaysExtended == Convert.ToDecimal(0.00))
                                 {
-                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).ToString("yyyy/MM/dd"));
+                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                 }
                                 else
                                 {
-                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).AddDays(1).ToString("yyyy/MM/dd"));
+                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).AddDays(1).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                 }
 
                                 lstParameters.Add("ASC");
@@ -461,11 +461,11 @@ namespace PelvaNix
 
                                 if (dDaysExtended == Convert.ToDecimal(0.00))
                                 {
-                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).ToString("yyyy/MM/dd"));
+                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                 }
                                 else
                                 {
-                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).AddDays(-1).ToString("yyyy/MM/dd"));
+                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).AddDays(-1).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                 }
 
                                 lstParameters.Add(iCalendar.ToString());
@@ -474,11 +474,11 @@ namespace PelvaNix
 
                                 if (dDaysExtended == Convert.ToDecimal(0.00))
                                 {
-                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).ToString("yyyy/MM/dd"));
+                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                 }
                                 else
                                 {
-                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).AddDays(-1).ToString("yyyy/MM/dd"));
+                                    lstParameters.Add(Convert.ToDateTime(sWorkingDate).AddDays(-1).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                                 }
                                 lstParameters.Add("DESC");
                                 lstParameters.Add(">=");
@@ -545,7 +545,7 @@ namespace PelvaNix
                                     }
                                     else
                                     {
-                                        orNewRuleRow["PLAN_FINISH_DATE"] = Convert.ToDateTime(sEndDate).ToString("yyyy/MM/dd 23:59");
+                                        orNewRuleRow["PLAN_FINISH_DATE"] = Convert.ToDateTime(sEndDate).ToString("yyyy/MM/dd 23:59", System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                 }
 
@@ -557,7 +557,7 @@ namespace PelvaNix
                                     }
                                     else
                                     {
-                                        orNewRuleRow["FORECAST_FINISH_DATE"] = Convert.ToDateTime(sEndDate).ToString("yyyy/MM/dd 23:59");
+                                        orNewRuleRow["FORECAST_FINISH_DATE"] = Convert.ToDateTime(sEndDate).ToString("yyyy/MM/dd 23:59", System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                    
                                 }

@@ -362,8 +362,8 @@ namespace PelvaNix
                             // Dates are passed as text in a fixed yyyy/MM/dd HH:mm:ss.fff pattern,
                             // so the query receives a layout that does not depend on the current
                             // culture.
-                            arrParam.Add(dtPlanStartDate.ToString("yyyy/MM/dd HH:mm:ss.fff"));
-                            arrParam.Add(dtPlanFinishDate.ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                            arrParam.Add(dtPlanStartDate.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
+                            arrParam.Add(dtPlanFinishDate.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
                             arrParam.Add("0");
                             dsTemp = oDBMgr.GetData(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.WSA_WI_WBS, 268, arrParam), false);
                             if (dsTemp != null && dsTemp.Tables.Count > 0 && dsTemp.Tables[0].Rows.Count > 0)
@@ -652,8 +652,8 @@ namespace PelvaNix
                             arrParam.Add(strResourceID);
                             arrParam.Add(iActivityID.ToString());
                             arrParam.Add(sDisciplineCode);
-                            arrParam.Add(dtPlanStartDate.ToString("yyyy/MM/dd HH:mm:ss.fff"));
-                            arrParam.Add(dtPlanFinishDate.ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                            arrParam.Add(dtPlanStartDate.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
+                            arrParam.Add(dtPlanFinishDate.ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
                             arrParam.Add(iBookingID.ToString());
                             dsTemp = oDBMgr.GetData(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.WSA_WI_WBS, 270, arrParam), false);
                             if (dsTemp != null && dsTemp.Tables.Count > 0 && dsTemp.Tables[0].Rows.Count > 0)

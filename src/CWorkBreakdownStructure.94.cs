@@ -193,7 +193,7 @@ namespace PelvaNix
                             oParam3 = new List<string>();
                             oDsCalender = new DataSet();
                             oParam3.Add(iCalendarID.ToString());
-                            oParam3.Add(odtActualDate.ToString("yyyy/MM/dd"));
+                            oParam3.Add(odtActualDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
 
                             sSQL = CSQLManager.GetSQL(CEnumerator.Modules.CSysConfig, 47, oParam3);
                             oDsCalender = oDBManager.GetData(sSQL);
@@ -387,7 +387,7 @@ namespace PelvaNix
                             oParam3 = new List<string>();
                             oDsCalender = new DataSet();
                             oParam3.Add(iCalendarID.ToString());
-                            oParam3.Add(odtActualDate.ToString("yyyy/MM/dd"));
+                            oParam3.Add(odtActualDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
 
                             sSQL = CSQLManager.GetSQL(CEnumerator.Modules.CSysConfig, 47, oParam3);
                             oDsCalender = oDBManager.GetData(sSQL);

@@ -177,7 +177,7 @@ namespace PelvaNix
                             asParms = new List<string>();
                             oDSCalendar = new DataSet();
                             asParms.Add(msCalendarId.ToString());
-                            asParms.Add(dtProneDate.ToString("yyyy/MM/dd"));
+                            asParms.Add(dtProneDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                             msSql = string.Empty;
                             msSql = CSQLManager.GetSQL(CEnumerator.Modules.CALENDAR, (int)CSQLBank.Calendar.DAYS_CALENDAR, asParms);
                             oDSCalendar = oDb.GetData(msSql, false);
@@ -367,7 +367,7 @@ namespace PelvaNix
                             asParms = new List<string>();
                             oDSCalendar = new DataSet();
                             asParms.Add(msCalendarId.ToString());
-                            asParms.Add(dtProneDate.ToString("yyyy/MM/dd"));
+                            asParms.Add(dtProneDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                             msSql = string.Empty;
                             msSql = CSQLManager.GetSQL(CEnumerator.Modules.CALENDAR, (int)CSQLBank.Calendar.DAYS_CALENDAR, asParms);
                             oDSCalendar = oDb.GetData(msSql, false);

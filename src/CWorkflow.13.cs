@@ -256,7 +256,7 @@ namespace PelvaNix
                                         // yyyy/MM/dd HH:mm:ss form, so that the count query can
                                         // compare transmittals against it. If ACTIVATED_ON does
                                         // not parse, DateTime.MinValue is sent.
-                                        lstParams.Add(dtActivatedOnValue.ToString("yyyy/MM/dd HH:mm:ss"));
+                                        lstParams.Add(dtActivatedOnValue.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                         if (oDBManager == null)
                                             oDBManager = new CDBManager(ref moBaton);
                                         oDsCommon = new DataSet();

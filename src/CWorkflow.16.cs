@@ -241,7 +241,7 @@ namespace PelvaNix
                                     DateTime.TryParse(oDtStageDetails.Rows[0]["ACTIVATED_ON"].ToString(), out DateTime dtTemp);
                                     oLstStagParam = new List<string>();
                                     oLstStagParam.Add(iInputObjectId.ToString());
-                                    oLstStagParam.Add(dtTemp.ToString("yyyy/MM/dd HH:mm:ss"));
+                                    oLstStagParam.Add(dtTemp.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 
                                     if (oDBManager == null)
                                         oDBManager = new CDBManager(ref moBaton);

@@ -86,7 +86,7 @@ namespace PelvaNix
                  ogetWFCommentLogDetailsRequest.objectProperties[i].PROPERTY_VALUE is DateTime)
                         {
                             dtSendDate = Convert.ToDateTime(ogetWFCommentLogDetailsRequest.objectProperties[i].PROPERTY_VALUE);
-                            sDateSend = dtSendDate.ToString("yyyy/MM/dd HH:mm:ss");
+                            sDateSend = dtSendDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                         }
 
                         if ((ogetWFCommentLogDetailsRequest.objectProperties[i].PROPERTY).ToString().ToUpper().Equals("CYCLE")  && ogetWFCommentLogDetailsRequest.objectProperties[i].PROPERTY_VALUE is long)

@@ -382,7 +382,7 @@ namespace PelvaNix
                     // The date is reformatted as yyyy/MM/dd before it is passed on, e.g. a value
                     // of 5 March 2021 becomes 2021/03/05; Convert.ToDateTime uses the current
                     // culture, and a string it cannot parse throws into the catch block.
-                    sDate = Convert.ToDateTime(dsResult.Tables[0].Rows[0][CEnumerator.Package.TableSchema.BATON.COMPLETED_ON.ToString()].ToString()).ToString("yyyy/MM/dd");
+                    sDate = Convert.ToDateTime(dsResult.Tables[0].Rows[0][CEnumerator.Package.TableSchema.BATON.COMPLETED_ON.ToString()].ToString()).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 dsResult = new DataSet();
