@@ -143,7 +143,7 @@ namespace PelvaNix
                 queryParamList.Add(lOrderID.ToString());
                 // The date is sent without a time of day, so any time part of dtDate does not
                 // affect the query.
-                queryParamList.Add((dtDate.ToString("yyyy/MM/dd")));
+                queryParamList.Add((dtDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture)));
                 // If no DISTRIBUTION_INTERVAL is given, the interval defaults to 1.
                 queryParamList.Add(lDistInt.ToString());
                 queryParamList.Add(sWeekStart.ToString());
