@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
@@ -122,10 +123,9 @@ namespace PelvaNix
                 lstQueryFilter = new List<string>();
                 lstQueryFilter.Add(lCostCodeID.ToString());
                 lstQueryFilter.Add(lOrderID.ToString());
-                // The date keeps only its day, for example 2024/03/07. The slash in the format is
-                // the culture's date separator, so the text can differ under another current
-                // culture.
-                lstQueryFilter.Add(dtDate.ToString("yyyy/MM/dd"));
+                // The date keeps only its day, for example 2024/03/07. The invariant culture keeps
+                // the slash as the separator under any current culture.
+                lstQueryFilter.Add(dtDate.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture));
                 lstQueryFilter.Add(lDistributionInterval.ToString());
                 lstQueryFilter.Add(sWeekStart.ToString());
                 lstQueryFilter.Add(sDistributionDay.ToString());
@@ -143,11 +143,12 @@ namespace PelvaNix
             catch (Exception ex)
             {
                 // A failure from the query is turned into an UnableToFindData message carrying the
-                // exception text. The exception is not rethrown, and ProcessStatus is not set
-                // here.
+                // exception text. The exception is not rethrown, and ProcessStatus is set to
+                // Failed here.
                 lstMessageDetail = new List<string>();
                 lstMessageDetail.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Cost, (int)CEnumerator.CostMessages.UnableToFindData, lstMessageDetail), "", -1, -1, "", (int)CEnumerator.MessageType.Error, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failed, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failed;
             }
             finally
             {
