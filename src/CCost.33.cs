@@ -137,7 +137,7 @@ namespace PelvaNix
                 oParamaters.Add(Convert.ToString(lOrderId));
                 // Formatted as year/month/day, for example 2024/03/05, so the text sent to the
                 // query does not follow the local date order.
-                oParamaters.Add(lDate.ToString("yyyy/MM/dd"));
+                oParamaters.Add(lDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                 oParamaters.Add(Convert.ToString(lDistributionDayInterval));
                 oParamaters.Add(Convert.ToString(sWeekStart));
                 oParamaters.Add(Convert.ToString(sDistDay));
