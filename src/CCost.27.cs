@@ -8,6 +8,7 @@ using Wrench_SQLBank;
 using Wrench_MessageBank;
 using Wrench_DataContract.Utilities;
 using System.ComponentModel.DataAnnotations.Schema;
+using System.Globalization;
 namespace PelvaNix
 {
     public partial class CCost
@@ -141,9 +142,9 @@ namespace PelvaNix
                 // written as dd-MMM-yyyy, wrapped in the single-quote token, so any time of day is
                 // dropped. BETWEEN includes both end days. The three filters differ only in the
                 // date column they test.
-                lsSPENT_PLAN_FILTER = " AND SPENT_PLAN_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*" + ldFROM_DATE.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*" + ldTO_DATE.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*";
-                lsSPENT_FORECAST_FILTER = " AND SPENT_FORECAST_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*" + ldFROM_DATE.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*" + ldTO_DATE.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*";
-                lsSPENT_ACTUAL_FILTER = " AND SPENT_ACTUAL_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*" + ldFROM_DATE.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*" + ldTO_DATE.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*";
+                lsSPENT_PLAN_FILTER = " AND SPENT_PLAN_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*" + ldFROM_DATE.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*" + ldTO_DATE.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*";
+                lsSPENT_FORECAST_FILTER = " AND SPENT_FORECAST_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*" + ldFROM_DATE.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*" + ldTO_DATE.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*";
+                lsSPENT_ACTUAL_FILTER = " AND SPENT_ACTUAL_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*" + ldFROM_DATE.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*" + ldTO_DATE.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*";
 
                 lsFilters = new List<string>();
                 // The query text from message bank entry 29 takes these values by position: order

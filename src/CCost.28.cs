@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
@@ -118,9 +119,9 @@ namespace PelvaNix
                 // a parameter. The quote marker is written in place of literal single quotes
                 // around the dates. The same window is applied to plan, forecast and actual dates,
                 // and BETWEEN includes both ends.
-                lsFrmDateClause = " AND CERT_PLAN_FINISH_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*" + ldFrmDate.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*" + ldToDate.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*";
-                lsToDateClause = " AND CERT_FORECAST_FINISH_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*" + ldFrmDate.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*" + ldToDate.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*";
-                lsDateClause = " AND CERT_ACTUAL_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*" + ldFrmDate.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*" + ldToDate.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*";
+                lsFrmDateClause = " AND CERT_PLAN_FINISH_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*" + ldFrmDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*" + ldToDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*";
+                lsToDateClause = " AND CERT_FORECAST_FINISH_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*" + ldFrmDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*" + ldToDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*";
+                lsDateClause = " AND CERT_ACTUAL_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*" + ldFrmDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*" + ldToDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*";
 
                 // The order here is positional and must match the placeholders in Cost query 32:
                 // order id, the three date clauses, interval, week start, then distribution day.

@@ -3,6 +3,7 @@ namespace PelvaNix
     using System;
     using System.Collections.Generic;
     using System.Data;
+    using System.Globalization;
     using System.Linq;
     using Wrench_DataContract.Utilities;
     using Wrench_FileManager;
@@ -138,11 +139,11 @@ namespace PelvaNix
                     }
 
                     // The time part is dropped by the dd-MMM-yyyy format, so the bounds are whole
-                    // days. The month abbreviation follows the current culture. The placeholder
+                    // days. The month abbreviation is the invariant culture's. The placeholder
                     // token stands for the quote marks around each date in the built SQL.
-                    msWhereClause =   " AND CERT_PLAN_FINISH_DATE BETWEEN " + "*_ZENDAVO_SINGLE_QUOTES_*" + mdFromDate.ToString("dd-MMM-yyyy") + "*_ZENDAVO_SINGLE_QUOTES_*" + " AND " + "*_ZENDAVO_SINGLE_QUOTES_*" + mdToDate.ToString("dd-MMM-yyyy") + "*_ZENDAVO_SINGLE_QUOTES_*";
-                    msWhereClauseForecast = " AND CERT_FORECAST_FINISH_DATE BETWEEN " + "*_ZENDAVO_SINGLE_QUOTES_*" + mdFromDate.ToString("dd-MMM-yyyy") + "*_ZENDAVO_SINGLE_QUOTES_*" + " AND " + "*_ZENDAVO_SINGLE_QUOTES_*" + mdToDate.ToString("dd-MMM-yyyy") + "*_ZENDAVO_SINGLE_QUOTES_*";
-                    msWhereClauseActual =   " AND CERT_ACTUAL_DATE BETWEEN " + "*_ZENDAVO_SINGLE_QUOTES_*" + mdFromDate.ToString("dd-MMM-yyyy") + "*_ZENDAVO_SINGLE_QUOTES_*" + " AND " + "*_ZENDAVO_SINGLE_QUOTES_*" + mdToDate.ToString("dd-MMM-yyyy") + "*_ZENDAVO_SINGLE_QUOTES_*";
+                    msWhereClause =   " AND CERT_PLAN_FINISH_DATE BETWEEN " + "*_ZENDAVO_SINGLE_QUOTES_*" + mdFromDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_ZENDAVO_SINGLE_QUOTES_*" + " AND " + "*_ZENDAVO_SINGLE_QUOTES_*" + mdToDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_ZENDAVO_SINGLE_QUOTES_*";
+                    msWhereClauseForecast = " AND CERT_FORECAST_FINISH_DATE BETWEEN " + "*_ZENDAVO_SINGLE_QUOTES_*" + mdFromDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_ZENDAVO_SINGLE_QUOTES_*" + " AND " + "*_ZENDAVO_SINGLE_QUOTES_*" + mdToDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_ZENDAVO_SINGLE_QUOTES_*";
+                    msWhereClauseActual =   " AND CERT_ACTUAL_DATE BETWEEN " + "*_ZENDAVO_SINGLE_QUOTES_*" + mdFromDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_ZENDAVO_SINGLE_QUOTES_*" + " AND " + "*_ZENDAVO_SINGLE_QUOTES_*" + mdToDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_ZENDAVO_SINGLE_QUOTES_*";
                 }
 
                 //VOWD Cashflow

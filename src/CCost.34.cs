@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 
 using Wrench_Utilities;
 using Wrench_Shared;
@@ -45,9 +46,8 @@ namespace PelvaNix
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Begin);
                 oDBManager = new CDBManager(ref moBaton);
                 oSQLClass = new List<SQLClass>();
-                // An empty property list fails with ORDER_DETAIL_REQUIRED before any parsing. A
-                // null list is not caught here.
-                if (oDataRequest.objectProperties != null && (oDataRequest.objectProperties as List<ObjectProperty>)?.Count < 1)
+                // An empty or null property list fails with ORDER_DETAIL_REQUIRED before any parsing.
+                if (oDataRequest.objectProperties == null || (oDataRequest.objectProperties as List<ObjectProperty>)?.Count < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CCONTROL, CEnumerator.MessageId.ORDER_DETAIL_REQUIRED), string.Empty, -1, -1,
 
@@ -158,9 +158,9 @@ namespace PelvaNix
                 // ". Both dates use the dd-MMM-yyyy format and are wrapped in the single-quote
                 // tag, and BETWEEN includes both ends. For example, 5 Mar 2024 to 5 Jun 2024 gives
                 // " AND SPENT_PLAN_DATE BETWEEN '05-MMM...' pairs built from those two dates.
-                msIVSPhraseForPlanned = " AND SPENT_PLAN_DATE BETWEEN " + CConstant.sSqlSingleQuotesTag + "" + mdFromDate.ToString("dd-MMM-yyyy") + "" + CConstant.sSqlSingleQuotesTag + " AND " + CConstant.sSqlSingleQuotesTag + "" + mdToDate.ToString("dd-MMM-yyyy") + "" + CConstant.sSqlSingleQuotesTag + "";
-                msIVSPhraseForForecasted = " AND SPENT_FORECAST_DATE BETWEEN " + CConstant.sSqlSingleQuotesTag + "" + mdFromDate.ToString("dd-MMM-yyyy") + "" + CConstant.sSqlSingleQuotesTag + " AND " + CConstant.sSqlSingleQuotesTag + "" + mdToDate.ToString("dd-MMM-yyyy") + "" + CConstant.sSqlSingleQuotesTag + "";
-                msIVSPhraseForActual = " AND SPENT_ACTUAL_DATE BETWEEN " + CConstant.sSqlSingleQuotesTag + "" + mdFromDate.ToString("dd-MMM-yyyy") + "" + CConstant.sSqlSingleQuotesTag + " AND " + CConstant.sSqlSingleQuotesTag + "" + mdToDate.ToString("dd-MMM-yyyy") + "" + CConstant.sSqlSingleQuotesTag + "";
+                msIVSPhraseForPlanned = " AND SPENT_PLAN_DATE BETWEEN " + CConstant.sSqlSingleQuotesTag + "" + mdFromDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "" + CConstant.sSqlSingleQuotesTag + " AND " + CConstant.sSqlSingleQuotesTag + "" + mdToDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "" + CConstant.sSqlSingleQuotesTag + "";
+                msIVSPhraseForForecasted = " AND SPENT_FORECAST_DATE BETWEEN " + CConstant.sSqlSingleQuotesTag + "" + mdFromDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "" + CConstant.sSqlSingleQuotesTag + " AND " + CConstant.sSqlSingleQuotesTag + "" + mdToDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "" + CConstant.sSqlSingleQuotesTag + "";
+                msIVSPhraseForActual = " AND SPENT_ACTUAL_DATE BETWEEN " + CConstant.sSqlSingleQuotesTag + "" + mdFromDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "" + CConstant.sSqlSingleQuotesTag + " AND " + CConstant.sSqlSingleQuotesTag + "" + mdToDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "" + CConstant.sSqlSingleQuotesTag + "";
 
                 // The order of these values is positional and must match the placeholders of
                 // SP_GET_CASHFLOW_PAYMENT. Reordering or inserting an entry shifts every later

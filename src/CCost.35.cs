@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Wrench_DataContract.Utilities;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
@@ -123,11 +124,11 @@ namespace PelvaNix
               // Each bound is formatted as day-month-year and wrapped in the
               // *_ZENDAVO_SINGLE_QUOTES_* token rather than a literal quote. BETWEEN includes both
               // ends, so the window keeps certificates dated on either bound day.
-              sWhere_PLAN = " AND CERT_PLAN_FINISH_DATE BETWEEN " + "*_ZENDAVO_SINGLE_QUOTES_*" + oCertPlanFinishDateFrom.ToString("dd-MMM-yyyy") + "*_ZENDAVO_SINGLE_QUOTES_*" + " AND " + "*_ZENDAVO_SINGLE_QUOTES_*" + oCertPlanFinishDateTo.ToString("dd-MMM-yyyy") + "*_ZENDAVO_SINGLE_QUOTES_*";
+              sWhere_PLAN = " AND CERT_PLAN_FINISH_DATE BETWEEN " + "*_ZENDAVO_SINGLE_QUOTES_*" + oCertPlanFinishDateFrom.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_ZENDAVO_SINGLE_QUOTES_*" + " AND " + "*_ZENDAVO_SINGLE_QUOTES_*" + oCertPlanFinishDateTo.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_ZENDAVO_SINGLE_QUOTES_*";
               // Same window as the plan filter, applied to the forecast finish date.
-              sWhere_FORECAST = " AND CERT_FORECAST_FINISH_DATE BETWEEN " + "*_ZENDAVO_SINGLE_QUOTES_*" + oCertPlanFinishDateFrom.ToString("dd-MMM-yyyy") + "*_ZENDAVO_SINGLE_QUOTES_*" + " AND " + "*_ZENDAVO_SINGLE_QUOTES_*" + oCertPlanFinishDateTo.ToString("dd-MMM-yyyy") + "*_ZENDAVO_SINGLE_QUOTES_*";
+              sWhere_FORECAST = " AND CERT_FORECAST_FINISH_DATE BETWEEN " + "*_ZENDAVO_SINGLE_QUOTES_*" + oCertPlanFinishDateFrom.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_ZENDAVO_SINGLE_QUOTES_*" + " AND " + "*_ZENDAVO_SINGLE_QUOTES_*" + oCertPlanFinishDateTo.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_ZENDAVO_SINGLE_QUOTES_*";
               // Same window again, applied to the actual (earned) certificate date.
-              sWhere_EARNED = " AND CERT_ACTUAL_DATE BETWEEN " + "*_ZENDAVO_SINGLE_QUOTES_*" + oCertPlanFinishDateFrom.ToString("dd-MMM-yyyy") + "*_ZENDAVO_SINGLE_QUOTES_*" + " AND " + "*_ZENDAVO_SINGLE_QUOTES_*" + oCertPlanFinishDateTo.ToString("dd-MMM-yyyy") + "*_ZENDAVO_SINGLE_QUOTES_*";
+              sWhere_EARNED = " AND CERT_ACTUAL_DATE BETWEEN " + "*_ZENDAVO_SINGLE_QUOTES_*" + oCertPlanFinishDateFrom.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_ZENDAVO_SINGLE_QUOTES_*" + " AND " + "*_ZENDAVO_SINGLE_QUOTES_*" + oCertPlanFinishDateTo.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_ZENDAVO_SINGLE_QUOTES_*";
 
 
               // The order of this list is the order of the placeholders in query 75 of the cost

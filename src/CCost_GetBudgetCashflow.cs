@@ -6,6 +6,7 @@ using Wrench_Shared;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 
 namespace PelvaNix
 {
@@ -157,12 +158,12 @@ namespace PelvaNix
 				// The dates are formatted as dd-MMM-yyyy, e.g. 05-Mar-2024, and wrapped in the
 				// quote marker that stands in for single quotes in the SQL text.
 				lsFromDateRangeFilter = " AND BUDGET_DIST_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*"
-										+ ldFromDate.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*"
-										+ ldToDate.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*";
+										+ ldFromDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*"
+										+ ldToDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*";
 
 				lsToDateRangeFilter = " AND SPENT_ACTUAL_DATE BETWEEN " + "*_NCS_SINGLE_QUOTES_*"
-										+ ldFromDate.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*"
-										+ ldToDate.ToString("dd-MMM-yyyy") + "*_NCS_SINGLE_QUOTES_*";
+										+ ldFromDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*" + " AND " + "*_NCS_SINGLE_QUOTES_*"
+										+ ldToDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "*_NCS_SINGLE_QUOTES_*";
 
 				#endregion
 				#region Build SQL
