@@ -46,7 +46,7 @@ namespace PelvaNix
               oSQLList = new List<SQLClass>();
 
               //MANDATORY properties
-              if (oDataRequest.objectProperties != null && oDataRequest.objectProperties.Count < 1)
+              if (oDataRequest.objectProperties == null || oDataRequest.objectProperties.Count < 1)
               {
                   moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WRENCH_COST, 2), "", -1, -1, "", 1, null, MessageType.UserInfo);
                   moBaton.Messages.ProcessStatus = -1;
@@ -158,6 +158,7 @@ namespace PelvaNix
               oExceptionList = new List<string>();
               oExceptionList.Add(ex.Message);
               moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WRENCH_COST, 1, oExceptionList), "", -1, -1, "", 1, null, MessageType.UserInfo);
+              moBaton.Messages.ProcessStatus = -1;
           }
           finally
           {
