@@ -137,12 +137,13 @@ namespace PelvaNix
                                 oDataSet1 = new System.Data.DataSet();
                                 CSQLManager.MakeParm(ref oDataSet1, "IDOC_ID", CEnumerator.DBManager.DataTypes.Number, oCommitmentInvoice.invoiceAttachments[i].OBJECT_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.equals);
                                 // If the revision cannot be read, the method stops here. By this
-                                // point the invoice row is already committed and ReturnCode is
-                                // already Success, so the caller gets Success together with the
+                                // point the invoice row is already committed, so the result is
+                                // lowered to Warning and the caller gets it together with the
                                 // Document message.
                                 if (oDB.GetFieldValue("DOC_INFO", "INT_REV_NO", ref iRevNo, oDataSet1) != CEnumerator.ReturnCode.Success)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Document, 26, null));
+                                    ReturnCode = CEnumerator.ReturnCode.Warning;
                                     return ReturnCode;
                                 }
                                 CSQLManager.MakeParm(ref oDataSet, "OBJECT_REV_NO", CEnumerator.DBManager.DataTypes.Number, iRevNo.ToString(), CEnumerator.DBManager.DBOperators.equals);
