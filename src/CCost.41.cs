@@ -247,7 +247,7 @@ namespace PelvaNix
                     LogOperation(CEnumerator.Cost.Operations.Edit, Convert.ToInt32(oCommitmentInvoice.invoiceHeader.INVOICE_ID), "Commitment invoice " + ssDocNo + " has been Edited.");
                     
                 }
-                return CEnumerator.ReturnCode.Success;
+                return oResult;
             }
             catch (Exception oError)
             {
@@ -396,13 +396,14 @@ namespace PelvaNix
                 arrSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.Commitment, (int)CSQLManager.SQLIndex.kDeleteCOST_COMMITMENT_INVOICE_REGISTER_WITH_ID, arrFields));
                 arrSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.Commitment, (int)CSQLManager.SQLIndex.kDeleteCOST_COMMITMENT_INVOICE_ATTACHMENTS_WITH_ID, arrFields));
 
+                oDataSet = new DataSet();
+                CSQLManager.MakeParm(ref oDataSet, "INVOICE_ID", CEnumerator.DBManager.DataTypes.Int, oCommitmentInvoice.invoiceHeader.INVOICE_ID.ToString());
+                oDBManager.GetFieldValue("COST_COMMITMENT_INVOICE_REGISTER", "INVOICE_REF_NO", ref ssDocNo, oDataSet);
+
                 // The log entry is written and Success returned only when the batch succeeds.
                 // Otherwise the result stays Failed.
                 if (oDBManager.ExecuteSQL(arrSQLs) == CEnumerator.ReturnCode.Success)
                 {
-                    oDataSet = new DataSet();
-                    CSQLManager.MakeParm(ref oDataSet, "INVOICE_ID", CEnumerator.DBManager.DataTypes.Int, oCommitmentInvoice.invoiceHeader.INVOICE_ID.ToString());
-                    oDBManager.GetFieldValue("COST_COMMITMENT_INVOICE_REGISTER", "INVOICE_REF_NO", ref ssDocNo, oDataSet);
                     LogOperation(CEnumerator.Cost.Operations.Delete, Convert.ToInt32(oCommitmentInvoice.invoiceHeader.INVOICE_ID), "Invoice has been '" + ssDocNo + "' removed");
                     oResult = CEnumerator.ReturnCode.Success;
                 }
