@@ -42,7 +42,6 @@ namespace PelvaNix
                     return oResponse;
                 }
 
-                oDiagnostics.WrenchDiagnosis(DiagnosisTrigger.Entry);
                 userIDs = new List<long>();
                 for (int i = 0; i < oCommitmentInvoice.objectProperties.Count; i++)
                 {
@@ -121,6 +120,7 @@ namespace PelvaNix
                 // The response returned is null if the failure happened before it was created, and
                 // an empty one if it happened after.
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.COST, 1, oMessageArgs), string.Empty, -1, -1, "", (int)MessageRank.FATAL_ERROR, null, MessageType.ERROR, null, ReturnCode.FATAL_ERROR, null);
+                moBaton.Messages.ProcessStatus = (int)ProcessStatus.Failure;
             }
             finally
             {
