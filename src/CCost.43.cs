@@ -41,12 +41,10 @@ namespace PelvaNix
 
                 if (oCommitmentInvoice == null || oCommitmentInvoice.objectProperties == null)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DELIVERY_ISSUE, 2), "", -1, -1, "", 1);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COST, 2), "", -1, -1, "", 1);
                     moBaton.Messages.ProcessStatus = -1;
                     return oResult;
                 }
-
-                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.MethodStart);
 
                 //Read Order Id and Category Id
                 for (int i = 0; i < oCommitmentInvoice.objectProperties.Count; i++)
