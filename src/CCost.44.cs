@@ -75,7 +75,7 @@ namespace PelvaNix
                 // A missing request date passes here; CreateChangeRequest then stores the current
                 // day-accurate date as CREATED_ON instead.
                 if (oCreateChangeRequest.changeRequestHeader.CHANGE_REQUEST_DATE.HasValue
-                    && ldChangeRequestDate < oCreateChangeRequest.changeRequestHeader.CHANGE_REQUEST_DATE.Value)
+                    && ldChangeRequestDate.Date < oCreateChangeRequest.changeRequestHeader.CHANGE_REQUEST_DATE.Value.Date)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Cost, 51, null, 1), "", -1, -1, "", 1, null, MessageType.Error, null, ReturnCode.Failure, null);
                     return oReturnCode;

@@ -121,7 +121,7 @@ namespace PelvaNix
 						moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COST, (int)CEnumerator.Cost.CostMessages.INVALID_DATE_EXCEPTION, null));
 						return iResult;
 					}
-					else if (DateTime.Compare(oDate, Convert.ToDateTime(oUpdateChangeRequest.changeRequestHeader.CHANGE_REQUEST_DATE.Value)) < 0)
+					else if (DateTime.Compare(oDate, Convert.ToDateTime(oUpdateChangeRequest.changeRequestHeader.CHANGE_REQUEST_DATE.Value).Date) < 0)
 					{
 						moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COST, (int)CEnumerator.Cost.CostMessages.FUTURE_DATE_EXCEPTION, null));
 						return iResult;

@@ -189,7 +189,7 @@ namespace PelvaNix
 				// A change order dated after today is refused; a date equal to today passes.
 				// CHANGE_ORDER_DATE must have a value or .Value throws and the catch block reports
 				// it.
-				if (ldOderScheduleDate < oChangeOrder.changeOrderHeader.CHANGE_ORDER_DATE.Value)
+				if (ldOderScheduleDate < oChangeOrder.changeOrderHeader.CHANGE_ORDER_DATE.Value.Date)
 				{
 					moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WrenchCost, 63), "");
 					return enReturnCode;
