@@ -108,6 +108,7 @@ namespace PelvaNix
                 gaQueryParts = new List<string>();
                 gaQueryParts.Add(oException.Message);
                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.RB, (int)Wrench_MessageBank.RBMsgSet.GetChangeOrderDetailsRB.CATCH_EXCEPTION, gaQueryParts));
+                moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ReturnCode.fail;
             }
             finally
             {
