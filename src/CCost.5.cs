@@ -188,14 +188,14 @@ namespace PelvaNix
                             lstClients = new List<string>();
                             lstClients.Add(lBudgetLineItemId.ToString());
                             //Distribution Header.
-                            dSQLStatements.Add("DISTRIBUTION_HEADER", CSQLManager.GetSQL(CEnumerator.Modules.CCost, 6, lstClients));
+                            dSQLStatements["DISTRIBUTION_HEADER"] = CSQLManager.GetSQL(CEnumerator.Modules.CCost, 6, lstClients);
                         }
                         if (iRecordType == 1 || iRecordType == 3)
                         {
                             lstClients = new List<string>();
                             lstClients.Add(lBudgetLineItemId.ToString());
                             //Distribution Details.
-                            dSQLStatements.Add("DISTRIBUTION_DETAILS", CSQLManager.GetSQL(CEnumerator.Modules.CCost, 7, lstClients));
+                            dSQLStatements["DISTRIBUTION_DETAILS"] = CSQLManager.GetSQL(CEnumerator.Modules.CCost, 7, lstClients);
                         }
 
                         // Because statements build up across passes, a later pass runs GetData
