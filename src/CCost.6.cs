@@ -463,7 +463,7 @@ namespace PelvaNix
                             {
                                 // Both conditions must hold for the error. A distribution date
                                 // other than MinValue is always accepted here.
-                                if (liBudgetDistInval != (int)CEnumerator.Cost.BudgetDistributionStartDate.MODE_FIRSTWEEK
+                                if (liBudgetMonthMode != (int)CEnumerator.Cost.BudgetDistributionStartDate.MODE_FIRSTWEEK
                                     && ldBudgetDistDate == DateTime.MinValue)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage(
