@@ -154,6 +154,10 @@ namespace PelvaNix
                             {
                                 for (int i = 0; i < oListDetails.Count; i++)
                                 {
+                                    iBudgetDistributionDtlId = -1;
+                                    iBudgetLineItemId = -1;
+                                    iDistributionRuleId = -1;
+
                                     //Get record Id
                                     if (oListDetails[i].BUDGET_DISTRIBUTION_DTL_ID != null)
                                     {
@@ -185,9 +189,9 @@ namespace PelvaNix
                                     }
 
                                     // A detail row is deleted by line item and rule only when no
-                                    // detail id has been seen. These three variables are declared
-                                    // outside the loop and are only assigned when the row's value
-                                    // is non-null. A row with null fields therefore keeps the
+                                    // detail id has been seen. These three variables are reset at
+                                    // the start of each row and are only assigned when the row's
+                                    // value is non-null, so a row with null fields does not keep
                                     // values read from an earlier row in the same list.
                                     if (iBudgetLineItemId > 0 && iDistributionRuleId > 0 && iBudgetDistributionDtlId < 0)
                                     {
