@@ -260,6 +260,7 @@ namespace PelvaNix
 
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Cost, 1, sParams), "", -1, -1, "", 1, null, CEnumerator.MessageType.ERROR, null, CEnumerator.ReturnCode.FAILED, null);
 
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.FAILED;
             }
             finally
             {
