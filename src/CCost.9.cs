@@ -85,8 +85,7 @@ namespace PelvaNix
 
                 #endregion
 
-                // Set only after GetData returns; on an exception the status keeps whatever value
-                // it had before this call.
+                // Set only after GetData returns; on an exception the catch sets the status to -1.
                 moBaton.Messages.ProcessStatus = 1;
             }
             catch (Exception ex)
@@ -97,6 +96,7 @@ namespace PelvaNix
                 // the method then returns whatever oDataResponse held, null if the failure came
                 // before GetData completed.
                 moBaton.Messages.Add(msg.GetMessage(Wrench_Shared.CEnumerator.Modules.Cost, (int)Wrench_Shared.CEnumerator.MsgTypes.GenericError, oErrMessage, 1), "", -1, -1, "", 1, null, enums.MessageType.Error);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {
@@ -178,6 +178,7 @@ namespace PelvaNix
             catch (Exception ex)
             {
                 //Log any system exceptions & return error condition.
+                moBaton.Messages.ProcessStatus = -1;
                 oErrMessage = new List<string>();
                 oErrMessage.Add(ex.Message);
                 moBaton.Messages.Add(msg.GetMessage(Wrench_Shared.CEnumerator.Modules.Cost, (int)Wrench_Shared.CEnumerator.MsgTypes.GenericError, oErrMessage, 1), "", -1, -1, "", 1, null, enums.MessageType.Error);
