@@ -138,12 +138,15 @@ namespace PelvaNix
             {
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Entry);
 
-                // A non-positive object id only records an error message; the log entry is still
-                // written with that id.
+                // A non-positive object id records an error message and no log entry is written.
                 if (iObjectID < 1)
+                {
                     this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CIRQUIT,
                         2), "", -1, -1, "", 1, null,
                         CEnumerator.MessageType.Error, null);
+
+                    return eReturn;
+                }
 
                 //Instantiate the data base manager class to perform the DB operations.
                 CDBManager oDBManager = new CDBManager(ref this.moBaton);
