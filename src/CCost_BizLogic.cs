@@ -111,7 +111,7 @@ namespace PelvaNix
 
 				// Items are written in a separate call after the header insert. If that call fails
 				// the header row is already stored and logged, yet the method returns Fail.
-				if(oChangeOrder.changeOrderDetail != null && oChangeOrder.changeOrderDetail.Count > 0)
+				if(eReturnCode == CEnumerator.ReturnCode.Success && oChangeOrder.changeOrderDetail != null && oChangeOrder.changeOrderDetail.Count > 0)
 				{
 					if (CreateChangeOrderItem(oChangeOrder) == CEnumerator.ReturnCode.Fail)
 					{
