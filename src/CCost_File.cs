@@ -196,7 +196,7 @@ namespace PelvaNix
                 // Test if the Payload Baseline ID already exists for this order
                 moDSPassedData = new DataSet();
                 CSQLManager.MakeParm(ref moDSPassedData, "ORDER_ID", CEnumerator.DBManager.DataTypes.Int, orderId.ToString(), DBOperators.Equals);
-                CSQLManager.MakeParm(ref moDSPassedData, "BASELINE_NO", CEnumerator.DBManager.DataTypes.Int, oCostBaselineDetail.BASELINE_NO, DBOperators.Equals);
+                CSQLManager.MakeParm(ref moDSPassedData, "BASELINE_NO", CEnumerator.DBManager.DataTypes.String, oCostBaselineDetail.BASELINE_NO, DBOperators.Equals);
 
                 int recordCount = moDBManager.GetRowCount("COST_BASELINE_HDR", "BASELINE_ID", moDSPassedData);
 
