@@ -45,6 +45,7 @@ namespace PelvaNix
             int iObjType = -1;
             int iOrderType = -1;
             int iSpecialisationType = -1;
+            CEnumerator.Objects eOriginalObjectType = eObjecttype;
             try
             {
                 //do diagnosis
@@ -491,7 +492,7 @@ namespace PelvaNix
                         // The same process id as the property rows below, which ties the main row
                         // and its properties into one save request.
                         dr["PROCESS_ID"] = 1;
-                        dr["OBJECT_TYPE"] = (int)eObjecttype;
+                        dr["OBJECT_TYPE"] = (int)eOriginalObjectType;
                         // The target is the original record id, not iUpdateObjectId. Fields
                         // defined on the type or hierarchy entry are saved onto the record itself.
                         dr["OBJECT_ID"] = iObjectId;
