@@ -474,12 +474,9 @@ namespace PelvaNix
                         parms = new DataSet();
                         CSQLManager.MakeParm(ref parms, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.Integer, ((int)eObjecttype).ToString());
                         CSQLManager.MakeParm(ref parms, "OBJECT_ID", CEnumerator.DBManager.DataTypes.Integer, iObjectId.ToString());
-                        // The check fails here in two cases: the object has no rows in its
-                        // custom-property table, or iObjectId equals iModuleId. The default, CECR,
-                        // Notification, ChangeApproval and CEDM branches set iModuleId to
-                        // iObjectId, so any of those with a non-empty CHAR_LIST always returns
-                        // Fail. The value count below is never run for them.
-                        if ((MoDBManager.GetRowCount(sCustomProp, "OBJECT_ID", parms) > 0) && (iObjectId != iModuleId))
+                        // The check fails here when the object has no rows in its
+                        // custom-property table.
+                        if (MoDBManager.GetRowCount(sCustomProp, "OBJECT_ID", parms) > 0)
                         {
                             int iCount = INVALID;
                             sSql = string.Empty;
