@@ -109,8 +109,7 @@ namespace PelvaNix
                     }
 
                     // When IS_OBSOLETE is set, an empty characteristic list is allowed past this
-                    // check. The ToList call below then needs customCharClassChars to be non-null,
-                    // or it throws and the catch block reports it.
+                    // check. A null customCharClassChars is then treated as an empty list.
                     if (!oCustomCharClassLinkMaster.IS_OBSOLETE.HasValue)
                     {
                         if (oCustomCharClassLinkMaster.customCharClassChars==null || oCustomCharClassLinkMaster.customCharClassChars.Count<1)
@@ -122,7 +121,9 @@ namespace PelvaNix
                         }
                     }
 
-                    oCustomCharClassCharacteristics = oCustomCharClassLinkMaster.customCharClassChars.ToList();
+                    oCustomCharClassCharacteristics = oCustomCharClassLinkMaster.customCharClassChars == null
+                        ? new List<Wrench_DataContract.CustomProperties.CustomCharClassChars>()
+                        : oCustomCharClassLinkMaster.customCharClassChars.ToList();
                     for (int i = 0; i < oCustomCharClassCharacteristics.Count; i++)
                     {
                         // CHAR_ID must be present and positive before any lookup runs. Otherwise
@@ -305,7 +306,7 @@ namespace PelvaNix
                                         Wrench_Shared.CEnumerator.Objects.Custom_Property,
                                         Convert.ToInt32(nCustomCharClassCharacteristicsData.Tables[0].Rows[0]["CHAR_ID"].ToString()),
                                         nCustomCharClassCharacteristicsData.Tables[0].Rows[0]["CHAR_NAME"].ToString(),
-                                        CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTIES,Wrench_Shared.CEnumerator.CustomPropertiesMsgNum.USERDATA_FOUND_SHOW_COMMENT, oCharName).Code,
+                                        CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTIES,Wrench_Shared.CEnumerator.CustomPropertiesMsgNum.USERDATA_FOUND, oCharName).Code,
                                         Wrench_Shared.CEnumerator.ErrorType.Failure);
                                     moBaton.Messages.MessageDetails.Add(oCMessageDetail);
                                     bIsValid = false;
