@@ -105,9 +105,10 @@ namespace PelvaNix
 
                 oDS = oDBManager.GetData(asSQLs, false);
 
-                // Only the first table is tested, so a result with no object links returns an
-                // empty response even when workflow links exist.
-                if (oDS == null || oDS.Tables.Count < 1 || oDS.Tables[0].Rows.Count < 1)
+                // An empty response is returned only when neither the object-link nor the
+                // workflow-link result has rows.
+                if (oDS == null || oDS.Tables.Count < 1
+                    || (oDS.Tables[0].Rows.Count < 1 && (oDS.Tables.Count < 2 || oDS.Tables[1].Rows.Count < 1)))
                 {
                     return oGetCustomCharClassObjectLinksDR;
                 }
