@@ -605,7 +605,7 @@ namespace PelvaNix
             UTLTools loTools = new UTLTools(ref moBaton);
             DataSet oReturnDS = null;
             List<string> ostrLogMessage;
-            List<string> oSQLStrings = null;
+            List<string> oSQLStrings = new List<string>();
             List<string> oQueryStrings;
             List<string> oParams;
             DataSet oResultDS = null;
@@ -634,7 +634,6 @@ namespace PelvaNix
                     oParams.Add(iClassId.ToString());
                     oQueryStrings.Add(SQLManager.GetSQL(SharedEnumerators.Modules.BIZLOGIC, 78, oParams));
                     oResultDS = loDBManager.GetData(oQueryStrings);
-                    oSQLStrings = new List<string>();
 
                     if (oResultDS != null && oResultDS.Tables.Count > 0 && oResultDS.Tables[0].Rows.Count > 0)
                     {
