@@ -360,14 +360,14 @@ namespace PelvaNix
                         }
                         break;
 
-                    // The GENEALOGY lookup filters on the BOM_Usage object value.
+                    // The GENEALOGY lookup filters on the Supplier object value.
                     case CEnumerator.Objects.Supplier:
                         oDsObject_ = new DataSet();
                         CSQLManager.MakeParm(
                             ref oDsObject_,
                             "OBJECT",
                             CEnumerator.DBManager.DataTypes.Number,
-                            ((int)CEnumerator.Objects.BOM_Usage).ToString(),
+                            ((int)CEnumerator.Objects.Supplier).ToString(),
                             CEnumerator.DBManager.DBOperators.Equal);
                         CSQLManager.MakeParm(
                             ref oDsObject_,
