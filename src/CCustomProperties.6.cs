@@ -102,6 +102,7 @@ namespace PelvaNix
                     loParamValues = new List<string>();
                     loParamValues.Add((liClassID > 0) ? "=" : ">");
                     loParamValues.Add(liClassID.ToString());
+                    loParamValues.Add(lcFilterCondition);
 
                     loSQL.Add("ClassCharLinks", CSQLManager.MakeOrder(CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.CustomProperties, (int)CustomPropertiesActions.PopulateCharMastersFilterProperties, loParamValues), lcFilterFields), lcSortCondition, DBManager.OrderBy.AscendingOrder));
 
@@ -182,6 +183,7 @@ namespace PelvaNix
                     loParamValues = new List<string>();
                     loParamValues.Add((liClassID > 0) ? "=" : ">");
                     loParamValues.Add(liClassID.ToString());
+                    loParamValues.Add(string.Empty);
                     loSQL.Add("ClassCharLinks", CSQLManager.GetSQL(Modules.CustomProperties, (int)CustomPropertiesActions.PopulateCharMastersFilterProperties, loParamValues));
 
                     oDataResponse = oDBManager.GetData(loSQL, false);
@@ -366,7 +368,7 @@ namespace PelvaNix
                 }
                 if (eRetCode == ReturnCode.Success)
                 {
-                    if (oCustomCharClassLinkMaster.customCharClassChars.Where(a => a.OPERATION_ID == (int)CustomCharClassLinkOperations.Add).Count() > 0)
+                    if (oCustomCharClassLinkMaster.customCharClassChars != null && oCustomCharClassLinkMaster.customCharClassChars.Where(a => a.OPERATION_ID == (int)CustomCharClassLinkOperations.Add).Count() > 0)
                     {
                         response = string.Join(",", oCustomCharClassLinkMaster.customCharClassChars.Where(a => a.OPERATION_ID == (int)CustomCharClassLinkOperations.Add).Select(a => a.CHAR_ID.ToString()).Distinct().ToList());
                         loMsgParam = new List<string>();
@@ -379,7 +381,7 @@ namespace PelvaNix
                         }
                     };
 
-                    if (oCustomCharClassLinkMaster.customCharClassChars.Where(a => a.OPERATION_ID == (int)CustomCharClassLinkOperations.Edit).Count() > 0)
+                    if (oCustomCharClassLinkMaster.customCharClassChars != null && oCustomCharClassLinkMaster.customCharClassChars.Where(a => a.OPERATION_ID == (int)CustomCharClassLinkOperations.Edit).Count() > 0)
                     {
                         response = string.Join(",", oCustomCharClassLinkMaster.customCharClassChars.Where(a => a.OPERATION_ID == (int)CustomCharClassLinkOperations.Edit).Select(a => a.CHAR_ID.ToString()).Distinct().ToList());
                         loMsgParam = new List<string>();
@@ -392,7 +394,7 @@ namespace PelvaNix
                         }
                     };
 
-                    if (oCustomCharClassLinkMaster.customCharClassChars.Where(a => a.OPERATION_ID == (int)CustomCharClassLinkOperations.Delete).Count() > 0)
+                    if (oCustomCharClassLinkMaster.customCharClassChars != null && oCustomCharClassLinkMaster.customCharClassChars.Where(a => a.OPERATION_ID == (int)CustomCharClassLinkOperations.Delete).Count() > 0)
                     {
                         response = string.Join(",", oCustomCharClassLinkMaster.customCharClassChars.Where(a => a.OPERATION_ID == (int)CustomCharClassLinkOperations.Delete).Select(a => a.CHAR_ID.ToString()).Distinct().ToList());
                         loMsgParam = new List<string>();

@@ -17,9 +17,9 @@ JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE =
 --#1@CCustomProperties.6 PopulateCharMasterDetails: the characteristics linked to class {0}, with how they are linked
 SELECT CC.CLASS_ID, CC.CHAR_ID, CH.CHAR_NAME, CH.FIELD_NAME, CH.DATA_TYPE, CH.FIELD_SIZE, CH.LOV_TYPE, CC.IS_MANDATORY, CC.MULTIPLE_LOV, CC.INHERIT_ON_REVISE, CC.IS_OBSOLETE
 FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_CHAR_MSTR CH ON CH.CHAR_ID = CC.CHAR_ID WHERE CC.CLASS_ID = {0} ORDER BY CH.CHAR_NAME
---#2@CCustomProperties.6 PopulateCharMastersFilterProperties: the classes whose CLASS_ID is {0} {1} ("=" one class, ">" 0 every class), with the number of characteristics linked
+--#2@CCustomProperties.6 PopulateCharMastersFilterProperties: the classes whose CLASS_ID is {0} {1} ("=" one class, ">" 0 every class), with the number of characteristics linked ({2}: further AND conditions)
 SELECT C.CLASS_ID, C.CLASS_NAME, C.INHERIT_ON_REVISE, (SELECT COUNT(*) FROM CUSTOM_CLASS_CHAR_MSTR CC WHERE CC.CLASS_ID = C.CLASS_ID AND CC.IS_OBSOLETE = 0) AS CHAR_COUNT
-FROM CUSTOM_CLASS_MSTR C WHERE C.CLASS_ID {0} {1}
+FROM CUSTOM_CLASS_MSTR C WHERE C.CLASS_ID {0} {1} {2}
 --#101@CCustomProperties.6 CustomCharClassLinkObsolete: {0} the set clause (IS_OBSOLETE) for every characteristic link of class {1}
 UPDATE CUSTOM_CLASS_CHAR_MSTR SET {0} WHERE CLASS_ID = {1}
 --#102@CCustomProperties.6 DeleteCustomCharClassLink: the link of class {0} and characteristic {1}
