@@ -1551,7 +1551,7 @@ namespace PelvaNix
                                                     blnResult = false;
                                                 }
                                             }
-                                            if (strList.Length > intCheckSecurity)
+                                            if (intRecordCount > 0 && strList.Length > intCheckSecurity)
                                             {
                                                 strMsgParams = new List<string>();
                                                 strMsgParams.Add(odsChkReq.Tables[0].Rows[0]["CHAR_NAME"].ToString());
