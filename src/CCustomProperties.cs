@@ -175,7 +175,10 @@ namespace PelvaNix
                     return enumRetCode;
                 }
 
-                int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["OBJECT_REV_NO"].ToString(), out intObjRevNo);
+                if (!int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["OBJECT_REV_NO"].ToString(), out intObjRevNo))
+                {
+                    intObjRevNo = -1;
+                }
                 strParentTableName = GetCustomObjectTableName(intobjType, false);
                 strChildTableName = GetCustomObjectTableName(intobjType, true);
 
