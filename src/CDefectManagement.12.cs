@@ -104,6 +104,7 @@ namespace PelvaNix
                 oParameter = new List<string>();
                 oParameter.Add(oEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DMSSERVICE, 1, oParameter, 1), string.Empty, -1, -1, string.Empty, 1);
+                moBaton.Messages.ProcessStatus = -1;
                 goto LABEL_FUNCTION_EXIT;
             }
 
