@@ -101,7 +101,8 @@ namespace PelvaNix
                 poData = new DataSet();
                 CSQLManager.MakeParm(ref poData, "GROUP_NAME", CEnumerator.DBManager.DataTypes.gci_String, oCreateNCRGroup.nCRGroupHeader.GROUP_NAME.ToString(), CEnumerator.DBManager.DBOperators.gci_IsEqual);
                 CSQLManager.MakeParm(ref poData, "ORDER_ID", CEnumerator.DBManager.DataTypes.gci_Number, oCreateNCRGroup.nCRGroupHeader.ORDER_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.gci_IsEqual);
-                CSQLManager.MakeParm(ref poData, "NCR_TYPE_ID", CEnumerator.DBManager.DataTypes.gci_Number, oCreateNCRGroup.nCRGroupHeader.NCR_TYPE_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.gci_IsEqual);
+                if (oCreateNCRGroup.nCRGroupHeader.NCR_TYPE_ID.HasValue)
+                    CSQLManager.MakeParm(ref poData, "NCR_TYPE_ID", CEnumerator.DBManager.DataTypes.gci_Number, oCreateNCRGroup.nCRGroupHeader.NCR_TYPE_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.gci_IsEqual);
                 if (DB.GetRowCount("NCR_GROUP_HDR", "NCR_GROUP_ID", poData) > 0)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NCR, 11, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.GenericError);
