@@ -382,7 +382,6 @@ namespace PelvaNix
 						lstSQL.Add(snagFileAdds[i].FILE_ID.ToString());
 
 						strSQLs.Add(CSQLManager.GetSQL(Modules.DEFECT_MANAGEMENT, SQLs.ADD_SNAG_FILE, lstSQL));
-						fileIDLst.Add(snagFileAdds[i].FILE_ID.Value);
 					}
 
 					#endregion
@@ -411,6 +410,7 @@ namespace PelvaNix
 							CSQLManager.MakeParm(ref dsUser, "SNAG_ID", DBManager.DataTypes.INTEGER, snagID.ToString(), DBManager.DBOperators.EQUALS);
 							CSQLManager.MakeParm(ref dsUser, "FILE_ID", DBManager.DataTypes.INTEGER, snagFileID.ToString(), DBManager.DBOperators.EQUALS);
 							strSQLs.Add(CSQLManager.GetSQL(CSQLManager.TABLES.SNAG_FILES, dsUser));
+							fileIDLst.Add(snagFileID);
 						}
 					}
 					#endregion
