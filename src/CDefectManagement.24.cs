@@ -53,7 +53,7 @@ namespace PelvaNix
                     {
                         if (oGetSnagDetails.objectProperties[liLoop].PROPERTY_VALUE is long || oGetSnagDetails.objectProperties[liLoop].PROPERTY_VALUE is int)
                         {
-                            EMPLOYEE_ID = (long)oGetSnagDetails.objectProperties[liLoop].PROPERTY_VALUE;
+                            EMPLOYEE_ID = Convert.ToInt64(oGetSnagDetails.objectProperties[liLoop].PROPERTY_VALUE);
                         }
                         else if (oGetSnagDetails.objectProperties[liLoop].PROPERTY_VALUE is List<int>)
                         {
@@ -70,7 +70,7 @@ namespace PelvaNix
                         {
                             SNAGDetails = new List<int>
                             {
-                                (int)oGetSnagDetails.objectProperties[liLoop].PROPERTY_VALUE
+                                Convert.ToInt32(oGetSnagDetails.objectProperties[liLoop].PROPERTY_VALUE)
                             };
                         }
                         else if (oGetSnagDetails.objectProperties[liLoop].PROPERTY_VALUE is List<int>)
@@ -88,7 +88,7 @@ namespace PelvaNix
                     {
                         if (oGetSnagDetails.objectProperties[liLoop].PROPERTY_VALUE is long || oGetSnagDetails.objectProperties[liLoop].PROPERTY_VALUE is int)
                         {
-                            IS_HISTORY = (long)oGetSnagDetails.objectProperties[liLoop].PROPERTY_VALUE;
+                            IS_HISTORY = Convert.ToInt64(oGetSnagDetails.objectProperties[liLoop].PROPERTY_VALUE);
                         }
                     }
                 }
