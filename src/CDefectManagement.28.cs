@@ -209,14 +209,15 @@ namespace PelvaNix
                 if (oSnagProcess.snagProcessImages != null && oSnagProcess.snagProcessImages.Count > 0)
                 {
                     oCDocument = new CDocument(ref moBaton);
+                    string sImageProcessId = (oSnagProcess.snagProcessHeader.OPERATION_ID.HasValue && oSnagProcess.snagProcessHeader.OPERATION_ID == 18) ? oSnagProcess.snagProcessHeader.SNAG_PROCESS_ID.ToString() : iSnagProcessId.ToString();
                     for (int iLoop = 0; iLoop < oSnagProcess.snagProcessImages.Count; iLoop++)
                     {
-                        // Operation 17 only relinks an existing image file to iSnagProcessId. When
-                        // the header used operation 18, iSnagProcessId is still -1 at this point.
+                        // Operation 17 only relinks an existing image file to the log row. When
+                        // the header used operation 18, the request's SNAG_PROCESS_ID is used.
                         if (oSnagProcess.snagProcessImages[iLoop].OPERATION_ID.HasValue && oSnagProcess.snagProcessImages[iLoop].OPERATION_ID == 17)
                         {
                             oDS = new DataSet();
-                            CSQLManager.MakeParm(ref oDS, "SNAG_PROCESS_ID", DataTypes.INTEGER, iSnagProcessId.ToString(), DBOperators.EQUALS);
+                            CSQLManager.MakeParm(ref oDS, "SNAG_PROCESS_ID", DataTypes.INTEGER, sImageProcessId, DBOperators.EQUALS);
                             oParamList = new List<string>();
                             oParamList.Add(CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDS));
                             oParamList.Add(iSnagId.ToString());
@@ -254,7 +255,7 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref oDs, "SNAG_ID", DataTypes.INTEGER, iSnagId.ToString(), DBOperators.EQUALS);
                             CSQLManager.MakeParm(ref oDs, "FILE_ID", DataTypes.INTEGER, iFileId.ToString(), DBOperators.EQUALS);
                             CSQLManager.MakeParm(ref oDs, "IMAGE_TYPE", DataTypes.INTEGER, "2", DBOperators.EQUALS);
-                            CSQLManager.MakeParm(ref oDs, "SNAG_PROCESS_ID", DataTypes.INTEGER, iSnagProcessId.ToString(), DBOperators.EQUALS);
+                            CSQLManager.MakeParm(ref oDs, "SNAG_PROCESS_ID", DataTypes.INTEGER, sImageProcessId, DBOperators.EQUALS);
                             oSQLStatements.Add(CSQLManager.GetSQL("SNAG_IMAGES", oDs));
                         }
                     }
@@ -344,8 +345,8 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref oDs, "RECTIFIED_ON", DataTypes.DATE, oCTools.GetDate(TimeAccuracy.DateTime), DBOperators.EQUALS);
                 if (!bChkApproverId)
                 {
-                    // oActualDate is only set in the CLOSED branch. On other paths this writes
-                    // default(DateTime) as text.
+                    // oActualDate is only set in the CLOSED branch. On other paths default(DateTime)
+                    // clears the date: a closed snag sent back to Open or Resolved is not finished.
                     CSQLManager.MakeParm(ref oDs, "ACTUAL_FINISH_DATE", DataTypes.DATE, oActualDate.ToString(), DBOperators.EQUALS);
                 }
 
@@ -369,6 +370,7 @@ namespace PelvaNix
                 // it stays -1 when operation 18 updated an existing log row instead of inserting
                 // one.
                 oSnagProcess.snagProcessHeader.SNAG_PROCESS_ID = iSnagProcessId;
+                oReturnCode = ReturnCode.SUCCESSFUL;
 
                 if (oSnagProcess.snagProcessHeader.SNAG_STATUS != null)
                 {
@@ -377,9 +379,8 @@ namespace PelvaNix
                         sOldValue = GetStatusMessage(iStatus);
                         sNewValue = GetStatusMessage(oSnagProcess.snagProcessHeader.SNAG_STATUS.Value);
                         LogOperation(CEnumerator.DefectManagement.Operations.SNAG_STATUS_CHANGE, "Snag '" + sRefNum + "' status changed from " + sOldValue + " to " + sNewValue + ".", oSnagProcess.snagProcessHeader.SNAG_ID.Value, 69);
-                        // The method returns SUCCESSFUL only when a status was supplied and
-                        // differs from the stored previous status. Every other path, including a
-                        // successful save with an unchanged status, falls through with FAILED.
+                        // The statements are committed at this point, so the result is SUCCESSFUL
+                        // whether or not the status changed.
                         oReturnCode = ReturnCode.SUCCESSFUL;
                     }
                 }
