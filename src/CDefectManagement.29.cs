@@ -231,8 +231,8 @@ namespace PelvaNix
                             insertDataSet = new DataSet();
                             CSQLManager.MakeParm(ref insertDataSet, "ISSUE_ID", CEnumerator.DBManager.DataTypes.Int32, nextId.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
                             CSQLManager.MakeParm(ref insertDataSet, "FILE_ID", CEnumerator.DBManager.DataTypes.Int32, intFileId.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
-                            // Every image uploaded at creation is tagged AfterCorrection.
-                            CSQLManager.MakeParm(ref insertDataSet, "IMAGE_TYPE", CEnumerator.DBManager.DataTypes.Int32, ((int)CEnumerator.Document.IssueImageType.AfterCorrection).ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
+                            // Every image uploaded at creation is tagged BeforeCorrection.
+                            CSQLManager.MakeParm(ref insertDataSet, "IMAGE_TYPE", CEnumerator.DBManager.DataTypes.Int32, ((int)CEnumerator.Document.IssueImageType.BeforeCorrection).ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
 
                             lstInsertStatement.Add(CSQLManager.GetSQL("ISSUE_IMAGES", insertDataSet));
                             lstIssueDocuments.Add(new IssueProcessImage { OPERATION_ID = (int)CEnumerator.DefectManagement.Operations.IssueImageUpload, FILE_ID = intFileId });
