@@ -125,7 +125,7 @@ namespace PelvaNix
                             this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DEFECTS, CEnumerator.DefectManagement.NotATaskClosureUser, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.ServerError);
                             boNoError = false;
                         }
-                        else if (allowReassign!=1 && Convert.ToInt32(oResult.Tables[0].Rows[0]["CREATED_BY"]) != moBaton.iUserId)
+                        else if (Convert.ToInt32(oResult.Tables[0].Rows[0]["CREATED_BY"]) != moBaton.iUserId)
                         {
                             CSecurity oSecurity = new CSecurity(ref this.moBaton);
                             if (oSecurity.CheckSecurity(CEnumerator.Objects.DEFECT, oIssueList.issueHeader.ISSUE_ID.Value, CEnumerator.IssueList.Security.Edit, this.moBaton.msLoginName) != CEnumerator.SecurityAccess.Granted)
@@ -316,7 +316,7 @@ namespace PelvaNix
                 if (iStatus != (int)CEnumerator.DefectManagement.IssueStatus.Active)
                 {
 
-                    if (oIssueList.issueHeader.APPROVER != null)
+                    if (oIssueList.issueHeader.APPROVER != null && oIssueList.issueHeader.APPROVER != int.MinValue)
                     {
                         this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DEFECTS, CEnumerator.DefectManagement.CannotAssignApprover, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.ServerError);
                         boNoError = false;
