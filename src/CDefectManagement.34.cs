@@ -189,6 +189,7 @@ namespace PelvaNix
                 oList = new List<string>();
                 oList.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.DefectManagement, 1, oList), "", -1, -1, "", 1, null, MessageType.Error, null, ReturnCode.ServerError, null);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {
