@@ -147,6 +147,7 @@ namespace PelvaNix
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DEFECT_MANAGEMENT,
                     (int)CEnumerator.Messages.DATA_PROCESS_FAILURE, lstSource), "", -1, -1, "", 1, null,
                     CEnumerator.MessageType.Failed, null, CEnumerator.ReturnCode.BizLogic_Fatal, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.BizLogic_Fatal;
             }
             finally
             {
