@@ -356,7 +356,7 @@ namespace PelvaNix
 
                     case (int)CEnumerator.enumIssueStatus.CLOSED:
                         if (issueStatus == (int)CEnumerator.enumIssueStatus.REOPENED || issueStatus == (int)CEnumerator.enumIssueStatus.APPROVED || issueStatus == (int)CEnumerator.enumIssueStatus.PENDING_FOR_APPROVAL ||
-                            issueStatus == (int)CEnumerator.enumIssueStatus.CLOSED)
+                            issueStatus == (int)CEnumerator.enumIssueStatus.CLOSED || issueStatus == (int)CEnumerator.enumIssueStatus.IN_PROGRESS)
                         {
                             oDS = new DataSet();
                             otools.MakeParm(ref oDS, "ISSUE_ID", CEnumerator.DBManager.DataTypes.Int, oIssueProcess.issueProcessHeader.ISSUE_ID.Value.ToString(),
