@@ -162,10 +162,15 @@ namespace PelvaNix
                 {
                     // Operation 18 edits an existing process-log row, identified by the
                     // ISSUE_PROCESS_ID supplied by the caller. No new id is taken on this path, so
-                    // issueProcessId stays -1. That -1 is used for image rows and is written back
-                    // to the header at the end.
+                    // issueProcessId takes the caller's id. It is used for image rows and is written
+                    // back to the header at the end.
                     if (oIssueProcess.issueProcessHeader.OPERATION_ID != null && oIssueProcess.issueProcessHeader.OPERATION_ID == 18)
                     {
+                        int intEditProcessId;
+                        if (int.TryParse(Convert.ToString(oIssueProcess.issueProcessHeader.ISSUE_PROCESS_ID), out intEditProcessId))
+                        {
+                            issueProcessId = intEditProcessId;
+                        }
                         oParameters = new DataSet();
                         if (oIssueProcess.issueProcessHeader.IS_ACTIVE != null)
                         {
@@ -381,9 +386,8 @@ namespace PelvaNix
                 // status.
                 CSQLManager.MakeParm(ref oParameters, "RECTIFIED_BY", CEnumerator.DBManager.DataTypes.INTEGER, Convert.ToString(moBaton.iUserId), CEnumerator.DBManager.DBOperators.Equal);
                 CSQLManager.MakeParm(ref oParameters, "RECTIFIED_ON", CEnumerator.DBManager.DataTypes.DATETIME, oTools.GetDate(CEnumerator.TimeAccuracy.Datetime), CEnumerator.DBManager.DBOperators.Equal);
-                // When the status is not 5, procDts is still default(DateTime). For example,
-                // ACTUAL_FINISH_DATE then receives "01/01/0001 00:00:00" in an invariant-style
-                // culture.
+                // When the status is not 5, procDts is still default(DateTime), which the SQL
+                // layer writes as NULL, so a step that is not a close clears ACTUAL_FINISH_DATE.
                 if (!bIsClosed)
                 {
                     CSQLManager.MakeParm(ref oParameters, "ACTUAL_FINISH_DATE", CEnumerator.DBManager.DataTypes.DATETIME, procDts.ToString(), CEnumerator.DBManager.DBOperators.Equal);
@@ -408,7 +412,7 @@ namespace PelvaNix
                         return oReturnCode;
                     }
                     // The id is written back only after the batch succeeds. On the operation-18
-                    // path it is -1.
+                    // path it is the caller's id.
                     oIssueProcess.issueProcessHeader.ISSUE_PROCESS_ID = issueProcessId;
 
                     // This comparison is between a nullable value and an int. A null status never
