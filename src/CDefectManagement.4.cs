@@ -72,10 +72,10 @@ namespace PelvaNix
                 oDS = new DataSet();
                 // The name must be unique among the other groups of the same order. The group
                 // being updated is left out through the not-equal condition on its own ID.
-                CSQLManager.MakeParm(ref oDS, "GROUP_NAME", CEnumerator.DBManager.DataTypes.xTypeString, oUpdateSnagGroup.snagGroupHeader.GROUP_NAME.ToString(), CEnumerator.DBManager.DBOperators.xEquals);
+                CSQLManager.MakeParm(ref oDS, "GROUP_NAME", CEnumerator.DBManager.DataTypes.xTypeString, Convert.ToString(oUpdateSnagGroup.snagGroupHeader.GROUP_NAME), CEnumerator.DBManager.DBOperators.xEquals);
                 CSQLManager.MakeParm(ref oDS, "SNAG_GROUP_ID", CEnumerator.DBManager.DataTypes.xTypeNumber, oUpdateSnagGroup.snagGroupHeader.SNAG_GROUP_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.xNotEqual);
                 CSQLManager.MakeParm(ref oDS, "ORDER_ID", CEnumerator.DBManager.DataTypes.xTypeNumber, oUpdateSnagGroup.snagGroupHeader.ORDER_ID == null ? NewORderID.ToString() : oUpdateSnagGroup.snagGroupHeader.ORDER_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.xEquals);
-                if (oDBMgr.GetRowCount("SNAG_GROUP_HDR", "GROUP_NAME", oDS) > 0)
+                if (oUpdateSnagGroup.snagGroupHeader.GROUP_NAME != null && oDBMgr.GetRowCount("SNAG_GROUP_HDR", "GROUP_NAME", oDS) > 0)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.SnagList, Messages.MSG_SNAG_NAME_EXIST), "");
                     return eRC;

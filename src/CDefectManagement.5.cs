@@ -94,10 +94,11 @@ namespace PelvaNix
                 oSQLStatement = new List<string>();
                 //Insert/Update the new values into the database
                 dsParameterList = new DataSet();
+                if (oUpdateSnagGroup.snagGroupHeader.GROUP_NAME != null)
                 CSQLManager.MakeParm(ref dsParameterList, "GROUP_NAME", CEnumerator.DBManager.DataTypes.dString, oUpdateSnagGroup.snagGroupHeader.GROUP_NAME.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                 // Optional header fields that are null are left out of the SET clause, so the
-                // stored value stays as it is rather than being cleared. GROUP_NAME and the two
-                // edit stamps are always written.
+                // stored value stays as it is rather than being cleared. The two edit stamps are
+                // always written.
                 if (oUpdateSnagGroup.snagGroupHeader.ORD_AREA_ID!= null)
                 CSQLManager.MakeParm(ref dsParameterList, "ORD_AREA_ID", CEnumerator.DBManager.DataTypes.dNumber, oUpdateSnagGroup.snagGroupHeader.ORD_AREA_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                 if (oUpdateSnagGroup.snagGroupHeader.ORIGIN_ID != null)
