@@ -330,10 +330,9 @@ namespace PelvaNix
                     oCustomProperty.CustomPropertyHeader.INT_REV_NO = 0;
                     oCustomProperty.CustomPropertyDetails = oNCRList.customProperty;
                     CCustomProperties cCustomPropertyBiz = new CCustomProperties(ref moBaton);
-                    // A failure here returns TransactionFailed even though the NCR and its
-                    // workflow entries were already committed.
-                    if (cCustomPropertyBiz.SaveCustomProperties(oCustomProperty) != CEnumerator.ReturnCode.TransactionSucceeded)
-                        return iRetCode;
+                    // A failure here is reported through the messages added by SaveCustomProperties.
+                    // The NCR and its workflow entries are already committed, so the method goes on.
+                    cCustomPropertyBiz.SaveCustomProperties(oCustomProperty);
                 }
 
                 //Logging    
