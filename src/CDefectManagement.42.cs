@@ -583,7 +583,7 @@ namespace PelvaNix
                             // The previous approver is only added when one was stored. checkRefNo
                             // stays -1 when no approver was supplied, and it stays at or below 0
                             // when the stored value was empty. In those cases nothing is added.
-                            if (checkRefNo > 0)
+                            if (checkRefNo > 0 && oNCRList.nCRHeader.APPROVER.Value != checkRefNo)
                             {
                                 oMailList.mailInternalUsers.Add(new MailInternalUser { USER_ID = checkRefNo, MAIL_MODE = 0 });
                                 sentMail = true;
