@@ -151,6 +151,7 @@ namespace PelvaNix
             DataSet oDsMailDetails = null;
             CMail oMailThread = null;
             Int32 miProcessCount = 1;
+            Int32 miApproverId = 0;
             Int32 miStatus = (int)CEnumerator.DefectManagement.NCRStatus.Pending;
 
             bool mbIsMailBodyCreated = false;
@@ -279,7 +280,7 @@ namespace PelvaNix
                     oMailList.mailInternalUsers = new List<MailInternalUser>();
                     // A pending NCR notifies only its approver, and only when NOTIFICATION_STATUS
                     // is 1 and the approver id is positive.
-                    if (miStatus == (int)CEnumerator.DefectManagement.NCRStatus.Pending && Convert.ToInt32(moDsValidate.Tables[0].Rows[0]["NOTIFICATION_STATUS"]) == 1 && Convert.ToInt32(moDsValidate.Tables[0].Rows[0]["APPROVER"]) > 0)
+                    if (miStatus == (int)CEnumerator.DefectManagement.NCRStatus.Pending && Convert.ToInt32(moDsValidate.Tables[0].Rows[0]["NOTIFICATION_STATUS"]) == 1 && Int32.TryParse(moDsValidate.Tables[0].Rows[0]["APPROVER"].ToString(), out miApproverId) && miApproverId > 0)
                     {
                         oMailList.mailInternalUsers.Add(new MailInternalUser()
                         {
