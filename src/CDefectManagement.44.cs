@@ -256,6 +256,10 @@ namespace PelvaNix
                                     return loResponse;
                                 }
                             }
+                            else
+                            {
+                                continue;
+                            }
 
                             if (!ds_CustProps.Tables[0].Columns.Contains("OBJECT_ID"))
                             {
