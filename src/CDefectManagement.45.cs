@@ -301,6 +301,7 @@ namespace PelvaNix
                 laList = new List<string>();
                 laList.Add(exc.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DEFECT_MODULE, 1, laList));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failed;
             }
             finally
             {
