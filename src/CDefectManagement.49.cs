@@ -137,6 +137,10 @@ namespace PelvaNix
                 if (oNCRProcess.nCRProcessHeader != null && oNCRProcess.nCRProcessHeader.OPERATION_ID != null &&
                    oNCRProcess.nCRProcessHeader.OPERATION_ID == (int)Wrench_Shared.CEnumerator.Operations.RecallProcess)
                 {
+                    if (!int.TryParse(oNCRProcess.nCRProcessHeader.NCR_PROCESS_ID.ToString(), out nProcessId))
+                    {
+                        nProcessId = -1;
+                    }
                         dsUpdateParm = new DataSet();
                     if (oNCRProcess.nCRProcessHeader.IS_ACTIVE != null)
                     {
@@ -379,8 +383,8 @@ namespace PelvaNix
                         false, CEnumerator.Utilities.CustomDateFormat.None),
                         CEnumerator.DBManager.DBOperators.EQUALS);
                 // ACTUAL_FINISH_DATE follows the same rule as NCR_STATUS. On a non-close
-                // transition processTime is still default(DateTime), so its string form is what
-                // gets written.
+                // transition processTime is still default(DateTime), which the SQL layer writes
+                // as NULL, so the column is cleared.
                 if (!sendMail)
                 {
                     CSQLManager.MakeParm(ref dsUpdateParm, "ACTUAL_FINISH_DATE", CEnumerator.DBManager.DataTypes.DATE, processTime.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
@@ -401,7 +405,7 @@ namespace PelvaNix
                     return nRetVal;
                 }
                 // nProcessId is taken from GetNextId only on the log-insert path. After a recall
-                // it is still -1 here.
+                // it holds the recalled log id from the header.
                 oNCRProcess.nCRProcessHeader.NCR_PROCESS_ID = nProcessId;
                 if (oNCRProcess.nCRProcessHeader.NCR_STATUS != null)
                 {
