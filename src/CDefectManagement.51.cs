@@ -422,10 +422,10 @@ namespace PelvaNix
             {
                 olstParameters = new List<string>();
                 olstParameters.Add(ex.Message);
-                // An exception adds a message but does not set ProcessStatus, so that status keeps
-                // whatever value it had before the throw. Background tasks that were already
-                // started keep running.
+                // An exception adds a message and sets ProcessStatus to Failure. Background tasks
+                // that were already started keep running.
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Subversions, CMessages.ERR_EXCEPTION, olstParameters, 1));
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
