@@ -252,9 +252,10 @@ namespace PelvaNix
                         // A failed send returns early, but the mail-count message is added only
                         // when no other message has already been recorded, so an earlier, more
                         // specific message is kept.
-                        if (oMail.MailOperationsBulk(CEnumerator.Mail.Operations.SendMailAsMailBeeObject, ref dsNotifyMail, true, false) != CEnumerator.ReturnCode.Success && moBaton.Messages.Count <= 0)
+                        if (oMail.MailOperationsBulk(CEnumerator.Mail.Operations.SendMailAsMailBeeObject, ref dsNotifyMail, true, false) != CEnumerator.ReturnCode.Success)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MAIL, (int)CEnumerator.Mail.Mail.MailCountError, null));
+                            if (moBaton.Messages.Count <= 0)
+                                moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MAIL, (int)CEnumerator.Mail.Mail.MailCountError, null));
                             moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failed;
                             return oResponse;
                         }
@@ -275,9 +276,10 @@ namespace PelvaNix
                             dsUpdateMail.Tables[0].Columns.Add("BATCH_MAIL_ID", typeof(int));
                         }
 
-                        if (oMail.MailOperationsBulk(CEnumerator.Mail.Operations.SendMailAsMailBeeObject, ref dsUpdateMail, true, false) != CEnumerator.ReturnCode.Success && moBaton.Messages.Count <= 0)
+                        if (oMail.MailOperationsBulk(CEnumerator.Mail.Operations.SendMailAsMailBeeObject, ref dsUpdateMail, true, false) != CEnumerator.ReturnCode.Success)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MAIL, (int)CEnumerator.Mail.Mail.MailCountError, null));
+                            if (moBaton.Messages.Count <= 0)
+                                moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MAIL, (int)CEnumerator.Mail.Mail.MailCountError, null));
                             moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failed;
                             return oResponse;
                         }
