@@ -294,11 +294,14 @@ namespace PelvaNix
                         // The generic mail failure message is added only when nothing has been
                         // logged yet, so a more specific message from the mail layer is kept.
                         // Either way the method returns before any report is marked as notified.
-                        if (oMail.MailOperationsBulk(CEnumerator.Mail.Operations.SEND, ref dsSingleValueMail) != CEnumerator.ReturnCode.Success && moBaton.Messages.Count <= 0)
+                        if (oMail.MailOperationsBulk(CEnumerator.Mail.Operations.SEND, ref dsSingleValueMail) != CEnumerator.ReturnCode.Success)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MAIL_MANAGEMENT, (int)CEnumerator.MAIL.DBOperationMessages.FAIL_TO_GET_MAIL_INFO_RECORD),
-                                String.Empty, -1, -1, string.Empty, (int)CEnumerator.MessageMode.Error, null,
-                                CEnumerator.MessageType.InnerException, null, CEnumerator.ReturnCode.DBFailure, null);
+                            if (moBaton.Messages.Count <= 0)
+                            {
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MAIL_MANAGEMENT, (int)CEnumerator.MAIL.DBOperationMessages.FAIL_TO_GET_MAIL_INFO_RECORD),
+                                    String.Empty, -1, -1, string.Empty, (int)CEnumerator.MessageMode.Error, null,
+                                    CEnumerator.MessageType.InnerException, null, CEnumerator.ReturnCode.DBFailure, null);
+                            }
                             moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.DBFailure;
 
                             return oDataResponse;
@@ -322,11 +325,14 @@ namespace PelvaNix
                             dsMultiValueMail.Tables[0].Columns.Add(CEnumerator.Mail.MailRequest.BATCH_MAIL_ID.ToString(), typeof(Int32));
                         }
 
-                        if (oMail.MailOperationsBulk(CEnumerator.Mail.Operations.SEND, ref dsMultiValueMail) != CEnumerator.ReturnCode.Success && moBaton.Messages.Count <= 0)
+                        if (oMail.MailOperationsBulk(CEnumerator.Mail.Operations.SEND, ref dsMultiValueMail) != CEnumerator.ReturnCode.Success)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MAIL_MANAGEMENT, (int)CEnumerator.MAIL.DBOperationMessages.FAIL_TO_GET_MAIL_INFO_RECORD),
-                                String.Empty, -1, -1, string.Empty, (int)CEnumerator.MessageMode.Error, null,
-                                CEnumerator.MessageType.InnerException, null, CEnumerator.ReturnCode.DBFailure, null);
+                            if (moBaton.Messages.Count <= 0)
+                            {
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MAIL_MANAGEMENT, (int)CEnumerator.MAIL.DBOperationMessages.FAIL_TO_GET_MAIL_INFO_RECORD),
+                                    String.Empty, -1, -1, string.Empty, (int)CEnumerator.MessageMode.Error, null,
+                                    CEnumerator.MessageType.InnerException, null, CEnumerator.ReturnCode.DBFailure, null);
+                            }
                             moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.DBFailure;
 
                             return oDataResponse;
