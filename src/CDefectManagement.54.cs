@@ -120,8 +120,8 @@ namespace PelvaNix
                     drow1 = ds1.Tables["INPUT_MAIN"].NewRow();
                     drow1["PROCESS_ID"] = 1;
                     drow1["BULK_OPERATION_ID"] = iBulkOperationId;
-                    // Count is still 0 here because the loop has not run yet.
-                    drow1["TOTAL_COUNT"] = Count;
+                    // The total is the number of items in the request.
+                    drow1["TOTAL_COUNT"] = oSnagRequest.snagLists.Count;
 
                     ds1.Tables["INPUT_MAIN"].Rows.Add(drow1);
                     oCUtility.UpdateBulkOperation(ds1);
@@ -184,9 +184,9 @@ namespace PelvaNix
                 {
                     iStatus = (int)CEnumerator.ReturnCode.Successful;
                 }
-                // The final status row is written only when the loop completes. If an exception is
-                // thrown, no PROCESS_STATUS is written, and items created before the failure stay
-                // created.
+                // This final status row is written only when the loop completes. If an exception is
+                // thrown, the catch block writes an Error PROCESS_STATUS instead, and items created
+                // before the failure stay created.
                 if (iBulkOperationId > 0)
                 {
                     ds1 = new DataSet();
@@ -206,6 +206,8 @@ namespace PelvaNix
                 // Only the exception message is kept. The partially filled ObjectInfo is still
                 // returned.
                 moBaton.Messages.Add(ex.Message);
+                if (iBulkOperationId > 0)
+                    WriteBulkErrorStatus(oCUtility, iBulkOperationId);
             }
             finally
             {
@@ -261,7 +263,7 @@ namespace PelvaNix
                     drow1 = ds1.Tables["INPUT_MAIN"].NewRow();
                     drow1["PROCESS_ID"] = 1;
                     drow1["BULK_OPERATION_ID"] = iBulkOperationId;
-                    drow1["TOTAL_COUNT"] = Count;
+                    drow1["TOTAL_COUNT"] = oIssueRequest.IssueLists.Count;
 
                     ds1.Tables["INPUT_MAIN"].Rows.Add(drow1);
                     oCUtility.UpdateBulkOperation(ds1);
@@ -332,6 +334,8 @@ namespace PelvaNix
             catch (Exception ex)
             {
                 moBaton.Messages.Add(ex.Message);
+                if (iBulkOperationId > 0)
+                    WriteBulkErrorStatus(oCUtility, iBulkOperationId);
             }
             finally
             {
@@ -385,7 +389,7 @@ namespace PelvaNix
                     drow1 = ds1.Tables["INPUT_MAIN"].NewRow();
                     drow1["PROCESS_ID"] = 1;
                     drow1["BULK_OPERATION_ID"] = iBulkOperationId;
-                    drow1["TOTAL_COUNT"] = Count;
+                    drow1["TOTAL_COUNT"] = oNCRRequest.nCRLists.Count;
 
                     ds1.Tables["INPUT_MAIN"].Rows.Add(drow1);
                     oCUtility.UpdateBulkOperation(ds1);
@@ -456,6 +460,8 @@ namespace PelvaNix
             catch (Exception ex)
             {
                 moBaton.Messages.Add(ex.Message);
+                if (iBulkOperationId > 0)
+                    WriteBulkErrorStatus(oCUtility, iBulkOperationId);
             }
             finally
             {
@@ -467,6 +473,24 @@ namespace PelvaNix
             }
 
             return oProcessResponse;
+        }
+
+        private void WriteBulkErrorStatus(CUtility oCUtility, int iBulkOperationId)
+        {
+            try
+            {
+                DataSet ds = oCUtility.GetSchemaBulkOperation();
+                DataRow drow = ds.Tables["INPUT_MAIN"].NewRow();
+                drow["PROCESS_ID"] = 1;
+                drow["BULK_OPERATION_ID"] = iBulkOperationId;
+                drow["PROCESS_STATUS"] = (int)CEnumerator.ReturnCode.Error;
+                ds.Tables["INPUT_MAIN"].Rows.Add(drow);
+                oCUtility.UpdateBulkOperation(ds);
+            }
+            catch (Exception ex)
+            {
+                moBaton.Messages.Add(ex.Message);
+            }
         }
 
         #endregion "------------------------------- NCR List - Upload -------------------------------"
