@@ -71,6 +71,7 @@ namespace PelvaNix
                 loContent.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DEFECT, (int)CEnumerator.BusinessRules.WMPT_MSG_EXCEPTION, loContent, 1),
                      "", -1, -1, "", 1, null, CEnumerator.MessageType.ERROR, null, CEnumerator.ReturnCode.BASELINE_EXCEPTION);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {
