@@ -501,9 +501,9 @@ namespace PelvaNix
                             lstParams = new List<string>();
                             lstParams.Add((string)CMsgManager.GetMessage(CEnumerator.Modules.ATTRIBUTES, (int)CEnumerator.Attributes.MessageIndex.Mandatory_Attribute_Missing, null));
                             // The message lists the CHAR_NAME of every row with IS_MANDATORY equal
-                            // to 1, joined by commas. For example, two mandatory rows named A and
-                            // B give "A,B" after the standard missing-attribute text.
-                            lstParams.Add(String.Join(",", dsSaveProperties.Tables[0].AsEnumerable().Where(row => row.Field<int>(CEnumerator.DM_DB_FILE_COLUMNS.IS_MANDATORY.ToString()) == 1).Select(row => row.Field<string>(CEnumerator.DM_DB_FILE_COLUMNS.CHAR_NAME.ToString())).ToArray()));
+                            // to 1 and IS_OBSOLETE equal to 0, joined by commas. For example, two
+                            // such rows named A and B give "A,B" after the standard missing-attribute text.
+                            lstParams.Add(String.Join(",", dsSaveProperties.Tables[0].AsEnumerable().Where(row => row.Field<int>(CEnumerator.DM_DB_FILE_COLUMNS.IS_MANDATORY.ToString()) == 1 && row.Field<int>(CEnumerator.DM_DB_FILE_COLUMNS.IS_OBSOLETE.ToString()) == 0).Select(row => row.Field<string>(CEnumerator.DM_DB_FILE_COLUMNS.CHAR_NAME.ToString())).ToArray()));
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ATTRIBUTES,(int) CEnumerator.Attributes.MessageIndex.Custom_Message, lstParams));
                             return CEnumerator.ReturnCode.Failure;
                         }
