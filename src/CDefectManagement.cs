@@ -226,6 +226,7 @@ namespace PelvaNix
                 {
                     this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WrenchSecurity, 
                                     CEnumerator.MessageID.msgGenericSpecifyAValue));
+                    return siReturnValue;
                 }
 
                 // Init objects
