@@ -369,6 +369,7 @@ namespace PelvaNix
                 {
 
                     nDelegationID = (int)oDelegation.delegationDetails.DELEGATION_ID;
+                    oSQLs = new List<string>();
 
                     oInputs = new List<string>();
                     oInputs.Add(nDelegationID.ToString());
@@ -497,7 +498,7 @@ namespace PelvaNix
 
                                     oMailList.mailInternalUsers = new List<MailInternalUser>();
                                     oMailInternalUser = new MailInternalUser();
-                                    oMailInternalUser.USER_ID = (int)oDelegation.delegationDetails.FROM_USER;
+                                    oMailInternalUser.USER_ID = oDelegation.delegationDetails.FROM_USER ?? Convert.ToInt32(oDSDelegationDetails.Tables[0].Rows[0]["FROM_USER"]);
                                     oMailInternalUser.MAIL_MODE = 0;
                                     oMailList.mailInternalUsers.Add(oMailInternalUser);
                                     oMailRequest.mailList.Add(oMailList);
@@ -1645,6 +1646,7 @@ namespace PelvaNix
                     for (int i = 0; i < oDsDelegationDetails.Tables[0].Rows.Count; i++)
                     {
                         int.TryParse(oDsDelegationDetails.Tables[0].Rows[i]["DELEGATION_ID"].ToString(), out nDelegationID);
+                        entityID = -1;
 
                         oInputs = new List<string>();
                         oInputs.Add(nDelegationID.ToString());
@@ -1693,7 +1695,8 @@ namespace PelvaNix
                             mailAttachment.REV_NO = 0;
 
                             oMailList.mailAttachments = new List<MailAttachment>();
-                            oMailList.mailAttachments.Add(mailAttachment);
+                            if (entityID > 0)
+                                oMailList.mailAttachments.Add(mailAttachment);
                             oMailRequest.mailList.Add(oMailList);
                         }
                         else
