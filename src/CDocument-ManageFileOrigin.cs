@@ -345,7 +345,7 @@ namespace PelvaNix
                                     {
                                         // Units removed in this request are not counted. For
                                         // example, with owners 3 and 8 and unit 8 removed, the
-                                        // score is 1 and the change is allowed.
+                                        // score is 1 and the change is rejected.
                                         iFileOwnerScore = oiFileOwnerOriginId.Except(oiAllOriginRemove).Distinct().Count();
                                     }
                                     else
@@ -353,9 +353,9 @@ namespace PelvaNix
                                         iFileOwnerScore = oiFileOwnerOriginId.Distinct().Count();
                                     }
 
-                                    // Moving a unit away from FILE_OWNER is allowed only when at
-                                    // most one owner unit is counted.
-                                    if (iFileOwnerScore > 1)
+                                    // Moving a unit away from FILE_OWNER is allowed only when
+                                    // more than one owner unit is counted.
+                                    if (iFileOwnerScore <= 1)
                                     {
                                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL_DOCUMENT, 443));
                                         return iReturn;
