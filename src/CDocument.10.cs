@@ -126,6 +126,7 @@ namespace PelvaNix
                     }
 
                     // Validate File-Server Access
+                    _ = int.TryParse(loDs.Tables[0].Rows[i][ParamKeys.TARGET_SERVER_ID].ToString(), out lnServerId);
                     loDs1 = new DataSet();
                     CSQLManager.MakeParm(ref loDs1, ParamKeys.SOURCE_SERVER_ID, CEnumerator.DBManager.DataTypes.DB_INT, lnOriginalServerId.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
                     CSQLManager.MakeParm(ref loDs1, ParamKeys.DEST_SERVER_ID, CEnumerator.DBManager.DataTypes.DB_INT, lnServerId.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
@@ -215,7 +216,7 @@ namespace PelvaNix
                         loConfigurator.GetProxyDetails(ref lsProxyRequire, ref lsUserName, ref lsPassword);
                         if (lsProxyRequire.Trim().Length > 0)
                         {
-                            loWebProxy = new WebProxy(lsPassword, true);
+                            loWebProxy = new WebProxy(lsProxyRequire, true);
                             if ((lsUserName.Trim().Length > 0) && (lsPassword.Trim().Length > 0))
                             {
                                 loCredential = new NetworkCredential(lsUserName, lsPassword);
@@ -332,7 +333,7 @@ namespace PelvaNix
                         oConfigurator.GetProxyDetails(ref lsProxyRequire, ref lsUserName, ref lsPassword);
                         if (lsProxyRequire.Trim().Length > 0)
                         {
-                            loWebProxy = new WebProxy(lsPassword, true);
+                            loWebProxy = new WebProxy(lsProxyRequire, true);
                             if ((lsUserName.Trim().Length > 0) && (lsPassword.Trim().Length > 0))
                             {
                                 loCredential = new NetworkCredential(lsUserName, lsPassword);

@@ -216,7 +216,7 @@ namespace PelvaNix
                             // bypass-on-local setting is set to true.
                             if (isProxyEnable.Trim().Length > 0)
                             {
-                                proxy = new WebProxy(proxyServer, true);
+                                proxy = new WebProxy(isProxyEnable, true);
                                 if (proxyUserName.Trim().Length > 0 && proxyServer.Trim().Length > 0)
                                 {
                                     creds = new NetworkCredential(proxyUserName, proxyServer);

@@ -337,7 +337,7 @@ namespace PelvaNix
                         oConfig.GetProxyDetails(ref sIsProxy, ref sProxyUser, ref sProxyPassword);
                         if (sIsProxy.Trim().Length > 0)
                         {
-                           oWebProxy = new WebProxy(sProxyPassword, true);
+                           oWebProxy = new WebProxy(sIsProxy, true);
                            if ((sProxyUser.Trim().Length > 0) && (sProxyPassword.Trim().Length > 0))
                            {
                               oCredentials = new NetworkCredential(sProxyUser, sProxyPassword);
@@ -435,7 +435,7 @@ namespace PelvaNix
                            oConfig.GetProxyDetails(ref sIsProxy, ref sProxyUser, ref sProxyPassword);
                            if (sIsProxy.Trim().Length > 0)
                            {
-                              oWebProxy = new WebProxy(sProxyPassword, true);
+                              oWebProxy = new WebProxy(sIsProxy, true);
                               if ((sProxyUser.Trim().Length > 0) && (sProxyPassword.Trim().Length > 0))
                               {
                                  oCredentials = new NetworkCredential(sProxyUser, sProxyPassword);
@@ -581,7 +581,7 @@ namespace PelvaNix
                      oConfig.GetProxyDetails(ref sIsProxy, ref sProxyUser, ref sProxyPassword);
                      if (sIsProxy.Trim().Length > 0)
                      {
-                        oWebProxy = new WebProxy(sProxyPassword, true);
+                        oWebProxy = new WebProxy(sIsProxy, true);
                         if ((sProxyUser.Trim().Length > 0) && (sProxyPassword.Trim().Length > 0))
                         {
                            oCredentials = new NetworkCredential(sProxyUser, sProxyPassword);
@@ -658,7 +658,7 @@ namespace PelvaNix
                         oConfig.GetProxyDetails(ref sIsProxy, ref sProxyUser, ref sProxyPassword);
                         if (sIsProxy.Trim().Length > 0)
                         {
-                           oWebProxy = new WebProxy(sProxyPassword, true);
+                           oWebProxy = new WebProxy(sIsProxy, true);
                            if ((sProxyUser.Trim().Length > 0) && (sProxyPassword.Trim().Length > 0))
                            {
                               oCredentials = new NetworkCredential(sProxyUser, sProxyPassword);
@@ -766,7 +766,7 @@ namespace PelvaNix
                         oConfig.GetProxyDetails(ref sIsProxy, ref sProxyUser, ref sProxyPassword);
                         if (sIsProxy.Trim().Length > 0)
                         {
-                           oWebProxy = new WebProxy(sProxyPassword, true);
+                           oWebProxy = new WebProxy(sIsProxy, true);
                            if ((sProxyUser.Trim().Length > 0) && (sProxyPassword.Trim().Length > 0))
                            {
                               oCredentials = new NetworkCredential(sProxyUser, sProxyPassword);

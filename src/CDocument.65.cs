@@ -165,7 +165,7 @@ namespace PelvaNix
                                 oConfg.GetProxyDetails(ref sIsProxy, ref sProxyUID, ref sProxyPwd);
                                 if (sIsProxy.Trim().Length > 0)
                                 {
-                                    proxy = new WebProxy(sProxyPwd, true);
+                                    proxy = new WebProxy(sIsProxy, true);
                                     if (sProxyUID.Trim().Length > 0 && sProxyPwd.Trim().Length > 0)
                                     {
                                         netCredentials = new NetworkCredential(sProxyUID, sProxyPwd);
@@ -589,7 +589,7 @@ namespace PelvaNix
                         oConfg.GetProxyDetails(ref sIsProxy, ref sProxyUID, ref sProxyPwd);
                         if (sIsProxy.Trim().Length > 0)
                         {
-                            proxy = new WebProxy(sProxyPwd, true);
+                            proxy = new WebProxy(sIsProxy, true);
                             if (sProxyUID.Trim().Length > 0 && sProxyPwd.Trim().Length > 0)
                             {
                                 netCredentials = new NetworkCredential(sProxyUID, sProxyPwd);
@@ -640,7 +640,7 @@ namespace PelvaNix
                                 oConfg.GetProxyDetails(ref sIsProxy, ref sProxyUID, ref sProxyPwd);
                                 if (sIsProxy.Trim().Length > 0)
                                 {
-                                    proxy = new WebProxy(sProxyPwd, true);
+                                    proxy = new WebProxy(sIsProxy, true);
                                     if (sProxyUID.Trim().Length > 0 && sProxyPwd.Trim().Length > 0)
                                     {
                                         netCredentials = new NetworkCredential(sProxyUID, sProxyPwd);
@@ -771,7 +771,7 @@ namespace PelvaNix
                             oConfg.GetProxyDetails(ref sIsProxy, ref sProxyUID, ref sProxyPwd);
                             if (sIsProxy.Trim().Length > 0)
                             {
-                                proxy = new WebProxy(sProxyPwd, true);
+                                proxy = new WebProxy(sIsProxy, true);
                                 if (sProxyUID.Trim().Length > 0 && sProxyPwd.Trim().Length > 0)
                                 {
                                     netCredentials = new NetworkCredential(sProxyUID, sProxyPwd);

@@ -333,7 +333,7 @@ namespace PelvaNix
                                     // A proxy is set only when the enabled setting is non-blank;
                                     // credentials are attached only when both user name and
                                     // password are non-blank.
-                                    cWebProxy = new WebProxy(sProxyPassword, true);
+                                    cWebProxy = new WebProxy(sProxyEnabled, true);
                                     if (sProxyUserName.Trim().Length > 0 && sProxyPassword.Trim().Length > 0)
                                     {
                                         oWrenchWiSecureCredential = new System.Net.NetworkCredential(sProxyUserName, sProxyPassword);

@@ -686,7 +686,7 @@ namespace PelvaNix
                             oCConfigurator.GetProxyDetails(ref sProxyIsSet, ref sProxyUser, ref sProxyURL);
                             if (sProxyIsSet.Trim().Length > 0)
                             {
-                                myWebProxy = new WebProxy(sProxyURL, true);
+                                myWebProxy = new WebProxy(sProxyIsSet, true);
 
                                 if (sProxyUser.Trim().Length > 0 && sProxyURL.Trim().Length > 0)
                                 {

@@ -307,7 +307,7 @@ namespace PelvaNix
                             // Set proxy
                             if (sConfigValue.Trim().Length > 0)
                             {
-                                oWebProxy = new WebProxy(sProxyAddress, true);
+                                oWebProxy = new WebProxy(sConfigValue, true);
 
                                 // For proxies that require authentication
                                 if ((sProxyLogin.Trim().Length > 0) && (sProxyAddress.Trim().Length > 0))

@@ -141,7 +141,7 @@ namespace PelvaNix
                                 loConfigurator.GetProxyDetails(ref lsProxyEnabled, ref lsUserName, ref lsPassword);
                                 if (lsProxyEnabled.Trim().Length > 0)
                                 {
-                                    loProxy = new System.Net.WebProxy(lsPassword, true);
+                                    loProxy = new System.Net.WebProxy(lsProxyEnabled, true);
                                     if (lsUserName.Trim().Length > 0 && lsPassword.Trim().Length > 0)
                                     {
                                         loCredentials = new System.Net.NetworkCredential(lsUserName, lsPassword);
