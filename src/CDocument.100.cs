@@ -66,19 +66,19 @@ namespace PelvaNix
                 //  4         >>> LIVE_SESSION_ACTVITIES --> Activities of the session
                 oSQLStatementList = new Dictionary<string, string>();
 
-                if (getLiveCommentSession.LiveCommentSessionProperty?.Contains(1) ?? computeAllProperties)
+                if (computeAllProperties || getLiveCommentSession.LiveCommentSessionProperty.Contains(1))
                 {
                     oSQLStatementList.Add("LIVE_SESSION_DETAILS", CSQLManager.GetSQL(Modules.LIVE_COMMENT, 358, oSelectParameter));
                 }
-                if (getLiveCommentSession.LiveCommentSessionProperty?.Contains(2) ?? computeAllProperties)
+                if (computeAllProperties || getLiveCommentSession.LiveCommentSessionProperty.Contains(2))
                 {
                     oSQLStatementList.Add("LIVE_SESSION_FILES", CSQLManager.GetSQL(Modules.LIVE_COMMENT, 360, oSelectParameter));
                 }
-                if (getLiveCommentSession.LiveCommentSessionProperty?.Contains(3) ?? computeAllProperties)
+                if (computeAllProperties || getLiveCommentSession.LiveCommentSessionProperty.Contains(3))
                 {
                     oSQLStatementList.Add("LIVE_SESSION_RESOURCES", CSQLManager.GetSQL(Modules.LIVE_COMMENT, 361, oSelectParameter));
                 }
-                if (getLiveCommentSession.LiveCommentSessionProperty?.Contains(4) ?? computeAllProperties)
+                if (computeAllProperties || getLiveCommentSession.LiveCommentSessionProperty.Contains(4))
                 {
                     oSQLStatementList.Add("LIVE_SESSION_ACTVITIES", CSQLManager.GetSQL(Modules.LIVE_COMMENT, 362, oSelectParameter));
                 }
@@ -130,9 +130,6 @@ namespace PelvaNix
                 // Diagnosis
                 oDiagnostics.WrenchDiagnosis(DiagnosisTrigger.Start);
 
-                // Fill the token
-                oDataResponse.Token = getLiveCommentSession.Token;
-
                 oDBManager = new CDBManager(ref moBaton);
                 oCommonUtility = new CUtility(ref moBaton); // Common Utility Calls
 
@@ -143,6 +140,9 @@ namespace PelvaNix
                     moBaton.Messages.ProcessStatus = -1;
                     return oDataResponse;
                 }
+
+                // Fill the token
+                oDataResponse.Token = getLiveCommentSession.Token;
 
                 objectPropertyList = new List<int>();
                 for (int i = 0; i < getLiveCommentSession.objectProperties.Count; i++)
@@ -199,7 +199,7 @@ namespace PelvaNix
                 sParameterList = new List<string>();
 
                 oSQLStatementList = new Dictionary<string, string>();
-                if (objectPropertyList == null || objectPropertyList.Contains(6))
+                if (objectPropertyList.Count == 0 || objectPropertyList.Contains(6))
                 {
                     sParameterList = new List<string>();
                     sParameterList.Add(moBaton.iUserId.ToString());
