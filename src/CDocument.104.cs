@@ -90,14 +90,14 @@ namespace PelvaNix
                     sParameters = new List<string>();
                     sParameters.Add(string.Join(",", nOperationIDStar));
                     oDS = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Document, 381, sParameters), false);
-                    if (oDS != null && oDS.Tables.Count > 0 && oDS.Tables[0].Rows.Count > 0)
+                    if (oDS != null && oDS.Tables.Count > 0)
                     {
                         // Pairs are compared as "FILE_ID-IDOC_ID" strings. An added row with file
                         // 12 and related document 40 must find "12-40" among the stored pairs.
                         nCopyDocumentIDsIDocIDs = oDS.Tables[0].AsEnumerable().Select(x => x.Field<int>("FILE_ID") + "-" + x.Field<int>("IDOC_ID")).Distinct().ToList();
                         nRelatedIDOCIDFileIDs = (from x in oLiveCommentSessions.LiveCommentSessionFiles where x.OPERATION_ID == 0 select x.FILE_ID + "-" + x.RELATED_IDOC_ID).Distinct().ToList();
                         // Any requested pair absent from the stored pairs fails with message 481.
-                        // This runs only when the query returned rows.
+                        // This runs whenever the query returned a table, even one with no rows.
                         if ((nRelatedIDOCIDFileIDs.Except(nCopyDocumentIDsIDocIDs).ToList()).Count > 0)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Document, 481), "");
