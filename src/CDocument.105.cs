@@ -291,6 +291,7 @@ namespace PelvaNix
                         for (int i = 0; i < dsLiveCommentData.Tables[0].Rows.Count; i++)
                         {
                             lLiLinkedSessions = new List<Wrench_Shared.SubObject>();
+                            loLinkedSession = new Wrench_Shared.SubObject();
                             // A failed parse leaves 0 in the target variable, because int.TryParse
                             // assigns its out argument even when it fails.
                             int.TryParse(dsLiveCommentData.Tables[0].Rows[i]["SESSION_ID"].ToString(), out iSessionId);
