@@ -88,7 +88,7 @@ namespace PelvaNix
                         //file template header
                         oDataSet = new DataSet();
                         Wrench_SQLBank.CSQLManager.MakeParm(ref oDataSet, "FILE_NAME_TEMPLATE_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.Numeric, liFile_Name_Template_Id.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.Equal);
-                        Wrench_SQLBank.CSQLManager.MakeParm(ref oDataSet, "FILE_NAME_TEMPLATE_NAME", Wrench_Shared.CEnumerator.DBManager.DataTypes.Char, liFile_Name_Template_Id.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.Equal);
+                        Wrench_SQLBank.CSQLManager.MakeParm(ref oDataSet, "FILE_NAME_TEMPLATE_NAME", Wrench_Shared.CEnumerator.DBManager.DataTypes.Char, oFileTemplate.fileTemplateHeader.FILE_NAME_TEMPLATE_NAME, Wrench_Shared.CEnumerator.DBManager.DBOperators.Equal);
                         Wrench_SQLBank.CSQLManager.MakeParm(ref oDataSet, "FILE_NAME_TEMPLATE_TYPE", Wrench_Shared.CEnumerator.DBManager.DataTypes.Numeric, oFileTemplate.fileTemplateHeader.FILE_NAME_TEMPLATE_TYPE.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.Equal);
                         // RULE_TEXT is only added as a parameter when rule text was produced. A
                         // header with no details, or with empty rule text, leaves that column out
@@ -99,6 +99,10 @@ namespace PelvaNix
                         }
                         laSql.Add(Wrench_SQLBank.CSQLManager.GetSQL("FILE_NAME_TEMPLATE_HEADER", oDataSet));
                     }
+                }
+                if (oFileTemplate.fileTemplateHeader.OPERATION_ID.Value != (int)Wrench_Shared.CEnumerator.Document.Operations.Add)
+                {
+                    liFile_Name_Template_Id = Convert.ToInt32(oFileTemplate.fileTemplateHeader.FILE_NAME_TEMPLATE_ID);
                 }
                 //file template details
                 if (oFileTemplate.fileTemplateDetails != null && oFileTemplate.fileTemplateDetails.Count > 0)
@@ -115,9 +119,9 @@ namespace PelvaNix
                         {
                             //file template details           
                             oDataSet = new DataSet();
-                            // Every detail row uses liFile_Name_Template_Id, which is only
-                            // assigned in the Add branch above. For any other operation it keeps
-                            // its initial value of 0.
+                            // Every detail row uses liFile_Name_Template_Id, which is assigned in
+                            // the Add branch above. For any other operation it holds the header's
+                            // existing template id.
                             Wrench_SQLBank.CSQLManager.MakeParm(ref oDataSet, "FILE_NAME_TEMPLATE_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.Numeric, liFile_Name_Template_Id.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.Equal);
                             Wrench_SQLBank.CSQLManager.MakeParm(ref oDataSet, "SL_NO", Wrench_Shared.CEnumerator.DBManager.DataTypes.Numeric, liFileTemplateDetails[i].SL_NO.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.Equal);
                             if (liFileTemplateDetails[i].PROPERTY_ID != null)
@@ -240,7 +244,9 @@ namespace PelvaNix
                 else
                 {
                     //get the file name template type
-                    if (oDB.GetFieldValue<int>("FILE_NAME_TEMPLATE_HEADER", "FILE_NAME_TEMPLATE_TYPE", ref loFileTemplateType, null) == Wrench_Shared.CEnumerator.ReturnCode.Failed)
+                    loDataSet = new DataSet();
+                    Wrench_SQLBank.CSQLManager.MakeParm(ref loDataSet, "FILE_NAME_TEMPLATE_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.Numeric, oFileTemplate.fileTemplateHeader.FILE_NAME_TEMPLATE_ID.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.Equal);
+                    if (oDB.GetFieldValue<int>("FILE_NAME_TEMPLATE_HEADER", "FILE_NAME_TEMPLATE_TYPE", ref loFileTemplateType, loDataSet) == Wrench_Shared.CEnumerator.ReturnCode.Failed)
                     {
                         // The type could not be read, so the request is rejected as invalid data.
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Document_BizLogic, (int)Wrench_Shared.CEnumerator.MessageCode.E_INVALID_DATA,
@@ -253,7 +259,7 @@ namespace PelvaNix
                 //get only rows which are meant for persist
                 loFileTemplateDetails = new List<Wrench_DataContract.Document.fileTemplateDetails>();
                 if (oFileTemplate != null && oFileTemplate.fileTemplateDetails != null && oFileTemplate.fileTemplateDetails.Count > 0 &&
-                    loFileTemplateType == -1)
+                    loFileTemplateType != -1)
                 {
                     //get only rows which are meant for persist
                     loFileTemplateDetails = (from x in oFileTemplate.fileTemplateDetails where x.OPERATION_ID.Value == (int)Wrench_Shared.CEnumerator.Document.Operations.Persist select x).ToList();
