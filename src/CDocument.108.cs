@@ -62,9 +62,9 @@ namespace PelvaNix
                     }
                 }
 
-                // When a template type has been resolved, this returns Success at once. No
+                // When no template type has been resolved, this returns Success at once. No
                 // expression is built and sRuleText keeps its incoming value.
-                if (lnFileTemplateType != -1)
+                if (lnFileTemplateType == -1)
                 {
                     lenReturn = CEnumerator.ReturnCode.Success;
                     return lenReturn;
@@ -188,7 +188,7 @@ namespace PelvaNix
                                 if (lsFileNameTemplate.Length > 0)
                                     lsFileNameTemplate = lsFileNameTemplate + "+" + lsData + lsFileSeperator + lsData + "+";
                                 else
-                                    lsFileNameTemplate = "+" + lsData + lsFileSeperator + lsData + "+";
+                                    lsFileNameTemplate = "(" + lsData + lsFileSeperator + lsData + "+";
                             }
                         }
                     }
