@@ -362,9 +362,9 @@ namespace PelvaNix
 
                 oDs = new DataSet();
                 CSQLManager.MakeParm(ref oDs, "FILE_ID", CEnumerator.DBManager.DataTypes.number, iFILE_ID.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
-                // Whether DOC_INFO already has rows for this file decides the permission needed.
-                // The first file needs Upload permission; an additional file is checked against
-                // View. Either way, anything short of Full returns Failure with no message.
+                // DOC_INFO is checked for rows for this file, but the permission needed is the same.
+                // Both the first file and an additional file need Upload permission.
+                // Either way, anything short of Full returns Failure with no message.
                 if (oDB.GetRowCount(CEnumerator.Tables.DOC_INFO.ToString(), CEnumerator.Columns.IDOC_ID.ToString(), oDs) < 1)
                 {
                     // uploaing first file 
@@ -373,7 +373,7 @@ namespace PelvaNix
                 else
                 {
                     // uploading additional file to SEF/CDO 
-                    MyFileSecurity = oSecurity.CheckSecurity<CEnumerator.Document.Security>(CEnumerator.Objects.CDO, iEntityId, CEnumerator.Document.Security.View, moBaton.msLoginName);
+                    MyFileSecurity = oSecurity.CheckSecurity<CEnumerator.Document.Security>(CEnumerator.Objects.CDO, iEntityId, CEnumerator.Document.Security.Upload, moBaton.msLoginName);
                 }
                 if (MyFileSecurity != CEnumerator.SecurityAccess.Full) { return lRtn; }
                 #endregion
