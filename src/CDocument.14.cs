@@ -273,7 +273,7 @@ namespace PelvaNix
 										// DOC_ORIGIN_TYPE is also filled only when the level
 										// setting is below 1. This covers the failed and NULL
 										// cases, so a configured type is never replaced.
-										if (iDocOriginCode < 1)
+										if (iDocOriginCode < 1 || !iDocOriginCode.HasValue)
 										{
 											oDsInput.Tables["INPUT_MAIN"].Rows[0]["DOC_ORIGIN_TYPE"] = sOriginType;
 										}
@@ -1057,7 +1057,8 @@ namespace PelvaNix
 					eTransaction = oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Begin);
 					if (eTransaction == CEnumerator.ReturnCode.Failure)
 					{
-						return CEnumerator.ReturnCode.Failure;
+						eReturn = CEnumerator.ReturnCode.Failure;
+						return eReturn;
 					}
 					// sCurrentDate is fixed once so all created, edited and user-revision
 					// timestamps in this insert are equal. It is also used below as "now" for the
@@ -2005,7 +2006,8 @@ namespace PelvaNix
 						if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Commit) != CEnumerator.ReturnCode.Success)
 						{
 							oTools.TransactionErrorLogger("Method Name : AddDocument" + "\t" + " Transaction Commit Failed", null);
-							return CEnumerator.ReturnCode.Failure;
+							eReturn = CEnumerator.ReturnCode.Failure;
+							return eReturn;
 						}
 					}
 					if (!oDsInput.Tables["INPUT_MAIN"].Columns.Contains("IDOC_ID"))
