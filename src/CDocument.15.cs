@@ -216,7 +216,7 @@ public partial class CDocument
 
             Strings = new List<string>();
             Strings.Add(dCorrId.ToString());
-            Strings.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENTS"].ToString());
+            Strings.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENTS"].ToString().Replace("'", "''"));
             ds = oDBManager.GetData(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.Correspondence, 192, Strings), "READ_STATUS"));
             if (ds != null && ds.Tables[0].Rows.Count > 0)
             {
@@ -252,7 +252,7 @@ public partial class CDocument
             Strings = new List<string>();            
             Strings.Add(strSetSQL);            
             Strings.Add(dCorrId.ToString());
-            Strings.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENTS"].ToString());
+            Strings.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENTS"].ToString().Replace("'", "''"));
             if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENTS_TYPE"] != DBNull.Value && oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENTS_TYPE"].ToString().Length>0)
             {
                 Strings.Add("=");

@@ -230,7 +230,7 @@ namespace PelvaNix
                 oOPList = new List<string>();
                 oOPList.Add(sStatement);
                 oOPList.Add(iCorrId.ToString());
-                oOPList.Add(sRecipients);
+                oOPList.Add(sRecipients.Replace("'", "''"));
                 oOPList.Add("<>");
                 oOPList.Add("-1");
 
