@@ -1046,13 +1046,22 @@ namespace PelvaNix
                         return enReturn;
                     }
                     int.TryParse(oDsExt.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString(), out intFromOrderID);
+                    oLstSQL = new List<string>();
+                    oLstSQL.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.DOCUMENT, CSQLManager.Queries.GET_CNTRLCD_DOC_LINK_INFO_ONLY_CHK_APPLICABLE_FOR_PROJECT, oLstAttach), "LINK_OBJECT_ID,LINK_OBJECT_INT_REV_NO,CREATED_BY"));
+                    oDsLink = oDBManager.GetData(oLstSQL, false);
+                    if (oDsLink == null || oDsLink.Tables.Count < 1 || oDsLink.Tables[0].Rows.Count < 1)
+                    {
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DOCUMENT, CMsgManager.Messages.PROGRAM_FAILURE));
+                        blnValid = false;
+                        return enReturn;
+                    }
                     oDsExt = new DataSet();
                     CSQLManager.MakeParm(ref oDsExt, "IDOC_ID", DataTypes.INTEGER, intFromOrderID.ToString());
-                    CSQLManager.MakeParm(ref oDsExt, "INT_REV_NO", DataTypes.INTEGER, oDsExt.Tables[0].Rows[0]["LINK_OBJECT_INT_REV_NO"].ToString());
+                    CSQLManager.MakeParm(ref oDsExt, "INT_REV_NO", DataTypes.INTEGER, oDsLink.Tables[0].Rows[0]["LINK_OBJECT_INT_REV_NO"].ToString());
                     iMapCount = oDBManager.GetRowCount("DOC_INFO", "IDOC_ID", oDsExt);
                     if (iMapCount <= 0)
                     {
-                        if (oCSecurity.CheckSecurity(CEnumerator.Objects.DOC, Convert.ToInt32(oDsExt.Tables[0].Rows[0]["LINK_OBJECT_ID"]), CEnumerator.Document.Security.DOCUMENT_CONTROL_SUBMITTAL_DOC_REMOVE, moBaton.msLoginName, false) != CEnumerator.SecurityAccess.YES)
+                        if (oCSecurity.CheckSecurity(CEnumerator.Objects.DOC, Convert.ToInt32(oDsLink.Tables[0].Rows[0]["LINK_OBJECT_ID"]), CEnumerator.Document.Security.DOCUMENT_CONTROL_SUBMITTAL_DOC_REMOVE, moBaton.msLoginName, false) != CEnumerator.SecurityAccess.YES)
                         {
                             blnValid = false;
                         }
@@ -1165,7 +1174,7 @@ namespace PelvaNix
                                 List<int> enObjList = new List<int>();
                                 enObjList.Add(intDocId);
                                 bool isNotMaster = false;
-                                if (enObjList != null && enObjList.Count > 0 && (intFileType == (int)CEnumerator.CHECKOUT_TYPE.NEW_REV || intFileType == (int)CEnumerator.CHECKOUT_TYPE.UPLOAD_REPLACE || intFileType == (int)CEnumerator.CHECKOUT_TYPE.GENERAL_REV || intFileType == (int)CEnumerator.CHECKOUT_TYPE.UPLOAD_REPLACE_WITH_COMMENTS || intFileType == (int)CEnumerator.CHECKOUT_TYPE.REVISE_RELEASED_DOC_ON_COMMENTS || intFileType == (int)CEnumerator.CHECKOUT_TYPE.SENT_BACK) && CheckReleasedDocHasMarkups(int.Parse(oDsExt.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString()), ref isNotMaster) == ReturnCode.SUCCESS)
+                                if (enObjList != null && enObjList.Count > 0 && (intVectorType == (int)CEnumerator.CHECKOUT_TYPE.NEW_REV || intVectorType == (int)CEnumerator.CHECKOUT_TYPE.UPLOAD_REPLACE || intVectorType == (int)CEnumerator.CHECKOUT_TYPE.GENERAL_REV || intVectorType == (int)CEnumerator.CHECKOUT_TYPE.UPLOAD_REPLACE_WITH_COMMENTS || intVectorType == (int)CEnumerator.CHECKOUT_TYPE.REVISE_RELEASED_DOC_ON_COMMENTS || intVectorType == (int)CEnumerator.CHECKOUT_TYPE.SENT_BACK) && CheckReleasedDocHasMarkups(int.Parse(oDsExt.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString()), ref isNotMaster) == ReturnCode.SUCCESS)
                                 {
                                     // Revision is refused when the linked released document is not
                                     // the master.
