@@ -629,11 +629,12 @@ namespace PelvaNix
                     dsTask = Wrench.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Schedule, 79, saAssoCollection), false);
 
 
-                    // If the task query returns no table, an error message is added, but rcReturn
-                    // is left as it is when returning.
+                    // If the task query returns no table, an error message is added and the
+                    // check-in returns Fail.
                     if (dsTask == null || dsTask.Tables.Count < 1)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Engine, 271, null, 1), "", -1, -1, "", (int)CEnumerator.MessageClass.Debugging, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Fail);
+                        rcReturn = CEnumerator.ReturnCode.Fail;
                         return rcReturn;
                     }
                     else
