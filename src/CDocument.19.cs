@@ -335,6 +335,10 @@ namespace PelvaNix
                     odsUpdateDocument.Tables["INPUT_MAIN"].Rows[0]["_NUCLEUS_ERROR_MESSAGE_"] = sMessage;
 
                     oDsInput.Tables["INPUT_MAIN"].Merge(odsUpdateDocument.Tables["INPUT_MAIN"]);
+                    if (oDsInput.Tables["INPUT_MAIN"].Rows[nCnt]["SHEET_SIZE"].ToString() == string.Empty)
+                    {
+                        oDsInput.Tables["INPUT_MAIN"].Rows[nCnt]["SHEET_SIZE"] = 0;
+                    }
                     // Only merged when the per-process data carries PROCESS_DETAILS.
                     if (odsUpdateDocument.Tables.Contains("PROCESS_DETAILS"))
                     {
