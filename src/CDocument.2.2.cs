@@ -172,7 +172,10 @@ namespace PelvaNix
                             oDrNewRow["DOC_NO"] = oDtView.Rows[iCount]["DOC_NO"];
                             oDrNewRow["INT_REV_NO"] = oDtView.Rows[iCount]["INT_REV_NO"];
                             oDrNewRow["VERSION_NO"] = oDtView.Rows[iCount]["VERSION_NO"];
-                            oDt.Rows.Add(oDrNewRow);
+                            if (!oDtView.Rows[iCount]["IDOC_ID"].ToString().Equals(iDocID.ToString()))
+                            {
+                                oDt.Rows.Add(oDrNewRow);
+                            }
                         }
 
                         oDs = null;
