@@ -74,6 +74,7 @@ namespace PelvaNix
 
             String sDocumentNo = String.Empty;
             String sComments = String.Empty;
+            String sRequestComments = String.Empty;
             String sCurrentDate = String.Empty;
             String sProcessName = String.Empty;
             String sSQL = String.Empty;
@@ -95,6 +96,8 @@ namespace PelvaNix
             Int32 iDocumentType_Id = 0;
             Int32 i, j, l = 0;
             Int32 iOldIntRevNo = 0;
+            Int32 iRequestReviseSequence = -1;
+            Int32 iRequestRevisionSeriesId = 0;
             Int32 iNewIntRevNo = 0;
             Int32 iVersionNumber = 0;
             Decimal dPercentage = 0;
@@ -171,7 +174,7 @@ namespace PelvaNix
                 // row, so dependent documents use the same drive path as the parent.
                 sWorkDirectory = oDsInput.Tables["INPUT_MAIN"].Rows[0]["WRENCH_DRIVE_PATH"].ToString();
 
-                sComments = oDsInput.Tables["INPUT_MAIN"].Rows[0]["REVISION_COMMENTS"].ToString();
+                sRequestComments = oDsInput.Tables["INPUT_MAIN"].Rows[0]["REVISION_COMMENTS"].ToString();
                 
                 // An empty REV_NO_INDEX leaves iReviseSequence at -1. That value later means "use
                 // the current internal revision plus one" for the parent row.
@@ -180,6 +183,8 @@ namespace PelvaNix
                     Int32.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["REV_NO_INDEX"].ToString(), out iReviseSequence);
                 }
                 Int32.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["REV_SERIES_ID"].ToString(), out iRevisionSeriesId);
+                iRequestReviseSequence = iReviseSequence;
+                iRequestRevisionSeriesId = iRevisionSeriesId;
                 // DOC_PERCENTAGE and PROCESS_ID that cannot be parsed fall back to 0 and are not
                 // rejected.
                 Decimal.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["DOC_PERCENTAGE"].ToString(), out dPercentage);
@@ -428,6 +433,8 @@ namespace PelvaNix
                     // Get Active Revision No or not
                     if (oDsDocInput.Tables["INPUT_MAIN"].Rows[i]["PARENT"].ToString().Equals("1"))
                     {
+                        iReviseSequence = iRequestReviseSequence;
+                        iRevisionSeriesId = iRequestRevisionSeriesId;
                         if (iReviseSequence >= 0)
                         {
                             CSQLManager.MakeParm(ref oDsParm, "INTERNAL_REV_NO", DBManager.DataTypes.INT, iReviseSequence.ToString(), DBManager.DBOperators.EQUAL);
@@ -442,9 +449,8 @@ namespace PelvaNix
                         {
                             iRevisionSeriesId = iOldReviseSeriesID;
                         }
-                        // iReviseSequence is filled in once here. Because children are processed
-                        // before the parent, the child branch overwrites it first, so a parent
-                        // with no requested index ends up with its own revision plus one.
+                        // iReviseSequence is filled in here when no index was requested, so a
+                        // parent with no requested index ends up with its own revision plus one.
                         if (iReviseSequence < 0)
                         {
                             iReviseSequence = iOldIntRevNo + 1;
@@ -473,10 +479,11 @@ namespace PelvaNix
                     Int32.TryParse(oDsDocInput.Tables["INPUT_MAIN"].Rows[i]["DOC_STATUS"].ToString(), out iDocStatus);
 
                     // release comments
+                    sComments = sRequestComments;
                     if (iDocStatus == 1)
                     {
-                        // sComments is shared across rows, so each released document adds another
-                        // sentence to the comment used for later rows.
+                        // sComments starts from the request's comment for each row, so the
+                        // sentence is added only to this document's comment.
                         if (sComments.Length == 0)
                         {
                             sComments = "Released document has been revised and made work in progress by '" + moBaton.msLoginName.ToUpper() + "'.";
@@ -630,9 +637,8 @@ namespace PelvaNix
 
                     sWhere = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsParm);
                     oParamList.Add(sWhere);
-                    // iCloneFileId is not reset for each row, so this uses the id produced for the
-                    // last row of the first pass, not this row's CLONE_FILE_ID.
-                    oParamList.Add(iCloneFileId.ToString());
+                    // This row's CLONE_FILE_ID from the first pass identifies its clone file record.
+                    oParamList.Add(oDsDocInput.Tables["INPUT_MAIN"].Rows[i]["CLONE_FILE_ID"].ToString());
 
                     oLstErrorProcessDetails.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC, 1007, oParamList));
 
@@ -725,7 +731,7 @@ namespace PelvaNix
                         sSQL = CSQLManager.GetSQL((CEnumerator.Modules.WORK_BREAKDOWN_STRUCTURE), 112, oParamList);
                         oDsTask = oDBManager.GetData(sSQL, false);
 
-                        if (oDsTask != null || oDsTask.Tables.Count > 0 || oDsTask.Tables[0].Rows.Count > 0)
+                        if (oDsTask != null && oDsTask.Tables.Count > 0)
                         {
                             for (l = 0; l < oDsTask.Tables[0].Rows.Count; l++)
                             {
@@ -918,10 +924,10 @@ namespace PelvaNix
                 }
 
                 // Affectivity is recorded against the requested document and process, and only if
-                // at least one row's SQL succeeded, even when the transaction was rolled back.
+                // at least one row's SQL succeeded and the transaction was not rolled back.
                 drSuccessRows = oDsDocInput.Tables[0].Select("IS_SUCCESS =" + 1);
 
-                if (drSuccessRows != null && drSuccessRows.Length > 0)
+                if (bSuccess && drSuccessRows != null && drSuccessRows.Length > 0)
                 {
                     Int32.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["PROCESS_ID"].ToString(), out iProcessId);
                     Int32.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString(), out iDocId);
@@ -941,15 +947,14 @@ namespace PelvaNix
                         oDsInput.Tables.Add(oDtAffectivity);
                     }
                 }
-                // Partial errors take priority in the result, so a rolled-back batch with a task
-                // error still reports SUCCESSFUL_WITH_ERROR.
-                if (bTaskSubError)
-                {
-                    eReturnCode = ReturnCode.SUCCESSFUL_WITH_ERROR;
-                }
-                else if (!bSuccess)
+                // A rolled-back batch reports FAILED; partial errors apply only when committed.
+                if (!bSuccess)
                 {
                     eReturnCode = ReturnCode.FAILED;
+                }
+                else if (bTaskSubError)
+                {
+                    eReturnCode = ReturnCode.SUCCESSFUL_WITH_ERROR;
                 }
                 else
                 {
