@@ -212,6 +212,7 @@ namespace PelvaNix
                 {
                     // An unparsable or empty FILE_ID becomes 0. The row then takes its document
                     // type from the DOC_TYPE column instead of FILE_INDEX.
+                    ilDisposition = Int32.MinValue;
                     Int32.TryParse(oDsInput.Tables["INPUT_DOC_ATTACHMENTS"].Rows[ilAttchmentCount]["FILE_ID"].ToString(), out ilFileId);//file_id is not required in some assos
                     if (ilFileId > 0)
                     {
@@ -268,6 +269,7 @@ namespace PelvaNix
                         ilObjSubType = GetObjectSubtypeByAssociationType(Int32.Parse(oDsInput.Tables["INPUT_DOC_ATTACHMENTS"].Rows[ilAttchmentCount]["ASSO_TYPE"].ToString()), (Int32)CEnumerator.ObjectSubType.DocCorr);
 
                     //GENo Validation
+                    slFileType = string.Empty;
                     if (slFileName != null && slFileName.Length > 0 && ilFileId <= 0)
                     {
                         //if the file name is provided only, lets extract the file extension for later use
@@ -562,7 +564,12 @@ namespace PelvaNix
                                 {
                                     oDsTmp2 = new DataSet();
                                     CSQLManager.MakeParm(ref oDsTmp2, ("IDOC_ID"), CEnumerator.DBManager.DataTypes.Integer, ilDocId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                    omCDBManager.GetFieldValue("DOC_INFO", "DOC_STATUS", ref ilStatus, oDsTmp2);
+                                    CSQLManager.MakeParm(ref oDsTmp2, ("INT_REV_NO"), CEnumerator.DBManager.DataTypes.Integer, ilIntRevNo.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                                    if (omCDBManager.GetFieldValue("DOC_INFO", "DOC_STATUS", ref ilStatus, oDsTmp2) != CEnumerator.ReturnCode.Success)
+                                    {
+                                        blIsValid = false;
+                                        continue;
+                                    }
                                     // Adding a specter manually to a released document requires
                                     // AddSpecterManually unless the login is ADMIN. The login name
                                     // is compared case-insensitively. Every other case uses
