@@ -526,6 +526,7 @@ namespace PelvaNix
 					oListSQL.Add(CSQLManager.GetSQL(CEnumerator.Modules.ASSOCIATION, 1065, oTextParms));
 					if (oListSQL.Count > 0 && oDBMgr.ExecuteSQL(oListSQL) != CEnumerator.ReturnCode.Success)
 					{
+						iRetVal = CEnumerator.ReturnCode.GenericError;
 						return iRetVal;
 					}
 				}
