@@ -723,9 +723,11 @@ namespace PelvaNix.Tests
             Assert.Null(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0}", iDocId.ToString()));
         }
 
-        private static int NewUser(string sLogin)
+        private static int NewUser(string sLogin, int iUserId = 0)
         {
-            return Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sLogin));
+            // A fixed user id leaves the user id sequence that other tests draw on as it was.
+            return Convert.ToInt32(iUserId == 0 ? Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sLogin)
+                : Scalar("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES ({1}::int, {0}, {0}) RETURNING USER_ID", sLogin, iUserId.ToString()));
         }
 
         /// <summary>The delegation's mails (operation 144) as "recipient: subject", once the background save has written the given count of them.</summary>
@@ -799,6 +801,30 @@ namespace PelvaNix.Tests
                 + " WHERE B.OPERATION_ID = 144 AND B.OBJECT_ID = {0}::int AND B.SUBJECT LIKE '%cancelled'", oNow.delegationDetails.DELEGATION_ID.Value.ToString()));
             Assert.Equal(ReturnCode.Failure, oDelegation.CancelDelegation(oNow));
             Assert.Contains("has been cancelled", Messages(oBaton));
+        }
+
+        /// <summary>An update of a delegation not yet begun that only adds a delegate (no detail field given) keeps both delegates, as the list shows.</summary>
+        [Fact]
+        public void DelegationUpdatedWithOnlyANewDelegateListsBothDelegates()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(60901), ref bIdle));
+            CDelegation oDelegation = new CDelegation(ref oBaton);
+            string sDelegate = Unique("DELEGATE"), sSecond = Unique("DELEGATE");
+            int iDelegate = NewUser(sDelegate, 60902), iSecond = NewUser(sSecond, 60903);
+            Delegation oLater = NewDelegation(NewUser(Unique("AWAY"), 60904), iDelegate, DateTime.Today.AddDays(1), DateTime.Today.AddDays(5));
+            Assert.True(oDelegation.ManageDelegation(oLater) == ReturnCode.Success, Messages(oBaton));
+            Delegation oAdded = new Delegation
+            {
+                delegationDetails = new DelegationDetails { OPERATION_ID = 2, DELEGATION_ID = oLater.delegationDetails.DELEGATION_ID },
+                delegationResources = new List<DelegationResources> { new DelegationResources { OPERATION_ID = 1, USER_ID = iSecond } }
+            };
+            Assert.True(oDelegation.ManageDelegation(oAdded) == ReturnCode.Success, Messages(oBaton));
+            DataResponse oList = new DataResponse();
+            Assert.True(oDelegation.GetDelegationList(new DataRequest(), ref oList) == ReturnCode.Success, Messages(oBaton));
+            string sDelegatedTo = Field(oList.DataList["DELEGATION_LIST"].Single(r => Convert.ToInt32(Field(r, "DELEGATION_ID")) == oLater.delegationDetails.DELEGATION_ID.Value), "DELEGATED_TO").ToString();
+            Assert.Equal(new[] { sDelegate, sSecond }.OrderBy(s => s), sDelegatedTo.Split(',').OrderBy(s => s));
         }
             [Fact]
         public void FlushCalledDirectlyNeedsTheFlushRightAndThenEndsTheRun()
