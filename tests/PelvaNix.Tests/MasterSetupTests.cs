@@ -256,6 +256,35 @@ namespace PelvaNix.Tests
             Assert.Contains("Give the object and the classes to link with it.", LinkBare((int)CEnumerator.Modules.PROJECT).ProcessDetails[0].Errors);
         }
 
+        /// <summary>
+        /// A class's characteristics are obsoleted by an edit that names the class alone (IS_OBSOLETE, no characteristic list), without
+        /// an error, and its details count none in use; the class list read with a filter on the class name gives that class alone.
+        /// </summary>
+        [Fact]
+        public void ClassIsObsoletedWithoutACharacteristicListAndListedByItsName()
+        {
+            string sToken = TestSession.Open(50102);
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW);
+            CustomCharMaster oCharacteristic = new CustomCharMaster { PROCESS_ID = 1, CHAR_NAME = Unique("Obs").Replace(" ", ""), DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String, FIELD_SIZE = 20, CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer };
+            AssertSucceeded(CreateCharacteristic(sToken, oCharacteristic));
+            string sClass = Unique("Class");
+            AssertSucceeded(new GateWay.CMaster().CreateCustomCharClassMaster(new CustomCharClassMasterRequest { Token = sToken, oCustomCharClassMaster = new List<CustomCharClassMaster> { new CustomCharClassMaster { PROCESS_ID = 1, CLASS_NAME = sClass } } }));
+            int iClassId = Convert.ToInt32(Scalar("SELECT CLASS_ID FROM CUSTOM_CLASS_MSTR WHERE CLASS_NAME = {0}", sClass));
+            GateWay.CCustomProperties oGateway = new GateWay.CCustomProperties();
+            Func<Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster, ProcessResponse> Manage = oLink => oGateway.ManageCustomCharClassLink(
+                new Wrench_DataContract.CustomProperties.CustomCharClassLinkMasterRequest { Token = sToken, customCharClassLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster> { oLink } });
+            AssertSucceeded(Manage(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { PROCESS_ID = 1, CLASS_ID = iClassId,
+                customCharClassChars = new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oCharacteristic.CHAR_ID.Value, OPERATION_ID = 0 } } }));
+            ProcessResponse oObsoleted = Manage(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { PROCESS_ID = 1, CLASS_ID = iClassId, OPERATION_ID = 1, IS_OBSOLETE = 1 });
+            AssertSucceeded(oObsoleted);
+            Assert.Empty(oObsoleted.ProcessDetails[0].Errors);
+            Assert.Equal(0, Convert.ToInt32(Field(Assert.Single(oGateway.GetCustomClassCharLinkDetails(Request(sToken, ("CLASS_ID", iClassId))).DataList["ClassCharLinks"]), "CHAR_COUNT")));
+
+            DataRequest oByName = Request(sToken);
+            oByName.filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "CLASS_NAME", PROPERTY_VALUE = sClass, OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String } };
+            Assert.Equal(new[] { iClassId }, oGateway.GetCustomClassCharLinkList(oByName).DataList["ClassCharLinks"].Select(r => Convert.ToInt32(Field(r, "CLASS_ID"))));
+        }
+
         /// <summary>SaveCustomProperties of one value on a document (object type 0), as its callers fill the schema; no revision is the current one.</summary>
         private static ReturnCode Save(CCustomProperties oCustom, int iDoc, string sField, string sValue, object oRevision = null, object oLovId = null)
         {
