@@ -285,6 +285,36 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { iClassId }, oGateway.GetCustomClassCharLinkList(oByName).DataList["ClassCharLinks"].Select(r => Convert.ToInt32(Field(r, "CLASS_ID"))));
         }
 
+        /// <summary>Two classes linked with a document organisation in one request both give the documents' table their characteristic's field.</summary>
+        [Fact]
+        public void TwoClassesLinkedInOneRequestBothGiveTheirFields()
+        {
+            string sToken = TestSession.Open(50103);
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW);
+            Grant(sToken, CEnumerator.Objects.CUSTOM_PROPERTIES, CEnumerator.Masters.Security.ADD);
+            List<Wrench_DataContract.CustomProperties.CustomCharClassLink> oLinks = new List<Wrench_DataContract.CustomProperties.CustomCharClassLink>();
+            List<string> oFields = new List<string>();
+            for (int i = 0; i < 2; i++)
+            {
+                CustomCharMaster oCharacteristic = new CustomCharMaster { PROCESS_ID = 1, CHAR_NAME = Unique("Pair").Replace(" ", ""), DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String, FIELD_SIZE = 20, CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer };
+                AssertSucceeded(CreateCharacteristic(sToken, oCharacteristic));
+                oFields.Add(Scalar("SELECT FIELD_NAME FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID = {0}", oCharacteristic.CHAR_ID.Value.ToString()).ToString());
+                string sClass = Unique("Pair");
+                AssertSucceeded(new GateWay.CMaster().CreateCustomCharClassMaster(new CustomCharClassMasterRequest { Token = sToken, oCustomCharClassMaster = new List<CustomCharClassMaster> { new CustomCharClassMaster { PROCESS_ID = 1, CLASS_NAME = sClass } } }));
+                int iClassId = Convert.ToInt32(Scalar("SELECT CLASS_ID FROM CUSTOM_CLASS_MSTR WHERE CLASS_NAME = {0}", sClass));
+                AssertSucceeded(new GateWay.CCustomProperties().ManageCustomCharClassLink(new Wrench_DataContract.CustomProperties.CustomCharClassLinkMasterRequest { Token = sToken, customCharClassLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassLinkMaster { PROCESS_ID = 1, CLASS_ID = iClassId,
+                    customCharClassChars = new List<Wrench_DataContract.CustomProperties.CustomCharClassChars> { new Wrench_DataContract.CustomProperties.CustomCharClassChars { CHAR_ID = oCharacteristic.CHAR_ID.Value, OPERATION_ID = 0 } } } } }));
+                oLinks.Add(new Wrench_DataContract.CustomProperties.CustomCharClassLink { CLASS_ID = iClassId, OPERATION_ID = 1 });
+            }
+            AssertSucceeded(new GateWay.CCustomProperties().ManageCustomCharClassObjectLink(new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMasterRequest { Token = sToken,
+                classObjectLinkMaster = new List<Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster> { new Wrench_DataContract.CustomProperties.CustomCharClassObjectLinkMaster { PROCESS_ID = 1, OBJECT_ID = 2,
+                    OBJECT_TYPE = (int)CEnumerator.Modules.DOC_ORGANIZATION, customCharClassLinks = oLinks } } }));
+            foreach (string sField in oFields)
+            {
+                Assert.NotNull(Scalar("SELECT 1 FROM information_schema.columns WHERE table_name = 'custom_doc_char_details' AND column_name = lower({0})", sField));
+            }
+        }
+
         /// <summary>SaveCustomProperties of one value on a document (object type 0), as its callers fill the schema; no revision is the current one.</summary>
         private static ReturnCode Save(CCustomProperties oCustom, int iDoc, string sField, string sValue, object oRevision = null, object oLovId = null)
         {
