@@ -202,6 +202,30 @@ namespace PelvaNix.Tests
             Assert.Equal("0", TestSession.Scalar("SELECT AREA_RELEASED FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString()).ToString());
         }
 
+        /// <summary>A system added with a part (made through ManagePart) is updated keeping its part; its new quantity is read back.</summary>
+        [Fact]
+        public void SystemWithAPartIsUpdatedKeepingItsPart()
+        {
+            string sToken = TestSession.Open(19131);
+            (int iLevel, int iType, int iUnit) = PartTests.Prepare(sToken);
+            CBaton oBaton = ProjectTests.SignedIn(19130);
+            TestSession.GrantOnNode(oBaton, iLevel, "ADMIN", (int)CEnumerator.Part.Security.CREATE);
+            PartTests.Manage(sToken, new Wrench_DataContract.Part.PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = TestSession.Unique("P"), PART_DESC = "Pump", GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit, APPROVAL_MODE = 0 }, out Wrench_DataContract.Part.PartResponse oPart);
+            int iPartId = (int)oPart.OutputCreatePart.Single().PART_ID;
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(19130, oBaton), TestSession.Unique("P18"));
+            CProjects oProjects = new CProjects(ref oBaton);
+            TestSession.Query("INSERT INTO PART_GROUP_MSTR (GROUP_ID, GROUP_CODE, GROUP_DESC) VALUES (19130, 'S19130', 'System 19130') RETURNING GROUP_ID");
+            DataSet oSystems = ProjectTests.ProjectInput(oProjects.GetSchemaManageSystem(), iOrderId);
+            oSystems.Tables["ADD_SYSTEM"].Rows.Add(1, "S19130", iPartId, null, 2);
+            Assert.True(oProjects.ManageSystem(oSystems) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            string sSystemId = Details(oProjects, oBaton, iOrderId, ProjectProperties.SystemTypes, "SYSTEM_DETAILS").Rows[0]["ORD_SYS_ID"].ToString();
+            DataSet oUpdate = ProjectTests.ProjectInput(oProjects.GetSchemaManageSystem(), iOrderId);
+            oUpdate.Tables["UPDATE_SYSTEM"].Rows.Add(1, sSystemId, iPartId, null, "5");
+            Assert.True(oProjects.ManageSystem(oUpdate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataRow oSystem = Details(oProjects, oBaton, iOrderId, ProjectProperties.SystemTypes, "SYSTEM_DETAILS").Rows[0];
+            Assert.Equal(iPartId + " 5", oSystem["PART_ID"] + " " + System.Convert.ToInt32(oSystem["QTY"]));
+        }
+
         /// <summary>
         /// Job 18, area removal: of three areas added to a project created from the start, one set on a WBS task (the timeline)
         /// and one on a document revision are refused with their usage messages and stay; the unused one is removed through
