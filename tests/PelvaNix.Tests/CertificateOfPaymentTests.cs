@@ -27,6 +27,7 @@ namespace PelvaNix.Tests
             TestSession.GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.CreateCertificateOfPayment, (int)CEnumerator.Project.Security.CertificateOfPaymentView, (int)CEnumerator.Project.Security.CertificateOfPaymentWrite, (int)CEnumerator.Project.Security.CertificateOfPaymentApprove, (int)CEnumerator.Project.Security.SubmitCertificateOfPayment, (int)CEnumerator.Project.Security.CertifyCertificateOfPayment, (int)CEnumerator.Project.Security.DeleteCertificateOfPayment);
             int iOrder = ProjectTests.CreatedProject(oBaton, iNode, TestSession.Unique("P60"));
             TestSession.Query("INSERT INTO COST_COMMITMENT (COMMITMENT_ID, ORDER_ID, COMMITMENT_REF_NO) VALUES (42000, {0}::int, 'CM-42000') ON CONFLICT DO NOTHING RETURNING COMMITMENT_ID", iOrder.ToString());
+            TestSession.Query("INSERT INTO CURRENCY_MASTER (CURRENCY_ID, CURRENCY_CODE, DESCRIPTION) VALUES (1, 'EUR', 'Euro') ON CONFLICT DO NOTHING RETURNING CURRENCY_ID");
 
             CCertificateOfPayment oCOPs = new CCertificateOfPayment(ref oBaton);
             List<int> oIds = new List<int>();
