@@ -59,6 +59,21 @@ namespace PelvaNix.Tests
             Assert.Contains("missing its input", TenderTests.Said(oBaton));
         }
 
+        /// <summary>Job 58: GetBOQList reads a BOQ's items a page at a time (ROW_COUNT, PAGE_NUMBER).</summary>
+        [Fact]
+        public void BOQItemsAreReadBackAPageAtATime()
+        {
+            (CBaton oBaton, int iOrderId, int[] aiSpec) = ProjectWithSpecialisations(37050);
+            CBillOfQuantity oBOQ = new CBillOfQuantity(ref oBaton);
+            int iBOQ = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_SPECIALISATION_ID = {0}::int", aiSpec[0].ToString()));
+            Components(oBaton, iBOQ, 3);
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.BillOfQuantity, "ADMIN", (int)CEnumerator.Masters.Security.VIEW);
+            oBaton.Messages.Clear();
+            DataResponse oPage = oBOQ.GetBOQList(Request(null, ("BOQ_ID", (long)iBOQ), ("ROW_COUNT", 2L), ("PAGE_NUMBER", 2L)));
+            Assert.True(oBaton.Messages.Count == 0, TenderTests.Said(oBaton));
+            Assert.Equal("I3", Field(Assert.Single(oPage.DataList["BOQ_ITEM_DETAILS"]), "BOQ_ITEM_CODE").ToString());
+        }
+
         /// <summary>
         /// Job 58: RemoveBOQ removes a BOQ that has no items and leaves the project's other BOQ; the removed (now unknown) BOQ
         /// and a BOQ with items are refused.
@@ -236,6 +251,19 @@ namespace PelvaNix.Tests
             Assert.Equal(iG1 + "/1/45", fRead(new[] { "BOQ_PARENT_ITEM_ID", "LEVEL", "QTY" }));
             Assert.True(oBOQ.ManageBOQ(fDelete(14, iComponent)) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal(new[] { "G1" }, oBOQ.GetBOQList(Request(null, ("BOQ_ID", (long)iBOQ))).DataList["BOQ_ITEM_DETAILS"].Select(r => Field(r, "BOQ_ITEM_CODE").ToString()));
+        }
+
+        /// <summary>Job 58: ReOrderBOQItems given no item to delete gives the items back in their order.</summary>
+        [Fact]
+        public void BOQItemsWithNoneToDeleteKeepTheirOrder()
+        {
+            (CBaton oBaton, int iOrderId, int[] aiSpec) = ProjectWithSpecialisations(67950);
+            int iBOQ = Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_SPECIALISATION_ID = {0}::int", aiSpec[0].ToString()));
+            int[] aiItems = Components(oBaton, iBOQ, 2);
+            oBaton.Messages.Clear();
+            List<BOQItem> oOrdered = new CBillOfQuantity(ref oBaton).ReOrderBOQItems(aiItems.AsEnumerable().Reverse().Select(i => new BOQItem { boqItemDetails = new BOQItemBoqItemDetails { OPERATION_ID = 1, BOQ_ID = iBOQ, BOQ_ITEM_ID = i } }).ToList());
+            Assert.True(oBaton.Messages.Count == 0, TenderTests.Said(oBaton));
+            Assert.Equal(aiItems.AsEnumerable().Reverse(), oOrdered.Select(o => o.boqItemDetails.BOQ_ITEM_ID.Value));
         }
 
         /// <summary>A project on login iLoginId's genealogy node, where ADMIN holds the project right CreateBOQ, with two specialisations and their BOQs.</summary>
