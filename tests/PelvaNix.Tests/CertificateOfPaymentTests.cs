@@ -196,5 +196,59 @@ namespace PelvaNix.Tests
             Assert.Null(oUnknown.copDetails.COP_ID);
             Assert.Contains(oBaton.Messages, m => m.Message == "The project of the certificate of payment was not found.");
         }
+
+        /// <summary>
+        /// Job 60: a currency that has no row is refused on create and on update; the operation log is read through a filter;
+        /// one update replaces a job order by another within the certification amount; an update giving a line only its
+        /// opening quantity keeps the line's quantity.
+        /// </summary>
+        [Fact]
+        public void CertificatesRefuseAnUnknownCurrencyAndTakeFilteredLogsReplacedJobOrdersAndPartialLines()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(42100);
+            int iNode = ProjectTests.ProjectNode(42100, oBaton);
+            TestSession.GrantOnNode(oBaton, iNode, "ADMIN", (int)CEnumerator.Project.Security.CreateCertificateOfPayment, (int)CEnumerator.Project.Security.CertificateOfPaymentView, (int)CEnumerator.Project.Security.CertificateOfPaymentWrite);
+            int iOrder = ProjectTests.CreatedProject(oBaton, iNode, TestSession.Unique("P60"));
+            TestSession.Query("INSERT INTO COST_COMMITMENT (COMMITMENT_ID, ORDER_ID, COMMITMENT_REF_NO) VALUES (42100, {0}::int, 'CM-42100') ON CONFLICT DO NOTHING RETURNING COMMITMENT_ID", iOrder.ToString());
+            TestSession.Query("INSERT INTO CURRENCY_MASTER (CURRENCY_ID, CURRENCY_CODE, DESCRIPTION) VALUES (1, 'EUR', 'Euro') ON CONFLICT DO NOTHING RETURNING CURRENCY_ID");
+            CCertificateOfPayment oCOPs = new CCertificateOfPayment(ref oBaton);
+
+            COP oCOP = new COP { copDetails = new COPDetails { ORDER_ID = iOrder, COMMITMENT_ID = 42100, COP_REF_NO = TestSession.Unique("COP"), CURRENCY_ID = 4219999, CLAIMED_AMOUNT = 10m } };
+            Assert.NotEqual(ReturnCode.Success, oCOPs.CreateCOP(oCOP));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The currency of the certificate of payment was not found.");
+            oBaton.Messages.Clear();
+            oCOP.copDetails.CURRENCY_ID = 1;
+            Assert.True(oCOPs.CreateCOP(oCOP) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            int iCop = oCOP.copDetails.COP_ID.Value;
+            Assert.NotEqual(ReturnCode.Success, oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = iCop, ORDER_ID = iOrder, CURRENCY_ID = 4219999 } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The currency of the certificate of payment was not found.");
+            oBaton.Messages.Clear();
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = iCop, ORDER_ID = iOrder, CLAIMED_AMOUNT = 20m, CERTIFICATION_AMOUNT = 500m } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataRequest oUpdates = TestSession.Request(null, ("COP_ID", (long)iCop));
+            oUpdates.filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "OPERATION_TYPE", PROPERTY_VALUE = "2", OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER } };
+            DataResponse oLog = new DataResponse();
+            Assert.True(oCOPs.GetCOPOperationLog(oUpdates, ref oLog) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(new[] { 2 }, oLog.DataList["COP_OPERATION_LOG"].Select(r => System.Convert.ToInt32(TestSession.Field(r, "OPERATION_TYPE"))));
+
+            // Job order 42100 (300) is replaced by 42101 (400) in one update: 400 alone is within the certification amount of 500.
+            TestSession.Query("INSERT INTO COST_COMMITMENT_INVOICE_REGISTER (INVOICE_ID, INVOICE_REF_NO, COMMITMENT_ID, INVOICE_AMOUNT) VALUES (42100, 'INV-42100', 42100, 1000), (42101, 'INV-42101', 42100, 1000) ON CONFLICT DO NOTHING RETURNING INVOICE_ID");
+            System.Func<int, int, decimal, CopObject> fnJOC = (iInvoice, iOperation, dAmount) => new CopObject { OPERATION_ID = iOperation, OBJECT_ID = iInvoice, OBJECT_TYPE = (int)CEnumerator.ObjectType.JOC, CERTIFYING_AMOUNT = dAmount };
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = iCop, ORDER_ID = iOrder }, copObjects = new List<CopObject> { fnJOC(42100, (int)CEnumerator.OperationType.Create, 300m) } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = iCop, ORDER_ID = iOrder }, copObjects = new List<CopObject> { fnJOC(42100, (int)CEnumerator.OperationType.Delete, 300m), fnJOC(42101, (int)CEnumerator.OperationType.Create, 400m) } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            DataResponse oDetails = new DataResponse();
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)iCop)), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("42101 400", TestSession.Field(Assert.Single(oDetails.DataList["COP_OBJECTS"]), "OBJECT_ID") + " " + System.Convert.ToDecimal(TestSession.Field(oDetails.DataList["COP_OBJECTS"][0], "CERTIFYING_AMOUNT")).ToString("0.##"));
+
+            // A line of 30 is given an opening quantity of 5 alone: it keeps its quantity and is approved for 35.
+            TestSession.Query("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, QTY) VALUES (42100, 100) ON CONFLICT DO NOTHING RETURNING BOQ_ITEM_ID");
+            TestSession.Query("INSERT INTO COST_COMMITMENT_BOQ (COMMITMENT_BOQ_ID, COMMITMENT_ID, BOQ_ITEM_ID, QUANTITY, RATE) VALUES (42100, 42100, 42100, 100, 5) ON CONFLICT DO NOTHING RETURNING COMMITMENT_BOQ_ID");
+            CopItem oLine = new CopItem { OPERATION_ID = (int)CEnumerator.OperationType.Create, COMMITMENT_BOQ_ID = 42100, QUANTITY = 30m, OPENING_QUANTITY = 0, ITEM_SLNO = 1 };
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = iCop, ORDER_ID = iOrder }, copItems = new List<CopItem> { oLine } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)iCop)), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            CopItem oOpening = new CopItem { OPERATION_ID = (int)CEnumerator.OperationType.Update, COP_ITEM_ID = System.Convert.ToInt32(TestSession.Field(Assert.Single(oDetails.DataList["COP_ITEMS"]), "COP_ITEM_ID")), OPENING_QUANTITY = 5m, ITEM_SLNO = 1 };
+            Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = iCop, ORDER_ID = iOrder }, copItems = new List<CopItem> { oOpening } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)iCop)), ref oDetails) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("30/5/35", string.Join("/", new[] { "QUANTITY", "OPENING_QUANTITY", "APPROVED_QTY" }.Select(f => System.Convert.ToDecimal(TestSession.Field(Assert.Single(oDetails.DataList["COP_ITEMS"]), f)).ToString("0.##"))));
+        }
     }
 }
