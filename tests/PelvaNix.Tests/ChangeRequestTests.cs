@@ -252,6 +252,27 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 44: RejectRequest rejects a request given without a comment (its remarks are optional); a request that is not in
+        /// the change request is refused with its message.
+        /// </summary>
+        [Fact]
+        public void RequestIsRejectedWithoutAComment()
+        {
+            int iOrderId = ProjectWithCategory(66670, out CBaton oBaton);
+            CChangeManagement oChange = CreatedOnAPart(oBaton, 66670, iOrderId, "Flange", "Change the holes", "Misaligned", out int iPartNode, out int _);
+            int iCrId = System.Convert.ToInt32(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            int iRequestId = System.Convert.ToInt32(TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString()));
+            TestSession.Query("UPDATE CR_CATEGORY_MSTR SET APPROVE_CR_WITHOUT_SUBMISSION = 1 WHERE CATEGORY_ID = 66670 RETURNING CATEGORY_ID");
+            TestSession.GrantOnNode(oBaton, iPartNode, "ADMIN", (int)CEnumerator.Part.Security.Edit);
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oChange.RejectRequest(new CRRequests { CR_ID = iCrId, cRRequestList = new System.Collections.Generic.List<CRRequestListItem> { new CRRequestListItem { REQUEST_ID = 66679 } } }));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The list of requests is missing or wrong.");
+            oBaton.Messages.Clear();
+            Assert.True(oChange.RejectRequest(new CRRequests { CR_ID = iCrId, cRRequestList = new System.Collections.Generic.List<CRRequestListItem> { new CRRequestListItem { REQUEST_ID = iRequestId } } }) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            Assert.Equal(((int)Wrench_Shared.CEnumerator.ChangeManagement.Status.REJECTED).ToString(), TestSession.Scalar("SELECT REQUEST_STATUS FROM CR_REQUESTS WHERE REQUEST_ID = {0}", iRequestId.ToString()).ToString());
+        }
+
+        /// <summary>
         /// Job 44: a change request on a part is submitted with a released workflow team; SubmitCR starts the team's run on it
         /// as RUN_ASSIGN (the start whose input it builds); it is not approved at the first stage, and FlushCRWorkflow ends the run.
         /// </summary>
