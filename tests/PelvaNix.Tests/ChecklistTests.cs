@@ -152,6 +152,31 @@ namespace PelvaNix.Tests
             oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lSecond), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
             Assert.False(oRead.DataList.ContainsKey("CHECKLIST_ITEM_DETAILS") && oRead.DataList["CHECKLIST_ITEM_DETAILS"].Count > 0);
         }
+
+        /// <summary>
+        /// Job 39: BulkImportChecklist goes on past a checklist with no leading Header item (refused) and imports the next one,
+        /// whose items, their parents named by SL_NO, are read back through GetCheckListDetails.
+        /// </summary>
+        [Fact]
+        public void BulkImportGoesOnPastAChecklistWithoutAHeader()
+        {
+            string sToken = TestSession.Open(53905);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.Edit);
+            string sName = TestSession.Unique("BULK");
+            System.Func<int, int, Checklist> fImported = (iProcess, iFirstType) => new Checklist
+            {
+                PROCESS_ID = iProcess,
+                checklistHeader = new ChecklistHeader { OPERATION_ID = 0, RECURRING_TYPE = 0, CHECKLIST_HEADER = sName + " " + iProcess, CHECKLIST_FOOTER = "footer" },
+                checklistItemDetails = new List<ChecklistItemDetail> {
+                    new ChecklistItemDetail { SL_NO = 1, ITEM_TYPE = iFirstType, ITEM_DESCRIPTION = sName + " " + iProcess, OPERATION_ID = 0 },
+                    new ChecklistItemDetail { SL_NO = 2, ITEM_TYPE = (int)CEnumerator.ChecklistItemType.Item, ITEM_DESCRIPTION = sName + " item " + iProcess, PARENT_ITEM_ID = 1, OPERATION_ID = 0 } }
+            };
+            ProcessResponse oImported = new GateWay.CChecklist().BulkImportChecklist(new ChecklistRequest { Token = sToken,
+                checklist = new List<Checklist> { fImported(1, (int)CEnumerator.ChecklistItemType.Item), fImported(2, (int)CEnumerator.ChecklistItemType.Header) } });
+            Assert.Equal(new[] { (int)ReturnCode.Failure, (int)ReturnCode.Success }, oImported.ProcessDetails.Select(d => d.ProcessStatus));
+            DataResponse oRead = new GateWay.CChecklist().GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", (long)oImported.ObjectInfo[1].ObjectId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
+            Assert.Equal(new[] { sName + " 2", sName + " item 2" }, oRead.DataList["CHECKLIST_ITEM_DETAILS"].Select(r => (string)TestSession.Field(r, "ITEM_DESCRIPTION")));
+        }
     
 
         private static ChecklistRuleRequest Rule(string sToken, int iChecklist, int iItem, string sName)
@@ -255,6 +280,27 @@ namespace PelvaNix.Tests
             ChecklistRuleRequest oRemoveFirst = Rule(sToken, iChecklist, iItem, "R1");
             oRemoveFirst.checklistRule[0].checklistRuleHeader.RULE_ID = iFirst;
             TestSession.AssertSucceeded(oGateway.RemoveCheckListRule(oRemoveFirst));
+        }
+
+        /// <summary>Job 39: a line-item rule made with no related rule (RELATED_RULE_ID left empty, as only a sorting rule needs one) is created and read back.</summary>
+        [Fact]
+        public void ARuleWithoutARelatedRuleIsCreated()
+        {
+            string sToken = TestSession.Open(53904);
+            Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.DELETE);
+            GateWay.CChecklist oGateway = new GateWay.CChecklist();
+            ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
+            TestSession.AssertSucceeded(oCreated);
+            int iChecklist = (int)oCreated.ObjectInfo[0].ObjectId;
+            int iItem = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", iChecklist.ToString()));
+            ChecklistRuleRequest oRule = Rule(sToken, iChecklist, iItem, "NO RELATED");
+            oRule.checklistRule[0].checklistRuleHeader.RELATED_RULE_ID = null;
+            ProcessResponse oRuleCreated = oGateway.CreateCheckListRule(oRule);
+            TestSession.AssertSucceeded(oRuleCreated);
+            Assert.Equal(new[] { "NO RELATED" }, oGateway.GetCheckListRules(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist))).DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
+            // The rule names no validating event, so it is removed before the later tests register documents.
+            oRule.checklistRule[0].checklistRuleHeader.RULE_ID = (int)oRuleCreated.ObjectInfo[0].ObjectId;
+            TestSession.AssertSucceeded(oGateway.RemoveCheckListRule(oRule));
         }
 
         /// <summary>
@@ -386,6 +432,15 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { iChecklist + " 1", iOther + " 0" }, oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"]
                 .Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID")) + " " + System.Convert.ToString(TestSession.Field(r, "IS_ACTIVE"))));
             Assert.Equal(new[] { iChecklist.ToString() }, fTriggered().DataList["TRIGGER_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
+        }
+
+        /// <summary>Job 40: GetTriggeredCheckLists answers with the files attached to the check points (CHECKLIST_ATTACHMENT_DETAILS) beside the triggered checklists and their check points.</summary>
+        [Fact]
+        public void TriggeredChecklistsComeWithTheirAttachments()
+        {
+            string sToken = TestSession.Open(53906);
+            DataResponse oTriggered = new GateWay.CChecklist().GetTriggeredCheckLists(TestSession.Request(sToken, ("OBJECT_ID", 999999999L), ("OBJECT_TYPE", 0L)));
+            Assert.Equal(new[] { "CHECKLIST_ATTACHMENT_DETAILS", "TRIGGER_DETAILS", "TRIGGER_HEADER" }, oTriggered.DataList.Keys.OrderBy(k => k));
         }
 
         /// <summary>
