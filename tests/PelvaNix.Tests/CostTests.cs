@@ -72,6 +72,44 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 50: a payment term spread by hand in the default mode (PAYMENT_DISTRIBUTION_MODE 1, its plan and forecast as given):
+        /// ManageCommitmentPaymentTermDistribution takes shares that give their plan alone, and a share given again with a forecast on
+        /// a new date keeps its plan once. A term keeps its summary flag (IS_SUMMARY) while one of its sub-terms is left.
+        /// </summary>
+        [Fact]
+        public void APaymentTermSpreadByHandKeepsItsPlanOnceAndStaysASummaryWhileSubTermsAreLeft()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(89501);
+            CCost oCost = new CCost(ref oBaton);
+            Commitment oCommitment = new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = "Spread by hand", COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "1000", CURRENCY_ID = 1 };
+            Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            PaymentTerm oTerm = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = oCommitment.COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "Stages", PAYMENT_PERCENTAGE = 30, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 6, 30), CERT_PLAN_AMOUNT = 300 },
+                paymentTermDistributionHeader = new PaymentTermDistributionHeader { PAYMENT_DISTRIBUTION_MODE = 1 } };
+            Assert.True(oCost.CreatePaymentTerms(oTerm) == ReturnCode.Success, Said(oBaton));
+            int iTerm = oTerm.paymentTermDetail.PAYMENT_TERM_ID.Value;
+            PaymentTerm Share(int iProcess, int iMonth, decimal dAmount, DateTime? dForecast = null) => new PaymentTerm { PROCESS_ID = iProcess, paymentTermDetail = new PaymentTermDetail { PARENT_PAYMENT_TERM_ID = iTerm, CERT_PLAN_FINISH_DATE = new DateTime(2026, iMonth, 28), CERT_PLAN_AMOUNT = dAmount, CERT_FORECAST_FINISH_DATE = dForecast, CERT_FORECAST_AMOUNT = dForecast.HasValue ? dAmount : (decimal?)null } };
+            List<List<BaseDataType>> Terms() => oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)oCommitment.COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS))).DataList["PAYMENT_TERMS"];
+            List<List<BaseDataType>> Shares() => Terms().Where(r => Convert.ToString(Field(r, "PARENT_PAYMENT_TERM_ID")) == iTerm.ToString()).ToList();
+            oCost.ManageCommitmentPaymentTermDistribution(new PaymentTermsRequest { Token = sToken, paymentTerms = new List<PaymentTerm> { Share(1, 4, 100), Share(2, 5, 200) } });
+            Assert.True(new[] { 100m, 200m }.SequenceEqual(Shares().Select(r => Convert.ToDecimal(Field(r, "CERT_PLAN_AMOUNT")))), "shares " + Said(oBaton));
+            oCost.ManageCommitmentPaymentTermDistribution(new PaymentTermsRequest { Token = sToken, paymentTerms = new List<PaymentTerm> { Share(1, 4, 100, new DateTime(2026, 5, 15)), Share(2, 5, 200) } });
+            Assert.Equal(300m, Shares().Sum(r => Convert.ToDecimal(Field(r, "CERT_PLAN_AMOUNT"))));
+            Assert.Equal(100m, Shares().Sum(r => Convert.ToDecimal(Field(r, "CERT_FORECAST_AMOUNT"))));
+
+            // RemovePaymentTerms: a term with two sub-terms of its own stays a summary until the last of them is removed.
+            PaymentTerm oStages = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = oCommitment.COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "Works", PAYMENT_PERCENTAGE = 20, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 6, 30), CERT_PLAN_AMOUNT = 200 } };
+            Assert.True(oCost.CreatePaymentTerms(oStages) == ReturnCode.Success, Said(oBaton));
+            int[] aiStages = new[] { 4, 5 }.Select(m => new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = oCommitment.COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PARENT_PAYMENT_TERM_ID = oStages.paymentTermDetail.PAYMENT_TERM_ID, PAYMENT_TERM_DESC = "Works " + m, CERT_PLAN_FINISH_DATE = new DateTime(2026, m, 28), CERT_PLAN_AMOUNT = 100 } })
+                .Select(t => { Assert.True(oCost.CreatePaymentTerms(t) == ReturnCode.Success, Said(oBaton)); return t.paymentTermDetail.PAYMENT_TERM_ID.Value; }).ToArray();
+            foreach (int iStage in aiStages)
+            {
+                Assert.Equal(1, Convert.ToInt32(Field(Terms().Single(r => Convert.ToInt32(Field(r, "PAYMENT_TERM_ID")) == oStages.paymentTermDetail.PAYMENT_TERM_ID), "IS_SUMMARY")));
+                Assert.True(oCost.RemovePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = iStage } }) == ReturnCode.Success, Said(oBaton));
+            }
+            Assert.Equal(0, Convert.ToInt32(Field(Terms().Single(r => Convert.ToInt32(Field(r, "PAYMENT_TERM_ID")) == oStages.paymentTermDetail.PAYMENT_TERM_ID), "IS_SUMMARY")));
+        }
+
+        /// <summary>
         /// Job 50: two commitments on the budget line items of a project are read back through GetCommitmentList and
         /// GetCommitmentDetails; a reference number used twice is refused.
         /// </summary>
