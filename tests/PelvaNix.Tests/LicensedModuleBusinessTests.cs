@@ -602,6 +602,27 @@ namespace PelvaNix.Tests
             Assert.Equal("Level 2 fit-out", Rows(oDefects.GetSnagGroupDetails(oGroupId), "GROUP_HEADER")[0]["GROUP_NAME"]);
         }
 
+        /// <summary>Job 45: an update that sends no group name, only a resolve user to add, keeps the name and adds the user.</summary>
+        [Fact]
+        public void Job45_SnagGroupUpdateWithoutItsNameKeepsTheNameAndAddsTheUser()
+        {
+            CBaton oBaton = SignedIn(77701);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(77701, oBaton), TestSession.Unique("SNU"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (77701, 'Snag group update origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            QualityTests.Grant(oBaton, CEnumerator.Modules.SNG, (int)CEnumerator.SnagList.Security.CREATE);
+            GrantEdit(oBaton, CEnumerator.Objects.SnagList);
+            int iResolver = System.Convert.ToInt32(TestSession.Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, USER_ID) VALUES ({0}, {0}, 77705) RETURNING USER_ID", TestSession.Unique("SNAGFIX")));
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            SnagGroup oGroup = new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 4 finishes", ORIGIN_ID = 77701 } };
+            Assert.True(oDefects.CreateSnagGroup(oGroup) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.UpdateSnagGroup(new SnagGroup { snagGroupHeader = new SnagGroupHeader { SNAG_GROUP_ID = oGroup.snagGroupHeader.SNAG_GROUP_ID },
+                snagGroupResolveUsers = new List<SnagGroupResolveUser> { new SnagGroupResolveUser { OPERATION_ID = (int)CEnumerator.DefectManagement.SnagGroupOperations.ResolveUsersAdd, USER_ID = iResolver } } }) == ReturnCode.Success, Messages(oBaton));
+            DataResponse oDetails = oDefects.GetSnagGroupDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_GROUP_ID", PROPERTY_VALUE = (long)oGroup.snagGroupHeader.SNAG_GROUP_ID } } });
+            Assert.Equal("Level 4 finishes", Rows(oDetails, "GROUP_HEADER")[0]["GROUP_NAME"]);
+            Assert.Equal(new[] { iResolver.ToString() }, Rows(oDetails, "RESOLVE_USERS").Select(r => r["USER_ID"].ToString()));
+        }
+
         /// <summary>
         /// Job 45: a snag made by CreateSnag goes through the status changes ProcessSnag offers, each by the user the step
         /// asks for (approver, resolve user, closure user), read back through GetSnagDetails (header and history); a step by

@@ -348,6 +348,39 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 46: on a project as created (ORDER_SETTINGS lets its issues be reassigned to be rectified), a user who is
+        /// neither the issue's creator, approver nor closure user needs the Edit right to update it; and an issue in progress
+        /// is closed by a resolve user only. Both are refused to such a user and the issue stays as it was.
+        /// </summary>
+        [Fact]
+        public void Job46_AnotherUserNeitherUpdatesNorClosesAnIssueWithoutItsRight()
+        {
+            CBaton oBaton = SignedIn(77702);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(77702, oBaton), TestSession.Unique("IOU"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (77702, 'Issue rights origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-R", ISSUE_DESCRIPTION = "Damp patch", ORIGIN_ID = 77702, APPROVER = oBaton.iUserId, TARGET_DATE = System.DateTime.Today.AddDays(7) },
+                issueResolveUsers = new List<IssueResolveUser> { new IssueResolveUser { USER_ID = oBaton.iUserId } }, issueClosureUsers = new List<IssueClosureUser> { new IssueClosureUser { USER_ID = oBaton.iUserId } } };
+            Assert.True(oDefects.CreateIssue(oIssue) == ReturnCode.Success, Messages(oBaton));
+            foreach (CEnumerator.enumIssueStatus eStatus in new[] { CEnumerator.enumIssueStatus.APPROVED, CEnumerator.enumIssueStatus.IN_PROGRESS })
+            {
+                Assert.True(oDefects.ProcessIssue(new IssueProcessLog { issueProcessHeader = new IssueProcessHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_STATUS = (int)eStatus } }) == ReturnCode.Success, Messages(oBaton));
+            }
+            DataRequest oHeader = By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L));
+
+            CBaton oOther = PlanningTests.SignedInAs(77703, out string sOther, true);
+            CDefectManagement oOthers = new CDefectManagement(ref oOther);
+            Assert.NotEqual(ReturnCode.Success, oOthers.UpdateIssue(new IssueList { issueHeader = new IssueHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_DESCRIPTION = "Damp patch dried" } }));
+            Assert.Contains("the right to edit", Messages(oOther));
+            oOther.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oOthers.ProcessIssue(new IssueProcessLog { issueProcessHeader = new IssueProcessHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_STATUS = (int)CEnumerator.enumIssueStatus.CLOSED } }));
+            Assert.Equal(new[] { "You may not close the issue: you are not one of its resolve users." }, oOther.Messages.Select(m => m.Message));
+            Dictionary<string, object> oRow = Rows(oDefects.GetIssueDetails(oHeader), "ISSUE_HEADER", oBaton)[0];
+            Assert.Equal(new object[] { "Damp patch", (int)CEnumerator.enumIssueStatus.IN_PROGRESS }, new object[] { oRow["ISSUE_DESCRIPTION"], System.Convert.ToInt32(oRow["ISSUE_STATUS"]) });
+        }
+
+        /// <summary>
         /// Job 47: status changes by hand, as the UpdateNCRStatus gateway hands each log to ProcessNCR: an open NCR is
         /// completed, taken back to work in progress, sent back open, closed by its closure user and reopened; a change to the
         /// status it has is refused.
