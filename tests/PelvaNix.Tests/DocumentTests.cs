@@ -1352,6 +1352,33 @@ namespace PelvaNix.Tests
             Assert.Equal("The document does not exist.", Messages(oBaton));
         }
 
+        /// <summary>
+        /// A document issued (as a transmittal issues it) and linked to no task is revised: it is work in progress at its next
+        /// revision and GetDocumentRevisions shows both, the issued one with the sentence the revise adds to it.
+        /// </summary>
+        [Fact]
+        public void IssuedDocumentWithoutTasksIsRevised()
+        {
+            CDocument oDocument = SignedIn(40100, out CBaton oBaton);
+            // Its own node, on which the issued status's edit right is granted (node 2 keeps it refused).
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (40100, 0, 1, 'DOCS40100', 'Documents', '40100') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY, ALLOW_ADD_DUMMY_DOC_NO, GENO_CORRES) VALUES (40100, 0, 1) ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            GrantDocumentRights(oBaton, 40100);
+            GrantOnNode(oBaton, 40100, "ADMIN", (int)CEnumerator.Document.Security.EditTransmittalReleased);
+            DataSet oAdd = AddInput(oDocument, Unique("ISS").Replace(' ', '-'));
+            oAdd.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 40100;
+            oAdd.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "issued sheet");
+            oAdd.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("issued").Replace(' ', '-') + ".txt";
+            Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
+            int iDocId = Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            Assert.True(oDocument.IssueDocument(iDocId, DateTime.Now) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.True(oDocument.Revise(ReviseInput(oDocument, iDocId), false, false) == ReturnCode.Success, Messages(oBaton));
+            DataSet oRevisions = null;
+            Assert.True(oDocument.GetDocumentRevisions(new[] { iDocId }, ref oRevisions) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { "0/0", "1/1" }, oRevisions.Tables["DOC_DETAILS"].Rows.Cast<DataRow>().Select(r => r["INT_REV_NO"] + "/" + r["IS_CURRENT"]));
+        }
+
         /// <summary>Job 34: a document search's criteria and display columns come from their configuration; branch-only criteria stay out of an object search.</summary>
         [Fact]
         public void SearchCriteriaAndDisplayDetailsOfDocuments()

@@ -135,6 +135,19 @@ namespace PelvaNix.Tests
             Assert.Null(Scalar("SELECT SESSION_ID FROM LIVE_COMMENT_SESSION WHERE SESSION_ID = {0}", iSessionId.ToString()));
         }
 
+        /// <summary>A list request that names no session properties gives the user's sessions, as one that asks for them (6) does.</summary>
+        [Fact]
+        public void LiveCommentSessionListWithoutPropertiesGivesTheUsersSessions()
+        {
+            CDocument oDocument = SignedIn(30100, out CBaton oBaton);
+            (int iDoc, int iFile) = AddDocument(oDocument, oBaton, Unique("LCS").Replace(' ', '-'));
+            string sName = Unique("Listed");
+            Assert.True(oDocument.CreateLiveCommentSession(Session(sName, iDoc, iFile, oBaton.iUserId)) == ReturnCode.Success, Messages(oBaton));
+            DataResponse oList = oDocument.GetLiveCommentSessionList(Request(""));
+            Assert.True(oList.DataList != null && oList.DataList.ContainsKey("LIVE_SESSION_LIST"), Messages(oBaton));
+            Assert.Contains(sName, oList.DataList["LIVE_SESSION_LIST"].Select(r => Field(r, "SESSION_NAME").ToString()));
+        }
+
         /// <summary>The configuration of the PDF viewer is created, read back in the list, changed and removed; a second one for the same viewer is refused.</summary>
         [Fact]
         public void LiveCommentConfigurationOfAViewerIsCreatedChangedAndRemoved()
