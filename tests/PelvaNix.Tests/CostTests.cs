@@ -459,6 +459,22 @@ namespace PelvaNix.Tests
             Assert.Single(oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoWithout[0].changeOrderHeader.CHANGE_ORDER_ID.Value))).DataList["CHANGE_ORDER_ITEM_DTL"]);
         }
 
+        /// <summary>Job 51: a change request dated now (today, past midnight) is created and listed; one dated tomorrow is refused.</summary>
+        [Fact]
+        public void AChangeRequestDatedNowIsCreatedAndOneDatedTomorrowIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(33101);
+            CCost oCost = new CCost(ref oBaton);
+            Func<DateTime, ChangeRequest> fnDated = dDate => new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = dDate },
+                changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.CREATE_CHANGE_REQUEST_ITEM, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "50", AMOUNT = 50 } } };
+            ChangeRequest oNow = fnDated(DateTime.Now);
+            Assert.True(oCost.CreateChangeRequest(oNow) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(oNow.changeRequestHeader.CHANGE_REQUEST_REF_NO, Field(Assert.Single(oCost.GetChangeRequestList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_REF_NO").ToString());
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCost.CreateChangeRequest(fnDated(DateTime.Today.AddDays(1))));
+            Assert.Equal(new[] { "The date of the change request lies in the future." }, oBaton.Messages.Select(m => m.Message));
+        }
+
         /// <summary>Job 51: an order item on another project's budget line item is refused, and nothing of the order is kept.</summary>
         [Fact]
         public void AnOrderItemOnAnotherProjectIsRefused()

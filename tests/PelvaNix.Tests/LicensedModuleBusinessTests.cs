@@ -547,6 +547,22 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "A snag group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
         }
 
+        /// <summary>Job 45: an image uploaded with a new snag is read back once, as the defect's own image (1, as UpdateSnag adds them), not as a step's (2).</summary>
+        [Fact]
+        public void Job45_AnImageUploadedWithANewSnagIsReadBackOnceAsTheDefectsOwn()
+        {
+            CBaton oBaton = SignedIn(25150);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(25150, oBaton), TestSession.Unique("SNI"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (25150, 'Snag image origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            QualityTests.Grant(oBaton, CEnumerator.Modules.SNG, (int)CEnumerator.SnagList.Security.CREATE);
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            Snaglist oSnag = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-I1", SNAG_DESCRIPTION = "Cracked tile", ORIGIN_ID = 25150 },
+                snagImages = new List<SnagImage> { new SnagImage { ORIGINAL_FILE_NAME = "tile.jpg", TEMP_FILE_URL = DocumentTests.TempFile(new CDocument(ref oBaton), "tile") } } };
+            Assert.True(oDefects.CreateSnag(oSnag) == ReturnCode.Success, Messages(oBaton));
+            DataResponse oAll = oDefects.GetSnagDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID } } });
+            Assert.Equal(1, System.Convert.ToInt32(Assert.Single(Rows(oAll, "IMAGES"))["IMAGE_TYPE"]));
+        }
+
         /// <summary>
         /// Job 45 UpdateSnagGroup asks SnagList.Security.xModify, the Edit right on snag objects: refused without it; with it the
         /// group is renamed, read back by GetSnagGroupDetails.

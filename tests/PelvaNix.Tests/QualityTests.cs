@@ -187,6 +187,22 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The issue does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
+        /// <summary>Job 46: an image uploaded with a new issue is read back once, as a before-correction image (not as a step's).</summary>
+        [Fact]
+        public void Job46_AnImageUploadedWithANewIssueIsReadBackOnceAsBeforeCorrection()
+        {
+            CBaton oBaton = SignedIn(32150);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(32150, oBaton), TestSession.Unique("ISI"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (32150, 'Issue image origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-I1", ISSUE_DESCRIPTION = "Cracked pane", ORIGIN_ID = 32150 },
+                issueImages = new List<IssueImage> { new IssueImage { ORIGINAL_FILE_NAME = "pane.jpg", TEMP_FILE_URL = DocumentTests.TempFile(new CDocument(ref oBaton), "pane") } } };
+            Assert.True(oDefects.CreateIssue(oIssue) == ReturnCode.Success, Messages(oBaton));
+            DataResponse oImages = oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", new List<int> { (int)CEnumerator.PropIssueRelatedDetail.Images })));
+            Assert.Equal((int)CEnumerator.Document.IssueImageType.BeforeCorrection, System.Convert.ToInt32(Assert.Single(Rows(oImages, "IMAGES", oBaton))["IMAGE_TYPE"]));
+        }
+
         /// <summary>Job 47: NCR groups and NCRs (quality) on a project.</summary>
         [Fact]
         public void Job47_NCRGroupsAndNCRsAreRaisedReadBackProcessedAndRemoved()
