@@ -547,9 +547,12 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "A snag group of this name already exists on the order." }, oBaton.Messages.Select(m => m.Message));
         }
 
-        /// <summary>Job 45: an image uploaded with a new snag is read back once, as the defect's own image (1, as UpdateSnag adds them), not as a step's (2).</summary>
+        /// <summary>
+        /// Job 45: an image uploaded with a new snag is read back once, as the defect's own image (1, as UpdateSnag adds them), not
+        /// as a step's (2); the snag's file, attached to another snag by UpdateSnag, is linked there and stays (it is not deleted).
+        /// </summary>
         [Fact]
-        public void Job45_AnImageUploadedWithANewSnagIsReadBackOnceAsTheDefectsOwn()
+        public void Job45_AnImageAndAFileGivenWithASnagAreKept()
         {
             CBaton oBaton = SignedIn(25150);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(25150, oBaton), TestSession.Unique("SNI"));
@@ -557,10 +560,20 @@ namespace PelvaNix.Tests
             QualityTests.Grant(oBaton, CEnumerator.Modules.SNG, (int)CEnumerator.SnagList.Security.CREATE);
             CDefectManagement oDefects = new CDefectManagement(ref oBaton);
             Snaglist oSnag = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-I1", SNAG_DESCRIPTION = "Cracked tile", ORIGIN_ID = 25150 },
-                snagImages = new List<SnagImage> { new SnagImage { ORIGINAL_FILE_NAME = "tile.jpg", TEMP_FILE_URL = DocumentTests.TempFile(new CDocument(ref oBaton), "tile") } } };
+                snagImages = new List<SnagImage> { new SnagImage { ORIGINAL_FILE_NAME = "tile.jpg", TEMP_FILE_URL = DocumentTests.TempFile(new CDocument(ref oBaton), "tile") } },
+                snagFiles = new List<SnagFile> { new SnagFile { ORIGINAL_FILE_NAME = "tile.pdf", TEMP_FILE_URL = DocumentTests.TempFile(new CDocument(ref oBaton), "tile sheet") } } };
             Assert.True(oDefects.CreateSnag(oSnag) == ReturnCode.Success, Messages(oBaton));
             DataResponse oAll = oDefects.GetSnagDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID } } });
             Assert.Equal(1, System.Convert.ToInt32(Assert.Single(Rows(oAll, "IMAGES"))["IMAGE_TYPE"]));
+            string sFile = Assert.Single(Rows(oAll, "FILES"))["FILE_ID"].ToString();
+            Snaglist oSecond = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-I2", SNAG_DESCRIPTION = "Cracked skirting", ORIGIN_ID = 25150 } };
+            Assert.True(oDefects.CreateSnag(oSecond) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.True(oDefects.UpdateSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSecond.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "Cracked skirting" },
+                snagFiles = new List<SnagFile> { new SnagFile { OPERATION_ID = (int)CEnumerator.DefectManagement.Operations.SNAG_FILE_ADD, FILE_ID = int.Parse(sFile) } } }) == ReturnCode.Success, Messages(oBaton));
+            DataResponse oSecondFiles = oDefects.GetSnagDetails(new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = (long)oSecond.snagHeader.SNAG_ID } } });
+            Assert.Equal(sFile, Assert.Single(Rows(oSecondFiles, "FILES"))["FILE_ID"].ToString());
+            Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT IS_DELETED FROM FILE_INDEX WHERE FILE_ID = {0}::int", sFile)));
         }
 
         /// <summary>
