@@ -459,9 +459,12 @@ namespace PelvaNix.Tests
             Assert.Single(oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)aoWithout[0].changeOrderHeader.CHANGE_ORDER_ID.Value))).DataList["CHANGE_ORDER_ITEM_DTL"]);
         }
 
-        /// <summary>Job 51: a change request dated now (today, past midnight) is created and listed; one dated tomorrow is refused.</summary>
+        /// <summary>
+        /// Job 51: a change request dated now (today, past midnight) is created, listed and updated with that date, and a change
+        /// order dated now is created; a change request dated tomorrow is refused.
+        /// </summary>
         [Fact]
-        public void AChangeRequestDatedNowIsCreatedAndOneDatedTomorrowIsRefused()
+        public void ChangeRequestsAndOrdersDatedNowAreTakenAndOneDatedTomorrowIsRefused()
         {
             (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(33101);
             CCost oCost = new CCost(ref oBaton);
@@ -470,6 +473,13 @@ namespace PelvaNix.Tests
             ChangeRequest oNow = fnDated(DateTime.Now);
             Assert.True(oCost.CreateChangeRequest(oNow) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(oNow.changeRequestHeader.CHANGE_REQUEST_REF_NO, Field(Assert.Single(oCost.GetChangeRequestList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_REF_NO").ToString());
+            ChangeRequest oUpdate = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { CHANGE_REQUEST_ID = oNow.changeRequestHeader.CHANGE_REQUEST_ID, CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_REMARKS = "Dated now", CHANGE_REQUEST_DATE = DateTime.Now } };
+            Assert.True(oCost.UpdateChangeRequest(oUpdate) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("Dated now", Field(Assert.Single(oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)oNow.changeRequestHeader.CHANGE_REQUEST_ID.Value))).DataList["CHANGE_REQUEST_HDR"]), "CHANGE_REQUEST_REMARKS").ToString());
+            ChangeOrder oOrder = new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { ORDER_ID = iOrderId, CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_DATE = DateTime.Now },
+                changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "50", AMOUNT = 50 } } };
+            Assert.True(oCost.CreateChangeOrder(oOrder) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(oOrder.changeOrderHeader.CHANGE_ORDER_REF_NO, Field(Assert.Single(oCost.GetChangeOrderList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["CHANGE_ORDER_ITEM_DTL"]), "CHANGE_ORDER_REF_NO").ToString());
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oCost.CreateChangeRequest(fnDated(DateTime.Today.AddDays(1))));
             Assert.Equal(new[] { "The date of the change request lies in the future." }, oBaton.Messages.Select(m => m.Message));
