@@ -461,6 +461,7 @@ namespace PelvaNix
                     {
                         // Roll Back the Version as a Physical File insertion has failed.
                         DeleteDocVersion(iIDocId);
+                        return eRetVal;
                     }
                 }
                 else
