@@ -280,7 +280,7 @@ namespace PelvaNix
                         int.TryParse(oDsParentGroupData.Tables[0].Rows[iRow]["GROUP_CORR_ID"].ToString(), out iReplyGroupCorrId);
                         //Checking for 1 to 1 link 
                         if (oDS == null || oDS.Tables.Count <= 0 || oDS.Tables[0].Rows.Count <= 0 || oDS.Tables[0].Select("PARENT_CORR_ID=" + iParentCorrId 
-                                                                                                                          + "AND GROUP_CORR_ID=" + iReplyGroupCorrId).Count() <= 0)
+                                                                                                                          + " AND GROUP_CORR_ID=" + iReplyGroupCorrId).Count() <= 0)
                         {
                             sCorrespondence = oDsParentGroupData.Tables[0].Rows[iRow]["GROUP_CAPTION"].ToString();
                             int.TryParse(oDsParentGroupData.Tables[0].Rows[iRow]["OBJECT_TYPE"].ToString(), out iReplyObjTypeId);
@@ -327,7 +327,7 @@ namespace PelvaNix
                         {
                             //Checking for 1 to 1 link 
                             if ( oDS == null || oDS.Tables.Count <= 0 || oDS.Tables[0].Rows.Count <= 0 || oDS.Tables[0].Select("PARENT_CORR_ID=" + iParentCorrId 
-                                                                                                                              + "AND GROUP_CORR_ID=" + iReplyGroupCorrId).Count() <= 0)
+                                                                                                                              + " AND GROUP_CORR_ID=" + iReplyGroupCorrId).Count() <= 0)
                             {
                                 oDSWhereParms = new DataSet();
                                 CSQLManager.MakeParm(ref oDSWhereParms, "CORR_ID", CEnumerator.DBManager.DataTypes.NumberType, iReplyCorrId.ToString());//DMS_1.1.0.0
