@@ -41,6 +41,7 @@ namespace PelvaNix
 			int iRevNo = 0;
 			int iVersionNo = 0;
 			bool bFileExists = false;
+			bool bCheckoutSet = false;
 			int iObjectType = -1;
 			string sDescription = string.Empty;
 			DataSet oDSLinkingSource = null;
@@ -98,6 +99,7 @@ namespace PelvaNix
 
 				// File properties are read before Checkin so the audit entry uses the document ID,
 				// revision and version as they stood before the replacement.
+				bCheckoutSet = true;
 				oDT1 = GetFileProperties(iFileID);
 
 				// The OPERATION column is added when missing, and the caller's dataset is changed
@@ -261,6 +263,35 @@ namespace PelvaNix
 				sMsgParams = new List<string>();
 				sMsgParams.Add(exc.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, (int)CEnumerator.FileManagerMessages.ERROR_OCCURED, sMsgParams, (int)CEnumerator.DebugLevel.Required));
+
+				// Clear the checkout flags set before Checkin.
+				if (bCheckoutSet && oDBManager != null)
+				{
+					try
+					{
+						oDs1 = new DataSet();
+						CSQLManager.MakeParm(ref oDs1, "IS_CHECKEDOUT", CEnumerator.DBManager.DataTypes.INTEGER, "0", CEnumerator.DBManager.DBOperators.Equals);
+						CSQLManager.MakeParm(ref oDs1, "COUT_BY", CEnumerator.DBManager.DataTypes.NVARCHAR, null, CEnumerator.DBManager.DBOperators.Equals);
+						CSQLManager.MakeParm(ref oDs1, "COUT_ON", CEnumerator.DBManager.DataTypes.SMALLDATETIME, null, CEnumerator.DBManager.DBOperators.Equals);
+						CSQLManager.MakeParm(ref oDs1, "COUT_COMMENT", CEnumerator.DBManager.DataTypes.NVARCHAR, null, CEnumerator.DBManager.DBOperators.Equals);
+						sFormInStatement = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDs1);
+						sPKColNames = new List<string>();
+						sPKColNames.Add(sFormInStatement);
+						sPKColNames.Add(iFileID.ToString());
+						sSQL = CSQLManager.GetSQL(CEnumerator.Modules.FileManager, (int)CEnumerator.FileManagerSQLs.GET_CHECKOUT_INFO, sPKColNames);
+
+						if (sSQL.Length > 0 && oDBManager.ExecuteSQL(sSQL) != CEnumerator.ReturnCode.Successful)
+						{
+							moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DBManager, (int)CEnumerator.DBManagerMessages.UNABLE_TO_EXECUTE_SQL, null, (int)CEnumerator.DebugLevel.Required));
+						}
+					}
+					catch (Exception excCleanup)
+					{
+						sMsgParams = new List<string>();
+						sMsgParams.Add(excCleanup.Message);
+						moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, (int)CEnumerator.FileManagerMessages.ERROR_OCCURED, sMsgParams, (int)CEnumerator.DebugLevel.Required));
+					}
+				}
 			}
 			finally
 			{
