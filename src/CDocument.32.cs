@@ -200,9 +200,8 @@ namespace PelvaNix
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Native, CError.DB_OPERATION_FAILED, null, 1));
                         return enumReturn;
                     }
-                    // The log entry names the latest revision and internal revision number, not
-                    // the one that was obsoleted.
-                    LogOperation(CEnumerator.Document.Operations.ObsoleteRevision, iIdoc_Id, -1, iLatestIntRevNo, 0, "Document" + " " + sDocno + " " + "revision" + " " + sLatestRevision + " " + "has been deleted.");
+                    // The log entry names the obsoleted revision and its internal revision number.
+                    LogOperation(CEnumerator.Document.Operations.ObsoleteRevision, iIdoc_Id, -1, iIntRevNo, iVersionNo, "Document" + " " + sDocno + " " + "revision" + " " + sObsoletedRevision + " " + "has been deleted.");
                 }
 
                 if (bSuccess)
