@@ -174,9 +174,14 @@ namespace PelvaNix
                 
 
                 ////log to doc info
+                for (int iCount = 0; iCount < oDsInput.Tables["INPUT_MAIN"].Rows.Count; iCount++)
+                {
+                int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[iCount]["PARENT_CORR_ID"].ToString(), out iParentCorrId);
+                int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[iCount]["CORR_ID"].ToString(), out iCorrId);
+                sDocumentNo = string.Empty;
                 oDs = new DataSet();
-                // iParentCorrId and iCorrId hold the values from the last input row, so only one
-                // log entry is written for the whole batch.
+                // iParentCorrId and iCorrId are read again from each input row, so one log entry
+                // is written per removed link.
                 CSQLManager.MakeParm(ref oDs, "CORR_ID", CEnumerator.DBManager.DataTypes.LONG, iParentCorrId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                 if (oCDBManager.GetFieldValue<decimal>("DOC_CORRESPONDENCE", "IDOC_ID", ref dIDocIdParent, oDs) == CEnumerator.ReturnCode.OK)
                 {
@@ -203,6 +208,7 @@ namespace PelvaNix
                         }
                         LogOperation(CEnumerator.Document.Operations.LINK, Convert.ToInt32(dIDocIdParent), -1, iIntRevNo, iDocVersion, "Reply correspondence document " + "'" + sDocumentNo + "'" + " has been removed.");
                     }
+                }
                 }
 
             }
