@@ -154,7 +154,6 @@ namespace PelvaNix
                             eRtnCode = CEnumerator.ReturnCode.fail;
                             return eRtnCode;
                         }
-                        iOrderID = -1;
                     }
 
                     if (genoKey > 0 && iParentFileExtAllowed > 0)
@@ -447,7 +446,10 @@ namespace PelvaNix
                             if (loDBManager.ExecuteSQL(sSQL) == CEnumerator.ReturnCode.success)
                                 eRtnCode = CEnumerator.ReturnCode.success;
                             else
+                            {
                                 eRtnCode = CEnumerator.ReturnCode.fail;
+                                return eRtnCode;
+                            }
                         }
 
                         /// manage the file-linking only for plant-projects:
@@ -485,7 +487,10 @@ namespace PelvaNix
                                         CEnumerator.Modules.CSApp, CEnumerator.ViewDoc.Tables.DOCUMENT_INFO), CSQLManager.GetFieldName(
                                         CEnumerator.Modules.CSApp, CEnumerator.ViewDoc.Tables.DOCUMENT_INFO, CEnumerator.ViewDoc.Fields.IDOC_ID),
                                         ref iIDocID, loWhere)) == CEnumerator.ReturnCode.fail)
+                                    {
+                                        eRtnCode = CEnumerator.ReturnCode.fail;
                                         return eRtnCode;
+                                    }
 
                                     iToDocType = (int)CEnumerator.Object.Document.Attachment.AssociationType.iDocs;
                                     iOrgID = (int)CEnumerator.Organization.Fields.PLANT;
@@ -519,7 +524,7 @@ namespace PelvaNix
                                 }
                                 else
                                 {
-                                    return eRtnCode;
+                                    iPdfId = -1;
                                 }
                                 loDataSet = GetSchemaCreatePDFRequest();
                                 loRow = loDataSet.Tables[CEnumerator.PDFConversion.PDFConversionExchangeFields.INPUT_MAIN.ToString()].NewRow();
@@ -580,14 +585,21 @@ namespace PelvaNix
                         CEnumerator.Modules.CSApp, CEnumerator.ViewDoc.Tables.DOCUMENT_INFO), CSQLManager.GetFieldName(
                         CEnumerator.Modules.CSApp, CEnumerator.ViewDoc.Tables.DOCUMENT_INFO, CEnumerator.ViewDoc.Fields.IDOC_ID),
                         ref iIDocID, loWhere)) == CEnumerator.ReturnCode.fail)
+                    {
+                        eRtnCode = CEnumerator.ReturnCode.fail;
                         return eRtnCode;
+                    }
 
                     if (iIDocID > 0 && (CreateDocUserOriginAccess(iIDocID, 0) != CEnumerator.ReturnCode.success))
+                    {
+                        eRtnCode = CEnumerator.ReturnCode.fail;
                         return eRtnCode;
+                    }
                 }
             }
             catch (Exception err)
             {
+                eRtnCode = CEnumerator.ReturnCode.fail;
                 loMessages = new List<string>();
                 loMessages.Add(err.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CSApp,
