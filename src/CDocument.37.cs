@@ -104,7 +104,7 @@ namespace PelvaNix
                     decimal.TryParse(oDataSet.Tables[0].Rows[0]["GPS_LATITUDE"].ToString(), out lGpsLocation);
                     decimal.TryParse(oDataSet.Tables[0].Rows[0]["GPS_LONGITUDE"].ToString(), out lDBNullDecimal);
                     float.TryParse(oDataSet.Tables[0].Rows[0]["GPS_ALTITUDE"].ToString(), out lAltitude);
-                    if (oDataSet.Tables[0].Rows[0]["GPS_LOCATION"] == null)
+                    if (oDataSet.Tables[0].Rows[0]["GPS_LOCATION"] == null || oDataSet.Tables[0].Rows[0]["GPS_LOCATION"] == DBNull.Value)
                     {
                         sGpsAddress = null;
                     }
