@@ -227,9 +227,9 @@ namespace PelvaNix
                     // receives as -1.
                     iDestIntRevNo = -1;
                     
-                    // bReverseLinked is set once and never reset between rows. After one
-                    // destination has a DOC_CORRESPONDENCE row with CORR_SOURCE 1, no later row in
-                    // this call gets a reverse link, even if its own destination has none.
+                    // bReverseLinked is reset for each row, so it reflects only whether this
+                    // row's destination has a DOC_CORRESPONDENCE row with CORR_SOURCE 1.
+                    bReverseLinked = false;
                     if (bReverseLinkRequired)
                     {
                         refDs = new DataSet();
