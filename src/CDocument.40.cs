@@ -445,8 +445,8 @@ namespace PelvaNix
                             , string.Empty, 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure);
                             bCanEdit = false;
                         }
-
-                        Int32.TryParse(oDsDuplicateDocument.Tables[0].Rows[0]["ROW_COUNT"].ToString(), out fileCount);
+                        else
+                            Int32.TryParse(oDsDuplicateDocument.Tables[0].Rows[0]["ROW_COUNT"].ToString(), out fileCount);
                         if (fileCount > 0)
                         {
                             OParamList = new List<string>();
@@ -597,6 +597,8 @@ namespace PelvaNix
                             OParamList, 1), string.Empty, -1, -1
                         , string.Empty, 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure);
                         bCanEdit = false;
+                        iRetVal = CEnumerator.ReturnCode.Failure;
+                        return iRetVal;
                     }
 
                     oCustPropRows = oDsInput.Tables["DOCUMENT_CUSTOM_PROPERTY"].Select(string.Concat(
