@@ -290,7 +290,7 @@ namespace PelvaNix
                                     {
                                         for (int row = 0; row < ds_DOCUMENT_PATH.Tables[0].Rows.Count; row++)
                                         {
-                                            if (!sFields.Contains(ds_DOCUMENT_PATH.Tables[0].Rows[row]["CHAR_FIELD"].ToString()))
+                                            if (!sFields.Split(',').Contains(ds_DOCUMENT_PATH.Tables[0].Rows[row]["CHAR_FIELD"].ToString()))
                                             {
                                                 if (sFields.Trim().Length > 1)
                                                 {
