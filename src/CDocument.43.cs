@@ -160,6 +160,7 @@ namespace PelvaNix
                     for (int oindex = 0; oindex < loDSServer.Tables[0].Rows.Count; oindex++)
                     {
                         iServerId = -1;
+                        loLstServerPath = null;
                         sWrenchDrivePath = string.Empty;
                         sServerVaultPath = string.Empty;
                         sVaultPath = string.Empty;
@@ -391,17 +392,19 @@ namespace PelvaNix
                         {
                         }
 
-                        // If initialisation threw, bSuccess stays false and this branch does
-                        // nothing, yet the method still reaches Successful below.
+                        // If initialisation threw, bSuccess stays false and the call fails.
                         if (bSuccess)
                         {
-                            // In the service branches existence is tested on the target path; in
-                            // the local branch below it is tested on the source path.
-                            if (loNetFM.IsFileExists(ref this.moBaton.msToken, sTargetPath, ref oResult))
+                            // Existence is tested on the source path in every branch.
+                            if (loNetFM.IsFileExists(ref this.moBaton.msToken, sSourcePath, ref oResult))
                             {
                                 if (bIfNotExistsCopyPaste)
                                 {
                                     loNetFM.CopyFile(ref this.moBaton.msToken, sSourcePath, sTargetPath, ref oResult);
+                                    if (!loNetFM.IsFileExists(ref this.moBaton.msToken, sTargetPath, ref oResult))
+                                    {
+                                        return eReturnCode;
+                                    }
                                 }
 
                                 if (bRemoveSourceFile)
@@ -409,6 +412,14 @@ namespace PelvaNix
                                     loNetFM.DeleteFile(ref this.moBaton.msToken, sSourcePath, ref oResult);
                                 }
                             }
+                            else
+                            {
+                                return eReturnCode;
+                            }
+                        }
+                        else
+                        {
+                            return eReturnCode;
                         }
                     }
                     else
@@ -422,12 +433,20 @@ namespace PelvaNix
                             if (bIfNotExistsCopyPaste)
                             {
                                 loFM.CopyFile(sSourcePath, sTargetPath, ref loLstResult);
+                                if (!loFM.IsFileExists(sTargetPath, ref loLstResult))
+                                {
+                                    return eReturnCode;
+                                }
                             }
 
                             if (bRemoveSourceFile)
                             {
                                 loFM.DeleteFile(sSourcePath, ref loLstResult);
                             }
+                        }
+                        else
+                        {
+                            return eReturnCode;
                         }
 
                     }
@@ -454,17 +473,25 @@ namespace PelvaNix
 
                     if (bSuccess)
                     {
-                        if (loNetFM.IsFileExists(ref this.moBaton.msToken, sTargetPath, ref oResult))
+                        if (loNetFM.IsFileExists(ref this.moBaton.msToken, sSourcePath, ref oResult))
                         {
                             if (bIfNotExistsCopyPaste)
                             {
                                 loNetFM.CopyFile(ref this.moBaton.msToken, sSourcePath, sTargetPath, ref oResult);
+                                if (!loNetFM.IsFileExists(ref this.moBaton.msToken, sTargetPath, ref oResult))
+                                {
+                                    return eReturnCode;
+                                }
                             }
 
                             if (bRemoveSourceFile)
                             {
                                 loNetFM.DeleteFile(ref this.moBaton.msToken, sSourcePath, ref oResult);
                             }
+                        }
+                        else
+                        {
+                            return eReturnCode;
                         }
                     }
                     else
@@ -524,8 +551,7 @@ namespace PelvaNix
                     }
                 }
 
-                // Reached both when work was done and when the existence check found nothing to
-                // do.
+                // Reached only when the source was found and any requested work was done.
                 eReturnCode = CEnum.ReturnCode.Successful;
 
                 return eReturnCode;
@@ -626,7 +652,7 @@ namespace PelvaNix
         }
 
         /// <summary>
-        /// Uses CheckOrCopyFile with copy and remove disabled and an empty source, so only
+        /// Uses CheckOrCopyFile with copy and remove disabled and the target as source, so only
         /// reachability and existence decide the result.
         /// </summary>
         private bool IsFileExists(int iTargetServerId, string sTargetPath)
@@ -638,7 +664,7 @@ namespace PelvaNix
                 loDiag.WrenchDiagnosis(CEnum.DiagnosisTrigger.Enter);
 
                 // A fresh null route lets CheckOrCopyFile build its own relay path for this check.
-                if (CheckOrCopyFile(iTargetServerId, string.Empty, sTargetPath, false, false, ref iLstServerPath) == CEnum.ReturnCode.Successful)
+                if (CheckOrCopyFile(iTargetServerId, sTargetPath, sTargetPath, false, false, ref iLstServerPath) == CEnum.ReturnCode.Successful)
 
                 {
 
