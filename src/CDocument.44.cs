@@ -125,7 +125,7 @@ namespace PelvaNix
                         //If duplicate file name is allowed, then we need to prefix the doc number to avoid overwriting the other file
                         if (liAllowDup == 1)
                         {
-                            if (sFileName != "")
+                            if (sFileName == "")
                             {
                                 sFileName = loDataTable.Rows[0]["ORIGINAL_F_NAME"].ToString();
                             }
@@ -364,6 +364,7 @@ namespace PelvaNix
                                     return loReturnCode;
                                 }
                             }
+                            else return loReturnCode;
                         }
                         else
                         {
@@ -444,6 +445,7 @@ namespace PelvaNix
                             return loReturnCode;
                         }
                     }
+                    else return loReturnCode;
                 }
                 else
                 {
