@@ -300,10 +300,11 @@ namespace PelvaNix
 
                         oDsRunIds = oDBManager.GetData(oSqlCollection, false);
 
+                        nWFMandatoryForLinkedDoc = 0;
                         if (oDsRunIds != null && oDsRunIds.Tables.Count > 0 && oDsRunIds.Tables[0].Rows.Count > 0)
                         {
-                            // nWFMandatoryForLinkedDoc is not reset per row. If this query returns
-                            // no row, the value from the previous row carries over.
+                            // nWFMandatoryForLinkedDoc is reset per row. If this query returns
+                            // no row, the workflow is treated as not mandatory.
                             int.TryParse(oDsRunIds.Tables[0].Rows[0]["WF_MANDATORY_FOR_LINKED_DOC"].ToString(), out nWFMandatoryForLinkedDoc);
                         }
 
@@ -442,9 +443,10 @@ namespace PelvaNix
                     //If there is a transmittals which is not printed, ; return false
                     if (!bSkipTransNeededForApproval)
                     {
-                        // TRANSMITTAL_NEEDED is always read from row 0 (the parent), so the
-                        // parent's setting decides for every child row as well.
-                        if (oDsDocDetails.Tables[0].Rows[0]["TRANSMITTAL_NEEDED"].ToString().Equals("1"))
+                        // TRANSMITTAL_NEEDED is read from the current row, so each document's
+                        // own setting decides; a dependent child row that carries none (the
+                        // reference details hold no such column) takes the parent's (row 0).
+                        if ((Dr["TRANSMITTAL_NEEDED"] != DBNull.Value ? Dr : oDsDocDetails.Tables[0].Rows[0])["TRANSMITTAL_NEEDED"].ToString().Equals("1"))
                         {
                             oParams = new List<string>();
 
