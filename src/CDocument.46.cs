@@ -159,7 +159,8 @@ namespace PelvaNix
                     // document's basic details.
                     if (oDsInput.Tables[0].Rows[0]["INT_REV_NO"].ToString() != null && oDsInput.Tables[0].Rows[0]["INT_REV_NO"].ToString().Length > 0)
                     {
-                        Int32.TryParse(oDsInput.Tables[0].Rows[0]["INT_REV_NO"].ToString(), out iRevNoLatest);
+                        if (!Int32.TryParse(oDsInput.Tables[0].Rows[0]["INT_REV_NO"].ToString(), out iRevNoLatest))
+                            iRevNoLatest = -1;
                     }
 
                     if (iRevNoLatest != -1)
@@ -242,7 +243,8 @@ namespace PelvaNix
 
                         if (oDsInput.Tables["INPUT_LINK_DOC_DETAILS"].Rows[iCount]["INT_REV_NO"].ToString() != null && oDsInput.Tables["INPUT_LINK_DOC_DETAILS"].Rows[iCount]["INT_REV_NO"].ToString().Length > 0)
                         {
-                            Int32.TryParse(oDsInput.Tables["INPUT_LINK_DOC_DETAILS"].Rows[iCount]["INT_REV_NO"].ToString(), out iRevNo);
+                            if (!Int32.TryParse(oDsInput.Tables["INPUT_LINK_DOC_DETAILS"].Rows[iCount]["INT_REV_NO"].ToString(), out iRevNo))
+                                iRevNo = -1;
                         }
 
                         // If the row gives no revision, or the value does not parse, the current
