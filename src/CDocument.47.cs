@@ -274,11 +274,11 @@ namespace PelvaNix
                         lMsgValues = new List<string>();
                         lMsgValues.Add(iPublishServerID.ToString());
                         oDsOutput = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.DocBasic, CSQLManager.SQL.GET_LEAST_USED_SERVER_URL_BASED_ON_FILESIZE, lMsgValues), false);
-                        if (oDsOutput != null && oDsOutput.Tables.Count > 0 && oDsOutput.Tables[0].Rows.Count == 1)
+                        if (oDsOutput != null && oDsOutput.Tables.Count > 0 && oDsOutput.Tables[0].Rows.Count > 0)
                         {
-                            // With exactly one row in the table, MIN(COUNT) equals that row's
-                            // COUNT, so the filter returns that row; a null COUNT matches nothing
-                            // and leaves the array empty.
+                            // The filter returns the rows whose COUNT equals MIN(COUNT), and the
+                            // first of them is used; a null COUNT matches nothing and leaves the
+                            // array empty.
                             drSelectedServer = oDsOutput.Tables[0].Select("COUNT = MIN(COUNT)");
                             if (drSelectedServer.Length > 0)
                             {
@@ -310,7 +310,7 @@ namespace PelvaNix
                             return CEnumerator.ReturnCode.Failed;
                         }
                     }
-                    // Reached when the file-size query does not return exactly one row, or when no
+                    // Reached when the file-size query returns no rows, or when no
                     // matching row is found in the copy. Success is then returned while the ref
                     // URL and id keep whatever the caller passed in.
                     iRetVal = CEnumerator.ReturnCode.Success;
