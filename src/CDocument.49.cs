@@ -271,7 +271,7 @@ namespace PelvaNix
                     , sIPColumn
                     , sMTColumn);
 
-                if ((!bIsStatus && !bINPUT_CORR_DISTRIBUTION_OPTION_FILES_ADD_Status) || (!bIsINPUT_MAIN_Status) || !bIsCUSTOMCOLUMN_Status || !bDOC_CORRESPONDENCE_Status || !bDOC_CORRESPONDENCE_LINK_Status)
+                if ((!bIsStatus || !bINPUT_CORR_DISTRIBUTION_OPTION_FILES_ADD_Status) || (!bIsINPUT_MAIN_Status) || !bIsCUSTOMCOLUMN_Status || !bDOC_CORRESPONDENCE_Status || !bDOC_CORRESPONDENCE_LINK_Status)
                     oReturnCode = CEnumerator.ReturnCode.Failed;
             }
             catch (Exception oEx)
