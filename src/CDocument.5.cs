@@ -386,7 +386,7 @@ namespace PelvaNix
                     else if (iIsFile == 1 && sObjectTypeDescription.Length > 0)
                     {
                         if (isLog)
-                            LogOperation(Document.Operations.CopyDocument, iFileObject_ID, iFileId, iFileInt_Rev_No, iFileVer_No,
+                            LogOperation(Document.Operations.ViewDocument, iFileObject_ID, iFileId, iFileInt_Rev_No, iFileVer_No,
                                 lsMessage);
                     }
                     else
