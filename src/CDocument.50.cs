@@ -206,7 +206,7 @@ namespace PelvaNix
                 int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"].ToString(), out iDocType);
 
                 lstParameter = new List<string>();
-                lstParameter.Add(sDocNo);
+                lstParameter.Add(EscapeSqlLiteral(sDocNo));
                 lstParameter.Add(iIDocID.ToString());
                 oDsTemp = new DataSet();
                 oDsTemp = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Document, 317, lstParameter), false);
@@ -593,11 +593,11 @@ namespace PelvaNix
                                     {
 
                                         var rows1 = from group_1 in (from row in oDsToRecipients.Tables[0].Rows.OfType<DataRow>()
-                                                                     group row by new { RECIPIENTS = row.Field<string>("RECIPIENTS"), GROUP_ID = row.Field<int?>("GROUP_ID"), GROUP_TYPE = row.Field<int>("GROUP_TYPE"), RECIPIENTS_TYPE = row.Field<int>("RECIPIENTS_TYPE") })
+                                                                     group row by new { RECIPIENTS = row.Field<string>("RECIPIENTS").ToUpper(), GROUP_ID = row.Field<int?>("GROUP_ID"), GROUP_TYPE = row.Field<int>("GROUP_TYPE"), RECIPIENTS_TYPE = row.Field<int>("RECIPIENTS_TYPE") })
                                                     where group_1.Count() > 1
                                                     select new
                                                     {
-                                                        group_1.Key.RECIPIENTS
+                                                        RECIPIENTS = group_1.First().Field<string>("RECIPIENTS")
                                                     };
 
                                         if (rows1 != null && rows1.Count() > 0)
@@ -649,7 +649,7 @@ namespace PelvaNix
                                         {
                                             oDsReturn = new DataSet();
                                             CSQLManager.MakeParm(ref oDsReturn, "GROUP_CODE", CEnumerator.DBManager.DataTypes.Number, oDsToRecipients.Tables[0].Rows[i]["GROUP_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                            CSQLManager.MakeParm(ref oDsReturn, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.Number, oDsToRecipients.Tables[0].Rows[i]["RECIPIENTS"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                                            CSQLManager.MakeParm(ref oDsReturn, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, oDsToRecipients.Tables[0].Rows[i]["RECIPIENTS"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                                             if (oDBManager.GetRowCount("USERS_IN_GROUP", "LOGIN_NAME", oDsReturn) < 1 && !bFlag3UserNotInGroup)
                                             {
                                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Project, 32), string.Empty, -1, -1, string.Empty, Convert.ToInt32(CEnumerator.MessageLayer.ServerSideLogic), default(int?), CEnumerator.MessageType.Internal, default(int?), CEnumerator.ReturnCode.Fail);
@@ -851,7 +851,7 @@ namespace PelvaNix
                                     if (oDsTempB != null && oDsTempB.Tables.Count > 0 && oDsTempB.Tables[0].Rows.Count > 0)
                                     {
                                         iCnt = Convert.ToInt32(oDsTempB.Tables[0].Rows[0]["COUNT"].ToString());
-                                        if (iCnt != oDsInput.Tables["CORRESPONDENCE_RECIPIENTS"].DefaultView.ToTable(true, "RECIPIENTS").Rows.Count)
+                                        if (iCnt != oDsToRecipients.Tables[0].DefaultView.ToTable(true, "RECIPIENTS").Rows.Count)
                                         {
                                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Document, 226), string.Empty, -1, -1, string.Empty, Convert.ToInt32(CEnumerator.MessageLayer.ServerSideLogic), default(int?), CEnumerator.MessageType.Internal, default(int?), CEnumerator.ReturnCode.Fail);
                                             eReturnCode = CEnumerator.ReturnCode.Fail;
