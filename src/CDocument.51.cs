@@ -115,7 +115,7 @@ namespace PelvaNix
                 else
                     sNotNulls = string.Empty;
                 if (bcorrCircuDisValidSuccess && oDsInput.Tables["INPUT_CORR_DISTRIBUTION_OPTION_FILES_ADD"] != null && oDsInput.Tables["INPUT_CORR_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Count > 0)
-                    bCorrDistributionAdd = oCTools.ValidateInputDataTable(CEnumerator.Modules.Wrench, ref oListCMessage, ref oDsInput, sTableName, sColumnHeader);
+                    bCorrDistributionAdd = oCTools.ValidateInputDataTable(CEnumerator.Modules.Wrench, ref oListCMessage, ref oDsInput, sTableName, sColumnHeader, sNotNulls);
 
                 
                 // Removal rows carry fewer columns than additions, because IS_CHECKED and REMARKS
@@ -127,7 +127,7 @@ namespace PelvaNix
                 else
                     sNotNulls = string.Empty;
                 if (bcorrCircuDisValidSuccess && oDsInput.Tables["INPUT_CORR_DISTRIBUTION_OPTION_FILES_REMOVE"] != null && oDsInput.Tables["INPUT_CORR_DISTRIBUTION_OPTION_FILES_REMOVE"].Rows.Count > 0)
-                    bCorrDistributionRemove = oCTools.ValidateInputDataTable(CEnumerator.Modules.Wrench, ref oListCMessage, ref oDsInput, sTableName, sColumnHeader);
+                    bCorrDistributionRemove = oCTools.ValidateInputDataTable(CEnumerator.Modules.Wrench, ref oListCMessage, ref oDsInput, sTableName, sColumnHeader, sNotNulls);
 
                 // Link and delink tables share the same two-column layout, with CORR_ID naming the
                 // correspondence.
