@@ -368,6 +368,11 @@ namespace PelvaNix
                                 {
                                     oDsInput.Tables["INPUT_MAIN"].Rows[0][msColName] = System.DBNull.Value;
                                 }
+                                else if (oDsInput.Tables["INPUT_MAIN"].Rows[0][msColName] != DBNull.Value &&
+                                    oDsInput.Tables["INPUT_MAIN"].Rows[0][msColName].ToString().Length > 0)
+                                {
+                                    loDreDs.Tables["INPUT_MAIN"].Rows[0][msColName] = oldNumber;
+                                }
 
                             }
                             else if (loDreDs.Tables[0].Columns[msColName].DataType == typeof(double))
@@ -380,6 +385,11 @@ namespace PelvaNix
                                 if (oldNumber == newNumber )
                                 {
                                     oDsInput.Tables["INPUT_MAIN"].Rows[0][msColName] = System.DBNull.Value;
+                                }
+                                else if (oDsInput.Tables["INPUT_MAIN"].Rows[0][msColName] != DBNull.Value &&
+                                    oDsInput.Tables["INPUT_MAIN"].Rows[0][msColName].ToString().Length > 0)
+                                {
+                                    loDreDs.Tables["INPUT_MAIN"].Rows[0][msColName] = oldNumber;
                                 }
 
                             }
