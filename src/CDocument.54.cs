@@ -140,6 +140,7 @@ namespace PelvaNix
                 if (dtFileProperties == null || dtFileProperties.Rows.Count < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Document, 19, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Error, null);
+                    oReturnCode = CEnumerator.ReturnCode.Error;
                     return oReturnCode;
                 }
                 // int.TryParse writes 0 to its out argument when parsing fails, so a blank or
