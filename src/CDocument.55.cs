@@ -183,6 +183,8 @@ namespace PelvaNix
                     sDocNo = oDsValidate.Tables["INPUT_MAIN"].Rows[i]["DOC_NO"].ToString();
                     int.TryParse(oDsValidate.Tables["INPUT_MAIN"].Rows[i]["DOC_STATUS"].ToString(), out iStatusTmp);
                     Enum.TryParse(iStatusTmp.ToString(), out iStatus);
+                    int.TryParse(oDsValidate.Tables["INPUT_MAIN"].Rows[i]["DOC_TYPE"].ToString(), out iStatusTmp);
+                    Enum.TryParse(iStatusTmp.ToString(), out iDocType);
 
                     if (!CanUserDoThisOperation(iIDocID, moBaton.msLoginName,CEnumerator.Document.Operations.Revise))
                     {
