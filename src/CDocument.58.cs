@@ -374,6 +374,9 @@ namespace PelvaNix
 
                     if (oDBManager.GetRowCount("DOC_INFO_LINKS_VERSIONS", "IDOC_ID", oDsPropRow) > 0)
                     {
+                        lstMessageParms = new List<string>();
+                        lstMessageParms.Add(strFileName);
+                        lstMessageParms.Add(strXFileName);
                         this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COMMON_WEBAPI, (int)CEnumerator.CMN_WEBAPI_MsgRetriverReg.FILE_LINKAGE_EXISTS, lstMessageParms));
                         return eReturnCode;
                     }
