@@ -170,7 +170,7 @@ namespace PelvaNix
                     }
                     if (oDsGetParm.Tables[0].Rows[0]["LINK_OBJECT_TYPE"].ToString().Equals(((int)CEnumerator.Objects.DOCUMENT).ToString()))
                     {
-                        int.TryParse(oDsGetParm.Tables[0].Rows[0]["LINK_OBJECT_VER_NO"].ToString(), out nDocId);
+                        int.TryParse(oDsGetParm.Tables[0].Rows[0]["LINK_OBJECT_ID"].ToString(), out nDocId);
                         oDsGetTemp = new DataSet();
                         CSQLManager.MakeParm(ref oDsGetTemp, "IDOC_ID", CEnumerator.DBManager.DataTypes.Int, nDocId.ToString(), CEnumerator.DBManager.DBOperators.EQ);
                         if (oDB.GetFieldValue("DOC_INFO", "INT_REV_NO", ref nIntRev, oDsGetTemp) != CEnumerator.ReturnCode.Success)
