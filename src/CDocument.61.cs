@@ -26,6 +26,7 @@ namespace PelvaNix
             CUtility oCUtility = null;
             var oChecklist = new CChecklist(ref moBaton);
             CChecklist oChecklistThread = null;
+            Task oChecklistTask = null;
             List<string> liSQL = null;
             List<string> liParams = null;
             List<string> liErrMsg = null;
@@ -1070,7 +1071,7 @@ namespace PelvaNix
                         }
                     }
 
-                    for (int i = 0; i < oDsInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Count; i++)
+                    for (int i = 0; oDsInput.Tables["CORRESPONDENCE_RECIPIENTS"] != null && i < oDsInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Count; i++)
                     {
                         DataRow drRecipient = oDsInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[i];
                         oDrRow = null;
@@ -2071,7 +2072,7 @@ namespace PelvaNix
 
                                             if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["APR_REQ_CODE"].ToString() != oDsDocDetails.Tables["INPUT_MAIN"].Rows[0]["APR_REQ_CODE"].ToString())
                                             {
-                                                dr["APR_REQ_CODE"] = oDsDocDetails.Tables["INPUT_MAIN"].Rows[0]["APR_REQ_CODE"].ToString();
+                                                dr["APR_REQ_CODE"] = oDsInput.Tables["INPUT_MAIN"].Rows[0]["APR_REQ_CODE"].ToString();
                                                 bUpdateDocForTask = true;
                                             }
 
@@ -2760,7 +2761,7 @@ namespace PelvaNix
                 oCUtility = new CUtility(ref moBaton);
                 CBaton threadBaton = oCUtility.CopyBaton(moBaton);
                 oChecklistThread = new CChecklist(ref threadBaton);
-                Task.Factory.StartNew(() =>
+                oChecklistTask = new Task(() =>
                 {
                     oChecklistThread.ProcessCheckList(iDocID, (int)CEnumerator.Objects.DOCUMENT, true, liColumns);
                 });
@@ -2959,6 +2960,11 @@ namespace PelvaNix
                             oDTools.TransactionErrorLogger("Method Name : Release" + "\t" + " Transaction Commit Failed", null);
                             eRetVal = CEnumerator.ReturnCode.FAIL;
                         }
+                    }
+
+                    if (oChecklistTask != null && eRetVal != CEnumerator.ReturnCode.FAIL)
+                    {
+                        oChecklistTask.Start();
                     }
 
                     if (dsAffectivityDetails != null && dsAffectivityDetails.Rows.Count > 0)
