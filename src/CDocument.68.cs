@@ -257,6 +257,10 @@ namespace PelvaNix
                             (int)(CEnumerator.BizlogicSQLIds.GET_CHECKED_OUT_FOLDER_DOCS), sWhereVals));
                     }
 
+                    if (sFilteredFields.Count == 0)
+                    {
+                        continue;
+                    }
                     if (sFilteredFields.Count > 0)
                     {
                         sFilteredFields[0] = sFilteredFields[0].Replace(sOwnerSearchTag, moBaton.msLoginName);
@@ -456,8 +460,16 @@ namespace PelvaNix
                         WrenchDesktopSearch.InitializeService(moBaton.msToken, ref sDesktopErrorMessage);
                         bRetVal = true;
                     }
-                    catch
+                    catch (Exception exService)
                     {
+                        sLookupSql = new List<string>();
+                        sLookupSql.Add(exService.Message);
+
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC,
+                            (int)(CEnumerator.BizlogicErrorIDs.WRENCH_EXCEPTION), sLookupSql),
+                                            string.Empty, -1, -1, string.Empty,
+                                            1, null, CEnumerator.MessageType.Error,
+                                            null, CEnumerator.ReturnCode.WrenchExceptionOccurred, null);
                     }
                     if (bRetVal == false)
                     {
