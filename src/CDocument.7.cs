@@ -27,7 +27,7 @@ namespace PelvaNix
             CDiagnostics oDiag = new CDiagnostics(ref moBaton);
             List<String> olstMessageParams = null;
             CEnumerator.ReturnCode enumReturn = CEnumerator.ReturnCode.UnexpectedError;
-            Boolean bVoided = true;
+            Boolean bVoided = false;
             CEnumerator.SecurityAccess bCheckSecurityResult = CEnumerator.SecurityAccess.NoSecurityProfileFound;
             CEnumerator.SecurityAccess bCheckSecurityResultForView = CEnumerator.SecurityAccess.NoSecurityProfileFound;
             DataSet odsInput;
