@@ -237,7 +237,7 @@ namespace PelvaNix
                                                     else
                                                     {
                                                         sLowerBoundValueParam = sLowerBoundValueParam + " " + drDocDetails[ifilterRange]["FIELD_NAME"].ToString() + " " + sOperator + " " +
-                                                                        "*_NCS_SINGLE_QUOTES_*" + oTools.CompileSQL(drDocDetails[ifilterRange]["FIELD_VALUE"].ToString().Replace("[", "[[]").Replace("_", "[_]")) + "*_NCS_SINGLE_QUOTES_*";
+                                                                        "*_NCS_SINGLE_QUOTES_*" + oTools.CompileSQL(drDocDetails[ifilterRange]["FIELD_VALUE"].ToString()) + "*_NCS_SINGLE_QUOTES_*";
                                                     }
                                                 }
                                                 else
@@ -279,7 +279,7 @@ namespace PelvaNix
                                                         else if (sOperator.Length > 0)
                                                         {
                                                             sLowerBoundValueParam = sLowerBoundValueParam + " " + sFieldName + " " + sOperator + " " +
-                                                                 "*_NCS_SINGLE_QUOTES_*" + oTools.CompileSQL(drDocDetails[ifilterRange]["FIELD_VALUE"].ToString().Replace("[", "[[]").Replace("_", "[_]")) + "*_NCS_SINGLE_QUOTES_*";
+                                                                 "*_NCS_SINGLE_QUOTES_*" + oTools.CompileSQL(drDocDetails[ifilterRange]["FIELD_VALUE"].ToString()) + "*_NCS_SINGLE_QUOTES_*";
                                                         }
                                                     }
                                                 }
@@ -595,6 +595,7 @@ namespace PelvaNix
                     odsSingleProcessInput = oTools.GetSingleProcessInputData<DataSet>(iProcessId, roDsInput, true);
 
                     iStatus = CFileMain.CopyFile(odsSingleProcessInput.Tables[0].Rows[0]["SOURCE_PATH"].ToString(), odsSingleProcessInput.Tables[0].Rows[0]["TARGET_PATH"].ToString(), ref sProcessLog);
+                    rCodeReturned = (CEnumerator.ReturnCode)iStatus;
 
                     sErrMsg = string.Empty;
                     // Check Whether any Error/Warning Happened
