@@ -679,9 +679,9 @@ namespace PelvaNix
                         DataSet oDS = oDBManager.GetData(oSQL);
 
                         // Both result sets must come back (Tables.Count > 1) because Tables[1] is
-                        // read below; when the drawing has no xrefs at all, the detail table is
-                        // empty and no Remove rows are produced.
-                        if (oDS is not null && oDS.Tables.Count > 1 && oDsXrefDetails != null && oDsXrefDetails.Tables.Count > 0 && oDsXrefDetails.Tables[0].Rows.Count > 0)
+                        // read below; when the drawing has no xrefs at all, every stored link is
+                        // marked Remove.
+                        if (oDS is not null && oDS.Tables.Count > 1 && oDsXrefDetails != null && oDsXrefDetails.Tables.Count > 0)
                         {
                             if (oDS.Tables[0].Rows.Count > 0)
                             {
