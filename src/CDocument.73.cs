@@ -193,7 +193,7 @@ namespace PelvaNix
                 // Correspondence is checked only when the main table passed and has rows.
                 // Otherwise blCorrFlag keeps its initial true, so an empty correspondence table
                 // never fails validation.
-                if (blMainFlag && oDsInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Count > 0)
+                if (blMainFlag && oDsInput.Tables["INPUT_DOC_CORRESPONDENCE"] != null && oDsInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Count > 0)
                 {
                     strTableName = "INPUT_DOC_CORRESPONDENCE";
                     StringBuilder sInputCorrespondence = new StringBuilder();
