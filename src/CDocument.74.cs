@@ -319,9 +319,11 @@ namespace PelvaNix {
                 if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["DOC_NO"].ToString().Length > 0) {
                     oDataRowInput_2["DOC_NO"] = oDsInput.Tables["INPUT_MAIN"].Rows[0]["DOC_NO"];
                 }
-                // DOC_TYPE is always taken from the original and cannot be overridden by the
-                // request.
-                oDataRowInput_2["DOC_TYPE"] = oDsOutput.Tables[0].Rows[0]["DOC_TYPE"];
+                // DOC_TYPE is taken from the original when its details came back and cannot be
+                // overridden by the request.
+                if (oDsOutput != null && oDsOutput.Tables.Count > 0 && oDsOutput.Tables[0].Rows.Count > 0) {
+                    oDataRowInput_2["DOC_TYPE"] = oDsOutput.Tables[0].Rows[0]["DOC_TYPE"];
+                }
                 if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["SHEET_NO"].ToString().Length > 0) {
                     oDataRowInput_2["SHEET_NO"] = oDsInput.Tables["INPUT_MAIN"].Rows[0]["SHEET_NO"];
                 }
@@ -378,7 +380,7 @@ namespace PelvaNix {
                     // group id, and the first row of each group is kept. ToTable(true, ...) then
                     // drops any rows that are exact duplicates across the listed columns. For
                     // example, the same address arriving twice with mode 1 produces one row.
-                    oDsOutput_1.Tables["CORRESPONDENCE_RECIPIENTS"].Merge(new System.Data.DataView(System.Data.DataTableExtensions.CopyToDataTable(from row in oDsInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Cast<System.Data.DataRow>() group row by row.Field<int>("PROCESS_ID") + row.Field<int>("RECIPIENTS_TYPE") + row.Field<string>("RECIPIENTS") + row.Field<int>("RECIPIENTS_MODE") + row.Field<int>("GROUP_TYPE") + row.Field<int>("GROUP_ID") into recipientGroup select recipientGroup.OrderBy((r) => { return r.Field<int>("PROCESS_ID"); }).First())).ToTable(true, new string[] { "PROCESS_ID", "RECIPIENTS_TYPE", "RECIPIENTS", "READ_STATUS", "RECIPIENTS_MODE", "GROUP_TYPE", "GROUP_ID" }));
+                    oDsOutput_1.Tables["CORRESPONDENCE_RECIPIENTS"].Merge(new System.Data.DataView(System.Data.DataTableExtensions.CopyToDataTable(from row in oDsInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Cast<System.Data.DataRow>() group row by new { ProcessId = row.Field<int>("PROCESS_ID"), RecipientsType = row.Field<int>("RECIPIENTS_TYPE"), Recipients = row.Field<string>("RECIPIENTS"), RecipientsMode = row.Field<int>("RECIPIENTS_MODE"), GroupType = row.Field<int>("GROUP_TYPE"), GroupId = row.Field<int>("GROUP_ID") } into recipientGroup select recipientGroup.OrderBy((r) => { return r.Field<int>("PROCESS_ID"); }).First())).ToTable(true, new string[] { "PROCESS_ID", "RECIPIENTS_TYPE", "RECIPIENTS", "READ_STATUS", "RECIPIENTS_MODE", "GROUP_TYPE", "GROUP_ID" }));
                 }
                 // The rows are committed before AddDocument, so that method receives them as
                 // unchanged rather than added.
