@@ -332,7 +332,7 @@ namespace PelvaNix
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DocumentManagement, 2, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.NEGATIVE);
                     return CEnumerator.ReturnCode.NEGATIVE;
                 }
-                if (!int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_UPLOAD_ID"].ToString(), out iFileUploadID) && iFileUploadID <= 0)
+                if (!int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_UPLOAD_ID"].ToString(), out iFileUploadID) || iFileUploadID <= 0)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DocumentManagement, 2, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.NEGATIVE);
                     return CEnumerator.ReturnCode.NEGATIVE;
@@ -432,7 +432,7 @@ namespace PelvaNix
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DocumentManagement, 2, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.NEGATIVE);
                     return CEnumerator.ReturnCode.NEGATIVE;
                 }
-                if (!int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_UPLOAD_ID"].ToString(), out iFileUploadID) && iFileUploadID <= 0)
+                if (!int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_UPLOAD_ID"].ToString(), out iFileUploadID) || iFileUploadID <= 0)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DocumentManagement, 2, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.NEGATIVE);
                     return CEnumerator.ReturnCode.NEGATIVE;
