@@ -163,7 +163,7 @@ namespace PelvaNix
 
                     if (lsData.Count > 0 && oDBManager.ExecuteSQL(lsData) != Wrench_Shared.CEnumerator.ReturnCode.GSS_OK)
                     {
-                        eRetVal = Wrench_Shared.CEnumerator.ReturnCode.GSS_OK;
+                        eRetVal = Wrench_Shared.CEnumerator.ReturnCode.GSS_ERROR;
                         return eRetVal;
                     }
                 }                
