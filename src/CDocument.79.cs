@@ -135,7 +135,8 @@ namespace PelvaNix
                 // whatever due date it carries.
                 if (enFollowUpStatus==CEnumerator.Document.CorrespondenceFollowUp.NoResponse || enFollowUpStatus == CEnumerator.Document.CorrespondenceFollowUp.Responded)
                 {
-                    if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["FOLLOWUP_DUE_DATE"] != DBNull.Value &&
+                    if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("FOLLOWUP_DUE_DATE") &&
+                        oDsInput.Tables["INPUT_MAIN"].Rows[0]["FOLLOWUP_DUE_DATE"] != DBNull.Value &&
                         oDsInput.Tables["INPUT_MAIN"].Rows[0]["FOLLOWUP_DUE_DATE"].ToString().Trim().Length > 0)
                     {
                         // If the text does not parse, TryParse leaves DateTime.MinValue, which is
@@ -275,7 +276,7 @@ namespace PelvaNix
                 // The correspondence id is the single parameter of SQL 265.
                 loParameters.Add(iCorrId.ToString());
                 oDsCorrespondenceFollowUpDetails = loDBManager.GetData(Wrench_SQLBank.CSQLManager.GetSQL(Modules.Document, 265, loParameters));
-                if (oDsCorrespondenceFollowUpDetails == null || oDsCorrespondenceFollowUpDetails.Tables.Count < 0)
+                if (oDsCorrespondenceFollowUpDetails == null || oDsCorrespondenceFollowUpDetails.Tables.Count < 1)
                 {
                     // A null result from GetData returns Failed without adding a message to the
                     // baton.
@@ -562,8 +563,8 @@ namespace PelvaNix
             }
             catch (Exception nx)
             {
-                // Only the exception text is recorded. The method then returns whatever code the
-                // last processed row left, or Failed if no row ran.
+                // Only the exception text is recorded. The method then returns Failed.
+                enRevertCode = Wrench_Shared.CEnumerator.ReturnCode.Failed;
                 moBaton.Messages.Add(nx.Message);
             }
             finally
