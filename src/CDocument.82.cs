@@ -322,7 +322,7 @@ namespace PelvaNix
                     // An unparsable ASSO_FILE_ID is looked up as 0.
                     int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ASSO_FILE_ID"].ToString(), out iAssoFileID);
                     CSQLManager.MakeParm(ref dsTemp, "FILE_ID", CEnumerator.DBManager.DataTypes.Int, iAssoFileID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                    if (objDBManager.GetRowCount("FILE_INDEX", "FILE_ID", dsTemp) > 0)
+                    if (objDBManager.GetRowCount("FILE_INDEX", "FILE_ID", dsTemp) == 0)
                     {
                         bIsValid = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FileManager, 328));
@@ -465,14 +465,14 @@ namespace PelvaNix
                 int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ASSO_FILE_ID"].ToString(), out AssoFileID);
 
                 //Update Asso File
-                if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ASSO_TYPE"] != null && FileAssoType != int.MinValue)
+                if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ASSO_TYPE"] != DBNull.Value && FileAssoType != int.MinValue)
                 {
                     CSQLManager.MakeParm(ref dsTemp, "FILE_ASSO_TYPE", CEnumerator.DBManager.DataTypes.Int, FileAssoType.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                    if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["ASSO_FILE_ID"] != null)
+                    if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["ASSO_FILE_ID"] != DBNull.Value)
                     {
                         CSQLManager.MakeParm(ref dsTemp, "ASSO_FILE_ID", CEnumerator.DBManager.DataTypes.Int, AssoFileID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     }
-                    if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ASSO_INFO"] != null)
+                    if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ASSO_INFO"] != DBNull.Value)
                     {
                         CSQLManager.MakeParm(ref dsTemp, "FILE_ASSO_INFO", CEnumerator.DBManager.DataTypes.NVarchar, oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ASSO_INFO"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     }
@@ -480,7 +480,7 @@ namespace PelvaNix
 
 
                 // REMARKS is set independently of the type, so an update can change remarks alone.
-                if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["REMARKS"] != null)
+                if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["REMARKS"] != DBNull.Value)
                 {
                     CSQLManager.MakeParm(ref dsTemp, "REMARKS", CEnumerator.DBManager.DataTypes.NVarchar, oDsInput.Tables["INPUT_MAIN"].Rows[0]["REMARKS"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                 }
