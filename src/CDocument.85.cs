@@ -502,6 +502,10 @@ namespace PelvaNix
                             }
                         }
                     }
+                    else
+                    {
+                        return lnRetVal;
+                    }
                 }
                 #endregion
 
