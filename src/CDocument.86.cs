@@ -582,6 +582,7 @@ namespace PelvaNix
                 if (GetRestrictedFileTypes(iObjectID, iObjectType, iObjectSubType, ref oDsRestrictedFileTypes) == CEnumerator.ReturnCode.Fail)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DocEngine, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error);
+                    return true;
                 }
 
                 // Single quotes are doubled so the file type is read as a literal inside the
@@ -671,6 +672,10 @@ namespace PelvaNix
             }
             catch (Exception ex)
             {
+                List<string> oDeveloperMessageParam = new List<string>();
+                oDeveloperMessageParam.Add(ex.Message);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DocEngine, 1, oDeveloperMessageParam), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error);
+                bIsRestricted = true;
             }
             finally
             {
