@@ -277,6 +277,7 @@ namespace PelvaNix
                 if (!IsFileExists(iDocId))
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, (int)CEnumerator.MessageBank.BizLogic.DocumentDoesNotExist, lstMessageAugments));
+                    return enReturn;
                 }
 
                 dtFileProperties = new DataTable();
