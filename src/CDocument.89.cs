@@ -147,7 +147,7 @@ namespace PelvaNix
 
                     oSqls = new List<string>();
                     oParams = new List<string>();
-                    oParams.Add(iOrderId.ToString());
+                    oParams.Add(iGenealogyKey.ToString());
                     sSQL = CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.DOCUMENT, (int)CEnumerator.DocumentSQLs.S_REV_SERIES_FROM_GENO_BY_LCS, oParams), "REVISION_SERIES_ID AS REV_SERIES_ID");
 
                     oSqls.Add(sSQL);
@@ -247,7 +247,7 @@ namespace PelvaNix
                 // For an order, the series is taken from the first non-empty source. With both a
                 // status and an order it looks at the order-status link, then genealogy, then the
                 // global series. With only a status it looks at the status setting first. With
-                // only an order it looks at the order-status link. With neither it starts at
+                // only an order it looks at the order's own series. With neither it starts at
                 // genealogy. Each step is used only if its first row has a non-empty
                 // REV_SERIES_ID. A value that does not parse leaves iRevSeriesID at 0.
                 if (iObjectTypeId == (int)CEnumerator.DataObjectTypes.ORDER)
@@ -284,9 +284,9 @@ namespace PelvaNix
                     }
                     else if (iLCS_ID == 0 && iGivenLcsId > 0)
                     {
-                        if (oMasterDataSet != null && oMasterDataSet.Tables.Count > 0 && oMasterDataSet.Tables.Contains("ORDER_LCS_DATA") && oMasterDataSet.Tables["ORDER_LCS_DATA"].Rows.Count > 0 && oMasterDataSet.Tables["ORDER_LCS_DATA"].Rows[0]["REV_SERIES_ID"] != null && oMasterDataSet.Tables["ORDER_LCS_DATA"].Rows[0]["REV_SERIES_ID"].ToString().Length > 0)
+                        if (oMasterDataSet != null && oMasterDataSet.Tables.Count > 0 && oMasterDataSet.Tables.Contains("ORDER_MASTER_DATA") && oMasterDataSet.Tables["ORDER_MASTER_DATA"].Rows.Count > 0 && oMasterDataSet.Tables["ORDER_MASTER_DATA"].Rows[0]["REV_SERIES_ID"] != null && oMasterDataSet.Tables["ORDER_MASTER_DATA"].Rows[0]["REV_SERIES_ID"].ToString().Length > 0)
                         {
-                            int.TryParse(oMasterDataSet.Tables["ORDER_LCS_DATA"].Rows[0]["REV_SERIES_ID"].ToString(), out iRevSeriesID);
+                            int.TryParse(oMasterDataSet.Tables["ORDER_MASTER_DATA"].Rows[0]["REV_SERIES_ID"].ToString(), out iRevSeriesID);
                         }
                         else if (oMasterDataSet != null && oMasterDataSet.Tables.Count > 0 && oMasterDataSet.Tables.Contains("GENEALOGY_DATA") && oMasterDataSet.Tables["GENEALOGY_DATA"].Rows.Count > 0 && oMasterDataSet.Tables["GENEALOGY_DATA"].Rows[0]["REV_SERIES_ID"] != null && oMasterDataSet.Tables["GENEALOGY_DATA"].Rows[0]["REV_SERIES_ID"].ToString().Length > 0)
                         {
@@ -538,7 +538,7 @@ namespace PelvaNix
                             bPutData = true;
                         }
 
-                        if (bPutData == true)
+                        if (bPutData == true && oResultDataSet.Tables[0].Rows.Count > 0)
                         {
                             oDataRow["INTERNAL_REV_NO"] = oResultDataSet.Tables[0].Rows[0]["INTERNAL_REV_NO"];
                             oDataRow["EXTERNAL_REV_NO"] = oResultDataSet.Tables[0].Rows[0]["EXTERNAL_REV_NO"];
