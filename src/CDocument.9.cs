@@ -151,6 +151,7 @@ namespace PelvaNix
 					// Uploaded, so a pending upload is never copied.
 					if (!File.Exists(sSourcePath))
 					{
+						sSourcePath = string.Empty;
 						saParams = new List<string>();
 						saParams.Add(iFileId.ToString());
 						saParams.Add(moBaton.iServerId.ToString());
