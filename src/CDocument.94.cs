@@ -147,10 +147,8 @@ namespace PelvaNix
                     oSql = new List<string>();
 
                     oArgList = new List<string>();
-                    oArgList.Add(iOrderRevSeries.ToString());
-                    // For a document the genealogy lookup is keyed by iOrderRevSeries. That value
-                    // is non-zero only when the applicable type is ORDER, so for a status request
-                    // the query runs with 0.
+                    oArgList.Add(iGenealogyRevSeriesId.ToString());
+                    // For a document the genealogy lookup is keyed by the document's GENO_KEY.
                     sSQL = CSQLManager.FilterFields(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.BIZ_DOCUMENT, (int)Wrench_SQLBank.BIZDocumentSQL.GetGenealogyRevisionSeries, oArgList), "REVISION_SERIES_ID AS REV_SERIES_ID");
                     oSql.Add(sSQL);
 
@@ -481,7 +479,7 @@ namespace PelvaNix
 
                     // The next numbers are copied only when the second result set has a row.
                     // Otherwise they stay null.
-                    if (dsCount.Tables.Count > 1 && dsCount.Tables[1].Rows.Count > 0)
+                    if (dsCount.Tables[0].Rows.Count > 0 && dsCount.Tables.Count > 1 && dsCount.Tables[1].Rows.Count > 0)
                     {
                         dsCount.Tables[0].Rows[0]["NEXT_INTERNAL_REV_NO"] = dsCount.Tables[1].Rows[0]["INTERNAL_REV_NO"];
                         dsCount.Tables[0].Rows[0]["NEXT_EXTERNAL_REV_NO"] = dsCount.Tables[1].Rows[0]["EXTERNAL_REV_NO"];
