@@ -422,10 +422,9 @@ namespace PelvaNix
                             }
                             else
                             {
-                                // As soon as a file name is already present under a different
-                                // path, the whole scan stops. The blocks after it are not
-                                // examined.
-                                return;
+                                // A file name already present under a different path is
+                                // skipped, and the scan moves on to the next block.
+                                continue;
                             }
                         }
                     }
