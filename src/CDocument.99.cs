@@ -329,6 +329,7 @@ namespace PelvaNix
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Document, 2), "", -1, -1, "", 1, null,
                         CEnumerator.MessageType.Failure, null, CEnumerator.ReturnCode.ErrorGeneral);
+                    return eReturnCode;
                 }
 
                 oDBManager = new CDBManager(ref moBaton);
@@ -442,7 +443,8 @@ namespace PelvaNix
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start);
 
-                oResponse.Token = getLiveCommentSessionConfig.Token;
+                if (getLiveCommentSessionConfig != null)
+                    oResponse.Token = getLiveCommentSessionConfig.Token;
 
                 oDBManager = new CDBManager(ref moBaton);
 
@@ -515,7 +517,8 @@ namespace PelvaNix
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start);
 
-                oResponse.Token = getLiveCommentSessionConfig.Token;
+                if (getLiveCommentSessionConfig != null)
+                    oResponse.Token = getLiveCommentSessionConfig.Token;
 
                 oDBManager = new CDBManager(ref moBaton);
 
