@@ -667,9 +667,10 @@ namespace PelvaNix
                                 && oDataSetObject != null &&
                                 oDataSetObject.Tables.Count > 0 && oDataSetObject.Tables[0].Rows.Count > 0)
                             {
-                                oDataSetObject.Tables[0].Select("LINK_TYPE = 0 AND OBJECT_TYPE = 0");
-
-                                oReturn = CEnumerator.ReturnCode.RC_Success;
+                                if (oDataSetObject.Tables[0].Select("LINK_TYPE = 0 AND OBJECT_TYPE = 0").Length > 0)
+                                {
+                                    oReturn = CEnumerator.ReturnCode.RC_Success;
+                                }
                             }
                         }
                         else
