@@ -316,7 +316,7 @@ namespace PelvaNix
                         oDataSet = new DataSet();
                         CSQLManager.MakeParm(ref oDataSet, "FILE_ID", CEnumerator.DBManager.DataTypes.Int32, iFileId.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
 
-                        if (oDBManager.GetRowCount("FILE_THUMBNAIL_INDEX", "FILE_ID", oDataSet) > 1)
+                        if (oDBManager.GetRowCount("FILE_THUMBNAIL_INDEX", "FILE_ID", oDataSet) > 0)
                         {
                             oDataSet = new DataSet();
                             CSQLManager.MakeParm(ref oDataSet, "BASE64_STRING", CEnumerator.DBManager.DataTypes.String, sBase64String, CEnumerator.DBManager.DBOperators.EqualTo);
