@@ -201,9 +201,8 @@ namespace PelvaNix
                         }
                         else if (iAssoc_Type == (int)CEnumerator.Document.AssociationTypes.OutputConsolidatedPDF)
                         {
-                            // For OutputConsolidatedPDF the type comes from iAssoDocType. That
-                            // variable holds the value last read from a previous row's DOC_TYPE,
-                            // or -1 if no earlier row set it.
+                            // For OutputConsolidatedPDF the type comes from this row's DOC_TYPE.
+                            int.TryParse(oDsInput.Tables["INPUT_DOC_ATTACHMENTS"].Rows[iTempRow]["DOC_TYPE"].ToString(), out iAssoDocType);
                             eDocType = (CEnumerator.Document.DocumentType)iAssoDocType;
                             sMessage = CMsgManager.GetMessage(CEnumerator.Modules.AuditTrail, (int)CEnumerator.Document.Messages.OutputConsolidatedPDFAdded).ToString();
                         }
@@ -539,7 +538,7 @@ namespace PelvaNix
                     // comment id.
                     if (eDocType == CEnumerator.Document.DocumentType.ReplicatedDoc)
                     {
-                        for (int i = 1; i < oDsInput.Tables["INPUT_DOC_ANNOT_COMMENTS"].Rows.Count; i++)
+                        for (int i = 0; i < oDsInput.Tables["INPUT_DOC_ANNOT_COMMENTS"].Rows.Count; i++)
                         {
                             iCommentId = GetNextId(CEnumerator.Document.Identifiers.CommentId);
                             sCommentText = oDsInput.Tables["INPUT_DOC_ANNOT_COMMENTS"].Rows[i]["COMMENT_TEXT"].ToString();
@@ -548,7 +547,7 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref oDsParam, "ASSO_ID", CEnumerator.DBManager.DataTypes.Integer, iAsso_Id.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref oDsParam, "IDOC_ID_ASSO", CEnumerator.DBManager.DataTypes.Integer, iIDoc_Id_Unied.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref oDsParam, "COMMENT_ID", CEnumerator.DBManager.DataTypes.Integer, iCommentId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                            CSQLManager.MakeParm(ref oDsParam, "ASSOCIATION_TYPE", CEnumerator.DBManager.DataTypes.Integer, eDocType.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                            CSQLManager.MakeParm(ref oDsParam, "ASSOCIATION_TYPE", CEnumerator.DBManager.DataTypes.Integer, iAssoc_Type.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref oDsParam, "COMMENT_TEXT", CEnumerator.DBManager.DataTypes.String, sCommentText, CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref oDsParam, "COMMENT_BY", CEnumerator.DBManager.DataTypes.String, sCommentBy, CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref oDsParam, "LAST_EDITED_BY", CEnumerator.DBManager.DataTypes.String, moBaton.msLoginName, CEnumerator.DBManager.DBOperators.Equal);
