@@ -205,15 +205,15 @@ namespace PelvaNix
                     strSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.ChecklistBank, (int)CEnumerator.SQLChecklist.DeleteRevisionChecklistItems, strParams));
                     strSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.DocTransformationBank, (int)DocumentTransformation.Document.MarkRevisionRelatedItemsDeleted_s, strParams));
 
-                    // ilinkObjectType and ilinkObjectId are still -1 at this point in this branch,
-                    // because nothing assigns them before here.
+                    // The custom-property statements take the Document object type, the document
+                    // id and the revision number.
                     strParams = new List<string>();
-                    strParams.Add(ilinkObjectType.ToString());
-                    strParams.Add(ilinkObjectId.ToString());
+                    strParams.Add(((int)CEnumerator.Objects.Document).ToString());
+                    strParams.Add(idocumentId.ToString());
                     strParams.Add(iUrevId.ToString());
                     // The fourth parameter is a table name returned by GetCustomObjectTableName,
                     // not a value.
-                    strParams.Add(oCCustomProperties.GetCustomObjectTableName(0, false));
+                    strParams.Add(oCCustomProperties.GetCustomObjectTableName((int)CEnumerator.Objects.Document, false));
                     strSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.MetaDataBank, (int)MetaData.MetaData.DeleteCustomObjectRevHist, strParams));
                     strSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.MetaDataBank, (int)MetaData.MetaData.DeleteCustomPropertyValue, strParams));
                     strSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.MetaDataBank, (int)MetaData.MetaData.DeleteCustomProperty, strParams));
