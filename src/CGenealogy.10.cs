@@ -117,7 +117,7 @@ namespace PelvaNix
                 }
 
                 //Step 4: Evaluate for this current node.
-                if (lnParentPORKey == (int)CEnumerator.Objects.Document || lnParentPORKey == (int)CEnumerator.Objects.Part || lnParentPORKey == (int)CEnumerator.Objects.Project)
+                if (lnParentPORKey == (int)CEnumerator.Objects.Document || lnParentPORKey == (int)CEnumerator.Objects.Task || lnParentPORKey == (int)CEnumerator.Objects.Part || lnParentPORKey == (int)CEnumerator.Objects.Project)
                 {
                     if (lnTargetKey > 0)
                     {
@@ -158,9 +158,9 @@ namespace PelvaNix
                     lsParms2 = new List<string>();
                     lsParms2.Add(oGenealogyCopy.GENO_KEYS[inc].ToString());
                     loDataSetCheck = loDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.GenealogyData, (int)CEnumerator.GenealogySQLs.Genealogy_Nodes_For_PreValid, lsParms2), false);
-                    // A query with no tables ends validation, because every later step reads
+                    // A query with no tables or no rows ends validation, because every later step reads
                     // Tables[0].Rows[0] for this node.
-                    if (loDataSetCheck == null || loDataSetCheck.Tables.Count == 0)   // no genealogy history
+                    if (loDataSetCheck == null || loDataSetCheck.Tables.Count == 0 || loDataSetCheck.Tables[0].Rows.Count == 0)   // no genealogy history
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GenealogyData, (int)CEnumerator.WrenchMessageCodes.Genealogy_GenoKeyInvalid, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failed, null);
                         return CEnumerator.ReturnCode.Failed;
