@@ -55,7 +55,7 @@ namespace PelvaNix
                     oTokens1.Add(oGeno_Settings.GENO_KEY.ToString());
                     sSql = CSQLManager.GetSQL(CEnumerator.Modules.BIZ_LOGIC, 3, oTokens1);
                     oDs = oDBMgr.GetData(sSql);
-                    if (oDs == null || oDs.Tables.Count < 0)
+                    if (oDs == null || oDs.Tables.Count == 0 || oDs.Tables[0].Rows.Count == 0)
                     {
                         IsAllValid = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.SYSTEM_ADMIN, 275));
@@ -128,7 +128,7 @@ namespace PelvaNix
                     oTokens1.Add(oGeno_Settings.GENO_KEY.ToString());
                     sSql = CSQLManager.GetSQL(CEnumerator.Modules.BIZ_LOGIC, 8, oTokens1);
                     oGenoDs = oDBMgr.GetData(sSql);
-                    if (oGenoDs == null || oGenoDs.Tables.Count < 0)
+                    if (oGenoDs == null || oGenoDs.Tables.Count == 0)
                     {
                         IsAllValid = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.SYSTEM_ADMIN, 274, oTokens));
@@ -141,7 +141,7 @@ namespace PelvaNix
                     oTokens1.Add("-1");
                     sSql = CSQLManager.GetSQL(CEnumerator.Modules.SYSTEM_ADMIN, 224, oTokens1);
                     oDocCheckoutPathConfigDs = oDBMgr.GetData(sSql);
-                    if (oDs == null || oDs.Tables.Count < 0)
+                    if (oDocCheckoutPathConfigDs == null || oDocCheckoutPathConfigDs.Tables.Count == 0)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.SYSTEM_ADMIN, 217));
                         IsAllValid = false;
@@ -171,8 +171,11 @@ namespace PelvaNix
                                                 lp = oGeno_Settings.basicSettings.Where(x => x.CONFIG_ID == 281).ToList();
                                             }
                                             oParmDs = new DataSet();
-                                            CSQLManager.MakeParm(ref oParmDs, "TEMPLATE_ID", CEnumerator.DBManager.DataTypes.CHAR, lp[0].VALUE.ToString());
-                                            if (lp == null || lp[0].VALUE == null || oDBMgr.GetRowCount("NGEN_TEMPLATE_MASTER", "TEMPLATE_ID", oParmDs) < 1)
+                                            if (lp != null && lp.Count > 0 && lp[0].VALUE != null)
+                                            {
+                                                CSQLManager.MakeParm(ref oParmDs, "TEMPLATE_ID", CEnumerator.DBManager.DataTypes.CHAR, lp[0].VALUE.ToString());
+                                            }
+                                            if (lp == null || lp.Count == 0 || lp[0].VALUE == null || oDBMgr.GetRowCount("NGEN_TEMPLATE_MASTER", "TEMPLATE_ID", oParmDs) < 1)
                                             {
                                                 IsAllValid = false;
                                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZ_LOGIC, 29));
@@ -181,14 +184,14 @@ namespace PelvaNix
                                         case 2:
                                         case 3:
                                             lp = oGeno_Settings.basicSettings.Where(x => x.CONFIG_ID == 313).ToList();
-                                            if (lp == null || lp[0].VALUE == null || (int)lp[0].VALUE < 0)
+                                            if (lp == null || lp.Count == 0 || lp[0].VALUE == null || (int)lp[0].VALUE < 0)
                                             {
                                                 IsAllValid = false;
                                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZ_LOGIC, 30));
                                             }
                                             continue;
                                         case 4:
-                                            if (oGeno_Settings.genoDOCMapPropFromFile == null || (oGeno_Settings.genoDOCMapPropFromFile.Where(x => x.OBJECT_PROPERTIES == "DOC_NO").ToList()) == null)
+                                            if (oGeno_Settings.genoDOCMapPropFromFile == null || (oGeno_Settings.genoDOCMapPropFromFile.Where(x => x.OBJECT_PROPERTIES == "DOC_NO").ToList()).Count == 0)
                                             {
                                                 IsAllValid = false;
                                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZ_LOGIC, 31));
@@ -837,7 +840,7 @@ namespace PelvaNix
                     {
                         for (int i = 0; i < oGeno_Settings.genoDocDistributionOption.Count; i++)
                         {
-                            if (System.Enum.IsDefined(typeof(DocumentType), oGeno_Settings.genoDocDistributionOption[i].DOC_TYPE) == true)
+                            if (System.Enum.IsDefined(typeof(DocumentType), oGeno_Settings.genoDocDistributionOption[i].DOC_TYPE) == false)
                             {
                                 IsAllValid = false;
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZ_LOGIC, 55));
