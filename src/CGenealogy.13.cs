@@ -14,6 +14,16 @@ namespace PelvaNix
 {
     public partial class CGenealogy
     {
+        private static void AddOperation(Dictionary<int, Dictionary<int, string>> diOperations, int iCategory, int iOperation, ref string sText)
+        {
+            if (!diOperations.ContainsKey(iCategory))
+            {
+                diOperations.Add(iCategory, new Dictionary<int, string>());
+            }
+            diOperations[iCategory].Add(iOperation, sText);
+            sText = string.Empty;
+        }
+
         /// <summary>
         /// Builds a readable summary of each added, changed or removed document-management setting
         /// in oGenoSettings and writes one operation-log entry per setting category. iObjectSubType
@@ -85,7 +95,7 @@ namespace PelvaNix
                             // "Approved" and no other values gives " Approval Status Code
                             // :3,Description :Approved,Client Code :,First Anticipated :,Response
                             // Value :,Revision required :;".
-                            sDataToLog = " Approval Status Code :" + oTempMap[i].APP_STAT_CODE.ToString();                            
+                            sDataToLog = sDataToLog + " Approval Status Code :" + oTempMap[i].APP_STAT_CODE.ToString();
                             // Null fields are written as empty strings, so every label always
                             // appears in the text even when it has no value.
                             sDataToLog = sDataToLog + ",Description :" + (oTempMap[i].DESCRIPTION == null ? string.Empty : oTempMap[i].DESCRIPTION.ToString());
@@ -98,9 +108,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(420, new Dictionary<int, string>{
-                                                    {0,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 420, 0, ref sDataToLog);
                         }
                     }
 
@@ -110,7 +118,7 @@ namespace PelvaNix
                     {
                         for (int i = 0; i < oTempMap.Count; i++)
                         {
-                            sDataToLog = " Approval Status Code :" + oTempMap[i].APP_STAT_CODE.ToString();                            
+                            sDataToLog = sDataToLog + " Approval Status Code :" + oTempMap[i].APP_STAT_CODE.ToString();                            
                             sDataToLog = sDataToLog + ",Description :" + (oTempMap[i].DESCRIPTION == null ? string.Empty : oTempMap[i].DESCRIPTION.ToString());
                             sDataToLog = sDataToLog + ",Client Code :" + (oTempMap[i].CLIENT_CODE == null ? string.Empty : oTempMap[i].CLIENT_CODE.ToString());                            
                             sDataToLog = sDataToLog + ",First Anticipated :" + (oTempMap[i].FIRST_ANTICIPATED != null ? oTempMap[i].FIRST_ANTICIPATED.ToString() : string.Empty);
@@ -121,9 +129,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(420, new Dictionary<int, string>{
-                                                    {1,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 420, 1, ref sDataToLog);
                         }
                     }
 
@@ -135,15 +141,13 @@ namespace PelvaNix
                         {
                             // For group 2 only the status code is recorded, with none of the other
                             // fields.
-                            sDataToLog = " Approval Status Code :" + oTempMap[i].APP_STAT_CODE.ToString();                            
+                            sDataToLog = sDataToLog + " Approval Status Code :" + oTempMap[i].APP_STAT_CODE.ToString();                            
                             sDataToLog = sDataToLog + ";";
                         }
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(420, new Dictionary<int, string>{
-                                                    {2,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 420, 2, ref sDataToLog);
                         }
                     }                    
                 }
@@ -171,8 +175,8 @@ namespace PelvaNix
                                 sProjectName = dsDetails.Tables[0].Select("ORDER_ID = " + oTempProjPath[i].PROJECT_ID.ToString())[0]["ORDER_NO"].ToString();                                
                             }
 
-                            // This line appends to sDataToLog instead of resetting it, so text
-                            // already held in the variable stays in front of this item.
+                            // This line appends to sDataToLog instead of resetting it, so earlier
+                            // items of this group stay in front of this item.
                             sDataToLog = sDataToLog + " Check out path :" + oTempProjPath[i].CHKOUT_PATH.ToString();
                             sDataToLog = sDataToLog + ",Project :" + (oTempProjPath[i].PROJECT_ID == null ? "Non Project Documents" : sProjectName);
                             sDataToLog = sDataToLog + ",Allow Override :" + (oTempProjPath[i].IS_OVERRIDE_PATH != null ? oTempProjPath[i].IS_OVERRIDE_PATH.ToString() : string.Empty);
@@ -181,9 +185,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(222, new Dictionary<int, string>{
-                                                    {0,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 222, 0, ref sDataToLog);
                         }
 
                     }
@@ -207,9 +209,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(222, new Dictionary<int, string>{
-                                                    {1,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 222, 1, ref sDataToLog);
                         }
                     }
 
@@ -226,15 +226,13 @@ namespace PelvaNix
 
                             // For group 2 only the project is recorded, written as its ORDER_NO or
                             // as "Non Project Documents".
-                            sDataToLog = " Project :" + (oTempProjPath[i].PROJECT_ID == null ? "Non Project Documents" : sProjectName);
+                            sDataToLog = sDataToLog + " Project :" + (oTempProjPath[i].PROJECT_ID == null ? "Non Project Documents" : sProjectName);
                             sDataToLog = sDataToLog + ";";
                         }
 
                         if (sDataToLog.Length > 0)
                         { 
-                            diOperations.Add(420, new Dictionary<int, string>{
-                                                    {2,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 222, 2, ref sDataToLog);
                         }
                     }
                 }
@@ -258,7 +256,7 @@ namespace PelvaNix
                             // Each copy-out item is written as path, project and override flag.
                             // For example, path "D:\out" with no project gives " Copy out path
                             // :D:\out,Project :Non Project Documents,Allow Override :;".
-                            sDataToLog = " Copy out path :" + oTempProjPath[i].COPYOUT_PATH.ToString();
+                            sDataToLog = sDataToLog + " Copy out path :" + oTempProjPath[i].COPYOUT_PATH.ToString();
                             sDataToLog = sDataToLog + ",Project :" + (oTempProjPath[i].PROJECT_ID == null ? "Non Project Documents" : sProjectName);
                             sDataToLog = sDataToLog + ",Allow Override :" + (oTempProjPath[i].IS_OVERRIDE_PATH != null ? oTempProjPath[i].IS_OVERRIDE_PATH.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ";";
@@ -266,9 +264,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(228, new Dictionary<int, string>{
-                                                    {0,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 228, 0, ref sDataToLog);
                         }
 
                     }
@@ -284,7 +280,7 @@ namespace PelvaNix
                                 sProjectName = dsDetails.Tables[0].Select("ORDER_ID = " + oTempProjPath[i].PROJECT_ID.ToString())[0]["ORDER_NO"].ToString();
                             }
 
-                            sDataToLog = " Copy out path :" + oTempProjPath[i].COPYOUT_PATH.ToString();
+                            sDataToLog = sDataToLog + " Copy out path :" + oTempProjPath[i].COPYOUT_PATH.ToString();
                             sDataToLog = sDataToLog + ",Project :" + (oTempProjPath[i].PROJECT_ID == null ? "Non Project Documents" : sProjectName);
                             sDataToLog = sDataToLog + ",Allow Override :" + (oTempProjPath[i].IS_OVERRIDE_PATH != null ? oTempProjPath[i].IS_OVERRIDE_PATH.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ";";
@@ -292,9 +288,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         { 
-                            diOperations.Add(228, new Dictionary<int, string>{
-                                                    {1,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 228, 1, ref sDataToLog);
                         }
 
                     }
@@ -310,17 +304,14 @@ namespace PelvaNix
                                 sProjectName = dsDetails.Tables[0].Select("ORDER_ID = " + oTempProjPath[i].PROJECT_ID.ToString())[0]["ORDER_NO"].ToString();
                             }
 
-                            // This line writes PROJECT_ID itself rather than the looked-up
-                            // ORDER_NO held in sProjectName.
-                            sDataToLog = " Project :" + (oTempProjPath[i].PROJECT_ID != null ? oTempProjPath[i].PROJECT_ID.ToString() : "Non Project Documents");  
+                            // This line writes the looked-up ORDER_NO held in sProjectName.
+                            sDataToLog = sDataToLog + " Project :" + (oTempProjPath[i].PROJECT_ID == null ? "Non Project Documents" : sProjectName);
                             sDataToLog = sDataToLog + ";";
                         }
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(228, new Dictionary<int, string>{
-                                                    {2,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 228, 2, ref sDataToLog);
                         }
 
                     }
@@ -341,16 +332,14 @@ namespace PelvaNix
                             // Enum.GetName returns null for a DOC_TYPE that is not defined in
                             // DocumentType. Concatenating null adds nothing, so the line reads "
                             // Document Type :" with an empty value.
-                            sDataToLog = " Document Type :" + Enum.GetName(typeof(CEnumerator.Document.DocumentType), oDocDist[i].DOC_TYPE);
+                            sDataToLog = sDataToLog + " Document Type :" + Enum.GetName(typeof(CEnumerator.Document.DocumentType), oDocDist[i].DOC_TYPE);
                             sDataToLog = sDataToLog + ",Need reference  :" + (oDocDist[i].NEED_REF_DOC != null ? oDocDist[i].NEED_REF_DOC.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ";";
                         }
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(200, new Dictionary<int, string>{
-                                                    {0,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 200, 0, ref sDataToLog);
                         }
 
                     }
@@ -361,16 +350,14 @@ namespace PelvaNix
                     {
                         for (int i = 0; i < oDocDist.Count; i++)
                         {                            
-                            sDataToLog = " Document Type :" + Enum.GetName(typeof(CEnumerator.Document.DocumentType), oDocDist[i].DOC_TYPE);
+                            sDataToLog = sDataToLog + " Document Type :" + Enum.GetName(typeof(CEnumerator.Document.DocumentType), oDocDist[i].DOC_TYPE);
                             sDataToLog = sDataToLog + ",Need reference  :" + (oDocDist[i].NEED_REF_DOC != null ? oDocDist[i].NEED_REF_DOC.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ";";
                         }
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(200, new Dictionary<int, string>{
-                                                    {1,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 200, 1, ref sDataToLog);
                         }
 
                     }
@@ -381,15 +368,13 @@ namespace PelvaNix
                     {
                         for (int i = 0; i < oDocDist.Count; i++)
                         {                            
-                            sDataToLog = " Document Type :" + Enum.GetName(typeof(CEnumerator.Document.DocumentType), oDocDist[i].DOC_TYPE);
+                            sDataToLog = sDataToLog + " Document Type :" + Enum.GetName(typeof(CEnumerator.Document.DocumentType), oDocDist[i].DOC_TYPE);
                             sDataToLog = sDataToLog + ";";
                         }
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(200, new Dictionary<int, string>{
-                                                    {2,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 200, 2, ref sDataToLog);
                         }
 
                     }
@@ -419,7 +404,7 @@ namespace PelvaNix
                             // Each item in a notification group is written as the group
                             // description, then duration, project filter and calendar, followed by
                             // each notify flag. Null flags are written as empty.
-                            sDataToLog = " Group Desc :" + sProjectName;
+                            sDataToLog = sDataToLog + " Group Desc :" + sProjectName;
                             sDataToLog = sDataToLog + ",Duration  :" + (oTemp[i].DURATION != null ? oTemp[i].DURATION.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ",Filter Projects  :" + (oTemp[i].FILTER_PROJECTS != null ? oTemp[i].FILTER_PROJECTS.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ",Calendar  :" + (oTemp[i].CALENDAR_ID != null ? oTemp[i].CALENDAR_ID.ToString() : string.Empty);
@@ -436,9 +421,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {                            
-                            diOperations.Add(308, new Dictionary<int, string>{
-                                                    {0,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 308, 0, ref sDataToLog);
                         }
 
                     }
@@ -455,7 +438,7 @@ namespace PelvaNix
                                 sProjectName = dsDetails.Tables[2].Select("GROUP_CODE = " + oTemp[i].GROUP_CODE.ToString())[0]["GROUP_DESC"].ToString();
                             }
 
-                            sDataToLog = " Group Desc :" + sProjectName;
+                            sDataToLog = sDataToLog + " Group Desc :" + sProjectName;
                             sDataToLog = sDataToLog + ",Duration  :" + (oTemp[i].DURATION != null ? oTemp[i].DURATION.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ",Filter Projects  :" + (oTemp[i].FILTER_PROJECTS != null ? oTemp[i].FILTER_PROJECTS.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ",Calendar  :" + (oTemp[i].CALENDAR_ID != null ? oTemp[i].CALENDAR_ID.ToString() : string.Empty);
@@ -472,9 +455,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(308, new Dictionary<int, string>{
-                                                    {1,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 308, 1, ref sDataToLog);
                         }
 
                     }
@@ -491,15 +472,13 @@ namespace PelvaNix
                             }
 
                             // For group 2 only the group description is recorded.
-                            sDataToLog = " Group Desc :" + sProjectName;                            
+                            sDataToLog = sDataToLog + " Group Desc :" + sProjectName;                            
                             sDataToLog = sDataToLog + ";";
                         }
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(308, new Dictionary<int, string>{
-                                                    {2,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 308, 2, ref sDataToLog);
                         }
 
                     }                   
@@ -528,7 +507,7 @@ namespace PelvaNix
                             // Each item in the user notification pool lists the same notify flags
                             // as the group pool, but is identified by the user's name instead of a
                             // group description.
-                            sDataToLog = " User :" + sProjectName;
+                            sDataToLog = sDataToLog + " User :" + sProjectName;
                             sDataToLog = sDataToLog + ",Duration  :" + (oTemp[i].DURATION != null ? oTemp[i].DURATION.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ",Filter Projects  :" + (oTemp[i].FILTER_PROJECTS != null ? oTemp[i].FILTER_PROJECTS.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ",Calendar  :" + (oTemp[i].CALENDAR_ID != null ? oTemp[i].CALENDAR_ID.ToString() : string.Empty);
@@ -545,9 +524,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(304, new Dictionary<int, string>{
-                                                    {0,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 304, 0, ref sDataToLog);
                         }
 
                     }
@@ -564,7 +541,7 @@ namespace PelvaNix
                                 sProjectName = dsDetails.Tables[1].Select("USER_ID = " + oTemp[i].USER_ID.ToString())[0]["USER_NAME"].ToString();
                             }
 
-                            sDataToLog = " User :" + sProjectName;
+                            sDataToLog = sDataToLog + " User :" + sProjectName;
                             sDataToLog = sDataToLog + ",Duration  :" + (oTemp[i].DURATION != null ? oTemp[i].DURATION.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ",Filter Projects  :" + (oTemp[i].FILTER_PROJECTS != null ? oTemp[i].FILTER_PROJECTS.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ",Calendar  :" + (oTemp[i].CALENDAR_ID != null ? oTemp[i].CALENDAR_ID.ToString() : string.Empty);
@@ -581,9 +558,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(304, new Dictionary<int, string>{
-                                                    {1,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 304, 1, ref sDataToLog);
                         }
 
                     }
@@ -600,15 +575,13 @@ namespace PelvaNix
                             }
 
                             // For group 2 only the user name is recorded.
-                            sDataToLog = " User :" + sProjectName;
+                            sDataToLog = sDataToLog + " User :" + sProjectName;
                             sDataToLog = sDataToLog + ";";
                         }
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(304, new Dictionary<int, string>{
-                                                    {2,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 304, 2, ref sDataToLog);
                         }
 
                     }
@@ -634,7 +607,7 @@ namespace PelvaNix
 
                             // Each resource group item records the group description, duration and
                             // workflow resource filter.
-                            sDataToLog = " Group Desc :" + sProjectName;
+                            sDataToLog = sDataToLog + " Group Desc :" + sProjectName;
                             sDataToLog = sDataToLog + ",Duration  :" + (oTemp[i].DURATION != null ? oTemp[i].DURATION.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ",Filter WF Resource  :" + (oTemp[i].FLTR_WF_RES != null ? oTemp[i].FLTR_WF_RES.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ";";
@@ -642,9 +615,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(299, new Dictionary<int, string>{
-                                                    {0,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 299, 0, ref sDataToLog);
                         }
 
                     }
@@ -661,7 +632,7 @@ namespace PelvaNix
                                 sProjectName = dsDetails.Tables[2].Select("GROUP_CODE = " + oTemp[i].GROUP_CODE.ToString())[0]["GROUP_DESC"].ToString();
                             }
 
-                            sDataToLog = " Group Desc :" + sProjectName;
+                            sDataToLog = sDataToLog + " Group Desc :" + sProjectName;
                             sDataToLog = sDataToLog + ",Duration  :" + (oTemp[i].DURATION != null ? oTemp[i].DURATION.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ",Filter WF Resource  :" + (oTemp[i].FLTR_WF_RES != null ? oTemp[i].FLTR_WF_RES.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ";";
@@ -669,9 +640,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(299, new Dictionary<int, string>{
-                                                    {1,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 299, 1, ref sDataToLog);
                         }
 
                     }
@@ -687,15 +656,13 @@ namespace PelvaNix
                                 sProjectName = dsDetails.Tables[2].Select("GROUP_CODE = " + oTemp[i].GROUP_CODE.ToString())[0]["GROUP_DESC"].ToString();
                             }
 
-                            sDataToLog = " Group Desc :" + sProjectName;                            
+                            sDataToLog = sDataToLog + " Group Desc :" + sProjectName;                            
                             sDataToLog = sDataToLog + ";";
                         }
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(299, new Dictionary<int, string>{
-                                                    {2,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 299, 2, ref sDataToLog);
                         }
 
                     }                    
@@ -721,7 +688,7 @@ namespace PelvaNix
                             // Each resource pool item records the user name, duration and workflow
                             // resource filter. It is filed under category code 299, the same code
                             // used by the resource group pool.
-                            sDataToLog = " User :" + sProjectName;
+                            sDataToLog = sDataToLog + " User :" + sProjectName;
                             sDataToLog = sDataToLog + ",Duration  :" + (oTemp[i].DURATION != null ? oTemp[i].DURATION.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ",Filter WF Resource  :" + (oTemp[i].FLTR_WF_RES != null ? oTemp[i].FLTR_WF_RES.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ";";
@@ -729,9 +696,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(299, new Dictionary<int, string>{
-                                                    {0,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 299, 0, ref sDataToLog);
                         }
 
                     }
@@ -748,7 +713,7 @@ namespace PelvaNix
                                 sProjectName = dsDetails.Tables[1].Select("USER_ID = " + oTemp[i].USER_ID.ToString())[0]["USER_NAME"].ToString();
                             }
 
-                            sDataToLog = " User :" + sProjectName;
+                            sDataToLog = sDataToLog + " User :" + sProjectName;
                             sDataToLog = sDataToLog + ",Duration  :" + (oTemp[i].DURATION != null ? oTemp[i].DURATION.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ",Filter WF Resource  :" + (oTemp[i].FLTR_WF_RES != null ? oTemp[i].FLTR_WF_RES.ToString() : string.Empty);
                             sDataToLog = sDataToLog + ";";
@@ -756,9 +721,7 @@ namespace PelvaNix
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(299, new Dictionary<int, string>{
-                                                    {1,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 299, 1, ref sDataToLog);
                         }
 
                     }
@@ -774,15 +737,13 @@ namespace PelvaNix
                                 sProjectName = dsDetails.Tables[1].Select("USER_ID = " + oTemp[i].USER_ID.ToString())[0]["USER_NAME"].ToString();
                             }
 
-                            sDataToLog = " User :" + sProjectName;                            
+                            sDataToLog = sDataToLog + " User :" + sProjectName;                            
                             sDataToLog = sDataToLog + ";";
                         }
 
                         if (sDataToLog.Length > 0)
                         {
-                            diOperations.Add(299, new Dictionary<int, string>{
-                                                    {2,  sDataToLog}
-                                                });
+                            AddOperation(diOperations, 299, 2, ref sDataToLog);
                         }
 
                     }
@@ -791,19 +752,20 @@ namespace PelvaNix
                 #endregion
 
                 // diOperations is keyed by the category code given to each Add call. Each inner
-                // dictionary holds a single entry: the operation id (0, 1 or 2) mapped to its
-                // summary text. Only the first inner entry is read, and its key is cast to
+                // dictionary maps an operation id (0, 1 or 2) to its summary text. Every inner
+                // entry is read, and its key is cast to
                 // LogOperations, so the operation ids must line up with that enum's values.
                 for (int i = 0; i < diOperations.Count; i++)
+                for (int j = 0; j < diOperations.ElementAt(i).Value.Count; j++)
                 {
                     // Entries with empty text are skipped, so a category produces no log row when
                     // its summary came out blank.
-                    if (diOperations.ElementAt(i).Value.ElementAt(0).Value.Length > 0)
+                    if (diOperations.ElementAt(i).Value.ElementAt(j).Value.Length > 0)
                     {
                         // Arguments in order are: the module, the operation from the inner key,
                         // the category code from the outer key, the constant 10, the caller's
                         // sub-type, the settings key, and the summary text.
-                        _CUtility.LogOperation(Wrench_Shared.CEnumerator.Modules.Genealogy, (Wrench_Shared.CEnumerator.LogOperations)diOperations.ElementAt(i).Value.ElementAt(0).Key, diOperations.ElementAt(i).Key, 10, iObjectSubType, oGenoSettings.GENO_KEY, diOperations.ElementAt(i).Value.ElementAt(0).Value);
+                        _CUtility.LogOperation(Wrench_Shared.CEnumerator.Modules.Genealogy, (Wrench_Shared.CEnumerator.LogOperations)diOperations.ElementAt(i).Value.ElementAt(j).Key, diOperations.ElementAt(i).Key, 10, iObjectSubType, oGenoSettings.GENO_KEY, diOperations.ElementAt(i).Value.ElementAt(j).Value);
                     }
                 }
 
