@@ -431,9 +431,9 @@ namespace PelvaNix
                 /// </summary>
                 oParams = new List<string>();
                 oParams.Add(ex.Message);
-                // iProcRetCode is not changed here. The method returns FAILED unless a step had
-                // already set EXIT before the exception, and the finally block rolls back the open
-                // transaction.
+                // The method returns FAILED even if a step had already set EXIT before the
+                // exception, and the finally block rolls back the open transaction.
+                iProcRetCode = CEnumerator.ReturnCode.FAILED;
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COMMON, CEnumerator.ValidationMessages.PROC_ERR_MSG, oParams), "", -1, -1, "");
 
             }
