@@ -205,10 +205,10 @@ namespace PelvaNix
             {
                 oDG.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.STOP);
 
-                // The transaction is rolled back only when the result is GFailedToValidate. Any
-                // other result, including the starting DBConnectivityError, commits a transaction
-                // that was begun. Failed commits and rollbacks are logged, not rethrown.
-                if (oReturnValue != CEnumerator.ReturnCode.GFailedToValidate)
+                // A begun transaction is committed only when the result is GSuccessful or
+                // GSuccessfulWithWarning. Any other result, including the starting
+                // DBConnectivityError, rolls it back. Failed commits and rollbacks are logged, not rethrown.
+                if (oReturnValue == CEnumerator.ReturnCode.GSuccessful || oReturnValue == CEnumerator.ReturnCode.GSuccessfulWithWarning)
                 {
                     if (startTran == CEnumerator.ReturnCode.GSuccessful)
                     {
