@@ -255,8 +255,8 @@ namespace PelvaNix
 			finally
 			{
 				// Commit or rollback runs only if Begin succeeded. Clearing iTransactionalRetVal
-				// first keeps the transaction from being ended twice. A failure to commit is only
-				// logged, so the method still returns OK.
+				// first keeps the transaction from being ended twice. A failure to commit is
+				// logged and the method returns aborted.
 				if (iRetVal == CEnumerator.ReturnCode.WrenchFunctionOK ||
 					iRetVal == CEnumerator.ReturnCode.WrenchFunction_NoDataFound)
 				{
@@ -266,6 +266,7 @@ namespace PelvaNix
 						if (oDB.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Commit) != CEnumerator.ReturnCode.WrenchFunctionOK)
 						{
 							tools.TransactionErrorLogger("Method Name : CopyGenealogy" + "\t" + " Transaction Commit Failed", null);
+							iRetVal = CEnumerator.ReturnCode.WrenchFunctionAborted;
 						}
 					}
 				}
