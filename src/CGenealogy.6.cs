@@ -40,10 +40,9 @@ namespace PelvaNix
             DataResponse objectResponse = null;
             List<string> oParms = new List<string>();
             List<string> lstParms = new List<string>();
-            // Starts empty rather than null. If SETTINGS_PROPERTIES is absent, every Contains
-            // check below is false and no section is loaded. Only the null branches of those
-            // checks would load all sections.
-            List<int> lstSectionsToLoad = new List<int>();
+            // Starts null. If SETTINGS_PROPERTIES is absent, the null branches of the checks
+            // below load all sections.
+            List<int> lstSectionsToLoad = null;
             Dictionary<string, string> oLoadDSSectionsDictionary = null;
             int iGenoKey = -1;
 
