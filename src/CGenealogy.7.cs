@@ -644,9 +644,9 @@ namespace PelvaNix
                             sParams = new List<string>();
                             sParams.Add(iGENO_KEY.ToString());
                             sParams.Add(oGenoSettings.genoDocStageResDocTypes[i].DOC_TYPE.ToString());
-                            // The delete is built from GENO_KEY and DOC_TYPE. It uses the same
-                            // message area as the distribution option delete.
-                            sGenoConfigPool.Add(CSQLManager.GetSQL(CEnumerator.Modules.GENEALOGY, CDBMessageAreas.DELETE_DISTRIBUTION_OPTION_GENEALOGY, sParams));
+                            // The delete is built from GENO_KEY and DOC_TYPE. It targets the
+                            // stage document type table.
+                            sGenoConfigPool.Add(CSQLManager.GetSQL(CEnumerator.Modules.GENEALOGY, CDBMessageAreas.DELETE_DOC_STAGE_RES_DOC_TYPES, sParams));
                         }
                     }
                 }

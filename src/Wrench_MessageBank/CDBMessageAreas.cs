@@ -15,6 +15,7 @@ namespace Wrench_MessageBank
         public const int DELETE_DOC_NOTIFICATION_GROUP_POOL = 8;
         public const int DELETE_DOC_NOTIFICATION_RESOURCE_POOL = 9;
         public const int DELETE_DOC_RESOURCE_POOL = 10;
+        public const int DELETE_DOC_STAGE_RES_DOC_TYPES = 30028;
         public const int DELETE_DOC_TEMPLATES = 11;
         public const int UPDATE_DISTRIBUTION_OPTION_GENEALOGY = 12;
         public const int UPDATE_DOC_AD_NUMBER_OPTION = 30027;

@@ -59,6 +59,8 @@ DELETE FROM DP_LEVEL_DOC_NOTIFICATION_GROUP_POOL WHERE GENO_KEY = {0} AND GROUP_
 DELETE FROM DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL WHERE GENO_KEY = {0} AND USER_ID = {1}
 --#10@CGenealogy.7 DELETE_DOC_RESOURCE_POOL: a user ({1}) from the resource pool of a genealogy level ({0})
 DELETE FROM DP_LEVEL_DOC_RESOURCE_POOL WHERE GENO_KEY = {0} AND USER_ID = {1}
+--#30028@CGenealogy.7 DELETE_DOC_STAGE_RES_DOC_TYPES: the stage-based document type ({1}) of a genealogy level ({0})
+DELETE FROM DP_LEVEL_STAGE_RES_DOC_TYPES WHERE GENO_KEY = {0} AND DOC_TYPE = {1}
 --#12@CGenealogy.7 UPDATE_DISTRIBUTION_OPTION_GENEALOGY: {0} the SET list of the distribution option of a document type ({2}) on a genealogy level ({1})
 UPDATE DISTRIBUTION_OPTION_GENEALOGY SET {0} WHERE GENO_KEY = {1} AND DOC_TYPE = {2}
 --#30027@CGenealogy.7 UPDATE_DOC_AD_NUMBER_OPTION: {0} the SET list of the numbering-from-file option of an object property ('{2}') on a genealogy level ({1})
