@@ -192,7 +192,7 @@ namespace PelvaNix
                 }
                 
                 SQLs = new List<string>();
-                if (dt.Rows.Count > 0)
+                if (dt.Rows.Count > 0 && oConfigData.Tables.Contains(DPList))
                 {                    
                     for (int iDPCnt = 0; iDPCnt < oConfigData.Tables[DPList].Rows.Count; iDPCnt++)
                     {
