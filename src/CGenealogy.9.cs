@@ -337,9 +337,8 @@ namespace PelvaNix
                     success = false;
                 }
 
-                // Moving to another parent is only checked when the level itself holds items.
-                // Unlike create, this uses the level's own key and also covers TASK through
-                // WBS_DETAILS.
+                // Moving to another parent is refused when the new parent already holds items.
+                // Unlike create, this also covers TASK through WBS_DETAILS.
                 if (oGeno.PARENT_GENO_KEY != null && parentKey != oGeno.PARENT_GENO_KEY)
                 {
                     switch (objectType)
@@ -361,7 +360,7 @@ namespace PelvaNix
                     }
 
                     dsTemp = new DataSet();
-                    Wrench_SQLBank.CSQLManager.MakeParm(ref dsTemp, "GENO_KEY", CEnumerator.DBManager.DataTypes.NUMBER, oGeno.GENO_KEY.ToString());
+                    Wrench_SQLBank.CSQLManager.MakeParm(ref dsTemp, "GENO_KEY", CEnumerator.DBManager.DataTypes.NUMBER, oGeno.PARENT_GENO_KEY.ToString());
                     if (dbManager.GetRowCount(objectTable, "GENO_KEY", dsTemp) > 0)
                     {
                         dsTemp = new DataSet();
