@@ -109,6 +109,7 @@ namespace PelvaNix
 							// This reports message 2, the same one used for a bad id, while the
 							// table cases report message 3.
 							moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 2), "", -1, -1, "", 1, null, CEnumerator.MessageType.Feedback, null, CEnumerator.ReturnCode.Empty, null);
+							iGenoKey = -1;
 							return iGenoKey;
 						}
 						break;
