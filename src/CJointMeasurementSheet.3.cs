@@ -163,6 +163,7 @@ namespace PelvaNix
                                 // iFileId is reset for each attachment so a failed or skipped
                                 // upload cannot reuse the previous attachment's id.
                                 iFileId = -1;
+                                iRevNo = -1;
                                 // With no FILE_URL, no file is stored and OBJECT_ID keeps whatever
                                 // value the caller supplied.
                                 if (ojms.jmsAttachments[i].FILE_URL != null && ojms.jmsAttachments[i].FILE_URL.Length > 0)
@@ -197,9 +198,8 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref odsParm, "JMS_ID", DBManager.DataTypes.Int, iJMSId.ToString(), DBManager.DBOperators.Equals);
                             CSQLManager.MakeParm(ref odsParm, "OBJECT_ID", DBManager.DataTypes.Int, ((int)ojms.jmsAttachments[i].OBJECT_ID).ToString(), DBManager.DBOperators.Equals);
                             CSQLManager.MakeParm(ref odsParm, "OBJECT_TYPE", DBManager.DataTypes.Int, ((int)ojms.jmsAttachments[i].OBJECT_TYPE).ToString(), DBManager.DBOperators.Equals);
-                            // iRevNo keeps its last value across iterations. A file attachment
-                            // therefore gets -1 only if no document attachment was processed
-                            // before it in this loop.
+                            // iRevNo is reset for each file attachment, so a file attachment
+                            // always gets -1 while a document attachment gets its revision.
                             CSQLManager.MakeParm(ref odsParm, "OBJECT_REV_NO", DBManager.DataTypes.Int, iRevNo.ToString(), DBManager.DBOperators.Equals);
                             CSQLManager.MakeParm(ref odsParm, "ATTACHMENT_DESCRIPTION", DBManager.DataTypes.Varchar, ojms.jmsAttachments[i].DESCRIPTION, DBManager.DBOperators.Equals);
                             CSQLManager.MakeParm(ref odsParm, "ATTACHED_BY", DBManager.DataTypes.Int, moBaton.iUserId.ToString(), DBManager.DBOperators.Equals);
@@ -412,7 +412,7 @@ namespace PelvaNix
                                     // GetNextId. That id does not exist in the database yet; it
                                     // becomes valid only because the JMS_DTL insert sits earlier
                                     // in the same batch.
-                                    CSQLManager.MakeParm(ref odsParm, "JMS_ITEM_ID", DBManager.DataTypes.Int, iItemId.ToString(), DBManager.DBOperators.Equals);
+                                    CSQLManager.MakeParm(ref odsParm, "JMS_ITEM_ID", DBManager.DataTypes.Int, (ojms.jmsItems[i].OPERATION_ID == (int)DataBaseOperation.Add ? iItemId : (int)ojms.jmsItems[i].JMS_ITEM_ID).ToString(), DBManager.DBOperators.Equals);
                                     CSQLManager.MakeParm(ref odsParm, "OBJECT_ID", DBManager.DataTypes.Int, ((int)ojms.jmsItems[i].JMSReferences[j].OBJECT_ID).ToString(), DBManager.DBOperators.Equals);
                                     CSQLManager.MakeParm(ref odsParm, "OBJECT_TYPE", DBManager.DataTypes.Int, ((int)ojms.jmsItems[i].JMSReferences[j].OBJECT_TYPE).ToString(), DBManager.DBOperators.Equals);
 
