@@ -183,8 +183,9 @@ namespace PelvaNix
                             // The reference ids are split on commas and trimmed, and only values
                             // that parse as long are kept. For example, "12, x, 7" becomes "12,7".
                             // When the field is null an empty filter is passed. When no part
-                            // parses, the list is empty and yields "IN()".
-                            sqlData.Add(rows[searchTerm]["JMS_REF_JMS_ID"] == DBNull.Value ? "" : " AND JH.JMS_ID IN(" + string.Join(",", rows[searchTerm]["JMS_REF_JMS_ID"].ToString().Split(',').Select(sRefId => sRefId.Trim()).Where(sRefId => long.TryParse(sRefId, out long iRefId))) + ")");
+                            // parses, an empty filter is passed as well.
+                            string sRefIds = rows[searchTerm]["JMS_REF_JMS_ID"] == DBNull.Value ? "" : string.Join(",", rows[searchTerm]["JMS_REF_JMS_ID"].ToString().Split(',').Select(sRefId => sRefId.Trim()).Where(sRefId => long.TryParse(sRefId, out long iRefId)));
+                            sqlData.Add(sRefIds == "" ? "" : " AND JH.JMS_ID IN(" + sRefIds + ")");
                             oStrSql = CSQLManager.GetSQL(CEnumerator.Modules.JMS, 10, sqlData);
                             odsSubmittedData = oDBManager.GetData(oStrSql, false);
                             // Fails when either the commitment balance or the sheet balance is
