@@ -115,15 +115,18 @@ namespace PelvaNix
                 }
 
                 // Getting Row Count based on JMS_ID
-                loDataset = new DataSet();
-                CSQLManager.MakeParm(ref loDataset, "JMS_ID", DBManager.DataTypes.Integer, loJMSIds[0].ToString(), DBManager.DBOperators.Equal);
-                CSQLManager.MakeParm(ref loDataset, "OPERATION_TYPE", DBManager.DataTypes.Integer, ((int)OperationType.REJECTED).ToString(), DBManager.DBOperators.Equal);
-
-                if (loDB.GetRowCount("JMS_OPERATION_LOG", "JMS_ID", loDataset) > 0)
+                foreach (int liRejectJMSId in loJMSIds)
                 {
-                    CMsgManager.AddMessage(ref moBaton, Modules.JOINTMEASUREMENTSHEET,
-                        (int)Messages.MessageType.JOINTMEASUREMENTSHEET_HAS_BEEN_REJECTED);
-                    return loReturn;
+                    loDataset = new DataSet();
+                    CSQLManager.MakeParm(ref loDataset, "JMS_ID", DBManager.DataTypes.Integer, liRejectJMSId.ToString(), DBManager.DBOperators.Equal);
+                    CSQLManager.MakeParm(ref loDataset, "OPERATION_TYPE", DBManager.DataTypes.Integer, ((int)OperationType.REJECTED).ToString(), DBManager.DBOperators.Equal);
+
+                    if (loDB.GetRowCount("JMS_OPERATION_LOG", "JMS_ID", loDataset) > 0)
+                    {
+                        CMsgManager.AddMessage(ref moBaton, Modules.JOINTMEASUREMENTSHEET,
+                            (int)Messages.MessageType.JOINTMEASUREMENTSHEET_HAS_BEEN_REJECTED);
+                        return loReturn;
+                    }
                 }
 
                 CSecurity loCSecurity = new CSecurity(ref moBaton);
