@@ -88,7 +88,7 @@ namespace PelvaNix
                 // Validating Input Parameters
                 if (nJMSId < 1)
                 {
-                    moBaton.Messages.Add(GetMessage(MessageBank_SQL, (int)CEnumerator.SQL.PaymentCertificate_Read.Read_NullFilter, null, (int)CEnumerator.MessageType.Warning));
+                    moBaton.Messages.Add(GetMessage(MessageBank_SQL, (int)CEnumerator.SQL.JointMeasurementSheetRead.Read_NullRequest, null, (int)CEnumerator.MessageType.Warning));
                     return ReturnCode;
                 }
 
