@@ -599,11 +599,12 @@ namespace PelvaNix
                 // recipient and attachment inserts in the same ExecuteSQL call.
                 oSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.MAIL, 1012, lstParams));//stored procedure call
                 // If the database step fails, a message is added and the return code stays
-                // GeneralFailure. The origin-access and address-book steps below still run.
+                // GeneralFailure. The origin-access and address-book steps below are skipped.
                 if (oDBManager.ExecuteSQL(oSQLs) != Enumerator.ReturnCode.Success)
                 {
                     //Execute SQL Failed - Database Error
                     moBaton.Messages.Add(CMsgManager.GetMessage(Enumerator.Modules.COMMON, 26, null));
+                    return rc;
                 }
                 else
                 {
