@@ -703,7 +703,10 @@ namespace PelvaNix
                                 if (iAttachmentChanged == 1)
                                 {
                                     //Refresh the inline attachment mail body in the mails folder
-                                    oFileManager.WriteAllText(sMailFilePath, sErrorString);
+                                    if (System.IO.File.Exists(sMailFilePath))
+                                    {
+                                        oFileManager.WriteAllText(sMailFilePath, sErrorString);
+                                    }
                                     oDsMailDetails.Tables[CEnumerator.Mail.Constants.MAIL_DETAILS].Rows[i][
                                     CEnumerator.Mail.MailFetchLog.Columns.BODY_HTML.ToString()] = sMailContent;
                                 }
