@@ -89,7 +89,7 @@ namespace PelvaNix
                     oRegEx = new Regex(@"(<.*?>\s*)+", RegexOptions.Singleline);
                     // These entities are replaced before HtmlDecode. "&nbsp" without its semicolon
                     // is also dropped, so it does not survive into the text.
-                    sShortMsg = oRegEx.Replace(sShortMsg, " ").Replace("&nbsp;", "").Replace("&#8221;", "\"").Replace("&#8217;", "'").Replace("&amp;", "&").Replace("&nbsp", "");
+                    sShortMsg = oRegEx.Replace(sShortMsg, " ").Replace("&nbsp;", " ").Replace("&#8221;", "\"").Replace("&#8217;", "'").Replace("&nbsp", "");
 
                     // This decodes any entities the explicit replacements did not cover.
                     sShortMsg = HttpUtility.HtmlDecode(sShortMsg);
@@ -370,6 +370,16 @@ namespace PelvaNix
                 oDiagn.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.METHOD_END);
                 oDiagn = null;
 
+                if (Pop3Server != null && Pop3Server.IsConnected)
+                {
+                    try
+                    {
+                        Pop3Server.Disconnect();
+                    }
+                    catch
+                    {
+                    }
+                }
                 Pop3Server = null;
             }
             return eRC;
@@ -467,6 +477,16 @@ namespace PelvaNix
                 oDiagn.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.METHOD_END);
                 oDiagn = null;
 
+                if (Imap != null && Imap.IsConnected)
+                {
+                    try
+                    {
+                        Imap.Disconnect();
+                    }
+                    catch
+                    {
+                    }
+                }
                 Imap = null;
             }
             return eRC;
@@ -509,7 +529,7 @@ namespace PelvaNix
                     lsAdress = new List<string>();
                     // Addresses are split on commas only. Entries that fail ValidateEmailID are
                     // skipped rather than reported, so one bad address does not drop the others.
-                    lsAdress = oDsMailDetails.Tables["MAIL_DETAILS"].Rows[iIndex]["TO"].ToString().Split(',').ToList();
+                    lsAdress = oDsMailDetails.Tables["MAIL_DETAILS"].Rows[iIndex]["TO"].ToString().Split(',').Select(s => s.Trim()).ToList();
 
                     for (iSubIndex = 0; iSubIndex < lsAdress.Count; iSubIndex++)
                     {
@@ -530,7 +550,7 @@ namespace PelvaNix
                     if (oDsMailDetails.Tables["MAIL_DETAILS"].Rows[iIndex]["CC"].ToString().Trim().Length > 0)
                     {
                         lsCCAddress = new List<string>();
-                        lsCCAddress = oDsMailDetails.Tables["MAIL_DETAILS"].Rows[iIndex]["CC"].ToString().Split(',').ToList();
+                        lsCCAddress = oDsMailDetails.Tables["MAIL_DETAILS"].Rows[iIndex]["CC"].ToString().Split(',').Select(s => s.Trim()).ToList();
 
                         for (iSubIndex = 0; iSubIndex < lsCCAddress.Count; iSubIndex++)
                         {

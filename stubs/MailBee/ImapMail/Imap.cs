@@ -23,6 +23,15 @@ namespace MailBee.ImapMail
         #region Properties
         /// <summary>The licence key the caller sets (a placeholder in the callers). It is not checked.</summary>
         public static string LicenseKey { get; set; }
+
+        /// <summary>True while the connection to the server is open.</summary>
+        public bool IsConnected
+        {
+            get
+            {
+                return moClient.IsConnected;
+            }
+        }
         #endregion
 
         #region Public

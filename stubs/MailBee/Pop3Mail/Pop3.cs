@@ -22,6 +22,15 @@ namespace MailBee.Pop3Mail
         /// <summary>The licence key the caller sets (a placeholder in the callers). It is not checked.</summary>
         public static string LicenseKey { get; set; }
 
+        /// <summary>True while the connection to the server is open.</summary>
+        public bool IsConnected
+        {
+            get
+            {
+                return moClient.IsConnected;
+            }
+        }
+
         /// <summary>The time out of each network step, in milliseconds.</summary>
         public int Timeout
         {
