@@ -77,7 +77,7 @@ namespace PelvaNix
                         }
                     }
 
-                    List<MailSetting> lstAuditMailSettings = oConfigMailSettings.mailSettings.Where(x => x.ENABLE_LINK_IN_EXT_MAIL.Value == 1 || x.ENABLE_LINK_IN_INT_MAIL.Value == 1).ToList();
+                    List<MailSetting> lstAuditMailSettings = oConfigMailSettings.mailSettings.Where(x => x.ENABLE_LINK_IN_EXT_MAIL == 1 || x.ENABLE_LINK_IN_INT_MAIL == 1).ToList();
                     for (int j = 0; j < lstAuditMailSettings.Count(); j++)
                     {
                         // Only these mail operation ids may enable a link in internal or external
