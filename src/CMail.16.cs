@@ -40,10 +40,11 @@ namespace PelvaNix
                 dbManager = new CDBManager(ref moBaton);
                 lstSQL = new List<SQLClass>();
 
-                if (oDataRequest.objectProperties != null && oDataRequest.objectProperties.Count < 1)
+                if (oDataRequest.objectProperties == null || oDataRequest.objectProperties.Count < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADMSETTNG, 2));
                     moBaton.Messages.ProcessStatus = -1;
+                    return oDataResponse;
                 }
 
                 for (int i = 0; i < oDataRequest.objectProperties.Count; i++)
