@@ -286,7 +286,7 @@ namespace PelvaNix
                             {
                                 try
                                 {
-                                    sShortMsg = sShortMsg.Remove(sShortMsg.IndexOf("Mail Identifier"), sShortMsg.Length - (sShortMsg.IndexOf("Mail Identifier") + 1)) + "..";
+                                    sShortMsg = sShortMsg.Remove(sShortMsg.IndexOf("Mail Identifier"), sShortMsg.Length - sShortMsg.IndexOf("Mail Identifier")) + "..";
                                 }
                                 catch (Exception ex)
                                 {
@@ -416,7 +416,7 @@ namespace PelvaNix
                                 {
                                     try
                                     {
-                                        sShortMsg = sShortMsg.Remove(sShortMsg.IndexOf("Mail Identifier"), sShortMsg.Length - (sShortMsg.IndexOf("Mail Identifier") + 1)) + "..";
+                                        sShortMsg = sShortMsg.Remove(sShortMsg.IndexOf("Mail Identifier"), sShortMsg.Length - sShortMsg.IndexOf("Mail Identifier")) + "..";
                                     }
                                     catch (Exception ex)
                                     {
