@@ -36,9 +36,10 @@ namespace PelvaNix
                 for (int i = 0; i < oMailRequest.mailList.Count; i++)
                 {
                     // This overload call resolves to the private per-item method, because
-                    // mailList[i] is a MailList. The same dsMailDetails is passed on every pass,
-                    // so rows from earlier items are still in it when it is merged again. Items
+                    // mailList[i] is a MailList. A fresh dsMailDetails is used on every pass,
+                    // so only this item's rows are merged. Items
                     // that fail are only logged and skipped.
+                    dsMailDetails = new DataSet();
                     if (FrameMailStructure(oMailRequest.mailList[i], ref dsMailDetails) == ReturnCode.Success)
                         if (dsMailDetails != null && dsMailDetails.Tables.Count > 0)
                             oDsMailDetails.Merge(dsMailDetails);
