@@ -71,10 +71,9 @@ namespace PelvaNix
                 _processId = ((Wrench_DataContract.Utilities.ProcessRequest)oMailList).PROCESS_ID.Value;
                 // Appends the digits "10" to the decimal form of the process id, so 42 becomes
                 // "4210" and then 4210, and -5 becomes -510. The result must fit in an int. Any id
-                // above 21474836 gives more than 2147483647. TryParse then fails and sets
-                // _processId to 0, and every row below is written with 0. The bool that TryParse
-                // returns is not looked at.
-                int.TryParse(_processId + "1" + "0", out _processId);
+                // above 21474836 gives more than 2147483647; such an id is kept as given, so each
+                // mail keeps its own id.
+                _processId = int.TryParse(_processId + "1" + "0", out int iTaggedId) ? iTaggedId : _processId;
                 // The header value is cast without checking that it is a defined member. A value
                 // that matches no case skips the whole switch, leaves oDsMailSchema as it was
                 // passed in, and still returns True.
