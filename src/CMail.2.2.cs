@@ -52,7 +52,8 @@ namespace PelvaNix
 
                 if (!Wrench_SQLBank.Utilities.Convert.ToBoolean(smtpData.AUTHENTICATE_SERVER))
                 {
-                    MailMessage mailMessage = new MailMessage();
+                    using (MailMessage mailMessage = new MailMessage())
+                    {
                     // The default sender takes priority over the account address.
                     mailMessage.From = new System.Net.Mail.MailAddress(string.IsNullOrEmpty(defaultSender) ? Convert.ToString(smtpData.EMAIL_ADDRESS) : defaultSender);
 
@@ -90,6 +91,7 @@ namespace PelvaNix
                         msr.Credentials = new System.Net.NetworkCredential(smtpData.EMAIL_ADDRESS, smtpData.PASSWORD);
                                                     
                         msr.Send(mailMessage);
+                    }
                     }
                 }
             }
