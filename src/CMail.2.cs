@@ -154,14 +154,14 @@ namespace PelvaNix
                 {
                     dsMailLink = new DataSet();
                     dsMailLink = oDbManager.GetData(sSqlFragments);
-                    if (dsMailLink == null || dsMailLink.Tables.Count == 0 || dsMailLink.Tables[0].Rows.Count == 0)
+                    if ((dsMailLink == null || dsMailLink.Tables.Count == 0 || dsMailLink.Tables[0].Rows.Count == 0) && iMailId < 1)
                     {
-                        // Returning here also skips the single positive iMailId step below, so no
-                        // rows from the sweep means that mail is not processed in this call.
+                        // Returning here is done only when no positive iMailId is waiting for the
+                        // single-mail step below.
                         return CEnumerator.ReturnCode.SUCCESS;
                     }
 
-                    for (Int32 iIndex = 0; iIndex < dsMailLink.Tables[0].Rows.Count; iIndex++)
+                    for (Int32 iIndex = 0; dsMailLink != null && dsMailLink.Tables.Count > 0 && iIndex < dsMailLink.Tables[0].Rows.Count; iIndex++)
                     {
                         int.TryParse(dsMailLink.Tables[0].Rows[iIndex]["MAIL_ID"].ToString(), out iMailBoxId);
 
@@ -285,7 +285,7 @@ namespace PelvaNix
             {
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.INBOUND_BIZLOGIC);
                 //----validation checks
-                if (iMailId < 1 && iFolderId < 1)
+                if (iMailId < 1 || iFolderId < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MAIL, (int)CEnumerator.Mail.MailMessages.INVALIDMAIL));
                     return eReturnCode;
@@ -492,10 +492,6 @@ namespace PelvaNix
                         CSQLManager.MakeParm(ref dsLinkData, "OPERATION_ID", CEnumerator.DBManager.DataTypes.INTEGER, CEnumerator.ScheduleType.TIMESHEET_REJECT.GetHashCode().ToString());
                         sSqlFragments.Add(CSQLManager.GetSQL("MAIL_BOX", dsLinkData));
 
-                        // This request is made immediately, before the MAIL_BOX insert and the
-                        // other fragments are executed below.
-                        oUtilManager.ScheduledProcessRequest(iNotifyMailId, CEnumerator.Objects.TIMELINK, 4);
-
                         dsLinkData = null;
                         sLocalSql = new List<string>();
                         sLocalSql.Add(iNotifyMailId.ToString());
@@ -526,6 +522,11 @@ namespace PelvaNix
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GLOBAL, 26));
                         return CEnumerator.ReturnCode.FAILURE;
+                    }
+                    // Each batch mail is requested for scheduling once its inserts are stored.
+                    foreach (KeyValuePair<string, KeyValuePair<Int32, List<string>>> oBatch in dictionaryMailIdStore)
+                    {
+                        oUtilManager.ScheduledProcessRequest(oBatch.Value.Key, CEnumerator.Objects.TIMELINK, 4);
                     }
                 }
                 eReturnCode = CEnumerator.ReturnCode.SUCCESS;
