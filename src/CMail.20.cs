@@ -76,8 +76,8 @@ namespace PelvaNix
                     foreach (var internalMailId in batchMailRequest.internalMailIds)
                     {
                         // Flattens all request entries into one comma-separated id list, e.g.
-                        // entries [1,2] and [3] give "1,2,3". An entry with no ids still adds a
-                        // comma, which can leave an empty item in the list.
+                        // entries [1,2] and [3] give "1,2,3". An entry with no ids is skipped.
+                        if (!internalMailId.mailIds.Any()) continue;
                         strQuery = (strQuery.Length > 0 ? strQuery + "," : strQuery) + string.Join(",", internalMailId.mailIds);
                     }
                     if (strQuery.Length > 0)
@@ -268,6 +268,7 @@ namespace PelvaNix
                     // Non-contract types are grouped in a single pass over the mail message query.
                     foreach (var internalMailId in batchMailRequest.internalMailIds)
                     {
+                        if (!internalMailId.mailIds.Any()) continue;
                         strQuery = (strQuery.Length > 0 ? strQuery + "," : strQuery) + string.Join(",", internalMailId.mailIds);
                     }
                     if (strQuery.Length > 0)
@@ -403,10 +404,10 @@ namespace PelvaNix
             }
             catch (Exception exc)
             {
-                // An exception only adds its message. The method then returns whatever
-                // batchMailOutput held at that point, which may be partly filled with batch ids
-                // whose link update never ran.
+                // An exception adds its message and the output is discarded, so an empty list is
+                // returned.
                 moBaton.Messages.Add(exc.Message);
+                batchMailOutput = new List<BatchMailOutput>();
             }
             finally
             {
