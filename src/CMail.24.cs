@@ -258,12 +258,14 @@ namespace PelvaNix
                         }
                         else if (oMailList.mailHeader.CONTENT_TYPE == (int)CEnumerator.MailContentType.JOB_SPECIFIC)
                         {
+                            appMail.GetInputSchema(CEnumerator.Mail.Operations.INSERT, ref oDsMailSchema);
+
                             lstParameters = new List<string>();
-                            lstParameters.Add(oMailList.mailHeader.OBJECT_ID.ToString());
+                            lstParameters.Add(oMailList.mailHeader.OBJECT_ID[0].ToString());
 
 
                             lstSqlQueries = new List<string>();
-                            lstSqlQueries.Add(SQLBank.CSQLManager.FilterFields(SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.COMMON, 271), "ORDER_RESOURCE_MAIL_TEMPLATE_ID"));
+                            lstSqlQueries.Add(SQLBank.CSQLManager.FilterFields(SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.COMMON, 271, lstParameters), "ORDER_RESOURCE_MAIL_TEMPLATE_ID"));
                             dsTemplates = new DataSet();
                             dsTemplates = dbManager.GetData(lstSqlQueries);
                             if (dsTemplates != null && dsTemplates.Tables.Count > 0 && dsTemplates.Tables[0].Rows.Count > 0)
