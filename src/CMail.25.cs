@@ -674,16 +674,16 @@ namespace PelvaNix
                                                     sLogo = string.Format("<img style = \" height: 40px; margin-bottom: 3px; font-weight: bold; border-bottom: 1px solid #000000; padding-bottom: 2px;width: auto; \" id=\"header\" src=\"{0}\"/>", "data:image/png;base64," + sLogoBytes);
                                                     break;
                                                 case "jpg":
-                                                    sLogo = string.Format("<img style = \" height: 40px; margin-bottom: 3px; font-weight: bold; border-bottom: 1px solid #000000; padding-bottom: 2px;width: auto; \" id=\"header\" src=\"{0}\"/>", "data:image/png;base64," + sLogoBytes);
+                                                    sLogo = string.Format("<img style = \" height: 40px; margin-bottom: 3px; font-weight: bold; border-bottom: 1px solid #000000; padding-bottom: 2px;width: auto; \" id=\"header\" src=\"{0}\"/>", "data:image/jpeg;base64," + sLogoBytes);
                                                     break;
                                                 case "jpeg":
-                                                    sLogo = string.Format("<img style = \" height: 40px; margin-bottom: 3px; font-weight: bold; border-bottom: 1px solid #000000; padding-bottom: 2px;width: auto; \" id=\"header\" src=\"{0}\"/>", "data:image/png;base64," + sLogoBytes);
+                                                    sLogo = string.Format("<img style = \" height: 40px; margin-bottom: 3px; font-weight: bold; border-bottom: 1px solid #000000; padding-bottom: 2px;width: auto; \" id=\"header\" src=\"{0}\"/>", "data:image/jpeg;base64," + sLogoBytes);
                                                     break;
                                                 case "bmp":
-                                                    sLogo = string.Format("<img style = \" height: 40px; margin-bottom: 3px; font-weight: bold; border-bottom: 1px solid #000000; padding-bottom: 2px;width: auto; \" id=\"header\" src=\"{0}\"/>", "data:image/png;base64," + sLogoBytes);
+                                                    sLogo = string.Format("<img style = \" height: 40px; margin-bottom: 3px; font-weight: bold; border-bottom: 1px solid #000000; padding-bottom: 2px;width: auto; \" id=\"header\" src=\"{0}\"/>", "data:image/bmp;base64," + sLogoBytes);
                                                     break;
                                                 case "gif":
-                                                    sLogo = string.Format("<img style = \" height: 40px; margin-bottom: 3px; font-weight: bold; border-bottom: 1px solid #000000; padding-bottom: 2px;width: auto; \" id=\"header\" src=\"{0}\"/>", "data:image/png;base64," + sLogoBytes);
+                                                    sLogo = string.Format("<img style = \" height: 40px; margin-bottom: 3px; font-weight: bold; border-bottom: 1px solid #000000; padding-bottom: 2px;width: auto; \" id=\"header\" src=\"{0}\"/>", "data:image/gif;base64," + sLogoBytes);
                                                     break;
                                                 default:
                                                     // An unrecognised extension still produces an img
