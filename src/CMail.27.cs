@@ -387,12 +387,16 @@ namespace PelvaNix
                             {
                                 MailHeader mailHeader = new MailHeader();
                                 // This copies the reference, not the header, so the next line
-                                // replaces OBJECT_ID on the caller's own header. From here on,
-                                // OBJECT_ID[0] holds the tender id read from TENDER_VENDORS, and
-                                // the INPUT_MAIN row below records that value in OBJECT_ID.
+                                // replaces OBJECT_ID on the caller's own header while the default
+                                // mail is built for the tender id read from TENDER_VENDORS. The
+                                // request's OBJECT_ID is put back afterwards, so the INPUT_MAIN
+                                // row below records the notification id.
+                                List<int> lsRequestObjectIds = oMailList.mailHeader.OBJECT_ID;
                                 mailHeader = oMailList.mailHeader;
                                 mailHeader.OBJECT_ID = new List<int>() { POIssuedTenderVendorId };
-                                if (GetDefaultMail(mailHeader, ref sSubject, ref sMessage) == CEnumerator.ReturnCode.Failed)
+                                CEnumerator.ReturnCode nDefaultMailCode = GetDefaultMail(mailHeader, ref sSubject, ref sMessage);
+                                mailHeader.OBJECT_ID = lsRequestObjectIds;
+                                if (nDefaultMailCode == CEnumerator.ReturnCode.Failed)
                                 {
                                     return nReturnCode;
                                 }
@@ -669,12 +673,16 @@ namespace PelvaNix
                             {
                                 MailHeader mailHeader = new MailHeader();
                                 // This copies the reference, not the header, so the next line
-                                // replaces OBJECT_ID on the caller's header. The INPUT_MAIN row
-                                // below then stores the tender id from TENDER_VENDORS in
-                                // OBJECT_ID, not the notification id the request carried.
+                                // replaces OBJECT_ID on the caller's header while the default
+                                // mail is built for the tender id from TENDER_VENDORS. The
+                                // request's OBJECT_ID is put back afterwards, so the INPUT_MAIN
+                                // row below stores the notification id the request carried.
+                                List<int> lsRequestObjectIds = oMailList.mailHeader.OBJECT_ID;
                                 mailHeader = oMailList.mailHeader;
                                 mailHeader.OBJECT_ID = new List<int>() { POIssuedTenderVendorId };
-                                if (GetDefaultMail(mailHeader, ref sSubject, ref sMessage) == CEnumerator.ReturnCode.Failed)
+                                CEnumerator.ReturnCode nDefaultMailCode = GetDefaultMail(mailHeader, ref sSubject, ref sMessage);
+                                mailHeader.OBJECT_ID = lsRequestObjectIds;
+                                if (nDefaultMailCode == CEnumerator.ReturnCode.Failed)
                                 {
                                     return nReturnCode;
                                 }
