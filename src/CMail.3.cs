@@ -71,7 +71,7 @@ namespace PelvaNix
                                 oDrs[j]["BATCH_MAIL_ID"] = nBatchId;
                                 // If MAIL_IDS does not parse, TryParse sets nMailId to 0, and that
                                 // value goes into the update.
-                                int.TryParse(oDrs[j]["MAIL_IDS"].ToString(), out nMailId);
+                                int.TryParse(oDrs[j][oDrs[j].Table.Columns.Contains("MAIL_IDS") ? "MAIL_IDS" : "MAIL_ID"].ToString(), out nMailId);
 
                                 oDs = new DataSet();
                                 CSQLManager.MakeParm(ref oDs, "BATCH_MAIL_ID", CEnumerator.DBManager.DataTypes.Int, nBatchId.ToString(), CEnumerator.DBManager.DBOperators.Equals);
