@@ -93,7 +93,7 @@ namespace PelvaNix
                         // Success below, so the caller gets an empty schema and no error message.
                         if (iMailTemplateId > 0)
                         {
-                            if (oMailList.mailHeader.ADDITIONAL_INFORMATION != null && oMailList.mailHeader.ADDITIONAL_INFORMATION.Count > 0)
+                            if (oMailList.mailHeader.ADDITIONAL_INFORMATION != null && oMailList.mailHeader.ADDITIONAL_INFORMATION.Count > 0 && oMailList.mailHeader.ADDITIONAL_INFORMATION.ContainsKey("IDOC_IDS"))
                                 oIdocIds = oMailList.mailHeader.ADDITIONAL_INFORMATION["IDOC_IDS"].Select(x => Convert.ToInt32(x)).ToList();
 
                             // SUB_OBJECT_ID must hold at least one entry, and its first value must
@@ -282,7 +282,7 @@ namespace PelvaNix
             }
             catch (Exception ex)
             {
-                // Any exception, including a missing key or a failed conversion above, is turned
+                // Any exception, including a failed conversion above, is turned
                 // into a METHOD_FAILURE message carrying ex.Message. The return value stays
                 // Failed.
                 asArgs = new List<string>();
