@@ -1052,7 +1052,7 @@ namespace PelvaNix
                         {
                             for (int i = 0; i < drConditions.Length; i++)
                             {
-                                if (dsData.Tables[0].Select(drConditions[i]["FIELD_NAME"].ToString() + " is not null or " + drConditions[i]["FIELD_NAME"].ToString() + " <> '' ").Length == 0)
+                                if (dsData.Tables[0].Select(drConditions[i]["FIELD_NAME"].ToString() + " is not null and Convert(" + drConditions[i]["FIELD_NAME"].ToString() + ", 'System.String') <> '' ").Length == 0)
                                 {
                                     dsData.Tables[0].Columns.Remove(drConditions[i]["FIELD_NAME"].ToString()); dbTemplate.Tables["MAIL_TEMPLATE_DTLS"].Rows.Remove(drConditions[i]);
                                 }
