@@ -45,6 +45,7 @@ namespace PelvaNix
             int iMessageFileID = -1;
             string sMailMessageFilePath = string.Empty;
             string sTempMessageFilePath = string.Empty;
+            List<string> oErrors = new List<string>();
             #endregion
 
             try
@@ -105,6 +106,14 @@ namespace PelvaNix
             finally
             {
                 // Runs on every path, including the early returns inside the try.
+                if (!string.IsNullOrEmpty(sTempMessageFilePath))
+                {
+                    try
+                    {
+                        new CFileManager(ref moBaton).DeleteFile(sTempMessageFilePath, ref oErrors);
+                    }
+                    catch { }
+                }
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.AptCodeBottom);
                 oDiagnostics = null;
                 oMessages = null;
@@ -240,9 +249,9 @@ namespace PelvaNix
                     // Each run of tags, with the whitespace after it, becomes one space, e.g.
                     // "<p>a</p>\n<p>b</p>" gives " a b ".
                     oRegEx = new Regex(@"(<.*?>\s*)+", RegexOptions.Singleline);
-                    // Non-breaking spaces are dropped, not turned into spaces. Because "&amp;" is
-                    // replaced before HtmlDecode runs, "&amp;lt;" ends up as "<".
-                    sMessageContent = oRegEx.Replace(sMessageContent, " ").Replace("&nbsp;", "").Replace("&#8221;", "\"").Replace("&#8217;", "'").Replace("&amp;", "&");
+                    // Non-breaking spaces become spaces. "&amp;" is left for
+                    // HtmlDecode, so "&amp;lt;" ends up as "&lt;".
+                    sMessageContent = oRegEx.Replace(sMessageContent, " ").Replace("&nbsp;", " ").Replace("&#8221;", "\"").Replace("&#8217;", "'");
 
                     sMessageContent = System.Web.HttpUtility.HtmlDecode(sMessageContent);
 
