@@ -31,8 +31,8 @@ namespace PelvaNix
                 {
                     foreach (ActionMailList mailFromDesigner in mailReplyInfo.actionMailList)
                     {
-                        var sender_name = "";
-                        var sender_mail_id = "";
+                        string sender_name = null;
+                        string sender_mail_id = null;
                         var extResult = new MailReplyOutput();
                         MailSetting objMailSetting = new MailSetting();
                         ResultExtObj resultObj = new ResultExtObj();
@@ -111,9 +111,10 @@ namespace PelvaNix
                         resultObj.MAIL_SUBJECT = subject;
                         resultObj.MAIL_CONTENT = body;
 
-                        // Reads Tables[0].Rows[0] directly, so the dataset must have at least one
-                        // row when either flag is exactly 1. A DBNull in the cast columns throws.
-                        if (mailFromDesigner.actionMailId == 1 || mailFromDesigner.actionExtMailId == 1)
+                        // Reads Tables[0].Rows[0] directly, so the sender is only built when the
+                        // dataset has at least one row. A DBNull in the cast columns throws.
+                        if ((mailFromDesigner.actionMailId == 1 || mailFromDesigner.actionExtMailId == 1)
+                            && source != null && source.Tables.Count > 0 && source.Tables[0].Rows.Count > 0)
                         {
                             PrEnvelopeSender sender = new PrEnvelopeSender
                             {
@@ -148,6 +149,27 @@ namespace PelvaNix
                             }
                         }
                         mailOutObj.resultExtObj.Add(resultObj);
+                        if (extResult != null)
+                        {
+                            if (extResult.outputXmlURL != null)
+                            {
+                                if (mailOutObj.outputXmlURL == null)
+                                {
+                                    mailOutObj.outputXmlURL = extResult.outputXmlURL;
+                                }
+                                else
+                                {
+                                    foreach (var url in extResult.outputXmlURL)
+                                    {
+                                        mailOutObj.outputXmlURL.Add(url);
+                                    }
+                                }
+                            }
+                            if (extResult.sasToken != null)
+                            {
+                                mailOutObj.sasToken = extResult.sasToken;
+                            }
+                        }
                     }
 
 
