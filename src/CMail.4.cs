@@ -27,7 +27,7 @@ namespace PelvaNix
         /// a single ExecuteSQL call near the end, so nothing is written unless the grouping
         /// finishes first. A caught exception only adds its message to moBaton.Messages. In that
         /// case, and on every path that reaches the final return, the method gives back
-        /// eReturnCode, which is never set away from BUSINESSLOGIC_ERROR.
+        /// eReturnCode, which is set to BUSINESSLOGIC_SUCCESS only after the statements have run.
         /// </summary>
         public Wrench_Shared.CEnumerator.ReturnCode UpdateBatchMailId(ref DataSet oDsInput)
        {
@@ -48,6 +48,7 @@ namespace PelvaNix
            List<string> sInternalMailIds2 = new List<string>();
            List<string> sUnWantedBatchKeys = new List<string>();
            List<string> sDestStageIds = new List<string>();
+           List<int> iScheduledBatchIds = new List<int>();
            int iRows;
            int iBatchId = -1;
            int iCurrentBatchId = -1;
@@ -269,10 +270,10 @@ namespace PelvaNix
                        }
                        else
                        {
-                           // j here still holds its last value from the MAIL_IDS loop, or 0 if
-                           // that loop never ran. A new batch gets a placeholder recipient with an
+                           // These mails are matched by the position i of their input row. A new
+                           // batch gets a placeholder recipient with an
                            // empty login and mode 0.
-                           if (objBatchMails.BatchMailDetails.ElementAtOrDefault(j).Key == null)
+                           if (objBatchMails.BatchMailDetails.ElementAtOrDefault(i).Key == null)
                            {
                                iBatchId = this.GetNextId(Wrench_Shared.CEnumerator.Mail.Identifier.BATCH, 1);
                                sInternalMailIds = new List<string>();
@@ -281,9 +282,9 @@ namespace PelvaNix
                                    new BatchMail { BatchMailRecipients = new SortedSet<BatchMailRecipient> { new BatchMailRecipient { LOGIN_NAME = "", MAIL_TO = 0 } }, 
                                        InternalMailIds = sInternalMailIds });
                            }
-                           else if (objBatchMails.BatchMailDetails.TryGetValue(objBatchMails.BatchMailDetails.ElementAt(j).Key, out objBatchMail))
+                           else if (objBatchMails.BatchMailDetails.TryGetValue(objBatchMails.BatchMailDetails.ElementAt(i).Key, out objBatchMail))
                            {
-                               iBatchId = Convert.ToInt32(objBatchMails.BatchMailDetails.ElementAt(j).Key);
+                               iBatchId = Convert.ToInt32(objBatchMails.BatchMailDetails.ElementAt(i).Key);
                                objBatchMail.InternalMailIds.Add(iObjId.ToString());
                                objBatchMails.BatchMailDetails[iBatchId.ToString()] = objBatchMail;
                            }
@@ -432,17 +433,15 @@ namespace PelvaNix
                                    CSQLManager.MakeParm(ref oDs, MailBox.HAS_ATTACHMENT, DBManager.DataTypes.INTEGER, "0", DBManager.DBOperators.EQUAL);
                                    CSQLManager.MakeParm(ref oDs, MailBox.POP_STATUS, DBManager.DataTypes.INTEGER, "0", DBManager.DBOperators.EQUAL);
                                    CSQLManager.MakeParm(ref oDs, MailBox.OPERATION_ID, DBManager.DataTypes.INTEGER, iOperationId.ToString(), DBManager.DBOperators.EQUAL);
-                                   // The batch mail row is only queued here. The send request on
-                                   // the next statement is scheduled at once, before the list is
-                                   // executed, so it can run before the row exists or after a
-                                   // failed save.
+                                   // The batch mail row is only queued here. The send request is
+                                   // scheduled after the list has been executed.
                                    moSQLList.Add(CSQLManager.GetSQL(MailBox.TABLE, oDs));
 
 
 
 
                                     //Schedule Mail Send Request
-                                    oUtilities.ScheduledProcessRequest(iBatchId, Wrench_Shared.CEnumerator.Objects.SYSTEM, (int)OperationType.MAIL, 0);
+                                    iScheduledBatchIds.Add(iBatchId);
 
                                    oDs = null;
 
@@ -477,6 +476,7 @@ namespace PelvaNix
                                    // workflow routing messages from the rows of oDs2 table 0. The
                                    // loop stops after the first row that reaches the build step,
                                    // because of the break at the end.
+                                   sDestStageIds.Clear();
                                    for (j = 0; j < oDs2.Tables[0].Rows.Count; j++)
                                    {
                                        // The checks read MAIL_OPERATION_ID from row 0 every time,
@@ -508,13 +508,14 @@ namespace PelvaNix
                                            // from the added list.
                                            oLoginNames = oLoginNames.Where(removeValue => removeValue != "*_ZENDAVO_SINGLE_QUOTES_**_ZENDAVO_SINGLE_QUOTES_*").ToArray();                                                                                           
 
+                                           sAddedReassignedUsers = String.Empty;
+                                           sRemovedReassignedUsers = String.Empty;
                                            List<string> addedResources = new List<string>();
                                            if (oLoginNames.Length > 0)
                                            {
                                                addedResources = oLoginNames.ToList();
                                                // The added list is set only when there are logins.
-                                               // If there are none, the value from an earlier batch
-                                               // carries over.
+                                               // If there are none, it stays empty.
                                                sAddedReassignedUsers = String.Join(",", addedResources.ToArray());
                                            }
                                            // Resources with the DELETE action count as removed.
@@ -704,7 +705,7 @@ namespace PelvaNix
                                                moSQLList.Add(CSQLManager.GetSQL(MailBox.TABLE, oDs));
 
                                                 //Schedule Mail Send Request
-                                                oUtilities.ScheduledProcessRequest(iBatchId, Wrench_Shared.CEnumerator.Objects.SYSTEM, (int)OperationType.MAIL, 0);
+                                                iScheduledBatchIds.Add(iBatchId);
 
                                                oDs = null;
 
@@ -784,6 +785,12 @@ namespace PelvaNix
                        return Wrench_Shared.CEnumerator.ReturnCode.BUSINESSLOGIC_ERROR;
                    }
 
+                   foreach (int iScheduledBatchId in iScheduledBatchIds)
+                   {
+                       //Schedule Mail Send Request
+                       oUtilities.ScheduledProcessRequest(iScheduledBatchId, Wrench_Shared.CEnumerator.Objects.SYSTEM, (int)OperationType.MAIL, 0);
+                   }
+
                    if (!oDsInput.Tables[WorkFlow.MAIN].Columns.Contains("BATCH_MAIL_ID"))
                    {
                        // When the column is missing, it is added as an expression column that
@@ -820,6 +827,8 @@ namespace PelvaNix
                            }
                        }
                    }
+
+                   eReturnCode = ReturnCode.BUSINESSLOGIC_SUCCESS;
                }
            }
            catch (Exception oException)
