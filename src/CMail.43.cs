@@ -96,7 +96,7 @@ namespace PelvaNix
 
 
                 loQuerySet = new List<string>();
-                loQuerySet.Add(lcTable);
+                loQuerySet.Add(lcTable.Replace("'", "''"));
 
                 if (lcMailOprLst.Length > 0)
                 {
