@@ -55,7 +55,7 @@ namespace PelvaNix
                         // Falls back to LOGIN_NAME when no external address is left after
                         // filtering.
                         var firstExternalMail = externalRecipientMail.Split(',').ToList().FindAll(removeValue => removeValue != "*_NCS_SINGLE_QUOTES_**_NCS_SINGLE_QUOTES_*").FirstOrDefault();
-                        singleMailToTake = firstExternalMail == null ? mailDetail.Tables[0].AsEnumerable().Select(row => row.Field<string>("LOGIN_NAME")).FirstOrDefault() : firstExternalMail;
+                        singleMailToTake = string.IsNullOrEmpty(firstExternalMail) ? mailDetail.Tables[0].AsEnumerable().Select(row => row.Field<string>("LOGIN_NAME")).FirstOrDefault() : firstExternalMail;
 
                         int runId = mailDetail.Tables[0].AsEnumerable().Select(row => row.Field<int>("RUN_ID")).FirstOrDefault();
 
