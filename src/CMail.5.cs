@@ -69,9 +69,8 @@ namespace PelvaNix
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.DiagnosisWrite);
 
-                // Only an ID that parses to zero or below is rejected here. A value that does not
-                // parse leaves iBatchMailId at 0 and processing continues.
-                if (int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["BATCH_MAIL_ID"].ToString(), out iBatchMailId) &&
+                // An ID that does not parse, or that parses to zero or below, is rejected here.
+                if (!int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["BATCH_MAIL_ID"].ToString(), out iBatchMailId) ||
                     iBatchMailId <= 0)
                 {
                     moBaton.Messages.Add(ErrMsg.GetMessage(CEnumerator.Modules.Mail, 2), "", -1, -1, "", 1, null,
@@ -373,10 +372,6 @@ namespace PelvaNix
                             // parameters collected above and always has HAS_ATTACHMENT and
                             // POP_STATUS set to 0.
                             oStatements.Add(DBMail.GetSQL("MAIL_BOX", oDsTemp));
-                            // The outbox request for the batch ID is registered here, before the
-                            // statement list below is executed.
-                            oCtl.ScheduledProcessRequest(iBatchMailId, (CEnumerator.Objects)((int)CEnumerator.Objects.ExternalMail)
-                                , (int)CEnumerator.Modules.WorkFlow, (int)CEnumerator.ProcessTypes.Outbox);
                             oDsTemp = null;
 
                             oStatementParams = new List<string>();
@@ -396,6 +391,10 @@ namespace PelvaNix
                                 moBaton.Messages.Add(ErrMsg.GetMessage(CEnumerator.Modules.DBManager, (int)CEnumerator.Messages1.DB_UPDATE_ERROR), "", -1, -1, "", 1, null, MessageType.Error, null, CEnumerator.ReturnCode.Failure);
                                 return CEnumerator.ReturnCode.Failure;
                             }
+                            // The outbox request for the batch ID is registered once the
+                            // statement list has been executed.
+                            oCtl.ScheduledProcessRequest(iBatchMailId, (CEnumerator.Objects)((int)CEnumerator.Objects.ExternalMail)
+                                , (int)CEnumerator.Modules.WorkFlow, (int)CEnumerator.ProcessTypes.Outbox);
 
                         }
                         else if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["SUBJECT"].ToString().Trim().Length > 0)
