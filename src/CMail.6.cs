@@ -459,7 +459,7 @@ namespace PelvaNix
                     if (oConfigMailSettings.SUBJECT_PREFIX != null && oConfigMailSettings.SUBJECT_PREFIX.Length > 0)
                     {
                         roDsInput = new DataSet();
-                        Wrench_SQLBank.CSQLManager.MakeParm(ref roDsInput, "SUBJECT_PREFIX", CEnumerator.DBManager.DataTypes._NUMBER, oConfigMailSettings.SUBJECT_PREFIX.ToString(), CEnumerator.DBManager.DBOperators.SET_STATEMENT);
+                        Wrench_SQLBank.CSQLManager.MakeParm(ref roDsInput, "SUBJECT_PREFIX", CEnumerator.DBManager.DataTypes.STRING, oConfigMailSettings.SUBJECT_PREFIX.ToString(), CEnumerator.DBManager.DBOperators.SET_STATEMENT);
                         asParms = new List<string>();
                         asParms.Add(Wrench_SQLBank.CSQLManager.GetSetStatement(moBaton.clientTimeZone, roDsInput));
 
