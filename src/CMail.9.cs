@@ -90,8 +90,8 @@ namespace PelvaNix
                 int.TryParse(dsRes.Tables[0].Rows[0]["ALLOW_INTERNAL_MAIL"].ToString(), out iAllowInternalMail);
                 int.TryParse(dsRes.Tables[0].Rows[0]["ALLOW_EXTERNAL_MAIL"].ToString(), out iAllowExternalMailUser);
 
-                // if internal mail not allowed
-                if (iAllowInternalMail == 0)
+                // if neither internal nor external mail allowed
+                if (iAllowInternalMail == 0 && iAllowExternalMailUser == 0)
                 {
                     iNeedInternalMail = iAllowInternalMail;
                     iNeedExternalMail = iAllowExternalMailUser;
@@ -117,8 +117,8 @@ namespace PelvaNix
                     int.TryParse(dsRes.Tables[0].Rows[0]["ENABLE_EXT_MAIL"].ToString(), out iEnableExternalMail);
                 }
 
-                // if EnableIntMail is 0 - deny
-                if (iEnableInternalMail == 0)
+                // if EnableIntMail and EnableExtMail are 0 - deny
+                if (iEnableInternalMail == 0 && iEnableExternalMail == 0)
                 {
                     iNeedInternalMail = iEnableInternalMail;
                     iNeedExternalMail = iEnableExternalMail;
@@ -194,7 +194,7 @@ namespace PelvaNix
                 // Internal result: an explicit 0 from the operation or user row always wins;
                 // otherwise any 1 turns mail on; both left at the default 2 means no mail.
                 // Example: operation 2, user row 1 gives 1; operation 1, user row 0 gives 0.
-                if (iEnableInternalMail == 0 || iSMTPAllowInternalMail == 0)
+                if (iAllowInternalMail == 0 || iEnableInternalMail == 0 || iSMTPAllowInternalMail == 0)
                 {
                     iNeedInternalMail = 0;
                 }
