@@ -194,7 +194,7 @@ namespace PelvaNix
                     // downstream call sees one row at Rows[0].
                     oDsInput = oTools.GetSingleProcessInputData<DataSet>(iProcessId, roDsMail, isFromThread);
 
-                    success = MailOperations(eMailOperations, ref oDsInput);
+                    success = MailOperations(eMailOperations, ref oDsInput, bFailureMailRequired);
 
                     if (isFromThread)
                     {
