@@ -77,9 +77,10 @@ namespace PelvaNix
                     CostCodeID = (int)oCostCodeOrderTypeLink.COST_CODE_ID;
                 }
                 moDsRecordCount = new DataSet();
-                // COST_CODE_ID.Value is read even when the check above has already flagged the ID.
-                // When COST_CODE_ID is null this throws, and the catch block reports it as an
-                // exception message.
+                // The lookup runs only when COST_CODE_ID is set; a missing ID is already reported
+                // by the check above.
+                if (oCostCodeOrderTypeLink.COST_CODE_ID != null)
+                {
                 Wrench_SQLBank.CSQLManager.MakeParm(ref moDsRecordCount, "COST_CODE_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.INT, oCostCodeOrderTypeLink.COST_CODE_ID.Value.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.EqualTo);
                 // The method returns here as soon as the cost code is missing from
                 // COST_CODE_MASTER, so none of the order type checks run.
@@ -88,6 +89,7 @@ namespace PelvaNix
                     isValid = false;
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Master, 405));
                     return mnRetVal;
+                }
                 }
 
                 if (oCostCodeOrderTypeLink.costCodeOrderTypes == null || oCostCodeOrderTypeLink.costCodeOrderTypes.Count < 1)
@@ -317,9 +319,9 @@ namespace PelvaNix
                             }
                             else if (oDataRequest.objectProperties[i].PROPERTY_VALUE is System.Collections.Generic.List<long> || oDataRequest.objectProperties[i].PROPERTY_VALUE is System.Collections.Generic.List<int>)
                             {
-                                // This branch assigns PROPERTY_VALUE to a List<int>, so the
-                                // assignment holds only when the value really is a List<int>.
-                                intexpType = oDataRequest.objectProperties[i].PROPERTY_VALUE;
+                                // This branch converts each item of PROPERTY_VALUE to int, so
+                                // both List<long> and List<int> values are accepted.
+                                intexpType = ((System.Collections.IEnumerable)oDataRequest.objectProperties[i].PROPERTY_VALUE).Cast<object>().Select(v => System.Convert.ToInt32(v)).ToList();
                                 if (intexpType != null && intexpType.Count > 0)
                                 {
                                     ordertype = string.Join(",", intexpType.ToArray());
