@@ -416,14 +416,15 @@ namespace PelvaNix
 
                 sSQL = CSQLManager.GetSQL("MEETING_TYPE_MASTER", odsOrderParameters);
 
-                // Queries 1069 and 1070 run only after the master row has been inserted, because
+                // Queries 1069 and 1070 run in the same batch, after the master row insert, because
                 // both take the new id and its level.
-                if (objCDBManager.ExecuteSQL(sSQL) == CEnumerator.ReturnCode.SUCCESS)
+                if (!string.IsNullOrEmpty(sSQL))
                 {
                     olsMsgParmSQL = new List<string>();
                     olsMsgParmSQL.Add(iMeetingTypeId.ToString());
                     olsMsgParmSQL.Add(iLevel.ToString());
                     olsQueries = new List<string>();
+                    olsQueries.Add(sSQL);
                     olsQueries.Add(CSQLManager.GetSQL(CEnumerator.Modules.MASTER, 1069, olsMsgParmSQL));
 
                     olsMsgParmSQL = new List<string>();
@@ -431,9 +432,8 @@ namespace PelvaNix
                     olsMsgParmSQL.Add(iLevel.ToString());
                     olsQueries.Add(CSQLManager.GetSQL(CEnumerator.Modules.MASTER, 1070, olsMsgParmSQL));
 
-                    // A failure here returns the error code, but the master row inserted above
-                    // remains. The type therefore exists without the follow-up rows and without a
-                    // log entry.
+                    // The master row insert and the follow-up rows run as one batch. A failure
+                    // here returns the error code and no log entry is written.
                     if (objCDBManager.ExecuteSQL(olsQueries) == CEnumerator.ReturnCode.SHOW_ERROR_MESSAGE)
                     {
                         return iRetVal;
