@@ -381,7 +381,7 @@ namespace PelvaNix
         #region Restore
 
         /// <summary>
-        /// Returns a new collection with exactly one new SubActivityDetails for each entry in
+        /// Returns a new collection with exactly one SubActivityDetails, the source item itself, for each entry in
         /// DocumentActivityCollection, so the count always matches the source. A null
         /// DocumentActivityCollection throws NullReferenceException; an empty one yields an empty
         /// collection.
@@ -397,10 +397,8 @@ namespace PelvaNix
                 // which stops the save before the data layer is reached.
                 SubActivityDetails objSubActivityDetailsCollectionItem = ((SubActivityDetails)(objSubActivities.DocumentActivityCollection[i]));
 
-                SubActivityDetails objDocumentActivitiesChildNode = new SubActivityDetails();
-
-                // Each added entry is a new instance and is not the cast source item.
-                objDocumentActivityCollectionBase.Add(objDocumentActivitiesChildNode);
+                // Each added entry is the cast source item, so its data reaches the data layer.
+                objDocumentActivityCollectionBase.Add(objSubActivityDetailsCollectionItem);
             } 
 
             return objDocumentActivityCollectionBase;
