@@ -647,7 +647,7 @@ namespace PelvaNix
             int iAdminUserID = 0;
             try
             {
-                iAdminUserID = Convert.ToInt32(oGroupUsers.Where(x => x.OPERATION_ID == 2 && x.USER_ID == iAdminUserID));
+                iAdminUserID = Convert.ToInt32(oGroupUsers.Where(x => x.OPERATION_ID == 2).Select(x => x.USER_ID).FirstOrDefault());
                 int iUserPrimaryUserGroup = GetUserPrimaryGroup(iAdminUserID);
                 if (iGroupCode != iUserPrimaryUserGroup)
                 {
