@@ -350,7 +350,7 @@ namespace PelvaNix
 
                 // Cost rows follow the same Add/Update/Remove pattern. New rows get IDs from
                 // GetNextId. After the loop, an UpdateUSER_MSTR statement is queued with the user
-                // ID appended.
+                // ID alone.
                 if (oUser.userCostDetails != null && oUser.userCostDetails.Count > 0)
                 {
                     for (int j = 0; j < oUser.userCostDetails.Count; j++)
@@ -384,6 +384,7 @@ namespace PelvaNix
 
                         }
                     }
+                    dbParams = new List<string>();
                     dbParams.Add(userId.ToString());
                     sqlParameters.Add(CSQLManager.GetSQL(Modules.Masters, (int)Masters.UpdateUSER_MSTR, dbParams));
                 }

@@ -236,8 +236,8 @@ DELETE FROM USER_AUTHENTICATION_DETAILS WHERE USER_AUTHENTICATION_ID = {0}
 UPDATE USER_COST_DETAILS SET {0} WHERE USER_COST_ID = {1}
 --#20413 RemoveUserCostDetails: removes cost row {0} of a user
 DELETE FROM USER_COST_DETAILS WHERE USER_COST_ID = {0}
---#20414 UpdateUSER_MSTR: user {1} takes the internal cost of its cost row in effect
-UPDATE USER_MSTR SET COST_PER_HR = (SELECT C.COST_INTERNAL FROM USER_COST_DETAILS C WHERE C.USER_ID = {1} AND C.WITH_EFFECT_FROM <= getdate() ORDER BY C.WITH_EFFECT_FROM DESC LIMIT 1) WHERE USER_ID = {1}
+--#20414 UpdateUSER_MSTR: user {0} takes the internal cost of its cost row in effect
+UPDATE USER_MSTR SET COST_PER_HR = (SELECT C.COST_INTERNAL FROM USER_COST_DETAILS C WHERE C.USER_ID = {0} AND C.WITH_EFFECT_FROM <= getdate() ORDER BY C.WITH_EFFECT_FROM DESC LIMIT 1) WHERE USER_ID = {0}
 --#20415 GetUserGroupDesc: the names of user groups ({0} group codes, comma separated)
 SELECT GROUP_CODE, GROUP_DESC FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
 --#20417 UpdatePrimaryUserGroup: sets ({0} the SET list) every group membership of user {1}
