@@ -288,6 +288,8 @@ namespace PelvaNix
                 if (piProcessStatus == CEnumerator.ReturnCode.Success)
                 {
                     piProcessStatus = LogOperation(CEnumerator.Masters.Operations.RemoveUser, 88, piUserId, "User " + psLoginName + " Removed");
+                    if (piProcessStatus != CEnumerator.ReturnCode.Success)
+                        return piProcessStatus;
 
                     if (transactionMode == CEnumerator.ReturnCode.Success)
                     {
