@@ -100,6 +100,7 @@ namespace PelvaNix
                     slistMsg.Add("Login Name");
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master,
                         (int)CMsg.Masters.Common.MANDATORY_FIELD, slistMsg));
+                    return eReturnCode;
                 }
                 else
                 {
@@ -127,7 +128,7 @@ namespace PelvaNix
                 }
 
                 slistMsg = new List<string>();
-                slistMsg.Add(oUser.userInfo.LOGIN_NAME.Trim().ToString());
+                slistMsg.Add(oUser.userInfo.LOGIN_NAME.Trim().ToString().Replace("'", "''"));
 
                 oDataSet = oCDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Master, 
                     (int)CMsg.Masters.Security.USER_NAME_AVAIL_QRY, slistMsg), false);
@@ -291,22 +292,22 @@ namespace PelvaNix
                         if (oUser.userInfo.EXTERNAL_EMAIL_ID != null && oUser.userInfo.EXTERNAL_EMAIL_ID.Length > 0
                             && sExtPhNo == string.Empty)
                         {
-                            slistMsg.Add(oUser.userInfo.EXTERNAL_EMAIL_ID);
+                            slistMsg.Add(oUser.userInfo.EXTERNAL_EMAIL_ID.Replace("'", "''"));
                             sConfigQry = CSQLManager.GetSQL(CEnumerator.Modules.Master,
                                 (int)CMsg.Masters.Users.USER_EMAIL_DUPLICATION_CHECK, slistMsg);
                         }
                         else if (sExtPhNo.Length > 0
                             && (oUser.userInfo.EXTERNAL_EMAIL_ID == null || oUser.userInfo.EXTERNAL_EMAIL_ID.Length == 0))
                         {
-                            slistMsg.Add(sExtPhNo);
+                            slistMsg.Add(sExtPhNo.Replace("'", "''"));
                             sConfigQry = CSQLManager.GetSQL(CEnumerator.Modules.Master,
                                 (int)CMsg.Masters.Users.USER_PH_NO_DUPLICATION_CHECK, slistMsg);
                         }
                         else if (sExtPhNo.Length > 0 && oUser.userInfo.EXTERNAL_EMAIL_ID != null
                             && oUser.userInfo.EXTERNAL_EMAIL_ID.Length > 0)
                         {
-                            slistMsg.Add(oUser.userInfo.EXTERNAL_EMAIL_ID);
-                            slistMsg.Add(sExtPhNo);
+                            slistMsg.Add(oUser.userInfo.EXTERNAL_EMAIL_ID.Replace("'", "''"));
+                            slistMsg.Add(sExtPhNo.Replace("'", "''"));
                             sConfigQry = CSQLManager.GetSQL(CEnumerator.Modules.Master,
                                         (int)CMsg.Masters.Users.USER_EXT_MAIL_PHNO_DUPLICATION_CHECK, slistMsg);
                         }
@@ -421,7 +422,7 @@ namespace PelvaNix
                         {
                             slistMsg = new List<string>();
                             slistMsg.Add(oUser.userInfo.USER_ID.ToString());
-                            slistMsg.Add(oUser.userInfo.EXTERNAL_EMAIL_ID);
+                            slistMsg.Add(oUser.userInfo.EXTERNAL_EMAIL_ID.Replace("'", "''"));
                             sConfigQry = CSQLManager.GetSQL(CEnumerator.Modules.Master,
                                 (int)CMsg.Masters.Users.USER_EMAIL_DUPLICATION_CHECK, slistMsg);
 
@@ -471,7 +472,7 @@ namespace PelvaNix
                         {
                             slistMsg = new List<string>();
                             slistMsg.Add(oUser.userInfo.USER_ID.ToString());
-                            slistMsg.Add(sExtPhNo);
+                            slistMsg.Add(sExtPhNo.Replace("'", "''"));
                             sConfigQry = CSQLManager.GetSQL(CEnumerator.Modules.Master,
                                 (int)CMsg.Masters.Users.USER_PH_NO_DUPLICATION_CHECK, slistMsg);
 
@@ -551,7 +552,7 @@ namespace PelvaNix
                     CSQLManager.MakeParm(ref oDataSet, "FILE_ID", CEnumerator.DBManager.DataTypes.Byte,
                         oUser.userInfo.IMAGE_FILE_ID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
 
-                    if (oCDBManager.GetRowCount("FILE_INDEX", "FILE_ID", oDataSet) < 0)
+                    if (oCDBManager.GetRowCount("FILE_INDEX", "FILE_ID", oDataSet) < 1)
                     {
                         bIsValidData = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master,
@@ -699,7 +700,8 @@ namespace PelvaNix
                 {
                     if ((oUser.userInfo.EXTERNAL_EMAIL_ID == null) || (oUser.userInfo.EXTERNAL_EMAIL_ID.Length < 1))
                     {
-                        if (oConfigDataSet.Tables[0].Rows[0]["IS_STRONG_PWD"].ToString().Equals("1"))
+                        if (oConfigDataSet != null && oConfigDataSet.Tables.Count > 0 && oConfigDataSet.Tables[0].Rows.Count > 0
+                            && oConfigDataSet.Tables[0].Rows[0]["IS_STRONG_PWD"].ToString().Equals("1"))
                         {
                             moBaton.AddNoParamMessage(CEnumerator.Modules.Master, (int)CMsg.Masters.Users.ALLOW_STRONG_PWD);
                             bIsValidData = false;
@@ -771,7 +773,7 @@ namespace PelvaNix
                                 slistMsg = new System.Collections.Generic.List<string>();
                                 slistMsg.Add((string)CMsgManager.GetMessage(CEnumerator.Modules.Common, 
                                     (int)CMsg.Common.PROPERTY, null));
-                                slistMsg.Add(string.Join(",", oMasterSetup.Tables[0].AsEnumerable().Where(row => row.Field<int>("IS_MANDATORY") == 1).Select(row => row.Field<string>("CHAR_NAME")).ToArray()));
+                                slistMsg.Add(string.Join(",", oMasterSetup.Tables[0].Select("IS_MANDATORY = 1 AND IS_OBSOLETE = 0").Select(row => row.Field<string>("CHAR_NAME")).ToArray()));
 
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Common, 
                                     (int)CMsg.Common.PROPERTY_REQUIRED, slistMsg));
