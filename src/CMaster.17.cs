@@ -340,7 +340,7 @@ namespace PelvaNix
                     }
                 }
 
-                if ((iAuthenticationMode == 2 && iMultiFactorAuthentication == 0) || (dsUserAcccess != null && dsUserAcccess.Tables.Count > 0 && dsUserAcccess.Tables[0].Rows.Count > 0 && Convert.ToInt32(dsUserAcccess.Tables[0].Rows[0]["AUTHENTICATION_METHOD"].ToString()) == 0 && Convert.ToInt32(dsUserAcccess.Tables[0].Rows[0]["AUTHENTICATION_MODE"].ToString()) == 2
+                if ((iAuthenticationMode == 2 && iMultiFactorAuthentication == 0) || (iAuthenticationMode == 0 && dsUserAcccess != null && dsUserAcccess.Tables.Count > 0 && dsUserAcccess.Tables[0].Rows.Count > 0 && Convert.ToInt32(dsUserAcccess.Tables[0].Rows[0]["AUTHENTICATION_METHOD"].ToString()) == 0 && Convert.ToInt32(dsUserAcccess.Tables[0].Rows[0]["AUTHENTICATION_MODE"].ToString()) == 2
                         && Convert.ToInt32(dsUserAcccess.Tables[0].Rows[0]["MULTI_FACTOR_AUTH_OTP_SOURCE"].ToString()) == 0))
                 {
                     if ((iDefaultOperator == 0 && (oUser.userInfo.IS_USER_DISABLED == null || (oUser.userInfo.IS_USER_DISABLED != null && oUser.userInfo.IS_USER_DISABLED == 0))) ||
@@ -358,7 +358,7 @@ namespace PelvaNix
                             {
                                 olstrError = new List<string>();
                                 olstrError.Add(oUser.userInfo.USER_ID.ToString());
-                                olstrError.Add(oUser.userInfo.EXTERNAL_EMAIL_ID);
+                                olstrError.Add(oUser.userInfo.EXTERNAL_EMAIL_ID.Replace("'", "''"));
                                 sQuery = CSQLManager.GetSQL(CEnumerator.Modules.MASTER, 262, olstrError);
                                 dsUserAcccess = oDBManager.GetData(sQuery, false);
                                 if (dsUserAcccess != null && dsUserAcccess.Tables.Count > 0 && dsUserAcccess.Tables[0].Rows.Count > 0)
@@ -456,12 +456,12 @@ namespace PelvaNix
                             }
                         }
 
-                        if ((iAuthenticationMode == 2 && iMultiFactorAuthentication == 2) || (dsUserAcccess != null && dsUserAcccess.Tables.Count > 0 && dsUserAcccess.Tables[0].Rows.Count > 0 && Convert.ToInt32(dsUserAcccess.Tables[0].Rows[0]["AUTHENTICATION_METHOD"].ToString()) == 0 && Convert.ToInt32(dsUserAcccess.Tables[0].Rows[0]["AUTHENTICATION_MODE"].ToString()) == 2
+                        if ((iAuthenticationMode == 2 && iMultiFactorAuthentication == 2) || (iAuthenticationMode == 0 && dsUserAcccess != null && dsUserAcccess.Tables.Count > 0 && dsUserAcccess.Tables[0].Rows.Count > 0 && Convert.ToInt32(dsUserAcccess.Tables[0].Rows[0]["AUTHENTICATION_METHOD"].ToString()) == 0 && Convert.ToInt32(dsUserAcccess.Tables[0].Rows[0]["AUTHENTICATION_MODE"].ToString()) == 2
                        && Convert.ToInt32(dsUserAcccess.Tables[0].Rows[0]["MULTI_FACTOR_AUTH_OTP_SOURCE"].ToString()) == 2))
                         {
                             olstrError = new List<string>();
                             olstrError.Add(oUser.userInfo.USER_ID.ToString());
-                            olstrError.Add(sMobileNoWithCode);
+                            olstrError.Add(sMobileNoWithCode.Replace("'", "''"));
                             sQuery = (CSQLManager.GetSQL(CEnumerator.Modules.MASTER, 263, olstrError));
                             ds2 = oDBManager.GetData(sQuery, false);
                             if (ds2 != null && ds2.Tables.Count > 0 && ds2.Tables[0].Rows.Count > 0)
@@ -543,18 +543,18 @@ namespace PelvaNix
                             olstrError.Add(oUser.userInfo.USER_ID.ToString());
                             if (oUser.userInfo.EXTERNAL_EMAIL_ID != null && oUser.userInfo.EXTERNAL_EMAIL_ID.Length > 0 && sMobileNoWithCode == string.Empty)
                             {
-                                olstrError.Add(oUser.userInfo.EXTERNAL_EMAIL_ID);
+                                olstrError.Add(oUser.userInfo.EXTERNAL_EMAIL_ID.Replace("'", "''"));
                                 sQuery = CSQLManager.GetSQL(CEnumerator.Modules.MASTER, 262, olstrError);
                             }
                             else if (sMobileNoWithCode.Length > 0 && (oUser.userInfo.EXTERNAL_EMAIL_ID == null || oUser.userInfo.EXTERNAL_EMAIL_ID.Length == 0))
                             {
-                                olstrError.Add(sMobileNoWithCode);
+                                olstrError.Add(sMobileNoWithCode.Replace("'", "''"));
                                 sQuery = (CSQLManager.GetSQL(CEnumerator.Modules.MASTER, 263, olstrError));
                             }
                             else if (sMobileNoWithCode.Length > 0 && oUser.userInfo.EXTERNAL_EMAIL_ID != null && oUser.userInfo.EXTERNAL_EMAIL_ID.Length > 0)
                             {
-                                olstrError.Add(oUser.userInfo.EXTERNAL_EMAIL_ID);
-                                olstrError.Add(sMobileNoWithCode);
+                                olstrError.Add(oUser.userInfo.EXTERNAL_EMAIL_ID.Replace("'", "''"));
+                                olstrError.Add(sMobileNoWithCode.Replace("'", "''"));
                                 sQuery = (CSQLManager.GetSQL(CEnumerator.Modules.MASTER, 264, olstrError));
                             }
 
@@ -573,7 +573,7 @@ namespace PelvaNix
                         {
                             olstrError = new List<string>();
                             olstrError.Add(oUser.userInfo.USER_ID.ToString());
-                            olstrError.Add(oUser.userInfo.EXTERNAL_EMAIL_ID);
+                            olstrError.Add(oUser.userInfo.EXTERNAL_EMAIL_ID.Replace("'", "''"));
                             sQuery = CSQLManager.GetSQL(CEnumerator.Modules.MASTER, 262, olstrError);
                             ds2 = oDBManager.GetData(sQuery, false);
                             if (ds2 != null && ds2.Tables.Count > 0 && ds2.Tables[0].Rows.Count > 0)
@@ -586,7 +586,7 @@ namespace PelvaNix
                         {
                             olstrError = new List<string>();
                             olstrError.Add(oUser.userInfo.USER_ID.ToString());
-                            olstrError.Add(sMobileNoWithCode);
+                            olstrError.Add(sMobileNoWithCode.Replace("'", "''"));
                             sQuery = (CSQLManager.GetSQL(CEnumerator.Modules.MASTER, 263, olstrError));
                             ds2 = oDBManager.GetData(sQuery, false);
                             if (ds2 != null && ds2.Tables.Count > 0 && ds2.Tables[0].Rows.Count > 0)
@@ -665,7 +665,7 @@ namespace PelvaNix
                             olstrError.Add(oUser.userInfo.USER_ID.ToString());
                             olstrError.Add(lstUserGroup[i].GROUP_CODE.ToString());
                             dsDisable = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.MASTER, 110, olstrError), false);
-                            if (dsDisable == null || dsDisable.Tables.Count < 0 || dsDisable.Tables[0].Rows.Count < 1)
+                            if (dsDisable == null || dsDisable.Tables.Count < 1 || dsDisable.Tables[0].Rows.Count < 1)
                             {
                                 sErrorMessage = string.Empty;
                                 ds = new DataSet();
@@ -677,7 +677,7 @@ namespace PelvaNix
                                     olstrError.Add("Group Code (" + lstUserGroup[i].GROUP_CODE.ToString() + ")");
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 29, olstrError), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Error);
                                 }
-                                else if (oUser.userGroup.Where(x => x.OPERATION_ID == 0 && x.GROUP_CODE == lstUserGroup[i].GROUP_CODE).Count() < 0)
+                                else if (oUser.userGroup.Where(x => x.OPERATION_ID == 0 && x.GROUP_CODE == lstUserGroup[i].GROUP_CODE).Count() < 1)
                                 {
                                     bValid = false;
                                     olstrError = new List<string>();
@@ -773,11 +773,12 @@ namespace PelvaNix
                         {
                             ds = new DataSet();
 
-                            CSQLManager.MakeParm(ref ds, "USER_ID", CEnumerator.DBManager.DataTypes.INT, olstrUserPlant[i].PLANT_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                            CSQLManager.MakeParm(ref ds, "USER_ID", CEnumerator.DBManager.DataTypes.INT, oUser.userInfo.USER_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                            CSQLManager.MakeParm(ref ds, "PLANT_ID", CEnumerator.DBManager.DataTypes.INT, olstrUserPlant[i].PLANT_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                             CSQLManager.MakeParm(ref ds, "IS_DEFAULT", CEnumerator.DBManager.DataTypes.INT, "1", CEnumerator.DBManager.DBOperators.EQUAL);
-                            if (!(olstrUserPlant[i].OPERATION_ID == 2) && oDBManager.GetRowCount("USER_PLANTS", "USER_ID", ds) == 1)
+                            if (olstrUserPlant[i].OPERATION_ID == 2 && oDBManager.GetRowCount("USER_PLANTS", "USER_ID", ds) == 1)
                             {
-                                if (oUser.userPlants.Where(x => x.OPERATION_ID != 2 && x.IS_DEFAULT == 1 && x.PLANT_ID != olstrUserPlant[i].PLANT_ID).Count() < 0)
+                                if (oUser.userPlants.Where(x => x.OPERATION_ID != 2 && x.IS_DEFAULT == 1 && x.PLANT_ID != olstrUserPlant[i].PLANT_ID).Count() < 1)
                                 {
                                     bValid = false;
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 283), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Error);
@@ -824,7 +825,7 @@ namespace PelvaNix
                     ds = new DataSet();
 
                     CSQLManager.MakeParm(ref ds, "FILE_ID", CEnumerator.DBManager.DataTypes.INT, oUser.userInfo.IMAGE_FILE_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
-                    if (oDBManager.GetRowCount("FILE_INDEX", "FILE_ID", ds) < 0)
+                    if (oDBManager.GetRowCount("FILE_INDEX", "FILE_ID", ds) < 1)
                     {
                         bValid = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 410), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Error);
@@ -891,7 +892,7 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref ds, "ORDER_ID", CEnumerator.DBManager.DataTypes.INT, oUser.userProjectRoles[i].ORDER_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                             CSQLManager.MakeParm(ref ds, "USER_GROUP_ID", CEnumerator.DBManager.DataTypes.INT, oUser.userProjectRoles[i].GROUP_CODE.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                             CSQLManager.MakeParm(ref ds, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING, sLoginNameDB, CEnumerator.DBManager.DBOperators.EQUAL);
-                            if (oDBManager.GetRowCount("ORDER_RES_GROUP", "LOGIN_NAME", ds) > 1)
+                            if (oDBManager.GetRowCount("ORDER_RES_GROUP", "LOGIN_NAME", ds) > 0)
                             {
                                 bValid = false;
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 193), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Error);
@@ -989,7 +990,7 @@ namespace PelvaNix
                         if (dsConfig.Tables[0].Rows[0]["USER_NAME_DUPLICATION"] == DBNull.Value || Convert.ToInt32(dsConfig.Tables[0].Rows[0]["USER_NAME_DUPLICATION"].ToString()) != 1)
                         {
                             olstrError = new List<string>();
-                            olstrError.Add(oUser.userInfo.USER_NAME.Trim().ToString());
+                            olstrError.Add(oUser.userInfo.USER_NAME.Trim().Replace("'", "''"));
                             olstrError.Add(" AND USER_ID != " + oUser.userInfo.USER_ID.Value.ToString());
                             dsDisable = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.MASTER, 322, olstrError), false);
                             if (dsDisable == null || dsDisable.Tables.Count == 0)
