@@ -336,7 +336,7 @@ namespace PelvaNix
                 else
                     return enmRetVal;
 
-                enmRetVal = LogOperation(CEnumerator.Masters.Operations.Modify, (int)CEnumerator.Objects.UserLoginProfile, iUserID, "User " + strUserName + ((iImageID > 0) ? " display image updated" : " display image removed"));
+                enmRetVal = LogOperation(CEnumerator.Masters.Operations.Modify, (int)CEnumerator.Objects.UserLoginProfile, iUserID, "User " + strUserName + ((iImageID > 0) ? " display image updated" : ((iImageID == 0) ? " display image removed" : " display image unchanged")));
             }
             catch (Exception oEx)
             {
@@ -380,6 +380,15 @@ namespace PelvaNix
                     if (olstMessages != null && olstMessages.Count > 0)
                         moBaton.Messages.AddRange(olstMessages);
                     return enmRetVal;
+                }
+
+                if (moBaton.iUserId != oUserDisplayPicture.USER_ID)
+                {
+                    if ((moBaton.msLoginName.ToUpper().Equals("ADMIN") | objUtilities.IsAdminUser(moBaton.msLoginName)) == false)
+                    {
+                        PelvaNix.CSecurity oCSecurity = new PelvaNix.CSecurity(ref moBaton);
+                        if (oCSecurity.CheckSecurity(CEnumerator.Objects.Master, (int)CEnumerator.Objects.UserLoginProfile, CEnumerator.Masters.Security.EditRemove, moBaton.msLoginName) != CEnumerator.SecurityAccess.Allowed) return enmRetVal;
+                    }
                 }
 
                 if (oUserDisplayPicture.IMAGE_FILE_URL != null && oUserDisplayPicture.IMAGE_FILE_URL.Length > 0)
