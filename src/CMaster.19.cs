@@ -81,7 +81,7 @@ namespace PelvaNix
 
                 // Login name, user name and stored passwords are loaded only when users change
                 // their own password. When an administrator sets another user's password, these
-                // stay empty, so the name checks below compare against empty strings.
+                // stay empty, and the name checks below pass over them.
                 if (iUserID == moBaton.iUserId)
                 {
                     moDataSet = new DataSet();
@@ -169,13 +169,12 @@ namespace PelvaNix
                             // part of it. For "John Smith", a password containing "smith" is
                             // refused even though it lacks "John Smith". The comparison ignores
                             // case through ToUpper.
-                            if (sNewPasswordInput_Decrypted.ToUpper().Contains(sLoginName.ToUpper()))
+                            if (sLoginName.Length > 0 && sNewPasswordInput_Decrypted.ToUpper().Contains(sLoginName.ToUpper()))
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic_Masters, CEnumerator.MessageCode.QA064, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.False, null);
                                 return CEnumerator.ReturnCode.False;
                             }
-                            sLoginName = sLoginName.Replace(" ", ",");
-                            sWord = sLoginName.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                            sWord = sLoginName.Replace(" ", ",").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                             for (int iCtr = 0; iCtr < sWord.Length; iCtr++)
                             {
                                 // Single-character name parts are skipped, or a name part such as
@@ -186,7 +185,7 @@ namespace PelvaNix
                                     return CEnumerator.ReturnCode.False;
                                 }
                             }
-                            if (sNewPasswordInput_Decrypted.ToUpper().Contains(sUserName.ToUpper()))
+                            if (sUserName.Length > 0 && sNewPasswordInput_Decrypted.ToUpper().Contains(sUserName.ToUpper()))
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic_Masters, CEnumerator.MessageCode.QA064, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.False, null);
                                 return CEnumerator.ReturnCode.False;
