@@ -516,7 +516,7 @@ namespace PelvaNix
 
                     if (loDS.Tables[1].Rows[i]["IS_UNIQUE"].ToString().Equals("1") && oDsInput.Tables["INPUT_MAIN"].Columns.Contains(lsFieldName))
                     {
-                        // On update, a blank unique field adds message 31. This does not clear
+                        // On update, a blank unique field adds message 31. This clears
                         // allFieldsAvailable, and the loop continues.
                         if (oDsInput.Tables["INPUT_MAIN"].Rows[0][lsFieldName].ToString().Trim().Length > 0)
                         {
@@ -541,6 +541,7 @@ namespace PelvaNix
                             loMessageSubs = new List<string>();
                             loMessageSubs.Add(loDS.Tables[1].Rows[i]["PROPERTY_NAME"].ToString());
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 31, loMessageSubs));
+                            allFieldsAvailable = false;
                         }
                     }
 
