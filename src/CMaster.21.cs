@@ -126,7 +126,7 @@ namespace PelvaNix
 							i.OPERATION_ID
 						}) // specify fields to group by
 						.Where(g => g.Count() > 1)
-						.Select(g => g.Key).Select(a => a.SUB_ACTIVITY_DESCRIPTION.ToString()).ToArray()) + ")");
+						.Select(g => g.Key).Select(a => Convert.ToString(a.SUB_ACTIVITY_DESCRIPTION)).ToArray()) + ")");
 						moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master, CMessages.MessageCodes.DUPLICATE_ENTRIES_FOUND_INPUT_DATA, Params));
 					}
 				}
@@ -201,13 +201,13 @@ namespace PelvaNix
 						}
 					}
 				}
-				//6. CHECK FOR DUPLICATE DISCIPLINE CODE
-				if (oActivityMasters.activityDiscpline != null)
+				//6. CHECK FOR DUPLICATE PROJECT TYPE
+				if (oActivityMasters.activityProjectTypes != null)
 				{
-					if (oActivityMasters.activityDiscpline.Where(x => x.OPERATION_ID == 0)
+					if (oActivityMasters.activityProjectTypes.Where(x => x.OPERATION_ID == 0)
 						.GroupBy(i => new
 						{
-							i.DISCPLINE_CODE,
+							i.ORDER_TYPE_ID,
 							i.OPERATION_ID
 						}) // specify fields to group by
 						.Where(g => g.Count() > 1)
@@ -215,14 +215,14 @@ namespace PelvaNix
 					{
 						IsInputValid = false;
 						Params = new List<string>();
-						Params.Add("Discipline Code (" + string.Join(",", oActivityMasters.activityDiscpline.Where(x => x.OPERATION_ID == 0)
+						Params.Add("Project Type (" + string.Join(",", oActivityMasters.activityProjectTypes.Where(x => x.OPERATION_ID == 0)
 						.GroupBy(i => new
 						{
-							i.DISCPLINE_CODE,
+							i.ORDER_TYPE_ID,
 							i.OPERATION_ID
 						}) // specify fields to group by
 						.Where(g => g.Count() > 1)
-						.Select(g => g.Key).Select(a => a.DISCPLINE_CODE.ToString()).ToArray()) + ")");
+						.Select(g => g.Key).Select(a => Convert.ToString(a.ORDER_TYPE_ID)).ToArray()) + ")");
 						moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master, CMessages.MessageCodes.DUPLICATE_ENTRIES_FOUND_INPUT_DATA, Params));
 					}
 				}
