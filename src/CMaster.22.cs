@@ -67,9 +67,10 @@ namespace PelvaNix
                 #region "Sub Activity Details"
                 if (oActivityMasters.subActivityDetails != null)
                 {
-                    if (oActivityMasters.subActivityDetails.Where(x => x.OPERATION_ID == 0).Count() > 0)
+                    if (oActivityMasters.subActivityDetails.Where(x => x.OPERATION_ID == 0 || x.OPERATION_ID == 2).Count() > 0)
                     {
-                        iActivityDetailId = GetNextId(Masters.Identifiers.SUB_ACTIVITY_ID, oActivityMasters.subActivityDetails.Where(x => x.OPERATION_ID == 0).Count());
+                        if (oActivityMasters.subActivityDetails.Where(x => x.OPERATION_ID == 0).Count() > 0)
+                            iActivityDetailId = GetNextId(Masters.Identifiers.SUB_ACTIVITY_ID, oActivityMasters.subActivityDetails.Where(x => x.OPERATION_ID == 0).Count());
 
                         for (int i = 0; i < oActivityMasters.subActivityDetails.Count; i++)
                         {
@@ -87,7 +88,7 @@ namespace PelvaNix
                             else if (oActivityMasters.subActivityDetails[i].OPERATION_ID == 2)
                             {
                                 odUIDataSet = new DataSet();
-                                CSQLManager.MakeParm(ref odUIDataSet, "IS_DELETED", DBManager.DataTypes.INT, "0", DBManager.DBOperators.EQUALS_TO);
+                                CSQLManager.MakeParm(ref odUIDataSet, "IS_DELETED", DBManager.DataTypes.INT, "1", DBManager.DBOperators.EQUALS_TO);
                                 sParamList = new List<string>();
                                 sParamList.Add(CSQLManager.GetSetStatement(moBaton.clientTimeZone, odUIDataSet));
                                 sParamList.Add(iActivityId.ToString());
@@ -102,7 +103,7 @@ namespace PelvaNix
                 #region "Activity Discpline"
                 if (oActivityMasters.activityDiscpline != null)
                 {
-                    if (oActivityMasters.activityDiscpline.Where(x => x.OPERATION_ID == 0).Count() > 0)
+                    if (oActivityMasters.activityDiscpline.Where(x => x.OPERATION_ID == 0 || x.OPERATION_ID == 2).Count() > 0)
                     {
                         for (int i = 0; i < oActivityMasters.activityDiscpline.Count; i++)
                         {
@@ -128,7 +129,7 @@ namespace PelvaNix
                 #region "Activity Project Types"
                 if (oActivityMasters.activityProjectTypes != null)
                 {
-                    if (oActivityMasters.activityProjectTypes.Where(x => x.OPERATION_ID == 0).Count() > 0)
+                    if (oActivityMasters.activityProjectTypes.Where(x => x.OPERATION_ID == 0 || x.OPERATION_ID == 2).Count() > 0)
                     {
                         for (int i = 0; i < oActivityMasters.activityProjectTypes.Count; i++)
                         {
@@ -154,7 +155,7 @@ namespace PelvaNix
                 #region "Activity Workflow"
                 if (oActivityMasters.activityWorkflow != null)
                 {
-                    if (oActivityMasters.activityWorkflow.Where(x => x.OPERATION_ID == 0).Count() > 0)
+                    if (oActivityMasters.activityWorkflow.Where(x => x.OPERATION_ID == 0 || x.OPERATION_ID == 2).Count() > 0)
                     {
                         for (int i = 0; i < oActivityMasters.activityWorkflow.Count; i++)
                         {
