@@ -80,7 +80,7 @@ namespace PelvaNix
                     // Only rows with OPERATION_ID 0 are checked, so grouping on OPERATION_ID adds
                     // nothing beyond the description. Two new rows both described "Pump" form one
                     // group of two and are reported as duplicates.
-                    var duplicates = oActivityMasters.subActivityDetails.Where(x => x.OPERATION_ID == 0).GroupBy(i => new { i.SUB_ACTIVITY_DESCRIPTION, i.OPERATION_ID })
+                    var duplicates = oActivityMasters.subActivityDetails.Where(x => x.OPERATION_ID == 0 && x.SUB_ACTIVITY_DESCRIPTION != null).GroupBy(i => new { i.SUB_ACTIVITY_DESCRIPTION, i.OPERATION_ID })
 											.Where(g => g.Count() > 1).Select(g => g.Key);
 
                     if(duplicates.Count() > 0)
