@@ -24,7 +24,7 @@ namespace PelvaNix
             List<string> oSQLContionStrings = null;
             Dictionary<string, string> oSQLDict = null;
             List<int> nActivityId = new List<int>();
-            List<int> nActivityRequestedId = new List<int>();
+            List<int> nActivityRequestedId = null;
             string sActivityRequestedIdList = string.Empty;
             try
             {
