@@ -85,11 +85,12 @@ namespace PelvaNix
                         asSQLData = new List<string>();
                         asSQLData.Add(strUsersLoginName);
                         dsQCLoginName = oDBManager.GetData(CSQLManager.GetSQL(Modules.MASTERS, 121, asSQLData), false);
-                        // An empty lookup only adds a message. Building the statements continues
-                        // after this point.
+                        // An empty lookup adds a message and returns before any statement is
+                        // run.
                         if (dsQCLoginName == null || dsQCLoginName.Tables.Count == 0 || dsQCLoginName.Tables[0].Rows.Count == 0)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.MASTERS, 237));
+                            return oReturnCode;
                         }
 
                         //'INSERT ONLY
