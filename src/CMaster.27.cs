@@ -52,9 +52,9 @@ namespace PelvaNix
 
                 // validate security of distirbution list master menu item  
                 CSecurity oSecurities = new CSecurity(ref moBaton);
-                // Creating a list needs only VIEW rights on the distribution list master item; a
+                // Creating a list needs CREATE rights on the distribution list master item; a
                 // denied check returns Failed and adds no message here.
-                if (oSecurities.CheckSecurity<CEnumerator.Masters.Security>(CEnumerator.Objects.DISTRIBUTION_LIST_MASTER, 86, CEnumerator.Masters.Security.VIEW, moBaton.msLoginName, false) !=
+                if (oSecurities.CheckSecurity<CEnumerator.Masters.Security>(CEnumerator.Objects.DISTRIBUTION_LIST_MASTER, 86, CEnumerator.Masters.Security.CREATE, moBaton.msLoginName, false) !=
                   CEnumerator.SecurityAccess.ALLOW)
                 {
                     return ioRsc;

@@ -640,7 +640,7 @@ namespace PelvaNix.Tests
         public void DistributionListMastersAreMadeChangedAndRemoved()
         {
             string sToken = TestSession.Open(20151);
-            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Read);
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Read, CEnumerator.Masters.Security.Create);
             CBaton oBaton = new CBaton();
             bool bIdle = false;
             new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
@@ -691,7 +691,7 @@ namespace PelvaNix.Tests
         public void DistributionListMasterChangeIsAppliedToItsProjects()
         {
             string sToken = TestSession.Open(79640);
-            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Read, CEnumerator.Masters.Security.Edit);
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Read, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit);
             CBaton oBaton = new CBaton();
             bool bIdle = false;
             new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
