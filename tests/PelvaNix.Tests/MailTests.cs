@@ -77,6 +77,19 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void UserMailSettingsThatLeaveOutTheLinkFlagsAreSaved()
+        {
+            // The link flags are not kept per user, so a user's own settings may leave them unset.
+            string sToken = TestSession.Open(72250);
+            AddMailOperation(95071);
+            ConfigMailSettingRequest oOwn = SettingRequest(sToken, 95071, 0);
+            oOwn.configMailSettings[0].mailSettings[0].ENABLE_LINK_IN_INT_MAIL = null;
+            oOwn.configMailSettings[0].mailSettings[0].ENABLE_LINK_IN_EXT_MAIL = null;
+            Assert.Equal(1, new GateWay.CMail().ConfigureMailSettings_User(oOwn).ProcessDetails.Last().ProcessStatus);
+            Assert.Equal("1", ReadSettings(sToken, 95071, true)["IS_USER_SETTING"].ToString());
+        }
+
+        [Fact]
         public void UnknownMailOperationOrLinkOnAnOperationWithoutLinksIsRefusedAndNothingChanges()
         {
             string sToken = TestSession.Open(9502);
