@@ -90,6 +90,28 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void SubjectPrefixSavedWithTheSystemMailSettingsLeadsTheSubjectsOfNewMails()
+        {
+            string sToken = TestSession.Open(9508);
+            AddMailOperation(95081);
+            ConfigMailSettingRequest oRequest = SettingRequest(sToken, 95081, 0);
+            oRequest.configMailSettings[0].SUBJECT_PREFIX = "PX-2 ";
+            oRequest.configMailSettings[0].mailSettings[0].ENABLE_INT_MAIL = "1";
+            try
+            {
+                Assert.Equal(1, new GateWay.CMail().ConfigureMailSettings_System(oRequest).ProcessDetails.Last().ProcessStatus);
+                PelvaNix.CMail oMail = MailOf("ADMIN", 95082);
+                SaveInternalMail(oMail, 95081, "Prefixed mail 95081", "ADMIN");
+                Assert.Contains("PX-2 Prefixed mail 95081", SubjectsOf(oMail, "ADMIN"));
+            }
+            finally
+            {
+                // The prefix is the whole system's: the other tests run without one.
+                TestSession.Query("UPDATE SYS_CONFIG SET SUBJECT_PREFIX = NULL RETURNING 1");
+            }
+        }
+
+        [Fact]
         public void UnknownMailOperationOrLinkOnAnOperationWithoutLinksIsRefusedAndNothingChanges()
         {
             string sToken = TestSession.Open(9502);
