@@ -359,5 +359,24 @@ namespace PelvaNix.Tests
             Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(new GenealogySettings { GENO_KEY = oFolder.GENO_KEY.Value, basicSettings = new List<Config> { new Config { CONFIG_ID = 206, OPERATION_ID = 2, VALUE = 1 } } }));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "Setting 206 can be saved only while setting 205 of the genealogy level is on.");
         }
+
+        [Fact]
+        public void StageDocumentTypeIsRemovedWhileTheDistributionOptionOfItsTypeStays()
+        {
+            CBaton oBaton;
+            CGenealogy oGenealogy = Open(67310, out oBaton);
+            TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (673101, 0, 1, 'DOC67310', 'Documents') RETURNING GENO_KEY");
+            int iType = (int)CEnumerator.Document.DocumentType.ACD;
+            Assert.True(oGenealogy.SaveGenealogySettings(new GenealogySettings
+            {
+                GENO_KEY = 673101,
+                genoDocDistributionOption = new List<GenoDocDistributionOption> { new GenoDocDistributionOption { DOC_TYPE = iType, NEED_REF_DOC = "1" } },
+                genoDocStageResDocTypes = new List<GenoDocStageResDocType> { new GenoDocStageResDocType { DOC_TYPE = iType } }
+            }) == CEnumerator.ReturnCode.SuccessCompleted, string.Join(" | ", oBaton.Messages));
+
+            Assert.True(oGenealogy.SaveGenealogySettings(new GenealogySettings { GENO_KEY = 673101, genoDocStageResDocTypes = new List<GenoDocStageResDocType> { new GenoDocStageResDocType { DOC_TYPE = iType, OPERATION_ID = 2 } } }) == CEnumerator.ReturnCode.SuccessCompleted, string.Join(" | ", oBaton.Messages));
+            Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM DP_LEVEL_STAGE_RES_DOC_TYPES WHERE GENO_KEY = 673101")));
+            Assert.Equal(1L, System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM DISTRIBUTION_OPTION_GENEALOGY WHERE GENO_KEY = 673101")));
+        }
     }
 }
