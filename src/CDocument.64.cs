@@ -364,6 +364,7 @@ namespace PelvaNix
                   catch
                   {
                      moBaton.Messages.Add("Failed to access : " + sServerWsURL.Replace("WrenchENTService.asmx", "FileManager.asmx"));
+                     return retVal;
                   }
 
                   if (WSreturnVal)
@@ -849,7 +850,7 @@ namespace PelvaNix
                      {
                         if (WSfileManager.CopyFile(ref moBaton.msToken, sTempFilePath, sDestPath, ref arrMessages) != (int)ReturnCode.Successfull)
                         {
-                           moBaton.Messages.AddRange(lstServerOptions);
+                           moBaton.Messages.AddRange(arrMessages ?? new string[0]);
                         }
                         else
                         {
@@ -861,7 +862,7 @@ namespace PelvaNix
 
                         if ((sVaultURL.Length > 0) && WSfileManager.CopyFile(ref moBaton.msToken, sTempFilePath, sVaultURL, ref arrMessages) != (int)ReturnCode.Successfull)
                         {
-                           moBaton.Messages.AddRange(lstServerOptions);
+                           moBaton.Messages.AddRange(arrMessages ?? new string[0]);
                         }
                      }
                      else
@@ -931,8 +932,8 @@ namespace PelvaNix
                         CSQLManager.MakeParm(ref dsCopyProjectIPConfigured, CSQLManager.FileReplicaTable.HIT_COUNT.ToString(), DBManager.DataTypes.Number, "1", DBManager.DBOperators.Equals);
                         CSQLManager.MakeParm(ref dsCopyProjectIPConfigured, CSQLManager.FileReplicaTable.LAST_ACCESSED.ToString(), DBManager.DataTypes.Date, oTools.GetDate(TimeAccuracy.Day, false), DBManager.DBOperators.Equals);
                         CSQLManager.MakeParm(ref dsCopyProjectIPConfigured, CSQLManager.FileReplicaTable.PROCESSED_ON.ToString(), DBManager.DataTypes.Date, oTools.GetDate(TimeAccuracy.Day, false), DBManager.DBOperators.Equals);
-                        CSQLManager.MakeParm(ref dsCopyProjectIPConfigured, CSQLManager.FileReplicaTable.STATUS.ToString(), DBManager.DataTypes.Number, "2", DBManager.DBOperators.Equals);
-                        CSQLManager.MakeParm(ref dsCopyProjectIPConfigured, CSQLManager.FileReplicaTable.REMARKS.ToString(), DBManager.DataTypes.String, "Replicated On demand by " + moBaton.msLoginName, DBManager.DBOperators.Equals);
+                        CSQLManager.MakeParm(ref dsCopyProjectIPConfigured, CSQLManager.FileReplicaTable.STATUS.ToString(), DBManager.DataTypes.Number, blnFileVaulted ? "2" : "0", DBManager.DBOperators.Equals);
+                        CSQLManager.MakeParm(ref dsCopyProjectIPConfigured, CSQLManager.FileReplicaTable.REMARKS.ToString(), DBManager.DataTypes.String, blnFileVaulted ? "Replicated On demand by " + moBaton.msLoginName : "Replication On demand by " + moBaton.msLoginName + "failed", DBManager.DBOperators.Equals);
                         // FROM_SERVER_ID records the server this call ran on, not the server that
                         // holds the file.
                         CSQLManager.MakeParm(ref dsCopyProjectIPConfigured, CSQLManager.FileReplicaTable.FROM_SERVER_ID.ToString(), DBManager.DataTypes.Number, moBaton.iServerId.ToString(), DBManager.DBOperators.Equals);
@@ -955,6 +956,13 @@ namespace PelvaNix
                   }
                   // Success is returned even when the replica copy failed. The failure shows up
                   // only as status 0 and the messages.
+                  retVal = ReturnCode.Successfull;
+               }
+               else
+               {
+                  // a hop for another server returns the temp path
+                  sFileURL = System.IO.Path.Combine(sHostWsURL.Substring(0, sHostWsURL.Length - System.IO.Path.GetFileName(sHostWsURL).Length),
+                                                                              "TEMP//" + System.IO.Path.GetFileName(sTempFilePath));
                   retVal = ReturnCode.Successfull;
                }
             }
