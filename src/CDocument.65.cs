@@ -211,6 +211,9 @@ namespace PelvaNix
                         {
                             sExtn = string.Empty;
                             sExtn = Path.GetExtension(sOriginalFileName);
+                            oDS = new DataSet();
+                            CSQLManager.MakeParm(ref oDS, "FILE_ID", CEnumerator.DBManager.DataTypes.Integer, iFile_Id.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                            oDBMgr.GetFieldValue("DOC_INFO", "ORDER_ID", ref iDocOrderId, oDS);
                             if (sExtn.Length > 0 && IsFileLinkingEnabled(iDocOrderId, sExtn))
                             {
                                 iBizFileLinkEnabled = 1;
@@ -367,6 +370,9 @@ namespace PelvaNix
                         {
                             sExtn = string.Empty;
                             sExtn = Path.GetExtension(sOriginalFileName);
+                            oDS = new DataSet();
+                            CSQLManager.MakeParm(ref oDS, "FILE_ID", CEnumerator.DBManager.DataTypes.Integer, iFile_Id.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                            oDBMgr.GetFieldValue("DOC_INFO", "ORDER_ID", ref iDocOrderId, oDS);
                             if (sExtn.Length > 0 && IsFileLinkingEnabled(iDocOrderId, sExtn))
                             {
                                 iBizFileLinkEnabled = 1;
@@ -709,7 +715,7 @@ namespace PelvaNix
                     oServerPathInfoDS = oDBMgr.GetData(ldSQLStmtCol);
                     if (sWrenchDrivePath != string.Empty)
                     {
-                        sAbsPath = sWrenchDrivePath + sOriginalFileName;
+                        sAbsPath = sWrenchDrivePath + "\\" + sOriginalFileName;
                         if (sRenFileAftUpload.Trim().Length > 0 && Path.GetFileName(sAbsPath).Trim().Length > 0 && sRenFileAftUpload.Trim() != Path.GetFileName(sAbsPath))
                         {
                             sRenFileAftUpload = Path.Combine(Path.GetDirectoryName(sAbsPath), sRenFileAftUpload);
