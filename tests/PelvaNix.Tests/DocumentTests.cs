@@ -980,6 +980,25 @@ namespace PelvaNix.Tests
             Assert.Equal("The document does not exist.", Messages(oBaton));
         }
 
+        /// <summary>
+        /// A correspondence edited with an input that leaves out its recipients table (UpdateDocument treats it as optional)
+        /// is saved and keeps its recipient.
+        /// </summary>
+        [Fact]
+        public void CorrespondenceEditedWithoutItsRecipientsTableKeepsThem()
+        {
+            CDocument oDocument = SignedIn(22011, out CBaton oBaton);
+            int iCorr = RegisterCorrespondence(oDocument, oBaton, Unique("COR").Replace(' ', '-'), null, 0);
+            DataSet oUpdate = oDocument.GetSchemaUpdateDocument();
+            oUpdate.Tables.Remove("CORRESPONDENCE_RECIPIENTS");
+            DataRow oEdit = oUpdate.Tables["INPUT_MAIN"].NewRow();
+            (oEdit["PROCESS_ID"], oEdit["IDOC_ID"], oEdit["DOC_DESCRIPTION"]) = ("1", iCorr.ToString(), "Edited letter");
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(oEdit);
+            Assert.True(oDocument.UpdateDocument(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("Edited letter", Scalar("SELECT DOC_DESCRIPTION FROM DOC_INFO WHERE IDOC_ID = {0}", iCorr.ToString()).ToString());
+            Assert.Equal("ADMIN", Scalar("SELECT R.RECIPIENTS FROM CORRESPONDENCE_RECIPIENTS R JOIN DOC_CORRESPONDENCE C ON C.CORR_ID = R.CORR_ID WHERE C.IDOC_ID = {0}", iCorr.ToString()).ToString());
+        }
+
         #endregion
 
         #region Job 30: associate files
