@@ -563,6 +563,26 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 27: a thumbnail made again for a file that has one replaces it (ManageThumbnail): the file keeps one thumbnail row.
+        /// </summary>
+        [Fact]
+        public void ThumbnailMadeAgainReplacesTheFilesThumbnail()
+        {
+            CDocument oDocument = SignedIn(48004, out CBaton oBaton);
+            DataSet oInput = AddInput(oDocument, Unique("IMG").Replace(' ', '-'));
+            oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "image bytes");
+            oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = "picture.png";
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            int iFileId = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]);
+            foreach (string sBase64 in new[] { "Zmlyc3Q=", "c2Vjb25k" })
+            {
+                string sThumbnail = sBase64;
+                Assert.True(oDocument.ManageThumbnail(new Wrench_DataContract.Document.ThumbnailHeader { PROCESS_ID = 1, FILE_ID = iFileId, BASE_64_STRING = sBase64, SIZE = 64 }, ref sThumbnail) == ReturnCode.Success, Messages(oBaton));
+            }
+            Assert.Equal("c2Vjb25k", Scalar("SELECT string_agg(BASE64_STRING, ',') FROM FILE_THUMBNAIL_INDEX WHERE FILE_ID = {0}", iFileId.ToString()));
+        }
+
+        /// <summary>
         /// Job 31: two correspondences (DOC_TYPE 28) registered with their mail row are read back through
         /// GetDocumentDetails, each subject following its document's description (query 1033); one without its
         /// correspondence row is refused.
