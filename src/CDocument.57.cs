@@ -269,6 +269,7 @@ namespace PelvaNix
                 if (!IsFileExists(iDocumentID))
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC_DOCUMENT, 19, sParam));
+                    return eReturnCode;
                 }
 
                 int.TryParse((oDsInput.Tables["INPUT_MAIN"].Rows[0]["NEW_FILE_ID"]).ToString(), out int iNewFileID);
