@@ -537,7 +537,7 @@ namespace PelvaNix
 
 
                 oDsRestrictedFileTypes = oDBManager.GetData(oSqlParam, true);
-                if (oDsRestrictedFileTypes == null || oDsRestrictedFileTypes.Tables.Count < 0)
+                if (oDsRestrictedFileTypes == null || oDsRestrictedFileTypes.Tables.Count < 1)
                 {
                     return iReturnCode;
                 }
