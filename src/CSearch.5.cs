@@ -217,6 +217,10 @@ namespace PelvaNix
                     {
                         sSingleFolderSQL.Add(CSQLManager.GetSQL(CEnumerator.Modules.PERSONALFOLDER, 76, lstSQLArgs));
                     }
+                    if (sSingleFolderSQL.Count == 0)
+                    {
+                        continue;
+                    }
                     if (sSingleFolderSQL.Count > 0)
                     {
                         sSingleFolderSQL[0] = sSingleFolderSQL[0].Replace(sWorkSpaceID, moBaton.msLoginName);
