@@ -640,7 +640,12 @@ namespace PelvaNix
                             loServerToServerObject.InitializeService(moBaton.msToken, ref iItemIds);
                             blwebcon = true;
                         }
-                        catch { }
+                        catch (Exception poServiceEx)
+                        {
+                            oMessage = new List<string>();
+                            oMessage.Add(poServiceEx.Message);
+                            moBaton.Messages.Add(CMsgManager.GetMessage(Modules.DOCUMENTSEARCH, 1, oMessage), "", -1, -1, "", -1, null, CEnumerator.MessageType.Error, -1, CEnumerator.ReturnCode.RC_AN_EXCEPTION_OCCURED);
+                        }
 
                         // Report back if the service could not be initialised
                         if (!blwebcon)
