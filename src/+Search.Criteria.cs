@@ -921,7 +921,7 @@ namespace PelvaNix
 
                                                             if (sOperatorString.Length > 0)
                                                             {
-                                                                if (sOperatorString.Equals(CEnumerator.Search.OperatorSymbol(CEnumerator.Search.Operator.IsEmpty)) || sOperatorString.Equals(CEnumerator.Search.OperatorSymbol(CEnumerator.Search.Operator.DoesNotBeginWith)))
+                                                                if (sOperatorString.Equals(CEnumerator.Search.OperatorSymbol(CEnumerator.Search.Operator.IsEmpty)) || sOperatorString.Equals(CEnumerator.Search.OperatorSymbol(CEnumerator.Search.Operator.DoesNotBeginWith)) || sOperatorString.Equals(CEnumerator.Search.OperatorSymbol(CEnumerator.Search.Operator.oEquals)))
                                                                 {
                                                                     sFieldValue = objTools.CompileSQL(arrDrLovFields[iRow]["FIELD_VALUE"].ToString());
                                                                 }
