@@ -1003,6 +1003,23 @@ namespace PelvaNix.Tests
             Assert.Contains("DOC_NO", oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
         }
 
+        /// <summary>Job 34: a Folder search with the equals operator (6) finds the documents of the level whose string it names, an underscore in it included.</summary>
+        [Fact]
+        public void AFolderSearchWithEqualsTakesAnUnderscoreAsItIs()
+        {
+            CBaton oBaton = SignedIn(60410);
+            int iOrderId = PutProject(60410);
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (604100, 0, 1, 'D60410', 'Documents', 'D60410') ON CONFLICT DO NOTHING RETURNING GENO_KEY");
+            Wrench_DataContract.Genealogy.Genealogy oLevel = new Wrench_DataContract.Genealogy.Genealogy { PARENT_GENO_KEY = 604100, LEVEL_CODE = "F_" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper(), LEVEL_DESCRIPTION = "Underscored" };
+            Assert.True(new CGenealogy(ref oBaton).CreateGenealogy(oLevel, false) == ReturnCode.Success, Messages(oBaton));
+            string sDocument = PutDocument(oBaton, iOrderId, null, oLevel.GENO_KEY.Value).ToString();
+            CSearch oSearch = new CSearch(ref oBaton);
+            DataSet oResults = null;
+            Assert.True(oSearch.Search(DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", "GENEALOGY_STRING", "D60410" + oLevel.LEVEL_CODE), CEnumerator.Search.SearchableObject.DOCUMENT,
+                ref oResults, "", CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { sDocument }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
+        }
+
         /// <summary>
         /// Job 34 CDocument.SearchDocument: a search by criteria (the folder, GENEALOGY_STRING) on the input of
         /// GetSchemaDocumentSearch finds the document registered in that folder and not the one beside it, with its
