@@ -274,7 +274,7 @@ namespace PelvaNix
                                                         else
                                                         {
                                                             sSubQuery += " " + oArrDataRowUniqueField[iCounter2]["FIELD_NAME"].ToString() + " " + sSqlOperator + " "
-                                                                          + "*_ZENDAVO_SINGLE_QUOTES_*" + oTool.CompileSQL(oArrDataRowUniqueField[iCounter2]["FIELD_VALUE"].ToString()
+                                                                          + "*_ZENDAVO_SINGLE_QUOTES_*" + oTool.CompileSQL(sSqlOperator.Equals("=") ? oArrDataRowUniqueField[iCounter2]["FIELD_VALUE"].ToString() : oArrDataRowUniqueField[iCounter2]["FIELD_VALUE"].ToString()
                                                                                                              .Replace("[", "[[]").Replace("_", "[_]"))
                                                                           + "*_ZENDAVO_SINGLE_QUOTES_*";
                                                         }
@@ -344,7 +344,7 @@ namespace PelvaNix
                                                             sSubQuery += " " + oArrDataRowUniqueField[iCounter2]["FIELD_NAME"].ToString() +
                                                                          " " + sSqlOperator + " " +
                                                                           "*_ZENDAVO_SINGLE_QUOTES_*" +
-                                                                          oTool.CompileSQL(oArrDataRowUniqueField[iCounter2]["FIELD_VALUE"].ToString()
+                                                                          oTool.CompileSQL(sSqlOperator.Equals("=") ? oArrDataRowUniqueField[iCounter2]["FIELD_VALUE"].ToString() : oArrDataRowUniqueField[iCounter2]["FIELD_VALUE"].ToString()
                                                                                             .Replace("[", "[[]").Replace("_", "[_]")) +
                                                                          "*_ZENDAVO_SINGLE_QUOTES_*";
                                                         }
