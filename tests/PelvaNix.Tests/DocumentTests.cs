@@ -1024,6 +1024,29 @@ namespace PelvaNix.Tests
         #region Job 30: associate files
 
         /// <summary>
+        /// Job 30: a document's file is associated with another registered file as its related file (AddAssoFile), read back by
+        /// GetAssoFileDetails with that file's name; an edit of its remarks alone keeps the related file.
+        /// </summary>
+        [Fact]
+        public void AFileIsAssociatedWithARelatedFile()
+        {
+            CDocument oDocument = SignedIn(29003, out CBaton oBaton);
+            DataSet oFirst = AddInput(oDocument, Unique("DOC").Replace(' ', '-')), oSecond = AddInput(oDocument, Unique("DOC").Replace(' ', '-'));
+            Assert.True(oDocument.AddDocument(ref oFirst) == ReturnCode.Success && oDocument.AddDocument(ref oSecond) == ReturnCode.Success, Messages(oBaton));
+            string sFileId = oFirst.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"].ToString(), sRelated = oSecond.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"].ToString();
+            DataSet oAsso = oDocument.GetSchemaAddAssoFile();
+            oAsso.Tables["INPUT_MAIN"].Rows.Add(1, DBNull.Value, sFileId, sRelated, (int)CEnumerator.Document.FileAssociationType.RelatedFile, DBNull.Value, "related");
+            Assert.True(oDocument.AddAssoFile(oAsso) == ReturnCode.Success, Messages(oBaton));
+            DataSet oUpdate = oDocument.GetSchemaUpdateAssoFile();
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, oAsso.Tables["INPUT_MAIN"].Rows[0]["FILE_ASSO_ID"], DBNull.Value, (int)CEnumerator.Document.FileAssociationType.RelatedFile, DBNull.Value, "edited");
+            Assert.True(oDocument.UpdateAssoFile(oUpdate) == ReturnCode.Success, Messages(oBaton));
+            DataSet oDetails = null;
+            Assert.True(oDocument.GetAssoFileDetails(Convert.ToInt32(sFileId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            DataRow oRow = oDetails.Tables["FILE_INFO_ASSO"].Rows.Cast<DataRow>().Single();
+            Assert.Equal(sRelated + "/" + oDocument.GetFileProperties(Convert.ToInt32(sRelated)).Rows[0]["ORIGINAL_F_NAME"] + "/edited", oRow["ASSO_FILE_ID"] + "/" + oRow["ASSO_FILE_NAME"] + "/" + oRow["REMARKS"]);
+        }
+
+        /// <summary>
         /// Two external links are associated with a document's file (AddAssoFile), one is edited (UpdateAssoFile) and the
         /// other removed (DeleteAssoFile), each read back through GetAssoFileDetails; a link on a file that does not
         /// exist is refused.
