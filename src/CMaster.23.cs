@@ -150,18 +150,16 @@ namespace PelvaNix
 						}
 					}
 				}
-				// This repeats the discipline duplicate check above, so a duplicated discipline
-				// code is reported twice.
-				if (oActivityMasters.activityDiscpline != null)
+				if (oActivityMasters.activityProjectTypes != null)
 				{
-					var duplicates = oActivityMasters.activityDiscpline.Where(x=> x.OPERATION_ID == 0).GroupBy(i => new { i.DISCPLINE_CODE, i.OPERATION_ID})
+					var duplicates = oActivityMasters.activityProjectTypes.Where(x=> x.OPERATION_ID == 0).GroupBy(i => new { i.ORDER_TYPE_ID, i.OPERATION_ID})
 											.Where(g => g.Count() > 1).Select(g => g.Key);
 
                     if (duplicates.Count() > 0)
 					{
 						isValidSAP = false;
                         args = new List<string>();
-                        args.Add(@"Discipline Code (" + string.Join(@",", duplicates.Select(a=> a.DISCPLINE_CODE.ToString()).ToArray()) + @")");
+                        args.Add(@"Project Type (" + string.Join(@",", duplicates.Select(a=> a.ORDER_TYPE_ID.ToString()).ToArray()) + @")");
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.SettingSAPOrgUnit, Wrench_Shared.CMsgConstants.ELEMENT_DUPLICATE, args), "");
                     }
 				}
