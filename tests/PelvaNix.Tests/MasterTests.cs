@@ -288,6 +288,30 @@ namespace PelvaNix.Tests
             Assert.Equal(sSecond, Field(oDetails.DataList["DOC_SIZE_MSTR"].Single(), "SHEET_SIZE").ToString());
         }
 
+        /// <summary>Job 8: an activity master's update removes a sub-activity with none added (CMaster.22), and the details read with no section list give all sections (CMaster.25).</summary>
+        [Fact]
+        public void ActivityUpdateRemovesASubActivityWithNoneAdded()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(Open(18090), ref bIdle);
+            CMaster oMaster = new CMaster(ref oBaton);
+            ActivityMasters oActivity = new ActivityMasters
+            {
+                activityMasterHeader = new ActivityMasterHeader { ACTIVITY_CODE = Unique("ACT"), ACTIVITY_DESCRIPTION = "Survey" },
+                subActivityDetails = new List<SubActivityDetails> { new SubActivityDetails { SUB_ACTIVITY_DESCRIPTION = "Levels" }, new SubActivityDetails { SUB_ACTIVITY_DESCRIPTION = "Setting out" } }
+            };
+            Assert.True(oMaster.CreateActivityMaster(oActivity) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            int iActivityId = oActivity.activityMasterHeader.ACTIVITY_ID.Value;
+            int iLevels = Convert.ToInt32(Scalar("SELECT SUB_ACTIVITY_ID FROM TSHT_ACTIVITY_DETAILS WHERE ACTIVITY_ID = {0} AND SUB_ACTIVITY_DESCRIPTION = 'Levels'", iActivityId.ToString()));
+
+            oActivity.subActivityDetails = new List<SubActivityDetails> { new SubActivityDetails { SUB_ACTIVITY_ID = iLevels, SUB_ACTIVITY_DESCRIPTION = "Levels", OPERATION_ID = 2 } };
+            Assert.True(oMaster.UpdateActivityMaster(oActivity) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            DataResponse oDetails = new DataResponse();
+            oMaster.GetActivityMasterDetails(Request("", ("ACTIVITY_ID", iActivityId)), ref oDetails);
+            Assert.Equal("Setting out", Field(oDetails.DataList["ACTIVITY_DETAILS"].Single(), "SUB_ACTIVITY_DESCRIPTION").ToString());
+        }
+
         /// <summary>Job 8: a unit of measure (master 56) is removed unless a task names its code (CommonMaster #280).</summary>
         [Fact]
         public void UnitOfMeasureNamedByATaskIsNotRemoved()
