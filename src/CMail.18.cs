@@ -300,8 +300,8 @@ namespace PelvaNix
                 liProcessId = (int)((Wrench_DataContract.Utilities.ProcessRequest)oMailList).PROCESS_ID;
                 // Append the digits "10" to the incoming process id, so 57 becomes 5710. This
                 // keeps these ids apart from the plain id. If the joined text overflows an int,
-                // TryParse fails and the id becomes 0.
-                int.TryParse(liProcessId + "" + 1 + 0, out liProcessId);
+                // the id is kept as given.
+                liProcessId = int.TryParse(liProcessId + "" + 1 + 0, out int iTaggedId) ? iTaggedId : liProcessId;
                 int liOperationId = (int)oMailList.mailHeader.OPERATION_ID;
                 // The sub-operation id is cast without checking. Values outside the six cases
                 // below add nothing and return Success.

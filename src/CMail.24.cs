@@ -61,9 +61,8 @@ namespace PelvaNix
                 iModuleId = oMailList.PROCESS_ID.Value;
                 // Builds the process id as text: PROCESS_ID, then the numeric value of
                 // Modules.Mail, then "0". For example, PROCESS_ID 12 with a Mail value of 5 gives
-                // "1250". If the text overflows int, TryParse fails and sets iModuleId to 0, and
-                // every row is then stamped with 0.
-                int.TryParse(iModuleId.ToString() + (int)CEnumerator.Modules.Mail + "0", out iModuleId);
+                // "1250". If the text overflows int, the PROCESS_ID is kept as given.
+                iModuleId = int.TryParse(iModuleId.ToString() + (int)CEnumerator.Modules.Mail + "0", out int iTaggedId) ? iTaggedId : iModuleId;
                 // Sub-operations that match no case add no rows but still return SUCCESS.
                 switch (oMailList.mailHeader.SUB_OPERATION_ID)
                 {
