@@ -73,8 +73,8 @@ namespace PelvaNix
                 lProcessID = oMailList.PROCESS_ID.Value;
                 // Appends the digits "10" to the process id by string concatenation, so a
                 // PROCESS_ID of 7 becomes 710. The result is written to every row built below. If
-                // the concatenated text overflows int, TryParse fails and sets lProcessID to 0.
-                int.TryParse(lProcessID + "10", out lProcessID);
+                // the concatenated text overflows int, the PROCESS_ID is kept as given.
+                lProcessID = int.TryParse(lProcessID + "10", out int iTaggedId) ? iTaggedId : lProcessID;
 
                 //Add Logic for Dynamic Subject and Message
                 CEnumerator.Workflow.MailSubOperations eMailWorkflowSuboperastion = (CEnumerator.Workflow.MailSubOperations)oMailList.mailHeader.SUB_OPERATION_ID;

@@ -76,7 +76,7 @@ namespace PelvaNix
                     iOperationId = (int)oMailList.mailHeader.OPERATION_ID;
 
                     iProcessId = (int)oMailList.PROCESS_ID;
-                    int.TryParse(iProcessId.ToString() + 1.ToString() + 0.ToString(), out iProcessId);
+                    iProcessId = int.TryParse(iProcessId.ToString() + 1.ToString() + 0.ToString(), out int iTaggedId) ? iTaggedId : iProcessId;
 
                     switch (((CEnumerator.Mail.MailSubOperation)oMailList.mailHeader.SUB_OPERATION_ID))
                     {
