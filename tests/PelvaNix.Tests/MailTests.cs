@@ -493,6 +493,47 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void MailListOfALoginWithAnApostropheIsRead()
+        {
+            PelvaNix.CMail oMail = MailOf("O'NEIL.91071", 91071, out CBaton oBaton);
+            StoreMail(910711, "Apostrophe test 910711", "Body", "O'NEIL.91071");
+            Assert.Equal(new[] { "Apostrophe test 910711" }, SubjectsOf(oMail, "O'NEIL.91071"));
+        }
+
+        [Fact]
+        public void ReminderListWhoseLastItemFramesNoMailFramesTheFirstMailOnce()
+        {
+            PelvaNix.CMail oMail = MailOf("REMIND.USER.91072", 91072, out CBaton oBaton);
+            int iOperation = (int)CEnumerator.Mail.MailOperationList.ReminderMail;
+            TestSession.Scalar("INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES ({0}::int, 1, 1, 'Reminder 68480', 'A reminder.') ON CONFLICT DO NOTHING RETURNING 1", iOperation.ToString());
+            int iUserId = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'REMIND.USER.91072'"));
+            MailRequest oRequest = new MailRequest { mailList = new List<MailList>() };
+            foreach (int iContentType in new[] { 1, 2 })
+            {
+                oRequest.mailList.Add(new MailList { PROCESS_ID = iContentType,
+                    mailHeader = new MailHeader { OBJECT_ID = new List<int> { 91072 }, OPERATION_ID = iOperation, SUB_OPERATION_ID = 1, EXT_MAIL_TYPE = 0, CONTENT_TYPE = iContentType },
+                    mailInternalUsers = new List<MailInternalUser> { new MailInternalUser { MAIL_MODE = 0, USER_ID = iUserId } } });
+            }
+            System.Data.DataSet oFramed = new System.Data.DataSet();
+            Assert.Equal(CEnumerator.ReturnCode.Success, oMail.FrameMailStructure(oRequest, ref oFramed));
+            Assert.Equal(1, oFramed.Tables["INPUT_MAIN"].Rows.Count);
+            Assert.Equal(1, oFramed.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].Rows.Count);
+        }
+
+        [Fact]
+        public void BatchMailRequestWithAnEntryWithoutMailsBatchesTheOtherEntrysMails()
+        {
+            PelvaNix.CMail oMail = MailOf("ADMIN", 91073, out CBaton oBaton);
+            StoreMail(910731, "Batch test 910731", "Body one", "ADMIN");
+            StoreMail(910732, "Batch test 910732", "Body two", "ADMIN");
+            List<BatchMailOutput> oBatches = oMail.ManageBatchMail(new BatchMailRequest { ObjectType = (int)CEnumerator.Objects.Document,
+                internalMailIds = new List<InternalMailId> { new InternalMailId { PROCESS_ID = 1, mailIds = new List<int> { 910731, 910732 } },
+                                                             new InternalMailId { PROCESS_ID = 2, mailIds = new List<int>() } } }).ToList();
+            Assert.True(oBatches.Count == 2, string.Join(" | ", oBaton.Messages));
+            Assert.True(oBatches[0].internalBatchMail.All(m => m.batchMailId > 0));
+        }
+
+        [Fact]
         public void MailSentThroughSmtpIsLoggedAndDeliveredAndOneToAnInvalidAddressIsLoggedWithItsError()
         {
             string sPickup = System.IO.Directory.CreateDirectory(System.Configuration.ConfigurationManager.AppSettings["MailPickupDirectory"]).FullName;
