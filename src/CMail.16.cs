@@ -68,7 +68,7 @@ namespace PelvaNix
 
                             if (val != null && (val is string))
                             {
-                                LOGIN_NAME = (string)val;
+                                LOGIN_NAME = ((string)val).Replace("'", "''");
                             }
 
                         }
@@ -79,7 +79,7 @@ namespace PelvaNix
 
                             if (val != null && (val is string))
                             {
-                                SEARCH_VALUE = (string)val;
+                                SEARCH_VALUE = ((string)val).Replace("'", "''");
                             }
                         }
 
