@@ -495,7 +495,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void MailListOfALoginWithAnApostropheIsRead()
         {
-            PelvaNix.CMail oMail = MailOf("O'NEIL.91071", 91071, out CBaton oBaton);
+            PelvaNix.CMail oMail = MailOf("ADMIN", 91071);
             StoreMail(910711, "Apostrophe test 910711", "Body", "O'NEIL.91071");
             Assert.Equal(new[] { "Apostrophe test 910711" }, SubjectsOf(oMail, "O'NEIL.91071"));
         }
@@ -503,10 +503,10 @@ namespace PelvaNix.Tests
         [Fact]
         public void ReminderListWhoseLastItemFramesNoMailFramesTheFirstMailOnce()
         {
-            PelvaNix.CMail oMail = MailOf("REMIND.USER.91072", 91072, out CBaton oBaton);
+            PelvaNix.CMail oMail = MailOf("ADMIN", 91072);
             int iOperation = (int)CEnumerator.Mail.MailOperationList.ReminderMail;
             TestSession.Scalar("INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES ({0}::int, 1, 1, 'Reminder 68480', 'A reminder.') ON CONFLICT DO NOTHING RETURNING 1", iOperation.ToString());
-            int iUserId = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'REMIND.USER.91072'"));
+            int iUserId = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"));
             MailRequest oRequest = new MailRequest { mailList = new List<MailList>() };
             foreach (int iContentType in new[] { 1, 2 })
             {
