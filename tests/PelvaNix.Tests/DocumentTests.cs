@@ -790,6 +790,30 @@ namespace PelvaNix.Tests
             // The reply's own follow-up stays active (its release takes #1042@CDocument.78, not the due-date stop).
             Assert.Equal(((int)CEnumerator.Document.CorrespondenceFollowUp.FOLLOW_UP_ACTIVE).ToString(), Scalar("SELECT FOLLOWUP_STATUS FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iReply.ToString()).ToString());
         }
+
+        /// <summary>
+        /// DeLinkCorrespondence of replies under two correspondences in one request logs the removal on each of the two.
+        /// </summary>
+        [Fact]
+        public void RepliesDeLinkedFromTwoCorrespondencesAreLoggedOnEach()
+        {
+            CDocument oDocument = SignedIn(59601, out CBaton oBaton);
+            object CorrOf(int iDocId) => Scalar("SELECT CORR_ID FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iDocId.ToString());
+            DataSet oDelink = oDocument.GetSchemaDelinkCorrespondence();
+            List<int> liHeads = new List<int>();
+            for (int i = 1; i <= 2; i++)
+            {
+                int iHead = RegisterCorrespondence(oDocument, oBaton, Unique("COR").Replace(' ', '-'), null, 0);
+                int iReply = RegisterCorrespondence(oDocument, oBaton, Unique("COR").Replace(' ', '-'), CorrOf(iHead), 0);
+                oDelink.Tables["INPUT_MAIN"].Rows.Add(i, CorrOf(iHead), CorrOf(iReply), CorrOf(iHead));
+                liHeads.Add(iHead);
+            }
+            Assert.True(oDocument.DeLinkCorrespondence(oDelink) == ReturnCode.Success, Messages(oBaton));
+            foreach (int iHead in liHeads)
+            {
+                Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}::int AND DESCRIPTION LIKE '%has been removed.'", iHead.ToString())));
+            }
+        }
         #endregion
 
         #region Job 28: edit and read documents
@@ -1846,6 +1870,32 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.False(oDocument.DeLinkDocument(oDeLink) == ReturnCode.Success);
             Assert.Equal("The file or document does not exist.", Messages(oBaton));
+        }
+
+        /// <summary>
+        /// LinkDocument to a fetched correspondence (CORR_SOURCE 1, which takes no link back) and to a document adds the link back
+        /// from the document.
+        /// </summary>
+        [Fact]
+        public void LinkBackIsAddedAfterAFetchedCorrespondence()
+        {
+            CDocument oDocument = SignedIn(71144, out CBaton oBaton);
+            DataSet oFetched = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), null, 1);
+            (oFetched.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS"], oFetched.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0]["RECIPIENTS_MODE"]) = ("party@example.org", 2);
+            Assert.True(oDocument.AddDocument(ref oFetched) == ReturnCode.Success, Messages(oBaton));
+            int[] aiDocIds = new int[2];
+            for (int i = 0; i < 2; i++)
+            {
+                DataSet oInput = AddInput(oDocument, Unique("REF").Replace(' ', '-'));
+                Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+                aiDocIds[i] = Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            }
+            DataSet oLinkInput = oDocument.GetSchemaLinkDocument();
+            oLinkInput.Tables["INPUT_MAIN"].Rows.Add(1, aiDocIds[0]);
+            oLinkInput.Tables["INPUT_LINK_DOC_DETAILS"].Rows.Add(1, oFetched.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            oLinkInput.Tables["INPUT_LINK_DOC_DETAILS"].Rows.Add(1, aiDocIds[1]);
+            Assert.True(oDocument.LinkDocument(oLinkInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(aiDocIds[0].ToString(), Convert.ToString(Scalar("SELECT REF_IDOC_ID FROM DOC_REF_DOC WHERE IDOC_ID = {0}::int", aiDocIds[1].ToString())));
         }
 
         /// <summary>
