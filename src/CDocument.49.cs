@@ -207,14 +207,12 @@ namespace PelvaNix
                                 sMTColumn = string.Empty;
                             }
 
-                            // The mandatory list is passed as null here, so the call receives no
-                            // mandatory columns for this table.
                             bINPUT_CORR_DISTRIBUTION_OPTION_FILES_ADD_Status = oTools.ValidateInputDataTable(CEnumerator.Modules.DOCUMENT
                                 , ref oMessageList
                                 , ref oDsInput
                                 , sIPTable
                                 , sIPColumn
-                                , null);
+                                , sMTColumn);
                         }
 
 
