@@ -213,6 +213,17 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message == "Only one correspondence can be linked or de-linked at a time.");
         }
 
+        /// <summary>A document number with an apostrophe is registered (Document #317@CDocument.50 takes it quoted).</summary>
+        [Fact]
+        public void DocumentNumberWithAnApostropheIsRegistered()
+        {
+            CDocument oDocument = SignedIn(22003, out CBaton oBaton);
+            string sDocNo = "O'NEILL-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            DataSet oInput = AddInput(oDocument, sDocNo);
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(sDocNo, Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()));
+        }
+
         /// <summary>
         /// A document registered in a project with its file (the URL of a temporary file, as the host uploads it) is
         /// checked out, checked in as a new version, rolled back to its first version and its file renamed; each step
