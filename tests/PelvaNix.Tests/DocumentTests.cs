@@ -224,6 +224,19 @@ namespace PelvaNix.Tests
             Assert.Equal(sDocNo, Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()));
         }
 
+        /// <summary>A document without its revision index, a required value of the add (CDocument.49), is refused and not written.</summary>
+        [Fact]
+        public void DocumentWithoutItsRevisionIndexIsRefused()
+        {
+            CDocument oDocument = SignedIn(22004, out CBaton oBaton);
+            string sDocNo = "DOC-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            DataSet oInput = AddInput(oDocument, sDocNo);
+            oInput.Tables["INPUT_MAIN"].Rows[0]["REV_NO_INDEX"] = DBNull.Value;
+            Assert.Equal(ReturnCode.Failure, oDocument.AddDocument(ref oInput));
+            Assert.Equal("Column REV_NO_INDEX of input table INPUT_MAIN has no value in row 1.", Messages(oBaton));
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo));
+        }
+
         /// <summary>
         /// A document registered in a project with its file (the URL of a temporary file, as the host uploads it) is
         /// checked out, checked in as a new version, rolled back to its first version and its file renamed; each step
