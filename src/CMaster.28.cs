@@ -100,14 +100,13 @@ namespace PelvaNix
 
                 #region Update Distribution List Users
 
-                // The users section runs only when at least one entry has OPERATION_ID 0 (add). A
-                // request holding only removals (OPERATION_ID 2) does not enter this block, and
-                // its removals are not queued.
-                if (oDistributionListMasters.DistributionListUsers != null && oDistributionListMasters.DistributionListUsers.Count(x => x.OPERATION_ID == 0) > 0)
+                // The users section runs only when at least one entry has OPERATION_ID 0 (add) or
+                // 2 (remove).
+                if (oDistributionListMasters.DistributionListUsers != null && oDistributionListMasters.DistributionListUsers.Count(x => x.OPERATION_ID == 0 || x.OPERATION_ID == 2) > 0)
                 {
-                    // All added user IDs are joined into one comma list, for example users 12 and
-                    // 15 give "12,15". This lets a single query fetch their login names.
-                    sLoginName = string.Join(",", oDistributionListMasters.DistributionListUsers.Where(x => x.OPERATION_ID == 0).Select(c => c.USER_ID.ToString()).ToArray());
+                    // All added and removed user IDs are joined into one comma list, for example
+                    // users 12 and 15 give "12,15". This lets a single query fetch their login names.
+                    sLoginName = string.Join(",", oDistributionListMasters.DistributionListUsers.Where(x => x.OPERATION_ID == 0 || x.OPERATION_ID == 2).Select(c => c.USER_ID.ToString()).ToArray());
                     oParameterList = new List<string>();
                     oParameterList.Add(sLoginName);
                     oDetails = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.MASTERS, 121, oParameterList), false);
@@ -158,8 +157,9 @@ namespace PelvaNix
 
                 #region Update Distribution List Groups
 
-                // As with users, groups are processed only when at least one group is being added.
-                if (oDistributionListMasters.DistributionListGroups != null && oDistributionListMasters.DistributionListGroups.Count(x => x.OPERATION_ID == 0) > 0)
+                // As with users, groups are processed only when at least one group is being added
+                // or removed.
+                if (oDistributionListMasters.DistributionListGroups != null && oDistributionListMasters.DistributionListGroups.Count(x => x.OPERATION_ID == 0 || x.OPERATION_ID == 2) > 0)
                 {
 
                     for (int i = 0; i < oDistributionListMasters.DistributionListGroups.Count; i++)
@@ -189,8 +189,8 @@ namespace PelvaNix
                 #region Update Distribution List Transaction Or Submittal Types
 
                 // Types follow the same rule: this block is entered only if at least one type is
-                // being added.
-                if (oDistributionListMasters.DistributionListTransOrSubmittalTypes != null && oDistributionListMasters.DistributionListTransOrSubmittalTypes.Count(x => x.OPERATION_ID == 0) > 0)
+                // being added or removed.
+                if (oDistributionListMasters.DistributionListTransOrSubmittalTypes != null && oDistributionListMasters.DistributionListTransOrSubmittalTypes.Count(x => x.OPERATION_ID == 0 || x.OPERATION_ID == 2) > 0)
                 {
 
                     for (int i = 0; i < oDistributionListMasters.DistributionListTransOrSubmittalTypes.Count; i++)
@@ -229,6 +229,10 @@ namespace PelvaNix
                 {
                     nReturnCode = oDBManager.ExecuteSQL(oParamList);
                 }
+                if (nReturnCode != CEnumerator.ReturnCode.Success)
+                {
+                    return nReturnCode;
+                }
 
                 // Genealogy links and project propagation happen only after the batch reports
                 // Success.
@@ -266,15 +270,15 @@ namespace PelvaNix
                                 oConfig.OPERATION_ID = (int)CEnumerator.Project.ProjectControlSetting.OperationID.MERGE_DELETE;
                                 oConfig.VALUE = nProcessID;
                                 oControlSetting.oConfig.Add(oConfig);
-                            }
-                        }
 
-                        // If this save fails, the method returns at once. Projects are not updated
-                        // and no log entry is written.
-                        nReturnCode = oUtility.SaveControlSettings(oControlSetting);
-                        if (nReturnCode != CEnumerator.ReturnCode.Success)
-                        {
-                            return nReturnCode;
+                                // If this save fails, the method returns at once. Projects are not updated
+                                // and no log entry is written.
+                                nReturnCode = oUtility.SaveControlSettings(oControlSetting);
+                                if (nReturnCode != CEnumerator.ReturnCode.Success)
+                                {
+                                    return nReturnCode;
+                                }
+                            }
                         }
                     }
                     
@@ -335,7 +339,7 @@ namespace PelvaNix
                                 oDataSetProjectSchema.Tables["INPUT_MAIN"].Rows.Add(oDataRow);
                                 oDataSetProjectSchema.AcceptChanges();
 
-                                for (int j = 0; j < oDistributionListMasters.DistributionListUsers.Count; j++)
+                                for (int j = 0; oDistributionListMasters.DistributionListUsers != null && oDetails != null && oDetails.Tables.Count > 0 && j < oDistributionListMasters.DistributionListUsers.Count; j++)
                                 {
                                     oParms = new DataSet();
                                     // This loop walks every user in the request, not only added
@@ -437,8 +441,9 @@ namespace PelvaNix
             }
             catch (Exception ex)
             {
-                // Any exception is reported through message 1 with ex.Message. The return value is
-                // whatever nReturnCode held when the exception was thrown.
+                // Any exception is reported through message 1 with ex.Message, and the method
+                // returns InternalError.
+                nReturnCode = CEnumerator.ReturnCode.InternalError;
                 oParameterList = new List<string>();
                 oParameterList.Add(ex.Message);
                 moBaton.Messages.Add(
