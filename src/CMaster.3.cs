@@ -291,7 +291,7 @@ namespace PelvaNix
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.BASE, 41, null));
                 }
 
-                int.TryParse(iSERVER_ID + "" + 0 + "" + iKEY, out iKEY);
+                iKEY = int.Parse(iSERVER_ID + "" + 0 + "" + iKEY, CultureInfo.InvariantCulture);
             }
             finally
             {
