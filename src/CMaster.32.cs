@@ -168,10 +168,11 @@ namespace PelvaNix
 
                 if (oTypeMasters.TypeMasterMailTemplates is not null)
                 {
-                    // Templates are only looked at when at least one of them is marked NEW. If the
-                    // list holds only NEW_TASK entries, none of them produce a statement.
+                    // Templates are only looked at when at least one of them is marked NEW or
+                    // NEW_TASK.
                     if (oTypeMasters.TypeMasterMailTemplates
-                        .Where(x => x.OPERATION_ID == (int)CEnumerator.TypeMailOperations.NEW).Count() > 0)
+                        .Where(x => x.OPERATION_ID == (int)CEnumerator.TypeMailOperations.NEW
+                            || x.OPERATION_ID == (int)CEnumerator.TypeMailOperations.NEW_TASK).Count() > 0)
                     {
                         for (int i = 0; i < oTypeMasters.TypeMasterMailTemplates.Count; i++)
                         {
