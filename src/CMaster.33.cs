@@ -110,7 +110,7 @@ namespace PelvaNix
 					// list" rather than as invalid.
 					if (Convert.ToInt32(oTypeMasters.TypeMasterHeader.DIST_LIST_ID.ToString()) > 0)
 					{
-						if (oDBManager.GetRowCount("DISTRIBUTION_LIST_MSTR", "DIST_LIST_ID", dsTemp) < 0)
+						if (oDBManager.GetRowCount("DISTRIBUTION_LIST_MSTR", "DIST_LIST_ID", dsTemp) <= 0)
 						{
 							isValid = false;
 							moBaton.Messages.Add(CMsgManager.GetMessage(Modules.MasterType, (int)Preloaded_ErrorMsgs.DistributionListIDInvalid), MessageType.Error);
@@ -200,8 +200,8 @@ namespace PelvaNix
 							isValid = false;
 							lstParams = new List<string>();
 
-							// The message lists MAIL_OPERATION_ID, so each duplicate adds a 0 to
-							// it. Example: two duplicated types give "Mail Operation (0,0)".
+							// The message lists each duplicated TYPE_OPERATION_ID. Example: two
+							// duplicated types 5 and 7 give "Mail Operation (5,7)".
 							lstParams.Add("Mail Operation (" + string.Join(",",
 								(from g in(oTypeMasters.TypeMasterMailTemplates.Where(x => x.OPERATION_ID == 0)
 											.GroupBy(i => new
@@ -210,7 +210,7 @@ namespace PelvaNix
 												MAIL_OPERATION_ID = i.OPERATION_ID
 											}))
 								 where g.Count() > 1
-								 select g.Key).Select(a => a.MAIL_OPERATION_ID.ToString()).ToArray()) + ")");
+								 select g.Key).Select(a => a.TYPE_OPERATION_ID.ToString()).ToArray()) + ")");
 							moBaton.Messages.Add(CMsgManager.GetMessage(Modules.MasterType, (int)Preloaded_ErrorMsgs.TypeHasMoreThanOneDocumentOperationForAMailOperation, lstParams), MessageType.Error);
 
 						}
