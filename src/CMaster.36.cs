@@ -307,13 +307,13 @@ namespace PelvaNix
                                     lstParams.Add(((DateTime)oCalendarMaster.calendarHolidayDetails[i].HOLIDAY_DATE).ToString("yyyy/MMM/dd", CultureInfo.CreateSpecificCulture("en-US")));
                                     masQry.Add(CSQLManager.GetSQL(CEnumerator.Modules.MASTER, 1060, lstParams));
 
-                                    //Update WEEK_CALENDAR to be a non working day
+                                    //Update WEEK_CALENDAR so the previous holiday date is a working day
                                     moDataSet = new DataSet();
                                     CSQLManager.MakeParm(ref moDataSet, "HOLIDAY_ID", CEnumerator.DBManager.DataTypes.INTEGER, oCalendarMaster.calendarHolidayDetails[i].HOLIDAY_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
-                                    if (oDBManager.GetFieldValue("HOLIDAY_CALENDER", "DATE", ref holiday, moDataSet) == CEnumerator.ReturnCode.Success)
+                                    if (oDBManager.GetFieldValue("HOLIDAY_CALENDER", "DATE", ref holiday, moDataSet) == CEnumerator.ReturnCode.Success && holiday.Date != ((DateTime)oCalendarMaster.calendarHolidayDetails[i].HOLIDAY_DATE).Date)
                                     {
                                         moDataSet = new DataSet();
-                                        CSQLManager.MakeParm(ref moDataSet, "DAY_STATUS", CEnumerator.DBManager.DataTypes.INTEGER, CEnumerator.YesNo.No.ToString("d"), CEnumerator.DBManager.DBOperators.EQUALTO);
+                                        CSQLManager.MakeParm(ref moDataSet, "DAY_STATUS", CEnumerator.DBManager.DataTypes.INTEGER, CEnumerator.YesNo.Yes.ToString("d"), CEnumerator.DBManager.DBOperators.EQUALTO);
 
                                         lstParams = new List<string>();
                                         lstParams.Add(CSQLManager.GetSetStatement(moBaton.clientTimeZone, moDataSet));
