@@ -395,9 +395,9 @@ namespace PelvaNix
                         {
                             blnSessionStatus = false;
                         }
-                        else if (oCalendarMaster.calendarMasterWeekDetails[i].SESSION2_TO != null
+                        else if (oCalendarMaster.calendarMasterWeekDetails[i].SESSION3_TO != null
                                && oCalendarMaster.calendarMasterWeekDetails[i].SESSION4_TO != null
-                               && oCalendarMaster.calendarMasterWeekDetails[i].SESSION2_TO != DateTime.MinValue
+                               && oCalendarMaster.calendarMasterWeekDetails[i].SESSION3_TO != DateTime.MinValue
                                && oCalendarMaster.calendarMasterWeekDetails[i].SESSION4_TO != DateTime.MinValue
                                && Convert.ToDateTime(oCalendarMaster.calendarMasterWeekDetails[i].SESSION3_TO) == Convert.ToDateTime(oCalendarMaster.calendarMasterWeekDetails[i].SESSION4_TO))
                         {
@@ -542,7 +542,8 @@ namespace PelvaNix
                         {
                             // When the calendar has no stored holidays, there is nothing to clash
                             // with, so the lookup is skipped.
-                            if (dsCalendarMaster != null && dsCalendarMaster.Tables.Count > 0 && dsCalendarMaster.Tables[0].Rows.Count > 0)
+                            if (oCalendarMaster.calendarHolidayDetails[i].HOLIDAY_DATE != null
+                                && dsCalendarMaster != null && dsCalendarMaster.Tables.Count > 0 && dsCalendarMaster.Tables[0].Rows.Count > 0)
                             {
                                 if (dsCalendarMaster.Tables[0].Select("HOLIDAY_DATE = '" + oCalendarMaster.calendarHolidayDetails[i].HOLIDAY_DATE + "'").Count() > 0)
                                 {
