@@ -151,7 +151,7 @@ namespace PelvaNix
                     }
                     if ((CEnumerator.NumberGenerator.BlockType)oBlockMaster.BLOCK_TYPE == CEnumerator.NumberGenerator.BlockType.Date)
                     {
-                        if (oBlockMaster.DATE_FORMAT == null || oBlockMaster.DATE_FORMAT.ToString().Length == 0 || datetypes.Where(x => x.Contains(oBlockMaster.DATE_FORMAT.ToString())).FirstOrDefault() == null)
+                        if (oBlockMaster.DATE_FORMAT == null || oBlockMaster.DATE_FORMAT.ToString().Length == 0 || datetypes.Where(x => x == oBlockMaster.DATE_FORMAT.ToString()).FirstOrDefault() == null)
                         {
                             bValidated = false;
                             sErrorMessages = new List<string>();
