@@ -185,7 +185,7 @@ namespace PelvaNix
                         oBlockMaster.DATA_TYPE = null;
                         oBlockMaster.DATE_FORMAT = null;
                         oBlockMaster.LENGTH = null;
-                        return CEnumerator.ReturnCode.Ok;
+                        return nRetCode;
                     }
                 }
 
@@ -224,7 +224,7 @@ namespace PelvaNix
                                                             CEnumerator.MessageType.VALIDATION,
                                                             null, CEnumerator.ReturnCode.ValidationFailed, null);
                     }
-                    else if ((oBlockMaster.LENGTH.Value > 9 && oBlockMaster.DATA_TYPE.Value == (int)CEnumerator.NumberGenerator.DataType.Number))
+                    else if ((oBlockMaster.LENGTH > 9 && oBlockMaster.DATA_TYPE == (int)CEnumerator.NumberGenerator.DataType.Number))
                     {
                         bResult = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MasterSettings, 393),
@@ -236,7 +236,7 @@ namespace PelvaNix
 
                 else if (oBlockMaster.BLOCK_TYPE == (int)CEnumerator.NumberGenerator.BlockType.Manual)
                 {
-                    if ((oBlockMaster.LENGTH.Value > 9 && oBlockMaster.DATA_TYPE.Value == (int)CEnumerator.NumberGenerator.DataType.Number))
+                    if ((oBlockMaster.LENGTH > 9 && oBlockMaster.DATA_TYPE == (int)CEnumerator.NumberGenerator.DataType.Number))
                     {
                         bResult = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MasterSettings, 393),
@@ -244,7 +244,7 @@ namespace PelvaNix
                                                             CEnumerator.MessageType.VALIDATION,
                                                             null, CEnumerator.ReturnCode.ValidationFailed, null);
                     }
-                    else if ((oBlockMaster.LENGTH.Value > 100 && oBlockMaster.DATA_TYPE.Value == (int)CEnumerator.NumberGenerator.DataType.Alphanumeric))
+                    else if ((oBlockMaster.LENGTH > 100 && oBlockMaster.DATA_TYPE == (int)CEnumerator.NumberGenerator.DataType.Alphanumeric))
                     {
                         bResult = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MasterSettings, 394),
@@ -257,7 +257,7 @@ namespace PelvaNix
                 {
                     if (oBlockMaster.DATE_FORMAT == null ||
                         oBlockMaster.DATE_FORMAT.ToString().Length == 0 ||
-                        colDateFormat.Where(x => x.Contains(oBlockMaster.DATE_FORMAT.ToString())).FirstOrDefault() == null)
+                        colDateFormat.Where(x => x.Equals(oBlockMaster.DATE_FORMAT.ToString())).FirstOrDefault() == null)
                     {
                         bResult = false;
                         actionItems = new List<string> { };
@@ -294,7 +294,7 @@ namespace PelvaNix
                                                             CEnumerator.MessageType.VALIDATION,
                                                             null, CEnumerator.ReturnCode.ValidationFailed, null);
                     }
-                    else if ((oBlockMaster.LENGTH.Value > 9 && oBlockMaster.DATA_TYPE.Value == (int)CEnumerator.NumberGenerator.DataType.Number))
+                    else if ((oBlockMaster.LENGTH > 9 && oBlockMaster.DATA_TYPE == (int)CEnumerator.NumberGenerator.DataType.Number))
                     {
                         bResult = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MasterSettings, 393),
@@ -302,7 +302,7 @@ namespace PelvaNix
                                                             CEnumerator.MessageType.VALIDATION,
                                                             null, CEnumerator.ReturnCode.ValidationFailed, null);
                     }
-                    else if ((oBlockMaster.LENGTH.Value > 100 && oBlockMaster.DATA_TYPE.Value == (int)CEnumerator.NumberGenerator.DataType.Alphanumeric))
+                    else if ((oBlockMaster.LENGTH > 100 && oBlockMaster.DATA_TYPE == (int)CEnumerator.NumberGenerator.DataType.Alphanumeric))
                     {
                         bResult = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MasterSettings, 394),
@@ -352,7 +352,7 @@ namespace PelvaNix
                                                         null, CEnumerator.ReturnCode.ValidationFailed, null);
                 }
 
-                if (oBlockMaster.DEFAULT_VALUE != null && oBlockMaster.DATA_TYPE.Value == 0 && !oTools.IsNumeric((oBlockMaster.DEFAULT_VALUE)))
+                if (oBlockMaster.DEFAULT_VALUE != null && oBlockMaster.DATA_TYPE == 0 && !oTools.IsNumeric((oBlockMaster.DEFAULT_VALUE)))
                 {
                     bResult = false;
                     actionItems = new List<string> { };
