@@ -182,6 +182,9 @@ namespace PelvaNix
                     bValidated = false;
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnum.Modules.Masters, (int)Wrench_Shared.CEnumerator.CMessage24.Mst_TimeSheetApproverUsersNotPassed, null, 1), "");
                 }
+
+                if (!bValidated)
+                    return eReturnCode;
                 #endregion "Input data validations"
 
                 #region "Check for valid user"                
@@ -234,7 +237,7 @@ namespace PelvaNix
 
                 #region "Check Timesheet Users exists in tsht_aprovers_mst"
 
-                sRequest = string.Join(",", oTimeSheetApprovers.oTimeSheetApproverUsers.Select(x => x.USER_ID.ToString()).Distinct().ToList());
+                sRequest = string.Join(",", oTimeSheetApprovers.oTimeSheetApproverUsers.Where(x => x.OPERATION_ID == 0).Select(x => x.USER_ID.ToString()).Distinct().ToList());
 
                 if (sRequest.Length > 0)
                 {
