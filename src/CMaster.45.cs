@@ -140,7 +140,9 @@ namespace PelvaNix
                 {
                     if (oCustomCharMaster.DECIMAL_SIZE != null)
                     {
-                        if (oCustomCharMaster.DECIMAL_SIZE > 0)
+                        if ((oCustomCharMaster.DECIMAL_SIZE > 0) &&
+                            (oCustomCharMaster.DATA_TYPE != (int)CEnumerator.DBManager.DataTypes.SQLInteger) &&
+                            (oCustomCharMaster.DATA_TYPE != (int)CEnumerator.DBManager.DataTypes.SQLChar))
                         {
                             oCustomCharMaster.DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.SQLDecimal;
                         }
@@ -182,6 +184,13 @@ namespace PelvaNix
                             {
                                 isValid = false;
                                 moBaton.Messages.Add(CMsgManager.GetMessage(BizLogic, 87));
+                            }
+
+                            if ((oCustomCharMaster.DECIMAL_SIZE != null) &&
+                                (oCustomCharMaster.DECIMAL_SIZE > 0))
+                            {
+                                isValid = false;
+                                moBaton.Messages.Add(CMsgManager.GetMessage(BizLogic, 85));
                             }
 
                             break;
