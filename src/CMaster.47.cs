@@ -144,14 +144,14 @@ namespace PelvaNix
                    oParmsList.Add(strFieldName);
                    oAggrDS = oDM.GetData(SQLBank.GetSQL((int)CEnumerator.Modules.UDC_MASTER,
                                                   (int)CEnumerator.BusinessRuleMasters.UDC_CHAR_VALUES_AGGR, oParmsList));
-                   if (oAggrDS != null && oCustomDS.Tables.Count > 0
-                            && oCustomDS.Tables[0].Rows.Count > 0)
+                   if (oAggrDS != null && oAggrDS.Tables.Count > 0
+                            && oAggrDS.Tables[0].Rows.Count > 0)
                    {
                        oCustomProperties = new CCustomProperties(ref this.moBaton);
                        for (int i = 0; i < oAggrDS.Tables[0].Rows.Count; i++)
                        {
                            strAssociatedObjectTable = oCustomProperties.GetCustomObjectTableName(
-                                            int.Parse(oCustomDS.Tables[0].Rows[i]["OBJECT_TYPE"].ToString()), false);
+                                            int.Parse(oAggrDS.Tables[0].Rows[i]["OBJECT_TYPE"].ToString()), false);
                            oParmsList = new List<string>();
                            oParmsList.Add(strFieldName);
                            oParmsList.Add(strAssociatedObjectTable);
@@ -283,8 +283,8 @@ namespace PelvaNix
                                oCustomCharMaster.QUERY = null;
                                if (oCustomCharMaster.CHAR_TYPE != null &&
                                        oCustomCharMaster.CHAR_TYPE != (int)Wrench_Shared.CEnumerator.Masters.UDCLOVType.LOCAL
-                                           || !(oCustomCharMaster.CHAR_TYPE != null
-                                                   && iDefaultLOVType == (int)Wrench_Shared.CEnumerator.Masters.UDCLOVType.LOCAL))
+                                           || (oCustomCharMaster.CHAR_TYPE == null
+                                                   && iDefaultLOVType != (int)Wrench_Shared.CEnumerator.Masters.UDCLOVType.LOCAL))
                                {
                                    bResult = false;
                                    this.moBaton.Messages.Add(MessageBank.GetMessage(Wrench_Shared.CEnumerator.Modules.UDC_MASTER,
@@ -364,10 +364,15 @@ namespace PelvaNix
                                        {
                                            var oVal1 = string.Empty;
                                            var oType1 = oLookupDS.Tables[0].Columns[0].DataType.ToString();
-                                           if (oCustomCharMaster.DATA_TYPE == (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.INT)
+                                           int iRefDataType = oCustomCharMaster.DATA_TYPE ?? iDefaultDataType;
+                                           if (iRefDataType == (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.INT)
                                                oVal1 = "System.Int32";
-                                           else if (oCustomCharMaster.DATA_TYPE == (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING)
+                                           else if (iRefDataType == (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING)
                                                oVal1 = "System.String";
+                                           else if (iRefDataType == (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.DECIMAL)
+                                               oVal1 = "System.Decimal";
+                                           else if (iRefDataType == (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.DATE)
+                                               oVal1 = "System.DateTime";
 
                                            if (oVal1 != oType1)
                                            {
