@@ -71,7 +71,7 @@ namespace PelvaNix
                         }
                         else if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORIGIN"].ToString() == ((int)Document.OriginType.MAIN_CONTRACTOR).ToString())
                         {
-                            if (oCSecurity.CheckSecurity<CEnumerator.Masters.Security>(Objects.DOC_MASTER, (int)Masters.DocMaster.SecurableItems.NEW_SEQUENCE_MAIN_CONTRACTOR_DOCUMENT, Masters.Security.Modify, moBaton.msLoginName) != SecurityAccess.Granted) return iMasterValidated;
+                            if (oCSecurity.CheckSecurity<CEnumerator.Masters.Security>(Objects.DOC_MASTER, (int)Masters.DocMaster.SecurableItems.NEW_SEQUENCE_MAIN_CONTRACTOR_DOCUMENT, Masters.Security.Add, moBaton.msLoginName) != SecurityAccess.Granted) return iMasterValidated;
                         }
                         else if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORIGIN"].ToString() == ((int)Document.OriginType.OTHER).ToString())
                         {
