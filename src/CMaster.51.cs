@@ -223,10 +223,9 @@ namespace PelvaNix
 
                         if (oTemplateMaster.templateHeader.USE_DESKTOP_CONNECTOR != null)
                         {
-                            // On Edit, USE_DESKTOP_CONNECTOR is written to the
-                            // MAP_DESKTOP_CONNECTOR column, whereas Add writes it to
-                            // USE_DESKTOP_CONNECTOR.
-                            CSQLManager.MakeParm(ref oDataSet, "MAP_DESKTOP_CONNECTOR", DBManager.DataTypes.Integer, oTemplateMaster.templateHeader.USE_DESKTOP_CONNECTOR.ToString(), DBManager.DBOperators.SET);
+                            // On Edit, USE_DESKTOP_CONNECTOR is written to the same
+                            // USE_DESKTOP_CONNECTOR column that Add writes.
+                            CSQLManager.MakeParm(ref oDataSet, "USE_DESKTOP_CONNECTOR", DBManager.DataTypes.Integer, oTemplateMaster.templateHeader.USE_DESKTOP_CONNECTOR.ToString(), DBManager.DBOperators.SET);
                         }
 
                         if (oTemplateMaster.templateHeader.OBJECT_TYPE != null)
@@ -261,8 +260,8 @@ namespace PelvaNix
                         iTemplateId = (int)oTemplateMaster.templateHeader.TEMPLATE_ID;
                         slParam = new List<string>();
                         slParam.Add(iTemplateId.ToString());
-                        slSql.Add(CSQLManager.GetSQL(Modules.Masters, MasterSQL.DeleteTemplateDetails, slParam));
                         slSql.Add(CSQLManager.GetSQL(Modules.Masters, MasterSQL.DeleteTemplateMoreInfo, slParam));
+                        slSql.Add(CSQLManager.GetSQL(Modules.Masters, MasterSQL.DeleteTemplateDetails, slParam));
                         slSql.Add(CSQLManager.GetSQL(Modules.Masters, MasterSQL.DeleteWorkflowTemplateHeader, slParam));
                         slSql.Add(CSQLManager.GetSQL(Modules.Masters, MasterSQL.DeleteWorkflowTemplateDetails, slParam));
                         slSql.Add(CSQLManager.GetSQL(Modules.TenderStage, TenderStage.RemoveDocTemplate, slParam));
