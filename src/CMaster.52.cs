@@ -286,7 +286,7 @@ namespace PelvaNix
                                         }
                                     }
                                 }
-                                else if (oPropertyRows != null && oPropertyRows.Length > 1 && Convert.ToInt32(oPropertyRows[0]["OBJECT"].ToString()) == (int)CEnumerator.Objects.Vendor)
+                                else if (oPropertyRows != null && oPropertyRows.Length > 0 && Convert.ToInt32(oPropertyRows[0]["OBJECT"].ToString()) == (int)CEnumerator.Objects.Vendor)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master, 486, null), CMsgManager.EMPTY_SPACE, CMsgManager.INVALID_INT, CMsgManager.INVALID_INT, CMsgManager.NULL_STR, 1, null, CEnumerator.MessageType.Error, null);
                                     IsSuccess = false;
