@@ -119,6 +119,8 @@ namespace PelvaNix
                 {
                     if (oMailTemplateMaster.mailTemplateHeader.TEMPLATE_CODE == null || oMailTemplateMaster.mailTemplateHeader.TEMPLATE_CODE.Length == 0)
                     {
+                        if (oMailTemplateMaster.mailTemplateHeader.OPERATION_ID == (int)CEnumerator.Operations.DELETE && oMailTemplateMaster.mailTemplateHeader.TEMPLATE_ID != null)
+                            temp = oMailTemplateMaster.mailTemplateHeader.TEMPLATE_ID.Value;
                         mrst = new DataSet();
                         CSQLManager.MakeParm(ref mrst, "TRANS_MAIL_TMPL_ID", CEnumerator.DBManager.DataTypes.NUMBER, temp.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                         moDBMgr.GetFieldValue("TRANS_MAIL_TMPL_MSTR", "CODE", ref msTemplateCode, mrst);
