@@ -332,17 +332,15 @@ namespace PelvaNix
                             // check if it already exists
                             if (dsChk.Tables[0].Rows.Count > 0)
                             {
-                                // An add is a duplicate only when both the internal and external
-                                // numbers match an existing row. Single quotes are doubled because
-                                // the value is placed inside a DataTable.Select filter string
-                                // literal. A null INTERNAL_REV_NO makes .Value throw, which the
-                                // catch reports as an error.
-                                if (dsChk.Tables[0].Select("INTERNAL_REV_NO = " + oRevisionSeriesListMaster.revisionSeriesList[i].INTERNAL_REV_NO.Value
-                                    + " AND EXTERNAL_REV_NO = '" + (oRevisionSeriesListMaster.revisionSeriesList[i].EXTERNAL_REV_NO ?? string.Empty).Replace("'", "''") + "'").Length != 0)
+                                // An add is a duplicate when its external number matches an
+                                // existing row; the internal number is assigned on save. Single
+                                // quotes are doubled because the value is placed inside a
+                                // DataTable.Select filter string literal.
+                                if (dsChk.Tables[0].Select("EXTERNAL_REV_NO = '" + (oRevisionSeriesListMaster.revisionSeriesList[i].EXTERNAL_REV_NO ?? string.Empty).Replace("'", "''") + "'").Length != 0)
                                 {
                                     oParameters = new List<string>();
-                                    oParameters.Add("Internal Revision Number ("
-                                        + oRevisionSeriesListMaster.revisionSeriesList[i].INTERNAL_REV_NO.Value);
+                                    oParameters.Add("External Revision Number ("
+                                        + oRevisionSeriesListMaster.revisionSeriesList[i].EXTERNAL_REV_NO);
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Masters, CGlobals.MASTERS_ALREADY_EXISTS, oParameters, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error);
                                     bValidRun = false;
                                 }
@@ -384,7 +382,7 @@ namespace PelvaNix
 
                                     oParameters = new List<string>();
                                     oParameters.Add(string.Join(",", docTypes));
-                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Masters, CGlobals.MASTERS_REVSERIESDELETE_FAILED), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error);
+                                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Masters, CGlobals.MASTERS_REVSERIESDELETE_FAILED, oParameters, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error);
                                     bValidRun = false;
                                 }
                             }
