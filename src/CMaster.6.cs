@@ -128,7 +128,7 @@ namespace PelvaNix
 							{
 								list = new List<string>();
 								list.Add("Life cycle status");
-								moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CommonMaster, 3, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Error, null);
+								moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CommonMaster, 3, list, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Error, null);
 								return result;
 							}
 							dataSet = new DataSet();
@@ -138,7 +138,7 @@ namespace PelvaNix
 								list = new List<string>();
 								list.Add("Life Cycle Status Code");
 								list.Add("Document(s)");
-								moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CommonMaster, 313, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Error, null);
+								moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CommonMaster, 313, list, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Error, null);
 								flag = false;
 							}
 							list4 = new List<string>();
@@ -371,7 +371,7 @@ namespace PelvaNix
 						dictionary[text] = dictionary[text] + " WHERE " + dataSet.Tables[0].Rows[0]["FIELD_NAME"].ToString() + " = " + TypeConvertion(Result, obj);
 					}
 				}
-				if (text2.Trim().Length > 0)
+				if (text2.Trim().Length > 0 && dictionary.ContainsKey(text))
 				{
 					if (dictionary[text].Contains(" WHERE "))
 					{
