@@ -54,7 +54,7 @@ namespace PelvaNix
                 }
 
 
-                if (oDistributionList != null && oDistributionList.dlHeader.OBJECT_TYPE == (int)CEnumerator.SecurityEunm.Project)
+                if (oDistributionList != null && oDistributionList.dlHeader != null && oDistributionList.dlHeader.OBJECT_TYPE == (int)CEnumerator.SecurityEunm.Project)
                 {
                     if (oDistributionList.dlHeader.OBJECT_ID != null && oDistributionList.dlHeader.OBJECT_ID != moBaton.iUserId)
                     {
@@ -64,7 +64,7 @@ namespace PelvaNix
                         return iReturnValue;
                     }
                 }
-                else if(!(moBaton.msLoginName.ToUpper().Equals("ADMIN")))
+                else if(oDistributionList != null && oDistributionList.dlHeader != null && !(moBaton.msLoginName.ToUpper().Equals("ADMIN")))
                 {
                     if (oCBLSecurity.CheckSecurity<CEnumerator.Project.Security>(CEnumerator.Objects.Project, (int)oDistributionList.dlHeader.OBJECT_ID,
                         CEnumerator.Project.Security.Add, moBaton.msLoginName) !=  CEnumerator.SecurityAccess.Allowed)
@@ -291,7 +291,7 @@ namespace PelvaNix
                 }
 
 
-                if (oDistributionList.dlUsers != null && oDistributionList.dlUsers.Count() > 0)
+                if (oDistributionList.dlUsers != null && oDistributionList.dlUsers.Where(x => x.OPERATION_ID == 0).Count() > 0)
                 {
                     userValidationList = new List<string>();
                     sValidUsersList = string.Join(",", oDistributionList.dlUsers.Where(x => x.OPERATION_ID == 0).Select(c => c.USER_ID.ToString()).ToArray<string>());
