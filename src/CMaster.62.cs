@@ -83,6 +83,7 @@ namespace PelvaNix
                 {
                     bRetVal = false;
                     moBaton.Messages.Add(Msg.CMsgManager.GetMessage(CE.Modules.MASTER, 2));
+                    return iRetVal;
                 }
 
                 // Validation for DL_ID
@@ -128,9 +129,9 @@ namespace PelvaNix
                     (oDistributionList.dlHeader.DL_DESC != null && !oDistributionList.dlHeader.DL_DESC.Equals(strDLName)))
                 {
 
-                    // A null DL_TYPE counts as type 0 here. The new name must be unique among type
+                    // A null DL_TYPE counts as the stored type here. The new name must be unique among type
                     // 0 lists with the same OBJECT_TYPE and OBJECT_ID.
-                    if (oDistributionList.dlHeader.DL_TYPE == null || oDistributionList.dlHeader.DL_TYPE == 0)
+                    if ((oDistributionList.dlHeader.DL_TYPE ?? iExistingDLType) == 0)
                     {
                         dsResourceCheck = new DataSet();
                         CSM.MakeParm(ref dsResourceCheck, "DL_DESC", DB.DataTypes.VARCHAR, oDistributionList.dlHeader.DL_DESC, DB.DBOperators.EQUALS);
@@ -150,10 +151,10 @@ namespace PelvaNix
                     // Type 1 lists owned by OBJECT_TYPE 20 are checked by query 266, which is
                     // given the name, 20, 1 and the list id. The name goes through CompileSQL
                     // because it is passed as text into the query.
-                    if (oDistributionList.dlHeader.DL_TYPE == 1 && oDistributionList.dlHeader.OBJECT_TYPE == 20)
+                    if ((oDistributionList.dlHeader.DL_TYPE ?? iExistingDLType) == 1 && oDistributionList.dlHeader.OBJECT_TYPE == 20)
                     {
                         strSQLParams = new List<string>();
-                        strSQLParams.Add(oTools.CompileSQL(oDistributionList.dlHeader.DL_DESC.ToString()));
+                        strSQLParams.Add(oTools.CompileSQL((oDistributionList.dlHeader.DL_DESC ?? strDLName).ToString()));
                         strSQLParams.Add(20.ToString());
                         strSQLParams.Add(1.ToString());
                         strSQLParams.Add(iDLId.ToString());
@@ -322,9 +323,8 @@ namespace PelvaNix
                         // address is then checked against that in-memory table instead of querying
                         // once per contact.
                         dsExtUniqueCheck = oDBManager.GetData(CSM.GetSQL(CE.Modules.MASTER, 194, strSQLParams), false);
-                        // If the table is missing, message 434 is added, but the loop below still
-                        // reads Tables[0]. Any exception from that read is reported through
-                        // message 1 in the catch block.
+                        // If the table is missing, message 434 is added and the loop below skips
+                        // the in-memory uniqueness check.
                         if (dsExtUniqueCheck == null || dsExtUniqueCheck.Tables.Count == 0)
                         {
                             bRetVal = false;
@@ -337,20 +337,20 @@ namespace PelvaNix
                             if (oDistributionList.dlExternalUsers[i].OPERATION_ID == 0)
                             {
                                 // Null checks                                
-                                if (oDistributionList.dlExternalUsers[i].USER_NAME == null || oDistributionList.dlExternalUsers[i].USER_NAME.Length < 0)
+                                if (oDistributionList.dlExternalUsers[i].USER_NAME == null || oDistributionList.dlExternalUsers[i].USER_NAME.Length == 0)
                                 {
                                     bRetVal = false;
                                     moBaton.Messages.Add(Msg.CMsgManager.GetMessage(CE.Modules.MASTER, 356));
                                 }
 
-                                if (oDistributionList.dlExternalUsers[i].EMAIL_ID == null || oDistributionList.dlExternalUsers[i].EMAIL_ID.Length < 0)
+                                if (oDistributionList.dlExternalUsers[i].EMAIL_ID == null || oDistributionList.dlExternalUsers[i].EMAIL_ID.Length == 0)
                                 {
                                     bRetVal = false;
                                     moBaton.Messages.Add(Msg.CMsgManager.GetMessage(CE.Modules.MASTER, 357));
                                 }
 
                                 //Email uniqueness in the DL check
-                                if (dsExtUniqueCheck.Tables[0].Select("EMAIL_ID = '" + oTools.CompileSQL(oDistributionList.dlExternalUsers[i].EMAIL_ID) + "'").Length > 0)
+                                if (dsExtUniqueCheck != null && dsExtUniqueCheck.Tables.Count > 0 && dsExtUniqueCheck.Tables[0].Select("EMAIL_ID = '" + oTools.CompileSQL(oDistributionList.dlExternalUsers[i].EMAIL_ID) + "'").Length > 0)
                                 {
                                     bRetVal = false;
                                     strSQLParams = new List<string>();

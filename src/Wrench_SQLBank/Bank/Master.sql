@@ -182,6 +182,8 @@ UPDATE HOLIDAY_CALENDER SET {0} WHERE HOLIDAY_ID = {1}
 DELETE FROM HOLIDAY_CALENDER WHERE CALENDAR_ID = {0} AND HOLIDAY_ID = {1}
 --#192 ValidateUpdateDistributionList: the distribution lists, {0} the caller's " AND <condition>"
 SELECT DL_ID, DL_CODE, DL_DESC, OBJECT_TYPE, OBJECT_ID, DL_TYPE, DL_CATEGORY FROM DISTRIBUTION_LIST WHERE 1 = 1 {0}
+--#266@CMaster.62 ValidateUpdateDistributionList: the lists other than {3} named {0} (escaped by the caller) of owner type {1} and list type {2}
+SELECT DL_ID FROM DISTRIBUTION_LIST WHERE DL_DESC = '{0}' AND OBJECT_TYPE = {1} AND DL_TYPE = {2} AND DL_ID <> {3}
 --#1045 UpdateUserGroupMaster: sets ({0} the SET list) user group {1}
 UPDATE USER_GROUP_MSTR SET {0} WHERE GROUP_CODE = {1}
 --#1062 UpdateUserGroupMaster: one group at a time takes self-registered users; the others ({0} the group that does) stop
