@@ -120,6 +120,7 @@ namespace PelvaNix
                 {
                     bValidate = false;
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.eBizLogicMaster, 2));
+                    return RetVal;
                 }
                 oParamList = new List<string>();
                 oParamList.Add(" AND DL_ID = " + oDistributionList.dlHeader.DL_ID.ToString());
@@ -269,7 +270,7 @@ namespace PelvaNix
                 }
                 if (iObjectType >= 0)
                 {
-                    sWhereCondition = " AND DL.OBJECT_ID = " + iObjectId + " AND DL.OBJECT_TYPE = " + iObjectType;
+                    sWhereCondition = sWhereCondition + " AND DL.OBJECT_ID = " + iObjectId + " AND DL.OBJECT_TYPE = " + iObjectType;
                 }
 
                 if (oDataRequest.filterCriteria != null && oDataRequest.filterCriteria.Count > 0)
@@ -278,7 +279,7 @@ namespace PelvaNix
                     if (sFilter.Length > 0)
                     {
                         sFilter = " AND " + sFilter;
-                        sWhereCondition = sFilter.Trim();
+                        sWhereCondition = sWhereCondition + " " + sFilter.Trim();
                     }
                 }
 
