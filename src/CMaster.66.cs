@@ -382,16 +382,16 @@ namespace PelvaNix
 						}
 
 						// Member changes are logged from the request entries with OPERATION_ID 0
-						// or 2, one log entry per user.
+						// or 2 that produced a statement, one log entry per user.
 						if(oUSER_GROUPS_INFO.groupUsers!=null &&oUSER_GROUPS_INFO.groupUsers.Count > 0)
 						{
 							for(int nRow=0; nRow<oUSER_GROUPS_INFO.groupUsers.Count; nRow++)
 							{
-								if(oUSER_GROUPS_INFO.groupUsers[nRow].OPERATION_ID == 0)
+								if(oUSER_GROUPS_INFO.groupUsers[nRow].OPERATION_ID == 0 && oUsersToUpdate.Contains(Convert.ToInt32(oUSER_GROUPS_INFO.groupUsers[nRow].USER_ID.ToString())))
 								{
 									LogOperation(Wrench_Shared.CEnumerator.Masters.Operations.MODIFY, 88, oUSER_GROUPS_INFO.groupUsers[nRow].USER_ID, "Added to the User Group " + sGroupDesc );
 								}
-								else if(oUSER_GROUPS_INFO.groupUsers[nRow].OPERATION_ID == 2)
+								else if(oUSER_GROUPS_INFO.groupUsers[nRow].OPERATION_ID == 2 && oUsersToUpdate.Contains(Convert.ToInt32(oUSER_GROUPS_INFO.groupUsers[nRow].USER_ID.ToString())))
 								{
 									LogOperation(Wrench_Shared.CEnumerator.Masters.Operations.MODIFY, 88, oUSER_GROUPS_INFO.groupUsers[nRow].USER_ID, "Removed from the User Group " + sGroupDesc );
 								}
