@@ -206,11 +206,12 @@ namespace PelvaNix
                               null, (int)MessageType.ERROR), string.Empty, -1, -1, string.Empty, 1, null, MessageType.ERROR);
                             }
 
-                            // asMessageParms here still holds whatever an earlier check left in
-                            // it, or null if none ran.
+                            // The message names the ADMIN login.
                             if (oUSER_GROUPS_INFO.GROUP_CODE == 1 && oUSER_GROUPS_INFO.groupUsers.Where(x => x.OPERATION_ID == (int)CEnumerator.DBManager.DBOperations.DELETE && x.USER_ID == iAdminUserID).Count() > 0) //SVs group code.
                             {
                                 bValidForsv = false;
+                                asMessageParms = new List<string>();
+                                asMessageParms.Add("ADMIN");
                                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.PARAMETER_VALIDATIONS, MessageId.INVLAID_USER_ID_WITH_GROUP_CODE,
                                    asMessageParms, (int)MessageType.ERROR), string.Empty, -1, -1, string.Empty, 1, null, MessageType.ERROR);
                             }
