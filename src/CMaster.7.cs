@@ -87,7 +87,7 @@ namespace PelvaNix
                     sTableName = loDataSet.Tables[0].Rows[0]["TABLE_NAME"].ToString();
                     if (sSortBy.Length > 0)
                     {
-                        loSQLDictionary.Add(sTableName, CSQLManager.MakeOrder("SELECT " + loDataSet.Tables[1].Rows[0]["FILED_LIST"].ToString() + " FROM " + sTableName, sSortBy, DBManager.OrderBy.ASC));
+                        loSQLDictionary.Add(sTableName, CSQLManager.MakeOrder("SELECT " + loDataSet.Tables[1].Rows[0]["FILED_LIST"].ToString() + " FROM " + sTableName + sFilter, sSortBy, DBManager.OrderBy.ASC));
 
                     }
                     else
@@ -96,7 +96,7 @@ namespace PelvaNix
                     }
                 }
 
-                if (sFilter.Trim().Length > 0) { loSQLDictionary[sTableName] += sFilter; }
+                if (sFilter.Trim().Length > 0 && sSortBy.Length == 0) { loSQLDictionary[sTableName] += sFilter; }
 
                 oDataResponse = oDBManager.GetData(loSQLDictionary);
 
@@ -137,7 +137,7 @@ namespace PelvaNix
             Dictionary<string, string> loSQLDictionary = null;
             int liDATA_TYPE = -1;
             long liMASTER_ID = -1;
-            object oOutput = -1;
+            object oOutput = null;
             string sTABLE_NAME = string.Empty;
             string sCheckField = string.Empty;
             string sFilter = string.Empty;
@@ -172,7 +172,7 @@ namespace PelvaNix
                             {
                                 oOutput = oDataRequest.objectProperties[liCount].PROPERTY_VALUE;
                             }
-                            else if (oDataRequest.objectProperties[liCount].PROPERTY_VALUE.ToObject<List<long>>() is List<long>)
+                            else if (IsLongList(oDataRequest.objectProperties[liCount].PROPERTY_VALUE))
                             {
                                 loResultList = new List<object>();
                                 loResultList.AddRange(oDataRequest.objectProperties[liCount].PROPERTY_VALUE);
@@ -189,7 +189,7 @@ namespace PelvaNix
                 #endregion
 
 
-                if (liMASTER_ID < 0 || oOutput == null)
+                if (liMASTER_ID < 0 || (oOutput == null && loResultList == null))
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BANK, 2, null), string.Empty, -1, -1, string.Empty, ReferType.SCREENSHOT, null, Enumerator.MessageType.ERROR, null, Enumerator.ReturnCode.UNSUCCESSFUL, null);
                     return oDataResponse;
@@ -263,6 +263,18 @@ namespace PelvaNix
                 oTools = null;
             }
             return oDataResponse;
+        }
+
+        private static bool IsLongList(dynamic oValue)
+        {
+            try
+            {
+                return oValue.ToObject<List<long>>() is List<long>;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
     }
 }
