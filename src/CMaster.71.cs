@@ -470,7 +470,7 @@ namespace PelvaNix
 
                 //Validate if subOrigin is selected from Facilities or Facilities Group
                 //Doctors or Doctor Group only can be added as subOrigin
-                lsOrigins = string.Join(",", oOrigin.subOrigin.Where(x => x.OPERATION_ID == (int)CEnumerator.Operation.Add && x.SUB_ORIGIN_ID > 0).Select(x => x.SUB_ORIGIN_ID.ToString()).Distinct().ToList());
+                lsOrigins = oOrigin.subOrigin == null ? string.Empty : string.Join(",", oOrigin.subOrigin.Where(x => x.OPERATION_ID == (int)CEnumerator.Operation.Add && x.SUB_ORIGIN_ID > 0).Select(x => x.SUB_ORIGIN_ID.ToString()).Distinct().ToList());
                 // Only positive Add ids are looked up, and Distinct removes repeats. For example,
                 // ids 5, 5 and 9 give "5,9". Any row that SQL 296 returns rejects the whole
                 // request with message 451.
@@ -487,7 +487,7 @@ namespace PelvaNix
                 }
 
                 //Check if subOrigins are added to origin
-                if (oOrigin.subOrigin.Where(x => x.OPERATION_ID == (int)CEnumerator.Operation.Add && x.SUB_ORIGIN_ID < 0).Count() > 1 || oOrigin.subOrigin.Where(x => x.OPERATION_ID == (int)CEnumerator.Operation.Add && x.SUB_ORIGIN_ID < 0 && x.SUB_ORIGIN_TYPE != (int)CEnumerator.Document.OriginType.Facility).Count() > 0)
+                if (oOrigin.subOrigin != null && (oOrigin.subOrigin.Where(x => x.OPERATION_ID == (int)CEnumerator.Operation.Add && x.SUB_ORIGIN_ID < 0).Count() > 1 || oOrigin.subOrigin.Where(x => x.OPERATION_ID == (int)CEnumerator.Operation.Add && x.SUB_ORIGIN_ID < 0 && x.SUB_ORIGIN_TYPE != (int)CEnumerator.Document.OriginType.Facility).Count() > 0))
                 {
                     valid = false;
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.Masters_Origin, 451, null, 1), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Clear, null, CEnumerator.ReturnCode.Failure, null);

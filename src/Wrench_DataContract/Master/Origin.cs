@@ -254,8 +254,7 @@ namespace Wrench_DataContract.Master
 
         /// <summary>
         /// This list is null when the caller sends no sub-entries. ManageSubOrigin then writes
-        /// nothing and returns Failure. ValidateManageSubOrigin reads it without a null guard after
-        /// its first check.
+        /// nothing and returns Failure. ValidateManageSubOrigin then skips its sub-entry checks.
         /// </summary>
         [DataMember]
         public List<SubOrigin> subOrigin
