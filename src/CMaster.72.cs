@@ -240,6 +240,7 @@ public partial class CMaster
 		}
 		catch (Exception exc)
 		{
+			enReturnValue = WEnum.ReturnCode.Failure;
 			lstErrors = new List<string>();
 			lstErrors.Add(exc.Message);
 			moBaton.Messages.Add(
@@ -490,6 +491,7 @@ public partial class CMaster
 		}
 		catch (Exception exc)
 		{
+			enReturnValue = WEnum.ReturnCode.Failure;
 			lstErrors = new List<string>();
 			lstErrors.Add(exc.Message);
 			moBaton.Messages.Add(
