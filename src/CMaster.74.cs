@@ -63,7 +63,7 @@ namespace PelvaNix
                 }
 
                 if (sDocSheetSize.Length > 0)
-                    sFilterQuery = " AND SHT_DESC = " + "N*_NCS_SINGLE_QUOTES_*" + EscapeQuotedValue(sDocSheetSize) + "*_NCS_SINGLE_QUOTES_*";
+                    sFilterQuery += " AND SHT_DESC = " + "N*_NCS_SINGLE_QUOTES_*" + EscapeQuotedValue(sDocSheetSize) + "*_NCS_SINGLE_QUOTES_*";
 
                 oValuePairs = new Dictionary<string, string>();
 
