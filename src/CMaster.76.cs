@@ -73,7 +73,7 @@ namespace PelvaNix
                 }
                 if (oWorkFlowDesignMaster.wfStageLinkDetails != null)
                 {
-                    nMaxLinkId = ((from t in oWorkFlowDesignMaster.wfStageLinkDetails select t.LINK_ID).Max()).Value;
+                    nMaxLinkId = ((from t in oWorkFlowDesignMaster.wfStageLinkDetails select t.LINK_ID).Max()) ?? -1;
                 }
                 if (nMaxLinkId > nStageId)
                 {
