@@ -98,7 +98,7 @@ namespace PelvaNix
 
                 // Fewer than two stages adds message 115 and skips the per-stage checks in the
                 // else branch.
-                if (oWorkFlowDesignMaster.wfStageDetails != null && oWorkFlowDesignMaster.wfStageDetails.Count < 2)
+                if (oWorkFlowDesignMaster.wfStageDetails == null || oWorkFlowDesignMaster.wfStageDetails.Count < 2)
                 {
                     bIsValid = false;
                     // WorkFlowDesign has been failed, Atleast two valid stage named is mandatory.
@@ -164,8 +164,9 @@ namespace PelvaNix
                     }
                 }
 
-                //// Only when Stage Link Exists we need to do this validation.
-                if (oWorkFlowDesignMaster.wfStageLinkDetails != null)
+                //// Only when Stage Link Exists we need to do this validation. Without stages, message 115 above
+                //// already refuses the design and the links have no stage to be checked against.
+                if (oWorkFlowDesignMaster.wfStageLinkDetails != null && oWorkFlowDesignMaster.wfStageDetails != null)
                 {
                     //// We need to check duplicate item
                     //// Find all duplicates
@@ -175,7 +176,7 @@ namespace PelvaNix
                                          x.LINK_ID
                                      }
                                          into g
-                                     where g.Count() > 1
+                                     where g.Count() > 1 && g.Key.LINK_ID.HasValue
                                      select g.Key;
 
                     // Link ids must be unique within the design. This reports the same message 50
@@ -200,14 +201,14 @@ namespace PelvaNix
 
                         // The source stage must match a STAGE_ID among the stages sent in this
                         // same design. A link to a stage that exists only elsewhere fails here.
-                        if (oWorkFlowDesignMaster.wfStageDetails.Where(x => x.STAGE_ID == oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].SOURCE_STAGE_ID.Value).Count() < 1)
+                        if (!oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].SOURCE_STAGE_ID.HasValue || oWorkFlowDesignMaster.wfStageDetails.Where(x => x.STAGE_ID == oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].SOURCE_STAGE_ID.Value).Count() < 1)
                         {
                             bIsValid = false;
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WorkflowMaster, 265, null));
                         }
 
                         // The same rule as for the source applies to the destination stage.
-                        if (oWorkFlowDesignMaster.wfStageDetails.Where(x => x.STAGE_ID == oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].DESTINATION_STAGE_ID.Value).Count() < 1)
+                        if (!oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].DESTINATION_STAGE_ID.HasValue || oWorkFlowDesignMaster.wfStageDetails.Where(x => x.STAGE_ID == oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].DESTINATION_STAGE_ID.Value).Count() < 1)
                         {
                             bIsValid = false;
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WorkflowMaster, 266, null));
