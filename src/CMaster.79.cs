@@ -131,9 +131,9 @@ namespace PelvaNix
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTERS, 261, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.BusinessLogic);
                             }
 
-                            // Length can never be below 0, so this condition only rejects a null
-                            // name. An empty string passes through to the database name check.
-                            if (oWorkFlowDesignMaster.wfStageDetails[iCnt].STAGE_NAME == null || oWorkFlowDesignMaster.wfStageDetails[iCnt].STAGE_NAME.Length < 0)
+                            // A null or empty name is rejected. Any other name goes on to the
+                            // database name check.
+                            if (oWorkFlowDesignMaster.wfStageDetails[iCnt].STAGE_NAME == null || oWorkFlowDesignMaster.wfStageDetails[iCnt].STAGE_NAME.Length < 1)
                             {
                                 IsDataValid = false;
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTERS, 316, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.BusinessLogic);
@@ -224,9 +224,9 @@ namespace PelvaNix
                         {
 
                             // When the request carries stages, link endpoints must match a stage
-                            // id in that same request. Only when the stage list is null are the
-                            // endpoints looked up in the saved stages of this workflow.
-                            if (oWorkFlowDesignMaster.wfStageDetails != null)
+                            // id in that same request. Only when the stage list is null or empty
+                            // are the endpoints looked up in the saved stages of this workflow.
+                            if (oWorkFlowDesignMaster.wfStageDetails != null && oWorkFlowDesignMaster.wfStageDetails.Count > 0)
                             {
                                 // A missing source stage id makes .Value throw, and the exception
                                 // is reported through the catch block.
