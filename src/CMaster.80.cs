@@ -169,7 +169,7 @@ namespace PelvaNix
                 // order.
                 if (moDataSet.Tables[0].Rows[0]["LOCKED_BY"] != DBNull.Value &&
                     moDataSet.Tables[0].Rows[0]["LOCKED_BY"].ToString().Length > 0
-                    && moDataSet.Tables[0].Rows[0]["LOCKED_BY"].ToString().Equals(moBaton.msLoginName))
+                    && !moDataSet.Tables[0].Rows[0]["LOCKED_BY"].ToString().Equals(moBaton.msLoginName))
                 {
                     bIsValid = false;
                     oMessages = new List<String>();
