@@ -136,17 +136,18 @@ namespace PelvaNix
                                         if (oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.SOURCE_STAGE_ID.Value == oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_ID.Value).Count() < 1) { isValidate2 = false; moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 118, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
                                         if (oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.DESTINATION_STAGE_ID.Value == oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_ID.Value).Count() < 1) { isValidate2 = false; duplicateStages = new List<string>(); duplicateStages.Add(oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_NAME.ToString()); moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 119, duplicateStages, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
                                         if (oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.DESTINATION_STAGE_ID.Value == oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_ID.Value).Count() > 1) { isValidate2 = false; moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 126, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
-                                        // Single() throws unless exactly one link ends at this
-                                        // stage. With zero or several incoming links the messages
-                                        // above are already added, then this throws, so the catch
-                                        // adds one more message and the method returns Failure
-                                        // instead of RecordNotFound.
-                                        iStageID = oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.DESTINATION_STAGE_ID.Value == oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_ID.Value).Single().SOURCE_STAGE_ID.Value;
-                                        // Counts every outgoing link of the predecessor, including
-                                        // the one into this stage, so anything above one means the
-                                        // predecessor branches.
-                                        if (oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.SOURCE_STAGE_ID.Value == iStageID).Count() > 1) { isValidate2 = false; moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 127, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
-                                        if (oWorkFlowDesignMaster.wfStageDetails.Where(x => x.STAGE_ID.Value == iStageID && x.STAGE_TYPE.Value == 1).Count() > 0) { isValidate2 = false; moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 128, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
+                                        // The predecessor is looked up only when exactly one link
+                                        // ends at this stage. Zero or several incoming links are
+                                        // already reported by the messages above.
+                                        if (oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.DESTINATION_STAGE_ID.Value == oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_ID.Value).Count() == 1)
+                                        {
+                                            iStageID = oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.DESTINATION_STAGE_ID.Value == oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_ID.Value).Single().SOURCE_STAGE_ID.Value;
+                                            // Counts every outgoing link of the predecessor, including
+                                            // the one into this stage, so anything above one means the
+                                            // predecessor branches.
+                                            if (oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.SOURCE_STAGE_ID.Value == iStageID).Count() > 1) { isValidate2 = false; moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 127, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
+                                            if (oWorkFlowDesignMaster.wfStageDetails.Where(x => x.STAGE_ID.Value == iStageID && x.STAGE_TYPE.Value == 1).Count() > 0) { isValidate2 = false; moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 128, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
+                                        }
                                         // Checked once for each type 3 stage, so a small design
                                         // with several type 3 stages repeats this message.
                                         if (oWorkFlowDesignMaster.wfStageDetails.Count() < 4) { isValidate2 = false; moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 137, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
@@ -159,12 +160,14 @@ namespace PelvaNix
                                         if (oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.SOURCE_STAGE_ID.Value == oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_ID.Value).Count() < 1) { isValidate2 = false; moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 118, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
                                         if (oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.DESTINATION_STAGE_ID.Value == oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_ID.Value).Count() < 1) { isValidate2 = false; duplicateStages = new List<string>(); duplicateStages.Add(oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_NAME.ToString()); moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 119, duplicateStages, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
                                         if (oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.SOURCE_STAGE_ID.Value == oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_ID.Value).Count() > 1) { isValidate2 = false; moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 129, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
-                                        // Single() throws unless this stage has exactly one
-                                        // outgoing link. The checks above already flag zero or
-                                        // several, but this call then throws and the result
-                                        // becomes Failure through the catch.
-                                        iStageID = oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.SOURCE_STAGE_ID.Value == oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_ID.Value).Single().DESTINATION_STAGE_ID.Value;
-                                        if (oWorkFlowDesignMaster.wfStageDetails.Where(x => x.STAGE_ID.Value == iStageID && x.STAGE_TYPE.Value == 3).Count() > 0) { isValidate2 = false; moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 130, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
+                                        // The next stage is looked up only when this stage has
+                                        // exactly one outgoing link. The checks above already flag
+                                        // zero or several.
+                                        if (oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.SOURCE_STAGE_ID.Value == oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_ID.Value).Count() == 1)
+                                        {
+                                            iStageID = oWorkFlowDesignMaster.wfStageLinkDetails.Where(x => x.SOURCE_STAGE_ID.Value == oWorkFlowDesignMaster.wfStageDetails[iStageCnt].STAGE_ID.Value).Single().DESTINATION_STAGE_ID.Value;
+                                            if (oWorkFlowDesignMaster.wfStageDetails.Where(x => x.STAGE_ID.Value == iStageID && x.STAGE_TYPE.Value == 3).Count() > 0) { isValidate2 = false; moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MASTERS, 130, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.INFO, null, Wrench_Shared.CEnumerator.ReturnCode.Failure); }
+                                        }
                                         break;
 
                                     // Type 4 needs at least one incoming link and exactly one
@@ -232,7 +235,7 @@ namespace PelvaNix
             }
             catch (Exception ex)
             {
-                // Any exception, including those from Single() and .Value above, becomes one
+                // Any exception, including those from .Value above, becomes one
                 // message carrying ex.Message. rcode stays Failure.
                 duplicateStages = new List<string>();
                 duplicateStages.Add(ex.Message);
