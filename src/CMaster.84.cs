@@ -482,6 +482,7 @@ namespace PelvaNix
                         {
                             bIsSuccessful = false;
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BIZLOGIC, (int)MessageConstants.WF_TEAM_LINK_ID_CANT_BE_LESS_THAN_ONE, null, 1), "", -1, -1, "", 1, null, MessageType.ERROR, null);
+                            return ReturnCode.Failure;
                         }
 
                         //Added to check validity of LINK_ID
