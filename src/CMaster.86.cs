@@ -474,12 +474,13 @@ namespace PelvaNix
                         }
                         for (int l = 0; l < oWFTeamMaster.wfTeamStageLinkDetails.Count; l++)
                         {
-                            // A missing id or an id below 1 adds a message, and the loop carries
-                            // on to the membership check.
+                            // A missing id or an id below 1 adds a message, and the loop moves
+                            // on to the next link.
                             if (!oWFTeamMaster.wfTeamStageLinkDetails[l].LINK_ID.HasValue || oWFTeamMaster.wfTeamStageLinkDetails[l].LINK_ID.Value < 1)
                             {
                                 blnValidate = false;
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.XAMW_BIZ, (int)CEnumerator.WFTeamLinkId, null, 1));
+                                continue;
                             }
                             // Each link must belong to the team's workflow. The first link that
                             // does not stops validation.
@@ -503,6 +504,8 @@ namespace PelvaNix
                             // pass through unchecked.
                             if (oWFTeamMaster.wfTeamLinkModules[k].OPERATION_ID == 0)
                             {
+                                parms = new List<string>();
+                                parms.Add(oWFTeamMaster.wfTeamLinkModules[k].MODULE_ID.Value.ToString());
                                 // check mode_id is right
                                 if (!Enum.IsDefined(typeof(CEnumerator.Objects), oWFTeamMaster.wfTeamLinkModules[k].MODULE_ID.Value))
                                 {
