@@ -319,7 +319,7 @@ namespace PelvaNix
                 // The release is logged only after the update succeeds.
                 if (enReturnCode == CEnumerator.ReturnCode.Success)
                 {
-                    oWFTeamMaster.wfTeamMasterInfo.WF_ID = recWFTeamMasterId;
+                    oWFTeamMaster.wfTeamMasterInfo.WF_TEAM_ID = recWFTeamMasterId;
                     LogOperation(CEnumerator.Masters.Operations.RELEASE, 107, recWFTeamMasterId, "Workflow Team " + oWFTeamMaster.wfTeamMasterInfo.WF_TEAM_NAME + " has been Released.");
                     enReturnCode = CEnumerator.ReturnCode.Success;
                 }
