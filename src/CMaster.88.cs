@@ -55,8 +55,8 @@ namespace PelvaNix
                 {
                     return iRetCode;
                 }
-                // The .Value access needs WF_TEAM_ID to be set. If it is null, this throws, the
-                // catch block below reports it as a generic error, and the method returns Failed.
+                // Validation has already ensured that WF_TEAM_ID is set, so the .Value access
+                // cannot fail on a missing value.
                 iWFTeamID = oWFTeamMaster.wfTeamMasterInfo.WF_TEAM_ID.Value;
 
                 //Getting the WFTeamName
@@ -187,7 +187,7 @@ namespace PelvaNix
                 }
 
                 // Must have ID
-                if ((oWFTeamMaster == null) || (oWFTeamMaster.wfTeamMasterInfo == null) || (oWFTeamMaster.wfTeamMasterInfo.WF_ID == null || oWFTeamMaster.wfTeamMasterInfo.WF_ID < 2))
+                if ((oWFTeamMaster == null) || (oWFTeamMaster.wfTeamMasterInfo == null) || (oWFTeamMaster.wfTeamMasterInfo.WF_TEAM_ID == null || oWFTeamMaster.wfTeamMasterInfo.WF_TEAM_ID < 2))
                 {
                     bValidateData = false;
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 2), "", -1, -1, "");
