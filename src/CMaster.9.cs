@@ -42,7 +42,7 @@ namespace PelvaNix
                 CSecurity oSecurity = new CSecurity(ref this.moBaton);
                 CEnumerator.SecurityAccess eSecurityAccess = oSecurity.CheckSecurity(CEnumerator.Objects.MASTER,
                                                                                      (int)CEnumerator.Masters.CostCodeSecurity.MANAGECOSTCODE,
-                                                                                     CEnumerator.Masters.Security.ADD, this.moBaton.msLoginName);
+                                                                                     CEnumerator.Masters.Security.UPDATE, this.moBaton.msLoginName);
                 if(eSecurityAccess != Wrench_Shared.CEnumerator.SecurityAccess.ALLOWED)
                 {
                     return nReturnCode;
