@@ -44,7 +44,7 @@ namespace PelvaNix
                 // Security check
                 var oSecurity = new CSecurity(ref moBaton);
                 if (oSecurity.CheckSecurity(CEnumerator.Objects.MASTERS, 108,
-                    CEnumerator.Masters.Security.Read, moBaton.msLoginName, false)
+                    CEnumerator.Masters.Security.Create, moBaton.msLoginName, false)
                         != CEnumerator.SecurityAccess.Allow)
                 {
                     bIsValidationsPassed = false;
