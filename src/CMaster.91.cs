@@ -135,6 +135,10 @@ namespace PelvaNix
                         "Risk category " + sRiskCategoryName + " has been updated");
                     }
                 }
+                else
+                {
+                    return oReturnCode;
+                }
                 oReturnCode = ReturnCode.SUCCESSFUL;
                 return oReturnCode;
             }
