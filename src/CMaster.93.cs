@@ -261,7 +261,7 @@ namespace PelvaNix
                 CSecurity oSecurity = new CSecurity(ref moBaton);
 
                 //check User has Edit rights
-                if (oSecurity.CheckSecurity(CEnumerator.Objects.LocationInformationMaster, (int)Security.Edit, CEnumerator.Masters.Security.User, moBaton.msLoginName,false) != CEnumerator.SecurityAccess.FullAccess)
+                if (oSecurity.CheckSecurity(CEnumerator.Objects.RiskConsequenceMaster, (int)Security.Edit, CEnumerator.Masters.Security.Edit, moBaton.msLoginName,false) != CEnumerator.SecurityAccess.FullAccess)
                 {
                     //no edit rights - data not valid
                     bDataValid = false;
