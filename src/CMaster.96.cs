@@ -88,6 +88,7 @@ namespace PelvaNix
                 lstParams = new List<string>();
                 lstParams.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.EXCEPTION_HANDLER, 1, lstParams), "", -1, -1, "", 1);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {
@@ -195,6 +196,7 @@ namespace PelvaNix
                 lstParams = new List<string>();
                 lstParams.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.EXCEPTION_HANDLER, 1, lstParams), "", -1, -1, "", 1);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {
