@@ -53,11 +53,11 @@ namespace PelvaNix
                 objCutility = new CUtility(ref moBaton);
 
                 defectCategory = new List<DefectCategory>();
-                // Items are processed in ascending SL_NO so that a parent listed with a lower
-                // SL_NO is created before any child that points at it. A child whose parent has a
-                // higher SL_NO is created before the remap below reaches it, so it keeps the raw
-                // SL_NO as its parent id.
-                defectCategory = oDefectCategoryRequest.defectCategories.OrderBy(x => x.SL_NO).ToList();
+                // Items are processed in ascending SL_NO, except that a parent in the same request
+                // is moved ahead of any child that points at it. A child whose parent was not
+                // saved is not created, so it never keeps the raw SL_NO as its parent id.
+                defectCategory = OrderParentsFirst(oDefectCategoryRequest.defectCategories.OrderBy(x => x.SL_NO).ToList());
+                List<DefectCategory> unresolved = defectCategory.Where(x => x.PARENT_CATEGORY_ID != null && defectCategory.Any(p => p != x && p.SL_NO == x.PARENT_CATEGORY_ID)).ToList();
 
 
                 oReturn = new ProcessResponse();
@@ -88,7 +88,7 @@ namespace PelvaNix
                     // PROCESS_ID.Value throws when PROCESS_ID is null, and the catch then ends the
                     // whole loop. Every item must carry a PROCESS_ID.
                     moBaton.Messages.ProcessId = defectCategory[iCount].PROCESS_ID.Value;
-                    if (CreateDefectCategory(defectCategory[iCount]) == CEnumerator.ReturnCode.Pass)
+                    if (!unresolved.Contains(defectCategory[iCount]) && CreateDefectCategory(defectCategory[iCount]) == CEnumerator.ReturnCode.Pass)
                     {
                         // After a successful create, every item whose PARENT_CATEGORY_ID still
                         // equals this item's SL_NO is rewritten to the newly assigned
@@ -97,9 +97,10 @@ namespace PelvaNix
                         // PARENT_CATEGORY_ID 3 becomes 1045 once SL_NO 3 is saved as id 1045.
                         defectCategory.ForEach(x =>
                         {
-                            if (x.PARENT_CATEGORY_ID == defectCategory[iCount].SL_NO)
+                            if (unresolved.Contains(x) && x.PARENT_CATEGORY_ID == defectCategory[iCount].SL_NO)
                             {
                                 x.PARENT_CATEGORY_ID = defectCategory[iCount].DEFECT_CATEGORY_ID;
+                                unresolved.Remove(x);
                             }
                         });
                         moBaton.Messages.ProcessStatus = 1;
@@ -112,7 +113,9 @@ namespace PelvaNix
                     {
                         // Only the ProcessStatus for the current ProcessId is marked -1 here. The
                         // remaining items are still attempted, and children of a failed parent
-                        // keep the SL_NO as their parent id.
+                        // are marked failed without being created.
+                        if (unresolved.Contains(defectCategory[iCount]))
+                            moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Modules.MASTERS, 3), "", -1, -1, "", 1, null, MessageType.Error, null);
                         moBaton.Messages.ProcessStatus = -1;
                     }
                     if (iBulkOperationId > 0)
@@ -173,6 +176,19 @@ namespace PelvaNix
             }
 
             return oReturn;
+        }
+
+        private static List<DefectCategory> OrderParentsFirst(List<DefectCategory> items)
+        {
+            List<DefectCategory> ordered = new List<DefectCategory>();
+            List<DefectCategory> remaining = new List<DefectCategory>(items);
+            while (remaining.Count > 0)
+            {
+                DefectCategory next = remaining.FirstOrDefault(x => x.PARENT_CATEGORY_ID == null || !remaining.Any(p => p != x && p.SL_NO == x.PARENT_CATEGORY_ID)) ?? remaining[0];
+                ordered.Add(next);
+                remaining.Remove(next);
+            }
+            return ordered;
         }
 
         /// <summary>
