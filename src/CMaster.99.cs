@@ -232,9 +232,8 @@ namespace PelvaNix
 				if (!string.IsNullOrEmpty(sauMessages))
 				{
 					// If writing the audit entry fails, the result becomes Warning and a message
-					// is added, but the method carries on. The session release below still sets
-					// Success at the end, so that Warning is overwritten unless the release
-					// returns early.
+					// is added, but the method carries on. The session release below keeps that
+					// Warning instead of setting Success at the end.
 					if (LogOperation(Wrench_Shared.CEnumerator.Masters.Operations.Disable, 88, oDisableUser.USER_ID.Value, sauMessages) != Wrench_Shared.CEnumerator.ReturnCode.Success)
 					{
 						eRetVal = Wrench_Shared.CEnumerator.ReturnCode.Warning;
@@ -273,7 +272,8 @@ namespace PelvaNix
 
 				// Success is reached only when every listed login has been released, or when there
 				// were none.
-				eRetVal = Wrench_Shared.CEnumerator.ReturnCode.Success;
+				if (eRetVal != Wrench_Shared.CEnumerator.ReturnCode.Warning)
+					eRetVal = Wrench_Shared.CEnumerator.ReturnCode.Success;
 
 				#endregion
 
