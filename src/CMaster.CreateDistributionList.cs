@@ -21,7 +21,7 @@ namespace PelvaNix
         /// Creates one distribution list and its members. Every insert, link and update is
         /// collected into mysqllist and run together by a single ExecuteSQL call near the end.
         /// Returns Failure on null input, failed validation, an internal user not found, a failed
-        /// batch or an exception, and adds the reason to moBaton.Messages wherever this method
+        /// address book update, a failed batch or an exception, and adds the reason to moBaton.Messages wherever this method
         /// reports one.
         /// </summary>
         public CEnumerator.ReturnCode CreateDistributionList(DataContract.Master.DistributonList oDistributionList)
@@ -310,10 +310,13 @@ namespace PelvaNix
                              }
 
                         }
-                        // ManageAddressBook is called here, before the batch runs. Link rows are
-                        // built only if it reports Success and added rows remain. Otherwise
-                        // creation carries on without linking new contacts.
-                        if (oCUtility.ManageAddressBook(ref oDataSet) == CEnumerator.ReturnCode.Success && oDataSet.Tables["INPUT_ADD_EMAIL_ADDRESS"] != null && oDataSet.Tables["INPUT_ADD_EMAIL_ADDRESS"].Rows.Count>0)
+                        // ManageAddressBook is called here, before the batch runs. If it does not
+                        // report Success, creation stops. Link rows are built only if added rows remain.
+                        if (oCUtility.ManageAddressBook(ref oDataSet) != CEnumerator.ReturnCode.Success)
+                        {
+                            return CEnumerator.ReturnCode.Failure;
+                        }
+                        if (oDataSet.Tables["INPUT_ADD_EMAIL_ADDRESS"] != null && oDataSet.Tables["INPUT_ADD_EMAIL_ADDRESS"].Rows.Count>0)
                         {
                             for (int i=0; i< oDataSet.Tables["INPUT_ADD_EMAIL_ADDRESS"].Rows.Count; i++)
                             {
