@@ -126,6 +126,7 @@ namespace PelvaNix
 
                 /*get new user id*/
                 iNewUserId = this.GetNextId(CEnumerator.Masters.Identifiers.User, 1);
+                sUserName = oUser.userInfo.LOGIN_NAME;
 
                 /*get details from user masters instance object*/
 
@@ -583,7 +584,7 @@ namespace PelvaNix
                         {
                             oRow = dsControl.Tables["INPUT_MAIN"].NewRow();
                             oRow["PROCESS_ID"] = 1;
-                            oRow["ORDER_ID"] = oUser.userProjectRoles[iCtr].ORDER_ID;
+                            oRow["ORDER_ID"] = oUser.userProjects[iCtr].ORDER_ID;
                             dsControl.Tables["INPUT_MAIN"].Rows.Add(oRow); //adding input row to the dataset
 
                             oRow = dsControl.Tables["REMOVE_ORDER_RESOURCES"].NewRow();
