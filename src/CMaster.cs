@@ -92,10 +92,9 @@ namespace PelvaNix
                                 {
                                     roDsInput.Tables["INPUT_MAIN"].Columns.Add("NEW_OBJECT_ID", typeof(int));
                                 }
-                                // The new id is always written to row 0 of the outer INPUT_MAIN,
-                                // not to row iIndex. With several Add rows, each later row
-                                // overwrites the value written by the one before.
-                                roDsInput.Tables["INPUT_MAIN"].Rows[0]["NEW_OBJECT_ID"] = oDsDetailInput.Tables["INPUT_MAIN"].Rows[0]["NEW_OBJECT_ID"];
+                                // The new id is written to row iIndex of the outer INPUT_MAIN,
+                                // the row of the process that produced it.
+                                roDsInput.Tables["INPUT_MAIN"].Rows[iIndex]["NEW_OBJECT_ID"] = oDsDetailInput.Tables["INPUT_MAIN"].Rows[0]["NEW_OBJECT_ID"];
                                 if (oExitResult.ObjectInfo == null)
                                 {
                                     oExitResult.ObjectInfo = new List<ObjectInfo>();
@@ -377,6 +376,10 @@ namespace PelvaNix
                     {
                         // The value comes from row 0 only, so any further rows in the detail input
                         // are ignored for the insert.
+                        if (oDsMasterDetail.Tables[1].Rows[iCtrRow]["IS_PRIMARY_KEY"].ToString().Equals("1"))
+                        {
+                            int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0][sFieldName].ToString(), out iKeyId);
+                        }
                         CSQLManager.MakeParm(ref oDsParameter, sFieldName,
                                                 (CEnumerator.DBManager.DataTypes)iDataType,
                                                 oDsInput.Tables["INPUT_MAIN"].Rows[0][sFieldName].ToString(),
@@ -418,8 +421,8 @@ namespace PelvaNix
                 {
                     oDsInput.Tables["INPUT_MAIN"].Columns.Add("NEW_OBJECT_ID", typeof(int));
                 }
-                // If the key came from the input rather than GetNextId, iKeyId is still -1 here.
-                // NEW_OBJECT_ID and the logged key are then -1.
+                // If the key came from the input rather than GetNextId, iKeyId holds the value
+                // read from the input.
                 oDsInput.Tables["INPUT_MAIN"].Rows[0]["NEW_OBJECT_ID"] = iKeyId;
                 #endregion
 
