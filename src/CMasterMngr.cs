@@ -444,12 +444,14 @@ namespace PelvaNix
                 else if (sProcessStatus.Contains(ProcessStatus.sUpdateACTIVITY_MASTER.ToString()) && oDsInput.Tables[0].Rows.Count > 0
                     && oDsOldData.Tables[0].Rows.Count > 0)
                 {
-                    // Activity update: this loop has no per-column reset and no compare, so every
-                    // column is audited. Only ACTIVITY_DESCRIPTION fills in values; other columns
-                    // reuse whatever the strings held before.
+                    // Activity update: values are reset for each column and only a column whose
+                    // text differs is audited. Only ACTIVITY_DESCRIPTION fills in values; other
+                    // columns stay empty on both sides.
                     for (int i = 0; i < oDsInput.Tables[PSTable.ACTIVITY_MASTER.ToString()].Columns.Count; i++)
                     {
                         strColName = oDsInput.Tables[PSTable.ACTIVITY_MASTER.ToString()].Columns[i].ColumnName;
+                        strActivityType = string.Empty;
+                        strActivityDescription = string.Empty;
 
                         if (oDsOldData.Tables[PSTable.ACTIVITY_MASTER.ToString()].Columns.Contains(strColName) && oDsInput.Tables[PSTable.ACTIVITY_MASTER.ToString()].Rows[0][strColName] != DBNull.Value)
                         {
@@ -460,7 +462,8 @@ namespace PelvaNix
                                 strActivityType = oDsOldData.Tables[PSTable.ACTIVITY_MASTER.ToString()].Rows[0][strColName].ToString();
                             }
                         }
-                        oCTools.AuditChange(PSTable.ACTIVITY_MASTER.ToString(), strColName, strActivityType, strActivityDescription, "");
+                        if (strActivityType != strActivityDescription)
+                            oCTools.AuditChange(PSTable.ACTIVITY_MASTER.ToString(), strColName, strActivityType, strActivityDescription, "");
                     }
 
                     // For the child tables, OPERATION_ID "0" logs the row as added (new value
@@ -651,12 +654,14 @@ namespace PelvaNix
                 else if (sProcessStatus.Contains(ProcessStatus.sUpdateBLOCK_MASTER.ToString()) && oDsInput.Tables[0].Rows.Count > 0
                     && oDsOldData.Tables[0].Rows.Count > 0)
                 {
-                    // Block update: each column is logged without a compare, and columns outside
-                    // the switch reuse the previous values. The new BLOCK_TYPE is logged as the
-                    // enum name while the old one stays the raw number.
+                    // Block update: values are reset for each column and only a column whose text
+                    // differs is logged; columns outside the switch stay empty. Both the new and
+                    // the old BLOCK_TYPE are logged as the enum name.
                     for (int i = 0; i < oDsInput.Tables["NGEN_BLOCK_MASTER"].Columns.Count; i++)
                     {
                         strColName = oDsInput.Tables["NGEN_BLOCK_MASTER"].Columns[i].ColumnName;
+                        strActivityType = string.Empty;
+                        strActivityDescription = string.Empty;
 
                         if (oDsOldData.Tables["NGEN_BLOCK_MASTER"].Columns.Contains(strColName) && oDsInput.Tables["NGEN_BLOCK_MASTER"].Rows[0][strColName] != DBNull.Value)
                         {
@@ -667,7 +672,7 @@ namespace PelvaNix
                                         // Convert.ToInt32 throws on non-numeric text, and the
                                         // catch then fails the whole call.
                                         strActivityDescription = ((NumberGenerator.BlockType)Convert.ToInt32(oDsInput.Tables["NGEN_BLOCK_MASTER"].Rows[0][strColName].ToString())).ToString();
-                                        strActivityType = oDsOldData.Tables["NGEN_BLOCK_MASTER"].Rows[0][strColName].ToString();
+                                        strActivityType = oDsOldData.Tables["NGEN_BLOCK_MASTER"].Rows[0][strColName] != DBNull.Value ? ((NumberGenerator.BlockType)Convert.ToInt32(oDsOldData.Tables["NGEN_BLOCK_MASTER"].Rows[0][strColName].ToString())).ToString() : string.Empty;
                                         strColName = "Type";
                                     }
                                     break;
@@ -684,24 +689,28 @@ namespace PelvaNix
                                     break;
                             }
                         }
-                        oCTools.AuditChange("NGEN_BLOCK_MASTER", strColName, strActivityType, strActivityDescription, "");
+                        if (strActivityType != strActivityDescription)
+                            oCTools.AuditChange("NGEN_BLOCK_MASTER", strColName, strActivityType, strActivityDescription, "");
                     }
                 }
                 else if (sProcessStatus.Contains(ProcessStatus.sUpdateORIGIN.ToString()) && oDsInput.Tables[0].Rows.Count > 0
                     && oDsOldData.Tables[0].Rows.Count > 0)
                 {
-                    // Origin update: every column is logged without a compare. A column skipped by
-                    // the null check repeats the previous column's values.
+                    // Origin update: values are reset for each column and only a column whose text
+                    // differs is logged. A column skipped by the null check stays empty.
                     for (int i = 0; i < oDsInput.Tables["ORIGIN"].Columns.Count; i++)
                     {
                         strColName = oDsInput.Tables["ORIGIN"].Columns[i].ColumnName;
+                        strActivityType = string.Empty;
+                        strActivityDescription = string.Empty;
 
                         if (oDsOldData.Tables["ORIGIN"].Columns.Contains(strColName) && oDsInput.Tables["ORIGIN"].Rows[0][strColName] != DBNull.Value)
                         {
                             strActivityDescription = oDsInput.Tables["ORIGIN"].Rows[0][strColName].ToString();
                             strActivityType = oDsOldData.Tables["ORIGIN"].Rows[0][strColName].ToString();
                         }
-                        oCTools.AuditChange("ORIGIN", strColName, strActivityType, strActivityDescription, "");
+                        if (strActivityType != strActivityDescription)
+                            oCTools.AuditChange("ORIGIN", strColName, strActivityType, strActivityDescription, "");
                     }
                 }
 
