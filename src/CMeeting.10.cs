@@ -394,6 +394,10 @@ namespace PelvaNix
                         }
                     }
                 }
+                else if (nStatus != (int)CEnumerator.Meeting.Statuses.Rejected)
+                {
+                    return lnRetVal;
+                }
 
                 //Log Details
                 if (nStatus != (int)CEnumerator.Meeting.Statuses.Rejected)
