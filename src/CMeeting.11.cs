@@ -275,10 +275,14 @@ namespace PelvaNix
                             }
                         }
                     }
+                    else
+                    {
+                        bValidateConfigStatus = false;
+                    }
                 }
 
                 // bValidateConfigStatus stays true on paths where nothing failed. If ExecuteSQL
-                // does not succeed, no branch clears it, and the method still reports Success.
+                // does not succeed, it is cleared as well, and the method reports GeneralError.
                 if (bValidateConfigStatus)
                 {
                     eReturnCode = Wrench_Shared.CEnumerator.ReturnCode.Success;
