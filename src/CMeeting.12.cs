@@ -92,6 +92,10 @@ namespace PelvaNix
 						// Log the change
 			            LogOperation(CEnumerator.Meeting.Operations.Publish, Convert.ToInt32(oPublishMeeting.meetingHeader.MEETING_ID), "Meeting '" + oData.Tables[0].Rows[0][CDataLib.Fields.MEETING_REF_NO.ToString()].ToString() + "' has been published.");
 		            }
+		            else
+		            {
+			            bFilesPublished = false;
+		            }
 	            }
 
 				// Flag operation as successful
