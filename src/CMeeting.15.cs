@@ -245,7 +245,7 @@ namespace PelvaNix
                                 // above, so SingleOrDefault finds exactly one here.
                                 liMinutesUser.Remove(liMinutesUser.SingleOrDefault(x => x.LOGIN_NAME == oDsMeetingUserDetails.Tables[0].Rows[i]["LOGIN_NAME"].ToString()));
                             }
-                            if (oReAssignMeeting.meetingUsers.Exists(x => x.OPERATION_ID == (int)CEnumerator.Meeting.Operations.ADD_MEETING_USER && x.USER_TYPE == (int)CEnumerator.Meeting.UserType.INVITEE
+                            if (oReAssignMeeting.meetingUsers != null && oReAssignMeeting.meetingUsers.Exists(x => x.OPERATION_ID == (int)CEnumerator.Meeting.Operations.ADD_MEETING_USER && x.USER_TYPE == (int)CEnumerator.Meeting.UserType.INVITEE
                                 && x.LOGIN_NAME == oDsMeetingUserDetails.Tables[0].Rows[i]["LOGIN_NAME"].ToString()))
                             {
                                 // Two identical ADD_MEETING_USER invitee entries for one login
