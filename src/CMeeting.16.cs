@@ -362,7 +362,10 @@ namespace PelvaNix
                     if (oCreateMinute.MinuteActionee.Exists(x => x.IS_VALID != null && x.IS_VALID == 0))
                     {
                         this.moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Meeting, 197), "", -1, -1, "", 1, null, MessageType.Exception, null);
-                        functionReturnValue = ReturnCode.PartialTransactionCompleted;
+                        if (functionReturnValue == ReturnCode.TransactionCompleted)
+                        {
+                            functionReturnValue = ReturnCode.PartialTransactionCompleted;
+                        }
                     }
 
                 }
@@ -374,7 +377,10 @@ namespace PelvaNix
                     if (oCreateMinute.MinuteNonInvitee.Exists(x => x.IS_VALID != null && x.IS_VALID == 0))
                     {
                         this.moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Meeting, 198), "", -1, -1, "", 1, null, MessageType.Exception, null);
-                        functionReturnValue = ReturnCode.PartialTransactionCompleted;
+                        if (functionReturnValue == ReturnCode.TransactionCompleted)
+                        {
+                            functionReturnValue = ReturnCode.PartialTransactionCompleted;
+                        }
                     }
                 }
             }
