@@ -225,7 +225,7 @@ namespace PelvaNix
                             }
                             if(asUpdateUsers[iOpIndex].DURATION != null)
                             {
-                                CSQLManager.MakeParm(ref oInviteDataSet, "DURATION", CEnumerator.DBManager.DataTypes.DATE, asUpdateUsers[iOpIndex].DURATION.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
+                                CSQLManager.MakeParm(ref oInviteDataSet, "DURATION", CEnumerator.DBManager.DataTypes.TIMESPAN, asUpdateUsers[iOpIndex].DURATION.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
                             }
                             if (oInviteDataSet != null && oInviteDataSet.Tables.Count > 0 && oInviteDataSet.Tables[0].Rows.Count > 0)
                             {
@@ -324,7 +324,7 @@ namespace PelvaNix
                 if (sqlCommands.Count > 0 && oDBManager.ExecuteSQL(sqlCommands) == CEnumerator.ReturnCode.Normal)
                 {
                     eReturnCode = CEnumerator.ReturnCode.Normal;
-                    LogOperation(CEnumerator.Meeting.Operations.REMOVE_MINUTE, Convert.ToInt32(oRemoveMinute.MinuteHeader.MINUTES_ID), "Minutes '" + sDesc + "' has been removed.");
+                    LogOperation(CEnumerator.Meeting.Operations.REMOVE_MINUTE, Convert.ToInt32(oRemoveMinute.MinuteHeader.MEETING_ID), "Minutes '" + sDesc + "' has been removed.");
                 }
             }
             catch (Exception exc)

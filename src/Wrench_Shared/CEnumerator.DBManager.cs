@@ -372,7 +372,7 @@ namespace Wrench_Shared
                 TextDbField = String,
                 TextType = String,
                 Time = DateTime,
-                TIMESPAN = DateTime,
+                TIMESPAN = Decimal,
                 TIMESTAMP = DateTime,
                 TimeStamp = DateTime,
                 Timestamp = DateTime,
