@@ -318,7 +318,7 @@ namespace PelvaNix
                         if (oCreateMinute.MinuteActionee.Exists(x => x.ACTIONEE_TYPE == (int)CEnumerator.Meeting.ActioneeType.NS))
                         {
                             CUtility oUtility = new CUtility(ref moBaton);
-                            if (oUtility.ValidateEmailID(oCreateMinute.MinuteActionee[0].ACTIONEE) == CEnumerator.ReturnCode.Success)
+                            if (oCreateMinute.MinuteActionee.Where(x => x.ACTIONEE_TYPE == (int)CEnumerator.Meeting.ActioneeType.NS).All(x => oUtility.ValidateEmailID(x.ACTIONEE) == CEnumerator.ReturnCode.Success))
                             { }
                             else
                             {
