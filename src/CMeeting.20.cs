@@ -230,13 +230,13 @@ namespace PelvaNix
                     }
 
                     // int.MinValue is treated the same as null, meaning no agenda. Any other value
-                    // must be an agenda of the meeting given in the request.
+                    // must be an agenda of the meeting the minute belongs to.
                     if (oUpdateMinute.MinuteHeader.AGENDA_ID != null)
                     {
                         if (oUpdateMinute.MinuteHeader.AGENDA_ID != int.MinValue)
                         {
                             oOldRecord = new DataSet();
-                            CSQLManager.MakeParm(ref oOldRecord, "MEETING_ID", CEnumerator.DBManager.DataTypes.Number, oUpdateMinute.MinuteHeader.MEETING_ID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                            CSQLManager.MakeParm(ref oOldRecord, "MEETING_ID", CEnumerator.DBManager.DataTypes.Number, oValidMeeting.Tables[0].Rows[0]["MEETING_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             CSQLManager.MakeParm(ref oOldRecord, "AGENDA_ID", CEnumerator.DBManager.DataTypes.Number, oUpdateMinute.MinuteHeader.AGENDA_ID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             if (oDBMgr.GetRowCount("MEETING_AGENDA", "MEETING_ID", oOldRecord) < 1)
                             {
@@ -584,9 +584,8 @@ namespace PelvaNix
                                 {
                                     iTotalCount = oDS.Tables[0].Rows.Count;
                                     // This compares the result with the distinct count of the
-                                    // whole merged non-invitee list, while the lookup was only
-                                    // given the newly added logins.
-                                    if (!iTotalCount.Equals(oInvitees.Tables[0].AsEnumerable().Select(row => row.Field<string>("LOGIN_NAME")).Distinct().Count()))
+                                    // newly added logins, which are the ones given to the lookup.
+                                    if (!iTotalCount.Equals(oNewNonInvitees.Select(x => x.LOGIN_NAME).Distinct().Count()))
                                     {
                                         if (iPriority == (int)CEnumerator.Meeting.MeetingAccessType.Type_Invitation)
                                         {
