@@ -145,7 +145,7 @@ namespace PelvaNix
                 // The batch must return the meeting header, deliverables, members, minutes,
                 // external users and agenda in that order, because the tables are renamed by
                 // position below. An empty header table means no meeting matches the id.
-                if (loDataSet == null || (loDataSet != null && loDataSet.Tables.Count < 5) || (loDataSet != null && loDataSet.Tables.Count > 1 && loDataSet.Tables[0].Rows.Count < 1))
+                if (loDataSet == null || (loDataSet != null && loDataSet.Tables.Count < 6) || (loDataSet != null && loDataSet.Tables.Count > 1 && loDataSet.Tables[0].Rows.Count < 1))
                 {
                     this.moBaton.Messages.Add(
                         Wrench_MessageBank.CMsgManager.GetMessage(
@@ -566,6 +566,10 @@ namespace PelvaNix
                                 }
 
                                 //Build insert mail meeting
+                                if (loInputSchema.Tables.Count < 1)
+                                {
+                                    loMail.GetInputSchema(UE.Mail.Operations.INSERT_MAIL_INTERNAL, ref loInputSchema);
+                                }
                                 loDataRow = loInputSchema.Tables["INPUT_MAIN"].NewRow();
                                 loDataRow["PROCESS_ID"] = liBatonProcessID;
                                 loDataRow["SUBJECT"] = lsSubject;
