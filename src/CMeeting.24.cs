@@ -273,6 +273,8 @@ namespace PelvaNix
                     {
                         lstMeetingUserTypes = new List<CEnumerator.Meeting.UserType>();
                         Dictionary<string, List<string>> diMore = new Dictionary<string, List<string>>();
+                        sSubject = string.Empty;
+                        sMessage = string.Empty;
 
                         if (liSubOps[iOuter] == CEnumerator.Meeting.SubOperations.CHAIRMAN || liSubOps[iOuter] == CEnumerator.Meeting.SubOperations.CHAIRMAN_EXTERNAL)
                         {
@@ -1057,7 +1059,7 @@ namespace PelvaNix
 
                                 lstMeetingUserTypes = new List<CEnumerator.Meeting.UserType>();
 
-                                if (liSubOps[iOuter] == CEnumerator.Meeting.SubOperations.CHAIRMAN || liSubOps[iOuter] == CEnumerator.Meeting.SubOperations.CHAIRMAN_EXTERNAL)
+                                if (liSubOps.Contains(CEnumerator.Meeting.SubOperations.CHAIRMAN) || liSubOps.Contains(CEnumerator.Meeting.SubOperations.CHAIRMAN_EXTERNAL))
                                 {
                                     lstMeetingUserTypes.Add(CEnumerator.Meeting.UserType.CHAIRMAN);
                                 }
