@@ -122,9 +122,9 @@ namespace PelvaNix
                                             //record is duplicated with same operation ID. need to identify which to remove, introduce below objects because oUser is forever locked once passing into the foreach loop.
                                             foreach (var oUser in oMeeting.meetingUsers.GroupBy(x => new { x.LOGIN_NAME, x.USER_TYPE }).Distinct())
                                             {
-                                                if (oMeeting.meetingUsers.Select(x => (x.LOGIN_NAME == oUser.Key.LOGIN_NAME && x.USER_TYPE == oUser.Key.USER_TYPE)).Count() > 1)
+                                                if (oMeeting.meetingUsers.Where(x => (x.LOGIN_NAME == oUser.Key.LOGIN_NAME && x.USER_TYPE == oUser.Key.USER_TYPE)).Count() > 1)
                                                 {
-                                                    oMeeting.meetingUsers.RemoveAll(x => (x.LOGIN_NAME == oUser.Key.LOGIN_NAME && x.USER_TYPE == oUser.Key.USER_TYPE));
+                                                    oMeeting.meetingUsers.RemoveAll(x => (x.LOGIN_NAME == oUser.Key.LOGIN_NAME && x.USER_TYPE == oUser.Key.USER_TYPE) && !object.ReferenceEquals(x, oUser.First()));
                                                 }
                                             }
                                         }
@@ -139,9 +139,9 @@ namespace PelvaNix
                                             //record is duplicated with same operation ID. need to identify which to remove, introduce below objects because oUser is forever locked once passing into the foreach loop.
                                             foreach (var oUser in oMeeting.meetingExternalUsers.GroupBy(x => new { x.EXTERNAL_EMAIL_ID, x.USER_TYPE }).Distinct())
                                             {
-                                                if (oMeeting.meetingExternalUsers.Select(x => (x.EXTERNAL_EMAIL_ID == oUser.Key.EXTERNAL_EMAIL_ID && x.USER_TYPE == oUser.Key.USER_TYPE)).Count() > 1)
+                                                if (oMeeting.meetingExternalUsers.Where(x => (x.EXTERNAL_EMAIL_ID == oUser.Key.EXTERNAL_EMAIL_ID && x.USER_TYPE == oUser.Key.USER_TYPE)).Count() > 1)
                                                 {
-                                                    oMeeting.meetingExternalUsers.RemoveAll(x => (x.EXTERNAL_EMAIL_ID == oUser.Key.EXTERNAL_EMAIL_ID && x.USER_TYPE == oUser.Key.USER_TYPE));
+                                                    oMeeting.meetingExternalUsers.RemoveAll(x => (x.EXTERNAL_EMAIL_ID == oUser.Key.EXTERNAL_EMAIL_ID && x.USER_TYPE == oUser.Key.USER_TYPE) && !object.ReferenceEquals(x, oUser.First()));
                                                 }
                                             }
                                         }
@@ -324,9 +324,9 @@ namespace PelvaNix
                                             //record is duplicated with same operation ID. need to identify which to remove, introduce below objects because oUser is forever locked once passing into the foreach loop.
                                             foreach (var oUser in oMeeting.meetingUsers.GroupBy(x => new { x.LOGIN_NAME, x.USER_TYPE }).Distinct())
                                             {
-                                                if (oMeeting.meetingUsers.Select(x => (x.LOGIN_NAME == oUser.Key.LOGIN_NAME && x.USER_TYPE == oUser.Key.USER_TYPE)).Count() > 1)
+                                                if (oMeeting.meetingUsers.Where(x => (x.LOGIN_NAME == oUser.Key.LOGIN_NAME && x.USER_TYPE == oUser.Key.USER_TYPE)).Count() > 1)
                                                 {
-                                                    oMeeting.meetingUsers.RemoveAll(x => (x.LOGIN_NAME == oUser.Key.LOGIN_NAME && x.USER_TYPE == oUser.Key.USER_TYPE));
+                                                    oMeeting.meetingUsers.RemoveAll(x => (x.LOGIN_NAME == oUser.Key.LOGIN_NAME && x.USER_TYPE == oUser.Key.USER_TYPE) && !object.ReferenceEquals(x, oUser.First()));
                                                 }
                                             }
                                         }
@@ -338,9 +338,9 @@ namespace PelvaNix
                                             //record is duplicated with same operation ID. need to identify which to remove, introduce below objects because oUser is forever locked once passing into the foreach loop.
                                             foreach (var oUser in oMeeting.meetingExternalUsers.GroupBy(x => new { x.EXTERNAL_EMAIL_ID, x.USER_TYPE }).Distinct())
                                             {
-                                                if (oMeeting.meetingExternalUsers.Select(x => (x.EXTERNAL_EMAIL_ID == oUser.Key.EXTERNAL_EMAIL_ID && x.USER_TYPE == oUser.Key.USER_TYPE)).Count() > 1)
+                                                if (oMeeting.meetingExternalUsers.Where(x => (x.EXTERNAL_EMAIL_ID == oUser.Key.EXTERNAL_EMAIL_ID && x.USER_TYPE == oUser.Key.USER_TYPE)).Count() > 1)
                                                 {
-                                                    oMeeting.meetingExternalUsers.RemoveAll(x => (x.EXTERNAL_EMAIL_ID == oUser.Key.EXTERNAL_EMAIL_ID && x.USER_TYPE == oUser.Key.USER_TYPE));
+                                                    oMeeting.meetingExternalUsers.RemoveAll(x => (x.EXTERNAL_EMAIL_ID == oUser.Key.EXTERNAL_EMAIL_ID && x.USER_TYPE == oUser.Key.USER_TYPE) && !object.ReferenceEquals(x, oUser.First()));
                                                 }
                                             }
                                         }
@@ -387,7 +387,7 @@ namespace PelvaNix
                                         oMailObj.PROCESS_ID = oMeeting.PROCESS_ID;
 
                                         //notification of reschedule to all other users
-                                        if (oMeeting.meetingUsers.Exists(x => x.OPERATION_ID == (int)CEnumerator.Meeting.Operations.RescheduleNotify && x.USER_TYPE == 0))
+                                        if (oMeeting.meetingUsers != null && oMeeting.meetingUsers.Exists(x => x.OPERATION_ID == (int)CEnumerator.Meeting.Operations.RescheduleNotify && x.USER_TYPE == 0))
                                         {
                                             lstParam = new List<string>();
                                             lstParam.Add(oMeeting.meetingHeader.MEETING_ID.ToString());
@@ -570,9 +570,9 @@ namespace PelvaNix
                                                     //record is duplicated with same operation ID. need to identify which to remove, introduce below objects because oUser is forever locked once passing into the foreach loop.
                                                     foreach (var oUser in oMeeting.minutes[nCtrMinute].MinuteActionee.GroupBy(x => new { x.ACTIONEE }).Distinct())
                                                     {
-                                                        if (oMeeting.minutes[nCtrMinute].MinuteActionee.Select(x => (x.ACTIONEE == oUser.Key.ACTIONEE)).Count() > 1)
+                                                        if (oMeeting.minutes[nCtrMinute].MinuteActionee.Where(x => (x.ACTIONEE == oUser.Key.ACTIONEE)).Count() > 1)
                                                         {
-                                                            oMeeting.minutes[nCtrMinute].MinuteActionee.RemoveAll(x => (x.ACTIONEE == oUser.Key.ACTIONEE));
+                                                            oMeeting.minutes[nCtrMinute].MinuteActionee.RemoveAll(x => (x.ACTIONEE == oUser.Key.ACTIONEE) && !object.ReferenceEquals(x, oUser.First()));
                                                         }
                                                     }
                                                 }
@@ -585,9 +585,9 @@ namespace PelvaNix
                                                     //record is duplicated with same operation ID. need to identify which to remove, introduce below objects because oUser is forever locked once passing into the foreach loop.
                                                     foreach (var oUser in oMeeting.minutes[nCtrMinute].MinuteNonInvitee.GroupBy(x => new { x.LOGIN_NAME }).Distinct())
                                                     {
-                                                        if (oMeeting.minutes[nCtrMinute].MinuteNonInvitee.Select(x => (x.LOGIN_NAME == oUser.Key.LOGIN_NAME)).Count() > 1)
+                                                        if (oMeeting.minutes[nCtrMinute].MinuteNonInvitee.Where(x => (x.LOGIN_NAME == oUser.Key.LOGIN_NAME)).Count() > 1)
                                                         {
-                                                            oMeeting.minutes[nCtrMinute].MinuteNonInvitee.RemoveAll(x => (x.LOGIN_NAME == oUser.Key.LOGIN_NAME));
+                                                            oMeeting.minutes[nCtrMinute].MinuteNonInvitee.RemoveAll(x => (x.LOGIN_NAME == oUser.Key.LOGIN_NAME) && !object.ReferenceEquals(x, oUser.First()));
                                                         }
                                                     }
                                                 }
