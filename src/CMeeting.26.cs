@@ -460,6 +460,7 @@ namespace PelvaNix
                     {
 
                         dsInput = new DataSet();
+                        slQuery = new List<string>();
 
                         dsInputData = new DataSet();
 
