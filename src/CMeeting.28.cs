@@ -561,13 +561,14 @@ namespace PelvaNix
                     CSQLManager.MakeParm(ref oExistsDataSet, "MINUTES_ID", CEnumerator.DBManager.DataTypes.Number, oManageCommentMinute.MinuteHeader.MINUTES_ID.ToString(), CEnumerator.DBManager.DBOperators.Equalto);
                     oDBManager.GetFieldValue<String>("MEETING_MINUTES", "DESCRIPTION", ref sMinuteDesc, oExistsDataSet);
 
-                    //manage the minutes comments    
-                    ManageMinutesComments(oManageCommentMinute);
+
 
                     //save the meeting minutes                                                
                     if (oSQLStmts.Count > 0)
                     {
-                        if (oDBManager.ExecuteSQL(oSQLStmts) == CEnumerator.ReturnCode.Success)
+                        if (oDBManager.ExecuteSQL(oSQLStmts) == CEnumerator.ReturnCode.Success &&
+                            //manage the minutes comments
+                            ManageMinutesComments(oManageCommentMinute) == CEnumerator.ReturnCode.Success)
                         {
                             eReturnCode = CEnumerator.ReturnCode.Success;
                             // MEETING_ID must convert to Int32, or the catch records an error
