@@ -44,7 +44,7 @@ namespace PelvaNix
             {
                 oTrace.WrenchDiagnosis(DiagnosisTrigger.MethodEnter);
                 oMinutes = new DataResponse();
-                oMinutes.Token = oGetMinute.Token;
+                oMinutes.Token = oGetMinute?.Token;
 
                 CAccessControl oAccessControl = new CAccessControl(ref moBaton);
                 // The login check runs before any database work. On failure the response goes back
