@@ -249,12 +249,12 @@ namespace PelvaNix
             if (meetingFlagSheet != null && meetingFlagSheet.Tables.Count > 0 && meetingFlagSheet.Tables[0].Rows.Count > 0)
             {
                 Int32.TryParse(meetingFlagSheet.Tables[0].Rows[0]["ORDER_ID"].ToString(), out orderId);
+                external_parameter = new DataSet();
+                SQLM.MakeParm(ref external_parameter, "MEETING_ID", enumShared.DBManager.DataTypes.INT, minutes.MEETING_ID.ToString(), enumShared.DBManager.DBOperators.EQUAL);
+                SQLM.MakeParm(ref external_parameter, "EXTERNAL_EMAIL_ID", enumShared.DBManager.DataTypes.STRING, moBaton.sGuestAuthenticationId, enumShared.DBManager.DBOperators.EQUAL);
                 if (meetingFlagSheet.Tables[0].Rows[0]["MEETING_ACCESS_TYPE"].ToString().Equals(((int)Enum.Parse(typeof(enumShared.Meeting.AccessType), "EXTERNAL")).ToString())
                      || meetingFlagSheet.Tables[0].Rows[0]["MEETING_ACCESS_TYPE"].ToString().Equals(((int)Enum.Parse(typeof(enumShared.Meeting.AccessType), "INTERNAL")).ToString()))
                 {
-                    external_parameter = new DataSet();
-                    SQLM.MakeParm(ref external_parameter, "MEETING_ID", enumShared.DBManager.DataTypes.INT, minutes.MEETING_ID.ToString(), enumShared.DBManager.DBOperators.EQUAL);
-                    SQLM.MakeParm(ref external_parameter, "EXTERNAL_EMAIL_ID", enumShared.DBManager.DataTypes.STRING, moBaton.sGuestAuthenticationId, enumShared.DBManager.DBOperators.EQUAL);
                     if (dbm.GetFieldValue<string>("MEETING_EXT_USERS", "EXTERNAL_EMAIL_ID", ref summaryNo,external_parameter) != enumShared.ReturnCode.SUCCESSFUL)
                     {
                         if (string.IsNullOrEmpty(summaryNo) && meetingFlagSheet.Tables[0].Rows[0]["MEETING_ACCESS_TYPE"].ToString().Equals(((int)Enum.Parse(typeof(enumShared.Meeting.AccessType), "INTERNAL")).ToString()) && orderId > 0)
@@ -278,6 +278,18 @@ namespace PelvaNix
                         }
                     }
                 }
+                else if (dbm.GetFieldValue<string>("MEETING_EXT_USERS", "EXTERNAL_EMAIL_ID", ref summaryNo, external_parameter) != enumShared.ReturnCode.SUCCESSFUL)
+                {
+                    moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 92)).ProcessId = -1;
+                    moBaton.Messages.ProcessStatus = (int)enumShared.ReturnCode.ERROR;
+                    return eReturn;
+                }
+            }
+            else
+            {
+                moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 92)).ProcessId = -1;
+                moBaton.Messages.ProcessStatus = (int)enumShared.ReturnCode.ERROR;
+                return eReturn;
             }
             for (int i = 0; i < minutes.minutes.Count; i++)
             {
