@@ -474,7 +474,7 @@ namespace PelvaNix
                                             oParms = new List<string>();
                                             oParms.Add(oUpdateMeeting.meetingHeader.MEETING_ID.ToString()); // Meeting Id
                                             DataSet oDsLoginName = new DataSet();
-                                            CSQLManager.MakeParm(ref oDsLoginName, "OBJECT_ID", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(oMeetingDeliverableDelete[l].OBJECT_ID), CEnumerator.DBManager.DBOperators.Equalto);
+                                            CSQLManager.MakeParm(ref oDsLoginName, "TASK_ID", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(oMeetingDeliverableDelete[l].OBJECT_ID), CEnumerator.DBManager.DBOperators.Equalto);
                                             // nMeetingRefNo is reused here to hold the task's
                                             // PROCESS_ID, overwriting the reference-number lookup
                                             // above. If no WBS row matches, the value from the
