@@ -131,7 +131,7 @@ namespace PelvaNix
                 dsReq = Wrench.GetData(asSQLList, false);
 
                 // The delete batch is built only when the meeting's own row exists. If the meeting
-                // is not found, asSQLList still holds the three read queries and is not empty.
+                // is not found, asSQLList is emptied and the method returns ERROR.
                 if (dsReq != null && dsReq.Tables.Count > 0 && dsReq.Tables[0].Rows.Count > 0)
                 {
                     asSQLList = new List<string>();
@@ -149,8 +149,14 @@ namespace PelvaNix
                     asSQLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.MEETING, 2011, lstVar));
                     asSQLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.MEETING, 2026, lstVar));
                 }
+                else
+                {
+                    asSQLList = new List<string>();
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING, 2, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.MESSAGE, null, CEnumerator.ReturnCode.ERROR);
+                    bRetVal = false;
+                }
 
-                // asSQLList is never empty at this point, so this check always passes.
+                // asSQLList is empty at this point only when the meeting was not found.
                 if (asSQLList.Count > 0)
                 {
                     // The reference number is released and the log written only after every delete
@@ -341,52 +347,50 @@ namespace PelvaNix
                 List<string> asSQLList = new List<string>();
                 SQLDictionary = new Dictionary<string, string>();
                 
-                // An empty list that is not null makes Contains false for every property, so no
-                // query is added here. That case is handled through bAllProps when the minutes
-                // sections are merged.
-                if (getMeeting.meetingProperty != null? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingDetails) : bAllProps)
+                // A null or empty list sets bAllProps, and then every section query is added.
+                if (!bAllProps ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingDetails) : bAllProps)
                 {
                     lstVar = new List<string>();
                     lstVar.Add(getMeeting.MEETING_ID.ToString());
                     SQLDictionary.Add("MEETING_DETAILS", CSQLManager.GetSQL(CEnumerator.Modules.MEETING, 16, lstVar));
                 }
 
-                if (getMeeting.meetingProperty != null? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingDelvarables) : bAllProps)
+                if (!bAllProps ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingDelvarables) : bAllProps)
                 {
                     lstVar = new List<string>();
                     lstVar.Add(getMeeting.MEETING_ID.ToString());
                     SQLDictionary.Add("MEETING_DELIVARABLES", CSQLManager.GetSQL(CEnumerator.Modules.MEETING, 17, lstVar));
                 }
 
-                if (getMeeting.meetingProperty != null? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingAttachments) : bAllProps)
+                if (!bAllProps ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingAttachments) : bAllProps)
                 {
                     lstVar = new List<string>();
                     lstVar.Add(getMeeting.MEETING_ID.ToString());
                     SQLDictionary.Add("MEETING_ATTACHMENTS", CSQLManager.GetSQL(CEnumerator.Modules.MEETING, 18, lstVar));                    
                 }
 
-                if (getMeeting.meetingProperty != null? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingUsers) : bAllProps)
+                if (!bAllProps ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingUsers) : bAllProps)
                 {
                     lstVar = new List<string>();
                     lstVar.Add(getMeeting.MEETING_ID.ToString());
                     SQLDictionary.Add("MEETING_USERS", CSQLManager.GetSQL(CEnumerator.Modules.MEETING, 19, lstVar));
                 }
 
-                if (getMeeting.meetingProperty != null? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MinutesActionieeData) : bAllProps)
+                if (!bAllProps ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MinutesActionieeData) : bAllProps)
                 {
                     lstVar = new List<string>();
                     lstVar.Add(getMeeting.MEETING_ID.ToString());
                     SQLDictionary.Add("MINUTES_ACTIONIEE", CSQLManager.GetSQL(CEnumerator.Modules.MEETING, 20, lstVar));
                 }
 
-                if (getMeeting.meetingProperty != null? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MinutesNonInviteeData) : bAllProps)
+                if (!bAllProps ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MinutesNonInviteeData) : bAllProps)
                 {
                     lstVar = new List<string>();
                     lstVar.Add(getMeeting.MEETING_ID.ToString());
                     SQLDictionary.Add("MINUTES_NON_INVITEE", CSQLManager.GetSQL(CEnumerator.Modules.MEETING, 21, lstVar));
                 }
 
-                if (getMeeting.meetingProperty != null? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.QuickNotes) : bAllProps)
+                if (!bAllProps ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.QuickNotes) : bAllProps)
                 {
                     lstVar = new List<string>();
                     lstVar.Add(getMeeting.MEETING_ID.ToString());
@@ -396,21 +400,21 @@ namespace PelvaNix
                     SQLDictionary.Add("QUICK_NOTES", CSQLManager.MakeDistinct(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.MEETING, 36, lstVar), "COMMENTS"),0));
                 }
 
-                if (getMeeting.meetingProperty != null ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingExternalUsers) : bAllProps)
+                if (!bAllProps ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingExternalUsers) : bAllProps)
                 {
                     lstVar = new List<string>();
                     lstVar.Add(getMeeting.MEETING_ID.ToString());
                     SQLDictionary.Add("MEETING_EXT_USERS", CSQLManager.GetSQL(CEnumerator.Modules.MEETING, 55, lstVar));
                 }
 
-                if (getMeeting.meetingProperty != null ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingAgenda) : bAllProps)
+                if (!bAllProps ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingAgenda) : bAllProps)
                 {
                     lstVar = new List<string>();
                     lstVar.Add(getMeeting.MEETING_ID.ToString());
                     SQLDictionary.Add("MEETING_AGENDA", CSQLManager.GetSQL(CEnumerator.Modules.MEETING, 58, lstVar));
                 }
 
-                if (getMeeting.meetingProperty != null ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingEscalationDetails) : bAllProps)
+                if (!bAllProps ? getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MeetingEscalationDetails) : bAllProps)
                 {
                     lstVar = new List<string>();
                     lstVar.Add(getMeeting.MEETING_ID.ToString());
@@ -421,7 +425,7 @@ namespace PelvaNix
                 // earlier is kept only if GetData carries it over.
                 oResponse = Wrench.GetData(SQLDictionary, false);
 
-                if (getMeeting.meetingProperty != null ? (getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MinutesDetails) || getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MinutesAttachments)) : bAllProps)
+                if (!bAllProps ? (getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MinutesDetails) || getMeeting.meetingProperty.Contains(CEnumerator.Meeting.MeetingProperty.MinutesAttachments)) : bAllProps)
                 {                    
                     GetMinutesDetails(Convert.ToInt32(getMeeting.MEETING_ID), ref oLocalResponse);
                     
