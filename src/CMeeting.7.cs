@@ -119,6 +119,8 @@ namespace PelvaNix
                         // No log entry is written unless ExecuteSQL reports Success.
                         LogOperation(CEnumerator.Meeting.Operations.CLOSE_MEETING,
                             Convert.ToInt32(oCloseMeeting.meetingHeader.MEETING_ID), "Meeting '" + oDSMeetingHeader.Tables[0].Rows[0]["MEETING_REF_NO"].ToString() + "' has been closed.");                    }
+                    else
+                        lbIsSuccess = false;
                 }
 
                 if ((lbIsSuccess))
@@ -237,10 +239,11 @@ namespace PelvaNix
                 {
                     this.moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.MEETING, 19), "", (int)CEnumerator.SpecialValues.NotSet,
                        (int)CEnumerator.SpecialValues.NotSet, "", 1, null, CEnumerator.MessageType.Error, null, (CEnumerator.ReturnCode)CEnumerator.SpecialValues.NotSet);
+                    liIsFailed = false;
                 }
 
                 // This is reached even when no meeting row was found. In that case only message 19
-                // is added and the flag stays set.
+                // is added and the flag is cleared.
                 if ((liIsFailed))
                     lReturnCode = CEnumerator.ReturnCode.Success;
             }
