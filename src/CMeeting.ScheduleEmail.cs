@@ -255,16 +255,15 @@ namespace PelvaNix
                     }
 
                     // If fewer document rows come back than were requested, some ids do not exist.
-                    // This check is skipped when the lookup returns no rows at all, because of the
-                    // Rows.Count > 0 condition.
-                    if (sDocId.TrimStart(',').Length > 0 && loMinutesInfo != null && loMinutesInfo.Tables.Count > 0 && loMinutesInfo.Tables[1].Rows.Count > 0 && Convert.ToInt32(loMinutesInfo.Tables[1].Rows.Count) != lstNewDocEml.Count())
+                    // This check also applies when the lookup returns no rows at all.
+                    if (sDocId.TrimStart(',').Length > 0 && loMinutesInfo != null && loMinutesInfo.Tables.Count > 0 && Convert.ToInt32(loMinutesInfo.Tables[1].Rows.Count) != lstNewDocEml.Count())
                     {
                         this.moBaton.Messages.Add(CMsgManager.GetMessage(Modules.MINUTES, 14), "Failed to Attachment minutes", (int)CEnumerator.MODULE.MINUTES, oMinuteAttachment.MinuteHeader.MINUTES_ID.Value, lsDesc);
                         lbSuccess = false;
                     }
                     // Same existence check for action items, read from the table position chosen
                     // by liAttachments.
-                    if (sActionItemId.TrimStart(',').Length > 0 && loMinutesInfo != null && loMinutesInfo.Tables.Count > liAttachments - 1 && loMinutesInfo.Tables[liAttachments].Rows.Count > 0 && Convert.ToInt32(loMinutesInfo.Tables[liAttachments].Rows.Count) != lstNewTAsk.Count())
+                    if (sActionItemId.TrimStart(',').Length > 0 && loMinutesInfo != null && loMinutesInfo.Tables.Count > liAttachments - 1 && Convert.ToInt32(loMinutesInfo.Tables[liAttachments].Rows.Count) != lstNewTAsk.Count())
                     {
                         this.moBaton.Messages.Add(CMsgManager.GetMessage(Modules.TASK, 29), "Failed to Attachment minutes", (int)CEnumerator.MODULE.MINUTES, oMinuteAttachment.MinuteHeader.MINUTES_ID.Value, lsDesc);
                         lbSuccess = false;
