@@ -192,6 +192,7 @@ namespace PelvaNix
                 if (iMeetingId < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MEETING, (int)CMessages.MessageId.ERROR_MISSING_OBJECT_ID));
+                    return leRetVal;
                 }
 
                 //Initialize
