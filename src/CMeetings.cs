@@ -263,10 +263,14 @@ namespace PelvaNix
                     lstParms.Add(Convert.ToString(oProcessMeeting.meetingHeader.MEETING_ID));
                     lstParms.Add(Convert.ToInt32(CMsgManager.MeetingDirectoryMemberStatus.Cancelled).ToString());
                     SQLStatements.Add(CSQLManager.GetSQL(CEnumerator.Modules.MEETING, (int)CMsgManager.BizMessage.UpSetMeetingCancelledUsers, lstParms));
-                    // The result of this update is not checked, so isValid stays true either way
-                    // and the transaction is committed in finally.
+                    // If this update fails, isValid is cleared and the transaction is rolled back
+                    // in finally.
                     if (SQLStatements.Count > 0 && oDBManager.ExecuteSQL(SQLStatements) == CEnumerator.ReturnCode.Success)
                     {
+                    }
+                    else
+                    {
+                        isValid = false;
                     }
                 }
                 else
@@ -301,6 +305,7 @@ namespace PelvaNix
                                     return CEnumerator.ReturnCode.InitFail;
                                 }
                             }
+                            return eRetval;
                         }
 
                         //get by default done participants
@@ -333,6 +338,10 @@ namespace PelvaNix
                                 }
                             }
                         }
+                    }
+                    else
+                    {
+                        isValid = false;
                     }
                 }
 
