@@ -64,7 +64,7 @@ namespace PelvaNix
                 }
                 // This runs after ValidateInputData, so a null configuration that got past that
                 // call still stops here. An id of 0 or below counts as not supplied.
-                if (oNotificationConfiguration == null || oNotificationConfiguration.notificationSettings.NOTIFICATION_ID.Value <= 0)
+                if (oNotificationConfiguration == null || oNotificationConfiguration.notificationSettings.NOTIFICATION_ID == null || oNotificationConfiguration.notificationSettings.NOTIFICATION_ID.Value <= 0)
                 {
                     bValidDetails = false;
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NOTIFICATION, 2), "");
