@@ -68,6 +68,7 @@ namespace PelvaNix
                 {
                     bValidated = false;
                     moBaton.Messages.Add(GetMessage(Modules.Notifications, 2));
+                    return oReturnCode;
                 }
 
 
@@ -180,7 +181,7 @@ namespace PelvaNix
             List<Wrench_DataContract.Utilities.SQLClass> oSQLClassList = null;
             Wrench_DataContract.Utilities.DataResponse oGetNotificationDetailsResponse = null;
             CUtility oCUtility = null;
-            List<int> objectidlist = null;
+            List<long> objectidlist = null;
             string objectids = string.Empty;
             string allfilterCondition = string.Empty;
             long iNOTIFICATION_ID = -1;
@@ -194,7 +195,7 @@ namespace PelvaNix
                 oGetNotificationDetailsResponse = new Wrench_DataContract.Utilities.DataResponse();
                 oDBManager = new CDBManager(ref moBaton);
 
-                objectidlist = new List<int>();
+                objectidlist = new List<long>();
                 oCUtility = new CUtility(ref moBaton);
 
                 if (oGetNotificationDetails == null)
@@ -210,7 +211,7 @@ namespace PelvaNix
                         else
                         {
                             if (oGetNotificationDetails.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>() is List<long>)
-                                objectidlist.AddRange(oGetNotificationDetails.objectProperties[i].PROPERTY_VALUE.ToObject<List<int>>());                            
+                                objectidlist.AddRange(oGetNotificationDetails.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>());
                         }
                     }
                 }
