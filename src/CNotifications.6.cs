@@ -23,8 +23,8 @@ namespace PelvaNix
         /// </summary>
         public ProcessResponse ProcessConfiguredNotification(NotificationSettings notificationSettings)
         {
-            // Holds the final outcome. It is overwritten by the nothing-to-send path or by the
-            // success path before it is reported.
+            // Holds the final outcome. It is overwritten by the nothing-to-send path, the framing
+            // result or the ExecuteSQL result before it is reported.
             CEnumerator.ReturnCode eReturnCode = CEnumerator.ReturnCode.AbortClient;
             CDiagnostics oWrenchDiagnostics = new CDiagnostics(ref moBaton);
             ProcessResponse oProcessResponse = new ProcessResponse();
@@ -1182,10 +1182,9 @@ namespace PelvaNix
                         }
                         break;
                     default:
-                        // An unhandled object type only sets AbortClient here. With an empty
-                        // request, the check below then replaces it with CompleteWithNothing.
+                        // An unhandled object type stops the run here with AbortClient.
                         moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.AbortClient;
-                        break;
+                        return oProcessResponse;
                 }
 
                 // No mail built means nothing to queue or record. This is reported as
@@ -1201,7 +1200,8 @@ namespace PelvaNix
 
                 // FrameMailStructure turns the whole request into one data set. It returns rows
                 // carrying PROCESS_ID, and these are split again per process below.
-                if (oWrenchMail.FrameMailStructure(ooMailRequest, ref odsMailDataSet) == CEnumerator.ReturnCode.CompleteWithOk)
+                eReturnCode = oWrenchMail.FrameMailStructure(ooMailRequest, ref odsMailDataSet);
+                if (eReturnCode == CEnumerator.ReturnCode.CompleteWithOk)
                 {
                     if (odsMailDataSet != null && odsMailDataSet.Tables.Count > 0 && odsMailDataSet.Tables[0].Rows.Count > 0)
                     {
@@ -1373,9 +1373,8 @@ namespace PelvaNix
                         }
                     }
                 }
-                // Once mails have been framed, the run reports CompleteWithOk whatever ExecuteSQL
-                // returned, and also when framing did not return CompleteWithOk.
-                eReturnCode = CEnumerator.ReturnCode.CompleteWithOk;
+                // The run reports the framing result, or the ExecuteSQL result when rows were
+                // written.
                 moBaton.Messages.ProcessStatus = (int)eReturnCode;
                 return oProcessResponse;
             }
