@@ -150,7 +150,7 @@ namespace PelvaNix
 							// skipped and FAIL is set without any message.
 							default:
 								moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ProcessStatus.FAIL;
-								break;
+								return oDataResponse;
 						}
 						break;
 
@@ -171,7 +171,7 @@ namespace PelvaNix
 					// Any other object type adds no queries and ends with FAIL status.
 					default:
 						moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ProcessStatus.FAIL;
-						break;
+						return oDataResponse;
 				}
 
 				// GetData is only called when at least one query was built; otherwise the empty
@@ -191,8 +191,8 @@ namespace PelvaNix
 					return oDataResponse;
 				}
 
-				// Sets SUCCESS even when a switch default set FAIL earlier, because those paths
-				// fall through to here with a non-null response.
+				// Sets SUCCESS for a supported request; the switch default paths set FAIL and
+				// return before reaching here.
 				moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ProcessStatus.SUCCESS;
 			}
 			catch (Exception ex)
