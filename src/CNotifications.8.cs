@@ -285,7 +285,7 @@ namespace PelvaNix
                         // name.
                         for (int count = 0; count < dsTransmittalDetails.Tables["DOC_DETAILS"].Columns.Count; count++)
                         {
-                            foundSubstitution = dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Select("FIELD_NAME ='" + dsTransmittalDetails.Tables["DOC_DETAILS"].Columns[count].ColumnName + "'");
+                            foundSubstitution = dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Select("FIELD_NAME ='" + dsTransmittalDetails.Tables["DOC_DETAILS"].Columns[count].ColumnName.Replace("'", "''") + "'");
                             if (foundSubstitution != null && foundSubstitution.Length > 0)
                             {
                                 dsTransmittalDetails.Tables["DOC_DETAILS"].Columns[count].ColumnName = foundSubstitution[0]["FIELD_CAPTION"].ToString();
@@ -304,7 +304,7 @@ namespace PelvaNix
                         {
                             // After the renaming, any column whose name is not a template caption
                             // is not part of the mail table and is removed.
-                            foundSubstitution = dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Select("FIELD_CAPTION ='" + dsTransmittalDetails.Tables["DOC_DETAILS"].Columns[count].ColumnName + "'");
+                            foundSubstitution = dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Select("FIELD_CAPTION ='" + dsTransmittalDetails.Tables["DOC_DETAILS"].Columns[count].ColumnName.Replace("'", "''") + "'");
                             if (foundSubstitution == null || foundSubstitution.Length == 0)
                             {
                                 dsTransmittalDetails.Tables["DOC_DETAILS"].Columns.Remove(dsTransmittalDetails.Tables["DOC_DETAILS"].Columns[count]);
@@ -325,9 +325,9 @@ namespace PelvaNix
                         {
                             if (dsTransmittalDetails.Tables["DOC_DETAILS"].Columns.Contains(dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Rows[count]["FIELD_CAPTION"].ToString()) && dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Rows[count]["SLNO"].ToString().Length > 0)
                             {
-                                int.TryParse(dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Rows[count]["SLNO"].ToString(), out index);
+                                if (int.TryParse(dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Rows[count]["SLNO"].ToString(), out index) && index > 0 && index <= dsTransmittalDetails.Tables["DOC_DETAILS"].Columns.Count)
                                 //index - 1 bcz of array structure indexing starts with 0.
-                                dsTransmittalDetails.Tables["DOC_DETAILS"].Columns[dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Rows[count]["FIELD_CAPTION"].ToString()].SetOrdinal(index - 1);
+                                    dsTransmittalDetails.Tables["DOC_DETAILS"].Columns[dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Rows[count]["FIELD_CAPTION"].ToString()].SetOrdinal(index - 1);
                             }
                         }
                         dsTransmittalDetails.AcceptChanges();
@@ -336,6 +336,7 @@ namespace PelvaNix
                         // that fills the marker.
                         customTableHtml = moTools.CreateHTMLTable(dsTransmittalDetails.Tables["DOC_DETAILS"], true);
                     }
+                }
 
                     // The ref outputs are replaced only by non-blank results, so a blank
                     // substitution result cannot wipe the caller's text.
@@ -356,7 +357,6 @@ namespace PelvaNix
                         // "See:@#@AR_**_AR@#@" becomes "See:\r\n\n<table>\r\n\n".
                         mailmessage = mailmessage.Replace("@#@AR_**_AR@#@", "\r\n\n" + customTableHtml + "\r\n\n");
                     }
-                }
                 #endregion GetTransmittalDetails
 
                 return 1;
@@ -622,7 +622,7 @@ namespace PelvaNix
                     transProperties.Add(CEnumerator.Transmittal.TransmittalProperties.ALL_CUSTPROPS);
 
                     // The result is kept. If the details lookup below fails, the method returns
-                    // this value.
+                    // ERROR.
                     eReturnCode = moTransmittal.GetTransmittalDetails(iObjectID, ref dsTransmittalDetails, transProperties, true);
 
                     if (sDocumentIDs.Length > 0)
@@ -640,20 +640,20 @@ namespace PelvaNix
                                     dsTransmittalDetails.Tables["DOC_DETAILS"].Clear();
                                     dsTransmittalDetails.Tables["DOC_DETAILS"].Merge(dsDuplicateTransAttachment.Tables[0]);
                                 }
-                                // The rename to OBJECT_DETAILS happens only inside this filtering
-                                // branch.
-                                dsTransmittalDetails.Tables["DOC_DETAILS"].TableName = "OBJECT_DETAILS";
                             }
                         }
                     }
+                    // The document table is renamed to OBJECT_DETAILS, with or without filtering.
+                    if (dsTransmittalDetails.Tables.Contains("DOC_DETAILS"))
+                        dsTransmittalDetails.Tables["DOC_DETAILS"].TableName = "OBJECT_DETAILS";
                     dsTransmittalDetails.AcceptChanges();
                     #endregion GetTransmittalDetails
                 }
                 #endregion Transmittal
 
-                // The column mapping runs only when the template has rows. Without template rows,
+                // The column mapping runs only for transmittals whose template has rows. Otherwise,
                 // customTableHtml stays empty and no table is inserted.
-                if (dsTransmittalMailInfo != null && dsTransmittalMailInfo.Tables.Count > 0 && dsTransmittalMailInfo.Tables[0].Rows.Count > 0)
+                if (eObject == CEnumerator.Objects.TRANSMITTALS && dsTransmittalMailInfo != null && dsTransmittalMailInfo.Tables.Count > 0 && dsTransmittalMailInfo.Tables[0].Rows.Count > 0)
                 {
                     #region Transmittal
                     if (eObject == CEnumerator.Objects.TRANSMITTALS)
@@ -669,7 +669,10 @@ namespace PelvaNix
 
                         #region GetTransmittalDocumentRelatedDetailsForMailSending
                         if (GettransmittalDocumentRelatedDetailsForMailSendingNew(iObjectID, moBaton.iServerId, charIDs, ref dsTransmittalDetails, ref errmsg) != CEnumerator.ReturnCode.EXECUTED)
-                            return eReturnCode;
+                        {
+                            eReturnCode = CEnumerator.ReturnCode.ERROR;
+                            throw new Exception(errmsg);
+                        }
                         #endregion GetTransmittalDocumentRelatedDetailsForMailSending
 
                         dsTransmittalMailInfo.Tables[0].TableName = "MAIL_DETAILS";
