@@ -110,6 +110,7 @@ using Wrench_DataContract.Utilities;
                     }
 
                     oDsResults = oDBManager.GetData(oLstResult, false);
+                    int iTableOffset = (iServerID > 0) ? 0 : 1;
 
                     if (oDsResults != null && oDsResults.Tables.Count > 0)
                     {
@@ -124,25 +125,25 @@ using Wrench_DataContract.Utilities;
                             oDstransmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(oDsResults.Tables[1]);
                         if (oDsResults.Tables.Count > 2 && oDsResults.Tables[2].Rows.Count > 0)
                             oDstransmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(oDsResults.Tables[2]);
-                        if (oDsResults.Tables.Count > 3 && oDsResults.Tables[3].Rows.Count > 0)
+                        if (iServerID > 0 && oDsResults.Tables.Count > 3 && oDsResults.Tables[3].Rows.Count > 0)
                         {
                             strINTATOMURL = oDsResults.Tables[3].Rows[0]["INTERNAL_ATOM_URL"].ToString();
                             strEXTATOMURL = oDsResults.Tables[3].Rows[0]["EXTERNAL_ATOM_URL"].ToString();
                         }
-                        if (oDsResults.Tables.Count > 4 && oDsResults.Tables[4].Rows.Count > 0)
-                            oDstransmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(oDsResults.Tables[4]);
-                        if (oDsResults.Tables.Count > 5 && oDsResults.Tables[5].Rows.Count > 0)
+                        if (oDsResults.Tables.Count > 4 - iTableOffset && oDsResults.Tables[4 - iTableOffset].Rows.Count > 0)
+                            oDstransmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(oDsResults.Tables[4 - iTableOffset]);
+                        if (oDsResults.Tables.Count > 5 - iTableOffset && oDsResults.Tables[5 - iTableOffset].Rows.Count > 0)
                         {
                             try
                             {
-                                foreach (DataColumn column in oDsResults.Tables[5].Columns.Cast<DataColumn>().ToArray())
+                                foreach (DataColumn column in oDsResults.Tables[5 - iTableOffset].Columns.Cast<DataColumn>().ToArray())
                                 {
-                                    if (oDsResults.Tables[5].AsEnumerable().All(dr => dr.IsNull(column)))
+                                    if (oDsResults.Tables[5 - iTableOffset].AsEnumerable().All(dr => dr.IsNull(column)))
                                     {
-                                        oDsResults.Tables[5].Columns.Remove(column);
+                                        oDsResults.Tables[5 - iTableOffset].Columns.Remove(column);
                                     }
                                 }
-                                oDstransmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(oDsResults.Tables[5], false, MissingSchemaAction.Ignore);
+                                oDstransmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(oDsResults.Tables[5 - iTableOffset], false, MissingSchemaAction.Ignore);
                             }
                             catch
                             {
