@@ -555,14 +555,14 @@ namespace PelvaNix
             }
             catch (Exception exp)
             {
-                blnExists = false;
+                blnExists = true;
                 lstArgs = new List<string>();
                 lstArgs.Add(exp.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGenerator, 1, lstArgs, 1), "", -1, -1, "", 1);
             }
             finally
             {
-                mDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.NIL);
+                mDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Stop);
                 mDiagnostics = null;
 
                 mDBManager = null;
@@ -642,7 +642,7 @@ namespace PelvaNix
                 mDBManager = new CDBManager(ref moBaton);
 
                 oDsDeletedNumbers = mDBManager.GetData(sSql, false);
-                if (oDsDeletedNumbers != null && oDsDeletedNumbers.Tables.Count > 0 || oDsDeletedNumbers.Tables[0].Rows.Count > 0)
+                if (oDsDeletedNumbers != null && oDsDeletedNumbers.Tables.Count > 0 && oDsDeletedNumbers.Tables[0].Rows.Count > 0)
                 {
                     enmReturnCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.Success;
                 }

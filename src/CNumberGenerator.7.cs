@@ -522,6 +522,12 @@ namespace PelvaNix
                         }
                     }
                     iRecursiveCount = iRecursiveCount + 1 ;
+                    if (iRecursiveCount >= 25)
+                    {
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NGEN, 33, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.ERROR);
+                        iRetVal = CEnumerator.ReturnCode.INVALID_PARAMETER_VALUE;
+                        return iRetVal;
+                    }
                     if (GenerateNumber(ref oDsInput, iBulkCounter) != CEnumerator.ReturnCode.EXECUTED_SUCCESSFULLY)
                     {
                         iRetVal = CEnumerator.ReturnCode.IMPROPER_PATH;
