@@ -532,8 +532,8 @@ namespace PelvaNix
                 // be sent with an update.
                 if (oDsInput.Tables.Count != 1)
                 {
-                    throw new NucleusException(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.Finance,
-                                                                  (int)CEnumerator.Finance.MessageIndices.MSGIDX_ERR_FIN_INVALID_TABLE_COUNT));
+                    throw new NucleusException(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                                                                  (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_INVALID_IN_DATA));
                 }
 
                 aResultMessages = new List<CMessage>();
