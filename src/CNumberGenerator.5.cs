@@ -347,7 +347,7 @@ namespace PelvaNix
                 //check if there are 2 tables 
                 if (oDsInput.Tables.Count != 2)
                 {
-                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.TEMPLATE, (Int32)CEnumerator.NumberGenerator.Messages.InvalidColumnCount));
+                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.NUMBERGENERATOR, (Int32)CEnumerator.NumberGenerator.Messages.InvalidColumnCount));
                 }
 
                 oMessageList = new System.Collections.Generic.List<CMessage>();

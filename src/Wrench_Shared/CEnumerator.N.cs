@@ -508,7 +508,8 @@ namespace Wrench_Shared
             /// <summary>Messages values as the callers name them; spellings of one name are aliases.</summary>
             public enum Messages
             {
-                InvalidColumnCount = 1,
+                // ValidateDataWrenchValues' refusal of an input without exactly its two tables (NUMBERGENERATOR 3).
+                InvalidColumnCount = 3,
                 // The catch blocks' message, with the exception text: NUMBERGENERATOR 1, as the module's other callers read it (2 is their missing input).
                 UnHandledError = 1,
             }
