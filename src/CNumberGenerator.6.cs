@@ -78,6 +78,11 @@ namespace PelvaNix
                     moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BIZ_LOGIC, (int)Wrench_Shared.CEnumerator.Messages.INVALID_TEMPLATE_INFO_KEYS));
                 }
 
+                if (eRC == ReturnCode.Failure)
+                {
+                    return eRC;
+                }
+
                 #region Prepare template queries
                 // *
                 // * Prepare SELECT statement of BLOCK_DETAILS and BLOCK_LINKS
@@ -144,6 +149,7 @@ namespace PelvaNix
                             {
                                 eRC = ReturnCode.Failure;
                                 moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BIZ_LOGIC, (int)Wrench_Shared.CEnumerator.Messages.DEPENDENT_BLOCKS_VALUES_FOR_WRENCH_VALUES_NOT_PROVIDED));
+                                return eRC;
                             }
                             else
                             {
