@@ -260,7 +260,7 @@ namespace PelvaNix
                         }
                         for (int iDRCntr = 0; iDRCntr < oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows.Count; iDRCntr++)
                         {
-                            if (oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[iDRCntr]["BLOCK_ID"].ToString() == iBlockId.ToString())
+                            if (oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[iDRCntr]["BLOCK_ID"].ToString() == odsBlockDetails.Tables["BLOCK_DETAILS"].Rows[iCntr]["BLOCK_ID"].ToString())
                             {
                                 if (oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[iDRCntr]["BLOCK_VALUE"].ToString().Length > Convert.ToInt32(odsBlockDetails.Tables["BLOCK_DETAILS"].Rows[iCntr]["LENGTH"].ToString()))
                                 {
