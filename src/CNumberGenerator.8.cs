@@ -47,6 +47,8 @@ namespace PelvaNix
 
                 for (int iRow = 0; iRow < oDtTemp.Rows.Count; iRow++)
                 {
+                    sBlockValue = null;
+                    sBlockValue1 = string.Empty;
                     for (int iIndex = 0; iIndex < oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows.Count; iIndex++)
                     {
                         if (oDsInput.Tables["INPUT_BLOCK_DETAILS"].Rows[iIndex]["BLOCK_ID"].ToString() == oDtTemp.Rows[iRow]["BLOCK_ID"].ToString())
