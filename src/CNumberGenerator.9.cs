@@ -51,6 +51,7 @@ namespace PelvaNix
                 {
                     CMsgManager.AddErrorMessage(ref moBaton, CEnumerator.Modules.BIZ, moBaton.Messages, (int)BIZ_MSG.TEMPLATE_ID_OR_BLOCK_ID_IS_MISSING);
                     lngReturnValue = CEnumerator.ReturnCode.Failed;
+                    return lngReturnValue;
                 }
                 //Get Block details of the number to generate.
                 sArguments = new List<string>();
@@ -393,6 +394,7 @@ namespace PelvaNix
                                             {
                                                 CMsgManager.AddErrorMessage(ref moBaton, CEnumerator.Modules.BIZ, moBaton.Messages, (int)BIZ_MSG.UNASSIGNED_PREDEF_PLEASE_CONTACT_ADMIN);
                                                 retval = CEnumerator.ReturnCode.Failed;
+                                                return retval;
                                             }
                                         }
                                         else
