@@ -265,7 +265,11 @@ namespace PelvaNix
             {
                 try
                 {
-                    oDtAssigned.Merge(oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"]);
+                    // Loaded row by row: Merge refuses the input's text TYPE against the stored integer one.
+                    foreach (DataRow oAdd in oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows)
+                    {
+                        oDtAssigned.LoadDataRow(new object[] { oAdd["LOGIN_NAME"], oAdd["TYPE"] }, false);
+                    }
                 }
                 catch
                 {
@@ -274,7 +278,7 @@ namespace PelvaNix
 
                 if (Cat == (int)Package.Category.MinorIterative)
                 {
-                    if (oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"].Select("TYPE = " + (int)Package.Allocation.Lead + " AND LOGIN_NAME = '" + oDsInput.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"].ToString().Trim() + "'").Length > 0)
+                    if (oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"].Select("TYPE = " + (int)Package.Allocation.Lead + " AND LOGIN_NAME = '" + oCTools.CompileSQL(oDsInput.Tables["INPUT_MAIN"].Rows[0]["LEAD_REVIEWER"].ToString().Trim()) + "'").Length > 0)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CPackage, 53), "", -1, -1, "", FilterType.Main);
 
@@ -299,14 +303,14 @@ namespace PelvaNix
 
             oDtAssigned.AcceptChanges();
 
-            if (oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows.Count != oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"].Select("TYPE = " + ((int)Package.Allocation.Lead).ToString() + " OR TYPE = " + ((int)Package.Allocation.Producer).ToString()).Length)
+            if (oDsInput.Tables.Contains("INPUT_PACKAGE_USERS_ADD") && oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows.Count != oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"].Select("TYPE = " + ((int)Package.Allocation.Lead).ToString() + " OR TYPE = " + ((int)Package.Allocation.Producer).ToString()).Length)
             {
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CPackage, 46), "", -1, -1, "", FilterType.Main);
 
                 return (Ret_Code);
             }
 
-            if (oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows.Count > new DataView(oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"]).ToTable(true, new string[] { "LOGIN_NAME", "TYPE" }).Rows.Count)
+            if (oDsInput.Tables.Contains("INPUT_PACKAGE_USERS_ADD") && oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows.Count > new DataView(oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"]).ToTable(true, new string[] { "LOGIN_NAME", "TYPE" }).Rows.Count)
             {
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CPackage, 39), "", -1, -1, "", FilterType.Main);
 
@@ -315,7 +319,7 @@ namespace PelvaNix
 
             int countPkgRows = 1;
             lstUsers = new List<string>();
-            for (int index = 0; index < oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows.Count; index++)
+            for (int index = 0; oDsInput.Tables.Contains("INPUT_PACKAGE_USERS_ADD") && index < oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows.Count; index++)
             {
                 // Added following to check project resources for package assignments
                 lstUsers.Add(oDsInput.Tables["INPUT_PACKAGE_USERS_ADD"].Rows[index]["LOGIN_NAME"].ToString());
@@ -482,7 +486,7 @@ namespace PelvaNix
 
                 oDsSelect                               = oCDBManager.GetData(sSQL);
                 
-                if (oDsSelect != null || oDsSelect.Tables.Count > 0 && oDsSelect.Tables[0].Rows.Count > 0)
+                if (oDsSelect != null && oDsSelect.Tables.Count > 0 && oDsSelect.Tables[0].Rows.Count > 0)
                 {
                     if (!oDsSelect.Tables[0].Rows[0][0].ToString().Equals(nCountAdded.ToString()))
                     {
@@ -624,7 +628,7 @@ namespace PelvaNix
 
                 oDsSelect                               = oCDBManager.GetData(sSQL);
 
-                if (oDsSelect != null || oDsSelect.Tables.Count > 0 && oDsSelect.Tables[0].Rows.Count > 0)
+                if (oDsSelect != null && oDsSelect.Tables.Count > 0 && oDsSelect.Tables[0].Rows.Count > 0)
                 {
                     if (!oDsSelect.Tables[0].Rows[0][0].ToString().Equals(nCountRemoved.ToString()))
                     {
@@ -842,6 +846,12 @@ namespace PelvaNix
                         isValidated = false;
                     }
                 }
+            }
+
+            if (sError.Length > 0 && !bAlreadyAppendedErrorComments)
+            {
+                isValidated = false;
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CTransmittal, 76), "", -1, -1, "", FilterType.Main);
             }
 
             DataRow[] rows = null;
