@@ -208,9 +208,9 @@ namespace PelvaNix
                         // because null converts to an empty string here.
                         if (loDS.Tables[0].Rows[cnt]["PLAN_FINISH_DATE"].ToString().Length > 0)
                         {
-                            // The comparison uses COMPLETION_DUE_ON as read from the database at
-                            // line 97.
-                            if (System.Convert.ToDateTime(loDS.Tables[0].Rows[cnt]["PLAN_FINISH_DATE"].ToString()) > System.Convert.ToDateTime(loDs.Tables[0].Rows[0]["COMPLETION_DUE_ON"].ToString()))
+                            // The comparison uses the COMPLETION_DUE_ON sent by the caller, or the
+                            // one read from the database at line 97 when none is sent.
+                            if (System.Convert.ToDateTime(loDS.Tables[0].Rows[cnt]["PLAN_FINISH_DATE"].ToString()) > System.Convert.ToDateTime((oDsInput.Tables["INPUT_MAIN"].Rows[0]["COMPLETION_DUE_ON"] != DBNull.Value ? oDsInput.Tables["INPUT_MAIN"].Rows[0]["COMPLETION_DUE_ON"] : loDs.Tables[0].Rows[0]["COMPLETION_DUE_ON"]).ToString()))
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PackageMgmt, (int)CEnumerator.Messages.QUERY_COMP_DT_EARLIER_THAN_FORECAST_DT));
                                 return mnReturnCode;
@@ -352,6 +352,8 @@ namespace PelvaNix
                             // in a package.
                             if ((loDs == null) || (loDs.Tables.Count <= 1) || (loDs.Tables[0].Rows.Count <= 0))
                             {
+                                loMessages = new List<string>();
+                                loMessages.Add(oDsInput.Tables["INPUT_PACKAGE_DOC_ADD"].Rows[cntInput]["IDOC_ID"].ToString());
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PackageMgmt, (int)CEnumerator.Messages.IDOC_NOT_EXISTS, loMessages));
                                 loToolbox.FillProcessDetails(loTable, lnProcessId, "Attach Package Docs", Object.PackageMgmt, eItemType: lnIdocId, eErrorMessage: moBaton.Messages[moBaton.Messages.Count - 1].ToString());
                                 lbSecure = false;
