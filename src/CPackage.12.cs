@@ -116,7 +116,7 @@ namespace PelvaNix
                     plstSql.Add(CSQLManager.GetSQL(Modules.BizLogicNew, (int)PackageBizLogic.ValidateDetachPackageDocs, plstCollect));
                     dsGetData = oCDBManager.GetData(plstSql);
 
-                    if (dsGetData != null && dsGetData.Tables.Count > 1 && dsGetData.Tables[0].Rows.Count > 0)
+                    if (dsGetData != null && dsGetData.Tables.Count > 0 && dsGetData.Tables[0].Rows.Count > 0)
                     {
                         int.TryParse(dsGetData.Tables[0].Rows[0]["CNT"].ToString(), out nCnt);
                     }
