@@ -591,8 +591,8 @@ namespace PelvaNix
                 odsGetData = new DataSet();
 
                 lsMessageParameters.Add(iDocId.ToString());
-                // The creator check is made against the baton's login name.
-                lsMessageParameters.Add(moBaton.msLoginName);
+                // The creator check is made against the given login name.
+                lsMessageParameters.Add(loginName);
                 lsFilterParameters = new List<string>();
                 lsFilterParameters.Add(CSQLManager.GetSQL(CEnumerator.Modules.Package, (int)CEnumerator.Package.DataQuery.IsUserPkgCreator, lsMessageParameters));
                 odsGetData = oDBManager.GetData(lsFilterParameters);
