@@ -250,7 +250,10 @@ namespace PelvaNix
                 // Failed, and a log failure never rolls back on its own.
                 if (this.LogOperation(CEnumerator.Package.Operations.CREATE, nPackageID, 0, sMsgDescription) == CEnumerator.ReturnCode.Failed)
                 {
-                    nReturn = CEnumerator.ReturnCode.WarningFailure;
+                    if (nReturn == CEnumerator.ReturnCode.Success)
+                    {
+                        nReturn = CEnumerator.ReturnCode.WarningFailure;
+                    }
                 }
 
                 // The generated ID is written back into the caller's INPUT_MAIN through the ref
