@@ -326,7 +326,10 @@ namespace PelvaNix
                     oDsInput.Tables["INPUT_MAIN"].Rows[0]["MAIL_IDS"] = sMailToBeSent;
                 }
 
-                eReturnCode = CEnumerator.ReturnCode.SUCCESS;
+                if (eReturnCode != CEnumerator.ReturnCode.PARTIAL_SUCCESS)
+                {
+                    eReturnCode = CEnumerator.ReturnCode.SUCCESS;
+                }
             }
 			catch (Exception exc)
 			{
@@ -562,8 +565,10 @@ namespace PelvaNix
 				{
 					eReturnCode = CEnumerator.ReturnCode.PARTIAL_SUCCESS;
 				}
-
-                eReturnCode = CEnumerator.ReturnCode.SUCCESS;
+				else
+				{
+					eReturnCode = CEnumerator.ReturnCode.SUCCESS;
+				}
             }
 			catch (Exception exc)
 			{
