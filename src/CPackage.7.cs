@@ -129,13 +129,13 @@ namespace PelvaNix
                 iNewPackageSubId = iPackageSubId;
 
                 oSqlParams = new List<string>();
-                oSqlParams.Add(CEnumerator.Fields.NEXT_PACKAGE_SUB_ID + " = " + CEnumerator.Fields.NEXT_PACKAGE_SUB_ID + " + 1");
+                oSqlParams.Add(CEnumerator.Fields.NEXT_PACKAGE_SUB_ID + " = ISNULL(" + CEnumerator.Fields.NEXT_PACKAGE_SUB_ID + ", 1) + " + iCount.ToString());
                 oSqlParams.Add(iPackageId.ToString());
                 sSQL = CSQLManager.GetSQL(CEnumerator.Modules.PACKAGE, (int)CEnumerator.Queries.PACKAGE.UpdatePackageSubId, oSqlParams);
 
                 if (oDbManager.ExecuteSQL(sSQL) != CEnumerator.ReturnCode.Success)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PACKAGE, (long)CEnumerator.MessageBank.SqlError, null, 1));
+                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.PACKAGE, (long)CEnumerator.MessageBank.SqlError, null, 1));
                 }
             }
             finally
@@ -371,7 +371,7 @@ namespace PelvaNix
                 {
                     oSqlParams = new List<string>();
                     oSqlParams.Add(iPackageId.ToString());
-                    oSqlParams.Add(moBaton.msLoginName);
+                    oSqlParams.Add(moBaton.msLoginName.Replace("'", "''"));
                     oSqls.Add(CSQLManager.GetSQL(CEnumerator.Modules.PACKAGE, (int)CEnumerator.Queries.PACKAGE.GetPackageDocuments, oSqlParams));
                     sTableNoList.Add(CEnumerator.Tables.DOCUMENTS.ToString());
                 }
