@@ -400,8 +400,10 @@ namespace PelvaNix
                     }
                     else
                     {
-                        oDsInput.Tables.Add(oTemDs.Tables["PROCESS_DETAILS"]);
+                        oDsInput.Tables.Add(oTemDs.Tables["PROCESS_DETAILS"].Copy());
                     }
+
+                    oTemDs = null;
                 }
 
                 if (oDsInput.Tables["INPUT_PACKAGE_DOC_ADD"].Rows.Count > 0)
@@ -438,7 +440,10 @@ namespace PelvaNix
                 if (strDetailedDesc.Length > 0 && LogOperation(CEnumerator.Package.Operations.UPDATE, nPackId, nOldVersionNo, strDetailedDesc) == CEnumerator.ReturnCode.FAULT)
                 {
                     // This is not an exception. Just message to the user.
-                    retVal = CEnumerator.ReturnCode.NOT_AOK;
+                    if (retVal == CEnumerator.ReturnCode.AOK)
+                    {
+                        retVal = CEnumerator.ReturnCode.NOT_AOK;
+                    }
                 }
 
                 if (bAttachDetachResult == false && oTemDs != null && oTemDs.Tables.Count > 0 && oTemDs.Tables.Contains("PROCESS_DETAILS"))
