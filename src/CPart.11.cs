@@ -505,13 +505,13 @@ namespace PelvaNix
 										CEnumerator.DBManager.DBOperators.EqualTo);
 
 
-					// A delete is refused if any PART_UOM_CONV_FACTOR row already matches this
+					// A delete is refused if no PART_UOM_CONV_FACTOR row matches this
 					// part, unit and conversion. Every item is checked, so all refusals are
 					// reported together.
-					if (oDB.GetRowCount("PART_UOM_CONV_FACTOR", "CON_UOM_ID", ds) > 0)
+					if (oDB.GetRowCount("PART_UOM_CONV_FACTOR", "CON_UOM_ID", ds) == 0)
 					{
 						moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BUSINESSRULES,
-																	(int)CEnumerator.MsgBizRules.PART_UOM_IS_IN_USE),
+																	(int)CEnumerator.MsgBizRules.INVALID_CON_ID),
 																	 "", -1, -1, "");
 						isvalid = false;
 					}
