@@ -96,7 +96,8 @@ namespace PelvaNix
                         // Part/Plant not exists
                         loTempList = new List<string>();
                         loTempList.Add("Plant");
-                        moBaton.Messages.Add(CMsgManager.GetMessage(modSQL.MsgModules.Part, 3, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Validation);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(modSQL.MsgModules.Part, 3, loTempList), "", -1, -1, "", 1, null, CEnumerator.MessageType.Validation);
+                        lbRet = false;
                     }
 
                     switch (poPart.PartPlant[liItrLoop].OPERATION_ID.Value)
@@ -119,6 +120,10 @@ namespace PelvaNix
                             if (loDbMgr.GetFieldValue("PART_PLANTS", "PART_PLANT_ID", ref liPartPlantId, loDS) == CEnumerator.ReturnCode.Failed || liPartPlantId < 0)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(modSQL.MsgModules.Part, 42, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Validation);
+                                if (poPart.PartPlant[liItrLoop].OPERATION_ID == (int)CEnumerator.Part.ChildObjectOperationTypes.EDIT)
+                                {
+                                    lbRet = false;
+                                }
                             }
                             else
                             {
@@ -135,7 +140,8 @@ namespace PelvaNix
                             // found is copied onto the child in the same way.
                             if (loDbMgr.GetFieldValue("PART_PLANTS", "PART_PLANT_ID", ref liPartPlantId, loDS) == CEnumerator.ReturnCode.Failed || liPartPlantId < 0)
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage(modSQL.MsgModules.Part, 21, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Validation);
+                                moBaton.Messages.Add(CMsgManager.GetMessage(modSQL.MsgModules.Part, 42, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Validation);
+                                lbRet = false;
                             }
                             else
                             {
@@ -146,6 +152,7 @@ namespace PelvaNix
                             {
                                 // The plant is manufacturer plant ,please choose the other plant.
                                 moBaton.Messages.Add(CMsgManager.GetMessage(modSQL.MsgModules.Part, 43, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Validation);
+                                lbRet = false;
                             }
                             break;
                     }
@@ -331,12 +338,13 @@ namespace PelvaNix
                 loDS = loDbMgr.GetData(loSQLs,false);
                 // Fewer tables than queries counts as failure. Tables[0] is whichever section was
                 // queued first, which is PART_DETAILS only when Parent is requested or all
-                // sections are loaded. With only PartVendor and UsageInformation requested, an
-                // empty PartVendors table is reported as an invalid part.
-                if (loDS == null || loDS.Tables.Count < loTableNames.Count || loDS.Tables[0].Rows.Count < 1)
+                // sections are loaded. An empty first table is reported as an invalid part only
+                // when that table is PART_DETAILS.
+                if (loDS == null || loDS.Tables.Count < loTableNames.Count || (loTableNames.IndexOf("PART_DETAILS") == 0 && loDS.Tables[0].Rows.Count < 1))
                 {
                     // Invalid PART_ID
                     moBaton.Messages.Add(CMsgManager.GetMessage(modSQL.MsgModules.Part, 57, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Validation);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failed;
                     return rsDataResponse;
                 }
                 // Tables are renamed by position. For example, PartProperty {PartVendor,
@@ -348,10 +356,11 @@ namespace PelvaNix
                 }
 
                 // Custom properties are loaded for the part as a whole, with -1 as the third
-                // argument. A failure ends the call without setting ProcessStatus.
+                // argument. A failure ends the call with ProcessStatus set to Failed.
                 if (loCustomProperties.GetCustomProperties(CEnumerator.Objects.Part, liPartID, -1, ref loDSCustomProp) != ReturnCode.Success)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(modSQL.MsgModules.Part, 58, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Validation);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failed;
                     return rsDataResponse;
                 }
                 // Renamed before Merge so it arrives as its own table and does not clash with the
@@ -366,6 +375,7 @@ namespace PelvaNix
                     if (loCustomProperties.GetCustomProperties(CEnumerator.Objects.PartPlant, liPartPlantId, -1, ref loDSPlantProp) != ReturnCode.Success)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(modSQL.MsgModules.Part, 59, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.Validation);
+                        moBaton.Messages.ProcessStatus = (int)ReturnCode.Failed;
                         return rsDataResponse;
                     }
                     // The plant attributes table is merged only when one came back. Otherwise the
@@ -380,6 +390,7 @@ namespace PelvaNix
                 // ConvertDataSetToDataResponse builds a new response object, so the Token set
                 // earlier is not carried over by this assignment.
                 rsDataResponse = utility.ConvertDataSetToDataResponse(loDS);
+                rsDataResponse.Token = roGetPartDetails.Token;
                 // ProcessStatus is set to Success only here, after every table has been assembled.
                 moBaton.Messages.ProcessStatus = (int)ReturnCode.Success;
             }
