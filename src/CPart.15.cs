@@ -66,7 +66,7 @@ namespace PelvaNix
                 liPartId = roGetPartDetails.PART_ID;
 
                 // When no revision is given, the revision is read from PART_MASTER_REV. A supplied
-                // revision is never copied into liRevNo, which stays -1 for the queries below.
+                // revision is copied into liRevNo for the queries below.
                 if (roGetPartDetails.INT_REV_NO == null || roGetPartDetails.INT_REV_NO < 0)
                 {
                     loDS = new DataSet();
@@ -77,6 +77,10 @@ namespace PelvaNix
                         moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Warning;
                         return loRetVal;
                     }
+                }
+                else
+                {
+                    liRevNo = (int)roGetPartDetails.INT_REV_NO;
                 }
 
                 loDS = new DataSet();
