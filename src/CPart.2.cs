@@ -430,7 +430,7 @@ namespace PelvaNix
 
                 // Only the obsoleting user, the date, the comment and the edit stamp are set
                 // besides the status; the approval and rejection fields are left as they are.
-                CSQLManager.MakeParm(ref oDataSet, "PART_STATUS", CEnumerator.DBManager.DataTypes.Number, ((int)ActiveStatus.APPROVED).ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                CSQLManager.MakeParm(ref oDataSet, "PART_STATUS", CEnumerator.DBManager.DataTypes.Number, ((int)CEnumerator.PartStatusDetails.Obsoleted).ToString(), CEnumerator.DBManager.DBOperators.Equal);
                 CSQLManager.MakeParm(ref oDataSet, "OBSOLETED_BY", CEnumerator.DBManager.DataTypes.String, moBaton.msLoginName, CEnumerator.DBManager.DBOperators.Equal);
                 CSQLManager.MakeParm(ref oDataSet, "OBSOLETED_ON", CEnumerator.DBManager.DataTypes.DateTime, oCTools.GetDate(TimeAccuracy.Date, false, CEnumerator.Utilities.CustomDateFormat.Sql), CEnumerator.DBManager.DBOperators.Equal);
                 CSQLManager.MakeParm(ref oDataSet, "COMMENT_ON_CURRENT_STATUS", CEnumerator.DBManager.DataTypes.String, oPart.PartInfo.COMMENT_ON_CURRENT_STATUS, CEnumerator.DBManager.DBOperators.Equal);
