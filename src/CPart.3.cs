@@ -147,7 +147,7 @@ namespace PelvaNix
                 }
 
                 odData = new DataSet();
-                CSQLManager.MakeParm(ref odData, "PART_STATUS", CEnumerator.DBManager.DataTypes.eINTEGER, ((int)Wrench_Shared.CEnumerator.OperationStatus.eREVOKED).ToString(), CEnumerator.DBManager.DBOperators.eEQUAL);
+                CSQLManager.MakeParm(ref odData, "PART_STATUS", CEnumerator.DBManager.DataTypes.eINTEGER, ((int)Wrench_Shared.CEnumerator.OperationStatus.eRELEASED).ToString(), CEnumerator.DBManager.DBOperators.eEQUAL);
                 CSQLManager.MakeParm(ref odData, "RELEASED_BY", CEnumerator.DBManager.DataTypes.eSTRING, moBaton.msLoginName, CEnumerator.DBManager.DBOperators.eEQUAL);
                 CSQLManager.MakeParm(ref odData, "RELEASED_ON", CEnumerator.DBManager.DataTypes.eDATE, oTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.eDAY_ONLY, false, Wrench_Shared.CEnumerator.Utilities.CustomDateFormat.eROW_INSERT_DATE_FORMAT), CEnumerator.DBManager.DBOperators.eEQUAL);
                 CSQLManager.MakeParm(ref odData, "COMMENT_ON_CURRENT_STATUS", CEnumerator.DBManager.DataTypes.eSTRING, oPart.PartInfo.COMMENT_ON_CURRENT_STATUS, CEnumerator.DBManager.DBOperators.eEQUAL);

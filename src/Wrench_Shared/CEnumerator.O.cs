@@ -466,8 +466,6 @@ namespace Wrench_Shared
         {
             eAPPROVED = Part.Status.Approved,
             eRELEASED = Part.Status.RELEASED,
-            /// <summary>The status ReleasePart writes and ValidateRevokePart reads as released.</summary>
-            eREVOKED = eRELEASED,
         }
 
         /// <summary>OperationType values as the callers name them; spellings of one name are aliases.</summary>
