@@ -288,8 +288,8 @@ namespace PelvaNix
                         // not issue a second one.
                         dbTransCode = CEnumerator.ReturnCode.SUCCESS_NO_DATA;
 
-                        // After a successful rollback the method does not return. It goes on with
-                        // the steps below, and the result is decided by isSuccessful at the end.
+                        // After a successful rollback the method returns FAILURE and skips the
+                        // steps below.
                         if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.FAIL) != CEnumerator.ReturnCode.SUCCESS) // DB Rollback
                         {
                             oTools.TransactionErrorLogger("Method Name : UpdatePart" + "\t" + " Transaction Rollback Failed", null);
@@ -297,10 +297,11 @@ namespace PelvaNix
                             return retValue;
                         }
                     }
+                    return retValue;
                 }
 
                 // Documents, related items, vendors and unit conversions are applied after the
-                // commit or rollback, outside the transaction. Their failures cannot undo the part
+                // commit, outside the transaction. Their failures cannot undo the part
                 // update. They only turn the final result into CONDITIONAL_FAILURE.
                 if (oPart.PartDocuments != null && oPart.PartDocuments.Count > 0)
                 {
@@ -381,13 +382,11 @@ namespace PelvaNix
                         }
                 }
 
-                // The log entry is written even when some linked changes failed. It is also
-                // written after an order failure caused a rollback, because the code reaches this
-                // point either way.
+                // The log entry is written even when some linked changes failed.
                 LogOperation(LogOperations.PART, oPart.PartInfo.PART_ID.Value, oPart.PartInfo.INT_REV_NO.Value,
                   "Part updated.");
 
-                // Any partial failure of a linked change, or of an order step, ends as
+                // Any partial failure of a linked change ends as
                 // CONDITIONAL_FAILURE rather than FAILURE. Callers must treat CONDITIONAL_FAILURE
                 // as "part row possibly saved, some linked items not".
                 if (isSuccessful)
@@ -409,6 +408,7 @@ namespace PelvaNix
                 List<string> lstErrMessages = new List<string>();
 
                 lstErrMessages.Add(err.Message);
+                retValue = CEnumerator.ReturnCode.FAILURE;
 
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PART, Convert.ToInt32(CEnumerator.Part.Message.GENERIC_EXCEPTION_), lstErrMessages, 1),
                     "", -1, -1, "", 1, null, CEnumerator.MessageType.ERROR, null, CEnumerator.ReturnCode.FAILURE);
