@@ -84,7 +84,7 @@ namespace PelvaNix
                     //Part Length
                     if (Convert.ToInt32(oDSLen.Tables[0].Rows[0]["PART_NO_LEN"].ToString()) > 0)
                     {
-                        if (oPart.PartInfo.PART_NO.ToString().Length > Convert.ToInt32(oDSLen.Tables[0].Rows[0]["PART_NO_LEN"].ToString()))
+                        if (oPart.PartInfo.PART_NO != null && oPart.PartInfo.PART_NO.ToString().Length > Convert.ToInt32(oDSLen.Tables[0].Rows[0]["PART_NO_LEN"].ToString()))
                         {
                             oMsgParms = new List<string>();
                             oMsgParms.Add(oDSLen.Tables[0].Rows[0]["PART_NO_LEN"].ToString());
@@ -96,7 +96,7 @@ namespace PelvaNix
                     //Desc length
                     if (Convert.ToInt32(oDSLen.Tables[0].Rows[0]["PART_DESC_LEN"].ToString()) > 0)
                     {
-                        if (oPart.PartInfo.PART_DESC.ToString().Length > Convert.ToInt32(oDSLen.Tables[0].Rows[0]["PART_DESC_LEN"].ToString()))
+                        if (oPart.PartInfo.PART_DESC != null && oPart.PartInfo.PART_DESC.ToString().Length > Convert.ToInt32(oDSLen.Tables[0].Rows[0]["PART_DESC_LEN"].ToString()))
                         {
                             oMsgParms = new List<string>();
                             oMsgParms.Add(oDSLen.Tables[0].Rows[0]["PART_DESC_LEN"].ToString());
@@ -110,7 +110,7 @@ namespace PelvaNix
                     if (Convert.ToInt32(oDSLen.Tables[0].Rows[0]["PART_LONG_DESC_LEN"].ToString()) > 0)
                     {
                         // Long description is optional, so it is only measured when present.
-                        // PART_NO and PART_DESC above are not guarded the same way.
+                        // The PART_NO and PART_DESC length checks above are guarded the same way.
                         if (oPart.PartInfo.PART_LONG_DESC != null && oPart.PartInfo.PART_LONG_DESC.ToString().Length > Convert.ToInt32(oDSLen.Tables[0].Rows[0]["PART_LONG_DESC_LEN"].ToString()))
                         {
                             oMsgParms = new List<string>();
