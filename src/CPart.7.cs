@@ -230,10 +230,9 @@ namespace PelvaNix
                     sSQL = CSQLManager.GetSQL(CEnumerator.Modules.PART, 6, oParms);
                     oDS = oDB.GetData(sSQL, false); //Validate if the documents attached exists in clarity records
                     // Because && binds tighter than ||, this fails when the query returns nothing
-                    // or when the row count differs from all of oPart.PartDocuments. That count
-                    // includes entries with any OPERATION_ID, not only the attach rows (10), so
-                    // the lookup must return exactly one row per entry.
-                    if (oDS == null || oDS != null && oDS.Tables.Count > 0 && oDS.Tables[0].Rows.Count != oPart.PartDocuments.Count)
+                    // or when the row count differs from the number of distinct document ids in
+                    // the attach rows (10), so the lookup must return exactly one row per id.
+                    if (oDS == null || oDS != null && oDS.Tables.Count > 0 && oDS.Tables[0].Rows.Count != oPartDocs.Select(a => a.IDOC_ID).Distinct().Count())
                     {
                         bIsValidData = false;
                         oInvalidDocs = new List<string>();
