@@ -43,19 +43,18 @@ namespace PelvaNix
             {
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start);
 
-                // The filter runs before the null check below, so a null oPart or null
-                // PartDocuments throws here and is reported through the catch as a general error,
-                // not as message 2.
-                ooDocument = (from a in oPart.PartDocuments
+                // The filter is skipped for a null oPart or null PartDocuments, leaving ooDocument
+                // null so that the check below reports message 2.
+                ooDocument = (oPart == null || oPart.PartDocuments == null) ? null : (from a in oPart.PartDocuments
                               where a.OPERATION_ID == (int)CEnumerator.Part.DocumentOperations.DETACHED
                               select a).ToList();
 
-                // ToList never returns null, so ooDocument is never null at this point; only oPart
-                // is tested in practice.
+                // ooDocument is null here only when oPart or its document list is null.
                 if (oPart == null || ooDocument == null)
                 {
                     // Part object is empty, record in message manager
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BusinessLogic, 2));
+                    blnReturn = false;
                 }
                 else
                 {
