@@ -296,8 +296,8 @@ namespace PelvaNix
                     CSQLManager.MakeParm(ref ds, "RELATED_PART_ID", DBManager.DataTypes.Int, oPartRelatedItems[i].RELATED_PART_ID!.ToString(), DBManager.DBOperators.Equal);
                     CSQLManager.MakeParm(ref ds, "RELATION_TYPE", DBManager.DataTypes.Int, oPartRelatedItems[i].RELATION_TYPE!.ToString(), DBManager.DBOperators.Equal);
                     // Each link is counted in PART_RELATED_ITEMS by part, related part and
-                    // relation type. A count above zero adds message 79 and clears blnIsLoad.
-                    if (DBMgr.GetRowCount("PART_RELATED_ITEMS", "PART_ID", ds) > 0)
+                    // relation type. A count of zero adds message 79 and clears blnIsLoad.
+                    if (DBMgr.GetRowCount("PART_RELATED_ITEMS", "PART_ID", ds) <= 0)
                     {
                         _ = moBaton.Messages.Add(CMsgManager.GetMessage(Modules.PART, 79, null, 1), "");
                         blnIsLoad = false;

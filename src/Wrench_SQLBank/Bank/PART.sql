@@ -83,3 +83,5 @@ SELECT PART_ID, RELATED_PART_ID FROM PART_RELATED_ITEMS WHERE PART_ID = {0} AND 
 SELECT PART_ID FROM PART_RELATED_ITEMS WHERE PART_ID = {1} AND RELATED_PART_ID = {0} AND RELATION_TYPE = 1
 --#25@CPart.9 ValidateAttachRelatedItem: of the related parts {0} (ids), those neither revoked nor obsolete, one row each
 SELECT PART_ID FROM PART_MASTER WHERE PART_ID IN ({0}) AND REVOKED_BY IS NULL AND OBSOLETED_BY IS NULL
+--#2004@CPart.9 DetachRelatedItem: removes the link of part {0} to related part {1} of relation type {2}
+DELETE FROM PART_RELATED_ITEMS WHERE PART_ID = {0} AND RELATED_PART_ID = {1} AND RELATION_TYPE = {2}
