@@ -179,7 +179,7 @@ namespace PelvaNix
 
                 moBaton.Messages.ProcessStatus = -1;
 
-                oResponse.Token = oParts.Token;
+                if (oParts != null) oResponse.Token = oParts.Token;
 
                 #region Verify Incoming Parameters
 
@@ -286,10 +286,11 @@ namespace PelvaNix
                                 ReturnCode = DetachDocument(poPart);
                                 break;
                             }
-                        // An unrecognised operation id calls no handler and leaves ReturnCode
-                        // untouched.
+                        // An unrecognised operation id calls no handler and sets ReturnCode
+                        // to UNKNOWN.
                         default:
                             {
+                                ReturnCode = CEnumerator.ReturnCode.UNKNOWN;
                                 break;
                             }
                     }
