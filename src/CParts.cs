@@ -64,9 +64,9 @@ namespace PelvaNix
                                                              , (int)CEnumerator.Part.Sql.PartInfo
                                                              , sParametersList)
                                              , "PART_ID,PART_NO,PART_STATUS,INT_REV_NO,ERP_STATUS,IS_WF_REQD,PLANT_ID"), false);
-                // A missing part only marks the result invalid here. The fields below are still
+                // A missing part stops here with Critical_Error. Otherwise the fields below are
                 // read from the first row of the first table.
-                if (oPartDataSet == null || oPartDataSet.Tables.Count <= 0 || oPartDataSet.Tables[0].Rows[0]["PART_ID"].ToString().Length == 0)
+                if (oPartDataSet == null || oPartDataSet.Tables.Count <= 0 || oPartDataSet.Tables[0].Rows.Count <= 0 || oPartDataSet.Tables[0].Rows[0]["PART_ID"].ToString().Length == 0)
                 {
 
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PartMasterOperations
@@ -74,6 +74,7 @@ namespace PelvaNix
                                                                        , null, 1)
                                             );
                     bIsValid = false;
+                    return iReturnCode;
                 }
                 // A value that int.TryParse cannot read becomes 0. For example, an empty PLANT_ID
                 // gives 0, which then fails the plant comparison unless miPlantId is also 0.
@@ -311,9 +312,9 @@ namespace PelvaNix
                                                              , (int)CEnumerator.Part.Sql.PartInfo
                                                              , sParametersList)
                                              , "PART_ID,PART_NO,PART_STATUS,INT_REV_NO,ERP_STATUS,IS_WF_REQD,PLANT_ID"), false);
-                // A missing part only marks the result invalid here. The fields below are still
+                // A missing part stops here with Critical_Error. Otherwise the fields below are
                 // read from the first row.
-                if (oPartDataSet == null || oPartDataSet.Tables.Count <= 0 || oPartDataSet.Tables[0].Rows[0]["PART_ID"].ToString().Length == 0)
+                if (oPartDataSet == null || oPartDataSet.Tables.Count <= 0 || oPartDataSet.Tables[0].Rows.Count <= 0 || oPartDataSet.Tables[0].Rows[0]["PART_ID"].ToString().Length == 0)
                 {
 
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PartMasterOperations
@@ -321,6 +322,7 @@ namespace PelvaNix
                                                                        , null, 1)
                                     );
                     bIsValid = false;
+                    return iReturnCode;
                 }
                 // A value that cannot be parsed becomes 0, so an empty status counts as not
                 // waiting for approval.
