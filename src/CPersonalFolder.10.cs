@@ -64,8 +64,8 @@ namespace PelvaNix
 				}
 
 				// With an empty batch the database is never called.
-				if(oSQLs.Count > 0 && oDB.ExecuteSQL(oSQLs) == CEnumerator.ReturnCode.Success) {
-					oRtn = CEnumerator.ReturnCode.Success;
+				if(oSQLs.Count > 0 && oDB.ExecuteSQL(oSQLs) != CEnumerator.ReturnCode.Success) {
+					bDbSuccess = false;
 				}
 
 				if(bDbSuccess == true) {
