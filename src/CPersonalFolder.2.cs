@@ -452,7 +452,8 @@ namespace PelvaNix
                 }
                 // Either SYS or CUST can be selected, not both, but one must be selected if no other rules are present.
                 else if (oCreatePersonalFolder.personalFolderHeader.COUNT_REQURIED != null
-                    && oCreatePersonalFolder.personalFolderHeader.COUNT_REQURIED == 1)
+                    && oCreatePersonalFolder.personalFolderHeader.COUNT_REQURIED == 1
+                    && oCreatePersonalFolder.personalFolderHeader.CUST_CRITERIA_ID == null)
                 {
                     moBaton.Messages.Add(
                         Wrench_MessageBank.CMsgManager.GetMessage(
