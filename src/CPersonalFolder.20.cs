@@ -56,7 +56,10 @@ namespace PelvaNix
                     }
                     else if (objectProperty[i].PROPERTY is string && objectProperty[i].PROPERTY.ToUpper().Equals("CORRESPONDENCE_FOLDER_FILTER_CITERIA"))
                     {
-                        lIsCorrespondenceFolderFilterEnabled = (long)objectProperty[i].PROPERTY_VALUE;
+                        if (objectProperty[i].PROPERTY_VALUE is long || objectProperty[i].PROPERTY_VALUE is int)
+                        {
+                            lIsCorrespondenceFolderFilterEnabled = (long)objectProperty[i].PROPERTY_VALUE;
+                        }
                     }
                 }
                 if (lObjectType < 0)
