@@ -82,7 +82,7 @@ namespace PelvaNix
                 }               
 
                 //Validate custom characteristic id
-                if (dsData != null && dsData.Tables.Count > 0 && dsData.Tables[2].Rows.Count > 0)
+                if (dsData != null && dsData.Tables.Count > 2)
                 {
                     // Table 2 is the ValidateLOV result for the distinct LOV ids, compared against
                     // the count of items sent, duplicates included. Example: items with LOV_ID 7,
