@@ -49,17 +49,18 @@ namespace PelvaNix
                     //Add process id to messages
                     moBaton.Messages.ProcessId = (int)oManagePersonalFolderRule[idx].PROCESS_ID;
 
-                    // The return code is overwritten on every pass, so the method returns only the
-                    // last item's result; an earlier failure does not carry forward.
-                    rc = ManagePersonalFolderRule(oManagePersonalFolderRule[idx], false);
+                    // The first item's result is kept, and any later non-success result replaces it,
+                    // so an earlier failure carries forward.
+                    var itemRc = ManagePersonalFolderRule(oManagePersonalFolderRule[idx], false);
+                    if (idx == 0 || itemRc != CEnumerator.ReturnCode.SUCCESS) rc = itemRc;
 
-                    moBaton.Messages.ProcessStatus = (int)rc;
+                    moBaton.Messages.ProcessStatus = (int)itemRc;
                 }
             }
             catch (Exception ex)
             {
-                // The caught exception's text is passed into message 1, and rc keeps whatever
-                // value it had when the exception was thrown.
+                // The caught exception's text is passed into message 1, and rc is set to FAILURE.
+                rc = CEnumerator.ReturnCode.FAILURE;
                 lstMsg = new List<string>();
                 lstMsg.Add(ex.Message);
 
