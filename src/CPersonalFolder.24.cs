@@ -238,7 +238,7 @@ namespace PelvaNix
                                 case CEnumerator.PersonalFolder.Operator.eIsNotNull:
                                     if (iDataType == 1 && !string.IsNullOrEmpty(sFieldName))
                                     {
-                                        sSqlScript = " IS NOT NULL OR " + sFieldName + " <> ''";
+                                        sSqlScript = " IS NOT NULL AND " + sFieldName + " <> ''";
                                     }
                                     else
                                     {
@@ -370,7 +370,11 @@ namespace PelvaNix
 
         private static string DayOffset(string sOffset)
         {
-            int iOffset = int.Parse(sOffset.Replace(" ", ""), NumberStyles.Integer, CultureInfo.InvariantCulture);
+            int iOffset;
+            if (!int.TryParse(sOffset.Replace(" ", ""), NumberStyles.Integer, CultureInfo.InvariantCulture, out iOffset))
+            {
+                iOffset = 0;
+            }
             return iOffset.ToString(CultureInfo.InvariantCulture);
         }
 
@@ -779,7 +783,7 @@ namespace PelvaNix
                             {
                                 if (sPropertyValue.Equals("1"))
                                 {
-                                    sRule = "(FILE_INDEX.COUT_BY  is not null OR FILE_INDEX.COUT_BY<>'')";
+                                    sRule = "(FILE_INDEX.COUT_BY  is not null AND FILE_INDEX.COUT_BY<>'')";
                                 }
 
                                 else
@@ -799,7 +803,7 @@ namespace PelvaNix
                             {
                                 if (sPropertyValue.Equals("0"))
                                 {
-                                    sRule = "(FILE_INDEX.COUT_BY  IS NOT NULL OR FILE_INDEX.COUT_BY <> '')";
+                                    sRule = "(FILE_INDEX.COUT_BY  IS NOT NULL AND FILE_INDEX.COUT_BY <> '')";
                                 }
 
                                 else
