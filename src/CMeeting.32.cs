@@ -57,13 +57,13 @@ namespace PelvaNix
         if (meetingFlagSheet != null && meetingFlagSheet.Tables.Count > 0 && meetingFlagSheet.Tables[0].Rows.Count > 0)
         {
           Int32.TryParse(meetingFlagSheet.Tables[0].Rows[0]["ORDER_ID"].ToString(), out orderId);
+          DataSet authenticateData = new DataSet();
+          SQLM.MakeParm(ref authenticateData, "MEETING_ID", enumShared.DBManager.DataTypes.INT, getMeeting.MEETING_ID.ToString(), enumShared.DBManager.DBOperators.EQUAL);
+          SQLM.MakeParm(ref authenticateData, "EXTERNAL_EMAIL_ID", enumShared.DBManager.DataTypes.STRING, moBaton.sGuestAuthenticationId, enumShared.DBManager.DBOperators.EQUAL);
           if (meetingFlagSheet.Tables[0].Rows[0]["MEETING_ACCESS_TYPE"].ToString().Equals(((int)Enum.Parse(typeof(enumShared.Meeting.AccessType), "EXTERNAL")).ToString())
                || meetingFlagSheet.Tables[0].Rows[0]["MEETING_ACCESS_TYPE"].ToString().Equals(((int)Enum.Parse(typeof(enumShared.Meeting.AccessType), "INTERNAL")).ToString()))
           {
             isInvalidExternalAccess = true;
-            DataSet authenticateData = new DataSet();
-            SQLM.MakeParm(ref authenticateData, "MEETING_ID", enumShared.DBManager.DataTypes.INT, getMeeting.MEETING_ID.ToString(), enumShared.DBManager.DBOperators.EQUAL);
-            SQLM.MakeParm(ref authenticateData, "EXTERNAL_EMAIL_ID", enumShared.DBManager.DataTypes.STRING, moBaton.sGuestAuthenticationId, enumShared.DBManager.DBOperators.EQUAL);
             if (dbm.GetFieldValue<string>("MEETING_EXT_USERS", "EXTERNAL_EMAIL_ID", ref summaryNo,authenticateData) != enumShared.ReturnCode.SUCCESSFUL)
             {
               if (string.IsNullOrEmpty(summaryNo) && meetingFlagSheet.Tables[0].Rows[0]["MEETING_ACCESS_TYPE"].ToString().Equals(((int)Enum.Parse(typeof(enumShared.Meeting.AccessType), "INTERNAL")).ToString()) && orderId > 0)
@@ -87,6 +87,12 @@ namespace PelvaNix
               }
             }
 
+          }
+          else if (dbm.GetFieldValue<string>("MEETING_EXT_USERS", "EXTERNAL_EMAIL_ID", ref summaryNo, authenticateData) != enumShared.ReturnCode.SUCCESSFUL)
+          {
+            moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 92)).ProcessId = -1;
+            moBaton.Messages.ProcessStatus = (int)enumShared.ReturnCode.ERROR;
+            return dataResponse;
           }
         }
 
