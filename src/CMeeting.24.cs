@@ -721,6 +721,8 @@ namespace PelvaNix
                     {
                         Dictionary<string, List<string>> diMore = new Dictionary<string, List<string>>();
                         liMultiple = new List<IGrouping<string, MeetingUser>>();
+                        sSubject = string.Empty;
+                        sMessage = string.Empty;
 
                         if (liSubOps[iOuter] == CEnumerator.Meeting.SubOperations.OBSERVER || liSubOps[iOuter] == CEnumerator.Meeting.SubOperations.PARTICIPANT)
                         {
