@@ -929,5 +929,32 @@ namespace PelvaNix.Tests
             Assert.Equal("You are not a user of this meeting.", oGuest.Messages.Single().ToString());
             Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iMinuteId));
         }
+        [Fact]
+        public void MeetingMailsKeepOneCopyOfARepeatedUserAndGoToExternalUsersAlone()
+        {
+            string sToken = TestSession.Open(76060);
+            Meeting oMeeting = NewMeeting(Unique("MTG-"), new DateTime(2027, 11, 1, 10, 0, 0), new DateTime(2027, 11, 1, 11, 0, 0));
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            Func<string, MeetingUser> fnUser = sLogin => new MeetingUser { OPERATION_ID = (int)MeetingEnums.Operations.CreateMsg, LOGIN_NAME = sLogin, USER_TYPE = 1 };
+            Func<MeetingExternalUser> fnGuest = () => new MeetingExternalUser { OPERATION_ID = (int)MeetingEnums.Operations.Remark, EXTERNAL_EMAIL_ID = "guest.76060@example.org", USER_TYPE = 1 };
+
+            // A user given twice is mailed once, and the other users are still mailed (CollectMailDetails, as ManageMeeting calls it).
+            Meeting oCreate = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Create, MEETING_ID = iMeetingId },
+                meetingUsers = new List<MeetingUser> { fnUser("ADMIN"), fnUser("ADMIN"), fnUser("MEMBER.76060") } };
+            Assert.Equal(ReturnCode.Success, new CMeeting(ref oBaton).CollectMailDetails(oCreate));
+            Assert.Equal(new[] { "ADMIN", "MEMBER.76060" }, oCreate.meetingMails.Single(m => m.meetingMailHeader.OPERATION_ID == (int)MeetingEnums.Operations.CreateMsg).meetingMailUsers.Select(u => u.LOGIN_NAME).ToArray());
+
+            // A reschedule with external users only (no internal list) mails them, an address given twice once.
+            Meeting oReschedule = new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Reschedule, MEETING_ID = iMeetingId },
+                meetingExternalUsers = new List<MeetingExternalUser> { fnGuest(), fnGuest() } };
+            Assert.Equal(ReturnCode.Success, new CMeeting(ref oBaton).CollectMailDetails(oReschedule));
+            Assert.Equal("guest.76060@example.org", oReschedule.meetingMails.Single(m => m.meetingMailHeader.OPERATION_ID == (int)MeetingEnums.Operations.Remark).meetingMailExternalUsers.Single().EXTERNAL_EMAIL_ID);
+        }
 }
 }
