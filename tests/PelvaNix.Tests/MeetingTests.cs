@@ -956,5 +956,34 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, new CMeeting(ref oBaton).CollectMailDetails(oReschedule));
             Assert.Equal("guest.76060@example.org", oReschedule.meetingMails.Single(m => m.meetingMailHeader.OPERATION_ID == (int)MeetingEnums.Operations.Remark).meetingMailExternalUsers.Single().EXTERNAL_EMAIL_ID);
         }
+
+        [Fact]
+        public void MinutesMailGoesToTheirExternalActioneeWhenNoUserOfTheMeetingIsMailed()
+        {
+            string sToken = TestSession.Open(76061);
+            string sExternal = "ext." + Guid.NewGuid().ToString("N").Substring(0, 6) + "@example.com";
+            Meeting oMeeting = NewMeeting(Unique("MTG-"), new DateTime(2027, 11, 2, 10, 0, 0), new DateTime(2027, 11, 2, 11, 0, 0));
+            oMeeting.meetingExternalUsers = new List<MeetingExternalUser> { new MeetingExternalUser { EXTERNAL_EMAIL_ID = sExternal, USER_TYPE = (int)CEnumerator.UserType.Invitee } };
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+            AssertDone(Operate(sToken, iMeetingId, MeetingEnums.Operations.Schedule));
+            MeetingReponse oWritten = Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.CREATE_MINUTE, TITLE = "Prices", DESCRIPTION = "Send the prices", DUE_DATE = new DateTime(2027, 11, 9), PRIORITY = "1" },
+                MinuteActionee = new List<MinuteActionee> { new MinuteActionee { ACTIONEE = sExternal, IS_VALID = 1 } } } });
+            AssertDone(oWritten);
+            int iMinuteId = oWritten.OutputCreateMinutes.Single().outputMinutes.Single().MINUTE_ID;
+            // The texts of the added-minutes mail: the one to users (the row MinuteMailsGoToTheActioneesOfEachMinuteAndAnUnknownMeetingIsRefused adds) and the reply to external users.
+            string sOperation = ((int)MeetingEnums.Operations.ADD_MEETING_MINUTES).ToString();
+            Query("INSERT INTO MEETING_MAIL_CONFIG (OPERATION_ID, SUBJECT, MESSAGE) SELECT {0}, 'Minutes added', 'New minutes: <<Insert Minutes Table>>' WHERE NOT EXISTS (SELECT 1 FROM MEETING_MAIL_CONFIG WHERE OPERATION_ID = {0}) RETURNING OPERATION_ID", sOperation);
+            Query("INSERT INTO MEETING_MAIL_CONFIG (OPERATION_ID, CONFIG_OPERATION, SUBJECT, MESSAGE) SELECT {0}::int, {1}::int, 'Minutes for you', 'Please reply: <<Insert Minutes Table>>' WHERE NOT EXISTS (SELECT 1 FROM MEETING_MAIL_CONFIG WHERE OPERATION_ID = {0}::int AND CONFIG_OPERATION = {1}::int) RETURNING 1",
+                sOperation, ((int)MeetingEnums.ConfigOperations.REPLY_MINUTES).ToString());
+
+            DataResponse oMails = new GateWay.CMeeting().GetMeetingMails(new GetMeetingMails { Token = sToken, meetingMails = new List<MeetingMail> { new MeetingMail { PROCESS_ID = 1,
+                meetingMailHeader = new MeetingMailHeader { MEETING_ID = iMeetingId, OPERATION_ID = (int)MeetingEnums.Operations.ADD_MEETING_MINUTES, MINUTE_ID = new List<int> { iMinuteId } } } } });
+            Assert.True(oMails.DataList.ContainsKey("INPUT_MAIN"), string.Join(" | ", oMails.ProcessDetails.SelectMany(d => d.Errors)));
+            Assert.Equal("Minutes for you", Field(oMails.DataList["INPUT_MAIN"].Single(), "SUBJECT"));
+            Assert.Contains("Send the prices", (string)Field(oMails.DataList["INPUT_MAIN"].Single(), "MESSAGE"));
+            Assert.Equal(sExternal, Field(oMails.DataList["INPUT_MAIL_RECIPIENTS_EXTERNAL"].Single(), "EXTERNAL_MAIL_ID"));
+        }
 }
 }
