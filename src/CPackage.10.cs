@@ -293,7 +293,10 @@ namespace PelvaNix
             {
                 try
                 {
-                    oDtAssigned.Merge(oDsInput.Tables["INPUT_PACKAGE_USERS_UPDATE"]);
+                    foreach (DataRow oUpdate in oDsInput.Tables["INPUT_PACKAGE_USERS_UPDATE"].Rows)
+                    {
+                        oDtAssigned.LoadDataRow(new object[] { oUpdate["LOGIN_NAME"], oUpdate["TYPE"], oUpdate["PACKAGE_SUB_ID"] }, false);
+                    }
                 }
                 catch
                 {
