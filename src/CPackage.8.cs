@@ -454,7 +454,7 @@ namespace PelvaNix
                     }
                     else
                     {
-                        oDsInput.Tables.Add(oTemDs.Tables["PROCESS_DETAILS"]);
+                        oDsInput.Tables.Add(oTemDs.Tables["PROCESS_DETAILS"].Copy());
                     }
                 }
 
