@@ -159,14 +159,14 @@ namespace PelvaNix
                 oDiagnostics.WrenchDiagnosis();
 
 
-                // This reads oPart.PartDocuments before oPart is null-checked below, so a null
-                // oPart or a null PartDocuments throws here and is reported through the catch
-                // block, not through the "Unable to identify Part" message.
-                oPartDocs = oPart.PartDocuments.Where(a => a.OPERATION_ID == 10).ToList();
+                // The filter is skipped for a null oPart or null PartDocuments, leaving oPartDocs
+                // null so that the check below reports "Unable to identify Part".
+                oPartDocs = (oPart == null || oPart.PartDocuments == null) ? null : oPart.PartDocuments.Where(a => a.OPERATION_ID == 10).ToList();
 
                 if (oPart == null || oPartDocs == null) //Validates id reference
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PART, 2)); //Unable to identify Part
+                    bIsValidData = false;
                 }
                 else
                 {
