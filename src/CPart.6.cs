@@ -71,10 +71,8 @@ namespace PelvaNix
                     //Restict spaces
                     if (oDSLen.Tables[0].Rows[0]["RESTRICT_SPACE_IN_PART_NO"].ToString().Equals("1"))
                     {
-                        // PART_NO is not null-checked here. A null number that got past the blank
-                        // check, as for non-PART operations, throws and ends in the catch as
-                        // Error_Generic.
-                        if (oPart.PartInfo.PART_NO.ToString().Contains(" "))
+                        // A null number, as for non-PART operations, has no spaces to refuse.
+                        if (oPart.PartInfo.PART_NO != null && oPart.PartInfo.PART_NO.ToString().Contains(" "))
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PART, 25));
                             bValKO = false;
