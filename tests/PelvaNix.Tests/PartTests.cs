@@ -176,6 +176,57 @@ namespace PelvaNix.Tests
             Assert.Contains("The part does not exist.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.DELETE, PART_ID = iPart, INT_REV_NO = 1 }, out PartResponse _));
         }
 
+        /// <summary>
+        /// A related item attached by an UPDATE (OPERATION_ID 12) is detached by another (13), which a second detach finds gone;
+        /// GetPartDetails asked for the related items alone reads back the part's empty list, not a refusal.
+        /// </summary>
+        [Fact]
+        public void ARelatedItemIsDetachedAndTheEmptyListIsReadBack()
+        {
+            string sToken = TestSession.Open(93701);
+            (int iLevel, int iType, int iUnit) = Prepare(sToken);
+            CBaton oAdmin = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
+            GrantOnNode(oAdmin, iLevel, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Edit, (int)CEnumerator.Part.Security.PartsView);
+            Func<string, PartInfo> fnNew = sNo => new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Gear " + sNo, GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit, APPROVAL_MODE = 0 };
+            PartInfo oInfo = fnNew(Unique("P"));
+            Manage(sToken, oInfo, out PartResponse oPart);
+            Manage(sToken, fnNew(Unique("P")), out PartResponse oItem);
+            oInfo.OPERATION_ID = (int)CEnumerator.PartOperation.UPDATE;
+            oInfo.PART_ID = oPart.OutputCreatePart.Single().PART_ID;
+            Func<int, List<string>> fnLink = iOperation => new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { new Part { PROCESS_ID = 1, PartInfo = oInfo,
+                PartRelatedItems = new List<PartRelatedItems> { new PartRelatedItems { OPERATION_ID = iOperation, RELATED_PART_ID = oItem.OutputCreatePart.Single().PART_ID, RELATION_TYPE = 1 } } } } }).ProcessDetails.SelectMany(p => p.Errors).ToList();
+            Assert.Empty(fnLink(12));
+            Assert.Empty(fnLink(13));
+            Assert.Contains("A related item to detach is not related to the part.", fnLink(13));
+            DataResponse oRead = new PelvaNix.GateWay.CPart().GetPartDetails(new GetPartDetails { Token = sToken, PART_ID = (int)oInfo.PART_ID, PartProperty = new List<int> { (int)CEnumerator.Part.GetPartDetailNodeType.RelatedItem } });
+            Assert.Empty(oRead.ProcessDetails.SelectMany(p => p.Errors));
+            Assert.Empty(oRead.DataList["RelatedItems"]);
+        }
+
+        /// <summary>A released part made obsolete is obsolete: a second obsolete is refused as such, and one of a part that does not exist as that.</summary>
+        [Fact]
+        public void AnObsoletedPartIsRefusedAsAlreadyObsolete()
+        {
+            string sToken = TestSession.Open(93702);
+            (int iLevel, int iType, int iUnit) = Prepare(sToken);
+            CBaton oAdmin = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oAdmin).ManageLogin(sToken, ref bIdle));
+            GrantOnNode(oAdmin, iLevel, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Reject, (int)CEnumerator.Part.Security.PartsView);
+            string sNo = Unique("P");
+            Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Valve " + sNo, GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit, APPROVAL_MODE = 0 }, out PartResponse oCreated);
+            int iPart = (int)oCreated.OutputCreatePart.Single().PART_ID;
+            foreach (CEnumerator.PartOperation eOperation in new[] { CEnumerator.PartOperation.APPROVE, CEnumerator.PartOperation.RELEASE, CEnumerator.PartOperation.OBSOLETE })
+            {
+                List<string> oErrors = Manage(sToken, new PartInfo { OPERATION_ID = (int)eOperation, PART_ID = iPart }, out PartResponse oDone);
+                Assert.True(oDone.ProcessDetails.All(p => p.ProcessStatus == 1), eOperation + ": " + string.Join(" | ", oErrors));
+            }
+            Assert.Contains("The part is already obsolete.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.OBSOLETE, PART_ID = iPart }, out PartResponse _));
+            Assert.Equal(new[] { "The part does not exist." }, Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.OBSOLETE, PART_ID = 937020 }, out PartResponse _));
+        }
+
         [Fact]
         public void DocumentsAttachedByAnUpdateAreReadBackAndAnUnknownOneIsRefused()
         {
