@@ -866,6 +866,26 @@ namespace PelvaNix.Tests
             Assert.Equal("Updated " + sNumber, Scalar("SELECT DESCRIPTION FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sId).ToString());
         }
 
+        /// <summary>Job 37: a package whose transmittal users name a login that is no user is refused with its message and not created.</summary>
+        [Fact]
+        public void APackageNamingAnUnknownTransmittalUserIsRefused()
+        {
+            CBaton oBaton = SignedIn(93703);
+            Grant(oBaton, CEnumerator.Objects.Package, (int)CEnumerator.Masters.Security.Create);
+            int iOrderId = PutProject(93703);
+            Query("INSERT INTO ORDER_SETTINGS (ORDER_ID, ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING) SELECT {0}, 0 WHERE NOT EXISTS (SELECT 1 FROM ORDER_SETTINGS WHERE ORDER_ID = {0}) RETURNING ORDER_ID", iOrderId.ToString());
+            CPackage oPackage = new CPackage(ref oBaton);
+            string sNumber = GeneratedNumber(oBaton, Package);
+            DataSet oInput = PackageInput(oPackage, iOrderId, sNumber, DateTime.Today.AddDays(10).ToString("yyyy-MM-dd"));
+            // Its transmittal users as the create schema types them.
+            oInput.Tables.Remove("INPUT_TRANS_USERS");
+            oInput.Tables.Add(oPackage.GetSchemaCreatePackage().Tables["INPUT_TRANS_USERS"].Copy());
+            oInput.Tables["INPUT_TRANS_USERS"].Rows.Add(1, "NO.SUCH.USER", 1);
+            Assert.NotEqual(ReturnCode.Success, oPackage.CreatePackage(ref oInput));
+            Assert.Contains("A transmittal user named is not a valid user.", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", sNumber).ToString());
+        }
+
         #endregion
 
         #region Job 34: search
