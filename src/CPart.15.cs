@@ -150,6 +150,7 @@ namespace PelvaNix
                 if (loRetDS == null || loRetDS.Tables.Count < loTableNames.Count || loRetDS.Tables[0].Rows.Count < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 57), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Warning, null);
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Warning;
                     return loRetVal;
                 }
 
@@ -169,6 +170,7 @@ namespace PelvaNix
                     if (loCP.GetCustomProperties(CEnumerator.Objects.PART, (int)liPartId, liRevNo, ref loCPDS) != CEnumerator.ReturnCode.Successful)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 58), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Warning, null);
+                        moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Warning;
                         return loRetVal;
                     }
                     loCPDS.Tables[0].TableName = "Part_CustomProperty";
@@ -187,6 +189,7 @@ namespace PelvaNix
                     if (liPCNId > 0 && loCP.GetCustomProperties(CEnumerator.Objects.PART_PLANT, (int)liPCNId, -1, ref loCPDS) != CEnumerator.ReturnCode.Successful)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 59), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Warning, null);
+                        moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Warning;
                         return loRetVal;
                     }
                     if(loCPDS != null && loCPDS.Tables.Count > 0)
@@ -197,6 +200,7 @@ namespace PelvaNix
                 }
 
                 loRetVal = loUtil.ConvertDataSetToDataResponse(loRetDS);
+                loRetVal.Token = roGetPartDetails.Token;
                 moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Success;
             }
             catch (Exception ex)
