@@ -985,5 +985,26 @@ namespace PelvaNix.Tests
             Assert.Contains("Send the prices", (string)Field(oMails.DataList["INPUT_MAIN"].Single(), "MESSAGE"));
             Assert.Equal(sExternal, Field(oMails.DataList["INPUT_MAIL_RECIPIENTS_EXTERNAL"].Single(), "EXTERNAL_MAIL_ID"));
         }
+
+        [Fact]
+        public void MinuteEscalationAddedAndEditedTakesHoursAndMinutes()
+        {
+            string sToken = TestSession.Open(93501);
+            string sParticipant = Unique("ESCALATEE").Replace(' ', '.');
+            int iUserId = Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, LANGUAGE) VALUES (93502, {0}, {0}, 'en-US') RETURNING USER_ID", sParticipant));
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out int iMinuteId, out int _);
+            Func<MinuteEscalation, MeetingReponse> fnEscalate = oEscalation => Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute>
+            {
+                new Minute { MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.UPDATE_MINUTE, MEETING_ID = iMeetingId, MINUTES_ID = iMinuteId, DESCRIPTION = "Survey the site" },
+                    MinuteEscalations = new List<MinuteEscalation> { oEscalation } }
+            });
+
+            // A duration of 2 hours 30 is added (33) and edited (35) to 1 hour 15, each stored as the number given.
+            AssertDone(fnEscalate(new MinuteEscalation { OPERATION_ID = 33, USER_ID = iUserId, DURATION = 2.3 }));
+            string sEscalationId = Convert.ToString(Scalar("SELECT MINUTES_ESCALATION_ID FROM MEETING_MINUTES_ESCALATION WHERE MINUTES_ID = {0}", iMinuteId.ToString()));
+            Assert.Equal(2.3m, Convert.ToDecimal(Scalar("SELECT DURATION FROM MEETING_MINUTES_ESCALATION WHERE MINUTES_ESCALATION_ID = {0}::int", sEscalationId)));
+            AssertDone(fnEscalate(new MinuteEscalation { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.EDIT, MINUTES_ESCALATION_ID = Convert.ToInt32(sEscalationId), USER_ID = iUserId, DURATION = 1.15 }));
+            Assert.Equal(1.15m, Convert.ToDecimal(Scalar("SELECT DURATION FROM MEETING_MINUTES_ESCALATION WHERE MINUTES_ESCALATION_ID = {0}::int", sEscalationId)));
+        }
 }
 }
