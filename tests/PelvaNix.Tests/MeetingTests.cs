@@ -1006,5 +1006,19 @@ namespace PelvaNix.Tests
             AssertDone(fnEscalate(new MinuteEscalation { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.EDIT, MINUTES_ESCALATION_ID = Convert.ToInt32(sEscalationId), USER_ID = iUserId, DURATION = 1.15 }));
             Assert.Equal(1.15m, Convert.ToDecimal(Scalar("SELECT DURATION FROM MEETING_MINUTES_ESCALATION WHERE MINUTES_ESCALATION_ID = {0}::int", sEscalationId)));
         }
+
+        [Fact]
+        public void MeetingAskedForAnEmptyListOfSectionsIsReadBackWhole()
+        {
+            string sToken = TestSession.Open(93503);
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { NewMeeting(Unique("MTG-"), new DateTime(2027, 11, 1, 10, 0, 0), new DateTime(2027, 11, 1, 11, 0, 0)) } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            int iMeetingId = oCreated.OutputCreateMeetings.Single().MEETING_ID;
+
+            DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId, meetingProperty = new List<MeetingEnums.MeetingProperty>() });
+            TestSession.AssertSucceeded(oDetails);
+            Assert.Equal(iMeetingId, Convert.ToInt32(Field(oDetails.DataList["MEETING_DETAILS"].Single(), "MEETING_ID")));
+            Assert.Equal("ADMIN", Field(oDetails.DataList["MEETING_USERS"].Single(), "LOGIN_NAME"));
+        }
 }
 }
