@@ -1020,5 +1020,23 @@ namespace PelvaNix.Tests
             Assert.Equal(iMeetingId, Convert.ToInt32(Field(oDetails.DataList["MEETING_DETAILS"].Single(), "MEETING_ID")));
             Assert.Equal("ADMIN", Field(oDetails.DataList["MEETING_USERS"].Single(), "LOGIN_NAME"));
         }
+
+        [Fact]
+        public void MinutesRefuseDocumentsAndActionItemsOfWhichNoneExists()
+        {
+            string sToken = TestSession.Open(93504);
+            string sParticipant = Unique("ATTENDEE").Replace(' ', '.');
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, LANGUAGE) VALUES (93505, {0}, {0}, 'en-US') RETURNING USER_ID", sParticipant);
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out int iMinuteId, out int _);
+            Func<int, Minute> fnAttach = iObjectType => new Minute
+            {
+                MinuteHeader = new MinuteHeader { OPERATION_ID = (int)MeetingEnums.Operations.ATTACH_MINUTE, MEETING_ID = iMeetingId, MINUTES_ID = iMinuteId },
+                MinuteAttachment = new List<MinuteAttachment> { new MinuteAttachment { OBJECT_ID = 935099001, OBJECT_TYPE = iObjectType, ATTACHMENT_TYPE = 1, OPERATION_ID = 25 } }
+            };
+
+            Assert.Contains("A document to be attached to the minutes does not exist.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnAttach((int)CEnumerator.MeetingAssociateType.DOCUMENT) })));
+            Assert.Contains("An action item (a task) to be attached to the minutes does not exist.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnAttach((int)CEnumerator.MODULE.NONE) })));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0}", iMinuteId.ToString())));
+        }
 }
 }
