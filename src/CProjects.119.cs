@@ -336,11 +336,11 @@ namespace PelvaNix
                     DataSet oDsUser = new DataSet();
                     oDsUser = oDBManager.GetData(asSQLsCollection);
 
-                    // The count comparison runs only when the query returns at least one row, so a
-                    // list in which no user matches is not reported here. Repeated ids also raise
+                    // The count comparison also runs when the query returns no row, so a list in
+                    // which no user matches is reported too. Repeated ids also raise
                     // userIds.Length above the number of distinct users, which triggers the
                     // message. For example, ids 5,5 against one stored user gives 1 != 2.
-                    if (oDsUser != null && oDsUser.Tables.Count > 0 && oDsUser.Tables[0].Rows.Count > 0 && oDsUser.Tables[0].Rows.Count != userIds.Length)
+                    if (oDsUser != null && oDsUser.Tables.Count > 0 && oDsUser.Tables[0].Rows.Count != userIds.Length)
                     {
 
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Activity, (int)CEnumerator.Activity.ActivityValidationCodes.UserNotValid, null, (int)CEnumerator.MessageType.Error), "", -1, -1, "");

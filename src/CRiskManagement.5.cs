@@ -75,10 +75,9 @@ namespace PelvaNix
                     oData = new DataSet();
                     oData = oDBManager.GetData(lstParams);
 
-                    // A returned row count of zero is not treated as a mismatch here, so this
-                    // check reports missing master causes only when at least one of the ids was
-                    // found.
-                    if (oData != null && oData.Tables.Count > 0 && oData.Tables[0].Rows.Count > 0 && oData.Tables[0].Rows.Count != riskCauseIds.Length)
+                    // A returned row count of zero is a mismatch too, so this check reports
+                    // missing master causes also when none of the ids was found.
+                    if (oData != null && oData.Tables.Count > 0 && oData.Tables[0].Rows.Count != riskCauseIds.Length)
                     {
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.RiskManagement, 22), string.Empty, -1, -1, string.Empty, 1, null, Wrench_Shared.CEnumerator.MessageType.ErrorDisplayImmediately);
                         isSuccess = false;
@@ -140,7 +139,7 @@ namespace PelvaNix
                     oData = new DataSet();
                     oData = oDBManager.GetData(lstParams);
 
-                    if (oData != null && oData.Tables.Count > 0 && oData.Tables[0].Rows.Count > 0 && oData.Tables[0].Rows.Count != riskCauseIdsDet.Length)
+                    if (oData != null && oData.Tables.Count > 0 && oData.Tables[0].Rows.Count != riskCauseIdsDet.Length)
                     {
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.RiskManagement, 22), string.Empty, -1, -1, string.Empty, 1, null, Wrench_Shared.CEnumerator.MessageType.ErrorDisplayImmediately);
                         isSuccess = false;

@@ -139,9 +139,9 @@ namespace PelvaNix
                     };
                     dsTimeStamps = new DataSet();
                     dsTimeStamps = oDBManager.GetData(_loUserWhereParameters, false);
-                    // Unlike the create branch, an empty result adds no error here. Only a
-                    // non-empty result whose row count differs from the id count is reported.
-                    if (dsTimeStamps != null && dsTimeStamps.Tables.Count > 0 && dsTimeStamps.Tables[0].Rows.Count > 0 && dsTimeStamps.Tables[0].Rows.Count != ids.Count())
+                    // As in the create branch, a result whose row count differs from the id count,
+                    // an empty one included, is reported.
+                    if (dsTimeStamps != null && dsTimeStamps.Tables.Count > 0 && dsTimeStamps.Tables[0].Rows.Count != ids.Count())
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CMsgManager.Categories.RiskConsequenseAnalysis, 27), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Unspecified);
                         bIsValid = false;
