@@ -451,13 +451,14 @@ namespace PelvaNix
             try
             {
                 objBzDiag.WrenchDiagnosis(DiagnosisTrigger.Start);
-                // An invalid master id only adds a message. Logging continues and can still return
-                // Success.
+                // An invalid master id adds a message and returns Failure before anything is
+                // logged.
                 if (iMasterId < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.UTILITIES,
                                                       CEnumerator.UtilsMessageCodes.INVALID_PARAMETER,
                                                       null, 1));
+                    return iRet;
                 }
 
                 CDBManager loDBManager = new CDBManager(ref moBaton);
