@@ -666,7 +666,7 @@ namespace PelvaNix
                                     // A document counts as checked out when COUT_BY holds any
                                     // non-empty value. A value of "1" means checked out, and any
                                     // other value means not checked out.
-                                    sRuleCondition = "(FILE_INDEX.COUT_BY " + " is not null OR FILE_INDEX.COUT_BY" + "<>'')";
+                                    sRuleCondition = "(FILE_INDEX.COUT_BY " + " is not null AND FILE_INDEX.COUT_BY" + "<>'')";
                                 }
                                 else
                                 {
@@ -678,7 +678,7 @@ namespace PelvaNix
                         case CEnumerator.Utilities.Operator.EXISTS:
                             if (sFieldName.Equals("FI.CHECK_OUT_STATUS"))
                             {
-                                sRuleCondition = "(FILE_INDEX.COUT_BY " + " is not null OR FILE_INDEX.COUT_BY" + "<>'')";
+                                sRuleCondition = "(FILE_INDEX.COUT_BY " + " is not null AND FILE_INDEX.COUT_BY" + "<>'')";
                             }
 
                             break;
@@ -689,7 +689,7 @@ namespace PelvaNix
                                 // and any other value selects rows that are not checked out.
                                 if (sPropertyValue.Equals("0"))
                                 {
-                                    sRuleCondition = "(FILE_INDEX.COUT_BY " + " IS NOT NULL OR FILE_INDEX.COUT_BY " + "<> ''" + ")";
+                                    sRuleCondition = "(FILE_INDEX.COUT_BY " + " IS NOT NULL AND FILE_INDEX.COUT_BY " + "<> ''" + ")";
                                 }
                                 else
                                 {

@@ -100,8 +100,8 @@ namespace PelvaNix
                         else if (sPropertyValue.Contains("<<Current Date>>"))
                         {
                             string[] arrOfSplit = sPropertyValue.Split(new string[] { ">>" }, StringSplitOptions.None);
-                            // DayOffset throws if the part after ">>" is not a whole number. This
-                            // also applies to an empty part.
+                            // A part after ">>" that is not a whole number, an empty one too,
+                            // counts as no offset.
                             sConditionString = " = " + "DATEADD(DAY," + DayOffset(arrOfSplit[1]) + ",CONVERT(char(10),'_#WRENCH_TAG_START#_CurrentDate_#WRENCH_TAG_END#_', 126))";
                         }
                         else
@@ -176,8 +176,8 @@ namespace PelvaNix
                 case Operator.HasBeenChangedToAnyValue:
                     if (iDataType == (int)DataTypes.String && !string.IsNullOrEmpty(sFieldName))
                     {
-                        // As with HasBeenBlank, the OR form needs outer parentheses in the caller.
-                        sConditionString = " IS NOT NULL OR " + sFieldName + " <> ''";
+                        // For strings, an empty value does not count as a value either.
+                        sConditionString = " IS NOT NULL AND " + sFieldName + " <> ''";
                     }
                     else
                     {
@@ -303,11 +303,16 @@ namespace PelvaNix
 
         /// <summary>
         /// Parsing and re-printing under the invariant culture means only a plain signed integer
-        /// reaches the SQL. Text that will not parse throws a FormatException.
+        /// reaches the SQL. Text that will not parse is an offset of 0.
         /// </summary>
         private static string DayOffset(string sOffset)
         {
-            return int.Parse(sOffset, NumberStyles.Integer, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
+            int iOffset;
+            if (!int.TryParse(sOffset, NumberStyles.Integer, CultureInfo.InvariantCulture, out iOffset))
+            {
+                iOffset = 0;
+            }
+            return iOffset.ToString(CultureInfo.InvariantCulture);
         }
 
        
