@@ -111,7 +111,7 @@ namespace PelvaNix
                {
                   sFilterCriteria = (string)objectProperty[i].PROPERTY_VALUE;
                }
-               else if (((string)objectProperty[i].PROPERTY).ToUpper() == "CORRESPONDENCE_FOLDER_FILTER_CITERIA")
+               else if (((string)objectProperty[i].PROPERTY).ToUpper() == "CORRESPONDENCE_FOLDER_FILTER_CITERIA" && (objectProperty[i].PROPERTY_VALUE is long || objectProperty[i].PROPERTY_VALUE is int))
                {
                   lCorrFilterCriteria = (long)objectProperty[i].PROPERTY_VALUE;
                }
