@@ -683,7 +683,7 @@ namespace PelvaNix
                     for (int count = 0; count < dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns.Count; count++)
                     {
                         // Columns are renamed from field name to caption, as in the older method.
-                        foundSubstitution = dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Select("FIELD_NAME ='" + dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns[count].ColumnName + "'");
+                        foundSubstitution = dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Select("FIELD_NAME ='" + dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns[count].ColumnName.Replace("'", "''") + "'");
                         if (foundSubstitution != null && foundSubstitution.Length > 0)
                         {
                             dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns[count].ColumnName = foundSubstitution[0]["FIELD_CAPTION"].ToString();
@@ -696,7 +696,7 @@ namespace PelvaNix
                     // The loop runs backwards for safe removal and always keeps column 0.
                     for (int count = dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns.Count - 1; count > 0; count--)
                     {
-                        foundSubstitution = dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Select("FIELD_CAPTION ='" + dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns[count].ColumnName + "'");
+                        foundSubstitution = dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Select("FIELD_CAPTION ='" + dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns[count].ColumnName.Replace("'", "''") + "'");
                         if (foundSubstitution == null || foundSubstitution.Length == 0)
                         {
                             dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns.Remove(dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns[count]);
@@ -713,8 +713,8 @@ namespace PelvaNix
                         if (dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns.Contains(dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Rows[count]["FIELD_CAPTION"].ToString()) && dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Rows[count]["SLNO"].ToString().Length > 0)
                         {
                             // SLNO is 1-based, so it is converted to a 0-based ordinal.
-                            int.TryParse(dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Rows[count]["SLNO"].ToString(), out index);
-                            dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns[dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Rows[count]["FIELD_CAPTION"].ToString()].SetOrdinal(index - 1);
+                            if (int.TryParse(dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Rows[count]["SLNO"].ToString(), out index) && index > 0 && index <= dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns.Count)
+                                dsTransmittalDetails.Tables["OBJECT_DETAILS"].Columns[dsTransmittalTransferDetails.Tables["MAIL_DETAILS"].Rows[count]["FIELD_CAPTION"].ToString()].SetOrdinal(index - 1);
                         }
                     }
                     dsTransmittalDetails.AcceptChanges();
