@@ -268,5 +268,25 @@ namespace PelvaNix.Tests
             ProcessResponse oAgain = oGateway.PersonalFolderDelete(new PersonalFolderRemoveRequest { Token = sToken, personalfolder = new List<PersonalFolder> { Folder(1, iTop) } });
             Assert.Contains(oAgain.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("missing"));
         }
+
+        /// <summary>A folder counts its items on a custom rule as on a system one: either rule goes with the count (Mend CPersonalFolder.2).</summary>
+        [Fact]
+        public void FolderWithACountOnACustomRuleIsCreated()
+        {
+            string sToken = Open(17081);
+            GrantFolderRights(sToken);
+            Query("INSERT INTO PERSONAL_FOLDER_CUSTOM_CRITERIA (CUST_CRITERIA_ID, OBJECT_TYPE, CUST_CRITERIA_NAME, RULE_INTERNAL) VALUES (170812, {0}::int, 'Open items', '1=1') ON CONFLICT DO NOTHING RETURNING CUST_CRITERIA_ID",
+                ((int)CEnumerator.Objects.Document).ToString());
+            PersonalFolderCreateRequest oCreate = CreateRequest(sToken, 16, Unique("Counted"));
+            oCreate.personalfolder[0].personalFolderHeader.OBJECT_TYPE = (int)CEnumerator.Objects.Document;
+            oCreate.personalfolder[0].personalFolderHeader.OBJECT_SUB_TYPE = null;
+            oCreate.personalfolder[0].personalFolderHeader.CUST_CRITERIA_ID = 170812;
+            oCreate.personalfolder[0].personalFolderHeader.COUNT_REQURIED = 1;
+            ProcessResponse oCreated = new GateWay.CPersonalFolder().PersonalFolderCreate(oCreate);
+            AssertSucceeded(oCreated);
+            Dictionary<string, object> oHeader = Details(sToken, oCreated.ObjectInfo.Single().ObjectId, 2)["PERSONAL_FOLDER_HEADER"].Single();
+            Assert.Equal(("170812", "1"), (oHeader["CUST_CRITERIA_ID"].ToString(), oHeader["COUNT_REQURIED"].ToString()));
+        }
+
     }
 }
