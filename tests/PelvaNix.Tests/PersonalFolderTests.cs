@@ -288,5 +288,21 @@ namespace PelvaNix.Tests
             Assert.Equal(("170812", "1"), (oHeader["CUST_CRITERIA_ID"].ToString(), oHeader["COUNT_REQURIED"].ToString()));
         }
 
+        /// <summary>Custom characteristic values that do not exist are not linked to a folder, also when none of them exists (Mend CPersonalFolder.21).</summary>
+        [Fact]
+        public void OnlyMissingCustomValuesAreNotLinkedToAFolder()
+        {
+            string sToken = Open(17082);
+            GrantFolderRights(sToken);
+            AddOwnFolder(170821);
+            ProcessResponse oCreated = new GateWay.CPersonalFolder().PersonalFolderCreate(CreateRequest(sToken, 170821, Unique("Values")));
+            AssertSucceeded(oCreated);
+            int iFolderId = oCreated.ObjectInfo.Single().ObjectId;
+            PersonalFolder oValues = Folder(1, iFolderId);
+            oValues.personalFolderCustomCharacteristics = new List<PersonalFolderCustomCharacteristic> { new PersonalFolderCustomCharacteristic { LOV_ID = 170829 } };
+            ProcessResponse oRefused = new GateWay.CPersonalFolder().PersonalFolderLinkCustomCharacteristic(new PersonalFolderLinkCustomCharacteristicRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oValues } });
+            Assert.Contains("A custom characteristic value given does not exist.", oRefused.ProcessDetails.SelectMany(d => d.Errors));
+            Assert.Empty(Details(sToken, iFolderId, 4)["PERSONAL_FOLDER_CUSTOMLOV_DETAILS"]);
+        }
     }
 }
