@@ -193,5 +193,16 @@ namespace PelvaNix.Tests
             Assert.Equal((int)ReturnCode.AbortClient, oBaton.Messages.ProcessStatus);
             Assert.Contains("The notification cannot be processed: its settings, object type or sub type are missing or unknown.", oBaton.Messages.Select(m => m.Message));
         }
+
+        /// <summary>Notifications of an object type with no rules here are neither run nor read as done (Mends CNotifications.6 and .7).</summary>
+        [Fact]
+        public void NotificationsOfAnObjectTypeWithoutRulesAreNotReportedAsDone()
+        {
+            CBaton oBaton = ProjectTests.SignedIn(60851);
+            new CNotifications(ref oBaton).ProcessConfiguredNotification(new NotificationSettings { OBJECT_TYPE = (int)CEnumerator.Objects.Task, NOTIFICATION_TRIGGERING_TYPE = 1 });
+            Assert.Equal((int)ReturnCode.AbortClient, oBaton.Messages.ProcessStatus);
+            new CNotifications(ref oBaton).GetNotificationConfiguration(new NotificationSettings { OBJECT_TYPE = (int)CEnumerator.Objects.Task });
+            Assert.Equal((int)CEnumerator.ProcessStatus.FAIL, oBaton.Messages.ProcessStatus);
+        }
     }
 }
