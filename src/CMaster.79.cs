@@ -178,10 +178,10 @@ namespace PelvaNix
                 {
 
                     // Finds link ids repeated within the submitted links. Links with a null
-                    // LINK_ID group together, so two or more of them are also reported here.
+                    // LINK_ID are left to the id check below.
                     var oDuplicateLinkEntry = from x in oWorkFlowDesignMaster.wfStageLinkDetails
                                               group x by new { x.LINK_ID } into g
-                                              where g.Count() > 1
+                                              where g.Count() > 1 && g.Key.LINK_ID.HasValue
                                               select g.Key;
 
                     if (oDuplicateLinkEntry != null && oDuplicateLinkEntry.Count() > 0)
@@ -189,8 +189,6 @@ namespace PelvaNix
 
                         IsDataValid = false;
                         oSearchString = new List<String>();
-                        // Reads LINK_ID.Value, so if a null id is among the duplicates this line
-                        // throws and the catch block reports it instead.
                         oSearchString.Add("(" + string.Join(",", oDuplicateLinkEntry.Select(a => (a.LINK_ID).Value.ToString()).ToArray()) + ")");
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTERS, 50, oSearchString), "", -1, -1, "", 1, null, CEnumerator.MessageType.BusinessLogic);
 
@@ -228,14 +226,14 @@ namespace PelvaNix
                             // are the endpoints looked up in the saved stages of this workflow.
                             if (oWorkFlowDesignMaster.wfStageDetails != null && oWorkFlowDesignMaster.wfStageDetails.Count > 0)
                             {
-                                // A missing source stage id makes .Value throw, and the exception
-                                // is reported through the catch block.
-                                if (oWorkFlowDesignMaster.wfStageDetails.Where(x => x.STAGE_ID == (oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].SOURCE_STAGE_ID).Value).Count() < 1)
+                                // A missing source or destination stage id gets message 265 or
+                                // 266.
+                                if (!oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].SOURCE_STAGE_ID.HasValue || oWorkFlowDesignMaster.wfStageDetails.Where(x => x.STAGE_ID == (oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].SOURCE_STAGE_ID).Value).Count() < 1)
                                 {
                                     IsDataValid = false;
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTERS, 265, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.BusinessLogic);
                                 }
-                                if (oWorkFlowDesignMaster.wfStageDetails.Where(x => x.STAGE_ID == (oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].DESTINATION_STAGE_ID).Value).Count() < 1)
+                                if (!oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].DESTINATION_STAGE_ID.HasValue || oWorkFlowDesignMaster.wfStageDetails.Where(x => x.STAGE_ID == (oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].DESTINATION_STAGE_ID).Value).Count() < 1)
                                 {
                                     IsDataValid = false;
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTERS, 266, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.BusinessLogic);
@@ -248,8 +246,8 @@ namespace PelvaNix
                                 // the DataSet it is given.
                                 oDTStages = new DataSet();
                                 CSQLManager.MakeParm(ref oDTStages, "WF_ID", CEnumerator.DBManager.DataTypes.INTEGER, (oWorkFlowDesignMaster.wfMasterInfo.WF_ID).Value.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                CSQLManager.MakeParm(ref oDTStages, "STAGE_ID", CEnumerator.DBManager.DataTypes.INTEGER, (oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].SOURCE_STAGE_ID).Value.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                if (oDBManager.GetRowCount("WF_STAGE_DET", "WF_ID", oDTStages) < 1)
+                                CSQLManager.MakeParm(ref oDTStages, "STAGE_ID", CEnumerator.DBManager.DataTypes.INTEGER, (oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].SOURCE_STAGE_ID).ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                                if (!oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].SOURCE_STAGE_ID.HasValue || oDBManager.GetRowCount("WF_STAGE_DET", "WF_ID", oDTStages) < 1)
                                 {
                                     IsDataValid = false;
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTERS, 265, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.BusinessLogic);
@@ -258,8 +256,8 @@ namespace PelvaNix
 
                                 oDTStages = new DataSet();
                                 CSQLManager.MakeParm(ref oDTStages, "WF_ID", CEnumerator.DBManager.DataTypes.INTEGER, (oWorkFlowDesignMaster.wfMasterInfo.WF_ID).Value.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                CSQLManager.MakeParm(ref oDTStages, "STAGE_ID", CEnumerator.DBManager.DataTypes.INTEGER, (oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].DESTINATION_STAGE_ID).Value.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                if (oDBManager.GetRowCount("WF_STAGE_DET", "WF_ID", oDTStages) < 1)
+                                CSQLManager.MakeParm(ref oDTStages, "STAGE_ID", CEnumerator.DBManager.DataTypes.INTEGER, (oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].DESTINATION_STAGE_ID).ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                                if (!oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].DESTINATION_STAGE_ID.HasValue || oDBManager.GetRowCount("WF_STAGE_DET", "WF_ID", oDTStages) < 1)
                                 {
                                     IsDataValid = false;
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTERS, 266, null), "", -1, -1, "", 1, null, CEnumerator.MessageType.BusinessLogic);
