@@ -229,15 +229,15 @@ namespace PelvaNix
             // is skipped and the design is saved without any checks.
             for (int iCnt = 0; iCnt < oWorkFlowDesignMaster.wfStageLinkDetails.Count; iCnt++)
             {
-                // Reading .Value on a link whose SOURCE_STAGE_ID or DESTINATION_STAGE_ID is null
-                // throws InvalidOperationException, so each link must have both ids set.
-                if (oWorkFlowDesignMaster.wfStageDetails.Find(x => x.STAGE_ID == oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].SOURCE_STAGE_ID.Value) == null)
+                // A link whose SOURCE_STAGE_ID or DESTINATION_STAGE_ID is null names no stage and
+                // is refused as such.
+                if (!oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].SOURCE_STAGE_ID.HasValue || oWorkFlowDesignMaster.wfStageDetails.Find(x => x.STAGE_ID == oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].SOURCE_STAGE_ID.Value) == null)
                 {
                     // The source is checked before the destination. A link missing both stages
                     // therefore reports -9, not -10.
                     return -9; // Source stage not found
                 }
-                if (oWorkFlowDesignMaster.wfStageDetails.Find(x => x.STAGE_ID == oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].DESTINATION_STAGE_ID.Value) == null)
+                if (!oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].DESTINATION_STAGE_ID.HasValue || oWorkFlowDesignMaster.wfStageDetails.Find(x => x.STAGE_ID == oWorkFlowDesignMaster.wfStageLinkDetails[iCnt].DESTINATION_STAGE_ID.Value) == null)
                 {
                     return -10; //Destination stage not found
                 }
