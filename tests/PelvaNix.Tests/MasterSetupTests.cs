@@ -856,6 +856,30 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain(oList, r => Field(r, "WF_NAME").ToString() == oSecond.wfMasterInfo.WF_NAME);
         }
 
+        /// <summary>A design update that adds a stage with an empty name is refused with its message; one that sends no stages and adds
+        /// a link between saved stages takes the link.</summary>
+        [Fact]
+        public void WorkflowDesignUpdateRefusesAnUnnamedStageAndTakesALinkBetweenSavedStages()
+        {
+            string sToken = TestSession.Open(69044);
+            Grant(sToken, CEnumerator.Objects.Workflow, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete);
+            WorkFlowDesignMaster oDesign = NewDesign(Unique("WF"));
+            WorkFlowDesignMasterRequest Designs(WorkFlowDesignMaster oChange) => new WorkFlowDesignMasterRequest { Token = sToken, wfDesignMaster = new List<WorkFlowDesignMaster> { oChange } };
+            AssertSucceeded(new GateWay.CMaster().CreateWFDesignMaster(Designs(oDesign)));
+
+            WorkFlowDesignMaster oUnnamed = new WorkFlowDesignMaster { PROCESS_ID = 1, wfMasterInfo = oDesign.wfMasterInfo,
+                wfStageDetails = new List<WorkFlowDesignStageDetails> { new WorkFlowDesignStageDetails { OPERATION_ID = (int)CEnumerator.Masters.Operations.Add, STAGE_ID = 5, STAGE_NAME = "",
+                    STAGE_TYPE = 2, IS_COND = 0, APPROVAL_OF_STAGE = 0, ACCEPTED_TEXT = "Done" } } };
+            Assert.Contains("Give the name of every stage.", new GateWay.CMaster().UpdateWFDesignMaster(Designs(oUnnamed)).ProcessDetails[0].Errors);
+
+            WorkFlowDesignMaster oLinked = new WorkFlowDesignMaster { PROCESS_ID = 1, wfMasterInfo = oDesign.wfMasterInfo, wfStageDetails = new List<WorkFlowDesignStageDetails>(),
+                wfStageLinkDetails = new List<WorkFlowDesignStageLinkDetails> { new WorkFlowDesignStageLinkDetails { OPERATION_ID = (int)CEnumerator.Masters.Operations.Add, LINK_ID = 6, SOURCE_STAGE_ID = 2, DESTINATION_STAGE_ID = 1, LINK_TYPE = 0, LINK_TEXT = "Again" } } };
+            AssertSucceeded(new GateWay.CMaster().UpdateWFDesignMaster(Designs(oLinked)));
+            DataResponse oDetails = new GateWay.CMaster().GetWFDesignDetails(Request(sToken, ("WF_ID", oDesign.wfMasterInfo.WF_ID)));
+            Assert.Equal(new[] { "Check", "Approve" }, oDetails.DataList["WF_STAGE_DET"].Select(r => Field(r, "STAGE_NAME").ToString()));
+            Assert.Contains("Again", oDetails.DataList["WF_LINK_DET"].Select(r => Field(r, "LINK_TEXT").ToString()));
+        }
+
         [Fact]
         public void WorkflowTeamReadIsRefusedForATeamIdBelowTwo()
         {
