@@ -856,6 +856,24 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain(oList, r => Field(r, "WF_NAME").ToString() == oSecond.wfMasterInfo.WF_NAME);
         }
 
+        /// <summary>A design saved before its stages are linked (an empty link list; a gate-keeping stage with no link into it) is
+        /// created, its missing links noted; it is not released so.</summary>
+        [Fact]
+        public void WorkflowDesignWithNoLinksYetIsCreatedButNotReleased()
+        {
+            string sToken = TestSession.Open(69045);
+            Grant(sToken, CEnumerator.Objects.Workflow, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete);
+            WorkFlowDesignMaster oDesign = NewDesign(Unique("WF"));
+            oDesign.wfStageLinkDetails.Clear();
+            oDesign.wfStageDetails.Add(new WorkFlowDesignStageDetails { OPERATION_ID = 1, STAGE_ID = 5, STAGE_NAME = "Gate", STAGE_TYPE = 3, IS_COND = 0, APPROVAL_OF_STAGE = 0, ACCEPTED_TEXT = "Passed" });
+            WorkFlowDesignMasterRequest oRequest = new WorkFlowDesignMasterRequest { Token = sToken, wfDesignMaster = new List<WorkFlowDesignMaster> { oDesign } };
+            AssertSucceeded(new GateWay.CMaster().CreateWFDesignMaster(oRequest));
+            DataResponse oDetails = new GateWay.CMaster().GetWFDesignDetails(Request(sToken, ("WF_ID", oDesign.wfMasterInfo.WF_ID)));
+            Assert.Equal(new[] { "Check", "Approve", "Gate" }, oDetails.DataList["WF_STAGE_DET"].Select(r => Field(r, "STAGE_NAME").ToString()));
+            Assert.Empty(oDetails.DataList["WF_LINK_DET"]);
+            Assert.NotEqual((int)ReturnCode.Success, new GateWay.CMaster().ReleaseWFDesignMaster(oRequest).ProcessDetails[0].ProcessStatus);
+        }
+
         /// <summary>A design update that adds a stage with an empty name is refused with its message; one that sends no stages and adds
         /// a link between saved stages takes the link.</summary>
         [Fact]
