@@ -158,7 +158,7 @@ namespace PelvaNix
                                                             null, CEnumerator.ReturnCode.ValidationFailed, null);
                     }
 
-                    if (oBlockMaster.DEFAULT_VALUE != null && oBlockMaster.DATA_TYPE.Value == 0 && !oTools.IsNumeric(oBlockMaster.DEFAULT_VALUE))
+                    if (oBlockMaster.DEFAULT_VALUE != null && oBlockMaster.DATA_TYPE == 0 && !oTools.IsNumeric(oBlockMaster.DEFAULT_VALUE))
                     {
                         bResult = false;
                         actionItems = new List<string> { };
