@@ -121,7 +121,9 @@ namespace PelvaNix
                    return eReturnCode;
                }
 
-               if (oCustomCharMaster.DECIMAL_SIZE != null && oCustomCharMaster.DECIMAL_SIZE > 0)
+               if (oCustomCharMaster.DECIMAL_SIZE != null && oCustomCharMaster.DECIMAL_SIZE > 0
+                       && oCustomCharMaster.DATA_TYPE != (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.INT
+                       && oCustomCharMaster.DATA_TYPE != (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING)
                    oCustomCharMaster.DATA_TYPE = (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.DECIMAL;
                strFieldName = oCustomDS.Tables[0].Rows[0]["FIELD_NAME"].ToString();
                int.TryParse(oCustomDS.Tables[0].Rows[0]["DATA_TYPE"].ToString(), out iDefaultDataType);
@@ -222,7 +224,9 @@ namespace PelvaNix
                    }
                    else
                    {
-                       if (oCustomCharMaster.DECIMAL_SIZE != null && oCustomCharMaster.DECIMAL_SIZE > 0)
+                       if (oCustomCharMaster.DECIMAL_SIZE != null && oCustomCharMaster.DECIMAL_SIZE > 0
+                               && oCustomCharMaster.DATA_TYPE != (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.INT
+                               && oCustomCharMaster.DATA_TYPE != (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING)
                            oCustomCharMaster.DATA_TYPE = (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.DECIMAL;
 
                        if (oCustomCharMaster.DATA_TYPE != iDefaultDataType
@@ -248,6 +252,12 @@ namespace PelvaNix
                                                                (int)Wrench_MessageBank.CEnumerator.UDCMessages.DecimalSize_GreaterThanZero));
                                break;
                            case (int)Wrench_Shared.CEnumerator.DBManager.DataTypes.STRING:
+                               if (oCustomCharMaster.DECIMAL_SIZE != null && oCustomCharMaster.DECIMAL_SIZE > 0)
+                               {
+                                   bResult = false;
+                                   this.moBaton.Messages.Add(MessageBank.GetMessage(Wrench_Shared.CEnumerator.Modules.UDC_MASTER,
+                                                               (int)Wrench_MessageBank.CEnumerator.UDCMessages.DecimalSize_GreaterThanZero));
+                               }
                                if (oCustomCharMaster.FIELD_SIZE == null || oCustomCharMaster.FIELD_SIZE <= 4000)
                                    break;
                                bResult = false;
