@@ -303,6 +303,10 @@ namespace PelvaNix
                                     {
                                         sDBType = "System.String";
                                     }
+                                    else if (oCustomCharMaster.DATA_TYPE.Value == (int)CEnumerator.DBManager.DataTypes.SQLDecimal)
+                                    {
+                                        sDBType = "System.Decimal";
+                                    }
 
                                     if (sDBType != sSelType)
                                     {
