@@ -265,6 +265,22 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Delete, ref oRemoval));
             Assert.Contains(oBaton.Messages, m => m.Message == "The numbering template is used by a project: it cannot be removed.");
         }
+
+        [Fact]
+        public void BlockUsedByATemplateIsNotUpdatedWithADefaultLongerThanItself()
+        {
+            string sToken = TestSession.Open(93201);
+            BlockMaster oBlock = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("SER"), BLOCK_DESC = "Serial", BLOCK_TYPE = (int)BlockType.Autogenerate, DATA_TYPE = (int)BlockDataType.Numeric, LENGTH = 4 };
+            AssertSucceeded(CreateBlock(sToken, oBlock));
+            Template(sToken, Unique("TPL"), "Sheet numbers", oBlock.BLOCK_ID, 1, 9999, 1);
+            // The checks of a block in use refuse the default; the update stops there and the block keeps no default.
+            BlockMaster oChange = new BlockMaster { PROCESS_ID = 1, BLOCK_ID = oBlock.BLOCK_ID, BLOCK_CODE = oBlock.BLOCK_CODE, BLOCK_DESC = "Serial", BLOCK_TYPE = oBlock.BLOCK_TYPE, DATA_TYPE = oBlock.DATA_TYPE, LENGTH = 4, DEFAULT_VALUE = "12345" };
+            ProcessResponse oRefused = new GateWay.CMaster().UpdateBlockMaster(new BlockMasterRequest { Token = sToken, blockMaster = new List<BlockMaster> { oChange } });
+            Assert.NotEqual((int)ReturnCode.Success, oRefused.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("The default value is longer than the block.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
+            Assert.Equal(DBNull.Value, Scalar("SELECT DEFAULT_VALUE FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}::int", oBlock.BLOCK_ID.ToString()));
+        }
+
         /// <summary>
         /// A pre-defined block (DATA_TYPE PRE-DEFINED of an automatic block, which no block entry writes) gives its value list in order from the template's
         /// next position (NUCLEUS_BIZLOGIC #1 lists it by BLOCK_LOV_ID), in bulk too, and is refused past the template's end position.
