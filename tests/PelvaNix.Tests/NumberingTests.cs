@@ -327,6 +327,23 @@ namespace PelvaNix.Tests
             ProcessResponse oRefused = new GateWay.CMaster().ManageRevisionSeriesList(new RevisionSeriesListMasterRequest { Token = sToken, revisionSeriesListMaster = new List<RevisionSeriesListMaster> { oSeries } });
             Assert.Contains("The revision to remove is not in the series.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
         }
+
+        [Fact]
+        public void RevisionWhoseExternalNumberTheSeriesHoldsIsNotAddedAgain()
+        {
+            string sToken = TestSession.Open(93202);
+            MasterDataRequest oHeader = new MasterDataRequest { Token = sToken, MasterId = 53, Operation = (int)CEnumerator.Masters.Operations.Add };
+            oHeader.InputMasterData.Add(new List<Dictionary<string, object>> { new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "REV_SERIES_NAME", Unique("RS") } } });
+            RevisionSeriesListMaster oSeries = new RevisionSeriesListMaster { PROCESS_ID = 1, REV_SERIES_ID = int.Parse(Assert.Single(new GateWay.CMaster().ManageMaster(oHeader).ObjectInfo).ObjectId.ToString()),
+                revisionSeriesList = new List<RevisionSeriesListItem> { new RevisionSeriesListItem { OPERATION_ID = 0, INTERNAL_REV_NO = 0, EXTERNAL_REV_NO = "P1" } } };
+            RevisionSeriesListMasterRequest oRequest = new RevisionSeriesListMasterRequest { Token = sToken, revisionSeriesListMaster = new List<RevisionSeriesListMaster> { oSeries } };
+            AssertSucceeded(new GateWay.CMaster().ManageRevisionSeriesList(oRequest));
+            // The internal number is given on save: the same external number sent as the next revision is refused.
+            oSeries.revisionSeriesList[0].INTERNAL_REV_NO = 1;
+            ProcessResponse oRefused = new GateWay.CMaster().ManageRevisionSeriesList(oRequest);
+            Assert.Contains("External Revision Number (P1) already stands in the revision series.", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID = {0}::int", oSeries.REV_SERIES_ID.ToString())));
+        }
             [Fact]
         public void ListValuesOfAValueBlockAreSavedAndReadBackAndATakenValueIsRefused()
         {
