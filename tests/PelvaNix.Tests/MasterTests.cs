@@ -528,6 +528,35 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message == "The template does not exist.");
         }
 
+        [Fact]
+        public void TemplateEditedKeepsItsDesktopConnectorAndRemovedLeavesNoMappingSettings()
+        {
+            string sToken = TestSession.Open(93203);
+            string sName = Unique("Sheet");
+            TemplateMaster oTemplate = new TemplateMaster { PROCESS_ID = 1,
+                templateHeader = new TemplateHeader { OPERATION_ID = (int)CEnumerator.OperationType.Add, TEMPLATE_NAME = sName, TEMPLATE_CATEGORY_ID = 1, OBJECT_TYPE = 5, SAVE_WITHOUT_PHYSICALFILE = 1, USE_DESKTOP_CONNECTOR = 0 },
+                templateDetails = new List<TemplateDetail> { new TemplateDetail { OPERATION_ID = (int)CEnumerator.OperationType.Add, PROPERTY_ID = 1, PROPERTY_TYPE = 1, CONTAINER = "header", LOCATION = "A1", SL_NO = 1,
+                    templateMoreInfo = new TemplateMoreInfo { IS_MANDATORY = "1" } } } };
+            TemplateMasterRequest oRequest = new TemplateMasterRequest { Token = sToken, templateMaster = new List<TemplateMaster> { oTemplate } };
+            AssertSucceeded(new GateWay.CMaster().ManageTemplateMaster(oRequest));
+            int iTemplate = Convert.ToInt32(Scalar("SELECT TEMPLATE_ID FROM TEMPLATE_HEADER WHERE TEMPLATE_NAME = {0}", sName));
+            string sDetail = Scalar("SELECT TEMPLATE_DETAILS_ID FROM TEMPLATE_DETAILS WHERE TEMPLATE_ID = {0}::int", iTemplate.ToString()).ToString();
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TEMPLATE_DETAIL_MORE_INFO WHERE TEMPLATE_DETAILS_ID = {0}::int", sDetail)));
+
+            // The edit writes the desktop connector where the add wrote it, and the list reads it back.
+            oTemplate.templateHeader = new TemplateHeader { OPERATION_ID = (int)CEnumerator.OperationType.Edit, TEMPLATE_ID = iTemplate, TEMPLATE_CATEGORY_ID = 1, SAVE_WITHOUT_PHYSICALFILE = 1, USE_DESKTOP_CONNECTOR = 1 };
+            oTemplate.templateDetails = null;
+            AssertSucceeded(new GateWay.CMaster().ManageTemplateMaster(oRequest));
+            DataResponse oList = new GateWay.CMaster().GetTemplateMasterList(Request(sToken, ("TEMPLATE_CATEGORY_ID", 1)));
+            Assert.Equal(1, Convert.ToInt32(Field(oList.DataList["TemplateMasterList"].Single(r => Field(r, "TEMPLATE_NAME").ToString() == sName), "USE_DESKTOP_CONNECTOR")));
+
+            // Removed, the template takes the settings of its mappings with it.
+            oTemplate.templateHeader = new TemplateHeader { OPERATION_ID = (int)CEnumerator.OperationType.Delete, TEMPLATE_ID = iTemplate, TEMPLATE_CATEGORY_ID = 1 };
+            AssertSucceeded(new GateWay.CMaster().ManageTemplateMaster(oRequest));
+            Assert.Null(Scalar("SELECT TEMPLATE_ID FROM TEMPLATE_HEADER WHERE TEMPLATE_ID = {0}::int", iTemplate.ToString()));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TEMPLATE_DETAIL_MORE_INFO WHERE TEMPLATE_DETAILS_ID = {0}::int", sDetail)));
+        }
+
         #endregion
     }
 }
