@@ -192,6 +192,23 @@ namespace PelvaNix.Tests
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CUSTOM_CHAR_MSTR WHERE CHAR_NAME IN ({0}, {1})", sName, "Grade, class")));
         }
 
+        [Fact]
+        public void CharacteristicUpdatedWithoutItsNameIsSavedAndReportedSaved()
+        {
+            string sToken = TestSession.Open(93204);
+            CustomCharMaster oCharacteristic = new CustomCharMaster { PROCESS_ID = 1, CHAR_NAME = Unique("Zone").Replace(" ", ""), DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String, FIELD_SIZE = 20,
+                CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer, DEFAULT_VALUE = "North" };
+            AssertSucceeded(CreateCharacteristic(sToken, oCharacteristic));
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Modify);
+            // Only the default is sent: the update is saved and logged, and answers success with no error.
+            CustomCharMaster oChange = new CustomCharMaster { PROCESS_ID = 1, CHAR_ID = oCharacteristic.CHAR_ID, DEFAULT_VALUE = "South" };
+            ProcessResponse oSaved = new GateWay.CMaster().UpdateCustomCharMaster(new CustomCharMasterRequest { Token = sToken, oCustomCharMaster = new List<CustomCharMaster> { oChange } });
+            AssertSucceeded(oSaved);
+            Assert.Empty(oSaved.ProcessDetails[0].Errors);
+            DataResponse oDetails = new GateWay.CMaster().GetCustomCharMasterDetails(Request(sToken, ("CHAR_ID", (long)oCharacteristic.CHAR_ID.Value)));
+            Assert.Equal("South", Field(oDetails.DataList["Characters"].Single(), "DEFAULT_VALUE").ToString());
+        }
+
         /// <summary>
         /// The class link gateway adds, changes and removes characteristics of a class (operations 0, 1 and 2 as its
         /// validation reads them) and refuses an unknown class and a multiple-value link of a characteristic without a list.
