@@ -193,6 +193,18 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void IntegerCharacteristicWithDecimalsIsRefusedNotMadeADecimalOne()
+        {
+            string sToken = TestSession.Open(93205);
+            string sName = Unique("Count").Replace(" ", "");
+            ProcessResponse oRefused = CreateCharacteristic(sToken, new CustomCharMaster { PROCESS_ID = 1, CHAR_NAME = sName, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer, FIELD_SIZE = 5, DECIMAL_SIZE = 2,
+                CHAR_TYPE = (int)CEnumerator.DBManager.DataTypes.Integer });
+            Assert.Equal((int)ReturnCode.Failure, oRefused.ProcessDetails[0].ProcessStatus);
+            Assert.Contains("An integer has no decimals", string.Join(" ", oRefused.ProcessDetails[0].Errors));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM CUSTOM_CHAR_MSTR WHERE CHAR_NAME = {0}", sName)));
+        }
+
+        [Fact]
         public void CharacteristicUpdatedWithoutItsNameIsSavedAndReportedSaved()
         {
             string sToken = TestSession.Open(93204);
