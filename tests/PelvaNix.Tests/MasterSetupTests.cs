@@ -126,6 +126,19 @@ namespace PelvaNix.Tests
             Assert.Equal(0, Convert.ToInt32(Field(oMine.DataList["DL_DETAILS"].Single(r => Field(r, "DL_DESC").ToString() == sName), "DL_TYPE")));
         }
 
+        [Fact]
+        public void DistributionListReadByItsIdAndOwnerGivesThatListAlone()
+        {
+            string sToken = TestSession.Open(93206);
+            int iAdminId = AdminUserId();
+            DlHeader oFirst = new DlHeader { DL_DESC = Unique("Mine"), OBJECT_TYPE = (int)CEnumerator.SecurityEunm.Project, OBJECT_ID = iAdminId };
+            DlHeader oSecond = new DlHeader { DL_DESC = Unique("Mine"), OBJECT_TYPE = (int)CEnumerator.SecurityEunm.Project, OBJECT_ID = iAdminId };
+            AssertSucceeded(CreateDistributionList(sToken, new DistributonList { PROCESS_ID = 1, dlHeader = oFirst }));
+            AssertSucceeded(CreateDistributionList(sToken, new DistributonList { PROCESS_ID = 2, dlHeader = oSecond }));
+            DataResponse oDetails = new GateWay.CMaster().GetDistributionListDetails(Request(sToken, ("DL_ID", oFirst.DL_ID.Value), ("OBJECT_TYPE", (int)CEnumerator.SecurityEunm.Project), ("OBJECT_ID", iAdminId)));
+            Assert.Equal(oFirst.DL_DESC, Field(Assert.Single(oDetails.DataList["DL_DETAILS"]), "DL_DESC").ToString());
+        }
+
         #endregion
 
         #region Job 10: custom characteristics
