@@ -139,6 +139,22 @@ namespace PelvaNix.Tests
             Assert.Equal(oFirst.DL_DESC, Field(Assert.Single(oDetails.DataList["DL_DETAILS"]), "DL_DESC").ToString());
         }
 
+        [Fact]
+        public void PersonalListOfTheSecondTypeIsNotRenamedToATakenNameWhenItsTypeIsNotSent()
+        {
+            string sToken = TestSession.Open(93207);
+            int iAdminId = AdminUserId();
+            DlHeader oFirst = new DlHeader { DL_DESC = Unique("Own"), OBJECT_TYPE = 20, OBJECT_ID = iAdminId, DL_TYPE = (int)CEnumerator.DistributionListType.Default };
+            DlHeader oSecond = new DlHeader { DL_DESC = Unique("Own"), OBJECT_TYPE = 20, OBJECT_ID = iAdminId, DL_TYPE = (int)CEnumerator.DistributionListType.Default };
+            AssertSucceeded(CreateDistributionList(sToken, new DistributonList { PROCESS_ID = 1, dlHeader = oFirst }));
+            AssertSucceeded(CreateDistributionList(sToken, new DistributonList { PROCESS_ID = 2, dlHeader = oSecond }));
+            // The rename sends no DL_TYPE: the list is checked as the type it has.
+            ProcessResponse oRefused = new GateWay.CMaster().UpdateDistributionList(new DistributonListRequest { Token = sToken, distributonList = new List<DistributonList> { new DistributonList { PROCESS_ID = 1,
+                dlHeader = new DlHeader { DL_ID = oSecond.DL_ID, DL_DESC = oFirst.DL_DESC } } } });
+            Assert.Contains("A personal distribution list with this name exists already.", string.Join(" ", oRefused.ProcessDetails[0].Errors));
+            Assert.Equal(oSecond.DL_DESC, Scalar("SELECT DL_DESC FROM DISTRIBUTION_LIST WHERE DL_ID = {0}::int", oSecond.DL_ID.ToString()));
+        }
+
         #endregion
 
         #region Job 10: custom characteristics
