@@ -175,7 +175,7 @@ namespace PelvaNix
 								{
 									list = new List<string>();
 									list.Add("Risk");
-									moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CommonMaster, 3, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Error, null);
+									moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CommonMaster, 3, list, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Error, null);
 									return result;
 								}
 								dataSet = new DataSet();
@@ -265,7 +265,7 @@ namespace PelvaNix
 								{
 									list = new List<string>();
 									list.Add("UOM");
-									moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CommonMaster, 3, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Error, null);
+									moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CommonMaster, 3, list, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Error, null);
 									return result;
 								}
 								list4 = new List<string>();

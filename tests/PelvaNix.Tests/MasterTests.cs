@@ -332,7 +332,7 @@ namespace PelvaNix.Tests
             Func<int, int> Rows = iUnit => new GateWay.CMaster().GetMasterData(new GetMasterDataRequest { Token = sToken, MasterId = 56, ObjectId = iUnit }).DataList["UOM_MSTR"].Count;
             Assert.Equal(1, Rows(aiUnits[0]));
             Assert.Equal(0, Rows(aiUnits[1]));
-            Assert.Contains("The unit of measure does not exist.", Remove(aiUnits[1]));
+            Assert.Contains("UOM does not exist.", Remove(aiUnits[1]));
         }
 
         /// <summary>Job 8, the typed lookups kept as trees (defect categories here): a child takes its parent's type and path, a bulk import links children to the serial number of their parent.</summary>
