@@ -385,7 +385,7 @@ namespace PelvaNix
                                     oDataSetProjectSchema.AcceptChanges();
                                 }
 
-                                for (int k = 0; k < oDistributionListMasters.DistributionListGroups.Count; k++)
+                                for (int k = 0; oDistributionListMasters.DistributionListGroups != null && k < oDistributionListMasters.DistributionListGroups.Count; k++)
                                 {
                                     if (oDistributionListMasters.DistributionListGroups[k].OPERATION_ID == 0)
                                     {
