@@ -796,6 +796,47 @@ namespace PelvaNix.Tests
             Assert.Null(Scalar("SELECT GROUP_CODE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE ORDER_ID = {0}::int AND GROUP_CODE = {1}::int", iOrderId.ToString(), sGroup));
         }
 
+        /// <summary>A DL master update that only takes a user off (no group or type given), applied to all projects, takes the user off the list and off the project's distribution.</summary>
+        [Fact]
+        public void DistributionListUpdateThatOnlyRemovesAUserTakesItOffTheListAndItsProjects()
+        {
+            string sToken = TestSession.Open(79650);
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Read, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(79650, oBaton), Unique("P16"));
+            string sType = Unique("D16");
+            Query("INSERT INTO ORDER_TRANSMITTAL_TYPES (ORDER_ID, TRANS_TYPE_CODE) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sType);
+            string[] asUsers = { Unique("U16"), Unique("U16") };
+            int[] aiUsers = asUsers.Select((s, i) => Convert.ToInt32(Scalar("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES ({1}::int, {0}, {0}) RETURNING USER_ID", s, (79651 + i).ToString()))).ToArray();
+            CProjects oProjects = new CProjects(ref oBaton);
+            Assert.True(oProjects.ManageResource(ProjectTests.ResourcesInput(oProjects, iOrderId, asUsers)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            CMaster oMaster = new CMaster(ref oBaton);
+            DL_Masters oList = new DL_Masters { PROCESS_ID = 1, DistributionListHeader = new DistributionListHeader { DIST_LIST_CODE = sType, DIST_LIST_DESC = sType },
+                DistributionListUsers = aiUsers.Select(u => new DistributionListUser { OPERATION_ID = 0, USER_ID = u, USER_TYPE = 0 }).ToList() };
+            Assert.True(oMaster.CreateDLMaster(oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            DataSet oDistribution = oProjects.GetSchemaManageTransTypeDistributionList();
+            oDistribution.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            foreach (string sUser in asUsers)
+            {
+                DataRow oUser = oDistribution.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION"].NewRow();
+                foreach (var oValue in new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "TRANS_TYPE_CODE", sType }, { "LOGIN_NAME", sUser }, { "DIST_LIST_ID", oList.DistributionListHeader.DIST_LIST_ID }, { "USER_TYPE", 0 }, { "USER_SL_NO", 1 }, { "NO_OF_COPIES", 1 } })
+                {
+                    oUser[oValue.Key] = oValue.Value;
+                }
+                oDistribution.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION"].Rows.Add(oUser);
+            }
+            Assert.True(oProjects.AddOrderTransTypeDistributionList(oDistribution) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+
+            oList.DistributionListHeader.ApplyChangesToAllProjects = (int)CEnumerator.ApplyChangesToAllProjectsFun.YES;
+            oList.DistributionListUsers = new List<DistributionListUser> { new DistributionListUser { OPERATION_ID = 2, USER_ID = aiUsers[0], USER_TYPE = 0 } };
+            oBaton.Messages.Clear();
+            Assert.True(oMaster.UpdateDLMaster(oList) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(asUsers[1], Scalar("SELECT string_agg(LOGIN_NAME, ',') FROM DISTRIBUTION_LIST_USERS WHERE DIST_LIST_ID = {0}::int", oList.DistributionListHeader.DIST_LIST_ID.ToString()));
+            Assert.Equal(asUsers[1], Scalar("SELECT string_agg(USER_ID, ',') FROM ORDER_TRANS_DISTRIBUTION WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+        }
+
         #endregion
 
         #region Job 13: workflow teams
