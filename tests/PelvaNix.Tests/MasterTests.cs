@@ -248,6 +248,27 @@ namespace PelvaNix.Tests
             Assert.NotEmpty(oNoLogin.ProcessDetails[0].Errors);
         }
 
+        /// <summary>Job 8: the engine's list takes a filter and a sort together (GetMasterList); its details are refused without the record's id (GetMasterDetails).</summary>
+        [Fact]
+        public void MasterListIsFilteredAndSortedAndDetailsWithoutARecordAreRefused()
+        {
+            string sToken = TestSession.Open(9322);
+            int iBare = ChangeSheetSize(sToken, 1, new Dictionary<string, object> { { "PROCESS_ID", 1 }, { "SHEET_SIZE", Unique("A4") } }).ObjectInfo[0].ObjectId;
+            int iDescribed = AddSheetSize(sToken, Unique("A5")).ObjectInfo[0].ObjectId;
+            // Sheet sizes with no description, by their id (a blank test on a column compared as a number is IS NULL alone).
+            DataRequest oRequest = Request(sToken, ("MASTER_ID", 20));
+            oRequest.sortByProperties = new List<string> { "SHT_SIZE" };
+            oRequest.filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "DESCRIPTION", OPERATOR = (int)CEnumerator.Utilities.Operator.HasBeenBlank, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER } };
+            DataResponse oList = new GateWay.CMaster().GetMasterList(oRequest);
+            Assert.True(oList.ProcessDetails[0].ProcessStatus == (int)CEnumerator.ProcessStatus.Success, string.Join(" | ", oList.ProcessDetails.SelectMany(d => d.Errors)));
+            List<int> oIds = oList.DataList["DOC_SIZE_MSTR"].Select(r => Convert.ToInt32(Field(r, "SHT_SIZE"))).ToList();
+            Assert.Contains(iBare, oIds);
+            Assert.DoesNotContain(iDescribed, oIds);
+            Assert.Equal(oIds.OrderBy(i => i), oIds);
+            DataResponse oNoRecord = new GateWay.CMaster().GetMasterDetails(Request(sToken, ("MASTER_ID", 20L)));
+            Assert.Contains("The master id or the object id is missing.", oNoRecord.ProcessDetails.SelectMany(d => d.Errors));
+        }
+
         private static MasterDataResponse ChangeSheetSize(string sToken, int iOperation, Dictionary<string, object> oRow)
         {
             MasterDataRequest oRequest = new MasterDataRequest { Token = sToken, MasterId = 20, Operation = iOperation };
