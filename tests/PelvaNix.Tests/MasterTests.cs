@@ -92,6 +92,31 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain(oSecond.calendarMasterHeader.CALENDAR_NAME, oNames);
         }
 
+        /// <summary>Job 14: a holiday moved to another day leaves its old day a working day again (UpdateCalendarMaster).</summary>
+        [Fact]
+        public void HolidayMovedToAnotherDayGivesItsOldDayBack()
+        {
+            string sToken = TestSession.Open(9302);
+            string sName = Unique("Calendar");
+            CalendarMaster oCalendar = new CalendarMaster { PROCESS_ID = 1, calendarMasterHeader = new CalendarMasterHeader { CALENDAR_NAME = sName, CREATE_FROM_CALENDAR_ID = 1, COPY_HOLIDAY_FROM_CALENDAR_ID = 1 } };
+            AssertSucceeded(new GateWay.CMaster().CreateCalendarMaster(new CalendarMasterRequest { Token = sToken, calendarMaster = new List<CalendarMaster> { oCalendar } }));
+            string sCalendarId = oCalendar.calendarMasterHeader.CALENDAR_ID.Value.ToString();
+            MasterSetupTests.Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Delete);
+            Func<string, int> DayStatus = sDay => Convert.ToInt32(Scalar("SELECT DAY_STATUS FROM CALENDAR_DETAILS WHERE CALENDAR_ID = {0}::int AND CALENDAR_DATE = {1}::date", sCalendarId, sDay));
+            Assert.Equal(1, DayStatus("2027-01-05"));
+
+            oCalendar.calendarMasterHeader = new CalendarMasterHeader { CALENDAR_ID = oCalendar.calendarMasterHeader.CALENDAR_ID, CALENDAR_NAME = sName,
+                CALENDAR_YEAR_FROM = new DateTime(2027, 1, 1), CALENDAR_YEAR_TO = new DateTime(2027, 12, 31) };
+            oCalendar.calendarHolidayDetails = new List<CalendarHolidayDetail> { new CalendarHolidayDetail { OPERATION_ID = 0, HOLIDAY_DATE = new DateTime(2027, 1, 5), DESCRIPTION = "Founders day" } };
+            AssertSucceeded(new GateWay.CMaster().UpdateCalendarMaster(new CalendarMasterRequest { Token = sToken, calendarMaster = new List<CalendarMaster> { oCalendar } }));
+            Assert.Equal(0, DayStatus("2027-01-05"));
+            oCalendar.calendarHolidayDetails = new List<CalendarHolidayDetail> { new CalendarHolidayDetail { OPERATION_ID = 1, HOLIDAY_DATE = new DateTime(2027, 1, 6), DESCRIPTION = "Founders day",
+                HOLIDAY_ID = Convert.ToInt32(Scalar("SELECT HOLIDAY_ID FROM HOLIDAY_CALENDER WHERE CALENDAR_ID = {0}::int AND DATE::date = date '2027-01-05'", sCalendarId)) } };
+            AssertSucceeded(new GateWay.CMaster().UpdateCalendarMaster(new CalendarMasterRequest { Token = sToken, calendarMaster = new List<CalendarMaster> { oCalendar } }));
+            Assert.Equal(0, DayStatus("2027-01-06"));
+            Assert.Equal(1, DayStatus("2027-01-05"));
+        }
+
         [Fact]
         public void CalendarWithNoNameOrAnUnknownSourceCalendarIsRefusedWithBothReasons()
         {
