@@ -534,6 +534,24 @@ namespace PelvaNix.Tests
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TYPE_MSTR WHERE TYPE_CODE = {0}", sCode)));
         }
 
+        /// <summary>Job 12: a type is not changed to name a distribution list that does not exist (ValidateUpdateTypeMaster).</summary>
+        [Fact]
+        public void TypeUpdateIsRefusedForADistributionListThatDoesNotExist()
+        {
+            string sToken = TestSession.Open(9332);
+            string sCode = Unique("SD");
+            ProcessResponse oCreated = CreateType(sToken, sCode, 1);
+            AssertSucceeded(oCreated);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Masters, "ADMIN", (int)CEnumerator.Masters.Security.Read, (int)CEnumerator.Masters.Security.Edit);
+            TypeMasters oType = new TypeMasters { PROCESS_ID = 1, TypeMasterHeader = new TypeMasterHeader { TYPE_ID = oCreated.ObjectInfo[0].ObjectId, TYPE_CODE = sCode, TYPE_DESC = "Shop drawing", CATEGORY = 1, AGING_DAYS = "5", DIST_LIST_ID = 987653 } };
+            ProcessResponse oRefused = new GateWay.CMaster().UpdateTypeMaster(new TypeMasterRequest { Token = sToken, typeMasters = new List<TypeMasters> { oType } });
+            Assert.Contains("The distribution list of the type does not exist.", oRefused.ProcessDetails[0].Errors);
+            Assert.Equal(DBNull.Value, Scalar("SELECT DIST_LIST_ID FROM TYPE_MSTR WHERE TYPE_ID = {0}::int", oCreated.ObjectInfo[0].ObjectId.ToString()));
+        }
+
         private static ProcessResponse ManageTemplate(string sToken, string sName, params int[] aiProperties)
         {
             int iAdd = (int)CEnumerator.OperationType.Add;
