@@ -96,7 +96,7 @@ namespace PelvaNix
                     }
                 }
 
-                if (sFilter.Trim().Length > 0 && sSortBy.Length == 0) { loSQLDictionary[sTableName] += sFilter; }
+                if (sFilter.Trim().Length > 0 && sSortBy.Length == 0 && loSQLDictionary.ContainsKey(sTableName)) { loSQLDictionary[sTableName] += sFilter; }
 
                 oDataResponse = oDBManager.GetData(loSQLDictionary);
 
