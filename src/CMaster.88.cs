@@ -102,9 +102,7 @@ namespace PelvaNix
                 // as Failed and writes no log entry.
                 if (iRetCode == CEnumerator.ReturnCode.Pass)
                 {
-                    // WF_ID on the input object is overwritten with the team ID before it is
-                    // logged, so the caller sees this change.
-                    oWFTeamMaster.wfTeamMasterInfo.WF_ID = iWFTeamID;
+                    oWFTeamMaster.wfTeamMasterInfo.WF_TEAM_ID = iWFTeamID;
                     LogOperation(CEnumerator.Masters.Operations.Obsolete, 107, iWFTeamID, "Workflow Team " + oWFTeamMaster.wfTeamMasterInfo.WF_TEAM_NAME + " has been Obsoleted.");
                     iRetCode = CEnumerator.ReturnCode.Pass;
                 }
