@@ -573,6 +573,7 @@ namespace PelvaNix
                             //add an input in the inputmain table
                             oRow = dsControl.Tables["INPUT_MAIN"].NewRow();
                             oRow["PROCESS_ID"] = 1;
+                            oRow["ORDER_ID"] = oUser.userProjects[iCtr].ORDER_ID;
                             dsControl.Tables["INPUT_MAIN"].Rows.Add(oRow); //adding input row to the dataset
 
                             oRow = dsControl.Tables["ADD_ORDER_RESOURCES"].NewRow();
