@@ -186,6 +186,20 @@ namespace PelvaNix.Tests
             Assert.Equal(1, new CDBManager(ref oBaton).GetRowCount("USERS_IN_GROUP", "USER_ID", oMember));
         }
 
+        /// <summary>A user created with a project is made a resource of that project under its login name (Mend CMaster.CreateUser.cs).</summary>
+        [Fact]
+        public void UserCreatedWithAProjectIsAResourceOfIt()
+        {
+            Fixture(8843, 8843);
+            CBaton oAdmin = ProjectTests.SignedIn(8843);
+            int iOrderId = ProjectTests.CreatedProject(oAdmin, ProjectTests.ProjectNode(8843, oAdmin), TestSession.Unique("P8843"));
+            User oUser = NewUser("K.USER.P8843", 8843, 8843);
+            oUser.userProjects = new List<UserProject> { new UserProject { OPERATION_ID = 0, ORDER_ID = iOrderId } };
+            ProcessDetail oCreated = new GateWay.CMaster().CreateUser(new UserRequest { Token = oAdmin.msToken, oUser = new List<User> { oUser } }).ProcessDetails.Single();
+            Assert.True(oCreated.ProcessStatus == 1, string.Join(" | ", oCreated.Errors));
+            Assert.Equal(1L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM ORDER_RESOURCES WHERE ORDER_ID = {0}::int AND LOGIN_NAME = 'K.USER.P8843'", iOrderId.ToString())));
+        }
+
         /// <summary>A session of another user than the administrator, opened as TestSession.Open does (ids of this area's range).</summary>
         internal static string OpenAs(int iLoginId, string sLoginName)
         {
