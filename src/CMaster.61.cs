@@ -375,9 +375,12 @@ namespace PelvaNix
                         // Newly added external addresses are linked to the list only after
                         // ManageAddressBook succeeds, because each link row takes the
                         // EMAIL_ADDRESS_ID that the call writes back into INPUT_ADD_EMAIL_ADDRESS.
-                        // If the call fails, no link rows are queued, but the other statements
-                        // already in sqlList still run below.
-                        if (objutility.ManageAddressBook(ref moExternalDS) == xpert.ReturnCode.Success)
+                        // If the call fails, the update stops before any statement runs.
+                        if (objutility.ManageAddressBook(ref moExternalDS) != xpert.ReturnCode.Success)
+                        {
+                            return returnCode;
+                        }
+                        else
                         {
                             // Rows in INPUT_ADD_EMAIL_ADDRESS are turned into link INSERTs. Their
                             // EMAIL_ADDRESS_ID comes from the address book result, not from the
