@@ -412,6 +412,30 @@ namespace PelvaNix.Tests
             Assert.Contains("has categories under it", string.Join(" ", oParent.ProcessDetails[0].Errors));
         }
 
+        /// <summary>Job 8: a bulk import links a child listed before its parent (a lower serial number) to that parent, and rows without serial number stay top categories (Mend CMaster.97.cs).</summary>
+        [Fact]
+        public void DefectCategoryImportLinksAChildListedBeforeItsParent()
+        {
+            string sToken = TestSession.Open(8844);
+            string sCode = Unique("DI");
+            ProcessResponse oImported = new GateWay.CMaster().BulkImportDefectCategory(new DefectCategoryRequest
+            {
+                Token = sToken,
+                defectCategories = new List<DefectCategory>
+                {
+                    new DefectCategory { PROCESS_ID = 1, SL_NO = 1, PARENT_CATEGORY_ID = 2, CATEGORY_CODE = sCode + ".1", CATEGORY_DESCRIPTION = "Paint" },
+                    new DefectCategory { PROCESS_ID = 2, SL_NO = 2, CATEGORY_CODE = sCode, CATEGORY_DESCRIPTION = "Finishes", DEFECT_TYPE = 1 },
+                    new DefectCategory { PROCESS_ID = 3, CATEGORY_CODE = sCode + "X", CATEGORY_DESCRIPTION = "Joinery", DEFECT_TYPE = 1 },
+                    new DefectCategory { PROCESS_ID = 4, CATEGORY_CODE = sCode + "Y", CATEGORY_DESCRIPTION = "Glazing", DEFECT_TYPE = 1 }
+                }
+            });
+            Assert.Equal(4, oImported.ObjectInfo.Count);
+            DataResponse oList = new GateWay.CMaster().GetDefectCategoryList(Request(sToken, ("DEFECT_TYPE", 1)));
+            List<BaseDataType> oChild = oList.DataList["DEFECT_CATEGORY_LIST"].Single(r => Field(r, "CATEGORY_CODE").ToString() == sCode + ".1");
+            Assert.Equal(oImported.ObjectInfo.Single(o => o.ProcessId == 2).ObjectId, Convert.ToInt32(Field(oChild, "PARENT_CATEGORY_ID")));
+            Assert.All(oList.DataList["DEFECT_CATEGORY_LIST"].Where(r => Field(r, "CATEGORY_CODE").ToString().StartsWith(sCode) && !Field(r, "CATEGORY_CODE").ToString().Contains(".")), r => Assert.Equal("", Convert.ToString(Field(r, "PARENT_CATEGORY_ID"))));
+        }
+
         /// <summary>Job 8: removing a risk consequence that does not exist is refused; one that exists is removed.</summary>
         [Fact]
         public void RiskConsequenceIsRemovedAndAnUnknownOneIsRefused()
