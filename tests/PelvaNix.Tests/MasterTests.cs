@@ -436,6 +436,22 @@ namespace PelvaNix.Tests
             Assert.All(oList.DataList["DEFECT_CATEGORY_LIST"].Where(r => Field(r, "CATEGORY_CODE").ToString().StartsWith(sCode) && !Field(r, "CATEGORY_CODE").ToString().Contains(".")), r => Assert.Equal("", Convert.ToString(Field(r, "PARENT_CATEGORY_ID"))));
         }
 
+        /// <summary>Job 8: a user who may only read the risk categories cannot add one; given the add right, the user can (Mend CMaster.90.cs).</summary>
+        [Fact]
+        public void RiskCategoryIsAddedOnlyWithTheAddRight()
+        {
+            CBaton oAdmin = ProjectTests.SignedIn(8845);
+            string sUser;
+            CBaton oUser = SecurityTests.SignedInAs(8846, out sUser, 8846);
+            GrantOnMasterItem(oAdmin, 108, sUser, (int)CEnumerator.Masters.Security.Read);
+            Func<string, ProcessResponse> Create = sCode => new GateWay.CMaster().CreateRiskCategory(new RiskCategoryMasterRequest { Token = oUser.msToken, riskCategoryMaster = new List<RiskCategoryMaster> { new RiskCategoryMaster { PROCESS_ID = 1, RISK_CATEGORY_CODE = sCode, RISK_CATEGORY_DESC = "Weather" } } });
+            string sReadOnly = Unique("RK").Replace(" ", "");
+            Assert.Contains("You have not been given the right to add on this master.", Create(sReadOnly).ProcessDetails[0].Errors);
+            Assert.Empty(Query("SELECT 1 FROM RISK_CATEGORY_MASTER WHERE RISK_CATEGORY_CODE = {0}", sReadOnly).Rows);
+            GrantOnMasterItem(oAdmin, 108, sUser, (int)CEnumerator.Masters.Security.Create);
+            AssertSucceeded(Create(Unique("RK").Replace(" ", "")));
+        }
+
         /// <summary>Job 8: removing a risk consequence that does not exist is refused; one that exists is removed.</summary>
         [Fact]
         public void RiskConsequenceIsRemovedAndAnUnknownOneIsRefused()
