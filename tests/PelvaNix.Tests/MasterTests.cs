@@ -452,6 +452,23 @@ namespace PelvaNix.Tests
             AssertSucceeded(Create(Unique("RK").Replace(" ", "")));
         }
 
+        /// <summary>Job 8: a risk consequence is changed by a user given the edit right on the masters and refused to one without it (Mend CMaster.93.cs).</summary>
+        [Fact]
+        public void RiskConsequenceIsChangedOnlyWithTheEditRight()
+        {
+            CBaton oAdmin = ProjectTests.SignedIn(8847);
+            string sUser;
+            CBaton oUser = SecurityTests.SignedInAs(8848, out sUser, 8848);
+            ProcessResponse oCreated = new GateWay.CMaster().CreateRiskConsequence(new RiskConsequenceMasterRequest { Token = oAdmin.msToken, riskConsequenceMaster = new List<RiskConsequenceMaster> { new RiskConsequenceMaster { PROCESS_ID = 1, RISK_CONSEQUENCE_CODE = Unique("RC").Replace(" ", ""), RISK_CONSEQUENCE_DESC = "Delay", RISK_CONSEQUENCE_TYPE = 1, IS_LEAF_LEVEL = 1, SL_NO = 1 } } });
+            AssertSucceeded(oCreated);
+            int iId = oCreated.ObjectInfo[0].ObjectId;
+            Func<string, ProcessResponse> Change = sDesc => new GateWay.CMaster().UpdateRiskConsequence(new RiskConsequenceMasterRequest { Token = oUser.msToken, riskConsequenceMaster = new List<RiskConsequenceMaster> { new RiskConsequenceMaster { PROCESS_ID = 1, RISK_CONSEQUENCE_ID = iId, RISK_CONSEQUENCE_DESC = sDesc } } });
+            Assert.Contains("You have not been given the right to edit on masters objects.", Change("Refused").ProcessDetails[0].Errors);
+            GrantOnMasterItem(oAdmin, (int)CEnumerator.Objects.Masters, sUser, (int)CEnumerator.Masters.Security.Edit);
+            AssertSucceeded(Change("Late delivery"));
+            Assert.Equal("Late delivery", Scalar("SELECT RISK_CONSEQUENCE_DESC FROM RISK_CONSEQUENCE_MASTER WHERE RISK_CONSEQUENCE_ID = {0}::int", iId.ToString()));
+        }
+
         /// <summary>Job 8: removing a risk consequence that does not exist is refused; one that exists is removed.</summary>
         [Fact]
         public void RiskConsequenceIsRemovedAndAnUnknownOneIsRefused()
