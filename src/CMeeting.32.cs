@@ -99,7 +99,7 @@ namespace PelvaNix
         Dictionary<string, string> sqlDict = new Dictionary<string, string>();
         //Step 1: Get Meeting Details
 
-        if ((isInvalidExternalAccess && getMeeting.meetingProperty != null) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMeetingDetails")) : isNullProperty)
+        if ((isInvalidExternalAccess && !isNullProperty) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMeetingDetails")) : isNullProperty)
         {
           asArgv = new List<string>();
           asArgv.Add(getMeeting.MEETING_ID.ToString());
@@ -107,7 +107,7 @@ namespace PelvaNix
         }
 
         //Step 2: Get Meeting Deliverables
-        if ((isInvalidExternalAccess && getMeeting.meetingProperty != null) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMeetingDeliverables")) : isNullProperty)
+        if ((isInvalidExternalAccess && !isNullProperty) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMeetingDeliverables")) : isNullProperty)
         {
           asArgv = new List<string>();
           asArgv.Add(getMeeting.MEETING_ID.ToString());
@@ -115,7 +115,7 @@ namespace PelvaNix
         }
 
         //Step 3: Get list of Attachments 
-        if ((isInvalidExternalAccess && getMeeting.meetingProperty != null) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMeetingAttachments")) : isNullProperty)
+        if ((isInvalidExternalAccess && !isNullProperty) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMeetingAttachments")) : isNullProperty)
         {
           asArgv = new List<string>();
           asArgv.Add(getMeeting.MEETING_ID.ToString());
@@ -123,7 +123,7 @@ namespace PelvaNix
         }
 
         //Step 4: Get list of Participants 
-        if ((isInvalidExternalAccess && getMeeting.meetingProperty != null) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMeetingUsers")) : isNullProperty)
+        if ((isInvalidExternalAccess && !isNullProperty) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMeetingUsers")) : isNullProperty)
         {
           asArgv = new List<string>();
           asArgv.Add(getMeeting.MEETING_ID.ToString());
@@ -131,7 +131,7 @@ namespace PelvaNix
         }
 
         //Step 5: Get all actionees
-        if ((isInvalidExternalAccess && getMeeting.meetingProperty != null) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMinutesActionIee")) : isNullProperty)
+        if ((isInvalidExternalAccess && !isNullProperty) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMinutesActionIee")) : isNullProperty)
         {
           asArgv = new List<string>();
           asArgv.Add(getMeeting.MEETING_ID.ToString());
@@ -139,7 +139,7 @@ namespace PelvaNix
         }
 
         //Step 6: Get all non invitee
-        if ((isInvalidExternalAccess && getMeeting.meetingProperty != null) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMinutesNonInvitee")) : isNullProperty)
+        if ((isInvalidExternalAccess && !isNullProperty) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMinutesNonInvitee")) : isNullProperty)
         {
           asArgv = new List<string>();
           asArgv.Add(getMeeting.MEETING_ID.ToString());
@@ -147,7 +147,7 @@ namespace PelvaNix
         }
 
         //Step 7: Get list of External Users
-        if ((isInvalidExternalAccess && getMeeting.meetingProperty != null) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMeetingExternalUsers")) : isNullProperty)
+        if ((isInvalidExternalAccess && !isNullProperty) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMeetingExternalUsers")) : isNullProperty)
         {
           asArgv = new List<string>();
           asArgv.Add(getMeeting.MEETING_ID.ToString());
@@ -156,7 +156,7 @@ namespace PelvaNix
 
         //Step 8: Get Meeting Agenda
 
-        if ((isInvalidExternalAccess && getMeeting.meetingProperty != null) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMeetingAgenda")) : isNullProperty)
+        if ((isInvalidExternalAccess && !isNullProperty) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMeetingAgenda")) : isNullProperty)
         {
           asArgv = new List<string>();
           asArgv.Add(getMeeting.MEETING_ID.ToString());
@@ -165,7 +165,7 @@ namespace PelvaNix
 
         //Step 9: Get Escalation minutesdetails
 
-        if ((isInvalidExternalAccess && getMeeting.meetingProperty != null) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMinutesEscalation")) : isNullProperty)
+        if ((isInvalidExternalAccess && !isNullProperty) ? getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMinutesEscalation")) : isNullProperty)
         {
           asArgv = new List<string>();
           asArgv.Add(getMeeting.MEETING_ID.ToString());
@@ -173,7 +173,7 @@ namespace PelvaNix
         }
         dataResponse = dbm.GetData(sqlDict);
         //Step 10: Get Minutes details (Minute details, Minute attachment)
-        if (getMeeting.meetingProperty != null ? (getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMinutesDetails")) || getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMinutesAttachments"))) : isNullProperty)
+        if (!isNullProperty ? (getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMinutesDetails")) || getMeeting.meetingProperty.Contains((int)Enum.Parse(typeof(enumShared.Meeting.GetMeetingPropertyType), "GetMinutesAttachments"))) : isNullProperty)
         {
           DataResponse minuteDetails = null;
           GetMinutesDetailsForExternalResource(Convert.ToInt32(getMeeting.MEETING_ID), moBaton.sGuestAuthenticationId, ref minuteDetails);
