@@ -354,7 +354,7 @@ namespace PelvaNix.Tests
             Assert.Equal("L60111  0|L60112  0", GroupWiseRead());
 
             string sUser = TestSession.Unique("U19");
-            TestSession.Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sUser);
+            TestSession.Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (60119, {0}, {0}) RETURNING USER_ID", sUser);
             TestSession.Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sUser);
             TestSession.Query("INSERT INTO DISTRIBUTION_LIST_MSTR (DIST_LIST_ID, DIST_LIST_CODE) VALUES (60110, 'DL60110') RETURNING DIST_LIST_ID");
             DataSet Distribution(string sTable, params string[] asLogins)
