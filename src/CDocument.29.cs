@@ -237,20 +237,8 @@ namespace PelvaNix
 				{
 					// Check-in failed, so the checkout flags set before Checkin are cleared by
 					// writing nulls to COUT_BY, COUT_ON and COUT_COMMENT.
-					oDs1 = new DataSet();
-					CSQLManager.MakeParm(ref oDs1, "IS_CHECKEDOUT", CEnumerator.DBManager.DataTypes.INTEGER, "0", CEnumerator.DBManager.DBOperators.Equals);
-					CSQLManager.MakeParm(ref oDs1, "COUT_BY", CEnumerator.DBManager.DataTypes.NVARCHAR, null, CEnumerator.DBManager.DBOperators.Equals);
-					CSQLManager.MakeParm(ref oDs1, "COUT_ON", CEnumerator.DBManager.DataTypes.SMALLDATETIME, null, CEnumerator.DBManager.DBOperators.Equals);
-					CSQLManager.MakeParm(ref oDs1, "COUT_COMMENT", CEnumerator.DBManager.DataTypes.NVARCHAR, null, CEnumerator.DBManager.DBOperators.Equals);
-					sFormInStatement = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDs1);
-					sPKColNames = new List<string>();
-					sPKColNames.Add(sFormInStatement);
-					sPKColNames.Add(iFileID.ToString());
-					sSQL = CSQLManager.GetSQL(CEnumerator.Modules.FileManager, (int)CEnumerator.FileManagerSQLs.GET_CHECKOUT_INFO, sPKColNames);
-				
-					if (sSQL.Length > 0 && oDBManager.ExecuteSQL(sSQL) != CEnumerator.ReturnCode.Successful)
+					if (!ClearCheckout(oDBManager, iFileID))
 					{
-						moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DBManager, (int)CEnumerator.DBManagerMessages.UNABLE_TO_EXECUTE_SQL, null, (int)CEnumerator.DebugLevel.Required));
 						return iReturnCode;
 					}
 					
@@ -269,21 +257,7 @@ namespace PelvaNix
 				{
 					try
 					{
-						oDs1 = new DataSet();
-						CSQLManager.MakeParm(ref oDs1, "IS_CHECKEDOUT", CEnumerator.DBManager.DataTypes.INTEGER, "0", CEnumerator.DBManager.DBOperators.Equals);
-						CSQLManager.MakeParm(ref oDs1, "COUT_BY", CEnumerator.DBManager.DataTypes.NVARCHAR, null, CEnumerator.DBManager.DBOperators.Equals);
-						CSQLManager.MakeParm(ref oDs1, "COUT_ON", CEnumerator.DBManager.DataTypes.SMALLDATETIME, null, CEnumerator.DBManager.DBOperators.Equals);
-						CSQLManager.MakeParm(ref oDs1, "COUT_COMMENT", CEnumerator.DBManager.DataTypes.NVARCHAR, null, CEnumerator.DBManager.DBOperators.Equals);
-						sFormInStatement = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDs1);
-						sPKColNames = new List<string>();
-						sPKColNames.Add(sFormInStatement);
-						sPKColNames.Add(iFileID.ToString());
-						sSQL = CSQLManager.GetSQL(CEnumerator.Modules.FileManager, (int)CEnumerator.FileManagerSQLs.GET_CHECKOUT_INFO, sPKColNames);
-
-						if (sSQL.Length > 0 && oDBManager.ExecuteSQL(sSQL) != CEnumerator.ReturnCode.Successful)
-						{
-							moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DBManager, (int)CEnumerator.DBManagerMessages.UNABLE_TO_EXECUTE_SQL, null, (int)CEnumerator.DebugLevel.Required));
-						}
+						ClearCheckout(oDBManager, iFileID);
 					}
 					catch (Exception excCleanup)
 					{
@@ -308,6 +282,31 @@ namespace PelvaNix
 			}
 			
 			return iReturnCode;
+		}
+
+		/// <summary>
+		/// Clears the checkout flags set before Checkin: IS_CHECKEDOUT 0, COUT_BY, COUT_ON and
+		/// COUT_COMMENT null. False, with a message, when the update fails.
+		/// </summary>
+		private bool ClearCheckout(CDBManager oDBManager, int iFileID)
+		{
+			DataSet oDs1 = new DataSet();
+			CSQLManager.MakeParm(ref oDs1, "IS_CHECKEDOUT", CEnumerator.DBManager.DataTypes.INTEGER, "0", CEnumerator.DBManager.DBOperators.Equals);
+			CSQLManager.MakeParm(ref oDs1, "COUT_BY", CEnumerator.DBManager.DataTypes.NVARCHAR, null, CEnumerator.DBManager.DBOperators.Equals);
+			CSQLManager.MakeParm(ref oDs1, "COUT_ON", CEnumerator.DBManager.DataTypes.SMALLDATETIME, null, CEnumerator.DBManager.DBOperators.Equals);
+			CSQLManager.MakeParm(ref oDs1, "COUT_COMMENT", CEnumerator.DBManager.DataTypes.NVARCHAR, null, CEnumerator.DBManager.DBOperators.Equals);
+			string sFormInStatement = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDs1);
+			List<string> sPKColNames = new List<string>();
+			sPKColNames.Add(sFormInStatement);
+			sPKColNames.Add(iFileID.ToString());
+			string sSQL = CSQLManager.GetSQL(CEnumerator.Modules.FileManager, (int)CEnumerator.FileManagerSQLs.GET_CHECKOUT_INFO, sPKColNames);
+
+			if (sSQL.Length > 0 && oDBManager.ExecuteSQL(sSQL) != CEnumerator.ReturnCode.Successful)
+			{
+				moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DBManager, (int)CEnumerator.DBManagerMessages.UNABLE_TO_EXECUTE_SQL, null, (int)CEnumerator.DebugLevel.Required));
+				return false;
+			}
+			return true;
 		}
 
 		#region ACTIVITY_MANAGEMENT
