@@ -255,7 +255,10 @@ namespace PelvaNix
                         // The other columns stay null.
                         drNewRow = dsData.Tables[0].NewRow();
                         drNewRow["CRITERIA_ID"] = daDefaultCriteriaRules[incr].PF_CRITERIA_ID;
-                        drNewRow["OBJECT_ID"] = oManagePersonalFolderRule.personalFolderHeader.FOLDER_ID;
+                        if (oManagePersonalFolderRule.personalFolderHeader.FOLDER_ID != null)
+                        {
+                            drNewRow["OBJECT_ID"] = oManagePersonalFolderRule.personalFolderHeader.FOLDER_ID;
+                        }
                         drNewRow["OBJECT_TYPE"] = object_type;
                         drNewRow["OPERATION_ID"] = (int)CEnumerator.Operation.DefaultProperty;
                         dsData.Tables[0].Rows.Add(drNewRow);
@@ -285,9 +288,9 @@ namespace PelvaNix
                         drNewPropertyRow["OPERATOR"] = criteriaRules[incr].OPERATOR;
                         drNewPropertyRow["PROPERTY_ID"] = criteriaRules[incr].PROPERTY_ID;
                         drNewPropertyRow["PROPERTY_TYPE"] = criteriaRules[incr].PROPERTY_TYPE;
-                        if (oManagePersonalFolderRule.personalFolderHeader.OBJECT_TYPE != null)
+                        if (object_type != -1)
                         {
-                            drNewPropertyRow["OBJECT_TYPE"] = oManagePersonalFolderRule.personalFolderHeader.OBJECT_TYPE;
+                            drNewPropertyRow["OBJECT_TYPE"] = object_type;
                         }
                         // Empty strings are left as DBNull here. The Folders rows below store any
                         // non-null string, including empty ones.
@@ -334,7 +337,10 @@ namespace PelvaNix
                     for (int incr = 0; incr < daCriteriaRules.Count; incr++)
                     {
                         drNewRuleData = dsData.Tables[0].NewRow();
-                        drNewRuleData["OBJECT_ID"] = oManagePersonalFolderRule.personalFolderHeader.FOLDER_ID;
+                        if (oManagePersonalFolderRule.personalFolderHeader.FOLDER_ID != null)
+                        {
+                            drNewRuleData["OBJECT_ID"] = oManagePersonalFolderRule.personalFolderHeader.FOLDER_ID;
+                        }
                         drNewRuleData["OBJECT_TYPE"] = object_type;
                         drNewRuleData["OPERATION_ID"] = (int)CEnumerator.Operation.Folders;
                         drNewRuleData["CRITERIA_ID"] = daCriteriaRules[incr].PF_CRITERIA_ID;
