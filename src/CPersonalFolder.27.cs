@@ -522,18 +522,16 @@ namespace PelvaNix
 
                                             bFlagInterval = true;
                                             bCritter = true;
+                                            sPropertyValue = string.IsNullOrEmpty(oPersonalFolderRuleSequenceNumberWithFieldsChange[i].PROPERTY_VALUE) ? oPropertySeq[0]["PROPERTY_VALUE"] != DBNull.Value ? oPropertySeq[0]["PROPERTY_VALUE"].ToString() : "" : oPersonalFolderRuleSequenceNumberWithFieldsChange[i].PROPERTY_VALUE;
                                             if (
                                                 oPropertySeq[0]["LOV_TYPE"] != DBNull.Value &&
                                                 Convert.ToInt32(oPropertySeq[0]["LOV_TYPE"]) == 1)
                                             {
-                                                if (Convert.ToInt32(oPersonalFolderRuleSequenceNumberWithFieldsChange[i]
-                                                                        .OPERATOR) !=
+                                                if (Convert.ToInt32(oPropertySeq[0]["OPERATOR"]) !=
                                                     (int)CEnumerator.PersonalFolder.Operator.IsNull &&
-                                                    Convert.ToInt32(oPersonalFolderRuleSequenceNumberWithFieldsChange[i]
-                                                                        .OPERATOR) !=
+                                                    Convert.ToInt32(oPropertySeq[0]["OPERATOR"]) !=
                                                     (int)CEnumerator.PersonalFolder.Operator.NULL && string.IsNullOrEmpty(
-                                                        oPersonalFolderRuleSequenceNumberWithFieldsChange[i]
-                                                            .PROPERTY_VALUE))
+                                                        sPropertyValue))
                                                 {
                                                     bFlagInterval = false;
                                                 }
@@ -541,10 +539,9 @@ namespace PelvaNix
                                             else
                                             {
                                                 IsValidPropertyValue(
-                                                    oPersonalFolderRuleSequenceNumberWithFieldsChange[i].PROPERTY_VALUE,
+                                                    sPropertyValue,
                                                     Convert.ToInt32(oPropertySeq[0]["DATA_TYPE"]),
-                                                    Convert.ToInt32(
-                                                        oPersonalFolderRuleSequenceNumberWithFieldsChange[i].OPERATOR),
+                                                    Convert.ToInt32(oPropertySeq[0]["OPERATOR"]),
                                                     ref bFlagInterval, ref bCritter);
                                             }
 
