@@ -193,7 +193,7 @@ namespace PelvaNix
                                     sTempParameters.Add("");
                                 sTempParameters.Add(lsSQLSearch.Replace("'", "*_ZENDAVO_SINGLE_QUOTES_*"));//for WBS search of Pre SQL
                                 sSql.Add(CSQLManager.GetSQL((CEnumerator.Modules)lnPreModule, lnPreId, sTempParameters));
-                                sSql.Add(CSQLManager.GetSQL((CEnumerator.Modules)lnPostModule, lnPreId, sTempParameters));
+                                sSql.Add(CSQLManager.GetSQL((CEnumerator.Modules)lnPostModule, lnPostId, sTempParameters));
                                 break;
                             //Pending Transmittals : Acknowledged
                             case 12:
