@@ -350,6 +350,7 @@ namespace PelvaNix
 			}
 			catch (Exception Ex)
 			{
+				iRetCode = Wrench_Shared.CEnumerator.ReturnCode.ERROR;
 				loErrorParams = new List<string>();
 				loErrorParams.Add(Ex.Message);
 				moBaton.Messages.Add(
