@@ -2872,7 +2872,7 @@ namespace PelvaNix
                   if (sOrderByFields.Length == 0)
                     sOrderByFields = " ITEM_ID DESC";
                 }
-                sStatements.Add(CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQL, sFieldList), 0, " INTO " + sTempIdoc) + ";" + CSQLManager.MakeOrder(CSQLManager.MakePageWise("SELECT ROW_NUMBER() OVER (ORDER BY " + sOrderByFields + " ,ITEM_ID) AS ROWNUM,* FROM (" + "SELECT * FROM " + sTempIdoc + ") ROW_NUM", iRowCount, iPageNumber), sOrderByFields));
+                sStatements.Add(sTempIdocQuery + CSQLManager.MakeDistinct(sSQL, 0, " INTO " + sTempIdoc) + ";" + CSQLManager.MakeOrder(CSQLManager.MakePageWise("SELECT ROW_NUMBER() OVER (ORDER BY " + sOrderByFields + " ,ITEM_ID) AS ROWNUM,* FROM (" + "SELECT * FROM " + sTempIdoc + ") ROW_NUM", iRowCount, iPageNumber), sOrderByFields));
                 bExecTempDB = true;
               }
               else if (iPageNumber > 0)
@@ -3276,7 +3276,8 @@ namespace PelvaNix
 
           if (sCountGroupFields != null && sCountGroupFields.Count > 0 && sGridtotalCount.Length > 0)
           {
-            sStatements.RemoveAt(sStatements.Count - 1);
+            if (sStatements.Count > 1)
+              sStatements.RemoveAt(sStatements.Count - 1);
             if (iObjectTypeId == 3)
             {
               sGridtotalCount = sGridtotalCount.Replace(sTransFilter, moBaton.sUserName);
