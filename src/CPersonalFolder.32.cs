@@ -2,6 +2,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using Wrench_Utilities;
 using Wrench_Shared;
@@ -132,9 +133,9 @@ namespace PelvaNix
                 if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Count > 0)
                     sFilterFields = string.Join(",", oDataRequest.filterProperties);
                 if (oDataRequest.groupByProperties != null && oDataRequest.groupByProperties.Count > 0)
-                    oGroupByFields = oDataRequest.groupByProperties;
+                    oGroupByFields = oDataRequest.groupByProperties.Where(f => IsPlainSqlField(f, false)).ToList();
                 if (oDataRequest.sortByProperties != null && oDataRequest.sortByProperties.Count > 0)
-                    sSortByFields = string.Join(",", oDataRequest.sortByProperties);
+                    sSortByFields = string.Join(",", oDataRequest.sortByProperties.Where(f => f != null).SelectMany(f => f.Split(',')).Where(f => IsPlainSqlField(f, true)));
                 if (oDataRequest.filterCriteria != null && oDataRequest.filterCriteria.Count > 0)
                 {
                     ds = oUtility.GetSchemaRuleText();
@@ -653,6 +654,8 @@ namespace PelvaNix
                                         if (sCharIDs.Length > 0)
                                         {
                                             sFilterFields = sNonCharIDs;
+                                            if (sSortByFields == " LAST_EDITED_ON DESC" && !arrFilterFields1.Contains("LAST_EDITED_ON"))
+                                                sFilterFields += ",LAST_EDITED_ON";
                                             sqlArray.Add(sTransDetailsDroppingCode + CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQL, sFilterFields), 0, sIntoTempTable)
                                                 + ";" + CSQLManager.MakeOrder(CSQLManager.MakePageWise("SELECT ROW_NUMBER() OVER (ORDER BY " + sSortByFields + " ,ITEM_ID) AS ROWNUM,* FROM ("
                                                 + "SELECT " + sCharsColumns + " FROM " + sJoin + ") ROW_NUM", iRowCount, iPageNo), sSortByFields, CEnumerator.DBManager.OrderBy.ASC));
@@ -3697,7 +3700,8 @@ namespace PelvaNix
                     oDataResponse = new DataResponse();
                     oSqlKeyValueMapping = new Dictionary<string, string>();
                     oSqlKeyValueMapping.Add("PF_DETAILS", sqlArray[0]);
-                    oSqlKeyValueMapping.Add("PF_COUNT", sqlArray[1]);
+                    if (sqlArray.Count > 1)
+                        oSqlKeyValueMapping.Add("PF_COUNT", sqlArray[1]);
                     oDataResponse = oDBManager.GetData(oSqlKeyValueMapping, false, null);
 
                     if (oDataResponse.DataList != null && oDataResponse.DataList.Count > 0 && oDataResponse.DataList.ContainsKey("PF_COUNT"))
@@ -3757,6 +3761,14 @@ namespace PelvaNix
                 oWBS = null;
             }
             return oDataResponse;
+        }
+
+        private static bool IsPlainSqlField(string sField, bool bAllowDirection)
+        {
+            if (sField == null)
+                return false;
+            string sPattern = bAllowDirection ? @"^[A-Za-z_][A-Za-z0-9_.]*(\s+(ASC|DESC))?$" : @"^[A-Za-z_][A-Za-z0-9_.]*$";
+            return Regex.IsMatch(sField.Trim(), sPattern, RegexOptions.IgnoreCase);
         }
         #endregion
     }
