@@ -100,7 +100,7 @@ namespace PelvaNix
                 if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Any(p => p != null && p.Split(',').Any(f => !f.Trim().All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.')))) { throw new ArgumentException("Invalid filter property name."); }
                 if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Count > 0) { sListOfFields = String.Join(",", oDataRequest.filterProperties); }
                 if (oDataRequest.groupByProperties != null && oDataRequest.groupByProperties.Count > 0) { lstGroupByFields = oDataRequest.groupByProperties; }
-                if (oDataRequest.sortByProperties != null && oDataRequest.sortByProperties.Count > 0) { sOrderByFields = String.Join(",", oDataRequest.sortByProperties); }
+                if (oDataRequest.sortByProperties != null && oDataRequest.sortByProperties.Count > 0) { sOrderByFields = String.Join(",", oDataRequest.sortByProperties); sOrderByField = sOrderByFields; }
 
 
                 if (oDataRequest.filterCriteria != null && oDataRequest.filterCriteria.Count > 0)
@@ -1059,7 +1059,8 @@ namespace PelvaNix
                     }
                     if (lstGroupByFields != null && lstGroupByFields.Count > 0 && sSQLGroup.Length > 0)
                     {
-                        lsTempSink.RemoveAt(lsTempSink.Count - 1);
+                        if (bReturnCount)
+                            lsTempSink.RemoveAt(lsTempSink.Count - 1);
                         if (iFolderType == (int)CEnumerator.FolderType.ARCHIVED)
                             sSQLGroup = sSQLGroup.Replace(sTag, moBaton.sUserName);
                         else
@@ -1075,7 +1076,7 @@ namespace PelvaNix
                             odicSQLList = new Dictionary<string, string>();
                             odicSQLList.Add("PF_DETAILS", lsTempSink[0]);
 
-                            if (bReturnCount && lsTempSink.Count > 0)
+                            if (lsTempSink.Count > 1)
                                 odicSQLList.Add("PF_COUNT", lsTempSink[1]);
 
                             oDataResponse = oWrenchDataManager.GetData(odicSQLList);
@@ -1143,6 +1144,8 @@ namespace PelvaNix
                                     }
                                     if (sListOfFields.Length > 0)
                                         sSQL = sSQL.Replace(sListOfFields, " * ");
+                                    odicSQLList = new Dictionary<string, string>();
+                                    odicSQLList.Add("PF_DETAILS", sSQL);
                                     try
                                     {
                                         oDataResponse = oWrenchDataManager.GetData(odicSQLList);
