@@ -908,7 +908,10 @@ namespace PelvaNix
 
           if (sCountGroupFields != null && sCountGroupFields.Count > 0 && sExplorerCountGroupFieldsSQL.Length > 0)
           {
-            sParams2.RemoveAt(sParams2.Count - 1);
+            if (bGetCount)
+            {
+              sParams2.RemoveAt(sParams2.Count - 1);
+            }
             if (iFolderType == 3)
             {
               sExplorerCountGroupFieldsSQL = sExplorerCountGroupFieldsSQL.Replace(LOGIN_NAME_REPLACE_TAG, moBaton.sUserName);
