@@ -67,7 +67,7 @@ namespace PelvaNix
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 2, null), string.Empty, -1, -1, string.Empty, (int)CEnumerator.eMessageState.NOTDISPLAYED, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.SystemError);
                     return lReturnCode;
                 }
-                else if (ObjectType == CEnumerator.Objects.EmailAccount && ObjectType == CEnumerator.Objects.PublishFormat && ObjectType == CEnumerator.Objects.EmailSender && ObjectType == CEnumerator.Objects.MenuIcons)
+                else if (ObjectType != CEnumerator.Objects.EmailAccount && ObjectType != CEnumerator.Objects.PublishFormat && ObjectType != CEnumerator.Objects.EmailSender && ObjectType != CEnumerator.Objects.MenuIcons)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 8, null), string.Empty, -1, -1, string.Empty, (int)CEnumerator.eMessageState.NOTDISPLAYED, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.SystemError);
                     return lReturnCode;
@@ -82,7 +82,7 @@ namespace PelvaNix
                         // SQL parameter, so one query covers the whole list. For example, IDs 4, 9
                         // and 12 become "4,9,12".
                         ds = lDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.PersonalFolder, (int)CEnumerator.ModuleKeys.SQL.GetVersionReadIncomingEmailAccountInfoByVersionIDs, Val1), false);
-                        if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
+                        if (ds != null && ds.Tables.Count > 0)
                         {
                             // The row count is compared with the number of IDs passed in. If even
                             // one ID has no matching row, the count differs and the whole set is
@@ -102,7 +102,7 @@ namespace PelvaNix
                         // Same count comparison as for email accounts, but against publishing
                         // format IDs. A mismatch reports its own message.
                         ds = lDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.PersonalFolder, (int)CEnumerator.ModuleKeys.SQL.GetVersionReadFormatIDByVersionIDs, Val1), false);
-                        if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
+                        if (ds != null && ds.Tables.Count > 0)
                         {
                             if (ds.Tables[0].Rows.Count.Equals(liObjectIDs.Count) == false)
                             {
@@ -120,7 +120,7 @@ namespace PelvaNix
                         // PersonalFolder module's, although the message added on a mismatch comes
                         // from PersonalFolder.
                         ds = lDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Email, (int)CEnumerator.ModuleKeys.SQL.GetVersionReadOutgoingEmailAccountInfoBySenderIDs, Val1), false);
-                        if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
+                        if (ds != null && ds.Tables.Count > 0)
                         {
                             if (ds.Tables[0].Rows.Count.Equals(liObjectIDs.Count) == false)
                             {
