@@ -29,7 +29,7 @@ namespace PelvaNix
         public PersonalFolder GetPersonalFolderDef(List<ObjectProperty> filterParams, List<ObjectProperty> orderParams)
         {
             // Property names are matched upper-cased, so the caller's casing does not matter.
-            string fetchMode = filterParams.Where(x => x.PROPERTY is string && x.PROPERTY.ToString().ToUpper() == SQLConstant.StoredProcedureParameterName.FETCH_MODE).ToSafeString();
+            string fetchMode = filterParams.Where(x => x.PROPERTY is string && x.PROPERTY.ToString().ToUpper() == SQLConstant.StoredProcedureParameterName.FETCH_MODE).Select(x => (object)x.PROPERTY_VALUE).FirstOrDefault().ToSafeString();
 
             if (fetchMode == FetchMode.MinimumProperties)
             {
@@ -40,7 +40,7 @@ namespace PelvaNix
             // looked for among them.
             var filterProps = filterParams.Where(x => x.PROPERTY is string && x.PROPERTY.ToString().ToUpper() == SQLConstant.StoredProcedureParameterName.PERSONAL_FOLDER_PROPERTIES);
 
-            bool basicProps = filterProps.Where(x => x.PROPERTY is string && x.PROPERTY.ToString().ToUpper() == PersonalFolder.PersonalFolderProperties.PersonalFolderProperty.BasicProps).Any();
+            bool basicProps = filterProps.Where(x => x.PROPERTY_VALUE is string && x.PROPERTY_VALUE.ToString().ToUpper() == PersonalFolder.PersonalFolderProperties.PersonalFolderProperty.BasicProps).Any();
 
             PersonalFolder personalFolder = new PersonalFolder();
 
@@ -160,10 +160,10 @@ namespace PelvaNix
                     {
                         // The template rule has no SL_NO yet, so it counts as 0 and the stored
                         // rules decide the start. Stored rules are sorted by PF_CRITERIA_ID, not
-                        // SL_NO, so the last one may not hold the largest number. For example, if
-                        // the last stored rule has SL_NO 5, new template rules are numbered from
-                        // 6.
-                        var maxSlNo = Math.Max(confirmFolderRules.Last().SL_NO.GetValueOrDefault(), folderRules.Last().SL_NO.GetValueOrDefault());
+                        // SL_NO, so the largest number among all stored rules is used. For
+                        // example, if the largest stored SL_NO is 5, new template rules are
+                        // numbered from 6.
+                        var maxSlNo = Math.Max(confirmFolderRules.Last().SL_NO.GetValueOrDefault(), folderRules.Max(x => x.SL_NO.GetValueOrDefault()));
                         int slCount = maxSlNo + 1;
 
                         // Status rules are kept out of the match, so a stored Status rule never
@@ -287,9 +287,9 @@ namespace PelvaNix
             uList.Add(earliestStartDateInNDays);
 
             // The six status rules are numbered after the largest existing SL_NO. If the largest
-            // is 4, they get 5 through 10 in the order they were added. Max throws when PF_RULES
-            // is empty, and .Value throws when any SL_NO is null.
-            int newSlNo = folderRules.Max(x => x.SL_NO.Value);
+            // is 4, they get 5 through 10 in the order they were added. When PF_RULES is empty
+            // they start at 1, and .Value throws when any SL_NO is null.
+            int newSlNo = folderRules.Select(x => x.SL_NO.Value).DefaultIfEmpty(0).Max();
 
             uList.OrderBy(x => x.OPERATION_ID == 8);
 
