@@ -321,9 +321,8 @@ namespace PelvaNix
                     {
                         if(results.Tables[2].Rows.Count > 0 && iSysCriteriaId > 0)
                         {
-                            // This path uses personalFolderRules without a null check. A null list
-                            // throws here, and the outer catch reports the exception.
-                            List<int> selective_pf_criteria_id = oUpdatePersonalFolder.personalFolderRules
+                            // A null personalFolderRules list is treated the same as an empty one.
+                            List<int> selective_pf_criteria_id = oUpdatePersonalFolder.personalFolderRules == null ? new List<int>() : oUpdatePersonalFolder.personalFolderRules
                                                 .Where(x => x.OPERATION_ID == (int)PersonalFolderRuleOperators.SELECTIVE)
                                                 .Select(x => Convert.ToInt32(x.PF_CRITERIA_ID)).Distinct().ToList();
                             if (selective_pf_criteria_id.Count > 0)
