@@ -725,6 +725,10 @@ namespace PelvaNix
 
                         }
                     }
+                    else
+                    {
+                        bReturnValue = false;
+                    }
 
                 }
 
