@@ -66,7 +66,7 @@ namespace PelvaNix
 
                 oDsetSQL = new DataSet();
                 oDsetSQL = oDBManager.GetData(arrSQL);
-                if (oDsetSQL == null || oDsetSQL.Tables.Count < 1)
+                if (oDsetSQL == null || oDsetSQL.Tables.Count < 1 || oDsetSQL.Tables[0].Rows.Count < 1)
                 {
                     //log folder not found here
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.CREATE_PERSONAL_FOLDER, CMessage.CreatePersonalFolderLink.FOLDER_NOT_FOUND));
