@@ -95,16 +95,16 @@ namespace PelvaNix
                     return oReturnCode;
                 }
 
-                // A folder counts as available only when the filter query returns at least one
-                // row. The header row is read next without its own row-count check.
-                if (oScreenData.Tables[1].Rows.Count < 1)
+                // A folder counts as available only when the filter query (a folder the user may
+                // manage) returns at least one row, and its header row is read next.
+                if (oScreenData.Tables[1].Rows.Count < 1 || oScreenData.Tables[0].Rows.Count < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL, CEnumerator.Messages.PERSONAL_FOLDER_NOT_AVAILABLE, null, 1),
                         "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
                     return oReturnCode;
                 }
-                // OBJECT_TYPE comes from the header table (Tables[0]), while the existence check
-                // above uses the filter table (Tables[1]). Both are read by position, so the order
+                // OBJECT_TYPE comes from the header table (Tables[0]), which the existence check
+                // above also checks. Tables are read by position, so the order
                 // of the two queries must stay the same.
                 int.TryParse(oScreenData.Tables[0].Rows[0]["OBJECT_TYPE"].ToString(), out iObjectType);
                 // A NULL sub type leaves iObjectSubType at -1. That sends every link down the
