@@ -310,6 +310,9 @@ namespace PelvaNix
                                 asParams.Add(0.ToString());
                                 asParams.Add(0.ToString());
                                 asParams.Add("<>-1");
+                                if (asParams[2].Length > 0)
+                                { asParams[2] = " AND " + asParams[2]; }
+                                else { asParams[2] = ""; }
 
                                 if (iEnableProjSecurity == 1)
                                 {
