@@ -424,11 +424,12 @@ namespace PelvaNix
                     // BULK_OPERATION_ID. This detaches the new folders from the bulk operation so
                     // that later cleanup calls leave them alone.
                     arrErrorList.Add(CSQLManager.GetSQL(CEnumerator.Modules.PersonalFolder, 1015, arrParams));
-                    // A failure here leaves bParmMade false, so the finally block still deletes
-                    // the copy even though Success is returned.
+                    // A failure here leaves bParmMade false and returns Failure, so the copy is
+                    // deleted.
                     if (oLocalDBMgr.ExecuteSQL(arrErrorList) != CEnumerator.ReturnCode.Success)
                     {
                         bSuccess = false;
+                        nReturnCode = CEnumerator.ReturnCode.Failure;
                     }
                     else
                     {
