@@ -776,6 +776,7 @@ namespace PelvaNix
                                 oTools.AddInputDataColumn(ref oTblMain, "LOV_ID", CEnumerator.DBManager.DataTypes.INTEGER, true);
 
                                 oSchemaSetProject.Tables.Add(oTblMain);
+                                oTempSchemaSetting = GetSchemaManageDocLinkTypes();
                                 break;
                             case (int)CEnumerator.CopyProjectUpdateType.TransTypeDistributionList:
                                 oTempSchemaSetting = GetSchemaManageTransTypeDistributionList();
@@ -799,8 +800,7 @@ namespace PelvaNix
                                 break;
                         }
                         // oTempSchemaSetting is still the empty DataSet from the top of the
-                        // iteration in the default case and the DocLinkTypes case, so Count is
-                        // zero and nothing is merged.
+                        // iteration in the default case, so Count is zero and nothing is merged.
                         if (oTempSchemaSetting != null)
                         {
                             if (oTempSchemaSetting.Tables.Count > 0)
