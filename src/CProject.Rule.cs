@@ -286,7 +286,8 @@ namespace PelvaNix
             catch (System.Exception objException)
             {
                 // Any exception is turned into a PR_EXCEPTION message on moBaton, and the method
-                // returns whatever enRetValue held at that point.
+                // returns Failure.
+                enRetValue = Wrench_Shared.CEnumerator.ReturnCode.Failure;
                 moPlaceHolders = new System.Collections.Generic.List<string>();
                 moPlaceHolders.Add(objException.Message);
                 moBaton.Messages.Add(MsgBank.GetMessage(Wrench_Shared.CEnumerator.Modules.ApexBL, Bl_Project_Messages.PR_EXCEPTION, moPlaceHolders, 1));
