@@ -97,7 +97,7 @@ namespace PelvaNix
                     // fails at once with a single message and skips the per-table checks.
                     if (oDsInput.Tables.Count < 4)
                     {
-                        moBaton.Messages.Add(MsgBank.GetMessage(Wrench_Shared.CEnumerator.Modules.ApexPortfolioAwareness, Bl_User_Messages.PR_INVALID_INPUT_PARAM));
+                        moBaton.Messages.Add(MsgBank.GetMessage(Wrench_Shared.CEnumerator.Modules.ApexBL, Bl_User_Messages.PR_INVALID_INPUT_PARAM));
                         return enRetValue;
                     }
                     Wrench_Utilities.CTools objTool = new Wrench_Utilities.CTools(ref moBaton);
