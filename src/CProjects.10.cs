@@ -78,6 +78,7 @@ namespace PelvaNix
             MailRequest oMailRequest = null;
 
             DataSet oDsMail = null;
+            CMail oMailSender = null;
             int p_iTimesheetLevelId = -1;
 
             //parm holders
@@ -1216,15 +1217,12 @@ namespace PelvaNix
                         CUtility oUtilitys = new CUtility(ref moBaton);
                         // The mail task gets its own copy of the baton, so the background send
                         // does not share state with this request's baton. The mail is started
-                        // before the project is committed. Nothing here waits for it or sees its
-                        // exceptions, and a later rollback does not recall a mail already queued.
+                        // only after the project is committed. Nothing here waits for it or sees
+                        // its exceptions.
                         Wrench_Shared.CBaton moBaton1 = oUtilitys.CopyBaton(moBaton);
                         CMail oMailThread = new CMail(ref moBaton1);
 
-                        Task.Factory.StartNew(() =>
-                        {
-                            oMailThread.MailOperationsBulk(Wrench_Shared.CEnumerator.Mail.Operations.m_Create, ref oDsMail, true, true);
-                        });
+                        oMailSender = oMailThread;
                     }
                 }
 
@@ -1626,6 +1624,14 @@ namespace PelvaNix
                 }
 
                 #endregion
+
+                if (oMailSender != null)
+                {
+                    Task.Factory.StartNew(() =>
+                    {
+                        oMailSender.MailOperationsBulk(Wrench_Shared.CEnumerator.Mail.Operations.m_Create, ref oDsMail, true, true);
+                    });
+                }
 
                 #region Insert Record in Risk Register by Default
                 // The risk register is written after the commit, outside the transaction. If it
