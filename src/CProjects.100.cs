@@ -65,7 +65,7 @@ namespace PelvaNix
                     oLogins = new List<string>();
                     oLogins.Add(string.Join(",", oDsInput.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION"].AsEnumerable().Select(row => "N*_NCS_SINGLE_QUOTES_*" + row.Field<string>("LOGIN_NAME") + "*_NCS_SINGLE_QUOTES_*")));
                     Int32.TryParse(oDB.GetData(CSQLManager.GetSQL(CEnumerator.Modules.ProjectBankHelper, 8, oLogins), false).Tables[0].Rows[0][0].ToString(), out intTotalRowCount);
-                    Int32.TryParse(oDsInput.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION"].AsEnumerable().Select(row => row["LOGIN_NAME"]).ToArray().Where(removeValue => (removeValue.ToString() != "N*_NCS_SINGLE_QUOTES_**_NCS_SINGLE_QUOTES_*")).Distinct().Count().ToString(), out intDistinctRowCount);
+                    Int32.TryParse(oDsInput.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION"].AsEnumerable().Select(row => row["LOGIN_NAME"]).ToArray().Where(removeValue => (removeValue.ToString() != "")).Distinct().Count().ToString(), out intDistinctRowCount);
                     if (intTotalRowCount != intDistinctRowCount)
                     {
                         isValid = false;
@@ -80,7 +80,7 @@ namespace PelvaNix
                     oSQLs.Add(intOrderId.ToString());
                     oParms.Add(CSQLManager.GetSQL(CEnumerator.Modules.BizLogic, 24, oSQLs));
                     string[] oStrArray = oDsInput.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION"].AsEnumerable().Select(row => (row.Field<int?>("DIST_LIST_ID")).ToString()).Distinct().ToArray();
-                    oStrArray = oStrArray.Where(removevalue => removevalue != null).ToArray();
+                    oStrArray = oStrArray.Where(removevalue => !string.IsNullOrEmpty(removevalue)).ToArray();
                     //Remove Dist List
                     strDistList = string.Join(",", oStrArray);
 
@@ -102,7 +102,7 @@ namespace PelvaNix
                     }
 
                     //validate no of distinct rows  with result after removing dist list.
-                    Int32.TryParse(oTempDistTransType.Tables[0].Rows[0][0].ToString(), out intTotalRowCount);
+                    Int32.TryParse(oTempDistTransType.Tables[1].Rows[0][0].ToString(), out intTotalRowCount);
                     Int32.TryParse(oDsInput.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION"].AsEnumerable().Select(row => row["DIST_LIST_ID"]).ToArray().Where(removeValue => (removeValue.ToString() != "")).Distinct().Count().ToString(), out intDistinctRowCount);
 
                     if (intTotalRowCount != intDistinctRowCount)
@@ -125,6 +125,7 @@ namespace PelvaNix
                     }
                     var oStrArr = oDsInput.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP"].AsEnumerable().Select(row => "N*_NCS_SINGLE_QUOTES_*" + row.Field<string>("TRANS_TYPE_CODE") + "*_NCS_SINGLE_QUOTES_*").Distinct().ToArray();
                     strTransTypes = string.Join(",", oStrArr);
+                    oParms = new List<string>();
                     oSQLs = new List<string>();
                     oSQLs.Add(strTransTypes);
                     oSQLs.Add(intOrderId.ToString());
@@ -322,7 +323,7 @@ namespace PelvaNix
                 }
 
                 #region Remove Order Trans Type, Dist List, Group, External Recepient
-                if (oDsInput.Tables.Contains("INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION") || oDsInput.Tables.Contains("INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP") || oDsInput.Tables.Contains("INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_EXTERNAL"))
+                if (oDsInput.Tables.Contains("INPUT_REMOVE_ORDER_TRANS_TYPE_DIST_LIST") || oDsInput.Tables.Contains("INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION") || oDsInput.Tables.Contains("INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP") || oDsInput.Tables.Contains("INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_EXTERNAL"))
                 {
                     if (RemoveOrderTransTypeDistributionList(oDsInput) == CEnumerator.ReturnCode.NoOperationPerformed)
                     {
