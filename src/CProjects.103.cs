@@ -150,7 +150,7 @@ namespace PelvaNix
                     // which means this takes the largest existing id. Worked example: a max of 40
                     // with new rows at positions 3 and 4 gives 44 and 45. These ids are unique
                     // only within this check.
-                    iMaxGenoId = (int)oDSSQLReturn.Tables[0].Select("", "ORDER_GENO_ID DESC")[0]["ORDER_GENO_ID"];
+                    iMaxGenoId = oDSSQLReturn.Tables[0].Select("", "ORDER_GENO_ID DESC")[0]["ORDER_GENO_ID"] as int? ?? 0;
                     for (int iRow = 0; iRow < oDSSQLReturn.Tables[0].Rows.Count; iRow++)
                     {
                         if (oDSSQLReturn.Tables[0].Rows[iRow]["ORDER_GENO_ID"] == DBNull.Value)
