@@ -195,6 +195,7 @@ namespace PelvaNix
 						}
 
 						//2c: Check InputData
+						lbActualDate = true;
 						if (!DateTime.TryParse(oDsInput.Tables["INPUT_ADD_RESOURCE_ACTUAL_DURATION"].Rows[i]["ACTUAL_DATE"].ToString(), out ldResourceActualDate))
 						{
 							lbActualDate = false;
@@ -457,6 +458,7 @@ namespace PelvaNix
 
 
 						//2c: Check InputData
+						lbActualDate = true;
 						if (!DateTime.TryParse(oDsInput.Tables["INPUT_UPDATE_RESOURCE_ACTUAL_DURATION"].Rows[i]["ACTUAL_DATE"].ToString(), out ldResourceActualDate))
 						{
 							lbActualDate = false;
@@ -646,6 +648,14 @@ namespace PelvaNix
 										moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ProjectMgt, 161));
 										lbValid = false;
 									}
+								}
+							}
+							else
+							{
+								if (!moBaton.Messages.Contains(CMsgManager.GetMessage(CEnumerator.Modules.ProjectMgt, 163)))
+								{
+									moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ProjectMgt, 163));
+									lbValid = false;
 								}
 							}
 						}
