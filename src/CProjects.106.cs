@@ -378,6 +378,7 @@ namespace PelvaNix
                     liDr = roDsInput.Tables["INPUT_MAIN"].Select("_PROCESS_STATUS_ <> " + ((int)CEnumerator.ReturnCode.GenericSuccess).ToString());
                     if (liDr.Length > 0)
                     {
+                        oRc = CEnumerator.ReturnCode.GenericError;
                         if (liDr.Length == roDsInput.Tables["INPUT_MAIN"].Rows.Count)
                         {
                             iProcessDetailslId = ((int)CEnumerator.ProcessStatus.Failure);
@@ -543,6 +544,7 @@ namespace PelvaNix
                     liDr = roDsInput.Tables["INPUT_MAIN"].Select("_PROCESS_STATUS_ <> " + ((int)CEnumerator.ReturnCode.GenericSuccess).ToString());
                     if (liDr.Length > 0)
                     {
+                        oRc = CEnumerator.ReturnCode.GenericError;
                         if (liDr.Length == roDsInput.Tables["INPUT_MAIN"].Rows.Count)
                         {
                             iProcessDetailslId = ((int)CEnumerator.ProcessStatus.Failure);
