@@ -219,6 +219,10 @@ namespace PelvaNix
 
                 byte[] oIPAddressStartBytes = oIPAddressStart.GetAddressBytes();
                 byte[] oIPAddressEndBytes = oIPAddressEnd.GetAddressBytes();
+                if (oIPAddressStartBytes.Length != oIPAddressEndBytes.Length)
+                {
+                    return eRC;
+                }
 
                 bool equalSoFar = true;
 
