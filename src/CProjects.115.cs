@@ -160,7 +160,7 @@ namespace PelvaNix
                     }
 
                     //Validation for status must be 1 or 2
-                    if (oDsInput.Tables["UPDATE_BOOKING_CODE"].AsEnumerable().Where(x => x.Field<int>("STATUS") != 1 && x.Field<int>("STATUS") != 2).ToList().Count > 0)
+                    if (oDsInput.Tables["UPDATE_BOOKING_CODE"].AsEnumerable().Where(x => !x.IsNull("STATUS") && x.Field<int>("STATUS") != 1 && x.Field<int>("STATUS") != 2).ToList().Count > 0)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Project, (int)CEnumerator.Project.InformationCodes.Booking_Code_Status_Not_valid), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Error);
                         blnValidationsPassed = false;
@@ -375,15 +375,15 @@ namespace PelvaNix
                     for (int i = 0; i < intTotalRows; i++)
                     {
                         oDS = new DataSet();
-                        if (oDsInput.Tables["UPDATE_BOOKING_CODE"].Rows[i]["BOOKING_CODE"] != null)
+                        if (oDsInput.Tables["UPDATE_BOOKING_CODE"].Rows[i]["BOOKING_CODE"] != DBNull.Value)
                         {
                             CSQLManager.MakeParm(ref oDS, "BOOKING_CODE", CEnumerator.DBManager.DataTypes.Text, oDsInput.Tables["UPDATE_BOOKING_CODE"].Rows[i]["BOOKING_CODE"].ToString(), CEnumerator.DBManager.DBOperators.EqualsTo);
                         }
-                        if (oDsInput.Tables["UPDATE_BOOKING_CODE"].Rows[i]["BOOKING_CODE_DESC"] != null)
+                        if (oDsInput.Tables["UPDATE_BOOKING_CODE"].Rows[i]["BOOKING_CODE_DESC"] != DBNull.Value)
                         {
                             CSQLManager.MakeParm(ref oDS, "BOOKING_CODE_DESC", CEnumerator.DBManager.DataTypes.Text, oDsInput.Tables["UPDATE_BOOKING_CODE"].Rows[i]["BOOKING_CODE_DESC"].ToString(), CEnumerator.DBManager.DBOperators.EqualsTo);
                         }
-                        if (oDsInput.Tables["UPDATE_BOOKING_CODE"].Rows[i]["STATUS"] != null)
+                        if (oDsInput.Tables["UPDATE_BOOKING_CODE"].Rows[i]["STATUS"] != DBNull.Value)
                         {
                             CSQLManager.MakeParm(ref oDS, "STATUS", CEnumerator.DBManager.DataTypes.Int, oDsInput.Tables["UPDATE_BOOKING_CODE"].Rows[i]["STATUS"].ToString(), CEnumerator.DBManager.DBOperators.EqualsTo);
                         }
