@@ -74,7 +74,10 @@ namespace PelvaNix
                     {
                         lsValues2 = new List<string>();
                         lsValues2.Add(GetNumericIdText(oDsInput.Tables["REMOVE_LINE_ITEMS"].Rows[iRow]["ORD_LINE_ITEM_ID"]));
-                        lsSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC, CSQL.DELETE_LINE_ITEM_DOCUMENTS, lsValues2));
+                        if (IsLineItemOfOrder(objDBManager, oDsInput.Tables["REMOVE_LINE_ITEMS"].Rows[iRow]["ORD_LINE_ITEM_ID"], oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"]))
+                        {
+                            lsSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC, CSQL.DELETE_LINE_ITEM_DOCUMENTS, lsValues2));
+                        }
                     }
                 }
 
@@ -241,7 +244,7 @@ namespace PelvaNix
                         // A document whose revision cannot be read is skipped without a message,
                         // and the remaining rows still run. The read value is stored as the link's
                         // INT_REV_NO.
-                        if (objDBManager.GetFieldValue("DOC_INFO", "INT_REV_NO", ref iAssocParentRevNo, docParams) == CEnumerator.ReturnCode.SUCCESS)
+                        if (IsLineItemOfOrder(objDBManager, oDsInput.Tables["LINK_LINE_ITEMS_DOCS"].Rows[iRow]["ORD_LINE_ITEM_ID"], oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"]) && objDBManager.GetFieldValue("DOC_INFO", "INT_REV_NO", ref iAssocParentRevNo, docParams) == CEnumerator.ReturnCode.SUCCESS)
                         {
                             oDsParams = new DataSet();
                             CSQLManager.MakeParm(ref oDsParams, "IDOC_ID", CEnumerator.DBManager.DataTypes.Number, oDsInput.Tables["LINK_LINE_ITEMS_DOCS"].Rows[iRow]["IDOC_ID"].ToString());
@@ -264,7 +267,10 @@ namespace PelvaNix
                         lsValues2.Add(GetNumericIdText(oDsInput.Tables["DETACH_LINE_ITEMS_DOCS"].Rows[iRow]["IDOC_ID"]));
 
                         // Deletes one link, chosen by both the item id and the document id.
-                        lsSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC, CSQL.DELETE_LINE_ITEMS_DOCUMENT, lsValues2));
+                        if (IsLineItemOfOrder(objDBManager, oDsInput.Tables["DETACH_LINE_ITEMS_DOCS"].Rows[iRow]["ORD_LINE_ITEM_ID"], oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"]))
+                        {
+                            lsSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC, CSQL.DELETE_LINE_ITEMS_DOCUMENT, lsValues2));
+                        }
                     }
                 }
 
@@ -399,6 +405,19 @@ namespace PelvaNix
                 throw new FormatException("Invalid numeric identifier.");
             }
             return strValue;
+        }
+        //---------------------------------------------------------------------
+        private static bool IsLineItemOfOrder(CDBManager objDBManager, object oItemId, object oOrderId)
+        {
+            DataSet oDsKey = new DataSet();
+            int iItemOrderId = -1;
+            decimal dOrderId;
+            CSQLManager.MakeParm(ref oDsKey, "ORD_LINE_ITEM_ID", CEnumerator.DBManager.DataTypes.Number, Convert.ToString(oItemId));
+            if (objDBManager.GetFieldValue("ORDER_LINE_ITEMS", "ORDER_ID", ref iItemOrderId, oDsKey) != CEnumerator.ReturnCode.SUCCESS)
+            {
+                return false;
+            }
+            return decimal.TryParse(Convert.ToString(oOrderId), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture, out dOrderId) && dOrderId == iItemOrderId;
         }
         //---------------------------------------------------------------------
     }
