@@ -76,7 +76,7 @@ namespace PelvaNix
                 oDsUser = new DataSet();
                 oDsUser = oDBManager.GetData(oSql, false);
 
-                if (oDsUser == null || oDsUser.Tables[0].Rows.Count < 1 || oDsUser.Tables.Count < 1)
+                if (oDsUser == null || oDsUser.Tables.Count < 1 || oDsUser.Tables[0].Rows.Count < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ORDER,
                         (int)CMSgEnumerator.MSG_ORDER_MANAGEMENT.MSG_INVALID_ORDER_ID, null),
@@ -710,6 +710,10 @@ namespace PelvaNix
                     if (oDBManager.ExecuteSQL(oSql) == CEnumerator.ReturnCode.RC_Success)
                     {
                         iRetVal = CEnumerator.ReturnCode.RC_Success;
+                    }
+                    else
+                    {
+                        return iRetVal;
                     }
                     if (oEmailList != null && oEmailList.mailList != null && oEmailList.mailList.Count > 0)
                     {
