@@ -72,13 +72,13 @@ namespace PelvaNix
                         sQuery = CSQLManager.GetSQL(Modules.PM, (int)PMSQLs.GetAreaDetailsByOrdAreaId, oSqlParams);
                         oDsAreaDetails = oDbManager.GetData(sQuery, false);
 
-                        if (oDsAreaDetails == null || oDsAreaDetails.Tables.Count < 1)
+                        if (oDsAreaDetails == null || oDsAreaDetails.Tables.Count < 1 || oDsAreaDetails.Tables[0].Rows.Count < 1)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.CommonMessages, (int)CommonMessages.RecordNotFound));
                             return eReturnCode;
                         }
 
-                        if (oDsInput.Tables["REMOVE_AREA"].Rows[0]["DELETE_SUB_AREA"] == System.DBNull.Value || !oDsInput.Tables["REMOVE_AREA"].Rows[0]["DELETE_SUB_AREA"].ToString().Equals("1"))
+                        if (oDsInput.Tables["REMOVE_AREA"].Rows[i]["DELETE_SUB_AREA"] == System.DBNull.Value || !oDsInput.Tables["REMOVE_AREA"].Rows[i]["DELETE_SUB_AREA"].ToString().Equals("1"))
                         {
                             oSqlParams = new List<string>();
                             oSqlParams.Add(oDsInput.Tables["REMOVE_AREA"].Rows[i]["ORD_AREA_ID"].ToString().ToString());
@@ -134,6 +134,7 @@ namespace PelvaNix
                             return eReturnCode;
                         }
 
+                        iSlNo = 0;
                         Int32.TryParse(oDsInput.Tables["ADD_AREA"].Rows[i]["PARENT_ORD_AREA_ID"].ToString(), out iParentOrdAreaId);
                         if (iParentOrdAreaId > 0)
                         {
@@ -345,6 +346,7 @@ namespace PelvaNix
                             {
                                 if (oDbManager.ExecuteSQL(olstQueries) != ReturnCode.Successfull)
                                 {
+                                    eReturnCode = ReturnCode.GeneralError;
                                     return eReturnCode;
                                 }
 
@@ -366,6 +368,7 @@ namespace PelvaNix
             {
                 oErrorParam = new List<string>();
                 oErrorParam.Add(ex.Message);
+                eReturnCode = ReturnCode.GeneralError;
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.PM, (int)PMMessages.ManageAreaExceptionOccured, oErrorParam));
             }
             finally
@@ -379,7 +382,7 @@ namespace PelvaNix
 
                         if (oDbManager.DBTransaction(DBManager.DBTransactionCode.Commit) != ReturnCode.Successfull)
                         {
-                            oTools.TransactionErrorLogger(@"Method Name : Create Project" + '\t' + " Transaction Commit Failed", null);
+                            oTools?.TransactionErrorLogger(@"Method Name : Create Project" + '\t' + " Transaction Commit Failed", null);
                             eReturnCode = ReturnCode.GeneralError;
                         }
                     }
@@ -391,7 +394,7 @@ namespace PelvaNix
                         eTransactionCode = ReturnCode.NoDataFound;
                         if (oDbManager.DBTransaction(DBManager.DBTransactionCode.Rollback) != ReturnCode.Successfull)
                         {
-                            oTools.TransactionErrorLogger(@"Method Name : Create Project" + '\t' + " Transaction Rollback Failed", null);
+                            oTools?.TransactionErrorLogger(@"Method Name : Create Project" + '\t' + " Transaction Rollback Failed", null);
                             eReturnCode = ReturnCode.GeneralError;
                         }
                     }
