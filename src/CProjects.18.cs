@@ -264,6 +264,7 @@ namespace PelvaNix
 								{
 									parmValues.Add(string.Empty);
 								}
+								lovValues = string.Empty;
 								dsRulesData = new DataSet();
 								dsRulesData = oCDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.ATTR, 43, parmValues));
 								if (dsRulesData != null && dsRulesData.Tables[0] != null && dsRulesData.Tables[0].Rows.Count > 0)
@@ -292,8 +293,14 @@ namespace PelvaNix
 									{
 										if (dataType == 3)
 										{
-											DateTime.TryParse(CSQLManager.ConvertTimeZone(dr[0]["VALUE"].ToString(), moBaton.clientTimeZone, TimeZoneInfo.Local), out convertedDate);
-											CSQLManager.MakeParm(ref dsParms, "VALUE", CEnumerator.DBManager.DataTypes.String, convertedDate.ToString("yyyy/MM/dd", CultureInfo.CreateSpecificCulture("en-US")), CEnumerator.DBManager.DBOperators.EqualTo);
+											if (DateTime.TryParse(CSQLManager.ConvertTimeZone(dr[0]["VALUE"].ToString(), moBaton.clientTimeZone, TimeZoneInfo.Local), out convertedDate))
+											{
+												CSQLManager.MakeParm(ref dsParms, "VALUE", CEnumerator.DBManager.DataTypes.String, convertedDate.ToString("yyyy/MM/dd", CultureInfo.CreateSpecificCulture("en-US")), CEnumerator.DBManager.DBOperators.EqualTo);
+											}
+											else
+											{
+												CSQLManager.MakeParm(ref dsParms, "VALUE", CEnumerator.DBManager.DataTypes.String, dr[0]["VALUE"].ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
+											}
 										}
 										else
 										{
