@@ -256,15 +256,14 @@ namespace PelvaNix
                     // unvalidated here.
                     if (oOrderPrequalificationHeader != null && oOrderPrequalificationHeader.Count > 0)
                     {
-                        // A repeated TEMPLATE_ID adds message 207 but does not return. The loop
-                        // still runs, and unless a later check fails the method returns Success
-                        // even with this message present.
+                        // A repeated TEMPLATE_ID adds message 207 and ends validation.
                         if (oOrderPrequalificationHeader.Count() !=
                                     oOrderPrequalificationHeader.Select(x => x.TEMPLATE_ID).
                                     Distinct().
                                     Count())
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Api_Values, 207, null, 1));
+                            return oReturnCode;
                         }
 
                         for (int iTemplateId = 0; iTemplateId < oOrderPrequalificationHeader.Count(); iTemplateId++)
@@ -301,8 +300,7 @@ namespace PelvaNix
                     }
                 }
 
-                // Reaching here means no early return fired. Messages such as 207 may still have
-                // been added.
+                // Reaching here means no early return fired.
                 oReturnCode = ReturnCode.Success;
                 return oReturnCode;
             }
