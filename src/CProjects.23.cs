@@ -466,6 +466,7 @@ namespace PelvaNix
                 sSQLBankResults.Add(CSQLManager.GetSQL(CEnumerator.Modules.CMR, (int)CEnumerator.CMR.SQLBank.DeleteCMRContexts, vObjectKeyValues));
 
                 oDBManager = new CDBManager(ref moBaton);
+                oTools = new CTools(ref moBaton);
                 // The project number and internal revision are read before anything is deleted,
                 // because they are needed afterwards to mark the number and log the operation. If
                 // no row comes back, sProjNo stays empty and nRevisionNo stays -1. If the revision
@@ -496,9 +497,9 @@ namespace PelvaNix
                     return CEnumerator.ReturnCode.Failed;
                 }
 
-                // WBS removal runs only for an id greater than 1. nWbsId starts at -1, so if no
+                // WBS removal runs only for an id greater than 0. nWbsId starts at -1, so if no
                 // WBS_HEADER row sets it, this step is skipped.
-                if (nWbsId > 1)
+                if (nWbsId > 0)
                 {
                     CWorkBreakdownStructure oWbs = new CWorkBreakdownStructure(ref moBaton);
                     oDsRemoveWbs = new DataSet();
