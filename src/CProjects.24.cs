@@ -123,9 +123,8 @@ namespace PelvaNix
 					{
 						throw (new NucleusException(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.PROJECT, CMsgManager.CommonMsgConstants.STR_REQUEST_IS_NOT_VALID, null, 1)));
 					}
-					// Only an explicit Failed stops the checks here. Any other result from the
-					// data check lets them continue.
-					if (ValidateDataReleaseProject(oDsInput) == CEnumerator.ReturnCode.Failed)
+					// Any result other than Success from the data check stops the checks here.
+					if (ValidateDataReleaseProject(oDsInput) != CEnumerator.ReturnCode.Success)
 					{
 						return ret;
 					}
@@ -260,7 +259,7 @@ namespace PelvaNix
 				}
 				// Every business check (security, line items, reopen reason, status) must pass
 				// before the order row is updated.
-				if (ValidateReleaseProject(oDsInput) == CEnumerator.ReturnCode.Failed)
+				if (ValidateReleaseProject(oDsInput) != CEnumerator.ReturnCode.Success)
 				{
 					return ret;
 				}
@@ -536,7 +535,7 @@ namespace PelvaNix
 				{
 					throw (new NucleusException(CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.PROJECT, CMsgManager.CommonMsgConstants.STR_REQUEST_IS_NOT_VALID, null, 1)));
 				}
-				if (ValidateDataManageServerConfiguration(oDsInput) == CEnumerator.ReturnCode.Failed)
+				if (ValidateDataManageServerConfiguration(oDsInput) != CEnumerator.ReturnCode.Success)
 				{
 					return ret;
 				}
@@ -573,7 +572,7 @@ namespace PelvaNix
 					// further check.
 					if (oDs == null || oDs.Tables.Count < 2 || oDs.Tables[0].Rows.Count < 1)
 					{
-						moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.SYSTEM, CMsgManager.ProjectMsgConstants.STR_ERR_MANAGE_SERVER_CONFIGURATION_NO_SERVERS_FOUND_WITH_GIVEN_SERVER_IDS, null, 1));
+						moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECT, CMsgManager.ProjectMsgConstants.STR_ERR_MANAGE_SERVER_CONFIGURATION_NO_SERVERS_FOUND_WITH_GIVEN_SERVER_IDS, null, 1));
 						return ret;
 					}
 
