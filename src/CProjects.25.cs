@@ -245,7 +245,7 @@ namespace PelvaNix
         {
             CDiagnostics oDiagnose = new CDiagnostics(ref moBaton);
             CDBManager oDbManager = null;
-            ReturnCode nReturnCode = CEnumerator.ReturnCode.RecordNotSaved;
+            ReturnCode nReturnCode = CEnumerator.ReturnCode.RecordValidationFailed;
             DataSet oDS = default(DataSet);
             List<string> sParams = default(List<string>);
             List<string> sSQLs = default(List<string>);
