@@ -163,7 +163,8 @@ namespace PelvaNix
                         loSQLLst.Add(CSQLManager.GetSQL("ORDER_APP_STATUS_CODES", loDs));
                     }
                 }
-                else if (lbIsDiff)
+
+                if (lbIsDiff)
                 {
                     loParms = new List<string>();
                     loParms.Add(lnOrderId.ToString());
