@@ -161,7 +161,7 @@ namespace PelvaNix
                 {
                     sStatusCodes = string.Join(",", oDsInput.Tables["UPDATE_LCS"].AsEnumerable().Select(row => "N*_NCS_SINGLE_QUOTES_*" + row.Field<string>("STATUS_CODE") + "*_NCS_SINGLE_QUOTES_*").ToArray());
 
-                    var sRevs = oDsInput.Tables["UPDATE_LCS"].AsEnumerable().Select(row => row.Field<string>("REV_SERIES_ID")).ToArray();
+                    var sRevs = oDsInput.Tables["UPDATE_LCS"].AsEnumerable().Select(row => row.Field<string>("REV_SERIES_ID")).Distinct().ToArray();
                     sRevs = sRevs.Where(removeValue => removeValue != null).ToArray();
                     sRevSeriesIds = string.Join(",", sRevs);
 
