@@ -173,7 +173,7 @@ namespace PelvaNix
                         }
                         if (oDsInput.Tables[CTablenames.UPDATE_LCS].Rows[nIndex][CFieldNames.ESTIMATED_EFFORT].ToString().Length > 0)
                         {
-                            CSQLManager.MakeParm(ref dsParms, CFieldNames.ESTIMATED_EFFORT, Wrench_Shared.CEnumerator.DBManager.DataTypes.INT, oDsInput.Tables[CTablenames.UPDATE_LCS].Rows[nIndex][CFieldNames.ESTIMATED_EFFORT].ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUALS);
+                            CSQLManager.MakeParm(ref dsParms, CFieldNames.ESTIMATED_EFFORT, Wrench_Shared.CEnumerator.DBManager.DataTypes.DECIMAL, oDsInput.Tables[CTablenames.UPDATE_LCS].Rows[nIndex][CFieldNames.ESTIMATED_EFFORT].ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUALS);
                         }
                         else if (oDsInput.Tables[CTablenames.UPDATE_LCS].Rows[nIndex][CFieldNames.ESTIMATED_EFFORT] != DBNull.Value)
                         {
