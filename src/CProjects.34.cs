@@ -255,7 +255,7 @@ namespace PelvaNix
                         olParamList = new List<string>();
 
                         olParamList.Add(iOrderId.ToString());
-                        olParamList.Add(oDsInput.Tables[CTable.UPDATES.REMOVE_USER_ROLE].Rows[iIndex][CColumns.COLUMN_LOGIN_NAME].ToString());
+                        olParamList.Add(EscapeSqlLiteral(oDsInput.Tables[CTable.UPDATES.REMOVE_USER_ROLE].Rows[iIndex][CColumns.COLUMN_LOGIN_NAME].ToString()));
                         olParamList.Add(oDsInput.Tables[CTable.UPDATES.REMOVE_USER_ROLE].Rows[iIndex][CColumns.COLUMN_USER_GROUP_ID].ToString());
 
                         olSQL.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC, 2028, olParamList));                // Delete Resource.
@@ -299,7 +299,7 @@ namespace PelvaNix
                             olParamList = new List<string>();
 
                             olParamList.Add(sUpdate);
-                            olParamList.Add(oDsInput.Tables[CTable.UPDATES.UPDATE_USER_ROLE].Rows[iIndex][CColumns.COLUMN_LOGIN_NAME].ToString());
+                            olParamList.Add(EscapeSqlLiteral(oDsInput.Tables[CTable.UPDATES.UPDATE_USER_ROLE].Rows[iIndex][CColumns.COLUMN_LOGIN_NAME].ToString()));
                             olParamList.Add(iOrderId.ToString());
                             olParamList.Add(oDsInput.Tables[CTable.UPDATES.UPDATE_USER_ROLE].Rows[iIndex][CColumns.COLUMN_USER_GROUP_ID].ToString());
 
