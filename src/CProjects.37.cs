@@ -261,7 +261,7 @@ namespace PelvaNix
 
                     if (loDs.Tables.Count > 2 && loDs.Tables[2].Rows.Count > 0)
                     {
-                        for (int i = 0; i < oDsInput.Tables["UPDATE_TRANS_TYPE"].Rows.Count; ++i)
+                        for (int i = 0; i < loDs.Tables[2].Rows.Count; ++i)
                         {   
                             DataRow[] lsRow = oDsInput.Tables["UPDATE_TRANS_TYPE"].Select(
                                 CEnumerator.ProjectsBizLogicConstants.TRANS_TYPE_CODE + " = '" + loDs.Tables[2].Rows[i][CEnumerator.ProjectsBizLogicConstants.XCHANGE_INCOMING_TRANS_TYPE_CODE].ToString() + "'");
@@ -441,6 +441,12 @@ namespace PelvaNix
 
                 if (oDsInput.Tables.Contains("ADD_TRANS_DISTRIBUTION_OPTION") && oDsInput.Tables["ADD_TRANS_DISTRIBUTION_OPTION"].Rows.Count > 0)
                 {
+                    lsParams = new List<string> { liOrderID.ToString() };
+                    lsSqlFactoryParams = new List<string>();
+                    lsSqlFactoryParams.Add(CSQLManager.GetSQL(CEnumerator.Modules.PROJECTS, 220, lsParams));
+                    lsSqlFactoryParams.Add(CSQLManager.GetSQL(CEnumerator.Modules.PROJECTS, 9, lsParams));
+                    loDs = oWrenchDb.GetData(lsSqlFactoryParams);
+
                     for (int i = 0; i < oDsInput.Tables["ADD_TRANS_DISTRIBUTION_OPTION"].Rows.Count; ++i)
                     {   
                         if (!(oDsInput.Tables["ADD_TRANS_DISTRIBUTION_OPTION"].Rows[i][CEnumerator.ProjectsBizLogicConstants.DOC_TYPE] != DBNull.Value
