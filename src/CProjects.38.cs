@@ -151,6 +151,7 @@ namespace PelvaNix
 							// the master transmittal type for this code; the second is this
 							// order's existing transmittal types. The first non-empty value found
 							// wins.
+							nAging = -1;
 							oAgingSQLPieces = new List<string>();
 							oListParams = new List<string>();
 
@@ -424,6 +425,7 @@ namespace PelvaNix
 				{
 					for (int i = 0; i < oDsInput.Tables["ADD_TRANS_AUTO_GEN_VALUES"].Rows.Count; i ++)
 					{
+						nTemplateBlkId = -1;
 						// The numbering template for a new auto-numbering block comes from this
 						// same request first. The ADD row for the code is checked, then the UPDATE
 						// row. This is needed because those rows are only queued in the batch and
