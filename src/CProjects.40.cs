@@ -227,14 +227,18 @@ namespace PelvaNix
 
                 if (oDsInput.Tables.Contains("UPDATE_SYSTEM") && oDsInput.Tables["UPDATE_SYSTEM"].Rows.Count > 0)
                 {
-                    // This replaces the dataset filled in the add loop, so when both ADD_SYSTEM
-                    // and UPDATE_SYSTEM rows are present only the update properties reach the save
+                    // The dataset filled in the add loop is reused, so when both ADD_SYSTEM
+                    // and UPDATE_SYSTEM rows are present both sets of properties reach the save
                     // step.
-                    oDSCustomProperties = new DataSet();
-                    objCustomProps = new CCustomProperties(ref moBaton);
+                    if (oDSCustomProperties == null)
+                    {
+                        oDSCustomProperties = new DataSet();
+                        objCustomProps = new CCustomProperties(ref moBaton);
 
-                    //Gathering required input data - custom properties
-                    oDSCustomProperties = objCustomProps.GetSchemaSaveCustomProperties();
+                        //Gathering required input data - custom properties
+                        oDSCustomProperties = objCustomProps.GetSchemaSaveCustomProperties();
+                    }
+                    int iProcessOffset = oDsInput.Tables.Contains("ADD_SYSTEM") ? oDsInput.Tables["ADD_SYSTEM"].Rows.Count : 0;
 
                     for (int i = 0; i < oDsInput.Tables["UPDATE_SYSTEM"].Rows.Count; i++)
                     {
@@ -292,10 +296,10 @@ namespace PelvaNix
                                 {
                                     oDRCustomProps = null;
                                     oDRCustomProps = oDSCustomProperties.Tables["INPUT_MAIN"].NewRow();
-                                    // PROCESS_ID restarts at 1 here, in a fresh dataset, because
-                                    // the schema dataset built for added systems is replaced
-                                    // above.
-                                    oDRCustomProps["PROCESS_ID"] = i + 1;
+                                    // PROCESS_ID continues after the ids used for added systems,
+                                    // because the schema dataset built for added systems is
+                                    // reused above.
+                                    oDRCustomProps["PROCESS_ID"] = iProcessOffset + i + 1;
                                     oDRCustomProps["OBJECT_TYPE"] = 36;
                                     oDRCustomProps["OBJECT_ID"] = (int)oDsInput.Tables["UPDATE_SYSTEM"].Rows[i]["ORD_SYS_ID"]; 
                                     oDSCustomProperties.Tables["INPUT_MAIN"].Rows.Add(oDRCustomProps);
@@ -304,7 +308,7 @@ namespace PelvaNix
                                     {
                                         oDRCustomProps = oDSCustomProperties.Tables["INPUT_PROPERTIES"].NewRow();
 
-                                        oDRCustomProps["PROCESS_ID"] = i + 1;
+                                        oDRCustomProps["PROCESS_ID"] = iProcessOffset + i + 1;
                                         oDRCustomProps["CHAR_FIELD"] = drCustomRows[j]["CHAR_FIELD"].ToString();
                                         oDRCustomProps["CHAR_VALUE"] = drCustomRows[j]["CHAR_VALUE"].ToString();
                                         oDRCustomProps["LOV_ID"] = drCustomRows[j]["LOV_ID"];
