@@ -448,6 +448,8 @@ namespace PelvaNix
                         loDBTrnCode = ReturnCode.None;
                         if (loDBManager.DBTransaction(DBManager.DBTransactionCode.Rollback) != ReturnCode.Passed)
                         {
+                            if (loTools == null)
+                                loTools = new CTools(ref moBaton);
                             loTools.TransactionErrorLogger("Method Name :Manage Document" + "\t" + " Transaction Rollback Failed", null);
                             loRetCode = ReturnCode.Failed;
                         }
