@@ -397,6 +397,10 @@ namespace PelvaNix
                     CCustomProperties oCCustomProperties = new CCustomProperties(ref moBaton);
                     oDsTemplateDetails = new DataSet();
                     CEnumerator.ReturnCode retCodeComments = oCCustomProperties.GetCustomProperties(CEnumerator.Objects.Project, iOrderID, -1, ref oDsTemplateDetails);
+                    if (retCodeComments == CEnumerator.ReturnCode.Failure)
+                    {
+                        return eReturnCode;
+                    }
                     if (oDsTemplateDetails != null && oDsTemplateDetails.Tables.Count > 0)
                     {
                         oDsTemplateDetails.Tables[0].TableName = "CUSTOM_PROPERTIES";
@@ -541,7 +545,7 @@ namespace PelvaNix
                             aMessage = new List<string>();
                             aMessage.Add("view");
                             aMessage.Add("project");
-                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Security, 60, null, 1), "", -1, -1, "", (int)CEnumerator.Message.GeneralType.Internal, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure);
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Security, 60, aMessage, 1), "", -1, -1, "", (int)CEnumerator.Message.GeneralType.Internal, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure);
                             bIncludeMembersWithOutRule = true;
                         }
                     }
