@@ -369,6 +369,7 @@ namespace PelvaNix
             string lsParentCorrID = string.Empty;
             string lsFilteredSQL = string.Empty;
             int ProjectID = -1;
+            bool lbDelinked = false;
 
             try
             {
@@ -467,6 +468,7 @@ namespace PelvaNix
                             {
                                 return rc;
                             }
+                            lbDelinked = true;
                         }
                     }
                 }
@@ -551,7 +553,7 @@ namespace PelvaNix
                     }
                 }
                 else
-                    rc = CEnumerator.ReturnCode.BREError;
+                    rc = lbDelinked ? CEnumerator.ReturnCode.Success : CEnumerator.ReturnCode.BREError;
             }
             catch (Exception ex)
             {
