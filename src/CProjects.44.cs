@@ -417,7 +417,7 @@ namespace PelvaNix
                 sOrderLogForTracelog = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDSTransaction);
                 valueList = new List<string>();
                 valueList.Add(sOrderLogForTracelog.ToString());
-                valueList.Add(oDsInput.Tables[0].Rows[0]["ORDER_ID"].ToString());
+                valueList.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString());
                 string sSQL = CSQLManager.GetSQL(CEnumerator.Modules.BizLogic, 1001, valueList);
 
                 // An empty statement skips the update without any error, and execution still
@@ -450,9 +450,9 @@ namespace PelvaNix
                 }
                 sInputObjectID = oDsCompleted.Tables[0].Rows[0]["ORDER_NO"].ToString();
                 Int32.TryParse(oDsCompleted.Tables[0].Rows[0]["INT_REV_NO"].ToString().Trim(), out nOrderRevNo);
-                // ORDER_ID is taken from table 0 of the input. This relies on INPUT_MAIN being the
-                // first table in the DataSet.
-                Int32.TryParse(oDsInput.Tables[0].Rows[0]["ORDER_ID"].ToString().Trim(), out nOrderID);
+                // ORDER_ID is taken from the INPUT_MAIN table of the input, wherever it sits in
+                // the DataSet.
+                Int32.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString().Trim(), out nOrderID);
                 // The log is written only after the update succeeds. A failure to re-read the
                 // order returns Failure even though the update has already run.
                 LogOperation(CEnumerator.Project.Operations.Completed, CEnumerator.Objects.Project, nOrderID, nOrderRevNo, "Project completed.");
