@@ -190,7 +190,7 @@ namespace PelvaNix
 
                         // Drop removed items from the existing configuration.
                         drSelect = oDsSQL.Tables[0].Select("ORD_ITEM_ID = " +
-                                            oDsInput.Tables["REMOVE_ORDER_TYPE"].Rows[i]["ORD_ITEM_ID"].ToString());
+                                            iOrderItemTypeId.ToString());
                         if (drSelect != null && drSelect.Length > 0)
                         {
                             // Only the first match is removed, so the in-memory copy of the
