@@ -198,6 +198,8 @@ namespace PelvaNix
                         oDsCustomInput = oCustomProperties.GetSchemaSaveCustomProperties();
                     }
 
+                    int iProcessOffset = bOrderTypeIdsPresent ? oDsInput.Tables["ADD_ORDER_TYPE"].Rows.Count : 0;
+
                     for (int iType = 0; iType < oDsInput.Tables["UPDATE_ORDER_TYPE"].Rows.Count; iType++)
                     {
                         oDsTemp = new DataSet();
@@ -267,11 +269,10 @@ namespace PelvaNix
                                 if (oDsCustomInput != null && oDsCustomInput.Tables.Count == 2)
                                 {
                                     drRow = oDsCustomInput.Tables["INPUT_MAIN"].NewRow();
-                                    // PROCESS_ID restarts at 1 for update rows, so when the same
-                                    // request also has add rows carrying properties, both loops
-                                    // can produce the same PROCESS_ID values in one
+                                    // PROCESS_ID for update rows continues after the add rows, so
+                                    // both loops produce distinct PROCESS_ID values in one
                                     // oDsCustomInput.
-                                    drRow["PROCESS_ID"] = iType + 1;
+                                    drRow["PROCESS_ID"] = iType + 1 + iProcessOffset;
 
                                     drRow["OBJECT_TYPE"] = (int)CEnumerator.Project.Objects.ProjectsOrderTypeProps;
                                     drRow["OBJECT_ID"] = iOrderTypeItemId;
@@ -281,7 +282,7 @@ namespace PelvaNix
                                     for (int iCount = 0; iCount < drArrayProperties.Length; iCount++)
                                     {
                                         drRow = oDsCustomInput.Tables["INPUT_PROPERTIES"].NewRow();
-                                        drRow["PROCESS_ID"] = iType + 1;
+                                        drRow["PROCESS_ID"] = iType + 1 + iProcessOffset;
 
                                         drRow["CHAR_FIELD"] = drArrayProperties[iCount]["CHAR_FIELD"].ToString();
                                         drRow["CHAR_VALUE"] = drArrayProperties[iCount]["CHAR_VALUE"].ToString();
@@ -297,11 +298,12 @@ namespace PelvaNix
                 }
 
                 // Removes, inserts and updates all go to ExecuteSQL as one list, in the order
-                // remove, add, update. With no list entries at all, the result is None rather than
-                // Success, even if properties were collected.
-                if (asSqlExecute.Count > 0)
+                // remove, add, update. With no list entries and no collected properties, the
+                // result is None rather than Success.
+                if (asSqlExecute.Count > 0 || (oDsCustomInput != null && oDsCustomInput.Tables.Count == 2
+                    && oDsCustomInput.Tables[0].Rows.Count > 0 && oDsCustomInput.Tables[1].Rows.Count > 0))
                 {
-                    if (oDBManager.ExecuteSQL(asSqlExecute) != CEnumerator.ReturnCode.Success)
+                    if (asSqlExecute.Count > 0 && oDBManager.ExecuteSQL(asSqlExecute) != CEnumerator.ReturnCode.Success)
                     {
                         this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Projects,
                             (int)CEnumerator.Messages.ProjectTypesNotSaved));
