@@ -196,7 +196,7 @@ namespace PelvaNix
                         CopyUniCDT = view.ToTable(true, cols); //Special parameter to set to true only single/distinct rows are copied
                         dtFinal = (from row in CopyUniCDT.AsEnumerable()
 
-                                   group row by((row.Field<long>("PROCESS_ID") + row.Field<int>("RUN_ID") + row.Field<int?>("STAGE_ID")).ToString() + (row.Field<string>("ROUTING_COMMENTS"))) into g
+                                   group row by(row.Field<long>("PROCESS_ID").ToString() + "|" + row.Field<int>("RUN_ID").ToString() + "|" + row.Field<int?>("STAGE_ID").ToString() + "|" + (row.Field<string>("ROUTING_COMMENTS"))) into g
 
 
                                    select g.OrderBy(r => r.Field<Int64>("PROCESS_ID"))
@@ -287,7 +287,7 @@ namespace PelvaNix
                         if (oWorkFlow.WFProcess(CEnumerator.Workflow.Operations.EW_REFRESHWORKFLOW, ref oDsInputLocalSQL, true) == CEnumerator.ReturnCode.Success)
                         {
                             rc = CEnumerator.ReturnCode.Success;
-                            if (oDsInputLocalSQL.Tables["INPUT_MAIN"].Columns.Contains("BATCH_MAIL_IDS") && (oDsInputLocalSQL.Tables["INPUT_MAIN"].Columns.Contains("BATCH_MAIL_IDS") || oDsInputLocalSQL.Tables["INPUT_MAIN"].Columns.Contains("BATCH_MAIL_ID")) && oDsInputLocalSQL.Tables["INPUT_MAIN"].Rows.Count > 0)
+                            if ((oDsInputLocalSQL.Tables["INPUT_MAIN"].Columns.Contains("BATCH_MAIL_IDS") || oDsInputLocalSQL.Tables["INPUT_MAIN"].Columns.Contains("BATCH_MAIL_ID")) && oDsInputLocalSQL.Tables["INPUT_MAIN"].Rows.Count > 0)
                             {
                                 
                                     List<string> tokens = new List<string>();
