@@ -473,12 +473,11 @@ namespace PelvaNix
 					{
 						sFields = new string[] {"PROCESS_ID", "RUN_ID", "STAGE_ID", "ROUTING_COMMENTS"};
 						
-						// In the key, PROCESS_ID and RUN_ID are added as numbers before the text
-						// join. For example, PROCESS_ID 10, RUN_ID 5, STAGE_ID 2 and comments "ok"
-						// give "152ok". A null STAGE_ID adds nothing, and the first row of each
+						// The key compares PROCESS_ID, RUN_ID, STAGE_ID and the comments field by
+						// field, so a null STAGE_ID is its own value, and the first row of each
 						// group is kept.
 						oDtInputMain = oDtForWF.DefaultView.ToTable(true, sFields).Rows.OfType<DataRow>()
-							.GroupBy(row => ((row.Field<long>("PROCESS_ID") + row.Field<int>("RUN_ID")) + row.Field<int?>("STAGE_ID") + row.Field<string>("ROUTING_COMMENTS"))).Select(g => g.OrderBy(r => r.Field<long>("PROCESS_ID")).First()).CopyToDataTable<DataRow>();
+							.GroupBy(row => new { ProcessID = row.Field<long>("PROCESS_ID"), RunID = row.Field<int>("RUN_ID"), StageID = row.Field<int?>("STAGE_ID"), Comments = row.Field<string>("ROUTING_COMMENTS") }).Select(g => g.OrderBy(r => r.Field<long>("PROCESS_ID")).First()).CopyToDataTable<DataRow>();
 						
 						oDtInputMain.TableName = "INPUT_MAIN";
 						if (!oDtInputMain.Columns.Contains("SKIP_REASSIGN_SECURITY"))
