@@ -351,7 +351,7 @@ namespace PelvaNix
 
                 oDsResult = new DataSet();
                 oDsResult = oDBManager.GetData(sql);
-                if (oDsResult != null && oDsResult.Tables.Count > 0 && oDsResult.Tables.Count > 0)
+                if (oDsResult != null && oDsResult.Tables.Count > 0 && oDsResult.Tables[0].Rows.Count > 0)
                 {
                     // An empty AREA_RELEASED value is treated as not released.
                     if (oDsResult.Tables[0].Rows[0][CEnumerator.TableAttributes.AREA_RELEASED.ToString()].ToString().Length > 0)
@@ -559,7 +559,7 @@ namespace PelvaNix
                 sql = CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.GS_BIZ_LOGIC, 1, lstSql), CEnumerator.TableAttributes.AREA_RELEASED.ToString());
                 oDsResult = new DataSet();
                 oDsResult = oDBManager.GetData(sql);
-                if (oDsResult != null && oDsResult.Tables.Count > 0 && oDsResult.Tables.Count > 0)
+                if (oDsResult != null && oDsResult.Tables.Count > 0 && oDsResult.Tables[0].Rows.Count > 0)
                 {
                     // An empty AREA_RELEASED value counts as not released.
                     if (oDsResult.Tables[0].Rows[0][CEnumerator.TableAttributes.AREA_RELEASED.ToString()].ToString().Length > 0)
