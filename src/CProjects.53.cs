@@ -39,9 +39,9 @@ namespace PelvaNix
 
                 #region INPUT_MAIN
 
-                // This schema names its tables INPUT_SUBMITTAL_TYPE_CODE_*, while
-                // ManageGroupWiseTransmittalTypeForProject reads INPUT_TRANS_TYPE_CODE_* tables
-                // with a TRANS_TYPE_CODE column.
+                // This schema names its tables INPUT_SUBMITTAL_TYPE_CODE_*, with a
+                // SUBMITTAL_TYPE_CODE column, which are the tables
+                // ManageGroupWiseSubmittalTypeForProject reads.
                 dtEntity = new System.Data.DataTable();
                 dtEntity.TableName = "INPUT_MAIN";
 
@@ -117,9 +117,10 @@ namespace PelvaNix
 
                 //Add Column
                 oTools.AddInputDataColumn(ref dtEntity, "PROCESS_ID", CEnumerator.DBManager.DataTypes.Integer);
-                // INPUT_MAIN here has no XREF_ENABLED column. ManageDocLinkTypes indexes
-                // Rows[0]["XREF_ENABLED"], which throws if the caller does not add that column.
+                // INPUT_MAIN here includes the XREF_ENABLED column that ManageDocLinkTypes
+                // reads from Rows[0]["XREF_ENABLED"].
                 oTools.AddInputDataColumn(ref dtEntity, "ORDER_ID", CEnumerator.DBManager.DataTypes.Integer);
+                oTools.AddInputDataColumn(ref dtEntity, "XREF_ENABLED", CEnumerator.DBManager.DataTypes.Integer);
 
                 oDsOutput.Tables.Add(dtEntity);
                 #endregion
