@@ -170,6 +170,7 @@ namespace PelvaNix
                     // keep an empty status.
                     if (iRetValTransaction == CEnumerator.ReturnCode.Failure)
                     {
+                        iRetVal = CEnumerator.ReturnCode.Failure;
                         return iRetVal;
                     }
 
@@ -302,6 +303,10 @@ namespace PelvaNix
                                 {
                                     // A resource failure also ends the area loop for this order,
                                     // and the order's transaction is then rolled back.
+                                    sErrorMessage = string.Empty;
+                                    oTools.ManageMessage(iProcessDetailId, ref sErrorMessage);
+                                    oDsInput.Tables["INPUT_MAIN"].Rows[i]["_PROCESS_STATUS_"] = (int)iRetVal;
+                                    oDsInput.Tables["INPUT_MAIN"].Rows[i]["_NUCLEUS_ERROR_MESSAGE_"] = sErrorMessage;
                                     break;
                                 }
 
@@ -345,6 +350,7 @@ namespace PelvaNix
                             {
                                 oTools.TransactionErrorLogger("Method Name : Create Project" + "\t" + " Transaction Commit Failed", null);
                                 iRetVal = CEnumerator.ReturnCode.Failure;
+                                oDsInput.Tables["INPUT_MAIN"].Rows[i]["_PROCESS_STATUS_"] = (int)iRetVal;
                             }
                         }
                     }
@@ -408,7 +414,8 @@ namespace PelvaNix
                 sParamArray = new List<string>();
                 sParamArray.Add(oEx.Message);
                 // Exceptions are reported through moBaton.Messages and not rethrown. The return
-                // value stays whatever iRetVal held at that point.
+                // value is set to Failure.
+                iRetVal = CEnumerator.ReturnCode.Failure;
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_WR_CLIENT,
                         (int)CEnumerator.BizLogicMessageID.sGENERALEXCEPTION,
                         forParams: sParamArray, subId: 1));
@@ -810,8 +817,8 @@ namespace PelvaNix
                 sQueryList.Add(CSQLManager.GetSQL(CEnumerator.Modules.WRENCH_WR_CLIENT, 152, sParamArray));
 
                 oDsReturn = oDBMngr.GetData(sQueryList);
-                // More than one table must be returned, otherwise an exception is thrown.
-                if (oDsReturn != null && oDsReturn.Tables.Count > 1)
+                // At least one table must be returned, otherwise an exception is thrown.
+                if (oDsReturn != null && oDsReturn.Tables.Count > 0)
                 {
                     oDsReturn.Tables[0].TableName = "GROUPS";
                 }
