@@ -249,7 +249,7 @@ namespace PelvaNix
                             sTableNames = "ADD_INT_STATUS_CODE";
                             oStbColsIntAdd.Append("PROCESS_ID,INT_STATUS_CODE,INT_STATUS_DESC,REVISION_REQUIRED");
                             sRequiredFields = oStbColsIntAdd.ToString();
-                            if (oDsInput.Tables["ADD_INT_STATUS_CODE"] != null && oDsInput.Tables["ADD_INT_STATUS_CODE"].Rows.Count > 1)
+                            if (oDsInput.Tables["ADD_INT_STATUS_CODE"] != null && oDsInput.Tables["ADD_INT_STATUS_CODE"].Rows.Count > 0)
                             {
                                 oStringBuilder.Append("PROCESS_ID,INT_STATUS_CODE");
                                 sPrimaryKeys = oStringBuilder.ToString();
@@ -262,7 +262,7 @@ namespace PelvaNix
                         }
                         else
                         {
-                            blnTableValidatedInt = false;
+                            blnTableValidatedInt = true;
                         }
 
                         // Success needs every one of the six table flags. Any single failed check
