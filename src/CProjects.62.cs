@@ -50,7 +50,7 @@ namespace PelvaNix
                     // the finally block, so diagnostics exit is logged.
                     if (oDsInput.Tables.Count < 4)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Projects, (int)CEnumerator.Messages.MinTableCountRequired, null));
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ManageProject, (int)CEnumerator.Messages.MinTableCountRequired, null));
                         return oProcessRetCode;
                     }
 
