@@ -140,7 +140,7 @@ namespace PelvaNix
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.PROJECTS, (int)ProjectsMessages.MAX_RULE_LEVEL_EXCEEDED));
                             oTools.FillProcessDetails(oTblProcessDetails, nOrderId, "Failed to add rule", Objects.RULE, nRow, oDsInput.Tables["ADD_RULE"].Rows[nRow]["RULE_DESCRIPTION"].ToString(), ReturnCode.Failure, moBaton.Messages[moBaton.Messages.Count - 1].ToString(), (int)UpdateActionFlag.Updated, ErrorType.MessageBanker);
-                            return nReturnCode;
+                            bInvalidRuleLink = true;
                         }
 
                         if (oDsOrder.Tables[1].Select("RULE_DESCRIPTION='" + oTools.CompileSQL(oDsInput.Tables["ADD_RULE"].Rows[nRow]["RULE_DESCRIPTION"].ToString()) + "'" + "AND RULE_SET_ID=" + Convert.ToInt32(oDsInput.Tables["ADD_RULE"].Rows[nRow]["RULE_SET_ID"].ToString()) + "").Length != 0)
