@@ -337,7 +337,7 @@ namespace PelvaNix
 
                     if (boolCont)
                     {
-                        if (!Enum.TryParse(lnDao.ToString(), out eRuleCriteriaRefType))
+                        if (!Enum.TryParse(lnDao.ToString(), out eRuleCriteriaRefType) || !Enum.IsDefined(typeof(CEnumerator.Project.RuleCriteriaRefType), eRuleCriteriaRefType))
                         {
                             this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECTS, 251), String.Empty, -1, -1, String.Empty, 1, null, CEnumerator.MessageType.Error);
                             lsProcessCaption = string.Empty;
@@ -393,9 +393,9 @@ namespace PelvaNix
                             }
                         }
 
-                        // Calendar references accept any date type that parses to
+                        // Calendar references accept any date type defined in
                         // RuleCriteriaRefDateType, not only Planned and Forecast.
-                        if (lnDao == (Int32)CEnumerator.Project.RuleCriteriaRefType.Calendar && !Enum.TryParse(lnDaoDateType.ToString(), out eRuleCriteriaRefDateType))
+                        if (lnDao == (Int32)CEnumerator.Project.RuleCriteriaRefType.Calendar && (!Enum.TryParse(lnDaoDateType.ToString(), out eRuleCriteriaRefDateType) || !Enum.IsDefined(typeof(CEnumerator.Project.RuleCriteriaRefDateType), eRuleCriteriaRefDateType)))
                         {
                             this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECTS, 253), String.Empty, -1, -1, String.Empty, 1, null, CEnumerator.MessageType.Error);
                             lsProcessCaption = string.Empty;
@@ -440,7 +440,7 @@ namespace PelvaNix
                         // checks are skipped.
                         if (lnDaoType > 0)
                         {
-                            if (!Enum.TryParse(lnDaoType.ToString(), out eRuleConstraintCriteriaRefType))
+                            if (!Enum.TryParse(lnDaoType.ToString(), out eRuleConstraintCriteriaRefType) || !Enum.IsDefined(typeof(CEnumerator.Project.RuleConstraintCriteriaRefType), eRuleConstraintCriteriaRefType))
                             {
                                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECTS, 254), String.Empty, -1, -1, String.Empty, 1, null, CEnumerator.MessageType.Error);
                                 lsProcessCaption = string.Empty;
@@ -499,7 +499,7 @@ namespace PelvaNix
                                 }
                             }
 
-                            if (lnDaoType == (Int32)CEnumerator.Project.RuleConstraintCriteriaRefType.Calendar && !Enum.TryParse(lnConstraintDateType.ToString(), out eRuleConstraintCriteriaRefDateType))
+                            if (lnDaoType == (Int32)CEnumerator.Project.RuleConstraintCriteriaRefType.Calendar && (!Enum.TryParse(lnConstraintDateType.ToString(), out eRuleConstraintCriteriaRefDateType) || !Enum.IsDefined(typeof(CEnumerator.Project.RuleConstraintCriteriaRefDateType), eRuleConstraintCriteriaRefDateType)))
                             {
                                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECTS, 256), String.Empty, -1, -1, String.Empty, 1, null, CEnumerator.MessageType.Error);
                                 lsProcessCaption = string.Empty;
