@@ -152,9 +152,9 @@ namespace PelvaNix
 				oDTInput.TableName = "INPUT_UPDATE_ROLE_COST";
 				oTools.AddInputDataColumn(ref oDTInput, "PROCESS_ID", CEnumerator.DBManager.DataTypes.TYPE_NUMBER);
 				oTools.AddInputDataColumn(ref oDTInput, "ORDER_GROUP_ID", CEnumerator.DBManager.DataTypes.TYPE_NUMBER);
-				oTools.AddInputDataColumn(ref oDTInput, "COST", CEnumerator.DBManager.DataTypes.TYPE_BIGINT, true);
+				oTools.AddInputDataColumn(ref oDTInput, "COST", CEnumerator.DBManager.DataTypes.TYPE_FLOAT, true);
 				oTools.AddInputDataColumn(ref oDTInput, "CURRENCY_ID", CEnumerator.DBManager.DataTypes.TYPE_BIGINT, true);
-				oTools.AddInputDataColumn(ref oDTInput, "OVERTIME_RATE", CEnumerator.DBManager.DataTypes.TYPE_BIGINT, true);
+				oTools.AddInputDataColumn(ref oDTInput, "OVERTIME_RATE", CEnumerator.DBManager.DataTypes.TYPE_FLOAT, true);
 				oDsSchema.Tables.Add(oDTInput);
 
 				oDTInput = new DataTable();
