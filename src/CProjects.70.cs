@@ -334,9 +334,9 @@ namespace PelvaNix
                     int.TryParse(oDsInput.Tables["INPUT_RULE_CRITERIA_DTL"].Select("SL_NO=MAX(SL_NO)")[0]["SL_NO"].ToString(), out iSlNo);
                     iSlNo = iSlNo + 1;
 
-                    // Only the first row with this RULE_ID is numbered; any further rows with the
+                    // Only the first unnumbered row with this RULE_ID is numbered; any further rows with the
                     // same RULE_ID stay null and are picked up by a later pass of the outer loop.
-                    oDrw = oDsInput.Tables["INPUT_RULE_CRITERIA_DTL"].Select("RULE_ID=" + iRuleID);
+                    oDrw = oDsInput.Tables["INPUT_RULE_CRITERIA_DTL"].Select("RULE_ID=" + iRuleID + " AND SL_NO IS NULL");
                     if (oDrw != null && oDrw.Length > 0)
                     {
                         oDrw[0]["SL_NO"] = iSlNo;
@@ -345,7 +345,7 @@ namespace PelvaNix
                 }
                 else
                 {
-                    oDrw = oDsInput.Tables["INPUT_RULE_CRITERIA_DTL"].Select("RULE_ID=" + iRuleID);
+                    oDrw = oDsInput.Tables["INPUT_RULE_CRITERIA_DTL"].Select("RULE_ID=" + iRuleID + " AND SL_NO IS NULL");
                     if (oDrw != null && oDrw.Length > 0)
                     {
                         oDrw[0]["SL_NO"] = iSlNo;
