@@ -60,12 +60,12 @@ namespace PelvaNix
                         loDs = new DataSet();
                         CSQLManager.MakeParm(ref loDs, "ORD_AREA_ID", CEnumerator.DBManager.DataTypes.INTEGERTYPE, liParentOrdAreaId.ToString(), CEnumerator.DBManager.DBOperators.EQ);
 
-                        // If the parent row is not found, only a showstopper message is recorded
-                        // and the method carries on. liLevel keeps whatever value the lookup left
-                        // in it.
+                        // If the parent row is not found, a showstopper message is recorded and
+                        // the method returns Failure.
                         if (oDBManager.GetFieldValue<int>("ORDER_AREA", "LEVEL", ref liLevel, loDs) != CEnumerator.ReturnCode.DataFound)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECTS, 238), "", -1, -1, "", 1, null, CEnumerator.MessageType.SHOWSTOPPER, null, CEnumerator.ReturnCode.Failure);
+                            return oRC;
                         }
                     }
 
