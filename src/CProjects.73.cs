@@ -144,11 +144,11 @@ namespace PelvaNix {
                                                 oDs = new DataSet();
                                                 CSQLManager.MakeParm(ref oDs, "ORD_SYS_ID", CEnumerator.DBManager.DataTypes.Int32, iMyOrderSystemID.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
                                                 // On failure iNewLevel keeps its prior value (-1, or
-                                                // the level computed for an add), so the update
-                                                // below could target a wrong LEVEL_ column after
-                                                // only a message is logged.
+                                                // the level computed for an add), so the update is
+                                                // abandoned after the message is logged.
                                                 if (oDBManager.GetFieldValue<Int32>("ORDER_SYSTEM", "LEVEL", ref iNewLevel, oDs) != CEnumerator.ReturnCode.Successful) {
                                                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZ_LOGIC_MGR, 231), "", -1, -1, "");
+                                                        return enReturnCode;
                                                 }
 
                                                 // An empty system code leaves oDsUpdate null, so no
