@@ -251,11 +251,13 @@ namespace PelvaNix
 
                         lsFileType = string.Empty;
                         lnIsBasic = -1;
-                        // lnIsBasic is reset to -1 here and never read from the row. The duplicate
-                        // filter further down therefore always compares IS_BASIC = -1.
+                        // lnIsBasic is reset to -1 here and then read from the row, so the
+                        // duplicate filter further down compares the row's own IS_BASIC.
                         lnIsCustProperty = -1;
 
                         lsFileType = oDsInput.Tables["UPDATE_FILE_OPTIONS_DTL"].Rows[i]["PROPERTY_NAME"].ToString();
+
+                        int.TryParse(oDsInput.Tables["UPDATE_FILE_OPTIONS_DTL"].Rows[i]["IS_BASIC"].ToString(), out lnIsBasic);
 
                         int.TryParse(oDsInput.Tables["UPDATE_FILE_OPTIONS_DTL"].Rows[i]["FILE_MATCHING_ID"].ToString(), out lnFileMatchId);
 
