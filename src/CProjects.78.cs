@@ -38,6 +38,7 @@ namespace PelvaNix
                 objDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Trigger_Entry);
 
                 objDB = new CDBManager(ref moBaton);
+                objTool = new CTools(ref moBaton);
 
                 // At least seven tables are required. INPUT_MAIN must also have a row, because
                 // ORDER_ID is read from its first row.
@@ -124,6 +125,10 @@ namespace PelvaNix
 
                     // Update the ADD_FILE_OPTIONS Table with fileMatchingID
                     oDsInput.Tables["ADD_FILE_OPTIONS"].Rows[0]["FILE_MATCHING_ID"] = fileMatchingIDNew;
+                }
+
+                if (oDsInput.Tables["ADD_FILE_OPTIONS_DTL"] != null)
+                {
 
                     // Both counters are reset so numbering starts fresh for this batch. An id of 0
                     // can never equal a real option id, so the first row always triggers the
