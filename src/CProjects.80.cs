@@ -137,6 +137,7 @@ namespace PelvaNix
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 272));
                     }
                     var statusCodesToFilter = oDsInput.Tables["INPUT_ADD_LCS_DIST_OPTION_GROUP"].AsEnumerable().Select(row => "N*_NCS_SINGLE_QUOTES_*" + row.Field<string>("STATUS_CODE") + "*_NCS_SINGLE_QUOTES_*").Distinct().ToArray();
+                    saSqls = new List<string>();
                     sGroupCode = string.Join(",", statusCodesToFilter);
                     saSubstitution = new List<string>();
                     saSubstitution.Add(sGroupCode);
