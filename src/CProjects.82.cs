@@ -64,7 +64,7 @@ namespace PelvaNix
                     oParamList.Add(string.Join(",", oDsInput.Tables[CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_USERS].AsEnumerable().Select(row => "N*_NCS_SINGLE_QUOTES_*" + row.Field<string>(CBEProject.LOGIN_NAME) + "*_NCS_SINGLE_QUOTES_*").ToArray())); //Users to be removed
                     oData = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.ORDER, CEnumerator.ProjectSQLs.GET_ADDED_USER_COUNT_MULTIPLE_FOXO, oParamList), false);
                     int.TryParse(oData.Tables[0].Rows[0][0].ToString(), out intRSCount);
-                    int.TryParse((oDsInput.Tables[CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_USERS].AsEnumerable().Select(row => row[CBEProject.LOGIN_NAME]).ToArray().Where(removeValue => removeValue.ToString() != "N*_NCS_SINGLE_QUOTES_**_NCS_SINGLE_QUOTES_*").Distinct().Count()).ToString(), out intRemoveCount);
+                    int.TryParse((oDsInput.Tables[CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_USERS].AsEnumerable().Select(row => row[CBEProject.LOGIN_NAME]).ToArray().Where(removeValue => removeValue.ToString() != string.Empty).Distinct().Count()).ToString(), out intRemoveCount);
                     if (intRSCount != intRemoveCount)
                     {
                         blValidate = false;
@@ -76,7 +76,7 @@ namespace PelvaNix
                     oParamList.Add(OrderId.ToString());
                     oSQLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.PROJECT, CEnumerator.ProjectSQLs.GET_VALID_STATUS_BY_LIFECYCLE, oParamList)); // Valid Status code based on LifeCycle.
 
-                    removeVal = string.Join(",", oDsInput.Tables[CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_USERS].AsEnumerable().Select(row => string.Empty + row.Field<int?>(CBEProject.DIST_LIST_ID)).Distinct().Where(removevalue => removevalue != null).ToArray()); //Dist List Id to be removed
+                    removeVal = string.Join(",", oDsInput.Tables[CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_USERS].AsEnumerable().Select(row => string.Empty + row.Field<int?>(CBEProject.DIST_LIST_ID)).Distinct().Where(removevalue => removevalue != string.Empty).ToArray()); //Dist List Id to be removed
                     oParamList = new List<string>();
                     oParamList.Add(removeVal);
                     oSQLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.ORDER, CEnumerator.ProjectSQLs.VALIDATE_DISTRIBUTION_LIST, oParamList));
@@ -91,7 +91,7 @@ namespace PelvaNix
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECT, CBEMessages.LIFECYCLE_STATUS_NOT_EXISTS), string.Empty, -1, -1, string.Empty, 1);
                         blValidate = false;
                     }
-                    int.TryParse(dsValidate.Tables[0].Rows[0][0].ToString(), out intRSCount);
+                    int.TryParse(dsValidate.Tables[1].Rows[0][0].ToString(), out intRSCount);
                     int.TryParse((oDsInput.Tables[CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_USERS].AsEnumerable().Select(row => row[CBEProject.DIST_LIST_ID]).ToArray().Where(removeValue => removeValue.ToString() != string.Empty).Distinct().Count()).ToString(), out intRemoveCount);
                     if (intRSCount != intRemoveCount)
                     {
@@ -112,13 +112,14 @@ namespace PelvaNix
                         blValidate = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ORDER, CBEMessages.LCS_GRP_MISS), string.Empty, -1, -1, string.Empty, 1);
                     }
+                    oSQLList.Clear();
                     statusVal = string.Join(",", oDsInput.Tables[CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_GROUP].AsEnumerable().Select(row => "N*_NCS_SINGLE_QUOTES_*" + row.Field<string>(CBEProject.STATUS_CODE) + "*_NCS_SINGLE_QUOTES_*").Distinct().ToArray());
                     oParamList = new List<string>();
                     oParamList.Add(statusVal);
                     oParamList.Add(OrderId.ToString());
                     oSQLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.PROJECT, CEnumerator.ProjectSQLs.GET_VALID_STATUS_BY_LIFECYCLE, oParamList));
 
-                    removeVal = string.Join(",", oDsInput.Tables[CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_GROUP].AsEnumerable().Select(row => string.Empty + row.Field<int?>(CBEProject.DIST_LIST_ID)).Distinct().Where(removevalue => removevalue != null).ToArray());
+                    removeVal = string.Join(",", oDsInput.Tables[CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_GROUP].AsEnumerable().Select(row => string.Empty + row.Field<int?>(CBEProject.DIST_LIST_ID)).Distinct().Where(removevalue => removevalue != string.Empty).ToArray());
                     oParamList = new List<string>();
                     oParamList.Add(removeVal);
                     oSQLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.ORDER, CEnumerator.ProjectSQLs.VALIDATE_DISTRIBUTION_LIST, oParamList));
@@ -133,7 +134,7 @@ namespace PelvaNix
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECT, CBEMessages.LIFECYCLE_STATUS_NOT_EXISTS), string.Empty, -1, -1, string.Empty, 1);
                         blValidate = false;
                     }
-                    int.TryParse(dsValidate.Tables[0].Rows[0][0].ToString(), out intRSCount);
+                    int.TryParse(dsValidate.Tables[1].Rows[0][0].ToString(), out intRSCount);
                     int.TryParse((oDsInput.Tables[CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_GROUP].AsEnumerable().Select(row => row[CBEProject.DIST_LIST_ID]).ToArray().Where(removeValue => removeValue.ToString() != string.Empty).Distinct().Count()).ToString(), out intRemoveCount);
                     if (intRSCount != intRemoveCount)
                     {
@@ -288,12 +289,12 @@ namespace PelvaNix
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.PROJECT, CBEMessages.VALIDATION_FAILED));
                 }
-                if (oDsInput.Tables.Contains(CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_USERS) || oDsInput.Tables.Contains(CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_GROUP) || oDsInput.Tables.Contains(CBEProject.INPUT_REMOVE_LCS_DIST_OPTION) || oDsInput.Tables.Contains(CBEProject.INPUT_ADD_LCS_DIST_OPTION_USERS_EXTERNAL))
+                if (oDsInput.Tables.Contains(CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_USERS) || oDsInput.Tables.Contains(CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_GROUP) || oDsInput.Tables.Contains(CBEProject.INPUT_REMOVE_LCS_DIST_OPTION) || oDsInput.Tables.Contains(CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_USERS_EXTERNAL))
                 {
                     if (RemoveOrderLifecycleDistributionOption(oDsInput) == CEnumerator.ReturnCode.Failure)
                         return oReturnCode;
                 }
-                if (oDsInput.Tables.Contains(CBEProject.INPUT_ADD_LCS_DIST_OPTION_USERS) || oDsInput.Tables.Contains(CBEProject.INPUT_ADD_LCS_DIST_OPTION_GROUP) || oDsInput.Tables.Contains(CBEProject.INPUT_REMOVE_LCS_DIST_OPTION_USERS_EXTERNAL))
+                if (oDsInput.Tables.Contains(CBEProject.INPUT_ADD_LCS_DIST_OPTION_USERS) || oDsInput.Tables.Contains(CBEProject.INPUT_ADD_LCS_DIST_OPTION_GROUP) || oDsInput.Tables.Contains(CBEProject.INPUT_ADD_LCS_DIST_OPTION_USERS_EXTERNAL))
                 {
                     if (AddOrderLifecycleDistributionOption(oDsInput) == CEnumerator.ReturnCode.Failure)
                         return oReturnCode;
