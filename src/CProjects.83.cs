@@ -218,11 +218,11 @@ namespace PelvaNix
                             {
                                 if (oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["LOV_ID"].ToString().Length == 0)
                                 {
-                                    foundrows = oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Select("RULE_ID =" + iRuleID.ToString() + "AND CHAR_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CHAR_ID"] + " AND  CLASS_ID =" + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CLASS_ID"] + " AND OBJECT_TYPE = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["OBJECT_TYPE"] + "AND RULE_SET_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["RULE_SET_ID"]);
+                                    foundrows = oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Select("RULE_ID =" + iRuleID.ToString() + "AND CHAR_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CHAR_ID"] + " AND  CLASS_ID =" + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CLASS_ID"] + " AND OBJECT_TYPE = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["OBJECT_TYPE"] + " AND " + RuleSetFilter(oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["RULE_SET_ID"]));
                                 }
                                 else
                                 {
-                                    foundrows = oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Select("RULE_ID =" + iRuleID.ToString() + "AND CHAR_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CHAR_ID"] + " AND  CLASS_ID =" + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CLASS_ID"] + " AND OBJECT_TYPE = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["OBJECT_TYPE"] + "AND LOV_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["LOV_ID"] + "AND RULE_SET_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["RULE_SET_ID"]);
+                                    foundrows = oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Select("RULE_ID =" + iRuleID.ToString() + "AND CHAR_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CHAR_ID"] + " AND  CLASS_ID =" + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CLASS_ID"] + " AND OBJECT_TYPE = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["OBJECT_TYPE"] + "AND LOV_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["LOV_ID"] + " AND " + RuleSetFilter(oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["RULE_SET_ID"]));
                                 }
                             }
                         }
@@ -247,11 +247,11 @@ namespace PelvaNix
                             {
                                 if (oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["LOV_ID"].ToString().Length == 0)
                                 {
-                                    foundrows = oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Select("RULE_DESCRIPTION = '" + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["RULE_DESCRIPTION"].ToString().Replace("'", "''") + "' AND CHAR_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CHAR_ID"] + " AND  CLASS_ID =" + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CLASS_ID"] + " AND OBJECT_TYPE = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["OBJECT_TYPE"] + "AND RULE_SET_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["RULE_SET_ID"]);
+                                    foundrows = oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Select("RULE_DESCRIPTION = '" + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["RULE_DESCRIPTION"].ToString().Replace("'", "''") + "' AND CHAR_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CHAR_ID"] + " AND  CLASS_ID =" + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CLASS_ID"] + " AND OBJECT_TYPE = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["OBJECT_TYPE"] + " AND " + RuleSetFilter(oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["RULE_SET_ID"]));
                                 }
                                 else
                                 {
-                                    foundrows = oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Select("RULE_DESCRIPTION = '" + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["RULE_DESCRIPTION"].ToString().Replace("'", "''") + "' AND CHAR_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CHAR_ID"] + " AND  CLASS_ID =" + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CLASS_ID"] + " AND OBJECT_TYPE = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["OBJECT_TYPE"] + "AND LOV_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["LOV_ID"] + "AND RULE_SET_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["RULE_SET_ID"]);
+                                    foundrows = oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Select("RULE_DESCRIPTION = '" + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["RULE_DESCRIPTION"].ToString().Replace("'", "''") + "' AND CHAR_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CHAR_ID"] + " AND  CLASS_ID =" + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["CLASS_ID"] + " AND OBJECT_TYPE = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["OBJECT_TYPE"] + "AND LOV_ID = " + oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["LOV_ID"] + " AND " + RuleSetFilter(oDsInput.Tables["ADD_CUSTOM_RULE_DTL"].Rows[iRowCounter]["RULE_SET_ID"]));
 
                                 }
 
@@ -366,6 +366,16 @@ namespace PelvaNix
         {
             long lValue;
             return Int64.TryParse(Convert.ToString(oValue), out lValue) ? lValue.ToString() : "-1";
+        }
+
+        /// <summary>
+        /// Builds the RULE_SET_ID part of a DataTable filter. An empty or null value matches rows
+        /// whose RULE_SET_ID is also empty or null.
+        /// </summary>
+        private static string RuleSetFilter(object oValue)
+        {
+            string sValue = Convert.ToString(oValue);
+            return sValue.Length == 0 ? "ISNULL(CONVERT(RULE_SET_ID, 'System.String'), '') = ''" : "RULE_SET_ID = " + sValue;
         }
     }
 }
