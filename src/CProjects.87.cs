@@ -366,6 +366,7 @@ namespace PelvaNix
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CONVERTOR_WORKFLOW, 26), returnCode: CEnumerator.ReturnCode.Failure);
                             bSuccess = false;
+                            return oRc;
                         }
 
                         int.TryParse(oDsOut.Tables[0].Rows[0]["COUNT"].ToString(), out iResults);
