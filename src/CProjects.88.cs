@@ -514,9 +514,10 @@ namespace PelvaNix
                         
                         oRows = null;
                         // A template that is already linked to the order, and not removed earlier
-                        // in this request, cannot be added a second time.
+                        // in this request, cannot be added a second time; nor can one given twice
+                        // in the add table.
                         oRows = oDsQryIds.Tables[0].Select("DOC_NUM_TEMPLATE_ID = " + iDocNumTemplateID);
-                        if (oRows != null && oRows.Length > 0)
+                        if ((oRows != null && oRows.Length > 0) || asIds.Contains(iDocNumTemplateID.ToString()))
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 130), "", -1, -1,
                                 "", 1, null, CEnumerator.MessageType.ERROR, -1,
@@ -575,7 +576,7 @@ namespace PelvaNix
                     if (bValidated)
                     {
                         // The IDs are joined into a comma-separated list for the count query, for
-                        // example "5,7,7".
+                        // example "5,7".
                         sQry = string.Join(",", asIds);
                         asParamValues.Add(sQry);
 
@@ -589,7 +590,7 @@ namespace PelvaNix
 
                             DataTable oDt = new DataTable();
                             // The count is compared with the distinct requested IDs. Example:
-                            // "5,7,7" gives 2 distinct IDs, so COUNT must be 2, and any other
+                            // "5,7" gives 2 distinct IDs, so COUNT must be 2, and any other
                             // result raises message 131.
                             oDt = oDsInput.Tables["ADD_DOC_NUM_TEMPLATE"].DefaultView.ToTable(true, new string[] { "DOC_NUM_TEMPLATE_ID" });
                             if (oDt.Rows.Count != iCountQryIds)
@@ -713,9 +714,8 @@ namespace PelvaNix
                     }
                 }
 
-                // One insert is built per row. Duplicate template IDs in the add table would each
-                // produce an insert, because validation only compares distinct IDs against the
-                // count.
+                // One insert is built per row. Duplicate template IDs in the add table are
+                // rejected during validation.
                 if (oDsInput.Tables.Contains("ADD_DOC_NUM_TEMPLATE") && oDsInput.Tables["ADD_DOC_NUM_TEMPLATE"].Rows.Count > 0)
                 {
                     for (int i = 0; i < oDsInput.Tables["ADD_DOC_NUM_TEMPLATE"].Rows.Count; i++)
