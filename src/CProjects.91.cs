@@ -611,6 +611,7 @@ namespace PelvaNix
                     }
 
                     //Distribution Date
+                    dForecastDate = DateTime.MinValue;
                     if (oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["DISTRIBUTION_DATE"] != DBNull.Value && oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["DISTRIBUTION_DATE"].ToString().Trim().Length > 0)
                     {
                         DateTime.TryParse(oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["DISTRIBUTION_DATE"].ToString(), out dForecastDate);
@@ -693,8 +694,8 @@ namespace PelvaNix
                     else if (nDistInterval == (int)CEnumerator.Schedule.DistributionInterval.SpecifyMonthEnds)
                     {
                         // With month-end distribution, a WEEK outside 0 to 6 is accepted only if
-                        // MONTH_END is 1 or a distribution date was given. dForecastDate may also
-                        // have been set by the add branch earlier in the same request.
+                        // MONTH_END is 1 or a distribution date was given. Only the update row's
+                        // own distribution date counts here.
                         if (nWeek < 0 || nWeek > 6)
                         {
                             if (nMonthEnd != 1 && dForecastDate == DateTime.MinValue)
