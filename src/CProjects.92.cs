@@ -274,10 +274,10 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref oDsParams, "BETA_DISTRIBUTION_TYPE", CEnumerator.DBManager.DataTypes.Int, oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["BETA_DISTRIBUTION_TYPE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
                         }
 
-                        // The list is created anew here before the update statement is queued. Any
-                        // statement queued earlier in this call is no longer part of what is
+                        // The list is copied here before the update statement is queued. Any
+                        // statement queued earlier in this call stays part of what is
                         // executed.
-                        arrQueries = new List<string>();
+                        arrQueries = new List<string>(arrQueries);
                         setStatement = String.Empty;
                         // GetSetStatement turns the collected parameters into the SET clause and
                         // applies moBaton.clientTimeZone to date values. If no field was supplied,
@@ -518,9 +518,9 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref oDsParams, "BETA_DISTRIBUTION_TYPE", CEnumerator.DBManager.DataTypes.Int, oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["BETA_DISTRIBUTION_TYPE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
                         }
 
-                        // As in the role branch, the list is replaced here. Only statements queued
-                        // from this point on are executed.
-                        arrQueries = new List<string>();
+                        // As in the role branch, the list is copied here. Statements queued
+                        // earlier in this call are still executed.
+                        arrQueries = new List<string>(arrQueries);
                         setStatement = String.Empty;
                         setStatement = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsParams);
                         if (setStatement.Length != 0)
