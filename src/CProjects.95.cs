@@ -170,6 +170,7 @@ namespace PelvaNix
                             return LenReturnCode;
                         }
 
+                        lblnActualdate = true;
                         if (!DateTime.TryParse(oDsInput.Tables["INPUT_ADD_ROLE_ACTUAL_DURATION"].Rows[lnRowIndex]["ACTUAL_DATE"].ToString(), out ldActualDate))
                         {
                             lblnActualdate = false;
@@ -341,6 +342,7 @@ namespace PelvaNix
                             return LenReturnCode;
                         }                        
                         lnOrderGroupActualId = 0;
+                        lnGroupId = -1;
                         int.TryParse(oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["ORDER_GROUP_ACTUAL_ID"].ToString(), out lnOrderGroupActualId);
                         lstQuery = new List<string>();
                         lstParams = new List<string>();
@@ -511,7 +513,7 @@ namespace PelvaNix
                                 }
                             }
                         }
-                        if (oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["DISCIPLINE_CODE"] != null)
+                        if (oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["DISCIPLINE_CODE"] != DBNull.Value)
                         {
                             strBooking = oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["DISCIPLINE_CODE"].ToString();
                         }
