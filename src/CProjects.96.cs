@@ -362,6 +362,26 @@ namespace PelvaNix
             catch (Exception ex)
             {
                 moBaton.Messages.Add(ex.Message);
+                nReturnCode = CEnumerator.ReturnCode.Fail;
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Fail;
+                if (iBulkOperationId > 0 && oUtility != null)
+                {
+                    try
+                    {
+                        oInputBulkOperation = oUtility.GetSchemaBulkOperation();
+                        oDrInputBulkOperation = oInputBulkOperation.Tables[CProject.Tables.INPUT_MAIN.ToString()].NewRow();
+                        oDrInputBulkOperation["PROCESS_ID"] = 1;
+                        oDrInputBulkOperation["BULK_OPERATION_ID"] = iBulkOperationId;
+                        oDrInputBulkOperation["PROCESS_STATUS"] = (int)CEnumerator.ReturnCode.Fail;
+                        oInputBulkOperation.Tables[CProject.Tables.INPUT_MAIN.ToString()].Rows.Add(oDrInputBulkOperation);
+
+                        oUtility.UpdateBulkOperation(oInputBulkOperation);
+                    }
+                    catch (Exception exBulk)
+                    {
+                        moBaton.Messages.Add(exBulk.Message);
+                    }
+                }
             }
             finally
             {
@@ -375,7 +395,8 @@ namespace PelvaNix
                 oDrFailed = null;
                 oUtility = null;
             }
-            // This returns the result of the last process only, not the overall status. The
+            // Unless an exception stops the run (then Fail is returned), this returns the result
+            // of the last process only, not the overall status. The
             // overall outcome goes to the bulk operation record, and a failure of any process goes
             // to Messages.ProcessStatus.
             return nReturnCode;
