@@ -57,7 +57,7 @@ namespace PelvaNix
                     sParm = new List<string>();
                     sParm.Add(string.Join(",", oDsInput.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION"].AsEnumerable().Select(row => "N*_NCS_SINGLE_QUOTES_*" + WithoutQuoteMarker(row.Field<string>("LOGIN_NAME")) + "*_NCS_SINGLE_QUOTES_*")));
                     Int32.TryParse(oDB.GetData(CSQLManager.GetSQL(CEnumerator.Modules.CWorkgroup, CWorkgroupConstant.DistributionListDml, sParm), false).Tables[0].Rows[0][0].ToString(), out rows);
-                    Int32.TryParse(oDsInput.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION"].AsEnumerable().Select(row => row["LOGIN_NAME"]).ToArray().Where(removeValue => removeValue.ToString() != "N*_NCS_SINGLE_QUOTES_**_NCS_SINGLE_QUOTES_*").Distinct().Count().ToString(), out distinctRows);
+                    Int32.TryParse(oDsInput.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION"].AsEnumerable().Select(row => row["LOGIN_NAME"]).ToArray().Where(removeValue => removeValue.ToString() != "").Distinct().Count().ToString(), out distinctRows);
                     if (rows != distinctRows)
                     {
                         result = false;
@@ -70,7 +70,7 @@ namespace PelvaNix
                     sParm.Add(iOrderID.ToString());
                     sSqlArray.Add(CSQLManager.GetSQL(CEnumerator.Modules.CProjects, CProjectsConstant.TransTypeDml, sParm));
 
-                    sDistLstId = string.Join(",", oDsInput.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION"].AsEnumerable().Select(row => row.Field<int?>("DIST_LIST_ID") + "").Distinct().ToArray().Where(removevalue => removevalue != null).ToArray());
+                    sDistLstId = string.Join(",", oDsInput.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION"].AsEnumerable().Select(row => row.Field<int?>("DIST_LIST_ID") + "").Distinct().ToArray().Where(removevalue => removevalue != "").ToArray());
                     sParm = new List<string>();
                     sParm.Add(sDistLstId);
                     sSqlArray.Add(CSQLManager.GetSQL(CEnumerator.Modules.CWorkgroup, CWorkgroupConstant.DistributionListWithZeroTable, sParm));
