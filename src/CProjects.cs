@@ -143,7 +143,7 @@ namespace PelvaNix
                                 dDur = 0;
                                 dTot_Dur = 0;
                                 iTot_users = 0;
-                                DataRow[] dr = odsTaskResDetails.Tables[2].Select("GROUP_CODE='" + loRow["GROUP_CODE"].ToString() + "'");
+                                DataRow[] dr = odsTaskResDetails.Tables[2].Select("GROUP_CODE='" + loRow["GROUP_CODE"].ToString().Replace("'", "''") + "'");
                                 double.TryParse(loRow["DURATION"].ToString(), out dTot_Dur);
                                 iTot_users = dr.Length;
                                 if (iTot_users > 0 && dTot_Dur > 0d)
@@ -153,7 +153,7 @@ namespace PelvaNix
                                 foreach (DataRow loNewRow in dr)
                                 {
                                     sLogin_name = loNewRow["LOGIN_NAME"].ToString();
-                                    if (roDtTaskResDetails.Select("LOGIN_NAME='" + sLogin_name + "' and GROUP_CODE='" + loRow["GROUP_CODE"]?.ToString() + "'").Length == 0)
+                                    if (roDtTaskResDetails.Select("LOGIN_NAME='" + sLogin_name.Replace("'", "''") + "' and GROUP_CODE='" + loRow["GROUP_CODE"]?.ToString().Replace("'", "''") + "'").Length == 0)
                                     {
                                         DataRow loDataRow = roDtTaskResDetails.NewRow();
                                         loDataRow["TASK_ID"] = iTaskId;
@@ -177,7 +177,7 @@ namespace PelvaNix
                                 iTot_users = 0;
                                 dTot_Dur = 0;
                                 DataRow[] dr = odsTaskResDetails.Tables[3].
-                                    Select("LOGIN_NAME='" + loRow["LOGIN_NAME"].ToString() + "'");
+                                    Select("LOGIN_NAME='" + loRow["LOGIN_NAME"].ToString().Replace("'", "''") + "'");
                                 double.TryParse(loRow["DURATION"].ToString(), out dTot_Dur);
                                 iTot_users = dr.Length;
                                 if (iTot_users > 0 && dTot_Dur > 0d)
@@ -187,7 +187,7 @@ namespace PelvaNix
                                 sLogin_name = loRow["LOGIN_NAME"].ToString();
                                 foreach (DataRow loNewRow in dr)
                                 {
-                                    if (roDtTaskResDetails.Select("LOGIN_NAME='" + sLogin_name + "' and GROUP_CODE='" + loNewRow["GROUP_CODE"]?.ToString() + "'").Length == 0)
+                                    if (roDtTaskResDetails.Select("LOGIN_NAME='" + sLogin_name.Replace("'", "''") + "' and GROUP_CODE='" + loNewRow["GROUP_CODE"]?.ToString().Replace("'", "''") + "'").Length == 0)
                                     {
                                         DataRow loDataRow = roDtTaskResDetails.NewRow();
                                         loDataRow["TASK_ID"] = iTaskId;
@@ -207,7 +207,7 @@ namespace PelvaNix
                             foreach (DataRow loRow in odsTaskResDetails.Tables[4].Rows)
                             {
                                 sLogin_name = loRow["LOGIN_NAME"].ToString();
-                                if (roDtTaskResDetails.Select("LOGIN_NAME='" + sLogin_name + "' and GROUP_CODE='" + loRow["GROUP_CODE"]?.ToString() + "'").Length == 0)
+                                if (roDtTaskResDetails.Select("LOGIN_NAME='" + sLogin_name.Replace("'", "''") + "' and GROUP_CODE='" + loRow["GROUP_CODE"]?.ToString().Replace("'", "''") + "'").Length == 0)
                                 {
                                     DataRow loDataRow = roDtTaskResDetails.NewRow();
                                     loDataRow["TASK_ID"] = iTaskId;
@@ -228,7 +228,7 @@ namespace PelvaNix
                     foreach (DataRow loRow in odsTaskResDetails.Tables[0].Rows)
                     {
                         sLogin_name = loRow["LOGIN_NAME"].ToString();
-                        if (roDtTaskResDetails.Select("LOGIN_NAME='" + sLogin_name + "' and GROUP_CODE='" + loRow["GROUP_CODE"]?.ToString() + "'").Length == 0)
+                        if (roDtTaskResDetails.Select("LOGIN_NAME='" + sLogin_name.Replace("'", "''") + "' and GROUP_CODE='" + loRow["GROUP_CODE"]?.ToString().Replace("'", "''") + "'").Length == 0)
                         {
                             DataRow loDataRow = roDtTaskResDetails.NewRow();
                             loDataRow["TASK_ID"] = iTaskId;
@@ -247,6 +247,7 @@ namespace PelvaNix
             }
             catch (Exception ex)
             {
+                moBaton.Messages.Add(CMsgManager.GetMessage((int)Modules.PROJECT_MANAGEMENT, 1, new List<string> { ex.Message }), "", -1, -1, "", 1, null, MessageType.Critical, null, ReturnCode.OperationFailed, null);
             }
             return iRetVal;
         }

@@ -127,8 +127,8 @@ namespace PelvaNix
                     for (int iIndex = 0; iIndex < oDsInput.Tables["INPUT_TASK_RESOURCES_CREATE"].Rows.Count; iIndex++)
                     {
                         // Users for whom the duration lookup does not return SUCCESS are skipped
-                        // without a message. Their access rows from the earlier loop are still
-                        // committed.
+                        // (a lookup that throws leaves its message). Their access rows from the
+                        // earlier loop are still committed.
                         if (oProjects.Get_Task_Users_Duration(iTaskId, oDsInput.Tables["INPUT_TASK_RESOURCES_CREATE"].Rows[iIndex]["LOGIN_NAME"].ToString(), ref oDtGroups, iTaskDocGenObjKey, bAddProcessInformation) == (int)CEnumerator.SuccessOrFail.SUCCESS)
                         {
                             // Check duration
