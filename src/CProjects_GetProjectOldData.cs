@@ -299,10 +299,13 @@ namespace PelvaNix
                     // A fresh DataSet is made for each group-wise fetch, so tables from one fetch
                     // are not merged again with the next.
                     oDsGroupWiseResult = new DataSet();
-                    GetGroupWiseTransmittalTypeForProject(iOrderId, "", ref oDsGroupWiseResult);
+                    if (GetGroupWiseTransmittalTypeForProject(iOrderId, "", ref oDsGroupWiseResult) == CEnumerator.ReturnCode.Faliure)
+                    {
+                        return CEnumerator.ReturnCode.Faliure;
+                    }
                     // This merges into the DataSet that GetProjectDetails filled, so it depends on
-                    // that load having set oDsOldProjData. The return code of the group-wise fetch
-                    // is not checked, and the merge always runs.
+                    // that load having set oDsOldProjData. A failed group-wise fetch returns
+                    // Faliure before the merge.
                     oDsOldProjData.Merge(oDsGroupWiseResult);
                 }
 
@@ -310,7 +313,10 @@ namespace PelvaNix
                     || (oDsInput.Tables.Contains("INPUT_SUBMITTAL_TYPE_CODE_REMOVE") && oDsInput.Tables["INPUT_SUBMITTAL_TYPE_CODE_REMOVE"].Rows.Count > 0))
                 {
                     oDsGroupWiseResult = new DataSet();
-                    GetGroupWiseSubmittalTypeForProject(iOrderId, "", ref oDsGroupWiseResult);
+                    if (GetGroupWiseSubmittalTypeForProject(iOrderId, "", ref oDsGroupWiseResult) == CEnumerator.ReturnCode.Faliure)
+                    {
+                        return CEnumerator.ReturnCode.Faliure;
+                    }
                     oDsOldProjData.Merge(oDsGroupWiseResult);
                 }
 
@@ -318,7 +324,10 @@ namespace PelvaNix
                     || (oDsInput.Tables.Contains("INPUT_LCS_GRP_REMOVE") && oDsInput.Tables["INPUT_LCS_GRP_REMOVE"].Rows.Count > 0))
                 {
                     oDsGroupWiseResult = new DataSet();
-                    GetGroupWiseLCSForProject(iOrderId, "", ref oDsGroupWiseResult);
+                    if (GetGroupWiseLCSForProject(iOrderId, "", ref oDsGroupWiseResult) == CEnumerator.ReturnCode.Faliure)
+                    {
+                        return CEnumerator.ReturnCode.Faliure;
+                    }
                     oDsOldProjData.Merge(oDsGroupWiseResult);
                 }
 
