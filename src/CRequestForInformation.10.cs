@@ -125,9 +125,12 @@ namespace PelvaNix
                     lRS = CEnumerator.ReturnCode.SuccessPartialFailure;
 
                 CUtility lUtility = new CUtility(ref moBaton);
-                // If logging fails, lRS is still Failure or SuccessPartialFailure, never Success.
+                // If logging fails, the method returns Failure and the work is rolled back.
                 if (lUtility.LogOperation(oLogDetails) != CEnumerator.ReturnCode.Success)
+                {
+                    lRS = CEnumerator.ReturnCode.Failure;
                     return lRS;
+                }
 
                 // Promote to Success only when the mail step did not already mark a partial
                 // failure.
@@ -143,9 +146,9 @@ namespace PelvaNix
             }
             finally
             {
-                // Only a full Success commits; Failure and SuccessPartialFailure both fall to the
-                // rollback branch while a transaction is open.
-                if (lRS == CEnumerator.ReturnCode.Success)
+                // Success and SuccessPartialFailure commit; Failure falls to the rollback branch
+                // while a transaction is open.
+                if (lRS == CEnumerator.ReturnCode.Success || lRS == CEnumerator.ReturnCode.SuccessPartialFailure)
                 {
                     if (lTRAN == CEnumerator.ReturnCode.Success)
                     {
@@ -275,10 +278,11 @@ namespace PelvaNix
 
                 lDS1 = new DataSet();
                 CSQLManager.MakeParm(ref lDS1, "RFI_ID", CEnumerator.DBManager.DataTypes.Number, lRFIId.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                var lRecipientCount = lDB.GetRowCount("RFI_RECIPIENTS", "USER_ID", lDS1);
                 CSQLManager.MakeParm(ref lDS1, "RECIPIENT_TYPE", CEnumerator.DBManager.DataTypes.Number, ((int)CEnumerator.RequestForInformation.RecipientType.NoneWillReceive).ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
-                // No matching recipient row blocks sending.
-                if (lDB.GetRowCount("RFI_RECIPIENTS", "USER_ID", lDS1) == 0)
+                // No recipient row other than 'none will receive' rows blocks sending.
+                if (lRecipientCount - lDB.GetRowCount("RFI_RECIPIENTS", "USER_ID", lDS1) <= 0)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.API_RFI, CEnumerator.MessageTypes.MsgRFIRecipientsNotAvailable), "", -1, -1, "", 1, null, CEnumerator.MessageType.Inline);
                     lbIsConversationOpen = false;
@@ -329,6 +333,7 @@ namespace PelvaNix
         public CEnumerator.ReturnCode AddRFIClarification(RequestForInformation.RFI orfi)
         {
             CEnumerator.ReturnCode lRS = CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode lTRAN = CEnumerator.ReturnCode.None;
 
             //Instance lDiag
             CDiagnostics lDiag = new CDiagnostics(ref moBaton);
@@ -384,6 +389,11 @@ namespace PelvaNix
                 // supplied.
                 orfi.rfiConversations.conversationDetails.SEND = (int)CEnumerator.RequestForInformation.ConversationHistoryCode.ShowInConversation;
 
+                lTRAN = lDB.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Open);
+
+                if (lTRAN == CEnumerator.ReturnCode.Failure)
+                    return lRS;
+
                 // Here the conversation is recorded before the edit stamp update runs, the reverse
                 // of the order in SendRFI.
                 if (ManageRFIConversations(orfi, CEnumerator.RequestForInformation.ConversationTypes.ClarificationConversation, oLogDetails, ref rfiConvId) != CEnumerator.ReturnCode.Success)
@@ -402,9 +412,12 @@ namespace PelvaNix
                     lRS = CEnumerator.ReturnCode.SuccessPartialFailure;
 
                 CUtility lUtility = new CUtility(ref moBaton);
-                // If logging fails, lRS is still Failure or SuccessPartialFailure, never Success.
+                // If logging fails, the method returns Failure and the work is rolled back.
                 if (lUtility.LogOperation(oLogDetails) != CEnumerator.ReturnCode.Success)
+                {
+                    lRS = CEnumerator.ReturnCode.Failure;
                     return lRS;
+                }
 
                 // Promote to Success only when the mail step did not already mark a partial
                 // failure.
@@ -420,6 +433,25 @@ namespace PelvaNix
             }
             finally
             {
+                if (lRS == CEnumerator.ReturnCode.Success || lRS == CEnumerator.ReturnCode.SuccessPartialFailure)
+                {
+                    if (lTRAN == CEnumerator.ReturnCode.Success)
+                    {
+                        if (lDB.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Commit) != CEnumerator.ReturnCode.Success)
+                        {
+                            lTools.TransactionErrorLogger("Method Name : AddRFIClarification" + "\t" + " Transaction Commit Failed", null);
+                            lRS = CEnumerator.ReturnCode.Failure;
+                        }
+
+                        lTRAN = CEnumerator.ReturnCode.None;
+                    }
+                }
+                else if (lTRAN == CEnumerator.ReturnCode.Success)
+                {
+                    if (lDB.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Rollback) != CEnumerator.ReturnCode.Success)
+                        lTools.TransactionErrorLogger("Method Name : AddRFIClarification" + "\t" + " Transaction Rollback Failed", null);
+                }
+
                 // end diagnostics
                 lDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
 

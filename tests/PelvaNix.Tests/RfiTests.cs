@@ -69,7 +69,7 @@ namespace PelvaNix.Tests
             RFI oFirst = NewRfi(iOrderId, iTypeId, "Foundations");
             RFI oSecond = NewRfi(iOrderId, iTypeId, "Roof");
             int iAdmin = Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"));
-            oSecond.rfiRecipients = new List<RfiRecipient> { new RfiRecipient { OPERATION_ID = 0, USER_ID = iAdmin, RECIPIENT_TYPE = (int)CEnumerator.RequestForInformation.RecipientType.NoneWillReceive } };
+            oSecond.rfiRecipients = new List<RfiRecipient> { new RfiRecipient { OPERATION_ID = 0, USER_ID = iAdmin, RECIPIENT_TYPE = (int)CEnumerator.RequestForInformation.RecipientType.To } };
             Assert.True(oRfi.CreateRFI(oFirst) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.True(oRfi.CreateRFI(oSecond) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.NotEqual(oFirst.rfiDetails.RFI_ID, oSecond.rfiDetails.RFI_ID);
