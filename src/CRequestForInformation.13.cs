@@ -217,6 +217,7 @@ namespace PelvaNix
                 // Failure and the whole forward is rolled back.
                 if (oUtility.LogOperation(logDetailsList) != ReturnCode.Successful)
                 {
+                    iReturnCode = ReturnCode.Failure;
                     return iReturnCode;
                 }
                 // Keeps a Warning from the mail step, so a forward whose mail failed still commits
