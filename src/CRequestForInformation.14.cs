@@ -160,16 +160,16 @@ namespace PelvaNix
                                 validation = false;
                             }
 
-                            // This loop walks rfiRecipients and checks only entries marked Add. It
+                            // This loop walks conversationRecipients and checks only entries marked Add. It
                             // stops at the first user who fails a check, so at most one such
                             // message is added.
-                            for (int i = 0; i < oRfi.rfiRecipients.Count; i++)
+                            for (int i = 0; i < oRfi.rfiConversations.conversationRecipients.Count; i++)
                             {
-                                if (oRfi.rfiRecipients[i].OPERATION_ID == (int)RFIOperation.Add)
+                                if (oRfi.rfiConversations.conversationRecipients[i].OPERATION_ID == (int)RFIOperation.Add)
                                 {
                                     dsParms = new DataSet();
                                     CSQLManager.MakeParm(ref dsParms, DatabaseColumns.USER_ID.ToString(), CEnumerator.DBManager.DataTypes.INTEGER,
-                    oRfi.rfiRecipients[i].USER_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                    Convert.ToString(oRfi.rfiConversations.conversationRecipients[i].USER_ID), CEnumerator.DBManager.DBOperators.Equal);
                                     CSQLManager.MakeParm(ref dsParms, DatabaseColumns.USERDISABLED.ToString(), CEnumerator.DBManager.DataTypes.INTEGER,
                     0.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                                     // The user must exist in USER_MSTR with USERDISABLED = 0. The

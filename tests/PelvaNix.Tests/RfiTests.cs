@@ -118,8 +118,7 @@ namespace PelvaNix.Tests
             RFI oChange = Said(iSecond, "Please confirm the cover, 40 mm");
             oChange.rfiConversations.conversationDetails.OPERATION_ID = 1;
             oChange.rfiConversations.conversationDetails.RFI_CONVERSATION_ID = iForward;
-            oChange.rfiConversations.conversationRecipients = oForward.rfiConversations.conversationRecipients;
-            oChange.rfiRecipients = new List<RfiRecipient> { new RfiRecipient { OPERATION_ID = 0, USER_ID = iOutsider, RECIPIENT_TYPE = 1 } };
+            oChange.rfiConversations.conversationRecipients = new List<ConversationRecipient> { new ConversationRecipient { OPERATION_ID = 0, USER_ID = iOutsider, RECIPIENT_TYPE = 1 } };
             oBaton.Messages.Clear();
             Assert.True((int)oRfi.ForwardRFI(oChange) <= 0);
             Assert.Equal(new[] { "The conversation is missing: a conversation to send needs its text, and only an existing note can be changed.", "A recipient is not a member of the RFI's project." }, oBaton.Messages.Select(m => m.Message).ToArray());
