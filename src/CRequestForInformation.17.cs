@@ -192,7 +192,7 @@ namespace PelvaNix
                     // doGet_RFI_FORWARDED_RECIPIENTS
                     lstArgs = new List<string>();
                     lstArgs.Add(sqlCondition + string.Format(@" AND (RFIC.CONVERSATION_TYPE IN({0},{1})
-                                            AND (RFIC.CREATED_BY = {2} OR EXISTS(SELECT 1 FROM RFI_CONVERSATION_RECIPIENTS WHERE USER_ID = {2})))", (int)CEnumerator.RequestForInformation.ConversationType.Forward, (int)CEnumerator.RequestForInformation.ConversationType.InternalForward, moBaton.iUserId));
+                                            AND (RFIC.CREATED_BY = {2} OR EXISTS(SELECT 1 FROM RFI_CONVERSATION_RECIPIENTS RCR WHERE RCR.RFI_CONVERSATION_ID = RFIC.RFI_CONVERSATION_ID AND RCR.USER_ID = {2})))", (int)CEnumerator.RequestForInformation.ConversationType.Forward, (int)CEnumerator.RequestForInformation.ConversationType.InternalForward, moBaton.iUserId));
                     sqlQueryDictionary.Add(CGlobal.ResponseDatasetName.RFI_FORWARDED_RECIPIENTS.ToString(), CSQLManager.GetSQL(CEnumerator.Modules.RFI, (int)CEnumerator.RequestForInformation.SQLs.GET_RFI_RECIPIENT_DETAILS, lstArgs));
                 }
 
