@@ -138,7 +138,7 @@ namespace PelvaNix
                 }
 
                 //Contract Clauses
-                if (oRfi.rfiDetails.RFI_CATEGORY.Value != 55)
+                if (oRfi.rfiDetails.RFI_CATEGORY != 55)
                 {
                     if (oRfi.rfiObjects == null || oRfi.rfiObjects.Count() == 0)
                     {
