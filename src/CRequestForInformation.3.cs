@@ -57,7 +57,9 @@ namespace PelvaNix
                 // rules below follow the stored state of the header row.
                 if (loDBManager.GetFieldValue<int>("RFI_HDR", "RFI_STATUS", ref liStatus, lodtsParms) != CEnumerator.ReturnCode.Successful)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.RFI, (int)CEnumerator.RFIs.RFIAlreadyAproved), "", -1, -1, "", 1, null, CEnumerator.MessageType.Decision);
+                    lostrParms = new List<string>();
+                    lostrParms.Add("RFI_STATUS");
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.RFI, (int)CEnumerator.RFIs.UpdateRFIError, lostrParms, CEnumerator.MsgType.Message), "", -1, -1, "", (int)CEnumerator.MsgState.Information);
                     return eReturnCode;
                 }
 
