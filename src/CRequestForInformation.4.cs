@@ -259,11 +259,11 @@ namespace PelvaNix
                                                  oRfi.rfiReferences[i].OBJECT_TYPE.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
 
                             // An existing reference row for this RFI, object and type is reported
-                            // with the REFERENCED_RFI_NOT_EXIST message.
+                            // with the REFERENCED_OBJECT_EXIST_IN_RFI message.
                             if (oSQLDB.GetRowCount("RFI_REFFERENCES", "RFI_ID", oDS) > 0)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.RFI,
-                                     (int)RFI.Messages.REFERENCED_RFI_NOT_EXIST), "",
+                                     (int)RFI.Messages.REFERENCED_OBJECT_EXIST_IN_RFI), "",
                                      MessageLine: -1, MessageColumn: -1);
                                 bValid = false;
                                 break; //Stop here
