@@ -127,7 +127,7 @@ namespace PelvaNix
                             {
                                 arrList = new List<string>();
                                 arrList.Add(CSQLManager.GetSetStatement(moBaton.clientTimeZone, dset));
-                                arrList.Add(iRfiId.ToString());
+                                arrList.Add(iRfiConversationId.ToString());
                                 arrSQL.Add(CSQLManager.GetSQL(CEnumerator.Modules.RequestForInformation, (int)CEnumerator.RequestForInformation.SQLSessions.UpdateConversation, arrList));
                             }
                         }
@@ -217,6 +217,7 @@ namespace PelvaNix
                                     // iTypeId is reset for each attachment so that an id from an
                                     // earlier upload cannot carry over to this one.
                                     iTypeId = -1;
+                                    iDocTypeId = -1;
                                     if (oConversationAttachment.OBJECT_ID == null || oConversationAttachment.OBJECT_ID == 0)
                                     {
                                         // Only for new files to be uploaded (not for existing documents)
@@ -269,10 +270,9 @@ namespace PelvaNix
                                     CSQLManager.MakeParm(ref dset, "RFI_CONVERSATION_ID",       CEnumerator.DBManager.DataTypes.Number, iRfiConversationId.ToString(),   CEnumerator.DBManager.DBOperators.None);
                                     CSQLManager.MakeParm(ref dset, "OBJECT_ID",                 CEnumerator.DBManager.DataTypes.Number, oConversationAttachment.OBJECT_ID.ToString(),    CEnumerator.DBManager.DBOperators.None);
                                     CSQLManager.MakeParm(ref dset, "OBJECT_TYPE",               CEnumerator.DBManager.DataTypes.Number, oConversationAttachment.OBJECT_TYPE.ToString(),  CEnumerator.DBManager.DBOperators.None);
-                                    // iDocTypeId keeps its last value across loop iterations. For
-                                    // FileUpload attachments it is never set in this loop, so it
-                                    // holds -1 or the revision read for an earlier linked
-                                    // document.
+                                    // For FileUpload attachments iDocTypeId is reset to -1 above,
+                                    // so no revision from an earlier linked document carries
+                                    // over.
                                     CSQLManager.MakeParm(ref dset, "OBJECT_REV_NO",             CEnumerator.DBManager.DataTypes.Number, iDocTypeId.ToString(),                          CEnumerator.DBManager.DBOperators.None);
                                     CSQLManager.MakeParm(ref dset, "ATTACHMENT_DESCRIPTION",    CEnumerator.DBManager.DataTypes.String, oConversationAttachment.DESCRIPTION,                            CEnumerator.DBManager.DBOperators.None);
                                     CSQLManager.MakeParm(ref dset, "ATTACHED_BY",               CEnumerator.DBManager.DataTypes.Number, moBaton.iUserId.ToString(),                                     CEnumerator.DBManager.DBOperators.None);
