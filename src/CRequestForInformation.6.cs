@@ -177,7 +177,7 @@ namespace PelvaNix
                                 {
                                     CDocument oDocument = new CDocument(ref moBaton);
 
-                                    if (!oDocument.IsDocumentExists(oRfi.rfiConversations.conversationAttachments[i].OBJECT_ID.Value))
+                                    if (oRfi.rfiConversations.conversationAttachments[i].OBJECT_ID == null || !oDocument.IsDocumentExists(oRfi.rfiConversations.conversationAttachments[i].OBJECT_ID.Value))
                                     {
                                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.RFI, 9),
                                            "",
