@@ -197,7 +197,7 @@ namespace PelvaNix
                     // doubled before it is placed in the filter text.
                     sDataToValidate = " AND RTM.RFI_TYPE_ID = " + oRfi.rfiDetails.RFI_TYPE_ID + " AND (ORTG.RFI_TYPE_ID IS NULL OR ORG.LOGIN_NAME =*_NCS_SINGLE_QUOTES_*" + (moBaton.msLoginName ?? string.Empty).Replace("'", "''") + "*_NCS_SINGLE_QUOTES_* )";
                     taskMessage = new System.Collections.Generic.List<string>();
-                    taskMessage.Add(oRfi.rfiDetails.ORDER_ID.ToString());
+                    taskMessage.Add(iProjectId.ToString());
                     taskMessage.Add(sDataToValidate);
                     taskMessage.Add((oTools.GetLanguageSpecificField("OBJECT_TYPE_DESC")));
                     oConfiguredDetailsDS = oDB.GetData(CSQLManager.GetSQL(CEnumerator.Modules.MASTER_DATA, (Int32)CEnumerator.MasterData.Queries.MD_GET_RFI_TYPE, taskMessage), false);
