@@ -238,10 +238,10 @@ namespace PelvaNix
                     }
                 }
 
-                // The final code is Success only when every child section succeeded. Otherwise it
-                // is Warning, because the main record was already saved.
+                // The final code is Success only when every child section and the reuse marking
+                // succeeded. Otherwise it is Warning, because the main record was already saved.
                 if (bRet == false) { rc = CEnumerator.ReturnCode.Warning; }
-                else { rc = CEnumerator.ReturnCode.Success; }
+                else if (rc != CEnumerator.ReturnCode.Warning) { rc = CEnumerator.ReturnCode.Success; }
             }
             catch (Exception oEx)
             {
