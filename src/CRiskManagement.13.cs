@@ -50,7 +50,6 @@ namespace PelvaNix
                     return oDataResponse;
                 }
 
-                laDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.InStart);
                 laRiskIDs = new List<long>();
                 laRiskIDList = new List<int>();
 
