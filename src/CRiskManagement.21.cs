@@ -50,7 +50,7 @@ namespace PelvaNix
             long lRiskActionId = -1;
 
             List<Int64> lstGetQueryType = null;
-            List<Int32> lstRiskActionId = null;
+            List<Int64> lstRiskActionId = null;
             string lActionIds = string.Empty;
 
             bool bQryAll = false;
@@ -78,7 +78,7 @@ namespace PelvaNix
                 oDiag.WrenchDiagnosis();
 
                 lstGetQueryType = new List<long>();
-                lstRiskActionId = new List<Int32>();
+                lstRiskActionId = new List<Int64>();
 
                 for (int counter = 0; counter < oRiskActionDetailsRequest.objectProperties.Count; counter++)
                 {
@@ -95,7 +95,7 @@ namespace PelvaNix
                         else if (oRiskActionDetailsRequest.objectProperties[counter].PROPERTY_VALUE.ToObject<List<Int64>>() is List<Int64>)
                         {
                             // Lists from repeated properties accumulate into one id list.
-                            lstRiskActionId.AddRange(oRiskActionDetailsRequest.objectProperties[counter].PROPERTY_VALUE.ToObject<List<Int32>>());
+                            lstRiskActionId.AddRange(oRiskActionDetailsRequest.objectProperties[counter].PROPERTY_VALUE.ToObject<List<Int64>>());
                         }
                     }
 
