@@ -286,7 +286,7 @@ namespace PelvaNix
                     moCUtility.LogOperation(oLogInfo);
                     mnResult =Wrench_Shared.CEnumerator.ReturnCode.SUCCESS;
                 }
-                if (oDsMailDetails != null && oDsMailDetails.Tables.Count > 0 && oDsMailDetails.Tables[0].Rows.Count > 0)
+                if (mnResult == Wrench_Shared.CEnumerator.ReturnCode.SUCCESS && oDsMailDetails != null && oDsMailDetails.Tables.Count > 0 && oDsMailDetails.Tables[0].Rows.Count > 0)
                 {
                     CUtility moCUtility = new CUtility(ref moBaton);
                     Wrench_Shared.CBaton baton = moCUtility.CopyBaton(moBaton);
