@@ -72,11 +72,10 @@ namespace PelvaNix
                         {
                             if (ldsRiskNotify.Tables[0].Rows.Count > 0)
                             {
-                                // Rows are picked by NOTIFY_USER_ID alone and only the first match
-                                // is removed, so a user with several stored notification types
-                                // loses one row per matched id, not necessarily the row whose type
-                                // matched.
-                                DataRow[] drArray = ldsRiskNotify.Tables[0].Select("NOTIFY_USER_ID = " + array[j]);
+                                // Rows are picked by NOTIFY_USER_ID and a notification type listed
+                                // for removal for that user, and only the first match is removed,
+                                // so each matched id removes one row whose type matched.
+                                DataRow[] drArray = ldsRiskNotify.Tables[0].AsEnumerable().Where(row => row.Field<int>("NOTIFY_USER_ID") == array[j] && removeRiskNotify.Any(x => x.NOTIFY_USER_ID == array[j] && x.NOTIFICATION_TYPE == Convert.ToInt32(row.Field<byte>("NOTIFICATION_TYPE")))).ToArray();
 
                                 if (drArray != null && drArray.Length > 0)
                                 {
@@ -91,10 +90,10 @@ namespace PelvaNix
 
                 if (addRiskNotify != null && addRiskNotify.Count > 0)
                 {
-                    // GroupBy keys on NOTIFY_USER_ID only, so one user listed twice in the
-                    // additions fails here even with two different notification types. Example:
-                    // additions (5,1) and (5,2) give one group against a count of 2.
-                    if (addRiskNotify.GroupBy(r => r.NOTIFY_USER_ID, r => r.NOTIFICATION_TYPE).Select(r => r.First()).Count() != addRiskNotify.Count)
+                    // GroupBy keys on the NOTIFY_USER_ID and NOTIFICATION_TYPE pair, so only the
+                    // same pair listed twice in the additions fails here. Example:
+                    // additions (5,1) and (5,1) give one group against a count of 2.
+                    if (addRiskNotify.GroupBy(r => new { r.NOTIFY_USER_ID, r.NOTIFICATION_TYPE }).Select(r => r.First()).Count() != addRiskNotify.Count)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.RiskManagement_PCI, 38), "", -1, -1, "", 1);
                         isNotifyCheck = false;
