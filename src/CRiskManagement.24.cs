@@ -276,6 +276,11 @@ namespace PelvaNix
                 }
 
 
+                if (RetCode != CEnumerator.ReturnCode.SUCCESS)
+                {
+                    return RetCode;
+                }
+
                 oMailRequest = new MailRequest();
                 oMailList = new MailList();
                 oMailList.PROCESS_ID = (int)CEnumerator.Process.RiskManagement;
