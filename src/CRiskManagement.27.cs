@@ -228,6 +228,10 @@ namespace PelvaNix
                     #endregion
                     eReturnCode = CEnumerator.ReturnCode.SuccessCompletedWithTran;
                 }
+                if (eReturnCode != CEnumerator.ReturnCode.SuccessCompletedWithTran)
+                {
+                    return eReturnCode;
+                }
                 #region Send Mail
                 oMailRequest = new MailRequest();
                 oMaillist = new MailList();
@@ -354,12 +358,12 @@ namespace PelvaNix
                                     // column from the first old row, so old values can repeat once
                                     // per match. Example: with columns A=1 and B=2, two matches
                                     // give "1,2,1,2". DBNull columns are skipped.
+                                    strExistingValue = Convert.ToString(olstlogpropertyDetails.OLD_VALUE);
                                     for (int i = 0; i < liPropertyName.Count; i++)
                                     {
                                         if (arrOldDs.Tables[0].Columns.Contains(liPropertyName[i]))
                                         {
                                             propertyName = liPropertyName[i];
-                                            strExistingValue = Convert.ToString(olstlogpropertyDetails.OLD_VALUE);
                                             if (string.IsNullOrEmpty(strExistingValue))
                                             {
                                                 if (arrOldDs.Tables[0].Rows[0][propertyName] != DBNull.Value)
