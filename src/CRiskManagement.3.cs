@@ -295,7 +295,7 @@ namespace PelvaNix
                 // finally block from committing or rolling back the same transaction a second
                 // time. Once the commit here has run, the finally block's transaction branches do
                 // nothing.
-                if (eDBTransactionResult == Wrench_Shared.CEnumerator.ReturnCode.Success)
+                if (eReturnCode == Wrench_Shared.CEnumerator.ReturnCode.Success && eDBTransactionResult == Wrench_Shared.CEnumerator.ReturnCode.Success)
                 {
                     eDBTransactionResult = Wrench_Shared.CEnumerator.ReturnCode.GeneralError;
                     // If the commit fails, this returns GeneralError directly, and the finally
