@@ -130,8 +130,6 @@ namespace PelvaNix
                     return moResult;
                 }
 
-                moDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.TraceIn);
-
                 for (int iIndex = 0; iIndex < oRiskRegisterDetailsRequest.objectProperties.Count; iIndex++)
                 {
                     if (oRiskRegisterDetailsRequest.objectProperties[iIndex].PROPERTY is string && ((string)oRiskRegisterDetailsRequest.objectProperties[iIndex].PROPERTY).ToUpper() == "RISK_REGISTER_ID" && oRiskRegisterDetailsRequest.objectProperties[iIndex].PROPERTY_VALUE is Int64)
