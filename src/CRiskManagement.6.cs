@@ -186,6 +186,7 @@ namespace PelvaNix
                             laSQLForDelete.Add(CSQLManager.GetSQL(CEnumerator.Modules.RISK, (int)CEnumerator.Risk.SQL.UpdateRiskCauseAnalysis, laSQL));
 
                             //*** audit
+                            sFieldVal = string.Empty;
                             if (dsRiskCauseAnalysis != null && dsRiskCauseAnalysis.Tables.Count > 0 && dsRiskCauseAnalysis.Tables[0].Rows.Count > 0)
                             {
                                 DataRow[] dr = dsRiskCauseAnalysis.Tables[0].Select("RISK_CAUSE_ANALYSIS_ID = " + lstRiskCauseAnalysis_Add[i].RISK_CAUSE_ANALYSIS_ID.Value.ToString());
@@ -211,7 +212,8 @@ namespace PelvaNix
 
                 //*** audit
                 CUtility oUtil = new CUtility(ref moBaton);
-                oUtil.LogOperation(oLogList);
+                if (nRC == CEnumerator.ReturnCode.SUCCESS)
+                    oUtil.LogOperation(oLogList);
             }
             catch (Exception ex)
             {
