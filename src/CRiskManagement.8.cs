@@ -242,8 +242,11 @@ namespace PelvaNix
                 CUtility oCUtility = new CUtility(ref moBaton);
 
                 // Audit entries gathered in loLogDetails are logged only after the execute step
-                // has been reached. An exception earlier skips this logging.
-                oCUtility.LogOperation(loLogDetails);
+                // has succeeded. An exception earlier skips this logging.
+                if (iReturnCode == wre.ReturnCode.Success)
+                {
+                    oCUtility.LogOperation(loLogDetails);
+                }
             }
             catch (Exception oAppException)
             {
