@@ -158,6 +158,7 @@ namespace PelvaNix
                 if(iObjectId < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Operation, (Int32)CEnumerator.Risk.OperationModuleMessages.OperationLog_ERR_MODULE_ID_EMPTY_82002));
+                    return eReturnCode;
                 }
 
                 CDBManager oSqlManager = new CDBManager(ref moBaton);
