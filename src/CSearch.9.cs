@@ -118,11 +118,11 @@ namespace PelvaNix
                                                                     {
                                                                         if (sGenralValue.Length > 0)
                                                                         {
-                                                                            sGenralValue = sGenralValue + " , " + "*_NCS_SINGLE_QUOTES_*" + Convert.ToString(oTools.CompileSQL((oDtList.Rows[value]["FIELD_VALUE"].ToString()).Replace("[", "[[]").Replace("_", "[_]"))) + "*_NCS_SINGLE_QUOTES_*";
+                                                                            sGenralValue = sGenralValue + " , " + "*_NCS_SINGLE_QUOTES_*" + Convert.ToString(oTools.CompileSQL(oDtList.Rows[value]["FIELD_VALUE"].ToString())) + "*_NCS_SINGLE_QUOTES_*";
                                                                         }
                                                                         else
                                                                         {
-                                                                            sGenralValue = sGenralValue + "*_NCS_SINGLE_QUOTES_*" + Convert.ToString(oTools.CompileSQL((oDtList.Rows[value]["FIELD_VALUE"].ToString()).Replace("[", "[[]").Replace("_", "[_]"))) + "*_NCS_SINGLE_QUOTES_*";
+                                                                            sGenralValue = sGenralValue + "*_NCS_SINGLE_QUOTES_*" + Convert.ToString(oTools.CompileSQL(oDtList.Rows[value]["FIELD_VALUE"].ToString())) + "*_NCS_SINGLE_QUOTES_*";
                                                                         }
                                                                     }
                                                                     else if (eMakeFor == CEnumerator.Search.MakeFilterFor.ORACLE)
@@ -172,11 +172,11 @@ namespace PelvaNix
 
                                                                     if (oDTColumnName.Rows[iMainIndex]["FIELD_NAME"].ToString().Equals("LOGIN_NAME_TO"))
                                                                     {
-                                                                        sQueryJoins = sQueryJoins + "INNER JOIN TRANS_TO_CC_DL_DET TCDD_TO_" + iRunningNumber + " ON " + sObjectID + "=TCDD_TO_" + iRunningNumber + ".TRANS_ID";
+                                                                        sQueryJoins = sQueryJoins + " INNER JOIN TRANS_TO_CC_DL_DET TCDD_TO_" + iRunningNumber + " ON " + sObjectID + "=TCDD_TO_" + iRunningNumber + ".TRANS_ID";
                                                                     }
                                                                     else if (oDTColumnName.Rows[iMainIndex]["FIELD_NAME"].ToString().Equals("LOGIN_NAME_CC"))
                                                                     {
-                                                                        sQueryJoins = sQueryJoins + "INNER JOIN TRANS_TO_CC_DL_DET TCDD_CC_" + iRunningNumber + " ON " + sObjectID + "=TCDD_CC_" + iRunningNumber + ".TRANS_ID";
+                                                                        sQueryJoins = sQueryJoins + " INNER JOIN TRANS_TO_CC_DL_DET TCDD_CC_" + iRunningNumber + " ON " + sObjectID + "=TCDD_CC_" + iRunningNumber + ".TRANS_ID";
                                                                     }
 
                                                                     if (sGenralValue.Length == 0)
