@@ -398,17 +398,21 @@ namespace PelvaNix
 
                 //--- ======================================  START - INPUT_SECURITY_DETAILS ========================================
                 // validate the corresponding security records in the INPUT_SECURITY_DETAILS table
-                arrDrTmpSecurities = oDsInput.Tables["INPUT_SECURITY_DETAILS"].Select("PROCESS_ID = " +
-                                                                                          oDsInput.Tables["INPUT_MAIN"].
-                                                                                              Rows[0]["PROCESS_ID"]);
-                // At least one security right must be supplied for the process. Returning here
-                // still lets the finally block add whatever table messages were already collected.
-                if (arrDrTmpSecurities == null || arrDrTmpSecurities.Length == 0)
+                int iMainRow = 0;
+                do
                 {
-                    // Return Message - 31: To proceed with this operation atleast one security right needs to be set
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 31));
-                    return eRetCode;
-                }
+                    arrDrTmpSecurities = oDsInput.Tables["INPUT_SECURITY_DETAILS"].Select("PROCESS_ID = " +
+                                                                                              oDsInput.Tables["INPUT_MAIN"].
+                                                                                                  Rows[iMainRow]["PROCESS_ID"]);
+                    // At least one security right must be supplied for each process. Returning here
+                    // still lets the finally block add whatever table messages were already collected.
+                    if (arrDrTmpSecurities == null || arrDrTmpSecurities.Length == 0)
+                    {
+                        // Return Message - 31: To proceed with this operation atleast one security right needs to be set
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 31));
+                        return eRetCode;
+                    }
+                } while (++iMainRow < oDsInput.Tables["INPUT_MAIN"].Rows.Count);
 
                 //---- Check the Mandatory and the Unique Columns in the INPUT_SECURITY_DETAILS table
                 sTables = "INPUT_SECURITY_DETAILS";
