@@ -550,8 +550,10 @@ namespace PelvaNix
                         {
                             if (oDsInput.Tables["INPUT_SECURITY_DETAILS"].Columns.Contains("FIELD_NAME") && oDsInput.Tables["INPUT_USERS"].Rows.Count > 0)
                             {
+                                for (int k = 0; k < oDsInput.Tables["INPUT_USERS"].Rows.Count; k++)
+                                {
                                 oDsInputUserTable = new DataSet();
-                                sLoginNames = oDsInput.Tables["INPUT_USERS"].Rows[0]["LOGIN_NAME"].ToString();
+                                sLoginNames = oDsInput.Tables["INPUT_USERS"].Rows[k]["LOGIN_NAME"].ToString();
                                 CSQLManager.MakeParm(ref oDsInputUserTable, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRINGTYPE, sLoginNames, CEnumerator.DBManager.DBOperators.EQUAL);
                                 CSQLManager.MakeParm(ref oDsInputUserTable, "GENO_KEY", CEnumerator.DBManager.DataTypes.INTEGERTYPE, iGenoKey.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
                                 if (oDBManager.GetFieldValue("SEC_GENEALOGY_USER","CAN_VIEW_WORK_IN_PROGRESS", ref iErrNum, oDsInputUserTable) == CEnumerator.ReturnCode.FAILURE)
@@ -608,6 +610,7 @@ namespace PelvaNix
                                         }                                        
                                     }
                                 }
+                                }
                             }
                         }
                     }
@@ -616,7 +619,10 @@ namespace PelvaNix
                     oAction = CEnumerator.ReturnCode.SUCCESS;
                 }
                 
-                oAction = ManageLog(CEnumerator.SecurityLevel.GENEALOGY, oDsInput, oDsUserParms, oDsGroupParms, oDsValidation, oLstFinalSQL, oLstFinalTableName);
+                if (oAction == CEnumerator.ReturnCode.SUCCESS || oSQL.Count == 0)
+                {
+                    oAction = ManageLog(CEnumerator.SecurityLevel.GENEALOGY, oDsInput, oDsUserParms, oDsGroupParms, oDsValidation, oLstFinalSQL, oLstFinalTableName);
+                }
             }
             catch (Exception e)
             {
