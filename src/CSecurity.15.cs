@@ -556,8 +556,8 @@ namespace PelvaNix
                                                                              sFieldsToValidate, sFieldsToCheckNulls);
 
                     // Security rows are matched to the first main row by PROCESS_ID. The value is
-                    // placed unquoted into the filter expression, so it is compared as a number.
-                    oDrErrors = oDsInput.Tables["INPUT_SECURITY_DETAILS"].Select("PROCESS_ID = " + oDsInput.Tables["INPUT_MAIN"].Rows[0]["PROCESS_ID"]);
+                    // placed quoted into the filter expression, so it is compared as a string.
+                    oDrErrors = oDsInput.Tables["INPUT_SECURITY_DETAILS"].Select("PROCESS_ID = '" + oDsInput.Tables["INPUT_MAIN"].Rows[0]["PROCESS_ID"].ToString().Replace("'", "''") + "'");
 
                     // With no matching security rows, the method returns FAILED at once. The
                     // finally block still appends any messages already collected for earlier
