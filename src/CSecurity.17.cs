@@ -52,8 +52,8 @@ namespace PelvaNix
                     return iReturnCode;
                 }
                 
-                Int32.TryParse(oDsInput.Tables["INPUT_MAIN"].ToString(), out iApplyToAllInGenealogy);
-                if (iApplyToAllInGenealogy != 0)
+                Int32.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["APPLY_TO _ALL_IN_GENEALOGY"].ToString(), out iApplyToAllInGenealogy);
+                if (iApplyToAllInGenealogy != 0 && iApplyToAllInGenealogy != 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Security, (int)Security.InvalidApplyToAllInGenealogyFlag));
                     storeRowInDictionary = false;
