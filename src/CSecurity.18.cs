@@ -208,7 +208,7 @@ namespace PelvaNix
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Document.Security), iSecurityId))
                             {
                                 arrMessageArgs = new List<string>();
-                                arrMessageArgs.Add(Enum.GetName(typeof(Wrench_Shared.CEnumerator.Document.Security), iSecurityId));
+                                arrMessageArgs.Add(iSecurityId.ToString());
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Generic, 29, arrMessageArgs));
                                 bSuccess = false;
                                 
@@ -218,7 +218,7 @@ namespace PelvaNix
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Task.Security), iSecurityId))
                             {
                                 arrMessageArgs = new List<string>();
-                                arrMessageArgs.Add(Enum.GetName(typeof(Wrench_Shared.CEnumerator.Task.Security), iSecurityId));
+                                arrMessageArgs.Add(iSecurityId.ToString());
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Generic, 29, arrMessageArgs));
                                 bSuccess = false;
                                
@@ -228,7 +228,7 @@ namespace PelvaNix
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.ChangeProposal.Security), iSecurityId))
                             {
                                 arrMessageArgs = new List<string>();
-                                arrMessageArgs.Add(Enum.GetName(typeof(Wrench_Shared.CEnumerator.ChangeProposal.Security), iSecurityId));
+                                arrMessageArgs.Add(iSecurityId.ToString());
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Generic, 29, arrMessageArgs));
                                 bSuccess = false;
                                 
@@ -238,7 +238,7 @@ namespace PelvaNix
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.ChangeNote.Security), iSecurityId))
                             {
                                 arrMessageArgs = new List<string>();
-                                arrMessageArgs.Add(Enum.GetName(typeof(Wrench_Shared.CEnumerator.ChangeNote.Security), iSecurityId));
+                                arrMessageArgs.Add(iSecurityId.ToString());
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Generic, 29, arrMessageArgs));
                                 bSuccess = false;
                                 
@@ -248,7 +248,7 @@ namespace PelvaNix
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Part.Security), iSecurityId))
                             {
                                 arrMessageArgs = new List<string>();
-                                arrMessageArgs.Add(Enum.GetName(typeof(Wrench_Shared.CEnumerator.Part.Security), iSecurityId));
+                                arrMessageArgs.Add(iSecurityId.ToString());
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Generic, 29, arrMessageArgs));
                                 bSuccess = false;
                                
@@ -258,7 +258,7 @@ namespace PelvaNix
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.ProductStructure.Security), iSecurityId))
                             {
                                 arrMessageArgs = new List<string>();
-                                arrMessageArgs.Add(Enum.GetName(typeof(Wrench_Shared.CEnumerator.ProductStructure.Security), iSecurityId));
+                                arrMessageArgs.Add(iSecurityId.ToString());
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Generic, 29, arrMessageArgs));
                                 bSuccess = false;
                                 
@@ -354,6 +354,7 @@ namespace PelvaNix
                 oDsParams = new DataSet();
                 for (int index = 0; index < oDsInput.Tables["INPUT_SECURITY_DETAILS"].Rows.Count; index++)
                 {
+                    sSecurityAccessField = string.Empty;
                     int.TryParse(oDsInput.Tables["INPUT_SECURITY_DETAILS"].Rows[index]["SECURITY_ID"].ToString(), out iSecurityId);
                     int.TryParse(oDsInput.Tables["INPUT_SECURITY_DETAILS"].Rows[index]["OBJECT_TYPE"].ToString(), out iObjectType);
                     switch (iObjectType)
