@@ -59,6 +59,14 @@ namespace PelvaNix
 
                         sSQL = CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.CORE, (int)CEnumerator.SQLQuery.GET_GENO_GROUP_SECURITY_DETAILS, oParamInfo), sTmpFieldList);
                     }
+                    else
+                    {
+                        oParamInfo = new List<string>();
+                        oParamInfo.Add(iGenoKey.ToString());
+                        oParamInfo.Add(iUserGroupID.ToString());
+
+                        sSQL = CSQLManager.GetSQL(CEnumerator.Modules.CORE, (int)CEnumerator.SQLQuery.GET_GENO_GROUP_SECURITY_DETAILS, oParamInfo);
+                    }
                 }
                 else
                 {
@@ -351,6 +359,14 @@ namespace PelvaNix
 
                         sSQL = CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.CORE, (int)CEnumerator.SQLQuery.GET_GENO_USER_SECURITY_DETAILS, oParamInfo), sTmpFieldList);
                     }
+                    else
+                    {
+                        oParamInfo = new List<string>();
+                        oParamInfo.Add(iGenoKey.ToString());
+                        oParamInfo.Add(sLoginName);
+
+                        sSQL = CSQLManager.GetSQL(CEnumerator.Modules.CORE, (int)CEnumerator.SQLQuery.GET_GENO_USER_SECURITY_DETAILS, oParamInfo);
+                    }
                 }
                 else
                 {
@@ -527,6 +543,10 @@ namespace PelvaNix
                 else if (iTeamTemplate == (int)CEnumerator.TemplateType.Team)
                 {
                     sSQL = CSQLManager.GetSQL(CEnumerator.Modules.CORE, (int)(CEnumerator.SQLQuery.GET_GROUP_WF_SECURITY_DETAILS), oParamInfo);
+                }
+                else
+                {
+                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.CORE, (int)CEnumerator.CoreMessages.PARAMS_CANNOT_BE_NULL_OR_EMPTY));
                 }
                 oDsResult = oDBManager.GetData(sSQL, false);
 
