@@ -705,9 +705,12 @@ namespace PelvaNix
                 // Convert List of orderIDs and Genokeys to comma seperated list to be placed in IN clause in the SQL.
                 if (iGenokey.Count > 0)
                 {
-                    // An empty genokey list leaves an empty string in the query, while the order
-                    // list gets "-1" below. The two lists are handled differently when empty.
+                    // An empty genokey list becomes "-1", as the order list does below.
                     sGenoKeyList = String.Join(",", iGenokey);
+                }
+                else
+                {
+                    sGenoKeyList = "-1";
                 }
                 if (iOrderID.Count > 0)
                 {
