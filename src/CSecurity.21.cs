@@ -243,11 +243,9 @@ namespace PelvaNix
 
                                 for (int i = 0; i < odrs.Length; i++)
                                 {
-                                    // If this value is empty or not a byte, Convert.ToByte throws.
-                                    // The catch then ends the whole method, and
-                                    // oDsRestricationInfo keeps only the rows added before that
-                                    // point.
-                                    lbExcludeActiveWFUser = Convert.ToByte(odrs[i]["EXCLUDE_ACTIVE_WF_USER"].ToString());
+                                    // If this value is empty or not a byte, it is read as 0, so
+                                    // the row applies to every user.
+                                    byte.TryParse(odrs[i]["EXCLUDE_ACTIVE_WF_USER"].ToString(), out lbExcludeActiveWFUser);
                                     // A row with EXCLUDE_ACTIVE_WF_USER = 1 hides the field only
                                     // from users who are not active workflow users. Once
                                     // lbShowProperty is set, it stays set for the remaining rows
