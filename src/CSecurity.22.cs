@@ -299,7 +299,7 @@ namespace PelvaNix
                 loMessage = new List<CMessage>();
                 // A wrong table count adds a message but does not stop validation, so the other
                 // problems are still reported.
-                if (oDsInput.Tables.Count != 2)
+                if (oDsInput.Tables.Count != 3)
                 {
                     loMessage.Add(CMsgManager.GetMessage(CEnumerator.Modules.TASKSCHEDULE, (int)MessageBank.TaskSchedule.WrongNumberOfInputTables, null, (int)CEnumerator.Language.ENG));
                 }
