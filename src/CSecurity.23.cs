@@ -99,12 +99,9 @@ namespace PelvaNix
                         if (oDsInput.Tables["INPUT_ADD_PROPERTY_OBJECT_DTL"].Rows[i]["EXCLUDE_ACTIVE_WF_USER"].ToString().Length > 0)
                         {
                             int Flag = -1;
-                            // A value that does not parse leaves Flag at 0, because TryParse sets
-                            // its output to 0 on failure. That means non-numeric text passes this
-                            // check as if it were "0". Only parsed values other than 0 or 1 are
-                            // rejected.
-                            int.TryParse(oDsInput.Tables["INPUT_ADD_PROPERTY_OBJECT_DTL"].Rows[i]["EXCLUDE_ACTIVE_WF_USER"].ToString(),out Flag);
-                            if (Flag !=1 && Flag !=0)
+                            // A value that does not parse is rejected, as is any parsed value
+                            // other than 0 or 1.
+                            if (!int.TryParse(oDsInput.Tables["INPUT_ADD_PROPERTY_OBJECT_DTL"].Rows[i]["EXCLUDE_ACTIVE_WF_USER"].ToString(),out Flag) || (Flag !=1 && Flag !=0))
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COMMON, (int)CEnumerator.Common.ARGUMENT_VALUE_ERROR));
                                 blnValidateFlag = false;
@@ -177,19 +174,19 @@ namespace PelvaNix
                         if (oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[i]["EXCLUDE_ACTIVE_WF_USER"].ToString().Length > 0)
                         {
                             int Flag = -1;
-                            int.TryParse(oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[i]["EXCLUDE_ACTIVE_WF_USER"].ToString(), out Flag);
-                            if (Flag != 1 && Flag != 0)
+                            if (!int.TryParse(oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[i]["EXCLUDE_ACTIVE_WF_USER"].ToString(), out Flag) || (Flag != 1 && Flag != 0))
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COMMON, (int)CEnumerator.Common.ARGUMENT_VALUE_ERROR));
                                 blnValidateFlag = false;
                             }
                         }
                         // The update is rejected when the target row already holds the same
-                        // ORDER_ID and GENO_KEY values that are given. The exclude flag is not
-                        // part of this comparison, so a change to the flag alone is reported as
-                        // NO_CHANGES_MADE.
+                        // ORDER_ID and GENO_KEY values that are given. The exclude flag, taken as
+                        // "0" when blank, is also part of this comparison, so a change to the flag
+                        // alone is accepted.
                         dsParam = new DataSet();
                         CSQLManager.MakeParm(ref dsParam, "SEC_OBJECT_DTL_ID", CEnumerator.DBManager.DataTypes.STR, oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[i]["SEC_OBJECT_DTL_ID"].ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                        CSQLManager.MakeParm(ref dsParam, "EXCLUDE_ACTIVE_WF_USER", CEnumerator.DBManager.DataTypes.STR, oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[i]["EXCLUDE_ACTIVE_WF_USER"].ToString().Length > 0 ? oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[i]["EXCLUDE_ACTIVE_WF_USER"].ToString() : "0", CEnumerator.DBManager.DBOperators.EQUAL);
                         if (oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[i]["ORDER_ID"].ToString().Length > 0)
                         {
                             CSQLManager.MakeParm(ref dsParam, "ORDER_ID", CEnumerator.DBManager.DataTypes.STR, oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[i]["ORDER_ID"].ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
