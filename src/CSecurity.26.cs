@@ -172,22 +172,28 @@ namespace PelvaNix
                         }
                     }
 
-                    // The duplicate check for update rows looks for other detail rows with the
-                    // same combination, keyed by SEC_OBJECT_DTL_ID.
-                    oDsInputTmp = new DataSet();
-                    CSQLManager.MakeParm(ref oDsInputTmp, "SEC_OBJECT_DTL_ID", CEnumerator.DBManager.DataTypes.Int, oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[nRow]["SEC_OBJECT_DTL_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                    if (oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[nRow]["ORDER_ID"].ToString().Length > 0)
+                    // The duplicate check for update rows looks for other detail rows under the
+                    // same header with the same combination, leaving out the row being updated.
+                    // A row that gives neither value keeps its stored combination and is not checked.
+                    if (oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[nRow]["ORDER_ID"].ToString().Length > 0 || oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[nRow]["GENO_KEY"].ToString().Length > 0)
                     {
-                        CSQLManager.MakeParm(ref oDsInputTmp, "ORDER_ID", CEnumerator.DBManager.DataTypes.Int, oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[nRow]["ORDER_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                    }
-                    if (oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[nRow]["GENO_KEY"].ToString().Length > 0)
-                    {
-                        CSQLManager.MakeParm(ref oDsInputTmp, "GENO_KEY", CEnumerator.DBManager.DataTypes.Int, oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[nRow]["GENO_KEY"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                    }
-                    if (oDBManager.GetRowCount("SEC_USER_PROPERTY_OBJECT_DTL", "SEC_OBJECT_DTL_ID", oDsInputTmp) > 0)
-                    {
-                        this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL, 37), CEnumerator.MessageType.Error);
-                        isValidated = false;
+                        oDsInputTmp = new DataSet();
+                        CSQLManager.MakeParm(ref oDsInputTmp, "SEC_USER_PROPERTY_ID", CEnumerator.DBManager.DataTypes.Int, oDsInput.Tables["INPUT_MAIN"].Rows[0]["SEC_USER_PROPERTY_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                        if (oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[nRow]["ORDER_ID"].ToString().Length > 0)
+                        {
+                            CSQLManager.MakeParm(ref oDsInputTmp, "ORDER_ID", CEnumerator.DBManager.DataTypes.Int, oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[nRow]["ORDER_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                        }
+                        if (oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[nRow]["GENO_KEY"].ToString().Length > 0)
+                        {
+                            CSQLManager.MakeParm(ref oDsInputTmp, "GENO_KEY", CEnumerator.DBManager.DataTypes.Int, oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[nRow]["GENO_KEY"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                        }
+                        var nMatchCount = oDBManager.GetRowCount("SEC_USER_PROPERTY_OBJECT_DTL", "SEC_USER_PROPERTY_ID", oDsInputTmp);
+                        CSQLManager.MakeParm(ref oDsInputTmp, "SEC_OBJECT_DTL_ID", CEnumerator.DBManager.DataTypes.Int, oDsInput.Tables["INPUT_UPDATE_PROPERTY_OBJECT_DTL"].Rows[nRow]["SEC_OBJECT_DTL_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                        if (nMatchCount - oDBManager.GetRowCount("SEC_USER_PROPERTY_OBJECT_DTL", "SEC_OBJECT_DTL_ID", oDsInputTmp) > 0)
+                        {
+                            this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BL, 37), CEnumerator.MessageType.Error);
+                            isValidated = false;
+                        }
                     }
 
                 }
