@@ -411,8 +411,10 @@ namespace PelvaNix
                         sIDs = sIDs + iId.ToString() + ",";
                 }
                 // Removes the trailing comma left by the loop. If the list is empty or none of its
-                // entries parse, sIDs stays empty and the clause becomes "IN()".
+                // entries parse, the clause becomes "IN(NULL)", which matches no rows.
                 sIDs = sIDs.TrimEnd(',');
+                if (sIDs.Length == 0)
+                    sIDs = "NULL";
 
                 sParameters = new List<string>();
                 if (eSecurityType == CEnumerator.Security.PropertySecurityType.User)
@@ -432,8 +434,7 @@ namespace PelvaNix
                     sQuery = CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.Utilities, (int)CUtility.DBQueryID.Security_QUERY.PROPERTY_SEC_GROUOP, sParameters), 0, "");
                 }
                 CDBManager Dbman = new CDBManager(ref moBaton);
-                // Any failure in the query, including one on an empty IN list, is caught below and
-                // leaves oDS as the empty DataSet.
+                // Any failure in the query is caught below and leaves oDS as the empty DataSet.
                 oDS = Dbman.GetData(sQuery);
 
                 
