@@ -75,8 +75,6 @@ namespace PelvaNix
                     return oRiskActionDetailsResponse;
                 }
 
-                oDiag.WrenchDiagnosis();
-
                 lstGetQueryType = new List<long>();
                 lstRiskActionId = new List<Int64>();
 

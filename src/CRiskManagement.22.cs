@@ -36,8 +36,6 @@ namespace PelvaNix
                     return oRiskActionListResponse;
                 }
 
-                moDiagnostics.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.EnterMethod);
-
                 for (Int32 i = 0; i < oRiskActionListRequest.objectProperties.Count; i++)
                 {
                     if (oRiskActionListRequest.objectProperties[i].PROPERTY is string && (oRiskActionListRequest.objectProperties[i].PROPERTY as string).ToUpper() == "RISK_ID" && oRiskActionListRequest.objectProperties[i].PROPERTY_VALUE is long)
