@@ -34,7 +34,7 @@ namespace PelvaNix
             DataResponse oDataResponse = null;
             long moRiskID = -1;
             List<long> laRiskIDs = null;
-            List<int> laRiskIDList = null;
+            List<long> laRiskIDList = null;
             bool lbAllData = false;
             string lsRiskIDs = string.Empty;
 
@@ -51,7 +51,7 @@ namespace PelvaNix
                 }
 
                 laRiskIDs = new List<long>();
-                laRiskIDList = new List<int>();
+                laRiskIDList = new List<long>();
 
                 for (int i = 0; i < oRiskDetailsRequest.objectProperties.Count; i++)
                 {
@@ -71,17 +71,17 @@ namespace PelvaNix
                         {
                             // A List<int> value replaces any IDs gathered from earlier RISK_ID
                             // entries; it is not merged with them.
-                            laRiskIDList = new List<int>();
-                            laRiskIDList = oRiskDetailsRequest.objectProperties[i].PROPERTY_VALUE;
+                            laRiskIDList = new List<long>();
+                            laRiskIDList = ((List<int>)oRiskDetailsRequest.objectProperties[i].PROPERTY_VALUE).ConvertAll(x => (long)x);
                         }
                         else
                         {
                             // Any other value is assumed to support ToObject, as a JSON array
-                            // does. It is converted to List<int> and appended, so several such
+                            // does. It is converted to List<long> and appended, so several such
                             // entries add up.
                             if (oRiskDetailsRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>() is List<long>)
                             {
-                                laRiskIDList.AddRange(oRiskDetailsRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<int>>());
+                                laRiskIDList.AddRange(oRiskDetailsRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>());
                             }
 
                         }
