@@ -226,6 +226,10 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oRisk.ManageRiskNotify(new RiskActionDetail { riskAction = oPumps.riskAction, riskNotify = new List<RiskNotify> { new RiskNotify { NOTIFY_USER_ID = 1, NOTIFICATION_TYPE = 1, OPERATION_ID = 20 } } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Empty(Rows(oRisk.GetRiskDetails(oFloodId), "RISK_NOTIFY_DTL"));
+            // One user notified by two types at once; one of them taken off and given again in one request.
+            Assert.True(oRisk.ManageRiskNotify(new RiskActionDetail { riskAction = oPumps.riskAction, riskNotify = new List<RiskNotify> { new RiskNotify { NOTIFY_USER_ID = 1, NOTIFICATION_TYPE = 1, OPERATION_ID = 19 }, new RiskNotify { NOTIFY_USER_ID = 1, NOTIFICATION_TYPE = 2, OPERATION_ID = 19 } } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oRisk.ManageRiskNotify(new RiskActionDetail { riskAction = oPumps.riskAction, riskNotify = new List<RiskNotify> { new RiskNotify { NOTIFY_USER_ID = 1, NOTIFICATION_TYPE = 2, OPERATION_ID = 20 }, new RiskNotify { NOTIFY_USER_ID = 1, NOTIFICATION_TYPE = 2, OPERATION_ID = 19 } } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(2, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_NOTIFY_DTL").Count);
             Assert.True(oRisk.ManageRiskRegisterResponseDetails(new RiskDetail { risk = oFlood.risk, riskRegisterResponseDetails = new List<RiskRegisterResponseDetails> { new RiskRegisterResponseDetails { RISK_RESPONSE = "Pump out", OPERATION_ID = 24 }, new RiskRegisterResponseDetails { RISK_RESPONSE = "Seal walls", OPERATION_ID = 24 } } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new object[] { "Pump out", "Seal walls" }, Rows(oRisk.GetRiskDetails(oFloodId), "RISK_RESPONSE_DTL").Select(r => r["RISK_RESPONSE"]));
             List<Dictionary<string, object>> oResponses = Rows(oRisk.GetRiskDetails(oFloodId), "RISK_RESPONSE_DTL");
