@@ -244,7 +244,6 @@ namespace PelvaNix.Tests
             DataSet LinkTypes(int iXRefEnabled, params int[] aiTypes)
             {
                 DataSet oInput = ProjectTests.ProjectInput(oProjects.GetSchemaManageDocLinkTypes(), iOrderId);
-                oInput.Tables["INPUT_MAIN"].Columns.Add("XREF_ENABLED", typeof(int));
                 oInput.Tables["INPUT_MAIN"].Rows[0]["XREF_ENABLED"] = iXRefEnabled;
                 foreach (int iType in aiTypes)
                 {
