@@ -387,12 +387,12 @@ namespace PelvaNix
 
                 oTools = new CTools(ref moBaton);
 
-                if (oList.Count > 0)
+                if (oList.Count > 0 || (oDSCustomProperties != null && oDSCustomProperties.Tables.Count == 2 && oDSCustomProperties.Tables[0].Rows.Count > 0 && oDSCustomProperties.Tables[1].Rows.Count > 0))
                 {
                     // The whole batch of removes, adds and updates runs first; custom properties
                     // are saved only after it succeeds, so the new ORD_SYS_ID rows already exist
                     // when properties are attached to them.
-                    if (objDb.ExecuteSQL(oList) == ReturnCode.Success)
+                    if (oList.Count == 0 || objDb.ExecuteSQL(oList) == ReturnCode.Success)
                     {
                         // Saving is skipped unless both the header table and the property table
                         // hold rows.
@@ -421,8 +421,8 @@ namespace PelvaNix
                 }
                 else
                 {
-                    // Nothing to write gives NoDBTransaction rather than Success, which is not
-                    // Success, so the finally block rolls back the transaction opened above.
+                    // Nothing to write and no properties to save gives NoDBTransaction rather
+                    // than Success, so the finally block rolls back the transaction opened above.
                     eRetVal = ReturnCode.NoDBTransaction;
                 }
 
