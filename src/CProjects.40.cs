@@ -476,6 +476,8 @@ namespace PelvaNix
 
                         if (objDb.DBTransaction(DBTransactionCode.Rollback) != ReturnCode.Success)
                         {
+                            if (oTools == null)
+                                oTools = new CTools(ref moBaton);
                             oTools.TransactionErrorLogger("Method Name :Manage System" + "\t" + " Transaction Rollback Failed");
                             eRetVal = ReturnCode.Failure;
                         }
