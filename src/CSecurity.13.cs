@@ -130,7 +130,9 @@ namespace PelvaNix
                     blnReturnGroup = oTools.ValidateInputDataTable(Modules.BizLogic, ref oMessages, ref oDsInput, strTableName, strColumnsList, strKeyColumns);
 
                     // Validate Input security details table
-                    oDrRows = oDsInput.Tables["INPUT_SECURITY_DETAILS"].Select("PROCESS_ID = " + oDsInput.Tables["INPUT_MAIN"].Rows[0]["PROCESS_ID"]?.ToString());
+                    for (int iMainRow = 0; iMainRow < oDsInput.Tables["INPUT_MAIN"].Rows.Count; iMainRow++)
+                    {
+                    oDrRows = oDsInput.Tables["INPUT_SECURITY_DETAILS"].Select("PROCESS_ID = " + oDsInput.Tables["INPUT_MAIN"].Rows[iMainRow]["PROCESS_ID"]?.ToString());
                     if (oDrRows == null || oDrRows.Length == 0)
                     {
                         // No security details selected
@@ -139,6 +141,7 @@ namespace PelvaNix
                         // The result stays Failed, and the finally block still merges any messages
                         // collected so far.
                         return functionReturnValue;
+                    }
                     }
 
                     strTableName = "INPUT_SECURITY_DETAILS";

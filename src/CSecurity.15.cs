@@ -555,9 +555,11 @@ namespace PelvaNix
                     blnGroups = oTools.ValidateInputDataTable(CEnumerator.Modules.SEC, ref oMessages, ref oDsInput, sTableName,
                                                                              sFieldsToValidate, sFieldsToCheckNulls);
 
-                    // Security rows are matched to the first main row by PROCESS_ID. The value is
+                    // Security rows are matched to each main row by PROCESS_ID. The value is
                     // placed quoted into the filter expression, so it is compared as a string.
-                    oDrErrors = oDsInput.Tables["INPUT_SECURITY_DETAILS"].Select("PROCESS_ID = '" + oDsInput.Tables["INPUT_MAIN"].Rows[0]["PROCESS_ID"].ToString().Replace("'", "''") + "'");
+                    for (int iMainRow = 0; iMainRow < oDsInput.Tables["INPUT_MAIN"].Rows.Count; iMainRow++)
+                    {
+                    oDrErrors = oDsInput.Tables["INPUT_SECURITY_DETAILS"].Select("PROCESS_ID = '" + oDsInput.Tables["INPUT_MAIN"].Rows[iMainRow]["PROCESS_ID"].ToString().Replace("'", "''") + "'");
 
                     // With no matching security rows, the method returns FAILED at once. The
                     // finally block still appends any messages already collected for earlier
@@ -567,6 +569,7 @@ namespace PelvaNix
                         /* INPUT SECURITY ITEM */
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.SEC, CEnumerator.SEC.InputColumns.SECURITIES, null, (int)CEnumerator.Language.ENGLISH));
                         return CEnumerator.ReturnCode.FAILED;
+                    }
                     }
                     sTableName = "INPUT_SECURITY_DETAILS";
                     sFieldsToValidate = "PROCESS_ID,SECURITY_ID,VALUE";

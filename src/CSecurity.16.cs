@@ -426,11 +426,14 @@ namespace PelvaNix
                     sUniqueKeys = string.Empty;
                     groupsStatus = oTools.ValidateInputDataTable(CEnumerator.Modules.Masters, ref omessageOutputList, ref oDsInput, sTableName, sSchemaList, sUniqueKeys);
 
-                    foundRow = oDsInput.Tables["INPUT_SECURITY_DETAILS"].Select("PROCESS_ID = " + oDsInput.Tables["INPUT_MAIN"].Rows[0]["PROCESS_ID"]);
+                    for (int iMainRow = 0; iMainRow < oDsInput.Tables["INPUT_MAIN"].Rows.Count; iMainRow++)
+                    {
+                    foundRow = oDsInput.Tables["INPUT_SECURITY_DETAILS"].Select("PROCESS_ID = " + oDsInput.Tables["INPUT_MAIN"].Rows[iMainRow]["PROCESS_ID"]);
                     if (foundRow == null || foundRow.Length == 0)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Masters, 31));
                         return nReturnCode;
+                    }
                     }
                     sTableName = "INPUT_SECURITY_DETAILS";
                     sSchemaList = "PROCESS_ID,SECURITY_ID,VALUE";

@@ -50,17 +50,19 @@ namespace PelvaNix
                     sRequiredColumns = "PROCESS_ID,WF_ID,TEAM_TEMPLATE,STAGE_ID";
                     sPrimaryColumns = "PROCESS_ID,WF_ID,TEAM_TEMPLATE,STAGE_ID";
                     bSuccess = oTools.ValidateInputDataTable(Wrench_Shared.CEnumerator.Modules.Generic, ref messages, ref oDsInput, sTableNames, sRequiredColumns, sPrimaryColumns);
-                    // Only detail rows whose PROCESS_ID equals the first INPUT_MAIN row's
-                    // PROCESS_ID are counted here, and only the first main row is read. This line
-                    // runs even if the INPUT_MAIN check failed. A missing table, row or column
-                    // throws, and the catch reports it as generic message 1.
-                    arrDataRows = oDsInput.Tables["INPUT_SECURITY_DETAILS"].Select("PROCESS_ID = " + oDsInput.Tables["INPUT_MAIN"].Rows[0]["PROCESS_ID"] ?.ToString());
+                    // Each INPUT_MAIN row needs detail rows with its PROCESS_ID. This check runs
+                    // even if the INPUT_MAIN check failed. A missing table or column throws, and
+                    // the catch reports it as generic message 1.
+                    for (int iMainRow = 0; iMainRow < oDsInput.Tables["INPUT_MAIN"].Rows.Count; iMainRow++)
+                    {
+                    arrDataRows = oDsInput.Tables["INPUT_SECURITY_DETAILS"].Select("PROCESS_ID = " + oDsInput.Tables["INPUT_MAIN"].Rows[iMainRow]["PROCESS_ID"] ?.ToString());
                     // No detail row for this process stops validation here with F. The second
                     // table check does not run.
                     if (arrDataRows == null || arrDataRows.Length == 0)
                     {
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Generic, 31));
                         return eReturn;
+                    }
                     }
                     sTableNames = "INPUT_SECURITY_DETAILS";
                     sRequiredColumns = "PROCESS_ID,SECURITY_ID,OBJECT_TYPE,VALUE";
