@@ -369,10 +369,8 @@ namespace PelvaNix
                         if (oDsInput.Tables["INPUT_ADD_PROPERTY_OBJECT_DTL"].Rows[i]["EXCLUDE_ACTIVE_WF_USER"].ToString().Length > 0)
                         {
                             int oExculWF = -1;
-                            // Text that does not parse becomes 0 through TryParse. It is accepted
-                            // only if 0 happens to equal the Yes or No value.
-                            int.TryParse(oDsInput.Tables["INPUT_ADD_PROPERTY_OBJECT_DTL"].Rows[i]["EXCLUDE_ACTIVE_WF_USER"].ToString(), out oExculWF);
-                            if (oExculWF != (int)YesNoFlag.Yes && oExculWF != (int)YesNoFlag.No)
+                            // Text that does not parse is refused, as is a value other than Yes or No.
+                            if (!int.TryParse(oDsInput.Tables["INPUT_ADD_PROPERTY_OBJECT_DTL"].Rows[i]["EXCLUDE_ACTIVE_WF_USER"].ToString(), out oExculWF) || (oExculWF != (int)YesNoFlag.Yes && oExculWF != (int)YesNoFlag.No))
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.wrench, (int)GlobalMessages.MsgCode.InvalidNumParameter), ReturnCode.Failure);
                                 bIsValid = false;
