@@ -451,6 +451,15 @@ namespace PelvaNix.Tests
 
             fnStageRight(1);
             Assert.Equal(CEnumerator.SecurityAccess.Allow, oCheck.CheckSecurity(CEnumerator.Objects.ProductStructure, 10050, CEnumerator.ProductStructure.Security.CanEdit, sUser));
+
+            // A row of an object type with no workflow rights names no right: it leaves the right of the row before it.
+            Give(oAdmin, SecurityLevel.Workflow, d =>
+            {
+                d.Tables["INPUT_MAIN"].Rows.Add(1, 10050, 2, (int)CEnumerator.WorkflowTypes.ControlledWorkflow);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.ProductStructure.Security.CanEdit, (int)CEnumerator.ObjectType.ProductStructure, 1);
+                d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, 1, 999, 0);
+            });
+            Assert.Equal(CEnumerator.SecurityAccess.Allow, oCheck.CheckSecurity(CEnumerator.Objects.ProductStructure, 10050, CEnumerator.ProductStructure.Security.CanEdit, sUser));
         }
 
         #endregion
