@@ -99,8 +99,8 @@ namespace PelvaNix
 
                 if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Any(p => p != null && p.Split(',').Any(f => !f.Trim().All(c => char.IsLetterOrDigit(c) || c == '_' || c == '.')))) { throw new ArgumentException("Invalid filter property name."); }
                 if (oDataRequest.filterProperties != null && oDataRequest.filterProperties.Count > 0) { sListOfFields = String.Join(",", oDataRequest.filterProperties); }
-                if (oDataRequest.groupByProperties != null && oDataRequest.groupByProperties.Count > 0) { lstGroupByFields = oDataRequest.groupByProperties; }
-                if (oDataRequest.sortByProperties != null && oDataRequest.sortByProperties.Count > 0) { sOrderByFields = String.Join(",", oDataRequest.sortByProperties); sOrderByField = sOrderByFields; }
+                if (oDataRequest.groupByProperties != null && oDataRequest.groupByProperties.Count > 0) { lstGroupByFields = oDataRequest.groupByProperties.Where(f => IsPlainSqlField(f, false)).ToList(); }
+                if (oDataRequest.sortByProperties != null && oDataRequest.sortByProperties.Count > 0) { sOrderByFields = String.Join(",", oDataRequest.sortByProperties.Where(f => f != null).SelectMany(f => f.Split(',')).Where(f => IsPlainSqlField(f, true))); sOrderByField = sOrderByFields; }
 
 
                 if (oDataRequest.filterCriteria != null && oDataRequest.filterCriteria.Count > 0)
