@@ -820,7 +820,7 @@ namespace PelvaNix
                                                             if (array.Length > 0)
 
                                                             {
-                                                                List<Int32> lstInt = oDs2.Tables[0].AsEnumerable().Select(o => o.Field<Int32>("SL_NO")).ToList();
+                                                                List<Int32> lstInt = oDs2.Tables[0].AsEnumerable().Where(row => !row.IsNull("SL_NO")).Select(o => o.Field<Int32>("SL_NO")).ToList();
 
                                                                 if (lstInt != null && lstInt.Count > 0)
                                                                 {
@@ -894,7 +894,7 @@ namespace PelvaNix
                                             else
                                             {
 
-                                                List<Int32> lstInt = oDs2.Tables[0].AsEnumerable().Where(row => row.Field<Int32>("FOLDER_ID") == liFolderIds[jCount]).Select(o => o.Field<Int32>("SL_NO")).ToList();
+                                                List<Int32> lstInt = oDs2.Tables[0].AsEnumerable().Where(row => row.Field<Int32>("FOLDER_ID") == liFolderIds[jCount] && !row.IsNull("SL_NO")).Select(o => o.Field<Int32>("SL_NO")).ToList();
                                                 if (lstInt != null && lstInt.Count > 0)
                                                 {
                                                     sqNo = lstInt.Max() + 1;
