@@ -145,6 +145,15 @@ namespace PelvaNix.Tests
             Assert.Contains("The rules of the personal folder are missing.", oNone.ProcessDetails.SelectMany(d => d.Errors));
         }
 
+        /// <summary>The rules of a folder not yet created (no FOLDER_ID) pass their check, default-property rules too (Mend CPersonalFolder.26).</summary>
+        [Fact]
+        public void RulesOfANewFolderAreValidated()
+        {
+            PersonalFolder oRules = Folder(1, null);
+            oRules.personalFolderRules = new List<PersonalFolderRule> { new PersonalFolderRule { OPERATION_ID = (int)CEnumerator.Operation.DefaultProperty, SL_NO = 1, PF_CRITERIA_ID = 1 } };
+            AssertSucceeded(new GateWay.CPersonalFolder().ValidateMangePersonalFolderRule(new PersonalFolderCreateRequest { Token = Open(17083), personalfolder = new List<PersonalFolder> { oRules } }));
+        }
+
         private static PersonalFolder Folder(int iProcess, int? iFolderId, int? iParentId = null, string sName = null)
         {
             return new PersonalFolder
