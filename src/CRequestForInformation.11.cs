@@ -280,11 +280,11 @@ namespace PelvaNix
                
 
                 CUtility oUtility = new CUtility(ref moBaton);
-                // If the audit log cannot be written, retCode returns as Fail or PassWithError. On
-                // Fail the whole update is rolled back, even though mail may already have gone
-                // out.
+                // If the audit log cannot be written, retCode returns as Fail and the whole update
+                // is rolled back, even though mail may already have gone out.
                 if (oUtility.LogOperation(lstLogDetails) != CEnumerator.ReturnCode.Pass)
                 {
+                    retCode = CEnumerator.ReturnCode.Fail;
                     return retCode;
                 }
 

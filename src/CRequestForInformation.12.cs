@@ -191,11 +191,13 @@ namespace PelvaNix
 
                 CUtility oUtility = new CUtility(ref moBaton);
 
-                // If logging the audit trail fails, returnCode is still Failed (or AMAlert if mail
-                // failed), so the finally block rolls back only in the Failed case; an AMAlert run
-                // with a logging failure still commits.
+                // If logging the audit trail fails, returnCode is set to Failed, so the finally
+                // block rolls back, also after a failed mail.
                 if (oUtility.LogOperation(logDetails) != CEnumerator.ReturnCode.AOK)
+                {
+                    returnCode = CEnumerator.ReturnCode.Failed;
                     return returnCode;
+                }
 
                 // Keeps AMAlert from the mail step; only a fully clean run reports AOK.
                 if (returnCode != CEnumerator.ReturnCode.AMAlert)
@@ -513,7 +515,10 @@ namespace PelvaNix
                 CUtility oUtility = new CUtility(ref moBaton);
 
                 if (oUtility.LogOperation(logDetails) != CEnumerator.ReturnCode.AOK)
+                {
+                    returnCode = CEnumerator.ReturnCode.Failed;
                     return returnCode;
+                }
 
 
                 if (returnCode != CEnumerator.ReturnCode.AMAlert)

@@ -306,11 +306,13 @@ namespace PelvaNix
                 if (SendMail(rfiId, conversationId, RequestForInformation.Operations.REPLY_FORWARD) != CEnumerator.ReturnCode.Success)
                     nReturnCode = CEnumerator.ReturnCode.Successful;
                 CUtility utility = new CUtility(ref moBaton);
-                // If writing the audit log fails, the transaction rolls back, unless mail has
-                // already failed. In that case the result is already Successful and the work is
-                // committed.
+                // If writing the audit log fails, the result is Failure and the transaction rolls
+                // back, also after a failed mail.
                 if (utility.LogOperation(logDetails) != ReturnCode.Success)
+                {
+                    nReturnCode = ReturnCode.Failure;
                     return nReturnCode;
+                }
                 // Keeps Successful when it was set by a mail failure. Only a clean run becomes
                 // Success.
                 if(nReturnCode != CEnumerator.ReturnCode.Successful)
