@@ -227,6 +227,28 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// An edit that changes an RFI's type without restating its project checks the type on the RFI's stored project and is saved;
+        /// a raise of an unknown type whose category is not given is refused with the messages of its checks.
+        /// </summary>
+        [Fact]
+        public void AnEditChecksTheTypeOnTheStoredProjectAndAnUnknownTypeWithoutCategoryIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, int iTypeId) = RfiProject(73300);
+            CRequestForInformation oRfi = new CRequestForInformation(ref oBaton);
+            RFI oRaised = NewRfi(iOrderId, iTypeId, "Piles");
+            Assert.True(oRfi.CreateRFI(oRaised) == ReturnCode.Success, TenderTests.Said(oBaton));
+            int iGeneral = iTypeId + 1;
+            Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 2, {1}, {2}::int) RETURNING RFI_TYPE_ID", iGeneral.ToString(), Unique("General"), ((int)CEnumerator.RequestForInformation.Category.GENERAL).ToString());
+            Assert.True(oRfi.EditRFI(new RFI { rfiDetails = new RfiDetails { RFI_ID = oRaised.rfiDetails.RFI_ID, RFI_TYPE_ID = iGeneral } }) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal(iGeneral.ToString(), Scalar("SELECT RFI_TYPE_ID || '' FROM RFI_HDR WHERE RFI_ID = {0}::int", oRaised.rfiDetails.RFI_ID.ToString()));
+            RFI oUnknown = NewRfi(iOrderId, -1, "Anchors");
+            oUnknown.rfiDetails.RFI_CATEGORY = null;
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oRfi.CreateRFI(oUnknown));
+            Assert.Equal(new[] { "Choose an RFI type configured for the project.", "Give the contract reference of the RFI." }, oBaton.Messages.Select(m => m.Message).ToArray());
+        }
+
+        /// <summary>
         /// Job 43: a user of the origin of an RFI's creator reads the RFI, unless it is confidential (CanUserDoThisOperation reads
         /// the creator's origin and IS_CONFIDENTIAL from RFI #1).
         /// </summary>
