@@ -337,10 +337,10 @@ namespace PelvaNix
                     oDsUser = oDBManager.GetData(asSQLsCollection);
 
                     // The count comparison also runs when the query returns no row, so a list in
-                    // which no user matches is reported too. Repeated ids also raise
-                    // userIds.Length above the number of distinct users, which triggers the
-                    // message. For example, ids 5,5 against one stored user gives 1 != 2.
-                    if (oDsUser != null && oDsUser.Tables.Count > 0 && oDsUser.Tables[0].Rows.Count != userIds.Length)
+                    // which no user matches is reported too. The stored users are compared with the
+                    // distinct ids, as a user may have several lock exceptions: ids 5,5 against one
+                    // stored user gives 1 == 1.
+                    if (oDsUser != null && oDsUser.Tables.Count > 0 && oDsUser.Tables[0].Rows.Count != userIds.Distinct().Count())
                     {
 
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Activity, (int)CEnumerator.Activity.ActivityValidationCodes.UserNotValid, null, (int)CEnumerator.MessageType.Error), "", -1, -1, "");
