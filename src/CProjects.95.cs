@@ -366,6 +366,7 @@ namespace PelvaNix
                             return LenReturnCode;
                         }
 
+                        lblnActualdate = true;
                         if (!DateTime.TryParse(oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["ACTUAL_DATE"].ToString(), out ldActualDate))
                         {
                             lblnActualdate = false;
