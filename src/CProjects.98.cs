@@ -138,7 +138,7 @@ namespace PelvaNix
                     sParm.Add(iOrderID.ToString());
                     sSqlArray.Add(CSQLManager.GetSQL(CEnumerator.Modules.CProjects, CProjectsConstant.TransTypeDml, sParm));
 
-                    sDistLstId = string.Join(",", oDsInput.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP"].AsEnumerable().Select(row => row.Field<int?>("DIST_LIST_ID") + "").Distinct().ToArray().Where(removevalue => removevalue != null).ToArray());
+                    sDistLstId = string.Join(",", oDsInput.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP"].AsEnumerable().Select(row => row.Field<int?>("DIST_LIST_ID") + "").Distinct().ToArray().Where(removevalue => removevalue != "").ToArray());
                     sParm = new List<string>();
                     sParm.Add(sDistLstId);
                     sSqlArray.Add(CSQLManager.GetSQL(CEnumerator.Modules.CWorkgroup, CWorkgroupConstant.DistributionListWithZeroTable, sParm));
@@ -194,7 +194,7 @@ namespace PelvaNix
                     sParm.Add(iOrderID.ToString());
                     sSqlArray.Add(CSQLManager.GetSQL(CEnumerator.Modules.CProjects, CProjectsConstant.TransTypeDml, sParm));
 
-                    sDistLstId = string.Join(",", oDsInput.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_EXTERNAL"].AsEnumerable().Select(row => row.Field<int?>("DIST_LIST_ID") + "").Distinct().ToArray().Where(removevalue => removevalue != null).ToArray());
+                    sDistLstId = string.Join(",", oDsInput.Tables["INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_EXTERNAL"].AsEnumerable().Select(row => row.Field<int?>("DIST_LIST_ID") + "").Distinct().ToArray().Where(removevalue => removevalue != "").ToArray());
                     sParm = new List<string>();
                     sParm.Add(sDistLstId);
                     sSqlArray.Add(CSQLManager.GetSQL(CEnumerator.Modules.CWorkgroup, CWorkgroupConstant.DistributionListWithZeroTable, sParm));
