@@ -131,7 +131,7 @@ namespace PelvaNix
                     oSQLs.Add(intOrderId.ToString());
                     oParms.Add(CSQLManager.GetSQL(CEnumerator.Modules.BizLogic, 24, oSQLs));
                     string[] oStrArray = oDsInput.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP"].AsEnumerable().Select(row => (row.Field<Int32?>("DIST_LIST_ID")).ToString()).Distinct().ToArray();
-                    oStrArray = oStrArray.Where(removevalue => removevalue != null).ToArray();
+                    oStrArray = oStrArray.Where(removevalue => !string.IsNullOrEmpty(removevalue)).ToArray();
                     strDistList = string.Join(",", oStrArray);
                     oSQLs = new List<string>();
                     oSQLs.Add(strDistList);
@@ -152,7 +152,7 @@ namespace PelvaNix
                     }
 
                     //validate no of distinct rows  with result after removing dist list.
-                    Int32.TryParse(oTempDistTransType.Tables[0].Rows[0][0].ToString(), out intTotalRowCount);
+                    Int32.TryParse(oTempDistTransType.Tables[1].Rows[0][0].ToString(), out intTotalRowCount);
                     Int32.TryParse(oDsInput.Tables["INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP"].AsEnumerable().Select(row => row["DIST_LIST_ID"]).ToArray().Where(removeValue => (removeValue.ToString() != "")).Distinct().Count().ToString(), out intDistinctRowCount);
 
                     if (intTotalRowCount != intDistinctRowCount)
