@@ -415,6 +415,24 @@ namespace PelvaNix
             catch (Exception ex)
             {
                 moBaton.Messages.Add(ex.Message);
+                oRc = CEnumerator.ReturnCode.GenericError;
+                if (iBulkOperationId > 0 && oCUtility != null)
+                {
+                    try
+                    {
+                        loDsUpdateBulkOperation = oCUtility.GetSchemaBulkOperation();
+                        loDr = loDsUpdateBulkOperation.Tables["INPUT_MAIN"].NewRow();
+                        loDr["PROCESS_ID"] = 1;
+                        loDr["BULK_OPERATION_ID"] = iBulkOperationId;
+                        loDr["PROCESS_STATUS"] = (int)CEnumerator.ProcessStatus.Failure;
+                        loDsUpdateBulkOperation.Tables["INPUT_MAIN"].Rows.Add(loDr);
+                        oCUtility.UpdateBulkOperation(loDsUpdateBulkOperation);
+                    }
+                    catch (Exception exBulk)
+                    {
+                        moBaton.Messages.Add(exBulk.Message);
+                    }
+                }
             }
             finally
             {
@@ -581,6 +599,24 @@ namespace PelvaNix
             catch (Exception ex)
             {
                 moBaton.Messages.Add(ex.Message);
+                oRc = CEnumerator.ReturnCode.GenericError;
+                if (iBulkOperationId > 0 && oCUtility != null)
+                {
+                    try
+                    {
+                        loDsUpdateBulkOperation = oCUtility.GetSchemaBulkOperation();
+                        loDr = loDsUpdateBulkOperation.Tables["INPUT_MAIN"].NewRow();
+                        loDr["PROCESS_ID"] = 1;
+                        loDr["BULK_OPERATION_ID"] = iBulkOperationId;
+                        loDr["PROCESS_STATUS"] = (int)CEnumerator.ProcessStatus.Failure;
+                        loDsUpdateBulkOperation.Tables["INPUT_MAIN"].Rows.Add(loDr);
+                        oCUtility.UpdateBulkOperation(loDsUpdateBulkOperation);
+                    }
+                    catch (Exception exBulk)
+                    {
+                        moBaton.Messages.Add(exBulk.Message);
+                    }
+                }
             }
             finally
             {
