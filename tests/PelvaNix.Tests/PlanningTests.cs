@@ -379,6 +379,18 @@ namespace PelvaNix.Tests
             Assert.Contains("The distribution setting of the booking is not valid: a uniform spread needs a week day (WEEK) from 0 to 6.", oBaton.Messages.Select(m => m.ToString()));
             Succeeded(oProjects.GetResourceLoadingList(iOrderId, ref oList), oBaton);
             Assert.Contains("21201 41.5", oList.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0.0")));
+            // One call removing the second booking and changing the first does both.
+            DataSet oBoth = oProjects.GetSchemaManageResourceLoading();
+            oBoth.Tables["INPUT_MAIN"].Rows.Add(1, iOrderId);
+            DataRow oGone = oBoth.Tables["INPUT_REMOVE_RESOURCE_BOOKING"].NewRow();
+            oGone["PROCESS_ID"] = 1; oGone["BOOKING_ID"] = iSecond;
+            oBoth.Tables["INPUT_REMOVE_RESOURCE_BOOKING"].Rows.Add(oGone);
+            DataRow oKept = oBoth.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].NewRow();
+            oKept["PROCESS_ID"] = 1; oKept["BOOKING_ID"] = TestSession.Scalar("SELECT ORDER_GROUP_BOOKING_ID FROM ORDER_GROUP_BOOKING WHERE ORDER_ID = {0}::int AND GROUP_ID = 21200", iOrderId.ToString()); oKept["BUDGETED_DURATION"] = 40;
+            oBoth.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows.Add(oKept);
+            Succeeded(oProjects.ManageResourceLoading(oBoth), oBaton);
+            Succeeded(oProjects.GetResourceLoadingList(iOrderId, ref oList), oBaton);
+            Assert.Equal(new[] { "21200 40" }, oList.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0")));
             // A role's actual hours on the project are read back by the role actual list and details.
             TestSession.Query("INSERT INTO ORDER_GROUP_ACTUAL (ORDER_GROUP_ACTUAL_ID, ORDER_ID, GROUP_ID, ACTUAL_DATE, ACTUAL_DURATION) VALUES (21200, {0}::int, 21200, '2026-03-02', 6) RETURNING ORDER_GROUP_ACTUAL_ID", iOrderId.ToString());
             Succeeded(oProjects.GetRoleActualDurationList(" AND ORDER_ID = " + iOrderId, ref oList), oBaton);

@@ -193,6 +193,11 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oProjects.UpdateProject(oLockException));
             Assert.Contains(oBaton.Messages.Select(m => m.ToString()), m => m == "Column DATE_FROM of input table ADD_TIMELOG_LOCK_EXCEPTIONS has no value in row 1.");
             Assert.Equal("0", TestSession.Scalar("SELECT COUNT(*) FROM ORDER_TIMELOG_LOCK_EXCEPTIONS WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
+            // A user may have several lock exceptions: two for one user in one request are both stored.
+            oLockException.Tables["ADD_TIMELOG_LOCK_EXCEPTIONS"].Rows[0]["DATE_FROM"] = new DateTime(2026, 3, 1);
+            oLockException.Tables["ADD_TIMELOG_LOCK_EXCEPTIONS"].Rows.Add(1, 1, new DateTime(2026, 4, 1), new DateTime(2026, 4, 2), new DateTime(2030, 1, 1));
+            Assert.True(oProjects.UpdateProject(oLockException) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("2", TestSession.Scalar("SELECT COUNT(*) FROM ORDER_TIMELOG_LOCK_EXCEPTIONS WHERE ORDER_ID = {0}::int AND USER_ID = 1", iFirst.ToString()).ToString());
 
             Assert.True(oProjects.ReleaseProject(ProjectInput(oProjects.GetSchemaReleaseProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // Completion needs the project's WBS marked for completion (STATUS 2), which CWorkBreakdownStructure.CompleteWBS does once

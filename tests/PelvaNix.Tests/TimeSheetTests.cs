@@ -348,6 +348,13 @@ namespace PelvaNix.Tests
             DataSet oRead = null;
             Assert.True(oProjects.GetBookingCodeDetails(59061, aiCodes[0], ref oRead) == ReturnCode.Success, Errors(oBaton));
             Assert.Equal("BC-A1 Design office 2", string.Join(" ", oRead.Tables["BOOKINGCODE"].Rows[0].ItemArray.Skip(2)));
+            // A change of the description alone keeps the code and the status.
+            DataSet oDesc = oProjects.GetSchemaManageTimeSheetBookingCode();
+            oDesc.Tables["INPUT_MAIN"].Rows.Add(1, 59061);
+            oDesc.Tables["UPDATE_BOOKING_CODE"].Rows.Add(1, aiCodes[0], DBNull.Value, "Office", DBNull.Value);
+            Assert.True(oProjects.ManageTimeSheetBookingCode(oDesc) == ReturnCode.Success, Errors(oBaton));
+            Assert.True(oProjects.GetBookingCodeDetails(59061, aiCodes[0], ref oRead) == ReturnCode.Success, Errors(oBaton));
+            Assert.Equal("BC-A1 Office 2", string.Join(" ", oRead.Tables["BOOKINGCODE"].Rows[0].ItemArray.Skip(2)));
             // A code the project has already is refused.
             oUpdate.Tables["UPDATE_BOOKING_CODE"].Rows[0]["BOOKING_CODE"] = "BC-B";
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageTimeSheetBookingCode(oUpdate));
