@@ -75,6 +75,7 @@ namespace PelvaNix
             string sProgAsOnDate = string.Empty;
             CWorkBreakdownStructure OWorkBreakdownStructure = null;
             CBaton CopyBaton = null;
+            CMail oMailSender = null;
             #endregion
 
             try
@@ -1328,7 +1329,8 @@ namespace PelvaNix
                         {
                             CopyBaton = moUtility.CopyBaton(moBaton);
                             CMail OMailThread = new CMail(ref CopyBaton);
-                            Task.Factory.StartNew(() => { OMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.SEND, ref DsMailDetails, true, true); });
+                            // Sent only after the update is committed (see finally).
+                            oMailSender = OMailThread;
                         }
                     }
                 }
@@ -1509,6 +1511,10 @@ namespace PelvaNix
                         {
                             OTools.TransactionErrorLogger("Method Name : UpdateProject" + "\t" + " Transaction Commit Failed");
                             functionReturn = ReturnCode.GeneralError;
+                        }
+                        else if (oMailSender != null)
+                        {
+                            Task.Factory.StartNew(() => { oMailSender.MailOperationsBulk(CEnumerator.Mail.Operations.SEND, ref DsMailDetails, true, true); });
                         }
                     }
                 }
