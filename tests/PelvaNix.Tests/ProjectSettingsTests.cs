@@ -324,6 +324,17 @@ namespace PelvaNix.Tests
             oChange.Tables["UPDATE_LCS"].Rows.Add(oChanged);
             Assert.True(oProjects.ManageLifecycle(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("L60111 For review |L60112 Issued for construction 7", Read(CEnumerator.Project.ProjectProperties.Lcs, "LCS_DETAILS", r => r["STATUS_CODE"] + " " + r["STATUS_DESC"] + " " + r["AGING_DAYS"]));
+            // Two changes naming the same revision series are taken, and a fractional effort is kept (Mend CProjects.30.cs, .31.cs).
+            oChange = ProjectTests.ProjectInput(oProjects.GetSchemaManageLifecycle(), iOrderId);
+            foreach (string sCode in new[] { "L60111", "L60112" })
+            {
+                oChanged = oChange.Tables["UPDATE_LCS"].NewRow();
+                (oChanged["PROCESS_ID"], oChanged["STATUS_CODE"], oChanged["ESTIMATED_EFFORT"]) = (1, sCode, "2.5");
+                oChanged["REV_SERIES_ID"] = TestSession.Scalar("SELECT PROJECT_REVISION_SERIES_ID FROM DP_LEVEL_PROJECT WHERE GENO_KEY = 60110").ToString();
+                oChange.Tables["UPDATE_LCS"].Rows.Add(oChanged);
+            }
+            Assert.True(oProjects.ManageLifecycle(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("2.50|2.50", TestSession.Scalar("SELECT string_agg(ESTIMATED_EFFORT::text, '|') FROM ORDER_LCS WHERE ORDER_ID = {0}::int", iOrderId.ToString()).ToString());
 
             DataSet GroupWise(string sTable, string sCode)
             {
