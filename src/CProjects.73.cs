@@ -63,11 +63,12 @@ namespace PelvaNix {
                                                 CSQLManager.MakeParm(ref oDs, "ORD_SYS_ID", CEnumerator.DBManager.DataTypes.Int32, iParentID.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
                                                 if (oDBManager.GetFieldValue<Int32>("ORDER_SYSTEM", "LEVEL", ref iNewLevel, oDs) != CEnumerator.ReturnCode.Successful) {
                                                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZ_LOGIC_MGR, 240), "", -1, -1, "");
+                                                        return enReturnCode;
                                                 }
                                         }
 
-                                        // A root system (no parent, or parent lookup failed)
-                                        // leaves iNewLevel at -1, so it becomes level 0; a child
+                                        // A root system (no parent) leaves iNewLevel at -1, so it
+                                        // becomes level 0; a parent not found ends the add; a child
                                         // of a level-2 parent becomes level 3.
                                         iNewLevel++;
 
