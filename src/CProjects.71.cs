@@ -158,6 +158,7 @@ namespace PelvaNix
                         if (oDBManager.GetFieldValue<int>("ORDER_AREA", "LEVEL", ref liLevel, loDs) != CEnumerator.ReturnCode.DataFound)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECTS, 239), "", -1, -1, "", 1, null, CEnumerator.MessageType.SHOWSTOPPER, null, CEnumerator.ReturnCode.Failure);
+                            return oRC;
                         }
 
                         if (lsAreaCode.Length > 0)
