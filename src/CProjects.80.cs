@@ -65,7 +65,7 @@ namespace PelvaNix
                     saSubstitution.Add(string.Join(",", oDsInput.Tables["INPUT_ADD_LCS_DIST_OPTION_USERS"].AsEnumerable().Select(row => "N*_NCS_SINGLE_QUOTES_*" + row.Field<string>("LOGIN_NAME") + "*_NCS_SINGLE_QUOTES_*")));
                     dsDataInput = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC, 8, saSubstitution), false);
                     Int32.TryParse(dsDataInput.Tables[0].Rows[0][0].ToString(), out iProjectCount);
-                    Int32.TryParse(oDsInput.Tables["INPUT_ADD_LCS_DIST_OPTION_USERS"].AsEnumerable().Select(row => row["LOGIN_NAME"]).ToArray().Where(removeValue => (removeValue.ToString() != @"N*_NCS_SINGLE_QUOTES_**_NCS_SINGLE_QUOTES_*")).Distinct().Count().ToString(), out iProjectCount2);
+                    Int32.TryParse(oDsInput.Tables["INPUT_ADD_LCS_DIST_OPTION_USERS"].AsEnumerable().Select(row => row["LOGIN_NAME"]).ToArray().Where(removeValue => (removeValue.ToString() != "")).Distinct().Count().ToString(), out iProjectCount2);
                     if (iProjectCount != iProjectCount2)
                     {
                         bValidAdd = false;
@@ -78,7 +78,7 @@ namespace PelvaNix
                     saSubstitution.Add(iOrderId.ToString());
                     saSqls.Add(CSQLManager.GetSQL(CEnumerator.Modules.PROJECT, 27, saSubstitution));
                     var newStatusCodesToFilter = oDsInput.Tables["INPUT_ADD_LCS_DIST_OPTION_USERS"].AsEnumerable().Select(row => (row.Field<int?>("DIST_LIST_ID")) + "").Distinct().ToArray();
-                    newStatusCodesToFilter = newStatusCodesToFilter.Where(removevalue => removevalue != null).ToArray();
+                    newStatusCodesToFilter = newStatusCodesToFilter.Where(removevalue => removevalue != "").ToArray();
                     sUserCodes = string.Join(",", newStatusCodesToFilter);
                     saSubstitution = new List<string>();
                     saSubstitution.Add(sUserCodes);
@@ -144,7 +144,7 @@ namespace PelvaNix
                     saSubstitution.Add(iOrderId.ToString());
                     saSqls.Add(CSQLManager.GetSQL(CEnumerator.Modules.PROJECT, 27, saSubstitution));
                     var newStatusCodesToFilter = oDsInput.Tables["INPUT_ADD_LCS_DIST_OPTION_GROUP"].AsEnumerable().Select(row => (row.Field<int?>("DIST_LIST_ID")) + "").Distinct().ToArray();
-                    newStatusCodesToFilter = newStatusCodesToFilter.Where(removevalue => removevalue != null).ToArray();
+                    newStatusCodesToFilter = newStatusCodesToFilter.Where(removevalue => removevalue != "").ToArray();
                     sUserCodes = string.Join(",", newStatusCodesToFilter);
                     saSubstitution = new List<string>();
                     saSubstitution.Add(sUserCodes);
