@@ -272,7 +272,7 @@ namespace PelvaNix.Tests
         /// by GetGroupWiseLCSForProject (a status the project lacks is refused); AddOrderLifecycleDistributionOption puts two users on a
         /// status's distribution (one already on it is refused) and ManageOrderLifecycleDistributionOption with only a removal takes one off; two document templates are given to the project through ManageDocTemplates (one
         /// that does not exist is refused) and one is taken off again; likewise two numbering templates through
-        /// ManageNumberingTemplate (one on it already and one that does not exist are refused). An unused status is removed; one a
+        /// ManageNumberingTemplate (one on it already, one given twice and one that does not exist are refused). An unused status is removed; one a
         /// document holds is refused.
         /// </summary>
         [Fact]
@@ -425,6 +425,7 @@ namespace PelvaNix.Tests
             Assert.Equal("A numbering template given is already on the project.", Refusal(oProjects.ManageNumberingTemplate(Numbering("ADD_DOC_NUM_TEMPLATE", 60111))));
             Assert.Equal("A numbering template given does not exist, or, to remove, is not on the project.", Refusal(oProjects.ManageNumberingTemplate(Numbering("ADD_DOC_NUM_TEMPLATE", 60199))));
             Assert.True(oProjects.ManageNumberingTemplate(Numbering("REMOVE_DOC_NUM_TEMPLATE", 60111)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            Assert.Equal("A numbering template given is already on the project.", Refusal(oProjects.ManageNumberingTemplate(Numbering("ADD_DOC_NUM_TEMPLATE", 60111, 60111))));
             Assert.Equal("60112 1", Read(CEnumerator.Project.ProjectProperties.DocNum, "DOC_NUM_TEMPLATES", r => r["DOC_NUM_TEMPLATE_ID"] + " " + r["IS_INTERNAL_TYPE"]));
 
             DataSet Removal(string sCode)
