@@ -418,20 +418,7 @@ namespace PelvaNix
                 oRc = CEnumerator.ReturnCode.GenericError;
                 if (iBulkOperationId > 0 && oCUtility != null)
                 {
-                    try
-                    {
-                        loDsUpdateBulkOperation = oCUtility.GetSchemaBulkOperation();
-                        loDr = loDsUpdateBulkOperation.Tables["INPUT_MAIN"].NewRow();
-                        loDr["PROCESS_ID"] = 1;
-                        loDr["BULK_OPERATION_ID"] = iBulkOperationId;
-                        loDr["PROCESS_STATUS"] = (int)CEnumerator.ProcessStatus.Failure;
-                        loDsUpdateBulkOperation.Tables["INPUT_MAIN"].Rows.Add(loDr);
-                        oCUtility.UpdateBulkOperation(loDsUpdateBulkOperation);
-                    }
-                    catch (Exception exBulk)
-                    {
-                        moBaton.Messages.Add(exBulk.Message);
-                    }
+                    MarkBulkOperationFailed(oCUtility, iBulkOperationId);
                 }
             }
             finally
@@ -449,6 +436,25 @@ namespace PelvaNix
             return oRc;
         }
         #endregion
+
+        // Records the bulk operation as failed when an exception stops its run.
+        private void MarkBulkOperationFailed(CUtility oCUtility, int iBulkOperationId)
+        {
+            try
+            {
+                DataSet loDsUpdateBulkOperation = oCUtility.GetSchemaBulkOperation();
+                DataRow loDr = loDsUpdateBulkOperation.Tables["INPUT_MAIN"].NewRow();
+                loDr["PROCESS_ID"] = 1;
+                loDr["BULK_OPERATION_ID"] = iBulkOperationId;
+                loDr["PROCESS_STATUS"] = (int)CEnumerator.ProcessStatus.Failure;
+                loDsUpdateBulkOperation.Tables["INPUT_MAIN"].Rows.Add(loDr);
+                oCUtility.UpdateBulkOperation(loDsUpdateBulkOperation);
+            }
+            catch (Exception exBulk)
+            {
+                moBaton.Messages.Add(exBulk.Message);
+            }
+        }
 
         #region "ManageRoleActualDurationBulk"
         public CEnumerator.ReturnCode ManageRoleActualDurationBulk(ref DataSet roDsInput)
@@ -602,20 +608,7 @@ namespace PelvaNix
                 oRc = CEnumerator.ReturnCode.GenericError;
                 if (iBulkOperationId > 0 && oCUtility != null)
                 {
-                    try
-                    {
-                        loDsUpdateBulkOperation = oCUtility.GetSchemaBulkOperation();
-                        loDr = loDsUpdateBulkOperation.Tables["INPUT_MAIN"].NewRow();
-                        loDr["PROCESS_ID"] = 1;
-                        loDr["BULK_OPERATION_ID"] = iBulkOperationId;
-                        loDr["PROCESS_STATUS"] = (int)CEnumerator.ProcessStatus.Failure;
-                        loDsUpdateBulkOperation.Tables["INPUT_MAIN"].Rows.Add(loDr);
-                        oCUtility.UpdateBulkOperation(loDsUpdateBulkOperation);
-                    }
-                    catch (Exception exBulk)
-                    {
-                        moBaton.Messages.Add(exBulk.Message);
-                    }
+                    MarkBulkOperationFailed(oCUtility, iBulkOperationId);
                 }
             }
             finally
