@@ -318,6 +318,14 @@ namespace PelvaNix.Tests
             });
 
             CSecurity oSecurity = new CSecurity(ref oAdmin);
+            // A master item given no right is refused with its message.
+            DataSet oNone = null;
+            oSecurity.GetSchemaManageSecurity(SecurityLevel.Master, ref oNone);
+            oNone.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Objects.Workflow).ToString());
+            oNone.Tables["INPUT_USERS"].Rows.Add("1", sUser);
+            oAdmin.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oSecurity.ManageSecurity(SecurityLevel.Master, ref oNone));
+            Assert.Equal(new[] { "No rights were given in the security details of the master item." }, Messages(oAdmin));
             foreach ((SecurityLevel eLevel, int iId, string sField) in new[] { (SecurityLevel.NC_SHELL_MODULE_SECURITY, (int)CEnumerator.Modules.SNG, "EDIT_SNAG"), (SecurityLevel.NC_SHELL_MASTER_SECURITY, (int)CEnumerator.Objects.Workflow, "CAN_ADD"), (SecurityLevel.NC_SHELL_MASTER_SECURITY, (int)CEnumerator.Objects.COST, null) })
             {
                 foreach (bool bUser in new[] { true, false })
