@@ -266,7 +266,7 @@ namespace PelvaNix
                 if (oDBManager.GetRowCount("ORDER_RESOURCES", "LOGIN_NAME", oDataSet) < 1)
                 {
                     oParms = new List<string>();
-                    oParms.Add(" AND RH.RFI_ID = " + iObjectID + " AND UM.LOGIN_NAME = *_ZENDAVO_SINGLE_QUOTES_*" + sLoginName + "*_ZENDAVO_SINGLE_QUOTES_*");
+                    oParms.Add(" AND RH.RFI_ID = " + iObjectID + " AND UM.LOGIN_NAME = *_ZENDAVO_SINGLE_QUOTES_*" + sLoginName.Replace("'", "''").Replace("*_ZENDAVO_SINGLE_QUOTES_*", "*_ZENDAVO_SINGLE_QUOTES_**_ZENDAVO_SINGLE_QUOTES_*") + "*_ZENDAVO_SINGLE_QUOTES_*");
                     oDataReltSet = oDBManager.GetData(CSQLManager.GetSQL(Modules.REQUEST_FOR_INFORMATION_MODULE, 14, oParms), false);
 
                     if (oDataReltSet == null || oDataReltSet.Tables.Count == 0)
