@@ -383,11 +383,11 @@ namespace PelvaNix
                                         Query = CSQLManager.GetSQL(CEnumerator.Modules.BizLogic, (int)CEnumerator.BizLogicBank.HasRelatedPrivilege),
                                         Parameter = sParam
                                     });
-                                    // In this branch the order id used for the lookups is
-                                    // iOrderID, which nothing in the LibDocs case assigns. The
-                                    // object id is what goes into the resource filter.
+                                    // In this branch the object id serves as the order id, both
+                                    // for the lookups and in the resource filter.
                                     if (iObjectId > 0)
                                     {
+                                        iOrderID = iObjectId;
                                         oData = new DataSet();
                                         CSQLManager.MakeParm(ref oData, "ORDER_ID", CEnumerator.DBManager.DataTypes.NumDB, iOrderID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
@@ -411,7 +411,7 @@ namespace PelvaNix
                                             bResSecurity = true;
                                         }
                                         // When the user is not exempted, the filter is keyed by
-                                        // the object id rather than an order id.
+                                        // the object id too.
                                         if (bProjSecurityEnabled == true && bResSecurity == false)
                                         {
                                             sParam = new List<string>();
