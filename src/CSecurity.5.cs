@@ -50,7 +50,7 @@ namespace PelvaNix
                     if (iObjectOrderKey > 0)
                     {
                             //step 1: check if user can view for workflow/order
-                            oState = GetSecurityAccess(CEnumerator.SecurityLevel.Order, eSecurityType, sLoginName, ref sObjectName, iObjectId, 0);
+                            oState = GetSecurityAccess(CEnumerator.SecurityLevel.Order, eSecurityType, sLoginName, ref sObjectName, iObjectOrderKey, 0);
 
                             // No explicit order rule counts as a refusal here, but no message is
                             // added. Line 70 then returns Disabled for both CanView and CanEdit.
@@ -153,7 +153,7 @@ namespace PelvaNix
                 // and the control-user gate, so neither applies to them.
                 if (eSecurityType == CEnumerator.Task.Security.CanViewRelatedFiles || eSecurityType == CEnumerator.Task.Security.CanEditRelatedFiles)
                 {
-                    oState = CheckTaskRelatedFilesSecurity(iTaskId, eSecurityType, moBaton.msLoginName);
+                    oState = CheckTaskRelatedFilesSecurity(iTaskId, eSecurityType, sLoginName);
                     return oState;
                 }
 
