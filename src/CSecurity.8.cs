@@ -353,10 +353,10 @@ namespace PelvaNix
                             }
                             else
                             {
-                                // The active-workflow check uses the baton's login name, not
-                                // sLoginName.
+                                // The active-workflow check uses sLoginName, the login being
+                                // checked.
                                 if (oWorkflow.IsActiveUser(iObjectId, Objects.Document,
-                                    moBaton.msLoginName, ref oCreatorDocParamData, false) == true)
+                                    sLoginName, ref oCreatorDocParamData, false) == true)
                                 {
                                     eSecurityRights = SecurityAccess.Granted;
                                     return eSecurityRights;
