@@ -597,10 +597,10 @@ namespace PelvaNix
                     #endregion
 
                     #region Level 3 + Level 5 to Level 2 (Workflow Security for user routed) to temporarily allow all those security bits which can be set at Level 1 only but should also happen through workflow
-                    // A requisition request that has come through every check above without a
-                    // refusal is granted here. Workflow routing stands in for a right that would
-                    // otherwise exist only at Level 1.
-                    if (eSecurityType == CEnumerator.Document.Security.Can_Request_Requestion)
+                    // A requisition request from a user routed in the linked workflow that has
+                    // come through every check above without a refusal is granted here. Workflow
+                    // routing stands in for a right that would otherwise exist only at Level 1.
+                    if (eSecurityType == CEnumerator.Document.Security.Can_Request_Requestion && bIsAllowedTask)
                     {
                         eRightBits = CEnumerator.SecurityAccess.Full_Admin;
                         return eRightBits;
