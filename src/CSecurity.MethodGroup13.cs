@@ -318,10 +318,10 @@ namespace PelvaNix
 
                 // Create Object for List of CMessage
                 oMessages = new List<CMessage>();
-                //if count of tables is not 2 then add a message
-                if (oDsInput.Tables.Count != 2)
+                //if count of tables is not 3 then add a message
+                if (oDsInput.Tables.Count != 3)
                 {
-                    // The schema defines three tables but exactly 2 are expected here; a mismatch
+                    // The schema defines three tables and exactly 3 are expected here; a mismatch
                     // only adds a message and does not by itself change the return code.
                     oMessages.Add(CMsgManager.GetMessage(Modules.Common,
                                                          MessageNo.InputTablesCountMismatch
