@@ -35,7 +35,7 @@ namespace PelvaNix
             {
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start);
 
-                if (iObjectId < 1)
+                if (iObjectId < 1 || sLoginName == null)
                 {
                     if (sLoginName == null || string.IsNullOrEmpty(sLoginName) || sLoginName.Trim().Length == 0)
                     {
