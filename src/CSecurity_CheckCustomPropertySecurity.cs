@@ -219,12 +219,12 @@ namespace PelvaNix
                         iEnumHandle = (int)iObjectId;
                         eEnumHandle = CEnumerator.Objects.CUSTOM_TEXT_MASTER;
                         break;
-                    // The handle is set only when no SPECIALISATION_MASTER row matches. Otherwise
+                    // The handle is set only when a SPECIALISATION_MASTER row matches. Otherwise
                     // eEnumHandle stays BLANK_SPACE and iEnumHandle stays -1 for the rights query.
                     case CEnumerator.Objects.LRP_SPECIALISATION:
                         oDsWbs = new DataSet();
                         CSQLManager.MakeParm(ref oDsWbs, "SPECIALISATION_ID", CEnumerator.DBManager.DataTypes.INT, iObjectId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL_TO);
-                        if (oDBManager.GetRowCount("SPECIALISATION_MASTER", "SPECIALISATION_ID", oDsWbs) <= 0)
+                        if (oDBManager.GetRowCount("SPECIALISATION_MASTER", "SPECIALISATION_ID", oDsWbs) > 0)
                         {
                             iEnumHandle = (int)iObjectId;
                             eEnumHandle = CEnumerator.Objects.LRP_SPECIALISATION;
