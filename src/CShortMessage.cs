@@ -257,7 +257,7 @@ namespace PelvaNix
             List<string> loParms = null;
             Dictionary<string, string> loSQLDictionary = null;
             string lsFilter = string.Empty;
-            List<int> liOperationIds = new List<int>();
+            List<int> liOperationIds = null;
             int liTemplateId = -1;
 
             try
@@ -431,7 +431,7 @@ namespace PelvaNix
                     {
                         CSQLManager.MakeParm(ref loParamInfo, "SMS_AUTH_SCHEME", CEnumerator.DBManager.DataTypes.STRING, oSMSConfigruations.sMSProviderDetails.SMS_AUTH_SCHEME, CEnumerator.DBManager.DBOperators.EQUAL);
                     }
-                    else
+                    else if (loExistingDataSet != null && loExistingDataSet.Tables.Count > 0 && loExistingDataSet.Tables[0].Rows.Count > 0)
                     {
                         CSQLManager.MakeParm(ref loParamInfo, "SMS_AUTH_SCHEME", CEnumerator.DBManager.DataTypes.STRING, loExistingDataSet.Tables[0].Rows[0]["SMS_AUTH_SCHEME"].ToString(),
                             CEnumerator.DBManager.DBOperators.EQUAL);
@@ -441,7 +441,7 @@ namespace PelvaNix
                     {
                         CSQLManager.MakeParm(ref loParamInfo, "SMS_METHOD", CEnumerator.DBManager.DataTypes.STRING, oSMSConfigruations.sMSProviderDetails.SMS_METHOD, CEnumerator.DBManager.DBOperators.EQUAL);
                     }
-                    else
+                    else if (loExistingDataSet != null && loExistingDataSet.Tables.Count > 0 && loExistingDataSet.Tables[0].Rows.Count > 0)
                     {
                         CSQLManager.MakeParm(ref loParamInfo, "SMS_METHOD", CEnumerator.DBManager.DataTypes.STRING, loExistingDataSet.Tables[0].Rows[0]["SMS_METHOD"].ToString(),
                             CEnumerator.DBManager.DBOperators.EQUAL);
@@ -451,7 +451,7 @@ namespace PelvaNix
                     {
                         CSQLManager.MakeParm(ref loParamInfo, "SMS_FROMAT", CEnumerator.DBManager.DataTypes.STRING, oSMSConfigruations.sMSProviderDetails.SMS_FROMAT, CEnumerator.DBManager.DBOperators.EQUAL);
                     }
-                    else
+                    else if (loExistingDataSet != null && loExistingDataSet.Tables.Count > 0 && loExistingDataSet.Tables[0].Rows.Count > 0)
                     {
                         CSQLManager.MakeParm(ref loParamInfo, "SMS_FROMAT", CEnumerator.DBManager.DataTypes.STRING, loExistingDataSet.Tables[0].Rows[0]["SMS_FROMAT"].ToString(),
                             CEnumerator.DBManager.DBOperators.EQUAL);
