@@ -436,7 +436,6 @@ namespace PelvaNix
                 }
 
 
-                return vReturnCode;
             }
             catch (Exception exc)
             {
