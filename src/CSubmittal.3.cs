@@ -353,7 +353,7 @@ namespace PelvaNix
             {
                 oParams = new List<string>();
                 oParams.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Order, 1, oParams), string.Empty,
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Submittal, 1, oParams), string.Empty,
                     -1, -1, string.Empty);
             }
             finally
@@ -476,7 +476,7 @@ namespace PelvaNix
             {
                 oParams = new List<string>();
                 oParams.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Order, 1, oParams), string.Empty,
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Submittal, 1, oParams), string.Empty,
                     -1, -1, string.Empty);
             }
             finally
