@@ -275,6 +275,8 @@ namespace PelvaNix
                         //Rollback
                         if (oDbmanager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.I_Rollback) != CEnumerator.ReturnCode.I_Success)
                         {
+                            if (oLocalTools == null)
+                                oLocalTools = new CTools(ref moBaton);
                             oLocalTools.TransactionErrorLogger("Method Name : CreateTransmittal" + "\t" + " Transaction Rollback Failed");
                             eReturn = CEnumerator.ReturnCode.I_Failed;
                         }
