@@ -93,9 +93,8 @@ namespace PelvaNix
                 // PROCESS_ID from each input row overwrites this value; a row with a missing or
                 // non-numeric PROCESS_ID sets it to 0, because TryParse writes 0 on failure.
                 iProcessID = 1;
-                // Each row is handled on its own: a failed file store records a process detail and
-                // moves on, but a failed SQL update returns Failure at once, leaving earlier rows
-                // already committed.
+                // Each row is handled on its own: a failed file store or a failed SQL update
+                // records a process detail and moves on to the next row.
                 for (int intRow = 0; intRow < oDsInput.Tables["INPUT_SUBMITTAL_FILES_UPDATE"].Rows.Count; intRow++) //For update, one by one files is getting replaced and updated. So, client will send one submittal file at a time
                 {
                     // Both IDs are reset per row so a value from the previous row is never carried
@@ -149,9 +148,9 @@ namespace PelvaNix
                             int.TryParse(oDsManageFile.Tables[0].Rows[0]["FILE_ID"].ToString(), out iNewSubmittalFileID);
                         }
 
-                        // The old file is queued for deletion as soon as the new file is stored,
-                        // even if the SQL update below later fails. Deletion itself runs only
-                        // after the loop, and an early return skips it.
+                        // The old file is queued for deletion as soon as the new file is stored;
+                        // if the SQL update below fails, the entry is switched to the new file.
+                        // Deletion itself runs only after the loop.
                         oDRDelete = oDSDeleteFile.Tables["INPUT_MAIN"].NewRow();
                         // This PROCESS_ID is the 1-based row position, e.g. the third input row
                         // gets 3, independent of the client's PROCESS_ID.
@@ -198,7 +197,23 @@ namespace PelvaNix
 
                         if (oDBManager.ExecuteSQL(lstSQLs) != CEnumerator.ReturnCode.Success)//errmsg is already handled in CDBManager
                         {
-                            return eRetVal;
+                            if (oDsInput.Tables["INPUT_SUBMITTAL_FILES_UPDATE"].Rows[intRow]["FILE_URL"].ToString().Length > 0)
+                            {
+                                if (iNewSubmittalFileID > 0)
+                                {
+                                    oDRDelete["FILE_ID"] = iNewSubmittalFileID;
+                                }
+                                else
+                                {
+                                    oDSDeleteFile.Tables["INPUT_MAIN"].Rows.Remove(oDRDelete);
+                                }
+                            }
+                            oTools.FillProcessDetails(oDTProcessDetail, iProcessID, sMsg, CEnumerator.Objects.Submittal, iSubmittalFileID,
+                                        sFileName, CEnumerator.ReturnCode.Failure,
+                                        moBaton.Messages[moBaton.Messages.Count - 1].ToString(), -1,
+                                        CEnumerator.ErrorType.Error);
+                            bOverallStatus = false;
+                            continue;//Continue with next doc update
                         }
                         else
                         {
