@@ -229,6 +229,7 @@ namespace PelvaNix
                     {
                         bIsValid = false;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Submittal, 12, null, 1));
+                        return oReturnCode;
                     }
                     objTools = new CTools(ref moBaton);
                     if (oDs1.Tables[0].Select("TRANS_TYPE_CODE = '" + objTools.CompileSQL(sSubmittalType) + "'").Length < 1)
@@ -261,7 +262,7 @@ namespace PelvaNix
                     for (int i = 0; i < oDsInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_REMOVE"].Rows.Count; i++)
                     {
                         drUserList = null;
-                        drUserList = dtRouters.Select("LOGIN_NAME = " + "'" + oDsInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_REMOVE"].Rows[i]["LOGIN_NAME"].ToString().Replace("'", "''") + "'");
+                        drUserList = dtRouters.Select("LOGIN_NAME = " + "'" + oDsInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_REMOVE"].Rows[i]["LOGIN_NAME"].ToString().Replace("'", "''") + "'" + " AND RECIPIENT_TYPE = '" + oDsInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_REMOVE"].Rows[i]["RECIPIENT_TYPE"].ToString().Replace("'", "''") + "'");
                         if (drUserList != null && drUserList.Length > 0)
                         {
                             dtRouters.Rows.Remove(drUserList[0]);
@@ -290,7 +291,7 @@ namespace PelvaNix
                 oUtility = new CUtility(ref moBaton);
 
                 personlist = new List<string>();
-                for (int i = 0; i < oDsInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Count; i++)
+                for (int i = 0; oDsInput.Tables.Contains("INPUT_SUBMITTAL_RECIPIENTS_ADD") && i < oDsInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Count; i++)
                 {
                     personlist.Add(oDsInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows[i]["LOGIN_NAME"].ToString());
                     if (!oUtility.IsValidUser(oDsInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows[i]["LOGIN_NAME"].ToString().Trim()))
