@@ -148,7 +148,7 @@ namespace PelvaNix
                             if (oMandatoryProperties != null && oMandatoryProperties.Length > 0)
                             {
                                 List<string> lsParams = new List<string>();
-                                lsParams.Add(string.Join(", ", oDsProperties.Tables[0].AsEnumerable().Where(row => row.Field<int>("IS_MANDATORY") == 1).Select(row => row.Field<string>("CHAR_NAME")).ToArray()));
+                                lsParams.Add(string.Join(", ", oMandatoryProperties.Select(row => row.Field<string>("CHAR_NAME")).ToArray()));
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.SUBMITTAL_PACKAGE, CEnumerator.SUBMITTAL_PACKAGE_MESSAGE_CODE.MANDATORY_CUSTOM_PROPERTY, lsParams), string.Empty, -1, -1, string.Empty, CEnumerator.MSG_CONTROL_START, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Wrench_Failure);
                                 bReturn = false;
                             }
