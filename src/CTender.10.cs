@@ -178,8 +178,9 @@ namespace PelvaNix
                                     oFileDs = new DataSet();
                                     CSQLManager.MakeParm(ref oFileDs, "IDOC_ID", CEnumerator.DBManager.DataTypes.NUMERIC, tenderAttachment[i].IDOC_ID.ToString(), CEnumerator.DBManager.DBOperators.NONE);
                                     // Looks up DOC_INFO.INT_REV_NO for this IDOC_ID. If no row is
-                                    // found, docIntRevNo keeps its earlier value, which starts at
-                                    // -1.
+                                    // found, docIntRevNo stays at the -1 it is reset to for each
+                                    // item.
+                                    docIntRevNo = -1;
                                     oDBMgr.GetFieldValue<int>("DOC_INFO", "INT_REV_NO", ref docIntRevNo, oFileDs);
                                     CSQLManager.MakeParm(ref oDS, "DOC_INT_REV_NO", CEnumerator.DBManager.DataTypes.NUMERIC, docIntRevNo.ToString(), CEnumerator.DBManager.DBOperators.NONE);
                                 }
