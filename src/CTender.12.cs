@@ -257,11 +257,10 @@ namespace PelvaNix
                         loAuthorization = loDB.GetData(laSQL);
                         if (loAuthorization != null && loAuthorization.Tables.Count > 0 && loAuthorization.Tables[0].Rows.Count > 0)
                         {
-                            // The authorised count is compared with the number of add entries, not
-                            // with the number left after the Except above. For example adds of 5
-                            // and 7 with a delete of 7 check only "5", so a count of 1 is compared
-                            // with 2 and the request fails.
-                            if (!loAuthorization.Tables[0].Rows[0]["COUNT"].ToString().Equals(tenderManagementTeam.Where(x => x.OPERATION_ID == (int)CEnumerator.Tender.Operation.ADD_TENDER_MANAGEMENT_TEAM).Count().ToString()))
+                            // The authorised count is compared with the number of users left after
+                            // the Except above. For example adds of 5 and 7 with a delete of 7
+                            // check only "5", so a count of 1 is compared with 1.
+                            if (!loAuthorization.Tables[0].Rows[0]["COUNT"].ToString().Equals(oDiff.Count().ToString()))
                             {
                                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, 27), "", -1, -1, "", 1);
                                 return lnReturnCode;
