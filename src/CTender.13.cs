@@ -487,7 +487,7 @@ namespace PelvaNix
                 (
                     CMsgManager.GetMessage
                     (
-                        CEnumerator.Modules.PROJECTMANAGEMENT,
+                        CEnumerator.Modules.TENDERMANAGEMENT,
                         (int)CEnumerator.Messages.UNEXPECTED_ERROR_HAS_OCCURED_WHILE_VALIDATING_SAVE_TENDERMANAGEMENT_TEAM_DATA, sMessageDetails)
                 );
 
