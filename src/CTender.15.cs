@@ -265,7 +265,7 @@ namespace PelvaNix
                     }
 
                     //user must be atleast select one vendor.
-                    if (oInviteTender.tenderVendor != null && oInviteTender.tenderVendor.Count <= 0)
+                    if (oInviteTender.tenderVendor == null || oInviteTender.tenderVendor.Count <= 0)
                     {
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(EnumModule.Tender, (int)CEnumerator.Message.VENDOR_NOT_FOUND));
                         return enReturnStatus;
@@ -273,6 +273,11 @@ namespace PelvaNix
                     //
                     for (int iCount = 0; iCount < oInviteTender.tenderVendor.Count; iCount++)
                     {
+                        iVendorStatus = -1;
+                        iVendorUserId = -1;
+                        sVendorEmail = string.Empty;
+                        sVendorCode = string.Empty;
+                        sVendorName = string.Empty;
                         olstParameters = new List<string>();
                         //
                         olstParameters.Add((oInviteTender.tenderVendor[iCount].ORIGIN_ID).Value.ToString());
@@ -296,10 +301,8 @@ namespace PelvaNix
                                 sVendorName = oRow["ORIGIN_NAME"].ToString();
                             }
                         }
-                        // The vendor values are not reset per iteration, so when a vendor's lookup
-                        // returns no row the previous vendor's status, user, e-mail and code are
-                        // checked again. For the first vendor, a missing row leaves status -1 and
-                        // fails this check.
+                        // The vendor values are reset per iteration, so when a vendor's lookup
+                        // returns no row its status stays -1 and fails this check.
                         if (!(iVendorStatus == 0 || iVendorStatus == 9))
                         {
                             olstParameters = new List<string>();
