@@ -359,9 +359,13 @@ namespace PelvaNix
                         oDS = new DataSet();
                         oDS = oDBM.GetData(oSQLs);
                         // If the invitee query returns no row, the status, contact id, e-mail,
-                        // code and name keep the previous vendor's values, so this vendor is
-                        // judged on stale data. For the first vendor those values are still -1 and
-                        // empty, so it fails the status and contact checks.
+                        // code and name stay at -1 and empty, so the vendor fails the status
+                        // and contact checks.
+                        iVendorStatus = -1;
+                        iOriginMasterId = -1;
+                        sEmailId = string.Empty;
+                        sOriginCode = string.Empty;
+                        sOriginName = string.Empty;
                         if (oDS != null && oDS.Tables.Count > 0 && oDS.Tables[0].Rows.Count > 0)
                         {
                             Int32.TryParse(oDS.Tables[0].Rows[0]["VENDOR_STATUS"].ToString(), out iVendorStatus);
