@@ -125,10 +125,14 @@ namespace PelvaNix
                 {
                     return nReturnVal;
                 }
-                // This loop covers every entry in tenderVendor, while the mail list above only
-                // takes entries whose OPERATION_ID is TENDER_PUBLISH.
+                // Like the mail list above, this loop only takes entries whose OPERATION_ID is
+                // TENDER_PUBLISH.
                 for (int idx = 0; idx < oPublishTender.tenderVendor.Count; idx++)
                 {
+                    if (oPublishTender.tenderVendor[idx].OPERATION_ID != (int)CEnumerator.WorkFlow.TENDER_PUBLISH)
+                    {
+                        continue;
+                    }
                     oParams = new DataSet();
                     CSQLManager.MakeParm(ref oParams, "VENDOR_STATUS", (int)CEnumerator.DBManager.DataTypes.Number, ((int)CEnumerator.Tender.TenderVendorStatus.Tender_Published).ToString(), (int)CEnumerator.DBManager.DBOperators.Set);
                     sParm = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oParams);
