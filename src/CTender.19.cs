@@ -176,13 +176,19 @@ namespace PelvaNix
                         loDsVendorDet = new DataSet();
                         loDsVendorDet = oDBManager.GetData(loSqlPackage);
 
+                        iVendorStatus = -1;
+                        iDefaultUserID = -1;
+                        sExtMailID = string.Empty;
+                        sOriginCode = string.Empty;
+                        sOriginName = string.Empty;
+
                         if (loDsVendorDet != null && loDsVendorDet.Tables.Count > 0)
                         {
                             if (loDsVendorDet.Tables[0].Rows.Count > 0)
                             {
                                 // iVendorStatus, iDefaultUserID, sExtMailID and the origin fields
-                                // are not reset per vendor, so when a vendor's query returns no
-                                // row the values from the previous vendor are checked again.
+                                // are reset per vendor, so when a vendor's query returns no
+                                // row the default user check below fails for that vendor.
                                 int.TryParse(loDsVendorDet.Tables[0].Rows[0]["VENDOR_STATUS"].ToString(), out iVendorStatus);
                                 int.TryParse(loDsVendorDet.Tables[0].Rows[0]["DEFAULT_USER_ID"].ToString(), out iDefaultUserID);
 
