@@ -40,7 +40,7 @@ namespace PelvaNix
                 oDB = new CDBManager(ref this.moBaton);
                 oTools = new CTools(ref moBaton);
 
-                if (oDraftTender == null)
+                if (oDraftTender == null || oDraftTender.tenderDetails == null)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WP_BP_TENDER, 2, subId: 1), "", type: CEnumerator.MessageType.Error, code: (int)CEnumerator.ReturnCode.Failed);
                     return lnReturnCode;
@@ -222,9 +222,8 @@ namespace PelvaNix
                                 }
                             }
                             // The invitation must expire no later than bidding starts; equal
-                            // values pass. Reads tenderSettings without a null check, so a null
-                            // settings object throws into the catch.
-                            if (oDraftTender.tenderSettings.INVITATION_EXPIRE_ON != null)
+                            // values pass. Skipped when the settings object is null.
+                            if (oDraftTender.tenderSettings != null && oDraftTender.tenderSettings.INVITATION_EXPIRE_ON != null)
                             {
                                 if (oDraftTender.tenderDetails.BID_START_DATE != null)
                                 {
@@ -306,8 +305,7 @@ namespace PelvaNix
                         }
                     }
                 }
-                // tenderDetails was already read above without a null check, so reaching here with
-                // it null is only possible when nothing above touched it.
+                // A request without tenderDetails was refused above, so it is never null here.
                 if (oDraftTender.tenderDetails != null)
                 {
                     if (oDraftTender.tenderDetails.COST_CODE_ID != null)
