@@ -71,6 +71,7 @@ namespace PelvaNix
             CUtility oUtility;
             int lTaskID = -1;
             CEnumerator.ReturnCode leResultTxn = CEnumerator.ReturnCode.Failure;
+            Task oMailTask = null;
 
 
             try
@@ -230,10 +231,9 @@ namespace PelvaNix
                     CBaton obj2 = obj.CopyBaton(moBaton);
                     CMail oMailThread = new CMail(ref obj2);
                     // Mail is sent on a background task that has its own copy of the baton, so the
-                    // mail thread does not share moBaton with this request. It is queued before
-                    // the transaction below starts, so a later rollback does not withdraw mail
-                    // already handed to the task.
-                    Task.Factory.StartNew(() =>
+                    // mail thread does not share moBaton with this request. It is prepared here
+                    // and started only after the transaction below commits.
+                    oMailTask = new Task(() =>
                     {
 
                         oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.Add_Edit, ref dsMailDetails, true, true);
@@ -499,6 +499,10 @@ namespace PelvaNix
                             oTools.TransactionErrorLogger("Method Name : RepublishTender" + "\t" + " Transaction Commit Failed", null);
 
                             lReturnStatus = CEnumerator.ReturnCode.Failure;
+                        }
+                        else if (oMailTask != null)
+                        {
+                            oMailTask.Start();
                         }
                     }
                 }
