@@ -341,6 +341,9 @@ namespace PelvaNix
 					}
 				}
 
+				if (oReturn != CEnumerator.ReturnCode.Success)
+					return oReturn;
+
 				#region "Frame Mail details"
 
 				mailList = new MailList();
