@@ -47,7 +47,7 @@ namespace PelvaNix
             try
             {
                 oCDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start);
-                mnTypeOFData = new List<int>();
+                mnTypeOFData = null;
                 oResponseData = new DataResponse();
                 if ((ogetTenderDetailsRequest == null) || (ogetTenderDetailsRequest.objectProperties == null))
                 {
