@@ -28,7 +28,7 @@ namespace PelvaNix
             {
                 wrench.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Check_In);
 
-                if (ogetTenderListRequest is null)
+                if (ogetTenderListRequest is null || ogetTenderListRequest.objectProperties is null)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, 2), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, (CEnumerator.ReturnCode)(-1));
                     moBaton.Messages.ProcessStatus = -1;
