@@ -108,6 +108,7 @@ namespace PelvaNix
                 moBaton.Messages.Add(MessageBank.CMsgManager.GetMessage(Shared.CEnumerator.Modules.CTENDER, 1,
                     loSQLOrder, 1), String.Empty, -1, -1, string.Empty, 1, null, Shared.CEnumerator.MessageType.POPUP,
                     null, Shared.CEnumerator.ReturnCode.DATA_FETCH_FAILURE, null);
+                moBaton.Messages.ProcessStatus = (int)Shared.CEnumerator.ProcessStatus.FAILURE;
             }
             finally
             {
