@@ -597,13 +597,17 @@ namespace PelvaNix
                 // caller's object only after that call reports success.
                 if (sSQLList.Count > 0)
                 {
-                    // If this call fails, enRetCode stays Failed at this point, but the steps
-                    // below still run with the allocated id.
+                    // If this call fails, the method returns Failed and the steps below do not
+                    // run.
                     if (oDBManager.ExecuteSQL(sSQLList) == CEnumerator.ReturnCode.Successful)
                     {
                         // Set TenderId for notification setting update.
                         oDraftTender.tenderDetails.TENDER_ID = iTenderID;
                         enRetCode = CEnumerator.ReturnCode.Successful;
+                    }
+                    else
+                    {
+                        return enRetCode;
                     }
                 }
 
@@ -706,12 +710,14 @@ namespace PelvaNix
                     }
                 }
 
-                enRetCode = CEnumerator.ReturnCode.Successful;
+                if (enRetCode != CEnumerator.ReturnCode.Warning)
+                    enRetCode = CEnumerator.ReturnCode.Successful;
             }
             catch (Exception ex)
             {
                 // The exception text goes into the module message. The method then returns
-                // whatever enRetCode held when the exception was thrown.
+                // Failed.
+                enRetCode = CEnumerator.ReturnCode.Failed;
                 sParameters = new List<string>();
                 sParameters.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Tender, 1, sParameters), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Undefined);
