@@ -405,10 +405,11 @@ namespace PelvaNix
                             dsSchema.Tables["INPUT_MAIN"].Rows.Add(dr);
                             dsSchema.AcceptChanges();
                         }
-                        // By this point nReturnCode already holds Okay, so returning it here
-                        // returns Okay even though the file removal did not report Okay.
+                        // By this point nReturnCode already holds Okay, so it is reset to
+                        // ErrorOccurred when the file removal does not report Okay.
                         if (oCDocument.DeleteFile(dsSchema) != Wrench_Shared.CEnumerator.ReturnCode.Okay)
                         {
+                            nReturnCode = Wrench_Shared.CEnumerator.ReturnCode.ErrorOccurred;
                             return nReturnCode;
                         }
                     }
