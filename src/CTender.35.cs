@@ -240,6 +240,8 @@ namespace PelvaNix
                     sTempBody = sTempBody.Replace("&lt;&lt;External Web Access Link&gt;&gt;", "<<External Web Access Link>>");
                 if (oAdditionalInfo["OMITED_TAGS"].Contains("<<Internal Web Access Link>>"))
                     sTempBody = sTempBody.Replace("&lt;&lt;Internal Web Access Link&gt;&gt;", "<<Internal Web Access Link>>");
+                if (oAdditionalInfo["OMITED_TAGS"].Contains("<<Reverse Bidding External Web Access Link>>"))
+                    sTempBody = sTempBody.Replace("&lt;&lt;Reverse Bidding External Web Access Link&gt;&gt;", "<<Reverse Bidding External Web Access Link>>");
 
                 // The result always has exactly one row with SUBJECT and MESSAGE, even when both
                 // are empty.
