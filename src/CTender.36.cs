@@ -55,6 +55,7 @@ namespace PelvaNix
                     mailRequest.mailList = new List<MailList>();
                     for(int i = 0; i < odsPM.Tables[0].Rows.Count; i++)
                     {
+                        mailRequest.mailList = new List<MailList>();
                         mailRequest.mailList.Add(new MailList
                         {
                             PROCESS_ID = i + 1,
@@ -181,6 +182,7 @@ namespace PelvaNix
 
                 /*Check whether the user has the Modify Tender permission in Tender Resources*/
                 odsParms = new DataSet();
+                CSQLManager.MakeParm(ref odsParms, "ORDER_ID", DBManager.DataTypes.Int, intOrderId.ToString(), DBManager.DBOperators.Equal);
                 CSQLManager.MakeParm(ref odsParms, "EDIT_PROJECT", DBManager.DataTypes.Int, "1", DBManager.DBOperators.Equal);
                 CSQLManager.MakeParm(ref odsParms, "LOGIN_NAME", DBManager.DataTypes.Str, strLoginName, DBManager.DBOperators.Equal);
                 if (new CDBManager(ref moBaton).GetRowCount("ORDER_RESOURCES", "LOGIN_NAME", odsParms) > 0)
@@ -198,7 +200,7 @@ namespace PelvaNix
                 {
                     odsParms = new DataSet();
                     CSQLManager.MakeParm(ref odsParms, "ORDER_ID", DBManager.DataTypes.Int, intOrderId.ToString(), DBManager.DBOperators.Equal);
-                    CSQLManager.MakeParm(ref odsParms, "LOGIN_NAME", DBManager.DataTypes.Int, strLoginName, DBManager.DBOperators.Equal);
+                    CSQLManager.MakeParm(ref odsParms, "LOGIN_NAME", DBManager.DataTypes.Str, strLoginName, DBManager.DBOperators.Equal);
                     if (new CDBManager(ref moBaton).GetRowCount("ORDER_RESOURCES", "LOGIN_NAME", odsParms) > 0)
                     {
                         dtAdministrativeSetting.Rows.Add(dtAdministrativeSetting.NewRow());
