@@ -426,9 +426,8 @@ namespace PelvaNix
             {
                 lstPara = new List<string>();
                 lstPara.Add(e.Message);
-                // Unlike the other handlers in this file, this one reports under the NIS module
-                // and sets RC_NOK explicitly.
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NIS, (int)CEnumerator.Tender.Messages.ERROR, lstPara, (int)CEnumerator.MessageLevel.ERROR));
+                // Unlike the other handlers in this file, this one sets RC_NOK explicitly.
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TENDER, (int)CEnumerator.Tender.Messages.ERROR, lstPara, (int)CEnumerator.MessageLevel.ERROR));
                 SResult = CEnumerator.ReturnCode.RC_NOK;
             }
             finally
