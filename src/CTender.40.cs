@@ -88,7 +88,7 @@ namespace PelvaNix
                 // A submitted bid is blocked only when the second result table holds exactly "0"
                 // in CAN_EDIT_IN_SUBMITTED_STATUS. An empty value, any other value, or a missing
                 // settings table lets the edit go on. Invited and Accepted bids skip this check.
-                if (vendorStatus == (int)BidVendorStatus.Submitted && oDataSet != null && oDataSet.Tables.Count > 1 && oDataSet.Tables[1].Rows[0]["CAN_EDIT_IN_SUBMITTED_STATUS"].ToString().Length > 0 && oDataSet.Tables[1].Rows[0]["CAN_EDIT_IN_SUBMITTED_STATUS"].ToString().Equals("0"))
+                if (vendorStatus == (int)BidVendorStatus.Submitted && oDataSet != null && oDataSet.Tables.Count > 1 && oDataSet.Tables[1].Rows.Count > 0 && oDataSet.Tables[1].Rows[0]["CAN_EDIT_IN_SUBMITTED_STATUS"].ToString().Length > 0 && oDataSet.Tables[1].Rows[0]["CAN_EDIT_IN_SUBMITTED_STATUS"].ToString().Equals("0"))
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.TenderBid, (int)Tender_Messages.Rx_CAN_NOT_EDIT_IN_SUBMITTED_STATE), "", -1, -1, "", 1);
                     return eReturnCode;
@@ -247,7 +247,7 @@ namespace PelvaNix
             CUtility oUtility = null;
             try
             {
-
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Enter);
 
                 oUtility = new CUtility(ref moBaton);
 
