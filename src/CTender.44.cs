@@ -77,6 +77,10 @@ namespace PelvaNix
                     }
                 }
                 //end - set default params
+                if (oRequestedDatasets.Count == 0)
+                {
+                    oRequestedDatasets = null;
+                }
                 oUtility = new CUtility(ref moBaton);
                 if (oDataRequest.filterCriteria != null && oDataRequest.filterCriteria.Count > 0)
                 {
