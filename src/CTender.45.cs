@@ -72,6 +72,8 @@ namespace PelvaNix
                     }
                 }
 
+                if (requestTables != null && requestTables.Count == 0)
+                    requestTables = null;
                 oUtil = new CUtility(ref moBaton);
                 if (oDataRequest.filterCriteria != null && oDataRequest.filterCriteria.Count > 0)
                 {
@@ -98,7 +100,7 @@ namespace PelvaNix
                 }
                 if (dsBidDetails != null && dsBidDetails.Tables.Count > 0 && dsBidDetails.Tables[0].Rows.Count > 0)
                 {
-                    if (dsBidDetails.Tables[0].Rows[0]["BID_INT_REV_NO"] != null && Convert.ToInt32(dsBidDetails.Tables[0].Rows[0]["BID_INT_REV_NO"].ToString()) == iIntRevNo)
+                    if (dsBidDetails.Tables[0].Rows[0]["BID_INT_REV_NO"] != null && dsBidDetails.Tables[0].Rows[0]["BID_INT_REV_NO"] != DBNull.Value && Convert.ToInt32(dsBidDetails.Tables[0].Rows[0]["BID_INT_REV_NO"].ToString()) == iIntRevNo)
                     {
                         bLatestIntRev = true;
                     }
@@ -267,6 +269,7 @@ namespace PelvaNix
                 msgParams = new List<string>();
                 msgParams.Add(exp.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TENDER, 1, msgParams));
+                this.moBaton.Messages.ProcessStatus = -1;
             }
 
             finally
