@@ -104,8 +104,7 @@ namespace PelvaNix
                 int.TryParse(oDsTemp.Tables[0].Rows[0]["EXISTING_SESSION"].ToString(), out iExistingSession);
                 int.TryParse(oDsTemp.Tables[0].Rows[0]["IS_CHALLENGING_NEXT_SESSION"].ToString(), out iCanNextSessionChallenge);
                 // The end time is parsed only when present; otherwise it stays at DateTime's
-                // default value, which would then be written as NEXT_BID_END_DATE if the next
-                // session may be challenged.
+                // default value, and NEXT_BID_END_DATE is then left out of the update.
                 if (oDsTemp.Tables[0].Rows[0]["CURRENT_SESSION_END_TIME"] != System.DBNull.Value && oDsTemp.Tables[0].Rows[0]["CURRENT_SESSION_END_TIME"].ToString().Length > 0)
                 {
                     dCurrSessionEndTime = Convert.ToDateTime(oDsTemp.Tables[0].Rows[0]["CURRENT_SESSION_END_TIME"].ToString());
@@ -132,10 +131,11 @@ namespace PelvaNix
                 if (iCurrSessionId > 0)
                 { CSQLManager.MakeParm(ref oDsTemp, "SESSION_ID", CEnumerator.DBManager.DataTypes.INT, iCurrSessionId.ToString(), CEnumerator.DBManager.DBOperators.Equal); }
                 // NEXT_BID_END_DATE is set only when the tender allows challenging the next
-                // session and the query above found such a session; both must hold.
+                // session, the query above found such a session and the current session has an
+                // end time; all must hold.
                 if (iCanNextSessionChallenge == 1)
                 {
-                    if (bNextSessionChallenge)
+                    if (bNextSessionChallenge && dCurrSessionEndTime != DateTime.MinValue)
                     {
                         CSQLManager.MakeParm(ref oDsTemp, "NEXT_BID_END_DATE", CEnumerator.DBManager.DataTypes.DATETIME, dCurrSessionEndTime.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                     }
