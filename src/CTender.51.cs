@@ -55,7 +55,7 @@ namespace PelvaNix
                 }
 
                 oDBManager = new CDBManager(ref moBaton);
-                oLayoutType = new List<int>();
+                oLayoutType = null;
                 for (int i = 0; i < oDataRequest.objectProperties.Count; i++)
                 {
                     if (oDataRequest.objectProperties[i].PROPERTY is string && (oDataRequest.objectProperties[i].PROPERTY).ToUpper() == "ORIGIN_ID")
@@ -71,6 +71,7 @@ namespace PelvaNix
                         {
                             if ((oDataRequest.objectProperties[i].PROPERTY_VALUE).ToObject<List<long>>() is List<long>)
                             {
+                                oLayoutType = oLayoutType ?? new List<int>();
                                 oLayoutType.AddRange((oDataRequest.objectProperties[i].PROPERTY_VALUE).ToObject<List<int>>());
                             }
                         }
