@@ -166,14 +166,13 @@ namespace PelvaNix
                     return oDataResponse;
                 }
 
-                aPreferences = new List<int>();
-
                 for (int i = 0; i < oDataRequest.objectProperties.Count; i++)
                 {
                     if (oDataRequest.objectProperties[i].PROPERTY is string && ((string)oDataRequest.objectProperties[i].PROPERTY).ToUpper() == "TENDER_PROPERTIES")// If it is Tender properties, contains value of prameters reterive 
                     {
                         if (oDataRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>() is List<long>)
                         {
+                            aPreferences = aPreferences ?? new List<int>();
                             aPreferences.AddRange(oDataRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<int>>());
                         }
                     }
