@@ -52,7 +52,6 @@ namespace PelvaNix
                     return (oDataResponse);
                 }
                 oLdbManager = new CDBManager(ref moBaton);
-                iDetailToReturn = new List<int>();
                 foreach (var obj in oDataRequest.objectProperties)
                 {
                     if (obj.PROPERTY is string && obj.PROPERTY.ToUpper() == "ORIGIN_ID" && obj.PROPERTY_VALUE is long)
@@ -62,6 +61,7 @@ namespace PelvaNix
                     }
                     if (obj.PROPERTY is string && obj.PROPERTY.ToUpper() == "TENDER_PROPERTIES")
                     {
+                        iDetailToReturn ??= new List<int>();
                         if (obj.PROPERTY_VALUE.ToObject<List<long>>() is List<long>)
                         {
                             iDetailToReturn.AddRange(obj.PROPERTY_VALUE.ToObject<List<int>>());
