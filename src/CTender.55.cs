@@ -87,11 +87,11 @@ namespace PelvaNix
             }
             catch (Exception oException)
             {
-                // An exception is logged as a message, but ProcessStatus is not set here, so it
-                // keeps whatever value it had before.
+                // An exception is logged as a message and reported as a failure.
                 lostrParameters = new List<string>();
                 lostrParameters.Add(oException.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TENDER, 1, lostrParameters, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.ERROR, null, CEnumerator.ReturnCode.FAILURE, null);
+                this.moBaton.Messages.ProcessStatus = -1;
 
             }
             finally
@@ -168,15 +168,9 @@ namespace PelvaNix
                             {
                                 for (int j = 0; j < oDsBidDetails.Tables[0].Rows.Count; j++)
                                 {
-                                    lnPROCESS_ID = rCount + 1;
-                                    // The id is the decimal digits of the 1-based row number, the
-                                    // tender id and the bid index joined as text, e.g. row 0,
-                                    // tender 57, bid 3 gives "1573" = 1573. Different tuples can
-                                    // join to the same digits (row 1 tender 23 bid 4 and row 12
-                                    // tender 3 bid 4 both give 2234), and a long join overflows
-                                    // Int32, throwing FormatException/OverflowException, which
-                                    // ends the whole run in the catch below.
-                                    lnPROCESS_ID = Convert.ToInt32("" + lnPROCESS_ID + TENDER_ID + j);
+                                    // The id is the 1-based position of this mail in the request,
+                                    // so every tender/bid pair in the batch gets a distinct id.
+                                    lnPROCESS_ID = oMailRequest.mailList.Count + 1;
 
                                     lnBID_ID = -1;
                                     // An unparsable BID_ID becomes 0 because TryParse overwrites
