@@ -196,9 +196,9 @@ namespace PelvaNix
 									"0",
 									Wrench_Shared.CEnumerator.DBManager.DBOperators.Equal
 								);
-								// Only a negative count is treated as a failure, and the loop
+								// A zero or negative count is treated as a failure, and the loop
 								// stops at the first such user.
-								if (dBManager.GetRowCount("USER_MSTR", "USER_ID", dataSet) < 0)
+								if (dBManager.GetRowCount("USER_MSTR", "USER_ID", dataSet) <= 0)
 								{
 									moBaton.Messages.Add(
 										Wrench_MessageBank.CMsgManager.GetMessage(
