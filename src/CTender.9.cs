@@ -160,12 +160,16 @@ namespace PelvaNix
                     saSQL.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC_TENDER, (int)CEnumerator.Tender.SQL.UPDATE_TENDER_BOQ_STATUS, saDBParam));
                     if (saSQL.Count > 0)
                     {
-                        // A failed status update is not returned as an error here; the method
-                        // still reaches the Success assignment at the end unless an exception is
-                        // thrown.
+                        // A failed status update returns GeneralizedError; sections already
+                        // applied are not rolled back.
                         if (oDBManager.ExecuteSQL(saSQL) == CEnumerator.ReturnCode.Success)
                         {
                             iRetVal = CEnumerator.ReturnCode.Success;
+                        }
+                        else
+                        {
+                            iRetVal = CEnumerator.ReturnCode.GeneralizedError;
+                            return iRetVal;
                         }
                     }
                 }
@@ -360,6 +364,42 @@ namespace PelvaNix
                         int.TryParse(recordSet.Tables[0].Rows[0]["ORDER_ID"].ToString(), out iOrderId);
                         int.TryParse(recordSet.Tables[0].Rows[0]["TENDER_STATUS"].ToString(), out iStatus);
                         int.TryParse(recordSet.Tables[0].Rows[0]["CATEGORY"].ToString(), out categoryId);
+                    }
+                }
+
+                // Every further row that changes a stored attachment must belong to the same
+                // tender as the first row; added rows are saved on the first row's tender.
+                for (int j = 1; j < tenderAttachment.Count; j++)
+                {
+                    int iRowTenderId = -1;
+                    if (tenderAttachment[j].OPERATION_ID == (int)CEnumerator.Operations.EDIT
+                        || tenderAttachment[j].OPERATION_ID == (int)CEnumerator.Operations.DELETE
+                        || tenderAttachment[j].OPERATION_ID == (int)CEnumerator.Operations.DELETE_CHECK)
+                    {
+                        saSQL = new List<string>();
+                        saSQL.Add(tenderAttachment[j].TENDER_ATTACHMENT_ID.ToString());
+                        tmpLstSQL = new List<SQL>();
+                        tmpLstSQL.Add(new SQL()
+                        {
+                            Query = CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC_TENDER, (int)CEnumerator.Tender.SQL.GET_TENDER_ID_DATA_BY_TENDER_ATTACHMENT_ID),
+                            Parameter = saSQL
+                        });
+                        DataSet oRowDataSet = oDBManager.GetData(tmpLstSQL, false);
+                        if (oRowDataSet != null && oRowDataSet.Tables.Count > 0 && oRowDataSet.Tables[0].Rows.Count > 0)
+                        {
+                            int.TryParse(oRowDataSet.Tables[0].Rows[0]["TENDER_ID"].ToString(), out iRowTenderId);
+                        }
+                    }
+                    else
+                    {
+                        continue;
+                    }
+                    if (iRowTenderId != iProjectId)
+                    {
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC_TENDER, 6), "",
+                            (int)CEnumerator.Errors.NoError, (int)CEnumerator.Module.Tender, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.GeneralizedError);
+                        iRetVal = CEnumerator.ReturnCode.GeneralizedError;
+                        return iRetVal;
                     }
                 }
 
