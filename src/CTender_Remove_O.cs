@@ -58,6 +58,7 @@ namespace PelvaNix
 
             MailList oMailList = null;
             MailRequest oMailRequest = null;
+            Action oSendMail = null;
 
             CMail oCMail = null;
             int iProcessId = 1;
@@ -171,9 +172,9 @@ namespace PelvaNix
                             // message or state objects with this request, which may finish first.
                             CBaton oToRun = oUtility.CopyBaton(moBaton);
                             CMail oMailThread = new CMail(ref oToRun);
-                            // The send is fire-and-forget. A mail failure never changes ReturnCode
-                            // and is never awaited before the tender is updated.
-                            Task.Factory.StartNew(() => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.Send, ref oDsMailDetails, true, true));
+                            // The send is fire-and-forget and starts only after the tender update
+                            // succeeds. A mail failure never changes ReturnCode.
+                            oSendMail = () => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.Send, ref oDsMailDetails, true, true);
                         }
                     }
                 }
@@ -250,7 +251,7 @@ namespace PelvaNix
                                 CUtility oUtility = new CUtility(ref moBaton);
                                 CBaton oToRun = oUtility.CopyBaton(moBaton);
                                 CMail oMailThread = new CMail(ref oToRun);
-                                Task.Factory.StartNew(() => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.Send, ref oDsMailDetails, true, true));
+                                oSendMail = () => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.Send, ref oDsMailDetails, true, true);
 
                             }
 
@@ -300,7 +301,7 @@ namespace PelvaNix
                                 CUtility oUtility = new CUtility(ref moBaton);
                                 CBaton oToRun = oUtility.CopyBaton(moBaton);
                                 CMail oMailThread = new CMail(ref oToRun);
-                                Task.Factory.StartNew(() => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.Send, ref oDsMailDetails, true, true));
+                                oSendMail = () => oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.Send, ref oDsMailDetails, true, true);
                             }
                         }
                     }
@@ -360,6 +361,8 @@ namespace PelvaNix
                     if (oDBManager.ExecuteSQL(strQuery) == CEnumerator.ReturnCode.Success)
                     {
                         ReturnCode = CEnumerator.ReturnCode.Success;
+                        if (oSendMail != null)
+                            Task.Factory.StartNew(oSendMail);
                         CUtility oUtility = new CUtility(ref moBaton);
                         oUtility.LogOperation(logDetails);
 
