@@ -213,8 +213,7 @@ namespace PelvaNix
 
                                 if (dsInput != null && dsInput.Tables.Count > 0 && dsInput.Tables["INPUT_MAIN"].Rows.Count > 0)
                                 {
-                                    oRC = obWbs.ManageTask(ref dsInput, Task.Operations.Edit);
-                                    if (oRC != ReturnCode.OK)
+                                    if (obWbs.ManageTask(ref dsInput, Task.Operations.Edit) != ReturnCode.OK)
                                     {
                                         moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WorkBreakdownStructure, (int)Messages.EP_ORDER_INPUT_EMPTY), "", -1, -1, "", 1, null, MessageType.Functional, null, ReturnCode.GeneralError);
                                         // Unlike the other failures, this one does not break the
@@ -313,7 +312,7 @@ namespace PelvaNix
                             liOrderIds = new List<int>();
                             // ORDER_ID 0 is left out here and handled in a separate group after
                             // the loop. Distinct gives one pass per order.
-                            liOrderIds = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<int>("ORDER_ID") != 0 && c.Field<int>("ORDER_ID") != null).Select(c => c.Field<int>("ORDER_ID")).Distinct().ToList();
+                            liOrderIds = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<int?>("ORDER_ID") != null && c.Field<int?>("ORDER_ID") != 0).Select(c => c.Field<int>("ORDER_ID")).Distinct().ToList();
                             // The first mail list gets PROCESS_ID 1, and each added list takes the
                             // next number. For example, two orders without discipline grouping
                             // give lists 1 and 2, and iProcessId ends at 3.
@@ -331,7 +330,7 @@ namespace PelvaNix
                                     if (iOperationId == 1)
                                     {
                                         lsDisplCode = new List<string>();
-                                        lsDisplCode = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<int>("ORDER_ID") == liOrderIds[i]).Select(c => c.Field<string>("DISCIPLINE_CODE")).Distinct().ToList();
+                                        lsDisplCode = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<int?>("ORDER_ID") == liOrderIds[i]).Select(c => c.Field<string>("DISCIPLINE_CODE")).Distinct().ToList();
 
                                         for (int j = 0; j < lsDisplCode.Count; j++)
                                         {
@@ -342,7 +341,7 @@ namespace PelvaNix
                                             // point.
                                             if (liOrderIds[i] > 0)
                                             {
-                                                liTlId = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<String>("DISCIPLINE_CODE") == lsDisplCode[j] && c.Field<int>("ORDER_ID") == liOrderIds[i]).Select(c => c.Field<long>("TL_ID")).Distinct().ToList();
+                                                liTlId = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<String>("DISCIPLINE_CODE") == lsDisplCode[j] && c.Field<int?>("ORDER_ID") == liOrderIds[i]).Select(c => c.Field<long>("TL_ID")).Distinct().ToList();
 
 
                                                 if (liTlId.Count > 0)
@@ -382,7 +381,7 @@ namespace PelvaNix
                                         liTlId = new List<long>();
                                         if (liOrderIds[i] > 0)
                                         {
-                                            liTlId = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<int>("ORDER_ID") == liOrderIds[i]).Select(c => c.Field<long>("TL_ID")).Distinct().ToList();
+                                            liTlId = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<int?>("ORDER_ID") == liOrderIds[i]).Select(c => c.Field<long>("TL_ID")).Distinct().ToList();
 
                                             if (liTlId.Count > 0)
                                             {
@@ -414,22 +413,22 @@ namespace PelvaNix
                             liTlId = new List<long>();
                             // Timesheets with ORDER_ID 0 form one more mail group after the
                             // per-order lists.
-                            liTlId = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<int>("ORDER_ID") == 0 || c.Field<int>("ORDER_ID") == null).Select(c => c.Field<long>("TL_ID")).Distinct().ToList();
+                            liTlId = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<int?>("ORDER_ID") == 0 || c.Field<int?>("ORDER_ID") == null).Select(c => c.Field<long>("TL_ID")).Distinct().ToList();
                             if (liTlId.Count > 0)
                             {
                                 if (iOperationId == 1)
                                 {
                                     lsDisplCode = new List<string>();
-                                    lsDisplCode = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<int>("ORDER_ID") == 0 || c.Field<int>("ORDER_ID") == null).Select(c => c.Field<string>("DISCIPLINE_CODE")).Distinct().ToList();
+                                    lsDisplCode = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<int?>("ORDER_ID") == 0 || c.Field<int?>("ORDER_ID") == null).Select(c => c.Field<string>("DISCIPLINE_CODE")).Distinct().ToList();
 
                                     for (int j = 0; j < lsDisplCode.Count; j++)
                                     {
                                         liTlId = new List<long>();
 
-                                        // The discipline filter here does not also filter on
-                                        // ORDER_ID. Any row with this DISCIPLINE_CODE is included,
-                                        // whatever its order.
-                                        liTlId = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<String>("DISCIPLINE_CODE") == lsDisplCode[j]).Select(c => c.Field<long>("TL_ID")).Distinct().ToList();
+                                        // The discipline filter here also filters on ORDER_ID.
+                                        // Only rows with this DISCIPLINE_CODE and no order are
+                                        // included.
+                                        liTlId = dsTransactionHistory.Tables[0].AsEnumerable().Where(c => c.Field<String>("DISCIPLINE_CODE") == lsDisplCode[j] && (c.Field<int?>("ORDER_ID") == 0 || c.Field<int?>("ORDER_ID") == null)).Select(c => c.Field<long>("TL_ID")).Distinct().ToList();
 
 
                                         if (liTlId.Count > 0)
