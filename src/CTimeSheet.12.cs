@@ -400,7 +400,7 @@ namespace PelvaNix
                         ManageLog(oDsHeader, oDsApproveOld);
                         AuditDescription = moBaton.AuditChange;
                         sAudDesc = string.Join(" ", AuditDescription);
-                        if (LogOperation(CEnumerator.TimeSheet.Status.Approved, iTL_ID, sAudDesc) != CEnumerator.ReturnCode.GS_OK) { return RetVal; }
+                        if (LogOperation(CEnumerator.TimeSheet.Status.Approved, iTL_ID, sAudDesc) != CEnumerator.ReturnCode.GS_OK) { RetVal = CEnumerator.ReturnCode.GS_NOK; return RetVal; }
                     }
                     else if(iStatus == (int)CEnumerator.TimeSheet.Status.PendingSupervisorApproval)
                     {
