@@ -141,6 +141,10 @@ namespace PelvaNix
                         {
                             iSubMode = 2;
                         }
+                        else if (iSubmissionMode == 3)
+                        {
+                            iSubMode = 3;
+                        }
                     }
                     else
                     {
@@ -212,8 +216,8 @@ namespace PelvaNix
                             {
                                 colParams = new List<string>();
                                 colSQLS = new List<string>();
-                                colParams.Add((iMonth - 1).ToString());
-                                colParams.Add(dtTimeSheetDatewoTime.Year.ToString());
+                                colParams.Add((iMonth == 1 ? 12 : iMonth - 1).ToString());
+                                colParams.Add((iMonth == 1 ? dtTimeSheetDatewoTime.Year - 1 : dtTimeSheetDatewoTime.Year).ToString());
                                 colParams.Add(iCalID.ToString());
                                 colSQLS.Add(CSQLManager.GetSQL(CEnumerator.Modules.TSHEET, (Int32)CEnumerator.TSHEET.SCR_GET_MAX_WEEK, colParams));
                                 dRSCal = oDBManager.GetData(colSQLS);
@@ -228,7 +232,7 @@ namespace PelvaNix
                                 colParams.Add(iCalID.ToString());
                                 colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                 colParams.Add(iMaxWeekMonth.ToString());
-                                colParams.Add((iMonth - 1).ToString());
+                                colParams.Add((iMonth == 1 ? 12 : iMonth - 1).ToString());
                                 colParams.Add(oCUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
                                 colSQLS.Add(CSQLManager.GetSQL(CEnumerator.Modules.TSHEET, (Int32)CEnumerator.TSHEET.SCR_CHECK_LOCK_WEEK_MONTH, colParams));
                                 dRSCal = oDBManager.GetData(colSQLS);
