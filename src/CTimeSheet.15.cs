@@ -181,6 +181,16 @@ namespace PelvaNix
                             iSubmitApproveMode == (int)CEnumerator.TimeSheet.Timesheet_Workflow_Mode.eImmediateApprovalAfterOnlySubmit)
                         {
                             //Add a dummy row into oApprover and go to approve state in one shot.
+                            if (oApprover == null)
+                            {
+                                oApprover = new DataSet();
+                            }
+                            if (oApprover.Tables.Count < 1)
+                            {
+                                oApprover.Tables.Add();
+                                oApprover.Tables[0].Columns.Add("APPROVER", typeof(string));
+                                oApprover.Tables[0].Columns.Add("ORDER_ID", typeof(int));
+                            }
                             oRow = oApprover.Tables[0].NewRow();
                             oRow["APPROVER"] = sSentTo;
                             oRow["ORDER_ID"] = iOrderId.ToString();
