@@ -454,6 +454,7 @@ namespace PelvaNix
             }
             catch (Exception oEx)
             {
+                ReturnCode = CEnumerator.ReturnCode.UnSuccessful;
                 oArgList = new List<string>();
                 oArgList.Add(oEx.Message.ToString());
                 moBaton.Messages.Add
