@@ -747,7 +747,7 @@ namespace PelvaNix
                             oCriteria.Add(iBTActId.ToString());
                             oReplacements.Add(CSQLManager.GetSQL(CEnumerator.Modules.TimeSheet, (int)CEnumerator.TimeSheetCodes.ChkResBookForTLOrderLevel8247, oCriteria));
                             oDataSet = new System.Data.DataSet();
-                            oDataSet = oDBManager.GetData(oReplacements, false);
+                            oDataSet = sDisciplineCodeCondn.StartsWith(" AND WTRB.") ? null : oDBManager.GetData(oReplacements, false);
 
                             if (oDataSet != null && oDataSet.Tables.Count > 0 && oDataSet.Tables[0].Rows.Count > 0 && oDataSet.Tables[0].Rows[0]["IS_VALID"].ToString() != "1")
                             {
@@ -772,7 +772,7 @@ namespace PelvaNix
                             oCriteria.Add(iBTActId.ToString());
                             oReplacements.Add(CSQLManager.GetSQL(CEnumerator.Modules.TimeSheet, (int)CEnumerator.TimeSheetCodes.ChkResBookForTLWbsTaskLevel8245, oCriteria));
                             oDataSet = new System.Data.DataSet();
-                            oDataSet = oDBManager.GetData(oReplacements, false);
+                            oDataSet = sDisciplineCodeCondn.StartsWith(" AND ORB.") ? null : oDBManager.GetData(oReplacements, false);
 
                             if (oDataSet != null && oDataSet.Tables.Count > 0 && oDataSet.Tables[0].Rows.Count > 0 && oDataSet.Tables[0].Rows[0]["IS_VALID"].ToString() != "1")
                             {
@@ -965,7 +965,7 @@ namespace PelvaNix
                             oCriteria.Add(iBTActId.ToString());
                             oReplacements.Add(CSQLManager.GetSQL(CEnumerator.Modules.TimeSheet, (int)CEnumerator.TimeSheetCodes.ChkGrpBookForTLOrderLevel8247, oCriteria));
                             oDataSet = new System.Data.DataSet();
-                            oDataSet = oDBManager.GetData(oReplacements, false);
+                            oDataSet = sDisciplineCodeCondn.StartsWith(" AND WTGB.") ? null : oDBManager.GetData(oReplacements, false);
 
                             if (oDataSet != null && oDataSet.Tables.Count > 0 && oDataSet.Tables[0].Rows.Count > 0 && oDataSet.Tables[0].Rows[0]["IS_VALID"].ToString() != "1")
                             {
@@ -990,7 +990,7 @@ namespace PelvaNix
                             oCriteria.Add(iBTActId.ToString());
                             oReplacements.Add(CSQLManager.GetSQL(CEnumerator.Modules.TimeSheet, (int)CEnumerator.TimeSheetCodes.ChkGrpBookForTLWbsTaskLevel8245, oCriteria));
                             oDataSet = new System.Data.DataSet();
-                            oDataSet = oDBManager.GetData(oReplacements, false);
+                            oDataSet = sDisciplineCodeCondn.StartsWith(" AND ORB.") ? null : oDBManager.GetData(oReplacements, false);
 
                             if (oDataSet != null && oDataSet.Tables.Count > 0 && oDataSet.Tables[0].Rows.Count > 0 && oDataSet.Tables[0].Rows[0]["IS_VALID"].ToString() != "1")
                             {
