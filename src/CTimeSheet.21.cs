@@ -588,10 +588,10 @@ namespace PelvaNix
                     ilstTemp = new System.Collections.Generic.List<string>();
                     ilstTemp.Add(iOrderId.ToString());
                     ilstTemp.Add(iCheckOrigin.ToString());
-                    // The overlap query uses the caller's own id (moBaton.iUserId), while the
-                    // summary-task query below uses iLoggedInUserId. These differ when logging for
-                    // another user.
-                    ilstTemp.Add(moBaton.iUserId.ToString());
+                    // The overlap query, like the summary-task query below, uses the id of the
+                    // user the time is logged for (iLoggedInUserId), which may differ from the
+                    // caller's own id.
+                    ilstTemp.Add(iLoggedInUserId.ToString());
                     ilstTemp.Add(dtTimeStart.ToString());
                     ilstTemp.Add(dtTimeEnd.ToString());
                     ilstTemp.Add(iActivityId.ToString());
