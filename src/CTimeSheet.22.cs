@@ -97,7 +97,7 @@ namespace PelvaNix
                     sTable = "INPUT_MAIN";
                     // This list sets the columns ValidateInputDataTable checks. sKeyList names the
                     // key columns, PROCESS_ID and REQUEST_ID.
-                    sColumnList = "PROCESS_ID,REQUEST_ID,REQUEST_TYPE,ACTIVITY_ID,ORDER_ID,ORIGIN_ID,SUB_ACTIVITY_ID,REMARKS,START_TIME,END_TIME,DURATION,TASK_ID,IDOC_ID,DOC_INT_REV_NO,TIME_ZONE";
+                    sColumnList = "PROCESS_ID,REQUEST_ID,REQUEST_TYPE,ACTIVITY_ID,ORDER_ID,ORIGIN_ID,SUB_ACTIVITY_ID,REMARKS,START_TIME,END_TIME,DURATION,TASK_ID,PARENT_TASK_ID,IDOC_ID,DOC_INT_REV_NO,TIME_ZONE";
                     sKeyList = "PROCESS_ID,REQUEST_ID";
                     if (oTools.ValidateInputDataTable(CEnumerator.Modules.BIZLOGIC, ref liErrors,
                                                          ref oDsInput, sTable, sColumnList, sKeyList))
