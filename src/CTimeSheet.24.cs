@@ -414,7 +414,7 @@ namespace PelvaNix
                     }
                     oReturnValue = CEnumerator.ReturnCode.Success;
                 }
-                else if (oTransactionStatus == CEnumerator.ReturnCode.Warning)
+                else if (oTransactionStatus == CEnumerator.ReturnCode.Warning && bISFail)
                 {
                     oReturnValue = CEnumerator.ReturnCode.Success;
                 }
