@@ -59,6 +59,7 @@ namespace PelvaNix
             CEnumerator.ReturnCode iOWRetVal = CEnumerator.ReturnCode.Failure;
             int iSentToId = -1;
             int iStageId = -1;
+            Task oMailTask = null;
             try
             {
 
@@ -178,11 +179,10 @@ namespace PelvaNix
                     oDr["STAGE_TYPE"] = 4; 
                     // REMARKS is copied only when a non-null one exists for this request;
                     // otherwise the literal "Reject" is used. With duplicate request ids,
-                    // FirstOrDefault takes the first row's remark, which may be null even though a
-                    // later row has one.
+                    // FirstOrDefault takes the first non-null remark.
                     if (oDsInput.Tables["REJECT_DTL"].AsEnumerable().Where(x => x.Field<int>("REQUEST_ID") == iRequestId && x.Field<string>("REMARKS") != null).ToList().Count > 0)
                         {
-                           oDr["ROUTING_COMMENTS"]= oDsInput.Tables["REJECT_DTL"].AsEnumerable().Where(x => x.Field<int>("REQUEST_ID") == iRequestId).Select(x => x.Field<string>("REMARKS")).FirstOrDefault();
+                           oDr["ROUTING_COMMENTS"]= oDsInput.Tables["REJECT_DTL"].AsEnumerable().Where(x => x.Field<int>("REQUEST_ID") == iRequestId && x.Field<string>("REMARKS") != null).Select(x => x.Field<string>("REMARKS")).FirstOrDefault();
                         }
                         else
                         {
@@ -295,10 +295,10 @@ namespace PelvaNix
                         {
                             CBaton oThreadBaton = new CUtility(ref moBaton).CopyBaton(moBaton);
                             CMail oMailThread = new CMail(ref oThreadBaton);
-                            // The mail task runs before the commit below and is not awaited, so
-                            // mails can go out even when the commit then fails. It uses a copied
+                            // The mail task is created here but started only after the commit
+                            // below succeeds, and is not awaited. It uses a copied
                             // baton so that it shares no message state with this call.
-                            System.Threading.Tasks.Task.Factory.StartNew(() =>
+                            oMailTask = new System.Threading.Tasks.Task(() =>
                             {
                                 oMailThread.MailOperationsBulk(Wrench_Shared.CEnumerator.Mail.Operations.SendingMail, ref oDsMailList, true);
                                 return;
@@ -324,12 +324,14 @@ namespace PelvaNix
                     else
                     {
                         iReturnCode = CEnumerator.ReturnCode.Success;
+                        if (oMailTask != null) oMailTask.Start();
                     }
                     
                 }
                 else if (iDBTrans == CEnumerator.ReturnCode.None)
                 {
                     iReturnCode = CEnumerator.ReturnCode.Success;
+                    if (oMailTask != null) oMailTask.Start();
                 }
                 
             }
