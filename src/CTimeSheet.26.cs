@@ -253,9 +253,8 @@ namespace PelvaNix
                         }
                         loDs.Tables["INPUT_STAGES"].Rows.Add(loRow);
 
-                        // If the approver lookup returned no rows, this request gets no Process
-                        // call and no status update, yet the loop goes on and the transaction can
-                        // still commit.
+                        // If the approver lookup returned no rows, the submission fails and the
+                        // transaction is rolled back.
                         if (loDsResult1 != null && loDsResult1.Tables.Count > 0 && loDsResult1.Tables[0].Rows.Count > 0)
                         {
                              
@@ -321,6 +320,12 @@ namespace PelvaNix
                             }
 
                         }
+                        else
+                        {
+                            this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZ, 3, null), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.ValidationFailure, null, CEnumerator.ReturnCode.Failed);
+                            lbReturn = false;
+                            return loReturnCode;
+                        }
 
                    }
                 }
@@ -351,6 +356,25 @@ namespace PelvaNix
                     MailRequest.mailList.Add(MailAdvice);
                 }
 
+                // The commit happens before the mail task is queued, so approvers are emailed
+                // only for saved work. Resetting loTransactionCode to NoRecordsFound before
+                // committing stops the finally block from committing or rolling back a second
+                // time.
+                if (loTransactionCode == CEnumerator.ReturnCode.Success && lbReturn)
+                {
+                    loTransactionCode = CEnumerator.ReturnCode.NoRecordsFound;
+                    if (loDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Commit) != CEnumerator.ReturnCode.Success)
+                    {
+                        loTools.TransactionErrorLogger("Method Name : Submit time request" + "\t" + " Transaction Commit Failed", null);
+                        return CEnumerator.ReturnCode.Failed;
+                    }
+                    loReturnCode = CEnumerator.ReturnCode.Success;
+                }
+                else if (loTransactionCode == CEnumerator.ReturnCode.NoRecordsFound)
+                {
+                    loReturnCode = CEnumerator.ReturnCode.Success;
+                }
+
                 if (MailRequest != null && lbReturn)
                 {
                     if (new CMail(ref moBaton).FrameMailStructure(MailRequest, ref oDsMailDetails) == CEnumerator.ReturnCode.Success)
@@ -373,25 +397,6 @@ namespace PelvaNix
                     }
                 }
 
-
-                // The commit happens after the mail task has been queued, so approvers can be
-                // emailed for work that a failed commit then leaves unsaved. Resetting
-                // loTransactionCode to NoRecordsFound before committing stops the finally block
-                // from committing or rolling back a second time.
-                if (loTransactionCode == CEnumerator.ReturnCode.Success && lbReturn)
-                {
-                    loTransactionCode = CEnumerator.ReturnCode.NoRecordsFound;
-                    if (loDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Commit) != CEnumerator.ReturnCode.Success)
-                    {
-                        loTools.TransactionErrorLogger("Method Name : Submit time request" + "\t" + " Transaction Commit Failed", null);
-                        return CEnumerator.ReturnCode.Failed;
-                    }
-                    loReturnCode = CEnumerator.ReturnCode.Success;
-                }
-                else if (loTransactionCode == CEnumerator.ReturnCode.NoRecordsFound)
-                {
-                    loReturnCode = CEnumerator.ReturnCode.Success;
-                }
 
             }
             catch (Exception ex)
