@@ -56,6 +56,7 @@ namespace PelvaNix
             bool isMailReq = false;
             string oValues = string.Empty;
             int timesheetSubmissionMode = 0;
+            Task lMailTask = null;
             try
             {
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.MethodStart);
@@ -128,7 +129,7 @@ namespace PelvaNix
                     {
                         // Any non-success result from the batch aborts the whole resubmission, and
                         // the finally block rolls back.
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ProjectWorkBench, (int)CEnumerator.ObjectSQLBank.ValidateTaskIdEntry, null, (int)CMsgManager.MsgCategory.Input), "", -1, -1);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, (int)CEnumerator.TimeSheet.TimeSheetMessages.EDITABLE_TIMESHEETS_ONLY, null, (int)CMsgManager.MsgCategory.Input), "", -1, -1);
                         return ReturnCode.Failed;
                     }
                     // The new INPUT_MAIN row copies the edited values from the input. TL_ID stays
@@ -224,6 +225,7 @@ namespace PelvaNix
                         lrow["IS_FROM_RESUBMIT"] = "1";
                         oDsInput1.Tables["INPUT_MAIN"].Rows.Add(lrow);
                     }
+                    oDsInput1.Tables["INPUT_MAIN"].Rows[0]["IS_MAIL_REQUIRED"] = isMailReq;
                     oDr14 = oDsInput1.Tables["SUBMIT_DTL"].NewRow();
                     oDr14["PROCESS_ID"] = lWorkflowID;
                     oDr14["TL_ID"] = lTLID;
@@ -294,10 +296,9 @@ namespace PelvaNix
                         // this method returns then does not share moBaton with the request.
                         CBaton lbaton = lUtility.CopyBaton(moBaton);
                         var oMailThread = new CMail(ref lbaton);
-                        // Fire and forget: the task is not awaited, and its exceptions are not
-                        // observed here. Mail can be sent before the commit below. A later commit
-                        // failure does not stop mail that is already queued.
-                        var lMailTask = Task.Factory.StartNew(() =>
+                        // The task is created here but started only after the commit below
+                        // succeeds. It is not awaited.
+                        lMailTask = new Task(() =>
                         {
                             oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.MailSendReceive, ref oDsMailDetails, true, true);
                         });
@@ -320,6 +321,11 @@ namespace PelvaNix
                 else if (ltReturn == ReturnCode.NoChange)
                 {
                     lReturn = ReturnCode.Success;
+                }
+                if (lMailTask != null)
+                {
+                    lMailTask.ContinueWith(t => { var lEx = t.Exception; }, TaskContinuationOptions.OnlyOnFaulted);
+                    lMailTask.Start();
                 }
 
                 // Success is set unconditionally here. This also covers the case where
