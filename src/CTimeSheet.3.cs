@@ -170,7 +170,7 @@ namespace PelvaNix
                 #endregion
 
                 #region "Check Manager Privilages"
-                if (lbShowTaskEndDateColumn)
+                if (lbShowTaskEndDateColumn && oDsInput.Tables["INPUT_MAIN"].Columns.Contains("OVERRIDE_APPROVAL_HEIRARCHY"))
                 {
                     int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["OVERRIDE_APPROVAL_HEIRARCHY"].ToString(), out liOverrideApprovalHeirarchy);
                 }
