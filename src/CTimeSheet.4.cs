@@ -103,11 +103,9 @@ namespace PelvaNix {
                 // This method has no catch, so that exception goes to the caller after the exit
                 // diagnosis is logged.
                 tsDuration = System.Convert.ToDateTime(sEndDateTime).Subtract(System.Convert.ToDateTime(sStartDateTime));
-                // The duration comes from TimeSpan.ToString, which writes "hh:mm:ss" or
-                // "d.hh:mm:ss". decimal.TryParse only accepts such text when the time part is
-                // zero; for any other span it fails and the result is 0. A reversed span that
-                // parses still yields a negative value and raises the message below.
-                decimal.TryParse(tsDuration.ToString(), out dTotalDuration);
+                // The duration is the span expressed in hours. A reversed span yields a negative
+                // value and raises the message below.
+                dTotalDuration = (decimal)tsDuration.TotalHours;
                 if (dTotalDuration < decimal.Zero) {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.TimeSheet, 1, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.Error, null, Wrench_Shared.CEnumerator.ReturnCode.Failure, null);
                 }
