@@ -367,6 +367,7 @@ namespace PelvaNix
                     strLogDesc += oDsInput.Tables["INPUT_MAIN"].Rows[0]["REMARKS"].ToString();
                     if (LogOperation(CEnumerator.TimeSheet.Status.Saved, intTimeLogId, strLogDesc.ToString()) != CEnumerator.ReturnCode.Success)
                     {
+                        retcode = CEnumerator.ReturnCode.ValidationFalied;
                         return retcode;
                     }
 
