@@ -695,7 +695,7 @@ namespace PelvaNix
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MD_TIMESHEET,
                                 (int)CEnumerator.UserDefMessages.DISCIPLINE_VALUE_NOT_IN_PROJECT,
-                                oLstSubParm), string.Empty, -1, -1, string.Empty,
+                                oLstParm), string.Empty, -1, -1, string.Empty,
                                 (int)CEnumerator.DescriptionType.Actual);
                             bValid = false;
 
@@ -705,7 +705,8 @@ namespace PelvaNix
                     #endregion
 
                     #region OVERTIME
-                    if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["IS_OVERTIME"].ToString().Length > 0)
+                    if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("IS_OVERTIME") &&
+                        oDsInput.Tables["INPUT_MAIN"].Rows[0]["IS_OVERTIME"].ToString().Length > 0)
                     {
                         int _iIsApproveReq = 0;
                         int _iActivityId = 0;
@@ -792,7 +793,7 @@ namespace PelvaNix
                                         else
                                         {
                                             if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("REQUEST_ID") &&
-                                                _dsReviewer.Tables[0].Rows[0]["REQUEST_ID"] != null)
+                                                _dsReviewer.Tables[0].Rows[0]["REQUEST_ID"] != DBNull.Value)
                                             {
                                                 oDsInput.Tables["INPUT_MAIN"].Rows[0]["REQUEST_ID"] = _dsReviewer.Tables[0].Rows[0]["REQUEST_ID"].ToString();
                                             }
@@ -1265,9 +1266,9 @@ namespace PelvaNix
                         return oRetCode;
                     }
                 }
-                if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("TIME_ZONE_ID") && oDsInput.Tables[0].Rows[0]["TIME_ZONE_ID"].ToString().Length > 0)
+                if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("TIME_ZONE_ID") && oDsInput.Tables["INPUT_MAIN"].Rows[0]["TIME_ZONE_ID"].ToString().Length > 0)
                 {
-                    if (!(oUtilities.IsValidTimeZone(oDsInput.Tables[0].Rows[0]["TIME_ZONE_ID"].ToString())))
+                    if (!(oUtilities.IsValidTimeZone(oDsInput.Tables["INPUT_MAIN"].Rows[0]["TIME_ZONE_ID"].ToString())))
                     {
                         bValid = false;
                     }
