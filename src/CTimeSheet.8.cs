@@ -137,7 +137,7 @@ namespace PelvaNix
                     else if (oDsTempTS.Tables["INPUT_MAIN"].Columns[sField].DataType == typeof(DateTime))
                     {
                         if (oDsInput.Tables["INPUT_MAIN"].Rows[0][sField] == DBNull.Value
-                            || oDsTempTS.Tables["INPUT_MAIN"].Rows[0][sField] == oDsInput.Tables["INPUT_MAIN"].Rows[0][sField])
+                            || object.Equals(oDsTempTS.Tables["INPUT_MAIN"].Rows[0][sField], oDsInput.Tables["INPUT_MAIN"].Rows[0][sField]))
                         {
                             oDsInput.Tables["INPUT_MAIN"].Rows[0][sField] = DBNull.Value;
                         }
@@ -162,7 +162,7 @@ namespace PelvaNix
                                     || oDsTempTS.Tables["INPUT_MAIN"].Columns[sField].DataType == typeof(long))
                     {
                         if (oDsInput.Tables["INPUT_MAIN"].Rows[0][sField] == DBNull.Value
-                           || oDsTempTS.Tables["INPUT_MAIN"].Rows[0][sField] == oDsInput.Tables["INPUT_MAIN"].Rows[0][sField])
+                           || object.Equals(oDsTempTS.Tables["INPUT_MAIN"].Rows[0][sField], oDsInput.Tables["INPUT_MAIN"].Rows[0][sField]))
                         {
                             oDsInput.Tables["INPUT_MAIN"].Rows[0][sField] = DBNull.Value;
                             // SUB_ACTIVITY_ID is the one field cleared on the stored copy too when
@@ -205,7 +205,7 @@ namespace PelvaNix
                     else if (oDsTempTS.Tables["INPUT_MAIN"].Columns[sField].DataType == typeof(string))
                     {
                         if (oDsInput.Tables["INPUT_MAIN"].Rows[0][sField] == DBNull.Value
-                            || oDsTempTS.Tables["INPUT_MAIN"].Rows[0][sField] == oDsInput.Tables["INPUT_MAIN"].Rows[0][sField])
+                            || object.Equals(oDsTempTS.Tables["INPUT_MAIN"].Rows[0][sField], oDsInput.Tables["INPUT_MAIN"].Rows[0][sField]))
                         {
                             oDsInput.Tables["INPUT_MAIN"].Rows[0][sField] = DBNull.Value;
                         }
@@ -219,7 +219,7 @@ namespace PelvaNix
                     else if (oDsTempTS.Tables["INPUT_MAIN"].Columns[sField].DataType == typeof(decimal))
                     {
                         if (oDsInput.Tables["INPUT_MAIN"].Rows[0][sField] == DBNull.Value
-                           || oDsTempTS.Tables["INPUT_MAIN"].Rows[0][sField] == oDsInput.Tables["INPUT_MAIN"].Rows[0][sField])
+                           || object.Equals(oDsTempTS.Tables["INPUT_MAIN"].Rows[0][sField], oDsInput.Tables["INPUT_MAIN"].Rows[0][sField]))
                         {
                             oDsInput.Tables["INPUT_MAIN"].Rows[0][sField] = DBNull.Value;
                         }
