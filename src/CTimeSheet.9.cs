@@ -672,6 +672,11 @@ namespace PelvaNix
                 {
                     eRetVal = ReturnCode.Successful;
                 }
+                else
+                {
+                    eRetVal = ReturnCode.Failed;
+                    return eRetVal;
+                }
 
                 //Getting the custom property from the request and updating
                 //OBJECT_TYPE = 14 for time Sheet
@@ -782,6 +787,7 @@ namespace PelvaNix
             }
             catch (Exception ex)
             {
+                eRetVal = ReturnCode.Failed;
                 olstStringParms = new List<string>();
                 olstStringParms.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(
