@@ -262,7 +262,7 @@ namespace PelvaNix
                                                      CEnumerator.Objects.TimeRequest,
                                                      moBaton.msLoginName,
                                                      ref oDS,
-                                                     false) == true && iStatus == 4)
+                                                     false) == false && iStatus == 4)
                                 {
                                     moBaton.Messages.Add(
                                         CMsgManager.GetMessage(
