@@ -189,6 +189,7 @@ namespace PelvaNix
                     iRoutingId = -1;
                     iRunId = -1;
                     iRoutingSubId = -1;
+                    iNewStageInstanceId = -1;
                     oDsSentToIds = new DataSet();
 
                     oArrFilter = new List<string>();
@@ -316,19 +317,6 @@ namespace PelvaNix
                     oMailList.mailInternalUsers.Add(new MailInternalUser() { USER_ID = arrApprovers[i], MAIL_MODE = (int)CEnumerator.MailMode.Normal });
                     oNotifyApprovers.mailList.Add(oMailList);
                 }
-                // Mail is only framed and queued when every step has passed and framing produced
-                // at least one row; with no approvers the list is empty and nothing is sent.
-                if (oNotifyApprovers != null && bProceed && new CMail(ref moBaton).FrameMailStructure(oNotifyApprovers, ref oDsMailDetails)==CEnumerator.ReturnCode.Succeed && 
-                    oDsMailDetails != null && oDsMailDetails.Tables.Count > 0 && oDsMailDetails.Tables[0].Rows.Count > 0)
-                {
-                    // The background task gets its own copy of the baton, so its messages and
-                    // state stay apart from this call, which may return before the mail is stored.
-                    CBaton oCBaton = new CUtility(ref moBaton).CopyBaton(moBaton);
-                    CMail oMailThread = new CMail(ref oCBaton);
-                    // The mail task is not awaited and its result is not checked; it starts before
-                    // the commit below, so mail can be queued even if the commit then fails.
-                    System.Threading.Tasks.Task.Factory.StartNew(() => { oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.InsertMail, ref oDsMailDetails, true, false); });
-                }
                 if (oeProcessRC == CEnumerator.ReturnCode.Succeed && bProceed)
                 {
                     // The process code is set to NoRows before the commit, so the finally block
@@ -345,6 +333,19 @@ namespace PelvaNix
                 {
                     // A transaction that was never started still counts as success here.
                     oeRC = CEnumerator.ReturnCode.Succeed;
+                }
+                // Mail is only framed and queued when every step has passed and framing produced
+                // at least one row; with no approvers the list is empty and nothing is sent.
+                if (oeRC == CEnumerator.ReturnCode.Succeed && oNotifyApprovers != null && bProceed && new CMail(ref moBaton).FrameMailStructure(oNotifyApprovers, ref oDsMailDetails)==CEnumerator.ReturnCode.Succeed && 
+                    oDsMailDetails != null && oDsMailDetails.Tables.Count > 0 && oDsMailDetails.Tables[0].Rows.Count > 0)
+                {
+                    // The background task gets its own copy of the baton, so its messages and
+                    // state stay apart from this call, which may return before the mail is stored.
+                    CBaton oCBaton = new CUtility(ref moBaton).CopyBaton(moBaton);
+                    CMail oMailThread = new CMail(ref oCBaton);
+                    // The mail task is not awaited and its result is not checked; it starts only
+                    // after the commit above has succeeded.
+                    System.Threading.Tasks.Task.Factory.StartNew(() => { oMailThread.MailOperationsBulk(CEnumerator.Mail.Operations.InsertMail, ref oDsMailDetails, true, false); });
                 }
             }
             catch (Exception ex)
