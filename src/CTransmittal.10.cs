@@ -215,12 +215,13 @@ namespace PelvaNix
                         sqlSetup = new List<Wrench_DataContract.Utilities.SQL>();
                         lstParameters = new List<string>() { iDocId.ToString() };
                         sqlSetup.Add(new Wrench_DataContract.Utilities.SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.TRANSMITTAL, 90), Parameter = lstParameters });
+                        iTransModify = -1;
                         oDs = new DataSet();
                         oDs = oDBManager.GetData(sqlSetup, false);
                         if (oDs != null && oDs.Tables.Count > 0 && oDs.Tables[0].Rows.Count > 0)
                         {
-                            // When no row comes back, iTransModify keeps the value from the
-                            // previous document.
+                            // When no row comes back, iTransModify stays -1 for this
+                            // document.
                             int.TryParse(oDs.Tables[0].Rows[0]["TRANS_ID"].ToString(), out iTransModify);
                         }
                         // Statements are only queued here. Nothing is written until the single
@@ -307,7 +308,7 @@ namespace PelvaNix
                         }
                     }
                 //Workflow
-                if (lstWFCreated != null && lstWFCreated.Count > 0 && iTransStatus > 0)
+                if (lstWFCreated != null && lstWFCreated.Count > 0 && iTransStatus > 0 && eStepReturn == CEnumerator.ReturnCode.Success)
                 {
                     oWorkFlow = new CWorkflow(ref moBaton);
                     for (int iLoop = 0; iLoop < lstWFCreated.Count; iLoop++)
