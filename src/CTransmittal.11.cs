@@ -179,7 +179,7 @@ namespace PelvaNix
 					this.moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.TRANSMITTAL, 34, null, 1));
 					return oReturn;
 				}
-				if (oDsTransHdr.Tables["TRANS_HDR"].Rows[0]["LOCKED_BY"].ToString().Length < 0)
+				if (oDsTransHdr.Tables["TRANS_HDR"].Rows[0]["LOCKED_BY"].ToString().Length > 0)
 				{
 					sInputTransmittalDocs = new System.Collections.Generic.List<string>();
 					sInputTransmittalDocs.Add("LOCKED_BY");
@@ -262,6 +262,7 @@ namespace PelvaNix
 						if (oDBMgr.GetFieldValue("ORDER_TRANSMITTAL_TYPES", "IS_TRANS_REPORT_MANDATORY", ref nReturn, oDsParam) == CEnumerator.ReturnCode.Failure)
 							{
 							this.moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.TRANSMITTAL, 90, null, 1));
+							return oReturn;
 						}
 					}
 					else
@@ -383,6 +384,7 @@ namespace PelvaNix
 				if (oDsTransmittalCount == null || oDsTransmittalCount.Tables.Count < 1 || oDsTransmittalCount.Tables[0].Rows.Count < 1)
 				{
 					this.moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.TRANSMITTAL, 90, null, 1));
+					return oReturn;
 				}
 				int.TryParse(oDsTransmittalCount.Tables[0].Rows[0]["IS_CLIENT_DOC_NO_MANDATORY"].ToString(), out nClientDocMandatory);
 				int.TryParse(oDsTransHdr.Tables["TRANS_HDR"].Rows[0]["TRANS_CATEGORY"].ToString(), out nTransCategory);
@@ -440,6 +442,7 @@ namespace PelvaNix
 				if (oDsTransmittalCount == null || oDsTransmittalCount.Tables.Count < 1 || oDsTransmittalCount.Tables[0].Rows.Count < 1)
 				{
 					this.moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.TRANSMITTAL, 90, null, 1));
+					return oReturn;
 				}
 				int.TryParse(oDsTransmittalCount.Tables[0].Rows[0]["ENABLE_PUBLISHING"].ToString(), out nEnablePublishing);
 				int.TryParse(oDsTransmittalCount.Tables[0].Rows[0]["ALLOW_OLD_VERSION_DOCUMENTS"].ToString(), out nAllowOldVersionDocs);
@@ -574,6 +577,7 @@ namespace PelvaNix
 					if (oDBMgr.GetFieldValue("FILE_INDEX", "UPLOAD_STATUS", ref nUploadStatus, oDsParam) == CEnumerator.ReturnCode.Failure)
 					{
 						this.moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.TRANSMITTAL, 90, null, 1));
+						bRetVal = false;
 					}
 					
 						sDocID = oDsTransHdr.Tables["TRANS_DOCS"].Rows[nCounter]["DOC_NO"].ToString();
@@ -637,7 +641,7 @@ namespace PelvaNix
 						}
 					}
 					// nUploadStatus also carries over from the previous document if the FILE_INDEX
-					// lookup fails.
+					// lookup fails, but that failure has already cleared bRetVal above.
 					if (nUploadStatus != (int)CEnumerator.UploadStatus.SUCCESS)
 					{
 						bRetVal = false;
@@ -705,8 +709,9 @@ namespace PelvaNix
 						if (oDsCountInReport == null || oDsCountInReport.Tables.Count < 1)
 						{
 							this.moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.TRANSMITTAL, 90, null, 1));
+							return oReturn;
 						}
-						if (oDsCountInReport.Tables[0].Rows.Count > 1)
+						if (oDsCountInReport.Tables[0].Rows.Count > 0)
                         {
 							if (oDsCountInReport.Tables[0].Rows[0]["STATUS"].ToString().Equals("1") || oDsCountInReport.Tables[0].Rows[0]["STATUS"].ToString().Equals("0"))
                             {
