@@ -977,6 +977,18 @@ namespace PelvaNix
                                     if (iAllowDuplicateRev == 0)
                                     {
                                         // Check whether the user revision is already released in another transmittal
+                                        sExtRevNo = string.Empty;
+                                        oList = new List<string>();
+                                        oList.Add(iDocId.ToString());
+                                        oSqlList = new List<SQL>();
+                                        oSqlList.Add(new SQL() { Query = CSQLManager.GetSQL(CEnumerator.Modules.InnovaDocs,
+                                                               ( int ) CEnumerator.DB_IDOC.GET_USER_REV_SERIES_INFORMATION), Parameter = oList });
+                                        oDsSelect = oDbMananger.GetData(oSqlList, false);
+                                        if (oDsSelect != null && oDsSelect.Tables.Count > 0 && oDsSelect.Tables[0].Rows.Count > 0)
+                                        {
+                                            sExtRevNo = oDsSelect.Tables[0].Rows[0]["USER_REV_NO_VALUE"].ToString();
+                                        }
+
                                         oList = new List<string>();
                                         oList.Add(iDocId.ToString());
                                         // The list supplies the operator and value pairs that the
@@ -1232,7 +1244,7 @@ namespace PelvaNix
                             {
                                 CSQLManager.MakeParm(ref oDsWhere, "EXPECTED_RCPT_DATE", CEnumerator.DBManager.DataTypes.DATE, null, CEnumerator.DBManager.DBOperators.EQUAL_TO);
 
-                                oDRDocInfo["EXPECTED_RCPT_DATE"] = dtExpCurrentRevRecDate.ToString();
+                                oDRDocInfo["EXPECTED_RCPT_DATE"] = null;
                             }
 
                             sSet = CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsWhere);
@@ -1284,13 +1296,12 @@ namespace PelvaNix
                                                      ( int ) CEnumerator.DB_QMS.UPDATE_TRANS_DTLS_RELEASED), Parameter = oList });
                         }
 
-                        // For an old revision, oListOut is replaced instead of appended to. Any
-                        // trans-detail updates queued earlier for this document are dropped, and
-                        // only the lifecycle updates for that revision run.
+                        // For an old revision, the lifecycle updates for that revision are added
+                        // after the trans-detail updates queued earlier for this document, and
+                        // all of them run.
                         if (iDocOldRevision == 1)
                         {
                             // Update the lifecycle of the old revision
-                            oListOut = new List<string>();
                             oList = new List<string>();
                             sSet = string.Empty;
 
@@ -1819,7 +1830,10 @@ namespace PelvaNix
                                         // Only the robot rows belonging to this run's queue id are
                                         // passed to the add-document call.
                                         oDRSelect = oDsInput.Tables["INPUT_ROBOS"].Select("QUEUE_ID = " + iQueueId);
-                                        oDsAddDoc.Tables["INPUT_ROBOS"].Rows.Add(oDRSelect);
+                                        foreach (DataRow oDRRobo in oDRSelect)
+                                        {
+                                            oDsAddDoc.Tables["INPUT_ROBOS"].ImportRow(oDRRobo);
+                                        }
                                     }
                                 
                                     oDsAddDoc.AcceptChanges();                                           
@@ -2390,6 +2404,7 @@ namespace PelvaNix
                     {
                         oTools.TransactionErrorLogger("Method Name : Release" + "\t" + " Transaction Commit Failed", null);
                         eRetCode = CEnumerator.ReturnCode.WRN_GENERAL_ERROR;
+                        return eRetCode;
                     }
                 }
 
