@@ -198,9 +198,10 @@ namespace PelvaNix
                                 (int)CEnumerator.Transmittal.TransmittalMessageIDs.ZENDAVO_TRANSMITTAL_ID_NOEXIST, null, 1),
                             string.Empty, -1, -1,
                             string.Empty, 1, null);
+                        return oReturnCode;
                     }
 
-                    if (oDataset.Tables[3].Rows.Count > 0)
+                    if (oDataset.Tables.Count > 3 && oDataset.Tables[3].Rows.Count > 0)
                     {
                         oDataRows = null;
                         oDataRows = oDataset.Tables[3].Select("TRANS_TYPE_CODE = '" +
@@ -1106,7 +1107,7 @@ namespace PelvaNix
                         if (iDistributionOptionsFileId == 0 && iDistributionOptionsDocId > 0)
                         {
                             if (oDistributionOptionDocTypes.Exists(x =>
-                                x.Item1 == iDocType && x.Item3 == iDistributionOptionsFileId))
+                                x.Item1 == iDocType && x.Item2 == iDistributionOptionsDocId))
                             {
                                 oDistributionOptionDocTypes.RemoveAll(x =>
                                     x.Item1 == iDocType && x.Item2 == iDistributionOptionsDocId);
