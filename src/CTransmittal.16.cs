@@ -343,6 +343,7 @@ namespace PelvaNix
                     if (dsGetDocDetails == null || dsGetDocDetails.Tables.Count < 1 || dsGetDocDetails.Tables[0].Rows.Count < 1)
                     {
                         blnInsert = false;
+                        sDocNo = string.Empty;
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJMGMT, 19), "", -1, -1, "", (int)CEnumerator.MessageType.INFORMATION, null, CEnumerator.MessageType.INFORMATION);
                         oCommonFn.FillProcessDetails(dtProcessDetails, iProcessId, sProcessType, CEnumerator.Objects.DOCUMENT, iIdocId,
                                                         sDocNo, CEnumerator.ReturnCode.GS_ERR, moBaton.Messages[moBaton.Messages.Count - 1].ToString(), -1, CEnumerator.ErrorType.INFORMATION);
