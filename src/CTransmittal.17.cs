@@ -413,7 +413,7 @@ namespace PelvaNix
                 // in GetSchemaUpdateCustomerWorkSpace.
                 sInputColumnNames = "PROCESS_ID, OBJECT_ID, OBJECT_TYPE, OBJECT_REV_NO, APP_STAT_CODE," +
                     "CLIENT_REF,RECIVE_BACK_ON,APR_REQ_CODE,WORK_PERCENT,NEXT_LCS_CODE,NEXT_LCS_REV_SER_ID," +
-                    "NEXT_USER_REV_NO_INDEX,REV_REQ,CLIENT_COMMENT_DOC_ID,CLIENT_COMMENT_PURPOSE";
+                    "NEXT_USER_REV_NO_INDEX,NEXT_USER_REV_NO_VALUE,NEXT_REV_OVERRIDDEN,REV_REQ,CLIENT_COMMENT_DOC_ID,CLIENT_COMMENT_PURPOSE";
                 // The validation keys are PROCESS_ID, OBJECT_ID and OBJECT_TYPE, while the
                 // schema's primary key is PROCESS_ID alone.
                 sKeyColumnNames = "PROCESS_ID,OBJECT_ID,OBJECT_TYPE";
