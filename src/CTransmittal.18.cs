@@ -375,11 +375,11 @@ namespace PelvaNix
                     
                     oDsSchemaAddAsgnClient = new DataSet();
                     oDsSchemaAddAsgnClient = oDocument.GetSchemaAddAssoDocument();
-                    // Each row is added to the same schema dataset and AddAssoDocument is called
-                    // on every pass. Because earlier rows stay in the dataset, pass n submits rows
-                    // 0 to n, so later documents are sent together with the earlier ones.
+                    // A fresh schema is fetched on every pass and AddAssoDocument is called on
+                    // every pass, so each call carries only the current document.
                     for(int iLoop = 0 ; iLoop < oDsParam.Tables[0].Rows.Count; iLoop++ )
                     {
+                        oDsSchemaAddAsgnClient = oDocument.GetSchemaAddAssoDocument();
                         oRow = null;
                         oRow = oDsSchemaAddAsgnClient.Tables["INPUT_MAIN"].NewRow();
                         oRow["PROCESS_ID"] = iLoop;
