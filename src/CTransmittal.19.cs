@@ -175,7 +175,7 @@ namespace PelvaNix
                                         MakeParm(ref oDsQueue, "NEXT_ROUTING_SUB_ID", CEnumerator.DBManager.DataTypes.INTEGER, oDsTaskMax.Tables[0].Rows[i]["NEXT_ROUTING_SUB_ID"].ToString(), CEnumerator.DBManager.DBOperators.AND);
                                         MakeParm(ref oDsQueue, "GUIDED_UNGUIDED", CEnumerator.DBManager.DataTypes.INTEGER, oDsWorkFlow.Tables[0].Rows[0]["GUIDED_UNGUIDED"].ToString(), CEnumerator.DBManager.DBOperators.AND);
                                         MakeParm(ref oDsQueue, "RUN_ID", CEnumerator.DBManager.DataTypes.INTEGER, oDsWorkFlow.Tables[0].Rows[0]["RUN_ID"].ToString(), CEnumerator.DBManager.DBOperators.AND);
-                                        MakeParm(ref oDsQueue, "NEXT_STAGE_USER_COUNT", CEnumerator.DBManager.DataTypes.INTEGER, oDsTaskMax.Tables[0].Rows[0]["NEXT_STAGE_USER_COUNT"].ToString(), CEnumerator.DBManager.DBOperators.AND);
+                                        MakeParm(ref oDsQueue, "NEXT_STAGE_USER_COUNT", CEnumerator.DBManager.DataTypes.INTEGER, oDsTaskMax.Tables[0].Rows[i]["NEXT_STAGE_USER_COUNT"].ToString(), CEnumerator.DBManager.DBOperators.AND);
                                         MakeParm(ref oDsQueue, "REQUEST", CEnumerator.DBManager.DataTypes.STRING, oDsWorkFlow.Tables[0].Rows[0]["REQUEST"].ToString(), CEnumerator.DBManager.DBOperators.AND);
                                         oTaskSql.Add(GetSQL(CEnumerator.Transmittal.TransmitTable.TRANS_QUEUE.ToString(), oDsQueue));
 
