@@ -181,9 +181,10 @@ namespace PelvaNix
                     odsCustProp = new DataSet();
                     odsInputCustProp = new DataSet();
 
-                    // The type id is taken from the first custom property row. Only rows with that
-                    // OBJECT_ID are validated, and rows for other ids are ignored.
-                    int.TryParse(oDsInput.Tables["TRANS_CUSTOM_PROPERTY"].Rows[0]["OBJECT_ID"].ToString(), out iTransTypeID);
+                    // The type id is taken from the first transmittal-type custom property row. Only
+                    // rows with that OBJECT_ID are validated, and rows for other ids are ignored.
+                    int.TryParse(oDsInput.Tables["TRANS_CUSTOM_PROPERTY"].AsEnumerable().First(row => row.Field<int>("OBJECT_TYPE") ==
+                        ((int)CEnumerator.Objects.TransmittalType))["OBJECT_ID"].ToString(), out iTransTypeID);
 
                     odsCustProp = oCustomProperties.GetSchemaSaveCustomProperties();
 
