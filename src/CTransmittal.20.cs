@@ -179,7 +179,7 @@ namespace PelvaNix
                     oDsAgeingDays = new DataSet();
                     oDsAgeingDays = oDBManager.GetData(oSQL);
 
-                    if (oDsAgeingDays != null && oDsAgeingDays.Tables.Count > 0)
+                    if (oDsAgeingDays != null && oDsAgeingDays.Tables.Count > 0 && oDsAgeingDays.Tables[0].Rows.Count > 0)
                     {
                         if (oDsAgeingDays.Tables[0].Rows[0]["AGING_DAYS"].ToString().Length > 0)
                         {
@@ -445,7 +445,7 @@ namespace PelvaNix
                 oDSMembers = oDBManager.GetData(sSQL);
 
                 // if user is distribute TO
-                DataRow[] oDataRows =  oDSMembers.Tables[0].Select("USER_ID = '" + moBaton.msLoginName + "'" + "AND TO_CC_DL <>" + ((int)CEnumerator.Transmittal.Recipients.CC).ToString()); // User record and not CC recipients
+                DataRow[] oDataRows =  oDSMembers.Tables[0].Select("USER_ID = '" + moBaton.msLoginName.Replace("'", "''") + "'" + "AND TO_CC_DL <>" + ((int)CEnumerator.Transmittal.Recipients.CC).ToString()); // User record and not CC recipients
                 if (oDataRows == null || oDataRows.Length < 1)
                 {
                     //For the resubmission items allow the recipient to acknowledge even the workflow is in progress 
@@ -495,7 +495,7 @@ namespace PelvaNix
 
                 //-Start - Validation for Transmittal Type - Use interface to your distribution and comments
                 oUtility = new CUtility(ref moBaton);
-                DataRow[] oDataRowAckMethod = oDSMembers.Tables[0].Select("USER_ID = '" + moBaton.msLoginName + "'" + "AND TO_CC_DL =" + ((int)CEnumerator.Transmittal.Recipients.To).ToString()); // User record and TO recipients
+                DataRow[] oDataRowAckMethod = oDSMembers.Tables[0].Select("USER_ID = '" + moBaton.msLoginName.Replace("'", "''") + "'" + "AND TO_CC_DL =" + ((int)CEnumerator.Transmittal.Recipients.To).ToString()); // User record and TO recipients
                 DataRow[] oDataRowAckMethodTo =  oDSMembers.Tables[0].Select("TO_CC_DL =" + ((int)CEnumerator.Transmittal.Recipients.To).ToString());
                 oUtility.GetUserOrigin(moBaton.msLoginName, ref iUserOrgID, ref sUserEmpName, ref sUserMobileNumber);
 
