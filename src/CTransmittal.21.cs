@@ -509,8 +509,8 @@ namespace PelvaNix
 
 				CSQLManager.MakeParm(ref oDsGeneric, "TRANS_ID", CEnumerator.DBManager.DataTypes.Number, iTransId.ToString());
 
-				// The status is read but not compared here; a failed lookup is reported as
-				// transmittal not found.
+				// Only an acknowledged transmittal may have its acknowledgement attachments managed;
+				// a failed lookup is reported as transmittal not found.
 				if (oDbManager.GetFieldValue("TRANSMITTAL_MST", "TRANS_STATUS", ref iTransStatus, oDsGeneric) == CEnumerator.ReturnCode.Error)
 				{
 					moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Biz_Transmittal,
@@ -519,6 +519,11 @@ namespace PelvaNix
                         CConstants.iMoveSpace, null, CEnumerator.MessageType.Error, null,
                         CEnumerator.ReturnCode.Error, null);
 					goto Label_Return_Error;
+				}
+
+				if (iTransStatus != (int)CEnumerator.Transmittal.TransmittalStatus.Acknowledged)
+				{
+					bCanManage = false;
 				}
 
 				#endregion
