@@ -308,8 +308,8 @@ namespace PelvaNix
                     }
 
                     // sDocNo keeps the previous document's number until this document's row is
-                    // read. A document that does not exist is therefore recorded with a stale or
-                    // empty number.
+                    // read. A document that does not exist is therefore recorded with an empty
+                    // number.
                     for (int i = 0; i < oDsInput.Tables[SubObjects.INPUT_TRANS_DOC_DETAILS].Rows.Count; i++)
                     {
                         int.TryParse(oDsInput.Tables[SubObjects.INPUT_TRANS_DOC_DETAILS].Rows[i][SQLParameters.IDOC_MST.IDOC_ID].ToString(), out iIdoc_ID);
@@ -328,6 +328,7 @@ namespace PelvaNix
                         if (oDsProcessTransDocs == null || oDsProcessTransDocs.Tables.Count < 1 || oDsProcessTransDocs.Tables[0].Rows.Count < 1)
                         {
                             bValidationSuccess = false;
+                            sDocNo = string.Empty;
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.IDOC_MST_MODULE,
                                 (int)CEnumerator.MSTMessages.MST_M079_DOCUMENT_DOESNOT_EXISTS,
                                 null, 1), string.Empty);
@@ -544,9 +545,7 @@ namespace PelvaNix
                                                 oDsProcessTransDocs = new DataSet();
                                                 oDsProcessTransDocs = oDB.GetData(sSql, false);
                                                 // When no continuous-material rows are found, the
-                                                // error is recorded but execution carries on. The
-                                                // count below then becomes 0, and the IN list is
-                                                // empty.
+                                                // error is recorded and the document is skipped.
                                                 if (oDsProcessTransDocs == null || oDsProcessTransDocs.Tables.Count < 1 || oDsProcessTransDocs.Tables[0].Rows.Count < 1)
                                                 {
                                                     bValidationSuccess = false;
@@ -557,6 +556,7 @@ namespace PelvaNix
                                                        CEnumerator.Objects.IDOC, iIdoc_ID, sDocNo,
                                                      CEnumerator.ReturnCode.EC_FATAL_ERRORS,
                                                      moBaton.Messages[moBaton.Messages.Count - 1].ToString());
+                                                    continue;
                                                 }
                                                 // Counts the continuous-material documents linked to
                                                 // the task. All of them must appear in this input.
