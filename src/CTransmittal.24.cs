@@ -186,6 +186,7 @@ namespace PelvaNix
                         // A document whose revision cannot be found is skipped with a message
                         // while the remaining rows are still processed; its serial number is not
                         // used, so the rows that follow keep a contiguous SL_NO sequence.
+                        iQueueId = 0;
                         continue;
                     }
 
