@@ -310,6 +310,7 @@ namespace PelvaNix
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MODULE_TRANSMITTAL, (int)CEnumerator.TransmittalMessages.ERR_INVALID_INPUT) , "", -1, -1, "", 1,
                         null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failed, null);
+                    return bReturn;
                 }
 
                 oDBMgr = new CDBManager(ref moBaton);
