@@ -385,8 +385,8 @@ namespace PelvaNix
                 // Clears the row states, so the added id is not seen as a pending change.
                 oDsInput.AcceptChanges();
 
-                // Set once the header batch has run. From here on, finally logs the creation even
-                // if a later step fails and the work is rolled back.
+                // Set once the header batch has run. From here on, finally logs the creation if
+                // the transaction is committed.
                 sLogMsg = @" Transmittal " + "'" + sRefNo + "'" + @" has been created. ";
 
                 //Save TransDocs
@@ -733,8 +733,8 @@ namespace PelvaNix
                     }
 
 
-                    // The return codes of these MakeParm calls and of the ExecuteSQL call below
-                    // are not checked, so this step never changes rCode.
+                    // The return codes of these MakeParm calls are not checked. A failed
+                    // ExecuteSQL call below ends the method with FAILED.
                     CSQLManager.MakeParm(ref DsParms, "LAST_EDITED_BY",
                         CEnumerator.DBManager.DataTypes.VARCHAR,
                         moBaton.msLoginName);
@@ -757,7 +757,10 @@ namespace PelvaNix
                     arrSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.RADAR,
                         1002, arrPROJECT_ID));
 
-                    oDBManager.ExecuteSQL(arrSql);
+                    if (oDBManager.ExecuteSQL(arrSql) == CEnumerator.ReturnCode.FAILED)
+                    {
+                        return rCode;
+                    }
                 }
 
                 // Adds the recipients' email addresses to the sender's address book. Statement 81
@@ -899,9 +902,9 @@ namespace PelvaNix
                     }
                 }
 
-                // The log is written whenever the header batch was reached, whether the
-                // transaction was committed or rolled back.
-                if (sLogMsg.Length > 0)
+                // The log is written when the header batch was reached and the transaction
+                // was committed.
+                if (sLogMsg.Length > 0 && rCode == CEnumerator.ReturnCode.SUCCESS)
                 {
                     LogOperation(CEnumerator.LogOperations.CREATE_TRANSMITTAL, iTransId, sLogMsg);
                 }
