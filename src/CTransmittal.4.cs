@@ -121,7 +121,7 @@ namespace PelvaNix
                 // The removed-document table takes its layout from the detach schema rather than
                 // the attach one, so its columns can differ from the ADD table.
                 oDsRefDocAttachments = GetSchemaDetachTransmittalDocs();
-                if (oDsRefDocAttachments != null || oDsRefDocAttachments.Tables.Count > 0)
+                if (oDsRefDocAttachments != null && oDsRefDocAttachments.Tables.Contains("INPUT_TRANS_DOC_DETAILS"))
                 {
                     oDt = null;
                     oDt = new DataTable();
@@ -135,7 +135,7 @@ namespace PelvaNix
                 // The updated-document table takes its layout from the update-documents schema,
                 // renamed to INPUT_TRANS_DOC_DETAILS_UPDATE below.
                 oDsUpdateDocAttachments = GetSchemaUpdateTransmittalDocs();
-                if (oDsUpdateDocAttachments != null || oDsUpdateDocAttachments.Tables.Count > 0)
+                if (oDsUpdateDocAttachments != null && oDsUpdateDocAttachments.Tables.Contains("INPUT_TRANS_DOC_DETAILS"))
                 {
                     oDt = null;
                     oDt = new DataTable();
@@ -359,13 +359,13 @@ namespace PelvaNix
                     #region validate transmittal distribution option add files tbl
                     osTableName = "INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD";
                     osFieldsToValidate = "PROCESS_ID,DOC_TYPE,IDOC_ID,FILE_ID,IS_CHECKED,REMARKS";
-                    // With rows present, IS_CHECKED is required along with the ids, while REMARKS
-                    // stays optional.
+                    // With rows present, the document type and IS_CHECKED are required, while the
+                    // ids (a row may name a document or a file alone) and REMARKS stay optional.
                     if (oDsInput.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD"] != null && oDsInput.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Count > 0)
-                        osMandatoryFields = "PROCESS_ID,DOC_TYPE,IDOC_ID,FILE_ID,IS_CHECKED";
+                        osMandatoryFields = "PROCESS_ID,DOC_TYPE,IS_CHECKED";
                     else
                         osMandatoryFields = string.Empty;
-                    bTransDstnOptFilesAddValidated = oTools.ValidateInputDataTable(CEnumerator.Modules.TRANSMITTAL, ref oErrors, ref oDsInput, osTableName, osFieldsToValidate);
+                    bTransDstnOptFilesAddValidated = oTools.ValidateInputDataTable(CEnumerator.Modules.TRANSMITTAL, ref oErrors, ref oDsInput, osTableName, osFieldsToValidate, osMandatoryFields);
                     #endregion
 
                     #region validate transmittal distribution option remove files tbl
@@ -378,7 +378,7 @@ namespace PelvaNix
                         osMandatoryFields = "PROCESS_ID,DOC_TYPE";
                     else
                         osMandatoryFields = string.Empty;
-                    bTransDstnOptFilesRemoveValidated = oTools.ValidateInputDataTable(CEnumerator.Modules.TRANSMITTAL, ref oErrors, ref oDsInput, osTableName, osFieldsToValidate);
+                    bTransDstnOptFilesRemoveValidated = oTools.ValidateInputDataTable(CEnumerator.Modules.TRANSMITTAL, ref oErrors, ref oDsInput, osTableName, osFieldsToValidate, osMandatoryFields);
                     #endregion
 
 
