@@ -452,7 +452,7 @@ namespace PelvaNix
                     oDBmanager = new CDBManager(ref this.moBaton);
                     oDbDsIn = new DataSet();
 
-                    CSQLManager.MakeParm(ref oDbDsIn, "TRANS_CODE", CEnumerator.DBManager.DataTypes.STRING, oDsInput.Tables["INPUT_MAIN"].Rows[0]["TRANS_TYPE_CODE"].ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    CSQLManager.MakeParm(ref oDbDsIn, "TRANS_CODE", CEnumerator.DBManager.DataTypes.STRING, oDbDsOut.Tables["INPUT_MAIN"].Rows[0]["TRANS_TYPE_CODE"].ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
 
                     oDBmanager.GetFieldValue<Int32>("TRANSMITTAL_TYPE_MSTR", "TRANS_TYPE_ID", ref intTransTypeID, oDbDsIn);
                     oStringList = new List<string>();
