@@ -798,7 +798,10 @@ namespace PelvaNix
 
                 }
 
-                retValue = ReturnCode.Successful;
+                if (retValue != ReturnCode.SuccessWithNotification)
+                {
+                    retValue = ReturnCode.Successful;
+                }
             }
             catch (Exception ex)
             {
@@ -810,7 +813,7 @@ namespace PelvaNix
             }
             finally
             {
-                if (retValue == ReturnCode.Successful)
+                if (retValue == ReturnCode.Successful || retValue == ReturnCode.SuccessWithNotification)
                 {
                     if (dbTransactionCode == ReturnCode.Successful)
                     {
