@@ -381,6 +381,11 @@ namespace PelvaNix
                     }
                 }
 
+                if (nReturnCode != CEnumerator.ReturnCode.SUCCESS)
+                {
+                    return nReturnCode;
+                }
+
                 // The reference number is read from the result set fetched before the
                 // deactivation. Both the log text and the number release depend on it.
                 strTransRefNo = odsGet.Tables[0].Rows[0]["TRANS_REF_NO"].ToString();
