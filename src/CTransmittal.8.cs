@@ -332,7 +332,10 @@ namespace PelvaNix
                     // AcceptChanges marks the new row as unchanged before it is handed to
                     // UpdateDocument.
                     dsTransDetails.AcceptChanges();
-                    cDocDT.UpdateDocument(dsTransDetails);
+                    if (cDocDT.UpdateDocument(dsTransDetails) == Wrench_Shared.CEnumerator.ReturnCode.eRC_FAIL)
+                    {
+                        return rtnCode;
+                    }
                     #endregion
                 }
                 #region 'EXECUTE SQL'
@@ -383,7 +386,7 @@ namespace PelvaNix
 
                         if (oDb.DBTransaction(Wrench_Shared.CEnumerator.DBManager.DBTransactionCode.eDT_ROLLBACK) != Wrench_Shared.CEnumerator.ReturnCode.eRC_SUCCESS)
                         {
-                            oTools.TransactionErrorLogger("Method Name : Update Transmittal Documents" + "\t" + " Transaction Rollback Failed", null);
+                            (oTools ?? new Wrench_Utilities.CTools(ref moBaton)).TransactionErrorLogger("Method Name : Update Transmittal Documents" + "\t" + " Transaction Rollback Failed", null);
                             rtnCode = Wrench_Shared.CEnumerator.ReturnCode.eRC_FAIL;
                         }
                     }
