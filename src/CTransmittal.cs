@@ -675,8 +675,8 @@ namespace PelvaNix
                     sMandatoryColumns = string.Empty;
                 }
 
-                // The mandatory column list computed above is not passed to this call.
-                bCustomPassed = oTool.ValidateInputDataTable(CEnumerator.Modules.Transmittal, ref oCMsgs, ref oDsInput, sModuleTable, sAllColumns);
+                // The mandatory column list computed above is passed to this call.
+                bCustomPassed = oTool.ValidateInputDataTable(CEnumerator.Modules.Transmittal, ref oCMsgs, ref oDsInput, sModuleTable, sAllColumns, sMandatoryColumns);
 
                 sModuleTable = "INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD";
                 sAllColumns = "PROCESS_ID,DOC_TYPE,IDOC_ID,FILE_ID,IS_CHECKED,REMARKS";
@@ -690,8 +690,8 @@ namespace PelvaNix
                     sMandatoryColumns = string.Empty;
                 }
 
-                // The mandatory column list computed above is not passed to this call either.
-                bDistFilesPassed = oTool.ValidateInputDataTable(CEnumerator.Modules.Transmittal, ref oCMsgs, ref oDsInput, sModuleTable, sAllColumns);
+                // The mandatory column list computed above is passed to this call as well.
+                bDistFilesPassed = oTool.ValidateInputDataTable(CEnumerator.Modules.Transmittal, ref oCMsgs, ref oDsInput, sModuleTable, sAllColumns, sMandatoryColumns);
 
 
                 if (bMainPassed && bMailDetailsPassed && bAttachmentsPassed && bDistListPassed && bCustomPassed && bDistFilesPassed)
