@@ -410,7 +410,7 @@ namespace PelvaNix
                 sErrParams = new List<string>();
                 sErrParams.Add(ex.Message);
 
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FILEMANAGER, (int)CEnumerator.MessageID.SDDSERVER_ERROR, sErrParams, (int)CEnumerator.MessageType.ERROR));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.UICUSTOMIZATION, (int)CEnumerator.MessageID.SDDSERVER_ERROR, sErrParams, (int)CEnumerator.MessageType.ERROR));
                 return iReturn;
             }
             finally
