@@ -64,13 +64,16 @@ namespace PelvaNix
                         else
                             CSQLManager.MakeParm(ref ods, "CUSTOM_PROPERTY_ID", CEnumerator.DBManager.DataTypes.INT, ocustomUI.uiItemDetails[i].CUSTOM_PROPERTY_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
                         // The row count is taken per item against the stored layout and overwrites
-                        // whatever OPERATION_ID the caller sent. An item that already has a row
+                        // the OPERATION_ID the caller sent, unless it asks for a delete (2). An item that already has a row
                         // for this UI becomes an update (1), and one with no row becomes an insert
                         // (0).
-                        if (oDBManager.GetRowCount("UI_CUSTOMIZED_ITEMS", "UI_ID", ods) > 0)
-                            ocustomUI.uiItemDetails[i].OPERATION_ID = 1;
-                        else
-                            ocustomUI.uiItemDetails[i].OPERATION_ID = 0;
+                        if (ocustomUI.uiItemDetails[i].OPERATION_ID != 2)
+                        {
+                            if (oDBManager.GetRowCount("UI_CUSTOMIZED_ITEMS", "UI_ID", ods) > 0)
+                                ocustomUI.uiItemDetails[i].OPERATION_ID = 1;
+                            else
+                                ocustomUI.uiItemDetails[i].OPERATION_ID = 0;
+                        }
                         // insert
                         if (ocustomUI.uiItemDetails[i].OPERATION_ID == 0)
                         {
@@ -325,10 +328,10 @@ namespace PelvaNix
                                         else if (ocustomUI.uiItemDetails[i].uiFilterCriteria[j].criteriaValues[l].OPERATION_ID == 1) // update
                                         {
                                             odataset = new DataSet();
-                                            if (ocustomUI.uiItemDetails[i].uiItemDefaultValues[j].PROPERTY_VALUE != null && ocustomUI.uiItemDetails[i].uiItemDefaultValues[j].PROPERTY_VALUE.Length > 0)
-                                                CSQLManager.MakeParm(ref odataset, "DEFAULT_PROPERTY_VALUE", CEnumerator.DBManager.DataTypes.STR, ocustomUI.uiItemDetails[i].uiItemDefaultValues[j].PROPERTY_VALUE.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
-                                            if (ocustomUI.uiItemDetails[i].uiItemDefaultValues[j].PROPERTY_KEY_VALUE != null)
-                                                CSQLManager.MakeParm(ref odataset, "PROPERTY_KEY_VALUE", CEnumerator.DBManager.DataTypes.INT, ocustomUI.uiItemDetails[i].uiItemDefaultValues[j].PROPERTY_KEY_VALUE.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
+                                            if (ocustomUI.uiItemDetails[i].uiFilterCriteria[j].criteriaValues[l].PROPERTY_VALUE != null && ocustomUI.uiItemDetails[i].uiFilterCriteria[j].criteriaValues[l].PROPERTY_VALUE.Length > 0)
+                                                CSQLManager.MakeParm(ref odataset, "DEFAULT_PROPERTY_VALUE", CEnumerator.DBManager.DataTypes.STR, ocustomUI.uiItemDetails[i].uiFilterCriteria[j].criteriaValues[l].PROPERTY_VALUE.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
+                                            if (ocustomUI.uiItemDetails[i].uiFilterCriteria[j].criteriaValues[l].PROPERTY_KEY_VALUE != null)
+                                                CSQLManager.MakeParm(ref odataset, "PROPERTY_KEY_VALUE", CEnumerator.DBManager.DataTypes.INT, ocustomUI.uiItemDetails[i].uiFilterCriteria[j].criteriaValues[l].PROPERTY_KEY_VALUE.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
                                             // No update statement is added when neither value nor
                                             // key value was supplied.
                                             if (odataset != null && odataset.Tables.Count > 0 && odataset.Tables[0].Rows.Count > 0)
