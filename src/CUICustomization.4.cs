@@ -247,10 +247,9 @@ namespace PelvaNix
                     for (int i = 0; i < oDr.Length; i++)
                     {
                         // Every mandatory attribute of the parent must appear in the request by
-                        // UI_ITEM_ID, or WRN_0014 is raised. Items without a UI_ITEM_ID make
-                        // .Value throw inside this lookup, and that is reported as the generic
-                        // error.
-                        if (oDr[i]["UI_ITEM_ID"] != System.DBNull.Value && oCustomUI.uiItemDetails.Where(x => x.UI_ITEM_ID.Value == Convert.ToInt32(oDr[i]["UI_ITEM_ID"].ToString())).Count() < 1)
+                        // UI_ITEM_ID, or WRN_0014 is raised. Items without a UI_ITEM_ID are
+                        // skipped in this lookup.
+                        if (oDr[i]["UI_ITEM_ID"] != System.DBNull.Value && (oCustomUI.uiItemDetails == null || oCustomUI.uiItemDetails.Where(x => x.UI_ITEM_ID != null && x.UI_ITEM_ID.Value == Convert.ToInt32(oDr[i]["UI_ITEM_ID"].ToString())).Count() < 1))
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.UICU, (int)CEnumerator.MessageIndexes.MNG_UI_ITEMS_MSG_WRN_0014), string.Empty, -1, -1, string.Empty, 1);
                             return iRetVal;
@@ -269,9 +268,8 @@ namespace PelvaNix
                         for (int i = 0; i < oDr.Length; i++)
                         {
                             // A request item with a null CUSTOM_PROPERTY_ID, such as a plain UI
-                            // item, makes .Value throw here, which turns into the generic error
-                            // message.
-                            if (oDr[i]["UI_ITEM_ID"] != System.DBNull.Value && oCustomUI.uiItemDetails.Where(x => x.CUSTOM_PROPERTY_ID.Value == Convert.ToInt32(oDr[i]["UI_ITEM_ID"].ToString())).Count() < 1)
+                            // item, is skipped in this lookup.
+                            if (oDr[i]["CHAR_ID"] != System.DBNull.Value && (oCustomUI.uiItemDetails == null || oCustomUI.uiItemDetails.Where(x => x.CUSTOM_PROPERTY_ID != null && x.CUSTOM_PROPERTY_ID.Value == Convert.ToInt32(oDr[i]["CHAR_ID"].ToString())).Count() < 1))
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.UICU, (int)CEnumerator.MessageIndexes.MNG_UI_ITEMS_MSG_WRN_0014), string.Empty, -1, -1, string.Empty, 1);
                                 return iRetVal;
