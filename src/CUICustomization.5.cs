@@ -71,11 +71,11 @@ namespace PelvaNix
                         if (oUIObjectLinks[i].PARENT_OBJECT_ID != null)
                         {
                             // The parent link id is cached from the previous lookup. A new query
-                            // runs only when both the parent object id and the parent type differ
+                            // runs when either the parent object id or the parent type differs
                             // from the cached ones. Otherwise the earlier iParentUIObjectLinkId is
-                            // reused, and a link with no parent also keeps the last value.
+                            // reused. A link with no parent clears the cached value.
                             if (iObjectId != oUIObjectLinks[i].PARENT_OBJECT_ID.Value
-                                && iObjectType != oUIObjectLinks[i].PARENT_OBJECT_TYPE.Value)
+                                || iObjectType != oUIObjectLinks[i].PARENT_OBJECT_TYPE.Value)
                             {
                                 iObjectId = oUIObjectLinks[i].PARENT_OBJECT_ID.Value;
                                 iObjectType = oUIObjectLinks[i].PARENT_OBJECT_TYPE.Value;
@@ -88,14 +88,21 @@ namespace PelvaNix
                                     iObjectType.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
 
                                 // The query filters on the parent's UI_ID, OBJECT_ID and
-                                // OBJECT_TYPE. Its PARENT_UI_OBJECT_LINK_ID value becomes
+                                // OBJECT_TYPE. Its UI_OBJECT_LINK_ID value becomes
                                 // iParentUIObjectLinkId for this and later links. A failed lookup
                                 // aborts the whole batch.
-                                if (oDBManager.GetFieldValue<int>("UI_OBJECT_LINKS", "PARENT_UI_OBJECT_LINK_ID", ref iParentUIObjectLinkId, oParms) != CEnumerator.ReturnCode.OPERATION_SUCCESSFUL)
+                                if (oDBManager.GetFieldValue<int>("UI_OBJECT_LINKS", "UI_OBJECT_LINK_ID", ref iParentUIObjectLinkId, oParms) != CEnumerator.ReturnCode.OPERATION_SUCCESSFUL)
                                     return eReturnCode;
                             }
                         }
+                        else
+                        {
+                            iObjectId = -1;
+                            iObjectType = -1;
+                            iParentUIObjectLinkId = -1;
+                        }
 
+                        iInheritedFrom = -1;
                         oAudit = new DataSet();
 
                         // Check if insert or update
@@ -118,8 +125,8 @@ namespace PelvaNix
                             else
                                 oUIObjectLinks[i].OPERATION_ID = (int)(CEnumerator.UICustomization.ActionTypes.CREATE);
 
-                            // iInheritedFrom is set here and never reset. Once one INSERT has run,
-                            // every later CREATE in the loop carries the same value.
+                            // iInheritedFrom is set here and reset for each link, so only the
+                            // CREATE that comes from this INSERT carries the value.
                             iInheritedFrom = iParentUIObjectLinkId;
                         }
 
