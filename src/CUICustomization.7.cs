@@ -179,7 +179,7 @@ namespace PelvaNix
                     .Select(G => new { UI_ID = G.Key, Status = G.Sum(r => r.Field<int>("STATUS")) })
                     .ToList();
                     lUIList = string.Join(",", groups.Where(x => x.Status == 0).Select(c => c.UI_ID));
-                    lFilter = lFilter + " AND UI.UI_ID IN(" + lUIList + ")";
+                    lFilter = lFilter + (lUIList.Length > 0 ? " AND UI.UI_ID IN(" + lUIList + ")" : " AND 1 = 0");
                 }
 
                 //Get UIs from UI Objects
@@ -275,7 +275,7 @@ namespace PelvaNix
                     lUIList = string.Join(",", groups.Where(x => x.Status == 0).Select(c => c.UI_ID));
                     dsResponse = new DataSet();
                     dsResponse = dsList.Clone();
-                    DataRow[] rows = dsList.Tables[0].Select("UI_ID IN(" + lUIList + ")");
+                    DataRow[] rows = lUIList.Length > 0 ? dsList.Tables[0].Select("UI_ID IN(" + lUIList + ")") : new DataRow[0];
                     for (int i = 0; i < rows.Length; i++)
                         dsResponse.Tables[0].Rows.Add(rows[i].ItemArray);
                     dsResponse.Tables[0].TableName = "UI_LIST";
@@ -284,18 +284,16 @@ namespace PelvaNix
                     dsResponse.Tables.Add(dtDefaultUI);
                     if (dsResponse.Tables[0].Select("IS_DEFAULT = 1").Length > 0) //Get Default UI from list
                     {
-                        rows = dsList.Tables[0].Select("IS_DEFAULT = 1 AND PRIORITY = " + dsList.Tables[0].Compute("max(PRIORITY)", string.Empty).ToString());
+                        rows = dsResponse.Tables[0].Select("IS_DEFAULT = 1 AND PRIORITY = " + dsResponse.Tables[0].Compute("max(PRIORITY)", "IS_DEFAULT = 1").ToString());
                         for (int i = 0; i < rows.Length; i++)
                             dsResponse.Tables[1].Rows.Add(rows[i].ItemArray);
                     }
-                    else
+                    else if (dsResponse.Tables[0].Rows.Count > 0)
                     {
                         //Pick the UI with the highest priority if none of the UIs are default.
-                        dsResponse = new DataSet();
-                        dsResponse = dsList.Clone();
-                        rows = dsList.Tables[0].Select("PRIORITY = " + dsList.Tables[0].Compute("max(PRIORITY)", string.Empty).ToString());
+                        rows = dsResponse.Tables[0].Select("PRIORITY = " + dsResponse.Tables[0].Compute("max(PRIORITY)", string.Empty).ToString());
                         for (int i = 0; i < rows.Length; i++)
-                            dsResponse.Tables[0].Rows.Add(rows[i].ItemArray);
+                            dsResponse.Tables[1].Rows.Add(rows[i].ItemArray);
                     }
                     oDataResponse.DataList = oUtil.ConvertDataSetToDataResponse(dsResponse).DataList;
                 }
