@@ -223,10 +223,10 @@ namespace PelvaNix
                         parms.Add(UIItemCategory + " AND ISNULL(UI_ITEM_TYPE,0) = " + ((int)UICustomization.UIItemTypes.Container).ToString());
                         oSQLCategory.Add("PARENT_UI_ITEMS", CSQLManager.GetSQL(Modules.UI_CUSTOMIZATION, 4, parms));
                     }
-                    else
+                    else if (intPUIId > 0)
                     {
-                        // Looks up the parent screen's type. If the screen has no parent, intPUIId
-                        // is -1 and the lookup fails, which ends the call with GeneralError.
+                        // Looks up the parent screen's type. A screen without a parent keeps
+                        // intPUIId at -1 and has no parent items, so this block is skipped.
                         oSQLParms = new DataSet();
                         CSQLManager.MakeParm(ref oSQLParms, "UI_ID", DBManager.DataTypes.Integer, intPUIId.ToString(), DBManager.DBOperators.Equal);
                         // This overwrites iUIType with the parent's type. The default-values query
@@ -252,8 +252,10 @@ namespace PelvaNix
                             parms = new List<string>();
                             parms.Add(intPUIId.ToString());
                             parms.Add(oTool.GetLanguageSpecificField("UI_ITEM_DISPLAY_NAME"));
-                            // Query 5 receives only three parameters on the parent path, unlike
-                            // the five it receives for the screen itself.
+                            // Query 5 receives the same five parameters on the parent path as it
+                            // receives for the screen itself.
+                            parms.Add(DisplayName.ToString());
+                            parms.Add(ObjectType.ToString());
                             parms.Add(UIItemCategory);
                             oSQLCategory.Add("PARENT_UI_ITEMS", CSQLManager.GetSQL(Modules.UI_CUSTOMIZATION, 5, parms));
                         }
