@@ -289,7 +289,7 @@ namespace PelvaNix
                                 {
                                     sOrderBy = " LAST_EDITED_ON DESC";
                                 }
-                                oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakePageWise("SELECT ROW_NUMBER() OVER (ORDER BY " + sOrderBy + " ,ITEM_ID) AS ROWNUM,* FROM (" + CSQLManager.MakeDistinct(sSQLQuery, 0) + ") ROW_NUM", iRowCount, iPageNumber), sOrderBy, CEnumerator.DBManager.OrderBy.kAscending));
+                                oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakePageWise("SELECT ROW_NUMBER() OVER (ORDER BY " + sOrderBy + " ,ITEM_ID) AS ROWNUM,* FROM (" + CSQLManager.MakeDistinct(sSQLQuery, 0) + sFilterCondition + ") ROW_NUM", iRowCount, iPageNumber), sOrderBy, CEnumerator.DBManager.OrderBy.kAscending));
                             }
                                 
                             else
@@ -298,7 +298,7 @@ namespace PelvaNix
                                 {
                                     sOrderBy = " CREATED_ON DESC";
                                 }
-                                oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakeDistinct(sSQLQuery, iRowCount), sOrderBy, CEnumerator.DBManager.OrderBy.kAscending));
+                                oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakeDistinct(sSQLQuery, iRowCount) + sFilterCondition, sOrderBy, CEnumerator.DBManager.OrderBy.kAscending));
                             }
                             #endregion
                         }
@@ -327,7 +327,7 @@ namespace PelvaNix
                                     sOrderBy = " LAST_EDITED_ON DESC";
                                 }
 
-                                oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakePageWise("SELECT ROW_NUMBER() OVER (ORDER BY " + sOrderBy + " ,ITEM_ID) AS ROWNUM,* FROM (" + CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQLQuery, sFieldList), 0) + ") ROW_NUM", iRowCount, iPageNumber), sOrderBy, CEnumerator.DBManager.OrderBy.kAscending));
+                                oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakePageWise("SELECT ROW_NUMBER() OVER (ORDER BY " + sOrderBy + " ,ITEM_ID) AS ROWNUM,* FROM (" + CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQLQuery, sFieldList), 0) + sFilterCondition + ") ROW_NUM", iRowCount, iPageNumber), sOrderBy, CEnumerator.DBManager.OrderBy.kAscending));
                             }
                                 
                             else
@@ -336,7 +336,7 @@ namespace PelvaNix
                                 {
                                     sOrderBy = " CREATED_ON DESC";
                                 }
-                                oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQLQuery, sFieldList), iRowCount), sOrderBy, CEnumerator.DBManager.OrderBy.kAscending));
+                                oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQLQuery, sFieldList), iRowCount) + sFilterCondition, sOrderBy, CEnumerator.DBManager.OrderBy.kAscending));
                             }
                             #endregion
                         }
@@ -421,12 +421,12 @@ namespace PelvaNix
                         }
                         else
                         {
-                            oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQLQuery, sFieldList), iRowCount) + sFilterCondition, "ITEM_ID DESC", CEnumerator.DBManager.OrderBy.kAscending));
-
                             if (!(columnNames.Contains("ITEM_ID")))
                             {
                                 sFieldList += ",ITEM_ID";
                             }
+
+                            oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQLQuery, sFieldList), iRowCount) + sFilterCondition, "ITEM_ID DESC", CEnumerator.DBManager.OrderBy.kAscending));
                         }
 
                         if (iShowCount == 1)
@@ -479,11 +479,11 @@ namespace PelvaNix
                         }
                         else
                         {
-                            oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQLQuery, sFieldList), iRowCount) + sFilterCondition, "ITEM_ID DESC", CEnumerator.DBManager.OrderBy.kAscending));
                             if (!(columnNames.Contains("ITEM_ID")))
                             {
                                 sFieldList += ",ITEM_ID";
                             }
+                            oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQLQuery, sFieldList), iRowCount) + sFilterCondition, "ITEM_ID DESC", CEnumerator.DBManager.OrderBy.kAscending));
                         }
 
                         if (iShowCount == 1)
@@ -613,7 +613,7 @@ namespace PelvaNix
                             #region Explorer Records fetched with Default order
                             if (iPageNumber > 0)
                             {
-                                oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakePageWise("SELECT ROW_NUMBER() OVER (ORDER BY CREATED_ON DESC ,ITEM_ID) AS ROWNUM,* FROM (" + CSQLManager.MakeDistinct(sSQLQuery, 0) + ") ROW_NUM", iRowCount, iPageNumber), "CREATED_ON DESC", CEnumerator.DBManager.OrderBy.kAscending));
+                                oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakePageWise("SELECT ROW_NUMBER() OVER (ORDER BY CREATED_ON DESC ,ITEM_ID) AS ROWNUM,* FROM (" + CSQLManager.MakeDistinct(sSQLQuery, 0) + sFilterCondition + ") ROW_NUM", iRowCount, iPageNumber), "CREATED_ON DESC", CEnumerator.DBManager.OrderBy.kAscending));
                             }
                                
                             else
@@ -630,7 +630,7 @@ namespace PelvaNix
 
                             if (iPageNumber > 0)
                             {
-                                oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakePageWise("SELECT ROW_NUMBER() OVER (ORDER BY CREATED_ON DESC ,ITEM_ID) AS ROWNUM,* FROM (" + CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQLQuery, sFieldList), 0) + ") ROW_NUM", iRowCount, iPageNumber), "CREATED_ON DESC", CEnumerator.DBManager.OrderBy.kAscending));
+                                oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakePageWise("SELECT ROW_NUMBER() OVER (ORDER BY CREATED_ON DESC ,ITEM_ID) AS ROWNUM,* FROM (" + CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQLQuery, sFieldList), 0) + sFilterCondition + ") ROW_NUM", iRowCount, iPageNumber), "CREATED_ON DESC", CEnumerator.DBManager.OrderBy.kAscending));
                             }                                
                             else
                                 oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakeDistinct(CSQLManager.FilterFields(sSQLQuery, sFieldList), iRowCount) + sFilterCondition, "CREATED_ON DESC", CEnumerator.DBManager.OrderBy.kAscending));
