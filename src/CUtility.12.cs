@@ -390,11 +390,10 @@ namespace PelvaNix
                                 oDsWDriveCls = oDB.GetData(aListSQL, false);
                             }
 
-                            // The second operand tests oDsExist, the earlier system option result,
-                            // which is already known to have rows. So this block runs whenever two
-                            // result tables come back, even when both are empty.
+                            // The second operand tests the production and QA result. So this block
+                            // runs only when at least one of the two staff queries returns rows.
                             if (oDsWDriveCls != null && oDsWDriveCls.Tables.Count > 1 &&
-                                (oDsWDriveCls.Tables[0].Rows.Count > 0 || oDsExist.Tables[1].Rows.Count > 0))
+                                (oDsWDriveCls.Tables[0].Rows.Count > 0 || oDsWDriveCls.Tables[1].Rows.Count > 0))
                             {
                                 oDt = new DataTable();
                                 // All result tables are merged into one table so a single loop
