@@ -339,11 +339,11 @@ namespace PelvaNix
                         oDetails.Add(CSQLManager.GetSQL("WRENCH_DRIVE_AFFECTIVITY", oDsSQLConditions));
 
                         #region Create Default Status data for each server in server cluster
-                        // One default status row is queued per cluster server for every
-                        // user-security row. With 2 logins and 3 servers, one process queues 2
-                        // affectivity statements and 6 status statements, all under the same
+                        // One default status row is queued per cluster server, on the first
+                        // user-security row only. With 2 logins and 3 servers, one process queues 2
+                        // affectivity statements and 3 status statements, all under the same
                         // WS_ID.
-                        for (int i = 0; i < oDsStatus.Tables[0].Rows.Count; i++)
+                        for (int i = 0; Ctr2 == 0 && i < oDsStatus.Tables[0].Rows.Count; i++)
                         {
                             oDsSQLConditions = new DataSet();
                             CSQLManager.MakeParm(ref oDsSQLConditions, "WS_ID", CEnumerator.DBManager.DataTypes.NUM, nWSId.ToString());
