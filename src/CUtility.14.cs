@@ -122,10 +122,11 @@ namespace PelvaNix
                                     ApplyFullPermissionsToDirectory(sUserName, fileRule, dSecurity, controlType);
                                     // logic to apply full rights to a directory.
                                 }
-                                catch
+                                catch (Exception ex)
                                 {
                                     // A failure while adding rules skips the save, so the earlier
                                     // removal of this user's rules is not written either.
+                                    moBaton.Messages.Add(ex.Message);
                                     continue;
                                 }
 
@@ -137,8 +138,9 @@ namespace PelvaNix
                                     ApplyReadPermissionsToDirectory(sUserName, fileRule, dSecurity, controlType);
                                     // logic to apply read rights to a directory.
                                 }
-                                catch
+                                catch (Exception ex)
                                 {
+                                    moBaton.Messages.Add(ex.Message);
                                     continue;
                                 }
 
@@ -150,8 +152,9 @@ namespace PelvaNix
                                     ApplyWritePermissionsToDirectory(sUserName, fileRule, dSecurity, controlType);
                                     // logic to apply write rights to a directory.
                                 }
-                                catch
+                                catch (Exception ex)
                                 {
+                                    moBaton.Messages.Add(ex.Message);
                                     continue;
                                 }
                             }
@@ -586,10 +589,11 @@ namespace PelvaNix
                                     ApplyWritePermissionsToFile(sUserName, fileRule, dSecurity, controlType);
                                     // logic to apply write rights to a file.
                                 }
-                                catch
+                                catch (Exception ex)
                                 {
                                     // A failure while adding rules skips the save, so the removal
                                     // of the user's rules is also not written.
+                                    moBaton.Messages.Add(ex.Message);
                                     continue;
                                 }
                             }
