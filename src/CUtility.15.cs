@@ -362,13 +362,17 @@ namespace PelvaNix
                     }
 
                     // SERVER_ID is an int, so concatenating it into the Select filter cannot
-                    // inject filter syntax. If no row matches, strWrenchDrivePath stays empty and
-                    // the TEMP folder and Checkout.xml resolve relative to the process's current
-                    // directory.
+                    // inject filter syntax. If no row matches, the call returns as it does when
+                    // there is no drive configuration at all.
                     oDrArray = oDsWrenchDrive.Tables[0].Select("SERVER_ID = " + iServerId + "");
                     if (oDrArray.Length > 0)
                     {
                         strWrenchDrivePath = oDrArray[0]["WRENCH_DRIVE_SHARED_PATH"].ToString();
+                    }
+                    else
+                    {
+                        eReturnCode = Wrench_Shared.CEnumerator.ReturnCode.eSuccess;
+                        return eReturnCode;
                     }
 
                     strTempPath = System.IO.Path.Combine(strWrenchDrivePath, "TEMP");
@@ -488,13 +492,13 @@ namespace PelvaNix
                                         {
                                             // Merge failures, such as a column type clash between
                                             // the file's schema and the query result, are
-                                            // swallowed. When that happens the file is written
-                                            // back with whatever rows it already had.
+                                            // passed on to the outer catch. When that happens the
+                                            // file is not rewritten and DOC_DIRTY stays set.
                                             oDsCheckOutXml.Tables[0].Merge(oDsReturn.Tables[0]);
                                         }
                                     }
                                     catch
-                                    { }
+                                    { throw; }
                                 }
                                 else
                                 {
@@ -511,10 +515,11 @@ namespace PelvaNix
 
                     #endregion
 
-                    // An empty result writes nothing and leaves DOC_DIRTY at 1. Removing the last
-                    // checked-out row therefore never rewrites the file, and the old file on disk
-                    // still lists that row.
-                    if (oDsCheckOutXml != null && oDsCheckOutXml.Tables.Count > 0 && oDsCheckOutXml.Tables[0].Rows.Count > 0)
+                    // An empty result writes nothing and leaves DOC_DIRTY at 1, except after a
+                    // remove request, where an emptied table is still written so the file on disk
+                    // no longer lists the removed row.
+                    if (oDsCheckOutXml != null && oDsCheckOutXml.Tables.Count > 0 &&
+                        (oDsCheckOutXml.Tables[0].Rows.Count > 0 || eAddRemove == Wrench_Shared.CEnumerator.Document.CheckOutXml.Remove))
                     {
                         // WriteXml runs before DOC_DIRTY is cleared. If the SQL update fails, the
                         // file is already rewritten but the flag stays 1, so the next call
