@@ -147,7 +147,7 @@ namespace PelvaNix
 					// both the internal and the external url prefix are required
 					if (string.IsNullOrWhiteSpace(sNativeUrlPrefix) || string.IsNullOrWhiteSpace(sExternalUrlPrefix))
 					{
-						return iRetVal;
+						return Enums.ReturnCode.GeneralError;
 					}
 				}
 
@@ -225,9 +225,9 @@ namespace PelvaNix
 						break;
 						case Enums.Objects.PREQUALIFICATION_FORM:
 						{
-							// When no row matches, dtSubmissionDueDate keeps the value from the
-							// previous id in this batch, or DateTime.MinValue for the first id,
-							// because it is not reset per item.
+							// When no row matches, dtSubmissionDueDate stays DateTime.MinValue,
+							// because it is reset per item.
+							dtSubmissionDueDate = DateTime.MinValue;
 							if (oWRDataSet != null && oWRDataSet.Tables.Count > 0 && oWRDataSet.Tables[0].Rows.Count > 0)
 							{
 								oDRRow = oWRDataSet.Tables[0].Select(
