@@ -251,6 +251,9 @@ namespace PelvaNix
                         iTransID = -1;
                         iTenderID = -1;
                         iTenderId = -1;
+                        iDocId = -1;
+                        iGenoKey = -1;
+                        sAssignedOn = DateTime.MinValue;
                         // A fresh parameter set per id keeps TRANS_ID filters from piling up
                         // across the transmittal lookups below.
                         oDsParameters = new DataSet();
@@ -586,9 +589,8 @@ namespace PelvaNix
                                         // the correspondence, not the correspondence id itself.
                                         int.TryParse(oDrData[0]["IDOC_ID"].ToString(), out iDocId);
                                         int.TryParse(oDrData[0]["VERSION_NO"].ToString(), out iVersionNo);
-                                        // iDocId and iGenoKey are not in the per-id reset list
-                                        // above. When a row is missing, they keep the previous
-                                        // id's values; they are -1 only on the first id.
+                                        // iDocId and iGenoKey are in the per-id reset list
+                                        // above. When a row is missing, they stay at -1.
                                         int.TryParse(oDrData[0]["GENO_KEY"].ToString(), out iGenoKey);
                                     }
                                 }
@@ -710,9 +712,8 @@ namespace PelvaNix
                                     {
                                         // Convert.ToDateTime throws when the due date column is
                                         // DBNull, which ends the whole call with GeneralError.
-                                        // sAssignedOn is not reset per id, so a missing row reuses
-                                        // the previous id's date, or DateTime.MinValue for the
-                                        // first id.
+                                        // sAssignedOn is reset per id, so a missing row gives
+                                        // DateTime.MinValue.
                                         sAssignedOn = Convert.ToDateTime(oDrData[0]["SUBMISSION_DUE_DATE"]);
                                     }
                                 }
