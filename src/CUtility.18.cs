@@ -82,7 +82,7 @@ namespace PelvaNix
 
 		/// <summary>
 		/// Fetches both feed addresses for a server. Any failure, including a non-positive id, is
-		/// swallowed and reported only as Exception with no message recorded.
+		/// reported as Exception with its message recorded on the baton.
 		/// </summary>
 		public CEnumerator.ReturnCode GetAtomURL(int iServerId, ref string sInternalAtomURL, ref string sExternalAtomURL)
 		{
@@ -126,8 +126,9 @@ namespace PelvaNix
 				}
 				lbReturnCode = CEnumerator.ReturnCode.Success;
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				moBaton.Messages.Add(ex.Message);
 			}
 			finally
 			{
