@@ -78,9 +78,9 @@ namespace PelvaNix
 
                 // OBJECT_TYPE must be a defined value of CEnumerator.Objects. Otherwise the method
                 // fails before the template is touched.
-                int.TryParse((oDsInput.Tables["INPUT_MAIN"].Rows[0]["OBJECT_TYPE"]).ToString(), out iObjectType);
+                bool blObjectTypeParsed = int.TryParse((oDsInput.Tables["INPUT_MAIN"].Rows[0]["OBJECT_TYPE"]).ToString(), out iObjectType);
                 CEnumerator.Objects oObjectType;
-                if (!Enum.TryParse(iObjectType.ToString(), out oObjectType))
+                if (!blObjectTypeParsed || !Enum.TryParse(iObjectType.ToString(), out oObjectType) || !Enum.IsDefined(typeof(CEnumerator.Objects), oObjectType))
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.FMG, 2, null, 1));
                     return sRC;
@@ -114,7 +114,7 @@ namespace PelvaNix
                     iSTART = sMsg[j].IndexOf("<<");
                     iEND = sMsg[j].IndexOf(">>");
 
-                    if (iSTART == -1 && iEND == -1)
+                    if (iSTART == -1)
                     {
                         continue;
                     }
@@ -541,6 +541,11 @@ namespace PelvaNix
                             }
                         }
                     }
+                }
+
+                for (int i = 0; i < sMsg.Length; i++)
+                {
+                    sMsg[i] = sMsg[i].Replace("_#WRENCH_TAG_START#_", "<<").Replace("_#WRENCH_TAG_END#_", ">>");
                 }
 
                 sRC = CEnumerator.ReturnCode.Success;
