@@ -39,6 +39,7 @@ namespace PelvaNix
 				if (sLoginName.Equals(string.Empty))
 				{
 					this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.UTILITIES, MessageCodes.UTILITY_VALID_LOGIN_NAME_REQD.GetHashCode(), null));
+					return bRetVal;
 				}
 
 				Wrench_Utilities.CDBManager oUtilitiesDBMgr = new CDBManager(ref this.moBaton);
