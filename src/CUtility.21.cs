@@ -312,7 +312,7 @@ namespace PelvaNix
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 2));
                 }
 
-                if (oDsInput.Tables.Count != 2)
+                if (oDsInput.Tables.Count < 2)
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 36));
                 }
