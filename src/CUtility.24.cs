@@ -207,7 +207,7 @@ namespace PelvaNix
           {
             oRetValue = CEnumerator.ReturnCode_Client.ResubmissionRequired;
           }
-          else if (iProcessSuccessStatus == -1 && iProcessResubmissionRequiredStatus == -1 && iProcessFailedStatus == -1 && iProcessPendingStatus == -1)
+          else if (iProcessSuccessStatus == -1 && iProcessResubmissionRequiredStatus == -1 && iProcessFailedStatus == -1)
           {
             oRetValue = CEnumerator.ReturnCode_Client.Pending;
           }
@@ -308,8 +308,9 @@ namespace PelvaNix
       #region Error Handling
       catch (Exception oExp)
       {
-        // An exception leaves the result at Pending, with the exception text added to the baton
+        // An exception sets the result to Failure, with the exception text added to the baton
         // messages.
+        eRetVal = CEnumerator.ReturnCode.Failure;
         moBaton.Messages.Add(oExp.Message);
       }
       #endregion
