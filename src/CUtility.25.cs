@@ -129,7 +129,7 @@ namespace PelvaNix
                     {
                         for (int i = 0; i < strarray.Length; i++)
                         {
-                            if (lsPwd.ToUpper().Contains(strarray[i]))
+                            if (lsPwd.ToUpper().Contains(strarray[i].ToUpper()))
                             {
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.Master, 21, null), "");
                                 lbContinue = false;
@@ -142,7 +142,7 @@ namespace PelvaNix
                     {
                         for (int i = 0; i < strarray.Length; i++)
                         {
-                            if (lsPwd.ToUpper().Contains(strarray[i]))
+                            if (strarray[i].Length > 0 && lsPwd.ToUpper().Contains(strarray[i].ToUpper()))
                             {
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.Master, 21, null), "");
                                 lbContinue = false;
@@ -202,7 +202,7 @@ namespace PelvaNix
 
                         Wrench_Utilities.CCryptography.Encrypt_String(lsPwd, ref lsPwdEnc, ref lsEncryptInfo);
 
-                        loSQLParmList[0] = " *,SELECT COUNT(PASSWORD) CNT FROM USER_RECENT_PASSWORD WHERE LOGIN_NAME='" + loTools.CompileSQL(lsLoginName) + "' AND PASSWORD='" + loTools.CompileSQL(lsPwdEnc) + "'";
+                        loSQLParmList.Add(" *,SELECT COUNT(PASSWORD) CNT FROM USER_RECENT_PASSWORD WHERE LOGIN_NAME='" + loTools.CompileSQL(lsLoginName) + "' AND PASSWORD='" + loTools.CompileSQL(lsPwdEnc) + "'");
 
                         loDsOut = loDBMgr.GetData(loSQLParmList, false);
                         if (loDsOut == null || loDsOut.Tables.Count == 0 || loDsOut.Tables[0].Rows.Count == 0)
