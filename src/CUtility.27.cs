@@ -207,7 +207,7 @@ namespace PelvaNix
                     // FAILED with a NULL_INPUT message.
                     oMatch = oRegex.Match(sEmailId);
                     // Returns FAILED only when no address is found anywhere in the text.
-                    if (!oMatch.Success && !oMatch.Value.Equals(sEmailId))
+                    if (!oMatch.Success)
                     {
                         eRetVal = CEnumerator.ReturnCode.FAILED;                        
                     }
@@ -262,6 +262,7 @@ namespace PelvaNix
                 // Maps each stored EMAIL_ADDRESS_ID to its address exactly as stored. The update
                 // check uses it to find the same address under a different ID.
                 Dictionary<int,string> dctIDandemail = new Dictionary<int, string>();
+                List<string> lstNewEmailAddress = new List<string>();
                 DataSet oDsData = null;
                 DataSet oDsParam = null;
                 bool blnValidate = true;
@@ -485,6 +486,7 @@ namespace PelvaNix
                         if(!lstTotEmailAddress.Contains(oDsInput.Tables[CEnumerator.SHEET_INPUT_ADD_EMAIL_ADDRESS].Rows[inti][CEnumerator.InputSheetVendorsAddEmailAddressColumns.EMAIL_ADDRESS].ToString().Trim().ToUpper()))
                         {
                             lstTotEmailAddress.Add(oDsInput.Tables[CEnumerator.SHEET_INPUT_ADD_EMAIL_ADDRESS].Rows[inti][CEnumerator.InputSheetVendorsAddEmailAddressColumns.EMAIL_ADDRESS].ToString().Trim().ToUpper());
+                            lstNewEmailAddress.Add(oDsInput.Tables[CEnumerator.SHEET_INPUT_ADD_EMAIL_ADDRESS].Rows[inti][CEnumerator.InputSheetVendorsAddEmailAddressColumns.EMAIL_ADDRESS].ToString().Trim().ToUpper());
                         }
                         else
                         {
@@ -501,8 +503,8 @@ namespace PelvaNix
 
 
                     // Update runs after add, but it checks duplicates against dctIDandemail, which
-                    // holds only the stored addresses. Addresses added or removed in this request
-                    // do not affect it.
+                    // holds only the stored addresses. Addresses removed in this request do not
+                    // affect it; addresses added or set by earlier rows are also checked.
                     if (oDsInput.Tables[CEnumerator.SHEET_INPUT_UPDATE_EMAIL_ADDRESS] != null && oDsInput.Tables[CEnumerator.SHEET_INPUT_UPDATE_EMAIL_ADDRESS].Rows.Count > 0)
                     {
                         lstEmailAddressId = new List<string>();
@@ -524,8 +526,9 @@ namespace PelvaNix
 
                                 // This reports an address stored under a different ID.
                                 // Convert.ToInt32 throws on a non-numeric ID, which ends in the
-                                // catch. The comparison here matches letter case exactly.
-                                if (dctIDandemail.Count(x => ((x.Key != Convert.ToInt32(oDsInput.Tables[CEnumerator.SHEET_INPUT_UPDATE_EMAIL_ADDRESS].Rows[inti][CEnumerator.InputSheetVendorsUpdateEmailAddressColumns.EMAIL_ADDRESS_ID].ToString())) && x.Value==oDsInput.Tables[CEnumerator.SHEET_INPUT_UPDATE_EMAIL_ADDRESS].Rows[inti][CEnumerator.InputSheetVendorsUpdateEmailAddressColumns.EMAIL_ADDRESS].ToString().Trim()))>0)
+                                // catch. The comparison here ignores letter case.
+                                if (dctIDandemail.Count(x => ((x.Key != Convert.ToInt32(oDsInput.Tables[CEnumerator.SHEET_INPUT_UPDATE_EMAIL_ADDRESS].Rows[inti][CEnumerator.InputSheetVendorsUpdateEmailAddressColumns.EMAIL_ADDRESS_ID].ToString())) && x.Value.ToUpper()==oDsInput.Tables[CEnumerator.SHEET_INPUT_UPDATE_EMAIL_ADDRESS].Rows[inti][CEnumerator.InputSheetVendorsUpdateEmailAddressColumns.EMAIL_ADDRESS].ToString().Trim().ToUpper()))>0
+                                    || lstNewEmailAddress.Contains(oDsInput.Tables[CEnumerator.SHEET_INPUT_UPDATE_EMAIL_ADDRESS].Rows[inti][CEnumerator.InputSheetVendorsUpdateEmailAddressColumns.EMAIL_ADDRESS].ToString().Trim().ToUpper()))
                                 {
                                     blnValidate = false;
                                     lstParameters = new List<string>();
@@ -535,6 +538,7 @@ namespace PelvaNix
                                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.SUPPORT, (int)CEnumerator.ManageAddressBookEmailAddressMessage.EMAIL_ADDRESS_ALREADY_EXISTS, lstParameters, (int)CEnumerator.MessageType.ERROR));
                                     }
                                 }
+                                lstNewEmailAddress.Add(oDsInput.Tables[CEnumerator.SHEET_INPUT_UPDATE_EMAIL_ADDRESS].Rows[inti][CEnumerator.InputSheetVendorsUpdateEmailAddressColumns.EMAIL_ADDRESS].ToString().Trim().ToUpper());
 
                             }
                             else if(oDsInput.Tables[CEnumerator.SHEET_INPUT_UPDATE_EMAIL_ADDRESS].Rows[inti][CEnumerator.InputSheetVendorsUpdateEmailAddressColumns.EMAIL_ADDRESS] == DBNull.Value
