@@ -451,6 +451,10 @@ namespace PelvaNix
                                 }
                                 #endregion
                             }
+                            else
+                            {
+                                liRetVal = ReturnCode.GoodCode;
+                            }
 
                         }
                     }
