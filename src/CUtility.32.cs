@@ -220,6 +220,7 @@ namespace PelvaNix
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PM, (int)CEnumerator.Messages.GET_IN_PM_WS_GET_ORDER_FAILED), "",-1,-1,"",  1, null, CEnumerator.MessageType.Error);
                         eRet = CEnumerator.ReturnCode.FAIL;
+                        return eRet;
                     }
                 }
                 // With no calendar found, a query without a calendar ID is used for the date.
