@@ -298,7 +298,7 @@ namespace PelvaNix
                         colParams.Add(moBaton.msLoginName);
                         colParams.Add(iCalID.ToString());
                         colParams.Add(dtTimeSheetDatewoTime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
-                        colParams.Add((iMonth - 1).ToString());
+                        colParams.Add((iMonth == 1 ? 12 : iMonth - 1).ToString());
                         colParams.Add(oCUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
                         colSQLS.Add(CSQLManager.GetSQL(CEnumerator.Modules.TSHEET, (Int32)CEnumerator.TSHEET.SCR_CHECK_LOCK_MONTH, colParams));
                         dRSCal = oDBManager.GetData(colSQLS);

@@ -112,6 +112,10 @@ namespace PelvaNix
                         {
                             iMode = 2;
                         }
+                        else if (iSubmissionMode == 3)
+                        {
+                            iMode = 3;
+                        }
                     }
                     else
                     {
@@ -205,8 +209,8 @@ namespace PelvaNix
                         {
                             moInput = new List<string>();
                             moParam = new List<string>();
-                            moParam.Add((iMonthCount - 1).ToString());
-                            moParam.Add(moTLModifyDate.Year.ToString());
+                            moParam.Add((iMonthCount == 1 ? 12 : iMonthCount - 1).ToString());
+                            moParam.Add((iMonthCount == 1 ? moTLModifyDate.Year - 1 : moTLModifyDate.Year).ToString());
                             moParam.Add(iCalendarId.ToString());
                             moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 
@@ -224,7 +228,7 @@ namespace PelvaNix
                                 moParam.Add(iCalendarId.ToString());
                                 moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                 moParam.Add(iMonthDayCount.ToString());
-                                moParam.Add((iMonthCount - 1).ToString());
+                                moParam.Add((iMonthCount == 1 ? 12 : iMonthCount - 1).ToString());
                                 moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                 moParam.Add(oUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
 
@@ -295,7 +299,7 @@ namespace PelvaNix
                     moParam.Add(moBaton.msLoginName);
                     moParam.Add(iCalendarId.ToString());
                     moParam.Add(moTLModifyDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
-                    moParam.Add((iMonthCount - 1).ToString());
+                    moParam.Add((iMonthCount == 1 ? 12 : iMonthCount - 1).ToString());
                     moParam.Add(moCreationDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                     moParam.Add(oUtility.GetUTCOffsetValue(moBaton.clientTimeZone.Id.ToString()));
                     moInput.Add(CSQLManager.GetSQL(CEnumerator.Modules.TIMESETUP, (int)CEnumerator.SQL.TimeSheet.LastCountMonth, moParam));
