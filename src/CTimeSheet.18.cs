@@ -264,6 +264,7 @@ namespace PelvaNix
             }
             catch (Exception oExp)
             {
+                nRetVal = CEnumerator.ReturnCode.Failed;
                 liCustomMessageParam = new List<string>();
                 liCustomMessageParam.Add(oExp.Message);
 
