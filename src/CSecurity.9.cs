@@ -186,9 +186,8 @@ namespace PelvaNix
                     if (eSecurityType == CEnumerator.Document.Security.Can_Manage_Comments)
                     {
                         // Comment management is decided entirely by the dedicated check and
-                        // returns at once. It uses the session login in moBaton rather than
-                        // sLoginName.
-                        eRightBits = this.CheckCommentManageSecurity(iObjectId, moBaton.msLoginName);
+                        // returns at once, for sLoginName.
+                        eRightBits = this.CheckCommentManageSecurity(iObjectId, sLoginName);
                         return eRightBits;
                     }
                     // ----------- End of Changes to CanManageComment Security Bit ---------------
@@ -335,7 +334,7 @@ namespace PelvaNix
                         odsWorkFlowTasks = new DataSet();
                         // An active user in the workflow gets the route-level checks. Anyone else
                         // gets the active-users-group and restricted-type checks.
-                        if (oWfLocal.IsActiveUser(iObjectId, CEnumerator.Objects.Document, moBaton.msLoginName, ref odsWorkFlowTasks, true))
+                        if (oWfLocal.IsActiveUser(iObjectId, CEnumerator.Objects.Document, sLoginName, ref odsWorkFlowTasks, true))
                         {
                             // Check if its an Inbox Items
                             bIsAllowedTask = true;
