@@ -1340,6 +1340,16 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Updated " + sFirst, oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_DESC"].ToString());
             Assert.Contains(sCc, oDetails.Tables["RECIPIENT_DETAILS"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()));
+            // ADMIN, the primary recipient, also made a recipient of type 2 and taken off as that alone, stays primary.
+            foreach (string sTable in new[] { "INPUT_SUBMITTAL_RECIPIENTS_ADD", "INPUT_SUBMITTAL_RECIPIENTS_REMOVE" })
+            {
+                Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oInput));
+                oInput.Tables["INPUT_MAIN"].Rows.Add("1", iFirstId.ToString(), sFirst, "Updated " + sFirst, "SUB", iOrderId.ToString(), "", "", "", 0);
+                oInput.Tables[sTable].Rows.Add(1, "ADMIN", 2);
+                Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.UpdateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
+            }
+            Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("0", oDetails.Tables["RECIPIENT_DETAILS"].Rows.Cast<DataRow>().Single(r => r["LOGIN_NAME"].ToString() == "ADMIN")["RECIPIENT_TYPE"].ToString());
             // The address book is the editor's: a user's, kept under his login id (ObjectType.USER is the Objects.USER ManageAddressBook reads).
             Assert.Equal(Scalar("SELECT LOGIN_ID::text FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"), Scalar("SELECT OBJECT_ID FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = {0}::int AND EMAIL_ADDRESS = {1}",
                 ((int)CEnumerator.Objects.USER).ToString(), sCc + "@example.com"));
