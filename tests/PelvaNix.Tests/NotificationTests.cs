@@ -158,6 +158,10 @@ namespace PelvaNix.Tests
             DataResponse oTemplates = new DataResponse();
             new CShortMessage(ref oBaton).GetSMSTemplates(Request(null, ("SMS_TEMPLATE_PROPERTIES", new List<int> { 0 })), ref oTemplates);
             Assert.Contains(oTemplates.DataList["SMS_TEMPLATES"], r => "<<username of initiator>> started a request".Equals(Field(r, "SMS_CONTENT")));
+            // A request that names no SMS_TEMPLATE_PROPERTIES reads the templates and the operations.
+            new CShortMessage(ref oBaton).GetSMSTemplates(Request(null), ref oTemplates);
+            Assert.Contains(oTemplates.DataList["SMS_TEMPLATES"], r => "<<username of initiator>> started a request".Equals(Field(r, "SMS_CONTENT")));
+            Assert.True(oTemplates.DataList.ContainsKey("SMS_OPERATIONS"));
 
             CNotifications oNotifications = new CNotifications(ref oBaton);
             Assert.Equal(ReturnCode.Success, oNotifications.SendSMS(new Sms { OPERATION_ID = (int)CEnumerator.ShortMessage.SmsOperations.INITIATION, SEND_TO = "447700900123" }));
