@@ -497,6 +497,15 @@ namespace PelvaNix.Tests
                 DataRow oRow = oRights.Tables[0].Select("CHAR_ID = 10060").Single();
                 Assert.Equal(iExpected, System.Convert.ToInt32(oRow["CAN_MODIFY"]));
             }
+            // One kept on a specialisation is read on the specialisation (LRP_SPECIALISATION, SPECIALISATION_MASTER by hand).
+            Query("INSERT INTO SPECIALISATION_MASTER (SPECIALISATION_ID, SPECIALISATION_NAME) VALUES (10060, 'rights') RETURNING SPECIALISATION_ID");
+            Assert.Equal(ReturnCode.Success, oProperties.GetSchemaCreatePropertySecurity(CEnumerator.Security.OperationMode.USER_WISE, ref oInput));
+            oInput.Tables["INPUT_MAIN"].Rows.Add("1", Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", sUser).ToString(), "10060", ((int)CEnumerator.Utilities.PropertType.CustomAttribute).ToString(), ((int)CEnumerator.Objects.LRP_SPECIALISATION).ToString());
+            oInput.Tables["INPUT_ADD_PROPERTY_OBJECT_DTL"].Rows.Add("1", "", "10060", "0");
+            Assert.Equal(ReturnCode.Success, oProperties.CreatePropertySecurity(CEnumerator.Security.OperationMode.USER_WISE, ref oInput));
+            DataSet oSpecialisation = null;
+            Assert.Equal(ReturnCode.Success, new CSecurity(ref oUser).CheckCustomPropertySecurity(10060, CEnumerator.Objects.LRP_SPECIALISATION, ref oSpecialisation, sUser));
+            Assert.Equal(1, System.Convert.ToInt32(oSpecialisation.Tables[0].Select("CHAR_ID = 10060").Single()["CAN_MODIFY"]));
         }
 
         #endregion
