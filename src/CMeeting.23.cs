@@ -336,7 +336,7 @@ namespace PelvaNix
                     {
                         // The logged-in user is excluded so the person cancelling is not notified
                         // of their own action.
-                        loUsers= loDataSet.Tables["MEETING_USERS"].Select(string.Concat("USER_TYPE IN (", (short)UE.Meeting.UserType.START_UP_OR_OWNER, ",", (short)UE.Meeting.UserType.OWNER, ") AND LOGIN_NAME <> '", this.moBaton.msLoginName, "'"));
+                        loUsers= loDataSet.Tables["MEETING_USERS"].Select(string.Concat("USER_TYPE IN (", (short)UE.Meeting.UserType.START_UP_OR_OWNER, ",", (short)UE.Meeting.UserType.OWNER, ") AND LOGIN_NAME <> '", this.moBaton.msLoginName.Replace("'", "''"), "'"));
                         if(loUsers.Length != 0)
                         {
                             // The distinct pass runs only when rows exist, because CopyToDataTable
@@ -349,7 +349,7 @@ namespace PelvaNix
                     {
                         // Minutes mails go only to start-up or owner members who accepted the
                         // invitation, excluding the sender.
-                        loUsers = loDataSet.Tables["MEETING_USERS"].Select(string.Concat("USER_TYPE = ",(short)UE.Meeting.UserType.START_UP_OR_OWNER, " AND LOGIN_NAME <> '",this.moBaton.msLoginName,"' AND INVITATION_ACCEPTED = ",(short)UE.Meeting.InvitationStatus.ACCEPTED));
+                        loUsers = loDataSet.Tables["MEETING_USERS"].Select(string.Concat("USER_TYPE = ",(short)UE.Meeting.UserType.START_UP_OR_OWNER, " AND LOGIN_NAME <> '",this.moBaton.msLoginName.Replace("'", "''"),"' AND INVITATION_ACCEPTED = ",(short)UE.Meeting.InvitationStatus.ACCEPTED));
                     }
 
                     //send mail

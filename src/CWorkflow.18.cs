@@ -89,9 +89,9 @@ namespace PelvaNix
                                     switch (nObjType)
                                     {
                                         case Wrench_Shared.CEnumerator.Objects.Document:
-                                            oDrUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME <> '" + moBaton.msLoginName + "'");
+                                            oDrUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME <> '" + moBaton.msLoginName.Replace("'", "''") + "'");
                                             oDrDelete = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Add).ToString());
-                                            oDrAdd = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME = '" + moBaton.msLoginName + "'");
+                                            oDrAdd = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME = '" + moBaton.msLoginName.Replace("'", "''") + "'");
                                             oDrAssignUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString());
 
                                             if (oDrDelete != null && oDrDelete.Length > 0 && (int)oSec.CheckSecurity(Wrench_Shared.CEnumerator.Objects.Document, nObjId, Wrench_Shared.CEnumerator.Document.Security.DeleteResources, moBaton.msLoginName, false) == 0)
@@ -118,9 +118,9 @@ namespace PelvaNix
                                             break;
 
                                         case Wrench_Shared.CEnumerator.Objects.Task:
-                                            oDrUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME <> '" + moBaton.msLoginName + "'");
+                                            oDrUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME <> '" + moBaton.msLoginName.Replace("'", "''") + "'");
                                             oDrDelete = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Add).ToString());
-                                            oDrAdd = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME = '" + moBaton.msLoginName + "'");
+                                            oDrAdd = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME = '" + moBaton.msLoginName.Replace("'", "''") + "'");
                                             oDrAssignUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString());
 
                                             if (oDrDelete != null && oDrDelete.Length > 0 && (int)oSec.CheckSecurity(Wrench_Shared.CEnumerator.Objects.Task, nObjId, Wrench_Shared.CEnumerator.Task.Security.DeleteResources, moBaton.msLoginName, false) == 0)
@@ -147,9 +147,9 @@ namespace PelvaNix
                                             break;
 
                                         case Wrench_Shared.CEnumerator.Objects.Part:
-                                            oDrUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME <> '" + moBaton.msLoginName + "'");
+                                            oDrUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME <> '" + moBaton.msLoginName.Replace("'", "''") + "'");
                                             oDrDelete = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Add).ToString());
-                                            oDrAdd = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME = '" + moBaton.msLoginName + "'");
+                                            oDrAdd = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME = '" + moBaton.msLoginName.Replace("'", "''") + "'");
                                             oDrAssignUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString());
 
                                             if (oDrDelete != null && oDrDelete.Length > 0 && (int)oSec.CheckSecurity(Wrench_Shared.CEnumerator.Objects.Part, nObjId, Wrench_Shared.CEnumerator.Part.Security.DeleteResources, moBaton.msLoginName, false) == 0)
@@ -179,9 +179,9 @@ namespace PelvaNix
                                             break;
 
                                         case Wrench_Shared.CEnumerator.Objects.ChangeProposal:
-                                            oDrUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME <> '" + moBaton.msLoginName + "'");
+                                            oDrUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME <> '" + moBaton.msLoginName.Replace("'", "''") + "'");
                                             oDrDelete = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Add).ToString());
-                                            oDrAdd = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME = '" + moBaton.msLoginName + "'");
+                                            oDrAdd = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME = '" + moBaton.msLoginName.Replace("'", "''") + "'");
                                             oDrAssignUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString());
 
                                             if (oDrDelete != null && oDrDelete.Length > 0 && (int)oSec.CheckSecurity(Wrench_Shared.CEnumerator.Objects.ChangeProposal, nObjId, Wrench_Shared.CEnumerator.ChangeProposal.Security.DeleteResources, moBaton.msLoginName, false) == 0)
@@ -208,9 +208,9 @@ namespace PelvaNix
                                             break;
 
                                         case Wrench_Shared.CEnumerator.Objects.ChangeNote:
-                                            oDrUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME <> '" + moBaton.msLoginName + "'");
+                                            oDrUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME <> '" + moBaton.msLoginName.Replace("'", "''") + "'");
                                             oDrDelete = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Add).ToString());
-                                            oDrAdd = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME = '" + moBaton.msLoginName + "'");
+                                            oDrAdd = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME = '" + moBaton.msLoginName.Replace("'", "''") + "'");
                                             oDrAssignUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString());
 
                                             if (oDrDelete != null && oDrDelete.Length > 0 && (int)oSec.CheckSecurity(Wrench_Shared.CEnumerator.Objects.ChangeNote, nObjId, Wrench_Shared.CEnumerator.ChangeNote.Security.DeleteResources, moBaton.msLoginName, false) == 0)
@@ -237,9 +237,9 @@ namespace PelvaNix
                                             break;
 
                                         case Wrench_Shared.CEnumerator.Objects.ProductStructure:
-                                            oDrUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME <> '" + moBaton.msLoginName + "'");
+                                            oDrUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME <> '" + moBaton.msLoginName.Replace("'", "''") + "'");
                                             oDrDelete = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Add).ToString());
-                                            oDrAdd = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME = '" + moBaton.msLoginName + "'");
+                                            oDrAdd = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString() + "  AND LOGIN_NAME = '" + moBaton.msLoginName.Replace("'", "''") + "'");
                                             oDrAssignUpdate = oDsInput.Tables["INPUT_RESOURCES"].Select("ADD_UPDATE_DELETE_REOPEN = " + ((int)Wrench_Shared.CEnumerator.AddUpdateDelete.Delete).ToString());
 
                                             if (oDrDelete != null && oDrDelete.Length > 0)

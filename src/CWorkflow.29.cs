@@ -321,7 +321,7 @@ namespace PelvaNix
         iexParmList.Add(iRoutingId.ToString());
         if (eOperation == CEnumerator.Workflow.Operations.Redirect) // On Redirect, Final transmittal needs to be closed in the 'From Stage Sequence 1' that has been redirected. t_WF_Run_Routing_History is updated before reflection the 'Redirect Operation'. Hence for getting the routing to be closed, the same has been fetched before insertion of Redirect. (Routing Id/Sub id of stage)
         {
-          routingHist = dtRoutingHistory.Select("STATUS=0 AND ROUTE_SUB_TYPE=2 AND SENT_TO='" + moBaton.msLoginName + "'");
+          routingHist = dtRoutingHistory.Select("STATUS=0 AND ROUTE_SUB_TYPE=2 AND SENT_TO='" + moBaton.msLoginName.Replace("'", "''") + "'");
           if (routingHist != null && routingHist.Length > 0)
           {
             int.TryParse(routingHist[0]["ROUTING_SUB_ID"].ToString(), out iRoutingSubId);
@@ -336,7 +336,7 @@ namespace PelvaNix
 
         if (eOperation == CEnumerator.Workflow.Operations.Redirect || eOperation == CEnumerator.Workflow.Operations.GeneratedForwarded )
         {
-          if (dtRoutingHistory.Select(" ROUTE_SUB_TYPE=2 AND SENT_TO='" + moBaton.msLoginName + "'").Length < 1)
+          if (dtRoutingHistory.Select(" ROUTE_SUB_TYPE=2 AND SENT_TO='" + moBaton.msLoginName.Replace("'", "''") + "'").Length < 1)
           {
             iNextRoutingSubId = GetNextRoutingSubId(iRunId, 1);
 
