@@ -1629,6 +1629,15 @@ namespace PelvaNix.Tests
             Assert.Equal("2", Scalar("SELECT COUNT(*) FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
             Assert.Equal(Scalar("SELECT LOGIN_ID::text FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"), Scalar("SELECT OBJECT_ID FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = {0}::int AND EMAIL_ADDRESS = {1}",
                 ((int)CEnumerator.Objects.USER).ToString(), sTo + "@example.org"));
+
+            // An update that takes off a document's files of a type (naming no file) may give one of them again.
+            Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Update, ref oUpdate));
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(1, iTransId, sRefNo, ((int)CEnumerator.Transmittal.Category.DISTRIBUTION).ToString(), "TRA");
+            oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_REMOVE"].Rows.Add(1, iPart, iDocId, null);
+            oUpdate.Tables["INPUT_TRANS_DISTRIBUTION_OPTION_FILES_ADD"].Rows.Add(1, iPart, iDocId, iFileId, 1, "Parts again");
+            Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Update, ref oUpdate) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oTransmittal.GetTransmittalDetails(iTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { "Parts again" }, oDetails.Tables["DISTRIBUTION_OPTION_FILES"].Rows.Cast<DataRow>().Select(r => r["REMARKS"].ToString()));
         }
 
         /// <summary>
