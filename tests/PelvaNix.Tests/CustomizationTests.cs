@@ -112,7 +112,7 @@ namespace PelvaNix.Tests
 
             DataResponse oList = new DataResponse();
             Assert.Equal(ReturnCode.Success, oCustomization.GetUIList(Request(null, ("OBJECT_TYPE", 5)), ref oList));
-            Assert.Contains(oList.DataList.Values.Single(), r => Convert.ToInt32(Field(r, "UI_ID")) == iUIId);
+            Assert.Contains(oList.DataList["UI_LIST"], r => Convert.ToInt32(Field(r, "UI_ID")) == iUIId);
 
             Assert.Equal(ReturnCode.Success, oCustomization.ManageCustomUI(new CustomUI { uiHeaderInfo = new UiHeaderInfo { OPERATION_ID = (int)UICustomization.Operations.Remove, UI_ID = iUIId } }));
             Assert.Null(Scalar("SELECT UI_ID FROM UI_MASTER WHERE UI_ID = {0}", iUIId.ToString()));
