@@ -109,6 +109,10 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oCustomization.ManageCustomUI(oChange));
             UIs oLinks = new UIs { UI_ID = iUIId, uiObjectLinks = new List<UIObjectLinks> { new UIObjectLinks { OPERATION_ID = (int)UICustomization.Operations.Create, OBJECT_TYPE = 52, OBJECT_ID = 15600, IS_DEFAULT = "0", STATUS = 1 } } };
             Assert.Equal(ReturnCode.Success, oCustomization.ManageUIObjectLInks(oLinks));
+            // A link made under another names that link as its parent
+            oLinks.uiObjectLinks = new List<UIObjectLinks> { new UIObjectLinks { OPERATION_ID = (int)UICustomization.Operations.Create, OBJECT_TYPE = 52, OBJECT_ID = 15601, PARENT_OBJECT_TYPE = 52, PARENT_OBJECT_ID = 15600, IS_DEFAULT = "0", STATUS = 1 } };
+            Assert.Equal(ReturnCode.Success, oCustomization.ManageUIObjectLInks(oLinks));
+            Assert.Equal(Scalar("SELECT UI_OBJECT_LINK_ID FROM UI_OBJECT_LINKS WHERE UI_ID = {0} AND OBJECT_ID = 15600", iUIId.ToString()), Scalar("SELECT PARENT_UI_OBJECT_LINK_ID FROM UI_OBJECT_LINKS WHERE UI_ID = {0} AND OBJECT_ID = 15601", iUIId.ToString()));
 
             DataResponse oList = new DataResponse();
             Assert.Equal(ReturnCode.Success, oCustomization.GetUIList(Request(null, ("OBJECT_TYPE", 5)), ref oList));
