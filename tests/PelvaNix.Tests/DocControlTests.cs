@@ -403,11 +403,15 @@ namespace PelvaNix.Tests
             oAck.Tables["INPUT_MAIN"].Rows.Add(1, sTransId, "ADMIN", "2026-12-09 10:00:00", "received", "R1");
             Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge, ref oAck));
             Assert.Contains("before the day it was distributed", Messages(oBaton));
+            // Its originator, the login that created it (Biz_Transmittal #3), keeps a file with the acknowledgement; not before it is acknowledged.
+            string sFileId = Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", PutDocument(oBaton, 67160).ToString()).ToString();
+            DataSet oEarly = oTransmittal.GetSchemaManageAcknowledgeAttachment();
+            oEarly.Tables["INPUT_MAIN"].Rows.Add(1, sTransId);
+            oEarly.Tables["INPUT_ACKNOWLEDGE_ATTACHMENT_ADD"].Rows.Add(1, sFileId, "early copy");
+            Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge_Attachment_Manage, ref oEarly));
 
             oAck = oTransmittal.GetSchemaAcknowledge();
             oAck.Tables["INPUT_MAIN"].Rows.Add(1, sTransId, "ADMIN", "2026-12-11 10:00:00", "received", "R1");
-            // Its originator, the login that created it (Biz_Transmittal #3), keeps a file with the acknowledgement.
-            string sFileId = Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", PutDocument(oBaton, 67160).ToString()).ToString();
             oAck.Tables["INPUT_ACKNOWLEDGE_ATTACHMENT_ADD"].Rows.Add(1, sFileId, "signed copy");
             Assert.True(oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Acknowledge, ref oAck) == ReturnCode.Success, Messages(oBaton));
             DataSet oDetails = null;
