@@ -66,7 +66,10 @@ namespace PelvaNix
                 }
                 // Convert server time based on Client Timezone
 
-                GetClientDate(dtLogDate, ref dtClientDate, iTimeZone);
+                if (GetClientDate(dtLogDate, ref dtClientDate, iTimeZone) != CEnumerator.ReturnCode.Success || dtClientDate == default(DateTime))
+                {
+                    return eRetVal;
+                }
                 // Initialize the recordset object
                 oDataSet = new DataSet();
 
@@ -228,7 +231,10 @@ namespace PelvaNix
                     return eRetVal;
                 }
 
-                GetClientDate(dtLogDate, ref dtClientDate, iTimeZone);
+                if (GetClientDate(dtLogDate, ref dtClientDate, iTimeZone) != CEnumerator.ReturnCode.Success || dtClientDate == default(DateTime))
+                {
+                    return eRetVal;
+                }
                 // Initialize the results variable
                 sSQL = string.Empty;
 
@@ -411,10 +417,10 @@ namespace PelvaNix
                         int.TryParse(oDataSet.Tables[0].Rows[0]["CNT"].ToString(), out iCount);
                     }
                     // The database count must match the number of distinct ids exactly. Example:
-                    // "5,7,7" has 2 distinct ids, so CNT must be 2. Distinct runs on the untrimmed
-                    // strings, so "7" and " 7" count as two ids, while the query receives them
-                    // once each after trimming.
-                    if (iCount != 0 && iCount == sTlIds.Split(',').Distinct().Count())
+                    // "5,7,7" has 2 distinct ids, so CNT must be 2. Distinct runs on the trimmed
+                    // strings, so "7" and " 7" count as one id, as the query receives them after
+                    // trimming.
+                    if (iCount != 0 && iCount == sTlIds.Split(',').Select(sId => sId.Trim()).Distinct().Count())
                     {
                         IsOverTimeLogOnly = 1;
                     }
