@@ -605,7 +605,10 @@ namespace PelvaNix
                 }
                 // The UTC date is converted to the client's local date before the daily query
                 // runs, so logs near midnight fall on the correct calendar day.
-                GetClientDate(dtTLDate, ref dtLogDate, iTimeZone);
+                if (GetClientDate(dtTLDate, ref dtLogDate, iTimeZone) != CEnumerator.ReturnCode.Success || dtLogDate == default(DateTime))
+                {
+                    return oDsAcceptableHrs;
+                }
 
                 oDsAcceptableHrs = new DataSet();
                 szQuery = string.Empty;

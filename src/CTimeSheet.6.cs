@@ -188,7 +188,10 @@ namespace PelvaNix
                         oDBManager.GetFieldValue("SYS_CONFIG", "CALENDAR_ID", ref _iCalId, null);
                     }
                     #region" getting day as holiday"
-                    GetClientDate(dtTimelogdate, ref TZdt, _iTimeZoneIntId);
+                    if (GetClientDate(dtTimelogdate, ref TZdt, _iTimeZoneIntId) != CEnumerator.ReturnCode.Success || TZdt == default(DateTime))
+                    {
+                        return oRetCode;
+                    }
                     oLstParm1 = new List<string>();
                     oLstSubParm = new List<string>();
                     oDsTemp = new DataSet();
