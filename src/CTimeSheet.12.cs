@@ -180,7 +180,10 @@ namespace PelvaNix
 
                 // Overriding the Timesheet Approval Hierarchy
                 // Validating the Security for the Overriding
-                int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["OVERRIDE_APPROVAL_HEIRARCHY"].ToString(), out iOverride);
+                if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("OVERRIDE_APPROVAL_HEIRARCHY"))
+                {
+                    int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["OVERRIDE_APPROVAL_HEIRARCHY"].ToString(), out iOverride);
+                }
                 // An override only counts if the caller also holds the AuthorizeOverrideHeirarchy
                 // permission; without it, the approval level checks below still apply.
                 if (iOverride == 1)
