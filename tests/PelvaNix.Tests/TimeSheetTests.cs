@@ -411,6 +411,18 @@ namespace PelvaNix.Tests
         {
             CBaton oBaton;
             CTimeSheet oTimeSheet = Open(61400, out oBaton);
+            // With no approver of its user's, a request's submission is refused and the request stays open (1).
+            Query("DELETE FROM TSHT_APROVERS_MST WHERE USER_ID = (SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN') RETURNING USER_ID");
+            Query("DELETE FROM TSHT_APPROVAL_SETTINGS WHERE USERS = 'ADMIN' RETURNING ORDER_ID");
+            DateTime dtAlone = DateTime.Today.AddHours(21).AddSeconds(new Random().Next(1, 3000));
+            Assert.True(oTimeSheet.CreateTimeRequest(TimeRequest(oTimeSheet, dtAlone, 1m, out string sAloneUser)) == ReturnCode.Success, Errors(oBaton));
+            string sAloneId = Scalar("SELECT REQUEST_ID FROM TSHT_REQUEST WHERE USER_ID = {0} AND START_TIME = {1}::timestamp", sAloneUser, dtAlone.ToString("yyyy-MM-dd HH:mm:ss")).ToString();
+            DataSet oAlone = oTimeSheet.GetSchemaSubmitTimeRequest();
+            oAlone.Tables["INPUT_MAIN"].Rows.Add(1);
+            oAlone.Tables["SUBMIT_DTL"].Rows.Add(1, int.Parse(sAloneId), "Please approve");
+            Assert.NotEqual(ReturnCode.Success, oTimeSheet.submitTimeRequest(oAlone));
+            Assert.Contains("No approver is set for the user of the time request.", Errors(oBaton));
+            Assert.Equal("1", Scalar("SELECT STATUS FROM TSHT_REQUEST WHERE REQUEST_ID = {0}", sAloneId).ToString());
             Scalar("INSERT INTO TSHT_APROVERS_MST (APPROVER_USER_ID, USER_ID) SELECT USER_ID, USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN' ON CONFLICT DO NOTHING RETURNING USER_ID");
             DateTime dtStart = DateTime.Today.AddHours(13).AddSeconds(new Random().Next(1, 3000));
             string sUserId;
