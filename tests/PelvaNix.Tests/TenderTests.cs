@@ -205,6 +205,10 @@ namespace PelvaNix.Tests
             oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 12).ToList())));
             Assert.True(oDetails?.DataList != null, Said(oBaton));
             Assert.False(oDetails.DataList.ContainsKey("TENDER_MANAGEMENT_TEAM_DETAILS") && oDetails.DataList["TENDER_MANAGEMENT_TEAM_DETAILS"].Count > 0);
+            // A request that adds ADMIN and a vendor's user and takes the vendor's user off again checks ADMIN alone: it is taken.
+            int iAdd = (int)CEnumerator.Tender.Operation.ADD_TENDER_MANAGEMENT_TEAM, iOther = Convert.ToInt32(Scalar("SELECT DEFAULT_USER_ID FROM ORIGIN WHERE ORIGIN_ID = {0}::int", aiVendors[0].ToString()));
+            Assert.True(oTender.ManageTenderManagementTeam(new[] { (iAdd, oBaton.iUserId), (iAdd, iOther), ((int)CEnumerator.Tender.Operation.DELETE_TENDER_MANAGEMENT_TEAM, iOther) }.Select(t => new TenderManagementTeam { OPERATION_ID = t.Item1, TENDER_ID = oDraft.tenderDetails.TENDER_ID, USER_ID = t.Item2 }).ToList()) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(oBaton.iUserId, Convert.ToInt32(Field(Assert.Single(Details().DataList["TENDER_MANAGEMENT_TEAM_DETAILS"]), "USER_ID")));
             // The tender of category 2 is published as ValidatePublishTender's approval (its literals: 1 a tender, 2 an approval),
             // under the right to publish tenders on the project's node and only in negotiation, the submitted status (SubmitTender
             // under RevTenderSubmit) that PublishTender publishes from; its vendors are then Tender_Published. Without the right,
