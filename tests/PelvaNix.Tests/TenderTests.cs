@@ -104,6 +104,10 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oRefused));
             Assert.Contains("has no contact user", Said(oBaton));
             Assert.NotEqual(((int)CEnumerator.Tender.TenderStatus.Published).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
+            // So is a vendor that is not on the tender, named after one that is.
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(new Tender { tenderDetails = oPublish.tenderDetails, tenderMail = oPublish.tenderMail, tenderVendor = oPublish.tenderVendor.Take(1).Append(new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = -63800 }).ToList() }));
+            Assert.Contains("has no contact user", Said(oBaton));
             oBaton.Messages.Clear();
             // UpdateTender changes the draft's description (UpdateTenderProperties) and bidding instruction (UpdateTenderSettings),
             // read back by GetTenderDetails, and configures the submission reminder (a notification of the tender, every 3 days);
