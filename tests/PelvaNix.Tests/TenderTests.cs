@@ -64,6 +64,8 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTender.DraftTender(oLost));
             Assert.Null(oLost.tenderDetails.TENDER_ID);
             Assert.Contains("The project of the tender was not found.", Said(oBaton));
+            // An expression of interest drafted without settings takes the project's defaults.
+            Assert.True(oTender.DraftTender(new Tender { PROCESS_ID = 4, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.REOI, TENDER_REF_NO = Unique("T53"), TENDER_DESCRIPTION = "Fencing" } }) == ReturnCode.Success, Said(oBaton));
         }
 
         /// <summary>
