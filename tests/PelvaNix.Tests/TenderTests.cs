@@ -53,6 +53,8 @@ namespace PelvaNix.Tests
             DataResponse oDetails = oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oFirst.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L), ("TENDER_PROPERTIES", Enumerable.Range(1, 9).ToList())));
             Assert.True(oDetails?.DataList != null && oDetails.DataList.ContainsKey("TENDER_DETAILS"), Said(oBaton) + " " + string.Join(",", oDetails?.DataList?.Keys ?? new List<string>().AsEnumerable()));
             Assert.Equal(oFirst.tenderDetails.TENDER_REF_NO, Field(Assert.Single(oDetails.DataList["TENDER_DETAILS"]), "TENDER_REF_NO").ToString());
+            // A request without TENDER_PROPERTIES reads every section.
+            Assert.Equal(oFirst.tenderDetails.TENDER_REF_NO, Field(Assert.Single(oTender.GetTenderDetails(Request(sToken, ("TENDER_ID", (long)oFirst.tenderDetails.TENDER_ID.Value), ("INT_REV_NO", 0L))).DataList["TENDER_DETAILS"]), "TENDER_REF_NO").ToString());
 
             // RemoveTender takes the second tender away with its settings and lists: the list keeps the first.
             Assert.True(oTender.RemoveTender(new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { TENDER_ID = oSecond.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
