@@ -361,6 +361,11 @@ namespace PelvaNix
                         }
                         else
                         {
+                            if (!(columnNames.Contains("ITEM_ID")))
+                            {
+                                sFieldList += ",ITEM_ID";
+                            }
+
                             oListQueries.Add(CSQLManager.MakeOrder(CSQLManager.MakeDistinct(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.kMessageBank, 11, colParameterValuesCME), sFieldList), iRowCount) + sFilterCondition, "ITEM_ID DESC", CEnumerator.DBManager.OrderBy.kAscending));
                         }
 
@@ -368,11 +373,6 @@ namespace PelvaNix
 
                         if (iShowCount == 1)
                         {
-                            if (!(columnNames.Contains("ITEM_ID")))
-                            {
-                                sFieldList += ",ITEM_ID";
-                            }
-
                             oListQueries.Add(CSQLManager.FilterFields(CSQLManager.MakeDistinct(CSQLManager.GetSQL(CEnumerator.Modules.kMessageBank, 12, colParameterValuesCME), -1) + sFilterCondition, "COUNT(1) TOTAL_COUNT"));
                         }
                         #endregion
