@@ -327,6 +327,13 @@ namespace PelvaNix.Tests
                 Assert.Equal(aiListed, oList.Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["FILE_ID"])).ToArray());
                 Assert.Equal(0, Convert.ToInt32(Scalar("SELECT DOC_DIRTY FROM SERVER_MST WHERE SERVER_ID = 63500")));
             }
+            // The last one removed empties the list: the file is written again and the mark cleared.
+            Query("UPDATE SERVER_MST SET DOC_DIRTY = 1 WHERE SERVER_ID = 63500 RETURNING SERVER_ID");
+            DataSet oLast = oUtility.GetSchemaManageWrenchDriveCheckOutXml();
+            oLast.Tables["INPUT_MAIN"].Rows.Add(1, aiFiles[1], 2);
+            Assert.True(oUtility.ManageWrenchDriveCheckOutXml(oLast) == ReturnCode.Success, Messages(oDrive));
+            Assert.DoesNotContain("<FILE_ID>" + aiFiles[1] + "</FILE_ID>", System.IO.File.ReadAllText(System.IO.Path.Combine(sShare, "TEMP", "Checkout.xml")));
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT DOC_DIRTY FROM SERVER_MST WHERE SERVER_ID = 63500")));
             DataSet oNoAction = oUtility.GetSchemaManageWrenchDriveCheckOutXml();
             oNoAction.Tables["INPUT_MAIN"].Rows.Add(1, aiFiles[0], null);
             Assert.NotEqual(ReturnCode.Success, oUtility.ManageWrenchDriveCheckOutXml(oNoAction));
