@@ -177,6 +177,14 @@ namespace PelvaNix.Tests
             oBook.Tables["INPUT_ADD_EMAIL_ADDRESS"].Rows.Add(1, "", "lee@example.org", "", "", "");
             Assert.NotEqual(ReturnCode.Success, oUtility.ManageAddressBook(ref oBook));
             Assert.Null(TestSession.Scalar("SELECT EMAIL_ADDRESS FROM EMAIL_ADDRESS_BOOK_MST WHERE EMAIL_ADDRESS = 'lee@example.org'"));
+            // Two entries changed to one address (in either case) in one request are refused.
+            oBook.Tables["INPUT_ADD_EMAIL_ADDRESS"].Clear();
+            foreach (string sName in new[] { "jo", "kim" })
+            {
+                oBook.Tables["INPUT_UPDATE_EMAIL_ADDRESS"].Rows.Add(1, TestSession.Scalar("SELECT EMAIL_ADDRESS_ID FROM EMAIL_ADDRESS_BOOK_MST WHERE EMAIL_ADDRESS = '" + sName + "@example.org' AND OBJECT_ID = '15500'"), sName, sName == "jo" ? "lou@example.org" : "LOU@example.org", "", "", "");
+            }
+            Assert.NotEqual(ReturnCode.Success, oUtility.ManageAddressBook(ref oBook));
+            Assert.Null(TestSession.Scalar("SELECT EMAIL_ADDRESS FROM EMAIL_ADDRESS_BOOK_MST WHERE upper(EMAIL_ADDRESS) = 'LOU@EXAMPLE.ORG'"));
         }
 
         [Fact]
