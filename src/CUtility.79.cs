@@ -90,7 +90,7 @@ namespace PelvaNix
                     iEndPos = liMailContent[iCount].IndexOf(">>");
                     while (bFlag)
                     {
-                        if (iStartPos != -1 || iEndPos != -1)
+                        if (iStartPos != -1)
                         {
                             // This catches a ">>" that comes before the next "<<", and a "<<" with
                             // no ">>" after it (end is -1, which is less than any found start).
@@ -267,6 +267,11 @@ namespace PelvaNix
                         }
                     }
                 }
+                for (int iCount = 0; iCount < liMailContent.Count; iCount++)
+                {
+                    liMailContent[iCount] = liMailContent[iCount].Replace("_#WRENCH_TAG_START#_", "<<").Replace("_#WRENCH_TAG_END#_", ">>");
+                }
+
                 iReturnCode = CEnumerator.ReturnCode.SUCCESS;
             }
             catch (Exception excp)
