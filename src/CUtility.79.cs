@@ -55,7 +55,7 @@ namespace PelvaNix
                 CEnumerator.Objects objTypeEnum;
 
                 iObjectType = (int)oMailHeader.OBJECT_TYPE;
-                if (!Enum.TryParse(iObjectType.ToString(), out objTypeEnum))
+                if (!Enum.TryParse(iObjectType.ToString(), out objTypeEnum) || !Enum.IsDefined(typeof(CEnumerator.Objects), objTypeEnum))
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MAL, 2), "", -1, -1, "", 1, null, CEnumerator.MessageType.ERROR, null);
                     return iReturnCode;
