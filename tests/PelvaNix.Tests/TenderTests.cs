@@ -144,6 +144,13 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oTender.UpdateTenderSettings(oCategory1) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("Two envelopes", Scalar("SELECT BIDDING_INSTRUCTION FROM TENDER_SETTINGS WHERE TENDER_ID = {0}::int", sOtherId));
+            // The settings put a user on the tender's internal distribution list; a user who does not exist is refused.
+            Func<int, Tender> fDistribution = iUser => new Tender { tenderSettings = oCategory1.tenderSettings, tenderInternalDistribtionList = new List<TenderInternalDistribtionList> { new TenderInternalDistribtionList { OPERATION_ID = 15, USER_ID = iUser } } };
+            Assert.True(oTender.UpdateTenderSettings(fDistribution(oBaton.iUserId)) == ReturnCode.Success, Said(oBaton));
+            Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderSettings(fDistribution(-63800)));
+            Assert.Contains("internal distribution list does not exist", Said(oBaton));
+            Assert.Equal(oBaton.iUserId.ToString(), Scalar("SELECT string_agg(USER_ID::text, ' ') FROM TENDER_INT_DISTRIBUTION_LIST WHERE TENDER_ID = {0}::int AND USER_ID IN ({1}::int, -63800)", sOtherId, oBaton.iUserId.ToString()));
+            oBaton.Messages.Clear();
             // A project tender (category 2) is changed under the right to update the project's details, the project's Edit right
             // (ProjectDetailsTab), which ADMIN holds on the project's node.
             Tender oReverse = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = 2, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Reverse", SESSION_TIME = "30", MIN_BID_DECREMENT = 1, MAX_BID_DECREMENT = 5, BID_START_DATE = DateTime.Today.AddDays(2), BID_END_DATE = DateTime.Today.AddDays(3), CURRENCY_ID = 69240 }, tenderSettings = new TenderSettings() };
