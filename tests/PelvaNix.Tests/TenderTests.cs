@@ -60,6 +60,15 @@ namespace PelvaNix.Tests
             Assert.True(oTender.RemoveTender(new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { TENDER_ID = oSecond.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
             oList = oTender.GetTenderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal("Earthworks", Field(Assert.Single(oList.DataList["TENDER_LIST"]), "TENDER_DESCRIPTION").ToString());
+            // IsTenderAdministrativeUser (asked by ADMIN, an administrator): a resource that may edit another project only is no
+            // administrative user of this project's tenders; a resource of this project is.
+            int iOther = ProjectTests.CreatedProject(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), Unique("P53"));
+            string sEditor = Unique("E53").Replace(" ", "");
+            Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME, EDIT_PROJECT) VALUES ({0}::int, {1}, 1) RETURNING ORDER_ID", iOther.ToString(), sEditor);
+            Func<string> fAdministrative = () => Field(Assert.Single(oTender.IsTenderAdministrativeUser(Request(sToken, ("ORDER_ID", (long)iOrderId), ("LOGIN_NAME", sEditor))).DataList["ADMINISTRATIVE_SETTING"]), "STATUS").ToString();
+            Assert.Equal("0", fAdministrative());
+            Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sEditor);
+            Assert.Equal("1", fAdministrative());
 
             oBaton.Messages.Clear();
             Tender oLost = new Tender { PROCESS_ID = 3, tenderDetails = new TenderDetails { ORDER_ID = -34000, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_DESCRIPTION = "Nowhere" } };
