@@ -60,14 +60,15 @@ namespace PelvaNix.Tests
             Assert.True(oTender.RemoveTender(new Tender { PROCESS_ID = 2, tenderDetails = new TenderDetails { TENDER_ID = oSecond.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
             oList = oTender.GetTenderList(Request(sToken, ("ORDER_ID", (long)iOrderId)));
             Assert.Equal("Earthworks", Field(Assert.Single(oList.DataList["TENDER_LIST"]), "TENDER_DESCRIPTION").ToString());
-            // IsTenderAdministrativeUser (asked by ADMIN, an administrator): a resource that may edit another project only is no
-            // administrative user of this project's tenders; a resource of this project is.
-            int iOther = ProjectTests.CreatedProject(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), Unique("P53"));
+            // IsTenderAdministrativeUser (asked by ADMIN, an administrator): the manager of another project only, who may edit
+            // that project, is no administrative user of this project's tenders; made a resource of this project, he is.
             string sEditor = Unique("E53").Replace(" ", "");
-            Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME, EDIT_PROJECT) VALUES ({0}::int, {1}, 1) RETURNING ORDER_ID", iOther.ToString(), sEditor);
+            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sEditor);
+            ProjectTests.CreatedProject(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), Unique("P53"), r => r["PROJECT_MANAGER"] = sEditor);
             Func<string> fAdministrative = () => Field(Assert.Single(oTender.IsTenderAdministrativeUser(Request(sToken, ("ORDER_ID", (long)iOrderId), ("LOGIN_NAME", sEditor))).DataList["ADMINISTRATIVE_SETTING"]), "STATUS").ToString();
             Assert.Equal("0", fAdministrative());
-            Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}::int, {1}) RETURNING ORDER_ID", iOrderId.ToString(), sEditor);
+            CProjects oProjects = new CProjects(ref oBaton);
+            Assert.True(oProjects.ManageResource(ProjectTests.ResourcesInput(oProjects, iOrderId, new[] { sEditor })) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("1", fAdministrative());
 
             oBaton.Messages.Clear();
