@@ -63,7 +63,8 @@ namespace PelvaNix.Tests
             // IsTenderAdministrativeUser (asked by ADMIN, an administrator): the manager of another project only, who may edit
             // that project, is no administrative user of this project's tenders; made a resource of this project, he is.
             string sEditor = Unique("E53").Replace(" ", "");
-            Query("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME) VALUES ({0}, {0}) RETURNING USER_ID", sEditor);
+            // A fixed id of this test's range, as CreateUser takes its ids from another source than USER_MSTR's own sequence.
+            Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (34010, {0}, {0}) RETURNING USER_ID", sEditor);
             ProjectTests.CreatedProject(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), Unique("P53"), r => r["PROJECT_MANAGER"] = sEditor);
             Func<string> fAdministrative = () => Field(Assert.Single(oTender.IsTenderAdministrativeUser(Request(sToken, ("ORDER_ID", (long)iOrderId), ("LOGIN_NAME", sEditor))).DataList["ADMINISTRATIVE_SETTING"]), "STATUS").ToString();
             Assert.Equal("0", fAdministrative());
