@@ -378,7 +378,7 @@ namespace PelvaNix
                                 if (oDrRows[0]["MANDATORY"].ToString() == "1" && oDrRows[0]["MANDATORY"].ToString() != oDsInput.Tables["INPUT_ADD_PROPERTY_DTL"].Rows[viCnt]["MANDATORY"].ToString())
                                 {
                                     moBaton.Messages.Add(GetMessage(CEnumerator.Modules.Utility, 85, null));
-                                    oTools.FillProcessDetails(oDtProcessDetails, viProcessId, "View Updation", CEnumerator.Objects.UserView, viProcessId, oDsInput.Tables["INPUT_MAIN"].Rows[0]["CUST_UI_VIEW_NAME"].ToString(), CEnumerator.ReturnCode.Failed, moBaton.Messages[moBaton.Messages.Count - 1].ToString(), -1, CEnumerator.ErrorType.Logical);
+                                    oTools.FillProcessDetails(oDtProcessDetails, viProcessId, "View Updation", CEnumerator.Objects.UserView, viCustUIViewId, oDsInput.Tables["INPUT_MAIN"].Rows[0]["CUST_UI_VIEW_NAME"].ToString(), CEnumerator.ReturnCode.Failed, moBaton.Messages[moBaton.Messages.Count - 1].ToString(), -1, CEnumerator.ErrorType.Logical);
                                     viValidate = false;
 
                                 }
