@@ -126,11 +126,11 @@ namespace PelvaNix
                 // one check fails.
                 if (iObjectType != iViewObjectType)
                 {
-                    // oMsgParams is filled here but not passed to GetMessage, so message 93 is
-                    // built without the view name.
+                    // oMsgParams is filled here and passed to GetMessage, so message 93 is
+                    // built with the view name.
                     oMsgParams = new List<string>();
                     oMsgParams.Add(dsData.Tables[0].Rows[0][UIViews.CUST_UI_VIEW_NAME].ToString());
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.UTILITY, 93));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.UTILITY, 93, oMsgParams));
                     //Add diagnosis errors
                     thisTools.FillProcessDetails(oDtErrors, iViewId, "View Linking", (CEnumerator.Objects)iObjectType, iViewId, dsData.Tables[0].Rows[0][UIViews.CUST_UI_VIEW_NAME].ToString(), CEnumerator.ReturnCode.BadParams, moBaton.Messages[moBaton.Messages.Count - 1].ToString());
                     bIsAffective = false;
