@@ -491,27 +491,32 @@ namespace PelvaNix {
                 }
 
                 // Validate if PROPERTY_ID exist or not in PROPERTY_MASTER
-                oDs = new DataSet();
-                // Only the first INPUT_ADD_PROPERTY row is checked. If that table has no rows,
-                // Rows[0] throws and the catch returns failed with message 1.
-                CSQLManager.MakeParm(ref oDs, "PROPERTY_ID", CEnumerator.DBManager.DataTypes.ciString, oDsInput.Tables["INPUT_ADD_PROPERTY"].Rows[0]["PROPERTY_ID"].ToString(), CEnumerator.DBManager.DBOperators.ciEqual);
-                if (oCDBMgr.GetRowCount("PROPERTY_MASTER", "PROPERTY_ID", oDs) < 1) {
+                // Every INPUT_ADD_PROPERTY and INPUT_REMOVE_PROPERTY row is checked.
+                foreach (DataRow drProperty in oDsInput.Tables["INPUT_ADD_PROPERTY"].Rows.Cast<DataRow>().Concat(oDsInput.Tables["INPUT_REMOVE_PROPERTY"].Rows.Cast<DataRow>())) {
+                    oDs = new DataSet();
+                    CSQLManager.MakeParm(ref oDs, "PROPERTY_ID", CEnumerator.DBManager.DataTypes.ciString, drProperty["PROPERTY_ID"].ToString(), CEnumerator.DBManager.DBOperators.ciEqual);
+                    if (oCDBMgr.GetRowCount("PROPERTY_MASTER", "PROPERTY_ID", oDs) < 1) {
 
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.goUtility, 289, null, 1), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.ciError);
-                    //PROPERTY_ID does not exists.
-                    nReturn = CEnumerator.ReturnCode.ciFailed;
-                    return nReturn;
-                }
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.goUtility, 289, null, 1), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.ciError);
+                        //PROPERTY_ID does not exists.
+                        nReturn = CEnumerator.ReturnCode.ciFailed;
+                        return nReturn;
+                    }
 
-                oDs = new DataSet();
-                CSQLManager.MakeParm(ref oDs, "PROPERTY_ID", CEnumerator.DBManager.DataTypes.ciString, oDsInput.Tables["INPUT_ADD_PROPERTY"].Rows[0]["PROPERTY_ID"].ToString(), CEnumerator.DBManager.DBOperators.ciEqual);
-                CSQLManager.MakeParm(ref oDs, "GROUP_CODE", CEnumerator.DBManager.DataTypes.ciString, oDsInput.Tables["INPUT_MAIN"].Rows[0]["GROUP_CODE"].ToString(), CEnumerator.DBManager.DBOperators.ciEqual);
+                    if (drProperty.Table.TableName != "INPUT_ADD_PROPERTY") {
+                        continue;
+                    }
 
-                // VALIDATE PROPERTY ID AND GROUP CODE COMBINATION ALREADY EXIST OR NOT
-                if (oCDBMgr.GetRowCount("PROPERTY_USER_GROUP_RESTRICTED_LIST", "PROPERTY_ID", oDs) > 0) {
-                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.goUtility, 82, null, 1), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.ciError);
-                    nReturn = CEnumerator.ReturnCode.ciFailed;
-                    return nReturn;
+                    oDs = new DataSet();
+                    CSQLManager.MakeParm(ref oDs, "PROPERTY_ID", CEnumerator.DBManager.DataTypes.ciString, drProperty["PROPERTY_ID"].ToString(), CEnumerator.DBManager.DBOperators.ciEqual);
+                    CSQLManager.MakeParm(ref oDs, "GROUP_CODE", CEnumerator.DBManager.DataTypes.ciString, oDsInput.Tables["INPUT_MAIN"].Rows[0]["GROUP_CODE"].ToString(), CEnumerator.DBManager.DBOperators.ciEqual);
+
+                    // VALIDATE PROPERTY ID AND GROUP CODE COMBINATION ALREADY EXIST OR NOT
+                    if (oCDBMgr.GetRowCount("PROPERTY_USER_GROUP_RESTRICTED_LIST", "PROPERTY_ID", oDs) > 0) {
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.goUtility, 82, null, 1), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.ciError);
+                        nReturn = CEnumerator.ReturnCode.ciFailed;
+                        return nReturn;
+                    }
                 }
             } catch (Exception ex) {
                 nReturn = CEnumerator.ReturnCode.ciFailed;
