@@ -502,7 +502,10 @@ namespace PelvaNix
                                 {
                                     if (loDsData.Tables[0].Rows[lnI]["LOV_TYPE"].ToString() == "1")
                                     {
-                                        int.TryParse(selected[lnJ]["PROPERTY_KEY_VALUE"].ToString(), out lnLovKey);
+                                        if (!int.TryParse(selected[lnJ]["PROPERTY_KEY_VALUE"].ToString(), out lnLovKey))
+                                        {
+                                            lnLovKey = -1;
+                                        }
 
                                         if (lnLovKey == -1)
                                         {
