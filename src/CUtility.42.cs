@@ -240,14 +240,14 @@ namespace PelvaNix
                                 for (int j = 0; j < gorDr.Length; j++)
                                 {
                                     // When LOV_TYPE is "1", the key value must parse as an int.
-                                    // gnType keeps its earlier value when parsing fails, so the -1
-                                    // test relies on that value. For any other LOV_TYPE, a
+                                    // The result of the parse decides the check, and a parsed -1
+                                    // is also rejected. For any other LOV_TYPE, a
                                     // non-empty PROPERTY_VALUE is required.
                                     if (oDsSelect.Tables[0].Rows[i]["LOV_TYPE"].ToString() == "1")
                                     {
-                                        int.TryParse(gorDr[j]["PROPERTY_KEY_VALUE"].ToString(), out gnType);
+                                        bool bKeyParsed = int.TryParse(gorDr[j]["PROPERTY_KEY_VALUE"].ToString(), out gnType);
 
-                                        if (gnType != -1)
+                                        if (bKeyParsed && gnType != -1)
                                         {
                                             continue;
                                         }
