@@ -408,7 +408,7 @@ namespace PelvaNix
 				Wrench_Utilities.CTools oTools = new Wrench_Utilities.CTools(ref moBaton);
 
 				// Check for parameters.
-				if (iGenoKey < 1 && iUICategory < 0)
+				if (iGenoKey < 1)
 				{
 					moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BIZLOGIC_UI_CUSTOMIZATION, 2), "", -1, -1);
 					return eReturnCode;
