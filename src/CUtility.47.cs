@@ -472,7 +472,10 @@ namespace PelvaNix
                 loDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ENTERING);
                 Wrench_Utilities.CDBManager loDBManager = new Wrench_Utilities.CDBManager(ref moBaton);
                 oDsRestrictedFileTypes = new DataSet();
-                loDocument.GetRestrictedFileTypes(-1, -1, -1, ref oDsRestrictedFileTypes);
+                if (loDocument.GetRestrictedFileTypes(-1, -1, -1, ref oDsRestrictedFileTypes) == CEnumerator.ReturnCode.INT_NEG)
+                {
+                    return lReturnValue;
+                }
                 
                 lReturnValue = CEnumerator.ReturnCode.INT_POS;
             }
@@ -609,6 +612,7 @@ namespace PelvaNix
             }
             catch (Exception)
             {
+                oDsTableData = null;
             }
 
             return oDsTableData;
@@ -625,7 +629,7 @@ namespace PelvaNix
             LoBaton.msWorkStationID = osBaton.msWorkStationID;
             LoBaton.iUserId = osBaton.iUserId;
             LoBaton.sUserName = osBaton.sUserName;
-            moBaton.Messages.ProcessId = osBaton.Messages.ProcessId;
+            LoBaton.Messages.ProcessId = osBaton.Messages.ProcessId;
             return LoBaton;
         }
         #endregion
