@@ -67,9 +67,9 @@ namespace PelvaNix
                             }
                             else if (oDataRequest.objectProperties[iCount].PROPERTY_VALUE is List<long> || oDataRequest.objectProperties[iCount].PROPERTY_VALUE is List<int>)
                             {
-                                // Assigning the list object straight to a List<int> only works for
-                                // a List<int>. This relies on PROPERTY_VALUE being dynamic.
-                                oListOfPossibles = oDataRequest.objectProperties[iCount].PROPERTY_VALUE;
+                                // Each element is converted to int, so both List<int> and
+                                // List<long> are accepted.
+                                oListOfPossibles = ((System.Collections.IEnumerable)oDataRequest.objectProperties[iCount].PROPERTY_VALUE).Cast<object>().Select(o => Convert.ToInt32(o)).ToList();
                             }
                             else
                             {
@@ -119,7 +119,7 @@ namespace PelvaNix
                             }
                             else if (oDataRequest.objectProperties[iCount].PROPERTY_VALUE is List<long> || oDataRequest.objectProperties[iCount].PROPERTY_VALUE is List<int>)
                             {
-                                oListOfPossibles2 = oDataRequest.objectProperties[iCount].PROPERTY_VALUE;
+                                oListOfPossibles2 = ((System.Collections.IEnumerable)oDataRequest.objectProperties[iCount].PROPERTY_VALUE).Cast<object>().Select(o => Convert.ToInt32(o)).ToList();
                             }
                             else
                             {
