@@ -392,9 +392,10 @@ namespace PelvaNix
                 saQry.Add("-1");
                 sSQL = Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CONFIGURATION, 224, saQry);
                 oDSCfg = oDBMgr.GetData(sSQL);
-                if (oDSCfg == null || oDSCfg.Tables.Count < 0)
+                if (oDSCfg == null || oDSCfg.Tables.Count < 1)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CONFIGURATION, 217, null, 1), string.Empty, -1, -1, string.Empty, 1);
+                    return oReturnCode;
                 }
                 // Clone copies only the schema. The clone therefore holds just the rows imported
                 // below, one per submitted setting.
@@ -404,7 +405,7 @@ namespace PelvaNix
                     // The new value is written into the source row before import, so the imported
                     // copy carries the submitted value.
                     oDr = oDSCfg.Tables[0].Select("CONFIG_ID = " + oControlSettingList.oConfig[i].CONFIG_ID);
-                    if (oDr != null)
+                    if (oDr != null && oDr.Length > 0)
                     {
                         oDr[0]["VALUE"] = oControlSettingList.oConfig[i].VALUE?.ToString();
                         oDSCfgClone.Tables[0].ImportRow(oDr[0]);
