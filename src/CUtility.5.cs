@@ -314,9 +314,11 @@ namespace PelvaNix
                     #endregion
                     #region "insert into VIEW_CRITERIA_KEY_VALUES"
                     // Key values are matched to their criteria through SL_NO. When SL_NO is null
-                    // the filter text ends as "SL_NO =" and fails to parse, so criteria rows that
+                    // no key values are matched, so criteria rows that
                     // have key values need an SL_NO.
-                    drKeyValuePairs = oDsInput.Tables["INPUT_CRITERIA_ADD_KEYVALUE"].Select("SL_NO =" + oDsInput.Tables["INPUT_CRITERIA_ADD"].Rows[i]["SL_NO"].ToString());
+                    drKeyValuePairs = oDsInput.Tables["INPUT_CRITERIA_ADD"].Rows[i]["SL_NO"] != DBNull.Value
+                        ? oDsInput.Tables["INPUT_CRITERIA_ADD_KEYVALUE"].Select("SL_NO =" + oDsInput.Tables["INPUT_CRITERIA_ADD"].Rows[i]["SL_NO"].ToString())
+                        : null;
                     if (drKeyValuePairs != null && drKeyValuePairs.Length > 0)
                     {
                         for (int j = 0; j < drKeyValuePairs.Length; j++)
