@@ -98,7 +98,7 @@ namespace PelvaNix
                 sSQL = CSQLManager.GetSQL(CEnumerator.Modules.UTILITIES, 235, replaceParameters);
                 oResultDataset = oDBManager.GetData(sSQL, false);
 
-                if (oResultDataset == null || oResultDataset.Tables.Count < 0 || oResultDataset.Tables[0].Rows.Count < 0)
+                if (oResultDataset == null || oResultDataset.Tables.Count < 1 || oResultDataset.Tables[0].Rows.Count < 1)
                 {
                     #region ADD MEESAGES
 
@@ -143,6 +143,8 @@ namespace PelvaNix
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.UTILITIES, 232, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.JavaScriptAlert, null, CEnumerator.ReturnCode.FAILURE, null);
 
                     #endregion
+
+                    return oReturnCode;
                 }
 
                 //obtain original value
@@ -633,6 +635,11 @@ namespace PelvaNix
 
                     #endregion
 
+                    if (oResultDataset == null)
+                    {
+                        return oReturnCode;
+                    }
+
                 }
 
                 #endregion
@@ -680,7 +687,7 @@ namespace PelvaNix
 
                         oPreReqResultDataset = oDBManager.GetData(sSQL, false);
 
-                        if (oPreReqResultDataset == null || oPreReqResultDataset.Tables.Count < 0)
+                        if (oPreReqResultDataset == null || oPreReqResultDataset.Tables.Count < 1 || oPreReqResultDataset.Tables[0].Rows.Count < 1)
                         {
                             #region ADD MESSAGES
 
@@ -689,6 +696,7 @@ namespace PelvaNix
                             #endregion
 
                             bPassedValidation = false;
+                            bSkipSecurityCheck = true;
 
                         }
 
