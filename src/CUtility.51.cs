@@ -807,12 +807,11 @@ namespace PelvaNix
                                             break;
                                         }
                                     }
-                                    // This reads the server-level authentication type key, not a
-                                    // domain one. The domain type comes only from the stored
-                                    // domain row.
-                                    if (oCtrlLst.oConfig.Where(x => x.CONFIG_ID == (int)Wrench_Shared.CEnumerator.MasterObjectConfig.CONF_AUTHENTICATION_TYPE).Count() > 0)
+                                    // A domain authentication type submitted in this save wins
+                                    // over the stored domain row.
+                                    if (oCtrlLst.oConfig.Where(x => x.CONFIG_ID == (int)Wrench_Shared.CEnumerator.MasterObjectConfig.CONF_DOMAIN_AUTHENTICATION_TYPE).Count() > 0)
                                     {
-                                        nAuthTypeDB = Convert.ToInt32(oCtrlLst.oConfig.Where(x => x.CONFIG_ID == (int)Wrench_Shared.CEnumerator.MasterObjectConfig.CONF_AUTHENTICATION_TYPE).ToList()[0].VALUE.ToString());
+                                        nAuthTypeDB = Convert.ToInt32(oCtrlLst.oConfig.Where(x => x.CONFIG_ID == (int)Wrench_Shared.CEnumerator.MasterObjectConfig.CONF_DOMAIN_AUTHENTICATION_TYPE).ToList()[0].VALUE.ToString());
                                     }
 
                                     // Only the SAML2 plus OID_AND_SMS_OTP pair triggers the user
