@@ -127,6 +127,7 @@ namespace PelvaNix
 
             try
             {
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.IN);
                 if (oFltrCriteria != null && oFltrCriteria.Count > 0)
                 {
                     for (int i = 0; i < oFltrCriteria.Count; i++)
@@ -220,6 +221,7 @@ namespace PelvaNix
 
             try
             {
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.IN);
                 if (oDsFilterCondition != null && oDsFilterCondition.Tables.Count > 0 && oDsFilterCondition.Tables[0].Rows.Count > 0)
                 {
                     for (int i = 0; i < oDsFilterCondition.Tables[0].Rows.Count; i++)
@@ -229,7 +231,7 @@ namespace PelvaNix
                             sAliasList = new List<string>();
                             throw new Exception(CMsgManager.GetMessage(CEnumerator.Modules.Operations, 197, sAliasList, CEnumerator.Language.ENGLISH));
                         }
-                        if (!(Enum.IsDefined(typeof(CEnumerator.Utilities.Operator), (int)oDsFilterCondition.Tables[0].Rows[i]["OPERATOR"])))
+                        if (oDsFilterCondition.Tables[0].Rows[i]["OPERATOR"] == DBNull.Value || !(Enum.IsDefined(typeof(CEnumerator.Utilities.Operator), (int)oDsFilterCondition.Tables[0].Rows[i]["OPERATOR"])))
                         {
                             sAliasList = new List<string>();
                             throw new Exception(CMsgManager.GetMessage(CEnumerator.Modules.Operations, 198, sAliasList, CEnumerator.Language.ENGLISH));
