@@ -122,6 +122,10 @@ namespace PelvaNix
                     }
 
                 }
+                else
+                {
+                    return iRet;
+                }
 
                 if (lsQueries.Count > 0)
                 {
@@ -525,6 +529,7 @@ namespace PelvaNix
                 lsMsg = new List<string>();
                 lsMsg.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BusinessLogic, 1, lsMsg), CMessage.SILENT, CMessage.UNASSIGNED, CMessage.UNASSIGNED, string.Empty, 1, null, CEnumerator.MessageType.Error);
+                iRet = Wrench_Shared.CEnumerator.ReturnCode.InvalidCredentials;
             }
             finally
             {
