@@ -237,7 +237,9 @@ namespace PelvaNix
                     }
 
                     oDsUserDefaultsAdd = oDB.GetData(CSQLManager.GetSQL(CEnumerator.Modules.LOGIN, 8, oSQLParms));
-                    if (oDsUserDefaultsAdd == null || oDsUserDefaultsAdd.Tables.Count < 1)
+                    if (oDsUserDefaultsAdd == null || oDsUserDefaultsAdd.Tables.Count < 1
+                        || oDsUserDefaultsAdd.Tables[0].Rows.Count < oDsInput.Tables["INPUT_VIEW_USER_DEFAULTS_ADD"].AsEnumerable()
+                            .Select(row => row.Field<string>("LOGIN_NAME")).Distinct(StringComparer.OrdinalIgnoreCase).Count())
                     {
                         bValid = false;
                         oMessagePatterns = new List<string>();
