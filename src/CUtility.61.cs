@@ -164,7 +164,7 @@ namespace PelvaNix
                                     iStartIndex = 0;
                                     if (oDataRows[dr]["SEPARATOR"] != DBNull.Value)
                                     {
-                                        iEndIndex = (sKey.LastIndexOf(oDataRows[dr]["SEPARATOR"].ToString()));
+                                        iEndIndex = (sKey.IndexOf(oDataRows[dr]["SEPARATOR"].ToString()));
                                     }
                                     else if (oDataRows[dr]["START_POSITION"] != DBNull.Value && oDataRows[dr]["END_POSITION"] != DBNull.Value)
                                     {
@@ -175,16 +175,16 @@ namespace PelvaNix
                                     {
                                         iEndIndex = sKey.Length;
                                     }
-                                    if ((sKey.Length == 0) || iEndIndex > sKey.Length)
+                                    if ((sKey.Length == 0) || iEndIndex < 0 || iEndIndex > sKey.Length)
                                     {
                                         iQRCodeTemplateID = -1;
                                         break;
                                     }
 
-                                    sValue = sKey.Substring(iStartIndex, iEndIndex);
+                                    sValue = sKey.Substring(iStartIndex, iEndIndex - iStartIndex);
                                     oDataRows[dr]["VALUE"] = sValue;
 
-                                    if (iEndIndex < sKey.Length) { sKey = sKey.Substring(iEndIndex + 1, sKey.Length - (sValue.Length) - 1); }
+                                    if (iEndIndex < sKey.Length) { sKey = sKey.Substring(iEndIndex + 1, sKey.Length - iEndIndex - 1); }
                                     else { sKey = string.Empty; }
                                 }
                                 if (!int.TryParse(oDataRows[dr]["OBJECT_TYPE"].ToString(), out iObjType))
