@@ -140,6 +140,7 @@ namespace PelvaNix
                 oErrorParam = new List<string>();
                 oErrorParam.Add(oExc.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic_Utility, (int)CEnumerator.Messages.CREATE_LINK_URL_UNHANDLED_EXCEPTION, oErrorParam, 1));
+                lRetCode = CEnumerator.ReturnCode.Failure;
             }
             finally
             {
