@@ -461,7 +461,7 @@ namespace PelvaNix
                             }
 
                             //exceptd main
-                            if (oDsLinkCopy.Tables.Count > 1 && oDsLinkCopy.Tables[1].Rows.Count > 0)
+                            if (oDsLinkCopy != null && oDsLinkCopy.Tables.Count > 1 && oDsLinkCopy.Tables[1].Rows.Count > 0)
                             {
                                 for (i = 0; i < oDsLinkCopy.Tables[1].Rows.Count; i++)
                                 {
@@ -796,7 +796,7 @@ namespace PelvaNix
 
                                             // Unlike the revision branch, a non-copyable file here
                                             // does not set bContinue = false. The request
-                                            // therefore ends as ValidationFail and is not blocked.
+                                            // therefore ends as BIZ_WARNING and is not blocked.
                                             if (!bCanCopy)
                                             {
                                                 oLinkCopyList = new List<string>();
@@ -820,7 +820,7 @@ namespace PelvaNix
                                 }
                             }
 
-                            if (oDsLinkCopy.Tables.Count > 1 && oDsLinkCopy.Tables[1].Rows.Count > 0)
+                            if (oDsLinkCopy != null && oDsLinkCopy.Tables.Count > 1 && oDsLinkCopy.Tables[1].Rows.Count > 0)
                             {
                                 for (i = 0; i < oDsLinkCopy.Tables[1].Rows.Count; i++)
                                 {
@@ -927,10 +927,10 @@ namespace PelvaNix
                                         }
                                         else
                                         {
-                                            // This condition needs one name to equal both "Main
-                                            // Document" and message 336 at once, so the suffix is
-                                            // normally kept.
-                                            if (oLinkCopyList.Count == 1 && oLinkCopyList[0] == "Main Document" && oLinkCopyList[0] == Convert.ToString(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.BizLogic_Utility, 336)))
+                                            // When the only failing option is the main document or
+                                            // vendor, the " in this …" suffix is dropped from
+                                            // message 122.
+                                            if (oLinkCopyList.Count == 1 && (oLinkCopyList[0] == "Main Document" || oLinkCopyList[0] == Convert.ToString(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.BizLogic_Utility, 335))))
                                             {
                                                 oReplacements.Add("");
                                             }
@@ -945,6 +945,10 @@ namespace PelvaNix
                                             oDrCopy = oDsIdoc.Tables[0].Select("IDOC_ID = " + oMessage_Copy_UnsucceedDoc.ElementAt(i).Key);
                                             oTools.FillProcessDetails(oDsInput.Tables["PROCESS_DETAILS"], iProcessId, sProcessDetProcessAs, CEnumerator.Objects.Document_Revision, oMessage_Copy_UnsucceedDoc.ElementAt(i).Key, oDrCopy[0]["DOC_NO"].ToString(), CEnumerator.ReturnCode.ValidationFail, moBaton.Messages[moBaton.Messages.Count - 1], -1, CEnumerator.ErrorType.Error);
                                         }
+                                    }
+                                    if (bContinue)
+                                    {
+                                        oReturn = CEnumerator.ReturnCode.BIZ_WARNING;
                                     }
                                 }
                                 if (oMessage_Copy_UnsucceedDistOPtion.Count > 0)
