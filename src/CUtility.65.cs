@@ -423,7 +423,7 @@ namespace PelvaNix
                         break;
 
                     // Folders and Excel objects leave loDsLinkObject null, so the attachment loop
-                    // below needs a result set and cannot run for these types as written.
+                    // below adds no attachments for these types.
                     case CEnumerator.Objects.FOLDER: //1
                         break;
                     case CEnumerator.Objects.EXCEL:
@@ -457,7 +457,7 @@ namespace PelvaNix
                     loStrSQLs.Add(CSQLManager.GetSQL("LINK_OBJECT_DIST_OPTIONS", loParamDataSet));
                 }
 
-                for (int iCounter = 0; iCounter < loDsLinkObject.Tables[0].Rows.Count; iCounter++)
+                for (int iCounter = 0; loDsLinkObject != null && iCounter < loDsLinkObject.Tables[0].Rows.Count; iCounter++)
                 {
                     loParamDataSet = new DataSet();
                     CSQLManager.MakeParm(ref loParamDataSet, "LINK_ID", CEnumerator.DBManager.DataTypes.INT, iLinkID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
