@@ -369,11 +369,11 @@ namespace PelvaNix
 
                         // The revision and version columns are added to the add-objects table so
                         // that the document query below can fill them for newly added documents.
-                        if (!oDsInput.Tables[CEnumerator.Link.LinkTables.INPUT_LINK_OBJECT_ADD].Columns.Contains(CEnumerator.Link.LinkOutput.OBJECT_INT_REV_NO))
+                        if (oDsInput.Tables.Contains(CEnumerator.Link.LinkTables.INPUT_LINK_OBJECT_ADD) && !oDsInput.Tables[CEnumerator.Link.LinkTables.INPUT_LINK_OBJECT_ADD].Columns.Contains(CEnumerator.Link.LinkOutput.OBJECT_INT_REV_NO))
                         {
                             oDsInput.Tables[CEnumerator.Link.LinkTables.INPUT_LINK_OBJECT_ADD].Columns.Add(CEnumerator.Link.LinkOutput.OBJECT_INT_REV_NO, typeof(int));
                         }
-                        if (!oDsInput.Tables[CEnumerator.Link.LinkTables.INPUT_LINK_OBJECT_ADD].Columns.Contains(CEnumerator.Link.LinkOutput.OBJECT_VER_NO))
+                        if (oDsInput.Tables.Contains(CEnumerator.Link.LinkTables.INPUT_LINK_OBJECT_ADD) && !oDsInput.Tables[CEnumerator.Link.LinkTables.INPUT_LINK_OBJECT_ADD].Columns.Contains(CEnumerator.Link.LinkOutput.OBJECT_VER_NO))
                         {
                             oDsInput.Tables[CEnumerator.Link.LinkTables.INPUT_LINK_OBJECT_ADD].Columns.Add(CEnumerator.Link.LinkOutput.OBJECT_VER_NO, typeof(int));
                         }
@@ -394,7 +394,7 @@ namespace PelvaNix
                                 // Only objects in the add table get revision and version numbers.
                                 // Objects already in the link keep the values they were stored
                                 // with.
-                                odrLinkedObject = oDsInput.Tables[CEnumerator.Link.LinkTables.INPUT_LINK_OBJECT_ADD].Select("OBJECT_ID = " + nLinkedObjectId);
+                                odrLinkedObject = oDsInput.Tables.Contains(CEnumerator.Link.LinkTables.INPUT_LINK_OBJECT_ADD) ? oDsInput.Tables[CEnumerator.Link.LinkTables.INPUT_LINK_OBJECT_ADD].Select("OBJECT_ID = " + nLinkedObjectId) : null;
                                 if (odrLinkedObject != null && odrLinkedObject.Length > 0)
                                 {
                                     odrLinkedObject[0]["OBJECT_INT_REV_NO"] = oDs.Tables[0].Rows[nIndex]["INT_REV_NO"];
@@ -755,7 +755,7 @@ namespace PelvaNix
                                CEnumerator.Objects.Document,
                                dctLinkMessages.ElementAt(nIndex).Key,
                                odrLinkedObject[0]["DOC_NO"].ToString(),
-                              CEnumerator.ReturnCode.NotDefined,
+                              CEnumerator.ReturnCode.Failed,
                              moBaton.Messages[moBaton.Messages.Count - 1],
                               -1,
                              CEnumerator.ErrorType.Error);
