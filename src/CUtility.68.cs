@@ -263,7 +263,7 @@ namespace PelvaNix
 						// With every option removed, the list falls back to Data (documents) or
 						// All (transmittals). A matching row is also appended to the input's ADD
 						// table so the insert loop at 416 stores it. In this case
-						// lsDistOptionParam stays empty.
+						// lsDistOptionParam holds the fallback option.
 						if (loDistOptionIdList.Count == 0)
 						{
 							loDistOptionIdList.Add((int)CEnumerator.Document.AssociationType.Data);
@@ -275,7 +275,7 @@ namespace PelvaNix
 							loNewRow["DISTRIBUTION_OPTION"] = (int)CEnumerator.Document.AssociationType.Data;
 							roDsInput.Tables["INPUT_LINK_DISTRIBUTION_OPTION_ADD"].Rows.Add(loNewRow);
 						}
-						else if (loDistOptionIdList.Count > 0)
+						if (loDistOptionIdList.Count > 0)
 						{
 							lsDistOptionParam = String.Join(",", loDistOptionIdList.ToArray<int>());
 						}
@@ -345,7 +345,7 @@ namespace PelvaNix
 							loNewRow["DISTRIBUTION_OPTION"] = (int)CEnumerator.Transmittal.DistributionOption.All;
 							roDsInput.Tables["INPUT_LINK_DISTRIBUTION_OPTION_ADD"].Rows.Add(loNewRow);
 						}
-						else if (loDistOptionIdList.Count > 0)
+						if (loDistOptionIdList.Count > 0)
 						{
 							lsDistOptionParam = String.Join(",", loDistOptionIdList.ToArray<int>());
 						}
@@ -397,11 +397,11 @@ namespace PelvaNix
 						}
 
 						// Only downloadable files stay in table 0 and get attachment rows later.
-						// If no row matches, CopyToDataTable throws InvalidOperationException,
-						// which the catch below reports.
+						// If no row matches, table 0 is left empty.
 						laRows = loDsOut.Tables[0].Select("CAN_DOWNLOAD = 1");
+						DataTable loKeptTable = laRows.Length > 0 ? laRows.CopyToDataTable() : loDsOut.Tables[0].Clone();
 						loDsOut.Tables.RemoveAt(0);
-						loDsOut.Tables.Add(laRows.CopyToDataTable());
+						loDsOut.Tables.Add(loKeptTable);
 						break;
 					case CEnumerator.Objects.Email:
 						break;
@@ -520,7 +520,7 @@ namespace PelvaNix
 
 					// loDsOut is filled only in the Document and Transmittal branches. For any
 					// other object type it is still null here.
-					for (int idx = 0; idx < loDsOut.Tables[0].Rows.Count; idx++)
+					for (int idx = 0; loDsOut != null && idx < loDsOut.Tables[0].Rows.Count; idx++)
 					{
 						loDs = new DataSet();
 						CSQLManager.MakeParm(ref loDs, "LINK_ID", CEnumerator.DBManager.DataTypes.Text,
