@@ -420,7 +420,7 @@ namespace PelvaNix
                             sSetSQLs.Add(CSQLManager.GetSQL(Wrench_SQLBank.CEnumerator.Tables.VIEW_CRITERIA.ToString(), oDsInsertUpdateValues));
 
                             // INSERT into VIEW_CRITERIA KEY_VALUE PAIRS
-                            oDrs = oDsInput.Tables[CEnumerator.TableNames.INPUT_CRITERIA_ADD_KEYVALUE.ToString()].Select(CEnumerator.COLUMNS.SL_NO.ToString() + " =" + oDsInput.Tables[CEnumerator.TableNames.INPUT_CRITERIA_ADD.ToString()].Rows[iIndSPU][CEnumerator.COLUMNS.SL_NO.ToString()].ToString());
+                            oDrs = oDsInput.Tables[CEnumerator.TableNames.INPUT_CRITERIA_ADD.ToString()].Rows[iIndSPU][CEnumerator.COLUMNS.SL_NO.ToString()] == DBNull.Value ? new DataRow[0] : oDsInput.Tables[CEnumerator.TableNames.INPUT_CRITERIA_ADD_KEYVALUE.ToString()].Select(CEnumerator.COLUMNS.SL_NO.ToString() + " =" + oDsInput.Tables[CEnumerator.TableNames.INPUT_CRITERIA_ADD.ToString()].Rows[iIndSPU][CEnumerator.COLUMNS.SL_NO.ToString()].ToString());
                             if (oDrs != null && oDrs.Length > 0)
                             {
                                 for (int iIndSPUKeyVal = 0; iIndSPUKeyVal < oDrs.Length; iIndSPUKeyVal++)
