@@ -187,9 +187,10 @@ namespace PelvaNix
                 // action matches 0, so the method returns Success without doing anything.
                 int.TryParse(oDsInput.Tables["INPUT_DIRECTORY"].Rows[0]["REVIT_REPLICATION"].ToString(), out iRevitReplication);
                 // The server lookup runs before the mode is checked, so it runs even when no
-                // action follows. Its return code is not checked. The sError and sServerIDs it
+                // action follows. If it fails, the method returns Failure. The sError and sServerIDs it
                 // fills are passed on to whichever action runs.
-                GetRemoteServerDetails(oDsInput.Tables["INPUT_DIRECTORY"].Rows[0]["DIRECTORY_PATH"].ToString(), ref sError, ref iServerIds, ref sServerIDs);
+                if (GetRemoteServerDetails(oDsInput.Tables["INPUT_DIRECTORY"].Rows[0]["DIRECTORY_PATH"].ToString(), ref sError, ref iServerIds, ref sServerIDs) != Wrench_Shared.CEnumerator.ReturnCode.Success)
+                    return Wrench_Shared.CEnumerator.ReturnCode.Failure;
                 // Actions by mode: 1 pushes security, 2 syncs central files, 3 pushes files, and 4
                 // checks the connection.
                 if (iRevitReplication == 1)
