@@ -48,6 +48,7 @@ namespace PelvaNix
             DirectoryEntry results = null;
 
             SortOption option = null;
+            SearchResultCollection srcUsers = null;
 
             try
             {
@@ -95,7 +96,7 @@ namespace PelvaNix
                     }
                 }
 
-                if (sContent.Length < 0 || psw.Length < 0 || sDomainName.Length < 0)
+                if (sContent.Length < 1 || psw.Length < 1 || sDomainName.Length < 1)
                 {
                     this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.SystemAdmin, 2, null), "", -1, -1, "", CEnumerator.MessageSource.BizLogic);
                     return oDataResponse;
@@ -150,8 +151,9 @@ namespace PelvaNix
                     // catch block would then return an empty response for the whole call.
                     dtbUsers.Constraints.Add("UniqueUserId", dtbUsers.Columns["User Name"], true);
 
-                    foreach (SearchResult others in search.FindAll())
+                    foreach (SearchResult others in (srcUsers = search.FindAll()))
                     {
+                        if (results != null) results.Dispose();
                         results = others.GetDirectoryEntry();
                         DataRow row = dtbUsers.NewRow();
                         if (results.Properties["sAMAccountName"].Value != null)
@@ -189,8 +191,9 @@ namespace PelvaNix
                 {
                     dtbUsers.Constraints.Add("UniqueUserId", dtbUsers.Columns["User Name"], true);
 
-                    foreach (SearchResult others in search.FindAll())
+                    foreach (SearchResult others in (srcUsers = search.FindAll()))
                     {
+                        if (results != null) results.Dispose();
                         results = others.GetDirectoryEntry();
                         DataRow row = dtbUsers.NewRow();
                         if (results.Properties["sAMAccountName"].Value != null)
@@ -227,8 +230,9 @@ namespace PelvaNix
                     }
 
 
-                    foreach (SearchResult others in search.FindAll())
+                    foreach (SearchResult others in (srcUsers = search.FindAll()))
                     {
+                        if (results != null) results.Dispose();
                         results = others.GetDirectoryEntry();
                         DataRow row = dtbUsers.NewRow();
                         if (results.Properties["sAMAccountName"].Value != null)
@@ -279,6 +283,10 @@ namespace PelvaNix
             finally
             {
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
+                if (results != null) results.Dispose();
+                if (srcUsers != null) srcUsers.Dispose();
+                if (search != null) search.Dispose();
+                if (entry != null) entry.Dispose();
                 oDiag = null;
                 liMessageArgs = null;
                 ds = null;
@@ -305,6 +313,7 @@ namespace PelvaNix
             direcSerch.Filter = string.Format("(&(sAMAccountName={0}))", EscapeLdapFilterValue(drUser["User Name"].ToString()));
             direcSerch.PropertiesToLoad.Add("memberOf");
             SearchResult resultDir = direcSerch.FindOne();
+            direcSerch.Dispose();
             {
                 int propertyCount;
                 propertyCount = resultDir.Properties["memberOf"].Count;
