@@ -92,6 +92,10 @@ namespace PelvaNix
                         DateTime.TryParse(oRows[0]["TIME_SPAN_FROM"].ToString(), out dtdateFrom);
                         DateTime.TryParse(oRows[0]["TIME_SPAN_TO"].ToString(), out dtdateTo);
                         eRetVal = GetActivityBasedTotalTime(iActvityID, sDisciplineCode, dDuration, dtdateFrom, dtdateTo, iDurationType, iObjectID, ref dTotalTime);
+                        if (eRetVal == CEnumerator.ReturnCode.Failure)
+                        {
+                            return eRetVal;
+                        }
                     }
                 }
                 //If Day Wise Setting
@@ -107,6 +111,10 @@ namespace PelvaNix
 
                     eRetVal = GetActivityBasedTotalTime(iActvityID, sDisciplineCode, dDuration, dtdateFrom, dtdateTo,
                         iDurationType, iObjectID, ref dTotalTime);
+                    if (eRetVal == CEnumerator.ReturnCode.Failure)
+                    {
+                        return eRetVal;
+                    }
                     
                 }
 
@@ -170,7 +178,7 @@ namespace PelvaNix
                 sSqlParam.Add(dEnd.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));//2.Upto
                 sSqlParam.Add(dDuration.ToString()); //3. Duration
 
-                if (sDisciplineCode.Length > 0)
+                if (!String.IsNullOrEmpty(sDisciplineCode))
                 {
                     const String sQuoteToken = "*_NCS_SINGLE_QUOTES_*";
                     String sDisciplineLiteral = sDisciplineCode
