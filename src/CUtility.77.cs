@@ -102,7 +102,7 @@ namespace PelvaNix
                                 DateTime dt = (DateTime)pi.GetValue(obj);
 
                                 //for mandatory DateTime field, value should not be null
-                                bStatus = dt == null;
+                                bStatus = dt == default(DateTime);
 
                                 //when value is null 
                                 if (bStatus)
@@ -176,7 +176,7 @@ namespace PelvaNix
                                     DateTime dt = (DateTime)pi.GetValue(obj);
 
                                     //for non mandatory DateTime field, value should be null
-                                    bStatus = dt == null;
+                                    bStatus = dt == default(DateTime);
                                     //when value is not null 
                                     if (!bStatus)
                                     {
@@ -198,6 +198,10 @@ namespace PelvaNix
                     // entries the caller passed in. Pass an empty list, or earlier messages will
                     // make this check fail.
                     bStatus = true;
+                }
+                else
+                {
+                    bStatus = false;
                 }
             }
             catch (Exception ex)
