@@ -769,9 +769,9 @@ namespace PelvaNix
                     {
                         this.GetViewContent(iViewId, ref viewContentResult);
 
-                        // VIEW_CONTENT is written to row 0 of table 0. This assumes the views
-                        // table has at least one row whenever content is found.
-                        if (viewContentResult.Length > 0)
+                        // VIEW_CONTENT is written to row 0 of table 0. It is written only when the
+                        // views table has at least one row.
+                        if ((viewContentResult.Length > 0) && (oDSOut.Tables.Count > 0) && (oDSOut.Tables[0].Rows.Count > 0))
                         {
                             if (!oDSOut.Tables[0].Columns.Contains("VIEW_CONTENT"))
                             {
