@@ -502,6 +502,7 @@ namespace PelvaNix
             break;
           default:
             iRtnCode = CEnumerator.ReturnCode.Lazy;
+            asSQLSelect = String.Empty;
             break;
         }
 
