@@ -383,7 +383,7 @@ namespace PelvaNix
                             //private properties
                             if (sTempstring.Length > 0)
                             {
-                                if (Convert.ToInt32(odrCriteriaUpdateDtl[i]["PROPERTY_TYPE"]) == (int)CEnumerator.PersonalFolder.PropertyType.Standard)
+                                if (Convert.ToInt32(odrPropertyDetl[0]["PROPERTY_TYPE"]) == (int)CEnumerator.PersonalFolder.PropertyType.Standard)
                                 {
                                     odrPropertyInfo = odsLOVDtls.Tables[nPropertyType].Select("PROPERTY_ID=" + ((odrCriteriaUpdateDtl[i]["PROPERTY_ID"] != DBNull.Value) ? odrCriteriaUpdateDtl[i]["PROPERTY_ID"].ToString() : odrPropertyDetl[0]["PROPERTY_ID"].ToString()));
                                     if (odrPropertyInfo != null && odrPropertyInfo.Length > 0)
@@ -424,6 +424,10 @@ namespace PelvaNix
                                         {
                                             odrPropertyDetl[0]["LOV_TYPE"] = odrPropertyInfo[0]["LOV_TYPE"];
                                         }
+                                        else
+                                        {
+                                            odrPropertyDetl[0]["LOV_TYPE"] = DBNull.Value;
+                                        }
                                         odrPropertyDetl[0]["PROPERTY_DESCRIPTION"] = odrPropertyInfo[0]["DESCRIPTION"];
 
                                         bValidPropertyValue = true;
@@ -452,7 +456,7 @@ namespace PelvaNix
                             //custom properties
                             if (sCustomPropertyIds.Length > 0)
                             {
-                                if (Convert.ToInt32(odrCriteriaUpdateDtl[i]["PROPERTY_TYPE"]) == (int)CEnumerator.PersonalFolder.PropertyType.Custom)
+                                if (Convert.ToInt32(odrPropertyDetl[0]["PROPERTY_TYPE"]) == (int)CEnumerator.PersonalFolder.PropertyType.Custom)
                                 {
                                     odrPropertyInfo = odsLOVDtls.Tables[nPropertyType].Select("CHAR_ID=" + ((odrCriteriaUpdateDtl[i]["PROPERTY_ID"] != DBNull.Value) ? odrCriteriaUpdateDtl[i]["PROPERTY_ID"].ToString() : odrPropertyDetl[0]["PROPERTY_ID"].ToString()));
                                     if (odrPropertyInfo != null && odrPropertyInfo.Length > 0)
@@ -465,11 +469,15 @@ namespace PelvaNix
                                         {
                                             odrPropertyDetl[0]["LOV_TYPE"] = odrPropertyInfo[0]["LOV_TYPE"];
                                         }
+                                        else
+                                        {
+                                            odrPropertyDetl[0]["LOV_TYPE"] = DBNull.Value;
+                                        }
                                         odrPropertyDetl[0]["PROPERTY_DESCRIPTION"] = odrPropertyInfo[0]["CHAR_NAME"];
 
                                         bValidPropertyValue = true;
                                         bValidDay = true;
-                                        if (odrPropertyDetl[0]["LOV_TYPE"] != DBNull.Value && Convert.ToInt32(odrPropertyDetl[0]["LOV_TYPE"]) != (int)CEnumerator.Properties.LOVType.YN)
+                                        if (odrPropertyDetl[0]["LOV_TYPE"] == DBNull.Value || Convert.ToInt32(odrPropertyDetl[0]["LOV_TYPE"]) != (int)CEnumerator.Properties.LOVType.YN)
                                         {
                                             IsValidPropertyValue(((odrCriteriaUpdateDtl[i]["PROPERTY_VALUE"] == DBNull.Value) ? ((odrPropertyDetl[0]["PROPERTY_VALUE"] != DBNull.Value) ? odrPropertyDetl[0]["PROPERTY_VALUE"].ToString() : string.Empty) : odrCriteriaUpdateDtl[i]["PROPERTY_VALUE"].ToString()),
                                             Convert.ToInt32(odrPropertyInfo[0]["DATA_TYPE"]), ((odrCriteriaUpdateDtl[i]["OPERATOR"] != DBNull.Value) ? Convert.ToInt32(odrCriteriaUpdateDtl[i]["OPERATOR"]) : Convert.ToInt32(odrPropertyDetl[0]["OPERATOR"])), ref bValidPropertyValue, ref bValidDay);
@@ -615,7 +623,7 @@ namespace PelvaNix
 
                                     bValidPropertyValue = true;
                                     bValidDay = true;
-                                    if (odrPropertyInfo[0]["LOV_TYPE"] != DBNull.Value && Convert.ToInt32(odrPropertyInfo[0]["LOV_TYPE"]) != (int)CEnumerator.Properties.LOVType.YN)
+                                    if (odrPropertyInfo[0]["LOV_TYPE"] == DBNull.Value || Convert.ToInt32(odrPropertyInfo[0]["LOV_TYPE"]) != (int)CEnumerator.Properties.LOVType.YN)
                                     {
                                         IsValidPropertyValue(odrCriteriaInsertDtl[i]["PROPERTY_VALUE"].ToString(),
                                         Convert.ToInt32(odrPropertyInfo[0]["DATA_TYPE"]), Convert.ToInt32(odrCriteriaInsertDtl[i]["OPERATOR"]), ref bValidPropertyValue, ref bValidDay);
