@@ -55,7 +55,7 @@ namespace PelvaNix
 
                 oAuthenticationID = oVendorRegistrationDetailsVendorRequest.AUTHENTICATION_ID;
                 oPassword = oVendorRegistrationDetailsVendorRequest.PASSWORD;
-                if (oAuthenticationID.Length < 0 || oPassword.Length < 0)
+                if (oAuthenticationID.Length < 1 || oPassword.Length < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VENDORMANAGEMENT, Convert.ToInt32(CEnumerator.VendorManagementMessage.InvalidRequest)), "", -1, -1, "", 1);
                     moBaton.Messages.ProcessStatus = -1;
@@ -120,6 +120,7 @@ namespace PelvaNix
                 loMsgs = new List<string>();
                 loMsgs.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VENDORMANAGEMENT, Convert.ToInt32(CEnumerator.VendorManagementMessage.RegistrationDetailsRequestVendorFail), loMsgs), "", -1, -1, "", 1);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {
@@ -184,6 +185,7 @@ namespace PelvaNix
                 loMsgs = new List<string>();
                 loMsgs.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VENDORMANAGEMENT, Convert.ToInt32(CEnumerator.VendorManagementMessage.RegistrationDetailsRequestVendorFail), loMsgs), "", -1, -1, "", 1);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {
