@@ -215,7 +215,7 @@ namespace PelvaNix
 
                     // Create the parameters
                     oDataSet = new DataSet();
-                    CSQLManager.MakeParm(ref oDataSet, "PREQUALIFICATION_REF_NO", CEnumerator.DBManager.DataTypes.DBSTRING, _PrequalificationRefNo, CEnumerator.DBManager.DBOperators.DBEquals);
+                    CSQLManager.MakeParm(ref oDataSet, "PREQUALIFICATION_REF_NO", CEnumerator.DBManager.DataTypes.DBSTRING, oUpdateVendorPrequalificationInfo.vendorPrequalificationHeader.PREQUALIFICATION_REF_NO, CEnumerator.DBManager.DBOperators.DBEquals);
                     // Rows for this same prequalification are excluded, so its own reference
                     // number is not counted as a duplicate. Uniqueness is only checked within the
                     // same ORDER_ID.
