@@ -485,7 +485,11 @@ namespace PelvaNix
                             lbSucess = false;
                     }
                     else
+                    {
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VendorManagement,
+                            (int)CEnumerator.VendorManagement.Messages.InvalidScore), "", -1, -1, "", 1);
                         lbSucess = false;
+                    }
                 }
             }
             #endregion
