@@ -108,6 +108,7 @@ namespace PelvaNix
                 lsParameters = new List<string>();
                 lsParameters.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CUST, 1, lsParameters, 1));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.E;
             }
             finally
             {
