@@ -238,7 +238,8 @@ namespace PelvaNix
                 if (oUpdateVendorRegistration.vendorRegistrationHeader.FAX != null)
                     CSQLManager.MakeParm(ref oDsSet, "FAX", DBManager.DataTypes.String, oUpdateVendorRegistration.vendorRegistrationHeader.FAX, DBManager.DBOperators.Equalto);
                 CSQLManager.MakeParm(ref oDsSet, "VENDOR_REGISTER_INDEX_ID", DBManager.DataTypes.String, oUpdateVendorRegistration.vendorRegistrationHeader.VENDOR_REGISTER_INDEX_ID.ToString(), DBManager.DBOperators.Equalto);
-                CSQLManager.MakeParm(ref oDsSet, "FILE_ID", DBManager.DataTypes.Int, iSession.ToString(), DBManager.DBOperators.Equalto);
+                if (oUpdateVendorRegistration.vendorRegistrationHeader.FILE_URL != null && oUpdateVendorRegistration.vendorRegistrationHeader.FILE_URL.Length > 0)
+                    CSQLManager.MakeParm(ref oDsSet, "FILE_ID", DBManager.DataTypes.Int, iSession.ToString(), DBManager.DBOperators.Equalto);
                 CSQLManager.MakeParm(ref oDsSet, "LAST_EDITED_BY", DBManager.DataTypes.Int, moBaton.iUserId.ToString(), DBManager.DBOperators.Equalto);
                 CSQLManager.MakeParm(ref oDsSet, "LAST_EDITED_ON", DBManager.DataTypes.DbDate, oTools.GetDate(TimeAccuracy.HighPrecision), DBManager.DBOperators.Equalto);
 
