@@ -48,7 +48,7 @@ namespace PelvaNix
       List<string> strTempFolderFiles = (List<string>) null;
       string pStrFileName = string.Empty;
       string pStrFileExt = string.Empty;
-      long totalSize = -1;
+      long totalSize = 0;
       string path = string.Empty;
       DataSet attachmentData = (DataSet) null;
       List<string> strDetail = (List<string>) null;
