@@ -221,7 +221,12 @@ namespace PelvaNix
                     _ = moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VendorManagement, (int)CEnumerator.MODL_VENDORCERT.MSG_INVALID_PARAMETER, (List<string>)null, 1), "", -1, -1, "", 1, default, CEnumerator.MessageType.Warning);
                     return lnRetVal;
                 }
-                if (oVendorPrequalification.vendorPrequalificationDetail is null || oVendorPrequalification.vendorPrequalificationDetail.OPERATION_ID is null)
+                if (oVendorPrequalification.vendorPrequalificationDetail is null)
+                {
+                    _ = moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VendorManagement, (int)CEnumerator.MODL_VENDORCERT.MSG_INVALID_PARAMETER, (List<string>)null, 1), "", -1, -1, "", 1, default, CEnumerator.MessageType.Warning);
+                    return lnRetVal;
+                }
+                if (oVendorPrequalification.vendorPrequalificationDetail.OPERATION_ID is null)
                 {
                     oVendorPrequalification.vendorPrequalificationDetail.OPERATION_ID = (int)CEnumerator.VendorManagement.Operations.UpdateVendorPrequal;
                 }
