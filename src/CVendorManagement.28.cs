@@ -132,7 +132,7 @@ namespace PelvaNix
                     // Single quotes in the name are doubled so the name stays one DataTable.Select
                     // string literal. For example, O'Brien becomes 'O''Brien'. A null name is
                     // matched as an empty string.
-                    if (oDs.Tables["INDEX_INFO"].Select("REGISTER_NAME='" + (oVendorRegisterIndex.REGISTER_NAME ?? "").Replace("'", "''") + "'").Length > 0)
+                    if (oDs.Tables["INDEX_INFO"].Select("REGISTER_NAME='" + (oVendorRegisterIndex.REGISTER_NAME ?? "").Replace("'", "''") + "'" + (iOperationId == (int)CEnumerator.eOperationID.UPDATE ? " AND VENDOR_REGISTER_INDEX_ID <> " + iVendorRegisterIndexId.ToString() : "")).Length > 0)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VendorManagment, (int)CEnumerator.eMsgCode.VN_INDEX_NAME_EXISTS, null), "", -1, -1, "", 1);
                         // The name and template checks below do not return early, so every problem
