@@ -164,7 +164,7 @@ namespace PelvaNix
                         // The row count is compared with the number of IDs sent. If the form
                         // repeats an ID, the master table matches it once, so the counts differ
                         // and the form is rejected.
-                        if (dr != null && dr.Length > 0 && dr.Length != LovID.Count)
+                        if (dr == null || dr.Length != LovID.Count)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VendorManagement, (int)CEnumerator.MessageNumber.SpecialisationNotPresent, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.UnknownError, null);
                             return functionReturnValue;
@@ -188,7 +188,7 @@ namespace PelvaNix
                         // The rule matches the specialisation check above. A count that differs
                         // from the number of IDs sent, including one caused by a repeated ID,
                         // rejects the form.
-                        if (drlocation != null && drlocation.Length != 0 && drlocation.Length != LocationID.Count)
+                        if (drlocation == null || drlocation.Length != LocationID.Count)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VendorManagement, (int)CEnumerator.MessageNumber.LocationNotPresent, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.UnknownError, null);
                             return functionReturnValue;
@@ -209,7 +209,7 @@ namespace PelvaNix
                         sLovID = String.Join(",", IndustryID);
                         // The example [4, 9] gives "LOV_ID IN (4,9)".
                         drtemplateproperty = dsvalidations.Tables["TEMPLATE_PROPERTY_LOV"].Select("LOV_ID IN (" + sLovID + ")");
-                        if (drtemplateproperty != null && drtemplateproperty.Length != 0 && drtemplateproperty.Length != IndustryID.Count)
+                        if (drtemplateproperty == null || drtemplateproperty.Length != IndustryID.Count)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VendorManagement, (int)CEnumerator.MessageNumber.IndustryNotPresent, null, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.UnknownError, null);
                             return functionReturnValue;
