@@ -266,6 +266,8 @@ namespace PelvaNix
                 msg = new List<string>();
                 msg.Add(Ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VENDOR_MGMT, 1, msg, 1), CStrings.EMPTY_STRING, -1, -1, CStrings.EMPTY_STRING, 1, null, CEnumerator.MessageType.DIRECT, null, CEnumerator.ReturnCode.INTERNALERROR, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.INTERNALERROR;
+                oVendorRegistrationDetailsResponse = null;
                 return oVendorRegistrationDetailsResponse;
             }
             finally
