@@ -315,7 +315,7 @@ namespace PelvaNix
                         olSQLParameters.Add(string.Empty);
                     }
 
-                    odicSQLBatchList.Add("VENDOR_REGISTRATION_LIST", CSQLManager.FilterFields(
+                    odicSQLBatchList.Add("VENDOR_REGISTRATION_NOTIFICATION_POOL_LIST", CSQLManager.FilterFields(
                         CSQLManager.GetSQL(Modules.VENDOR_MANAGEMENT, CSQLManager.SQL.SELECT_VENDOR_REGISTRATION_NOTIFICATION_POOL_LIST, olSQLParameters), msFilterFields));
                 }
                 else
