@@ -534,6 +534,12 @@ namespace PelvaNix
 
                     #endregion
 
+                    foreach (CMessage oMsg in oMessages)
+                    {
+                        moBaton.Messages.Add(oMsg, "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null,
+                                             CEnumerator.ReturnCode.Fail, null);
+                    }
+
                     // Both table checks must pass. A shortfall in the table count on its own does
                     // not change the result.
                     if (bMainDataValidation &&  bDescDataValidation)
