@@ -378,6 +378,13 @@ namespace PelvaNix
                     {
                         vReturn = CEnumerator.ReturnCode.Successful;
                     }
+                    else
+                    {
+                        foreach (CMessage oMsg in oMessages)
+                        {
+                            moBaton.Messages.Add(oMsg, "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.UserApprovalPending);
+                        }
+                    }
                 }
                 else
                 {
