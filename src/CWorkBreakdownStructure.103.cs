@@ -307,10 +307,14 @@ namespace PelvaNix
 
 
 					// An expression column cannot be added under a name that already exists, so
-					// the old IS_DELAYED is removed first. DELAY_REASON is rebuilt after it for
-					// the same reason, because its expression refers to IS_DELAYED.
+					// the old IS_DELAYED is removed first. DELAY_REASON refers to IS_DELAYED in its
+					// expression, so it is removed before IS_DELAYED and rebuilt after it.
 					if (roDsTasks.Tables[0].Columns.Contains(CEnumerator.DataColumn.IS_DELAYED.ToString()))
 					{
+						if (roDsTasks.Tables[0].Columns.Contains(CEnumerator.DataColumn.DELAY_REASON.ToString()))
+						{
+							roDsTasks.Tables[0].Columns.Remove(CEnumerator.DataColumn.DELAY_REASON.ToString());
+						}
 						roDsTasks.Tables[0].Columns.Remove(CEnumerator.DataColumn.IS_DELAYED.ToString());
 					}
 
@@ -498,14 +502,16 @@ namespace PelvaNix
 						{
 							if (Convert.ToInt32(ldt.Rows[i][CEnumerator.DataColumn.TASK_ID.ToString()].ToString()) == iTaskId)
 							{
-								CalculateScheduleDate(iTaskId, iDuration, sStartDate, sFinishDate, ref roDsTasks, true);
+								if (CalculateScheduleDate(iTaskId, iDuration, sStartDate, sFinishDate, ref roDsTasks, true) != CEnumerator.ReturnCode.Success)
+									return lenmRetCode;
 								liTaskID = iTaskId;
 							}
 							else
 							{
 								// With bManualInput false no value is computed, so the related
 								// tasks keep DBNull in the NEW_ columns.
-								CalculateScheduleDate(Convert.ToInt32(ldt.Rows[i][CEnumerator.DataColumn.TASK_ID.ToString()].ToString()), 0, "", "", ref roDsTasks, false);
+								if (CalculateScheduleDate(Convert.ToInt32(ldt.Rows[i][CEnumerator.DataColumn.TASK_ID.ToString()].ToString()), 0, "", "", ref roDsTasks, false) != CEnumerator.ReturnCode.Success)
+									return lenmRetCode;
 
 								int.TryParse(ldt.Rows[i][CEnumerator.DataColumn.TASK_ID.ToString()].ToString(), out liTaskID);
 							}
@@ -523,7 +529,8 @@ namespace PelvaNix
 						roDsTasks = loDBMan.GetData(lsSqlInput, false); //Get auto schedule and relation from DB
 						if (roDsTasks != null && roDsTasks.Tables.Count > 0 && roDsTasks.Tables[0].Rows.Count > 0)
 						{
-							CalculateScheduleDate(iTaskId, iDuration, sStartDate, sFinishDate, ref roDsTasks, true);
+							if (CalculateScheduleDate(iTaskId, iDuration, sStartDate, sFinishDate, ref roDsTasks, true) != CEnumerator.ReturnCode.Success)
+								return lenmRetCode;
 						}
 
 					}
@@ -643,9 +650,9 @@ namespace PelvaNix
 				{
 					if (ldDuration > 0)
 					{
-						// The duration is parsed from its string form, so a fractional number of
-						// days (dates with a time part) throws and is reported as OperationFailed.
-						rowsTaskTable[i]["NEW_BUDGETED_DURATION"] = int.Parse(ldDuration.ToString());
+						// The duration is converted to a whole number of days, so a fractional
+						// span (dates with a time part) is rounded.
+						rowsTaskTable[i]["NEW_BUDGETED_DURATION"] = Convert.ToInt32(ldDuration);
 					}
 
 					// MinValue stands for "not computed". The existing cell value is kept in that
