@@ -483,7 +483,7 @@ namespace PelvaNix
                         }
                     // With table 2 empty, the start falls back to the task's own forecast start
                     // date, replacing the date taken from the rule rows.
-                    if (oDSOutData.Tables[2].Rows.Count == 0)
+                    if (oDSOutData.Tables[2].Rows.Count == 0 && blnFSD)
                     {
                         DateTime.TryParse(oDSOutData.Tables["TASK_DETAILS"].Rows[0]["FORECAST_START_DATE"].ToString(), out dtForecastStartDate);
                     }
