@@ -81,8 +81,8 @@ namespace PelvaNix
 
                 loDS = loDB.GetData(loCustomParams);
 
-                // If the task row is missing, every check is skipped and liValidate stays 1, so
-                // the method still returns Success.
+                // If the task row is missing, every check is skipped and liValidate is cleared, so
+                // the method returns Failed.
                 if (loDS != null && loDS.Tables.Count > 0 && loDS.Tables[0].Rows.Count > 0)
                 {
                     // Rows in the second result set mean the task has sub-tasks. The call stops at
@@ -378,6 +378,13 @@ namespace PelvaNix
                         }
                     }
                     #endregion
+                }
+                else
+                {
+                    moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CLASS7BIZ_USERSTORYLOGIC,
+                                                                                   CClass7BizMessage.MISSING_TASK_ID).ToString(), "",
+                                        -1, -1, "", (int)Wrench_Shared.CEnumerator.MessageType.Error);
+                    liValidate = 0;
                 }
                 #endregion
 
