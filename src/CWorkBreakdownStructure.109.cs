@@ -305,9 +305,9 @@ namespace PelvaNix
                                 sErrMessage = string.Empty;
                                 oTools.ManageMessage(iProcessId, ref sErrMessage);
                                 oTools.FillProcessDetails(oDsInput.Tables["PROCESS_DETAILS"], iProcessId, c_DIST_CATEGORY, Wrench_Shared.CEnumerator.Objects.WorkBreakDownStructure, iExistTask, sTaskName, CEnumerator.ReturnCode.E_FAIL, sErrMessage);
-                                // On this path the baton messages are not cleared after the
-                                // failure row is written, so they stay on the baton for the
-                                // caller.
+                                moBaton.Messages.Clear();
+                                // As on the other paths, the baton messages are cleared after
+                                // the failure row is written.
                                 return eReturn;
                             }
                             break;
