@@ -320,9 +320,9 @@ namespace PelvaNix
                                 else if(dPercentageComplete > 0 || hasActStrDate == 1)
                                 {
                                     oParam = new List<string>();
-                                    // This uses culture-sensitive ToString. Under a culture with a
-                                    // comma decimal separator, 12.5 is written as "12,5".
-                                    oParam.Add(dPercentageComplete.ToString());
+                                    // The invariant culture keeps a dot as the decimal separator,
+                                    // so 12.5 is written as "12.5" under any current culture.
+                                    oParam.Add(dPercentageComplete.ToString(System.Globalization.CultureInfo.InvariantCulture));
                                     oParam.Add(hasActStrDate.ToString());
                                     oParam.Add(oDate.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                                     oParam.Add(iObjectId.ToString());
@@ -349,7 +349,7 @@ namespace PelvaNix
                             else if (dPercentageComplete > 0)
                             {
                                 oParam = new List<string>();
-                                oParam.Add(dPercentageComplete.ToString());
+                                oParam.Add(dPercentageComplete.ToString(System.Globalization.CultureInfo.InvariantCulture));
                                 oParam.Add(iObjectId.ToString());
                                 oSQLDataCnt.Add(new Wrench_DataContract.Utilities.SQL
                                 {
