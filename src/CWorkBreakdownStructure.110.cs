@@ -450,7 +450,7 @@ namespace PelvaNix
                                 //update last refreshed datetime and user in order
                                 if (iTaskCount == 1000)
                                 {
-                                    bDateHandled = this.ManageLastRefreshDate(iOrderID);
+                                    bDateHandled = this.ManageLastRefreshDate(iOrderID) || bDateHandled;
                                     iTaskCount = 0;
                                 }
                             }
@@ -477,7 +477,11 @@ namespace PelvaNix
 
                             // These WBS statements run only after every task has been processed
                             // without a failed create or update.
-                            oDBMgr.ExecuteSQL(sWbs);
+                            if (oDBMgr.ExecuteSQL(sWbs) == CEnumerator.ReturnCode.Failed)
+                            {
+                                nReturnCode = CEnumerator.ReturnCode.Failed;
+                                return nReturnCode;
+                            }
 
                             //Update WBS percentage
                             if (iRefreshWBSPercentage == 1)
@@ -501,8 +505,9 @@ namespace PelvaNix
             }
             catch (Exception exc)
             {
-                // An exception is turned into a message on the baton. The return code then keeps
-                // whatever value it held last.
+                // An exception is turned into a message on the baton. The return code is then
+                // set to Failed.
+                nReturnCode = CEnumerator.ReturnCode.Failed;
                 sFeedBackText = new List<string>();
                 sFeedBackText.Add(exc.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, sFeedBackText, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Information);
