@@ -568,6 +568,14 @@ namespace PelvaNix
                                     {
                                         sLinkType = string.Empty;
                                     }
+                                    if (oDrRuleInfo[0]["DOC_GENO_KEY"].ToString().Length > 0)
+                                    {
+                                        sDocNoGenKey = oDrRuleInfo[0]["DOC_GENO_KEY"].ToString();
+                                    }
+                                    else
+                                    {
+                                        sDocNoGenKey = string.Empty;
+                                    }
 
                                     // oDs is rebuilt so that the second SET clause holds only the
                                     // values that are re-recorded, plus the override stamp.
@@ -832,8 +840,9 @@ namespace PelvaNix
                         if (iRuleType == (int)CEnumerator.ProgressManagement.TaskRuleType.Rule || iRuleType == (int)CEnumerator.ProgressManagement.TaskRuleType.Default)
                         {
                             // When the setting is on and a rule has no actual date, the mandatory
-                            // check is skipped. Once set, the flag stays set for every later rule
-                            // in this loop.
+                            // check is skipped. The flag is worked out again for each rule in
+                            // this loop.
+                            bHasManCustPropMissing = false;
                             if (iValidateCustomProp == 1 && oDsInput.Tables["INPUT_RULE_UPDATE"].Rows[iRuleCP]["ACT_FINISH_DATE"].ToString().Length == 0)
                             {
                                 bHasManCustPropMissing = true;
