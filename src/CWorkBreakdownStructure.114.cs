@@ -579,10 +579,11 @@ namespace PelvaNix
                     if (iLevel == (int)CEnumerator.Wbs_RuleType.Rule || iLevel == 0)
                     {
                         // CHECK CONDITION FOR RULE CLOSURE
+                        bValidateCustomProperty = false;
                         if (!bSkipCustomProperty)
                         {
-                            // bValidateCustomProperty is never reset inside the loop. Once it is
-                            // true for one row, every later qualifying row is checked as well.
+                            // bValidateCustomProperty is reset for each row, so only a row that
+                            // qualifies on its own is checked.
                             if (iValidateCustPropOnlyOnRuleClosure == 0)
                             {
                                 bValidateCustomProperty = true;
