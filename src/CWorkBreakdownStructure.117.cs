@@ -400,10 +400,9 @@ namespace PelvaNix
                 if (sLcsCode.Length > 0 && (sRuleText.Trim().Contains("LCS_CODE = '" + oTools.CompileSQL(sLcsCode))))
                     CSQLManager.MakeParm(ref oDsParm, "LCS_CODE", CEnumerator.DBManager.DataTypes.CharColumn, oRow[0]["LCS_CODE"].ToString());
 
-                // STAGE_NAME is compared without CompileSQL, unlike the status and code columns
-                // above, so a stage name containing characters that CompileSQL would alter may
-                // fail to match.
-                if (sStageName.Length > 0 && sRuleText.Trim().Contains("STAGE_NAME = '" + sStageName))
+                // STAGE_NAME is compared through CompileSQL, like the status and code columns
+                // above.
+                if (sStageName.Length > 0 && sRuleText.Trim().Contains("STAGE_NAME = '" + oTools.CompileSQL(sStageName)))
                     CSQLManager.MakeParm(ref oDsParm, "STAGE_NAME", CEnumerator.DBManager.DataTypes.CharColumn, oRow[0]["STAGE_NAME"].ToString());
 
                 // The numeric columns are matched without quotes, as "COLUMN = value". Extended
