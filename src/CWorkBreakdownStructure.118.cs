@@ -118,7 +118,7 @@ namespace PelvaNix
 
                             // Check in the dataset(s) for additions
 
-                            if (odsInputData.Tables["INPUT_ADD_TASK_NOTIFICATION"].Rows.Count > 0)
+                            if (odsInputData.Tables["INPUT_ADD_TASK_NOTIFICATION"] != null && odsInputData.Tables["INPUT_ADD_TASK_NOTIFICATION"].Rows.Count > 0)
                             {
                                 odtInputTaskNotificationDetails = new DataTable();
                                 odtInputTaskNotificationDetails = odsInputData.Tables["INPUT_ADD_TASK_NOTIFICATION"].Copy();
@@ -133,6 +133,12 @@ namespace PelvaNix
                                     odcNewColumn.DefaultValue = "A";
                                     odtInputTaskNotificationDetails.Columns.Add(odcNewColumn);
                                 }
+                            }
+
+                            // Check in the dataset(s) for updates
+                            if (odsInputData.Tables["INPUT_UPDATE_TASK_NOTIFICATION"] != null && odsInputData.Tables["INPUT_UPDATE_TASK_NOTIFICATION"].Rows.Count > 0)
+                            {
+                                odtInputTaskNotificationDetails = AppendNotificationUpdateRows(odtInputTaskNotificationDetails, odsInputData.Tables["INPUT_UPDATE_TASK_NOTIFICATION"], "WBS_TASK_NOTIFICATION", "LOGIN_NAME", "NOTIFICATION_EVENT_TYPE");
                             }
 
                             // Tie to child
@@ -305,7 +311,7 @@ namespace PelvaNix
                     {
                         #region Task Rule Notifications
 
-                        if (odsInputData.Tables["INPUT_ADD_TASK_RULE_NOTIFICATION"].Rows.Count > 0)
+                        if (odsInputData.Tables["INPUT_ADD_TASK_RULE_NOTIFICATION"] != null && odsInputData.Tables["INPUT_ADD_TASK_RULE_NOTIFICATION"].Rows.Count > 0)
                         {
                             odtInputTaskRuleNotificationDetails = new DataTable();
                             odtInputTaskRuleNotificationDetails = odsInputData.Tables["INPUT_ADD_TASK_RULE_NOTIFICATION"].Copy();
@@ -322,6 +328,11 @@ namespace PelvaNix
                             }
                         }
 
+                        if (odsInputData.Tables["INPUT_UPDATE_TASK_RULE_NOTIFICATION"] != null && odsInputData.Tables["INPUT_UPDATE_TASK_RULE_NOTIFICATION"].Rows.Count > 0)
+                        {
+                            odtInputTaskRuleNotificationDetails = AppendNotificationUpdateRows(odtInputTaskRuleNotificationDetails, odsInputData.Tables["INPUT_UPDATE_TASK_RULE_NOTIFICATION"], "WBS_TASK_RULE_NOTIFICATION", "LOGIN_NAME", "NOTIFICATION_EVENT_TYPE", "RULE_ID");
+                        }
+
                         odtMergedNotifications = new DataTable();
                         odtMergedNotifications.Columns.Add("PROCESS_ID", typeof(int));
                         odtMergedNotifications.Columns.Add("TASK_ID", typeof(int));
@@ -336,7 +347,7 @@ namespace PelvaNix
                         odtMergedNotifications.AcceptChanges();
 
                         odtRuleDt = new DataTable();
-                        // Distinct rule ids from the added rule alerts. Each rule fetches its own
+                        // Distinct rule ids from the added and updated rule alerts. Each rule fetches its own
                         // child tasks and stored alerts.
                         odtRuleDt = odtInputTaskRuleNotificationDetails.DefaultView.ToTable(true, new string[] { "RULE_ID" });
 
@@ -402,6 +413,10 @@ namespace PelvaNix
                                                                                             odtMergedNotifications.Columns["RULE_ID"]};
 
                                 DataSet odsUpdateTaskDetailLoad = new DataSet();
+                                if (odtMergedNotifications.DataSet != null)
+                                {
+                                    odtMergedNotifications.DataSet.Tables.Remove(odtMergedNotifications);
+                                }
                                 odsUpdateTaskDetailLoad.Tables.Add(odtMergedNotifications);
 
                                 odsTaskRuleDs.Tables[0].PrimaryKey = new DataColumn[] {
@@ -580,6 +595,39 @@ namespace PelvaNix
 
             // Reached only after an exception, since every path through the try returns.
             return CEnumerator.ReturnCode.Failure;
+        }
+
+        /// <summary>
+        /// Appends the update rows to the alert details, marking each with ROW_STATUS "U". An update row names the task's own
+        /// alert by NOTIFICATION_ID; the key columns that find the child tasks' alerts (login, event type, rule) are read from it.
+        /// </summary>
+        private DataTable AppendNotificationUpdateRows(DataTable odtDetails, DataTable odtUpdates, string sTable, params string[] sKeys)
+        {
+            CDBManager oDBManager = new CDBManager(ref moBaton);
+            DataSet odsParms = null;
+            string sValue = string.Empty;
+            if (odtDetails == null)
+            {
+                odtDetails = odtUpdates.Clone();
+            }
+            foreach (string sColumn in sKeys.Concat(new[] { "ROW_STATUS" }).Where(s => !odtDetails.Columns.Contains(s)).ToList())
+            {
+                odtDetails.Columns.Add(sColumn, typeof(string));
+            }
+            foreach (DataRow odrUpdate in odtUpdates.Rows)
+            {
+                odtDetails.ImportRow(odrUpdate);
+                odsParms = null;
+                CSQLManager.MakeParm(ref odsParms, "NOTIFICATION_ID", CEnumerator.DBManager.DataTypes.INT32, odrUpdate["NOTIFICATION_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                foreach (string sKey in sKeys)
+                {
+                    sValue = string.Empty;
+                    oDBManager.GetFieldValue(sTable, sKey, ref sValue, odsParms);
+                    odtDetails.Rows[odtDetails.Rows.Count - 1][sKey] = sValue.Length > 0 ? (object)sValue : DBNull.Value;
+                }
+                odtDetails.Rows[odtDetails.Rows.Count - 1]["ROW_STATUS"] = "U";
+            }
+            return odtDetails;
         }
 
         /// <summary>
