@@ -221,6 +221,7 @@ namespace PelvaNix
             }
             catch (Exception oEx)
             {
+                moBaton.Messages.ProcessStatus = -1;
                 sValues = new List<string>();
                 sValues.Add(oEx.Message);
                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.BIZ_WBS, 1, sValues, 1), "");                
