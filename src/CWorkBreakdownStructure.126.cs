@@ -67,13 +67,12 @@ namespace PelvaNix
                 if (daySession.From.Day != daySession.To.Day)
                 {
                     // For a midnight-crossing session, a currentDate equal to the From time on its
-                    // own day is moved back one day before the start is built, so the start lands
-                    // on the previous day.
+                    // own day is the start of that day's session, so the start stays on currentDate.
                     if (currentDate == new DateTime(currentDate.Year, currentDate.Month, 
                         currentDate.Day, daySession.From.Hour, daySession.From.Minute, daySession.From.Second))
                     {
-                        dtStart = new DateTime(currentDate.AddDays(-1).Year, 
-                                    currentDate.AddDays(-1).Month, currentDate.AddDays(-1).Day, 
+                        dtStart = new DateTime(currentDate.Year, 
+                                    currentDate.Month, currentDate.Day, 
                                     daySession.From.Hour, daySession.From.Minute, daySession.From.Second);
                     }
                     else
