@@ -118,7 +118,7 @@ namespace PelvaNix
                     {
                         int calendarId = 0;
                         // If HOURS_DAY fails to parse, TryParse sets the out value to 0, so the 8
-                        // set here does not survive a bad value.
+                        // is set again after a failed parse.
                         decimal hoursPerDay = 8; 
                         
                         // An unparsable CALENDAR_ID becomes 0 and collides with the default
@@ -129,7 +129,10 @@ namespace PelvaNix
                         calendarDetails.Holidays = new List<DateTime>();
 
                         calendarDetails.CalendarId = calendarId;
-                        decimal.TryParse(dr["HOURS_DAY"].ToString(), out hoursPerDay);
+                        if (!decimal.TryParse(dr["HOURS_DAY"].ToString(), out hoursPerDay))
+                        {
+                            hoursPerDay = 8;
+                        }
                         calendarDetails.HoursPerDay = hoursPerDay;
 
                         if (moDataSet2 != null && moDataSet2.Tables != null && moDataSet2.Tables[0] != null && moDataSet2.Tables[0].Rows != null)
