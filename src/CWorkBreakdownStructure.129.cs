@@ -57,15 +57,15 @@ namespace PelvaNix
                     decimal fromTaskDuration = fromTask.BudgetedDuration;
                     // Each comma-separated entry has the form "<slno><relation>±<lag><unit>", for
                     // example "12FS+3d" or "7SS-2ed".
-                    string[] predecessors = predecessorValue.Split(new char[] { ',' });
+                    string[] predecessors = (predecessorValue ?? string.Empty).Split(new char[] { ',' });
                     for (int i = 0; i < predecessors.Length; i++)
                     {
+                        isEffortDrivenPredecessor = false;
                         if (!string.IsNullOrWhiteSpace(predecessors[i]))
                         {
-                            // This test is not reset per entry. Once one entry contains "ed" or
-                            // "eday", every later entry in the loop is also treated as effort
-                            // driven. Any entry containing the letters "ed" matches, wherever they
-                            // appear.
+                            // This test is reset per entry, so only an entry that contains "ed" or
+                            // "eday" is treated as effort driven. Any entry containing the letters
+                            // "ed" matches, wherever they appear.
                             if (predecessors[i].ToLower().Contains("eday") || predecessors[i].ToLower().Contains("ed"))
                             {
                                 isEffortDrivenPredecessor = true;
@@ -355,7 +355,7 @@ namespace PelvaNix
                     {
                         isEffortDrivenPredecessor = false;
                         calculatedDate = DateTime.MinValue;
-                        // Unlike the loop above, the effort-driven flag is reset for each entry
+                        // As in the loop above, the effort-driven flag is reset for each entry
                         // here.
                         if (newSplitPredecessors[i].ToLower().Contains("ed") || newSplitPredecessors[i].ToLower().Contains("eday"))
                         {
@@ -473,19 +473,17 @@ namespace PelvaNix
                                     tempScheduleEnd = task.ForecastFinishDate;
                                     task.ForecastStartDate = calculatedDate;
                                     task.ForecastFinishDate = GetScheduleDate(calendarWeekDetails, calculatedDate, fromTaskDuration);
-                                    // The constraint is checked on the summary, whose dates are
-                                    // not changed in this loop, while the constraint start is
-                                    // taken from the child.
-                                    if (CheckConstraintViolated(taskToChange))
+                                    // The constraint is checked on the child with its temporary
+                                    // dates, and the constraint start is taken from the child.
+                                    if (CheckConstraintViolated(task))
                                     {
                                         calculatedDate = GetStartDateBasedOnConstraints(calendarWeekDetails, task);
                                     }
                                     task.ForecastStartDate = tempScheduleStart;
                                     task.ForecastFinishDate = tempScheduleEnd;
 
-                                    // The summary's start, not the child's, is compared against
-                                    // the new date.
-                                    if (taskToChange.ForecastStartDate != calculatedDate)
+                                    // The child's start is compared against the new date.
+                                    if (task.ForecastStartDate != calculatedDate)
                                     {
                                         taskChangeList.Add(new TaskToUpdate { FieldName = "ForecastStartDate", TaskId = task.TaskId, OldValue = task.ForecastStartDate, NewValue = calculatedDate });
                                     }
