@@ -386,6 +386,9 @@ namespace PelvaNix
 						bIsTransmittalExists = false;
 						bCanUseSystem = false;
 						bCanUseArea = false;
+						bStartDateInScope = true;
+						oDStask_correspondence = null;
+						oDSWBSObjects = null;
 						// Budgeted cost starts at 0 for every row. It is recalculated from
 						// resource durations only when resources are copied and users exist;
 						// otherwise it is set to null below.
