@@ -87,12 +87,13 @@ namespace PelvaNix
 
                             for (int k = 0; k < oldSuccessors.Length; k++)
                             {
+                                successorPlusAdjustment = string.Empty;
 
                                 var oldSuccessor = System.Text.RegularExpressions.Regex.Match(oldSuccessors[k].Split('+', '-')[0], @"\d+").Value.Trim().ToUpper();
                                 int successorSlNo = 0;
                                 int.TryParse(oldSuccessor, out successorSlNo);
                                 ScheduleTaskDetails successorTask = scheduleTaskList.Where(x => successorSlNo == x.SLNO).FirstOrDefault();
-                                if (successorTask != null && successorTask.TaskId != 0)
+                                if (successorTask != null && successorTask.TaskId != 0 && removedSuccessorSlNos.Contains(successorSlNo))
                                 {
                                     int successorTaskId = successorTask.TaskId;
                                     string oldPredecessor = successorTask.Predecessors;
@@ -340,6 +341,19 @@ namespace PelvaNix
                     }
                 }
 
+                List<int> newPredecessorSlNos = new List<int>();
+                List<int> removedPredecessorSlNos = new List<int>();
+                for (int i = 0; i < arNewPredecessors.Length; i++)
+                {
+                    int.TryParse(System.Text.RegularExpressions.Regex.Match(arNewPredecessors[i].Split('+', '-')[0], @"\d+").Value, out int newPredNo);
+                    newPredecessorSlNos.Add(newPredNo);
+                }
+                for (int i = 0; i < oldPredecessors.Length; i++)
+                {
+                    int.TryParse(System.Text.RegularExpressions.Regex.Match(oldPredecessors[i].Split('+', '-')[0], @"\d+").Value, out int oldPredNo);
+                    if (!newPredecessorSlNos.Contains(oldPredNo))
+                        removedPredecessorSlNos.Add(oldPredNo);
+                }
                 if (arNewPredecessors != null && arNewPredecessors.Length > 0)
                 {
                     for (int i = 0; i < arNewPredecessors.Length; i++)
@@ -360,12 +374,13 @@ namespace PelvaNix
 
                             for (int k = 0; k < oldPredecessors.Length; k++)
                             {
+                                predecessorPlusAdjustment = string.Empty;
 
                                 var oldPredecessor = System.Text.RegularExpressions.Regex.Match(oldPredecessors[k].Split('+', '-')[0], @"\d+").Value.Trim().ToUpper();
                                 int predecessorSlNo = 0;
                                 int.TryParse(oldPredecessor, out predecessorSlNo);
                                 ScheduleTaskDetails predecessorTask = scheduleTaskList.Where(x => predecessorSlNo == x.SLNO).FirstOrDefault();
-                                if (predecessorTask != null && predecessorTask.TaskId != 0)
+                                if (predecessorTask != null && predecessorTask.TaskId != 0 && removedPredecessorSlNos.Contains(predecessorSlNo))
                                 {
                                     int predecessorTaskId = predecessorTask.TaskId;
                                     string oldSuccessor = predecessorTask.Successors;
@@ -505,6 +520,23 @@ namespace PelvaNix
                                 predecessorTask.Successors = predecessorPlusAdjustment;
                             }
                         }
+                    }
+                }
+                for (int i = 0; i < removedPredecessorSlNos.Count; i++)
+                {
+                    predecessorPlusAdjustment = string.Empty;
+                    ScheduleTaskDetails predecessorTask = scheduleTaskList.Where(x => removedPredecessorSlNos[i] == x.SLNO).FirstOrDefault();
+                    if (predecessorTask != null && predecessorTask.TaskId != 0 && !string.IsNullOrEmpty(predecessorTask.Successors))
+                    {
+                        foreach (string successor in predecessorTask.Successors.Split(','))
+                        {
+                            int.TryParse(System.Text.RegularExpressions.Regex.Match(successor.Split('+', '-')[0], @"\d+").Value, out int successorSlNo);
+                            if (successorSlNo != scheduleTask.SLNO)
+                                predecessorPlusAdjustment += (!string.IsNullOrWhiteSpace(predecessorPlusAdjustment) ? "," : "") + successor;
+                        }
+                        if (predecessorTask.Successors != predecessorPlusAdjustment)
+                            lstTaskToUpdate.Add(new TaskToUpdate { FieldName = "Successors", TaskId = predecessorTask.TaskId, OldValue = predecessorTask.Successors, NewValue = predecessorPlusAdjustment });
+                        predecessorTask.Successors = predecessorPlusAdjustment;
                     }
                 }
             }
