@@ -17,7 +17,7 @@ namespace PelvaNix
         /// <summary>
         /// Works out early start and finish for every task of oRequest.WBSId in dependency order,
         /// saves them with summary durations, then computes late dates. The WBS is locked for the
-        /// run and the finally block always unlocks it, including on validation failure and
+        /// run and the finally block unlocks it once this run has taken the lock, including on
         /// exceptions. Returns Failed unless the late-date step runs, and OperationLogError if that
         /// step succeeds but the operation log write fails.
         /// </summary>
@@ -70,6 +70,7 @@ namespace PelvaNix
             CalendarWeekDetails oCalenderDetail = new CalendarWeekDetails();
             CalendarWeekDetails oDefaultCalenderDetail = new CalendarWeekDetails();
             int processId = 1;
+            bool lbWBSLocked = false;
 
             try
             {
@@ -103,7 +104,7 @@ namespace PelvaNix
                 oWBSRequest.wbsHeader.IS_LOCKED = 1;
                 oWBSRequest.PROCESS_ID = processId;
 
-                // A failed lock also falls through to the unlock in finally.
+                // A failed lock is not released in finally.
                 if (LockUnlockWBS(oWBSRequest, processId) == CEnumerator.ReturnCode.Failed)
                 {
                     oWBSBulkOperationLogRequest.OperationMessage = "Failed to lock WBS.";
@@ -111,6 +112,8 @@ namespace PelvaNix
                     oWBSBulkOperationLogRequest.BulkOperationId = oWBSBulkOperationLogResponse.BulkOperationId;
                     return lReturnCode;
                 }
+
+                lbWBSLocked = true;
 
                 calendars = GetCalendars();
 
@@ -257,6 +260,7 @@ namespace PelvaNix
 
                         ldtActStartDate = ldtActEndDate = ldtResumeDate = DateTime.MinValue;
                         ldRemainingDuration = 0;
+                        ldBudgetedDuration = 0;
 
                         if (llstWBSDetails[i]["ACT_START_DATE"] != DBNull.Value && !string.IsNullOrWhiteSpace(llstWBSDetails[i]["ACT_START_DATE"].ToString()))
                         {
@@ -483,6 +487,7 @@ namespace PelvaNix
                                                 oCalenderDetail = oDefaultCalenderDetail;
                                                 ldtStartDate = ldtScheduleDate = ldtResumeDate = ldtActStartDate = DateTime.MinValue;
                                                 liTempRowCount = 0;
+                                                ldRemainingDuration = 0;
 
                                                 largrwWBSDetailEarlyDateRow = loWBSParentDetailsDataSet.Tables[0].Select("TASK_ID = " + liTaskId.ToString());
 
@@ -760,8 +765,7 @@ namespace PelvaNix
             }
             finally
             {
-                // This runs on every exit path, including an early return before the lock was
-                // taken, so the unlock must tolerate a WBS that is not locked.
+                // This runs on every exit path, and unlocks only when this run took the lock.
                 WBS oWBSRequest = new WBS();
 
                 oWBSRequest.wbsHeader = new WBSHeader();
@@ -769,7 +773,10 @@ namespace PelvaNix
                 oWBSRequest.wbsHeader.IS_LOCKED = 0;
                 oWBSRequest.PROCESS_ID = processId;
 
-                LockUnlockWBS(oWBSRequest, processId);
+                if (lbWBSLocked)
+                {
+                    LockUnlockWBS(oWBSRequest, processId);
+                }
 
                 lclsDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Finish);
                 lclsDiagnostics = null;
