@@ -264,6 +264,8 @@ namespace PelvaNix
                     return eReturnCode;
                 }
 
+                eReturnCode = CEnumerator.ReturnCode.Failed;
+
                 // CreateTemporarySchdTaskTable runs after the load, so it works on rows already in
                 // #WBS_DETAILS1.
                 if (oDB.ExecuteSQL(msSQL) != CEnumerator.ReturnCode.Passed)
@@ -609,8 +611,10 @@ namespace PelvaNix
                                 int.TryParse(Convert.ToString(dr["IS_INACTIVE"]), out iRelationshipIsInactive);
                             }
 
-                            // int.TryParse leaves 0 for a fractional duration such as "2.5".
-                            int.TryParse(Convert.ToString(dr1["BUDGETED_DURATION"]), out iParentTaskDuration);
+                            // A fractional duration such as "2.5" is truncated to whole days.
+                            decimal dcParentTaskDuration;
+                            decimal.TryParse(Convert.ToString(dr1["BUDGETED_DURATION"]), out dcParentTaskDuration);
+                            iParentTaskDuration = (int)dcParentTaskDuration;
                             int.TryParse(sParentRelationshipLag, out iParentRelationshipLeadLag);
 
                             // iParentTaskCalendarId is read here but is not passed on. All dates
@@ -799,6 +803,8 @@ namespace PelvaNix
                 {
                     return eReturnCode;
                 }
+
+                eReturnCode = CEnumerator.ReturnCode.Failed;
 
                 if (oDB.ExecuteSQL(msSQL) != CEnumerator.ReturnCode.Passed)
                 {
