@@ -348,6 +348,7 @@ namespace PelvaNix
                     isElag = false;
                     IsInactive =0;
                     intTaskDuration = 0;
+                    calculatedSUBDate = DateTime.MinValue;
                     int.TryParse(@oRow1["SUCC_TASK_ID"].ToString(), out SuccTaskId);
                     if (SuccTaskId > 0)
                     {
@@ -496,9 +497,9 @@ namespace PelvaNix
                                         break;
                                     case "SS":
                                         // For start-to-start with an elapsed lag, the date goes
-                                        // back by the lag plus this task's duration, both taken as
-                                        // elapsed days.
-                                        oCalculatedDate = dLateStartDate.AddMinutes((double)(0 - ( iLagValue + iParentTaskDuration) *24* 60));
+                                        // back by the lag and forward by this task's duration,
+                                        // both taken as elapsed days.
+                                        oCalculatedDate = dLateStartDate.AddMinutes((double)((0 - iLagValue + iParentTaskDuration) *24* 60));
                                         oCalculatedDate = GetClosestFinishDateInCalendar(oCalculatedDate, calendarWeekDetails);
                                         break;
                                     case "FF":
@@ -507,9 +508,9 @@ namespace PelvaNix
                                         break;
                                     case "SF":
                                         // For start-to-finish with an elapsed lag, the date goes
-                                        // back from the successor's late finish by the lag plus
-                                        // the duration.
-                                        oCalculatedDate = dLateFinishDate.AddMinutes((double)(0 - ( iLagValue + iParentTaskDuration ) * 24 * 60));
+                                        // back from the successor's late finish by the lag and
+                                        // forward by the duration, both taken as elapsed days.
+                                        oCalculatedDate = dLateFinishDate.AddMinutes((double)((0 - iLagValue + iParentTaskDuration) * 24 * 60));
                                         oCalculatedDate = GetClosestFinishDateInCalendar(oCalculatedDate, calendarWeekDetails);
                                         break;
                                 }
@@ -638,13 +639,13 @@ namespace PelvaNix
                     workingDayTimings = calendarWeekDetails.WorkingDays.Where(x => x.Day == closestWorkingDay)
                         .Select(z => z.Session).OrderBy(y => y.From).ToList();
                     finishDate = workingDayTimings.Select(x=>x.To).Max();
-                    finishDate = new DateTime (currentDate.AddDays(0-dayDelta).Year, currentDate.AddDays(0 - dayDelta).Month, currentDate.AddDays(0 - dayDelta).Day,
+                    finishDate = new DateTime (currentDate.AddDays(0 - dayDelta - 1).Year, currentDate.AddDays(0 - dayDelta - 1).Month, currentDate.AddDays(0 - dayDelta - 1).Day,
                             finishDate.Hour, finishDate.Minute, finishDate.Second);
                 }  
                 else //current data time lies between the working time 
                 {
                     // Sessions are scanned in From order. A time inside a session is kept as it
-                    // is. Otherwise the To of the first session that ended before the time is
+                    // is. Otherwise the To of the last session that ended before the time is
                     // taken.
                     for(int j=0;j<workingDayTimings.Count;j++)
                     {
@@ -654,7 +655,7 @@ namespace PelvaNix
                            finishDate = currentDate;
                             break;
                         }
-                        else if(currentDate > workingDayTimings[j].To)
+                        else if(currentDate > workingDayTimings[j].To && (j == workingDayTimings.Count - 1 || currentDate < workingDayTimings[j + 1].From))
                         {
                             finishDate = workingDayTimings[j].To;
                             break;
@@ -667,9 +668,9 @@ namespace PelvaNix
                 var currentFinishDayIndex = WorkingDays.IndexOf(finishDate.DayOfWeek);
                 if (calendarWeekDetails.Holidays != null && calendarWeekDetails.Holidays.Count > 0)
                 {
-                    // The end time used after skipping a holiday is the earliest session end of
+                    // The end time used after skipping a holiday is the latest session end of
                     // that previous working day, and it is worked out only once.
-                    DateTime prevWorkingDayEndTime = ((calendarWeekDetails.WorkingDays.Where(x => x.Day == WorkingDays[(currentFinishDayIndex - 1 + WorkingDays.Count()) % WorkingDays.Count()]).Select(y => y.Session).Select(z => z.To)).Min());
+                    DateTime prevWorkingDayEndTime = ((calendarWeekDetails.WorkingDays.Where(x => x.Day == WorkingDays[(currentFinishDayIndex - 1 + WorkingDays.Count()) % WorkingDays.Count()]).Select(y => y.Session).Select(z => z.To)).Max());
                         // Each holiday hit steps back by at least one day, and the time is reset
                         // to that end time. The loop stops at the first date that is not a
                         // holiday, which might not be a working day.
