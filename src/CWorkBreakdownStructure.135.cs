@@ -94,7 +94,7 @@ namespace PelvaNix
                 }
                 if (oDbManager.ExecuteSQL(sSQL) != CEnumerator.ReturnCode.Successful)
                 {
-                    return enReturnCode;
+                    return CEnumerator.ReturnCode.Failed;
                 }
                 lastr = new List<string>();
                 lastr.Add(oRequest.WBSId.ToString());
@@ -104,7 +104,7 @@ namespace PelvaNix
                 if (oDsresult == null || oDsresult.Tables.Count < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GenTable, 26, null, CEnumerator.MessageType.System));
-                    return enReturnCode;
+                    return CEnumerator.ReturnCode.Failed;
                 }
                 // With no rows there is no level to walk. Nothing is updated, yet the method
                 // returns Successful.
@@ -130,7 +130,7 @@ namespace PelvaNix
                         if (oDbManager.ExecuteSQL(sSQL) != CEnumerator.ReturnCode.Successful)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GenTable, 26, null, CEnumerator.MessageType.System));
-                            return enReturnCode;
+                            return CEnumerator.ReturnCode.Failed;
                         }
                         iMaxLevel--;
                     }
@@ -184,7 +184,7 @@ namespace PelvaNix
                 }
                 if (oDbManager.ExecuteSQL(sSQL) != CEnumerator.ReturnCode.Successful)
                 {
-                    return enReturnCode;
+                    return CEnumerator.ReturnCode.Failed;
                 }
                 enReturnCode = CEnumerator.ReturnCode.Successful;
             }
@@ -238,7 +238,7 @@ namespace PelvaNix
                 }
                 if (oDbManager.ExecuteSQL(sSQL) != CEnumerator.ReturnCode.Successful)
                 {
-                    return enReturnCode;
+                    return CEnumerator.ReturnCode.Failed;
                 }
 
                 lastr = new List<string>();
@@ -259,7 +259,7 @@ namespace PelvaNix
                 if (oDsresult == null || oDsresult.Tables.Count < 1)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GenTable, 26, null, CEnumerator.MessageType.System));
-                    return enReturnCode;
+                    return CEnumerator.ReturnCode.Failed;
                 }
                 // With an empty result the per-level passes are skipped, but 1218 and 1206 still
                 // run.
@@ -281,7 +281,7 @@ namespace PelvaNix
                         if (oDbManager.ExecuteSQL(sSQL) != CEnumerator.ReturnCode.Successful)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GenTable, 26, null, CEnumerator.MessageType.System));
-                            return enReturnCode;
+                            return CEnumerator.ReturnCode.Failed;
                         }
                         iMaxLevel--;
                     }
@@ -408,7 +408,7 @@ namespace PelvaNix
                 }
                 if (oDbManager.ExecuteSQL(sSQL) != CEnumerator.ReturnCode.Successful)
                 {
-                    return enReturnCode;
+                    return CEnumerator.ReturnCode.Failed;
                 }
                 enReturnCode = CEnumerator.ReturnCode.Successful;
             }
