@@ -300,8 +300,9 @@ namespace PelvaNix
                     return retCode;
                 }
 
-                // When this fails, retCode still holds the value from the temp-table load, which
-                // may not be CriticalError, so the caller can see a non-failure code.
+                retCode = ReturnCode.CriticalError;
+
+                // When this fails, retCode holds CriticalError, so the caller sees the failure.
                 if (oDBMgr.ExecuteSQL(sql) != ReturnCode.Successful)
                 {
                     return retCode;
