@@ -815,14 +815,14 @@ namespace PelvaNix
                                             }
                                         }
                                     }
-                                }
-                                else
-                                {
-                                    loRows = odsData2.Tables[0].Select("PRE_TASK_ID = " + liTaskId.ToString()).ToList();
-                                    if (loRows != null && loRows.Count > 0)
+                                    else
                                     {
-                                        loPendingTaskRows.Add(odrRow);
-                                        liCount = loPendingTaskRows.Count;
+                                        loRows = odsData2.Tables[0].Select("PRE_TASK_ID = " + liTaskId.ToString()).ToList();
+                                        if (loRows != null && loRows.Count > 0)
+                                        {
+                                            loPendingTaskRows.Add(odrRow);
+                                            liCount = loPendingTaskRows.Count;
+                                        }
                                     }
                                 }
                             }
@@ -960,9 +960,12 @@ namespace PelvaNix
                             return screenReturnCode;
                         }
 
-                        oLogRequest.OperationMessage = "Success. Rescheduled uncompleted tasks to start from " + oRequest.UncompletedTaskDate.ToString("dd-MM-yyyy HH:mm") + ".";
-                        oLogResponse = UpdateBulkOperationSS(oLogRequest);
-                        oLogRequest.BulkOperationId = oLogResponse.BulkOperationId;
+                        if (screenReturnCode == CEnumerator.ReturnCode.SUCCESS)
+                        {
+                            oLogRequest.OperationMessage = "Success. Rescheduled uncompleted tasks to start from " + oRequest.UncompletedTaskDate.ToString("dd-MM-yyyy HH:mm") + ".";
+                            oLogResponse = UpdateBulkOperationSS(oLogRequest);
+                            oLogRequest.BulkOperationId = oLogResponse.BulkOperationId;
+                        }
                     }
                 }
                 else
