@@ -552,8 +552,9 @@ namespace PelvaNix
             }
             catch (Exception oException)
             {
-                // A caught exception leaves eReturnCode at its last value. This may be the result
-                // of the last UpdateTask call rather than NoResultReturned.
+                // A caught exception sets eReturnCode to NoResultReturned, whatever the last
+                // UpdateTask call returned.
+                eReturnCode = ReturnCode.NoResultReturned;
                 moBaton.Messages.Add(oException.Message);
             }
             finally
