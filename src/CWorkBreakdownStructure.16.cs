@@ -450,13 +450,12 @@ namespace PelvaNix
 
                     if (StatementsB.Count > 0)
                     {
-                        // A failure in this batch does not stop the loop. rc becomes Success if
-                        // any one statement succeeds.
+                        // The first failure in this batch stops the method with Failure.
                         for (int k = 0; k < StatementsB.Count; k++)
                         {
-                            if (oDbMgr.ExecuteSQL(StatementsB[k]) == CEnumerator.ReturnCode.Success)
+                            if (oDbMgr.ExecuteSQL(StatementsB[k]) != CEnumerator.ReturnCode.Success)
                             {
-                                rc = CEnumerator.ReturnCode.Success;
+                                return (CEnumerator.ReturnCode.Failure);
                             }
                         }
                     }
@@ -502,17 +501,18 @@ namespace PelvaNix
                     }
                 }
 
-                // Each statement runs even if an earlier one failed. rc is Success if at least one
-                // statement succeeded, so a partial failure is not reported here.
+                // The first failed statement stops the method with Failure. rc is Success only
+                // when every statement succeeded.
                 if (StatementsA.Count > 0)
                 {
                     for (int i5 = 0; i5 < StatementsA.Count; i5++)
                     {
-                        if (oDbMgr.ExecuteSQL(StatementsA[i5]) == CEnumerator.ReturnCode.Success)
+                        if (oDbMgr.ExecuteSQL(StatementsA[i5]) != CEnumerator.ReturnCode.Success)
                         {
-                            rc = CEnumerator.ReturnCode.Success;
+                            return (CEnumerator.ReturnCode.Failure);
                         }
                     }
+                    rc = CEnumerator.ReturnCode.Success;
                 }
             }
             catch (Exception ex)
