@@ -223,10 +223,11 @@ namespace PelvaNix
                                                 }
 
                                                 // The old parent code is looked up only when a
-                                                // PARENT_ID is stored. Otherwise sOld keeps the
-                                                // value left from the previous column. A fresh
+                                                // PARENT_ID is stored. Otherwise sOld stays
+                                                // empty. A fresh
                                                 // DataSet is needed so the new-parent parameter is
                                                 // not sent along with this one.
+                                                sOld = string.Empty;
                                                 if (oDsOldData.Tables["TASK_DETAILS"].Rows[0]["PARENT_ID"] != DBNull.Value && oDsOldData.Tables["TASK_DETAILS"].Rows[0]["PARENT_ID"].ToString().Length > 0)
                                                 {
                                                     oDataSet = new DataSet();
@@ -273,14 +274,14 @@ namespace PelvaNix
 
                         // Added resources are logged as a single entry: old is empty and new is a
                         // comma-separated list of user names. For example, three logins give
-                        // "A,B,C". A login with no user found adds the value left from the
-                        // previous lookup.
+                        // "A,B,C". A login with no user found adds an empty name.
                         if (sProcessStatus.Contains("sAddResourcesSuccess") && oDsInput.Tables.Contains("INPUT_TASK_RESOURCES_CREATE"))
                         {
                             for (int iRow = 0; iRow < oDsInput.Tables["INPUT_TASK_RESOURCES_CREATE"].Rows.Count; iRow++)
                             {
                                 oDataSet = new DataSet();
                                 CSQLManager.MakeParm(ref oDataSet, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.DateType, oDsInput.Tables["INPUT_TASK_RESOURCES_CREATE"].Rows[iRow]["LOGIN_NAME"].ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
+                                sWfAssignmentUpdate = string.Empty;
                                 oDBManager.GetFieldValue<String>("USER_MSTR", "USER_NAME", ref sWfAssignmentUpdate, oDataSet);
                                 sPropertyValue += sWfAssignmentUpdate + ",";
                             }
@@ -306,6 +307,7 @@ namespace PelvaNix
                             {
                                 oDataSet = new DataSet();
                                 CSQLManager.MakeParm(ref oDataSet, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.DateType, oDsInput.Tables["INPUT_TASK_RESOURCES_REMOVE"].Rows[iRow]["LOGIN_NAME"].ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
+                                sWfAssignmentUpdate = string.Empty;
                                 oDBManager.GetFieldValue<String>("USER_MSTR", "USER_NAME", ref sWfAssignmentUpdate, oDataSet);
                                 sPropertyValue += sWfAssignmentUpdate + ",";
                             }
@@ -333,6 +335,7 @@ namespace PelvaNix
                                 {
                                     oDataSet = new DataSet();
                                     CSQLManager.MakeParm(ref oDataSet, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.DateType, oDataRows[0]["LOGIN_NAME"].ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
+                                    sWfAssignmentUpdate = string.Empty;
                                     oDBManager.GetFieldValue<String>("USER_MSTR", "USER_NAME", ref sWfAssignmentUpdate, oDataSet);
                                     // Only DURATION is audited for updated resources. The user
                                     // name is attached as detail text, so entries for different
@@ -458,19 +461,18 @@ namespace PelvaNix
                             for (int iJobCardIndex = 0; iJobCardIndex < oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_REMOVE"].Rows.Count; iJobCardIndex++)
                             {
                                 iLogOp = -1;
+                                iRelatedValue = -1;
 
                                 int.TryParse(oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_REMOVE"].Rows[iJobCardIndex]["OBJECT_TYPE"].ToString(), out iID);
                                 int.TryParse(oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_REMOVE"].Rows[iJobCardIndex]["OBJECT_ID"].ToString(), out iLocID);
                                 // LOG_OPERATION_TYPE and LINK_TYPE are optional columns; when they
-                                // are absent, the values from earlier rows or the defaults remain.
+                                // are absent, the defaults remain.
                                 if (oDsInput.Tables.Contains("INPUT_TASK_RELATED_ITEMS_REMOVE") && oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_REMOVE"].Columns.Contains("LOG_OPERATION_TYPE"))
                                 {
                                     int.TryParse(oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_REMOVE"].Rows[iJobCardIndex]["LOG_OPERATION_TYPE"].ToString(), out iLogOp);
                                 }
-                                // A DataRow indexer returns DBNull rather than null, so the null
-                                // check always passes. An empty value then fails TryParse and sets
-                                // iRelatedValue to 0.
-                                if (oDsInput.Tables.Contains("INPUT_TASK_RELATED_ITEMS_REMOVE") && oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_REMOVE"].Columns.Contains("LINK_TYPE") && oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_REMOVE"].Rows[iJobCardIndex]["LINK_TYPE"] != null)
+                                // A DBNull LINK_TYPE is skipped, so iRelatedValue stays negative.
+                                if (oDsInput.Tables.Contains("INPUT_TASK_RELATED_ITEMS_REMOVE") && oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_REMOVE"].Columns.Contains("LINK_TYPE") && oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_REMOVE"].Rows[iJobCardIndex]["LINK_TYPE"] != DBNull.Value)
                                 {
                                     int.TryParse(oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_REMOVE"].Rows[iJobCardIndex]["LINK_TYPE"].ToString(), out iRelatedValue);
 
@@ -479,9 +481,8 @@ namespace PelvaNix
                                 oDataSet = new DataSet();
                                 // A negative iRelatedValue means no usable LINK_TYPE came in with
                                 // the input row, so the stored link type is read from WBS_OBJECTS
-                                // using the task, object id and object type. iRelatedValue is not
-                                // reset between rows, so a row without LINK_TYPE can reuse the
-                                // previous row's value.
+                                // using the task, object id and object type. iRelatedValue is
+                                // reset at the start of each row.
                                 if (iRelatedValue < 0)
                                 {
                                     CSQLManager.MakeParm(ref oDataSet, "TASK_ID", CEnumerator.DBManager.DataTypes.TextType, oDsInput.Tables["INPUT_MAIN"].Rows[0]["TASK_ID"].ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
