@@ -47,6 +47,7 @@ namespace PelvaNix
             DataTable ldt = null;
             string sTaskOriginalTemp = string.Empty;
             bool bOriginalTaskFilter = true;
+            DataTable ldtInputMain = null;
 
             try
             {
@@ -156,6 +157,7 @@ namespace PelvaNix
                                 // GetTaskList calls see only the TaskIdsFilter row added below.
                                 // This also means the second fetch drops every other filter
                                 // condition the caller passed in.
+                                ldtInputMain = oDsWBSFilter.Tables["INPUT_MAIN"].Copy();
                                 oDsWBSFilter.Tables["INPUT_MAIN"].Rows.Clear();
                                 if (iCondition == (int)CEnumerator.OriginalTaskFilter.OnlyOriginal)
                                 {
@@ -231,9 +233,11 @@ namespace PelvaNix
                             }
                             else if (!bOriginalTaskFilter)
                             {
-                                // Runs with INPUT_MAIN now empty, so this returns the unfiltered
-                                // task list for the structure.
-                                oDsWBSDetails = GetTaskList(iWBSId, asFieldList, bResourceDetailRequired, oDsWBSFilter, null, iRowCount, iPageNumber, bAllowDirtyReads);
+                                // Restores the caller's INPUT_MAIN rows and criteria, so this
+                                // returns the task list with the caller's conditions.
+                                oDsWBSFilter.Tables["INPUT_MAIN"].Merge(ldtInputMain);
+                                oDsWBSFilter.AcceptChanges();
+                                oDsWBSDetails = GetTaskList(iWBSId, asFieldList, bResourceDetailRequired, oDsWBSFilter, oDsCriteria, iRowCount, iPageNumber, bAllowDirtyReads);
 
                             }
                         }
