@@ -73,6 +73,7 @@ namespace PelvaNix
                 oLclDsInput = new DataSet();
                 if (oDsInput.Tables[0].Rows[0]["ORDER_ID"] != DBNull.Value)
                 {
+                    Int32.TryParse(oDsInput.Tables[0].Rows[0]["ORDER_ID"].ToString(), out iOrderId);
                     NCSQLObjects.CSQLManager.MakeParm(ref oLclDsInput, "ORDER_ID", NCEnumerator.DBManager.DataTypes.Int,
                         oDsInput.Tables[0].Rows[0]["ORDER_ID"].ToString(), NCEnumerator.DBManager.DBOperators.None);
                 }
