@@ -294,7 +294,11 @@ namespace PelvaNix
                 {
                     for (int nLoopCount = 0; nLoopCount < oDsInput.Tables["INPUT_TASK_RESOURCES_UPDATE"].Rows.Count; nLoopCount++)
                     {
-                        double.TryParse(oDsInput.Tables["INPUT_TASK_RESOURCES_UPDATE"].Rows[nLoopCount]["DURATION"].ToString(), out nDuration);
+                        if (!double.TryParse(oDsInput.Tables["INPUT_TASK_RESOURCES_UPDATE"].Rows[nLoopCount]["DURATION"].ToString(), out nDuration))
+                        {
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZPRESENTATIONONLYTASK, 2));
+                            return eReturnCode;
+                        }
                         oValues = new DataSet();
                         CSQLManager.MakeParm(ref oValues, "DURATION", CEnumerator.DBManager.DataTypes.Number, nDuration.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
 
