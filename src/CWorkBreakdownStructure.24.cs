@@ -417,10 +417,13 @@ namespace PelvaNix
                     oWholeData.Tables[2].TableName = "TRANSMITTAL";
                     oWholeData.Tables[3].TableName = "CHECK_OUT_INFO";
 
-                    // iStatus has not been read for this row yet. It still holds the status parsed
-                    // for the previous row, or -1 on the first pass. Tasks with linked objects
-                    // that are not the top task are skipped only when that carried value is
-                    // CreateByFile.
+                    // iStatus is read for this row here, or -1 when there is no row or it does not
+                    // parse. Tasks with linked objects that are not the top task are skipped only
+                    // when this status is CreateByFile.
+                    if (oWholeData.Tables["WBS_DETAILS"].Rows.Count < 1 || !Int32.TryParse(oWholeData.Tables["WBS_DETAILS"].Rows[0]["STATUS"].ToString(), out iStatus))
+                    {
+                        iStatus = -1;
+                    }
                     if (oWholeData.Tables.Count > 0 && oWholeData.Tables.Contains("OBJECT_DETAILS") && oWholeData.Tables["OBJECT_DETAILS"].Rows.Count > 0 && iStatus == (int)Task.Status.CreateByFile && iChildTaskId != iTaskId)
                     {
                         //do not validate with status as create by file
