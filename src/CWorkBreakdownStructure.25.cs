@@ -160,7 +160,7 @@ namespace PelvaNix
                            
                             if (loDs1.Tables[0].Rows.Count > 0)
                             {
-                                for (int j = 0; j < loDs1.Tables.Count; j++)
+                                for (int j = 0; j < loDs1.Tables[0].Rows.Count; j++)
                                 {
                                     int.TryParse(loDs1.Tables[0].Rows[j]["TASK_ID"].ToString(), out liChildId);
                                     // Children are revised before their parent row. The recursive
@@ -217,6 +217,7 @@ namespace PelvaNix
                         return loRetCode;
                     }
 
+                    int.TryParse(loDsDB.Tables[0].Rows[0]["STATUS"].ToString(), out liTaskStatus);
                     if (loDsDB.Tables.Count > 1)
                     {
                         if (loDsDB.Tables[1].Rows.Count > 0)
