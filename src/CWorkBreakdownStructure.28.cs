@@ -1126,6 +1126,7 @@ namespace PelvaNix
                         }
                         else
                         {
+                            attachWorkFlow = false;
                             lsExecutedRules.Add(CMsgManager.GetMessage(CEnumerator.Modules.WORK_BREAK_DOWN_STRUCTURE, 603, null).ToString());
                             if (iDBTransCode == CEnumerator.ReturnCode.gkSuccess)
                             {
