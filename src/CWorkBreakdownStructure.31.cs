@@ -102,6 +102,7 @@ namespace PelvaNix
                 loLstSql.Add(new SQL { Query = gsSql, Parameter = loParm });
 
                 loDs = loActMgr.GetData(loLstSql);
+                loLstSql = null;
 
 
                 if (loDs != null && loDs.Tables[0].Rows.Count > 0)
@@ -317,9 +318,8 @@ namespace PelvaNix
 
                 }
 
-                // loLstSql stays null when the task row was not found, which leads to
-                // NO_DATA_FOUND below. It is also non-null but left over from the parent-count
-                // lookup in that case, so the count check alone does not distinguish the two.
+                // loLstSql stays null when the task row was not found or the type matches no
+                // branch, which leads to NO_DATA_FOUND below.
                 if (loLstSql != null && loLstSql.Count > 0)
                 {
                     if (loActMgr.ExecuteSQL(loLstSql) == CEnumerator.ReturnCode.SUCCESS)
