@@ -150,14 +150,14 @@ namespace PelvaNix
                         if (oDsTaskDetails.Tables[2].Rows.Count > 0)
                         {
                             //filtering the rule details having max ACT_FINISH_DATE and Actual Value
-                            oDrArray = null;
-                            oDrArray = oDsTaskDetails.Tables[2].Select("ACT_FINISH_DATE = MAX(ACT_FINISH_DATE) AND ACTUAL_VALUE = MAX(ACTUAL_VALUE)");
+                            DataRow[] oDrActualArray = null;
+                            oDrActualArray = oDsTaskDetails.Tables[2].Select("ACT_FINISH_DATE = MAX(ACT_FINISH_DATE) AND ACTUAL_VALUE = MAX(ACTUAL_VALUE)");
 
-                            if (oDrArray != null && oDrArray.Length != 0)
+                            if (oDrActualArray != null && oDrActualArray.Length != 0)
                             {
-                                if (oDrArray[0]["ACTUAL_VALUE"].ToString().Trim().Length > 0)
+                                if (oDrActualArray[0]["ACTUAL_VALUE"].ToString().Trim().Length > 0)
                                 {
-                                    Decimal.TryParse(oDrArray[0]["ACTUAL_VALUE"].ToString(), out mActualValue1);
+                                    Decimal.TryParse(oDrActualArray[0]["ACTUAL_VALUE"].ToString(), out mActualValue1);
                                 }
 
                                 // The second table's actual wins only when it is strictly larger.
@@ -166,7 +166,7 @@ namespace PelvaNix
                                 if (mActualValue1 > mActualValue)
                                 {
                                     mActualValue = mActualValue1;
-                                    DateTime.TryParse(oDrArray[0]["ACT_FINISH_DATE"].ToString(), out dTempDate);
+                                    DateTime.TryParse(oDrActualArray[0]["ACT_FINISH_DATE"].ToString(), out dTempDate);
                                     bIsStartWithIA = false;
                                 }
 
