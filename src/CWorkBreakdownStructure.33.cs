@@ -458,11 +458,13 @@ namespace PelvaNix
                                 && oDsInput.Tables.Contains("TASK_CUSTOM_PROPERTY") && oDsInput.Tables["TASK_CUSTOM_PROPERTY"].Rows.Count > 0)
                             {
                                 oCustomProperties = new CCustomProperties(ref this.moBaton);
+                                int.TryParse(oDS.Tables[0].Rows[0]["TASK_REVNO"].ToString(), out iTaskRevNo);
                                 if (oCustomProperties.GetCustomPropertiesMetadataSecurity(CEnumerator.Objects.Task, iTaskId, iTaskRevNo, oDsInput, ref dsTask) == CEnumerator.ReturnCode.Failure)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Properties, CMsgManager.MessageID.CustomPropertiesMetadataFetchFailed),
                                     string.Empty, -1, -1, null, (int)CEnumerator.MessageType.Failure);
                                     eReturn = CEnumerator.ReturnCode.Failure;
+                                    bValidationStatus = false;
                                 }
                             }
                             oSecurity.ManagePropertyRestriction(CEnumerator.Objects.Task, iTaskId, oDSSecurityPropertyInput, dsTask, ref oDSSecurityPropertyOutput);
@@ -1686,7 +1688,7 @@ namespace PelvaNix
                                         bValidationStatus = false;
                                     }
                                 }
-                                else if (dActivityStartDate.Value > dActFinishDate.Date)
+                                else if (dActivityStartDate.Value.Date > dActFinishDate.Date)
                                 {
                                     this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WBS, 230),
                                     string.Empty, -1, -1, null, (int)CEnumerator.MessageType.Failure);
@@ -2762,12 +2764,16 @@ namespace PelvaNix
                         {
                             if (dTimeInput.ToString("dd-MM-yyyy HH:mm") != dNow.ToString("dd-MM-yyyy HH:mm"))
                             {
-                                dRow["RECIVE_BACK_ON"] = oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIVE_BACK_ON"].ToString();
+                                dRow["RECIVE_BACK_ON"] = oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["RECIVE_BACK_ON"].ToString();
                             }
                             else
                             {
                                 dRow["RECIVE_BACK_ON"] = System.DBNull.Value;
                             }
+                        }
+                        else
+                        {
+                            dRow["RECIVE_BACK_ON"] = oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["RECIVE_BACK_ON"].ToString();
                         }
                     }
                     else
