@@ -632,8 +632,8 @@ namespace PelvaNix
         /// <summary>
         /// This method does a depth-first walk over DEPENDS links from iTaskId. For each OBJECT_ID
         /// found, it adds a row to oDsLinkedTasks.Tables[0] that carries only TASK_ID, and then
-        /// recurses into it. The walk keeps no record of visited tasks, so every path is followed
-        /// and a task reachable in two ways is added twice.
+        /// recurses into it. A task already present in the table is skipped, so each task is added
+        /// and walked at most once.
         /// </summary>
         private void CollectLinkedTasks(int iTaskId, ref DataSet oDsLinkedTasks)
         {
@@ -653,6 +653,11 @@ namespace PelvaNix
                 {
                     for (int i = 0; i < oDsTasks.Tables[0].Rows.Count; i++)
                     {
+                        if (IsTaskCollected(int.Parse(oDsTasks.Tables[0].Rows[i]["OBJECT_ID"].ToString()), oDsLinkedTasks.Tables[0]))
+                        {
+                            continue;
+                        }
+
                         // The new row takes the caller's table schema, so TASK_ID must exist
                         // there. Other columns stay at their defaults, and LINKED_TASK_ID is one
                         // of those columns.
@@ -670,6 +675,19 @@ namespace PelvaNix
                 lstMsgParms = null;
                 oDsTasks = null;
             }
+        }
+
+        private bool IsTaskCollected(int iTaskId, DataTable oTable)
+        {
+            int iRowTaskId;
+            foreach (DataRow oRow in oTable.Rows)
+            {
+                if (int.TryParse(oRow["TASK_ID"].ToString(), out iRowTaskId) && iRowTaskId == iTaskId)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 }
