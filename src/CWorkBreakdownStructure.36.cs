@@ -66,9 +66,9 @@ namespace PelvaNix
                     if (bProceed)
                     {
                         // Rows with neither a task nor a group are rejected. A DBNull value
-                        // converts to null, and LEN of null is not 0, so only empty values in both
+                        // is treated as an empty string, so null or empty values in both
                         // columns are caught by this filter.
-                        if (oDsInput.Tables["INPUT_MAIN"].Select("LEN(CONVERT(TASK_ID,'System.String'))=0 AND LEN(CONVERT(WBS_ID,'System.String'))=0").Length > 0)
+                        if (oDsInput.Tables["INPUT_MAIN"].Select("LEN(ISNULL(CONVERT(TASK_ID,'System.String'),''))=0 AND LEN(ISNULL(CONVERT(WBS_ID,'System.String'),''))=0").Length > 0)
                         {
                             oValidationMessageList.Add(CMsgManager.GetMessage(CEnumerator.Modules.WORKPLANNER, 252));
                             bProceed = false;
