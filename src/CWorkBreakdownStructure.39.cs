@@ -386,7 +386,9 @@ namespace PelvaNix
                 {
                     new CShortMessage(ref moBaton);
                 }
-                eReturnCode = SUCCESS;
+                // A warning of WFOperations comes after the run is committed (mail, percentage).
+                if (oDsInput == null || eReturnCode == RETURN_WARNING)
+                    eReturnCode = SUCCESS;
             }
             catch (Exception exc)
             {
