@@ -651,6 +651,7 @@ namespace PelvaNix
                     if (objDBManager.GetRowCount("ORDER_APR_REQ_CODES", "APR_REQ_CODE", dsProps) < 1)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 215, arrlstParam), count: 1);
+                        bValid = false;
                     }
                 }
 
@@ -1235,7 +1236,7 @@ namespace PelvaNix
 
                 // Custom Properties
                 if (oDsInput.Tables.Contains("TASK_CUSTOM_PROPERTY") && oDsInput.Tables["TASK_CUSTOM_PROPERTY"] != null && oDsInput.Tables["TASK_CUSTOM_PROPERTY"].Rows.Count > 0
-                    && oDsInput.Tables["TASK_CUSTOM_PROPERTY"].AsEnumerable().Any(row => (int)CEnumerator.Objects.ACTIVITY == row.Field<int>("OBJECT_TYPE")))
+                    && oDsInput.Tables["TASK_CUSTOM_PROPERTY"].AsEnumerable().Any(row => (int)CEnumerator.Objects.ACTIVITY == row.Field<int>("OBJECT_TYPE") && row.Field<int>("OBJECT_ID") == iTaskGenoKey))
                 {
                     objCustomProperty = new CCustomProperties(ref moBaton);
                     dsSaveCustomProperty = new DataSet();
