@@ -545,7 +545,7 @@ namespace PelvaNix
             {
                 List<string> oSParam = new List<string>();
                 oSParam.Add(oEx.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECT, (int)CEnumerator.ProjectMessages.MSG_EMPTY_PARAMETERS));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECT, (int)CEnumerator.ProjectMessages.MSG_ERR_DURING, oSParam));
             }
             finally
             {
