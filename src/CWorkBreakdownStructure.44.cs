@@ -79,7 +79,7 @@ namespace PelvaNix
                 List<string> lstErrors = new List<string>();
                 lstErrors.Add(ex.Message);
 
-                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.W7_TASK, (int)CEnumerator.ErrorNumber.EmptyDataSet));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.W7_TASK, (int)CEnumerator.ErrorNumber.RunTimeError, lstErrors));
             }
             finally
             {
