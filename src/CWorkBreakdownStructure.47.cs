@@ -249,7 +249,7 @@ namespace PelvaNix
                                             Int32.TryParse(nodeDs2.Tables[0].Rows[0]["SL_NO"].ToString(), out iRuleId);
                                         }
                                     }
-                                    if (iRuleId == 0)
+                                    if (iRuleId <= 0)
                                     {
                                         if (oDsInput != null && oDsInput.Tables.Contains("INPUT_RULE_CREATE") && oDsInput.Tables["INPUT_RULE_CREATE"].Rows.Count > 0)
                                         {
