@@ -132,13 +132,13 @@ namespace PelvaNix
                         if (oProjects.Get_Task_Users_Duration(iTaskId, oDsInput.Tables["INPUT_TASK_RESOURCES_CREATE"].Rows[iIndex]["LOGIN_NAME"].ToString(), ref oDtGroups, iTaskDocGenObjKey, bAddProcessInformation) == (int)CEnumerator.SuccessOrFail.SUCCESS)
                         {
                             // Check duration
+                            dReallocatedDuration = 0;
                             if (oDsInput.Tables["INPUT_TASK_RESOURCES_CREATE"].Rows[iIndex]["DURATION"].ToString().Length > 0 && oDtGroups.Rows.Count > 0)
                             {
                                 // The row's DURATION is split evenly across the groups returned
                                 // for this user. For example, 12 over 3 groups gives 4 per group
                                 // row. An empty DURATION, or no groups, leaves
-                                // dReallocatedDuration at its previous value, which may be the
-                                // share computed for an earlier user in this loop or 0. A
+                                // dReallocatedDuration at 0 for this user. A
                                 // non-numeric DURATION makes decimal.Parse throw, and the catch
                                 // block then reports it, so nothing is committed.
                                 dReallocatedDuration = decimal.Parse(oDsInput.Tables["INPUT_TASK_RESOURCES_CREATE"].Rows[iIndex]["DURATION"].ToString()) / oDtGroups.Rows.Count;
