@@ -567,6 +567,7 @@ namespace PelvaNix
                 if (moDBManager.ExecuteSQL(moStmtList) == CEnumerator.ReturnCode.DV_FAILURE)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.SYSTEM, 26));
+                    eRetVal = CEnumerator.ReturnCode.DV_FAILURE;
                     return eRetVal;
                 }
                 // The status update has been executed at this point. The revision number read next
@@ -576,6 +577,7 @@ namespace PelvaNix
                 if (moDBManager.GetFieldValue("WBS_HEADER", "WBS_REVNO", ref iWbsVersion, oDsOutput) != CEnumerator.ReturnCode.DV_SUCCESS)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.WORKBREAKDOWNSTRUCTURE, 558));
+                    eRetVal = CEnumerator.ReturnCode.DV_FAILURE;
                     return eRetVal;
                 }
 
