@@ -365,8 +365,8 @@ namespace PelvaNix
 				details.Add(ex.Message);
                 this.moBaton.Messages.Add(
                 CMsgMgr.GetMessage(Modules.WorkBreakdownStructure,
-                                      (int)WBSMessages.DSNULL,
-                                      null,
+                                      (int)WBSMessages.VALDTCRTTASK,
+                                      details,
                                       (int)ValidationCategories.Initial));
 			}
 			finally
