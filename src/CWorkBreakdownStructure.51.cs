@@ -65,6 +65,7 @@ namespace PelvaNix
             //Variables for validating BMI
             string strProgressMeasuredType = string.Empty;
             string strTaskRuleDes = string.Empty;
+            string strStoredRuleDes = string.Empty;
             decimal dParentPlannedValue = 0;
             decimal dPlannedQty = 0;  //Budgeted QTY from WBS
             decimal dTaskPlannedValue = 0; //PV of the current BMI
@@ -96,6 +97,7 @@ namespace PelvaNix
             DataSet oDsCompletionPercentage = null;
             decimal dMaxCompletionPercentage = 0;
             decimal dMinCompletionPercentage = 0;
+            bool bHasCompletionPercentage = false;
             CTools oTools = new CTools(ref moBaton);
             //Business logic validation
             try
@@ -213,8 +215,8 @@ namespace PelvaNix
                     {
                         oParamList = new List<string>();
                         oParamList.Add(IsRulesExist);
-                        oQueryList.Add(CSQLManager.GetSQL(CEnumerator.Modules.TaskManager, CSQLBank.Functions.ValidateCheckDuplicateTaskRuleId, oParamList));
                         oQueryList.Add(CSQLManager.GetSQL(CEnumerator.Modules.Rule, CSQLBank.Functions.GetRuleCount, oParamList));
+                        oQueryList.Add(CSQLManager.GetSQL(CEnumerator.Modules.TaskManager, CSQLBank.Functions.ValidateCheckDuplicateTaskRuleId, oParamList));
                     }
                     oDsBuisnessValidation = oDbManager.GetData(oQueryList, false);
                     if ((oDsBuisnessValidation == null) || (oDsBuisnessValidation.Tables.Count < 1))
@@ -580,6 +582,7 @@ namespace PelvaNix
                     if ((oDsCompletionPercentage != null) && (oDsCompletionPercentage.Tables.Count > 0) && (oDsCompletionPercentage.Tables[0].Rows.Count > 0))
                     {
                         decimal.TryParse(oDsCompletionPercentage.Tables[0].Rows[0]["COMPLETION_PERCENTAGE"].ToString(), out dMaxCompletionPercentage);
+                        bHasCompletionPercentage = true;
                     }
                     if ((oDsCompletionPercentage != null) && (oDsCompletionPercentage.Tables.Count > 1) && (oDsCompletionPercentage.Tables[1].Rows.Count > 0))
                     {
@@ -1017,13 +1020,12 @@ namespace PelvaNix
                                                                        CEnumerator.DBManager.DBOperators.ExactMatching);
                                         CSQLManager.MakeParm(ref oDsRuleMaxSave, "ACTUAL_VALUE", CEnumerator.DBManager.DataTypes.Decimal, dMaxActualQuantity.ToString(),
                                                                        CEnumerator.DBManager.DBOperators.ExactMatching);
-                                        // strTaskRuleDes is replaced by the name of the
-                                        // conflicting stored rule. Later PROCESS_DETAILS entries
-                                        // for this row carry that name.
-                                        oDbManager.GetFieldValue<string>("WBS_TASK_RULES", "RULE_DESCRIPTION", ref strTaskRuleDes, oDsRuleMaxSave);
+                                        // strStoredRuleDes holds the name of the conflicting
+                                        // stored rule for the message text.
+                                        oDbManager.GetFieldValue<string>("WBS_TASK_RULES", "RULE_DESCRIPTION", ref strStoredRuleDes, oDsRuleMaxSave);
                                         lstMessage = new List<string>();
                                         lstMessage.Add(oDsInput.Tables["INPUT_RULE_CREATE"].Rows[iLoop]["RULE_DESCRIPTION"].ToString());
-                                        lstMessage.Add(strTaskRuleDes);
+                                        lstMessage.Add(strStoredRuleDes);
                                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TaskManager
                                                                                 , 612
                                                                                 , lstMessage
@@ -1245,7 +1247,7 @@ namespace PelvaNix
                             {
                                 // A row at 100% is exempt only when the stored maximum is also
                                 // 100.
-                                if ((dcompletionPercentage != 100) || (dMaxCompletionPercentage != 100))
+                                if (bHasCompletionPercentage && ((dcompletionPercentage != 100) || (dMaxCompletionPercentage != 100)))
                                 {
                                     // For example, min 20 and max 60 accept 30, but reject 20, 60
                                     // and 70.

@@ -3,8 +3,8 @@ SELECT D.TASK_ID, D.IS_SUMMARY, D.PARENT_ID, D.PLANNING_MODE, D.EDIT_ACTUAL, D.G
 FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE D.TASK_ID = {0}
 --#1@CWorkBreakdownStructure.51 GetAllTaskRules: the rules of a task ({0} TASK_ID; RULE_ID, RULE_DESCRIPTION, RULE_TYPE, PARENT_RULE_ID are kept)
 SELECT * FROM WBS_TASK_RULES WHERE TASK_ID = {0}
---#15@CWorkBreakdownStructure.51 ValidateCheckDuplicateTaskRuleId: how many of the rules exist ({0} RULE_ID list; CNT is read)
-SELECT count(*) AS CNT FROM ORDER_RULE WHERE RULE_ID IN ({0})
+--#15@CWorkBreakdownStructure.51 ValidateCheckDuplicateTaskRuleId: rules given more than once ({0} RULE_ID list; a CNT above 1 is refused)
+SELECT RULE_ID, count(*) AS CNT FROM ORDER_RULE WHERE RULE_ID IN ({0}) GROUP BY RULE_ID
 --#9@CWorkBreakdownStructure.51 GetTaskDates: the dates of the project of a task ({0} TASK_ID; START_DATE and END_DATE are kept)
 SELECT * FROM (SELECT D.TASK_ID, O.START_DATE, O.END_DATE FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) T WHERE T.TASK_ID = {0}
 --#12@CWorkBreakdownStructure.51 TaskRuleGetLastRuleCompletionPercentage: the percentage of the last closed rule of a task ({0} TASK_ID)
