@@ -224,7 +224,7 @@ namespace PelvaNix
                     oQueryLst.Add(new SQL { Query = sql1, Parameter = oParameter });
                 }
 
-                oDsRuleSetDetails = oDBManager.GetData(oQueryLst, false);
+                oDsRuleSetDetails = oDBManager.GetData(oQueryLst, bAllowDirtyReads);
                 if (oDsRuleSetDetails == null || oDsRuleSetDetails.Tables.Count < 2)
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.CORE_DOCUMENT, 26));
