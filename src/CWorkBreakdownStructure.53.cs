@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Wrench_MessageBank;
@@ -339,7 +340,7 @@ namespace PelvaNix
                 if (moBaton.moCMD == null || moBaton.moCMD.Transaction == null)
                 {
                     oaValue = new List<string>();
-                    oaValue.Add(dCalcPercentageComplete.ToString());
+                    oaValue.Add(dCalcPercentageComplete.ToString(CultureInfo.InvariantCulture));
                     oaValue.Add(iWBSId.ToString());
                     lsSQL = CSQLManager.GetSQL(CEnumerator.Modules.BusinessLogic, 1020, oaValue);
 
@@ -564,14 +565,18 @@ namespace PelvaNix
                         oaValue.Add(iTaskLevel.ToString());
                         oaValue.Add(iWBSId.ToString());
 
-                        // If the mode is neither Manual nor Effort, lsSQL still holds query 1015
-                        // from above, so that statement runs again on every level.
+                        // If the mode is neither Manual nor Effort, no statement runs for the
+                        // level.
                         if (iCalcProgressBasedOn == (int)CEnumerator.WorkBreakdownStructure.Progress.Manual)
                         {
                             lsSQL = CSQLManager.GetSQL(CEnumerator.Modules.BusinessLogic, 1112, oaValue);
                         }else if(iCalcProgressBasedOn == (int)CEnumerator.WorkBreakdownStructure.Progress.Effort)
                         {
                             lsSQL = CSQLManager.GetSQL(CEnumerator.Modules.BusinessLogic, 1113, oaValue);
+                        }
+                        else
+                        {
+                            continue;
                         }
 
                         if (oDBManager.ExecuteSQL(lsSQL) != CEnumerator.ReturnCode.Success)
