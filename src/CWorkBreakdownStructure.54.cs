@@ -293,6 +293,8 @@ namespace PelvaNix
                     return ReturnCode.Failed;
                 }
 
+                strSQL = CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC_TASK, (int)CEnumerator.BIZLOGIC_TASK_SQL.UPDATE_WBSCOMPLETEINFORMATIONBYWBS, arrParams);
+
                 if (oSQLDBManager.ExecuteSQL(strSQL) != CEnumerator.ReturnCode.Successful)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GLOVERBOOKS, (int)CEnumerator.GLOVER_BOOKS.CREATE_DATABASE), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.CapturedException, null, ReturnCode.Failed);
