@@ -34,8 +34,8 @@ namespace PelvaNix
                     oMessageCollection = new List<CMessage>();
                     CTools oTools = new CTools(ref moBaton);
                     // Fewer than two tables only adds a message to the local collection, and
-                    // validation still continues. The caller never sees that collection, because
-                    // it is dropped in finally.
+                    // validation still continues. The collected messages are passed on to
+                    // moBaton.Messages after validation.
                     if (oDsInput.Tables.Count < 2)
                     {
                         oMessageCollection.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROCESSTASK, 24, null, 1));
@@ -56,6 +56,10 @@ namespace PelvaNix
                     if (bValidFormat & bValidFormat1)
                     {
                         oReturnCode = CEnumerator.ReturnCode.Success;
+                    }
+                    foreach (CMessage oValidationMessage in oMessageCollection)
+                    {
+                        moBaton.Messages.Add(oValidationMessage, "", -1, -1, "", 1, null, CEnumerator.MessageType.Error);
                     }
                 }
                 else
@@ -113,6 +117,11 @@ namespace PelvaNix
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROCESSTASK, 2), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error);
                     return oReturnCode;
+                }
+                int iParsedProcessId;
+                if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("PROCESS_ID") && int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["PROCESS_ID"].ToString(), out iParsedProcessId))
+                {
+                    iProcessId = iParsedProcessId;
                 }
                 oDbManager = new CDBManager(ref moBaton);
                 oTools = new CTools(ref moBaton);
