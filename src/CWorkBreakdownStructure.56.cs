@@ -232,7 +232,7 @@ namespace PelvaNix
                                     false) != CEnumerator.SecurityAccess.Yes)
                 {
                     oTools.FillProcessDetails(oDsInput.Tables["PROCESS_DETAILS"], iTaskID, sProcess, CEnumerator.Objects.Task,
-                                        iTaskID, oDs.Tables[0].Rows[0]["OBJECT_NUMBER"].ToString(),
+                                        iTaskID, (oDs.Tables[0].Rows.Count > 0 ? oDs.Tables[0].Rows[0]["OBJECT_NUMBER"].ToString() : string.Empty),
                                         CEnumerator.ReturnCode.Failure, moBaton.Messages[moBaton.Messages.Count - 1], -1,
                                          CEnumerator.ErrorType.Blocking);
                     bError = false;
