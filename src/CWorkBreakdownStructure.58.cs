@@ -97,7 +97,7 @@ namespace PelvaNix
                     // The conditions short-circuit, so CheckSecurity is only called when
                     // IsActiveUser returns false. IsActiveUser receives odsCanWorkflowStart by
                     // ref.
-                    if (!oWorkflow.IsActiveUser(iTaskId, Enumerator.Objects.WORKFLOW, moBaton.msLoginName, ref odsCanWorkflowStart) && !bIsAdmin && (oSecurity.CheckSecurity(Enumerator.Objects.WORKFLOW, iWfTaskId, Enumerator.Task.Security.START_WORKFLOW, moBaton.msLoginName) != Enumerator.SecurityAccess.ALLOWED))
+                    if (!oWorkflow.IsActiveUser(iWfTaskId, Enumerator.Objects.WORKFLOW, moBaton.msLoginName, ref odsCanWorkflowStart) && !bIsAdmin && (oSecurity.CheckSecurity(Enumerator.Objects.WORKFLOW, iWfTaskId, Enumerator.Task.Security.START_WORKFLOW, moBaton.msLoginName) != Enumerator.SecurityAccess.ALLOWED))
                     {
                         oTools.FillProcessDetails(odsInput.Tables["PROCESS_DETAILS"], iTaskId, sErrRemarks, Enumerator.Objects.WORKFLOW, iTaskId, ariTaskRows[iRowCount]["TASK_NAME"].ToString(), Enumerator.ReturnCode.Failed, moBaton.Messages[moBaton.Messages.Count - 1]);
                         bProceed = false;
