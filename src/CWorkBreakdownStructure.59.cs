@@ -263,15 +263,15 @@ namespace PelvaNix
                                                 var oDsUserRole = new DataSet();
                                                 CSQLManager.MakeParm(ref oDsUserRole, "WF_TEAM_ID", CEnumerator.DBManager.DataTypes.Int, nWFTemplateID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                                 CSQLManager.MakeParm(ref oDsUserRole, "STAGE_TYPE", CEnumerator.DBManager.DataTypes.Int, Convert.ToString((int)CEnumerator.Workflow.StageType.Start), CEnumerator.DBManager.DBOperators.Equals);
-                                                // If the Start stage lookup fails, the method
-                                                // returns at once with the current nReturnStatus.
-                                                // Later rows in oDrTeams are skipped, including
-                                                // their scheduling request, and the row is recorded
-                                                // as Error rather than Warning.
+                                                // If the Start stage lookup fails, the task is
+                                                // recorded as Warning, queued for scheduling, and
+                                                // the loop moves on to the next row in oDrTeams.
                                                 if (oDBManager.GetFieldValue<int>("WF_TEAM_STAGE_DET", "STAGE_ID", ref nStageID, oDsUserRole) != CEnumerator.ReturnCode.Success)
                                                 {
-                                                    oTools.FillProcessDetails(oDsInput.Tables["PROCESS_DETAILS"], nTaskID, sErrParam2, CEnumerator.Objects.Task, nTaskID, sTaskName, CEnumerator.ReturnCode.Error, moBaton.Messages[moBaton.Messages.Count - 1], -1, CEnumerator.ErrorType.Error);
-                                                    return nReturnStatus;
+                                                    nReturnStatus = CEnumerator.ReturnCode.Warning; // 'if above method fails send warning
+                                                    oTools.FillProcessDetails(oDsInput.Tables["PROCESS_DETAILS"], nTaskID, sErrParam2, CEnumerator.Objects.Task, nTaskID, sTaskName, CEnumerator.ReturnCode.Warning, moBaton.Messages[moBaton.Messages.Count - 1], -1, CEnumerator.ErrorType.Error);
+                                                    oUtility.ScheduledProcessRequest(int.Parse(oDrTeams[nCounter]["TASK_ID"].ToString()), CEnumerator.Objects.Task, 1, 0);
+                                                    continue;
                                                 }
                                                 oWFBizLogic.CollectInfoForWFStarting(nWFTemplateID, nStageID, 0, (int)CEnumerator.Workflow.WorkFlowEventTypes.Workflow_Started, nTaskID, ref sHistComments, ref sRoutingComment);
                                                 // Falls back to the default comment when
