@@ -120,11 +120,11 @@ namespace PelvaNix
                     }
                     if (iPlannedSummary == 1)
                     {
-                        sResultantCondition = "AND WD.IS_SUMMARY = 1";
+                        sResultantCondition += " AND WD.IS_SUMMARY = 1";
                     }
                     if (iActiveNonSummary == 1)
                     {
-                        sResultantCondition = "AND WD.IS_SUMMARY = 0";
+                        sResultantCondition += " AND WD.IS_SUMMARY = 0";
                     }
                     if (sTaskIDS.Length > 0)
                     {
