@@ -101,8 +101,8 @@ namespace PelvaNix
                                 // The override note uses the date formatted for display (second
                                 // argument false), while OVERRIDDEN_ON below takes the form passed
                                 // with true, so the two are built by separate calls.
-                                MakeParm(ref oDs, "RULE_OVERRIDEN", DBManager.DataTypes.INT32, "Overridden by " + moBaton.msLoginName + " on " + oTools.GetDate(TimeAccuracy.Bil, false,Utilities.CustomDateFormat.Type0), DBManager.DBOperators.Equals);
-                                MakeParm(ref oDs, "OVERRIDDEN_BY", DBManager.DataTypes.INT32, moBaton.msLoginName, DBManager.DBOperators.Equals);
+                                MakeParm(ref oDs, "RULE_OVERRIDEN", DBManager.DataTypes.STRING, "Overridden by " + moBaton.msLoginName + " on " + oTools.GetDate(TimeAccuracy.Bil, false,Utilities.CustomDateFormat.Type0), DBManager.DBOperators.Equals);
+                                MakeParm(ref oDs, "OVERRIDDEN_BY", DBManager.DataTypes.STRING, moBaton.msLoginName, DBManager.DBOperators.Equals);
                                 MakeParm(ref oDs, "OVERRIDDEN_ON", DBManager.DataTypes.DATETIME, oTools.GetDate(TimeAccuracy.Bil, true,Utilities.CustomDateFormat.Type0), DBManager.DBOperators.Equals);
                                 // The SET clause is built with the client's time zone, so the
                                 // DATETIME value is interpreted in that zone.
