@@ -717,6 +717,7 @@ namespace PelvaNix
             }
             catch (Exception ex)
             {
+                enResult = ReturnCode.Failed;
                 sMessageArgs = new List<string>();
                 sMessageArgs.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WBS, 1, sMessageArgs), string.Empty, -1, -1, String.Empty, 1, null, MessageType.FTL);
@@ -801,8 +802,7 @@ namespace PelvaNix
                
                
             }
-            // Returns the folded creation result. It stays Failed if an exception occurred before
-            // the creation loop finished.
+            // Returns the folded creation result, or Failed if an exception occurred.
             return enResult;
         }
     }
