@@ -1085,6 +1085,7 @@ namespace PelvaNix
             {
                 // An exception stops the remaining rows. Rows already processed keep their status,
                 // but the bulk operation record receives no final status.
+                oReturnValue = CEnumerator.ReturnCode.Error;
                 lsMessageDetail = new List<string>();
                 lsMessageDetail.Add(odException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.BusinessLogic, (int)CEnumerator.NucleusMessageBank.EDIT_ERROR, lsMessageDetail));
