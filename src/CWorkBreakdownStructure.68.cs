@@ -349,9 +349,9 @@ namespace PelvaNix
                     {
                         sKeyColsName = string.Empty;
                     }
-                    // This table is validated under the Wrench_XMasFile module, while the other
-                    // three use Wrench_WBS.
-                    bCheck4 = oTool.ValidateInputDataTable(CEnumerator.Modules.Wrench_XMasFile, ref oMessageList, ref oDsInput, sTableName, sColsName, sKeyColsName);
+                    // This table is validated under the Wrench_WBS module, like the other
+                    // three.
+                    bCheck4 = oTool.ValidateInputDataTable(CEnumerator.Modules.Wrench_WBS, ref oMessageList, ref oDsInput, sTableName, sColsName, sKeyColsName);
 
 
                     // Success needs all four checks to be true. Each check still runs, so its
