@@ -195,9 +195,9 @@ namespace PelvaNix
                     }
                 }
                 // When no statement was queued, for example when every detach went through
-                // CDocument, the method still reports SystemError even though the delinks
-                // succeeded. The batch counts as passed only when ExecuteSQL returns PassValue.
-                if (oSQLs.Count > 0 && oDBManager.ExecuteSQL(oSQLs) == Wrench_Shared.CEnumerator.ReturnCode.PassValue)
+                // CDocument, the method reports PassValue because the delinks succeeded.
+                // Otherwise the batch counts as passed only when ExecuteSQL returns PassValue.
+                if (oSQLs.Count == 0 || oDBManager.ExecuteSQL(oSQLs) == Wrench_Shared.CEnumerator.ReturnCode.PassValue)
                 {
                     enmRCReturn = Wrench_Shared.CEnumerator.ReturnCode.PassValue;
                 }
@@ -228,8 +228,8 @@ namespace PelvaNix
                 strSQL = null;
                 #endregion
             }
-            // The result is PassValue only when the batch was executed successfully; every other
-            // path returns SystemError.
+            // The result is PassValue only when the batch was executed successfully or nothing
+            // was queued; every other path returns SystemError.
             return enmRCReturn;
         }
 
