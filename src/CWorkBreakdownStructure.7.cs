@@ -563,20 +563,28 @@ namespace PelvaNix
                 }
 
                 // The WBS id is looked up from the task. Statement 1066 then runs with fragment
-                // 243 for this task, and its result is not checked before the related task
+                // 243 for this task, and its result is checked before the related task
                 // durations are updated.
                 if (bNeedtoUpdateReleatedTask)
                 {
                     oDataSetSettings = new DataSet();
                     CSQLManager.MakeParm(ref oDataSetSettings, "TASK_ID", CEnumerator.DBManager.DataTypes.INT, iTaskId.ToString(), CEnumerator.DBManager.DBOperators.EQ);
-                    oCDBManager.GetFieldValue("WBS_DETAILS", "WBS_ID", ref iWbsId, oDataSetSettings);
+                    if (oCDBManager.GetFieldValue("WBS_DETAILS", "WBS_ID", ref iWbsId, oDataSetSettings) != CEnumerator.ReturnCode.Successful)
+                    {
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WBS, 26, null));
+                        return iRet;
+                    }
 
                     oParm = new List<string>();
                     oUpdateSql = new List<string>();
                     oUpdateSql.Add(iTaskId.ToString());
                     oParm.Add(iWbsId.ToString());
                     oParm.Add(CSQLManager.GetSQL(CEnumerator.Modules.ACTIVITY, 243, oUpdateSql));
-                    oCDBManager.ExecuteSQL(CSQLManager.GetSQL(CEnumerator.Modules.ACTIVITY, 1066, oParm));
+                    if (oCDBManager.ExecuteSQL(CSQLManager.GetSQL(CEnumerator.Modules.ACTIVITY, 1066, oParm)) != CEnumerator.ReturnCode.Successful)
+                    {
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WBS, 26, null));
+                        return iRet;
+                    }
 
                     UpdateRelatedTaskDetails(iTaskId, CEnumerator.Objects.DURATIONS, false, false, true);
                 }
