@@ -266,7 +266,8 @@ public partial class CWorkBreakdownStructure
                 {
                     // An unknown reference type is logged, but the checks that follow still run
                     // for the row.
-                    if (!Enum.TryParse<CEnumerator.Project.RuleCriteriaRefType>(nReferenceType.ToString(), out CEnumerator.Project.RuleCriteriaRefType eReferenceType))
+                    if (!Enum.TryParse<CEnumerator.Project.RuleCriteriaRefType>(nReferenceType.ToString(), out CEnumerator.Project.RuleCriteriaRefType eReferenceType)
+                            || !Enum.IsDefined(typeof(CEnumerator.Project.RuleCriteriaRefType), eReferenceType))
                     {
                         // Reference ID Type not supported
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WorkBreakdownStructure, 251, null, 1));
@@ -329,7 +330,8 @@ public partial class CWorkBreakdownStructure
                     // For a Date reference, any value defined in the date type enum is accepted,
                     // not only Current and Original.
                     if (nReferenceType == (int)CEnumerator.Project.RuleCriteriaRefType.Date
-                            && !Enum.TryParse<CEnumerator.Project.RuleCriteriaRefDateType>(nCriteriaDateType.ToString(), out CEnumerator.Project.RuleCriteriaRefDateType eCriteriaDateType))
+                            && (!Enum.TryParse<CEnumerator.Project.RuleCriteriaRefDateType>(nCriteriaDateType.ToString(), out CEnumerator.Project.RuleCriteriaRefDateType eCriteriaDateType)
+                                || !Enum.IsDefined(typeof(CEnumerator.Project.RuleCriteriaRefDateType), eCriteriaDateType)))
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WorkBreakdownStructure, 253, null, 1));
                         sFunctionName = string.Empty;
@@ -382,7 +384,8 @@ public partial class CWorkBreakdownStructure
                     // zero is given.
                     if (nConstraintReferenceType > 0)
                     {
-                        if (!Enum.TryParse<CEnumerator.Project.RuleConstraintCriteriaRefType>(nConstraintReferenceType.ToString(), out CEnumerator.Project.RuleConstraintCriteriaRefType eConstraintRefType))
+                        if (!Enum.TryParse<CEnumerator.Project.RuleConstraintCriteriaRefType>(nConstraintReferenceType.ToString(), out CEnumerator.Project.RuleConstraintCriteriaRefType eConstraintRefType)
+                                || !Enum.IsDefined(typeof(CEnumerator.Project.RuleCriteriaRefType), nConstraintReferenceType))
                         {
                             // Reference ID Type not supported
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WorkBreakdownStructure, 254, null, 1));
@@ -445,7 +448,8 @@ public partial class CWorkBreakdownStructure
                         // A Date constraint accepts any value defined in the constraint date type
                         // enum.
                         if (nConstraintReferenceType == (int)CEnumerator.Project.RuleCriteriaRefType.Date
-                                && !Enum.TryParse<CEnumerator.Project.RuleConstraintCriteriaRefDateType>(nConstraintDateType.ToString(), out CEnumerator.Project.RuleConstraintCriteriaRefDateType eConstraintDateType))
+                                && (!Enum.TryParse<CEnumerator.Project.RuleConstraintCriteriaRefDateType>(nConstraintDateType.ToString(), out CEnumerator.Project.RuleConstraintCriteriaRefDateType eConstraintDateType)
+                                    || !Enum.IsDefined(typeof(CEnumerator.Project.RuleConstraintCriteriaRefDateType), eConstraintDateType)))
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WorkBreakdownStructure, 256, null, 1));
                             sFunctionName = string.Empty;
