@@ -92,9 +92,7 @@ namespace PelvaNix
             // bOneRule is set only when exactly one main row is read and no rule for it yields a
             // date update. It is what lets the method return Success instead of Complete.
             bool bOneRule = false;
-            // These flags are reset after each successful rule. bForCastFlag is never reset inside
-            // the loops, so once a rule marks forecast, the rules that follow in the same call
-            // also skip the plan date.
+            // These flags are reset after each rule.
             bool bPlanFlag = false;
             bool bForCastFlag = false;
             bool bConsForCastFlag = false;
@@ -401,9 +399,8 @@ namespace PelvaNix
                             }
                         }
 
-                        // Without a reference date the rule is reported as failed. Its flags and
-                        // strings are then not reset, so they carry over into the next rule of the
-                        // same task.
+                        // Without a reference date the rule is reported as failed, and its flags
+                        // and constraint date are reset for the next rule of the same task.
                         if (sWorkingDate.Length == 0)
                         {
                             lstMsgParams = new List<string>();
@@ -412,6 +409,10 @@ namespace PelvaNix
                             sSuccessMessage = CMsgManager.GetMessage(CEnumerator.Modules.Task, (int)Messages_Task.DateCriteriaFailed, lstMsgParams).ToString();
                             moTools.FillProcessDetails(oDsInput.Tables["PROCESS_DETAILS"], iMainTaskid, sSuccessMessage, CEnumerator.Objects.Task, iRuleID, sRefRuleColumnText, CEnumerator.ReturnCode.Fail, CMsgManager.GetMessage(CEnumerator.Modules.Task, (int)Messages_Task.InvalidReference, null), -1, CEnumerator.ErrorType.Fail);
                             bAddRow = false;
+                            sRefconstraintPlanFinishDate = String.Empty;
+                            bConsForCastFlag = false;
+                            bPlanFlag = false;
+                            bForCastFlag = false;
                         }
                         else
                         {
@@ -500,6 +501,12 @@ namespace PelvaNix
                                 sSuccessMessage = CMsgManager.GetMessage(CEnumerator.Modules.Task, (int)Messages_Task.DateCriteriaFailed, lstMsgParams).ToString();
                                 moTools.FillProcessDetails(oDsInput.Tables["PROCESS_DETAILS"], iMainTaskid, sSuccessMessage, CEnumerator.Objects.Task, iRuleID, sRefRuleColumnText, CEnumerator.ReturnCode.Fail, CMsgManager.GetMessage(CEnumerator.Modules.Task, (int)Messages_Task.UnabletoGetRefeerenceDate, null), -1, CEnumerator.ErrorType.Fail);
                                 bAddRow = false;
+                                sWorkingDate = String.Empty;
+                                sRefconstraintPlanFinishDate = String.Empty;
+                                bFinishRuleDate = false;
+                                bConsForCastFlag = false;
+                                bPlanFlag = false;
+                                bForCastFlag = false;
                             }
                             else
                             {
@@ -615,7 +622,7 @@ namespace PelvaNix
                                 }
 
                                 // This resets per-rule state so the next rule starts with an empty
-                                // reference and constraint. bForCastFlag, dDaysExtended and the
+                                // reference and constraint. dDaysExtended and the
                                 // descriptions are not reset here.
                                 sRefRuleColumnName = String.Empty;
                                 sWorkingDate = String.Empty;
@@ -624,6 +631,7 @@ namespace PelvaNix
                                 sOperParam = String.Empty;
                                 sConsOperParam = String.Empty;
                                 bPlanFlag = false;
+                                bForCastFlag = false;
                                 iDurationDays = 0;
                                 oDsRef = null;
                                 oDsRefConstraint = null;
