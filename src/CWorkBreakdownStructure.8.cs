@@ -310,6 +310,10 @@ namespace PelvaNix
                 else
                 {
                     loRet = ProcessTaskLinkingConstraints(lnTaskId, Task.Start_Complete.Complete);
+                    if (loRet == ReturnCode.Failure)
+                    {
+                        return ReturnCode.Failure;
+                    }
                 }
 
                 loDs = new DataSet();
@@ -328,7 +332,7 @@ namespace PelvaNix
                 LogOperation(LogOperations.Complete, Objects.Task, lnTaskId, lnRevNo, "Task completed", -1, 0);
 
                 // Success2 from the link-constraint processing is kept so the caller can tell it
-                // apart. Every other value, including Failure and the untouched default on the
+                // apart. Every other value, including the untouched Failure default on the
                 // workflow branch, becomes Success once the log is written.
                 if (loRet != ReturnCode.Success2)
                 {
@@ -359,8 +363,9 @@ namespace PelvaNix
             }
             catch (Exception exc)
             {
-                // The exception message is added to the baton messages. loRet is still Failure
+                // The exception message is added to the baton messages. loRet is set to Failure
                 // here, so an open transaction is rolled back.
+                loRet = ReturnCode.Failure;
                 laErrors = new List<string>();
                 laErrors.Add(exc.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WBSDetails, (short)ErrorCode.ExceptionCaught, laErrors), MessageLevel: (int)ErrorType.Information);
