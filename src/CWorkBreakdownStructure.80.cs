@@ -121,10 +121,10 @@ namespace PelvaNix
             {
               while (iNewRuleDescription == 0)
               {
-                if (oDs.Tables[0].Select("RULE_DESCRIPTION= '" + sRuleDescription + "'").Length > 0)
+                if (oDs.Tables[0].Select("RULE_DESCRIPTION= '" + sRuleDescTemp + "'").Length > 0)
                 {
                     iRuleDescSlNo++;
-                    sRuleDescTemp = sRuleDescription + " " + iRuleDescSlNo;
+                    sRuleDescTemp = sRuleDescription + " " + (iRuleDescSlNo + 1);
                 }
                 else
                 {
