@@ -157,8 +157,10 @@ namespace PelvaNix
                             // skip this and pass through as an empty string.
                             if(iDataType==(int)CEnumerator.FieldDataType.Date && oDsProperty.Tables[0].Rows[0]["CHAR_VALUE"].ToString().Trim().Length > 0)
                             {
-                                DateTime.TryParse(oDsProperty.Tables[0].Rows[0]["CHAR_VALUE"].ToString(),out datResult);
-                                sUpdatedFieldValue = datResult.ToString("yyyy/MM/dd HH:mm",CultureInfo.CreateSpecificCulture("en-US"));
+                                if (DateTime.TryParse(oDsProperty.Tables[0].Rows[0]["CHAR_VALUE"].ToString(),out datResult))
+                                    sUpdatedFieldValue = datResult.ToString("yyyy/MM/dd HH:mm",CultureInfo.CreateSpecificCulture("en-US"));
+                                else
+                                    sUpdatedFieldValue = oDsProperty.Tables[0].Rows[0]["CHAR_VALUE"].ToString();
                             }
                             else
                             {
