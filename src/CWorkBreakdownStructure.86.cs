@@ -446,9 +446,9 @@ namespace PelvaNix
                     if (oDtTempDocInfo == null || oDtTempDocInfo.Rows.Count == 0)
                     {
                         // If none of the given documents appear in OBJECT_INFO, any rule with a
-                        // document criterion fails. The filter spans all rules in
-                        // RULE_CUSTOM_INFO, not only iRuleID.
-                        if (oDsObjectAndRuleInfo.Tables["RULE_CUSTOM_INFO"].Select("OBJECT_TYPE=0").Length > 0)
+                        // document criterion fails. The filter is limited to the criteria of
+                        // iRuleID.
+                        if (oDsObjectAndRuleInfo.Tables["RULE_CUSTOM_INFO"].Select("OBJECT_TYPE=0 AND RULE_ID=" + iRuleID).Length > 0)
                             return bResult;
                     }
                 }
@@ -473,7 +473,7 @@ namespace PelvaNix
                         }
                         if (iObjectType == 1)
                         {
-                            if (oDsObjectAndRuleInfo.Tables["OBJECT_INFO"].Select("CHAR_" + iCharID + "_001 ='" + drRulesCustom[i]["VALUE"].ToString() + "'"
+                            if (oDsObjectAndRuleInfo.Tables["OBJECT_INFO"].Select("CHAR_" + iCharID + "_001 ='" + drRulesCustom[i]["VALUE"].ToString().Replace("'", "''") + "'"
                               + " AND OBJECT_TYPE = " + iObjectType + " AND OBJECT_ID = " + iTaskID + "").Length == 0)
                                 return bResult;
 
@@ -484,7 +484,7 @@ namespace PelvaNix
                         }
                         else if (iObjectType == 0)
                         {
-                            if (oDsObjectAndRuleInfo.Tables["OBJECT_INFO"].Select("CHAR_" + iCharID + "_000 ='" + drRulesCustom[i]["VALUE"].ToString() + "'"
+                            if (oDsObjectAndRuleInfo.Tables["OBJECT_INFO"].Select("CHAR_" + iCharID + "_000 ='" + drRulesCustom[i]["VALUE"].ToString().Replace("'", "''") + "'"
                               + " AND OBJECT_TYPE = " + iObjectType + " AND OBJECT_ID = " + iTaskID + "").Length == 0)
                                 return bResult;
 
@@ -536,11 +536,11 @@ namespace PelvaNix
 
                                         int.TryParse(drRuleOnly[l]["LOV_ID"].ToString(), out iLovID);
 
-                                        // This lookup is not limited to iTaskID. Any type 1 row in
-                                        // OBJECT_INFO carrying this char and value counts as a
+                                        // This lookup is limited to iTaskID. A type 1 row of this
+                                        // task carrying this char and value counts as a
                                         // match.
                                         if (oDsObjectAndRuleInfo.Tables["OBJECT_INFO"].Select("OBJECT_TYPE = 1 AND CHAR_ID =" + iCharID
-                                            + " AND LOV_ID =" + iLovID + "").Length == 0)
+                                            + " AND LOV_ID =" + iLovID + " AND OBJECT_ID = " + iTaskID + "").Length == 0)
                                         {
                                             if (iConsiderAllLOV == 0)
                                                 return bResult;
@@ -900,9 +900,9 @@ namespace PelvaNix
 
             catch (Exception e)
             {
-                // The exception text is added to the messages and lnRetVal keeps its last value.
-                // It is Failure only if no row had been processed yet.
+                // The exception text is added to the messages and Failure is returned.
                 moBaton.Messages.Add(e.Message);
+                lnRetVal = CEnumerator.ReturnCode.Failure;
             }
             
             finally
