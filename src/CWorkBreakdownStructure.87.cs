@@ -87,10 +87,10 @@ namespace PelvaNix
                             bCanWork = true;
                             oDateStart = Convert.ToDateTime(oDs.Tables[0].Rows[0]["ACT_START_DATE"]);
                         }
-                        else if (oDs.Tables.Count > 1 && oDs.Tables[1].Rows.Count > 0 && oDs.Tables[1].Rows[0]["ACT_FINISH_DATE"].ToString().Trim().Length > 0)
+                        else if (oRes != null && oRes.Tables.Count > 1 && oRes.Tables[1].Rows.Count > 0 && oRes.Tables[1].Rows[0]["ACT_FINISH_DATE"].ToString().Trim().Length > 0)
                         {
                             bCanWork = true;
-                            oDateStart = Convert.ToDateTime(oDs.Tables[1].Rows[0]["ACT_FINISH_DATE"]);
+                            oDateStart = Convert.ToDateTime(oRes.Tables[1].Rows[0]["ACT_FINISH_DATE"]);
                         }
                         oRes = new DataSet();
                         oRow = null;
@@ -240,7 +240,7 @@ namespace PelvaNix
                     {
                         eBookLevels = CEnumerator.WorkBreakdownStructure.ResourceBookedLevels.WorkPackageLevel;
                     }
-                    else
+                    else if (iIsAllowInputTime != 0)
                     {
                         oParamList = new List<string>();
                         oParamList.Add(iTaskID.ToString());
