@@ -219,6 +219,7 @@ namespace PelvaNix
                         {
                             dsParm = new DataSet();
                             Wrench_SQLBank.CSQLManager.MakeParm(ref dsParm, "LOGIN_NAME", Wrench_Shared.CEnumerator.DBManager.DataTypes.eString, oDsInput.Tables["INPUT_ADD_RESOURCE_BOOKING"].Rows[0]["RESOURCE_ID"].ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.eEqual);
+                            Wrench_SQLBank.CSQLManager.MakeParm(ref dsParm, "ORDER_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.eInt, iOrderID.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.eEqual);
                             if (oDBMgr.GetRowCount("ORDER_RESOURCES", "LOGIN_NAME", dsParm) == 0)
                             {
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.WSA_WI_CM, 136));
@@ -414,6 +415,10 @@ namespace PelvaNix
                             // tell whether the budget changed.
                             decimal.TryParse(dsTemp.Tables[0].Rows[0]["BUDGETED_DURATION"].ToString(), out decDuration);
 
+                            dtPlanStartDate = DateTime.MinValue;
+                            dtPlanFinishDate = DateTime.MinValue;
+                            dtForecastStartDate = DateTime.MinValue;
+                            dtForecastFinishDate = DateTime.MinValue;
                             if (dsTemp.Tables[0].Rows[0]["PLAN_START_DATE"].ToString().Trim().Length > 0)
                             {
                                 // The old plan dates are kept separately. After the input
@@ -451,12 +456,15 @@ namespace PelvaNix
                         #region Date Range Validation
 
                         // DBNull means "leave unchanged" and keeps the stored date. A blank string
-                        // means "clear the date" and sets the clear flag, but dtPlanStartDate
-                        // still holds the stored value.
+                        // means "clear the date", sets the clear flag and resets the effective
+                        // date to MinValue.
                         if (oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_START_DATE"] != DBNull.Value)
                         {
                             if (oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_START_DATE"].ToString().Trim().Length == 0)
+                            {
                                 blnClearPlanStartDate = true;
+                                dtPlanStartDate = DateTime.MinValue;
+                            }
                             else if (oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_START_DATE"].ToString().Trim().Length > 0)
                             {
                                 DateTime.TryParse(oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_START_DATE"].ToString(), out dtPlanStartDate);
@@ -471,7 +479,10 @@ namespace PelvaNix
                         if (oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_FINISH_DATE"] != DBNull.Value)
                         {
                             if (oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_FINISH_DATE"].ToString().Trim().Length == 0)
+                            {
                                 blnClearPlanFinishDate = true;
+                                dtPlanFinishDate = DateTime.MinValue;
+                            }
                             else if (oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_FINISH_DATE"].ToString().Trim().Length > 0)
                             {
                                 DateTime.TryParse(oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_FINISH_DATE"].ToString(), out dtPlanFinishDate);
@@ -496,8 +507,8 @@ namespace PelvaNix
                         }
 
                         // This compares the effective dates, meaning stored values overridden by
-                        // any input. Because a cleared date keeps its stored value, clearing both
-                        // dates still passes this check.
+                        // any input. Because both cleared dates are MinValue, clearing both dates
+                        // still passes this check.
                         if (dtPlanStartDate > dtPlanFinishDate)
                         {
                             moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.WSA_WI_WBS, 42));
@@ -610,7 +621,7 @@ namespace PelvaNix
                         {
                              if (oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_START_DATE"] != DBNull.Value && oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_START_DATE"].ToString().Length > 0 && !Convert.ToDateTime(oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_START_DATE"].ToString()).Equals(dtOldPlanStartDate) ||
                                 (oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_FINISH_DATE"] != DBNull.Value && oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_FINISH_DATE"].ToString().Length > 0 && !Convert.ToDateTime(oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["PLAN_FINISH_DATE"].ToString()).Equals(dtOldPlanFinishDate)) ||
-                                 ((oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["BUDGETED_DURATION"] != DBNull.Value) && (!decimal.Parse(oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["BUDGETED_DURATION"].ToString()).Equals(decDuration))))
+                                 ((oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["BUDGETED_DURATION"] != DBNull.Value) && (!decBudgetedDuration.Equals(decDuration))))
                             {
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.WSA_WI_CM, 153));
                                 return oReturns;
@@ -633,8 +644,8 @@ namespace PelvaNix
                         {
                             DateTime.TryParse(oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["DISTRIBUTION_DATE"].ToString(), out dtDistributionDate);
                             // Unlike the add path, this needs only a plan start and then compares
-                            // against the effective finish. With a cleared plan, the stored dates
-                            // are still in the variables, so the window check runs against them.
+                            // against the effective finish. With a cleared plan, the start is
+                            // MinValue, so the window check is skipped.
                             if (dtPlanStartDate != DateTime.MinValue && (dtDistributionDate < dtPlanStartDate || dtDistributionDate > dtPlanFinishDate))
                             {
                                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.WSA_WI_CM, 151));
