@@ -317,7 +317,7 @@ namespace PelvaNix
 							CSQLManager.MakeParm(ref oDsParm, "BETA_DISTRIBUTION_TYPE", CEnumerator.DBManager.DataTypes.Numeric, oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["BETA_DISTRIBUTION_TYPE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
 						}
 
-						oSQL = new List<string>();
+						oSQL = new List<string>(oSQL);
 						sTemp = string.Empty;
 						// GetSetStatement turns the collected parameters into a SET clause and is
 						// given the client's time zone, which the date fields depend on.
@@ -646,7 +646,7 @@ namespace PelvaNix
 							CSQLManager.MakeParm(ref oDsParm, "BETA_DISTRIBUTION_TYPE", CEnumerator.DBManager.DataTypes.Numeric, oDsInput.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows[0]["BETA_DISTRIBUTION_TYPE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
 						}
 
-						oSQL = new List<string>();
+						oSQL = new List<string>(oSQL);
 						sTemp = string.Empty;
 						// The time zone is passed so that the date fields in the SET clause are
 						// interpreted for the client.
