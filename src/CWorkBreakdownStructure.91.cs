@@ -322,7 +322,7 @@ namespace PelvaNix
                 messages = new List<string>();
                 messages.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WORKBREAKDOWNSTRUCTURE, 1, messages));
-                return oRetVal;
+                return CEnumerator.ReturnCode.GSBError;
             }
             finally
             {
