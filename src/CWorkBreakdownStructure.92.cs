@@ -336,7 +336,7 @@ namespace PelvaNix
                     double.TryParse(ds.Tables[0].Rows[0]["ALPHA_VALUE"].ToString(), out dAlpha);
                     double.TryParse(ds.Tables[0].Rows[0]["BETA_VALUE"].ToString(), out dBeta);
                     int.TryParse(ds.Tables[0].Rows[0]["MONTH_END"].ToString(), out iMonthEnd);
-                    int.TryParse(ds.Tables[0].Rows[0]["WEEK"].ToString(), out iWeek);
+                    if (!int.TryParse(ds.Tables[0].Rows[0]["WEEK"].ToString(), out iWeek)) { iWeek = -1; }
                     int.TryParse(ds.Tables[0].Rows[0]["DISTRIBUTION_INTERVAL"].ToString(), out iBetaInterval);
 
                     if (ds.Tables[0].Rows[0]["DISTRIBUTION_DATE"].ToString().Trim().Length > 0)
