@@ -173,6 +173,7 @@ namespace PelvaNix
                             goto EndFunc;
                         }
 
+                        blActualDate = true;
                         if (DateTime.TryParse(oDsInput.Tables["INPUT_ADD_ROLE_ACTUAL_DURATION"].Rows[i]["ACTUAL_DATE"].ToString(), out oActualDate) == false)
                         {
                             blActualDate = false;
@@ -318,6 +319,7 @@ namespace PelvaNix
                     for (int i = 0; i < oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows.Count; i++)
                     {
                         iDuration = 0;
+                        iGroupId = -1;
                         int.TryParse(oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["WBS_TASK_GROUP_ACTUAL_ID"].ToString(), out iDuration);
 
                         if (oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["ACTIVITY_ID"] != DBNull.Value && oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["ACTIVITY_ID"].ToString().Length == 0)
@@ -368,6 +370,7 @@ namespace PelvaNix
                             goto EndFunc;
                         }
 
+                        blActualDate = true;
                         if (DateTime.TryParse(oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["ACTUAL_DATE"].ToString(), out oActualDate) == false)
                         {
                             blActualDate = false;
@@ -488,7 +491,7 @@ namespace PelvaNix
                             }
                         }
 
-                        if (oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["DISCIPLINE_CODE"] != null)
+                        if (oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["DISCIPLINE_CODE"].ToString().Length > 0)
                         {
                             sBookingCode = oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["DISCIPLINE_CODE"].ToString();
                         }
