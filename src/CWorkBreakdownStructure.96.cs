@@ -421,6 +421,8 @@ namespace PelvaNix
                         }
 
                         int.TryParse(oDsInput.Tables["INPUT_UPDATE_RESOURCE_ACTUAL_DURATION"].Rows[iRow]["BOOKING_CODE_ID"].ToString(), out miBookingCodeId);
+                        int.TryParse(oDsInput.Tables["INPUT_UPDATE_RESOURCE_ACTUAL_DURATION"].Rows[iRow]["ACTIVITY_ID"].ToString(), out miActivityId);
+                        miGroupId = -1;
                         if (oDsRecord.Tables.Count > 0)
                         {
                             oChildReorderRow = oDsRecord.Tables[0].Select("WBS_TASK_RESOURCE_ACTUAL_ID=" + oDsInput.Tables["INPUT_UPDATE_RESOURCE_ACTUAL_DURATION"].Rows[iRow]["WBS_TASK_RESOURCE_ACTUAL_ID"]);
@@ -454,7 +456,7 @@ namespace PelvaNix
                             }
                         }
 
-                        if (oDsInput.Tables["INPUT_UPDATE_RESOURCE_ACTUAL_DURATION"].Rows[iRow]["DISCIPLINE_CODE"] != null)
+                        if (oDsInput.Tables["INPUT_UPDATE_RESOURCE_ACTUAL_DURATION"].Rows[iRow]["DISCIPLINE_CODE"] != DBNull.Value)
                         {
                             msDisciplineCode = oDsInput.Tables["INPUT_UPDATE_RESOURCE_ACTUAL_DURATION"].Rows[iRow]["DISCIPLINE_CODE"].ToString();
                         }
