@@ -1606,6 +1606,10 @@ namespace PelvaNix
                                 sAllErrors.Add(CMsgManager.GetMessage(CEnumerator.Modules.WBS, 598).ToString());
                                 blnDetachCorrespondenceFlag = false;
                             }
+                            if (oDsInput.Tables.Contains("UPDATE_CORRESPONDENCE") && oDsInput.Tables["UPDATE_CORRESPONDENCE"].Rows.Count > 0)
+                            {
+                                blnUpdateCorrespondenceFlag = false;
+                            }
                         }
                     }
 
@@ -1649,6 +1653,10 @@ namespace PelvaNix
                     if (oDsInput.Tables.Contains("INPUT_RULE_SET_CREATE"))
                     {
                         if (CreateTaskRuleSet(oDsInput) != CEnumerator.ReturnCode.OK)
+                        {
+                            blnCreateTaskRuleFlag = false;
+                        }
+                        else
                         {
                             blnProcessStatusFlag = true;
                         }
@@ -2004,7 +2012,7 @@ namespace PelvaNix
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WBS, 660));
                         eRetCode = CEnumerator.ReturnCode.Exception;
                     }
-                    else if (blnRemoveWFFlag && blnWFAssignedFlag && blnRemoveResourceFlag && blnUpdateResourceFlag && blnAddResourceFlag && blnRemoveRelatedItemFlag && blnUpdateRelatedItemFlag && blnAttachRelatedItemFlag && blnAttachCorrespondenceFlag && blnRemoveTaskRuleFlag && blnCreateTaskRuleFlag && blnUpdateTaskRuleFlag && blnRemoveTaskLinkingFlag && blnTaskLinkingFlag && blnAuditFlag && blnRemoveRelatedFileFlag && blnUpdateRelatedFileFlag && blnAttachRelatedFileSuccessFlag)
+                    else if (blnRemoveWFFlag && blnWFAssignedFlag && blnRemoveResourceFlag && blnUpdateResourceFlag && blnAddResourceFlag && blnRemoveRelatedItemFlag && blnUpdateRelatedItemFlag && blnAttachRelatedItemFlag && blnAttachCorrespondenceFlag && blnDetachCorrespondenceFlag && blnUpdateCorrespondenceFlag && blnRemoveTaskRuleFlag && blnCreateTaskRuleFlag && blnUpdateTaskRuleFlag && blnRemoveTaskLinkingFlag && blnTaskLinkingFlag && blnAuditFlag && blnRemoveRelatedFileFlag && blnUpdateRelatedFileFlag && blnAttachRelatedFileSuccessFlag)
                     {
                         eRetCode = CEnumerator.ReturnCode.OK;
                     }
