@@ -261,7 +261,7 @@ namespace PelvaNix.Tests
             Assert.True(oUtility.ManagePublishView(oExtend) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal(sFolderView, Scalar("SELECT FIRST_VIEW_ID FROM PERSONAL_FOLDER WHERE FOLDER_ID = 1560101").ToString());
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT IS_DEFAULT FROM VIEW_PUBLISH WHERE VIEW_ID = {0} AND GROUP_CODE = 15601 AND OBJECT_ID = 1560101", sFolderView)));
-            // The folder view made two users' default for the folder (UpdateView's user defaults), read back by GetViewUsageInfo; a login named twice refused
+            // The folder view made two users' default for the folder (UpdateView's user defaults), read back by GetViewUsageInfo; a login named twice, or one that is no user, refused
             Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME) VALUES (15602, 'VIEW.USER', 'View user') ON CONFLICT DO NOTHING RETURNING USER_ID");
             Func<string[], DataSet> fnDefaults = asLogins =>
             {
@@ -278,6 +278,8 @@ namespace PelvaNix.Tests
             Assert.Contains(oUsage.Tables["DEFAULT_USER_GROUP_VIEW_INFO"].Rows.Cast<DataRow>(), r => Convert.ToInt32(r["GROUP_CODE"]) == 15601);
             Assert.NotEqual(ReturnCode.Success, oUtility.UpdateView(fnDefaults(new[] { "ADMIN", "ADMIN" })));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "A login name is given more than once for the view's defaults.");
+            Assert.NotEqual(ReturnCode.Success, oUtility.UpdateView(fnDefaults(new[] { "ADMIN", "NO.SUCH.USER" })));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "One of the login names is not a user, or the users could not be read.");
             // The child folder's publications copied onto its parent (ManagePublishView(folder, new folder)); a folder id 0 refused
             int iParentRows = Query("SELECT VIEW_ID FROM VIEW_PUBLISH WHERE OBJECT_ID = 1560100").Rows.Count;
             Assert.Equal(ReturnCode.Success, oUtility.ManagePublishView(1560101, 1560100));
