@@ -164,7 +164,7 @@ namespace PelvaNix.Tests
             oDefault.Tables["INPUT_MAIN"].Rows.Add(1, 1560300, iView);
             Assert.Equal(ReturnCode.Success, oUtility.ManageCustomUIView(CEnumerator.Utilities.CustomUIViewOperation.DEFAULT_CUST_VIEW, ref oDefault));
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT IS_DEFAULT FROM CUSTOM_UI_VIEW_LINK WHERE GENO_KEY = 1560300 AND CUST_UI_VIEW_ID = {0}", iView.ToString())));
-            // The view read by id, and by level with its property set (GetUICustomizationView); the level's default view; a level it is not linked to refused
+            // The view read by id, and by level with its property set (GetUICustomizationView); the level's default view (none without a level); a level it is not linked to refused
             DataSet oRead = null;
             Assert.Equal(ReturnCode.Success, oUtility.GetUICustomizationView(iView, ref oRead));
             Assert.Equal("Title", oRead.Tables[0].Rows.Cast<DataRow>().Single()["PROPERTY_DISPLAY_NAME"]);
@@ -173,6 +173,8 @@ namespace PelvaNix.Tests
             Assert.Equal("Hello", oRead.Tables["PROPERTY_SET_DTL"].Rows.Cast<DataRow>().Single()["PROPERTY_VALUE"]);
             Assert.Equal(ReturnCode.Success, oUtility.GetDefaultUICustomizationView(1560300, -1, default(CEnumerator.Utilities.UserInterface), ref oRead));
             Assert.Equal(new[] { iView }, oRead.Tables[0].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["CUST_UI_VIEW_ID"])));
+            Assert.NotEqual(ReturnCode.Success, oUtility.GetDefaultUICustomizationView(0, 1, default(CEnumerator.Utilities.UserInterface), ref oRead));
+            Assert.Contains(oBaton.Messages, m => m.ToString() == "The input is missing or not valid.");
             Assert.NotEqual(ReturnCode.Success, oUtility.GetUICustomizationView(1560399, iView, ref oRead));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "The view is not linked to this genealogy node.");
 
