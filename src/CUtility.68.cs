@@ -422,7 +422,7 @@ namespace PelvaNix
 						loMessageParams));
 				}
 
-				for (int idx = 0; idx < roDsInput.Tables["INPUT_LINK_OBJECT_ADD"].Rows.Count; idx++)
+				for (int idx = 0; roDsInput.Tables.Contains("INPUT_LINK_OBJECT_ADD") && idx < roDsInput.Tables["INPUT_LINK_OBJECT_ADD"].Rows.Count; idx++)
 				{
 					loDs = new DataSet();
 					CSQLManager.MakeParm(ref loDs, "LINK_ID", CEnumerator.DBManager.DataTypes.Text,
