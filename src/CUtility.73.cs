@@ -156,6 +156,10 @@ namespace PelvaNix
                             {
                                 dCurrentDate = dCurrentDate.AddMonths(1);
                             }
+                            else if (iDay < 1)
+                            {
+                                iDay = dStartDate.Day;
+                            }
                             dCurrentDate = GetMonthDay(dCurrentDate, iDay);
 
                             // Same rule as for the last weekday: a fixed day earlier than the
@@ -331,9 +335,9 @@ namespace PelvaNix
 
         public DateTime GetMonthDay(DateTime dDate, int iDay)
         {
-            // The day is placed into the given month unchanged. A day larger than that month's
-            // length does not form a valid date.
-            return Convert.ToDateTime(dDate.Year + @"/" + dDate.Month + @"/" + iDay.ToString());
+            // The day is placed into the given month. A day larger than that month's length is
+            // moved back to the month's last day.
+            return Convert.ToDateTime(dDate.Year + @"/" + dDate.Month + @"/" + Math.Min(iDay, System.DateTime.DaysInMonth(dDate.Year, dDate.Month)).ToString());
         }
         public DateTime GetNextWeekdate(DateTime dDate, DayOfWeek day)
         {
