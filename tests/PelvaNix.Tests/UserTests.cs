@@ -94,6 +94,11 @@ namespace PelvaNix.Tests
             // No origin: Utilities #20036 is read with an empty id, and the gateway's catch has its text.
             Assert.DoesNotContain(oDetail.Errors, x => x.Contains("syntax error") || x.StartsWith("Message "));
             Assert.Equal(iUsersBefore, new CDBManager(ref oBaton).GetRowCount("USER_MSTR", "USER_ID"));
+
+            // The directory's user list without the administrator's password is refused with its message.
+            DataRequest oAsk = TestSession.Request(sToken, ("ADMIN_USER_NAME", "administrator"), ("DOMAIN_NAME", "corp.example"));
+            DataResponse oList = new GateWay.CUtility().GetWindowsActiveDirectoryUserList(oAsk);
+            Assert.Equal("The directory administrator's name, password and domain name are required.", string.Join(" | ", oList.ProcessDetails.SelectMany(d => d.Errors)));
         }
 
         [Fact]
