@@ -180,10 +180,16 @@ namespace PelvaNix.Tests
             Assert.Equal("101", Scalar("SELECT PROPERTY_VALUE FROM VENDOR_REGISTRATION_TEMPLATE_PROPERTIES WHERE VENDOR_REGISTRATION_ID = {0}::int AND PROPERTY_ID = 1", aiRegistrations[1].ToString()));
 
             // Certified, the second registration's picked specialisation (a Select property) and location (a MultiSelect one) link its vendor;
-            // the first, which picked a specialisation the master lacks, is refused by ManageOrigin's check and gets no vendor.
+            // the first may not pick a specialisation the master lacks; one it picked that the master then discontinues is refused by
+            // ManageOrigin's check and it gets no vendor.
             VendorRegistration oUnlisted = Answers(aiRegistrations[0], asMails[0], "500");
             oUnlisted.vendorRegistrationTemplateProperty[1].vendorRegistrationTemplatePropertyLov[0].LOV_ID = 81082;
+            Assert.NotEqual(ReturnCode.Success, oVendor.UpdateVendorRegistration(oUnlisted));
+            Assert.Contains("Choose known specialisations", Said(oBaton));
+            oBaton.Messages.Clear();
+            Query("INSERT INTO SPECIALISATION_MASTER (SPECIALISATION_ID, SPECIALISATION_NAME) VALUES (81082, 'Timber') ON CONFLICT DO NOTHING RETURNING SPECIALISATION_ID");
             Assert.True(oVendor.UpdateVendorRegistration(oUnlisted) == ReturnCode.Success, Said(oBaton));
+            Query("DELETE FROM SPECIALISATION_MASTER WHERE SPECIALISATION_ID = 81082 RETURNING SPECIALISATION_ID");
             ReturnCode[] aeCertified = new ReturnCode[2];
             for (int i = 0; i < 2; i++)
             {
