@@ -61,6 +61,9 @@ namespace PelvaNix.Tests
             VendorRegisterIndex oIndex = new VendorRegisterIndex { OPERATION_ID = 1, REGISTER_NAME = Unique("Civil contractors"), TEMPLATE_ID = iTemplate, REMARKS = "Civil" };
             Assert.True(oVendor.ManageVendorRegisterIndex(oIndex) == ReturnCode.Success, Said(oBaton));
             int iIndex = Convert.ToInt32(Scalar("SELECT VENDOR_REGISTER_INDEX_ID FROM VENDOR_REGISTER_INDEX WHERE REGISTER_NAME = {0}", oIndex.REGISTER_NAME));
+            // Edited under its own name (operation 2), the index is not taken for another of that name.
+            Assert.True(oVendor.ManageVendorRegisterIndex(new VendorRegisterIndex { OPERATION_ID = 2, VENDOR_REGISTER_INDEX_ID = iIndex, REGISTER_NAME = oIndex.REGISTER_NAME, TEMPLATE_ID = iTemplate, REMARKS = "Civil works" }) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("Civil works", Scalar("SELECT REMARKS FROM VENDOR_REGISTER_INDEX WHERE VENDOR_REGISTER_INDEX_ID = {0}::int", iIndex.ToString()));
 
             foreach ((int iId, string sName) in new[] { (iFirst, Unique("Alpha Builders")), (iSecond, Unique("Beta Steel")) })
             {
