@@ -263,6 +263,11 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oVendor.UpdatePrequalificationDetails(oChange));
             Assert.Contains("right to edit on vendor management", Said(oBaton));
             GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.VendorManagement, oBaton.msLoginName, (int)CEnumerator.Masters.Security.Edit);
+            // Changed to the second prequalification's number, it is refused.
+            oChange.vendorPrequalificationHeader.PREQUALIFICATION_REF_NO = "PQ-2";
+            Assert.NotEqual(ReturnCode.Success, oVendor.UpdatePrequalificationDetails(oChange));
+            Assert.Contains("already used in the project", Said(oBaton));
+            oChange.vendorPrequalificationHeader.PREQUALIFICATION_REF_NO = "PQ-1";
             Assert.True(oVendor.UpdatePrequalificationDetails(oChange) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("Piling and shoring", Field(Assert.Single(oVendor.GetPrequalificationDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> {
                 new ObjectProperty { PROPERTY = "PREQUALIFICATION_ID", PROPERTY_VALUE = (long)iFirst },
