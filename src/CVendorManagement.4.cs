@@ -387,7 +387,7 @@ namespace PelvaNix
             string strMIMEType = string.Empty;
             DataSet odsResult = null;
 
-            long mlTotalRequestFileSize = -1;
+            long mlTotalRequestFileSize = 0;
 
             try
             {
