@@ -307,12 +307,12 @@ namespace PelvaNix
                     if (moBaton.moCMD == null || moBaton.moCMD.Transaction == null)
                     {
                         lstADO = new List<string>();
-                        lstADO.Add(dPercentComplete.ToString());
+                        lstADO.Add(dPercentComplete.ToString(System.Globalization.CultureInfo.InvariantCulture));
                         lstADO.Add(iWBSId.ToString());
 
                         // The percentage and id are formatted straight into the statement text
-                        // instead of being passed as parameters. The decimal text follows the
-                        // current culture's ToString.
+                        // instead of being passed as parameters. The invariant culture keeps a dot
+                        // as the decimal separator under any current culture.
                         sSQL = CSQLManager.GetSQL(CEnumerator.Modules.WBS, 1020, lstADO);
 
                         lstSQL = new List<Wrench_DataContract.Utilities.SQL>();
