@@ -106,6 +106,7 @@ namespace PelvaNix
                 olParm = new List<string>();
                 olParm.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.VENDOR_MANAGEMENT, 1, olParm), "", -1, -1, "", 1, null, MessageType.ERROR, null, ReturnCode.FAILURE, null);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -340,6 +341,7 @@ namespace PelvaNix
                 olParm = new List<string>();
                 olParm.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.VENDOR_MANAGEMENT, 1, olParm), "", -1, -1, "", 1, null, MessageType.ERROR, null, ReturnCode.FAILURE, null);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
