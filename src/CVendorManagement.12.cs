@@ -80,6 +80,7 @@ namespace PelvaNix
                 oErrors = new List<string>();
                 oErrors.Add(Ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VENDOR_MANAGEMENT, 1, oErrors, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Info);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {
