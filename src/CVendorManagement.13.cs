@@ -210,6 +210,7 @@ namespace PelvaNix
                 lstMessageTokens = new List<string>();
                 lstMessageTokens.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CVendorMgt, 1, lstMessageTokens, 1), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Err, null, CEnumerator.ReturnCode.DABAccessFailure, null);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {
