@@ -165,6 +165,7 @@ namespace PelvaNix
                 List<String> sListMsgParams = new List<string>();
                 sListMsgParams.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.VENDOR_MANAGEMENT, (int)ReturnCode.FailedUnsuccessfull, sListMsgParams));
+                moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ReturnCode.FAILED_UNSUCCESSFULL;
 
             }
             finally
