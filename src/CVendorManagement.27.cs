@@ -342,6 +342,7 @@ namespace PelvaNix
                 "CGuestUserManagement.cs/GetAuthenticationStatus",
                         // Customer ID
                 1);
+                moBaton.Messages.ProcessStatus = -1;
 
                 return oReturn;
             }
