@@ -477,6 +477,9 @@ namespace PelvaNix.Tests
             // A task planned to start before its project (5 January 2026) is refused with its message.
             Assert.NotEqual(ReturnCode.Success, CreateTask(oWBS, iWBSId, "Early", 21510, out _, (oRow, oInput) => { oRow["PLAN_START_DATE"] = new DateTime(2025, 12, 1); oRow["PLAN_FINISH_DATE"] = new DateTime(2026, 1, 9); }));
             Assert.Contains("The plan start date of the task is before the start date of the project.", oBaton.Messages.Select(m => m.ToString()));
+            // So is a task with an approval requirement code that is not one of the project's.
+            Assert.NotEqual(ReturnCode.Success, CreateTask(oWBS, iWBSId, "Coded", 21510, out _, (oRow, oInput) => oRow["APR_REQ_CODE"] = "NOCODE"));
+            Assert.Contains("The approval requirement code is not one of the project's.", oBaton.Messages.Select(m => m.ToString()));
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME" }, false, ref oTasks), oBaton);
             Assert.Equal(new[] { "1 Survey 1", "2 Design 1" }, oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["SLNO"] + " " + r["TASK_NAME"] + " " + r["CAN_EDIT"]));
