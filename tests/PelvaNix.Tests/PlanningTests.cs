@@ -853,6 +853,10 @@ namespace PelvaNix.Tests
             oConstraint.Tables["INPUT_MAIN"].Rows[0]["IS_FORECAST_FINISH_CONSTRAINT"] = 0;
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageConstraints(oConstraint));
             Assert.Contains("A constraint to set needs the forecast start or the forecast finish chosen.", oBaton.Messages.Select(m => m.ToString()));
+            // A constraint that names neither a task nor a WBS is refused.
+            oConstraint.Tables["INPUT_MAIN"].Rows[0].ItemArray = new object[] { 1, DBNull.Value, DBNull.Value, 0, 1, 0 };
+            Assert.NotEqual(ReturnCode.Success, oWBS.ManageConstraints(oConstraint));
+            Assert.Contains("Give the task or the work breakdown structure of each constraint.", oBaton.Messages.Select(m => m.ToString()));
 
             DataSet oTasks = null;
             Succeeded(oWBS.GetTaskList(iWBSId, null, new[] { "TASK_NAME", "AUTO_SCHEDULE_ENABLED", "CONSTRAINT_START", "CONSTRAINT_FINISH" }, false, ref oTasks), oBaton);
