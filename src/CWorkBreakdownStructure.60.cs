@@ -305,7 +305,7 @@ namespace PelvaNix
                         asInput = new List<string>();
                         asSQLs = new List<string>();
                         asInput.Add(iTaskId.ToString());
-                        asInput.Add(dCompletionPercentage.ToString());
+                        asInput.Add(dCompletionPercentage.ToString(System.Globalization.CultureInfo.InvariantCulture));
                         asInput.Add(dtEndDateReq.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
                         asSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.WORK_BREAKDOWN_STRUCTURE, CMethodSQL.BZ_GET_AT_EXIST_RULEID_FR_TASK.GetHashCode(), asInput));
                         asInput = new List<string>();
