@@ -1053,7 +1053,7 @@ namespace PelvaNix
                                         oParamList = new List<string>();
                                         oParamList.Add(iTaskID.ToString());
                                         oParamList.Add(Convert.ToDateTime(oDsInput.Tables["INPUT_RULE_CREATE"].Rows[iLoop]["ACT_FINISH_DATE"].ToString()).ToString("yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
-                                        oParamList.Add(dNextPreviousActulQuantity.ToString());
+                                        oParamList.Add(dNextPreviousActulQuantity.ToString(System.Globalization.CultureInfo.InvariantCulture));
                                         oDsTaskRuleProgress = oDbManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.TaskManager, CSQLBank.Functions.GetNextPreviousTaskRuleEarnedValue, oParamList), false);
 
                                         if ((oDsTaskRuleProgress != null) && (oDsTaskRuleProgress.Tables.Count > 0) && (oDsTaskRuleProgress.Tables[0].Rows.Count > 0))
