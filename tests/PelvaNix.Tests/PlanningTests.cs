@@ -679,6 +679,14 @@ namespace PelvaNix.Tests
             Assert.Equal(asResources[1] + " 6 of 6", Resources("INPUT_TASK_RESOURCES_REMOVE", asResources[0]));
             Assert.Equal(asResources[1] + " 6 of 6", Resources("INPUT_TASK_RESOURCES_CREATE", "NOBODY21529"));
             Assert.Contains("A resource given to the task is not a user.", oBaton.Messages.Select(m => m.ToString()));
+            // A user given with no duration after one given with his gets none of the other's duration (CWorkBreakdownStructure.48).
+            int iDesignId = Convert.ToInt32(TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = 'Design'", iWBSId.ToString()));
+            DataSet oNoDuration = TaskInput(oWBS, TaskOperations.Update, iDesignId);
+            oNoDuration.Tables["INPUT_TASK_RESOURCES_CREATE"].Rows.Add(1, asResources[0], 8);
+            oNoDuration.Tables["INPUT_TASK_RESOURCES_CREATE"].Rows.Add(1, asResources[1], DBNull.Value);
+            Succeeded(oWBS.ManageTask(ref oNoDuration, TaskOperations.Update), oBaton);
+            Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iDesignId, 0), oBaton);
+            Assert.Equal(asResources[0] + " 8|" + asResources[1] + " 0", string.Join("|", oDetails.Tables["TASK_RESOURCE"].Rows.Cast<DataRow>().OrderByDescending(r => r["DURATION"]).Select(r => r["LOGIN_NAME"] + " " + Convert.ToInt32(r["DURATION"]))));
             // ManageTask removes a summary task with its child task, a task with its related items, users and correspondence, and a completed task
             // (RemoveTask): GetTaskList lists Design alone, in first place, and no row names the removed tasks.
             foreach (int iRemove in new[] { iPhaseId, iFirstTaskId, iDoneId })
