@@ -456,6 +456,7 @@ namespace PelvaNix
                         }
 
                         int.TryParse(oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["BOOKING_CODE_ID"].ToString(), out iBookingCodeId);
+                        int.TryParse(oDsInput.Tables["INPUT_UPDATE_ROLE_ACTUAL_DURATION"].Rows[i]["ACTIVITY_ID"].ToString(), out iActivitId);
 
 
                         //get actual table from db
