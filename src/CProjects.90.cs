@@ -100,7 +100,7 @@ namespace PelvaNix
                     double.TryParse(oResultSet.Tables[0].Rows[0]["ALPHA_VALUE"].ToString(), out flAlpha);                    
                     double.TryParse(oResultSet.Tables[0].Rows[0]["BETA_VALUE"].ToString(), out flBeta);                    
                     int.TryParse(oResultSet.Tables[0].Rows[0]["MONTH_END"].ToString(), out iMonthEnd);
-                    int.TryParse(oResultSet.Tables[0].Rows[0]["WEEK"].ToString(), out iWeek);
+                    if (!int.TryParse(oResultSet.Tables[0].Rows[0]["WEEK"].ToString(), out iWeek)) { iWeek = -1; }
                     int.TryParse(oResultSet.Tables[0].Rows[0]["DISTRIBUTION_INTERVAL"].ToString(), out iDistributionInt);
                     int.TryParse(oResultSet.Tables[0].Rows[0]["DISTRIBUTION_MODE"].ToString(), out iMode);
                     // An empty DISTRIBUTION_DATE leaves oDistributionDateTime at
