@@ -2038,6 +2038,21 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.GetResourceLoadingDetails(Convert.ToInt32(oBookings.Rows[0][0]), ref oRead), oBaton);
             Assert.Equal("2026-03-02 9,2026-03-03 7", string.Join(",", oRead.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Select(r => Convert.ToDateTime(r["DISTRIBUTION_DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
 
+            // One call that removes a booking and changes another does both: the change keeps the removal queued before it.
+            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (69082, 'Role 69082') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
+            DataSet oExtra = oWBS.GetSchemaManageResourceLoading();
+            Book(oExtra, 1, 69082, 2, false);
+            Succeeded(oWBS.ManageResourceLoading(oExtra), oBaton);
+            DataSet oBoth = oWBS.GetSchemaManageResourceLoading();
+            oBoth.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
+            oBoth.Tables["INPUT_REMOVE_RESOURCE_BOOKING"].Rows.Add(1, TestSession.Scalar("SELECT WBS_TASK_GROUP_BOOKING_ID FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = 69082", iTaskId.ToString()));
+            DataRow oKept = oBoth.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].NewRow();
+            oKept["PROCESS_ID"] = 1; oKept["BOOKING_ID"] = oBookings.Rows[2][0]; oKept["BUDGETED_DURATION"] = 19m;
+            oBoth.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows.Add(oKept);
+            Succeeded(oWBS.ManageResourceLoading(oBoth), oBaton);
+            Succeeded(oWBS.GetResourceLoadingList(iTaskId, ref oRead), oBaton);
+            Assert.Equal("69080 16,69081 20,69080 19", string.Join(",", oRead.Tables[0].Rows.Cast<DataRow>().Select(r => r["RESOURCE_ID"] + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
+
             // Task bookings keep the project at task level: UpdateProject to both levels (2) is refused (Projects #218, 171) until ManageResourceLoading takes them off.
             Assert.NotEqual(ReturnCode.Success, Level(2));
             Assert.Equal("The project has bookings on its tasks made while it booked time at task level only: its time booking level cannot be changed from task level.", string.Join(",", oAdmin.Messages.Select(m => m.ToString())));
