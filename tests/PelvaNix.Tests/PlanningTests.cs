@@ -954,6 +954,9 @@ namespace PelvaNix.Tests
             Assert.Equal("2026-03-05 3", Convert.ToDateTime(oTable.Rows[0]["NEW_PLAN_FINISH_DATE"]).ToString("yyyy-MM-dd") + " " + oTable.Rows[0]["NEW_BUDGETED_DURATION"]);
             Succeeded(oWBS.CalculateScheduleDate(1, 3, "2026-04-01", "2026-04-11", ref oTasks, true), oBaton);
             Assert.Equal(10, Convert.ToInt32(oTable.Rows[0]["NEW_BUDGETED_DURATION"]));
+            // Dates with a time part give a fractional span (7.25 days), counted as whole days.
+            Succeeded(oWBS.CalculateScheduleDate(1, 0, "2026-05-01 08:00", "2026-05-08 14:00", ref oTasks, true), oBaton);
+            Assert.Equal(7, Convert.ToInt32(oTable.Rows[0]["NEW_BUDGETED_DURATION"]));
 
             CUtility oUtility = new CUtility(ref oBaton);
             DataTable oSpread = null;
