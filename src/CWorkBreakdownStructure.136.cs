@@ -127,6 +127,7 @@ namespace PelvaNix
                         // carries over.
                         iTaskCalendarId = -1;
                         oCalendarWeek = oDefaultCalendarWeek;
+                        dDurationInMinutes = 0;
                         int.TryParse(lDataRowList[iIteration]["TASK_ID"].ToString(), out iTaskId);
 
                         tTaskStartDate = tTaskFinishDate = DateTime.MinValue;
