@@ -726,9 +726,12 @@ namespace PelvaNix
                                     return lReturnCode;
                                 }
 
-                                oWBSBulkOperationLogRequest.OperationMessage = "Success.";
-                                oWBSBulkOperationLogResponse = UpdateBulkOperationSS(oWBSBulkOperationLogRequest);
-                                oWBSBulkOperationLogRequest.BulkOperationId = oWBSBulkOperationLogResponse.BulkOperationId;
+                                if (lReturnCode == CEnumerator.ReturnCode.Successful)
+                                {
+                                    oWBSBulkOperationLogRequest.OperationMessage = "Success.";
+                                    oWBSBulkOperationLogResponse = UpdateBulkOperationSS(oWBSBulkOperationLogRequest);
+                                    oWBSBulkOperationLogRequest.BulkOperationId = oWBSBulkOperationLogResponse.BulkOperationId;
+                                }
 
                                 #endregion
                             }
