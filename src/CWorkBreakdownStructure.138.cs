@@ -88,6 +88,7 @@ namespace PelvaNix
             int liStatus = 1;
             WBSBulkOperationLogRequest oLogRequest = new WBSBulkOperationLogRequest();
             WBSBulkOperationLogResponse oLogResponse = new WBSBulkOperationLogResponse();
+            bool lbWBSLocked = false;
 
             try
             {
@@ -104,8 +105,8 @@ namespace PelvaNix
                 oLogResponse = UpdateBulkOperationSS(oLogRequest);
                 oLogRequest.BulkOperationId = oLogResponse.BulkOperationId;
 
-                // Validation runs before the lock is taken. On failure, the finally block still
-                // calls the unlock.
+                // Validation runs before the lock is taken. On failure, the finally block leaves
+                // the lock alone.
                 if (ValidateRescheduleUnCompletedTasks(oRequest) == CEnumerator.ReturnCode.FAILED)
                 {
                     oLogRequest.OperationMessage = "Validation failed.";
@@ -119,8 +120,8 @@ namespace PelvaNix
                 oWBSDetails.wbsHeader.WBS_ID = oRequest.WBSId;
                 oWBSDetails.wbsHeader.IS_LOCKED = 1;
                 oWBSDetails.PROCESS_ID = 1;
-                // The lock stays held for the whole reschedule. The finally block releases it on
-                // every exit path, including early returns and exceptions.
+                // The lock stays held for the whole reschedule. Once taken, the finally block
+                // releases it on every exit path, including early returns and exceptions.
                 if (LockUnlockWBS(oWBSDetails, 1) == CEnumerator.ReturnCode.FAILED)
                 {
                     oLogRequest.OperationMessage = "Failed to lock WBS.";
@@ -128,6 +129,7 @@ namespace PelvaNix
                     oLogRequest.BulkOperationId = oLogResponse.BulkOperationId;
                     return screenReturnCode;
                 }
+                lbWBSLocked = true;
 
                 //To fetch manage constraints
                 DataTable odtManageConstraints = new DataTable();
@@ -1002,14 +1004,16 @@ namespace PelvaNix
             }
             finally
             {
-                // The unlock runs unconditionally, even when the lock was never taken. Its return
-                // value is ignored.
+                // The unlock runs only when this run took the lock. Its return value is ignored.
                 WBS oWBSDetails1 = new WBS();
                 oWBSDetails1.wbsHeader = new WBSHeader();
                 oWBSDetails1.wbsHeader.WBS_ID = oRequest.WBSId;
                 oWBSDetails1.wbsHeader.IS_LOCKED = 0;
                 oWBSDetails1.PROCESS_ID = 1;
-                LockUnlockWBS(oWBSDetails1, 1);
+                if (lbWBSLocked)
+                {
+                    LockUnlockWBS(oWBSDetails1, 1);
+                }
                 oDiagnostic.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.END);
                 oDiagnostic = null;
                 liMsgArgs = null;
