@@ -1107,6 +1107,8 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
             Assert.NotEqual(ReturnCode.Success, oWBS.UpdateCriticalPath(oRequest));
             Assert.Equal("The work breakdown structure is locked by Planner 62700: its schedule cannot be updated now.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            // The refused run leaves the lock it did not take in place.
+            Assert.Equal("1", TestSession.Scalar("SELECT IS_LOCKED FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString()).ToString());
         }
 
         /// <summary>
