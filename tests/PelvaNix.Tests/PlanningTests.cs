@@ -1129,6 +1129,7 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
             Assert.NotEqual(ReturnCode.Success, oWBS.RescheduleUnCompletedTasks(oRequest));
             Assert.Equal("The work breakdown structure is locked by Planner 62720: its tasks cannot be rescheduled now.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
+            Assert.Equal("1", TestSession.Scalar("SELECT IS_LOCKED FROM WBS_HEADER WHERE WBS_ID = {0}::int", iWBSId.ToString()).ToString());
             oLock.wbsHeader.IS_LOCKED = 0;
             Succeeded(oWBS.LockUnlockWBS(oLock), oBaton);
             oBaton.Messages.Clear();
