@@ -2045,13 +2045,14 @@ namespace PelvaNix.Tests
             Assert.Equal("2026-03-02 9,2026-03-03 7", string.Join(",", oRead.Tables["DISTRIBUTION_DTL"].Rows.Cast<DataRow>().Select(r => Convert.ToDateTime(r["DISTRIBUTION_DATE"]).ToString("yyyy-MM-dd") + " " + Convert.ToDecimal(r["BUDGETED_DURATION"]).ToString("0"))));
 
             // One call that removes a booking and changes another does both: the change keeps the removal queued before it.
-            TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (69082, 'Role 69082') ON CONFLICT DO NOTHING RETURNING GROUP_CODE");
+            Wrench_DataContract.Master.UserGroupMaster oRole = new Wrench_DataContract.Master.UserGroupMaster { GROUP_DESC = TestSession.Unique("Role") };
+            Succeeded(new CMaster(ref oAdmin).CreateUserGroupMaster(oRole), oAdmin);
             DataSet oExtra = oWBS.GetSchemaManageResourceLoading();
-            Book(oExtra, 1, 69082, 2, false);
+            Book(oExtra, 1, oRole.GROUP_CODE.Value, 2, false);
             Succeeded(oWBS.ManageResourceLoading(oExtra), oBaton);
             DataSet oBoth = oWBS.GetSchemaManageResourceLoading();
             oBoth.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId);
-            oBoth.Tables["INPUT_REMOVE_RESOURCE_BOOKING"].Rows.Add(1, TestSession.Scalar("SELECT WBS_TASK_GROUP_BOOKING_ID FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = 69082", iTaskId.ToString()));
+            oBoth.Tables["INPUT_REMOVE_RESOURCE_BOOKING"].Rows.Add(1, TestSession.Scalar("SELECT WBS_TASK_GROUP_BOOKING_ID FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = {1}::int", iTaskId.ToString(), oRole.GROUP_CODE.ToString()));
             DataRow oKept = oBoth.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].NewRow();
             oKept["PROCESS_ID"] = 1; oKept["BOOKING_ID"] = oBookings.Rows[2][0]; oKept["BUDGETED_DURATION"] = 19m;
             oBoth.Tables["INPUT_UPDATE_RESOURCE_BOOKING"].Rows.Add(oKept);
