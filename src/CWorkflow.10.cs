@@ -323,6 +323,7 @@ namespace PelvaNix
                             if (validateMessage != null && validateMessage.Length > 0)
                             {
                                 odsMessages.Add(validateMessage);
+                                validateMessage = null;
                             }
                         }
                     }
