@@ -515,7 +515,7 @@ namespace PelvaNix
                     if (oDB.GetFieldValue<int>(Wrench_SQLBank.CSQLManager.TableNames.WF_TEAM_MST, FMFields.BYPASS_FIRST_STAGE_ON_START, ref iByPassFirstStageOnStart, oDSKeepDocsChkOutDP)
                         == ReturnCode.Succeeded && iByPassFirstStageOnStart == 1)
                     {
-                        if (oDT.Select("LOGIN_NAME <>'" + (moBaton.msLoginName ?? string.Empty).Replace("'", "''") + "' AND RESOURCE_TYPE = " + Convert.ToInt32(Workflow.ResourceType.Recipient)).Length != 0)
+                        if (oDT != null && oDT.Select("LOGIN_NAME <>'" + (moBaton.msLoginName ?? string.Empty).Replace("'", "''") + "' AND RESOURCE_TYPE = " + Convert.ToInt32(Workflow.ResourceType.Recipient)).Length != 0)
                         {
                             AddErrorMessage(Modules.Workflow, 122);
                             ValidateError = false;
