@@ -236,7 +236,7 @@ namespace PelvaNix
                                 oRetCode = CEnumerator.ReturnCode.Failure;
                                 return oRetCode;
                             }
-                            else if (GetWorkflowType(iTeamId) == CEnumerator.Workflow.WorkflowType.ChangeManagement && GetTeamStageProperty(CEnumerator.Workflow.StageProperty.AllowParallelStage, iTeamId, iStageId) == 1 && oDsInput.Tables["INPUT_STAGES"].Rows.Count > 1)
+                            else if (GetWorkflowType(iTeamId) == CEnumerator.Workflow.WorkflowType.ChangeManagement && GetTeamStageProperty(CEnumerator.Workflow.StageProperty.AllowParallelStage, iTeamId, iStageId) != 1 && oDsInput.Tables["INPUT_STAGES"].Rows.Count > 1)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(WrenchModule.Workflow, 104, CEnumerator.MessageType.Information));
                                 oRetCode = CEnumerator.ReturnCode.Failure;
