@@ -174,12 +174,15 @@ namespace PelvaNix
                     {
                         CDocument oDocument = new CDocument(ref moBaton);
                         oDocument.IsDocCheckedOut(lobjId, ref checkedOutBy);
-                        // A document checked out by someone else blocks acknowledgement, but no
-                        // message is added for it here. The caller gets Failed with no reason
-                        // unless a later check adds one.
+                        // A document checked out by someone else blocks acknowledgement and
+                        // returns Failed with message 53.
                         if ((checkedOutBy.Length > 0) && !string.Equals(checkedOutBy, moBaton.msLoginName))
                         {
                             canAckSubObject = true;
+                            elPlaceHolderout = new List<string>();
+                            elPlaceHolderout.Add(oTools.GetObjectDescription((CEnumerator.Objects)liObjectType, false));
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WORKFLOW, 53, elPlaceHolderout, 1));
+                            return oValReturnCode;
                         }
                     }
                     else if (liObjectType == (int)CEnumerator.Objects.Task)
