@@ -314,8 +314,9 @@ namespace PelvaNix
             }
             catch (Exception ex)
             {
-                // The exception text is passed into the generic error message. nRet keeps whatever
-                // value it had, which can be Success if the failure came after the checkout check.
+                // The exception text is passed into the generic error message. nRet is set back
+                // to Failed, even if the failure came after the checkout check.
+                nRet = CEnumerator.ReturnCode.Failed;
                 oStrParms = new List<string>();
                 oStrParms.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZ, 1, oStrParms));
