@@ -95,6 +95,7 @@ namespace PelvaNix
                     !(int.TryParse(CSQLManager.GetObjectTypeId(sObjectType).ToString(), out iObjectTypeId) && iObjectTypeId >= 0))
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage((int)CEnumerator.Modules.WorkFlow, (int)CEnumerator.WF_MsgId.Run_ObjectInvalid), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Empty, null);
+                    return iReturnCode;
                 }
 
                 if (oDBManager.GetFieldValue<int>("WF_RUN", "OBJECT_ID", ref iObjectId, oDsTemp) != CEnumerator.ReturnCode.Success ||
@@ -276,11 +277,14 @@ namespace PelvaNix
                                                         oDsInput.Tables["INPUT_RESOURCES"].Rows[iLoopVar]["LOGIN_NAME"].ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
 
                     oDBManager = new CDBManager(ref moBaton);
-                    // The result code is ignored. If the lookup fails, for example because the
-                    // login does not exist, iIsUserDisabled keeps the value from the previous
-                    // recipient (0 at first). A disabled user can therefore make a later unknown
-                    // login look disabled as well.
-                    oDBManager.GetFieldValue<int>("USER_MSTR", "USERDISABLED", ref iIsUserDisabled, oDsTemp);
+                    // If the lookup fails, for example because the login does not exist, the
+                    // recipient is reported as not found and the forward is refused.
+                    if (oDBManager.GetFieldValue<int>("USER_MSTR", "USERDISABLED", ref iIsUserDisabled, oDsTemp) != CEnumerator.ReturnCode.Success)
+                    {
+                        moBaton.Messages.Add(CMsgManager.GetMessage((int)CEnumerator.Modules.Login, (int)CEnumerator.Login_MsgId.UserNotFound), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Empty, null);
+                        bCanForward = false;
+                        break;
+                    }
 
                     if (iIsUserDisabled == 1)
                     {
