@@ -216,7 +216,7 @@ namespace PelvaNix
                                             if (oDrDelete != null && oDrDelete.Length > 0 && (int)oSec.CheckSecurity(Wrench_Shared.CEnumerator.Objects.ChangeNote, nObjId, Wrench_Shared.CEnumerator.ChangeNote.Security.DeleteResources, moBaton.msLoginName, false) == 0)
                                                 nAccess = Wrench_Shared.CEnumerator.SecurityAccess.NoAccess;
 
-                                            if (oDrAssignUpdate != null && oDrAssignUpdate.Length > 0 && (int)oSec.CheckSecurity(Wrench_Shared.CEnumerator.Objects.Task, nObjId, Wrench_Shared.CEnumerator.Task.Security.ReassignResources, moBaton.msLoginName, false) == 0)
+                                            if (oDrAssignUpdate != null && oDrAssignUpdate.Length > 0 && (int)oSec.CheckSecurity(Wrench_Shared.CEnumerator.Objects.ChangeNote, nObjId, Wrench_Shared.CEnumerator.ChangeNote.Security.ReassignResources, moBaton.msLoginName, false) == 0)
                                                 nAccess = Wrench_Shared.CEnumerator.SecurityAccess.NoAccess;
 
                                             if (nAccess == Wrench_Shared.CEnumerator.SecurityAccess.NoAccess && oDrUpdate != null && oDrUpdate.Length == 0 && oDrDelete != null && oDrDelete.Length > 0 && oDrAdd != null && oDrAdd.Length == 1)
@@ -406,6 +406,7 @@ namespace PelvaNix
                                         if (System.Convert.ToDateTime(oDsInput.Tables["INPUT_RESOURCES"].Rows[nCtr]["PLAN_DATE"].ToString()) < System.Convert.ToDateTime(oTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.Day, false, Wrench_Shared.CEnumerator.Utilities.CustomDateFormat.MMDDYYYYAMPM)))
                                         {
                                             moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Workflow, 114, null));
+                                            nReturn = Wrench_Shared.CEnumerator.ReturnCode.Failure;
                                             return nReturn;
                                         }
                                     }
@@ -448,6 +449,7 @@ namespace PelvaNix
                 oParam.Add(oEx.Message);
 
                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Workflow, 1, oParam));
+                nReturn = Wrench_Shared.CEnumerator.ReturnCode.Failure;
             }
             finally
             {

@@ -513,6 +513,7 @@ namespace Wrench_Shared
                 FLUSH_WORKFLOW = 11,
                 NOMINAL = 12,
                 None = 0,
+                ReassignResources = 16,
                 Redirect = 13,
                 REVISE = 14,
                 View_CN_Only_If_Sender_Or_CN_Approved_Or_CN_Compiled = 15,
