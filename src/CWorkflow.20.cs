@@ -242,14 +242,14 @@ namespace PelvaNix
                                     oDSetWbs = new CDBManager(ref moBaton).GetData(CSQLManager.GetSQL(CEnumerator.Modules.WBS, CEnumerator.WBSSql.GetTaskCompleteDetails, oMsgParams), false);
                                     if (oDSetWbs != null && oDSetWbs.Tables.Count > 0 && oDSetWbs.Tables[0].Rows.Count > 0)
                                     {
-                                        // A new list is made for each row with a value, so only
-                                        // the last non-empty COUT_BY is kept and compared with the
-                                        // login name.
+                                        // Every non-empty COUT_BY is collected into one list and
+                                        // compared with the login name.
                                         for (Int32 iCountValue = 0; iCountValue < oDSetWbs.Tables[0].Rows.Count; iCountValue++)
                                         {
                                             if ((oDSetWbs.Tables[0].Rows[iCountValue]["COUT_BY"] != DBNull.Value) && (oDSetWbs.Tables[0].Rows[iCountValue]["COUT_BY"].ToString().Length > 0))
                                             {
-                                                oDocUserParams = new List<string>();
+                                                if (oDocUserParams == null)
+                                                    oDocUserParams = new List<string>();
                                                 oDocUserParams.Add(oDSetWbs.Tables[0].Rows[iCountValue]["COUT_BY"].ToString());
                                             }
                                         }
