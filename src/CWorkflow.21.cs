@@ -266,7 +266,8 @@ namespace PelvaNix
 										}
 
 										//sequence can be repeated only if user is waiting for approval
-										if (dtHolders.Select("STATUS <> " + (int)CEnumerator.Workflow.ApprovalStatus.WAITING + " AND SEQUENCE=" + inputSequence).Length == 1)
+										if (dtHolders.Select("STATUS <> " + (int)CEnumerator.Workflow.ApprovalStatus.WAITING + " AND SEQUENCE=" + inputSequence
+											+ " AND LOGIN_NAME <> '" + Convert.ToString(drGetRows[loRowCntr]["LOGIN_NAME"]).Replace("'", "''") + "'").Length > 0)
 										{
 											moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflow, (int)CEnumerator.Workflow.Errors.DuplicateSequenceNotAllowed, null, 1), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Err, null, CEnumerator.ReturnCode.Failure);
 											return lReturn;
