@@ -139,6 +139,7 @@ namespace PelvaNix
                                 sParams = new List<string>();
                                 sParams.Add(tools.GetObjectDescription(nObjectId, false));
                                 moBaton.Messages.Add(CMsgManager.GetMessage(ENUM.Modules.WFENGINE, (int)CMsgManager.ENUM_WFENGINE.WFFLUSHFAILEDCHECKINDOCSEXISTS, sParams, 1), string.Empty, -1, -1, string.Empty, 1, null, ENUM.MessageType.Fatal_Error, null, ENUM.ReturnCode.NotOK);
+                                return nReturnCode;
                             }
 
                             nReturnCode = ENUM.ReturnCode.OK;
@@ -177,6 +178,7 @@ namespace PelvaNix
                                 sParams = new List<string>();
                                 sParams.Add(tools.GetObjectDescription(nObjectId, false));
                                 moBaton.Messages.Add(CMsgManager.GetMessage(ENUM.Modules.WFENGINE, (int)CMsgManager.ENUM_WFENGINE.WFFLUSHFAILEDCHECKINDOCSEXISTS, sParams, 1), string.Empty, -1, -1, string.Empty, 1, null, ENUM.MessageType.Fatal_Error, null, ENUM.ReturnCode.NotOK);
+                                return nReturnCode;
                             }
 
                             nReturnCode = ENUM.ReturnCode.OK;
