@@ -220,9 +220,8 @@ namespace PelvaNix
                     default:
                         break;
                 }
-                // This adds a message but does not return. Later checks still run, and eRC can
-                // still end as Success.
-                if (!bIsLock)
+                // A locked object stops the operation with a Fatal message.
+                if (bIsLock)
                 {
                     arrReplace = new List<string>();
                     arrReplace.Add(Convert.ToString((CEnumerator.Objects)iObjectType));
@@ -230,6 +229,7 @@ namespace PelvaNix
                     CMsgManager.GetMessage(CEnumerator.Modules.BIZ_WORKFLOW, (int)CEnumerator.Workflow.Message.Activate_Cannot_Active_Object_Source_Already_In_Lock_Status, arrReplace, (int)CEnumerator.Languages.Default),
                     string.Empty, -1, -1, string.Empty, (int)CEnumerator.MessagePriority.MustResolve, null, CEnumerator.MessageType.Fatal,
                     null, CEnumerator.ReturnCode.ValidationError, null);
+                    return eRC;
                 }
                 //1.5
                 //get the current stage status
