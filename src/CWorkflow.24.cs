@@ -455,7 +455,8 @@ namespace PelvaNix
                     {
                         new CShortMessage(ref moBaton);
                     }
-                    return ReturnCode;
+                    if (ReturnCode != CEnumerator.ReturnCode.Success)
+                        return ReturnCode;
                 }                      
                 // Success is set before the write-back and the checklist. An exception after this
                 // point is logged in the catch, yet Success is still returned.
