@@ -436,7 +436,7 @@ namespace PelvaNix
 
           if (drBatchDel != null && drBatchDel.Length > 0)
           {
-            rows = dsAppConfig.Tables[0].AsEnumerable().Select(x => x.Field<int>("BATCH_DELEGATION_ID")).Distinct().ToList();
+            rows = drBatchDel.Select(x => x.Field<int>("BATCH_DELEGATION_ID")).Distinct().ToList();
           }
 
           int.TryParse(dsAppConfig.Tables[0].Rows[0]["SENT_TO_STAGE_ID"].ToString(), out initialstageId);
@@ -727,21 +727,22 @@ namespace PelvaNix
             }
             iexSQLList.Add(CSQLManager.GetSQL("WF_RUN_STAGE_STATUS", dsTemp));
             receiversCommentsId = -1;
-            if (!string.IsNullOrEmpty(oDsInput.Tables["INPUT_STAGES"].Rows[iStageIndex]["ROUTING_COMMENTS"].ToString()))
+            DataRow drInputStage = oDsInput.Tables["INPUT_STAGES"].Select("PROCESS_ID=" + processId)[iStageIndex];
+            if (!string.IsNullOrEmpty(drInputStage["ROUTING_COMMENTS"].ToString()))
             {
               if (oDsInput.Tables["INPUT_STAGES"].Columns.Contains("ROUTING_COMMENTS_ID")
-            && !string.IsNullOrEmpty(oDsInput.Tables["INPUT_STAGES"].Rows[iStageIndex]["ROUTING_COMMENTS_ID"].ToString())
-            && int.Parse(oDsInput.Tables["INPUT_STAGES"].Rows[iStageIndex]["ROUTING_COMMENTS_ID"].ToString()) > 0)
+            && !string.IsNullOrEmpty(drInputStage["ROUTING_COMMENTS_ID"].ToString())
+            && int.Parse(drInputStage["ROUTING_COMMENTS_ID"].ToString()) > 0)
               {
-                receiversCommentsId = int.Parse(oDsInput.Tables["INPUT_STAGES"].Rows[iStageIndex]["ROUTING_COMMENTS_ID"].ToString());
+                receiversCommentsId = int.Parse(drInputStage["ROUTING_COMMENTS_ID"].ToString());
               }
               else
               {
                 //Get the message content id
                 dsMessageContent = new DataSet();
                 iexParmList = new List<string>();
-                iexParmList.Add(oDsInput.Tables["INPUT_STAGES"].Rows[iStageIndex]["ROUTING_COMMENTS"].ToString().Length.ToString());
-                iexParmList.Add(oDsInput.Tables["INPUT_STAGES"].Rows[iStageIndex]["ROUTING_COMMENTS"].ToString());
+                iexParmList.Add(drInputStage["ROUTING_COMMENTS"].ToString().Length.ToString());
+                iexParmList.Add(drInputStage["ROUTING_COMMENTS"].ToString());
                 dsMessageContent = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Workflow, 175, iexParmList));
 
                 if (dsMessageContent != null && dsMessageContent.Tables.Count > 0 && dsMessageContent.Tables[0].Rows.Count > 0)
@@ -754,7 +755,7 @@ namespace PelvaNix
 
                   dsTemp = new DataSet();
                   CSQLManager.MakeParm(ref dsTemp, "MESSAGE_CONTENT_ID", CEnumerator.DBManager.DataTypes.Number, messageContentId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                  CSQLManager.MakeParm(ref dsTemp, "MESSAGE_CONTENT", CEnumerator.DBManager.DataTypes.Text, oDsInput.Tables["INPUT_STAGES"].Rows[iStageIndex]["ROUTING_COMMENTS"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                  CSQLManager.MakeParm(ref dsTemp, "MESSAGE_CONTENT", CEnumerator.DBManager.DataTypes.Text, drInputStage["ROUTING_COMMENTS"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                   CSQLManager.MakeParm(ref dsTemp, "OBJECT_ID", CEnumerator.DBManager.DataTypes.Number, iRunId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                   CSQLManager.MakeParm(ref dsTemp, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.Number, ((int)CEnumerator.Objects.Workflow).ToString(), CEnumerator.DBManager.DBOperators.Equal);
                   if (oDBManager.ExecuteSQL(CSQLManager.GetSQL("MESSAGE_CONTENT_MASTER", dsTemp)) != CEnumerator.ReturnCode.Success)
@@ -771,7 +772,7 @@ namespace PelvaNix
                   {
                     oDsInput.Tables["INPUT_STAGES"].Columns.Add("ROUTING_COMMENTS_ID", typeof(int));
                   }
-                  oDsInput.Tables["INPUT_STAGES"].Rows[iStageIndex]["ROUTING_COMMENTS_ID"] = receiversCommentsId;
+                  drInputStage["ROUTING_COMMENTS_ID"] = receiversCommentsId;
                   oDsInput.AcceptChanges();
                 }
               }
@@ -831,8 +832,8 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref dsTemp, "EXTERNAL_OPERATION_ID", CEnumerator.DBManager.DataTypes.Number, rowsResources[iResIndex]["EXTERNAL_OPERATION_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                 iexSQLList.Add(CSQLManager.GetSQL("WF_RUN_ROUTING_HISTORY", dsTemp));
 
-                rowsInputResources[iResIndex]["ROUTING_ID"] = iNewRoutingId;
-                rowsInputResources[iResIndex]["ROUTING_SUB_ID"] = iNextRoutingSubId + iResIndex;
+                rowsResources[iResIndex]["ROUTING_ID"] = iNewRoutingId;
+                rowsResources[iResIndex]["ROUTING_SUB_ID"] = iNextRoutingSubId + iResIndex;
               }
               iexParmList = new List<string>();
               iexParmList.Add(iRunId.ToString());
