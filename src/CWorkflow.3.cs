@@ -105,6 +105,8 @@ namespace PelvaNix
                 for (int i = 0; i < iMainTblRows; i++)
                 {
                     dsInput = new DataSet();
+                    bRadar = false;
+                    CancelHoldResources = default(CEnumerator.ReturnCode);
                     // If PROCESS_ID does not parse, iProcessId becomes 0, and that value is used
                     // for the single-process extract below.
                     long.TryParse(oDsSchema.Tables["INPUT_MAIN"].Rows[i]["PROCESS_ID"].ToString(), out iProcessId);
@@ -127,9 +129,8 @@ namespace PelvaNix
                             CDBManager oCdbManager = new CDBManager(ref moBaton);
                             if (oCdbManager.GetFieldValue("WF_RUN", "WF_TEAM_ID", ref iWFTeamId, wfTeam) == CEnumerator.ReturnCode.Success)
                             {
-                                // bRadar is set here but never cleared inside the batch loop.
-                                // After one Radar process is found, later processes in the same
-                                // batch also take the resource path.
+                                // bRadar is set here and cleared at the start of each batch row,
+                                // so only Radar processes take the resource path.
                                 if (GetWorkflowType(iWFTeamId) == CEnumerator.Workflow.WorkflowType.Radar)
                                 {
                                     bRadar = true;
@@ -175,9 +176,9 @@ namespace PelvaNix
                                         {
                                             // A login from the request counts as new only when the
                                             // stage has no row with the same login name. The name
-                                            // is put straight between quotes in the filter, so a
-                                            // name with a quote character changes the filter.
-                                            if (dsData1.Tables[0].Select("LOGIN_NAME = '" + dataRow[iResource]["LOGIN_NAME"].ToString() + "'").Length == 0)
+                                            // is put between quotes in the filter, with any quote
+                                            // character in it doubled.
+                                            if (dsData1.Tables[0].Select("LOGIN_NAME = '" + dataRow[iResource]["LOGIN_NAME"].ToString().Replace("'", "''") + "'").Length == 0)
                                             {
                                                 dtRow = resourcesToBeHeld.Tables["INPUT_RESOURCES"].NewRow();
                                                 dtRow["PROCESS_ID"] = 1;
@@ -205,7 +206,7 @@ namespace PelvaNix
                                             // INPUT_RESOURCES, not only this process's copy. A
                                             // login requested for any process in the batch stops
                                             // it being added again here.
-                                            if (oDsSchema.Tables["INPUT_RESOURCES"].Select("LOGIN_NAME = '" + drWorkflowResources[iResource]["LOGIN_NAME"].ToString() + "'").Length == 0)
+                                            if (oDsSchema.Tables["INPUT_RESOURCES"].Select("LOGIN_NAME = '" + drWorkflowResources[iResource]["LOGIN_NAME"].ToString().Replace("'", "''") + "'").Length == 0)
                                             {
                                                 dtRow = resourcesToBeHeld.Tables["INPUT_RESOURCES"].NewRow();
                                                 dtRow["PROCESS_ID"] = 1;
@@ -262,7 +263,7 @@ namespace PelvaNix
                                         // lists the same login with the same resource type. Only
                                         // stage logins missing from the request are marked with
                                         // code 2.
-                                        if (oDsSchema.Tables["INPUT_RESOURCES"].Select("RESOURCE_TYPE = 2" + " AND LOGIN_NAME = '" + dsData1.Tables[0].Rows[iResource]["LOGIN_NAME"].ToString() + "'").Length == 0)
+                                        if (oDsSchema.Tables["INPUT_RESOURCES"].Select("RESOURCE_TYPE = 2" + " AND LOGIN_NAME = '" + dsData1.Tables[0].Rows[iResource]["LOGIN_NAME"].ToString().Replace("'", "''") + "'").Length == 0)
                                         {
                                             dtRow = resourcesToBeHeld.Tables["INPUT_RESOURCES"].NewRow();
                                             dtRow["PROCESS_ID"] = 1;
@@ -288,7 +289,7 @@ namespace PelvaNix
                                 {
                                     for (int iResource = 0; iResource < dsData1.Tables[0].Rows.Count; iResource++)
                                     {
-                                        if (oDsSchema.Tables["INPUT_RESOURCES"].Select("RESOURCE_TYPE = 1 AND LOGIN_NAME = '" + dsData1.Tables[0].Rows[iResource]["LOGIN_NAME"].ToString() + "'").Length == 0)
+                                        if (oDsSchema.Tables["INPUT_RESOURCES"].Select("RESOURCE_TYPE = 1 AND LOGIN_NAME = '" + dsData1.Tables[0].Rows[iResource]["LOGIN_NAME"].ToString().Replace("'", "''") + "'").Length == 0)
                                         {
                                             dtRow = resourcesToBeHeld.Tables["INPUT_RESOURCES"].NewRow();
                                             dtRow["PROCESS_ID"] = 1;
@@ -315,9 +316,8 @@ namespace PelvaNix
                     }
                     #endregion
                     #endregion
-                    // CancelHoldResources is declared outside the batch loop. Once a resource step
-                    // fails, this operation is skipped for that process and for every later
-                    // process in the batch, because nothing resets the value before the next row.
+                    // CancelHoldResources is reset at the start of each batch row. Once a resource
+                    // step fails, this operation is skipped for that process only.
                     if (CancelHoldResources != CEnumerator.ReturnCode.Failure)
                     {
                         returnVal = WFOperations(eOperation, ref dsInput, oShortMessage);
