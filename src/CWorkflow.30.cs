@@ -620,7 +620,7 @@ namespace PelvaNix
 
                             //Fill Manually added by
                             if (oDsWFResources != null)
-                                arrRows = oDsWFResources.Tables[0].Select("LOGIN_NAME='" + drRemove[i]["LOGIN_NAME"].ToString() + "'" + " AND RESOURCE_TYPE=" + (int)Enumerator.Workflow.ResourceType.PrimaryResource);
+                                arrRows = oDsWFResources.Tables[0].Select("LOGIN_NAME='" + drRemove[i]["LOGIN_NAME"].ToString().Replace("'", "''") + "'" + " AND RESOURCE_TYPE=" + (int)Enumerator.Workflow.ResourceType.PrimaryResource);
                             if (arrRows != null && arrRows.Length == 0)
                             {
                                 CSQLManager.MakeParm(ref oDs, "MANUALLY_ADDED", Enumerator.DBManager.DataTypes.Number, "1", Enumerator.DBManager.DBOperators.Equal);
@@ -647,7 +647,7 @@ namespace PelvaNix
                         else if (Convert.ToInt32(drRemove[i]["RESOURCE_TYPE"].ToString()) == Convert.ToInt32(Enumerator.Workflow.ResourceType.CCResource))
                         {
                             if (oDsWFResources != null)
-                                arrRows = oDsWFResources.Tables[0].Select("LOGIN_NAME='" + drRemove[i]["LOGIN_NAME"].ToString() + "'" + " AND RESOURCE_TYPE=" + (int)Enumerator.Workflow.ResourceType.PrimaryResource);
+                                arrRows = oDsWFResources.Tables[0].Select("LOGIN_NAME='" + drRemove[i]["LOGIN_NAME"].ToString().Replace("'", "''") + "'" + " AND RESOURCE_TYPE=" + (int)Enumerator.Workflow.ResourceType.CCResource);
                             if (arrRows != null && arrRows.Length == 0)
                             {
                                 CSQLManager.MakeParm(ref oDs, "MANUALLY_ADDED", Enumerator.DBManager.DataTypes.Number, "1", Enumerator.DBManager.DBOperators.Equal);
@@ -1028,7 +1028,9 @@ namespace PelvaNix
                             dsSchema.AcceptChanges();
                         }
                     }
-                    oReturn = LogOperation(dsSchema, Enumerator.Workflow.Operations.Edit);
+                    Enumerator.ReturnCode oLogReturn = LogOperation(dsSchema, Enumerator.Workflow.Operations.Edit);
+                    if (oReturn == Enumerator.ReturnCode.Success)
+                        oReturn = oLogReturn;
 
                     LogOperation(iRunId, Enumerator.Workflow.Operations.Edit, oDsInputStage, 0, 0, iStageId);
                 }
