@@ -77,6 +77,10 @@ namespace PelvaNix
                     result.Add(oDsData.Tables["INPUT_MAIN"].Rows[i]["RUN_ID"].ToString());
                     result.Add(oDsData.Tables["INPUT_MAIN"].Rows[i]["ROUTING_ID"].ToString());
                     result.Add(oDsData.Tables["INPUT_MAIN"].Rows[i]["ROUTING_SUB_ID"].ToString());
+                    iSendToStage = -1;
+                    iBatchDelegationID = -1;
+                    sSentTo = string.Empty;
+                    iRouteSubType = -1;
 
                     oDs = new DataSet();
                     oDs = DBMgr.GetData(Wrench_SQLBank.CSQLManager.FilterFields(Wrench_SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.WORKFLOW, 5, result), "SENT_TO_STAGE_ID,BATCH_DELEGATION_ID,SENT_TO,ROUTE_SUB_TYPE"), false);
@@ -344,7 +348,7 @@ namespace PelvaNix
                                     CSQLManager.MakeParm(ref oDs, sColumnName, CEnumerator.DBManager.DataTypes.String, oDsInput.Tables["INPUT_ROUTING_DETAILS"].Rows[i]["VALUE"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                                     if (sColumnName == "STATUS")
                                     {
-                                        if (oDsInput.Tables["INPUT_ROUTING_DETAILS"].Rows[i]["VALUE"] == DBNull.Value)
+                                        if (oDsInput.Tables["INPUT_ROUTING_DETAILS"].Rows[i]["VALUE"] != DBNull.Value)
                                             int.TryParse(oDsInput.Tables["INPUT_ROUTING_DETAILS"].Rows[i]["VALUE"].ToString(), out iStageWFStatus);
                                     }
                                     else
@@ -434,7 +438,7 @@ namespace PelvaNix
                             sSqlList.Add(CSQLManager.GetSQL(CEnumerator.Modules.WORKFLOW, 1015, sInputParams));
                         }
 
-                        if (bSendingToStage)
+                        if (bSendingToStage && oDsSql != null && oDsSql.Tables.Count > 0 && oDsSql.Tables[0].Rows.Count > 0)
                         {
                             sInputParams = new List<string>();
                             sInputParams.Add(sSql);
