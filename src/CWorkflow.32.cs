@@ -375,7 +375,7 @@ namespace PelvaNix
                     }
 
                     //data preparation
-                    drTeamProps = oDsInput.Tables["INPUT_RESOURCES"].Select("STAGE_ID=" + dtCopiedFromService.Rows[0]["STAGE_ID"].ToString(), "RESOURCE_TYPE DESC");
+                    drTeamProps = oDsInput.Tables["INPUT_RESOURCES"]?.Select("STAGE_ID=" + dtCopiedFromService.Rows[0]["STAGE_ID"].ToString(), "RESOURCE_TYPE DESC");
                     if (drTeamProps != null)
                     {
                         iSubNextRoutingId = GetNextRoutingSubId(iRunID, drTeamProps.Length);
@@ -489,26 +489,26 @@ namespace PelvaNix
                             CSQLManager.MakeParm(ref dsParamValues, "ROUTE_SUB_TYPE", CEnumerator.DBManager.DataTypes.Integer, drTeamProps[i]["RESOURCE_TYPE"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                             lstArrSQL.Add(CSQLManager.GetSQL("WF_RUN_ROUTING_HISTORY", dsParamValues));
 
-                            if(int.Parse(oDsInput.Tables["INPUT_RESOURCES"].Rows[i]["RESOURCE_TYPE"].ToString()) == (int)CEnumerator.Workflow.ResourceType.User)
+                            if(int.Parse(drTeamProps[i]["RESOURCE_TYPE"].ToString()) == (int)CEnumerator.Workflow.ResourceType.User)
                             {
                                 dsParamValues = new DataSet();
                                 CSQLManager.MakeParm(ref dsParamValues, "RUN_ID", CEnumerator.DBManager.DataTypes.Integer, iRunID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                CSQLManager.MakeParm(ref dsParamValues, "STAGE_ID", CEnumerator.DBManager.DataTypes.Integer, oDsInput.Tables["INPUT_RESOURCES"].Rows[i]["STAGE_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                CSQLManager.MakeParm(ref dsParamValues, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.Text, oDsInput.Tables["INPUT_RESOURCES"].Rows[i]["LOGIN_NAME"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                CSQLManager.MakeParm(ref dsParamValues, "SEQUENCE", CEnumerator.DBManager.DataTypes.Integer, oDsInput.Tables["INPUT_RESOURCES"].Rows[i]["SEQUENCE"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                if (DateTime.TryParse(oDsInput.Tables["INPUT_RESOURCES"].Rows[i]["PLAN_DATE"].ToString(), out dtPlanDate))
+                                CSQLManager.MakeParm(ref dsParamValues, "STAGE_ID", CEnumerator.DBManager.DataTypes.Integer, drTeamProps[i]["STAGE_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                                CSQLManager.MakeParm(ref dsParamValues, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.Text, drTeamProps[i]["LOGIN_NAME"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                                CSQLManager.MakeParm(ref dsParamValues, "SEQUENCE", CEnumerator.DBManager.DataTypes.Integer, drTeamProps[i]["SEQUENCE"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                                if (DateTime.TryParse(drTeamProps[i]["PLAN_DATE"].ToString(), out dtPlanDate))
                                 {
                                     CSQLManager.MakeParm(ref dsParamValues, "PLAN_DATE", CEnumerator.DBManager.DataTypes.DateTimeType, dtPlanDate.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                                 }
                                 CSQLManager.MakeParm(ref dsParamValues, "SEND_MAIL", CEnumerator.DBManager.DataTypes.Integer, "0", CEnumerator.DBManager.DBOperators.Equal);
                                 lstArrSQL.Add(CSQLManager.GetSQL("WF_RUN_STAGE_RES_LIST", dsParamValues));
                             }
-                            else if (int.Parse(oDsInput.Tables["INPUT_RESOURCES"].Rows[i]["RESOURCE_TYPE"].ToString()) == (int)CEnumerator.Workflow.ResourceType.CC)
+                            else if (int.Parse(drTeamProps[i]["RESOURCE_TYPE"].ToString()) == (int)CEnumerator.Workflow.ResourceType.CC)
                             {
                                 dsParamValues = new DataSet();
                                 CSQLManager.MakeParm(ref dsParamValues, "RUN_ID", CEnumerator.DBManager.DataTypes.Integer, iRunID.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                CSQLManager.MakeParm(ref dsParamValues, "STAGE_ID", CEnumerator.DBManager.DataTypes.Integer, oDsInput.Tables["INPUT_RESOURCES"].Rows[i]["STAGE_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                                CSQLManager.MakeParm(ref dsParamValues, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.Text, oDsInput.Tables["INPUT_RESOURCES"].Rows[i]["LOGIN_NAME"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                                CSQLManager.MakeParm(ref dsParamValues, "STAGE_ID", CEnumerator.DBManager.DataTypes.Integer, drTeamProps[i]["STAGE_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                                CSQLManager.MakeParm(ref dsParamValues, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.Text, drTeamProps[i]["LOGIN_NAME"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                                 lstArrSQL.Add(CSQLManager.GetSQL("WF_RUN_STAGE_CC_RES_LIST", dsParamValues));
                             }
                         }
