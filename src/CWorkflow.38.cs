@@ -67,6 +67,7 @@ namespace PelvaNix
                 // CAN_FORWARD is compared with the Yes value of CEnumerator.Yearn; any other
                 // stored value counts as false.
                 lbCanForward = liCanForward == (int)CEnumerator.Yearn.Yes ? true : false;
+                rbCanforwardOnFailure = lbCanForward;
 
                 lsMessage = new List<string>();
                 lsMessage.Add(iRobosId.ToString());
@@ -81,7 +82,7 @@ namespace PelvaNix
                     ldrMapping = loScripts.Tables[0].Select("", "SP_PARAM_DET_ID ASC");
                     // Only the input rows belonging to this step, matched by ROBOS_ID, are copied
                     // into the lookup table used below.
-                    ldrInput = oDsInputData.Tables["INPUT_ROBOS"].Select("ROBOS_ID=" + iRobosId.ToString());
+                    ldrInput = oDsInputData == null ? null : oDsInputData.Tables["INPUT_ROBOS"].Select("ROBOS_ID=" + iRobosId.ToString());
 
                     if (ldrInput != null && ldrInput.Length > 0)
                     {
