@@ -259,6 +259,9 @@ namespace PelvaNix
                         for (int i = 0; i < oDs.Tables[0].Rows.Count; i++)
                         {
                             sDescription = string.Empty;
+                            iRevNo = 0;
+                            iVersionNo = 0;
+                            sDocNo = string.Empty;
                             // The object type name from the query is turned into a numeric id.
                             // Rows that yield a negative id are skipped and get no log entry.
                             int.TryParse(CSQLManager.GetObjectTypeId(oDs.Tables[0].Rows[i]["OBJECT_TYPE"].ToString().Trim()).ToString(), out nObjectType);
@@ -268,9 +271,8 @@ namespace PelvaNix
 
                                 #region PART_BINDING
                                 // Only Document and Task read their properties. iRevNo, iVersionNo
-                                // and sDocNo are declared outside the loop, so for other types
-                                // they hold whatever was last assigned. On the first row that is
-                                // 0, 0 and an empty string.
+                                // and sDocNo are reset for every row, so for other types they
+                                // are 0, 0 and an empty string.
                                 switch (nObjectType)
                                 {
                                     case (int)CEnumerator.WorkflowObjects.Document:
@@ -454,12 +456,14 @@ namespace PelvaNix
                                                 // Only user-type resources are listed. oDtResource
                                                 // is replaced by the filtered copy, so later rows in
                                                 // this loop see only user rows.
-                                                oDtResource = oDtResource.Select("RESOURCE_TYPE=" + (int)CEnumerator.ResourceType.User).CopyToDataTable();
+                                                oRows = oDtResource.Select("RESOURCE_TYPE=" + (int)CEnumerator.ResourceType.User);
+                                                oDtResource = oRows.Length > 0 ? oRows.CopyToDataTable() : oDtResource.Clone();
                                                 for (int r = 0; r < oDtResource.Rows.Count; r++)
                                                 {
                                                     oStrUserlist.Add(oDtResource.Rows[r]["LOGIN_NAME"].ToString());
                                                 }
-                                                sDescription = sObjectType + "is sent to '" + String.Join(",", oStrUserlist.ToArray()) + "'.";
+                                                if (oStrUserlist.Count > 0)
+                                                    sDescription = sObjectType + "is sent to '" + String.Join(",", oStrUserlist.ToArray()) + "'.";
                                             }
                                             // This is the fallback when the workflow is not
                                             // parallel or no resources were passed: the entry
@@ -489,7 +493,8 @@ namespace PelvaNix
                                                 if (eWorkflowType == CEnumerator.Workflow.WorkflowType.Parallel && oDtResource != null && oDtResource.Rows.Count > 0)
                                                 {
                                                     oStrUserlist = new List<string>();
-                                                    oDtResource = oDtResource.Select("RESOURCE_TYPE=" + (int)CEnumerator.ResourceType.User).CopyToDataTable();
+                                                    oRows = oDtResource.Select("RESOURCE_TYPE=" + (int)CEnumerator.ResourceType.User);
+                                                    oDtResource = oRows.Length > 0 ? oRows.CopyToDataTable() : oDtResource.Clone();
                                                     for (int r = 0; r < oDtResource.Rows.Count; r++)
                                                     {
                                                         oStrUserlist.Add(oDtResource.Rows[r]["LOGIN_NAME"].ToString());
@@ -497,7 +502,8 @@ namespace PelvaNix
                                                     // sDesc supplies the verb, for example "Task is
                                                     // Redirected to 'a,b'." for a parallel redirect with
                                                     // users a and b.
-                                                    sDescription = sObjectType + "is " + sDesc + " to '" + String.Join(",", oStrUserlist.ToArray()) + "'.";
+                                                    if (oStrUserlist.Count > 0)
+                                                        sDescription = sObjectType + "is " + sDesc + " to '" + String.Join(",", oStrUserlist.ToArray()) + "'.";
                                                 }
                                                 if (sDescription.Length == 0)
                                                 {
