@@ -37,7 +37,7 @@ namespace PelvaNix
 
                 if (iRowCount > 0)
                 {
-                    sTopRowClause = "TOP " + iRowCount;
+                    sTopRowClause = "TOP " + iRowCount + " ";
                 }
                 sFieldList = sTopRowClause + sFieldList;
                 roColumnList = new List<string> ();
