@@ -2,6 +2,7 @@ using System;
 using Wrench_Shared;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using Wrench_MessageBank;
 using Wrench_SQLBank;
 using Wrench_Utilities;
@@ -138,9 +139,9 @@ namespace PelvaNix
                         }
                     }
                     roDsData = null;
-                    // The decimal is passed as text through ToString, so its format follows the
-                    // current culture.
-                    CSQLManager.MakeParm(ref roDsData, "PERCENTAGE_PROGRESS", CEnumerator.DBManager.DataTypes.Double, ldPercentComp.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                    // The decimal is passed as text through ToString, formatted with the
+                    // invariant culture.
+                    CSQLManager.MakeParm(ref roDsData, "PERCENTAGE_PROGRESS", CEnumerator.DBManager.DataTypes.Double, ldPercentComp.ToString(CultureInfo.InvariantCulture), CEnumerator.DBManager.DBOperators.Equal);
                     lsSetSTMT = CSQLManager.GetSetStatement(moBaton.clientTimeZone, roDsData);
                     loMsgParam = new List<string>();
                     loMsgParam.Add(lsSetSTMT);
@@ -157,7 +158,7 @@ namespace PelvaNix
                     }
                     else
                     {
-                        loMsgParam.Add(ldPercentComp.ToString());
+                        loMsgParam.Add(ldPercentComp.ToString(CultureInfo.InvariantCulture));
                         lsQuery = CSQLManager.GetSQL(CEnumerator.Modules.WorkFlow, 1011, loMsgParam);
                         reReturnCode = roManager.ExecuteSQL(lsQuery);
                     }
@@ -167,8 +168,8 @@ namespace PelvaNix
             catch (Exception roEbubble)
             {
                 // Exceptions are not rethrown. The error text is added to the baton's messages,
-                // and the method returns whatever return code was last assigned. That is Fail if
-                // the failure came before any database call.
+                // and the method returns Fail.
+                reReturnCode = CEnumerator.ReturnCode.Fail;
                 loMsgParam = new List<string>();
                 loMsgParam.Add(roEbubble.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WorkFlow, 1, loMsgParam));
