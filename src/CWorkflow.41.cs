@@ -165,7 +165,7 @@ namespace PelvaNix
                                 // Rejects an assignee who already has a history row of the same
                                 // type on this stage with a status other than YetToComplete.
                                 if (oDSStageEmailMatch.Tables[0].Select("ISNULL(USERDISABLED,0) = 0 AND ROUTE_SUB_TYPE =" + oDTValidInputs.Rows[Inp]["RESOURCE_TYPE"].ToString() +
-                                    " AND SENT_TO='" + oDTValidInputs.Rows[Inp]["LOGIN_NAME"].ToString() + "'" + "AND STATUS <> " + (int)CEnumerator.WorkflowStatus.YetToComplete).Length == 0)
+                                    " AND SENT_TO='" + oDTValidInputs.Rows[Inp]["LOGIN_NAME"].ToString().Replace("'", "''") + "'" + "AND STATUS <> " + (int)CEnumerator.WorkflowStatus.YetToComplete).Length == 0)
                                 {
                                     // The pending (STATUS 0) history rows of this slot. The first
                                     // one is the recipient that the input will replace.
@@ -179,11 +179,11 @@ namespace PelvaNix
                                         // Counts whether the name is already in the stage's group
                                         // list (table 1) or domain account list (table 2). A
                                         // Routing-type resource is never counted.
-                                        liResUserCount = oDSStageEmailMatch.Tables[1].Select("LOGIN_NAME='" + oDTValidInputs.Rows[Inp]["LOGIN_NAME"].ToString() + "'").Length;
+                                        liResUserCount = oDSStageEmailMatch.Tables[1].Select("LOGIN_NAME='" + oDTValidInputs.Rows[Inp]["LOGIN_NAME"].ToString().Replace("'", "''") + "'").Length;
                                     }
                                     else if (liResType == (int)CEnumerator.Workflow.ResourceType.DomainAccounts)
                                     {
-                                        liResUserCount = oDSStageEmailMatch.Tables[2].Select("LOGIN_NAME='" + oDTValidInputs.Rows[Inp]["LOGIN_NAME"].ToString() + "'").Length;
+                                        liResUserCount = oDSStageEmailMatch.Tables[2].Select("LOGIN_NAME='" + oDTValidInputs.Rows[Inp]["LOGIN_NAME"].ToString().Replace("'", "''") + "'").Length;
                                     }
                                     else if (liResType == (int)CEnumerator.Workflow.ResourceType.Routing)
                                     {
@@ -196,11 +196,11 @@ namespace PelvaNix
                                         if (liResType == (int)CEnumerator.Workflow.ResourceType.Groups)
                                         {
                                             oDRArrGroups =
-                                            oDSStageEmailMatch.Tables[1].Select("LOGIN_NAME='" + (oDRArr != null && oDRArr.Length > 0 ? oDRArr[0]["SENT_TO"].ToString() : "") + "'");
+                                            oDSStageEmailMatch.Tables[1].Select("LOGIN_NAME='" + (oDRArr != null && oDRArr.Length > 0 ? oDRArr[0]["SENT_TO"].ToString().Replace("'", "''") : "") + "'");
                                         }
                                         else if (liResType == (int)CEnumerator.Workflow.ResourceType.DomainAccounts)
                                         {
-                                            oDRArrGroups = oDSStageEmailMatch.Tables[2].Select("LOGIN_NAME='" + (oDRArr != null && oDRArr.Length > 0 ? oDRArr[0]["SENT_TO"].ToString() : "") + "'");
+                                            oDRArrGroups = oDSStageEmailMatch.Tables[2].Select("LOGIN_NAME='" + (oDRArr != null && oDRArr.Length > 0 ? oDRArr[0]["SENT_TO"].ToString().Replace("'", "''") : "") + "'");
                                         }
                                         // Only the first input row of a slot overwrites the
                                         // pending recipient in place, and the matching group or
@@ -285,7 +285,7 @@ namespace PelvaNix
                                         // Groups are tracked in table 1 and domain accounts in
                                         // table 2. A name already there is a duplicate. Otherwise
                                         // it is added so later requests in the same input see it.
-                                        if (oDSStageEmailMatch.Tables[1].Select("LOGIN_NAME='" + oDTUniqueSubIDInput.Rows[i]["LOGIN_NAME"].ToString() + "'").Length == 0)
+                                        if (oDSStageEmailMatch.Tables[1].Select("LOGIN_NAME='" + oDTUniqueSubIDInput.Rows[i]["LOGIN_NAME"].ToString().Replace("'", "''") + "'").Length == 0)
                                         {
                                             oDR = oDSStageEmailMatch.Tables[1].NewRow();
 
@@ -306,7 +306,7 @@ namespace PelvaNix
                                     }
                                     if (Convert.ToInt32(oDTUniqueSubIDInput.Rows[i]["RESOURCE_TYPE"]) == Convert.ToInt32(CEnumerator.Workflow.ResourceType.DomainAccounts))
                                     {
-                                        if (oDSStageEmailMatch.Tables[2].Select("LOGIN_NAME='" + oDTUniqueSubIDInput.Rows[i]["LOGIN_NAME"].ToString() + "'").Length == 0)
+                                        if (oDSStageEmailMatch.Tables[2].Select("LOGIN_NAME='" + oDTUniqueSubIDInput.Rows[i]["LOGIN_NAME"].ToString().Replace("'", "''") + "'").Length == 0)
                                         {
                                             oDR = oDSStageEmailMatch.Tables[2].NewRow();
 
@@ -336,7 +336,7 @@ namespace PelvaNix
                                     //Actual ADD
 
                                     if (oDSStageEmailMatch.Tables[0].Select("ISNULL(USERDISABLED,0) = 0 AND ROUTE_SUB_TYPE=" + Convert.ToInt32(oDTUniqueSubIDInput.Rows[i]["RESOURCE_TYPE"]) +
-                                        " AND SENT_TO='" + oDTUniqueSubIDInput.Rows[i]["LOGIN_NAME"].ToString() + "'" + " AND ROUTING_ID =" + liRoutingID + " AND STATUS <> " + (int)CEnumerator.WorkflowStatus.YetToComplete).Length == 0)
+                                        " AND SENT_TO='" + oDTUniqueSubIDInput.Rows[i]["LOGIN_NAME"].ToString().Replace("'", "''") + "'" + " AND ROUTING_ID =" + liRoutingID + " AND STATUS <> " + (int)CEnumerator.WorkflowStatus.YetToComplete).Length == 0)
                                     {
                                         oDR = oDSStageEmailMatch.Tables[0].NewRow();
                                         oDR["SENT_TO"] = oDTUniqueSubIDInput.Rows[i]["LOGIN_NAME"].ToString();
@@ -383,6 +383,7 @@ namespace PelvaNix
                             {
                                 liRoutingSubId = 0;
                                 int.TryParse(oDTUniqueSubIDInput.Rows[i]["ROUTING_SUB_ID"].ToString(), out liRoutingSubId);
+                                oDRArr = null;
 
                                 if (liStageStatusCompleteOrPartial == 1)
                                 {
@@ -393,8 +394,8 @@ namespace PelvaNix
                                         + oDTUniqueSubIDInput.Rows[i]["RESOURCE_TYPE"].ToString() + "AND STATUS<>0");
 
                                 }
-                                // When the stage is not complete or partial, oDRArr keeps whatever
-                                // the earlier passes left in it.
+                                // When the stage is not complete or partial, oDRArr stays empty
+                                // and the target is reported as missing.
                                 if (oDRArr != null && oDRArr.Length > 0)
                                 {
                                     oDRArr[0]["STATUS"] = 0;
@@ -409,8 +410,8 @@ namespace PelvaNix
                                 }
 
                                 // Updating is refused once the stage has final approval. The
-                                // failure sets lbNoReopensJustAdd, which gates only the DELETE
-                                // pass and is not part of the returned result.
+                                // failure sets lbNoReopensJustAdd, which gates the DELETE
+                                // pass and is part of the returned result.
                                 if (liApprovalofStage == 1)
                                 {
                                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflow, (int)CEnumerator.WorkflowException.Validation_User_To_Be_Updated_When_Stage_Complete, null, 1),
@@ -440,9 +441,10 @@ namespace PelvaNix
                                 liRoutingSubId = 0;
                                 int.TryParse(oDTUniqueSubIDInput.Rows[i]["ROUTING_SUB_ID"].ToString(), out liRoutingSubId);
 
-                                // Reset to 0 for each row, so that on an incomplete stage the
-                                // removal below is still considered.
+                                // Reset for each row, so that only this row's lookup decides
+                                // the removal below.
                                 liRoutingHistoryStatus = 0;
+                                oDRArr = null;
 
                                 if (liStageStatusCompleteOrPartial == 1)
                                 {
@@ -507,7 +509,7 @@ namespace PelvaNix
                                 }
                                 // The group also leaves the in-memory assignee list, so the count
                                 // checked after this loop reflects the removal.
-                                oDRArrGroups = oDSStageEmailMatch.Tables[1].Select("LOGIN_NAME ='" + oDTUniqueSubIDInput.Rows[i]["LOGIN_NAME"].ToString() + "'");
+                                oDRArrGroups = oDSStageEmailMatch.Tables[1].Select("LOGIN_NAME ='" + oDTUniqueSubIDInput.Rows[i]["LOGIN_NAME"].ToString().Replace("'", "''") + "'");
 
                                 if (oDRArrGroups != null && oDRArrGroups.Length > 0)
                                 {
@@ -582,8 +584,9 @@ namespace PelvaNix
             catch (Exception oEx)
             {
 
-                // Any exception becomes an error message holding its text. The flags keep their
-                // current values.
+                // Any exception becomes an error message holding its text, and the check
+                // fails.
+                lbConfirmResourceType = false;
                 oSubs = new List<string>();
                 oSubs.Add(oEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Workflow, (int)CEnumerator.WorkflowException.Misc_OperationFailedWithError,
@@ -615,9 +618,9 @@ namespace PelvaNix
                 oDRArrComplete = null;
                 oDRArrGroups = null;
             }
-            // Non-short-circuit AND, so every flag is evaluated. All four must be true for
+            // Non-short-circuit AND, so every flag is evaluated. All five must be true for
             // Success.
-            rbIsSuccess = lbConfirmResourceType & lbNoSameResource & lbOneUserWithReassign & lbFlexibleWorkflow;
+            rbIsSuccess = lbConfirmResourceType & lbNoSameResource & lbOneUserWithReassign & lbFlexibleWorkflow & lbNoReopensJustAdd;
             if (!rbIsSuccess)
             {
                 return CEnumerator.ReturnCode.Error;
