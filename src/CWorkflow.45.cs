@@ -228,8 +228,9 @@ namespace PelvaNix
                         odicNotificationContents.Add(sKeyTag_ProjectDesc, odsData.Tables[0].Rows[0]["OrderName"].ToString());
                     }
 
-                    // An empty or blank stage name adds no "completed stage" row.
-                    if (sCurrStageName.Trim().Length > 0)
+                    // An empty or blank stage name, or a type with no stage label (DCR), adds no
+                    // "completed stage" row.
+                    if (sCurrStageName.Trim().Length > 0 && sKeyTag_CurrentStageName.Length > 0)
                     {
                         odicNotificationContents.Add(sKeyTag_CurrentStageName, sCurrStageName);
                     }
