@@ -244,7 +244,7 @@ namespace PelvaNix
 
                 if (iRowCount > 0)
                 {
-                    sTopField = "TOP " + iRowCount;
+                    sTopField = "TOP " + iRowCount + " ";
                 }
 
                 oListRetParams = new List<string>();
