@@ -532,8 +532,8 @@ namespace PelvaNix
             {
                 ////Catch all errors from this process
                 sParam = new System.Collections.Generic.List<string>();
-                // Exceptions are swallowed into the baton messages. eRet then returns whatever
-                // value it held when the throw happened, which may be Success.
+                // Exceptions are swallowed into the baton messages and ProcessingError is returned.
+                eRet = CEnumerator.ReturnCode.ProcessingError;
                 sParam.Add(exc.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.OTM
                     , (int)CEnumerator.MessageTypes.OTM.BizLogic
@@ -735,9 +735,9 @@ namespace PelvaNix
                         oSMSContentValues.Add(sProjectNameTypeName, oDsSMS.Tables[0].Rows[0][CEnumerator.Projects.PROJECT_NAME.ToString()].ToString());
                     }
 
-                    // The due-date check is made against oDt, which is created empty and never
-                    // filled. The DUE DATE key is therefore not added from this query.
-                    if (oDt.Columns.Contains(CEnumerator.TransactionMain.DUE_DATE.ToString()))
+                    // The DUE DATE key is added only when the query result has a due date.
+                    if (oDsSMS.Tables[0].Columns.Contains(CEnumerator.TransactionMain.DUE_DATE.ToString())
+                        && oDsSMS.Tables[0].Rows[0][CEnumerator.TransactionMain.DUE_DATE.ToString()] != DBNull.Value)
                     {
                         // MMMM d renders a date as month name and day, for example March 5 for the
                         // fifth of March.
