@@ -100,6 +100,15 @@ namespace PelvaNix
                         int iSrcStageId = addtionalInfo["SOURCE_STAGE_ID"].ConvertAll<int>(int.Parse).FirstOrDefault();
                     }
                 }
+                else
+                {
+                    addtionalInfo = new Dictionary<string, List<string>>()
+                    {
+                        { "WF_TEAM_ID", null },
+                        { "DESTINATION_STAGE_ID", null },
+                        { "SOURCE_STAGE_ID", null }
+                    };
+                }
                 #endregion
 
                 CDBManager db = new CDBManager(ref moBaton);
