@@ -189,17 +189,17 @@ namespace PelvaNix
             {
                 oDiagnosis.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start);
 
-                // The null check does not leave the method either. The code after the if/else
-                // chain still runs, and the first access to the input tables after it raises an
-                // exception, which the catch turns into a TS_ERROR message.
+                // A null input or a run or routing id that does not parse logs a TS_NULL_DATA
+                // message and leaves the method with Error.
                 if (oDsInput == null)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, (int)CBizLogicConstants.TS_NULL_DATA), "", -1, -1, "", (int)CEnumerator.MsgType.DET, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Error, null);
-
+                    return oReturnCode;
                 }
                 else if (!(int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["RUN_ID"].ToString(), out lnRunId) && int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ROUTING_ID"].ToString(), out lnRoutingId)))
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, (int)CBizLogicConstants.TS_NULL_DATA), "", -1, -1, "", (int)CEnumerator.MsgType.DET, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Error, null);
+                    return oReturnCode;
                 }
 
                 ///validate autoroute
