@@ -43,10 +43,8 @@ namespace PelvaNix
                     if (oWFDetailsRequest.objectProperties[liProp].PROPERTY is string && oWFDetailsRequest.objectProperties[liProp].PROPERTY.ToUpper() == "OBJECT_TYPE" && oWFDetailsRequest.objectProperties[liProp].PROPERTY_VALUE is long)
                         lIFOType = oWFDetailsRequest.objectProperties[liProp].PROPERTY_VALUE;
                 }
-                // The request is rejected only when both the id is below 1 and the type is
-                // negative; a request with just one of them missing passes and is queried with -1
-                // in its place.
-                if (lIFOId < (long)1 && lIFOType < (long)0)
+                // The request is rejected when the id is below 1 or the type is negative.
+                if (lIFOId < (long)1 || lIFOType < (long)0)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BIZLOGIC_WORKFLOW, (int)Wrench_Shared.CEnumerator.WorkflowErrors.MSG_INPUT_VIOLATION, null, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.ERROR, null, Wrench_Shared.CEnumerator.ReturnCode.NO_MESSAGE, null);
                     moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ReturnCode.FAILURE;
@@ -71,6 +69,7 @@ namespace PelvaNix
                 moMsgs = new List<string>();
                 moMsgs.Add(ex.Message);
                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.BIZLOGIC_WORKFLOW, (int)Wrench_Shared.CEnumerator.WorkflowErrors.MSG_GENERAL_ERROR, moMsgs, 1), "", -1, -1, "", 1, null, Wrench_Shared.CEnumerator.MessageType.ERROR, null, Wrench_Shared.CEnumerator.ReturnCode.NO_MESSAGE, null);
+                moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ReturnCode.FAILURE;
                 goto FunctionReturn;
             }
             finally
@@ -233,6 +232,7 @@ namespace PelvaNix
                                 oTaskDataset.AcceptChanges();
                                 if (moWBS.ManageTask(ref oTaskDataset, Wrench_Shared.CEnumerator.Task.Operations.Update)!= Wrench_Shared.CEnumerator.ReturnCode.SUCCESS)
                                 {
+                                    oReturn = Wrench_Shared.CEnumerator.ReturnCode.FAILURE;
                                     return oReturn;
                                 }
                             }
