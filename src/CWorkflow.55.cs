@@ -81,6 +81,8 @@ namespace PelvaNix
                             {
                                 if (iTeamId > 1)
                                 {
+                                    sMessageSub = string.Empty;
+                                    sMessageBody = string.Empty;
                                     oParams = new List<string>();
                                     oParams.Add(iTeamId.ToString());
                                     oParams.Add(iStageId.ToString());
@@ -115,7 +117,12 @@ namespace PelvaNix
                                             sMessageSub = sInMsg[0];
                                             if (sMessageSub.Length > 250)
                                             {
-                                                sMessageSub = sMessageSub.Substring(0, 250) + "...";
+                                                sMessageSub = sMessageSub.Substring(0, 250);
+                                                if ((sMessageSub.Length - sMessageSub.TrimEnd('\'').Length) % 2 == 1)
+                                                {
+                                                    sMessageSub = sMessageSub.Substring(0, 249);
+                                                }
+                                                sMessageSub = sMessageSub + "...";
                                             }
                                         }
 
@@ -195,8 +202,8 @@ namespace PelvaNix
                                 oDsRoutingDetails.Tables["MAIL_DETAILS"].Columns.Add("SUBJECT", typeof(string));
                                 oDsRoutingDetails.Tables["MAIL_DETAILS"].Columns.Add("MESSAGE", typeof(string));
                                 oDsRoutingDetails.Tables["MAIL_DETAILS"].Rows.Add();
-                                oDsRoutingDetails.Tables["MAIL_DETAILS"].Rows[0]["SUBJECT"]= sMessageSub;
-                                oDsRoutingDetails.Tables["MAIL_DETAILS"].Rows[0]["MESSAGE"]= sMessageBody;
+                                oDsRoutingDetails.Tables["MAIL_DETAILS"].Rows[0]["SUBJECT"]= sMessageSub.Replace("''", "'");
+                                oDsRoutingDetails.Tables["MAIL_DETAILS"].Rows[0]["MESSAGE"]= sMessageBody.Replace("''", "'");
 
                             }
 
