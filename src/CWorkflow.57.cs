@@ -299,10 +299,13 @@ namespace PelvaNix
 
                 }
 
-                ioDataSet.Tables[0].AcceptChanges();
+                if (ioDataSet != null && ioDataSet.Tables.Count > 0)
+                {
+                    ioDataSet.Tables[0].AcceptChanges();
 
-                ioDataSet.Tables[0].TableName = "WF_COMMENT_LOG_DETAILS";
-                oDataResponse = objUtility.ConvertDataSetToDataResponse(ioDataSet);
+                    ioDataSet.Tables[0].TableName = "WF_COMMENT_LOG_DETAILS";
+                    oDataResponse = objUtility.ConvertDataSetToDataResponse(ioDataSet);
+                }
 
                 moBaton.Messages.ProcessStatus = Convert.ToInt32(CEnumerator.ProcessStatus.Success);
 
@@ -312,6 +315,7 @@ namespace PelvaNix
                 lioMessageSubstituteText = new List<string>();
                 lioMessageSubstituteText.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WORKFLOW, (int)CEnumerator.WORKFLOW.GENERAL_ERROR, lioMessageSubstituteText));
+                moBaton.Messages.ProcessStatus = Convert.ToInt32(CEnumerator.ProcessStatus.Error);
             }
             finally
             {
