@@ -109,7 +109,7 @@ namespace PelvaNix
                     return Wrench_Shared.CEnumerator.ReturnCode.FAILURE;
                 }
 
-                if (((int)eOperation >= 0) && eOperation == Wrench_Shared.CEnumerator.Workflow.Operations.Routing && (!oDsInput.Tables[0].Columns.Contains("ADD_UPDATE_DELETE_REOPEN")))
+                if (((int)eOperation >= 0) && eOperation == Wrench_Shared.CEnumerator.Workflow.Operations.Routing && oDsInput != null && (!oDsInput.Tables[0].Columns.Contains("ADD_UPDATE_DELETE_REOPEN")))
                 {
                     return eReturnCode;
                 }
@@ -258,6 +258,7 @@ namespace PelvaNix
                 List<string> ReplaceValues = new List<string>();
                 ReplaceValues.Add(ex.Message);
                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.WORKFLOW, (int)Wrench_Shared.CEnumerator.Search.MessageCodes.ERROR_GETTING_WF_RUN_STAGE_RESOURCE_LIST, ReplaceValues, (int)Wrench_Shared.CEnumerator.Search.Messages.WFRunStageResourceList));
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {
