@@ -379,7 +379,7 @@ namespace PelvaNix
                 {
                     rParam = new List<string>();
                     rParam.Add(iRobosId.ToString());
-                    oDsTable = new CDBManager(ref this.moBaton).GetData(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.Workflow, (int)CWorkflow.Robos.GetRobosInputs, rParam), "PARAM_NAME,ROBOS_ID"));
+                    oDsTable = new CDBManager(ref this.moBaton).GetData(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.Workflow, (int)CWorkflow.Robos.GetRobosInputs, rParam), "PARAM_NAME,ROBOS_ID,PARAM_ID"));
                     if (oDsTable != null && oDsTable.Tables.Count>0 && oDsTable.Tables[0].Rows.Count>0)
                     {
                         for(int i = 0; i < oDsTable.Tables[0].Rows.Count; i++)
@@ -389,10 +389,10 @@ namespace PelvaNix
                             // parameter must have a non-null value.
                             if (oDsTable.Tables[0].Rows[i]["PARAM_NAME"].ToString() != "RUN_ID" && oDsTable.Tables[0].Rows[i]["PARAM_NAME"].ToString() != "ROUTING_ID")
                             {
-                                // The filter matches on ROBOS_ID and non-null PARAM_VAL only, not
-                                // on PARAM_NAME, so any one filled value for that id satisfies
-                                // every declared parameter.
-                                rRows = oDtInputRobos.Select("ROBOS_ID=" + oDsTable.Tables[0].Rows[i]["ROBOS_ID"].ToString() + " AND PARAM_VAL IS NOT NULL");
+                                // The filter matches on ROBOS_ID, PARAM_ID (the input rows carry the
+                                // parameter's id, not its name) and non-null PARAM_VAL, so each
+                                // declared parameter needs its own filled value.
+                                rRows = oDtInputRobos.Select("ROBOS_ID=" + oDsTable.Tables[0].Rows[i]["ROBOS_ID"].ToString() + " AND PARAM_ID=" + oDsTable.Tables[0].Rows[i]["PARAM_ID"].ToString() + " AND PARAM_VAL IS NOT NULL");
                                 if (rRows == null || rRows.Length == 0)
                                 {
                                     blnAvailable = false;
