@@ -79,8 +79,11 @@ namespace PelvaNix
                 sFileShareName = sFileShareNameText;
             }
 
-            catch (Exception)
+            catch (Exception error)
             {
+                List<string> oError = new List<string>();
+                oError.Add(error.Message);
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_XCHANGE, 1, oError));
             }
             finally
             {
