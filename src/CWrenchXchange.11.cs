@@ -344,8 +344,8 @@ namespace PelvaNix
                             // details reported above stay on the exchange service.
                             if (xchangeFileInfo.Where(x => x.fileURL.Length > 0).ToList().Count == xchgFileCount)
                             {
-                                // The case item's status is changed only for CaseItem objects. The
-                                // result of this update is not checked.
+                                // The case item's status is changed only for CaseItem objects. If
+                                // this update fails, the method stops with Error.
                                 if (objectType == (int)CEnumerator.XChangeStatus.CaseItem_Object)
                                 {
                                     sSQL = new List<string>();
@@ -356,7 +356,10 @@ namespace PelvaNix
                                     parameters1.Add(3.ToString());
                                     sSQL.Add(CSQLManager.GetSQL(CEnumerator.Modules.CASEITEM, (int)CEnumerator.CIItem.UpdateXchangeStatus, parameters1));
 
-                                    moDB.ExecuteSQL(sSQL);
+                                    if (moDB.ExecuteSQL(sSQL) == CEnumerator.ReturnCode.Error)
+                                    {
+                                        return returnInt;
+                                    }
                                 }
 
                                 ods = new DataSet();
