@@ -80,7 +80,7 @@ namespace PelvaNix
                         else if (dataRequest.objectProperties[i].PROPERTY.ToUpper() == "OBJECT_MORE_INFO_TYPE" && dataRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<int>>() is List<int>)
                         {
                             llXchangeCodes = new List<long>();
-                            llXchangeCodes.AddRange(dataRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<long>>());
+                            llXchangeCodes.AddRange(((List<int>)dataRequest.objectProperties[i].PROPERTY_VALUE.ToObject<List<int>>()).Select(x => (long)x));
                         }
                     }
                 }
