@@ -94,6 +94,7 @@ namespace PelvaNix
                 }
 
                 if (lsQueries.Count > 0 && DBManager.ExecuteSQL(lsQueries) == CEnumerator.ReturnCode.CheckErrorMessagesCollection) return iRetVal;
+                iRetVal = CEnumerator.ReturnCode.OperationSuccessful;
             }
             catch (Exception ex)
             {
