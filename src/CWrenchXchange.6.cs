@@ -238,14 +238,15 @@ namespace PelvaNix
                         sTransmittalRefNo = mDsSQL.Tables[0].Rows[0]["TRANS_REF_NO"].ToString();
                         sTransmittalDesc = mDsSQL.Tables[0].Rows[0]["TRANS_DESC"].ToString();
 
-                        // This counts distinct receiver systems other than the sender. The loop
-                        // below then reads that many rows of Tables[1] by position.
-                        iReceiversCount = (from x in mDsSQL.Tables[1].AsEnumerable()
+                        // This collects distinct receiver systems other than the sender. The loop
+                        // below then checks each of them.
+                        var lstReceiverIds = (from x in mDsSQL.Tables[1].AsEnumerable()
                                            where x.Field<String>("SYSTEM_ID") != sSysId
-                                           select x.Field<string>("SYSTEM_ID")).Distinct().ToList().Count;
+                                           select x.Field<string>("SYSTEM_ID")).Distinct().ToList();
+                        iReceiversCount = lstReceiverIds.Count;
                         for (var j = 0; j < iReceiversCount; j++)
                         {
-                            var resultDataSet = GetWrenchXchangeEnrollmentDetails(mDsSQL.Tables[1].Rows[j]["SYSTEM_ID"].ToString());
+                            var resultDataSet = GetWrenchXchangeEnrollmentDetails(lstReceiverIds[j]);
                             if (resultDataSet != null && resultDataSet.DataList != null && resultDataSet.DataList.Count > 0)
                             {
                                 if (resultDataSet.DataList.ContainsKey("XchangeEnrollments"))
@@ -258,7 +259,7 @@ namespace PelvaNix
                                         // set of target systems for the exchange.
                                         if (Convert.ToInt64(xchangeEnrollmentsList[0][1].Value) == 2)
                                         {
-                                            toBeRemoved.Add(mDsSQL.Tables[1].Rows[j]["SYSTEM_ID"].ToString());
+                                            toBeRemoved.Add(lstReceiverIds[j]);
                                         }
                                     }
                                 }
@@ -438,6 +439,7 @@ namespace PelvaNix
                             }
 
                             xchangeRequest.xchangeMoreInfo = new List<XchangeMoreInfo>();
+                            oListOfXchangeMoreInfo = new List<XchangeMoreInfo>();
 
                             /* To get USER Information*/
                             if (mdsTransmittal.Tables.Contains("USER_INFO") && mdsTransmittal.Tables["USER_INFO"].Rows.Count > 0)
@@ -450,9 +452,8 @@ namespace PelvaNix
                                 var toCC = (from row in mdsTransmittal.Tables["USER_INFO"].AsEnumerable()
                                             where row.Field<int?>("TO_CC_DL") == 0
                                             select row.Field<string>("USER_ID")).Distinct().ToList();
-                                // The more-info list is not cleared per target. Each request
-                                // therefore also carries the entries built for the targets before
-                                // it.
+                                // The more-info list is rebuilt per target, so each request
+                                // carries only the entries built for its own target.
                                 XchangeMoreInfo oMoreInfo;
                                 if (toCC != null && toCC.Count() > 0)
                                 {
