@@ -523,7 +523,7 @@ namespace PelvaNix
 
                 // System name.
                 if (oDSSysConfig.Tables[0].Rows[0]["SYSTEM_ID"] == null
-                    || oDSSysConfig.Tables[0].Rows[0]["SYSTEM_ID"].ToString().Length < 0)
+                    || oDSSysConfig.Tables[0].Rows[0]["SYSTEM_ID"].ToString().Length == 0)
                 {
                     this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_XCHANGE
                      , (int)CWrenchXchange.Validations.VALIDATE_XCHANGE_ENABLED));
@@ -531,7 +531,7 @@ namespace PelvaNix
                 }
 
                 if (oDSSysConfig.Tables[0].Rows[0]["ORG_EMAIL"] == null
-                    || oDSSysConfig.Tables[0].Rows[0]["ORG_EMAIL"].ToString().Length < 0)
+                    || oDSSysConfig.Tables[0].Rows[0]["ORG_EMAIL"].ToString().Length == 0)
                 {
                     this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRENCH_XCHANGE
                         , (int)CWrenchXchange.Validations.XCHANGE_ENABLED_ORG_EMAIL));
