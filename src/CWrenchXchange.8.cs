@@ -87,8 +87,13 @@ namespace PelvaNix
 
                 // The lookup throws on a missing response or on reported errors, and the outer
                 // catch turns that into a user message. It returns null only when the system id is
-                // empty, and the DataList check on the next line would then throw inside the try.
+                // empty, and the method then stops with the message that this system has no id.
                 oDataResponse = GetWrenchXchangeEnrollmentDetails(sMessageToken);
+                if (oDataResponse == null)
+                {
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRENCHXCHANGE, 7));
+                    return CEnumerator.ReturnCode.Unknown;
+                }
                 if (oDataResponse.DataList != null && oDataResponse.DataList.Count > 0 && oDataResponse.DataList.ContainsKey("XchangeEnrollments"))
                 {
                     lstWrenchXchangeConfig = oDataResponse.DataList["XchangeEnrollments"];
@@ -272,7 +277,7 @@ namespace PelvaNix
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Start);
 
                 // Check if organisation details present in CONFIGURATION
-                if(oDatabaseManager.GetFieldValue<string>("SYS_CONFIG", "ORG_EMAIL", ref sOrganisationName) != CEnumerator.ReturnCode.Successfull && sOrganisationName != null && sOrganisationName.Length <0 )
+                if(oDatabaseManager.GetFieldValue<string>("SYS_CONFIG", "ORG_EMAIL", ref sOrganisationName) != CEnumerator.ReturnCode.Successfull || sOrganisationName == null || sOrganisationName.Length == 0 )
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WRENCHXCHANGE, 3));
                     return lReturnCode;
