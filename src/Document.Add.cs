@@ -317,13 +317,13 @@ namespace PelvaNix
                 if (oSQLStatements.Count > 0)
                 {
                     // The success code covers only the batch. A failed ExecuteSQL leaves the
-                    // return value as Failed, but the log entry below is still written.
+                    // return value as Failed, and the log entry below is then skipped.
                     if (oDBMgr.ExecuteSQL(oSQLStatements) == CEnumerator.ReturnCode.Success)
                     {
                         enReturn = CEnumerator.ReturnCode.Success;
                     }
 
-                    if (isNew)
+                    if (isNew && enReturn == CEnumerator.ReturnCode.Success)
                     {
                         // Logging happens only for real links; pending rows are not logged.
                         LogOperation(Operations.Xref_Linking, iIDocId, -1, iIntRevNo, iVersionNo, "Xref " + "'" + strLinkOriginalFileName + "'" + " has been added.");
