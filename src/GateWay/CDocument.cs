@@ -99,6 +99,7 @@ namespace PelvaNix.GateWay
             catch (Exception oException)
             {
                 moBaton.Messages.Add(oException.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.GENERIC_ERROR;
             }
             finally
             {
