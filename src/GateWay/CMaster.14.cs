@@ -101,6 +101,7 @@ namespace PelvaNix.GateWay
                 // The raw exception text goes to the baton, not through CMsgManager as in the list
                 // and details methods.
                 loBaton.Messages.Add(ex.Message);
+                loBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Error;
             }
             finally
             {
