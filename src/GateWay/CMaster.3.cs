@@ -472,7 +472,7 @@ namespace PelvaNix.GateWay
             {
                 oException = new List<string>();
                 oException.Add(ex.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.PasswordControl, 1, oException, (int)SystemLayers.BizLogic));
+                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.AccessControl, 1, oException, (int)SystemLayers.BizLogic));
             }
             finally
             {
