@@ -87,15 +87,15 @@ namespace PelvaNix.GateWay
                     moBaton.Messages.ProcessId = (Int32)(meetingRequest.meeting[lnIndex].PROCESS_ID);
                     lnOperationId = (Int32)(meetingRequest.meeting[lnIndex].meetingHeader.OPERATION_ID);
 
-                    // TryParse on the numeric string accepts any integer, even one no enum member
-                    // defines. Those values fall through the switch with no case, and the status
-                    // from the previous item stays.
-                    if (System.Enum.TryParse<Wrench_Shared.CEnumerator.Meeting.Operations>(lnOperationId.ToString(), out leOperation) == false)
+                    // TryParse on the numeric string accepts any integer, so values that no enum
+                    // member defines are rejected by the IsDefined check as well.
+                    if (System.Enum.TryParse<Wrench_Shared.CEnumerator.Meeting.Operations>(lnOperationId.ToString(), out leOperation) == false
+                        || System.Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Meeting.Operations), leOperation) == false)
                     {
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Meeting, (int)Wrench_Shared.ResourceCodes.B003, null, 1));
+                        moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ReturnCode.Failure;
                         // An unknown operation ends the whole batch at once. Items already handled
-                        // keep their effects, and the status of the last finished item stays on
-                        // the baton.
+                        // keep their effects and their statuses.
                         return objMeetingResponse;
                     }
 
@@ -240,13 +240,12 @@ namespace PelvaNix.GateWay
                             }
                             break;
                         case Wrench_Shared.CEnumerator.Meeting.Operations.View:
+                            leOperationStatus = Wrench_Shared.CEnumerator.ReturnCode.DataNotFound;
                             break;
                     }
 
-                    // Mail details are gathered only after a successful operation. For View, the
-                    // status is still the previous item's, so the first item's View gets no mails
-                    // (the status is still DataNotFound), while a later one repeats whatever the
-                    // item before it returned.
+                    // Mail details are gathered only after a successful operation. A View item
+                    // runs no operation and sets DataNotFound, so it gets no mails.
                     if (leOperationStatus == Wrench_Shared.CEnumerator.ReturnCode.Success && meetingRequest.meeting[lnIndex].meetingMails != null)
                     {
                         // Every mail request adds to the same DataSet, so the response holds one
