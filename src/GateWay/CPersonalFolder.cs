@@ -334,11 +334,13 @@ namespace PelvaNix.GateWay
 
                     //Operation Id
                     iFolderId = PersonalFolderRequest.personalfolder[iCount].personalFolderHeader.OPERATION_ID.Value;
-                    // An OPERATION_ID that cannot be parsed ends the batch at once. Items already
-                    // processed keep their statuses, and later items are not run.
-                    if (!Enum.TryParse(iFolderId.ToString(), out eOperations))
+                    // An OPERATION_ID that cannot be parsed, or that names no defined operation,
+                    // ends the batch at once. Items already processed keep their statuses, and
+                    // later items are not run.
+                    if (!Enum.TryParse(iFolderId.ToString(), out eOperations) || !Enum.IsDefined(typeof(CEnumerator.PersonalFolder.Operations), eOperations))
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.RapidContract, 2, null, (int)CEnumerator.MessageType.Error), "", -1, -1, "", (int)CEnumerator.MessageCondition.Intermediate, null, CEnumerator.MessageType.Error);
+                        moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                         return objPersonalFolderReponse;
                     }
 
