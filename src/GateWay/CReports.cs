@@ -77,6 +77,7 @@ namespace PelvaNix.GateWay
                 // Only the raw exception text is recorded here, not a formatted message bank
                 // entry.
                 moBaton.Messages.Add(ex.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Unsuccess;
             }
             finally
             {
