@@ -269,10 +269,9 @@ namespace PelvaNix
                 //--------- Save custom Properties -------------------------------------                
                 if (iRetVal == ReturnCode.Success && oPart.PartCustomPropertyDetails != null && oPart.PartCustomPropertyDetails.Count > 0)
                 {
-                    // Custom properties are keyed by part id and INT_REV_NO. INT_REV_NO is read
-                    // with .Value from the input object, not from the "0" written to the row, so a
-                    // null there throws and lands in the catch.
-                    if (SaveCustomProperties(oPart.PartCustomPropertyDetails, oPart.PartInfo.PART_ID.Value, oPart.PartInfo.INT_REV_NO.Value, Objects.Part) == ReturnCode.Failure)
+                    // Custom properties are keyed by part id and the internal revision 0 written
+                    // to the row.
+                    if (SaveCustomProperties(oPart.PartCustomPropertyDetails, oPart.PartInfo.PART_ID.Value, 0, Objects.Part) == ReturnCode.Failure)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(Modules.MasterData, (int)PartManagementMessages.PART_PROPERTY_SAVE_FAILED), "",
                     -1, -1, "", 1, null, MessageType.Error, null, ReturnCode.Failure);
@@ -285,10 +284,10 @@ namespace PelvaNix
                 {
                     // iPlantPartID is still -1 at this point because nothing in this method
                     // assigns it.
-                    if (SaveCustomProperties(oPart.PartPlant[0].PartPlantCustomPropertyDetails, iPlantPartID, oPart.PartInfo.INT_REV_NO.Value, Objects.PartPlant) == ReturnCode.Failure)
+                    if (SaveCustomProperties(oPart.PartPlant[0].PartPlantCustomPropertyDetails, iPlantPartID, 0, Objects.PartPlant) == ReturnCode.Failure)
                     {
-                        // This failure only adds a message; iRetVal stays Success, so the
-                        // transaction can still commit without the plant properties.
+                        // This failure only adds a message: ManagePartPlant below saves the plant's
+                        // properties under its PART_PLANT_ID, and its failure fails the creation.
                         moBaton.Messages.Add(CMsgManager.GetMessage(Modules.MasterData, (int)PartManagementMessages.PART_PLANT_PROPERTY_SAVE_FAILED), "",
                     -1, -1, "", 1, null, MessageType.Error, null, ReturnCode.Failure);
                     }
