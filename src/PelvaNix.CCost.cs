@@ -77,8 +77,8 @@ namespace PelvaNix
                 }
                 else
                 {
-                    // A request with no order row gets order 0. If an item then resolves to an
-                    // ORDER_ID other than 0, the order check later fails it.
+                    // A request with no order row gets order 0; the item check then takes the
+                    // order of its first item.
                     iOrderID = 0;
                 }
                 DataSet ds;
@@ -103,7 +103,18 @@ namespace PelvaNix
                     // in place for matching IDs and adds the request's other items. Validation
                     // then checks the whole request as it will look after the update, not just the
                     // edited rows.
-                    ds.Tables[0].Merge(poResultDataSet.Tables[0]);
+                    ds.Tables[0].Merge(poResultDataSet.Tables[0], true);
+                    // What an item leaves out (its OBJECT_ID, which the update keeps) is the stored value.
+                    foreach (DataRow oRow in ds.Tables[0].Rows)
+                    {
+                        foreach (DataColumn oColumn in poResultDataSet.Tables[0].Columns)
+                        {
+                            if (oRow.HasVersion(DataRowVersion.Original) && oRow[oColumn.ColumnName] == DBNull.Value)
+                            {
+                                oRow[oColumn.ColumnName] = oRow[oColumn.ColumnName, DataRowVersion.Original];
+                            }
+                        }
+                    }
                 }
 
                 // 11 marks this as an update, so the duplicate checks in ValidateChangeRequestItem
@@ -274,11 +285,10 @@ namespace PelvaNix
 
                 for (int i = 0; i < oDtItemDetails.Rows.Count; i++)
                 {
-                    // iOrderID is reset to -1 for every row, so the value passed in by the caller
-                    // is always overwritten here. For types other than 63 and 64 both values stay
-                    // at -1 and the order check below passes.
-                    iOrderID = -1;
-                    iWOID = -1;
+                    // iOrderID keeps the value passed in by the caller across rows. For types
+                    // other than 63 and 64 iWOID takes the same value and the order check below
+                    // passes.
+                    iWOID = iOrderID;
                     // Type 63 items point at a work order and type 64 items at a transfer; each
                     // OBJECT_ID must resolve to a row, or validation stops at the first item that
                     // does not.
@@ -294,8 +304,8 @@ namespace PelvaNix
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Cost, 54));
                             return eReturnCode;
                         }
-                        // Always true after the reset above, so iOrderID and iWOID are read from
-                        // the same row and column.
+                        // Only when the caller has no order is iOrderID taken from the first item;
+                        // iWOID always holds the order of the current item.
                         if (iOrderID < 1)
                         {
                             int.TryParse(oDSWOInfo.Tables[0].Rows[0]["ORDER_ID"].ToString(), out iOrderID);
@@ -321,22 +331,21 @@ namespace PelvaNix
                         }
                         int.TryParse(oDSITCInfo.Tables[0].Rows[0]["ORDER_ID"].ToString(), out iWOID);
                     }
-                    // The zero checks compare the text of the value. A numeric column holding 0.00
-                    // or 0.0 does not format as "0" and passes. A DBNull value formats as an empty
-                    // string and also passes.
-                    if (oDtItemDetails.Rows[i]["QUANTITY"].ToString().Equals("0"))
+                    // The zero checks compare the numeric value, so 0.00 or 0.0 fails as well.
+                    // A missing value also fails.
+                    if (IsZeroOrMissing(oDtItemDetails.Rows[i]["QUANTITY"]))
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Cost, 56));
                         return eReturnCode;
                     }
 
-                    if (oDtItemDetails.Rows[i]["RATE"].ToString().Equals("0"))
+                    if (IsZeroOrMissing(oDtItemDetails.Rows[i]["RATE"]))
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Cost, 57));
                         return eReturnCode;
                     }
 
-                    if (oDtItemDetails.Rows[i]["AMOUNT"].ToString().Equals("0"))
+                    if (IsZeroOrMissing(oDtItemDetails.Rows[i]["AMOUNT"]))
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Cost, 58));
                         return eReturnCode;
@@ -399,6 +408,11 @@ namespace PelvaNix
                 asKeyValue = null;
             }
             return eReturnCode;
+        }
+
+        private static bool IsZeroOrMissing(object oValue)
+        {
+            return (oValue == null) || (oValue == DBNull.Value) || (Convert.ToDecimal(oValue) == 0);
         }
 
         /// <summary>
