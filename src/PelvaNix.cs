@@ -392,6 +392,7 @@ namespace PelvaNix
                 catch (Exception oException)
                 {
                     List<string> arrMessages = new List<string> { oException.Message };
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DATAGATEWAY, 1, arrMessages));
                 }
                 finally
                 {
@@ -574,6 +575,7 @@ namespace PelvaNix
                 catch (Exception oException)
                 {
                     List<string> arrMessages = new List<string> { oException.Message };
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DATAGATEWAY, 1, arrMessages));
                 }
                 finally
                 {
@@ -704,6 +706,7 @@ namespace PelvaNix
                 catch (Exception oException)
                 {
                     List<string> arrMessages = new List<string> { oException.Message };
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DATAGATEWAY, 1, arrMessages));
                 }
                 finally
                 {
