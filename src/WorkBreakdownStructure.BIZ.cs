@@ -579,6 +579,10 @@ namespace PelvaNix
             }
             finally
             {
+                if (oMessages != null && oMessages.Count > 0)
+                {
+                    moBaton.Messages.AddRange(oMessages);
+                }
 
                 oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Exit);
 
