@@ -484,7 +484,8 @@ namespace PelvaNix
                                 sUpdateTaskPercentageMail = sUpdateTaskPercentageMail + "Failed to update task status" + "; ";
                             }
                         }
-                        if (iObjectType == 1 || iObjectType == 0)
+                        if ((iObjectType == 1 || iObjectType == 0)
+                            && iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             // Same rule: a failure clearing the linked task workflow team rolls
                             // back the whole assignment.
