@@ -199,6 +199,8 @@ namespace Wrench_SQLBank.ProcessManager
             sqlparam[3] = new SqlParameter("@P_STORAGE_TYPE", storageType);
 
             (bool, Exception) res = CommonDA.ExecuteSP(proc_name, sqlparam);
+            if (!res.Item1)
+                throw new InvalidOperationException("Saving the document sharing token failed.", res.Item2);
         }
     }
 }
