@@ -611,6 +611,39 @@ namespace PelvaNix.Tests
             Assert.Equal("The workflow step has been acted on already: only a step not yet acted on is acknowledged.", Messages(oBaton));
         }
 
+        /// <summary>
+        /// A draft document's open routing is not acknowledged by its recipient while another user has the document checked out:
+        /// ValidateAcknowledge refuses it with its message (WORKFLOW 53@CWorkflow.14, as for a task's document), and the routing stays open.
+        /// </summary>
+        [Fact]
+        public void AcknowledgementOfADocumentCheckedOutByAnotherUserIsRefusedWithItsMessage()
+        {
+            (CDocument oDocument, CWorkflow oWorkflow, CBaton oBaton, int iDocId, int iTeamId, DataSet oAdd) = Ready(77410, (oDoc, oInput) =>
+            {
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDoc, "to acknowledge");
+                oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = "ack.txt";
+            });
+            CBaton oRecipient = PlanningTests.SignedInAs(77412, out string sRecipient, true);
+            DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
+            oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, sRecipient, 1, (int)CEnumerator.Workflow.ResourceType.Resource);
+            oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
+            string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
+            SetStatus(oBaton, iDocId.ToString(), (int)CEnumerator.Document.Status.Draft);
+            DataSet oCheckOut = oDocument.GetSchemaCheckOut(), oXref = null;
+            oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]), "tests", "/tmp/tests");
+            Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
+
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            DataRow oSent = oRouting.Tables[0].Select("SENT_TO = '" + sRecipient + "'").Single();
+            CWorkflow oRecipients = new CWorkflow(ref oRecipient);
+            DataSet oAck = Input(oRecipients, Operations.RUN_ACK, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Seen"));
+            Assert.NotEqual(ReturnCode.Success, oRecipients.WFOperations(Operations.RUN_ACK, ref oAck));
+            Assert.Equal("The document cannot be acknowledged while a file of it is checked out by another user.", Messages(oRecipient));
+            Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN_STAGE_STATUS WHERE ROUTING_ID = {0}::int", oSent["ROUTING_ID"].ToString()).ToString());
+        }
+
         [Fact]
         public void RoutingEntryAndStageResourceDetailsAreUpdatedWithinTheirRules()
         {
