@@ -756,6 +756,22 @@ namespace PelvaNix.Tests
             Assert.Null(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0}", iDocId.ToString()));
         }
 
+        /// <summary>
+        /// A sequential start with no resources on a team that bypasses its first stage is refused by the resource check
+        /// (ValidateNextStageResource, WFL 156), not by an exception on the missing first-stage resources; no run is written.
+        /// </summary>
+        [Fact]
+        public void SequentialStartWithNoResourcesOnABypassingTeamIsRefusedByTheResourceCheck()
+        {
+            (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int iDocId, int iTeamId, DataSet _) = Ready(77420);
+            AssertSucceeded(new GateWay.CMaster().UpdateWFTeamMaster(new WorkFlowTeamMasterRequest { Token = TestSession.Open(77422), wfTeamMaster = new List<WorkFlowTeamMaster> { new WorkFlowTeamMaster { PROCESS_ID = 1, wfTeamMasterInfo = new WfTeamMasterInfo { WF_TEAM_ID = iTeamId, WF_ID = Convert.ToInt32(Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}", iTeamId.ToString())), BYPASS_FIRST_STAGE_ON_START = 1 } } } }));
+            oBaton.Messages.Clear();
+            DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("APPROVAL_OF_STAGE", (int)CEnumerator.Workflow.StageApprovalType.Sequential), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign));
+            Assert.Equal("The stage has no resources: give it at least one before the workflow is started or sent on.", Messages(oBaton));
+            Assert.Null(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0}", iDocId.ToString()));
+        }
+
         private static int NewUser(string sLogin, int iUserId = 0)
         {
             // A fixed user id leaves the user id sequence that other tests draw on as it was.
