@@ -589,6 +589,24 @@ namespace PelvaNix.Tests
             Assert.StartsWith("Column OPERATION of input table INPUT_MAIN", Messages(oBaton));
         }
 
+        /// <summary>
+        /// GetRoutingMessagesBulk called without its optional additional information (as its signature allows) builds its
+        /// routing mail as for no team and no destination stage, and does not fail.
+        /// </summary>
+        [Fact]
+        public void BulkRoutingMessagesAreBuiltWithoutAdditionalInformation()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(TestSession.Open(77430), ref bIdle));
+            CWorkflow oWorkflow = new CWorkflow(ref oBaton);
+            DataSet oInput = oWorkflow.GetSchemaRoutingMessagesBulk();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, 5, (int)WorkflowTrackingWrenchObjectType.MM, 1, 7);
+            string sSubject = string.Empty, sMessage = string.Empty;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingMessagesBulk(ref oInput, ref sSubject, ref sMessage));
+            Assert.Equal("", Messages(oBaton));
+        }
+
         [Fact]
         public void DraftDocumentsOpenRoutingIsAcknowledged()
         {
