@@ -663,6 +663,22 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void CompletionNamingARoutingTheRunDoesNotHaveIsRefusedAtItsStage()
+        {
+            // ValidateComplete finds no stage properties for a routing the run does not have (WORKFLOW 136): the stage's checks
+            // are skipped (137) and the completion refused with their messages, not with an exception's text; the mandatory
+            // details of the routing step are not found either (89@CWorkflow.45).
+            (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int _, string sRunId) = Started(72710);
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            oBaton.Messages.Clear();
+            DataSet oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", 999999999), ("ROUTING_SUB_ID", Convert.ToInt32(oRouting.Tables[0].Rows[0]["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Done"));
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
+            Assert.Equal("The stage of the workflow run was not found. | The stage properties of the workflow routing could not be read. | The workflow team or the stage of the run could not be read."
+                + " | The details of the workflow run or of its routing step could not be read.", Messages(oBaton));
+        }
+
+        [Fact]
         public void RoutingEntryAndStageResourceDetailsAreUpdatedWithinTheirRules()
         {
             // RUN_UPDATE_ROUTING_DETAILS sets an entry's read flag (WORKFLOW #1004@CWorkflow.31), read back by GetRoutingDetails: read (1)
