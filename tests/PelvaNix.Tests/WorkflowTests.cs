@@ -511,6 +511,23 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void ForwardToALoginThatIsNoUserIsRefused()
+        {
+            // ValidateForward reads each recipient's USERDISABLED: a login with no user row is refused (LOGIN 2@CWorkflow.17) and
+            // nothing is written, as for a disabled one.
+            (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet oRouting) = StartedAt(72720, CEnumerator.Document.Status.Active);
+            DataRow oSent = oRouting.Tables[0].Rows[0];
+            oBaton.Messages.Clear();
+            DataSet oForward = Input(oWorkflow, Operations.RUN_FORWARD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "For you"));
+            oForward.Tables["INPUT_RESOURCES"].Rows.Add(1, Unique("NOUSER"), 1, DBNull.Value);
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
+            Assert.Equal("The user the work is forwarded to is not found.", Messages(oBaton));
+            DataSet oAfter = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oAfter));
+            Assert.Equal(oRouting.Tables[0].Rows.Count, oAfter.Tables[0].Rows.Count);
+        }
+
+        [Fact]
         public void RoutingOfATeamStageWithResponsesIsNotClosedWithoutOneNorSentOnByHand()
         {
             // RUN_CLOSE and RUN_ROUTING_MANUALLY read the run's team, stage and object from the routing's stage properties
