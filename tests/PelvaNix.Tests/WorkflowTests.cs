@@ -528,6 +528,40 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void StageResourceAddedWithAPastPlanDateIsRefused()
+        {
+            // RUN_MODIFYSTAGERESOURCE (ValidateModifyStageResource) refuses a resource planned before today (WORKFLOW 114) after the
+            // stage's resource checks have passed, and nothing is written; planned later, the resource is added.
+            (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int _, string sRunId) = Started(72730);
+            GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.DeleteResources, (int)CEnumerator.Document.Security.ReassignResources);
+            string sNew = Unique("RES");
+            NewUser(sNew, 72731);
+            oBaton.Messages.Clear();
+            DataSet oModify = Input(oWorkflow, Operations.RUN_MODIFYSTAGERESOURCE, ("RUN_ID", int.Parse(sRunId)), ("STAGE_ID", 2), ("ROUTING_COMMENTS", "Added"), ("MAIL_REQUIRED", 0));
+            DataRow oRow = oModify.Tables["INPUT_RESOURCES"].NewRow();
+            oRow["PROCESS_ID"] = 1;
+            oRow["ROUTING_SUB_ID"] = 3;
+            oRow["LOGIN_NAME"] = sNew;
+            oRow["RESOURCE_TYPE"] = (int)CEnumerator.Workflow.ResourceType.Resource;
+            oRow["ADD_UPDATE_DELETE_REOPEN"] = (int)CEnumerator.AddUpdateDelete.Add;
+            oRow["SEQUENCE"] = 2;
+            oRow["PLAN_DATE"] = DateTime.Today.AddDays(-1);
+            oModify.Tables["INPUT_RESOURCES"].Rows.Add(oRow);
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_MODIFYSTAGERESOURCE, ref oModify));
+            Assert.Equal("The plan date of a resource is before today.", Messages(oBaton));
+            Func<string> fnResources = () => string.Join(",", oWorkflow.GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "RUN_ID", PROPERTY_VALUE = sRunId, OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER } } })
+                .DataList["WF_RESOURCE_LIST"].Select(r => Field(r, "STAGE_ID") + "/" + Field(r, "LOGIN_NAME")).OrderBy(x => x));
+            Assert.Equal("1/ADMIN,2/ADMIN", fnResources());
+            // Planned from tomorrow, the same resource is added to the stage.
+            oModify.Tables["INPUT_RESOURCES"].Rows[0]["PLAN_DATE"] = DateTime.Today.AddDays(1);
+            oBaton.Messages.Clear();
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_MODIFYSTAGERESOURCE, ref oModify) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("1/ADMIN,2/ADMIN,2/" + sNew, fnResources());
+            // The rights are taken back: the node's documents are shared with the other tests, which give them where they need them.
+            GrantOnNode(oBaton, 2, "ADMIN", -(int)CEnumerator.Document.Security.DeleteResources, -(int)CEnumerator.Document.Security.ReassignResources);
+        }
+
+        [Fact]
         public void RoutingOfATeamStageWithResponsesIsNotClosedWithoutOneNorSentOnByHand()
         {
             // RUN_CLOSE and RUN_ROUTING_MANUALLY read the run's team, stage and object from the routing's stage properties
