@@ -960,6 +960,50 @@ namespace PelvaNix.Tests
             string sDelegatedTo = Field(oList.DataList["DELEGATION_LIST"].Single(r => Convert.ToInt32(Field(r, "DELEGATION_ID")) == oLater.delegationDetails.DELEGATION_ID.Value), "DELEGATED_TO").ToString();
             Assert.Equal(new[] { sDelegate, sSecond }.OrderBy(s => s), sDelegatedTo.Split(',').OrderBy(s => s));
         }
+        /// <summary>
+        /// ValidateFlushWF refuses to flush a task's run while a document related to the task is checked out (WORKFLOW #4@CWorkflow.22,
+        /// WFENGINE 5@CWorkflow.22): the run goes on; checked in again, the run is flushed.
+        /// </summary>
+        [Fact]
+        public void TaskRunIsNotFlushedWhileADocumentOfTheTaskIsCheckedOut()
+        {
+            CBaton oBaton = PlanningTests.SignedInAs(72740, out string sUser, true);
+            int iWBSId = PlanningTests.WBSForTasks(oBaton, sUser, 72741, 72740, "FCO");
+            int iTeamId = ChangeRequestTests.ReleasedTeam(72744);
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            PlanningTests.GrantTaskRights(72745, 72750, sUser, CEnumerator.Task.Security.View, CEnumerator.Task.Security.DELETE, CEnumerator.Task.Security.START_WORKFLOW, CEnumerator.Task.Security.FLUSH_WORKFLOW);
+            Assert.True(PlanningTests.CreateTask(oWBS, iWBSId, "Review", 72750, out int iTaskId, (oRow, oInput) => oRow["WF_TEAM_ID"] = iTeamId) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oWBS.StartWorkFlow(PlanningTests.StartInput(oWBS, iTaskId, sUser)) == ReturnCode.Success, Messages(oBaton));
+            string sRunId = PlanningTests.RunOf(iTaskId);
+
+            // A document with its file, related to the task and checked out.
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(72746, out CBaton oDocBaton);
+            DataSet oAdd = DocumentTests.AddInput(oDocument, Unique("FCO").Replace(' ', '-'));
+            oAdd.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = DocumentTests.TempFile(oDocument, "under review");
+            oAdd.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = "review.txt";
+            Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oDocBaton));
+            Assert.True(PlanningTests.RelateDocument(oWBS, iTaskId, Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"])) == ReturnCode.Success, Messages(oBaton));
+            DataSet oCheckOut = oDocument.GetSchemaCheckOut(), oXref = null;
+            oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]), "tests", "/tmp/tests");
+            Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oDocBaton));
+
+            CWorkflow oWorkflow = new CWorkflow(ref oBaton);
+            oBaton.Messages.Clear();
+            DataSet oFlush = Input(oWorkflow, Operations.RUN_FLUSH, ("RUN_ID", int.Parse(sRunId)));
+            Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_FLUSH, ref oFlush));
+            Assert.Equal("The workflow of the task cannot be flushed while documents of it are checked out: check them in first.", Messages(oBaton));
+            Assert.Equal("0", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString());
+
+            DataSet oUndo = oDocument.GetSchemaUndoCheckOut();
+            oUndo.Tables["INPUT_MAIN"].Rows.Add(1, Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"]));
+            Assert.True(oDocument.UndoCheckOutDocument(ref oUndo) == ReturnCode.Success, Messages(oDocBaton));
+            oBaton.Messages.Clear();
+            oFlush = Input(oWorkflow, Operations.RUN_FLUSH, ("RUN_ID", int.Parse(sRunId)));
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_FLUSH, ref oFlush) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal("4", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString());
+        }
+
             [Fact]
         public void FlushCalledDirectlyNeedsTheFlushRightAndThenEndsTheRun()
         {
