@@ -791,6 +791,33 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "1/1/", "2/2/" + sPlan }, oResources.DataList["WF_RESOURCE_LIST"].Select(r => Field(r, "STAGE_ID") + "/" + Field(r, "SEQUENCE") + "/" + (Field(r, "PLAN_DATE") == null ? "" : Convert.ToDateTime(Field(r, "PLAN_DATE")).ToString("yyyy-MM-dd"))).OrderBy(x => x));
         }
 
+        /// <summary>
+        /// A start whose first stage goes to a user who delegates his work from today (ManageDelegation, an action delegation) hands his step
+        /// to the delegate at once (ProcessAssign's scheduled reassignment, WORKFLOW #14) and still gives the caller the new run and routing
+        /// on its input, as every start does.
+        /// </summary>
+        [Fact]
+        public void StartOnAResourceWhoDelegatesHandsTheStepOverAndGivesBackTheRun()
+        {
+            (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int iDocId, int iTeamId, DataSet _) = Ready(72760);
+            string sAway = Unique("AWAY"), sDelegate = Unique("DELEGATE");
+            int iAway = NewUser(sAway, 72761), iDelegate = NewUser(sDelegate, 72762);
+            Delegation oAway = NewDelegation(iAway, iDelegate, DateTime.Today, DateTime.Today.AddDays(3));
+            oAway.delegationDetails.IS_ACTION = "1";
+            Assert.True(new CDelegation(ref oBaton).ManageDelegation(oAway) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
+            oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, sAway, 1, (int)CEnumerator.Workflow.ResourceType.Resource);
+            oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
+            string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            Assert.Equal(new[] { sAway + ":" + (int)CEnumerator.Workflow.ResourceStatus.Unrouted, sDelegate + ":0" }, oRouting.Tables[0].AsEnumerable().Select(r => r["SENT_TO"] + ":" + r["STATUS"]).OrderBy(x => x));
+            Assert.True(oAssign.Tables["INPUT_MAIN"].Columns.Contains("RUN_ID") && oAssign.Tables["INPUT_MAIN"].Columns.Contains("ROUTING_ID"), Messages(oBaton));
+            Assert.Equal((sRunId, oRouting.Tables[0].Rows[0]["ROUTING_ID"].ToString()), (oAssign.Tables["INPUT_MAIN"].Rows[0]["RUN_ID"].ToString(), oAssign.Tables["INPUT_MAIN"].Rows[0]["ROUTING_ID"].ToString()));
+        }
+
         [Fact]
         public void WorkflowIsNotStartedOnATeamNotReleased()
         {
