@@ -449,7 +449,7 @@ namespace PelvaNix
                                             
                                             CSQLManager.MakeParm(ref oDs, dtTable.Rows[0]);
                                             if (oDsWFResources != null)
-                                                arrRows = oDsWFResources.Tables[0].Select("LOGIN_NAME='" + drDel[j]["LOGIN_NAME"].ToString() + "'" + " AND RESOURCE_TYPE=" + (int)Enumerator.Workflow.ResourceType.PrimaryResource);
+                                                arrRows = oDsWFResources.Tables[0].Select("LOGIN_NAME='" + drDel[j]["LOGIN_NAME"].ToString().Replace("'", "''") + "'" + " AND RESOURCE_TYPE=" + (int)Enumerator.Workflow.ResourceType.PrimaryResource);
                                             if (arrRows != null && arrRows.Length == 0)
                                             {
                                                 CSQLManager.MakeParm(ref oDs, "MANUALLY_ADDED", Enumerator.DBManager.DataTypes.Number, "1", Enumerator.DBManager.DBOperators.Equal);
@@ -483,7 +483,7 @@ namespace PelvaNix
                                         CSQLManager.MakeParm(ref oDs, "STAGE_ID", Enumerator.DBManager.DataTypes.Number, iStageId.ToString(), Enumerator.DBManager.DBOperators.Equal);
                                         CSQLManager.MakeParm(ref oDs, "LOGIN_NAME", Enumerator.DBManager.DataTypes.String, drDel[j]["LOGIN_NAME"].ToString(), Enumerator.DBManager.DBOperators.Equal);
                                         if (oDsWFResources != null)
-                                            arrRows = oDsWFResources.Tables[0].Select("LOGIN_NAME='" + drDel[j]["LOGIN_NAME"].ToString() + "'" + " AND RESOURCE_TYPE=" + (int)Enumerator.Workflow.ResourceType.CCResource);
+                                            arrRows = oDsWFResources.Tables[0].Select("LOGIN_NAME='" + drDel[j]["LOGIN_NAME"].ToString().Replace("'", "''") + "'" + " AND RESOURCE_TYPE=" + (int)Enumerator.Workflow.ResourceType.CCResource);
                                         if (arrRows != null && arrRows.Length == 0)
                                         {
                                             CSQLManager.MakeParm(ref oDs, "MANUALLY_ADDED", Enumerator.DBManager.DataTypes.Number, "1", Enumerator.DBManager.DBOperators.Equal);
