@@ -644,7 +644,7 @@ namespace PelvaNix
                   CSQLManager.MakeParm(ref dsTemp, "SEND_MAIL", CEnumerator.DBManager.DataTypes.Number, "0", CEnumerator.DBManager.DBOperators.Equal);
                   if (dsStageResources != null)
                   {
-                    rowsStageResources = dsStageResources.Tables[0].Select("LOGIN_NAME='" + rowsInputResources[iInResIndex]["LOGIN_NAME"].ToString() + "'" + " AND RESOURCE_TYPE=" + (int)CEnumerator.Workflow.ResourceType.Resource);
+                    rowsStageResources = dsStageResources.Tables[0].Select("LOGIN_NAME='" + rowsInputResources[iInResIndex]["LOGIN_NAME"].ToString().Replace("'", "''") + "'" + " AND RESOURCE_TYPE=" + (int)CEnumerator.Workflow.ResourceType.Resource);
                   }
                   if (rowsStageResources != null && rowsStageResources.Length == 0)
                   {
@@ -664,7 +664,7 @@ namespace PelvaNix
                   CSQLManager.MakeParm(ref dsTemp, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.Text, rowsInputResources[iInResIndex]["LOGIN_NAME"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
                   if (dsStageResources != null)
                   {
-                    rowsStageResources = dsStageResources.Tables[0].Select("LOGIN_NAME='" + rowsInputResources[iInResIndex]["LOGIN_NAME"].ToString() + "'" + " AND RESOURCE_TYPE=" + (int)CEnumerator.Workflow.ResourceType.Cc);
+                    rowsStageResources = dsStageResources.Tables[0].Select("LOGIN_NAME='" + rowsInputResources[iInResIndex]["LOGIN_NAME"].ToString().Replace("'", "''") + "'" + " AND RESOURCE_TYPE=" + (int)CEnumerator.Workflow.ResourceType.Cc);
                   }
                   if (rowsStageResources != null && rowsStageResources.Length == 0)
                   {
