@@ -1058,5 +1058,33 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume));
             Assert.Equal("The workflow run is not active: it is closed or cancelled.", Messages(oBaton));
         }
+
+        [Fact]
+        public void RouteHandsEachResourceRowTheEntryWrittenForIt()
+        {
+            // ProcessRoute writes a stage's entries resources first (RESOURCE_TYPE descending) and gives each input resource row back
+            // the routing id and sub id of the entry sent to that row's user, whatever the order of the rows (a CC user named first).
+            (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(78300);
+            SetStatus(oBaton, iDocId.ToString(), (int)CEnumerator.Document.Status.Confirmed);
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            string sCc = Unique("CC");
+            NewUser(sCc, 78310);
+            DataSet oRoute = RouteToApprove(oWorkflow, sRunId, oRouting.Tables[0].Rows[0]);
+            object[] aoOwner = oRoute.Tables["INPUT_RESOURCES"].Rows[0].ItemArray;
+            oRoute.Tables["INPUT_RESOURCES"].Rows.Clear();
+            DataRow oCc = oRoute.Tables["INPUT_RESOURCES"].NewRow();
+            oCc["PROCESS_ID"] = 1;
+            oCc["STAGE_ID"] = 2;
+            oCc["LOGIN_NAME"] = sCc;
+            oCc["RESOURCE_TYPE"] = (int)CEnumerator.Workflow.ResourceType.Cc;
+            oRoute.Tables["INPUT_RESOURCES"].Rows.Add(oCc);
+            oRoute.Tables["INPUT_RESOURCES"].Rows.Add(aoOwner);
+            oBaton.Messages.Clear();
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute) != ReturnCode.Failure, Messages(oBaton));
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            Assert.Equal(new[] { sCc, "ADMIN" }, oRoute.Tables["INPUT_RESOURCES"].Rows.Cast<DataRow>()
+                .Select(r => oRouting.Tables[0].Select("ROUTING_ID = " + r["ROUTING_ID"] + " AND ROUTING_SUB_ID = " + r["ROUTING_SUB_ID"]).Single()["SENT_TO"].ToString()));
+        }
     }
 }
