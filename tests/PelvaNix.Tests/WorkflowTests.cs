@@ -1086,5 +1086,31 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { sCc, "ADMIN" }, oRoute.Tables["INPUT_RESOURCES"].Rows.Cast<DataRow>()
                 .Select(r => oRouting.Tables[0].Select("ROUTING_ID = " + r["ROUTING_ID"] + " AND ROUTING_SUB_ID = " + r["ROUTING_SUB_ID"]).Single()["SENT_TO"].ToString()));
         }
+
+        [Fact]
+        public void RouteKeepsTheCommentsOfTheRoutedProcessesStage()
+        {
+            // An input whose stages table also holds another process's stage: the entry of the stage routed to takes the comment of
+            // this process's stage row (ProcessRoute filters INPUT_STAGES by the process), and that row is given its comment's id.
+            (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(78320);
+            SetStatus(oBaton, iDocId.ToString(), (int)CEnumerator.Document.Status.Confirmed);
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            DataSet oRoute = RouteToApprove(oWorkflow, sRunId, oRouting.Tables[0].Rows[0]);
+            foreach (string sTable in new[] { "INPUT_MAIN", "INPUT_STAGES", "INPUT_RESOURCES" })
+            {
+                oRoute.Tables[sTable].Rows[0]["PROCESS_ID"] = 2;
+            }
+            DataRow oOther = oRoute.Tables["INPUT_STAGES"].NewRow();
+            oOther["PROCESS_ID"] = 1;
+            oOther["STAGE_ID"] = 2;
+            oOther["ROUTING_COMMENTS"] = "Comment of another process";
+            oRoute.Tables["INPUT_STAGES"].Rows.InsertAt(oOther, 0);
+            oBaton.Messages.Clear();
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute) != ReturnCode.Failure, Messages(oBaton));
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            Assert.Equal("Checked, please approve", oRouting.Tables[0].Select("SENT_TO_STAGE_ID = 2").Single()["ROUTING_COMMENTS"].ToString());
+            Assert.Equal("Checked, please approve", Scalar("SELECT MESSAGE_CONTENT FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = {0}::int", oRoute.Tables["INPUT_STAGES"].Select("PROCESS_ID = 2").Single()["ROUTING_COMMENTS_ID"].ToString()));
+        }
     }
 }
