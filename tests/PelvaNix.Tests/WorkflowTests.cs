@@ -1112,5 +1112,32 @@ namespace PelvaNix.Tests
             Assert.Equal("Checked, please approve", oRouting.Tables[0].Select("SENT_TO_STAGE_ID = 2").Single()["ROUTING_COMMENTS"].ToString());
             Assert.Equal("Checked, please approve", Scalar("SELECT MESSAGE_CONTENT FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = {0}::int", oRoute.Tables["INPUT_STAGES"].Select("PROCESS_ID = 2").Single()["ROUTING_COMMENTS_ID"].ToString()));
         }
+
+        [Fact]
+        public void CcUsersAddedToARunStageAreCheckedAgainstItsCcList()
+        {
+            // RUN_MODIFYSTAGERESOURCE adds CC users to the open stage (ADD_UPDATE_DELETE_REOPEN 0): one whose login name has an
+            // apostrophe is looked up in the stage's lists like any other, and each is marked manually added, as neither is a CC
+            // user of the stage yet: the stage's own resource ADMIN too.
+            (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int _, string sRunId) = Started(78340);
+            string sCc = "O'" + Unique("CC");
+            NewUser(sCc, 78350);
+            foreach (string sLogin in new[] { sCc, "ADMIN" })
+            {
+                DataSet oModify = Input(oWorkflow, Operations.RUN_MODIFYSTAGERESOURCE, ("RUN_ID", int.Parse(sRunId)), ("STAGE_ID", 1), ("ROUTING_COMMENTS", "For your information"), ("MAIL_REQUIRED", 0));
+                DataRow oResource = oModify.Tables["INPUT_RESOURCES"].NewRow();
+                oResource["PROCESS_ID"] = 1;
+                oResource["LOGIN_NAME"] = sLogin;
+                oResource["RESOURCE_TYPE"] = (int)CEnumerator.Workflow.ResourceType.Cc;
+                oResource["ADD_UPDATE_DELETE_REOPEN"] = 0;
+                oModify.Tables["INPUT_RESOURCES"].Rows.Add(oResource);
+                oBaton.Messages.Clear();
+                Assert.True(oWorkflow.WFOperations(Operations.RUN_MODIFYSTAGERESOURCE, ref oModify) == ReturnCode.Success, Messages(oBaton));
+            }
+            Assert.Equal("ADMIN:1," + sCc + ":1", Scalar("SELECT string_agg(LOGIN_NAME || ':' || MANUALLY_ADDED, ',' ORDER BY LOGIN_NAME) FROM WF_RUN_STAGE_CC_RES_LIST WHERE RUN_ID = {0}::int AND STAGE_ID = 1", sRunId));
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+            Assert.Equal((int)CEnumerator.Workflow.ResourceType.Cc, Convert.ToInt32(oRouting.Tables[0].Select("SENT_TO = '" + sCc.Replace("'", "''") + "'").Single()["ROUTE_SUB_TYPE"]));
+        }
     }
 }
