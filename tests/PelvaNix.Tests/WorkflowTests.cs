@@ -596,6 +596,25 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void StageResourceUpdateOfAnEntryTheOpenStageLacksIsRefused()
+        {
+            // RUN_MODIFYSTAGERESOURCE's check (CanModifyStageResource, CWorkflow.41) finds no acted-on entry of the open stage
+            // under the routing sub id an UPDATE names: the change is refused with that message, not carried out.
+            (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet _) = StartedAt(84400, CEnumerator.Document.Status.Active);
+            DataSet oModify = Input(oWorkflow, Operations.RUN_MODIFYSTAGERESOURCE, ("RUN_ID", int.Parse(sRunId)), ("STAGE_ID", 1), ("ROUTING_COMMENTS", "Updated"), ("MAIL_REQUIRED", 0));
+            DataRow oResource = oModify.Tables["INPUT_RESOURCES"].NewRow();
+            oResource["PROCESS_ID"] = 1;
+            oResource["ROUTING_SUB_ID"] = 999;
+            oResource["LOGIN_NAME"] = "ADMIN";
+            oResource["RESOURCE_TYPE"] = (int)CEnumerator.Workflow.ResourceType.Resource;
+            oResource["ADD_UPDATE_DELETE_REOPEN"] = (int)CEnumerator.Workflow.ModifyStageResource.UPDATE;
+            oModify.Tables["INPUT_RESOURCES"].Rows.Add(oResource);
+            oBaton.Messages.Clear();
+            Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_MODIFYSTAGERESOURCE, ref oModify));
+            Assert.Equal("The resource to be updated has no entry in the stage.", Messages(oBaton));
+        }
+
+        [Fact]
         public void RoutingEntryOfADocumentUnderReviewIsClosed()
         {
             // RUN_CLOSE closes the entry (BIZ #1004@CWorkflow.27: notified, with its comment and closing time), and the entry leaves
