@@ -213,6 +213,8 @@ namespace PelvaNix
                         // Team 1 recipients are read once after the loop.
                         if (iWfTeamId > 1)
                         {
+                            sSubject = string.Empty;
+                            sMessage = string.Empty;
                             oSqlList = new List<string>();
 
                             oSQL = new List<string>();
@@ -311,8 +313,8 @@ namespace PelvaNix
                             else
                             {
                                 // Only course, class task and curriculum have a default mail. For
-                                // any other object type, sSubject and sMessage keep whatever they
-                                // held before this stage.
+                                // any other object type, sSubject and sMessage stay empty for this
+                                // stage.
                                 oMail = new CMail(ref moBaton);
 
                                 if (iObjectTypeId == (int)CEnumerator.Objects.Course)
