@@ -1158,5 +1158,76 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
             Assert.Equal((int)CEnumerator.Workflow.ResourceType.Cc, Convert.ToInt32(oRouting.Tables[0].Select("SENT_TO = '" + sCc.Replace("'", "''") + "'").Single()["ROUTE_SUB_TYPE"]));
         }
+
+        /// <summary>
+        /// The routing details of a stage linked on to two stages, a mail mapped (CUtility.AddMailMappingDetails) for the first
+        /// only: each stage's mail in MAIL_DETAILS (CollectInfoForRouting) is its own, none for the second.
+        /// </summary>
+        [Fact]
+        public void StageWithoutAMailMappingGetsNoneOfTheStageBeforeIt()
+        {
+            string sToken = TestSession.Open(28700);
+            MasterSetupTests.Grant(sToken, CEnumerator.Objects.Workflow, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit);
+            WorkFlowDesignMaster oDesign = new WorkFlowDesignMaster
+            {
+                PROCESS_ID = 1,
+                wfMasterInfo = new WorkFlowDesignMasterInfo { WF_NAME = Unique("WF"), FILE_ID = 0 },
+                wfStageDetails = new List<WorkFlowDesignStageDetails>
+                {
+                    new WorkFlowDesignStageDetails { OPERATION_ID = 1, STAGE_ID = 1, STAGE_NAME = "Check", STAGE_TYPE = 1, IS_COND = 0, APPROVAL_OF_STAGE = 0, LEAD_TIME_ALLOT = 2, ACCEPTED_TEXT = "Checked" },
+                    new WorkFlowDesignStageDetails { OPERATION_ID = 1, STAGE_ID = 2, STAGE_NAME = "Review", STAGE_TYPE = 4, IS_COND = 0, APPROVAL_OF_STAGE = 0, LEAD_TIME_ALLOT = 2, ACCEPTED_TEXT = "Reviewed" },
+                    new WorkFlowDesignStageDetails { OPERATION_ID = 1, STAGE_ID = 3, STAGE_NAME = "Approve", STAGE_TYPE = 4, IS_COND = 0, APPROVAL_OF_STAGE = 0, LEAD_TIME_ALLOT = 3, ACCEPTED_TEXT = "Approved" }
+                },
+                wfStageLinkDetails = new List<WorkFlowDesignStageLinkDetails>
+                {
+                    new WorkFlowDesignStageLinkDetails { OPERATION_ID = 1, LINK_ID = 4, SOURCE_STAGE_ID = 1, DESTINATION_STAGE_ID = 2, LINK_TYPE = 0, LINK_TEXT = "To review" },
+                    new WorkFlowDesignStageLinkDetails { OPERATION_ID = 1, LINK_ID = 5, SOURCE_STAGE_ID = 1, DESTINATION_STAGE_ID = 3, LINK_TYPE = 0, LINK_TEXT = "To approve" },
+                    new WorkFlowDesignStageLinkDetails { OPERATION_ID = 1, LINK_ID = 6, SOURCE_STAGE_ID = 2, DESTINATION_STAGE_ID = 1, LINK_TYPE = 1, LINK_TEXT = "Returned" },
+                    new WorkFlowDesignStageLinkDetails { OPERATION_ID = 1, LINK_ID = 7, SOURCE_STAGE_ID = 3, DESTINATION_STAGE_ID = 1, LINK_TYPE = 1, LINK_TEXT = "Returned" }
+                }
+            };
+            AssertSucceeded(new GateWay.CMaster().CreateWFDesignMaster(new WorkFlowDesignMasterRequest { Token = sToken, wfDesignMaster = new List<WorkFlowDesignMaster> { oDesign } }));
+            AssertSucceeded(new GateWay.CMaster().ReleaseWFDesignMaster(new WorkFlowDesignMasterRequest { Token = sToken, wfDesignMaster = new List<WorkFlowDesignMaster> { oDesign } }));
+            WorkFlowTeamMaster oTeam = new WorkFlowTeamMaster
+            {
+                PROCESS_ID = 1,
+                wfTeamMasterInfo = new WfTeamMasterInfo { WF_ID = oDesign.wfMasterInfo.WF_ID, WF_TEAM_NAME = Unique("Team") },
+                wfTeamStageDetails = new[] { 1, 2, 3 }.Select(i => new WfTeamStageDetail { wfTeamStageProperties = new WfTeamStageProperties { STAGE_ID = i, OPERATION_ID = 1 } }).ToList()
+            };
+            AssertSucceeded(new GateWay.CMaster().CreateWFTeamMaster(new WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new List<WorkFlowTeamMaster> { oTeam } }));
+            int iTeamId = oTeam.wfTeamMasterInfo.WF_TEAM_ID.Value;
+            AssertSucceeded(new GateWay.CMaster().ReleaseWFTeamMaster(new WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new List<WorkFlowTeamMaster> { new WorkFlowTeamMaster { PROCESS_ID = 1, wfTeamMasterInfo = new WfTeamMasterInfo { WF_TEAM_ID = iTeamId, WF_ID = oDesign.wfMasterInfo.WF_ID } } } }));
+
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(28701, out CBaton oBaton);
+            DataSet oMapping = new DataSet();
+            DataTable oMain = oMapping.Tables.Add("INPUT_MAIN");
+            foreach (string sColumn in new[] { "PROCESS_ID", "WF_TEAM_ID", "OBJECT_TYPE", "SUBJECT", "MESSAGE", "SUBJECT_BULK", "MESSAGE_BULK", "SOURCE_STAGE_ID", "DESTINATION_STAGE_ID", "RESPONSE", "CONTENT_TYPE", "WF_MAIL_TYPE" })
+            {
+                oMain.Columns.Add(sColumn);
+            }
+            oMain.Rows.Add("1", iTeamId.ToString(), "0", "Please review", "Review it", "", "", "1", "2", "1", "0", "1");
+            oMapping.Tables.Add("INPUT_PROPERTIES").Columns.AddRange(new[] { new DataColumn("PROCESS_ID"), new DataColumn("SL_NO"), new DataColumn("FIELD_ID") });
+            Assert.True(new CUtility(ref oBaton).AddMailMappingDetails(oMapping) == ReturnCode.Success, Messages(oBaton));
+            DataSet oAdd = DocumentTests.AddInput(oDocument, Unique("WF"));
+            Assert.True(oDocument.AddDocument(ref oAdd) == ReturnCode.Success, Messages(oBaton));
+            int iDocId = Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            GrantWorkflowRight(oBaton);
+            CWorkflow oWorkflow = new CWorkflow(ref oBaton);
+            DataSet oAssign = Input(oWorkflow, Operations.RUN_ASSIGN, ("WF_ID", iTeamId), ("OBJECT_ID", iDocId), ("OBJECT_TYPE", (int)CEnumerator.Objects.iDoc), ("ROUTING_COMMENTS", "Please check"), ("MAIL_REQUIRED", 0));
+            foreach (int iStage in new[] { 1, 2, 3 })
+            {
+                oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", iStage, (int)CEnumerator.Workflow.ResourceType.Resource);
+            }
+            Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
+            string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
+            DataSet oRouting = null;
+            Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
+
+            DataSet oDetails = null;
+            oBaton.Messages.Clear();
+            Assert.True(oWorkflow.CollectInfoForRouting(Convert.ToInt32(Assert.Single(oRouting.Tables[0].AsEnumerable())["ROUTING_ID"]), ref oDetails) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(new[] { "2:Please review:Review it", "3::" }, oDetails.Tables["MAIL_DETAILS"].AsEnumerable().Select(r => r["STAGE_ID"] + ":" + r["SUBJECT"] + ":" + r["MESSAGE"]));
+        }
     }
 }
