@@ -245,8 +245,8 @@ namespace PelvaNix
                         moWhere = new List<string>();
                         // The percentage is written to both WBS_OBJECTS and the document's own
                         // table; both statements go to ExecuteSQL as one list.
-                        moWhere.Add("UPDATE WBS_OBJECTS SET PERCENTAGE_PROGRESS = " + dPercentageProgress + " " + ", LAST_EDITED_BY = '" + (moBaton.msLoginName ?? string.Empty).Replace("'", "''") + "', LAST_EDITED_ON = '" + moTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.DETAILED, false, Wrench_Shared.CEnumerator.Utilities.CustomDateFormat.MM_DD_YYYY) + "' WHERE OBJECT_ID = " + iObjectId + " AND OBJECT_TYPE = " + iObjectType);
-                        moWhere.Add("UPDATE DOC_INFO SET PERCENTAGE_COMPLETED_DOC = " + dPercentageProgress + " WHERE IDOC_ID = " + iObjectId + "");
+                        moWhere.Add("UPDATE WBS_OBJECTS SET PERCENTAGE_PROGRESS = " + dPercentageProgress.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + ", LAST_EDITED_BY = '" + (moBaton.msLoginName ?? string.Empty).Replace("'", "''") + "', LAST_EDITED_ON = '" + moTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.DETAILED, false, Wrench_Shared.CEnumerator.Utilities.CustomDateFormat.MM_DD_YYYY) + "' WHERE OBJECT_ID = " + iObjectId + " AND OBJECT_TYPE = " + iObjectType);
+                        moWhere.Add("UPDATE DOC_INFO SET PERCENTAGE_COMPLETED_DOC = " + dPercentageProgress.ToString(System.Globalization.CultureInfo.InvariantCulture) + " WHERE IDOC_ID = " + iObjectId + "");
                         oReturn = moDBManager.ExecuteSQL(moWhere);
                         if (oReturn == Wrench_Shared.CEnumerator.ReturnCode.FAILURE)
                         {
@@ -261,8 +261,8 @@ namespace PelvaNix
                         if (dPercentageProgress > decimal.Zero)
                         {
                             moWhere = new List<string>();
-                            moWhere.Add("UPDATE WBS_OBJECTS SET PERCENTAGE_PROGRESS = " + dPercentageProgress + " " + ", LAST_EDITED_BY = '" + (moBaton.msLoginName ?? string.Empty).Replace("'", "''") + "', LAST_EDITED_ON = '" + moTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.DETAILED, false, Wrench_Shared.CEnumerator.Utilities.CustomDateFormat.MM_DD_YYYY) + "' WHERE OBJECT_ID = " + iObjectId + " AND OBJECT_TYPE = " + iObjectType);
-                            moWhere.Add("UPDATE PART_MASTER SET PERCENT_COMPLETED=" + dPercentageProgress + " WHERE PART_ID=" + iObjectId + "");
+                            moWhere.Add("UPDATE WBS_OBJECTS SET PERCENTAGE_PROGRESS = " + dPercentageProgress.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + ", LAST_EDITED_BY = '" + (moBaton.msLoginName ?? string.Empty).Replace("'", "''") + "', LAST_EDITED_ON = '" + moTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.DETAILED, false, Wrench_Shared.CEnumerator.Utilities.CustomDateFormat.MM_DD_YYYY) + "' WHERE OBJECT_ID = " + iObjectId + " AND OBJECT_TYPE = " + iObjectType);
+                            moWhere.Add("UPDATE PART_MASTER SET PERCENT_COMPLETED=" + dPercentageProgress.ToString(System.Globalization.CultureInfo.InvariantCulture) + " WHERE PART_ID=" + iObjectId + "");
                             oReturn = moDBManager.ExecuteSQL(moWhere);
                             if (oReturn == Wrench_Shared.CEnumerator.ReturnCode.FAILURE)
                             {
@@ -275,8 +275,8 @@ namespace PelvaNix
                         if (dPercentageProgress > decimal.Zero)
                         {
                             moWhere = new List<string>();
-                            moWhere.Add("UPDATE WBS_OBJECTS SET PERCENTAGE_PROGRESS = " + dPercentageProgress + " " + ", LAST_EDITED_BY = '" + (moBaton.msLoginName ?? string.Empty).Replace("'", "''") + "', LAST_EDITED_ON = '" + moTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.DETAILED, false, Wrench_Shared.CEnumerator.Utilities.CustomDateFormat.MM_DD_YYYY) + "' WHERE OBJECT_ID = " + iObjectId + " AND OBJECT_TYPE = " + iObjectType);
-                            moWhere.Add("UPDATE BOM_HDR SET PERCENT_COMPLETED=" + dPercentageProgress + " WHERE BOM_ID=" + iObjectId + "");
+                            moWhere.Add("UPDATE WBS_OBJECTS SET PERCENTAGE_PROGRESS = " + dPercentageProgress.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + ", LAST_EDITED_BY = '" + (moBaton.msLoginName ?? string.Empty).Replace("'", "''") + "', LAST_EDITED_ON = '" + moTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.DETAILED, false, Wrench_Shared.CEnumerator.Utilities.CustomDateFormat.MM_DD_YYYY) + "' WHERE OBJECT_ID = " + iObjectId + " AND OBJECT_TYPE = " + iObjectType);
+                            moWhere.Add("UPDATE BOM_HDR SET PERCENT_COMPLETED=" + dPercentageProgress.ToString(System.Globalization.CultureInfo.InvariantCulture) + " WHERE BOM_ID=" + iObjectId + "");
                             oReturn = moDBManager.ExecuteSQL(moWhere);
                             if (oReturn == Wrench_Shared.CEnumerator.ReturnCode.FAILURE)
                             {
@@ -289,7 +289,7 @@ namespace PelvaNix
                         if (dPercentageProgress > decimal.Zero)
                         {
                             moWhere = new List<string>();
-                            moWhere.Add("UPDATE WBS_OBJECTS SET PERCENTAGE_PROGRESS = " + dPercentageProgress + " " + ", LAST_EDITED_BY = '" + (moBaton.msLoginName ?? string.Empty).Replace("'", "''") + "', LAST_EDITED_ON = '" + moTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.DETAILED, false, Wrench_Shared.CEnumerator.Utilities.CustomDateFormat.MM_DD_YYYY) + "' WHERE OBJECT_ID = " + iObjectId + " AND OBJECT_TYPE = " + iObjectType);
+                            moWhere.Add("UPDATE WBS_OBJECTS SET PERCENTAGE_PROGRESS = " + dPercentageProgress.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + ", LAST_EDITED_BY = '" + (moBaton.msLoginName ?? string.Empty).Replace("'", "''") + "', LAST_EDITED_ON = '" + moTools.GetDate(Wrench_Shared.CEnumerator.TimeAccuracy.DETAILED, false, Wrench_Shared.CEnumerator.Utilities.CustomDateFormat.MM_DD_YYYY) + "' WHERE OBJECT_ID = " + iObjectId + " AND OBJECT_TYPE = " + iObjectType);
                             oReturn = moDBManager.ExecuteSQL(moWhere);
                             if (oReturn == Wrench_Shared.CEnumerator.ReturnCode.FAILURE)
                             {
