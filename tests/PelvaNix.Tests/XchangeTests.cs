@@ -153,6 +153,24 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.ToString().Contains("does not exist"));
         }
         [Fact]
+        public void ReceiptLinkSavedAndRemovedAnswersSuccess()
+        {
+            CBaton oBaton = Session(Open(17105));
+            CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
+            string sCode = "300-" + Unique("R").Replace(" ", "") + "-17105";
+            Query("INSERT INTO DOC_INFO (IDOC_ID) VALUES (17105) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
+            Assert.Equal(CEnumerator.ReturnCode.OperationSuccessful, oXchange.UpdateXChangeReceiptDetails(new List<XchangeObjectLink> { new XchangeObjectLink { XCHANGE_CODE = sCode,
+                SOURCE_OBJECT_ID = 5, SOURCE_OBJECT_TYPE = 300, SOURCE_OBJECT_REV_NO_VALUE = "A", DESTINATION_OBJECT_ID = 17105, DESTINATION_OBJECT_TYPE = (int)CEnumerator.Objects.DOCUMENT } }));
+            DataRequest oReceipts = new DataRequest();
+            oReceipts.filterCriteria.Add(new FilterCriteria { PROPERTY = "XCHANGE_CODE", PROPERTY_VALUE = sCode, OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String });
+            int iLink = System.Convert.ToInt32(Field(oXchange.GetXChangeReceiptDetails(oReceipts).DataList["WRENCH_XCHANGE_OBJECT_LINK"].Single(), "XCHANGE_OBJECT_LINK_ID"));
+
+            Assert.Equal(CEnumerator.ReturnCode.OperationSuccessful, oXchange.UpdateXChangeReceiptDetails(new List<XchangeObjectLink> { new XchangeObjectLink { OPERATION_ID = 2, XCHANGE_OBJECT_LINK_ID = iLink } }));
+            DataResponse oLeft = oXchange.GetXChangeReceiptDetails(oReceipts);
+            Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
+            Assert.False(oLeft.DataList.ContainsKey("WRENCH_XCHANGE_OBJECT_LINK") && oLeft.DataList["WRENCH_XCHANGE_OBJECT_LINK"].Count > 0);
+        }
+        [Fact]
         public void TransmittalSentToAnEnrolledPartnerShowsInTheOutbox()
         {
             PelvaNix.StandIns.CStandIns.EnsureStarted();
