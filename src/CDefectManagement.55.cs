@@ -146,6 +146,7 @@ namespace PelvaNix
                     // Any exception ends the try block. Only its message is kept in the baton, and
                     // the response built so far is still returned with process details attached.
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -241,6 +242,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -320,6 +322,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -635,6 +638,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -714,6 +718,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -791,6 +796,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -1148,6 +1154,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -1317,6 +1324,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -1396,6 +1404,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -1475,6 +1484,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -1769,6 +1779,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -1848,6 +1859,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -1925,6 +1937,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -2281,6 +2294,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -2449,6 +2463,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -2527,6 +2542,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -2606,6 +2622,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -2900,6 +2917,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -2979,6 +2997,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -3057,6 +3076,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
@@ -3413,6 +3433,7 @@ namespace PelvaNix
                 catch (Exception exp)
                 {
                     moBaton.Messages.Add(exp.Message);
+                    moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                 }
                 finally
                 {
