@@ -232,6 +232,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -332,6 +333,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -397,6 +399,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -463,6 +466,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -542,6 +546,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -606,6 +611,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -670,6 +676,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -844,6 +851,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -925,6 +933,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -989,6 +998,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1111,6 +1121,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1175,6 +1186,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1241,6 +1253,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1305,6 +1318,7 @@ namespace PelvaNix.GateWay
             catch (Exception p_oEx)
             {
                 moBaton.Messages.Add(p_oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
