@@ -186,6 +186,7 @@ namespace PelvaNix.GateWay
                 // The caller gets an ordinary response back, with the message carried on the baton
                 // into the details.
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -338,6 +339,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -571,6 +573,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -798,6 +801,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -861,6 +865,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -1226,6 +1231,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -1353,6 +1359,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -1414,6 +1421,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -1716,6 +1724,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -1841,6 +1850,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -1901,6 +1911,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -2259,6 +2270,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -2319,6 +2331,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -2378,6 +2391,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -2558,6 +2572,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -2618,6 +2633,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -2677,6 +2693,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -3551,6 +3568,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -3611,6 +3629,7 @@ namespace PelvaNix.GateWay
             catch (Exception e)
             {
                 moBaton.Messages.Add(e.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
