@@ -274,6 +274,7 @@ namespace PelvaNix.GateWay
                 // not attempted. The text is wrapped in maintenance message 1.
                 oParameters = new List<string> { ex.Message };
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MAINTENANCE, 1, oParameters));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -340,6 +341,7 @@ namespace PelvaNix.GateWay
                 // skipped.
                 oParameters = new List<string> { ex.Message };
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MAINTENANCE, 1, oParameters));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -405,6 +407,7 @@ namespace PelvaNix.GateWay
                 // processed.
                 oParameters = new List<string> { ex.Message };
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MAINTENANCE, 1, oParameters));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
