@@ -94,6 +94,7 @@ namespace PelvaNix.GateWay
                 // Message 1 of the MAIL module wraps the exception text. The per-user and read
                 // calls use MAIL_SETTINGS for this instead.
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.MAIL, 1, strMessageArgs));
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -167,6 +168,7 @@ namespace PelvaNix.GateWay
                 strMessageArgs = new List<string>();
                 strMessageArgs.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.MAIL_SETTINGS, 1, strMessageArgs));
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
