@@ -94,6 +94,7 @@ namespace PelvaNix.GateWay
                 // The exception text becomes a UI message carrying WFTeamManagementFailed. Records
                 // handled before the failing one are not rolled back here.
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.MASTERGATEWAYWEBAPI, 1, laMessage), "", -1, -1, "", 1, null, MessageType.UI, null, ReturnCode.WFTeamManagementFailed);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -338,6 +339,7 @@ namespace PelvaNix.GateWay
                 // Records created before the exception stay created. The message only reports the
                 // failure.
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.MASTERGATEWAYWEBAPI, 1, laMessage), "", -1, -1, "", 1, null, MessageType.UI, null, ReturnCode.CalendarManagementFailed);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -422,6 +424,7 @@ namespace PelvaNix.GateWay
 
                 // Any exception is reported as a UI message with CalendarManagementFailed.
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.MASTERGATEWAYWEBAPI, 1, laMessage), "", -1, -1, "", 1, null, MessageType.UI, null, ReturnCode.CalendarManagementFailed);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -503,6 +506,7 @@ namespace PelvaNix.GateWay
 
                 // An exception is recorded as a UI message with CalendarManagementFailed.
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.MASTERGATEWAYWEBAPI, 1, laMessage), "", -1, -1, "", 1, null, MessageType.UI, null, ReturnCode.CalendarManagementFailed);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
