@@ -75,6 +75,7 @@ namespace PelvaNix.GateWay
                 // The exception text is wrapped as a Masterworks message of medium severity and is
                 // not rethrown. The caller sees the failure only through ProcessDetails.
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Masterworks, MessageCodes.Exception, strList, (int)Severity.Medium), "", -1, -1, "", 1, null, MessageType.XpectedXception);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -286,6 +287,7 @@ namespace PelvaNix.GateWay
                 // Unlike the mail template calls, the raw exception message is added with no
                 // module, severity or message code.
                 moBaton.Messages.Add(excp.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -360,6 +362,7 @@ namespace PelvaNix.GateWay
             catch (Exception excp)
             {
                 moBaton.Messages.Add(excp.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -546,6 +549,7 @@ namespace PelvaNix.GateWay
                 // The raw exception message is recorded without a message code, just as in the
                 // risk category writes.
                 moBaton.Messages.Add(excp.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
