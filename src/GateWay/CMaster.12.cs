@@ -165,10 +165,9 @@ namespace PelvaNix.GateWay
             }
             catch (Exception oException)
             {
-                // Only the raw exception text is recorded and no status is set. ProcessStatus
-                // keeps the value of the last item that finished, or none if the first item
-                // failed.
+                // Only the raw exception text is recorded, and the status is set to Failure.
                 moBaton.Messages.Add(oException.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -273,6 +272,7 @@ namespace PelvaNix.GateWay
             catch (Exception oException)
             {
                 moBaton.Messages.Add(oException.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -350,6 +350,7 @@ namespace PelvaNix.GateWay
             catch (Exception oException)
             {
                 moBaton.Messages.Add(oException.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -427,6 +428,7 @@ namespace PelvaNix.GateWay
             catch (Exception oException)
             {
                 moBaton.Messages.Add(oException.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -669,6 +671,7 @@ namespace PelvaNix.GateWay
             catch (Exception oException)
             {
                 moBaton.Messages.Add(oException.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -745,6 +748,7 @@ namespace PelvaNix.GateWay
             catch (Exception oException)
             {
                 moBaton.Messages.Add(oException.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
