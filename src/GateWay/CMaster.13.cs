@@ -73,6 +73,7 @@ namespace PelvaNix.GateWay
                 // The raw exception text is added to the baton without a template. The list
                 // methods instead wrap it through CMsgManager.
                 moBaton.Messages.Add(ex.Message);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -493,6 +494,7 @@ namespace PelvaNix.GateWay
             catch (Exception ex)
             {
                 baton.Messages.Add(ex.Message);
+                baton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -559,6 +561,7 @@ namespace PelvaNix.GateWay
             catch (Exception ex)
             {
                 baton.Messages.Add(ex.Message);
+                baton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
