@@ -175,6 +175,7 @@ namespace PelvaNix.GateWay
                 lstMessageParam = new List<string>();
                 lstMessageParam.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ErrorHanding, 1, lstMessageParam), "", -1, -1, "", 1, null, CEnumerator.MessageType.BizLogic, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -234,7 +235,7 @@ namespace PelvaNix.GateWay
                 CTools oCTools = new CTools(ref moBaton);
                                 
                 // Each user is updated independently. A throw part way leaves earlier updates in
-                // place, and ProcessStatus reflects only the last item that completed.
+                // place, and the catch sets ProcessStatus to Failure.
                 for (int iCnt = 0; iCnt < oUserRequest.oUser.Count; iCnt++)
                 {
                     // assign pid in moBaton
@@ -251,6 +252,7 @@ namespace PelvaNix.GateWay
                 lstMessageParam = new List<string>();
                 lstMessageParam.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ErrorHanding, 1, lstMessageParam), "", -1, -1, "", 1, null, CEnumerator.MessageType.BizLogic, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -350,6 +352,7 @@ namespace PelvaNix.GateWay
                 // This path reports the exception under the Master module, while the other methods
                 // use ErrorHanding.
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master, 1, lstMessageParam), "", -1, -1, "", 1, null, CEnumerator.MessageType.BizLogic, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -427,6 +430,7 @@ namespace PelvaNix.GateWay
                 lstMessageParam = new List<string>();
                 lstMessageParam.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ErrorHanding, 1, lstMessageParam), "", -1, -1, "", 1, null, CEnumerator.MessageType.BizLogic, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -504,6 +508,7 @@ namespace PelvaNix.GateWay
                 lstMessageParam = new List<string>();
                 lstMessageParam.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ErrorHanding, 1, lstMessageParam), "", -1, -1, "", 1, null, CEnumerator.MessageType.BizLogic, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
