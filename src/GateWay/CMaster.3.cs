@@ -200,6 +200,7 @@ namespace PelvaNix.GateWay
                 oException = new List<string>();
                 oException.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.AccessControl, 1, oException, (int)SystemLayers.BizLogic));
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                
             }
             finally
@@ -309,6 +310,7 @@ namespace PelvaNix.GateWay
                 oException = new List<string>();
                 oException.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.AccessControl, 1, oException, (int)SystemLayers.BizLogic));
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
 
             }
             finally
@@ -391,6 +393,7 @@ namespace PelvaNix.GateWay
                 oException = new List<string>();
                 oException.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.AccessControl, 1, oException, (int)SystemLayers.BizLogic));
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
                
             }
             finally
@@ -473,6 +476,7 @@ namespace PelvaNix.GateWay
                 oException = new List<string>();
                 oException.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Modules.AccessControl, 1, oException, (int)SystemLayers.BizLogic));
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
