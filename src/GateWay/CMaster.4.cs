@@ -102,6 +102,7 @@ namespace PelvaNix.GateWay
                 asParams.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master, (int)CEnumerator.Master.M_MASTER, asParams, (int)CEnumerator.LogType.Error), "",
                     -1, -1, "", (int)CEnumerator.LogType.Error);
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -181,6 +182,7 @@ namespace PelvaNix.GateWay
                 asParams.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master, (int)CEnumerator.Master.M_MASTER, asParams, (int)CEnumerator.LogType.Error), "",
                     -1, -1, "", (int)CEnumerator.LogType.Error);
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -254,6 +256,7 @@ namespace PelvaNix.GateWay
                 asParams.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master, (int)CEnumerator.Master.M_MASTER, asParams, (int)CEnumerator.LogType.Error), "",
                     -1, -1, "", (int)CEnumerator.LogType.Error);
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -472,6 +475,7 @@ namespace PelvaNix.GateWay
                 asParams.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master, (int)CEnumerator.Master.M_MASTER, asParams, (int)CEnumerator.LogType.Error), "",
                     -1, -1, "", (int)CEnumerator.LogType.Error);
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -542,6 +546,7 @@ namespace PelvaNix.GateWay
                 asParams.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master, (int)CEnumerator.Master.M_MASTER, asParams, (int)CEnumerator.LogType.Error), "",
                     -1, -1, "", (int)CEnumerator.LogType.Error);
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
