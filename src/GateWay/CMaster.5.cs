@@ -76,6 +76,7 @@ namespace PelvaNix.GateWay
                 olstParam = new List<String>();
                 olstParam.Add(loEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 1, olstParam, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, ReturnCode.Abort, null);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -207,6 +208,7 @@ namespace PelvaNix.GateWay
                 olstParam = new List<String>();
                 olstParam.Add(loEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 1, olstParam, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, ReturnCode.Abort, null);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -344,6 +346,7 @@ namespace PelvaNix.GateWay
                 olstParam = new List<String>();
                 olstParam.Add(loEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 1, olstParam, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, ReturnCode.Abort, null);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -404,6 +407,7 @@ namespace PelvaNix.GateWay
                 olstParam = new List<String>();
                 olstParam.Add(loEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 1, olstParam, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, ReturnCode.Abort, null);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
@@ -465,6 +469,7 @@ namespace PelvaNix.GateWay
                 olstParam = new List<String>();
                 olstParam.Add(loEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BLOCK, 1, olstParam, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, ReturnCode.Abort, null);
+                moBaton.Messages.ProcessStatus = (int)ReturnCode.Failure;
             }
             finally
             {
