@@ -182,6 +182,7 @@ namespace PelvaNix.GateWay
                 laErrorParam.Add(ex.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, laErrorParam), String.Empty, -1, -1, String.Empty, 1, null, CEnumerator.MessageType.Error);
                 return oProcessResponse;
+                this.moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -429,6 +430,7 @@ namespace PelvaNix.GateWay
                 laErrorParam.Add(ex.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, laErrorParam), String.Empty, -1, -1, String.Empty, 1, null, CEnumerator.MessageType.Error);
                 return oProcessResponse;
+                this.moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -568,6 +570,7 @@ namespace PelvaNix.GateWay
                 laErrorParam.Add(ex.Message);
                 this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, laErrorParam), String.Empty, -1, -1, String.Empty, 1, null, CEnumerator.MessageType.Error);
                 return oProcessResponse;
+                this.moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
