@@ -78,6 +78,7 @@ namespace PelvaNix.GateWay
                 strMessageData = new List<string>();
                 strMessageData.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 1, strMessageData), string.Empty, -1, -1, string.Empty, 1);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -145,6 +146,7 @@ namespace PelvaNix.GateWay
                 // Exceptions here are reported under the TYPEMASTER module, with the exception
                 // text as the message parameter.
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TYPEMASTER, 1, strMessageData), string.Empty, -1, -1, string.Empty, 1);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -461,6 +463,7 @@ namespace PelvaNix.GateWay
                 strMessageData = new List<string>();
                 strMessageData.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 1, strMessageData), string.Empty, -1, -1, string.Empty, 1);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -518,6 +521,7 @@ namespace PelvaNix.GateWay
                 strMessageData = new List<string>();
                 strMessageData.Add(oException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.MASTER, 1, strMessageData), string.Empty, -1, -1, string.Empty, 1);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
