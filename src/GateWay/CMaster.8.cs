@@ -71,6 +71,7 @@ namespace PelvaNix.GateWay
                 paraList = new List<string>();
                 paraList.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, paraList));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -324,6 +325,7 @@ namespace PelvaNix.GateWay
                 paraList = new List<string>();
                 paraList.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, paraList));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -393,6 +395,7 @@ namespace PelvaNix.GateWay
                 paraList = new List<string>();
                 paraList.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, paraList));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -460,6 +463,7 @@ namespace PelvaNix.GateWay
                 paraList = new List<string>();
                 paraList.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, paraList));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -528,6 +532,7 @@ namespace PelvaNix.GateWay
                 paraList = new List<string>();
                 paraList.Add(ex.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, paraList));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
