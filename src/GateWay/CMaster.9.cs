@@ -76,6 +76,7 @@ namespace PelvaNix.GateWay
                 lastrErrMessage = new List<string>();
                 lastrErrMessage.Add(exception.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, lastrErrMessage, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -152,6 +153,7 @@ namespace PelvaNix.GateWay
                 lastrErrMessage = new List<string>();
                 lastrErrMessage.Add(exception.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, lastrErrMessage, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -346,6 +348,7 @@ namespace PelvaNix.GateWay
                 lastrErrMessage = new List<string>();
                 lastrErrMessage.Add(exception.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, lastrErrMessage, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -413,6 +416,7 @@ namespace PelvaNix.GateWay
                 lastrErrMessage = new List<string>();
                 lastrErrMessage.Add(exception.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, lastrErrMessage, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -479,6 +483,7 @@ namespace PelvaNix.GateWay
                 lastrErrMessage = new List<string>();
                 lastrErrMessage.Add(exception.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, lastrErrMessage, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -544,6 +549,7 @@ namespace PelvaNix.GateWay
                 lastrErrMessage = new List<string>();
                 lastrErrMessage.Add(exception.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, lastrErrMessage, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
