@@ -83,6 +83,7 @@ namespace PelvaNix.GateWay
                 // order-type link and workflow stage methods instead wrap it in message 1 of the
                 // ProcMaster module.
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -253,6 +254,7 @@ namespace PelvaNix.GateWay
                 olstParam = new List<string>();
                 olstParam.Add(oEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_MessageBank.CMessageBank.MODULE.ProcMaster, 1, olstParam));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -484,6 +486,7 @@ namespace PelvaNix.GateWay
                 olstPObject = new List<string>();
                 olstPObject.Add(oEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_MessageBank.CMessageBank.MODULE.ProcMaster, 1, olstPObject));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -562,6 +565,7 @@ namespace PelvaNix.GateWay
                 olstPObject = new List<string>();
                 olstPObject.Add(oEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_MessageBank.CMessageBank.MODULE.ProcMaster, 1, olstPObject));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -645,6 +649,7 @@ namespace PelvaNix.GateWay
                 olstPObject = new List<string>();
                 olstPObject.Add( oEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(Wrench_MessageBank.CMessageBank.MODULE.ProcMaster, 1, olstPObject));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
