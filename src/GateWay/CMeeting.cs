@@ -273,6 +273,7 @@ namespace PelvaNix.GateWay
                 // Only the raw exception text is recorded here. The other gateway methods wrap it
                 // in resource message B002.
                 moBaton.Messages.Add(ex.Message);
+                moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -531,6 +532,7 @@ namespace PelvaNix.GateWay
                 loRules = new List<string>();
                 loRules.Add(ex.Message);
                 moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Meeting, (Int32)Wrench_Shared.ResourceCodes.B002, loRules, 1));
+                moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ReturnCode.Failure;
             }
             finally
             {
