@@ -475,6 +475,7 @@ namespace PelvaNix.GateWay
                 // The exception text is added as a plain message, and items after the failing one
                 // are not processed.
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -574,6 +575,7 @@ namespace PelvaNix.GateWay
            {
 
                moBaton.Messages.Add(oEx.Message);
+               moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
            }
            finally
            {
@@ -655,6 +657,7 @@ namespace PelvaNix.GateWay
 
                 // The first exception ends the loop, and the items after it get no status.
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -734,6 +737,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -813,6 +817,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -892,6 +897,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -989,6 +995,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1080,6 +1087,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1170,6 +1178,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1391,6 +1400,7 @@ namespace PelvaNix.GateWay
                 // An exception skips the final status update, so the stored progress stays at the
                 // last completed item.
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1474,6 +1484,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1553,6 +1564,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1632,6 +1644,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1711,6 +1724,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1790,6 +1804,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1869,6 +1884,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -1949,6 +1965,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -2030,6 +2047,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -2187,6 +2205,7 @@ namespace PelvaNix.GateWay
             {
 
                 moBaton.Messages.Add(oEx.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
