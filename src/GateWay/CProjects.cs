@@ -71,6 +71,7 @@ namespace PelvaNix.GateWay
                 lstErrors = new List<string>();
                 lstErrors.Add(ex.Message);
                 moBaton.Messages.Add(MBM.GetMessage(CEnumerator.Modules.CProjects, iNum, lstErrors, 1));
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
