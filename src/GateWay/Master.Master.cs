@@ -559,6 +559,7 @@ namespace PelvaNix.GateWay
                 // The raw exception message is logged without a template, unlike the master
                 // methods.
                 moBaton.Messages.Add(ex.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
@@ -620,6 +621,7 @@ namespace PelvaNix.GateWay
             catch (Exception ex)
             {
                 moBaton.Messages.Add(ex.Message);
+                moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
             }
             finally
             {
