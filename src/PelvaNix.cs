@@ -97,6 +97,7 @@ namespace PelvaNix
                 {
                     arrMessages = new List<string> { oException.Message };
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DATAGATEWAY, 1, arrMessages));
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                 }
                 finally
                 {
@@ -650,6 +651,7 @@ namespace PelvaNix
                     // The exception text is stored in the baton messages, so it is returned in
                     // ProcessDetails after the exit handler runs.
                     moBaton.Messages.Add(oException.Message);
+                    moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Failure;
                 }
                 finally
                 {
