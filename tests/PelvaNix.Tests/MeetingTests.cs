@@ -142,6 +142,23 @@ namespace PelvaNix.Tests
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM MEETING_HEADER WHERE MEETING_ID = {0}", iMeetingId.ToString())));
         }
 
+        /// <summary>
+        /// In a batch after a meeting created, a View item runs nothing and reports no success (DataNotFound), and an item whose
+        /// operation id no operation defines is refused with its message and a failure, not the status of the item before it.
+        /// </summary>
+        [Fact]
+        public void BatchItemOfAnUnknownOperationIsRefusedAndAViewItemReportsNoSuccess()
+        {
+            string sToken = TestSession.Open(93506);
+            Meeting oView = new Meeting { PROCESS_ID = 2, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.View } };
+            Meeting oUnknown = new Meeting { PROCESS_ID = 3, meetingHeader = new MeetingHeader { OPERATION_ID = 500 } };
+            MeetingReponse oResponse = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
+                { NewMeeting(Unique("MTG-"), new DateTime(2027, 12, 1, 10, 0, 0), new DateTime(2027, 12, 1, 11, 0, 0)), oView, oUnknown } });
+            Assert.True(oResponse.OutputCreateMeetings != null, Errors(oResponse));
+            Assert.Equal(new[] { (int)ReturnCode.Success, (int)ReturnCode.DataNotFound, (int)ReturnCode.Failure }, oResponse.ProcessDetails.Select(d => d.ProcessStatus).ToArray());
+            Assert.Equal("The operation of the meeting item is not known.", Assert.Single(oResponse.ProcessDetails[2].Errors));
+        }
+
         private static string Errors(MeetingReponse oResponse)
         {
             return string.Join(" | ", oResponse.ProcessDetails.SelectMany(d => d.Errors));
