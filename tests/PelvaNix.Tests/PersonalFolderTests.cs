@@ -175,6 +175,24 @@ namespace PelvaNix.Tests
             return oRead.DataList.ToDictionary(t => t.Key, t => t.Value.Select(r => r.ToDictionary(f => f.FieldName, f => (object)f.Value)).ToList());
         }
 
+        /// <summary>
+        /// In a batch after a folder created, an item whose OPERATION_ID no operation defines is refused with its message and a
+        /// failure, not the status of the item before it (ManagePersonalFolder).
+        /// </summary>
+        [Fact]
+        public void BatchItemOfAnUnknownOperationIsRefusedWithAFailure()
+        {
+            string sToken = Open(9563);
+            GrantFolderRights(sToken);
+            PersonalFolder oCreate = Folder(1, null, 16, Unique("Top")), oUnknown = Folder(2, null, 16, Unique("Other"));
+            oCreate.personalFolderHeader.OPERATION_ID = (int)CEnumerator.PersonalFolder.Operations.Create;
+            oUnknown.personalFolderHeader.OPERATION_ID = 99;
+            PersonalFolderReponse oResponse = new GateWay.CPersonalFolder().ManagePersonalFolder(new PersonalFolderRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oCreate, oUnknown } });
+            Assert.True(oResponse.ProcessDetails[0].ProcessStatus == 1, string.Join(" | ", oResponse.ProcessDetails[0].Errors));
+            Assert.Equal(-1, oResponse.ProcessDetails[1].ProcessStatus);
+            Assert.Equal("The operation of the personal folder item is not known.", Assert.Single(oResponse.ProcessDetails[1].Errors));
+        }
+
         [Fact]
         public void FoldersAreManagedPublishedLinkedAndRemovedThroughTheGateway()
         {
