@@ -61,6 +61,24 @@ namespace PelvaNix.Tests
             Assert.Equal("Administrator", LoggedRow(Assert.Single(oResponse.ObjectInfo).ObjectId)["USER_NAME"]);
         }
 
+        /// <summary>
+        /// A batch whose second log has no process id stops there: the log before it is written, and the call reports a
+        /// failure, not the success of the log before it.
+        /// </summary>
+        [Fact]
+        public void OperationLogBatchStoppedByALogWithoutProcessIdReportsAFailure()
+        {
+            ReportOperationLog oFirst = new ReportOperationLog { PROCESS_ID = 1, OPERATION_TYPE = 3, OBJECT_ID = 922201, OBJECT_TYPE = 12, USER_NAME = "Report reader M",
+                LOG_TIME = "2026-12-02 10:00:00", DESCRIPTION = "Exported the register M", REPORT_NAME = "Register M" };
+            ReportOperationLog oSecond = new ReportOperationLog { OPERATION_TYPE = 3, OBJECT_ID = 922202, OBJECT_TYPE = 12, USER_NAME = "Report reader M",
+                LOG_TIME = "2026-12-02 10:05:00", DESCRIPTION = "Printed the register M", REPORT_NAME = "Register M" };
+            ProcessResponse oResponse = new GateWay.CReports().OperationLogReport(new ReportOperationLogRequest { Token = TestSession.Open(9222), reportOperationLogs = new List<ReportOperationLog> { oFirst, oSecond } });
+            Assert.Equal("Register M", LoggedRow(Assert.Single(oResponse.ObjectInfo).ObjectId)["REPORT_NAME"]);
+            ProcessDetail oDetail = Assert.Single(oResponse.ProcessDetails);
+            Assert.Equal((int)CEnumerator.ReturnCode.Failure, oDetail.ProcessStatus);
+            Assert.NotEmpty(oDetail.Errors);
+        }
+
         private static CUtility SignedIn(int iLoginId)
         {
             return SignedIn(iLoginId, out CBaton _);
