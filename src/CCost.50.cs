@@ -301,21 +301,21 @@ namespace PelvaNix
                     }
 
                     //Validate Quantity Taken for row, if not given
-                    if (oDtItemDetails.Rows[i]["QUANTITY"].ToString().Equals("0"))
+                    if (IsZeroOrMissing(oDtItemDetails.Rows[i]["QUANTITY"]))
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COST, (int)CEnumerator.Cost.ErrorMsg.Enm_NO_QUANTITY_FOR_ITEM, null));
                         return enRetCode;
                     }
 
                     //Validate Rate Taken for row, if not given
-                    if (oDtItemDetails.Rows[i]["RATE"].ToString().Equals("0"))
+                    if (IsZeroOrMissing(oDtItemDetails.Rows[i]["RATE"]))
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COST, (int)CEnumerator.Cost.ErrorMsg.Enm_NO_RATE_FOR_ITEM, null));
                         return enRetCode;
                     }
 
                     //Validate Amount Taken for row, if not given
-                    if (oDtItemDetails.Rows[i]["AMOUNT"].ToString().Equals("0"))
+                    if (IsZeroOrMissing(oDtItemDetails.Rows[i]["AMOUNT"]))
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COST, (int)CEnumerator.Cost.ErrorMsg.Enm_NO_AMOUNT_FOR_ITEM, null));
                         return enRetCode;
