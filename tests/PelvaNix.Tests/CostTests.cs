@@ -498,6 +498,19 @@ namespace PelvaNix.Tests
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM COST_CHANGE_ORDER_DTL WHERE OBJECT_ID = {0}::int", oElsewhere.BUDGET_LINEITEM_ID.ToString())));
         }
 
+        /// <summary>Job 51: a change request item on another project's budget line item is refused, and no item of it is kept.</summary>
+        [Fact]
+        public void AChangeRequestItemOnAnotherProjectIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(69322);
+            BudgetLineItem oElsewhere = Budgeted(69323).Item4[0];
+            ChangeRequest oRequest = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) },
+                changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.CREATE_CHANGE_REQUEST_ITEM, OBJECT_ID = oElsewhere.BUDGET_LINEITEM_ID, QUANTITY = 1, RATE = "10", AMOUNT = 10 } } };
+            Assert.NotEqual(ReturnCode.Success, new CCost(ref oBaton).CreateChangeRequest(oRequest));
+            Assert.Contains("The items of the change request belong to different projects.", Said(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM COST_CHANGE_REQUEST_DTL WHERE OBJECT_ID = {0}::int", oElsewhere.BUDGET_LINEITEM_ID.ToString())));
+        }
+
         /// <summary>
         /// Job 52: the cash flows of a project's payment terms per month: what its commitments spend, the value of work done on them
         /// (also at each commitment's rate) and what of it is not yet invoiced, and the terms behind one month; a range with only
