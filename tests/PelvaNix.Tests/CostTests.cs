@@ -512,6 +512,31 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// Job 51: a change request item edited to a quantity of 0 is refused and keeps its stored values; an edit that names no
+        /// budget line item (the update keeps the stored one) is taken and read back.
+        /// </summary>
+        [Fact]
+        public void AChangeRequestItemEditedToZeroIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(69324);
+            CCost oCost = new CCost(ref oBaton);
+            ChangeRequest oRequest = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) },
+                changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.CREATE_CHANGE_REQUEST_ITEM, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 2, RATE = "50", AMOUNT = 100 } } };
+            Assert.True(oCost.CreateChangeRequest(oRequest) == ReturnCode.Success, Said(oBaton));
+            Func<string> fnItem = () => { List<BaseDataType> oItem = Assert.Single(oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)oRequest.changeRequestHeader.CHANGE_REQUEST_ID.Value))).DataList["CHANGE_REQUEST_ITEM_DTL"]);
+                return Convert.ToDecimal(Field(oItem, "QUANTITY")).ToString("0") + ":" + Convert.ToDecimal(Field(oItem, "AMOUNT")).ToString("0"); };
+            int iItem = Convert.ToInt32(Field(Assert.Single(oCost.GetChangeRequestDetails(Request(sToken, ("CHANGE_REQUEST_ID", (long)oRequest.changeRequestHeader.CHANGE_REQUEST_ID.Value))).DataList["CHANGE_REQUEST_ITEM_DTL"]), "CHANGE_REQUEST_DTL_ID"));
+            Func<decimal, ChangeRequest> fnEdit = dQuantity => new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { CHANGE_REQUEST_ID = oRequest.changeRequestHeader.CHANGE_REQUEST_ID, CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost },
+                changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.UPDATE_CHANGE_REQUEST_ITEM, CHANGE_REQUEST_DTL_ID = iItem, QUANTITY = dQuantity, RATE = "50", AMOUNT = dQuantity * 50 } } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeRequest(fnEdit(0)));
+            Assert.Contains("Give the quantity of the change request item.", Said(oBaton));
+            Assert.Equal("2:100", fnItem());
+            Assert.True(oCost.UpdateChangeRequest(fnEdit(3)) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal("3:150", fnItem());
+        }
+
+        /// <summary>
         /// Job 52: the cash flows of a project's payment terms per month: what its commitments spend, the value of work done on them
         /// (also at each commitment's rate) and what of it is not yet invoiced, and the terms behind one month; a range with only
         /// its start is refused.
