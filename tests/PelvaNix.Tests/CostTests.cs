@@ -536,6 +536,18 @@ namespace PelvaNix.Tests
             Assert.Equal("3:150", fnItem());
         }
 
+        /// <summary>Job 51: a change request item whose rate is zero written with decimals ("0.00") is refused, and not kept.</summary>
+        [Fact]
+        public void AChangeRequestItemOfRateZeroWithDecimalsIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(69325);
+            ChangeRequest oRequest = new ChangeRequest { PROCESS_ID = 1, changeRequestHeader = new ChangeRequestHeader { ORDER_ID = iOrderId, CHANGE_REQUEST_REF_NO = Unique("CR"), CHANGE_REQUEST_TYPE = (int)CEnumerator.Cost.ChangeRequestType.EditCost, CHANGE_REQUEST_STATUS = (int)CEnumerator.Cost.ChangeRequestStatus.DRAFT, CHANGE_REQUEST_DATE = new DateTime(2026, 3, 2) },
+                changeRequestDetail = new List<ChangeRequestDetail> { new ChangeRequestDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.CREATE_CHANGE_REQUEST_ITEM, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 2, RATE = "0.00", AMOUNT = 100 } } };
+            Assert.NotEqual(ReturnCode.Success, new CCost(ref oBaton).CreateChangeRequest(oRequest));
+            Assert.Contains("Give the rate of the change request item.", Said(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM COST_CHANGE_REQUEST_DTL WHERE OBJECT_ID = {0}::int", aoItems[0].BUDGET_LINEITEM_ID.ToString())));
+        }
+
         /// <summary>
         /// Job 52: the cash flows of a project's payment terms per month: what its commitments spend, the value of work done on them
         /// (also at each commitment's rate) and what of it is not yet invoiced, and the terms behind one month; a range with only
