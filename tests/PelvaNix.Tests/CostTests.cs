@@ -548,6 +548,25 @@ namespace PelvaNix.Tests
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM COST_CHANGE_REQUEST_DTL WHERE OBJECT_ID = {0}::int", aoItems[0].BUDGET_LINEITEM_ID.ToString())));
         }
 
+        /// <summary>Job 51: a change order item edited to a quantity of 0 is refused and keeps its stored values.</summary>
+        [Fact]
+        public void AChangeOrderItemEditedToZeroIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(69326);
+            CCost oCost = new CCost(ref oBaton);
+            ChangeOrder oOrder = new ChangeOrder { PROCESS_ID = 1, changeOrderHeader = new ChangeOrderHeader { ORDER_ID = iOrderId, CHANGE_ORDER_REF_NO = Unique("CO"), CHANGE_ORDER_TYPE = 64, CHANGE_ORDER_STATUS = (int)CEnumerator.Cost.ChangeOrderStatus.DRAFT, CHANGE_ORDER_DATE = new DateTime(2026, 3, 3) },
+                changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderAddItem, OBJECT_ID = aoItems[0].BUDGET_LINEITEM_ID, QUANTITY = 3, RATE = "40", AMOUNT = 120 } } };
+            Assert.True(oCost.CreateChangeOrder(oOrder) == ReturnCode.Success, Said(oBaton));
+            int iItem = oOrder.changeOrderDetail[0].CHANGE_ORDER_DTL_ID.Value;
+            oOrder.changeOrderHeader = new ChangeOrderHeader { CHANGE_ORDER_ID = oOrder.changeOrderHeader.CHANGE_ORDER_ID, CHANGE_ORDER_TYPE = 64 };
+            oOrder.changeOrderDetail = new List<ChangeOrderDetail> { new ChangeOrderDetail { OPERATION_ID = (int)CEnumerator.Cost.Operations.ChangeOrderUpdateItem, CHANGE_ORDER_DTL_ID = iItem, QUANTITY = 0, RATE = "40", AMOUNT = 0 } };
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateChangeOrder(oOrder));
+            Assert.Contains("Give the quantity", Said(oBaton));
+            List<BaseDataType> oItem = Assert.Single(oCost.GetChangeOrderDetails(Request(sToken, ("CHANGE_ORDER_ID", (long)oOrder.changeOrderHeader.CHANGE_ORDER_ID.Value))).DataList["CHANGE_ORDER_ITEM_DTL"]);
+            Assert.Equal("3:120", Convert.ToDecimal(Field(oItem, "QUANTITY")).ToString("0") + ":" + Convert.ToDecimal(Field(oItem, "AMOUNT")).ToString("0"));
+        }
+
         /// <summary>
         /// Job 52: the cash flows of a project's payment terms per month: what its commitments spend, the value of work done on them
         /// (also at each commitment's rate) and what of it is not yet invoiced, and the terms behind one month; a range with only
