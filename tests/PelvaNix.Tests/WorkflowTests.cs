@@ -207,6 +207,18 @@ namespace PelvaNix.Tests
             Assert.Contains("The operator of a filter condition is not valid.", Messages(oBaton));
         }
 
+        /// <summary>A stage resource list asked with a filter operator that has no spelling is refused with its text and a failed process status.</summary>
+        [Fact]
+        public void StageResourceListWithAnUnknownOperatorEndsFailed()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(Open(66901), ref bIdle));
+            new CWorkflow(ref oBaton).GetWFRunStageResourceList(new DataRequest { filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "RUN_ID", PROPERTY_VALUE = "1", OPERATOR = 40, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER } } });
+            Assert.Contains("The operator of a filter condition is not valid.", Messages(oBaton));
+            Assert.Equal((int)ReturnCode.Failure, oBaton.Messages.ProcessStatus);
+        }
+
         /// <summary>
         /// Jobs 17 and 38: once the team is changed, CProjects.RefreshWorkflow finds each of the project's documents running on
         /// the team whose open stage lacks the team stage's new user (PROJECTS #29-#33, DB_BIZLOGIC #125-#128/#33) and hands
