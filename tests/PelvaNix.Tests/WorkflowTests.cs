@@ -220,6 +220,25 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
+        /// The comment log details of a routing asked for cycle 0, which no query reads, are an empty answer without error; asked
+        /// with a filter operator that has no spelling, they are refused with its text and a failed process status.
+        /// </summary>
+        [Fact]
+        public void CommentLogDetailsOfCycleZeroAreEmptyAndAnUnknownOperatorEndsFailed()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(Open(66902), ref bIdle));
+            List<ObjectProperty> oCycleZero = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "ROUTING_ID", PROPERTY_VALUE = 1L }, new ObjectProperty { PROPERTY = "WF_OPERATION_ID", PROPERTY_VALUE = 6L }, new ObjectProperty { PROPERTY = "CYCLE", PROPERTY_VALUE = 0L } };
+            Assert.NotNull(new CWorkflow(ref oBaton).GetWFCommentLogDetails(new DataRequest { objectProperties = oCycleZero }));
+            Assert.Equal("", Messages(oBaton));
+            Assert.Equal((int)ReturnCode.Success, oBaton.Messages.ProcessStatus);
+            new CWorkflow(ref oBaton).GetWFCommentLogDetails(new DataRequest { objectProperties = oCycleZero.Take(2).ToList(), filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "SENT_TO", PROPERTY_VALUE = "ADMIN", OPERATOR = 40, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String } } });
+            Assert.Contains("The operator of a filter condition is not valid.", Messages(oBaton));
+            Assert.Equal((int)ReturnCode.Failure, oBaton.Messages.ProcessStatus);
+        }
+
+        /// <summary>
         /// Jobs 17 and 38: once the team is changed, CProjects.RefreshWorkflow finds each of the project's documents running on
         /// the team whose open stage lacks the team stage's new user (PROJECTS #29-#33, DB_BIZLOGIC #125-#128/#33) and hands
         /// them to WFProcess EW_REFRESHWORKFLOW (modify stage resources), which passes its checks and stops in
