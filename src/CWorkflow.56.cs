@@ -177,6 +177,7 @@ namespace PelvaNix
                 fMessageDetails = new List<string>();
                 fMessageDetails.Add(e.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WORKFLOW, 1, fMessageDetails, 1), string.Empty, -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.DataProcessingExceptionOccured, null);
+                moBaton.Messages.ProcessStatus = -1;
             }
             finally
             {
