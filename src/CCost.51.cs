@@ -112,18 +112,8 @@ namespace PelvaNix
                 if (changeRequestDS.Tables.Count > 0 && changeRequestDS.Tables[1].Rows.Count > 0)
                 {
                     //Merge oDataset [Table 0] with CostChangeOrder table
-                    inputDS.Tables[0].Merge(changeRequestDS.Tables[0], true);
                     // An item keeps the values it gives; what it leaves out (its OBJECT_ID, a removed item's values) is the stored value.
-                    foreach (DataRow oRow in inputDS.Tables[0].Rows)
-                    {
-                        foreach (DataColumn oColumn in changeRequestDS.Tables[0].Columns)
-                        {
-                            if (oRow.HasVersion(DataRowVersion.Original) && oRow[oColumn.ColumnName] == DBNull.Value)
-                            {
-                                oRow[oColumn.ColumnName] = oRow[oColumn.ColumnName, DataRowVersion.Original];
-                            }
-                        }
-                    }
+                    MergeKeepingStoredValues(inputDS.Tables[0], changeRequestDS.Tables[0]);
                 }
 
 

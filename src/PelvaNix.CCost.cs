@@ -103,18 +103,8 @@ namespace PelvaNix
                     // in place for matching IDs and adds the request's other items. Validation
                     // then checks the whole request as it will look after the update, not just the
                     // edited rows.
-                    ds.Tables[0].Merge(poResultDataSet.Tables[0], true);
                     // What an item leaves out (its OBJECT_ID, which the update keeps) is the stored value.
-                    foreach (DataRow oRow in ds.Tables[0].Rows)
-                    {
-                        foreach (DataColumn oColumn in poResultDataSet.Tables[0].Columns)
-                        {
-                            if (oRow.HasVersion(DataRowVersion.Original) && oRow[oColumn.ColumnName] == DBNull.Value)
-                            {
-                                oRow[oColumn.ColumnName] = oRow[oColumn.ColumnName, DataRowVersion.Original];
-                            }
-                        }
-                    }
+                    MergeKeepingStoredValues(ds.Tables[0], poResultDataSet.Tables[0]);
                 }
 
                 // 11 marks this as an update, so the duplicate checks in ValidateChangeRequestItem
@@ -413,6 +403,25 @@ namespace PelvaNix
         private static bool IsZeroOrMissing(object oValue)
         {
             return (oValue == null) || (oValue == DBNull.Value) || (Convert.ToDecimal(oValue) == 0);
+        }
+
+        /// <summary>
+        /// Merges the stored items into the items given (the given values win); a value an item leaves out is
+        /// taken from the stored row.
+        /// </summary>
+        private static void MergeKeepingStoredValues(DataTable oGiven, DataTable oStored)
+        {
+            oGiven.Merge(oStored, true);
+            foreach (DataRow oRow in oGiven.Rows)
+            {
+                foreach (DataColumn oColumn in oStored.Columns)
+                {
+                    if (oRow.HasVersion(DataRowVersion.Original) && oRow[oColumn.ColumnName] == DBNull.Value)
+                    {
+                        oRow[oColumn.ColumnName] = oRow[oColumn.ColumnName, DataRowVersion.Original];
+                    }
+                }
+            }
         }
 
         /// <summary>
