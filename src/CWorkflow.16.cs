@@ -266,8 +266,8 @@ namespace PelvaNix
                         }
 
                         // If WF_TEAM_ID or STAGE_ID does not parse, or the stage properties were
-                        // not loaded, custom properties are not validated. bIsProcRunningVariableLoaded is cleared, and that later
-                        // suppresses the automation-input check.
+                        // not loaded, custom properties are not validated. bIsProcRunningVariableLoaded
+                        // is cleared, and that later suppresses the automation-input check.
                         if (!(int.TryParse(oDtRunDetails.Rows[0]["WF_TEAM_ID"].ToString(), out iWFTeamId))
                             || (oDtStageDetails == null) || (oDtStageDetails.Rows.Count <= 0)
                             || !(int.TryParse(oDtStageDetails.Rows[0]["STAGE_ID"].ToString(), out iStageId)))
