@@ -155,12 +155,16 @@ namespace PelvaNix.Tests
         [Fact]
         public void ReceiptLinkSavedAndRemovedAnswersSuccess()
         {
-            CBaton oBaton = Session(Open(17105));
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(17105, out CBaton oBaton);
+            System.Data.DataSet oAdd = DocumentTests.AddInput(oDocument, Unique("XR"));
+            Assert.True(oDocument.AddDocument(ref oAdd) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
+            int iDocId = System.Convert.ToInt32(oAdd.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
+            oBaton.Messages.Clear();
             CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
             string sCode = "300-" + Unique("R").Replace(" ", "") + "-17105";
-            Query("INSERT INTO DOC_INFO (IDOC_ID) VALUES (17105) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
             Assert.Equal(CEnumerator.ReturnCode.OperationSuccessful, oXchange.UpdateXChangeReceiptDetails(new List<XchangeObjectLink> { new XchangeObjectLink { XCHANGE_CODE = sCode,
-                SOURCE_OBJECT_ID = 5, SOURCE_OBJECT_TYPE = 300, SOURCE_OBJECT_REV_NO_VALUE = "A", DESTINATION_OBJECT_ID = 17105, DESTINATION_OBJECT_TYPE = (int)CEnumerator.Objects.DOCUMENT } }));
+                SOURCE_OBJECT_ID = 5, SOURCE_OBJECT_TYPE = 300, SOURCE_OBJECT_REV_NO_VALUE = "A", DESTINATION_OBJECT_ID = iDocId, DESTINATION_OBJECT_TYPE = (int)CEnumerator.Objects.DOCUMENT } }));
             DataRequest oReceipts = new DataRequest();
             oReceipts.filterCriteria.Add(new FilterCriteria { PROPERTY = "XCHANGE_CODE", PROPERTY_VALUE = sCode, OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.String });
             int iLink = System.Convert.ToInt32(Field(oXchange.GetXChangeReceiptDetails(oReceipts).DataList["WRENCH_XCHANGE_OBJECT_LINK"].Single(), "XCHANGE_OBJECT_LINK_ID"));
