@@ -2674,7 +2674,7 @@ ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS HELD_BY varchar(100), A
     ADD COLUMN IF NOT EXISTS OPERATION_ID integer, ADD COLUMN IF NOT EXISTS OPERATION_ON timestamp,
     ADD COLUMN IF NOT EXISTS LAST_EDITED_BY varchar(100), ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
 CREATE TABLE IF NOT EXISTS WF_RUN_HELD (ROUTING_ID integer NOT NULL, ROUTING_SUB_ID integer NOT NULL, HELD_FROM timestamp NOT NULL, HELD_TO timestamp);
--- Job 38: the "ref count" of a routing and of its entries that a forward updates (WF #4/#3@CWorkflow.28): how many entries the routing holds.
+-- Job 38: the "ref count" of a routing and of its entries that a forward updates (WF #4/#3@CWorkflow.ProcessForward): how many entries the routing holds.
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS REF_CNT integer;
 CREATE TABLE IF NOT EXISTS WF_RUN_STAGE_RES_LIST (RUN_ID integer NOT NULL, STAGE_ID integer NOT NULL, LOGIN_NAME varchar(100) NOT NULL);
 ALTER TABLE WF_RUN_STAGE_RES_LIST ADD COLUMN IF NOT EXISTS SEQUENCE integer, ADD COLUMN IF NOT EXISTS SEND_MAIL integer, ADD COLUMN IF NOT EXISTS LOCK_SEQUENCE integer,
@@ -2692,7 +2692,7 @@ ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS SENT_BY varchar(100)
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS REF_CNT integer;
 CREATE TABLE IF NOT EXISTS WF_RUN_LOCK (RUN_ID integer PRIMARY KEY, LOCKED_BY varchar(100), LOCKED_ON timestamp);
 CREATE TABLE IF NOT EXISTS MESSAGE_CONTENT_MASTER (MESSAGE_CONTENT_ID integer PRIMARY KEY, MESSAGE_CONTENT text, OBJECT_ID integer, OBJECT_TYPE integer);
--- What a stage asks of its users before they route on (CWorkflow.45: 1 mandatory).
+-- What a stage asks of its users before they route on (CWorkflow.GetDefaultMailMessage: 1 mandatory).
 ALTER TABLE WF_TEAM_STAGE_DET ADD COLUMN IF NOT EXISTS USER_ACCESS_ATTACHMENT_MANDATORY integer, ADD COLUMN IF NOT EXISTS USER_ACCESS_CLIENT_COMMENTS_MANDATORY integer,
     ADD COLUMN IF NOT EXISTS USER_ACCESS_COMMENT_MARKUP_MANDATORY integer, ADD COLUMN IF NOT EXISTS USER_ACCESS_SPECTER_MANDATORY integer,
     ADD COLUMN IF NOT EXISTS USER_ACCESS_SQUADCHECK_MANDATORY integer, ADD COLUMN IF NOT EXISTS USER_ACCESS_LINK_MANDATORY integer,
@@ -3182,7 +3182,7 @@ ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS SCHEDULED_ON timestamp;
 ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS SCHEDULED_BY varchar(100);
 ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
 ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS CLOSED_BY varchar(100);
--- Minutes of meeting as the number generator (CNumberGenerator.10, object type MoM 9) and CWorkflow.59 read them.
+-- Minutes of meeting as the number generator (CNumberGenerator.10, object type MoM 9) and CWorkflow.GetStatus_ActionItem read them.
 CREATE TABLE IF NOT EXISTS MOM_MASTER (MOM_ID integer PRIMARY KEY, MOM_REF_NO varchar(100), STATUS integer);
 -- The document types given to a meeting's invitees (CMeeting.CloseMeeting removes them when the meeting closes).
 CREATE TABLE IF NOT EXISTS MEETING_INVITEE_DOCUMENT_TYPES (MEETING_ID integer NOT NULL, LOGIN_NAME varchar(100), DOCUMENT_TYPE_ID integer);
@@ -3609,14 +3609,14 @@ ALTER TABLE TRANS_QUEUE ADD COLUMN IF NOT EXISTS LOGIN_NAME varchar(100), ADD CO
     ADD COLUMN IF NOT EXISTS REQUEST text;
 -- A task issued with its documents (IssueTask): who issued it, when, and whether it needs a revision
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS REVISION_REQUIRED varchar(50), ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;
--- The BOM view links of a task (job 38: ValidateSend, WORKFLOW #6@CWorkflow.13): a document it references at a revision.
+-- The BOM view links of a task (job 38: ValidateSend, WORKFLOW #6@CWorkflow.ValidateSend): a document it references at a revision.
 CREATE TABLE IF NOT EXISTS TASK_BOM_VIEW_LINK (TASK_ID integer NOT NULL, REF_IDOC_ID integer NOT NULL, REF_USER_REV_NO_VALUE varchar(50));
 -- Job 38 RUN_ROUTE (CWorkflow.ProcessRoute): a routing closed, the operation its users took on it, and whether force-closed entries show.
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp, ADD COLUMN IF NOT EXISTS REDIRECTED_BY varchar(100), ADD COLUMN IF NOT EXISTS REDIRECTED_ON timestamp;
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS OPERATION_ID integer, ADD COLUMN IF NOT EXISTS OPERATION_ON timestamp, ADD COLUMN IF NOT EXISTS PERCENT_USER_COMPLETED numeric(18,2),
     ADD COLUMN IF NOT EXISTS RECEIVERS_COMMENTS_ID integer, ADD COLUMN IF NOT EXISTS RESPONSE_ID integer, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp, ADD COLUMN IF NOT EXISTS BATCH_DELEGATION_ID integer,
     ADD COLUMN IF NOT EXISTS FROM_ROUTING_ID integer, ADD COLUMN IF NOT EXISTS FROM_ROUTING_SUB_ID integer;
--- Job 38 RUN_UPDATE_ROUTING_DETAILS (CWorkflow.31): a routing entry's note on its user's percentage, one of the entry's columns CWorkflow.8 lists as editable.
+-- Job 38 RUN_UPDATE_ROUTING_DETAILS (CWorkflow.ProcessUpdateRoutingDetails): a routing entry's note on its user's percentage, one of the entry's columns CWorkflow.GetSchemaDelegation lists as editable.
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS USER_PERCENT_DESC varchar(4000);
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS SHOW_FC_WF_ENTRY integer NOT NULL DEFAULT 0;
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS FORCE_CLOSE_CC_STAGE_EXIT integer NOT NULL DEFAULT 0;
@@ -3624,7 +3624,7 @@ ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS FORCE_CLOSE_CC_STAGE_EXIT int
 ALTER TABLE WF_RUN ADD COLUMN IF NOT EXISTS ROUTING_ID integer;
 -- Job 38 RUN_ROUTE (IsTransmittalAvailableInStage): the workflow routing a transmittal is sent in.
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RUN_ID integer, ADD COLUMN IF NOT EXISTS ROUTING_ID integer;
--- Document change notices (CWorkflow.4 names DCN_MST, CDocument.94 DCN_OBJECTS) as GetUsageInformation reads them (Document #91)
+-- Document change notices (CWorkflow.ValidateCustomProperties names DCN_MST, CDocument.94 DCN_OBJECTS) as GetUsageInformation reads them (Document #91)
 CREATE TABLE IF NOT EXISTS DCN_MST (DCN_ID integer PRIMARY KEY, DCN_REF_NO varchar(200), STATUS integer);
 CREATE TABLE IF NOT EXISTS DCN_OBJECTS (DCN_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
 -- Job 45 NotifySnag (CDefectManagement.51): when a closed or cancelled snag was notified
@@ -3720,7 +3720,7 @@ ALTER TABLE CUSTOM_DOC_CHAR_DETAILS_REV ADD COLUMN IF NOT EXISTS OBJECT_TYPE int
 CREATE TABLE IF NOT EXISTS CUSTOM_TASK_RULE_CHAR_DETAILS (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer, INT_REV_NO integer NOT NULL DEFAULT 0);
 CREATE TABLE IF NOT EXISTS CUSTOM_TASK_RULE_CHAR_DETAILS_REV (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer, INT_REV_NO integer NOT NULL DEFAULT 0);
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS WORK_FLOW_TEAM_ID integer;
--- Modify stage resources (CWorkflow.30 ProcessModifyStageResource): a stage resource's reassignment note, and the routing-history columns it copies and sets
+-- Modify stage resources (CWorkflow.ProcessModifyStageResource ProcessModifyStageResource): a stage resource's reassignment note, and the routing-history columns it copies and sets
 ALTER TABLE WF_RUN_STAGE_RES_LIST ADD COLUMN IF NOT EXISTS REASSIGN_DETAILS varchar(4000);
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS REASSIGN_TYPE integer, ADD COLUMN IF NOT EXISTS ROUTE_STATUS integer, ADD COLUMN IF NOT EXISTS HELD_ON timestamp,
     ADD COLUMN IF NOT EXISTS HOLD_DURATION numeric(18,2), ADD COLUMN IF NOT EXISTS HELD_DETAILS varchar(4000), ADD COLUMN IF NOT EXISTS CHECK_OUT_DURATION numeric(18,2),
@@ -3839,7 +3839,7 @@ ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS RECEIPT_DETAILS integer NOT NU
 -- (a document setting: ValidateTransmittalDocs reads CONFIG_DOC.ALLOW_STATUS_INDPNDNT_LCS).
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ALLOW_OLD_VERSION_DOCUMENTS integer NOT NULL DEFAULT 0;
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ALLOW_STATUS_INDPNDNT_LCS integer NOT NULL DEFAULT 0;
--- Job 35 ManageTransmitalQueue, task branch: a routing's stage counter, parallel flag and step (read with the routing details, BIZLOGIC #69@CWorkflow.4) and a task's version counters (TASK_VERSION).
+-- Job 35 ManageTransmitalQueue, task branch: a routing's stage counter, parallel flag and step (read with the routing details, BIZLOGIC #69@CWorkflow.ValidateCustomProperties) and a task's version counters (TASK_VERSION).
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS STAGE_MAX_COUNTER integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS IS_PARALLEL_TASK integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS STAGE_SEQ_NO integer;
 -- The automatic route attempts of a routing (ProcessAutoRoute counts one more on each, AUTO_CLOSE_ATTEMPT + 1).

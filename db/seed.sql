@@ -390,7 +390,7 @@ INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_
 -- operation 100 MailOperationList.VendorRegistration, sub-operation 5 RejectVendor, content type 1; CMail.NotifyVendorRegistration)
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (100, 5, 1, 'Vendor registration rejected', 'The vendor registration made with this e-mail id was rejected.') ON CONFLICT DO NOTHING;
--- job 38: the mail operation of workflow routing mails (CEnumerator.Operations.Route 54, the OPERATION_ID with which CWorkflow.52
+-- job 38: the mail operation of workflow routing mails (CEnumerator.Operations.Route 54, the OPERATION_ID with which CWorkflow.IsWFDocumentFileUploaded
 -- and CWorkflow.GetMailDetails save them: the start's assignment, the route and completion mails), saved as internal mails
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (54, 'Workflow routing', 1) ON CONFLICT DO NOTHING;
 -- job 38: the delegation mails (CDelegation: operation 144, MailOperationList.DelegateRequest; content type 1; CMail.NotifyDelegateRequest),

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Error texts that CWorkflow.32.cs reads through using static.
+    /// Error texts that CWorkflow.ProcessActivateDeActivateStage.cs reads through using static.
     /// </summary>
     public static class ErrorCodes
     {

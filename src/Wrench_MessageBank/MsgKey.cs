@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CWorkflow.30.cs.
+    /// Names and numbers read by CWorkflow.ProcessModifyStageResource.cs.
     /// </summary>
     public enum MsgKey
     {

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CWorkflow.32.cs, CWorkflow.52.cs.
+    /// Names and numbers read by CWorkflow.ProcessActivateDeActivateStage.cs, CWorkflow.IsWFDocumentFileUploaded.cs.
     /// </summary>
     public static class WorkflowMessages
     {

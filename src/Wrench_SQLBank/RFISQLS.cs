@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CWorkflow.47.cs.
+    /// Names and numbers read by CWorkflow.AutoRouteOnWorkflowStart.cs.
     /// </summary>
     public enum RFISQLS
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CWorkflow.36.cs.
+    /// Names and numbers read by CWorkflow.IsExternalAgencyTransmittalAvailable.cs.
     /// </summary>
     public static class RUN_STAGE_SQL
     {

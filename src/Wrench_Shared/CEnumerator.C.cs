@@ -1029,7 +1029,7 @@ namespace Wrench_Shared
         /// <summary>Checklist_Type values as the callers name them; spellings of one name are aliases.</summary>
         public enum Checklist_Type
         {
-            // CWorkflow.31 hands ProcessCheckList a document run's object as DOCUMENTS and any other as PROCESSES: the types 0 and 1 of HeaderObjTypes.
+            // CWorkflow.ProcessUpdateRoutingDetails hands ProcessCheckList a document run's object as DOCUMENTS and any other as PROCESSES: the types 0 and 1 of HeaderObjTypes.
             DOCUMENTS = 0,
             PROCESSES = 1,
         }
@@ -2175,7 +2175,7 @@ namespace Wrench_Shared
         /// <summary>Cr_Status values as the callers name them; spellings of one name are aliases.</summary>
         public enum Cr_Status
         {
-            // The status ApproveCR writes on the change request: ChangeProposal's APPROVED, as CWorkflow.21 reads an approved change request.
+            // The status ApproveCR writes on the change request: ChangeProposal's APPROVED, as CWorkflow.ValidateUpdateRoutingDetails reads an approved change request.
             APPROVED = ChangeProposal.Status.APPROVED,
         }
 

@@ -219,7 +219,7 @@ namespace Wrench_Shared
             VAL_INVALID_ORDER_ID = 20,
             VAL_MANAGE_RULE_FAILED = 21,
         }
-        /// <summary>MessageContentType: the names the callers read (CWorkflow.5.cs).</summary>
+        /// <summary>MessageContentType: the names the callers read (CWorkflow.GetRoutingMessagesBulk.cs).</summary>
         public enum MessageContentType
         {
             ContentType_Html = 1,
@@ -230,7 +230,7 @@ namespace Wrench_Shared
         {
             Updated = 1,
         }
-        /// <summary>ReasonCodes: the names the callers read (CWorkflow.19.cs).</summary>
+        /// <summary>ReasonCodes: the names the callers read (CWorkflow.ValidateReDirect.cs).</summary>
         public enum ReasonCodes
         {
             CMP_CURR_STG_HELD_BY_USER = 1,
@@ -997,7 +997,7 @@ namespace Wrench_Shared
         {
             CompleteTask = 1,
         }
-        /// <summary>DocVersionStatus: the names the callers read (CWorkflow.12.cs).</summary>
+        /// <summary>DocVersionStatus: the names the callers read (CWorkflow.ValidateAssign.cs).</summary>
         public enum DocVersionStatus
         {
             UnderRevision = 1,

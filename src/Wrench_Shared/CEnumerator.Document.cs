@@ -1308,7 +1308,7 @@ namespace Wrench_Shared
                 DELETEGENEALOGY = 65,
                 DeleteLinks = 66,
                 DeleteResources = 67,
-                // Removing a stage's resources (CWorkflow.18) is the reassign-remove right (CAN_REASSIGN_REMOVE) that CSecurity.3 maps.
+                // Removing a stage's resources (CWorkflow.ValidateModifyStageResource) is the reassign-remove right (CAN_REASSIGN_REMOVE) that CSecurity.3 maps.
                 ReassignRemove = DeleteResources,
                 DELETE_SO_ASSO_DOC = 68,
                 Discard = 69,
@@ -1388,7 +1388,7 @@ namespace Wrench_Shared
                 PREVALIDATE = 134,
                 Read = 135,
                 ReassignResources = 136,
-                // Reassigning a stage's resources (CWorkflow.18) is the reassign right (CAN_REASSIGN_RESOURCES) that CSecurity.3 maps.
+                // Reassigning a stage's resources (CWorkflow.ValidateModifyStageResource) is the reassign right (CAN_REASSIGN_RESOURCES) that CSecurity.3 maps.
                 ReassignResource = ReassignResources,
                 Revise = 137,
                 REVISE_DP_DOCUMENT_CONTROLLED_BY_DP = 138,
@@ -1550,7 +1550,7 @@ namespace Wrench_Shared
             {
                 Accepted = 1,
                 Active = 2,
-                // CDocument.30 reads DOC_STATUS 1 as approved; CWorkflow.20 compares GetStatus (DOC_STATUS) with this.
+                // CDocument.30 reads DOC_STATUS 1 as approved; CWorkflow.ValidateRegret compares GetStatus (DOC_STATUS) with this.
                 Approved = 1,
                 Approved_Version = 19,
                 Archived = 5,

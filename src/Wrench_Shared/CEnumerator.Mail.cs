@@ -858,7 +858,7 @@ namespace Wrench_Shared
                 BATCH_SEND = 8,
                 CONFIGURE_WRENCH_MARKET = (int)MailOperationList.WrenchXchangeInvite, // CWrenchXchange.EnrollWrenchXchange frames its mail to the Xchange operator with it: CMail.FrameMailStructure's Xchange case (NotifyWrenchXchange)
                 Contact = 10,
-                CREATE = ADD, // the framed mails CAccessControl.6, CProjects.15, CTender.38 and CVendorManagement.17 hand on, and CWorkflow.47's schema: the internal-mail schema
+                CREATE = ADD, // the framed mails CAccessControl.6, CProjects.15, CTender.38 and CVendorManagement.17 hand on, and CWorkflow.AutoRouteOnWorkflowStart's schema: the internal-mail schema
                 Create = CREATE,
                 DefectManagement_Issues = 12,
                 DELETE = 13,
@@ -934,7 +934,7 @@ namespace Wrench_Shared
                 SendBulkCalendarInvite = 79,
                 SendEcsMailRequest = 80,
                 SendingMail = 81,
-                SendMail = INTERNAL_MAIL, // the framers (CMail.30/.41/.45, CWorkflow.52) fill its schema as the internal mail's, and CDelegation, CRiskManagement.19, CTimeSheet.26, CChangeManagement.22 hand the framed mails on under it (CDefectManagement.51's send of saved snag mails names SendMailAsMailBeeEmail, as .52's of issue mails)
+                SendMail = INTERNAL_MAIL, // the framers (CMail.30/.41/.45, CWorkflow.IsWFDocumentFileUploaded) fill its schema as the internal mail's, and CDelegation, CRiskManagement.19, CTimeSheet.26, CChangeManagement.22 hand the framed mails on under it (CDefectManagement.51's send of saved snag mails names SendMailAsMailBeeEmail, as .52's of issue mails)
                 SendMailAsMailBeeEmail = EXTERNAL_MAIL, // CDefectManagement.NotifyIssue sends the saved mails by MAIL_ID, SEND_RECEIVE and EXT_MAIL_TYPE, the external-mail schema
                 SendMailAsMailBeeObject = INTERNAL_MAIL, // CDefectManagement.NotifyIssue saves the mails CMail.NotifyIssue framed in the SingleMail schema under this name
                 SendMailRequest = 86,

@@ -232,7 +232,7 @@ namespace Wrench_Shared
             DATA_INFO = DOCUMENT,
             DCN = 191,
             // The change request as a workflow object: SubmitCR starts its run with OBJECT_TYPE 3, CUtility.24 maps the client code
-            // DCR to 3 and CWorkflow.56 reads 3 as DCR, the code CChangeManagement reads its runs by (Workflow #54 with "DCR").
+            // DCR to 3 and CWorkflow.GetWFCommentLogList reads 3 as DCR, the code CChangeManagement reads its runs by (Workflow #54 with "DCR").
             DCR = 3,
             Default = 193,
             DEFECT = 194,

@@ -197,7 +197,7 @@ namespace Wrench_Shared
         /// <summary>QueueType values as the callers name them; spellings of one name are aliases.</summary>
         public enum QueueType
         {
-            /// <summary>The plain transmittal queue (ManageTransmitalQueue): CWorkflow.29's default queue type for a stage that is
+            /// <summary>The plain transmittal queue (ManageTransmitalQueue): CWorkflow.ProcessRoute's default queue type for a stage that is
             /// neither gate keeping nor multiple doers, and the one AttachTransmittalDocs seeks (assignee 2) for a transmittal of
             /// any category but 2 and 3.</summary>
             TRANSMITTAL = Transmittal.QueueType.DistributionWithoutSendCC,

@@ -142,7 +142,7 @@ namespace Wrench_Shared
             DefaultReturnCode = Failure,
             Defaults = None,
             Defective = 101,
-            DevelopmentError = 117, // CWorkflow.39 LogOperation answers it when it finds no entry to log (a delegation names no run), apart from Failure (no result, an exception), the answer WFOperations warns of
+            DevelopmentError = 117, // CWorkflow.LogOperation LogOperation answers it when it finds no entry to log (a delegation names no run), apart from Failure (no result, an exception), the answer WFOperations warns of
             Done = Success,
             DV_EXCEPTION = Exception,
             DV_FAILURE = Failure,
@@ -542,7 +542,7 @@ namespace Wrench_Shared
             PrerequisiteFailure = Failure,
             Problem = Failure,
             Procedure_Success = Success,
-            Proceed = Success, // CWorkflow.50 (its only user) copies GetRoutingMessages' answer (Passed) back only on Proceed and answers Proceed itself, which CMail.4 compares with BUSINESSLOGIC_SUCCESS
+            Proceed = Success, // CWorkflow.GetWFRoutingMessages (its only user) copies GetRoutingMessages' answer (Passed) back only on Proceed and answers Proceed itself, which CMail.4 compares with BUSINESSLOGIC_SUCCESS
             PROCESS_COMPLETED = Success,
             ProcessContinue = Continue,
             Processed = Success,

@@ -2035,7 +2035,7 @@ namespace Wrench_Shared
         /// <summary>StageStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum StageStatus
         {
-            // The status the run writes on a stage it opens (Workflow.StageStatus.Active, CWorkflow.32's "//Active"), which CTransmittal.19 seeks.
+            // The status the run writes on a stage it opens (Workflow.StageStatus.Active, CWorkflow.ProcessActivateDeActivateStage's "//Active"), which CTransmittal.19 seeks.
             ACTIVE = Workflow.StageStatus.Active,
             SENT_TO = 2,
         }

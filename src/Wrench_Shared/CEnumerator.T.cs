@@ -1204,7 +1204,7 @@ namespace Wrench_Shared
             Concurrence = 3,
             GeneratedSNo = 0,
             /// <summary>An open transmittal queue entry (TRANS_QUEUE.STATUS) as ManageTransmitalQueue writes it: the state
-            /// CWorkflow.29 writes as Transmittal.ObjectStatus.Active and DetachTransmittalDocs restores as Queues.CheckIn.</summary>
+            /// CWorkflow.ProcessRoute writes as Transmittal.ObjectStatus.Active and DetachTransmittalDocs restores as Queues.CheckIn.</summary>
             PENDING = (int)Queues.CheckIn,
         }
 

@@ -8,7 +8,7 @@ namespace Wrench_Shared
         /// <summary>Validate values as the callers name them; spellings of one name are aliases.</summary>
         public enum Validate
         {
-            Invalid = -1, // CWorkflow.50 (its only user) compares ValidateDataWFRoutingMessages' answer with it: Failure (-1) for a refused input, Success (1) for a good one
+            Invalid = -1, // CWorkflow.GetWFRoutingMessages (its only user) compares ValidateDataWFRoutingMessages' answer with it: Failure (-1) for a refused input, Success (1) for a good one
         }
 
         /// <summary>Validation values as the callers name them; spellings of one name are aliases.</summary>

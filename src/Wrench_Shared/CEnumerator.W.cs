@@ -1005,7 +1005,7 @@ namespace Wrench_Shared
         }
 
         /// <summary>WorkflowObjects values as the callers name them; spellings of one name are aliases.
-        /// CWorkflow.39 compares them with a run's object type as GetObjectTypeId gives it (an Objects value),
+        /// CWorkflow.LogOperation compares them with a run's object type as GetObjectTypeId gives it (an Objects value),
         /// so each is the Objects member of its object.</summary>
         public enum WorkflowObjects
         {

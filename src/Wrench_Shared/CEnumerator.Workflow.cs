@@ -36,8 +36,8 @@ namespace Wrench_Shared
             public enum AlertStatus
             {
                 ALERTSTATUS_GREEN = 1,
-                ALERTSTATUS_RED = 0, // CWorkflow.11 (its only user) takes an entry's ALERT_STATUS from RED up to GREEN, the 0 to 1 that CWorkflow.8 gives the column
-                // A new entry's alert status, written by ProcessAssign: 0, as CWorkflow.28/.29/.32 write a new entry's (3 is outside CWorkflow.8's 0 to 1).
+                ALERTSTATUS_RED = 0, // CWorkflow.ValidateDataUpdateRoutingDetails (its only user) takes an entry's ALERT_STATUS from RED up to GREEN, the 0 to 1 that CWorkflow.GetSchemaDelegation gives the column
+                // A new entry's alert status, written by ProcessAssign: 0, as CWorkflow.ProcessForward/.ProcessRoute/.ProcessActivateDeActivateStage write a new entry's (3 is outside CWorkflow.GetSchemaDelegation's 0 to 1).
                 Ongoing = 0,
             }
             /// <summary>ApplyAsExternal values as the callers name them; spellings of one name are aliases.</summary>
@@ -147,7 +147,7 @@ namespace Wrench_Shared
             /// <summary>IsRead values as the callers name them; spellings of one name are aliases.</summary>
             public enum IsRead
             {
-                // WF_RUN_ROUTING_HISTORY.IS_READ: CWorkflow.30 writes 0 for a new entry, CWorkflow.8 offers it from 0 to 1.
+                // WF_RUN_ROUTING_HISTORY.IS_READ: CWorkflow.ProcessModifyStageResource writes 0 for a new entry, CWorkflow.GetSchemaDelegation offers it from 0 to 1.
                 IS_NEW_TASK = 0,
                 IS_READ = 1,
             }
@@ -639,7 +639,7 @@ namespace Wrench_Shared
             /// <summary>RowCount values as the callers name them; spellings of one name are aliases.</summary>
             public enum RowCount
             {
-                // CWorkflow.40 compares a Select(...).Length with it to add a login not yet listed.
+                // CWorkflow.IsScheduledReassignAvailable compares a Select(...).Length with it to add a login not yet listed.
                 Zero = 0,
             }
             /// <summary>RunRoutingStatus values as the callers name them; spellings of one name are aliases.</summary>
@@ -866,7 +866,7 @@ namespace Wrench_Shared
                 Created = 6,
                 Disbanded = 7,
                 Futuristic = 8,
-                // A routing not yet acted on: activation writes STATUS 0 and the regret check (CWorkflow.20) wants 0.
+                // A routing not yet acted on: activation writes STATUS 0 and the regret check (CWorkflow.ValidateRegret) wants 0.
                 NoStatus = Active,
                 Processing = 10,
                 Reopened = 11,
@@ -927,7 +927,7 @@ namespace Wrench_Shared
             {
                 WAITING = 1,
             }
-            /// <summary>WorkflowBaseType values as the callers name them; spellings of one name are aliases. CWorkflow.40 compares
+            /// <summary>WorkflowBaseType values as the callers name them; spellings of one name are aliases. CWorkflow.IsScheduledReassignAvailable compares
             /// them with a run's object type (an Objects value): Invoice and Order are those Objects members; sales orders and
             /// supplier quotes have no Objects member, so no run's type is theirs.</summary>
             public enum WorkflowBaseType

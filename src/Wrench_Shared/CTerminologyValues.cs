@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkflow.9.cs.
+    /// Names and numbers read by CWorkflow.ValidateDataSend.cs.
     /// </summary>
     public static class CTerminologyValues
     {

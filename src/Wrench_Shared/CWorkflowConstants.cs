@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkflow.51.cs.
+    /// Names and numbers read by CWorkflow.ValidateAutoSend.cs.
     /// </summary>
     public enum CWorkflowConstants
     {

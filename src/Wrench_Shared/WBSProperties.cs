@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkflow.12.cs.
+    /// Names and numbers read by CWorkflow.ValidateAssign.cs.
     /// </summary>
     public static class WBSProperties
     {

@@ -325,7 +325,7 @@ namespace PelvaNix.Tests
             int iItem = fItem(iChecklist);
 
             // Both checklists are assigned to a new document with a rule validating on create that the document meets; starting a
-            // workflow on it (RUN_ASSIGN, CWorkflow.24) triggers each on the routing it opens, pending with its user ADMIN (CChecklist.17).
+            // workflow on it (RUN_ASSIGN, CWorkflow.ProcessAssign) triggers each on the routing it opens, pending with its user ADMIN (CChecklist.17).
             (CDocument _, CWorkflow _, CBaton oBaton, int iDoc, string _) = WorkflowTests.Started(38001, null, (oReady, iDocId) =>
             {
                 TestSession.GrantOnNode(oReady, 2, "ADMIN", (int)CEnumerator.Document.Security.SetChecklist, (int)CEnumerator.Document.Security.iDocWorkflow);

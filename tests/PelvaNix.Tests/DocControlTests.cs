@@ -474,7 +474,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 35 ManageTransmitalQueue for documents a workflow drives: at an active record stage (BIZLOGIC #69@CWorkflow.4; the
+        /// Job 35 ManageTransmitalQueue for documents a workflow drives: at an active record stage (BIZLOGIC #69@CWorkflow.ValidateCustomProperties; the
         /// first stage of a run started by RUN_ASSIGN, sent from no routing) the routing that reached the stage (WORKFLOW #1@CTransmittal.19)
         /// is queued for transmittal, one entry per document; a second call for the same stage adds none.
         /// </summary>

@@ -127,22 +127,22 @@ namespace PelvaNix.Tests
             Assert.Contains("cannot be routed on in its present status", Messages(oBaton));
 
             // Confirmed through UpdateDocument, the document passes the status check and the stage, mandatory-details, link and
-            // checklist checks behind it, and a run with no BOM view links past the BOM check (WORKFLOW #6@CWorkflow.13): it is routed on.
+            // checklist checks behind it, and a run with no BOM view links past the BOM check (WORKFLOW #6@CWorkflow.ValidateSend): it is routed on.
             SetStatus(oBaton, iDocId.ToString(), (int)CEnumerator.Document.Status.Confirmed);
             oBaton.Messages.Clear();
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ROUTE, ref oRoute) != ReturnCode.Failure, Messages(oBaton));
-            // Past the commit the route reads the stage resources (ModGeneric #5@CWorkflow.46) and the routed object (OWM #1), and its
+            // Past the commit the route reads the stage resources (ModGeneric #5@CWorkflow.GetSentItems) and the routed object (OWM #1), and its
             // mail, about the run's object, is saved for the stage's resource; as the start's, its link finds no entry sent to the workspace.
             Assert.Equal("The routing details were not found.", Messages(oBaton));
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0} AND B.OBJECT_TYPE = 0 AND B.OPERATION_ID = 54 AND R.MAIL_TO = 'ADMIN'", iDocId.ToString())));
             // The check stage's routing is closed and the document waits at the approve stage, read back by GetRoutingDetails.
             Assert.Equal(2, Convert.ToInt32(Scalar("SELECT STAGE_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID = {0} AND STATUS = 0", sRunId)));
-            // Its entry is no longer among the document's active stages (WF_RUN_STAGES, WORKFLOW #2029@CWorkflow.29).
+            // Its entry is no longer among the document's active stages (WF_RUN_STAGES, WORKFLOW #2029@CWorkflow.ProcessRoute).
             Assert.Equal("0", Scalar("SELECT string_agg(IS_ACTIVE::text, ',') FROM WF_RUN_STAGES WHERE RUN_ID = {0} AND SENT_TO_STAGE_ID = 1", sRunId).ToString());
             DataSet oRouted = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouted));
             Assert.Contains(oRouted.Tables[0].AsEnumerable(), r => Convert.ToInt32(r["SENT_TO_STAGE_ID"]) == 2 && r["SENT_TO"].ToString() == "ADMIN" && r["SENT_BY"].ToString() == "ADMIN");
-            // The send is written to the operation log, one row per entry it opened (WORKFLOW #1/#7/#9@CWorkflow.39).
+            // The send is written to the operation log, one row per entry it opened (WORKFLOW #1/#7/#9@CWorkflow.LogOperation).
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM OPERATION_LOG WHERE RUN_ID = {0} AND DESCRIPTION LIKE '%sent to the stage ''Approve''.'", sRunId)));
 
             // The run, started (Active), may be held only while its document is pending or active: a confirmed one is refused.
@@ -162,13 +162,13 @@ namespace PelvaNix.Tests
             DataSet oCompleted = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oCompleted));
             Assert.Equal(1, Convert.ToInt32(oCompleted.Tables[0].Select("ROUTING_SUB_ID = " + oAtApprove["ROUTING_SUB_ID"]).Single()["STATUS"]));
-            // The completion is written to the operation log (WORKFLOW #5/#7@CWorkflow.39) with the document and the stage it was completed in.
+            // The completion is written to the operation log (WORKFLOW #5/#7@CWorkflow.LogOperation) with the document and the stage it was completed in.
             Assert.Equal("Document  " + Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()) + " is Completed by user ADMIN in the stage Approve", Scalar("SELECT DESCRIPTION FROM OPERATION_LOG WHERE RUN_ID = {0} AND ROUTING_SUB_ID = {1} AND DESCRIPTION LIKE '%Completed%'", sRunId, oAtApprove["ROUTING_SUB_ID"].ToString()).ToString());
             oBaton.Messages.Clear();
             oComplete = Input(oWorkflow, Operations.RUN_COMPLETE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Again"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_COMPLETE, ref oComplete));
             Assert.Equal("The workflow run is not active: it is closed or cancelled.", Messages(oBaton));
-            // Nor is the ended run forwarded (WORKFLOW 8@CWorkflow.17).
+            // Nor is the ended run forwarded (WORKFLOW 8@CWorkflow.ValidateForward).
             oBaton.Messages.Clear();
             DataSet oLate = Input(oWorkflow, Operations.RUN_FORWARD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oAtApprove["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oAtApprove["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Late"));
             oLate.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, DBNull.Value);
@@ -282,7 +282,7 @@ namespace PelvaNix.Tests
             CProjects oProjects = new CProjects(ref oBaton);
             DataSet oRefresh = ProjectTests.ProjectInput(oProjects.GetSchemaRefreshWorkflow(), iOrderId);
             Assert.True(oProjects.RefreshWorkflow(ref oRefresh) == ReturnCode.Success, Messages(oBaton));
-            // The stage-resource change (ProcessModifyStageResource, WORKFLOW #20109-#20130@CWorkflow.30) gives each running document's stage the new user.
+            // The stage-resource change (ProcessModifyStageResource, WORKFLOW #20109-#20130@CWorkflow.ProcessModifyStageResource) gives each running document's stage the new user.
             Assert.Equal((long)asDocNos.Length, Convert.ToInt64(Scalar("SELECT count(DISTINCT RUN_ID) FROM WF_RUN_STAGE_RES_LIST WHERE LOGIN_NAME = {0}", sNewUser)));
 
             oBaton.Messages.Clear();
@@ -341,7 +341,7 @@ namespace PelvaNix.Tests
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
             string sRunId = Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString();
-            // The start is logged against the routing it opened (WORKFLOW #2@CWorkflow.39).
+            // The start is logged against the routing it opened (WORKFLOW #2@CWorkflow.LogOperation).
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM OPERATION_LOG L JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = L.ROUTING_ID AND S.RUN_ID = L.RUN_ID WHERE L.RUN_ID = {0}", sRunId)));
             return (oDocument, oWorkflow, oBaton, iDocId, sRunId);
         }
@@ -442,7 +442,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_DE_ACTIVATE_STAGE, ref oHoldStage));
             Assert.Equal("The workflow run was not found, or the type of its object is not known.", Messages(oBaton));
 
-            // RUN_RESUME reads the run's object (BIZ #1@CWorkflow.20) and resumes only an approved or released document.
+            // RUN_RESUME reads the run's object (BIZ #1@CWorkflow.ValidateRegret) and resumes only an approved or released document.
             oBaton.Messages.Clear();
             DataSet oResume = Input(oWorkflow, Operations.RUN_RESUME, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Resumed"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume));
@@ -472,7 +472,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oWorkflow.WFOperations(Operations.RUN_ACK, ref oAck));
             Assert.Equal("The Document cannot be acknowledged in its present status.", Messages(oBaton));
 
-            // The routing passes ValidateForward's status rule and CanForward (its entry's PROGRESS_MODE, WORKFLOW #30@CWorkflow.33);
+            // The routing passes ValidateForward's status rule and CanForward (its entry's PROGRESS_MODE, WORKFLOW #30@CWorkflow.GetWFResources);
             // a forward to the user himself is refused and nothing is written.
             oBaton.Messages.Clear();
             DataSet oForward = Input(oWorkflow, Operations.RUN_FORWARD, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "For you"));
@@ -492,7 +492,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
             Assert.Equal("The alert date of the forward is in the past.", Messages(oBaton));
-            // Nor one to a disabled user (LOGIN 1@CWorkflow.17).
+            // Nor one to a disabled user (LOGIN 1@CWorkflow.ValidateForward).
             Query("UPDATE USER_MSTR SET USERDISABLED = 1 WHERE LOGIN_NAME = {0} RETURNING USER_ID", sOther);
             oForward.Tables["INPUT_MAIN"].Rows[0]["ALERT_DATE"] = DBNull.Value;
             oBaton.Messages.Clear();
@@ -500,7 +500,7 @@ namespace PelvaNix.Tests
             Assert.Equal("The user " + sOther + " is disabled: work is not forwarded to a disabled user.", Messages(oBaton));
             Assert.Equal((long)oRouting.Tables[0].Rows.Count, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId)));
             // A forward to an enabled user is written (ProcessForward: the entry marked forwarded, WF #2, a new entry of the routing
-            // sent to him, and the routing's entry count, WF #4/#3@CWorkflow.28), read back by GetRoutingDetails.
+            // sent to him, and the routing's entry count, WF #4/#3@CWorkflow.ProcessForward), read back by GetRoutingDetails.
             Query("UPDATE USER_MSTR SET USERDISABLED = 0 WHERE LOGIN_NAME = {0} RETURNING USER_ID", sOther);
             oForward.Tables["INPUT_RESOURCES"].Rows[0]["PLAN_DATE"] = DateTime.Today.AddDays(2);
             oBaton.Messages.Clear();
@@ -518,7 +518,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_DELEGATION, ref oHandOver));
             Assert.StartsWith("You have not been given the right to reassign remove on the genealogy level DOCUMENTS.", Messages(oBaton));
-            // With the rights (CWorkflow.18: DeleteResources, ReassignResources) the step is handed to the delegate with success
+            // With the rights (CWorkflow.ValidateModifyStageResource: DeleteResources, ReassignResources) the step is handed to the delegate with success
             // (ProcessModifyStageResource): the forwardee's entry is closed as reassigned, a new entry and a mail are sent to ADMIN.
             GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.DeleteResources, (int)CEnumerator.Document.Security.ReassignResources);
             oBaton.Messages.Clear();
@@ -529,7 +529,7 @@ namespace PelvaNix.Tests
             Assert.Equal(((int)CEnumerator.Workflow.ResourceStatus.Unrouted).ToString(), oHanded.Tables[0].Select("SENT_TO = '" + sOther + "'").Single()["STATUS"].ToString());
             Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM MAIL_BOX B JOIN MAIL_RECIPIENTS R ON R.MAIL_ID = B.MAIL_ID WHERE B.OBJECT_ID = {0}::int AND B.OPERATION_ID = 54 AND R.MAIL_TO = 'ADMIN' AND B.MESSAGE LIKE 'Delegated%'", sDoc)));
 
-            // Nor is its routing closed (RUN_CLOSE reads the run's object, BIZ #1@CWorkflow.15: only a document under design or review),
+            // Nor is its routing closed (RUN_CLOSE reads the run's object, BIZ #1@CWorkflow.ValidateCloseRoute: only a document under design or review),
             // nor sent on by hand from a stage that does not route on by itself (RUN_ROUTING_MANUALLY: its team stage's AUTO_ROUTE).
             oBaton.Messages.Clear();
             DataSet oClose = Input(oWorkflow, Operations.RUN_CLOSE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Closed"));
@@ -544,7 +544,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void ForwardToALoginThatIsNoUserIsRefused()
         {
-            // ValidateForward reads each recipient's USERDISABLED: a login with no user row is refused (LOGIN 2@CWorkflow.17) and
+            // ValidateForward reads each recipient's USERDISABLED: a login with no user row is refused (LOGIN 2@CWorkflow.ValidateForward) and
             // nothing is written, as for a disabled one.
             (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet oRouting) = StartedAt(72720, CEnumerator.Document.Status.Active);
             DataRow oSent = oRouting.Tables[0].Rows[0];
@@ -597,7 +597,7 @@ namespace PelvaNix.Tests
         {
             // RUN_CLOSE and RUN_ROUTING_MANUALLY read the run's team, stage and object from the routing's stage properties
             // (BIZLOGIC_WORKFLOW #1): a team stage that has responses asks a close for one (BIZ 204), and refuses a send by hand
-            // on a stage that routes on by itself (BizLogic 7@CWorkflow.51).
+            // on a stage that routes on by itself (BizLogic 7@CWorkflow.ValidateAutoSend).
             (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet oRouting) = StartedAt(71820, CEnumerator.Document.Status.UnderReview);
             DataRow oSent = oRouting.Tables[0].Rows[0];
             Query("INSERT INTO WF_TEAM_STAGE_RESPONSE_DET (WF_TEAM_ID, STAGE_ID, RESPONSE_ID) SELECT R.WF_TEAM_ID, S.STAGE_ID, 1 FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID WHERE S.ROUTING_ID = {0}::int RETURNING WF_TEAM_ID", oSent["ROUTING_ID"].ToString());
@@ -613,7 +613,7 @@ namespace PelvaNix.Tests
             Assert.Equal("The response exists already.", Messages(oBaton));
 
             // With no responses it is sent on by hand to the stage its link leads to, to that stage's resources of the run (WF #131),
-            // through ProcessRoute as a send; the attempt is counted on the routing (WORKFLOW #28@CWorkflow.52). As RUN_ROUTE's, its
+            // through ProcessRoute as a send; the attempt is counted on the routing (WORKFLOW #28@CWorkflow.IsWFDocumentFileUploaded). As RUN_ROUTE's, its
             // mail's link finds no entry sent to the workspace.
             Query("DELETE FROM WF_TEAM_STAGE_RESPONSE_DET WHERE WF_TEAM_ID = (SELECT WF_TEAM_ID FROM WF_RUN WHERE RUN_ID = {0}::int) RETURNING WF_TEAM_ID", sRunId);
             oBaton.Messages.Clear();
@@ -629,7 +629,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void StageResourceUpdateOfAnEntryTheOpenStageLacksIsRefused()
         {
-            // RUN_MODIFYSTAGERESOURCE's check (CanModifyStageResource, CWorkflow.41) finds no acted-on entry of the open stage
+            // RUN_MODIFYSTAGERESOURCE's check (CanModifyStageResource, CWorkflow.CanModifyStageResource) finds no acted-on entry of the open stage
             // under the routing sub id an UPDATE names: the change is refused with that message, not carried out.
             (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet _) = StartedAt(84400, CEnumerator.Document.Status.Active);
             DataSet oModify = Input(oWorkflow, Operations.RUN_MODIFYSTAGERESOURCE, ("RUN_ID", int.Parse(sRunId)), ("STAGE_ID", 1), ("ROUTING_COMMENTS", "Updated"), ("MAIL_REQUIRED", 0));
@@ -648,13 +648,13 @@ namespace PelvaNix.Tests
         [Fact]
         public void RoutingEntryOfADocumentUnderReviewIsClosed()
         {
-            // RUN_CLOSE closes the entry (BIZ #1004@CWorkflow.27: notified, with its comment and closing time), and the entry leaves
-            // the document's active stages (BIZ #1021@CWorkflow.27, which had no text); a second close is refused.
+            // RUN_CLOSE closes the entry (BIZ #1004@CWorkflow.ProcessCloseRoute: notified, with its comment and closing time), and the entry leaves
+            // the document's active stages (BIZ #1021@CWorkflow.ProcessCloseRoute, which had no text); a second close is refused.
             (CWorkflow oWorkflow, CBaton oBaton, string sRunId, DataSet oRouting) = StartedAt(76340, CEnumerator.Document.Status.UnderReview);
             DataRow oSent = oRouting.Tables[0].Rows[0];
             oBaton.Messages.Clear();
             DataSet oClose = Input(oWorkflow, Operations.RUN_CLOSE, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Closed"));
-            // While its user has the document checked out, the entry is not closed (BIZ 31@CWorkflow.15, which had no text).
+            // While its user has the document checked out, the entry is not closed (BIZ 31@CWorkflow.ValidateCloseRoute, which had no text).
             string sFile = Scalar("UPDATE FILE_INDEX SET IS_CHECKEDOUT = 1, COUT_BY = 'ADMIN' WHERE FILE_ID = (SELECT D.FILE_ID FROM DOC_INFO D JOIN WF_RUN R ON R.OBJECT_ID = D.IDOC_ID WHERE R.RUN_ID = {0}) RETURNING FILE_ID", sRunId).ToString();
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_CLOSE, ref oClose));
             Assert.Equal("The document, or a document of the task, is checked out by you: check it in before closing the routing entry.", Messages(oBaton));
@@ -732,7 +732,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// A draft document's open routing is not acknowledged by its recipient while another user has the document checked out:
-        /// ValidateAcknowledge refuses it with its message (WORKFLOW 53@CWorkflow.14, as for a task's document), and the routing stays open.
+        /// ValidateAcknowledge refuses it with its message (WORKFLOW 53@CWorkflow.ValidateAcknowledge, as for a task's document), and the routing stays open.
         /// </summary>
         [Fact]
         public void AcknowledgementOfADocumentCheckedOutByAnotherUserIsRefusedWithItsMessage()
@@ -768,7 +768,7 @@ namespace PelvaNix.Tests
         {
             // ValidateComplete finds no stage properties for a routing the run does not have (WORKFLOW 136): the stage's checks
             // are skipped (137) and the completion refused with their messages, not with an exception's text; the mandatory
-            // details of the routing step are not found either (89@CWorkflow.45).
+            // details of the routing step are not found either (89@CWorkflow.GetDefaultMailMessage).
             (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int _, string sRunId) = Started(72710);
             DataSet oRouting = null;
             Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
@@ -782,7 +782,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void RoutingEntryAndStageResourceDetailsAreUpdatedWithinTheirRules()
         {
-            // RUN_UPDATE_ROUTING_DETAILS sets an entry's read flag (WORKFLOW #1004@CWorkflow.31), read back by GetRoutingDetails: read (1)
+            // RUN_UPDATE_ROUTING_DETAILS sets an entry's read flag (WORKFLOW #1004@CWorkflow.ProcessUpdateRoutingDetails), read back by GetRoutingDetails: read (1)
             // and back to not read (0, which a new entry carries); a flag out of that range is refused.
             (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int _, string sRunId) = Started(71664);
             DataSet oRouting = null;
@@ -806,7 +806,7 @@ namespace PelvaNix.Tests
                 Assert.Equal(ReturnCode.Success, oWorkflow.GetRoutingDetails(int.Parse(sRunId), ref oRouting));
                 Assert.Equal(iFlag < 2 ? iFlag : 0, Convert.ToInt32(oRouting.Tables[0].Rows[0]["IS_READ"]));
             }
-            // Its alert status is 0 (red) or 1 (green), the range CWorkflow.8 gives it (AlertStatus had RED 2 and GREEN 1, so every status was refused).
+            // Its alert status is 0 (red) or 1 (green), the range CWorkflow.GetSchemaDelegation gives it (AlertStatus had RED 2 and GREEN 1, so every status was refused).
             // The start wrote it 0, as the route and forward write a new entry's (AlertStatus.Ongoing had been 3).
             Assert.Equal("0", fnEntry("ALERT_STATUS"));
             foreach (int iAlert in new[] { 1, 2 })
@@ -820,13 +820,13 @@ namespace PelvaNix.Tests
             Assert.Equal("The percentage a user has completed of a routing entry is a whole number from 0 to 100.", Messages(oBaton));
             Assert.True(fnUpdate(("PERCENT_USER_COMPLETED", "40"), ("USER_PERCENT_DESC", "Half checked")) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("40.00/Half checked", fnEntry("PERCENT_USER_COMPLETED || '/' || USER_PERCENT_DESC"));
-            // Its check-out duration (WORKFLOW #1018@CWorkflow.31).
+            // Its check-out duration (WORKFLOW #1018@CWorkflow.ProcessUpdateRoutingDetails).
             Assert.True(fnUpdate(("CHECK_OUT_DURATION", "2.5")) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("2.50", fnEntry("CHECK_OUT_DURATION"));
 
             // Its resource details set a stage resource's sequence and plan date, checked against the stage's resources (WORKFLOW
-            // #1@CWorkflow.21, where the runs' query had answered, "Cannot find column [LOGIN_NAME]") and written to the run's
-            // resource list (#53/#1015@CWorkflow.31), read back by GetWFRunStageResourceList; a user who is not one is refused.
+            // #1@CWorkflow.ValidateUpdateRoutingDetails, where the runs' query had answered, "Cannot find column [LOGIN_NAME]") and written to the run's
+            // resource list (#53/#1015@CWorkflow.ProcessUpdateRoutingDetails), read back by GetWFRunStageResourceList; a user who is not one is refused.
             string sPlan = DateTime.Today.AddDays(9).ToString("yyyy-MM-dd");
             foreach (string sLogin in new[] { "ADMIN", "NOBODY" })
             {
@@ -1038,8 +1038,8 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { sDelegate, sSecond }.OrderBy(s => s), sDelegatedTo.Split(',').OrderBy(s => s));
         }
         /// <summary>
-        /// ValidateFlushWF refuses to flush a task's run while a document related to the task is checked out (WORKFLOW #4@CWorkflow.22,
-        /// WFENGINE 5@CWorkflow.22): the run goes on; checked in again, the run is flushed.
+        /// ValidateFlushWF refuses to flush a task's run while a document related to the task is checked out (WORKFLOW #4@CWorkflow.ValidateFlushWF,
+        /// WFENGINE 5@CWorkflow.ValidateFlushWF): the run goes on; checked in again, the run is flushed.
         /// </summary>
         [Fact]
         public void TaskRunIsNotFlushedWhileADocumentOfTheTaskIsCheckedOut()
@@ -1101,7 +1101,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { 1 }, oRouting.Tables[0].AsEnumerable().Select(r => Convert.ToInt32(r["STATUS"])).Distinct());
             Assert.Equal("4", Scalar("SELECT STATUS FROM WF_RUN WHERE RUN_ID = {0}", sRunId).ToString());
 
-            // An ended run is not resumed (BIZ 34@CWorkflow.20, the validators' "not in progress").
+            // An ended run is not resumed (BIZ 34@CWorkflow.ValidateRegret, the validators' "not in progress").
             oBaton.Messages.Clear();
             DataRow oSent = oRouting.Tables[0].Rows[0];
             DataSet oResume = Input(oWorkflow, Operations.RUN_RESUME, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Resumed"));

@@ -35,7 +35,7 @@ DELETE FROM NOTIFICATION_PROCESS WHERE NOTIFICATION_ID = {0}
 DELETE FROM NOTIFICATION_CONFIG WHERE NOTIFICATION_ID = {0}
 --#147 the tasks an object is linked to ({0} object id, {1} its object type as WBS_OBJECTS keeps it: 0 a document)
 SELECT TASK_ID FROM WBS_OBJECTS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1}
---#1@CWorkflow.20 ValidateResume and ValidateRegret (GetRunInfo): the object of workflow run {0} (object id and object type code)
+--#1@CWorkflow.ValidateRegret ValidateResume and ValidateRegret (GetRunInfo): the object of workflow run {0} (object id and object type code)
 SELECT RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS FROM WF_RUN WHERE RUN_ID = {0}
 --#30188 ValidateCreateRecommendation (BID_CLOSING_DATE): the status and bid opening date of tender {0} (its latest revision)
 SELECT T.TENDER_STATUS, T.BID_OPENING_DATE FROM TENDER_DTL T WHERE T.TENDER_ID = {0} AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = T.TENDER_ID)
@@ -45,7 +45,7 @@ UPDATE TENDER_DTL SET {0} WHERE TENDER_ID = {1} AND INT_REV_NO = (SELECT max(R.I
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
 --#356 GetDPRReportlog: the display name of a task (row prefix {0}; CONFIG_WBS.WBS_LEVEL_DISPLAY_STYLE 0, the default): its own name, as BIZ_WBS #356 for GetAdvancedTaskList on the same setting
 {0}TASK_NAME
---#1@CWorkflow.15 ValidateCloseRoute: the object of workflow run {0} (object id and object type code), as #1@CWorkflow.20
+--#1@CWorkflow.ValidateCloseRoute ValidateCloseRoute: the object of workflow run {0} (object id and object type code), as #1@CWorkflow.ValidateRegret
 SELECT RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS FROM WF_RUN WHERE RUN_ID = {0}
---#5@CWorkflow.15 ValidateCloseRoute: the route sub type and progress-and-closure mode of entry {2} of routing {1} of run {0}
+--#5@CWorkflow.ValidateCloseRoute ValidateCloseRoute: the route sub type and progress-and-closure mode of entry {2} of routing {1} of run {0}
 SELECT ROUTE_SUB_TYPE, PROGRESS_AND_CLOSURE FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0} AND ROUTING_ID = {1} AND ROUTING_SUB_ID = {2}

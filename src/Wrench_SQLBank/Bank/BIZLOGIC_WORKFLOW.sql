@@ -10,7 +10,7 @@ SELECT S.ROUTING_ID, S.RUN_ID, S.STAGE_ID, S.STATUS, S.IS_HELD, S.ACTIVATED_ON, 
     coalesce((SELECT MAX(RS.RECEIPT_STAGE) FROM WF_RUN_STAGES RS WHERE RS.RUN_ID = S.RUN_ID AND RS.ROUTING_ID = S.ROUTING_ID), 0) AS RECEIPT_STAGE
 FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID LEFT JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID
 WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}
---#5@CWorkflow.38 GetLinkedStages (WFGetLinkedStages_Successor_Query): the links of workflow team {1} that lead on from stage {2}, with the stage they reach (its type, whether it is conditional, how many links reach it), its status in run {0} (0 while not closed) and the link's direction (1 forward, 0 back)
+--#5@CWorkflow.ActivateRobos GetLinkedStages (WFGetLinkedStages_Successor_Query): the links of workflow team {1} that lead on from stage {2}, with the stage they reach (its type, whether it is conditional, how many links reach it), its status in run {0} (0 while not closed) and the link's direction (1 forward, 0 back)
 SELECT L.LINK_ID, L.SOURCE_STAGE_ID, L.DESTINATION_STAGE_ID, L.LINK_TYPE, coalesce(D.IS_COND, 0) AS IS_COND, coalesce(D.STAGE_TYPE, 0) AS STAGE_TYPE,
     (SELECT count(*) FROM WF_TEAM_LINK_DET C WHERE C.WF_TEAM_ID = L.WF_TEAM_ID AND C.DESTINATION_STAGE_ID = L.DESTINATION_STAGE_ID) AS LINK_COUNT,
     coalesce((SELECT S.STATUS FROM WF_RUN_STAGE_STATUS S WHERE S.RUN_ID = {0} AND S.STAGE_ID = L.DESTINATION_STAGE_ID ORDER BY S.ROUTING_ID DESC LIMIT 1), 0) AS STATUS,

@@ -548,21 +548,21 @@ SELECT LOV_ID FROM CUSTOM_LOV_MSTR WHERE CHAR_ID = {0} AND CLASS_ID = {1} AND LO
 SELECT LOV_VALUE, LOV_DISPLAY FROM CUSTOM_LOV_MSTR WHERE LOV_ID = {0}
 --#175 a routing comment already stored: the message text of length {0} and text {1}
 SELECT MESSAGE_CONTENT_ID FROM MESSAGE_CONTENT_MASTER WHERE length(MESSAGE_CONTENT) = {0} AND MESSAGE_CONTENT = '{1}' LIMIT 1
---#1032@CWorkflow.24 a started run ({0} RUN_ID): its stage resources given without a sequence act first (sequence 1)
+--#1032@CWorkflow.ProcessAssign a started run ({0} RUN_ID): its stage resources given without a sequence act first (sequence 1)
 UPDATE WF_RUN_STAGE_RES_LIST SET SEQUENCE = 1 WHERE RUN_ID = {0} AND SEQUENCE IS NULL
---#1033@CWorkflow.24 a started run ({0} RUN_ID) begins at no progress
+--#1033@CWorkflow.ProcessAssign a started run ({0} RUN_ID) begins at no progress
 UPDATE WF_RUN SET PERCENTAGE_PROGRESS = 0 WHERE RUN_ID = {0} AND PERCENTAGE_PROGRESS IS NULL
---#1021@CWorkflow.24 the stages a new routing ({0} ROUTING_ID) activates, per user it is sent to, as the object's active workflow stages (WF_RUN_STAGES)
+--#1021@CWorkflow.ProcessAssign the stages a new routing ({0} ROUTING_ID) activates, per user it is sent to, as the object's active workflow stages (WF_RUN_STAGES)
 INSERT INTO WF_RUN_STAGES (RUN_ID, ROUTING_ID, ROUTING_SUB_ID, STAGE_TYPE, IS_EXTERNAL, OBJECT_ID, OBJECT_TYPE, STATUS, SENT_TO_STAGE_ID, APPROVAL_OF_STAGE, WF_TEAM_ID, LOGIN_NAME, IS_ACTIVE)
 SELECT H.RUN_ID, H.ROUTING_ID, H.ROUTING_SUB_ID, S.STAGE_TYPE, S.IS_EXTERNAL, R.OBJECT_ID, R.OBJECT_TYPE, S.STATUS, H.SENT_TO_STAGE_ID, S.APPROVAL_OF_STAGE, R.WF_TEAM_ID, H.SENT_TO, 1
 FROM WF_RUN_ROUTING_HISTORY H JOIN WF_RUN_STAGE_STATUS S ON S.ROUTING_ID = H.ROUTING_ID JOIN WF_RUN R ON R.RUN_ID = H.RUN_ID WHERE H.ROUTING_ID = {0}
---#1021@CWorkflow.27 ProcessCloseRoute, after a close on routing {0}: its entries closed (CLOSED_ON) leave the object's active workflow stages (WF_RUN_STAGES), which #1021@CWorkflow.24 entered per entry; ProcessRoute's #2029 closes them the same way
+--#1021@CWorkflow.ProcessCloseRoute ProcessCloseRoute, after a close on routing {0}: its entries closed (CLOSED_ON) leave the object's active workflow stages (WF_RUN_STAGES), which #1021@CWorkflow.ProcessAssign entered per entry; ProcessRoute's #2029 closes them the same way
 UPDATE WF_RUN_STAGES S SET IS_ACTIVE = 0 FROM WF_RUN_ROUTING_HISTORY H
 WHERE S.ROUTING_ID = {0} AND H.RUN_ID = S.RUN_ID AND H.ROUTING_ID = S.ROUTING_ID AND H.ROUTING_SUB_ID = S.ROUTING_SUB_ID AND H.CLOSED_ON IS NOT NULL
---#1023@CWorkflow.24 the users a new routing ({0} ROUTING_ID) is sent to without a plan date are due after the lead time of the team's stage
+--#1023@CWorkflow.ProcessAssign the users a new routing ({0} ROUTING_ID) is sent to without a plan date are due after the lead time of the team's stage
 UPDATE WF_RUN_ROUTING_HISTORY H SET PLAN_DATE = H.SENT_DATE + make_interval(days => coalesce(T.TIME_ALLOT, 0)::int) FROM WF_RUN R, WF_TEAM_STAGE_DET T
 WHERE H.ROUTING_ID = {0} AND H.PLAN_DATE IS NULL AND R.RUN_ID = H.RUN_ID AND T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = H.SENT_TO_STAGE_ID
---#1024@CWorkflow.24 the users a new routing ({0} ROUTING_ID) is sent to without a sequence act first (sequence 1)
+--#1024@CWorkflow.ProcessAssign the users a new routing ({0} ROUTING_ID) is sent to without a sequence act first (sequence 1)
 UPDATE WF_RUN_ROUTING_HISTORY SET SEQUENCE = 1 WHERE ROUTING_ID = {0} AND SEQUENCE IS NULL
 --#1@CDocument.102 OB_VALIDATE_DOC_UPLOAD_FAILED: the comment files of a session's activities whose upload did not complete ({0} SESSION_ID)
 SELECT A.FILE_ID, A.COMMENT_FILE_ID FROM LIVE_COMMENT_SESSION_ACTVITIES A INNER JOIN FILE_INDEX F ON F.FILE_ID = A.COMMENT_FILE_ID
@@ -604,7 +604,7 @@ DELETE FROM ORDER_TRANSMITTAL_TYPES_LCS WHERE STATUS_CODE = '{0}' AND ORDER_ID =
 UPDATE ORDER_TRANSMITTAL_TYPES SET GROUP_CODE = {1} WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{2}'
 --#43@CProjects.54 RemoveGroupWiseSubmittalTypeForProject: takes submittal type {2} of project {0} from user group {1}
 UPDATE ORDER_TRANSMITTAL_TYPES SET GROUP_CODE = NULL WHERE ORDER_ID = {0} AND GROUP_CODE = {1} AND TRANS_TYPE_CODE = '{2}'
---#66@CWorkflow.4 GetSentItems: the workflow routings login {0} sent, one row a routing and user it went to (the object, its run and team, the stage and user it went to, when, its status and comments)
+--#66@CWorkflow.ValidateCustomProperties GetSentItems: the workflow routings login {0} sent, one row a routing and user it went to (the object, its run and team, the stage and user it went to, when, its status and comments)
 SELECT WFRH.RUN_ID, WFRH.ROUTING_ID, WFRH.ROUTING_SUB_ID, R.OBJECT_ID, R.OBJECT_TYPE, R.WF_TEAM_ID, WFRH.SENT_BY, WFRH.SENT_TO, WFRH.SENT_TO_STAGE_ID, WFRH.SENT_DATE AS SEND_ON,
     WFRH.STATUS, WFRH.ACTION_TAKEN, WFRH.ACTION_DATE, MC.MESSAGE_CONTENT AS ROUTING_COMMENTS
 FROM WF_RUN_ROUTING_HISTORY WFRH JOIN WF_RUN R ON R.RUN_ID = WFRH.RUN_ID LEFT JOIN MESSAGE_CONTENT_MASTER MC ON MC.MESSAGE_CONTENT_ID = WFRH.ROUTING_COMMENTS_ID
@@ -637,11 +637,11 @@ SELECT COUNT(*) AS "COUNT" FROM ORDER_VIEW_RESOURCES WHERE LOGIN_NAME IN ({0}) A
 DELETE FROM ORDER_VIEW_RESOURCES WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}'
 --#30165@CProjects.25 ManageServerConfiguration (ORDER_REPLICA_SERVER_CONFIG_DELETE): project {0} no longer replicates to server {1}
 DELETE FROM ORDER_REPLICA_SERVER_CONFIG WHERE ORDER_ID = {0} AND SERVER_ID = {1}
---#1005@CWorkflow.42 LockProcess: the lock update of workflow run {1}, setting {0} (its own RUN_ID) so the run row stays locked for the transaction
+--#1005@CWorkflow.CanNextStageBeExternal LockProcess: the lock update of workflow run {1}, setting {0} (its own RUN_ID) so the run row stays locked for the transaction
 UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
---#3002@CWorkflow.42 LockProcess: runs the lock update {1} of workflow run {0} as one batch
+--#3002@CWorkflow.CanNextStageBeExternal LockProcess: runs the lock update {1} of workflow run {0} as one batch
 {1}
---#67@CWorkflow.4 ValidateCustomProperties: the object routing {0} of a workflow run routes (object id and object type code)
+--#67@CWorkflow.ValidateCustomProperties ValidateCustomProperties: the object routing {0} of a workflow run routes (object id and object type code)
 SELECT R.OBJECT_ID, R.OBJECT_TYPE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID WHERE S.ROUTING_ID = {0}
 --#234@CProjects.45 ValidateManageMeetingTemplates: how many of the meeting templates {0} (comma list) project {1} has already
 SELECT COUNT(*) AS COUNT FROM ORDER_MEETING_TEMPLATES WHERE TEMPLATE_ID IN ({0}) AND ORDER_ID = {1}
@@ -742,7 +742,7 @@ WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0} AND M.COMPLETE_TASK_ON_LINKED_DOC_
 SELECT W.TASK_ID, max(D.RELEASED_ON) AS ACT_FINISH_DATE FROM WBS_DETAILS W JOIN WBS_HEADER H ON H.WBS_ID = W.WBS_ID JOIN ORDER_MASTER M ON M.ORDER_ID = H.ORDER_ID
 JOIN WBS_OBJECTS O ON O.TASK_ID = W.TASK_ID AND O.OBJECT_TYPE = 0 LEFT JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID
 WHERE W.TASK_ID = {0} AND M.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE = 1 AND isnull(W.STATUS, 0) NOT IN (3, 4) GROUP BY W.TASK_ID HAVING bool_and(isnull(D.DOC_STATUS, 0) = 12)
---#86@CWorkflow.26 GetRevisionDetails: the revision of the document workflow run {0} routes (internal, user and version numbers); no row for other objects
+--#86@CWorkflow.ProcessComplete GetRevisionDetails: the revision of the document workflow run {0} routes (internal, user and version numbers); no row for other objects
 SELECT D.INT_REV_NO, D.INT_USER_REV_NO, D.VERSION_NO FROM WF_RUN R INNER JOIN DOC_INFO D ON D.IDOC_ID = R.OBJECT_ID AND R.OBJECT_TYPE IN ('DOC', 'DOCUMENT') WHERE R.RUN_ID = {0}
 --#24@CDocument.69 SearchDocument TablePRProjectGroupINDOCUMENTTABLE, a document search with a criterion on GROUP_CODE or GROUP_DESC: the join of a document to its group, as SEARCH #9@CSearch.2 (the project system AddDocument sets as DOC_INFO.SYSTEM_ID); #4 gives its columns
 LEFT JOIN ORDER_SYSTEM OS ON OS.ORDER_ID = DOC_INFO.ORDER_ID AND OS.ORD_SYS_ID = DOC_INFO.SYSTEM_ID
@@ -764,19 +764,19 @@ SELECT DISTINCT coalesce(TASK_LEVEL, 0) AS TASK_LEVEL FROM WBS_DETAILS WHERE WBS
 UPDATE WBS_DETAILS P SET EARLY_START_DATE = C.START_DATE, EARLY_FINISH_DATE = C.FINISH_DATE, FORECAST_START_DATE = C.START_DATE, FORECAST_FINISH_DATE = C.FINISH_DATE
 FROM (SELECT PARENT_ID, min(FORECAST_START_DATE) AS START_DATE, max(FORECAST_FINISH_DATE) AS FINISH_DATE FROM WBS_DETAILS WHERE WBS_ID = {2} GROUP BY PARENT_ID) C
 WHERE C.PARENT_ID = P.TASK_ID AND P.WBS_ID = {2} AND P.IS_SUMMARY = {0} AND coalesce(P.TASK_LEVEL, 0) = {1} AND C.START_DATE IS NOT NULL
---#1002@CWorkflow.26 ProcessComplete: the completed run {1} takes the SET list {0} (status, progress, last edit)
+--#1002@CWorkflow.ProcessComplete ProcessComplete: the completed run {1} takes the SET list {0} (status, progress, last edit)
 UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
---#1004@CWorkflow.26 ProcessComplete: the routing completed (run {1}, routing {2}, sub routing {3}) takes the SET list {0} (operation, status, comments, closure)
+--#1004@CWorkflow.ProcessComplete ProcessComplete: the routing completed (run {1}, routing {2}, sub routing {3}) takes the SET list {0} (operation, status, comments, closure)
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
---#1004@CWorkflow.27 ProcessClose: the routing entry closed (run {1}, routing {2}, sub routing {3}) takes the SET list {0} (close operation, notified, comments, response, closure)
+--#1004@CWorkflow.ProcessCloseRoute ProcessClose: the routing entry closed (run {1}, routing {2}, sub routing {3}) takes the SET list {0} (close operation, notified, comments, response, closure)
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
---#1009@CWorkflow.26 ProcessComplete: the assignments of run {1} still in status {2} (open) take the SET list {0} (completed)
+--#1009@CWorkflow.ProcessComplete ProcessComplete: the assignments of run {1} still in status {2} (open) take the SET list {0} (completed)
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
---#2029@CWorkflow.26 ProcessComplete: the object's active workflow stages of run {0}, routing {1} are closed
+--#2029@CWorkflow.ProcessComplete ProcessComplete: the object's active workflow stages of run {0}, routing {1} are closed
 UPDATE WF_RUN_STAGES SET IS_ACTIVE = 0 WHERE RUN_ID = {0} AND ROUTING_ID = {1}
---#1003@CWorkflow.26 ProcessComplete: the stage of run {1}, routing {2} takes the SET list {0} (completed, with the object's revision)
+--#1003@CWorkflow.ProcessComplete ProcessComplete: the stage of run {1}, routing {2} takes the SET list {0} (completed, with the object's revision)
 UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2}
---#1006@CWorkflow.26 ProcessComplete: the other stages of run {1} still in status {2} (open, parallel) take the SET list {0} (completed, with the object's revision)
+--#1006@CWorkflow.ProcessComplete ProcessComplete: the other stages of run {1} still in status {2} (open, parallel) take the SET list {0} (completed, with the object's revision)
 UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
 --#9201@CProjects.67 ValidateManageMeetingBoard (GET_COUNT_EXISTED_MOM_BOARD): how many of the meeting boards {0} project {1} already has
 SELECT COUNT(DISTINCT BOARD_CODE) AS COUNT FROM ORDER_MOM_BOARD WHERE ORDER_ID = {1} AND BOARD_CODE IN ({0})
@@ -792,7 +792,7 @@ SELECT COUNT(*) AS COUNT FROM WBS_TASK_NOTIFICATION WHERE TASK_ID = {0} AND ({1}
 SELECT C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME
 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
 WHERE (L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1} OR {0} = 0 AND L.OBJ_TYPE = 578 AND L.OBJ_TYPE_ID::text = (SELECT D.DOC_ORIGIN_TYPE FROM DOC_INFO D WHERE D.IDOC_ID = {2})) AND CC.IS_MANDATORY = 1 AND coalesce(CC.IS_OBSOLETE, 0) = 0
---#69@CWorkflow.4 GetObjectWiseRoutingDetails: the routing entries of the workflow runs of objects {1} (a list of ids) of type {0}, each with its stage's type and status (callers filter on STAGE_TYPE, STAGE_STATUS, ROUTING_ID, WH_STATUS, SENT_TO_WS)
+--#69@CWorkflow.ValidateCustomProperties GetObjectWiseRoutingDetails: the routing entries of the workflow runs of objects {1} (a list of ids) of type {0}, each with its stage's type and status (callers filter on STAGE_TYPE, STAGE_STATUS, ROUTING_ID, WH_STATUS, SENT_TO_WS)
 SELECT * FROM (SELECT WR.RUN_ID, WR.OBJECT_ID, WR.OBJECT_TYPE, WR.WF_TEAM_ID, WR.STATUS AS RUN_STATUS, RH.ROUTING_ID, RH.ROUTING_SUB_ID,
         RH.FROM_ROUTING_ID, RH.FROM_ROUTING_SUB_ID, RH.SENT_BY, RH.SENT_DATE, RH.SENT_TO, RH.SENT_TO_STAGE_ID, RH.SENT_TO_WS, RH.STATUS AS WH_STATUS,
         RH.GUIDED_UNGUIDED, RH.REQUEST, RH.SEQUENCE, SS.STAGE_ID, SS.STAGE_TYPE, SS.STATUS AS STAGE_STATUS, SS.IS_EXTERNAL, SS.APPROVAL_OF_STAGE,
@@ -915,7 +915,7 @@ UPDATE COP_OTHER_PAYMENT_ITEMS SET {0} WHERE COP_OTHER_PAYMENT_ITEM_ID = {1}
 DELETE FROM COP_BANK_INSTRUMENT_DTL WHERE COP_BANK_INSTRUMENT_DTL_ID = {0}
 --#1005@CCertificateOfPayment.6 ManageCOP: the bank instrument {1} of a certificate takes the SET list {0}
 UPDATE COP_BANK_INSTRUMENT_DTL SET {0} WHERE COP_BANK_INSTRUMENT_DTL_ID = {1}
---#3@CWorkflow.51 ValidateAutoSend: whether the stage of routing {1} of run {0} routes on by itself (its team stage's AUTO_ROUTE, 0 when not set)
+--#3@CWorkflow.ValidateAutoSend ValidateAutoSend: whether the stage of routing {1} of run {0} routes on by itself (its team stage's AUTO_ROUTE, 0 when not set)
 SELECT A.AUTO_ROUTE FROM (SELECT isnull(T.AUTO_ROUTE, 0) AS AUTO_ROUTE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID
     JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}) A
 --#11@CProjects.121 REMOVE_ORDER_RESOURCE_WITH_LOGIN_FIELD_CHECK (IsProjectResource): how many of the users {0} (quoted login names, comma separated) are resources of project {1}; the caller compares it with the count it gave

@@ -28,7 +28,7 @@ SELECT * FROM (SELECT R.*, R.RELATED_ID AS MODULE_ID, R.GROUP_ID AS USER_GROUP_I
 SELECT * FROM (SELECT R.*, R.RELATED_ID AS MODULE_ID FROM SECURITY_RIGHTS R WHERE R.SECURITY_LEVEL = 10 AND R.RELATED_ID = {0} AND upper(R.LOGIN_NAME) = upper('{1}')) MODULE_RIGHTS
 --#21@CSecurity.19 GET_USER_OBJECT_SECURITY_DETAILS: the rights a user ({2}, the login name as given) holds on an object ({0} object type, {1} object id), as ManageObjectSecurity keeps them
 SELECT * FROM (SELECT S.* FROM OBJECT_USER_SECURITY S WHERE S.OBJECT_TYPE = {0} AND S.OBJECT_ID = {1} AND upper(S.LOGIN_NAME) = upper('{2}')) OBJECT_RIGHTS
---#32@CWorkflow.56 GetWFCommentLogList: the origin type (ORIGIN) and origin code of user {0}
+--#32@CWorkflow.GetWFCommentLogList GetWFCommentLogList: the origin type (ORIGIN) and origin code of user {0}
 SELECT O.ORIGIN, U.ORIGIN_CODE FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_CODE = U.ORIGIN_CODE WHERE U.USER_ID = {0}
 --#2@CChangeManagement.4 DELETE_CR_IMPACT (RemoveCR): the objects of CR id {0} with their requests and approvers
 WITH R AS (DELETE FROM CR_REQUESTS WHERE CR_ID = {0}), S AS (DELETE FROM CR_OBJECT_RESOURCES WHERE CR_ID = {0}) DELETE FROM CR_OBJECTS WHERE CR_ID = {0}

@@ -107,7 +107,7 @@ SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 SELECT * FROM FILE_INDEX WHERE FILE_ID = {0}
 --#1@CUtility.67 ValidateUpdateLink: the documents {0} (ids, comma separated) of a link with their current revision, version and file
 SELECT IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO, FILE_ID FROM DOC_INFO WHERE IDOC_ID IN ({0})
---#13@CWorkflow.24 the document a workflow starts on ({0} IDOC_ID; its revision and version are read)
+--#13@CWorkflow.ProcessAssign the document a workflow starts on ({0} IDOC_ID; its revision and version are read)
 SELECT IDOC_ID, DOC_NO, INT_REV_NO, INT_USER_REV_NO, VERSION_NO, ORDER_ID, GENO_KEY FROM DOC_INFO WHERE IDOC_ID = {0}
 --#7@CDocument.83 DeleteAssoFile: removes a file association ({0} FILE_ASSO_ID)
 DELETE FROM FILE_INFO_ASSO WHERE FILE_ASSO_ID = {0}
@@ -196,9 +196,9 @@ SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 SELECT * FROM (SELECT F.FILE_ID, F.FILE_TYPE, F.ORIGINAL_F_NAME FROM FILE_INDEX F WHERE F.FILE_ID = {0}) R
 --#116@CDocument_0 ManageThumbnail: the thumbnail of a file made again ({0} set statement, {1} FILE_ID)
 UPDATE FILE_THUMBNAIL_INDEX SET {0} WHERE FILE_ID = {1}
---#1@CWorkflow.4 ValidateCustomProperties: document {0}'s number, genealogy node and current revision
+--#1@CWorkflow.ValidateCustomProperties ValidateCustomProperties: document {0}'s number, genealogy node and current revision
 SELECT IDOC_ID, DOC_NO, GENO_KEY, INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
---#1@CWorkflow.49 RoutingMessage: document {0}'s number, which the caller names OBJECT_NO in the routing message
+--#1@CWorkflow.GetWorkflowTeams RoutingMessage: document {0}'s number, which the caller names OBJECT_NO in the routing message
 SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 --#1@CTransmittal.10 DetachTransmittalDocs: document {0}, narrowed by the caller to its revision, number and version
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
@@ -411,6 +411,6 @@ DELETE FROM FILE_INFO_ASSO WHERE FILE_ID IN (SELECT FILE_ID FROM DOC_INFO_ASSO W
 --#2002@CDocumentDelete DeleteAssoDocument: association {0} itself is removed, after the rows that name it
 DELETE FROM DOC_INFO_ASSO WHERE ASSO_ID = {0}
 --#13@CDocumentDelete DeleteAssoDocument: the document the association was made on, its revision and version
-#13@CWorkflow.24
+#13@CWorkflow.ProcessAssign
 --#1@CWorkBreakdownStructure.37 ValidateAttachRelatedItem DOCUMENT_GET_DOCUMENT_DETAILS_BY_ID: a document related to a task ({0} IDOC_ID; the caller keeps its number, sheet, genealogy node, client and vendor numbers, approval code and status)
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}

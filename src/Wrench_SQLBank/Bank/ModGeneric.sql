@@ -3,10 +3,10 @@ SELECT X.* FROM (SELECT M.WF_ID, R.WF_TEAM_ID, S.STAGE_ID, R.OBJECT_ID, R.OBJECT
     FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID JOIN WF_TEAM_MST M ON M.WF_TEAM_ID = R.WF_TEAM_ID
         LEFT JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID
     WHERE S.ROUTING_ID = {0}) X
---#5@CWorkflow.46 GetWFRunStageResources: the resources run {0} lists for its stage {1} (RESOURCE_TYPE 2, a resource of the stage) and its CC users (RESOURCE_TYPE 1), which ProcessRoute and ProcessModifyStageResource look up by type
+--#5@CWorkflow.GetSentItems GetWFRunStageResources: the resources run {0} lists for its stage {1} (RESOURCE_TYPE 2, a resource of the stage) and its CC users (RESOURCE_TYPE 1), which ProcessRoute and ProcessModifyStageResource look up by type
 SELECT S.RUN_ID, S.STAGE_ID, S.LOGIN_NAME, S.SEQUENCE, S.SEND_MAIL, S.LOCK_SEQUENCE, S.PLAN_DATE, S.MANUALLY_ADDED, 2 AS RESOURCE_TYPE FROM WF_RUN_STAGE_RES_LIST S WHERE S.RUN_ID = {0} AND S.STAGE_ID = {1}
 UNION ALL SELECT C.RUN_ID, C.STAGE_ID, C.LOGIN_NAME, NULL, NULL, NULL, NULL, C.MANUALLY_ADDED, 1 FROM WF_RUN_STAGE_CC_RES_LIST C WHERE C.RUN_ID = {0} AND C.STAGE_ID = {1} ORDER BY RESOURCE_TYPE DESC, SEQUENCE, LOGIN_NAME
---#3@CWorkflow.46 GetSentItems (paged): the workflow routings login {0} sent, as BizLogic #66 gives them to the four-argument GetSentItems (SEND_ON and OBJECT_ID order the pages; a filter is appended as AND ...)
+--#3@CWorkflow.GetSentItems GetSentItems (paged): the workflow routings login {0} sent, as BizLogic #66 gives them to the four-argument GetSentItems (SEND_ON and OBJECT_ID order the pages; a filter is appended as AND ...)
 SELECT WFRH.RUN_ID, WFRH.ROUTING_ID, WFRH.ROUTING_SUB_ID, R.OBJECT_ID, R.OBJECT_TYPE, R.WF_TEAM_ID, WFRH.SENT_BY, WFRH.SENT_TO, WFRH.SENT_TO_STAGE_ID, WFRH.SENT_DATE AS SEND_ON,
     WFRH.STATUS, WFRH.ACTION_TAKEN, WFRH.ACTION_DATE, MC.MESSAGE_CONTENT AS ROUTING_COMMENTS
 FROM WF_RUN_ROUTING_HISTORY WFRH JOIN WF_RUN R ON R.RUN_ID = WFRH.RUN_ID LEFT JOIN MESSAGE_CONTENT_MASTER MC ON MC.MESSAGE_CONTENT_ID = WFRH.ROUTING_COMMENTS_ID

@@ -63,7 +63,7 @@ UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, 1, TASK_ID, LOGIN_NAME, PLAN_STAR
 --#1@CWorkBreakdownStructure.92 BetaDistributeResDetails (TASK_BETA_RESOURCE): the hours of a booking of a task already spread over dates ({0} booking id; as BLL #209 for a project's booking)
 SELECT * FROM (SELECT WBS_TASK_GROUP_BOOKING_ID AS BOOKING_ID, GROUP_DISTRIBUTION_ID AS DISTRIBUTION_ID, SL_NO, DISTRIBUTION_DATE, BUDGETED_DURATION, FORECAST_DURATION FROM WBS_TASK_GROUP_BOOKING_DISTRIBUTION
 UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, RESOURCE_DISTRIBUTION_ID, SL_NO, DISTRIBUTION_DATE, BUDGETED_DURATION, FORECAST_DURATION FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION) D WHERE D.BOOKING_ID = {0} ORDER BY D.SL_NO
---#146 the details of task {0} its workflow resources are read from (CWorkflow.33: ORDER_ID its project's, SYSTEM_ID, AREACODE_ID, DOC_GENO_KEY, TASK_REVNO)
+--#146 the details of task {0} its workflow resources are read from (CWorkflow.GetWFResources: ORDER_ID its project's, SYSTEM_ID, AREACODE_ID, DOC_GENO_KEY, TASK_REVNO)
 SELECT D.TASK_ID, H.ORDER_ID, D.SYSTEM_ID, D.AREACODE_ID, D.DOC_GENO_KEY, D.TASK_REVNO FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE D.TASK_ID = {0}
 --#1@CDefectManagement.19 VALIDATE_SNAG_PARENT_TASK (ValidateCreateSnag): how many of the tasks {1} (an id, or ids comma separated) are tasks of the WBSs of order {0} (CNT); {2} the caller's mode, 1 for the snag's parent task, 0 for its tasks, which both count so
 SELECT COUNT(*) AS CNT FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND D.TASK_ID IN ({1})
@@ -79,7 +79,7 @@ SELECT {0}::integer AS TASK_ID WHERE false
 #1@CWorkBreakdownStructure.30
 --#2@CWorkBreakdownStructure.30 AttachRelatedItem InsertIntoTaskTemplateItemDetails (no related item has a workflow run): no table holds a task's template item details ({0} TASK_ID, bound): adds nothing
 #1@CWorkBreakdownStructure.30
---#8@CWorkBreakdownStructure.30 AttachRelatedItem UpdateWorkStatus: the links of tasks to document {0} (WBS_OBJECTS, object type 0) take the document's completion, as the link just made does and as CWorkflow.53 writes it when the document's run moves
+--#8@CWorkBreakdownStructure.30 AttachRelatedItem UpdateWorkStatus: the links of tasks to document {0} (WBS_OBJECTS, object type 0) take the document's completion, as the link just made does and as CWorkflow.UpdateObjectPercentage writes it when the document's run moves
 UPDATE WBS_OBJECTS SET PERCENTAGE_PROGRESS = isnull(D.PERCENTAGE_COMPLETED_DOC, 0) FROM DOC_INFO D WHERE D.IDOC_ID = {0} AND WBS_OBJECTS.OBJECT_ID = D.IDOC_ID AND WBS_OBJECTS.OBJECT_TYPE = 0
 --#3@CWorkBreakdownStructure.30 AttachRelatedItem UpdateTask: sets the columns of a task ({0} SET list of DOC_CREATED_ON and STATUS_UPDATE_METHOD, {1} TASK_ID), as #1003@CWorkBreakdownStructure
 UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}

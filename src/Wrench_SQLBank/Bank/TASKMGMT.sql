@@ -1,4 +1,4 @@
---#5 GetDefaultMailMessage (CWorkflow.45): the task a workflow mail tells of ({0} TASK_ID): its name (Object_Number), its project (OrderNumber, OrderName), the description of its system (GROUP_DESC) and area (AREA_DESCRIPTION), and the number and client number of the document it delivers (DOC_NO, CLIENT_DOC_NO: its first linked output document, WBS_OBJECTS LINK_TYPE 0)
+--#5 GetDefaultMailMessage (CWorkflow.GetDefaultMailMessage): the task a workflow mail tells of ({0} TASK_ID): its name (Object_Number), its project (OrderNumber, OrderName), the description of its system (GROUP_DESC) and area (AREA_DESCRIPTION), and the number and client number of the document it delivers (DOC_NO, CLIENT_DOC_NO: its first linked output document, WBS_OBJECTS LINK_TYPE 0)
 SELECT D.TASK_NAME AS Object_Number, O.ORDER_NO AS OrderNumber, O.ORDER_DESCRIPTION AS OrderName, OS.DESCRIPTION AS GROUP_DESC, OA.AREA_DESCRIPTION,
     DI.DOC_NO, DI.CLIENT_DOC_NO
 FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID

@@ -115,7 +115,7 @@ DELETE FROM WF_TEAM_MAIL_MAPPING_PROPERTY_DTLS WHERE WF_MAIL_MAPPING_ID IN (SELE
 WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {1} AND SOURCE_STAGE_ID = {2} AND DESTINATION_STAGE_ID = {3} AND RESPONSE = {4})
 --#2012@CUtility.78 the mail mappings of team {0}, object type {1}, source stage {2}, destination stage {3} and response {4}
 DELETE FROM WF_TEAM_MAIL_MAPPING_DTLS WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {1} AND SOURCE_STAGE_ID = {2} AND DESTINATION_STAGE_ID = {3} AND RESPONSE = {4}
---#1@CWorkflow.28 ProcessForward (ObjectCheckListTriggerUsers): the open checklists triggered on routing {0} (object type {1}, the plan graph) that are with the forwarding login {2}, which the forwardee joins
+--#1@CWorkflow.ProcessForward ProcessForward (ObjectCheckListTriggerUsers): the open checklists triggered on routing {0} (object type {1}, the plan graph) that are with the forwarding login {2}, which the forwardee joins
 SELECT DISTINCT H.CHECKLIST_TRIGGER_ID FROM CHECKLIST_TRIGGER_HDR H JOIN CHECKLIST_TRIGGER_USERS U ON U.CHECKLIST_TRIGGER_ID = H.CHECKLIST_TRIGGER_ID
     JOIN USER_MSTR M ON M.USER_ID = U.TRIGGERED_USER_ID WHERE H.OBJECT_ID = {0} AND H.OBJECT_TYPE = {1} AND upper(M.LOGIN_NAME) = upper('{2}') AND H.CHECKLIST_STATUS = 0
 --#1@CChecklist.15 GET_CHECKLIST_ASSGN_DETAILS: the checklist and the object of a checklist assignment ({0} checklist assignment id)

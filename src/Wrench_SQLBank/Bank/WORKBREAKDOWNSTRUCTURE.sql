@@ -164,7 +164,7 @@ DELETE FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION WHERE WBS_TASK_RESOURCE_BOOKI
 SELECT max(SL_NO) AS MAX_SLNO FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND PARENT_RULE_ID IS NULL
 --#171@CWorkBreakdownStructure.111 CreateTaskRule: the highest serial number of the sub-rules of a parent rule on a task, as SL_NO ({0} TASK_ID, {1} PARENT_RULE_ID; a child row takes it plus one, 1 when there is none)
 SELECT max(SL_NO) AS SL_NO FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND PARENT_RULE_ID = {1}
---#4@src.CWorkBreakdownStructure GetProperties_Task (CWorkBreakdownStructure.cs, keyed by its folder: the class key would answer the other pieces' #4): the row of task {0} (CWorkflow.37 reads IS_DOCUMENTTASK and DOC_GENO_KEY, CWorkflow.39 TASK_REVNO and TASK_NAME)
+--#4@src.CWorkBreakdownStructure GetProperties_Task (CWorkBreakdownStructure.cs, keyed by its folder: the class key would answer the other pieces' #4): the row of task {0} (CWorkflow.GetProperties reads IS_DOCUMENTTASK and DOC_GENO_KEY, CWorkflow.LogOperation TASK_REVNO and TASK_NAME)
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#14@CWorkBreakdownStructure.97 ValidateResourceBookingDuration (SELECT_BOOKINGID_BUDGETEDCOST_EXCLUDE_BUDGETEDCOST_BY_SEARCH): the hours resource {0} is booked for on project {1} (ORDER_RESOURCE_BOOKING; NULL when none; {2}, the task booking being changed, is left out of #17)
 SELECT SUM(BUDGETED_DURATION) AS ORDER_BUDGET FROM ORDER_RESOURCE_BOOKING WHERE LOGIN_NAME = '{0}' AND ORDER_ID = {1}
