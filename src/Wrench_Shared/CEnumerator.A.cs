@@ -828,7 +828,7 @@ namespace Wrench_Shared
         /// <summary>AuthModes values as the callers name them; spellings of one name are aliases.</summary>
         public enum AuthModes
         {
-            // The AUTHENTICATION_MODE of a one-time password, as CMaster.17 and CAccessControl.4 read it (2).
+            // The AUTHENTICATION_MODE of a one-time password, as CMaster.17 and CAccessControl.Login read it (2).
             SMS_OTP = 2,
         }
 

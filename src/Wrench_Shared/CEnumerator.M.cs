@@ -365,7 +365,7 @@ namespace Wrench_Shared
         /// <summary>MailType values as the callers name them; spellings of one name are aliases.</summary>
         public enum MailType
         {
-            INTERNAL = (int)CEnumerator.Mail.ExternalMailType.INTERNAL, // CAccessControl.7 sets EXT_MAIL_TYPE under this name; MailOperations reads it as Mail.ExternalMailType
+            INTERNAL = (int)CEnumerator.Mail.ExternalMailType.INTERNAL, // CAccessControl.GetTemporaryPassword sets EXT_MAIL_TYPE under this name; MailOperations reads it as Mail.ExternalMailType
             Internal = INTERNAL,
             Outlook = 3,
             Advanced = 4,

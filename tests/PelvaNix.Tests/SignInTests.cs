@@ -96,7 +96,7 @@ namespace PelvaNix.Tests
 
             Assert.Empty(oAccess.GuestLogin(oLogin).DataList["LOGIN"][0]);
             Assert.Contains(oGuest.Messages, m => m.ToString().Contains("already been used"));
-            // A sign-in without its request is refused with its message (WORK_SHEET 2@CAccessControl.11, which had no text).
+            // A sign-in without its request is refused with its message (WORK_SHEET 2@CAccessControl.GetLoginPrerequisites, which had no text).
             Assert.Empty(oAccess.GuestLogin(null).DataList["LOGIN"][0]);
             Assert.Contains(oGuest.Messages, m => m.ToString() == "The guest sign-in request is missing.");
         }
