@@ -3928,7 +3928,7 @@ ALTER TABLE BOQ_HDR_REV ADD COLUMN IF NOT EXISTS REV_NUMBER varchar(200), ADD CO
     ADD COLUMN IF NOT EXISTS INT_REV_NO integer, ADD COLUMN IF NOT EXISTS REMARKS varchar(4000), ADD COLUMN IF NOT EXISTS ORDER_SPECIALISATION_ID integer, ADD COLUMN IF NOT EXISTS ORDER_ID integer,
     ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp;
 -- Job 58: a BOQ as it stood at each internal revision, kept by ReviseBOQ (BILL_OF_QUANTITIES #3001-#3004: the header, its items, their rate
--- split-ups and area quantities) and removed with the revision (RemoveBOQRevision, BOQ #3/#5/#6/#7@CBillOfQuantity.10).
+-- split-ups and area quantities) and removed with the revision (RemoveBOQRevision, BOQ #3/#5/#6/#7@CBillOfQuantity.RemoveBOQRevision).
 CREATE TABLE IF NOT EXISTS BOQ_HDR_HIST (BOQ_ID integer NOT NULL, INT_REV_NO integer NOT NULL, ORDER_ID integer, ORDER_SPECIALISATION_ID integer, CREATED_BY integer,
     CREATED_ON timestamp, MODIFIED_BY integer, MODIFIED_ON timestamp, LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_DTL_HIST (BOQ_ITEM_ID integer NOT NULL, BOQ_ID integer NOT NULL, INT_REV_NO integer NOT NULL, BOQ_ITEM_TYPE integer, BOQ_PARENT_ITEM_ID integer,
@@ -4005,7 +4005,7 @@ CREATE TABLE IF NOT EXISTS TENDER_BID_ATTACHMENTS (BID_ATTACHMENT_ID integer PRI
 CREATE TABLE IF NOT EXISTS CORRESPONDENCE_SIGNATURE (LOGIN_NAME varchar(100), CORR_MODE integer, FILE_ID integer);
 -- Message contents held as defaults: a mail naming one keeps its id (ProcessInternalMail, CMail.10); the scheduled move of contents skips them (CUtility.59)
 CREATE TABLE IF NOT EXISTS MESSAGE_CONTENT_MASTER_DEFAULT (MESSAGE_CONTENT_ID integer PRIMARY KEY);
--- Rate types of a rate split-up (BOQ_ITEM_RATE_SPLITUP, TENDER_BID_DTL_RATE_SPLITUP .RATE_TYPE_ID): ManageBOQ checks and names them (CBillOfQuantity.4/.14), ValidateManageBidDetails checks a bid's (TENDER #68@CTender.47)
+-- Rate types of a rate split-up (BOQ_ITEM_RATE_SPLITUP, TENDER_BID_DTL_RATE_SPLITUP .RATE_TYPE_ID): ManageBOQ checks and names them (CBillOfQuantity.ValidateManageBOQ/.LogOperation), ValidateManageBidDetails checks a bid's (TENDER #68@CTender.47)
 CREATE TABLE IF NOT EXISTS RATE_TYPE_MASTER (RATE_TYPE_ID integer PRIMARY KEY, RATE_TYPE_DESCRIPTION varchar(400));
 -- Who may hand out a user group: ValidateCreateUser/ValidateUpdateUser/ValidateManageUsersInGroup count a non-superuser
 -- caller's row for the group, then the group's rows (a group with rows is refused to callers without one)
@@ -4094,7 +4094,7 @@ ALTER TABLE COP_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer, ADD COLUMN IF
 CREATE TABLE IF NOT EXISTS EXT_MAIL_LOG (LOG_ID integer PRIMARY KEY, MAIL_ID integer NOT NULL, MAIL_FROM varchar(400), MAIL_TO text,
     SUBJECT varchar(1000), SEND_DATE timestamp, ERROR varchar(1000));
 -- Job 58: who last edited a BOQ item (ManageBOQ's edit, UPDATE_BOQ_ITEM_DTL) and the images and attachments ManageBOQ links to
--- BOQ items (BOQ_ITEM_RELATED_OBJECTS, LINK_TYPE BillOfQuantity.LinkTypes; read back by GetOldData, BIZLOGIC #4/#5@CBillOfQuantity.6).
+-- BOQ items (BOQ_ITEM_RELATED_OBJECTS, LINK_TYPE BillOfQuantity.LinkTypes; read back by GetOldData, BIZLOGIC #4/#5@CBillOfQuantity.GetOldData).
 ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
 -- Job 53: ManageBOQ on a tender flags the BOQ item of a tender BOQ line put on a tender (1) or taken off (0) (TENDER #1003@CTender.11).
 ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS TENDER_FLAG integer;

@@ -1,23 +1,23 @@
---#1@CBillOfQuantity.9 ReviseBOQ: the items of BOQ {0}, whose custom properties are revised with it
+--#1@CBillOfQuantity.ReviseBOQ ReviseBOQ: the items of BOQ {0}, whose custom properties are revised with it
 SELECT BID.BOQ_ITEM_ID FROM BOQ_ITEM_DTL BID WHERE BID.BOQ_ID = {0} ORDER BY BID.BOQ_ITEM_ID
---#24@CBillOfQuantity.9 ReviseBOQ: BOQ {0} with its specialisation, project specialisation, project and internal revision number
+--#24@CBillOfQuantity.ReviseBOQ ReviseBOQ: BOQ {0} with its specialisation, project specialisation, project and internal revision number
 SELECT BH.BOQ_ID, S.SPECIALISATION_ID, BH.ORDER_SPECIALISATION_ID, BH.ORDER_ID, BH.INT_REV_NO FROM BOQ_HDR BH LEFT JOIN ORDER_SPECIALISATION S ON S.ORDER_SPECIALISATION_ID = BH.ORDER_SPECIALISATION_ID WHERE BH.BOQ_ID = {0}
---#1006@CBillOfQuantity.9 ReviseBOQ, after the history: BOQ {0} goes to its next internal revision
+--#1006@CBillOfQuantity.ReviseBOQ ReviseBOQ, after the history: BOQ {0} goes to its next internal revision
 UPDATE BOQ_HDR SET INT_REV_NO = coalesce(INT_REV_NO, 0) + 1 WHERE BOQ_ID = {0}
---#3001@CBillOfQuantity.9 ReviseBOQ history ({0} the BOQ's internal revision number, {1} BOQ): the header as it stands at that revision
+--#3001@CBillOfQuantity.ReviseBOQ ReviseBOQ history ({0} the BOQ's internal revision number, {1} BOQ): the header as it stands at that revision
 INSERT INTO BOQ_HDR_HIST (BOQ_ID, INT_REV_NO, ORDER_ID, ORDER_SPECIALISATION_ID, CREATED_BY, CREATED_ON, MODIFIED_BY, MODIFIED_ON, LAST_EDITED_BY, LAST_EDITED_ON)
 SELECT BOQ_ID, {0}, ORDER_ID, ORDER_SPECIALISATION_ID, CREATED_BY, CREATED_ON, MODIFIED_BY, MODIFIED_ON, LAST_EDITED_BY, LAST_EDITED_ON FROM BOQ_HDR WHERE BOQ_ID = {1}
---#3002@CBillOfQuantity.9 ReviseBOQ history ({0} internal revision number, {1} BOQ): its items as they stand at that revision
+--#3002@CBillOfQuantity.ReviseBOQ ReviseBOQ history ({0} internal revision number, {1} BOQ): its items as they stand at that revision
 INSERT INTO BOQ_ITEM_DTL_HIST (BOQ_ITEM_ID, BOQ_ID, INT_REV_NO, BOQ_ITEM_TYPE, BOQ_PARENT_ITEM_ID, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, BOQ_ITEM_SHORT_DESCRIPTION,
     BOQ_ITEM_STATUS, BOQ_TYPE_ID, BUDGET_LINEITEM_ID, UOM_ID, CURRENCY_ID, QTY, RATE, ESTIMATED_RATE, TAX_PERCENTAGE, TAX_AMOUNT, MAKE, MODEL, MATERIAL_CODE, REMARKS,
     CREATED_BY, CREATED_ON, LAST_EDITED_BY, LAST_EDITED_ON, TENDER_FLAG)
 SELECT BOQ_ITEM_ID, BOQ_ID, {0}, BOQ_ITEM_TYPE, BOQ_PARENT_ITEM_ID, LEVEL, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, BOQ_ITEM_SHORT_DESCRIPTION,
     BOQ_ITEM_STATUS, BOQ_TYPE_ID, BUDGET_LINEITEM_ID, UOM_ID, CURRENCY_ID, QTY, RATE, ESTIMATED_RATE, TAX_PERCENTAGE, TAX_AMOUNT, MAKE, MODEL, MATERIAL_CODE, REMARKS,
     CREATED_BY, CREATED_ON, LAST_EDITED_BY, LAST_EDITED_ON, TENDER_FLAG FROM BOQ_ITEM_DTL WHERE BOQ_ID = {1}
---#3003@CBillOfQuantity.9 ReviseBOQ history ({0} internal revision number, {1} BOQ): the rate split-ups of its items at that revision
+--#3003@CBillOfQuantity.ReviseBOQ ReviseBOQ history ({0} internal revision number, {1} BOQ): the rate split-ups of its items at that revision
 INSERT INTO BOQ_ITEM_RATE_SPLITUP_HIST (BOQ_ITEM_ID, BOQ_ID, INT_REV_NO, RATE_TYPE_ID, BOQ_ITEM_RATE, BOQ_ITEM_TAX_PERCENTAGE, BOQ_ITEM_TAX_AMOUNT, LAST_EDITED_BY, LAST_EDITED_ON)
 SELECT R.BOQ_ITEM_ID, D.BOQ_ID, {0}, R.RATE_TYPE_ID, R.BOQ_ITEM_RATE, R.BOQ_ITEM_TAX_PERCENTAGE, R.BOQ_ITEM_TAX_AMOUNT, R.LAST_EDITED_BY, R.LAST_EDITED_ON
 FROM BOQ_ITEM_RATE_SPLITUP R JOIN BOQ_ITEM_DTL D ON D.BOQ_ITEM_ID = R.BOQ_ITEM_ID WHERE D.BOQ_ID = {1}
---#3004@CBillOfQuantity.9 ReviseBOQ history ({0} internal revision number, {1} BOQ): the area quantities of its items at that revision
+--#3004@CBillOfQuantity.ReviseBOQ ReviseBOQ history ({0} internal revision number, {1} BOQ): the area quantities of its items at that revision
 INSERT INTO BOQ_ITEM_AREA_QTY_HIST (BOQ_ITEM_ID, BOQ_ID, INT_REV_NO, ORD_AREA_ID, QTY, LAST_EDITED_BY, LAST_EDITED_ON)
 SELECT A.BOQ_ITEM_ID, D.BOQ_ID, {0}, A.ORD_AREA_ID, A.QTY, A.LAST_EDITED_BY, A.LAST_EDITED_ON FROM BOQ_ITEM_AREA_QTY A JOIN BOQ_ITEM_DTL D ON D.BOQ_ITEM_ID = A.BOQ_ITEM_ID WHERE D.BOQ_ID = {1}

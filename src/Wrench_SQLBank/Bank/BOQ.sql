@@ -11,15 +11,15 @@ WITH RECURSIVE BOQ_TREE AS (SELECT I.BOQ_ITEM_ID FROM BOQ_ITEM_DTL I WHERE I.BOQ
 SELECT T.BOQ_ITEM_ID FROM BOQ_TREE T ORDER BY T.BOQ_ITEM_ID
 --#8@CBillOfQuantity_Read GetBOQItemList_TotalCount (GetBOQList with IS_TOTAL_COUNT_REQUIRED): how many items the list query {0} (#6@CBillOfQuantity_Read with its conditions, its quotes masked) gives before paging
 SELECT count(*) AS TOTAL_COUNT FROM ({0}) BOQ_ITEMS
---#1@CBillOfQuantity.10 BOQ_ITEM (RemoveBOQRevision): the items of BOQ {0} kept at internal revision {1}, matching the conditions {2}, whose custom properties go with the revision
+--#1@CBillOfQuantity.RemoveBOQRevision BOQ_ITEM (RemoveBOQRevision): the items of BOQ {0} kept at internal revision {1}, matching the conditions {2}, whose custom properties go with the revision
 SELECT BIDR.BOQ_ITEM_ID FROM BOQ_ITEM_DTL_HIST BIDR WHERE BIDR.BOQ_ID = {0} AND BIDR.INT_REV_NO = {1} {2}
---#3@CBillOfQuantity.10 DELETE_BOQ_HDR (RemoveBOQRevision, last): the header of BOQ {0} kept at internal revision {1} (ReviseBOQ's #3001)
+--#3@CBillOfQuantity.RemoveBOQRevision DELETE_BOQ_HDR (RemoveBOQRevision, last): the header of BOQ {0} kept at internal revision {1} (ReviseBOQ's #3001)
 DELETE FROM BOQ_HDR_HIST WHERE BOQ_ID = {0} AND INT_REV_NO = {1}
---#4@CBillOfQuantity.10 DELETE_BOQ_HDR_REV (RemoveBOQRevision): the revision of BOQ {0} at internal revision {1}
+--#4@CBillOfQuantity.RemoveBOQRevision DELETE_BOQ_HDR_REV (RemoveBOQRevision): the revision of BOQ {0} at internal revision {1}
 DELETE FROM BOQ_HDR_REV WHERE BOQ_ID = {0} AND INT_REV_NO = {1}
---#5@CBillOfQuantity.10 DELETE_BOQ_ITEM_HDR (RemoveBOQRevision): the items of BOQ {0} kept at internal revision {1} (ReviseBOQ's #3002)
+--#5@CBillOfQuantity.RemoveBOQRevision DELETE_BOQ_ITEM_HDR (RemoveBOQRevision): the items of BOQ {0} kept at internal revision {1} (ReviseBOQ's #3002)
 DELETE FROM BOQ_ITEM_DTL_HIST WHERE BOQ_ID = {0} AND INT_REV_NO = {1}
---#6@CBillOfQuantity.10 DELETE_BOQ_ITEM_REV (RemoveBOQRevision): the rate split-ups of BOQ {0}'s items kept at internal revision {1} (ReviseBOQ's #3003)
+--#6@CBillOfQuantity.RemoveBOQRevision DELETE_BOQ_ITEM_REV (RemoveBOQRevision): the rate split-ups of BOQ {0}'s items kept at internal revision {1} (ReviseBOQ's #3003)
 DELETE FROM BOQ_ITEM_RATE_SPLITUP_HIST WHERE BOQ_ID = {0} AND INT_REV_NO = {1}
---#7@CBillOfQuantity.10 DELETE_BOQ_ITEM_VERSION (RemoveBOQRevision, first): the area quantities of BOQ {0}'s items kept at internal revision {1} (ReviseBOQ's #3004)
+--#7@CBillOfQuantity.RemoveBOQRevision DELETE_BOQ_ITEM_VERSION (RemoveBOQRevision, first): the area quantities of BOQ {0}'s items kept at internal revision {1} (ReviseBOQ's #3004)
 DELETE FROM BOQ_ITEM_AREA_QTY_HIST WHERE BOQ_ID = {0} AND INT_REV_NO = {1}

@@ -1,3 +1,3 @@
---#10@CBillOfQuantity.11 GetBOQRevisionList: the revisions BHR of BOQ {0} matching the conditions {1} (" AND (BHR.BOQ_REV_ID = 5)"), oldest first
+--#10@CBillOfQuantity.GetBOQRevisionList GetBOQRevisionList: the revisions BHR of BOQ {0} matching the conditions {1} (" AND (BHR.BOQ_REV_ID = 5)"), oldest first
 SELECT BHR.BOQ_REV_ID, BHR.BOQ_ID, BHR.REV_NUMBER, BHR.REV_DESCRIPTION, BHR.REMARKS, BHR.INT_REV_NO, BHR.ORDER_ID, BHR.ORDER_SPECIALISATION_ID, BHR.CREATED_BY, BHR.CREATED_ON
 FROM BOQ_HDR_REV BHR WHERE BHR.BOQ_ID = {0} {1} ORDER BY BHR.INT_REV_NO, BHR.BOQ_REV_ID

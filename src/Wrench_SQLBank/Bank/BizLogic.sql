@@ -866,15 +866,15 @@ DELETE FROM ORDER_LINE_ITEMS_DOCUMENTS WHERE ORD_LINE_ITEM_ID = {0}
 DELETE FROM ORDER_LINE_ITEMS WHERE ORDER_ID = {0} AND ORD_LINE_ITEM_ID = {1}
 --#30022@CProjects.13 ManageLineItems DELETE_LINE_ITEMS_DOCUMENT: the link of line item {0} to document {1}
 DELETE FROM ORDER_LINE_ITEMS_DOCUMENTS WHERE ORD_LINE_ITEM_ID = {0} AND IDOC_ID = {1}
---#3@CBillOfQuantity.6 GetOldData BOQ_ITEM_DETAILS: the BOQ items BID of BOQ {1} matching the conditions {0} (" AND BID.BOQ_ITEM_ID IN( 5 )"), rate-only (IS_RATE_ONLY 1) where no quantity is stored, as ManageBOQ stores them
+--#3@CBillOfQuantity.GetOldData GetOldData BOQ_ITEM_DETAILS: the BOQ items BID of BOQ {1} matching the conditions {0} (" AND BID.BOQ_ITEM_ID IN( 5 )"), rate-only (IS_RATE_ONLY 1) where no quantity is stored, as ManageBOQ stores them
 SELECT BID.*, CASE WHEN BID.QTY IS NULL THEN 1 ELSE 0 END AS IS_RATE_ONLY FROM BOQ_ITEM_DTL BID WHERE BID.BOQ_ID = {1} {0}
---#4@CBillOfQuantity.6 GetOldData BOQ_ITEM_IMAGES: the images linked to the BOQ items BID matching the conditions {0} (ManageBOQ links them with LINK_TYPE BillOfQuantity.LinkTypes.Image, 2)
+--#4@CBillOfQuantity.GetOldData GetOldData BOQ_ITEM_IMAGES: the images linked to the BOQ items BID matching the conditions {0} (ManageBOQ links them with LINK_TYPE BillOfQuantity.LinkTypes.Image, 2)
 SELECT BID.BOQ_ITEM_ID, BID.OBJECT_ID, BID.OBJECT_TYPE, BID.DESCRIPTION FROM BOQ_ITEM_RELATED_OBJECTS BID WHERE BID.LINK_TYPE = 2 {0} ORDER BY BID.OBJECT_ID
---#5@CBillOfQuantity.6 GetOldData BOQ_ITEM_ATTACHMENTS: the attachments of the BOQ items BID matching the conditions {0} (LINK_TYPE BillOfQuantity.LinkTypes.Attached, 1)
+--#5@CBillOfQuantity.GetOldData GetOldData BOQ_ITEM_ATTACHMENTS: the attachments of the BOQ items BID matching the conditions {0} (LINK_TYPE BillOfQuantity.LinkTypes.Attached, 1)
 SELECT BID.BOQ_ITEM_ID, BID.OBJECT_ID, BID.OBJECT_TYPE, BID.DESCRIPTION FROM BOQ_ITEM_RELATED_OBJECTS BID WHERE BID.LINK_TYPE = 1 {0} ORDER BY BID.OBJECT_ID
---#6@CBillOfQuantity.6 GetOldData BOQ_ITEM_RATESPLITUP: the rate split-up rows of the BOQ items BID matching the conditions {0}
+--#6@CBillOfQuantity.GetOldData GetOldData BOQ_ITEM_RATESPLITUP: the rate split-up rows of the BOQ items BID matching the conditions {0}
 SELECT BID.* FROM BOQ_ITEM_RATE_SPLITUP BID WHERE 1 = 1 {0} ORDER BY BID.RATE_TYPE_ID
---#7@CBillOfQuantity.6 GetOldData BOQ_ITEM_AREA_QTY: the area quantities of the BOQ items BID matching the conditions {0}
+--#7@CBillOfQuantity.GetOldData GetOldData BOQ_ITEM_AREA_QTY: the area quantities of the BOQ items BID matching the conditions {0}
 SELECT BID.* FROM BOQ_ITEM_AREA_QTY BID WHERE 1 = 1 {0} ORDER BY BID.ORD_AREA_ID
 --#278@CProjects.113 ValidateManageProjectIPAddress: IP address range {0} (ORDER_IP_ADDRESS_ID) of project {1}, whose type, start and end a change is checked against
 SELECT ORDER_IP_ADDRESS_ID, ORDER_ID, IP_ADDRESS_TYPE, IP_ADDRESS_START, IP_ADDRESS_END, DESCRIPTION FROM ORDER_IP_ADDRESS WHERE ORDER_IP_ADDRESS_ID = {0} AND ORDER_ID = {1}
