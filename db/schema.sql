@@ -3025,7 +3025,7 @@ CREATE TABLE IF NOT EXISTS CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID integer
 -- The check points added by hand to a checklist assignment (CChecklist.14/.15, job 40).
 CREATE TABLE IF NOT EXISTS CHECKLIST_ASSIGNMENT_DTL (CHECKLIST_ASSIGN_ID integer NOT NULL, CHECKLIST_ITEM_ID integer NOT NULL, PARENT_ITEM_ID integer,
     IS_MANUAL integer, MANUAL_ITEM_DESCRIPTION varchar(2000), PRIMARY KEY (CHECKLIST_ASSIGN_ID, CHECKLIST_ITEM_ID));
--- Certificates of payment (job 60): their other payments, bank instruments, and the columns CCertificateOfPayment.6 writes.
+-- Certificates of payment (job 60): their other payments, bank instruments, and the columns CCertificateOfPayment.ManageCOP writes.
 CREATE TABLE IF NOT EXISTS COP_OTHER_PAYMENT_ITEMS (COP_OTHER_PAYMENT_ITEM_ID int PRIMARY KEY, COP_ID int, PAYMENT_HEAD_ID int, PERCENTAGE numeric(28,8), AMOUNT numeric(28,8), LAST_EDITED_BY int, LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS COP_BANK_INSTRUMENT_DTL (COP_BANK_INSTRUMENT_DTL_ID int PRIMARY KEY, COP_ID int, BANK_INSTRUMENT_TYPE int, BANK_INSTRUMENT_DESC varchar(4000), BANK_INSTRUMENT_DATE timestamp, LAST_EDITED_BY int, LAST_EDITED_ON timestamp);
 ALTER TABLE COP_ATTACHMENTS ADD COLUMN IF NOT EXISTS ATTACHMENT_DESCRIPTION varchar(4000), ADD COLUMN IF NOT EXISTS ATTACHED_BY int, ADD COLUMN IF NOT EXISTS ATTACHED_ON timestamp;
@@ -4087,7 +4087,7 @@ CREATE TABLE IF NOT EXISTS BOQ_TYPE_MASTER (BOQ_TYPE_ID integer PRIMARY KEY, BOQ
 -- ManageBOQ's area quantities of a BOQ item (BOQ_ITEM_AREA_QTY, read by BILLOFQUANTITY #13) and who last edited a rate split-up row (#14 reads only those).
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_AREA_QTY (BOQ_ITEM_ID integer NOT NULL, ORD_AREA_ID integer NOT NULL, QTY numeric(28,8), LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
 ALTER TABLE BOQ_ITEM_RATE_SPLITUP ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
--- Job 60: who approved or rejected a certificate of payment, and when (ApproveCOP/RejectCOP set them through CERTIFICATE_OF_PAYMENT #1@CCertificateOfPayment.8).
+-- Job 60: who approved or rejected a certificate of payment, and when (ApproveCOP/RejectCOP set them through CERTIFICATE_OF_PAYMENT #1@CCertificateOfPayment.ApproveCOP).
 ALTER TABLE COP_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp, ADD COLUMN IF NOT EXISTS REJECTED_BY varchar(100), ADD COLUMN IF NOT EXISTS REJECTED_ON timestamp;
 -- job 63: the log of mails sent through SMTP (CMail.SendMailUsingSMTP writes a row before each send of a saved mail, numbered by
 -- CONFIG_MAIL.NEXT_EXT_MAIL_LOG_ID, and puts the error, at most 1000 characters, on it when the send fails)

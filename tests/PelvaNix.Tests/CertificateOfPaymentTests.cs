@@ -154,7 +154,7 @@ namespace PelvaNix.Tests
             Assert.True(oCOPs.UpdateCOP(fnLine(30m)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[2])), ref oAttached) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(30m, System.Convert.ToDecimal(TestSession.Field(Assert.Single(oAttached.DataList["COP_ITEMS"]), "QUANTITY")));
-            // The line's quantity is changed, then the line removed and certified again (BizLogic #1003/#2008@CCertificateOfPayment.6), read back each time.
+            // The line's quantity is changed, then the line removed and certified again (BizLogic #1003/#2008@CCertificateOfPayment.ManageCOP), read back each time.
             COP oChanged = fnLine(35m);
             oChanged.copItems[0].OPERATION_ID = (int)CEnumerator.OperationType.Update;
             oChanged.copItems[0].COP_ITEM_ID = System.Convert.ToInt32(TestSession.Field(oAttached.DataList["COP_ITEMS"][0], "COP_ITEM_ID"));
@@ -166,7 +166,7 @@ namespace PelvaNix.Tests
             Assert.True(oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[2])), ref oAttached) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Empty(oAttached.DataList["COP_ITEMS"]);
             Assert.True(oCOPs.UpdateCOP(fnLine(30m)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            // An other payment item is added, its amount changed (BizLogic #1004@CCertificateOfPayment.6) and it is removed (#2009), read back each time.
+            // An other payment item is added, its amount changed (BizLogic #1004@CCertificateOfPayment.ManageCOP) and it is removed (#2009), read back each time.
             CopOtherPaymentItem oOther = new CopOtherPaymentItem { OPERATION_ID = (int)CEnumerator.Operations.Add, PAYMENT_HEAD_ID = 1, AMOUNT = "7" };
             System.Func<object> fnOther = () => { oCOPs.GetCOPDetails(TestSession.Request(null, ("COP_ID", (long)oIds[2])), ref oAttached); return string.Join(",", oAttached.DataList["COP_OTHER_PAYMENT_ITEMS"].Select(r => System.Convert.ToDecimal(TestSession.Field(r, "AMOUNT")))); };
             Assert.True(oCOPs.UpdateCOP(new COP { copDetails = new COPDetails { COP_ID = oIds[2], ORDER_ID = iOrder }, copOtherPaymentItems = new List<CopOtherPaymentItem> { oOther } }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));

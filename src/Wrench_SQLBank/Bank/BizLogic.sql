@@ -895,25 +895,25 @@ UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, 1, TASK_ID, LOGIN_NAME, PLAN_STAR
 --#9@CWorkBreakdownStructure.88 GetResourceLoadingDetails (TB_GetResourceLoadingDistribution, DISTRIBUTION_DTL): the hours of a booking of a task spread over dates ({0} booking id; as TASK #1@CWorkBreakdownStructure.92)
 SELECT * FROM (SELECT WBS_TASK_GROUP_BOOKING_ID AS BOOKING_ID, GROUP_DISTRIBUTION_ID AS DISTRIBUTION_ID, SL_NO, DISTRIBUTION_DATE, BUDGETED_DURATION, FORECAST_DURATION FROM WBS_TASK_GROUP_BOOKING_DISTRIBUTION
 UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, RESOURCE_DISTRIBUTION_ID, SL_NO, DISTRIBUTION_DATE, BUDGETED_DURATION, FORECAST_DURATION FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION) D WHERE D.BOOKING_ID = {0} ORDER BY D.SL_NO
---#2007@CCertificateOfPayment.6 ManageCOP: removes the attachment of certificate {0} that is object {1} of object type {2}
+--#2007@CCertificateOfPayment.ManageCOP ManageCOP: removes the attachment of certificate {0} that is object {1} of object type {2}
 DELETE FROM COP_ATTACHMENTS WHERE COP_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
---#1002@CCertificateOfPayment.6 ManageCOP: the attachment of certificate {1} that is object {2} of object type {3} takes the SET list {0} (its description)
+--#1002@CCertificateOfPayment.ManageCOP ManageCOP: the attachment of certificate {1} that is object {2} of object type {3} takes the SET list {0} (its description)
 UPDATE COP_ATTACHMENTS SET {0} WHERE COP_ID = {1} AND OBJECT_ID = {2} AND OBJECT_TYPE = {3}
---#2011@CCertificateOfPayment.6 ManageCOP: removes the object {1} of object type {2} that certificate {0} certifies
+--#2011@CCertificateOfPayment.ManageCOP ManageCOP: removes the object {1} of object type {2} that certificate {0} certifies
 DELETE FROM COP_OBJECTS WHERE COP_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
---#1006@CCertificateOfPayment.6 ManageCOP: the object {2} of object type {3} that certificate {1} certifies takes the SET list {0} (its certifying amount)
+--#1006@CCertificateOfPayment.ManageCOP ManageCOP: the object {2} of object type {3} that certificate {1} certifies takes the SET list {0} (its certifying amount)
 UPDATE COP_OBJECTS SET {0} WHERE COP_ID = {1} AND OBJECT_ID = {2} AND OBJECT_TYPE = {3}
---#2008@CCertificateOfPayment.6 ManageCOP: removes the certified commitment line (COP_ITEMS) {0}
+--#2008@CCertificateOfPayment.ManageCOP ManageCOP: removes the certified commitment line (COP_ITEMS) {0}
 DELETE FROM COP_ITEMS WHERE COP_ITEM_ID = {0}
---#1003@CCertificateOfPayment.6 ManageCOP: the certified commitment line (COP_ITEMS) {1} takes the SET list {0} (its quantities)
+--#1003@CCertificateOfPayment.ManageCOP ManageCOP: the certified commitment line (COP_ITEMS) {1} takes the SET list {0} (its quantities)
 UPDATE COP_ITEMS SET {0} WHERE COP_ITEM_ID = {1}
---#2009@CCertificateOfPayment.6 ManageCOP: removes the other payment item {0} of a certificate
+--#2009@CCertificateOfPayment.ManageCOP ManageCOP: removes the other payment item {0} of a certificate
 DELETE FROM COP_OTHER_PAYMENT_ITEMS WHERE COP_OTHER_PAYMENT_ITEM_ID = {0}
---#1004@CCertificateOfPayment.6 ManageCOP: the other payment item {1} of a certificate takes the SET list {0}
+--#1004@CCertificateOfPayment.ManageCOP ManageCOP: the other payment item {1} of a certificate takes the SET list {0}
 UPDATE COP_OTHER_PAYMENT_ITEMS SET {0} WHERE COP_OTHER_PAYMENT_ITEM_ID = {1}
---#2010@CCertificateOfPayment.6 ManageCOP: removes the bank instrument {0} of a certificate
+--#2010@CCertificateOfPayment.ManageCOP ManageCOP: removes the bank instrument {0} of a certificate
 DELETE FROM COP_BANK_INSTRUMENT_DTL WHERE COP_BANK_INSTRUMENT_DTL_ID = {0}
---#1005@CCertificateOfPayment.6 ManageCOP: the bank instrument {1} of a certificate takes the SET list {0}
+--#1005@CCertificateOfPayment.ManageCOP ManageCOP: the bank instrument {1} of a certificate takes the SET list {0}
 UPDATE COP_BANK_INSTRUMENT_DTL SET {0} WHERE COP_BANK_INSTRUMENT_DTL_ID = {1}
 --#3@CWorkflow.ValidateAutoSend ValidateAutoSend: whether the stage of routing {1} of run {0} routes on by itself (its team stage's AUTO_ROUTE, 0 when not set)
 SELECT A.AUTO_ROUTE FROM (SELECT isnull(T.AUTO_ROUTE, 0) AS AUTO_ROUTE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID

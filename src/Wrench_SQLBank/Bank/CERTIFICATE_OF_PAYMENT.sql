@@ -13,10 +13,10 @@ SELECT COP_OTHER_PAYMENT_ITEM_ID, COP_ID, PAYMENT_HEAD_ID, PERCENTAGE, AMOUNT, L
 SELECT COP_BANK_INSTRUMENT_DTL_ID, COP_ID, BANK_INSTRUMENT_TYPE, BANK_INSTRUMENT_DESC, BANK_INSTRUMENT_DATE, LAST_EDITED_BY, LAST_EDITED_ON FROM COP_BANK_INSTRUMENT_DTL WHERE COP_ID = {0} {1} ORDER BY COP_BANK_INSTRUMENT_DTL_ID
 --#8 GetCOPDetails (COP_OBJECTS): the objects certified by certificate {0} ({1}: further conditions " AND (...)")
 SELECT COP_ID, OBJECT_ID, OBJECT_TYPE, CERTIFYING_AMOUNT, CREATED_BY, CREATED_ON FROM COP_OBJECTS WHERE COP_ID = {0} {1} ORDER BY OBJECT_TYPE, OBJECT_ID
---#1@CCertificateOfPayment.3 GetCOPOperationLog (COPQueries.GetOperationLog): the operation log of certificate {0} with the names of its users ({1}: further conditions " AND (...)"; the caller orders it by LOG_TIME)
+--#1@CCertificateOfPayment.GetCOPOperationLog GetCOPOperationLog (COPQueries.GetOperationLog): the operation log of certificate {0} with the names of its users ({1}: further conditions " AND (...)"; the caller orders it by LOG_TIME)
 SELECT * FROM (SELECT L.OPERATION_LOG_ID, L.COP_ID, L.OPERATION_TYPE, L.INT_REV_NO, L.OBJECT_ID, L.OBJECT_TYPE, L.LOG_DESCRIPTION, L.USER_ID, U.LOGIN_NAME, U.USER_NAME, L.LOG_TIME, L.IP_ADDRESS
 FROM COP_OPERATION_LOG L LEFT JOIN USER_MSTR U ON U.USER_ID = L.USER_ID WHERE L.COP_ID = {0}) LOG WHERE 1 = 1 {1}
---#1@CCertificateOfPayment.8 COPUpdate (ApproveCOP, RejectCOP): certificate {1} takes the SET list {0} (its status, who approved or rejected it, when, and the remarks)
+--#1@CCertificateOfPayment.ApproveCOP COPUpdate (ApproveCOP, RejectCOP): certificate {1} takes the SET list {0} (its status, who approved or rejected it, when, and the remarks)
 UPDATE COP_HDR SET {0} WHERE COP_ID = {1}
---#2@CCertificateOfPayment.8 GetCOPDetails (ValidateRejectCOP, ValidateCertifyCOP): the stored header of certificate {0} (its status and certification amount)
+--#2@CCertificateOfPayment.ApproveCOP GetCOPDetails (ValidateRejectCOP, ValidateCertifyCOP): the stored header of certificate {0} (its status and certification amount)
 SELECT COP_ID, ORDER_ID, COMMITMENT_ID, COP_REF_NO, COP_STATUS, CURRENCY_ID, CLAIMED_AMOUNT, CERTIFICATION_AMOUNT FROM COP_HDR WHERE COP_ID = {0}
