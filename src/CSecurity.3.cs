@@ -1521,7 +1521,7 @@ namespace PelvaNix
                                     case nameof(SecurityTypes.Edit):
                                     // Updating a part (Part.Security.Update: detaching its documents, CDocument.95's "write access to the Part") is its Edit right.
                                     case nameof(CEnumerator.Part.Security.Update):
-                                    // Revoking a change request's request on a part asks its READ_EDIT (CChangeManagement.9), where AcceptRequest asks Edit.
+                                    // Revoking a change request's request on a part asks its READ_EDIT (CChangeManagement.RevokeRequest), where AcceptRequest asks Edit.
                                     case nameof(CEnumerator.Part.Security.READ_EDIT):
                                         sUserAccess = "CAN_EDIT";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 68).ToString();

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CChangeManagement.22.cs.
+    /// Names and numbers read by CChangeManagement.AcceptRequest.cs.
     /// </summary>
     public static class ChMessages
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CChangeManagement.4.cs.
+    /// Names and numbers read by CChangeManagement.RejectCR.cs.
     /// </summary>
     public static class WorkFlow_SQL
     {

@@ -127,7 +127,7 @@ namespace Wrench_Shared
             USER_MSTR = 2,
             USER_PERSONAL_SETTINGS = 3,
         }
-        /// <summary>CMsgChangeManagement: the names the callers read (CChangeManagement.20.cs).</summary>
+        /// <summary>CMsgChangeManagement: the names the callers read (CChangeManagement.ValidateCreateCR.cs).</summary>
         public enum CMsgChangeManagement
         {
             CRIDIgnoredasfasttrackrevisionsarenotallowedforthedoctype = 1,
@@ -459,7 +459,7 @@ namespace Wrench_Shared
             MODULE_NAME = 3,
             ROW_REQUIRED = 4,
         }
-        /// <summary>CQryChangeManagement: the names the callers read (CChangeManagement.20.cs).</summary>
+        /// <summary>CQryChangeManagement: the names the callers read (CChangeManagement.ValidateCreateCR.cs).</summary>
         public enum CQryChangeManagement
         {
             ConfSettings = 1,
@@ -512,7 +512,7 @@ namespace Wrench_Shared
             USERDISABLED = 3,
             USER_ID = 4,
         }
-        /// <summary>CREATE_CR_MODE: the names the callers read (CChangeManagement.20.cs).</summary>
+        /// <summary>CREATE_CR_MODE: the names the callers read (CChangeManagement.ValidateCreateCR.cs).</summary>
         public enum CREATE_CR_MODE
         {
             Manual = 1,
@@ -626,7 +626,7 @@ namespace Wrench_Shared
             EXCEPTION_OCCURED = 1,
             REQUIRED_VALUES_MISSING = 2,
         }
-        /// <summary>BomStatus: the names the callers read (CChangeManagement.20.cs).</summary>
+        /// <summary>BomStatus: the names the callers read (CChangeManagement.ValidateCreateCR.cs).</summary>
         public enum BomStatus
         {
             Approved = ObjectLockStatus.CheckedIn,
@@ -716,7 +716,7 @@ namespace Wrench_Shared
             eUITabRiskAdded = 1,
             eUITabRiskItemEdited = 2,
         }
-        /// <summary>CQryChange: the names the callers read (CChangeManagement.20.cs).</summary>
+        /// <summary>CQryChange: the names the callers read (CChangeManagement.ValidateCreateCR.cs).</summary>
         public enum CQryChange
         {
             DocTypeDtls = 1,
@@ -811,12 +811,12 @@ namespace Wrench_Shared
             GetRuleSetNew = 1,
             UpdateRule = 2,
         }
-        /// <summary>PartStatus: the names the callers read (CChangeManagement.20.cs).</summary>
+        /// <summary>PartStatus: the names the callers read (CChangeManagement.ValidateCreateCR.cs).</summary>
         public enum PartStatus
         {
             Approved = Part.Status.Approved,
         }
-        /// <summary>ENUM_TYPE: the names the callers read (CChangeManagement.20.cs). WORK is the genealogy node whose key
+        /// <summary>ENUM_TYPE: the names the callers read (CChangeManagement.ValidateCreateCR.cs). WORK is the genealogy node whose key
         /// CreateCR's custom properties take as OBJECT_ID: ValidateSaveCustomProperties reads such a key as Independant_Column.</summary>
         public enum ENUM_TYPE
         {

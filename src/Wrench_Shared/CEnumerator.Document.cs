@@ -917,7 +917,7 @@ namespace Wrench_Shared
             /// <summary>IsRevisionRequired values as the callers name them; spellings of one name are aliases.</summary>
             public enum IsRevisionRequired
             {
-                // REV_REQ is a 0/1 flag: CChangeManagement.18 clears it with 0 in the same UpdateDocument input, CDocument.cs reads 1 as required.
+                // REV_REQ is a 0/1 flag: CChangeManagement.ApproveCR clears it with 0 in the same UpdateDocument input, CDocument.cs reads 1 as required.
                 NO = 0,
                 YES = 1,
             }

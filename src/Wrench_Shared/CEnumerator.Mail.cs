@@ -189,7 +189,7 @@ namespace Wrench_Shared
             public enum ExternalMailType
             {
                 BCC = 5,
-                EXTERNAL = 1, // the literal 1 of the external-mail rows (CDocument.96, CChangeManagement.6, CMail.11 "an external mail (EXT_MAIL_TYPE 1)") that MailOperations reads as EXTERNAL
+                EXTERNAL = 1, // the literal 1 of the external-mail rows (CDocument.96, CChangeManagement.SubmitCR, CMail.11 "an external mail (EXT_MAIL_TYPE 1)") that MailOperations reads as EXTERNAL
                 External = EXTERNAL,
                 EXTERNAL_ONLY = 3,
                 INCOMING = 4,
@@ -934,7 +934,7 @@ namespace Wrench_Shared
                 SendBulkCalendarInvite = 79,
                 SendEcsMailRequest = 80,
                 SendingMail = 81,
-                SendMail = INTERNAL_MAIL, // the framers (CMail.30/.41/.45, CWorkflow.IsWFDocumentFileUploaded) fill its schema as the internal mail's, and CDelegation, CRiskManagement.19, CTimeSheet.26, CChangeManagement.22 hand the framed mails on under it (CDefectManagement.51's send of saved snag mails names SendMailAsMailBeeEmail, as .52's of issue mails)
+                SendMail = INTERNAL_MAIL, // the framers (CMail.30/.41/.45, CWorkflow.IsWFDocumentFileUploaded) fill its schema as the internal mail's, and CDelegation, CRiskManagement.19, CTimeSheet.26, CChangeManagement.AcceptRequest hand the framed mails on under it (CDefectManagement.51's send of saved snag mails names SendMailAsMailBeeEmail, as .52's of issue mails)
                 SendMailAsMailBeeEmail = EXTERNAL_MAIL, // CDefectManagement.NotifyIssue sends the saved mails by MAIL_ID, SEND_RECEIVE and EXT_MAIL_TYPE, the external-mail schema
                 SendMailAsMailBeeObject = INTERNAL_MAIL, // CDefectManagement.NotifyIssue saves the mails CMail.NotifyIssue framed in the SingleMail schema under this name
                 SendMailRequest = 86,

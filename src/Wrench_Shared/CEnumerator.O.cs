@@ -119,7 +119,7 @@ namespace Wrench_Shared
         }
 
         /// <summary>ObjectLockStatus values as the callers name them; spellings of one name are aliases. CanObjectCreateCR
-        /// (CChangeManagement.4) reads them on PART_STATUS and BOM_STATUS: checked in is the approved part ManagePart's APPROVE
+        /// (CChangeManagement.RejectCR) reads them on PART_STATUS and BOM_STATUS: checked in is the approved part ManagePart's APPROVE
         /// writes (ValidateCreateCR: "Only approved parts can be revised"); pending in its workflow is the part waiting for
         /// approval or rejection. BomStatus, the names ValidateCreateCR reads on both columns, are these values.</summary>
         public enum ObjectLockStatus

@@ -1022,7 +1022,7 @@ namespace Wrench_Shared
                 GetRequestForInformationType = 1,
             }
             /// <summary>Core values as the callers name them; spellings of one name are aliases. Numbered after
-            /// SQL.ChangeManagement: CChangeManagement.4 reads both in module CORE.</summary>
+            /// SQL.ChangeManagement: CChangeManagement.RejectCR reads both in module CORE.</summary>
             public enum Core
             {
                 GET_ACTIVE_CR_FOR_OBJECT = 4,

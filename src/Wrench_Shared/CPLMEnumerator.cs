@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CChangeManagement.17.cs.
+    /// Names and numbers read by CChangeManagement.ValidateApproveCR.cs.
     /// </summary>
     public static class CPLMEnumerator
     {
@@ -24,7 +24,7 @@ namespace Wrench_Shared
             public const int CR_Select_Relations_Out = 8;
             public const int CR_Status_Use2 = 9;
             /// <summary>CR_REQUESTS.REQUEST_STATUS: Open is the new request (CreateCR's CrRequestStatus.NEW), the status 0 that
-            /// CChangeManagement.3 reads as a request neither submitted nor rejected, which alone may be updated or removed.</summary>
+            /// CChangeManagement.ValidateUpdateCR reads as a request neither submitted nor rejected, which alone may be updated or removed.</summary>
             public enum Request_Status
             {
                 Complete = 1,

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CChangeManagement.3.cs.
+    /// Names and numbers read by CChangeManagement.ValidateUpdateCR.cs.
     /// </summary>
     public static class CRRequestParent
     {

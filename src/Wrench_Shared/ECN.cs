@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CChangeManagement.17.cs.
+    /// Names and numbers read by CChangeManagement.ValidateApproveCR.cs.
     /// </summary>
     public static class ECN
     {

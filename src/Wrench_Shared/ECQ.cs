@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CChangeManagement.7.cs.
+    /// Names and numbers read by CChangeManagement.FlushCRWorkflow.cs.
     /// </summary>
     public static class ECQ
     {

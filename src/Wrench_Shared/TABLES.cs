@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CChangeManagement.20.cs.
+    /// Names and numbers read by CChangeManagement.ValidateCreateCR.cs.
     /// </summary>
     public static class TABLES
     {

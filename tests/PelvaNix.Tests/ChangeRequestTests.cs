@@ -151,7 +151,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
             Assert.Contains(oBaton.Messages, m => m.Message == "A change request of this category cannot be rejected before it is submitted.");
             TestSession.Query("UPDATE CR_CATEGORY_MSTR SET APPROVE_CR_WITHOUT_SUBMISSION = 1 WHERE CATEGORY_ID = 65900 RETURNING CATEGORY_ID");
-            // Its notification goes to the change request's creator and submitter (CHANGEMANAGEMENT #51/#45@CChangeManagement.22).
+            // Its notification goes to the change request's creator and submitter (CHANGEMANAGEMENT #51/#45@CChangeManagement.AcceptRequest).
             Assert.Equal(ReturnCode.Success, oChange.RejectCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = (int)iCrId } }));
             oResponse = new Wrench_DataContract.Utilities.DataResponse();
             Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", iCrId), ("CR_PROPERTIES", 0L)), ref oResponse));
@@ -191,7 +191,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
             Assert.Contains(oBaton.Messages, m => m.Message == "The change request must be submitted before its requests are accepted.");
             Assert.DoesNotContain(oBaton.Messages, m => m.Message == "The change request is already accepted, rejected or closed." || m.Message == "The request is already accepted.");
-            // Nor while the document of its object is checked out (BizLogic #15@CChangeManagement.21; its object is pointed at one for this call).
+            // Nor while the document of its object is checked out (BizLogic #15@CChangeManagement.ValidateAcceptRequest; its object is pointed at one for this call).
             TestSession.Query("INSERT INTO FILE_INDEX (FILE_ID, IS_CHECKEDOUT) VALUES (66652, 1) ON CONFLICT DO NOTHING RETURNING FILE_ID");
             TestSession.Query("INSERT INTO DOC_INFO (IDOC_ID, FILE_ID) VALUES (66652, 66652) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
             TestSession.Query("UPDATE CR_OBJECTS SET OBJECT_TYPE = 0, OBJECT_ID = 66652 WHERE CR_ID = {0}::int RETURNING CR_OBJ_ID", iCrId.ToString());
@@ -199,7 +199,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oChange.AcceptRequest(oAccept));
             Assert.Contains(oBaton.Messages, m => m.Message == "The object of the request is checked out.");
             TestSession.Query("UPDATE CR_OBJECTS SET OBJECT_TYPE = {1}::int, OBJECT_ID = {2}::int WHERE CR_ID = {0}::int RETURNING CR_OBJ_ID", iCrId.ToString(), ((int)Wrench_Shared.CEnumerator.Objects.PART).ToString(), iPart.ToString());
-            // RejectRequest (CHANGEMANAGEMENT #1-#3/#60/#61@CChangeManagement.8): a new request is rejected only where its category
+            // RejectRequest (CHANGEMANAGEMENT #1-#3/#60/#61@CChangeManagement.RejectRequest): a new request is rejected only where its category
             // approves without submission; rejected, it is read back by GetCRDetails with its comment, and not rejected twice.
             oBaton.Messages.Clear();
             int iRequestId = System.Convert.ToInt32(TestSession.Scalar("SELECT REQUEST_ID FROM CR_REQUESTS WHERE CR_ID = {0}::int", iCrId.ToString()));

@@ -1937,7 +1937,7 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_MAIN"].Rows[0]["REV_SERIES_ID"] = 71580;
             Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
             DataSet oUpdate = oDocument.GetSchemaUpdateDocument();
-            // As CChangeManagement.18 edits REV_REQ: with the approval-status-code check skipped.
+            // As CChangeManagement.ApproveCR edits REV_REQ: with the approval-status-code check skipped.
             oUpdate.Tables["INPUT_MAIN"].Columns.Add("SKIP_UPDATE_ASC_SECURITY", typeof(int));
             DataRow oEdit = oUpdate.Tables["INPUT_MAIN"].NewRow();
             oEdit["PROCESS_ID"] = "1";
@@ -1962,7 +1962,7 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.UpdateDocument(oSeries) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("REV_SERIES_ID:First only to Other;", Scalar("SELECT DESCRIPTION FROM DOC_OPERATION_LOG WHERE IDOC_ID = {0}::int AND DESCRIPTION LIKE 'REV_SERIES_ID%'", oEdit["IDOC_ID"].ToString()));
 
-            // On a series that holds the next revision, sent as CChangeManagement.18 sends it (CAN_REVISE_FROM_CR 0), the flag is written.
+            // On a series that holds the next revision, sent as CChangeManagement.ApproveCR sends it (CAN_REVISE_FROM_CR 0), the flag is written.
             Query("INSERT INTO REV_SERIES_DTL_MSTR (REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO) VALUES (71581, 1, 'A') ON CONFLICT DO NOTHING RETURNING REV_SERIES_ID");
             oUpdate.Tables["INPUT_MAIN"].Columns.Add("CAN_REVISE_FROM_CR", typeof(int));
             oEdit["CAN_REVISE_FROM_CR"] = 0;

@@ -801,14 +801,14 @@ SELECT * FROM (SELECT WR.RUN_ID, WR.OBJECT_ID, WR.OBJECT_TYPE, WR.WF_TEAM_ID, WR
         JOIN WF_RUN_ROUTING_HISTORY RH ON RH.RUN_ID = WR.RUN_ID
         JOIN WF_RUN_STAGE_STATUS SS ON SS.ROUTING_ID = RH.ROUTING_ID
     WHERE WR.OBJECT_TYPE = '{0}' AND WR.OBJECT_ID IN ({1})) ROUTING_DETAILS
---#20@CChangeManagement.21 ValidateAcceptRequest: the header of CR id {0} (STATUS, CR_MODE, CR_CATEGORY, CR_REF_NO)
+--#20@CChangeManagement.ValidateAcceptRequest ValidateAcceptRequest: the header of CR id {0} (STATUS, CR_MODE, CR_CATEGORY, CR_REF_NO)
 SELECT CR_ID, CR_REF_NO, CR_CATEGORY, CR_MODE, STATUS, ORDER_ID, CREATED_BY FROM CR_MST WHERE CR_ID = {0}
---#8@CChangeManagement.21 ValidateAcceptRequest: the process details' columns (read as structure only; no rows)
+--#8@CChangeManagement.ValidateAcceptRequest ValidateAcceptRequest: the process details' columns (read as structure only; no rows)
 SELECT CAST(NULL AS integer) AS PROCESS_ID, CAST(NULL AS varchar(500)) AS PROCESS_NAME WHERE 1 = 0
---#16@CChangeManagement.21 ValidateAcceptRequest: request {1} of CR id {0} with its object
+--#16@CChangeManagement.ValidateAcceptRequest ValidateAcceptRequest: request {1} of CR id {0} with its object
 SELECT R.REQUEST_ID, R.REQUEST_STATUS, O.OBJECT_ID, O.OBJECT_TYPE FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID
 WHERE R.CR_ID = {0} AND R.REQUEST_ID = {1}
---#15@CChangeManagement.21 ValidateAcceptRequest: whether the object of request {1} of CR id {0} is checked out (IS_CHECKEDOUT; documents only), as RejectRequest's CHANGEMANAGEMENT #1@CChangeManagement.8 (plain #15 is CSecurity.4's WithOrgPrivilege)
+--#15@CChangeManagement.ValidateAcceptRequest ValidateAcceptRequest: whether the object of request {1} of CR id {0} is checked out (IS_CHECKEDOUT; documents only), as RejectRequest's CHANGEMANAGEMENT #1@CChangeManagement.RejectRequest (plain #15 is CSecurity.4's WithOrgPrivilege)
 SELECT O.CR_OBJ_ID, O.OBJECT_ID, O.OBJECT_TYPE, coalesce(F.IS_CHECKEDOUT, 0) AS IS_CHECKEDOUT FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID
 LEFT JOIN DOC_INFO D ON O.OBJECT_TYPE = 0 AND D.IDOC_ID = O.OBJECT_ID LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE R.CR_ID = {0}::int AND R.REQUEST_ID = {1}::int
 --#78@CCustomProperties.17 ManageObjectCustomProperty: the characteristics of class {0} that an object type the class is linked to does not have as a field yet (the type's field link is added, and the column in its table pair)

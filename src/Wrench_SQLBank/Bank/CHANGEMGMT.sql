@@ -1,4 +1,4 @@
---#14@CChangeManagement.5 ValidateRejectCR: status and category of CR id {0}
+--#14@CChangeManagement.CloseCR ValidateRejectCR: status and category of CR id {0}
 SELECT CR_ID, STATUS, CR_CATEGORY FROM CR_MST WHERE CR_ID = {0}
 --#1011 SubmitCR: sets the columns of SET list {0} (STATUS, SUBMITTED_ON, SUBMITTED_BY) on CR id {1}
 UPDATE CR_MST SET {0} WHERE CR_ID = {1}

@@ -30,16 +30,16 @@ SELECT * FROM (SELECT R.*, R.RELATED_ID AS MODULE_ID FROM SECURITY_RIGHTS R WHER
 SELECT * FROM (SELECT S.* FROM OBJECT_USER_SECURITY S WHERE S.OBJECT_TYPE = {0} AND S.OBJECT_ID = {1} AND upper(S.LOGIN_NAME) = upper('{2}')) OBJECT_RIGHTS
 --#32@CWorkflow.GetWFCommentLogList GetWFCommentLogList: the origin type (ORIGIN) and origin code of user {0}
 SELECT O.ORIGIN, U.ORIGIN_CODE FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_CODE = U.ORIGIN_CODE WHERE U.USER_ID = {0}
---#2@CChangeManagement.4 DELETE_CR_IMPACT (RemoveCR): the objects of CR id {0} with their requests and approvers
+--#2@CChangeManagement.RejectCR DELETE_CR_IMPACT (RemoveCR): the objects of CR id {0} with their requests and approvers
 WITH R AS (DELETE FROM CR_REQUESTS WHERE CR_ID = {0}), S AS (DELETE FROM CR_OBJECT_RESOURCES WHERE CR_ID = {0}) DELETE FROM CR_OBJECTS WHERE CR_ID = {0}
---#1@CChangeManagement.4 DELETE_CR_HEADER (RemoveCR): the header of CR id {0}
+--#1@CChangeManagement.RejectCR DELETE_CR_HEADER (RemoveCR): the header of CR id {0}
 DELETE FROM CR_MST WHERE CR_ID = {0}
---#3@CChangeManagement.4 UPDATE_CR_STATUS (RejectCR): sets the columns of SET list {0} on CR id {1}
+--#3@CChangeManagement.RejectCR UPDATE_CR_STATUS (RejectCR): sets the columns of SET list {0} on CR id {1}
 UPDATE CR_MST SET {0} WHERE CR_ID = {1}
---#8@CChangeManagement.4 GET_PART_STATUS (CanObjectCreateCR): the status of part {0} and the run of the part's workflow (RUN_ID, empty when none)
+--#8@CChangeManagement.RejectCR GET_PART_STATUS (CanObjectCreateCR): the status of part {0} and the run of the part's workflow (RUN_ID, empty when none)
 SELECT P.PART_STATUS, (SELECT max(R.RUN_ID) FROM WF_RUN R WHERE R.OBJECT_ID = P.PART_ID AND R.OBJECT_TYPE = 'PART') AS RUN_ID FROM PART_MASTER P WHERE P.PART_ID = {0}::int
---#5@CChangeManagement.4 GET_AUTO_CN_ALLOWED (CanObjectCreateCR): the change note settings (AUTO_CN, CN_REL_TYPE) and the active workflow stages (CNT) of object {0} of type {1} (the workflow codes of documents, BOMs and parts)
+--#5@CChangeManagement.RejectCR GET_AUTO_CN_ALLOWED (CanObjectCreateCR): the change note settings (AUTO_CN, CN_REL_TYPE) and the active workflow stages (CNT) of object {0} of type {1} (the workflow codes of documents, BOMs and parts)
 SELECT C.AUTO_CN, C.CN_REL_TYPE, (SELECT count(*) FROM WF_RUN_STAGES S WHERE S.OBJECT_ID = {0}::int AND S.IS_ACTIVE = 1
     AND S.OBJECT_TYPE = CASE {1}::int WHEN 0 THEN 'DOC' WHEN 56 THEN 'BOM' WHEN 449 THEN 'PART' END) AS CNT FROM CONFIG_CR C
---#4@CChangeManagement.4 GET_ACTIVE_CR_FOR_OBJECT (CanObjectCreateCR): the change requests other than CR id {2} that hold object {0} of type {1} and are not closed, completed or rejected (ChangeProposal.Status 6, 4, 18)
+--#4@CChangeManagement.RejectCR GET_ACTIVE_CR_FOR_OBJECT (CanObjectCreateCR): the change requests other than CR id {2} that hold object {0} of type {1} and are not closed, completed or rejected (ChangeProposal.Status 6, 4, 18)
 SELECT M.CR_ID, M.CR_REF_NO FROM CR_OBJECTS O JOIN CR_MST M ON M.CR_ID = O.CR_ID WHERE O.OBJECT_ID = {0}::int AND O.OBJECT_TYPE = {1}::int AND M.CR_ID <> {2}::int AND coalesce(M.STATUS, 0) NOT IN (6, 4, 18)

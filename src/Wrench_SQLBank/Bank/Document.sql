@@ -396,7 +396,7 @@ SELECT T.PARENT_CORR_ID::numeric AS PARENT_CORR_ID FROM DOC_CORRESPONDENCE_DET T
 --#1003@CDocumentDelete UpdateAssoStatusInDocument: the document takes the association status (DOC_INFO.ASSOCIATION_STATUS, the flags of what it holds) of its primary reference, the document its default association (IS_DEFAULT 1, as UpdateAssoDocument sets it) names; a document without one keeps its own ({0} IDOC_ID)
 UPDATE DOC_INFO SET ASSOCIATION_STATUS = P.ASSOCIATION_STATUS FROM DOC_INFO_ASSO A JOIN DOC_INFO P ON P.IDOC_ID = A.DOC_ID_ASSO
 WHERE DOC_INFO.IDOC_ID = {0} AND A.LINK_OBJECT_TYPE = 0 AND A.LINK_OBJECT_ID = {0} AND A.IS_DEFAULT = 1
---#1@CChangeManagement.17 Doc_Counts_DescInName_SAME_Rev (ValidateApproveCR): document {0} with whether its genealogy node allows several documents of one revision (ALLOW_MULT_DOC_REV, as BIZ_8_DOCUMENT reads it)
+--#1@CChangeManagement.ValidateApproveCR Doc_Counts_DescInName_SAME_Rev (ValidateApproveCR): document {0} with whether its genealogy node allows several documents of one revision (ALLOW_MULT_DOC_REV, as BIZ_8_DOCUMENT reads it)
 SELECT D.IDOC_ID, L.ALLOW_MULT_DOC_REV FROM DOC_INFO D LEFT JOIN DP_LEVEL_DOC L ON L.GENO_KEY = D.GENO_KEY WHERE D.IDOC_ID = {0}
 --#77@CDocumentDelete DeleteAssoDocument: association {0} (DOC_INFO_ASSO) with its file's name and type, and whether it is made on the current revision of its document (IS_LATEST 1)
 SELECT * FROM (SELECT A.ASSO_ID, A.LINK_OBJECT_ID, A.FILE_ID, F.ORIGINAL_F_NAME, F.DOC_TYPE, A.ASSOCIATION_TYPE, A.LINK_OBJECT_TYPE, A.LINK_OBJECT_INT_REV_NO, A.LINK_OBJECT_VER_NO, A.DESCRIPTION,

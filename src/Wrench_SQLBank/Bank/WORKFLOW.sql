@@ -5,9 +5,9 @@ SELECT * FROM (SELECT S.RUN_ID, S.ROUTING_ID, S.ROUTING_SUB_ID, S.STAGE_TYPE, H.
     JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = S.RUN_ID AND H.ROUTING_ID = S.ROUTING_ID AND H.ROUTING_SUB_ID = S.ROUTING_SUB_ID
     WHERE S.OBJECT_ID = {0} AND S.OBJECT_TYPE = '{1}' AND upper(S.LOGIN_NAME) = upper('{2}') AND S.IS_ACTIVE = 1 AND H.STATUS = 0) MY_TASKS
 ORDER BY CASE WHEN ROUTE_SUB_TYPE = 2 THEN 0 ELSE 1 END, ROUTING_SUB_ID
---#1@CChangeManagement.17 Get_Users_Assigned_Stage (ValidateApproveCR): the active workflow stages of an object that a user holds ({0} object id, {1} object type code, {2} login name), #54's text: the open entries, the TO (work review) entry first, the one the approval completes
+--#1@CChangeManagement.ValidateApproveCR Get_Users_Assigned_Stage (ValidateApproveCR): the active workflow stages of an object that a user holds ({0} object id, {1} object type code, {2} login name), #54's text: the open entries, the TO (work review) entry first, the one the approval completes
 #54@CDocument.Release
---#1@CChangeManagement.18 WF_SQL_GET_MY_SUPERVISOR_TASK_COMMON (ApproveCR): the entry the approver holds at the change request's active stage ({0} object id, {1} object type code, {2} login name), whose routing the approval closes with its comment: #54's text, as ValidateApproveCR's #1
+--#1@CChangeManagement.ApproveCR WF_SQL_GET_MY_SUPERVISOR_TASK_COMMON (ApproveCR): the entry the approver holds at the change request's active stage ({0} object id, {1} object type code, {2} login name), whose routing the approval closes with its comment: #54's text, as ValidateApproveCR's #1
 #54@CDocument.Release
 --#41 the active workflow stages of an object ({0} object type code, {1} object id)
 SELECT * FROM WF_RUN_STAGES WHERE OBJECT_TYPE = '{0}' AND OBJECT_ID = {1} AND IS_ACTIVE = 1
