@@ -3022,7 +3022,7 @@ ALTER TABLE RFI_CONVERSATION_ATTACHMENTS ADD COLUMN IF NOT EXISTS OBJECT_ID inte
 -- Job 40: a checklist assigned to an object (a document, task or user), by hand (ASSIGN_TYPE 1) or by rule (0).
 CREATE TABLE IF NOT EXISTS CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID integer PRIMARY KEY, CHECKLIST_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer,
     IS_ACTIVE integer DEFAULT 1, ASSIGN_TYPE integer, RECURRING_TYPE integer, ASSIGNED_ON timestamp, INHERITED_OBJECT_ID integer, INHERITED_OBJECT_TYPE integer);
--- The check points added by hand to a checklist assignment (CChecklist.14/.15, job 40).
+-- The check points added by hand to a checklist assignment (CChecklist.ValidateManageManualCheckpointAssignment/.ManageManualCheckpointAssignment, job 40).
 CREATE TABLE IF NOT EXISTS CHECKLIST_ASSIGNMENT_DTL (CHECKLIST_ASSIGN_ID integer NOT NULL, CHECKLIST_ITEM_ID integer NOT NULL, PARENT_ITEM_ID integer,
     IS_MANUAL integer, MANUAL_ITEM_DESCRIPTION varchar(2000), PRIMARY KEY (CHECKLIST_ASSIGN_ID, CHECKLIST_ITEM_ID));
 -- Certificates of payment (job 60): their other payments, bank instruments, and the columns CCertificateOfPayment.ManageCOP writes.
@@ -3910,7 +3910,7 @@ ALTER TABLE CR_REQUESTS ADD COLUMN IF NOT EXISTS ACCEPTED_BY integer, ADD COLUMN
 ALTER TABLE CR_REQUESTS ADD COLUMN IF NOT EXISTS REVOKED_ON timestamp, ADD COLUMN IF NOT EXISTS REVOKED_BY integer, ADD COLUMN IF NOT EXISTS REVOKED_REMARKS varchar(4000);
 ALTER TABLE CR_OBJECTS ADD COLUMN IF NOT EXISTS REVOKED_ON timestamp, ADD COLUMN IF NOT EXISTS REVOKED_BY integer, ADD COLUMN IF NOT EXISTS REVOKED_REMARKS varchar(4000);
 ALTER TABLE CR_OBJECTS ADD COLUMN IF NOT EXISTS ACCEPTED_BY integer, ADD COLUMN IF NOT EXISTS ACCEPTED_ON timestamp, ADD COLUMN IF NOT EXISTS ACCEPTED_REMARKS varchar(4000);
--- T-SQL's nvarchar for the given SQL's CAST(x AS NVARCHAR) (CChecklist.29, ADMINISTRATION #82).
+-- T-SQL's nvarchar for the given SQL's CAST(x AS NVARCHAR) (CChecklist.RemoveAllExistingCustomPropertyColumnNames, ADMINISTRATION #82).
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'nvarchar') THEN CREATE DOMAIN nvarchar AS varchar; END IF; END $$;
 -- SQL Server's tinyint (0 to 255), a column its callers read as a byte: CDBManager.GetData gives a column of this domain
 -- back as Byte (PostgreSQL reports it as smallint). Job 48: ValidateManageRiskNotify reads NOTIFICATION_TYPE as Field<byte>.
@@ -4163,14 +4163,14 @@ DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '+' AND opr
 ALTER TABLE PACKAGE_DOC_DET ADD COLUMN IF NOT EXISTS RESPONSE integer, ADD COLUMN IF NOT EXISTS COMMENTS varchar(4000), ADD COLUMN IF NOT EXISTS PACKAGE_SUB_ID integer;
 ALTER TABLE PACKAGE_USERS_HISTORY ADD COLUMN IF NOT EXISTS RESPONSE_TYPE integer;
 ALTER TABLE PACKAGE_HDR ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp;
--- Job 40: a checklist triggered on a workflow routing of its object (CChecklist.17 TriggerChecklist, CChecklistManager): the header
+-- Job 40: a checklist triggered on a workflow routing of its object (CChecklist.TriggerChecklist TriggerChecklist, CChecklistManager): the header
 -- keeps the routing it was triggered on (TRIGGER_OBJECT_TYPE 12) and whether it recurs, the items the rule that triggered them.
 ALTER TABLE CHECKLIST_TRIGGER_HDR ADD COLUMN IF NOT EXISTS TRIGGER_OBJECT_TYPE integer, ADD COLUMN IF NOT EXISTS TRIGGER_OBJECT_ID integer,
     ADD COLUMN IF NOT EXISTS RECURRING_ENTRY integer;
 ALTER TABLE CHECKLIST_TRIGGER_DTL ADD COLUMN IF NOT EXISTS PARENT_ITEM_ID integer, ADD COLUMN IF NOT EXISTS IS_ACTIVE integer,
     ADD COLUMN IF NOT EXISTS MANUAL_ITEM_DESCRIPTION varchar(2000), ADD COLUMN IF NOT EXISTS RULE_ID integer;
--- A triggered checklist is written with its assignment (CHECKLIST_ASSIGN_ID: CChecklist.17, CChecklistManager) and read by its
--- checklist and object (CChecklist.18/.20/.23/.25, CChecklistManager): they are its assignment's, one value under both names.
+-- A triggered checklist is written with its assignment (CHECKLIST_ASSIGN_ID: CChecklist.TriggerChecklist, CChecklistManager) and read by its
+-- checklist and object (CChecklist.GetTriggeredCheckLists/.BulkImportChecklist/.CloseChecklist/.ManageTriggerUser, CChecklistManager): they are its assignment's, one value under both names.
 CREATE OR REPLACE FUNCTION checklist_trigger_hdr_object() RETURNS trigger LANGUAGE plpgsql AS $$
 BEGIN
     IF NEW.CHECKLIST_ASSIGN_ID IS NOT NULL AND NEW.OBJECT_ID IS NULL THEN
@@ -4181,5 +4181,5 @@ END $$;
 CREATE OR REPLACE TRIGGER CHECKLIST_TRIGGER_HDR_OBJECT BEFORE INSERT ON CHECKLIST_TRIGGER_HDR FOR EACH ROW EXECUTE FUNCTION checklist_trigger_hdr_object();
 -- Job 40: the view over the object types' custom property tables, which CCustomProperties.ModifyCustomObjectView builds again with
 -- their fields once a class is linked to an object type. A fresh installation has it with its keys alone, so that the checklist rule
--- queries that join it (#4@CChecklist.13, #14@CChecklist.17) run before any class is linked.
+-- queries that join it (#4@CChecklist.ManageAutoChecklistAssignment, #14@CChecklist.TriggerChecklist) run before any class is linked.
 CREATE OR REPLACE VIEW CUSTOM_OBJECT_CHAR_DETAILS AS SELECT CAST(NULL AS integer) AS OBJECT_TYPE, CAST(NULL AS integer) AS OBJECT_ID, CAST(NULL AS integer) AS OBJECT_REV_NO WHERE false;

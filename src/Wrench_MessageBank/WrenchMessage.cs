@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CChecklist.15.cs.
+    /// Names and numbers read by CChecklist.ManageManualCheckpointAssignment.cs.
     /// </summary>
     public static class WrenchMessage
     {

@@ -830,7 +830,7 @@ namespace Wrench_Shared
             /// <summary>EffectiveStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum EffectiveStatus
             {
-                // A new trigger header is open: CHECKLIST_STATUS 1 is closed (CChecklist.18's first-commit literal, CheckListStatus.Closed).
+                // A new trigger header is open: CHECKLIST_STATUS 1 is closed (CChecklist.GetTriggeredCheckLists's first-commit literal, CheckListStatus.Closed).
                 PENDING = 0,
             }
             /// <summary>Errors values as the callers name them; spellings of one name are aliases.</summary>
@@ -907,7 +907,7 @@ namespace Wrench_Shared
             /// <summary>Object_Type values as the callers name them; spellings of one name are aliases.</summary>
             public enum Object_Type
             {
-                // The OBJECT_TYPE of a checklist assignment: its validator (CChecklist.14) reads 1 as a project task, as
+                // The OBJECT_TYPE of a checklist assignment: its validator (CChecklist.ValidateManageManualCheckpointAssignment) reads 1 as a project task, as
                 // CMObjectType.Task is; a data record takes a number of its own, apart from the document (0) and the user (2).
                 DATARECORD = 3,
                 TASK = 1,
@@ -1037,7 +1037,7 @@ namespace Wrench_Shared
         /// <summary>ChecklistExecutionStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum ChecklistExecutionStatus
         {
-            // Not yet executed is no status, 0: CHECKLIST_STATUS 1 is closed (CChecklist.18's first-commit literal, CheckListStatus.Closed).
+            // Not yet executed is no status, 0: CHECKLIST_STATUS 1 is closed (CChecklist.GetTriggeredCheckLists's first-commit literal, CheckListStatus.Closed).
             ChecklistNotExecuted = 0,
         }
 

@@ -816,7 +816,7 @@ namespace Wrench_Shared
         public static class DocCheckpointAssignment
         {
             /// <summary>ValidateRevise values as the callers name them; spellings of one name are aliases.</summary>
-            /// <remarks>CChecklist.14 validates by these the OPERATION_ID that CChecklist.15 runs as a ClientState: a void is a
+            /// <remarks>CChecklist.ValidateManageManualCheckpointAssignment validates by these the OPERATION_ID that CChecklist.ManageManualCheckpointAssignment runs as a ClientState: a void is a
             /// DELETE (1), a rewritten description NEW (2), a manual check point added to the assignment NEW_ADD_TO_ALL (3).</remarks>
             public enum ValidateRevise
             {

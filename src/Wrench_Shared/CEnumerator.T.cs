@@ -1313,7 +1313,7 @@ namespace Wrench_Shared
         /// <summary>TxnObjectTypes values as the callers name them; spellings of one name are aliases.</summary>
         public enum TxnObjectTypes
         {
-            // CChecklist.17 reads a rule of OBJECT_TYPE 0 as a document's, and CChecklist.21 an assignment of type 0 as a document's.
+            // CChecklist.TriggerChecklist reads a rule of OBJECT_TYPE 0 as a document's, and CChecklist.ValidateManageManualChecklistAssignment an assignment of type 0 as a document's.
             IDOC = 0,
             // ProcessCheckList hands TriggerChecklist a task as 1 (CWorkBreakdownStructure.13).
             TASK = 1,

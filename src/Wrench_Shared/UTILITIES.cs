@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CChecklist.24.cs.
+    /// Names and numbers read by CChecklist.GetCheckListHistory.cs.
     /// </summary>
     public enum UTILITIES
     {

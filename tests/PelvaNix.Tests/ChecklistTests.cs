@@ -100,7 +100,7 @@ namespace PelvaNix.Tests
             TestSession.AssertSucceeded(oGateway.UpdateCheckList(oEdit));
             oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_PROPERTIES", 0L), ("CHECKLIST_PROPERTIES", 1L)));
             Assert.Contains(oRead.DataList["CHECKLIST_ITEM_DETAILS"], r => (sFirst + " edited").Equals(TestSession.Field(r, "ITEM_DESCRIPTION")));
-            // Narrowed to that item (CHECKLIST_ITEM_ID, CHECKLIST #11@CChecklist.6), the details hold it alone.
+            // Narrowed to that item (CHECKLIST_ITEM_ID, CHECKLIST #11@CChecklist.GetCheckListDetails), the details hold it alone.
             oRead = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", lId), ("CHECKLIST_ITEM_ID", (long)oEdit.checklist[0].checklistItemDetails[0].CHECKLIST_ITEM_ID), ("CHECKLIST_PROPERTIES", 1L)));
             Assert.Equal(new[] { sFirst + " edited" }, oRead.DataList["CHECKLIST_ITEM_DETAILS"].Select(r => (string)TestSession.Field(r, "ITEM_DESCRIPTION")));
             oEdit.checklist[0].checklistItemDetails[0].ITEM_DESCRIPTION = sFirst;
@@ -135,7 +135,7 @@ namespace PelvaNix.Tests
             }
             Assert.Equal("67345", TestSession.Scalar("SELECT CHECK_POINT_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0} AND CHECK_POINT_ID IS NOT NULL", lId.ToString()).ToString());
 
-            // An item is removed (OPERATION_ID 2: its rule filters, user groups and the item, CHECKLIST #8-#12@CChecklist.3) and is gone from the details.
+            // An item is removed (OPERATION_ID 2: its rule filters, user groups and the item, CHECKLIST #8-#12@CChecklist.UpdateChecklist) and is gone from the details.
             oEdit = Checklist(sToken, (int)lId, sFirst + " edited");
             oEdit.checklist[0].checklistItemDetails[0] = new ChecklistItemDetail { CHECKLIST_ITEM_ID = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE ITEM_DESCRIPTION = {0}", sFirst + " edited")), OPERATION_ID = 2 };
             TestSession.AssertSucceeded(oGateway.UpdateCheckList(oEdit));
@@ -223,12 +223,12 @@ namespace PelvaNix.Tests
             ProcessResponse oSecond = oGateway.CreateCheckListRule(fConditioned(iChar, "R2"));
             TestSession.AssertSucceeded(oSecond);
             Assert.Contains("The properties of the rule conditions were not found.", oGateway.CreateCheckListRule(fConditioned(999999999, "R3")).ProcessDetails.SelectMany(d => d.Errors));
-            // The characteristic and its list value are offered as criteria of document rules (GetCheckListCriteria, #1/#2@CChecklist.19).
+            // The characteristic and its list value are offered as criteria of document rules (GetCheckListCriteria, #1/#2@CChecklist.ValidateCheckList).
             TestSession.Scalar("INSERT INTO CUSTOM_LOV_MSTR (LOV_ID, CHAR_ID, LOV_VALUE) SELECT coalesce(max(LOV_ID), 0) + 1, {0}::int, 'Civil' FROM CUSTOM_LOV_MSTR", iChar.ToString());
             DataResponse oCriteria = oGateway.GetCheckListCriteria(new DataRequest { Token = sToken });
             Assert.Contains(oCriteria.DataList["CHECKLIST_CRITERIA"], r => "Discipline".Equals(TestSession.Field(r, "DISPLAY_FIELD_NAME")) && iChar.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "PROPERTY_ID"))));
             Assert.Contains(oCriteria.DataList["CHECKLIST_CRITERIA_LOV"], r => "Civil".Equals(TestSession.Field(r, "LOV_VALUE")) && iChar.ToString().Equals(System.Convert.ToString(TestSession.Field(r, "PROPERTY_ID"))));
-            // A criteria filter whose condition has no data type is refused with the failure's text (SERVICE 1@CChecklist.19, which had none).
+            // A criteria filter whose condition has no data type is refused with the failure's text (SERVICE 1@CChecklist.ValidateCheckList, which had none).
             Assert.Equal(new[] { "The checklist criteria could not be read: The data type of a filter condition is not valid." }, oGateway.GetCheckListCriteria(new DataRequest { Token = sToken, filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = "0", OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo } } }).ProcessDetails.SelectMany(d => d.Errors));
             TestSession.Scalar("DELETE FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = {0}::int", iChar.ToString());
             int iFirst = (int)oFirst.ObjectInfo[0].ObjectId, iSecond = (int)oSecond.ObjectInfo[0].ObjectId;
@@ -249,7 +249,7 @@ namespace PelvaNix.Tests
             Grant(sToken, CEnumerator.Masters.Security.Edit);
             TestSession.AssertSucceeded(oGateway.UpdateCheckListRule(oRename));
             Assert.Equal("R9", TestSession.Scalar("SELECT RULE_NAME FROM CHECKLIST_RULE_HEADER WHERE RULE_ID = {0}::int", iFirst.ToString()));
-            // Removing a condition the rule does not have is refused (30@CChecklist.9) and leaves the rule's serial numbers as they were.
+            // Removing a condition the rule does not have is refused (30@CChecklist.UpdateCheckListRule) and leaves the rule's serial numbers as they were.
             ChecklistRuleRequest oUnknown = Rule(sToken, iChecklist, iItem, "R2");
             oUnknown.checklistRule[0].checklistRuleHeader.RULE_ID = iSecond;
             oUnknown.checklistRule[0].checklistRuleDetails = new List<ChecklistRuleDetails> { new ChecklistRuleDetails { OPERATION_ID = (int)CEnumerator.RecordOperations.Delete, RULE_DETAIL_ID = 999999999, RULE_ID = iSecond } };
@@ -325,7 +325,7 @@ namespace PelvaNix.Tests
             int iItem = fItem(iChecklist);
 
             // Both checklists are assigned to a new document with a rule validating on create that the document meets; starting a
-            // workflow on it (RUN_ASSIGN, CWorkflow.ProcessAssign) triggers each on the routing it opens, pending with its user ADMIN (CChecklist.17).
+            // workflow on it (RUN_ASSIGN, CWorkflow.ProcessAssign) triggers each on the routing it opens, pending with its user ADMIN (CChecklist.TriggerChecklist).
             (CDocument _, CWorkflow _, CBaton oBaton, int iDoc, string _) = WorkflowTests.Started(38001, null, (oReady, iDocId) =>
             {
                 TestSession.GrantOnNode(oReady, 2, "ADMIN", (int)CEnumerator.Document.Security.SetChecklist, (int)CEnumerator.Document.Security.iDocWorkflow);
@@ -357,14 +357,14 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = 999999999, OBJECT_TYPE = 0 }));
             Assert.Equal(new[] { "The document was not found." }, oBaton.Messages.Select(m => m.Message));
-            // So is one on a task (type 1, TxnObjectTypes.TASK) that does not exist (WBS 515@CChecklist.17, the twin of the document's).
+            // So is one on a task (type 1, TxnObjectTypes.TASK) that does not exist (WBS 515@CChecklist.TriggerChecklist, the twin of the document's).
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, new CChecklist(ref oBaton).TriggerChecklist(new ChecklistTransactionHeader { OBJECT_ID = 999999999, OBJECT_TYPE = 1 }));
             Assert.Equal(new[] { "The task was not found." }, oBaton.Messages.Select(m => m.Message));
             // The automatic assignment refuses a request with no object.
             Assert.Contains("The request holds no object to assign checklists to.", oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken,
                 checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction { PROCESS_ID = 1 } } }).ProcessDetails.SelectMany(d => d.Errors));
-            // An object with no rules of its own falls back to the library's rules that no node restricts (#9@CChecklist.13): none is met.
+            // An object with no rules of its own falls back to the library's rules that no node restricts (#9@CChecklist.ManageAutoChecklistAssignment): none is met.
             TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> {
                 new ChecklistTransaction { PROCESS_ID = 1, checklistTransactionHeader = new ChecklistTransactionHeader { OBJECT_ID = 999999999, OBJECT_TYPE = 0 } } } }));
             Assert.Equal(2, oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"].Count);
@@ -423,7 +423,7 @@ namespace PelvaNix.Tests
                 { new ChecklistAutoClosureDetail { PROCESS_ID = 1, TRIGGER_OBJECT_ID = iDoc, TRIGGER_OBJECT_TYPE = 0, VALIDATE_EVENT = System.DateTime.Now } } }));
             Assert.Equal(new[] { "closed", "Auto close" }, fHistoryOf("CHECKLIST_HEADER", "CHECKLIST_REMARKS"));
 
-            // An assigned checklist is not removed (job 39: BizLogic_Checklist 17); its assignment, triggered, is kept inactive and its run removed (CHECKLIST #10/#9/#2/#4/#3@CChecklist.22).
+            // An assigned checklist is not removed (job 39: BizLogic_Checklist 17); its assignment, triggered, is kept inactive and its run removed (CHECKLIST #10/#9/#2/#4/#3@CChecklist.ManageManualChecklistAssignment).
             Grant(sToken, CEnumerator.Masters.Security.DELETE);
             Assert.Contains("The checklist is in use and cannot be removed.", oGateway.RemoveCheckList(Checklist(sToken, iOther, "")).ProcessDetails.SelectMany(d => d.Errors));
             int iOtherAssignment = System.Convert.ToInt32(TestSession.Field(oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"]
@@ -448,7 +448,7 @@ namespace PelvaNix.Tests
         /// pair takes its characteristic as a field (ManageObjectCustomProperty, which builds the view CUSTOM_OBJECT_CHAR_DETAILS over the
         /// per-object-type tables, BIZLOGIC #73-#75), where a value SaveCustomProperties writes on a document of it shows;
         /// ManageAutoChecklistAssignment makes the assignment of the checklist whose rule text meets that value active again
-        /// (#4/#14@CChecklist.13), assigns another whose rule it meets for the first time, and assigns not the one whose rule does not,
+        /// (#4/#14@CChecklist.ManageAutoChecklistAssignment), assigns another whose rule it meets for the first time, and assigns not the one whose rule does not,
         /// read back through GetAssignedChecklists. A workflow started on a document that meets the rules of its active assignments triggers
         /// their checklists (GetTriggeredCheckLists, GetTriggredItemStatus); one started on a document that does not triggers none.
         /// </summary>
@@ -506,8 +506,8 @@ namespace PelvaNix.Tests
                 TestSession.AssertSucceeded(oGateway.CreateCheckListRule(oRule));
             }
             // A document is object type 0, as ProcessCheckList's callers pass it (CDocument.14/.18). The automatic assignment assigns the
-            // checklists whose rule the document meets; in the South it makes those of the North inactive (#10/#11/#13@CChecklist.13) and
-            // assigns the second; back in the North it makes the first and third active again (#14@CChecklist.13), the second inactive.
+            // checklists whose rule the document meets; in the South it makes those of the North inactive (#10/#11/#13@CChecklist.ManageAutoChecklistAssignment) and
+            // assigns the second; back in the North it makes the first and third active again (#14@CChecklist.ManageAutoChecklistAssignment), the second inactive.
             System.Func<string[]> fAuto = () =>
             {
                 TestSession.AssertSucceeded(oGateway.ManageAutoChecklistAssignment(new ChecklistTransactionRequest { Token = sToken, checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction
@@ -522,7 +522,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { aiChecklists[0] + " 1", aiChecklists[1] + " 0", aiChecklists[2] + " 1" }, fAuto());
 
             // A workflow started (RUN_ASSIGN) on a new document of the North, assigned as above, triggers the checklists of the North: the
-            // trigger's query (#14@CChecklist.17) joins the document's custom values as #4@CChecklist.13 does. A document moved to the
+            // trigger's query (#14@CChecklist.TriggerChecklist) joins the document's custom values as #4@CChecklist.ManageAutoChecklistAssignment does. A document moved to the
             // West (no rule's area) after its assignment starts too, and its assignments' rules, not met, trigger nothing.
             foreach (string sArea in new[] { "North", "West" })
             {
@@ -538,7 +538,7 @@ namespace PelvaNix.Tests
                     oTriggered.DataList["TRIGGER_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
                 if (sArea == "North")
                 {
-                    // GetTriggredItemStatus answers the status of the items of the triggers given, narrowed to the items given (#76@CChecklist.26).
+                    // GetTriggredItemStatus answers the status of the items of the triggers given, narrowed to the items given (#76@CChecklist.GetTriggredItemStatus).
                     List<BaseDataType> oItem = oTriggered.DataList["TRIGGER_DETAILS"][0];
                     DataResponse oStatus = oGateway.GetTriggredItemStatus(TestSession.Request(sToken,
                         ("CHECKLIST_TRIGGER_IDS", Newtonsoft.Json.Linq.JArray.FromObject(oTriggered.DataList["TRIGGER_HEADER"].Select(r => System.Convert.ToInt64(TestSession.Field(r, "CHECKLIST_TRIGGER_ID"))))),
@@ -546,14 +546,14 @@ namespace PelvaNix.Tests
                     Assert.Equal(System.Convert.ToString(TestSession.Field(oItem, "CHECKLIST_TRIGGER_ID")), System.Convert.ToString(TestSession.Field(oStatus.DataList["TRIGGRED_ITEM_STATUS"].Single(), "CHECKLIST_TRIGGER_ID")));
                 }
             }
-            // A request naming no trigger is refused (ACTIVITY 2@CChecklist.26; the gateway then reads the null response, as its code has it).
+            // A request naming no trigger is refused (ACTIVITY 2@CChecklist.GetTriggredItemStatus; the gateway then reads the null response, as its code has it).
             Assert.Contains("Give the ids of the triggered checklists.", oGateway.GetTriggredItemStatus(TestSession.Request(sToken)).ProcessDetails.SelectMany(d => d.Errors));
         }
 
         /// <summary>
         /// Job 40 on a task: ManageAutoChecklistAssignment on a task (object type 1) assigns the checklist whose task rule the task meets
-        /// (CHECKLIST #5/#6@CChecklist.13), not the one whose rule it does not, and passes it on, inherited from the task, to the document
-        /// linked to the task (DMSMAIN #1@CChecklist.13), read back through GetAssignedChecklists; a second call keeps both (#14/#7@CChecklist.13).
+        /// (CHECKLIST #5/#6@CChecklist.ManageAutoChecklistAssignment), not the one whose rule it does not, and passes it on, inherited from the task, to the document
+        /// linked to the task (DMSMAIN #1@CChecklist.ManageAutoChecklistAssignment), read back through GetAssignedChecklists; a second call keeps both (#14/#7@CChecklist.ManageAutoChecklistAssignment).
         /// </summary>
         [Fact]
         public void ChecklistRulesATaskMeetsAssignChecklistsToItsDocuments()
@@ -631,8 +631,8 @@ namespace PelvaNix.Tests
             oUsers.Tables["INPUT_TASK_ACCESS_RESOURCES_CREATE"].Rows.Add(1, sUser);
             Assert.True(oWBS.ManageTask(ref oUsers, TaskOperations.Update) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             // A checklist is assigned to a task (the checklist type 1, a project task, as both validators read it) only with the task's
-            // SetChecklist right, passed on to the task's users (TASKMANAGER #1@CChecklist.22: GetAssignedChecklists of the user, object type 2)
-            // and triggered again on the task and the tasks under it (CHECKLIST #6@CChecklist.22).
+            // SetChecklist right, passed on to the task's users (TASKMANAGER #1@CChecklist.ManageManualChecklistAssignment: GetAssignedChecklists of the user, object type 2)
+            // and triggered again on the task and the tasks under it (CHECKLIST #6@CChecklist.ManageManualChecklistAssignment).
             string sChecklist = iChecklist.ToString();
             ChecklistTransactionRequest oAssign = Assignment(sToken, iChecklist, iTask, null, CEnumerator.Operations.Save);
             oAssign.checklistTransaction[0].checklistTransactionHeader.OBJECT_TYPE = (int)CEnumerator.CMObjectType.Task;
@@ -662,7 +662,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 40: checklists assigned directly to a user (object type 2) are read back active on the user by GetAssignedChecklists and
-        /// triggered again on him (CHECKLIST #7@CChecklist.22); one removed is taken off the user (never triggered: #1@CChecklist.22), the other kept.
+        /// triggered again on him (CHECKLIST #7@CChecklist.ManageManualChecklistAssignment); one removed is taken off the user (never triggered: #1@CChecklist.ManageManualChecklistAssignment), the other kept.
         /// </summary>
         [Fact]
         public void ChecklistsAssignedToAUserAreReadBackAndOneIsRemoved()
@@ -733,7 +733,7 @@ namespace PelvaNix.Tests
 
             // A check point removed by hand (DELETE) leaves the assignment's other one.
             int iDrawingList = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ASSIGNMENT_DTL WHERE CHECKLIST_ASSIGN_ID = {0} AND MANUAL_ITEM_DESCRIPTION = 'Drawing list attached'", iAssignment.ToString()));
-            // A rewritten description (NEW) that a check point under the same parent has is refused (#27@CChecklist.14), as is one of an unknown check point.
+            // A rewritten description (NEW) that a check point under the same parent has is refused (#27@CChecklist.ValidateManageManualCheckpointAssignment), as is one of an unknown check point.
             Assert.Contains(oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, iDrawingList, "Cover sheet signed", CEnumerator.ClientState.NEW)).ProcessDetails.SelectMany(d => d.Errors), e => e.StartsWith("The check point is already in the checklist assignment"));
             Assert.Contains(oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, 999999999, "Site photos", CEnumerator.ClientState.NEW)).ProcessDetails.SelectMany(d => d.Errors), e => e == "The check point was not found in the checklist assignment.");
             TestSession.AssertSucceeded(oGateway.ManageManualCheckpointAssignment(Checkpoint(sToken, iAssignment, iDrawingList, null, CEnumerator.ClientState.DELETE)));

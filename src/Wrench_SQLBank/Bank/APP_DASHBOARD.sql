@@ -1,12 +1,12 @@
---#65@CChecklist.25 TRIGGER_HEADER: the checklists open on every one of the given objects and pending there with the user ({0} object ids, {1} object type, {2} user id, {3} the number of objects, {4} login name)
+--#65@CChecklist.ManageTriggerUser TRIGGER_HEADER: the checklists open on every one of the given objects and pending there with the user ({0} object ids, {1} object type, {2} user id, {3} the number of objects, {4} login name)
 SELECT M.CHECKLIST_ID, M.CHECKLIST_HEADER, M.CHECKLIST_FOOTER, COUNT(DISTINCT H.OBJECT_ID) AS OBJECT_COUNT FROM CHECKLIST_TRIGGER_HDR H JOIN CHECKLIST_MASTER M ON M.CHECKLIST_ID = H.CHECKLIST_ID
 WHERE H.OBJECT_ID IN ({0}) AND H.OBJECT_TYPE = {1} AND H.CHECKLIST_STATUS = 0
 AND EXISTS (SELECT 1 FROM CHECKLIST_TRIGGER_USERS U WHERE U.CHECKLIST_TRIGGER_ID = H.CHECKLIST_TRIGGER_ID AND U.TRIGGERED_USER_ID = {2} AND U.USER_TRIGGER_STATUS = 0)
 GROUP BY M.CHECKLIST_ID, M.CHECKLIST_HEADER, M.CHECKLIST_FOOTER HAVING COUNT(DISTINCT H.OBJECT_ID) = {3} ORDER BY M.CHECKLIST_ID
---#66@CChecklist.25 TRIGGER_DETAILS: the check points of the checklists open on every one of the given objects and pending there with the user ({0} object ids, {1} object type, {2} user id, {3} the number of objects, {4} login name)
+--#66@CChecklist.ManageTriggerUser TRIGGER_DETAILS: the check points of the checklists open on every one of the given objects and pending there with the user ({0} object ids, {1} object type, {2} user id, {3} the number of objects, {4} login name)
 SELECT I.CHECKLIST_ID, I.CHECKLIST_ITEM_ID, I.PARENT_ITEM_ID, I.ITEM_LEVEL, I.SL_NO, I.ITEM_TYPE, I.ITEM_DESCRIPTION FROM CHECKLIST_ITEM_DETAILS I
 WHERE I.CHECKLIST_ID IN (SELECT H.CHECKLIST_ID FROM CHECKLIST_TRIGGER_HDR H WHERE H.OBJECT_ID IN ({0}) AND H.OBJECT_TYPE = {1} AND H.CHECKLIST_STATUS = 0
 AND EXISTS (SELECT 1 FROM CHECKLIST_TRIGGER_USERS U WHERE U.CHECKLIST_TRIGGER_ID = H.CHECKLIST_TRIGGER_ID AND U.TRIGGERED_USER_ID = {2} AND U.USER_TRIGGER_STATUS = 0)
 GROUP BY H.CHECKLIST_ID HAVING COUNT(DISTINCT H.OBJECT_ID) = {3}) ORDER BY I.CHECKLIST_ID, I.ITEM_LEVEL, I.SL_NO
---#73@CChecklist.25 ManageTriggerUser: whether the user is one a routing is sent to ({0} routing id, {1} user id)
+--#73@CChecklist.ManageTriggerUser ManageTriggerUser: whether the user is one a routing is sent to ({0} routing id, {1} user id)
 SELECT COUNT(*) AS CNT FROM WF_RUN_STAGES S JOIN USER_MSTR U ON U.LOGIN_NAME = S.LOGIN_NAME WHERE S.ROUTING_ID = {0} AND U.USER_ID = {1}

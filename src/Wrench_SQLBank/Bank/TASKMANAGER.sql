@@ -20,5 +20,5 @@ SELECT PREVIOUS_ACTUAL_VALUE AS NEXT_PREVIOUS_ACTUAL_VALUE FROM WBS_TASK_RULES W
 --#5@CWorkBreakdownStructure.51 GetNextPreviousTaskRuleEarnedValue: the earned values of the rules of task {0} finished after {1} and before the next reading {2} (#4's rule), as SUM_EARNED_VALUE
 SELECT coalesce(sum(EARNED_VALUE), 0) AS SUM_EARNED_VALUE FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND ACT_FINISH_DATE > '{1}'::timestamp
     AND ACT_FINISH_DATE < (SELECT min(N.ACT_FINISH_DATE) FROM WBS_TASK_RULES N WHERE N.TASK_ID = {0} AND N.ACT_FINISH_DATE > '{1}'::timestamp AND N.PREVIOUS_ACTUAL_VALUE = {2})
---#1@CChecklist.22 ManageManualChecklistAssignment EntityTasksToTrigger: the users of a task, to whom a checklist assigned to the task is passed on ({0} TASK_ID, {1} the user object type; TASK_ID and the user's id as OBJECT_ID are read)
+--#1@CChecklist.ManageManualChecklistAssignment ManageManualChecklistAssignment EntityTasksToTrigger: the users of a task, to whom a checklist assigned to the task is passed on ({0} TASK_ID, {1} the user object type; TASK_ID and the user's id as OBJECT_ID are read)
 SELECT T.TASK_ID, U.USER_ID AS OBJECT_ID FROM WBS_TASK_USERS T JOIN USER_MSTR U ON U.LOGIN_NAME = T.LOGIN_NAME WHERE T.TASK_ID = {0} AND {1} > 0

@@ -118,11 +118,11 @@ DELETE FROM WF_TEAM_MAIL_MAPPING_DTLS WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {
 --#1@CWorkflow.ProcessForward ProcessForward (ObjectCheckListTriggerUsers): the open checklists triggered on routing {0} (object type {1}, the plan graph) that are with the forwarding login {2}, which the forwardee joins
 SELECT DISTINCT H.CHECKLIST_TRIGGER_ID FROM CHECKLIST_TRIGGER_HDR H JOIN CHECKLIST_TRIGGER_USERS U ON U.CHECKLIST_TRIGGER_ID = H.CHECKLIST_TRIGGER_ID
     JOIN USER_MSTR M ON M.USER_ID = U.TRIGGERED_USER_ID WHERE H.OBJECT_ID = {0} AND H.OBJECT_TYPE = {1} AND upper(M.LOGIN_NAME) = upper('{2}') AND H.CHECKLIST_STATUS = 0
---#1@CChecklist.15 GET_CHECKLIST_ASSGN_DETAILS: the checklist and the object of a checklist assignment ({0} checklist assignment id)
+--#1@CChecklist.ManageManualCheckpointAssignment GET_CHECKLIST_ASSGN_DETAILS: the checklist and the object of a checklist assignment ({0} checklist assignment id)
 SELECT CHECKLIST_ASSIGN_ID, CHECKLIST_ID, OBJECT_ID, OBJECT_TYPE FROM CHECKLIST_ASSIGNMENT_HDR WHERE CHECKLIST_ASSIGN_ID = {0}
---#5@CChecklist.15 REMOVE_CHECKLIST_ASSIGNMENT_CHILD_ITEMS: removes the check points under a check point of a checklist assignment ({0} checklist item id)
+--#5@CChecklist.ManageManualCheckpointAssignment REMOVE_CHECKLIST_ASSIGNMENT_CHILD_ITEMS: removes the check points under a check point of a checklist assignment ({0} checklist item id)
 DELETE FROM CHECKLIST_ASSIGNMENT_DTL WHERE PARENT_ITEM_ID = {0}
---#6@CChecklist.15 REMOVE_CHECKLIST_ASSIGNMENT_ITEMS: removes a check point of a checklist assignment ({0} checklist item id)
+--#6@CChecklist.ManageManualCheckpointAssignment REMOVE_CHECKLIST_ASSIGNMENT_ITEMS: removes a check point of a checklist assignment ({0} checklist item id)
 DELETE FROM CHECKLIST_ASSIGNMENT_DTL WHERE CHECKLIST_ITEM_ID = {0}
---#4@CChecklist.15 ManageManualCheckpointAssignment GET_OBJECTID_FOR_PLAYER: the task whose checklist took a check point, triggered again ({0} the calling user's id, {1} TASK_ID, {2} the task object type; OBJECT_ID is read)
+--#4@CChecklist.ManageManualCheckpointAssignment ManageManualCheckpointAssignment GET_OBJECTID_FOR_PLAYER: the task whose checklist took a check point, triggered again ({0} the calling user's id, {1} TASK_ID, {2} the task object type; OBJECT_ID is read)
 SELECT D.TASK_ID AS OBJECT_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {1} AND {0} > 0 AND {2} > 0

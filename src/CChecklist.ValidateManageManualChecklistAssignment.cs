@@ -86,7 +86,7 @@ namespace PelvaNix
                         return CEnumerator.ReturnCode.ERROR;
                     }
                 }
-                // A task's assignment is OBJECT_TYPE 1, as CChecklist.14 reads this column ("Project Task") and CChecklist.22 writes it.
+                // A task's assignment is OBJECT_TYPE 1, as CChecklist.ValidateManageManualCheckpointAssignment reads this column ("Project Task") and CChecklist.ManageManualChecklistAssignment writes it.
                 else if (iObjType == (Int32)CEnumerator.CMObjectType.Task)
                 {
                     if (new CSecurity(ref moBaton).CheckSecurity

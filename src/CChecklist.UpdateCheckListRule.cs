@@ -148,7 +148,7 @@ namespace PelvaNix
               // carry an id. The same holds for RULE_ID below.
               CSQLManager.MakeParm(ref ds, "RULE_DETAIL_ID", CEnumerator.DBManager.DataTypes.Integer, CheckListRuleDetailDeletedLIst[index].RULE_DETAIL_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.Equal);
               //To Fetch the Serial Number of the Rule Detail being deleted
-              // GetFieldValue answers Failure when no detail matches (never UnHandledException), as CChecklist.21 compares it.
+              // GetFieldValue answers Failure when no detail matches (never UnHandledException), as CChecklist.ValidateManageManualChecklistAssignment compares it.
               if (Dbm.GetFieldValue("CHECKLIST_RULE_DETAILS", "SL_NO", ref SlNo, ds) != CEnumerator.ReturnCode.Successful)
               {
                 // A failed read of the serial number stops the method before any delete statement
