@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CCost.16.cs.
+    /// Names and numbers read by CCost.GetCommitments.cs.
     /// </summary>
     public enum CCostQuerySnip
     {

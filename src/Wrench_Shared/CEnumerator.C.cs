@@ -1430,7 +1430,7 @@ namespace Wrench_Shared
         /// <summary>CommitmentQueries values as the callers name them; spellings of one name are aliases.</summary>
         public enum CommitmentQueries
         {
-            // 1 is Errors.EXCEPTION, the caught failure CCost.24 reports in the same module: this refusal takes a number of its own.
+            // 1 is Errors.EXCEPTION, the caught failure CCost.ValidatBetaDistributeCommitmentPeymentTerm reports in the same module: this refusal takes a number of its own.
             COMMITMENT_PAYMENT_NOT_FOUND = 11,
             FORECOAST_FROM_DATE_CANNOT_GRATER_TO_DATE = 2,
             FORECOAST_FROM_DAY_INVALID_SELECTION = 3,

@@ -632,7 +632,7 @@ namespace Wrench_Shared
             Approved = ObjectLockStatus.CheckedIn,
             InDevelopment = ObjectLockStatus.Pending,
         }
-        /// <summary>MessageRank: the names the callers read (CCost.42.cs).</summary>
+        /// <summary>MessageRank: the names the callers read (CCost.GetCommitmentInvoiceDetails.cs).</summary>
         public enum MessageRank
         {
             FATAL_ERROR = 1,

@@ -26,7 +26,7 @@ namespace Wrench_Shared
             /// <summary>BudgetProviderValidation values as the callers name them; spellings of one name are aliases.</summary>
             public enum BudgetProviderValidation
             {
-                // CCost.8 also asks Cost message 1 for BetaDistribution.EMPTYDISTROPTIONS: this one takes a number of its own.
+                // CCost.BetaDistributeBudgetLineItem also asks Cost message 1 for BetaDistribution.EMPTYDISTROPTIONS: this one takes a number of its own.
                 NODATAFOUND = 201,
             }
             /// <summary>BudgetStartDateMode values as the callers name them; spellings of one name are aliases.</summary>
@@ -37,8 +37,8 @@ namespace Wrench_Shared
             /// <summary>ChangeOrderStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum ChangeOrderStatus
             {
-                // UpdateChangeOrder stamps the approver or rejecter at CHANGE_ORDER_STATUS 4 or 3 (CCost.48), and a commitment
-                // takes only a change order at 3 (CCost.13): 3 is the approved order, 4 the rejected one.
+                // UpdateChangeOrder stamps the approver or rejecter at CHANGE_ORDER_STATUS 4 or 3 (CCost.UpdateChangeOrder), and a commitment
+                // takes only a change order at 3 (CCost.ValidateUpdateCommitment): 3 is the approved order, 4 the rejected one.
                 Approved = 3,
                 DRAFT = 2,
                 REJECTED = 4,
@@ -356,7 +356,7 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                // ValidateUpdateCommitment's "change order is submitted" (CCost.11): the status 3 the create's check reads (CCost.13).
+                // ValidateUpdateCommitment's "change order is submitted" (CCost.ValidateCreateCommitment): the status 3 the create's check reads (CCost.ValidateUpdateCommitment).
                 SUBMITTED = (int)ChangeOrderStatus.Approved,
             }
             /// <summary>TimePhasedBudgetMethod values as the callers name them; spellings of one name are aliases.</summary>

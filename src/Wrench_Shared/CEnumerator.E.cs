@@ -582,7 +582,7 @@ namespace Wrench_Shared
         /// <summary>ExpenseMessages values as the callers name them; spellings of one name are aliases.</summary>
         public enum ExpenseMessages
         {
-            // 1 is ReportMessages.LogicExceptions, the caught failure CCost.30 reports in the same module: this refusal takes a number of its own.
+            // 1 is ReportMessages.LogicExceptions, the caught failure CCost.GetSpentCashFlowDetails reports in the same module: this refusal takes a number of its own.
             DataNotAvailable = 2,
         }
 

@@ -74,7 +74,7 @@ namespace Wrench_Shared
         /// <summary>FieldLenValidationMessages values as the callers name them; spellings of one name are aliases.</summary>
         public enum FieldLenValidationMessages
         {
-            // 1 is GeneralMessages.Exception, the caught failure CCost.48 reports in the same module: this refusal takes a number of its own.
+            // 1 is GeneralMessages.Exception, the caught failure CCost.UpdateChangeOrder reports in the same module: this refusal takes a number of its own.
             FileRequired = 2,
         }
 

@@ -600,7 +600,7 @@ namespace Wrench_Shared
             {
                 YES = 1,
             }
-            /// <summary>The tender statuses (TENDER_DTL.TENDER_STATUS) that let a work order be made on a tender (CCost.11);
+            /// <summary>The tender statuses (TENDER_DTL.TENDER_STATUS) that let a work order be made on a tender (CCost.ValidateCreateCommitment);
             /// APPROVED is Tender.TenderStatus.Approved, the rest lie apart from every status the tender entries write
             /// (Draft 1, the invited tender's 3, ... up to 30), which had made a draft tender pass as accepted.</summary>
             public enum Status

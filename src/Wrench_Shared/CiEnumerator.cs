@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Message numbers CCost.40.cs reads under the alias CiEnumerator.
+    /// Message numbers CCost.ValidateUpdateCommitmentInvoice.cs reads under the alias CiEnumerator.
     /// </summary>
     public static class CiEnumerator
     {

@@ -209,7 +209,7 @@ namespace PelvaNix.Tests
             Assert.True(oCost.UpdatePaymentTerms(new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { PAYMENT_TERM_ID = oBeta.paymentTermDetail.PAYMENT_TERM_ID, PAYMENT_TERM_DESC = "Beta, by plan" }, paymentTermDistributionHeader = new PaymentTermDistributionHeader { PAYMENT_DISTRIBUTION = (int)CEnumerator.CompareAmountBasedOn.Plan } }) == ReturnCode.Success, "plan beta " + Said(oBaton));
             oCurve = oCost.BetaDistributeCommitmentPeymentTerm(Request(sToken, ("PAYMENT_TERM_ID", (long)oBeta.paymentTermDetail.PAYMENT_TERM_ID.Value)));
             Assert.Equal(360m, Math.Round(Convert.ToDecimal(Field(oCurve.DataList["DISTRIBUTION_DTL"].Last(), "TERM_FORECAST_AMOUNT")), 2));
-            // An unknown term is refused with its text (CST_COMMITMENT 11@CCost.24; it shared 1 with the caught failure, "{0}" unfilled).
+            // An unknown term is refused with its text (CST_COMMITMENT 11@CCost.ValidatBetaDistributeCommitmentPeymentTerm; it shared 1 with the caught failure, "{0}" unfilled).
             oBaton.Messages.Clear();
             oCost.BetaDistributeCommitmentPeymentTerm(Request(sToken, ("PAYMENT_TERM_ID", 999999L)));
             Assert.Contains("The payment term was not found.", Said(oBaton));
@@ -406,7 +406,7 @@ namespace PelvaNix.Tests
             // Orders made without ORDER_ID take the project of their first item: a work order's (type 63) from its commitment, whose item is then
             // updated through UpdateChangeOrder, and a transfer's (type 64) from its budget line item; an unknown commitment is refused.
             Commitment[] aoWork = new[] { "Work order", "More work" }.Select(d => new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = d, COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "500", CURRENCY_ID = 1 }).ToArray();
-            aoWork[0].CHANGE_ORDER_ID = aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID; // an approved change order is taken (CCost.11)
+            aoWork[0].CHANGE_ORDER_ID = aoOrders[1].changeOrderHeader.CHANGE_ORDER_ID; // an approved change order is taken (CCost.ValidateCreateCommitment)
             foreach (Commitment oNew in aoWork)
             {
                 Assert.True(oCost.CreateCommitment(oNew) == ReturnCode.Success, Said(oBaton));

@@ -108,7 +108,7 @@ DELETE FROM ORDER_LCS_CNTRL_LIST WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
 WITH RECURSIVE T AS (SELECT D.*, 0 AS DEPTH FROM WBS_DETAILS D WHERE D.TASK_ID = {0} UNION ALL SELECT C.*, T.DEPTH + 1 FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID AND C.WBS_ID = T.WBS_ID) SELECT * FROM T ORDER BY DEPTH
 --#30148@CWorkBreakdownStructure.43 LOAD_WORK_BREAKDOWN of ValidateRemoveTask: WBS {0} (the caller keeps STATUS, IS_LOCKED, LOCKED_BY)
 SELECT * FROM WBS_HEADER WHERE WBS_ID = {0}
---#30144@CCost.6 ValidateManageBudgetLineItemDistribution of CCost (ORDER_GET_STARTENDDATE): the start and end dates of project {0}, which a budget line item's distribution must lie within
+--#30144@CCost.ValidateManageBudgetLineItemDistribution ValidateManageBudgetLineItemDistribution of CCost (ORDER_GET_STARTENDDATE): the start and end dates of project {0}, which a budget line item's distribution must lie within
 SELECT ORDER_ID, START_DATE, END_DATE FROM ORDER_MASTER WHERE ORDER_ID = {0}
 --#30075 Release (GET_REV_SERIES_ID_PRJ_LCS): lifecycle status {0} as project {1} keeps it (ORDER_LCS), with its revision series and whether it restricts overriding revisions on a transmittal, narrowed by the caller to the fields it reads
 SELECT * FROM ORDER_LCS WHERE STATUS_CODE = '{0}' AND ORDER_ID = {1}

@@ -1,6 +1,6 @@
 --#8@CChecklist UPDATE_NEXT_IDENTIFIER: reserves {2} ids of a counter and returns the counter after the increment ({0} counter table, {1} counter column, {2} count)
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
---#9@CCost.26 ManageCommitmentPaymentTermDistribution of CCost (SQLId.S_GET_DATE_FORMAT_PREFERENCE): the date format (without time) that names distributed terms; empty: dd/MM/yyyy
+--#9@CCost.ManageCommitmentPaymentTermDistribution ManageCommitmentPaymentTermDistribution of CCost (SQLId.S_GET_DATE_FORMAT_PREFERENCE): the date format (without time) that names distributed terms; empty: dd/MM/yyyy
 SELECT CUSTOM_DATE_FORMAT_WITH_OUT_TIME FROM SYS_CONFIG
 --#8@CGenealogy GET_GENEALOGY_HEADER: a genealogy level's object type, level code and parent (-1 for a root level) ({0} GENO_KEY)
 SELECT GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, COALESCE(PARENT_GENO_KEY, -1) AS PARENT_GENO_KEY FROM GENEALOGY WHERE GENO_KEY = {0}
