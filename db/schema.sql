@@ -4100,7 +4100,7 @@ ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD CO
 ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS TENDER_FLAG integer;
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_RELATED_OBJECTS (BOQ_ITEM_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL, LINK_TYPE integer NOT NULL,
     DESCRIPTION varchar(4000), CREATED_BY integer, CREATED_ON timestamp);
--- Custom properties of a BOQ item (GetCustomObjectTableName of oBILLOFQUANTITY; BizLogic #10@CCustomProperties.8).
+-- Custom properties of a BOQ item (GetCustomObjectTableName of oBILLOFQUANTITY; BizLogic #10@CCustomProperties.ValidateSaveCustomProperties).
 CREATE TABLE IF NOT EXISTS CUSTOM_BOQ_CHAR_DETAILS (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);
 CREATE TABLE IF NOT EXISTS CUSTOM_BOQ_CHAR_DETAILS_REV (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);
 -- Job 18: the mail map of an external contact and its rows, which ManageResource clears when it takes the contact off a project (RESOURCE #2/#15/#16).

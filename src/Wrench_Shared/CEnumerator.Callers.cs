@@ -350,7 +350,7 @@ namespace Wrench_Shared
         {
             Show = 1,
         }
-        /// <summary>CustomCharClassLinkOperations: the names the callers read (CCustomProperties.6.cs); 0, 1 and 2 as ValidateManageCustomCharClassLink (CCustomProperties.13.cs) treats them.</summary>
+        /// <summary>CustomCharClassLinkOperations: the names the callers read (CCustomProperties.ManageCustomCharClassLink.cs); 0, 1 and 2 as ValidateManageCustomCharClassLink (CCustomProperties.ValidateManageCustomCharClassLink.cs) treats them.</summary>
         public enum CustomCharClassLinkOperations
         {
             Add = 0,
@@ -368,7 +368,7 @@ namespace Wrench_Shared
             TypeHasMoreThanOneDocumentOperationForAMailOperation = 6,
             TypeWithNoTemplateOperationMailAssign = 7,
         }
-        /// <summary>CustomPropertyActions: the names the callers read (CCustomProperties.6.cs); numbered apart from CustomPropertiesActions, which the same file reads from the same module.</summary>
+        /// <summary>CustomPropertyActions: the names the callers read (CCustomProperties.ManageCustomCharClassLink.cs); numbered apart from CustomPropertiesActions, which the same file reads from the same module.</summary>
         public enum CustomPropertyActions
         {
             CustomCharClassLinkObsolete = 101,
@@ -468,7 +468,7 @@ namespace Wrench_Shared
             PartStatus = 4,
             bomStatus = 5,
         }
-        /// <summary>CustomPropertiesMessage: the names the callers read (CCustomProperties.6.cs).</summary>
+        /// <summary>CustomPropertiesMessage: the names the callers read (CCustomProperties.ManageCustomCharClassLink.cs).</summary>
         public enum CustomPropertiesMessage
         {
             CharLinksNotFound = 1,
@@ -637,7 +637,7 @@ namespace Wrench_Shared
         {
             FATAL_ERROR = 1,
         }
-        /// <summary>CustomPropertiesActions: the names the callers read (CCustomProperties.6.cs).</summary>
+        /// <summary>CustomPropertiesActions: the names the callers read (CCustomProperties.ManageCustomCharClassLink.cs).</summary>
         public enum CustomPropertiesActions
         {
             PopulateCharMasterDetails = 1,

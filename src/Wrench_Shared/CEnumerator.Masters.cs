@@ -134,7 +134,7 @@ namespace Wrench_Shared
                 M_MAIL_TMPL_ID = EMAIL_TMPL_ID,
                 NEXT_CUSTOM_OBJ_LINK_ID = 24,
                 NEXT_OPERATION_LOG_ID = 25,
-                // The O_C_LINK_ID of a class link a new genealogy level takes over (CCustomProperties.17), the counter CCustomProperties.7 draws as CUST_OBJ_TYP_CLS_LINKS.
+                // The O_C_LINK_ID of a class link a new genealogy level takes over (CCustomProperties.GetCustomObjectTableName), the counter CCustomProperties.ManageCustomCharClassObjectLink draws as CUST_OBJ_TYP_CLS_LINKS.
                 ObjectCustomPropertyID = CUSTOM_OBJ_TYPE_CLASS_CHAR_LINK_ID,
                 OPERATION_LOG_ID = 27,
                 SubActivity = SUB_ACTIVITY_ID,

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CCustomProperties.8.cs.
+    /// Names and numbers read by CCustomProperties.ValidateSaveCustomProperties.cs.
     /// </summary>
     public enum enumCustomPropertyDs
     {

@@ -484,7 +484,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, Save(oCustom, aiDocs[1], sField, new string('x', 21)));
             Assert.Equal("B1", Value(aiDocs[1], sField));
             Assert.Contains(oBaton.Messages, m => m.Message == "The value of " + oCharacteristic.CHAR_NAME + " is longer than its field.");
-            // A list value is saved by its entry (BizLogic #42@CCustomProperties.8, CUSTOMPROPERTIES #2001) and shown by its display
+            // A list value is saved by its entry (BizLogic #42@CCustomProperties.ValidateSaveCustomProperties, CUSTOMPROPERTIES #2001) and shown by its display
             // text (the value, as SYS_CONFIG.FORMAT_CUST_LOV 0 makes it); a second pick, by its value (BizLogic #39), replaces it and
             // logs the change (CUSTOMPROPERTIES #18); a value the list lacks is refused.
             Assert.True(Save(oCustom, aiDocs[0], sListField, string.Empty, null, LovId("A4")) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));

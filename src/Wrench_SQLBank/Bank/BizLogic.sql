@@ -185,11 +185,11 @@ SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME IN ({0}) AND OR
 SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME NOT IN ({0}) AND ORDER_ID = {1}
 --#268@CProjects the time logged on a project by users that are to be removed from it ({0}: ORDER_ID; {1}: the quoted login names, comma separated); a row keeps them on the project
 SELECT TL_ID, LOGIN_NAME FROM TSHT_TIME_LOGS WHERE ORDER_ID = {0} AND LOGIN_NAME IN ({1})
---#16@CCustomProperties.11 CheckMandatoryCustomProperties: the fields of the mandatory custom properties of an object type at a genealogy node, as one list ({0} object type, {1} genealogy key)
+--#16@CCustomProperties.CheckMandatoryCustomProperties CheckMandatoryCustomProperties: the fields of the mandatory custom properties of an object type at a genealogy node, as one list ({0} object type, {1} genealogy key)
 SELECT string_agg(C.FIELD_NAME, ',' ORDER BY C.CHAR_ID) AS CHAR_LIST
 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
 WHERE L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1} AND CC.IS_MANDATORY = 1 AND CC.IS_OBSOLETE = 0
---#20@CCustomProperties.8 the list values an object revision already holds for a custom property ({0} object id, {1} revision, {2} object type, {3} CHAR_ID)
+--#20@CCustomProperties.ValidateSaveCustomProperties the list values an object revision already holds for a custom property ({0} object id, {1} revision, {2} object type, {3} CHAR_ID)
 SELECT OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO, CHAR_ID, LOV_ID, CHAR_VALUE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES
 WHERE OBJECT_ID = {0} AND OBJECT_REV_NO = {1} AND OBJECT_TYPE = {2} AND CHAR_ID = {3}
 --#166 GetBlockMasterList: the number blocks whose id is {0} {1} (">" and -1: all)
@@ -481,21 +481,21 @@ DELETE FROM ORDER_RESOURCE_BOOKING_DISTRIBUTION WHERE ORDER_RESOURCE_BOOKING_ID 
 UPDATE ORDER_RESOURCE_BOOKING SET {0} WHERE ORDER_RESOURCE_BOOKING_ID = {1}
 --#30204@CProjects.121 GET_ORDER_SETTINGS: the settings of a project ({0} ORDER_ID; BLOCK_TIMESHEET_WITHOUT_RES_BOOKING is kept)
 SELECT * FROM ORDER_SETTINGS WHERE ORDER_ID = {0}
---#2003@CCustomProperties.2 RemoveCustomProperties: drops an object's custom property row of its object type's table ({0} object type, {1} object id, {2} the table, e.g. CUSTOM_PROJECT_CHAR_DETAILS)
+--#2003@CCustomProperties.RemoveCustomProperties RemoveCustomProperties: drops an object's custom property row of its object type's table ({0} object type, {1} object id, {2} the table, e.g. CUSTOM_PROJECT_CHAR_DETAILS)
 DELETE FROM {2} WHERE OBJECT_ID = {1}
---#2004@CCustomProperties.2 drops the revisions of an object's custom property row ({0} object type, {1} object id, {2} the revision table)
+--#2004@CCustomProperties.RemoveCustomProperties drops the revisions of an object's custom property row ({0} object type, {1} object id, {2} the revision table)
 DELETE FROM {2} WHERE OBJECT_ID = {1}
---#2005@CCustomProperties.2 drops the custom property values (list values) of an object ({0} object type, {1} object id)
+--#2005@CCustomProperties.RemoveCustomProperties drops the custom property values (list values) of an object ({0} object type, {1} object id)
 DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1}
---#2006@CCustomProperties.2 drops the custom property details of an object ({0} object type, {1} object id)
+--#2006@CCustomProperties.RemoveCustomProperties drops the custom property details of an object ({0} object type, {1} object id)
 DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1}
---#2007@CCustomProperties.2 drops one revision of an object's custom property row ({0} object type, {1} object id, {2} revision, {3} the table)
+--#2007@CCustomProperties.RemoveCustomProperties drops one revision of an object's custom property row ({0} object type, {1} object id, {2} revision, {3} the table)
 DELETE FROM {3} WHERE OBJECT_ID = {1} AND INT_REV_NO = {2}
---#2008@CCustomProperties.2 drops one revision of an object's custom property revision rows ({0} object type, {1} object id, {2} revision, {3} the revision table)
+--#2008@CCustomProperties.RemoveCustomProperties drops one revision of an object's custom property revision rows ({0} object type, {1} object id, {2} revision, {3} the revision table)
 DELETE FROM {3} WHERE OBJECT_ID = {1} AND INT_REV_NO = {2}
---#2009@CCustomProperties.2 drops the custom property values of one revision of an object ({0} object type, {1} object id, {2} revision)
+--#2009@CCustomProperties.RemoveCustomProperties drops the custom property values of one revision of an object ({0} object type, {1} object id, {2} revision)
 DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}
---#2010@CCustomProperties.2 drops the custom property details of one revision of an object ({0} object type, {1} object id, {2} revision)
+--#2010@CCustomProperties.RemoveCustomProperties drops the custom property details of one revision of an object ({0} object type, {1} object id, {2} revision)
 DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND INT_REV_NO = {2}
 --#30206@CProjects.121 UPD_ORDER_ARCHIVE_FIELD: marks a project archived, by whom and when ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
@@ -533,18 +533,18 @@ SELECT * FROM (SELECT D.TASK_ID, H.ORDER_ID, D.PROGRESS_VALUE_TYPE FROM WBS_DETA
 SELECT * FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND RULE_ID = {1}
 --#30041@CWorkBreakdownStructure.104 GET_SUCCESSOR_RULE_TO_REFORECAST: the rules of a task after the given rule, whose forecast finish dates are moved ({0} TASK_ID, {1} RULE_ID)
 SELECT S.* FROM WBS_TASK_RULES S JOIN WBS_TASK_RULES P ON P.TASK_ID = S.TASK_ID AND P.RULE_ID = {1} WHERE S.TASK_ID = {0} AND S.SL_NO > P.SL_NO ORDER BY S.SL_NO
---#6@CCustomProperties.8 ValidateSaveCustomProperties: the custom property row an object ({0} object type, {1} object id) already has in its object type's table {2}, with its field columns (read for the fields the input does not give)
+--#6@CCustomProperties.ValidateSaveCustomProperties ValidateSaveCustomProperties: the custom property row an object ({0} object type, {1} object id) already has in its object type's table {2}, with its field columns (read for the fields the input does not give)
 SELECT * FROM {2} WHERE OBJECT_ID = {1}
---#25@CCustomProperties.8 ValidateSaveCustomProperties: the custom field columns (FIELDS_LIST: A,B,C) that the stored row of object {1} of type {0} at revision {2} is read with: the fields of the characteristics linked to the object type (documents' also those of the classes linked to document organisations, DOC_ORGANIZATION 578) that stand as columns of the custom property tables
+--#25@CCustomProperties.ValidateSaveCustomProperties ValidateSaveCustomProperties: the custom field columns (FIELDS_LIST: A,B,C) that the stored row of object {1} of type {0} at revision {2} is read with: the fields of the characteristics linked to the object type (documents' also those of the classes linked to document organisations, DOC_ORGANIZATION 578) that stand as columns of the custom property tables
 SELECT coalesce(string_agg(DISTINCT CH.FIELD_NAME, ','), '') AS FIELDS_LIST
 FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID
 WHERE (L.OBJ_TYPE = {0} OR {0} = 0 AND L.OBJ_TYPE = 578) AND EXISTS (SELECT 1 FROM information_schema.columns IC WHERE IC.table_name LIKE 'custom\_%\_char\_details' AND IC.column_name = lower(CH.FIELD_NAME))
---#10@CCustomProperties.8 ValidateSaveCustomProperties: the stored custom property row of object {1} of type {0} at revision {2} with the fields {3}: from its object type's table {4}, else from its revision table {5}
+--#10@CCustomProperties.ValidateSaveCustomProperties ValidateSaveCustomProperties: the stored custom property row of object {1} of type {0} at revision {2} with the fields {3}: from its object type's table {4}, else from its revision table {5}
 SELECT * FROM (SELECT 0 AS SRC, OBJECT_ID, OBJECT_REV_NO, {3} FROM {4} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}
 UNION ALL SELECT 1, OBJECT_ID, OBJECT_REV_NO, {3} FROM {5} WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}) V ORDER BY SRC
---#39@CCustomProperties.8 ValidateSaveCustomProperties: the entries of the list of characteristic {0} in class {1} whose value is {2} (a list value given as text, without its LOV_ID)
+--#39@CCustomProperties.ValidateSaveCustomProperties ValidateSaveCustomProperties: the entries of the list of characteristic {0} in class {1} whose value is {2} (a list value given as text, without its LOV_ID)
 SELECT LOV_ID FROM CUSTOM_LOV_MSTR WHERE CHAR_ID = {0} AND CLASS_ID = {1} AND LOV_VALUE = {2}
---#42@CCustomProperties.8 ValidateSaveCustomProperties: the value and display text of list entry {0}
+--#42@CCustomProperties.ValidateSaveCustomProperties ValidateSaveCustomProperties: the value and display text of list entry {0}
 SELECT LOV_VALUE, LOV_DISPLAY FROM CUSTOM_LOV_MSTR WHERE LOV_ID = {0}
 --#175 a routing comment already stored: the message text of length {0} and text {1}
 SELECT MESSAGE_CONTENT_ID FROM MESSAGE_CONTENT_MASTER WHERE length(MESSAGE_CONTENT) = {0} AND MESSAGE_CONTENT = '{1}' LIMIT 1
@@ -727,7 +727,7 @@ SELECT count(DISTINCT LOGIN_NAME) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN 
 SELECT count(DISTINCT DIST_LIST_ID) AS "COUNT" FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_ID IN ({0})
 --#54@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the user groups given ({0}, a comma list of GROUP_CODEs) exist
 SELECT count(DISTINCT GROUP_CODE) AS "COUNT" FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
---#85@CCustomProperties.17 InheritCustomPropertyClassFromParent: the custom property classes linked to the parent of a new genealogy level, which the level takes over ({0} the level's GENO_KEY)
+--#85@CCustomProperties.GetCustomObjectTableName InheritCustomPropertyClassFromParent: the custom property classes linked to the parent of a new genealogy level, which the level takes over ({0} the level's GENO_KEY)
 SELECT L.OBJ_TYPE_ID, L.OBJ_TYPE, L.CLASS_ID, L.IS_MODIFIED FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN GENEALOGY G ON G.PARENT_GENO_KEY = L.OBJ_TYPE_ID WHERE G.GENO_KEY = {0}
 --#1038@CDocument.78 ManageCorrespondenceFollowUp: correspondence {1} takes the follow-up SET list {0}; login {2} is recorded as the one who changed it
 UPDATE DOC_CORRESPONDENCE SET {0}, LAST_EDITED_BY = '{2}', LAST_EDITED_ON = getdate() WHERE CORR_ID = {1}
@@ -788,7 +788,7 @@ WITH RECURSIVE P AS (SELECT D.PARENT_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {0}
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#30043 GET_TASK_NOTIFICATION_BY_TASK_ID_AND_LOGIN_NAMES_AND_OPTION_IDS (CWorkBreakdownStructure ValidateManageNotification): how many notifications task {0} already has for the (login, event type) pairs of condition {1}, as COUNT
 SELECT COUNT(*) AS COUNT FROM WBS_TASK_NOTIFICATION WHERE TASK_ID = {0} AND ({1})
---#14@CCustomProperties.8 ValidateSaveCustomProperties: the mandatory custom property fields of an object type at a genealogy node or user group, which the input or the stored row must give ({0} object type, {1} genealogy key or group id; {2} the object, a document of which has too the classes linked to its organisation, as BASE #2)
+--#14@CCustomProperties.ValidateSaveCustomProperties ValidateSaveCustomProperties: the mandatory custom property fields of an object type at a genealogy node or user group, which the input or the stored row must give ({0} object type, {1} genealogy key or group id; {2} the object, a document of which has too the classes linked to its organisation, as BASE #2)
 SELECT C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME
 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID
 WHERE (L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1} OR {0} = 0 AND L.OBJ_TYPE = 578 AND L.OBJ_TYPE_ID::text = (SELECT D.DOC_ORIGIN_TYPE FROM DOC_INFO D WHERE D.IDOC_ID = {2})) AND CC.IS_MANDATORY = 1 AND coalesce(CC.IS_OBSOLETE, 0) = 0
@@ -811,26 +811,26 @@ WHERE R.CR_ID = {0} AND R.REQUEST_ID = {1}
 --#15@CChangeManagement.ValidateAcceptRequest ValidateAcceptRequest: whether the object of request {1} of CR id {0} is checked out (IS_CHECKEDOUT; documents only), as RejectRequest's CHANGEMANAGEMENT #1@CChangeManagement.RejectRequest (plain #15 is CSecurity.4's WithOrgPrivilege)
 SELECT O.CR_OBJ_ID, O.OBJECT_ID, O.OBJECT_TYPE, coalesce(F.IS_CHECKEDOUT, 0) AS IS_CHECKEDOUT FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID
 LEFT JOIN DOC_INFO D ON O.OBJECT_TYPE = 0 AND D.IDOC_ID = O.OBJECT_ID LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE R.CR_ID = {0}::int AND R.REQUEST_ID = {1}::int
---#78@CCustomProperties.17 ManageObjectCustomProperty: the characteristics of class {0} that an object type the class is linked to does not have as a field yet (the type's field link is added, and the column in its table pair)
+--#78@CCustomProperties.GetCustomObjectTableName ManageObjectCustomProperty: the characteristics of class {0} that an object type the class is linked to does not have as a field yet (the type's field link is added, and the column in its table pair)
 SELECT DISTINCT L.OBJ_TYPE AS OBJECT_TYPE, CH.CHAR_ID, CH.FIELD_NAME, coalesce(CH.LOV_TYPE, 0) AS LOV_TYPE, CH.DATA_TYPE, coalesce(CH.FIELD_SIZE, 0) AS FIELD_SIZE, CH.DECIMAL_SIZE
 FROM CUSTOM_CLASS_CHAR_MSTR CC JOIN CUSTOM_CHAR_MSTR CH ON CH.CHAR_ID = CC.CHAR_ID JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID
 WHERE CC.CLASS_ID = {0} AND CC.IS_OBSOLETE = 0 AND NOT EXISTS (SELECT 1 FROM CUSTOM_OBJECT_TYPE_CHAR_LINK T WHERE T.OBJECT_TYPE = L.OBJ_TYPE AND T.CHAR_ID = CH.CHAR_ID AND T.OBJECT_ID IS NULL)
---#4001@CCustomProperties.17 ManageObjectCustomProperty: table {0} takes the column {1} of the type {2} (NVARCHAR(n), INT, DECIMAL(p,s), DATETIME as the caller names them)
+--#4001@CCustomProperties.GetCustomObjectTableName ManageObjectCustomProperty: table {0} takes the column {1} of the type {2} (NVARCHAR(n), INT, DECIMAL(p,s), DATETIME as the caller names them)
 DO $$ BEGIN EXECUTE 'ALTER TABLE {0} ADD COLUMN IF NOT EXISTS {1} ' || regexp_replace(regexp_replace('{2}', '^NVARCHAR', 'varchar', 'i'), '^DATETIME$', 'timestamp', 'i'); END $$
---#79@CCustomProperties.17 ManageObjectCustomProperty: the fields of object types (OBJECT_TYPE, CHAR_ID, FIELD_NAME) whose characteristic no class linked to the type gives any more (after a change of class {0}); they are dropped
+--#79@CCustomProperties.GetCustomObjectTableName ManageObjectCustomProperty: the fields of object types (OBJECT_TYPE, CHAR_ID, FIELD_NAME) whose characteristic no class linked to the type gives any more (after a change of class {0}); they are dropped
 SELECT T.OBJECT_TYPE, T.CHAR_ID, T.FIELD_NAME FROM CUSTOM_OBJECT_TYPE_CHAR_LINK T
 WHERE T.OBJECT_ID IS NULL AND NOT EXISTS (SELECT 1 FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID AND CC.IS_OBSOLETE = 0 WHERE L.OBJ_TYPE = T.OBJECT_TYPE AND CC.CHAR_ID = T.CHAR_ID)
---#86@CCustomProperties.17 ManageObjectCustomProperty: the default bound to column {1} of table {0} (DEFAULT_NAME: the column, whose default is dropped before the column)
+--#86@CCustomProperties.GetCustomObjectTableName ManageObjectCustomProperty: the default bound to column {1} of table {0} (DEFAULT_NAME: the column, whose default is dropped before the column)
 SELECT column_name AS DEFAULT_NAME FROM information_schema.columns WHERE table_name = lower('{0}') AND column_name = lower('{1}') AND column_default IS NOT NULL
---#4003@CCustomProperties.17 ManageObjectCustomProperty: the default {1} (a column) of table {0} is dropped
+--#4003@CCustomProperties.GetCustomObjectTableName ManageObjectCustomProperty: the default {1} (a column) of table {0} is dropped
 ALTER TABLE {0} ALTER COLUMN {1} DROP DEFAULT
---#2019@CCustomProperties.17 ManageObjectCustomProperty: the field link of characteristic {0} to object type {1} is dropped
+--#2019@CCustomProperties.GetCustomObjectTableName ManageObjectCustomProperty: the field link of characteristic {0} to object type {1} is dropped
 DELETE FROM CUSTOM_OBJECT_TYPE_CHAR_LINK WHERE CHAR_ID = {0} AND OBJECT_TYPE = {1} AND OBJECT_ID IS NULL
---#4002@CCustomProperties.17 ManageObjectCustomProperty: column {1} of table {0} is dropped, with the view over it (ModifyCustomObjectView builds it again)
+--#4002@CCustomProperties.GetCustomObjectTableName ManageObjectCustomProperty: column {1} of table {0} is dropped, with the view over it (ModifyCustomObjectView builds it again)
 ALTER TABLE {0} DROP COLUMN IF EXISTS {1} CASCADE
---#73@CCustomProperties.17 ModifyCustomObjectView: the object types that custom property classes are linked to (OBJECT_TYPE), whose table pairs the views CUSTOM_OBJECT_CHAR_DETAILS(_REV) join
+--#73@CCustomProperties.GetCustomObjectTableName ModifyCustomObjectView: the object types that custom property classes are linked to (OBJECT_TYPE), whose table pairs the views CUSTOM_OBJECT_CHAR_DETAILS(_REV) join
 SELECT DISTINCT OBJ_TYPE AS OBJECT_TYPE FROM CUSTOM_OBJ_TYPE_CLASS_LINK ORDER BY 1
---#74@CCustomProperties.17 ModifyCustomObjectView: per table pair of the session table {0} (CUSTOM_OBJECT_TABLES: OBJECT_TYPE, TABLE_NAME, TABLE_NAME_REV, loaded just before) that stands in the database, the part of the view (QUERY) and of the revision view (QUERY_REV): OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO and every custom field column of the tables (NULL where a table lacks it), so that the parts UNION ALL
+--#74@CCustomProperties.GetCustomObjectTableName ModifyCustomObjectView: per table pair of the session table {0} (CUSTOM_OBJECT_TABLES: OBJECT_TYPE, TABLE_NAME, TABLE_NAME_REV, loaded just before) that stands in the database, the part of the view (QUERY) and of the revision view (QUERY_REV): OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO and every custom field column of the tables (NULL where a table lacks it), so that the parts UNION ALL
 WITH T AS (SELECT DISTINCT ON (lower(O.TABLE_NAME)) O.OBJECT_TYPE, lower(O.TABLE_NAME) AS TNAME, lower(O.TABLE_NAME_REV) AS RNAME FROM CUSTOM_OBJECT_TABLES O
            WHERE EXISTS (SELECT 1 FROM information_schema.tables I WHERE I.table_name = lower(O.TABLE_NAME)) AND EXISTS (SELECT 1 FROM information_schema.tables I WHERE I.table_name = lower(O.TABLE_NAME_REV))
            ORDER BY lower(O.TABLE_NAME), O.OBJECT_TYPE),
@@ -844,7 +844,7 @@ WITH T AS (SELECT DISTINCT ON (lower(O.TABLE_NAME)) O.OBJECT_TYPE, lower(O.TABLE
                   || coalesce((SELECT string_agg(', ' || CASE WHEN EXISTS (SELECT 1 FROM C WHERE C.table_name = P.TABLE_NAME AND C.column_name = F.column_name) THEN F.column_name ELSE 'NULL AS ' || F.column_name END, '' ORDER BY F.column_name) FROM F), '')
                   || ' FROM ' || P.TABLE_NAME AS QUERY FROM P)
 SELECT A.OBJECT_TYPE, A.QUERY, B.QUERY AS QUERY_REV FROM Q A JOIN Q B ON B.OBJECT_TYPE = A.OBJECT_TYPE AND B.SEQ = 1 WHERE A.SEQ = 0 ORDER BY A.OBJECT_TYPE
---#75@CCustomProperties.17 ModifyCustomObjectView: whether the view {0} stands (VIEW_EXISTS 1 or 0)
+--#75@CCustomProperties.GetCustomObjectTableName ModifyCustomObjectView: whether the view {0} stands (VIEW_EXISTS 1 or 0)
 SELECT CASE WHEN EXISTS (SELECT 1 FROM information_schema.views WHERE table_name = lower('{0}')) THEN 1 ELSE 0 END AS VIEW_EXISTS
 --#14@CProjects.38 ManageTranstype (IU_UPD_ORDER_TRANSMITTAL_TYPES): sets {0} (a SET list) on transmittal type {1} of project {2}
 UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE TRANS_TYPE_CODE = '{1}' AND ORDER_ID = {2}

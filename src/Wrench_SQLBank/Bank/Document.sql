@@ -330,7 +330,7 @@ DELETE FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0}
 DELETE FROM CORRESPONDENCE_EXT_RECIPIENTS WHERE CORR_ID = {0} OR CORR_ID = {1}
 --#2065@CDocument.33 DeLinkCorrespondence: the address-book rows kept for correspondence {0} (object type 146, a correspondence) removed
 DELETE FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = 146 AND OBJECT_ID = '{0}'
---#1@CCustomProperties.8 ValidateSaveCustomProperties: document {0} as DOC_INFO keeps it (the caller keeps its genealogy node, current revision and project)
+--#1@CCustomProperties.ValidateSaveCustomProperties ValidateSaveCustomProperties: document {0} as DOC_INFO keeps it (the caller keeps its genealogy node, current revision and project)
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 --#15@CDocument.64 CopyFromVault (ReplicaUpdate): the state of a file's replica on a server ({0} set statement, {1} FILE_ID, {2} SERVER_ID)
 UPDATE FILE_REPLICA SET {0} WHERE FILE_ID = {1} AND SERVER_ID = {2}
