@@ -3627,9 +3627,9 @@ ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RUN_ID integer, ADD COLUMN 
 -- Document change notices (CWorkflow.ValidateCustomProperties names DCN_MST, CDocument.94 DCN_OBJECTS) as GetUsageInformation reads them (Document #91)
 CREATE TABLE IF NOT EXISTS DCN_MST (DCN_ID integer PRIMARY KEY, DCN_REF_NO varchar(200), STATUS integer);
 CREATE TABLE IF NOT EXISTS DCN_OBJECTS (DCN_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
--- Job 45 NotifySnag (CDefectManagement.51): when a closed or cancelled snag was notified
+-- Job 45 NotifySnag (CDefectManagement.NotifySnag): when a closed or cancelled snag was notified
 ALTER TABLE SNAG_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_SENT_ON timestamp;
--- Job 46 NotifyIssue (CDefectManagement.52): when an issue was notified
+-- Job 46 NotifyIssue (CDefectManagement.NotifyIssue): when an issue was notified
 ALTER TABLE ISSUE_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_SENT_ON timestamp;
 -- job 19 ManageLifecycle: the check lists, their failure causes and movements, and the control lists of a project's lifecycle status (removed with it)
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CHKLIST (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CChangeManagement.GetNextId.cs, CChecklist.RemoveAllExistingCustomPropertyColumnNames.cs, CDefectManagement.10.cs and others.
+    /// Names and numbers read by CChangeManagement.GetNextId.cs, CChecklist.RemoveAllExistingCustomPropertyColumnNames.cs, CDefectManagement.UpdateIssueGroup.cs and others.
     /// </summary>
     public static class CMessageBank
     {

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CDefectManagement.47.cs.
+    /// Names and numbers read by CDefectManagement.GetOriginWiseNCRStatusCount.cs.
     /// </summary>
     public static class CNCRMgmtMsgCodes
     {

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CDefectManagement.3.cs.
+    /// Names and numbers read by CDefectManagement.CreateSnagGroup.cs.
     /// </summary>
     public static class EnumMessages
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CDefectManagement.7.cs.
+    /// Names and numbers read by CDefectManagement.GetSnagGroupList.cs.
     /// </summary>
     public enum CDefectSQLSet
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CDefectManagement.47.cs.
+    /// Names and numbers read by CDefectManagement.GetOriginWiseNCRStatusCount.cs.
     /// </summary>
     public static class CNCRMgmtSQLCodes
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CDefectManagement.51.cs.
+    /// Names and numbers read by CDefectManagement.NotifySnag.cs.
     /// </summary>
     public static class SubVersionSql
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Common numbers read by CDefectManagement.19.cs.
+    /// Common numbers read by CDefectManagement.ValidateCreateSnag.cs.
     /// </summary>
     public static class CConstantCommon
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDefectManagement.15.cs.
+    /// Names and numbers read by CDefectManagement.ValidateUpdateNCRGroup.cs.
     /// </summary>
     public static class CDefectManagementDefinitions
     {

@@ -698,7 +698,7 @@ namespace Wrench_Shared
         /// <summary>BOOLEAN values as the callers name them; spellings of one name are aliases.</summary>
         public enum BOOLEAN
         {
-            // CDefectManagement.19 filters the same IS_MANDATORY/IS_OBSOLETE columns with 1 and 0.
+            // CDefectManagement.ValidateCreateSnag filters the same IS_MANDATORY/IS_OBSOLETE columns with 1 and 0.
             FALSE = 0,
             TRUE = 1,
         }

@@ -379,7 +379,7 @@ namespace Wrench_Shared
             GetCustomClassCharLinkProperties = 106,
             UpdateCustomCharClassLink = 107,
         }
-        /// <summary>ModulesSql: the names the callers read (CDefectManagement.11.cs).</summary>
+        /// <summary>ModulesSql: the names the callers read (CDefectManagement.GetIssueGroupDetails.cs).</summary>
         public enum ModulesSql
         {
             RemoveIssueGroup = 1,
@@ -517,7 +517,7 @@ namespace Wrench_Shared
         {
             Manual = 1,
         }
-        /// <summary>ADDRESS_TYPE: the names the callers read (CDefectManagement.22.cs).</summary>
+        /// <summary>ADDRESS_TYPE: the names the callers read (CDefectManagement.UpdateSnag.cs).</summary>
         public enum ADDRESS_TYPE
         {
             TO = 1,
@@ -543,7 +543,7 @@ namespace Wrench_Shared
             PropMasterGrp = 4,
             UserNotFound = 5,
         }
-        /// <summary>SnagsStatus: the names the callers read (CDefectManagement.51.cs).</summary>
+        /// <summary>SnagsStatus: the names the callers read (CDefectManagement.NotifySnag.cs).</summary>
         public enum SnagsStatus
         {
             Closed = 5,
@@ -643,19 +643,19 @@ namespace Wrench_Shared
             PopulateCharMasterDetails = 1,
             PopulateCharMastersFilterProperties = 2,
         }
-        /// <summary>ExtMailOperations: the names the callers read (CDefectManagement.22.cs).</summary>
+        /// <summary>ExtMailOperations: the names the callers read (CDefectManagement.UpdateSnag.cs).</summary>
         public enum ExtMailOperations
         {
             SNAGS_BY_USERS = 1,
         }
-        /// <summary>ExtMailSubOperations: the names the callers read (CDefectManagement.22.cs).</summary>
+        /// <summary>ExtMailSubOperations: the names the callers read (CDefectManagement.UpdateSnag.cs).</summary>
         public enum ExtMailSubOperations
         {
             CLOSURE_USER = 1,
             DEFECT_BY_USER = 2,
             NOTIFICATION_USER = 3,
         }
-        /// <summary>ExternalEmailTypes: the names the callers read (CDefectManagement.22.cs).</summary>
+        /// <summary>ExternalEmailTypes: the names the callers read (CDefectManagement.UpdateSnag.cs).</summary>
         public enum ExternalEmailTypes
         {
             SNAG_CLOSURE_PENDING = 1,

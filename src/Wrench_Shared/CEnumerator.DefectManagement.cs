@@ -156,14 +156,14 @@ namespace Wrench_Shared
             /// <summary>ImageOperation values as the callers name them; spellings of one name are aliases.</summary>
             public enum ImageOperation
             {
-                // CreateSnag hands its stored images to ProcessSnag, which relinks an image to the log row at 17 (CDefectManagement.28),
-                // as CreateNCR passes 17 (CDefectManagement.40); any other value inserts each image again as a step's.
+                // CreateSnag hands its stored images to ProcessSnag, which relinks an image to the log row at 17 (CDefectManagement.ProcessSnag),
+                // as CreateNCR passes 17 (CDefectManagement.CreateNCR); any other value inserts each image again as a step's.
                 Snag_Creation = 17,
             }
             /// <summary>ImageType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ImageType
             {
-                // The defect's own images are 1 (UpdateSnag stores 1, CDefectManagement.22); a step's are 2 (ProcessSnag).
+                // The defect's own images are 1 (UpdateSnag stores 1, CDefectManagement.UpdateSnag); a step's are 2 (ProcessSnag).
                 BaseImage = 1,
                 Original = BaseImage,
             }
@@ -315,7 +315,7 @@ namespace Wrench_Shared
                 ADD_TASK = 7,
                 Create = 8,
                 CreateSnag = 9,
-                // CreateIssue hands its stored images to ProcessIssue, which relinks an image to the log row at 17 (CDefectManagement.38),
+                // CreateIssue hands its stored images to ProcessIssue, which relinks an image to the log row at 17 (CDefectManagement.ProcessIssue),
                 // as CreateNCR passes 17; any other value inserts each image again as a step's.
                 IssueImageUpload = 17,
                 LogGenericMessage = 11,

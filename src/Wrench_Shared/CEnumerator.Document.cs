@@ -924,7 +924,7 @@ namespace Wrench_Shared
             /// <summary>IssueImageType values as the callers name them; spellings of one name are aliases.</summary>
             public enum IssueImageType
             {
-                // An issue's own images are 1, as UpdateIssue adds them (ImageType.BaseImage, CDefectManagement.31); a step's are 2 (ProcessIssue).
+                // An issue's own images are 1, as UpdateIssue adds them (ImageType.BaseImage, CDefectManagement.UpdateIssue); a step's are 2 (ProcessIssue).
                 BeforeCorrection = 1,
                 AfterCorrection = 2,
             }

@@ -403,7 +403,7 @@ namespace Wrench_Shared
             /// <summary>IssueStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum IssueStatus
             {
-                /// <summary>CDefectManagement.52 (NotifyIssue) reads Submitted as 1; an approved issue is open, 2 (GetStatusMessage).</summary>
+                /// <summary>CDefectManagement.NotifyIssue (NotifyIssue) reads Submitted as 1; an approved issue is open, 2 (GetStatusMessage).</summary>
                 Submitted = 1,
                 Approved = 2,
             }

@@ -680,7 +680,7 @@ namespace Wrench_Shared
                 SEND = 3,
                 Send = SEND,
                 SendFromLogin = 4,
-                SendFromPlatform = (int)ExternalMailType.INTERNAL, // CDefectManagement.52 saves the issue mails under this EXT_MAIL_TYPE and then queues them for the external send itself, as CDocument.96 does with INTERNAL's
+                SendFromPlatform = (int)ExternalMailType.INTERNAL, // CDefectManagement.NotifyIssue saves the issue mails under this EXT_MAIL_TYPE and then queues them for the external send itself, as CDocument.96 does with INTERNAL's
             }
             /// <summary>MailPriority values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailPriority
@@ -749,7 +749,7 @@ namespace Wrench_Shared
             public enum MailType
             {
                 Email = 1,
-                InApp = (int)ExternalMailType.INTERNAL, // CDefectManagement.51 saves the snag mails under this EXT_MAIL_TYPE and then queues them for the external send (Email) itself
+                InApp = (int)ExternalMailType.INTERNAL, // CDefectManagement.NotifySnag saves the snag mails under this EXT_MAIL_TYPE and then queues them for the external send (Email) itself
                 Mail = 3,
                 None = 0,
                 Ticked = 4,
@@ -877,7 +877,7 @@ namespace Wrench_Shared
                 frame = 25,
                 GetloginNames = 26,
                 GS_MAIL_ADD = 27,
-                INSERT = ADD, // GetInputSchema(INSERT) callers (CMail.24, CMail.27, CMeeting.24) fill the internal-mail schema; CMeeting.31 and CDefectManagement.22 hand framed mails on
+                INSERT = ADD, // GetInputSchema(INSERT) callers (CMail.24, CMail.27, CMeeting.24) fill the internal-mail schema; CMeeting.31 and CDefectManagement.UpdateSnag hand framed mails on
                 Insert = INSERT,
                 InsertMail = 29,
                 INTERNAL_MAIL = 31,
@@ -934,7 +934,7 @@ namespace Wrench_Shared
                 SendBulkCalendarInvite = 79,
                 SendEcsMailRequest = 80,
                 SendingMail = 81,
-                SendMail = INTERNAL_MAIL, // the framers (CMail.30/.41/.45, CWorkflow.IsWFDocumentFileUploaded) fill its schema as the internal mail's, and CDelegation, CRiskManagement.19, CTimeSheet.26, CChangeManagement.AcceptRequest hand the framed mails on under it (CDefectManagement.51's send of saved snag mails names SendMailAsMailBeeEmail, as .52's of issue mails)
+                SendMail = INTERNAL_MAIL, // the framers (CMail.30/.41/.45, CWorkflow.IsWFDocumentFileUploaded) fill its schema as the internal mail's, and CDelegation, CRiskManagement.19, CTimeSheet.26, CChangeManagement.AcceptRequest hand the framed mails on under it (CDefectManagement.NotifySnag's send of saved snag mails names SendMailAsMailBeeEmail, as .52's of issue mails)
                 SendMailAsMailBeeEmail = EXTERNAL_MAIL, // CDefectManagement.NotifyIssue sends the saved mails by MAIL_ID, SEND_RECEIVE and EXT_MAIL_TYPE, the external-mail schema
                 SendMailAsMailBeeObject = INTERNAL_MAIL, // CDefectManagement.NotifyIssue saves the mails CMail.NotifyIssue framed in the SingleMail schema under this name
                 SendMailRequest = 86,

@@ -456,7 +456,7 @@ namespace Wrench_Shared
             NOTCOMPLETED = Failure,
             NOT_CONSTRUCTED = Failure,
             NotDefined = None,
-            NOT_DEFINED_YET = Failure, // CDefectManagement.10 (its only user) returns it for each refusal of UpdateIssueGroup and ValidateRemoveIssueGroup, whose caller tests Failure
+            NOT_DEFINED_YET = Failure, // CDefectManagement.UpdateIssueGroup (its only user) returns it for each refusal of UpdateIssueGroup and ValidateRemoveIssueGroup, whose caller tests Failure
             NotExecuted = Failure,
             NOTFOUND = NoData,
             NotFound = Failure,

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDefectManagement.52.cs.
+    /// Names and numbers read by CDefectManagement.NotifyIssue.cs.
     /// </summary>
     public enum CIssue
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CCost.ValidateCreateCommitment.cs, CDefectManagement.24.cs.
+    /// Names and numbers read by CCost.ValidateCreateCommitment.cs, CDefectManagement.GetSnagDetails.cs.
     /// </summary>
     public static class CModules
     {

@@ -470,7 +470,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDefects.UpdateSnag(new Snaglist { snagHeader = new SnagHeader { SNAG_ID = oSnag.snagHeader.SNAG_ID, SNAG_DESCRIPTION = "" } }));
             Assert.Equal(new[] { "Give the description of the snag." }, oBaton.Messages.Select(m => m.Message));
 
-            // The second snag's parent task must be a task of the order's WBS (TASK #1@CDefectManagement.19): one that is not is refused.
+            // The second snag's parent task must be a task of the order's WBS (TASK #1@CDefectManagement.ValidateCreateSnag): one that is not is refused.
             int iParentTask = PlanningTests.TaskOfTheOrder(oBaton, iOrderId, 25006, 25007, 25010, "Handrails");
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.CreateSnag(new Snaglist { snagHeader = new SnagHeader { ORDER_ID = iOrderId, SNAG_REF_NO = "SN-9", SNAG_DESCRIPTION = "Loose rail", ORIGIN_ID = 25000, APPROVER = oBaton.iUserId, PARENT_TASK_ID = int.MaxValue } }));
@@ -614,7 +614,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The snag group does not exist." }, oBaton.Messages.Select(m => m.Message));
 
             // RemoveSnagGroup asks full snag list access, the Delete right on snag objects: refused without it; with it the group
-            // and its users are removed (DEFECTMANAGEMENT #5-#8@CDefectManagement.6) and the renamed group stays.
+            // and its users are removed (DEFECTMANAGEMENT #5-#8@CDefectManagement.GetSnagGroupDetails) and the renamed group stays.
             SnagGroup oGone = new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = iOrderId, GROUP_NAME = "Level 3 finishes", ORIGIN_ID = 67626 },
                 snagGroupResolveUsers = new List<SnagGroupResolveUser> { new SnagGroupResolveUser { USER_ID = oBaton.iUserId } } };
             Assert.True(oDefects.CreateSnagGroup(oGone) == ReturnCode.Success, Messages(oBaton));

@@ -281,7 +281,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.CreateNCR(new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-4", NCR_DESCRIPTION = "Spalled corner", ORIGIN_ID = 32100, DEFECT_CATEGORY_ID = 32101 } }));
             Assert.Contains("The defect category of the NCR does not exist.", oBaton.Messages.Select(m => m.Message));
-            // An NCR's parent task must be a task of the order's WBS (ECHARTS #2@CDefectManagement.39): one that is not is refused, one that is is read back.
+            // An NCR's parent task must be a task of the order's WBS (ECHARTS #2@CDefectManagement.ValidateCreateNCR): one that is not is refused, one that is is read back.
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDefects.CreateNCR(new NCRList { PROCESS_ID = 1, nCRHeader = new NCRHeader { ORDER_ID = iOrderId, NCR_TYPE_ID = iQuality, NCR_REF_NO = "NCR-5", NCR_DESCRIPTION = "Cold joint", ORIGIN_ID = 32100, DEFECT_CATEGORY_ID = 32100, PARENT_TASK_ID = int.MaxValue } }));
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT COUNT(*) FROM NCR_HDR WHERE NCR_REF_NO = 'NCR-5' AND ORDER_ID = {0}", iOrderId.ToString())));

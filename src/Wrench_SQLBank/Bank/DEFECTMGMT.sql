@@ -23,20 +23,20 @@ SELECT * FROM (SELECT P.ISSUE_PROCESS_ID, P.ISSUE_ID, P.USER_ID, U.LOGIN_NAME, U
 WHERE ISSUE_ID IN ({0}) {1} ORDER BY ISSUE_PROCESS_ID DESC
 --#2 GET_NCR_LOCAL_RELAXED (CDefectManagement.ValidateUpdateNCR): the stored status, creator, approver, order and type of NCR {0}
 SELECT NCR_STATUS, CREATED_BY, APPROVER, ORDER_ID, NCR_TYPE_ID FROM NCR_HDR WHERE NCR_ID = {0}
---#27@CDefectManagement.33 (CDefectManagement.GetIssueDetails IMAGES): the images of issues {0} and of their status changes, with their files and thumbnails, filter {1}; the caller keeps its own field list and orders by FILE_UPLOADED_ON
+--#27@CDefectManagement.GetIssueDetails (CDefectManagement.GetIssueDetails IMAGES): the images of issues {0} and of their status changes, with their files and thumbnails, filter {1}; the caller keeps its own field list and orders by FILE_UPLOADED_ON
 SELECT * FROM (SELECT M.ISSUE_ID, M.FILE_ID, M.IMAGE_TYPE, F.UPLOADED_BY, F.FILE_UPLOADED_ON, F.ORIGINAL_F_NAME, U.USER_NAME AS UPLOADED_BY_USER, T.BASE64_STRING,
     F.GPS_LOCATION, F.GPS_ALTITUDE, F.GPS_LONGITUDE, F.GPS_LATITUDE, M.ISSUE_PROCESS_ID, F.IS_DELETED, P.IS_ACTIVE
     FROM ISSUE_IMAGES M LEFT JOIN FILE_INDEX F ON F.FILE_ID = M.FILE_ID LEFT JOIN USER_MSTR U ON U.USER_ID = F.UPLOADED_BY
     LEFT JOIN FILE_THUMBNAIL_INDEX T ON T.FILE_ID = M.FILE_ID LEFT JOIN ISSUE_PROCESS_LOG P ON P.ISSUE_PROCESS_ID = M.ISSUE_PROCESS_ID) IMAGES
 WHERE ISSUE_ID IN ({0}) {1}
---#29@CDefectManagement.33 (CDefectManagement.GetIssueDetails FILES): the files attached to issues {0}, filter {1}
+--#29@CDefectManagement.GetIssueDetails (CDefectManagement.GetIssueDetails FILES): the files attached to issues {0}, filter {1}
 SELECT * FROM (SELECT L.ISSUE_ID, L.FILE_ID, F.ORIGINAL_F_NAME, F.FILE_TYPE, F.UPLOADED_BY, U.USER_NAME AS UPLOADED_BY_USER, F.FILE_UPLOADED_ON
     FROM ISSUE_FILES L LEFT JOIN FILE_INDEX F ON F.FILE_ID = L.FILE_ID LEFT JOIN USER_MSTR U ON U.USER_ID = F.UPLOADED_BY) FILES
 WHERE ISSUE_ID IN ({0}) {1}
---#58@CDefectManagement.33 Task_37 (CDefectManagement.GetIssueDetails TASKS): the tasks linked with issues {0}, filter {1}
+--#58@CDefectManagement.GetIssueDetails Task_37 (CDefectManagement.GetIssueDetails TASKS): the tasks linked with issues {0}, filter {1}
 SELECT * FROM (SELECT L.ISSUE_ID, L.TASK_ID, W.TASK_CODE, W.TASK_NAME, W.WBS_ID FROM ISSUE_TASKS L LEFT JOIN WBS_DETAILS W ON W.TASK_ID = L.TASK_ID) TASKS
 WHERE ISSUE_ID IN ({0}) {1}
---#2@CDefectManagement.53 SelectNCRNotifyInfo (CDefectManagement.NotifyNCR): the NCRs {0} (a comma list of NCR_ID) with their approver, status and notification status; ids that match no NCR drop out
+--#2@CDefectManagement.NotifyNCR SelectNCRNotifyInfo (CDefectManagement.NotifyNCR): the NCRs {0} (a comma list of NCR_ID) with their approver, status and notification status; ids that match no NCR drop out
 SELECT NCR_ID, APPROVER, NCR_STATUS, NOTIFICATION_STATUS FROM NCR_HDR WHERE NCR_ID IN ({0}) ORDER BY NCR_ID
 --#5 NCR_CLOSURE_USERS_CHECK (CDefectManagement.ValidateUpdateNCR, read as COUNT): how many of the users {0} (a comma list of USER_ID) are closure users of NCR {1} already
 SELECT COUNT(*) AS "COUNT" FROM NCR_CLOSURE_USERS WHERE USER_ID IN ({0}) AND NCR_ID = {1}

@@ -65,9 +65,9 @@ SELECT * FROM (SELECT WBS_TASK_GROUP_BOOKING_ID AS BOOKING_ID, GROUP_DISTRIBUTIO
 UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, RESOURCE_DISTRIBUTION_ID, SL_NO, DISTRIBUTION_DATE, BUDGETED_DURATION, FORECAST_DURATION FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION) D WHERE D.BOOKING_ID = {0} ORDER BY D.SL_NO
 --#146 the details of task {0} its workflow resources are read from (CWorkflow.GetWFResources: ORDER_ID its project's, SYSTEM_ID, AREACODE_ID, DOC_GENO_KEY, TASK_REVNO)
 SELECT D.TASK_ID, H.ORDER_ID, D.SYSTEM_ID, D.AREACODE_ID, D.DOC_GENO_KEY, D.TASK_REVNO FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE D.TASK_ID = {0}
---#1@CDefectManagement.19 VALIDATE_SNAG_PARENT_TASK (ValidateCreateSnag): how many of the tasks {1} (an id, or ids comma separated) are tasks of the WBSs of order {0} (CNT); {2} the caller's mode, 1 for the snag's parent task, 0 for its tasks, which both count so
+--#1@CDefectManagement.ValidateCreateSnag VALIDATE_SNAG_PARENT_TASK (ValidateCreateSnag): how many of the tasks {1} (an id, or ids comma separated) are tasks of the WBSs of order {0} (CNT); {2} the caller's mode, 1 for the snag's parent task, 0 for its tasks, which both count so
 SELECT COUNT(*) AS CNT FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND D.TASK_ID IN ({1})
---#2@CDefectManagement.19 VALIDATE_SNAG_TASK (ValidateCreateSnag): how many of the tasks {1} (ids, comma separated) are tasks under the parent task {0} (CNT)
+--#2@CDefectManagement.ValidateCreateSnag VALIDATE_SNAG_TASK (ValidateCreateSnag): how many of the tasks {1} (ids, comma separated) are tasks under the parent task {0} (CNT)
 SELECT COUNT(*) AS CNT FROM WBS_DETAILS WHERE PARENT_ID = {0} AND TASK_ID IN ({1})
 --#1@CWorkBreakdownStructure.30 AttachRelatedItem UpdateTaskTemplateForAllProcesses: no table holds a task's templates of processes ({0} TASK_ID): changes nothing
 SELECT {0}::integer AS TASK_ID WHERE false

@@ -485,7 +485,7 @@ namespace PelvaNix
                     CEnumerator.ReturnCode retVal = oCCustomProperties.ValidateSaveCustomProperties(ref oDataSetCustProp);
 
                     // A refusal stops the method here: ValidateSaveCustomProperties refuses with Fail, never
-                    // EXCEPTION, compared as ValidateUpdateSnag (CDefectManagement.21) does
+                    // EXCEPTION, compared as ValidateUpdateSnag (CDefectManagement.ValidateUpdateSnag) does
                     if (retVal == CEnumerator.ReturnCode.Error)
                     {
                         return nRetVal;

@@ -73,7 +73,7 @@ namespace PelvaNix
                 }
                 loParms = new DataSet();
                 CSQLManager.MakeParm(ref loParms, "USER_ID", CEnumerator.DBManager.DataTypes.INTEGER, moBaton.iUserId.ToString(), CEnumerator.DBManager.DBOperators.EQUAL_TO);
-                // GetFieldValue answers Failure when no row matches, as CDefectManagement.25/26/45 compare for the same read (NoRecordsFound is NoData).
+                // GetFieldValue answers Failure when no row matches, as CDefectManagement.GetSnagList/26/45 compare for the same read (NoRecordsFound is NoData).
                 if (oDBManager.GetFieldValue("USER_MSTR", "ORIGIN_CODE", ref lsOriginCode, loParms) == CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZ_LOGIC_NCR_MANAGEMENT,

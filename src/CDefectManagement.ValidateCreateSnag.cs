@@ -590,7 +590,7 @@ namespace PelvaNix
                     // ref to the validator.
                     inputDs.AcceptChanges();
                     // The validator's own messages are kept and this method returns at once.
-                    // ValidateSaveCustomProperties refuses with Fail, never NONE: compared as ValidateUpdateSnag (CDefectManagement.21) does
+                    // ValidateSaveCustomProperties refuses with Fail, never NONE: compared as ValidateUpdateSnag (CDefectManagement.ValidateUpdateSnag) does
                     if (oCustomProp.ValidateSaveCustomProperties(ref inputDs) == CEnumerator.ReturnCode.Error)
                     {
                         return tRetValue;
