@@ -1426,7 +1426,7 @@ CREATE TABLE IF NOT EXISTS FILE_INDEX (FILE_ID integer PRIMARY KEY, VAULT_PATH v
 ALTER TABLE CUSTOM_CLASS_CHAR_MSTR ADD COLUMN IF NOT EXISTS CHAR_FIELD varchar(200);
 CREATE TABLE IF NOT EXISTS CUSTOM_OBJECT_CHAR_LOV_VALUES (OBJECT_TYPE integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer NOT NULL DEFAULT 0, CHAR_ID integer NOT NULL, LOV_ID integer, CHAR_VALUE text);
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS PROJ_MANDATORY integer NOT NULL DEFAULT 0;
--- Job 31: whether a node's correspondence keeps to its sender's origin (CDocument.50, CMaster.63).
+-- Job 31: whether a node's correspondence keeps to its sender's origin (CDocument.ValidateDocumentProperties, CMaster.63).
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS RESTRICT_CORRES_TO_SAME_ORGIN integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS AUTO_GEN_STATUS (TEMPLATE_ID integer, GENERATED_NO varchar(200), OBJECT_TYPE integer, OBJECT_ID varchar(50), IS_USED varchar(1) NOT NULL DEFAULT '0',
     IS_DELETED varchar(1) NOT NULL DEFAULT '0', WRENCH_GEN_NO varchar(1000), WRENCH_BLOCK_ID varchar(1000));
@@ -2463,7 +2463,7 @@ CREATE TABLE IF NOT EXISTS NGEN_NUMBER_DETAILS (TEMPLATE_ID integer NOT NULL, GE
     WRENCH_GEN_NO varchar(400), WRENCH_BLOCK_ID varchar(400), OBJECT_TYPE integer, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
 -- Job 11: a revision series says whether its revisions carry a minor number and keeps its highest internal revision number.
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS USE_MINOR integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS MAX_INTERNAL_REV_NO integer;
--- Job 28: DESCR is the series name under the first commit's name (CDocument.35 logs it for an edit of REV_SERIES_ID, CProjects.86 and CUtility.49 read it).
+-- Job 28: DESCR is the series name under the first commit's name (CDocument.ManageLog logs it for an edit of REV_SERIES_ID, CProjects.86 and CUtility.49 read it).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS DESCR varchar(200) GENERATED ALWAYS AS (REV_SERIES_NAME) STORED;
 -- Job 11: a series documents take (a life-cycle status names only such a series: CMaster.4/.5 count it with IS_DOC_SERIES 1).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS IS_DOC_SERIES integer NOT NULL DEFAULT 0;
@@ -3149,10 +3149,10 @@ CREATE TABLE IF NOT EXISTS CUSTOM_UI_VIEW_USERS (CUST_UI_VIEW_ID integer NOT NUL
 CREATE TABLE IF NOT EXISTS CUSTOM_UI_VIEW_GROUPS (CUST_UI_VIEW_ID integer NOT NULL, GROUP_CODE integer NOT NULL);
 CREATE TABLE IF NOT EXISTS CUSTOM_UI_VIEW_FILES (CUST_UI_VIEW_ID integer NOT NULL, FILE_ID integer NOT NULL);
 -- The rights checks of job 3: a measurement sheet's project (CheckJointMeasurementSheetObjectSecurity) and whether only a
--- comment's creator may change its attachments (CheckCommentManageSecurity, CDocument.17; 1 = only the creator).
+-- comment's creator may change its attachments (CheckCommentManageSecurity, CDocument.ValidateCheckin; 1 = only the creator).
 ALTER TABLE JMS_HDR ADD COLUMN IF NOT EXISTS ORDER_ID integer;
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ONLY_CREATOR_CAN_MODIFY_ATTACHMENT integer NOT NULL DEFAULT 0;
--- The document types a genealogy node's review stages ask for in response (CheckCommentManageSecurity, CDocument.30).
+-- The document types a genealogy node's review stages ask for in response (CheckCommentManageSecurity, CDocument.ValidateDeleteAssoDocument).
 CREATE TABLE IF NOT EXISTS DP_LEVEL_STAGE_RES_DOC_TYPES (GENO_KEY integer NOT NULL, DOC_TYPE integer NOT NULL);
 -- Job 15: the mails of a workflow team's stage moves (CUtility.AddMailMappingDetails / RemoveMailMappingDetails): one
 -- mapping per team, object type, source and destination stage, response and mail type, with the mail fields
@@ -3238,7 +3238,7 @@ CREATE TABLE IF NOT EXISTS CHECKLIST_TRIGGER_REMINDER (CHECKLIST_TRIGGER_ID inte
 CREATE TABLE IF NOT EXISTS CHECKLIST_TRIGGER_ATTACHMENTS (TRIGGER_ATTACHMENTS_ID integer PRIMARY KEY, CHECKLIST_TRIGGER_ID integer NOT NULL, CHECKLIST_ITEM_ID integer, FILE_ID integer,
     ATTACHED_BY integer, ATTACHED_ON timestamp);
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CHKLST_TOBE_COMPLETED integer NOT NULL DEFAULT 0;
--- The internal recipients of a correspondence, as AddDocument writes them (CDocument.14) and SaveAsDocument copies them.
+-- The internal recipients of a correspondence, as AddDocument writes them (CDocument.AddDocument) and SaveAsDocument copies them.
 CREATE TABLE IF NOT EXISTS CORRESPONDENCE_RECIPIENTS (CORR_ID integer NOT NULL, SL_NO integer, RECIPIENTS varchar(400), RECIPIENTS_TYPE integer, READ_STATUS integer NOT NULL DEFAULT 0, GROUP_ID integer, GROUP_TYPE integer);
 -- Job 49: cost baselines (CCost.CreateBaseline, GetBaselines, GetBaselineDetails, GetBaselineItemDetails): the header and
 -- what CostManagement SQLs 3001-3008 freeze of an order's budget line items, their amounts, distribution and payment terms.
@@ -3489,7 +3489,7 @@ CREATE TABLE IF NOT EXISTS RISK_ACTION_NOTIFICATION (RISK_ACTION_ID integer NOT 
 CREATE TABLE IF NOT EXISTS RISK_REGISTER_RESPONSE_DTL (RISK_REGISTER_RESPONSE_ID integer PRIMARY KEY, RISK_ID integer NOT NULL, RISK_RESPONSE varchar(4000), RISK_STATUS integer,
     CLOSED_BY integer, CLOSED_ON timestamp, CREATED_ON timestamp, LAST_EDITED_ON timestamp);
 ALTER TABLE RISK_ACTIONEE ADD COLUMN IF NOT EXISTS RISK_ACTIONEE_STATUS integer;
--- Job 35: files being uploaded for an object (CDocument.77 writes them; a transmittal is not released while one is in process)
+-- Job 35: files being uploaded for an object (CDocument.UpdateUploadDetails writes them; a transmittal is not released while one is in process)
 CREATE TABLE IF NOT EXISTS UPLOAD_DETAILS (FILE_UPLOAD_ID integer, OBJECT_ID integer, OBJECT_TYPE integer, STATUS integer, LOGIN_NAME varchar(100),
     FILE_NAME varchar(1000), ORIGINAL_F_NAME varchar(1000), SERVER_ID integer, UPLOADED_ON timestamp);
 -- Job 34: whether documents are shown only to the users they are visible to (MakeQueryCreation of CSearch reads it; 0 off)
@@ -3529,7 +3529,7 @@ CREATE TABLE IF NOT EXISTS BUNDLE_DOC_DET (BUNDLE_ID integer, IDOC_ID integer NO
 -- The custom property rows of documents (GetCustomObjectTableName: a document, object type 0), as those of projects.
 CREATE TABLE IF NOT EXISTS CUSTOM_DOC_CHAR_DETAILS (OBJECT_ID integer NOT NULL, INT_REV_NO integer NOT NULL DEFAULT 0);
 CREATE TABLE IF NOT EXISTS CUSTOM_DOC_CHAR_DETAILS_REV (OBJECT_ID integer NOT NULL, INT_REV_NO integer NOT NULL DEFAULT 0);
--- Job 28 DeleteDocument removes its files through DeleteFile (FILE #2/#3, Document #6@CDocument.66): who deleted a file and
+-- Job 28 DeleteDocument removes its files through DeleteFile (FILE #2/#3, Document #6@CDocument.DeleteFile): who deleted a file and
 -- when, the recycle bin a deleted file is recorded in, the rows of FILE_INDEX_DEL_DTL, and whether files are deleted for good.
 ALTER TABLE FILE_INDEX ADD COLUMN IF NOT EXISTS DELETED_BY integer, ADD COLUMN IF NOT EXISTS DELETED_ON timestamp;
 CREATE TABLE IF NOT EXISTS FILE_RECYCLE_BIN (FILE_ID integer NOT NULL, SERVER_ID integer, MOVED_ON timestamp);
@@ -3624,7 +3624,7 @@ ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS FORCE_CLOSE_CC_STAGE_EXIT int
 ALTER TABLE WF_RUN ADD COLUMN IF NOT EXISTS ROUTING_ID integer;
 -- Job 38 RUN_ROUTE (IsTransmittalAvailableInStage): the workflow routing a transmittal is sent in.
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RUN_ID integer, ADD COLUMN IF NOT EXISTS ROUTING_ID integer;
--- Document change notices (CWorkflow.ValidateCustomProperties names DCN_MST, CDocument.94 DCN_OBJECTS) as GetUsageInformation reads them (Document #91)
+-- Document change notices (CWorkflow.ValidateCustomProperties names DCN_MST, CDocument.GetRevisionInfoBulkObsoleted DCN_OBJECTS) as GetUsageInformation reads them (Document #91)
 CREATE TABLE IF NOT EXISTS DCN_MST (DCN_ID integer PRIMARY KEY, DCN_REF_NO varchar(200), STATUS integer);
 CREATE TABLE IF NOT EXISTS DCN_OBJECTS (DCN_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
 -- Job 45 NotifySnag (CDefectManagement.NotifySnag): when a closed or cancelled snag was notified
@@ -3636,7 +3636,7 @@ CREATE TABLE IF NOT EXISTS ORDER_LCS_CHKLIST (ORDER_ID integer NOT NULL, STATUS_
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CHKLIST_FAILED_CAUSE (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CHKLIST_MVMNT (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CNTRL_LIST (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
--- Job 34 SearchDocument: whether a user with project security sees documents outside projects (COMMON #30063@CDocument.70)
+-- Job 34 SearchDocument: whether a user with project security sees documents outside projects (COMMON #30063@CDocument.BulkCopyFile)
 ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS SHOW_PROJ_INDEPENDENT_DOCS integer NOT NULL DEFAULT 0;
 -- Job 34 LogSearch: the criteria of a log search of each searchable object (WRENCH_WEBUI #17@CSearch.7)
 CREATE TABLE IF NOT EXISTS LOG_SEARCH_CRITERIA (LOG_SEARCH_CRITERIA_ID integer PRIMARY KEY, SEARCHABLE_OBJECT integer NOT NULL, SL_NO integer,
@@ -3784,11 +3784,11 @@ CREATE TABLE IF NOT EXISTS WBSGANTT_PLAN (
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS PLANNED_PERCENT numeric(18,4), ADD COLUMN IF NOT EXISTS BASELINE_PERCENT numeric(18,4);
 -- The user revision history that ValidateObsoleteRevision reads (its latest revision and its LCS code; a revision obsoleted)
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_USER_REV_NO integer, ADD COLUMN IF NOT EXISTS LCS_CODE varchar(50), ADD COLUMN IF NOT EXISTS OBSOLETED_ON timestamp;
--- Job 29: the status and user revision index and series an entry keeps (as the edits of CDocument.14/.61 write them), which
+-- Job 29: the status and user revision index and series an entry keeps (as the edits of CDocument.AddDocument/.UpdateDocument write them), which
 -- ObsoleteRevision gives back to the document, and who obsoleted it and why.
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS DOC_STATUS integer, ADD COLUMN IF NOT EXISTS USER_REV_NO_INDEX integer,
     ADD COLUMN IF NOT EXISTS USER_REV_SERIES_ID integer, ADD COLUMN IF NOT EXISTS OBSOLETED_USER_ID integer, ADD COLUMN IF NOT EXISTS OBSOLETED_REMARKS varchar(4000);
--- Jobs 27/28: what the edits of CDocument.14/.61 write besides into an entry: its life-cycle revision counter, the file and date of
+-- Jobs 27/28: what the edits of CDocument.AddDocument/.UpdateDocument write besides into an entry: its life-cycle revision counter, the file and date of
 -- the revision it records and the user revision's remarks.
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_LCS_REV_NO integer, ADD COLUMN IF NOT EXISTS FILE_ID integer, ADD COLUMN IF NOT EXISTS DOC_REVISED_ON timestamp,
     ADD COLUMN IF NOT EXISTS REVISION_REMARKS varchar(2000);
@@ -3916,7 +3916,7 @@ DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'nvarchar') THE
 -- back as Byte (PostgreSQL reports it as smallint). Job 48: ValidateManageRiskNotify reads NOTIFICATION_TYPE as Field<byte>.
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'tinyint') THEN CREATE DOMAIN tinyint AS smallint CHECK (VALUE BETWEEN 0 AND 255); END IF; END $$;
 ALTER TABLE RISK_ACTION_NOTIFICATION ALTER COLUMN NOTIFICATION_TYPE TYPE tinyint;
--- Job 31: the mail template a correspondence is sent with (Document #304@CDocument.96), the uniform correspondence mail setting SendCorrespondenceInternalMail reads, and the distribution option files AddDocument writes (#326).
+-- Job 31: the mail template a correspondence is sent with (Document #304@CDocument.SendCorrespondenceInternalMail), the uniform correspondence mail setting SendCorrespondenceInternalMail reads, and the distribution option files AddDocument writes (#326).
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS CORR_MAIL_TEMPLATE_ID integer;
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS UNIFORM_CORRESPONDENCE_MAIL integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS CORRESPONDENCE_DISTRIBUTION_OPTION_FILES (CORR_DISTRIBUTION_FILES_ID integer PRIMARY KEY, CORR_ID integer NOT NULL, DOC_TYPE integer, IDOC_ID integer,
@@ -4140,9 +4140,9 @@ ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS REGD_IDOC_ID integer, ADD COL
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS SPECTER_COUNT integer NOT NULL DEFAULT 0;
 -- Job 53: a tender vendor sent its submission reminder (CTender.ProcessTenderReminderNotification, BIZLOGIC #1007@CTender.36).
 ALTER TABLE TENDER_VENDORS ADD COLUMN IF NOT EXISTS REMINDER_MAIL_STATUS integer;
--- A correspondence's reply status, written by UpdateDocument (CDocument.61) and read by CDocument.57 and SaveAsDocument.
+-- A correspondence's reply status, written by UpdateDocument (CDocument.UpdateDocument) and read by CDocument.ValidateReplace and SaveAsDocument.
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS REPLY_STATUS integer;
--- Job 38: whether a routing entry went to the user's workspace, which CMail.15 filters a document's open routings on (SENT_TO_WS = 2) and the workspaces list (CDocument.34, CWorkBreakdownStructure.14)
+-- Job 38: whether a routing entry went to the user's workspace, which CMail.15 filters a document's open routings on (SENT_TO_WS = 2) and the workspaces list (CDocument.DeleteXrefFiles, CWorkBreakdownStructure.14)
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS SENT_TO_WS integer;
 -- Job 23: the mail events a WBS notification is kept for (ValidateUpdateWBS reads an event's OBJECT_TYPE; GetWBSDetails lists them)
 -- and a WBS's notification contents, written by UpdateWBS (CWorkBreakdownStructure.22) and read back by GetWBSDetails.
@@ -4150,7 +4150,7 @@ CREATE TABLE IF NOT EXISTS WBS_NOTIFICATION_EVENTS_MASTER (NOTIFICATION_EVENT_ID
 CREATE TABLE IF NOT EXISTS WBS_NOTIFICATION_CONTENTS (WBS_ID integer NOT NULL, MAIL_EVENT integer NOT NULL, MAIL_SUBJECT varchar(4000), MAIL_MESSAGE varchar(4000));
 -- Job 25: whether a task node asks a document task's number before the task is scheduled (CWorkBreakdownStructure.33/.56/.58 read it).
 ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS DOC_NO_REQ_SCHE integer NOT NULL DEFAULT 0;
--- Job 29: what a revise keeps of the revision it leaves (CDocument.20 writes PREV_* from BIZLOGIC #421).
+-- Job 29: what a revise keeps of the revision it leaves (CDocument.Revise writes PREV_* from BIZLOGIC #421).
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_INTR_STAT_ID integer, ADD COLUMN IF NOT EXISTS PREV_LCS_STATUS_ID integer, ADD COLUMN IF NOT EXISTS PREV_USER_REV_NO_VALUE varchar(50);
 -- Job 35: what a transmittal's release writes on its header (QMS #14/#12@CTransmittal.12).
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RELEASED_ON_SYS timestamp, ADD COLUMN IF NOT EXISTS HAS_TRANS_WF_RUN_STARTED integer NOT NULL DEFAULT 0;

@@ -4,7 +4,7 @@ namespace PelvaNix
     {
         #region Replication names
 
-        /// <summary>Tables the file replication reads (CDocument.10.cs, by name).</summary>
+        /// <summary>Tables the file replication reads (CDocument.ProcessReplicationRequests.cs, by name).</summary>
         public static class TableNames
         {
             public const string DENY_REPLICATION_SERVER = "DENY_REPLICATION_SERVER";
@@ -26,7 +26,7 @@ namespace PelvaNix
 
         #region Document types
 
-        /// <summary>Document types (DOC_TYPE) as CDocument.49.cs names them; the numbers of CEnumerator.Document.DocumentType.</summary>
+        /// <summary>Document types (DOC_TYPE) as CDocument.ValidateDataAddDocument.cs names them; the numbers of CEnumerator.Document.DocumentType.</summary>
         public enum Doc_Type
         {
             CORRESPONDENCE = Wrench_Shared.CEnumerator.Document.DocumentType.CORRESPONDENCE,

@@ -1519,7 +1519,7 @@ namespace PelvaNix
                                         break;
 
                                     case nameof(SecurityTypes.Edit):
-                                    // Updating a part (Part.Security.Update: detaching its documents, CDocument.95's "write access to the Part") is its Edit right.
+                                    // Updating a part (Part.Security.Update: detaching its documents, CDocument.ExtractPdfComment's "write access to the Part") is its Edit right.
                                     case nameof(CEnumerator.Part.Security.Update):
                                     // Revoking a change request's request on a part asks its READ_EDIT (CChangeManagement.RevokeRequest), where AcceptRequest asks Edit.
                                     case nameof(CEnumerator.Part.Security.READ_EDIT):

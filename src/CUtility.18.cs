@@ -113,7 +113,7 @@ namespace PelvaNix
 				// the same SERVER_ID row.
 				CSQLManager.MakeParm(ref loDsParam, "SERVER_ID", CEnumerator.DBManager.DataTypes.Integer, iServerId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
 
-				// A server that is not found is a failure: GetFieldValue answers Failure when no row matches, as CDocument.65 compares on SERVER_MST (Exception is never given).
+				// A server that is not found is a failure: GetFieldValue answers Failure when no row matches, as CDocument.CopyToVault compares on SERVER_MST (Exception is never given).
 				if (loDatabase.GetFieldValue<string>("SERVER_MST", "INTERNAL_ATOM_URL", ref sInternalAtomURL, loDsParam) == CEnumerator.ReturnCode.Failure)
 				{
 					throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.Utility, 222, null, 1));

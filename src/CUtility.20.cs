@@ -100,7 +100,7 @@ namespace PelvaNix
                     eObject == CEnumerator.Objects.TenderAttachments))
                 {
                     iObjectIds = new int[] { iObjectId };
-                    // GenerateWebLink reports success as Success (CUtility.17; CDocument.14, CWorkflow.GetWorkflowTeams/.CollectInfoForRouting1 and CUtility.79 compare that). Only the first row is
+                    // GenerateWebLink reports success as Success (CUtility.17; CDocument.AddDocument, CWorkflow.GetWorkflowTeams/.CollectInfoForRouting1 and CUtility.79 compare that). Only the first row is
                     // read, because a single object id is passed in. The column names read below
                     // differ by object type, so each branch must match the columns that type
                     // produces.

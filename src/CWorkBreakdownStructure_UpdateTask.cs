@@ -905,7 +905,7 @@ namespace PelvaNix
                     // GetInheritPropertiesFromInput.
                     if (oDoc.GetInheritPropertiesFromInput(CEnumerator.Objects.Task, iTaskId, oDsInput.Tables["INPUT_TASK_DETAILS"]))
                     {
-                        // It answers Failure on each refusal and Success once done (CDocument.93; CDocument.61 compares FAIL).
+                        // It answers Failure on each refusal and Success once done (CDocument.InheritPropertiesFromLinkedTaskORDocuments; CDocument.UpdateDocument compares FAIL).
                         if ((oDoc.InheritPropertiesFromLinkedTaskORDocuments(CEnumerator.Objects.Task, iTaskId) == CEnumerator.ReturnCode.Failure))
                         {
                             eRetCode = CEnumerator.ReturnCode.Exception;

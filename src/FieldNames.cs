@@ -1,7 +1,7 @@
 namespace PelvaNix
 {
     /// <summary>
-    /// Names and numbers read by CDocument.10.cs, CUtility.35.cs.
+    /// Names and numbers read by CDocument.ProcessReplicationRequests.cs, CUtility.35.cs.
     /// </summary>
     public static class FieldNames
     {

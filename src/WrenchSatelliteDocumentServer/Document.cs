@@ -1,5 +1,5 @@
 // Client proxy of the product's own satellite document server (Document.asmx), a host that is not rebuilt here.
-// Our own code, a wsdl-style SOAP client written from its call sites (CDocument.10, .43, .64, .65).
+// Our own code, a wsdl-style SOAP client written from its call sites (CDocument.ProcessReplicationRequests, .CheckOrCopyFile, .CopyFromVault, .CopyToVault).
 using System.Configuration;
 using System.Web.Services;
 using System.Web.Services.Description;

@@ -401,7 +401,7 @@ namespace Wrench_MessageBank
         /// <summary>Task numbers.</summary>
         public enum Task
         {
-            // CDocument.60 gives it with IDocuments, where Documents.UnableToFetch holds 1: a number of its own.
+            // CDocument.CheckReplicationAllowed gives it with IDocuments, where Documents.UnableToFetch holds 1: a number of its own.
             ExceptionOccurredDetail = 6,
         }
 

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CDocument.36.cs.
+    /// Names and numbers read by CDocument.ManageFile.cs.
     /// </summary>
     public static class CSMsg
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Numbers of the queries read by CDocument.94.cs from the module's SQL bank.
+    /// Numbers of the queries read by CDocument.GetRevisionInfoBulkObsoleted.cs from the module's SQL bank.
     /// </summary>
     public enum BIZ_CHANGE_ORDER_SQL
     {

@@ -57,7 +57,7 @@ namespace Wrench_SQLBank
         /// <param name="i">Number of the query.</param>
         /// <param name="forParams">Values for {0}, {1}...</param>
         /// <param name="sCaller">The caller's file: a number that callers read as different queries has a text
-        /// per calling file ("--#1@CDocument.20") or class ("--#1@CDocument") beside the module's own.</param>
+        /// per calling file ("--#1@CDocument.Revise") or class ("--#1@CDocument") beside the module's own.</param>
         public static string GetSQL(Modules enModule, int i, List<string> forParams = null, [CallerFilePath] string sCaller = "")
         {
             return GetSQL((int)enModule, ModuleName((int)enModule), i, forParams, sCaller);
@@ -456,7 +456,7 @@ namespace Wrench_SQLBank
 
         /// <summary>The module's name as the enum first declares its number (aliases share the number); the message bank names modules the same way.</summary>
         /// <summary>
-        /// The entry of a number for a caller: the one written for its file ("1@CDocument.20"), else for its class
+        /// The entry of a number for a caller: the one written for its file ("1@CDocument.Revise"), else for its class
         /// ("1@CDocument"), else the module's own ("1"); null when there is none. A gateway piece is first told from the
         /// business piece of the same name by its folder ("27@GateWay.CMaster.2"). An entry whose text is only another
         /// entry's key ("#17@CMeeting.6", "#3001") gives that entry's text.

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CDocument.66.cs.
+    /// Names and numbers read by CDocument.DeleteFile.cs.
     /// </summary>
     public static class CSQLMappings
     {

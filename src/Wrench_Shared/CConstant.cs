@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CBillOfQuantity.cs, CCost.GetPaymentCashflow.cs, CDocument.79.cs and others.
+    /// Names and numbers read by CBillOfQuantity.cs, CCost.GetPaymentCashflow.cs, CDocument.AddDocumentBulk.cs and others.
     /// </summary>
     public static class CConstant
     {

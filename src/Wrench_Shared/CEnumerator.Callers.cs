@@ -308,7 +308,7 @@ namespace Wrench_Shared
             UpdateOrderTaskMapArea = 12,
             UpdateTaskProjWbArea = 13,
         }
-        /// <summary>Er: the names the callers read (CDocument.67.cs).</summary>
+        /// <summary>Er: the names the callers read (CDocument.ValidateDocumentSearch.cs).</summary>
         public enum Er
         {
             GENNIOPERR = 1,
@@ -522,7 +522,7 @@ namespace Wrench_Shared
         {
             TO = 1,
         }
-        /// <summary>DataBase: the names the callers read (CDocument.64.cs).</summary>
+        /// <summary>DataBase: the names the callers read (CDocument.CopyFromVault.cs).</summary>
         public enum DataBase
         {
             Data_not_found = 1,
@@ -549,20 +549,20 @@ namespace Wrench_Shared
             Closed = 5,
             Cancelled = 6,
         }
-        /// <summary>DocState: the names the callers read (CDocument.20.cs). Revise makes a released document work in
+        /// <summary>DocState: the names the callers read (CDocument.Revise.cs). Revise makes a released document work in
         /// progress again (NONE, Document.Status.WorkInProgress as stored); RELEASED is the status Release writes.</summary>
         public enum DocState
         {
             NONE = Document.Status.WorkInProgress,
             RELEASED = DocumentStatus.Released,
         }
-        /// <summary>DocumentModuleMessage: the names the callers read (CDocument.73.cs).</summary>
+        /// <summary>DocumentModuleMessage: the names the callers read (CDocument.GetTaskLinkedDocsAttachments.cs).</summary>
         public enum DocumentModuleMessage
         {
             DOC_INFO_DATA_SET_NULL = 1,
             INPUT_DATASET_NULL = 2,
         }
-        /// <summary>CommonModuleMessage: the names the callers read (CDocument.73.cs).</summary>
+        /// <summary>CommonModuleMessage: the names the callers read (CDocument.GetTaskLinkedDocsAttachments.cs).</summary>
         public enum CommonModuleMessage
         {
             EXCEPTION_OCCURED_WITH_PARM = 1,
@@ -660,7 +660,7 @@ namespace Wrench_Shared
         {
             SNAG_CLOSURE_PENDING = 1,
         }
-        /// <summary>ListOfValuesType: the names the callers read (CDocument.67.cs), numbered as the search's MakeFilterCondition (CDocument.70) reads DATA_TYPE: 0 and 2 numbers, 3 dates.</summary>
+        /// <summary>ListOfValuesType: the names the callers read (CDocument.ValidateDocumentSearch.cs), numbered as the search's MakeFilterCondition (CDocument.BulkCopyFile) reads DATA_TYPE: 0 and 2 numbers, 3 dates.</summary>
         public enum ListOfValuesType
         {
             Text = 0,
@@ -722,13 +722,13 @@ namespace Wrench_Shared
             DocTypeDtls = 1,
             DocumentDetails = 2,
         }
-        /// <summary>Replication: the names the callers read (CDocument.64.cs).</summary>
+        /// <summary>Replication: the names the callers read (CDocument.CopyFromVault.cs).</summary>
         public enum Replication
         {
             GetChunkSizeConfiguration = 1,
             GetSystemConfiguration = 2,
         }
-        /// <summary>DBProcedures: the names the callers read (CDocument.87.cs).</summary>
+        /// <summary>DBProcedures: the names the callers read (CDocument.ManageFileOrigin.cs).</summary>
         public enum DBProcedures
         {
             DocumentFileOriginRemove = 1,
@@ -822,27 +822,27 @@ namespace Wrench_Shared
         {
             WORK = (int)Objects.Independant_Column,
         }
-        /// <summary>TaskState: the names the callers read (CDocument.20.cs).</summary>
+        /// <summary>TaskState: the names the callers read (CDocument.Revise.cs).</summary>
         public enum TaskState
         {
             REJECTED = 1,
         }
-        /// <summary>WrenchDBCodes: the names the callers read (CDocument.38.cs).</summary>
+        /// <summary>WrenchDBCodes: the names the callers read (CDocument.CommentConsolidation.cs).</summary>
         public enum WrenchDBCodes
         {
             GetServerURL = 1,
         }
-        /// <summary>ProjectDocuments: the names the callers read (CDocument.64.cs).</summary>
+        /// <summary>ProjectDocuments: the names the callers read (CDocument.CopyFromVault.cs).</summary>
         public enum ProjectDocuments
         {
             BlockReplication = 1,
         }
-        /// <summary>CommonUniMessage: the names the callers read (CDocument.73.cs).</summary>
+        /// <summary>CommonUniMessage: the names the callers read (CDocument.GetTaskLinkedDocsAttachments.cs).</summary>
         public enum CommonUniMessage
         {
             NOT_ENOUGH_TABLES = 1,
         }
-        /// <summary>DocumentModuleSqlDefinition: the names the callers read (CDocument.73.cs).</summary>
+        /// <summary>DocumentModuleSqlDefinition: the names the callers read (CDocument.GetTaskLinkedDocsAttachments.cs).</summary>
         public enum DocumentModuleSqlDefinition
         {
             GET_DOC_ATTACHMENTS = 1,
@@ -1017,7 +1017,7 @@ namespace Wrench_Shared
         {
             ACCESSNOTALLOWED = 1,
         }
-        /// <summary>iSQLExtensions: the names the callers read (CDocument.98.cs).</summary>
+        /// <summary>iSQLExtensions: the names the callers read (CDocument.ManageLiveCommentSessionActvites.cs).</summary>
         public enum iSQLExtensions
         {
             LiveCommentSessionActvities_Delete = 1,
@@ -1032,7 +1032,7 @@ namespace Wrench_Shared
             INPUT_PROPERTIES = 2,
             ORDER_CUSTOM_PROPERTY = 3,
         }
-        /// <summary>ObjectSubtype: the names the callers read (CDocument.87.cs).</summary>
+        /// <summary>ObjectSubtype: the names the callers read (CDocument.ManageFileOrigin.cs).</summary>
         public enum ObjectSubtype
         {
             Excel = 1,
@@ -1042,7 +1042,7 @@ namespace Wrench_Shared
             PDFWeb = 5,
             Word = 6,
         }
-        /// <summary>OperationTypes: the names the callers read (CDocument.98.cs).</summary>
+        /// <summary>OperationTypes: the names the callers read (CDocument.ManageLiveCommentSessionActvites.cs).</summary>
         public enum OperationTypes
         {
             Delete = 1,

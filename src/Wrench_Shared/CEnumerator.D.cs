@@ -898,7 +898,7 @@ namespace Wrench_Shared
             GET_DOC_FROM_PER_CRITERIA_WITHOUT_LEVEL = 1,
         }
 
-        /// <summary>DocStatus values as the callers name them; spellings of one name are aliases. Obsolete is the status Obsolete writes (CDocument.31: 4).</summary>
+        /// <summary>DocStatus values as the callers name them; spellings of one name are aliases. Obsolete is the status Obsolete writes (CDocument.Obsolete: 4).</summary>
         public enum DocStatus
         {
             Obsolete = 4,

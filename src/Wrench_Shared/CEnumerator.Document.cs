@@ -232,7 +232,7 @@ namespace Wrench_Shared
                 CorrespondenceNormal = 2,
             }
             /// <summary>CorrespondenceRecipientGroupType values as the callers name them; spellings of one name are aliases.</summary>
-            /// <remarks>As the recipients' GROUP_TYPE is written and read (CDocument.14/.61/.74): 1 a user or address, 2 a user group, 3 a team.</remarks>
+            /// <remarks>As the recipients' GROUP_TYPE is written and read (CDocument.AddDocument/.UpdateDocument/.SaveAsDocument): 1 a user or address, 2 a user group, 3 a team.</remarks>
             public enum CorrespondenceRecipientGroupType
             {
                 User = 1,
@@ -240,7 +240,7 @@ namespace Wrench_Shared
                 ExternalGroup = 3,
             }
             /// <summary>CorrespondenceRecipientMode values as the callers name them; spellings of one name are aliases.</summary>
-            /// <remarks>As RECIPIENTS_MODE is written and read (CDocument.14/.61/.74): 1 internal login names (To), 2 outside addresses (Cc).</remarks>
+            /// <remarks>As RECIPIENTS_MODE is written and read (CDocument.AddDocument/.UpdateDocument/.SaveAsDocument): 1 internal login names (To), 2 outside addresses (Cc).</remarks>
             public enum CorrespondenceRecipientMode
             {
                 To = 1,
@@ -328,10 +328,10 @@ namespace Wrench_Shared
             /// <summary>DocStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocStatus
             {
-                /// <summary>No code writes a deleted document status; 1 is an approved document's (CDocument.30), which CTransmittal.16 must take: kept apart.</summary>
+                /// <summary>No code writes a deleted document status; 1 is an approved document's (CDocument.ValidateDeleteAssoDocument), which CTransmittal.16 must take: kept apart.</summary>
                 DELETED = -2,
                 NEW = 2,
-                // The status Obsolete writes into DOC_INFO.DOC_STATUS (CDocument.31: 4).
+                // The status Obsolete writes into DOC_INFO.DOC_STATUS (CDocument.Obsolete: 4).
                 OBSOLETE = Wrench_Shared.CEnumerator.Document.Status.OBSOLETE,
                 WAREHOUSED = 4,
             }
@@ -1180,7 +1180,7 @@ namespace Wrench_Shared
                 Status = (int)DocPropertyTypes.LIFE_CYCLE_STATUS,
             }
             /// <summary>Queries values as the callers name them; spellings of one name are aliases. DocumentInfo is a DOC_CORE query
-            /// beside the LinkCorrespondence ones (1-6) that CDocument.26 reads from the same module.</summary>
+            /// beside the LinkCorrespondence ones (1-6) that CDocument.LinkCorrespondence reads from the same module.</summary>
             public enum Queries
             {
                 DocumentInfo = 7,
@@ -1202,7 +1202,7 @@ namespace Wrench_Shared
                 DocGeneaAsciation = 1,
             }
             /// <summary>RevisionNoStatus values as the callers name them; spellings of one name are aliases. DOC_INFO.USER_REV_NO_STATUS
-            /// as AddDocument and UpdateDocument write it (CDocument.14/.61): 1 a user revision overridden by hand, 2 one taken from its series.</summary>
+            /// as AddDocument and UpdateDocument write it (CDocument.AddDocument/.UpdateDocument): 1 a user revision overridden by hand, 2 one taken from its series.</summary>
             public enum RevisionNoStatus
             {
                 Assigned = 2,
@@ -1297,7 +1297,7 @@ namespace Wrench_Shared
                 DD_CHECKOUT = 56,
                 Delete = 57,
                 DELETE_ARF_ASSO_DOC = 58,
-                // Removing an associated document (DeleteAssoDocument's checks, CDocument.30, their only reader) is the document's
+                // Removing an associated document (DeleteAssoDocument's checks, CDocument.ValidateDeleteAssoDocument, their only reader) is the document's
                 // Delete right; they had numbers no rights field maps, so every such removal was refused.
                 DELETE_ASSO_DOC = Delete,
                 DELETE_ASSO_DOC_LINK = Delete,
@@ -1381,7 +1381,7 @@ namespace Wrench_Shared
                 _NO_REV_SECURITY = 129,
                 Obsolete = 130,
                 OpenLatestVersion = 131,
-                // The operations right LinkDocument checks (its only reader, CDocument.46) before it links the document: the
+                // The operations right LinkDocument checks (its only reader, CDocument.ValidateLinkDocument) before it links the document: the
                 // document's Edit right, as WRITE is; it had a number no rights field maps, so every link was refused with an empty right name.
                 OPERATIONS = EDIT,
                 OTHERS_WIP_CHECKOUT = 133,
@@ -1550,7 +1550,7 @@ namespace Wrench_Shared
             {
                 Accepted = 1,
                 Active = 2,
-                // CDocument.30 reads DOC_STATUS 1 as approved; CWorkflow.ValidateRegret compares GetStatus (DOC_STATUS) with this.
+                // CDocument.ValidateDeleteAssoDocument reads DOC_STATUS 1 as approved; CWorkflow.ValidateRegret compares GetStatus (DOC_STATUS) with this.
                 Approved = 1,
                 Approved_Version = 19,
                 Archived = 5,

@@ -189,11 +189,11 @@ namespace Wrench_Shared
             public enum ExternalMailType
             {
                 BCC = 5,
-                EXTERNAL = 1, // the literal 1 of the external-mail rows (CDocument.96, CChangeManagement.SubmitCR, CMail.11 "an external mail (EXT_MAIL_TYPE 1)") that MailOperations reads as EXTERNAL
+                EXTERNAL = 1, // the literal 1 of the external-mail rows (CDocument.SendCorrespondenceInternalMail, CChangeManagement.SubmitCR, CMail.11 "an external mail (EXT_MAIL_TYPE 1)") that MailOperations reads as EXTERNAL
                 External = EXTERNAL,
                 EXTERNAL_ONLY = 3,
                 INCOMING = 4,
-                INTERNAL = 0, // the internal-mail schema's default "0" (CMail.7): a mail saved with it is not sent on at once; CDocument.96 queues its correspondence mails for the external send itself
+                INTERNAL = 0, // the internal-mail schema's default "0" (CMail.7): a mail saved with it is not sent on at once; CDocument.SendCorrespondenceInternalMail queues its correspondence mails for the external send itself
                 Mail = 6,
                 Notification = 7,
                 OUTGOING = 8,
@@ -439,7 +439,7 @@ namespace Wrench_Shared
             /// <summary>MailIMEMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailIMEMode
             {
-                eBcc = 2, // CMail.NotifyMail: "0(To), 1(Cc), 2(Bcc)", the MAIL_MODE its callers set (CDocument.97/.98: MAIL_MODE = 0)
+                eBcc = 2, // CMail.NotifyMail: "0(To), 1(Cc), 2(Bcc)", the MAIL_MODE its callers set (CDocument.CreateLiveCommentSession/.ManageLiveCommentSessionActvites: MAIL_MODE = 0)
                 eCc = 1,
                 eTo = 0,
             }
@@ -680,7 +680,7 @@ namespace Wrench_Shared
                 SEND = 3,
                 Send = SEND,
                 SendFromLogin = 4,
-                SendFromPlatform = (int)ExternalMailType.INTERNAL, // CDefectManagement.NotifyIssue saves the issue mails under this EXT_MAIL_TYPE and then queues them for the external send itself, as CDocument.96 does with INTERNAL's
+                SendFromPlatform = (int)ExternalMailType.INTERNAL, // CDefectManagement.NotifyIssue saves the issue mails under this EXT_MAIL_TYPE and then queues them for the external send itself, as CDocument.SendCorrespondenceInternalMail does with INTERNAL's
             }
             /// <summary>MailPriority values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailPriority

@@ -1496,7 +1496,7 @@ namespace Wrench_Shared
             WRENCH_APPSERVER = 1364,
             WrenchBiz = 1365,
             WRENCH_BUSINESS_LOGIC = 1366,
-            /// <summary>The queries of file replication (CDocument.10 names the module DOC_PROCESSING).</summary>
+            /// <summary>The queries of file replication (CDocument.ProcessReplicationRequests names the module DOC_PROCESSING).</summary>
             DOC_PROCESSING = 22001,
             WRENCH_COMMON = 1367,
             WrenchCommon = WRENCH_COMMON,

@@ -181,7 +181,7 @@ namespace Wrench_Shared
             CORE_APP = 145,
             CORRESPONDENCE = 146,
             Correspondence = CORRESPONDENCE,
-            Correspondence_Document = CORRESPONDENCE, // CDocument.96 asks GenerateWebLink under this name for the correspondence view link (VIEW_LINK_ATOM_URL), which only its Correspondence case gives
+            Correspondence_Document = CORRESPONDENCE, // CDocument.SendCorrespondenceInternalMail asks GenerateWebLink under this name for the correspondence view link (VIEW_LINK_ATOM_URL), which only its Correspondence case gives
             COST = 148,
             Cost = COST,
             COST_BUDGET_LINEITEM = 149,

@@ -451,7 +451,7 @@ namespace Wrench_Shared
             NOT_AOK = Warning, // CPackage.8 (its only user) sets it when only the log write failed and commits it, rolling back FAULT
             NotApplicable = NoChange,
             NOTASSIGNED = None,
-            NotAssigned = Failure, // CDocument.105 (its only user) returns it for each refusal of its live-comment checks, whose caller tests ValidationFailed
+            NotAssigned = Failure, // CDocument.PreValidateLiveCommentSession (its only user) returns it for each refusal of its live-comment checks, whose caller tests ValidationFailed
             NOT_ATTEMPTED = Failure,
             NOTCOMPLETED = Failure,
             NOT_CONSTRUCTED = Failure,

@@ -2094,7 +2094,7 @@ namespace Wrench_Shared
             eApproved = 2,
             eComplete = (int)ReturnCode.Success,
             Failed = (int)ReturnCode.Failure,
-            // The statuses IssueDocument and Release write to DOC_STATUS, which CTransmittal.12 and CDocument.18 read.
+            // The statuses IssueDocument and Release write to DOC_STATUS, which CTransmittal.12 and CDocument.Checkin read.
             Issued = Document.DocumentStatus.ISSUED,
             RELEASED = DocumentStatus.Released,
             Released = RELEASED,

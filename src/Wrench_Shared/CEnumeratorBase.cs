@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Query numbers of the document, global-definition and project banks read by CDocument.37.cs.
+    /// Query numbers of the document, global-definition and project banks read by CDocument.CheckDuplicateFileName.cs.
     /// </summary>
     public partial class CEnumeratorBase
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.32.cs.
+    /// Names and numbers read by CDocument.ObsoleteRevision.cs.
     /// </summary>
     public static class CError
     {

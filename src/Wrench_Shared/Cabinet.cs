@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.71.cs.
+    /// Names and numbers read by CDocument.ClearCustomerWorkSpceInformation.cs.
     /// </summary>
     public static class Cabinet
     {

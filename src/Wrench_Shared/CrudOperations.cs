@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.10.cs.
+    /// Names and numbers read by CDocument.ProcessReplicationRequests.cs.
     /// </summary>
     public static class CrudOperations
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.20.cs.
+    /// Names and numbers read by CDocument.Revise.cs.
     /// </summary>
     public static class DBDocAccessMgr
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names of the tables of the data dictionary, by area, as CDocument.90.cs counts rows in them.
+    /// Names of the tables of the data dictionary, by area, as CDocument.ValidateGetRevisionInfo.cs counts rows in them.
     /// </summary>
     public static class DataDictionary
     {

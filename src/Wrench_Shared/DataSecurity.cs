@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.92.cs.
+    /// Names and numbers read by CDocument.BulkReplace.cs.
     /// </summary>
     public static class DataSecurity
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.11.cs.
+    /// Names and numbers read by CDocument.CreateReplicationRequest.cs.
     /// </summary>
     public static class FileReplica
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.40.cs: message numbers of module WRENCH_BUSINESS_LOGIC, from 101 up so that
+    /// Names and numbers read by CDocument.ValidateAddDocument.cs: message numbers of module WRENCH_BUSINESS_LOGIC, from 101 up so that
     /// they stay apart from the common messages 1 (exception) and 2 (invalid parameter) the same file reads there.
     /// </summary>
     public static class MEnumerator

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.67.cs.
+    /// Names and numbers read by CDocument.ValidateDocumentSearch.cs.
     /// </summary>
     public static class NucleusConstants
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// The enums of CEnumerator under the name CDocument.73.cs reads them by (WSConstants.DiagnosisTrigger,
+    /// The enums of CEnumerator under the name CDocument.GetTaskLinkedDocsAttachments.cs reads them by (WSConstants.DiagnosisTrigger,
     /// WSConstants.ReturnCode, WSConstants.DBManager), and its initial id value.
     /// </summary>
     public class WSConstants : CEnumerator

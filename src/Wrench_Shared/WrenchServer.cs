@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.38.cs.
+    /// Names and numbers read by CDocument.CommentConsolidation.cs.
     /// </summary>
     public static class WrenchServer
     {

@@ -104,10 +104,10 @@ namespace Wrench_Utilities
 
         #region Counts
 
-        /// <summary>Zero: no rows, flag off (CDocument.63.cs).</summary>
+        /// <summary>Zero: no rows, flag off (CDocument.IsDocumentAccessibleToExternalUsers.cs).</summary>
         public const int NUM_ZERO = 0;
 
-        /// <summary>One: one row, flag on (CDocument.63.cs).</summary>
+        /// <summary>One: one row, flag on (CDocument.IsDocumentAccessibleToExternalUsers.cs).</summary>
         public const int NUM_ONE = 1;
 
         #endregion

@@ -3,7 +3,7 @@
 // library against the same database; so does this stand-in: each call opens the caller's session from its token
 // (CAccessControl.ManageLogin, as a gateway does, which also sets the server the token names) and runs the library's
 // CDocument.CopyToVault, CopyFromVault or CheckOrCopyFile there. Operations answer 1 on success and -1 with the
-// session's messages on failure, as the callers read. Our own code, written from the callers (CDocument.10, .43, .64, .65).
+// session's messages on failure, as the callers read. Our own code, written from the callers (CDocument.ProcessReplicationRequests, .CheckOrCopyFile, .CopyFromVault, .CopyToVault).
 using System;
 using System.Collections.Generic;
 using System.Linq;

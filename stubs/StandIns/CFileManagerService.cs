@@ -6,7 +6,7 @@
 // mail import are not rebuilt: they answer -1 with a "not supported" message. POP3 and IMAP imports go through
 // MailKit (CMailImport), their files into the library's temporary folder, where the caller reads them. Operations
 // answer 1 on success and -1 with their messages on failure, as the callers read.
-// Our own code, written from the callers (CDocument.10, .38, .43, .44, .64, .65, .68, .90, .95, CDocumentV, CDocument_0,
+// Our own code, written from the callers (CDocument.ProcessReplicationRequests, .CommentConsolidation, .CheckOrCopyFile, .ManageWrenchDriveDocument, .CopyFromVault, .CopyToVault, .CollectPersonalFolderDetails, .ValidateGetRevisionInfo, .ExtractPdfComment, CDocumentV, CDocument_0,
 // CMail.13, CSearch.6, PelvaNix.Document.ExtractComment).
 using System;
 using System.Collections.Generic;

@@ -505,7 +505,7 @@ namespace PelvaNix.Tests
                     { OPERATION_ID = (int)CEnumerator.Operation.Insert, SL_NO = 1, PROPERTY_ID = iChar, PROPERTY_TYPE = (int)CEnumerator.PersonalFolder.PropertyType.Custom, OPERATOR = (int)CEnumerator.Utilities.Operator.Equal, PROPERTY_VALUE = asAreas[i] } };
                 TestSession.AssertSucceeded(oGateway.CreateCheckListRule(oRule));
             }
-            // A document is object type 0, as ProcessCheckList's callers pass it (CDocument.14/.18). The automatic assignment assigns the
+            // A document is object type 0, as ProcessCheckList's callers pass it (CDocument.AddDocument/.Checkin). The automatic assignment assigns the
             // checklists whose rule the document meets; in the South it makes those of the North inactive (#10/#11/#13@CChecklist.ManageAutoChecklistAssignment) and
             // assigns the second; back in the North it makes the first and third active again (#14@CChecklist.ManageAutoChecklistAssignment), the second inactive.
             System.Func<string[]> fAuto = () =>

@@ -143,7 +143,7 @@ namespace PelvaNix.Tests
             return Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]);
         }
 
-        /// <summary>A document registered in the project (PutDocument) and approved: DOC_STATUS 1, as CDocument.30 reads it, which UpdateDocument writes as given.</summary>
+        /// <summary>A document registered in the project (PutDocument) and approved: DOC_STATUS 1, as CDocument.ValidateDeleteAssoDocument reads it, which UpdateDocument writes as given.</summary>
         private static int ApprovedDocument(CBaton oBaton, int iOrderId)
         {
             int iDocId = PutDocument(oBaton, iOrderId);
@@ -990,7 +990,7 @@ namespace PelvaNix.Tests
                 Assert.True(oSearch.Search(DocumentSearchInput(oSearch, "INPUT_CRITERIA_DETAILS", sField, sValue), CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
                     CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
                 Assert.Equal(new[] { sGrouped }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
-                // CDocument.SearchDocument by the same criterion (BizLogic #24/#4@CDocument.69).
+                // CDocument.SearchDocument by the same criterion (BizLogic #24/#4@CDocument.SearchDocument).
                 DataSet oByDocument = oDocument.GetSchemaDocumentSearch(), oDocuments = null;
                 oByDocument.Tables["INPUT_MAIN"].Rows.Add(1, 100, 1, (int)CEnumerator.Document.SearchType.Project, DBNull.Value);
                 oByDocument.Tables["INPUT_DOC_CRITERIA_DETAILS"].Rows.Add(1, sField, sValue, DBNull.Value, DBNull.Value);

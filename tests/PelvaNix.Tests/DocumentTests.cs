@@ -109,7 +109,7 @@ namespace PelvaNix.Tests
             oInput = AddInput(oDocument, sDocNo + "-BARE");
             oInput.Tables["INPUT_MAIN"].Rows[0]["GENO_KEY"] = 76140;
             Assert.True(oDocument.AddDocument(ref oInput) != ReturnCode.Failure, Messages(oBaton));
-            // An origin given with its origin type (ORIGIN.ORIGIN, as ManageOrigin writes it; Document #113@CDocument.50) is kept;
+            // An origin given with its origin type (ORIGIN.ORIGIN, as ManageOrigin writes it; Document #113@CDocument.ValidateDocumentProperties) is kept;
             // the code under another type is refused.
             Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN, ORIGIN_TYPE, ORIGIN_CODE) VALUES (22001, 'Contractor Ltd', 3, 'Contractor', 'CTR22001') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
             foreach (string sType in new[] { "7", "3" })
@@ -122,8 +122,8 @@ namespace PelvaNix.Tests
                 Assert.Equal(sType == "3" ? "" : "The document origin does not exist.", Messages(oBaton));
             }
             Assert.Equal("CTR22001", Scalar("SELECT DOC_ORIGIN FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo + "-3"));
-            // An older revision of the document (REVISION_STATUS 1, Document #109/#47/#209@CDocument.14) is registered below its
-            // revisions and shown by GetDocumentRevisions; its user revision, once used, is refused (Document #400@CDocument.50).
+            // An older revision of the document (REVISION_STATUS 1, Document #109/#47/#209@CDocument.AddDocument) is registered below its
+            // revisions and shown by GetDocumentRevisions; its user revision, once used, is refused (Document #400@CDocument.ValidateDocumentProperties).
             string sIndex1 = SeriesOneAtIndexOne();
             for (int i = 0; i < 2; i++)
             {
@@ -188,20 +188,20 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("already exists"));
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM DOC_INFO WHERE DOC_NO = {0}", sDocNo));
 
-            // So is one with a life-cycle status that does not exist (Document 319@CDocument.50).
+            // So is one with a life-cycle status that does not exist (Document 319@CDocument.ValidateDocumentProperties).
             DataSet oNoStatus = AddInput(oDocument, sDocNo + "-LCS");
             oNoStatus.Tables["INPUT_MAIN"].Rows[0]["LCS_CODE"] = "NO-SUCH-LCS";
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oNoStatus));
             Assert.Equal("The life-cycle status does not exist.", Messages(oBaton));
 
-            // And a document of the attachment type, checked as a correspondence, without its correspondence details (94@CDocument.50).
+            // And a document of the attachment type, checked as a correspondence, without its correspondence details (94@CDocument.ValidateDocumentProperties).
             DataSet oAttachment = AddInput(oDocument, sDocNo + "-ATT");
             oAttachment.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentTypes.Attachment;
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.AddDocument(ref oAttachment));
             Assert.Equal("Give the correspondence details of the document, with its mail direction.", Messages(oBaton));
-            // With them, it is linked into one thread at a time (324@CDocument.50).
+            // With them, it is linked into one thread at a time (324@CDocument.ValidateDocumentProperties).
             DataRow oMail = oAttachment.Tables["INPUT_DOC_CORRESPONDENCE"].NewRow();
             oMail["PROCESS_ID"] = 1;
             oMail["MAIL_DIRECTION"] = 1;
@@ -213,7 +213,7 @@ namespace PelvaNix.Tests
             Assert.Contains(oBaton.Messages, m => m.Message == "Only one correspondence can be linked or de-linked at a time.");
         }
 
-        /// <summary>A document number with an apostrophe is registered (Document #317@CDocument.50 takes it quoted).</summary>
+        /// <summary>A document number with an apostrophe is registered (Document #317@CDocument.ValidateDocumentProperties takes it quoted).</summary>
         [Fact]
         public void DocumentNumberWithAnApostropheIsRegistered()
         {
@@ -224,7 +224,7 @@ namespace PelvaNix.Tests
             Assert.Equal(sDocNo, Scalar("SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}", oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()));
         }
 
-        /// <summary>A document without its revision index, a required value of the add (CDocument.49), is refused and not written.</summary>
+        /// <summary>A document without its revision index, a required value of the add (CDocument.ValidateDataAddDocument), is refused and not written.</summary>
         [Fact]
         public void DocumentWithoutItsRevisionIndexIsRefused()
         {
@@ -270,7 +270,7 @@ namespace PelvaNix.Tests
             oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, iFileId, "tests", "/tmp/tests");
             Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDocument.GetFileProperties(iFileId).Rows[0]["IS_CHECKEDOUT"].ToString());
-            // While it is checked out it is not revised (Document 3@CDocument.55, DocumentIsInCheckedOutState).
+            // While it is checked out it is not revised (Document 3@CDocument.ValidateRevise, DocumentIsInCheckedOutState).
             DataSet oRevise = ReviseInput(oDocument, iDocId);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oRevise, false, false));
@@ -316,7 +316,7 @@ namespace PelvaNix.Tests
             oRow["ORIGINAL_F_NAME"] = sName + ".txt";
             oRow["FILE_TYPE"] = ".txt";
             oMain.Rows.Add(oRow);
-            // A file type restricted on the document's folder is not checked in (Document 34@CDocument.17).
+            // A file type restricted on the document's folder is not checked in (Document 34@CDocument.ValidateCheckin).
             Query("INSERT INTO RESTRICTED_FILE_TYPES (FILE_TYPE, OBJECT_TYPE, OBJECT_ID, OBJECT_SUB_TYPE, IS_MODULE_RESTRICTION_EXIST) SELECT '.rstr', {1}::int, GENO_KEY, 0, 0 FROM DOC_INFO WHERE IDOC_ID = {0}::int RETURNING FILE_TYPE",
                 iDocId.ToString(), ((int)CEnumerator.Objects.InboxDocument).ToString());
             oRow["ORIGINAL_F_NAME"] = sName + ".rstr";
@@ -324,7 +324,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.Checkin(oCheckIn, false));
             Assert.Equal("Files of this type are restricted and cannot be uploaded.", Messages(oBaton));
             oRow["ORIGINAL_F_NAME"] = sName + ".txt";
-            // So are an unknown file (the file look-up's refusal in Document 24@CDocument.17) and, once checked in, a file not checked out (37@CDocument.17).
+            // So are an unknown file (the file look-up's refusal in Document 24@CDocument.ValidateCheckin) and, once checked in, a file not checked out (37@CDocument.ValidateCheckin).
             oRow["FILE_ID"] = 99929001;
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.Checkin(oCheckIn, false));
@@ -646,7 +646,7 @@ namespace PelvaNix.Tests
             DataSet oRead = oDocument.GetSchemaManageCorrespondenceReadStatus();
             oRead.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[0], 1, "ADMIN", 1, DateTime.Now);
             Assert.True(oDocument.ManageCorrespondenceReadStatus(ref oRead) == ReturnCode.Success, Messages(oBaton));
-            // A recipient type that is none of the correspondence's is refused (Correspondence 2@CDocument.15).
+            // A recipient type that is none of the correspondence's is refused (Correspondence 2@CDocument.ManageCorrespondenceReadStatus).
             DataSet oBadRead = oDocument.GetSchemaManageCorrespondenceReadStatus();
             oBadRead.Tables["INPUT_MAIN"].Rows.Add(1, liDocIds[0], 9, "ADMIN", 1, DateTime.Now);
             oBaton.Messages.Clear();
@@ -673,7 +673,7 @@ namespace PelvaNix.Tests
 
             // A correspondence keeps the file of a document as a distribution option file (CORRESPONDENCE_DISTRIBUTION_OPTION_FILES,
             // CONFIG_DOC.NEXT_CORR_DISTRIBUTION_FILES_ID); a document of the attachment type, checked as a correspondence, is refused
-            // a file that is not the document's current one (Document #331-#333@CDocument.50).
+            // a file that is not the document's current one (Document #331-#333@CDocument.ValidateDocumentProperties).
             object oFileId = Scalar("SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {0}", liDocIds[0].ToString());
             foreach (object oOptionFile in new[] { 99929001, oFileId })
             {
@@ -690,7 +690,7 @@ namespace PelvaNix.Tests
                 Assert.True(oDocument.AddDocument(ref oWithFile) == ReturnCode.Success, Messages(oBaton));
                 Assert.Equal(oFileId.ToString(), Scalar("SELECT F.FILE_ID FROM CORRESPONDENCE_DISTRIBUTION_OPTION_FILES F JOIN DOC_CORRESPONDENCE C ON C.CORR_ID = F.CORR_ID WHERE C.IDOC_ID = {0}", oWithFile.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString());
             }
-            // A web correspondence (CORR_SOURCE 1) of the attachment type to an outside address (RECIPIENTS_MODE 2, which CDocument.50
+            // A web correspondence (CORR_SOURCE 1) of the attachment type to an outside address (RECIPIENTS_MODE 2, which CDocument.ValidateDocumentProperties
             // checks as a Cc address; it took it for a To login and stopped at PROJECT #292) is registered.
             DataSet oWeb = CorrespondenceInput(oDocument, Unique("COR").Replace(' ', '-'), null, 1);
             oWeb.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentTypes.Attachment;
@@ -698,7 +698,7 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.AddDocument(ref oWeb) == ReturnCode.Success, Messages(oBaton));
             // It is kept as the correspondence it was checked as (DocumentTypes.Attachment is DocumentType.CORRESPONDENCE).
             Assert.Equal("1", Scalar("SELECT CORR_SOURCE FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", oWeb.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString()).ToString());
-            // So is one to an internal user (To, PROJECT #292/#8@CDocument.50); one to a disabled user is refused with the user's name.
+            // So is one to an internal user (To, PROJECT #292/#8@CDocument.ValidateDocumentProperties); one to a disabled user is refused with the user's name.
             Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, USERDISABLED) SELECT 80962, 'COR.DISABLED', 'Disabled reader', 1 WHERE NOT EXISTS (SELECT 1 FROM USER_MSTR WHERE LOGIN_NAME = 'COR.DISABLED') RETURNING USER_ID");
             foreach (string sLogin in new[] { "ADMIN", "COR.DISABLED" })
             {
@@ -734,7 +734,7 @@ namespace PelvaNix.Tests
             oLink.Tables["INPUT_MAIN"].Rows.Add(oSelf);
             Assert.NotEqual(ReturnCode.Success, oDocument.LinkCorrespondence(oLink));
             Assert.Contains(oBaton.Messages, m => m.Message == "A correspondence cannot be linked as a reply to itself.");
-            // The first is followed up (due date and comments), the second stops being followed (BIZLOGIC #1038@CDocument.78):
+            // The first is followed up (due date and comments), the second stops being followed (BIZLOGIC #1038@CDocument.ManageCorrespondenceFollowUp):
             // both read back through GetDocumentDetails; a document with no correspondence is refused.
             DateTime dDue = DateTime.Today.AddDays(10);
             foreach ((int iDocId, CEnumerator.Document.CorrespondenceFollowUp eStatus) in new[] { (liDocIds[0], CEnumerator.Document.CorrespondenceFollowUp.FOLLOW_UP_ACTIVE), (liDocIds[1], CEnumerator.Document.CorrespondenceFollowUp.STOP_FOLLOWING) })
@@ -811,7 +811,7 @@ namespace PelvaNix.Tests
             Query("UPDATE CONFIG_DOC SET CLEAR_FOLLOW_UP_ON_REPLY = 0 RETURNING 1");
             Assert.True(eReleased == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(((int)CEnumerator.FollowUpStatus.Closed).ToString(), Scalar("SELECT FOLLOWUP_STATUS FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iAsked.ToString()).ToString());
-            // The reply's own follow-up stays active (its release takes #1042@CDocument.78, not the due-date stop).
+            // The reply's own follow-up stays active (its release takes #1042@CDocument.ManageCorrespondenceFollowUp, not the due-date stop).
             Assert.Equal(((int)CEnumerator.Document.CorrespondenceFollowUp.FOLLOW_UP_ACTIVE).ToString(), Scalar("SELECT FOLLOWUP_STATUS FROM DOC_CORRESPONDENCE WHERE IDOC_ID = {0}", iReply.ToString()).ToString());
         }
 
@@ -878,7 +878,7 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
             Assert.StartsWith("Edited ", oList.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["DOC_DESCRIPTION"].ToString());
             // An edit of the user revision keeps the one it replaces in the document's life-cycle history, and the document's user
-            // revision counter moves on (PelvaNix #47/#209@CDocument.61).
+            // revision counter moves on (PelvaNix #47/#209@CDocument.UpdateDocument).
             Query("UPDATE DOC_INFO SET USER_REV_NO_VALUE = '0', USER_REV_SERIES_ID = 1, USER_REV_NO_INDEX = 0, INT_USER_REV_NO = 0 WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", liDocIds[0].ToString());
             DataSet oRevEdit = oDocument.GetSchemaUpdateDocument();
             DataRow oRevRow = oRevEdit.Tables["INPUT_MAIN"].NewRow();
@@ -917,7 +917,7 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.BulkUpdate(oBulk) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oDocument.GetDocumentList(liDocIds.ToArray(), ref oList) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Bulk 1", oList.Tables[0].Select("IDOC_ID = " + liDocIds[1])[0]["DOC_DESCRIPTION"].ToString());
-            // A bulk update without rows is refused (PelvaNix_CDocument 2@CDocument.19).
+            // A bulk update without rows is refused (PelvaNix_CDocument 2@CDocument.BulkUpdate).
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.BulkUpdate(oDocument.GetschemaBulkUpdate()));
             Assert.Equal("Give the documents to update.", Messages(oBaton));
@@ -1127,7 +1127,7 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.DeleteAssoFile(oDelete) == ReturnCode.Success, Messages(oBaton));
             Assert.True(oDocument.GetAssoFileDetails(Convert.ToInt32(sFileId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("https://example.org/edited", oDetails.Tables["FILE_INFO_ASSO"].Rows.Cast<DataRow>().Single()["FILE_ASSO_INFO"].ToString());
-            // The removed link is not removed again (Document 9@CDocument.83).
+            // The removed link is not removed again (Document 9@CDocument.ValidateUpdateAssoFile).
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.DeleteAssoFile(oDelete));
             Assert.Equal("The file association does not exist.", Messages(oBaton));
@@ -1182,7 +1182,7 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 99929001, DBNull.Value, "xrefs", DBNull.Value, liFileIds[0], DBNull.Value, 1, "steel", 0);
             Assert.NotEqual(ReturnCode.Success, oDocument.AddXrefFiles(oUnknown));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("does not exist"));
-            // Removing an xref whose file does not exist is refused too (DOCUMENT 312@CDocument.3.2).
+            // Removing an xref whose file does not exist is refused too (DOCUMENT 312@CDocument.ValidateDeleteXrefFiles).
             oDelete.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"] = 99929001;
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.DeleteXrefFiles(oDelete));
@@ -1367,7 +1367,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.True(oDocument.UpdateDocument(oEdit) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Edited when released", Scalar("SELECT DOC_DESCRIPTION FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()));
-            // Revised to a revision its series does not hold, or with no next revision in its series, it is refused (Document 29/28@CDocument.55).
+            // Revised to a revision its series does not hold, or with no next revision in its series, it is refused (Document 29/28@CDocument.ValidateRevise).
             DataSet oReviseSeries = ReviseInput(oDocument, iDocId);
             DataRow oSeriesRow = oReviseSeries.Tables["INPUT_MAIN"].Rows[0];
             oSeriesRow["REV_NO_INDEX"] = 0;
@@ -1383,7 +1383,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oReviseSeries, false, false));
             Query("UPDATE DOC_INFO SET REV_SERIES_ID = NULLIF({1}, '')::int WHERE IDOC_ID = {0}::int RETURNING IDOC_ID", iDocId.ToString(), sSeries);
             Assert.Contains("The revision series of the document has no next revision.", Messages(oBaton));
-            // Revised: the released revision is kept with the revise comment (BIZLOGIC #3001@CDocument.20) and the document is
+            // Revised: the released revision is kept with the revise comment (BIZLOGIC #3001@CDocument.Revise) and the document is
             // work in progress at its next revision; GetDocumentRevisions shows both, and the revise is logged on the one it left.
             oBaton.Messages.Clear();
             DataSet oRevise = ReviseInput(oDocument, iDocId);
@@ -1455,7 +1455,7 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, 99929001, "released", 0, DBNull.Value, DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oDocument.Release(oUnknown, ref oErrors));
             Assert.Contains(oBaton.Messages, m => m.Message.Contains("The document does not exist"));
-            // And so is its revision (Document 4@CDocument.55, Document.Messages.DocumentNotFound).
+            // And so is its revision (Document 4@CDocument.ValidateRevise, Document.Messages.DocumentNotFound).
             DataSet oReviseUnknown = ReviseInput(oDocument, 99929001);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.Revise(oReviseUnknown, false, false));
@@ -1951,7 +1951,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.UpdateDocument(oUpdate));
             Assert.Equal("The revision given is not in the document's revision series.", Messages(oBaton));
 
-            // An edit of the series alone is logged with the names of both series (REV_SERIES_HDR_MST.DESCR, CDocument.35).
+            // An edit of the series alone is logged with the names of both series (REV_SERIES_HDR_MST.DESCR, CDocument.ManageLog).
             DataSet oSeries = oDocument.GetSchemaUpdateDocument();
             DataRow oSeriesEdit = oSeries.Tables["INPUT_MAIN"].NewRow();
             oSeriesEdit["PROCESS_ID"] = "1";

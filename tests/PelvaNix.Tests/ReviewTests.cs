@@ -272,7 +272,7 @@ namespace PelvaNix.Tests
             oPdfRequest.Tables["INPUT_MAIN"].Rows.Add(1, oPdfs[0], "1", (int)CEnumerator.Vault.ObjectType.Document, 1, null, 0);
             Assert.NotEqual(ReturnCode.Success, oDocument.CreatePDFRequest(oPdfRequest));
             Assert.Equal(0, Convert.ToInt32(Scalar("SELECT PDF_CREATION_STATUS FROM FILE_INDEX WHERE FILE_ID = {0}", oPdfs[0].ToString())));
-            // A document's PDF is asked for under one of the association types of a document only (DataContracts 350@CDocument.13).
+            // A document's PDF is asked for under one of the association types of a document only (DataContracts 350@CDocument.CreatePDFRequest).
             oPdfRequest.Tables["INPUT_MAIN"].Rows[0]["OBJECT_ASSO_TYPE"] = 7;
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oDocument.CreatePDFRequest(oPdfRequest));

@@ -447,7 +447,7 @@ namespace PelvaNix.Tests
             DataSet oResume = Input(oWorkflow, Operations.RUN_RESUME, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oSent["ROUTING_ID"])), ("ROUTING_SUB_ID", Convert.ToInt32(oSent["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Resumed"));
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_RESUME, ref oResume));
             Assert.Equal("The Document is not in a state that allows this workflow operation.", Messages(oBaton));
-            // An approved one (DOC_STATUS 1, as CDocument.30 reads it) is resumed by the user who held it (ProcessResume: the
+            // An approved one (DOC_STATUS 1, as CDocument.ValidateDeleteAssoDocument reads it) is resumed by the user who held it (ProcessResume: the
             // routing no longer held, the hold's duration and end kept on its entry and its WF_RUN_HELD row).
             // (UpdateDocument writes it; an active document is edited with the work-in-progress right, CSecurity.2.)
             string sDoc = Scalar("SELECT OBJECT_ID FROM WF_RUN WHERE RUN_ID = {0}::int", sRunId).ToString();

@@ -25,9 +25,9 @@ INSERT INTO {1} (GENO_KEY, {2}) SELECT T.GENO_KEY, {2} FROM (SELECT {2} FROM {1}
 DELETE FROM {0} WHERE {1}
 --#10@CGenealogy INSERT_DATA_PRIVILEGE: the data privileges a level takes from its parent ({0} parent GENO_KEY, {1} level or -1); this installation keeps them in the settings tables written before, so nothing more is added
 SELECT {0} AS PARENT_GENO_KEY, {1} AS GENO_KEY WHERE false
---#2@CDocument.89 GetRevisionInfo S_LCS_BY_LCS_ID: the revision series of life-cycle status {0}
+--#2@CDocument.GetRevisionInfo GetRevisionInfo S_LCS_BY_LCS_ID: the revision series of life-cycle status {0}
 SELECT REV_SERIES_ID, USE_EXT_REV_SERIES FROM LIFECYCLE_STATUS_MASTER WHERE STATUS_ID = {0}
---#3@CDocument.89 GetRevisionInfo S_ORDER_REV_NO_BY_INDEX: the internal and external revision at index {1} of revision series {0}
+--#3@CDocument.GetRevisionInfo GetRevisionInfo S_ORDER_REV_NO_BY_INDEX: the internal and external revision at index {1} of revision series {0}
 SELECT INTERNAL_REV_NO, EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID = {0} AND INTERNAL_REV_NO = {1}
 --#82 the object's row of a custom property table when it already holds the value given ({0} table, {1} object type, {2} object id, {3} revision, {4} the caller's condition on the field)
 SELECT OBJECT_ID FROM {0} WHERE OBJECT_TYPE = {1} AND OBJECT_ID = {2} AND OBJECT_REV_NO = {3} {4}

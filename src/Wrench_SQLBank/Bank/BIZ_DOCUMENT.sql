@@ -1,4 +1,4 @@
---#1@CDocument.45 ValidateRelease: a document with its file's upload status and whether its file type may be linked, its node's release settings and where its correspondence came from ({0} IDOC_ID)
+--#1@CDocument.ValidateRelease ValidateRelease: a document with its file's upload status and whether its file type may be linked, its node's release settings and where its correspondence came from ({0} IDOC_ID)
 SELECT * FROM (SELECT D.IDOC_ID, D.DOC_NO, D.DOC_STATUS, D.INT_REV_NO, D.FILE_ID, D.IS_DUMMY_DOC_NO, P.TRANSMITTAL_NEEDED, P.FILE_UPLOAD_MANDATORY_FOR_APPROVE, F.UPLOAD_STATUS,
 (SELECT max(L.ALLOW_LINKING) FROM DOC_LINK_TYPES L WHERE upper(L.EXTENSION) = upper(F.FILE_TYPE) AND (L.ORDER_ID = D.ORDER_ID OR L.ORDER_ID IS NULL)) AS ALLOW_LINKING,
 (SELECT max(C.CORR_SOURCE) FROM DOC_CORRESPONDENCE C WHERE C.IDOC_ID = D.IDOC_ID) AS CORR_SOURCE

@@ -162,7 +162,7 @@ SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, H.STATUS, H.WBS_REVNO, H.IS_LOCKED, 
 WHERE W.WBS_ID = {0}
 --#1@CProjects the project (order) row ({0} ORDER_ID; CProjects.44/.45/.61 keep the columns they read with FilterFields)
 SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
---#1@CDocument a document with the number of its project and the document settings of its genealogy node ({0} IDOC_ID; CDocument.20/.62/.93/UndoCheckOut keep the columns they read with FilterFields)
+--#1@CDocument a document with the number of its project and the document settings of its genealogy node ({0} IDOC_ID; CDocument.Revise/.GetDocumentTemplates/.InheritPropertiesFromLinkedTaskORDocuments/UndoCheckOut keep the columns they read with FilterFields)
 SELECT * FROM (SELECT D.*, O.ORDER_NO, L.DEF_GENO_KEY_COMMENT, L.ADD_AS_RELEASED
                FROM DOC_INFO D LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = D.ORDER_ID LEFT JOIN DP_LEVEL_DOC L ON L.GENO_KEY = D.GENO_KEY) DOC
 WHERE DOC.IDOC_ID = {0}
@@ -280,18 +280,18 @@ SELECT D.IDOC_ID, F.DOC_TYPE FROM FILE_INDEX F LEFT JOIN DOC_INFO D ON D.FILE_ID
 UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
 --#1001@CDocument updates a document ({0} set statement, {1} IDOC_ID)
 UPDATE DOC_INFO SET {0} WHERE IDOC_ID = {1}
---#3001@CDocument.20 Revise: the revision the document leaves is kept as an old revision (DOC_INFO_REV, which GetDocumentRevisions lists), with the revise comment and date ({0} IDOC_ID, {1} comment, quotes doubled, {2} date)
+--#3001@CDocument.Revise Revise: the revision the document leaves is kept as an old revision (DOC_INFO_REV, which GetDocumentRevisions lists), with the revise comment and date ({0} IDOC_ID, {1} comment, quotes doubled, {2} date)
 INSERT INTO DOC_INFO_REV (IDOC_ID, FILE_ID, DOC_TYPE, GENO_KEY, CREATED_BY, DOC_NO, DOC_STATUS, ORDER_ID, DOC_DESCRIPTION, SHEET_NO, NO_OF_SHEETS, SHEET_SIZE, TEMPLATE_ID, REV_SERIES_ID, REV_NO_INDEX, REV_NO_VALUE, INT_REV_NO, VERSION_NO, USER_REV_SERIES_ID, USER_REV_NO_INDEX, USER_REV_NO_VALUE, USER_REV_NO_STATUS, USER_REV_CREATED_ON, USER_REV_REMARKS, OVERRIDEN_BY, INT_USER_REV_NO, LCS_CODE, LCS_CODE_EDITED_ON, AUTOCAD_SPACE, FILE_COMPOSITION, END_OF_LIFE, DOC_WF_TEAM_ID, FETCH_MODE, FETCH_OPTION, CLIENT_DOC_NO, VENDOR_DOC_NO, INT_APPR_STATUS_CODE, APR_REQ_CODE, EXT_AGENCY_TRN_NO, EXT_AGENCY_TRN_RCPT_DATE, IS_DEPENDENT, DOC_ORIGIN, DOC_ORIGIN_TYPE, AREACODE_ID, SYSTEM_ID, ASSOCIATION_STATUS, IS_PUBLISHED, IS_CONFIDENTIAL, IS_DUMMY_DOC_NO, SRV_ID, CREATED_ON, LAST_EDITED_BY, LAST_EDITED_ON, FILE_ID_ON_CHECK_IN, APP_STAT_CODE, REV_REQ, CLIENT_REF, RECIVE_BACK_ON, EXPECTED_RCPT_DATE, PERCENTAGE_COMPLETED_DOC, TRANS_ID, NEXT_LCS_CODE, NEXT_LCS_REV_SER_ID, NEXT_USER_REV_NO_VALUE, NEXT_USER_REV_NO_INDEX, NEXT_REV_OVERRIDDEN, SHOW_IN_MYDOC, USER_REV_COMMENTS, REV_REQ_INTERNAL, FILE_LAST_MODIFIED_ON, EXPECTED_RECEIVE_BACK_DATE, IS_EMPTY_FILE, OBSOLETE_COMMENTS, OBSOLETE_BY, OBSOLETE_ON, REVOKE_COMMENTS, REVOKED_BY, REVOKED_ON, STATUS_ON_OBSOLETE, RELEASED_BY, RELEASED_ON, REVISED_ON, REVISION_REMARKS)
 SELECT IDOC_ID, FILE_ID, DOC_TYPE, GENO_KEY, CREATED_BY, DOC_NO, DOC_STATUS, ORDER_ID, DOC_DESCRIPTION, SHEET_NO, NO_OF_SHEETS, SHEET_SIZE, TEMPLATE_ID, REV_SERIES_ID, REV_NO_INDEX, REV_NO_VALUE, INT_REV_NO, VERSION_NO, USER_REV_SERIES_ID, USER_REV_NO_INDEX, USER_REV_NO_VALUE, USER_REV_NO_STATUS, USER_REV_CREATED_ON, USER_REV_REMARKS, OVERRIDEN_BY, INT_USER_REV_NO, LCS_CODE, LCS_CODE_EDITED_ON, AUTOCAD_SPACE, FILE_COMPOSITION, END_OF_LIFE, DOC_WF_TEAM_ID, FETCH_MODE, FETCH_OPTION, CLIENT_DOC_NO, VENDOR_DOC_NO, INT_APPR_STATUS_CODE, APR_REQ_CODE, EXT_AGENCY_TRN_NO, EXT_AGENCY_TRN_RCPT_DATE, IS_DEPENDENT, DOC_ORIGIN, DOC_ORIGIN_TYPE, AREACODE_ID, SYSTEM_ID, ASSOCIATION_STATUS, IS_PUBLISHED, IS_CONFIDENTIAL, IS_DUMMY_DOC_NO, SRV_ID, CREATED_ON, LAST_EDITED_BY, LAST_EDITED_ON, FILE_ID_ON_CHECK_IN, APP_STAT_CODE, REV_REQ, CLIENT_REF, RECIVE_BACK_ON, EXPECTED_RCPT_DATE, PERCENTAGE_COMPLETED_DOC, TRANS_ID, NEXT_LCS_CODE, NEXT_LCS_REV_SER_ID, NEXT_USER_REV_NO_VALUE, NEXT_USER_REV_NO_INDEX, NEXT_REV_OVERRIDDEN, SHOW_IN_MYDOC, USER_REV_COMMENTS, REV_REQ_INTERNAL, FILE_LAST_MODIFIED_ON, EXPECTED_RECEIVE_BACK_DATE, IS_EMPTY_FILE, OBSOLETE_COMMENTS, OBSOLETE_BY, OBSOLETE_ON, REVOKE_COMMENTS, REVOKED_BY, REVOKED_ON, STATUS_ON_OBSOLETE, RELEASED_BY, RELEASED_ON, '{2}', '{1}' FROM DOC_INFO WHERE IDOC_ID = {0}
---#1034@CDocument.20 Revise: the document moves on to its next internal revision, made now and without the remark of the last ({0} IDOC_ID)
+--#1034@CDocument.Revise Revise: the document moves on to its next internal revision, made now and without the remark of the last ({0} IDOC_ID)
 UPDATE DOC_INFO SET INT_REV_NO = INT_REV_NO + 1, REVISED_ON = getdate(), REVISION_REMARKS = NULL WHERE IDOC_ID = {0}
---#421@CDocument.20 Revise: the history instance the revise leaves, the document's current revision: its internal status (no table keeps one: none), the id of its life-cycle status and its user revision ({0} IDOC_ID)
+--#421@CDocument.Revise Revise: the history instance the revise leaves, the document's current revision: its internal status (no table keeps one: none), the id of its life-cycle status and its user revision ({0} IDOC_ID)
 SELECT D.IDOC_ID, NULL::integer AS INTR_STAT_ID, L.STATUS_ID, D.USER_REV_NO_VALUE FROM DOC_INFO D LEFT JOIN LIFECYCLE_STATUS_MASTER L ON L.STATUS_CODE = D.LCS_CODE WHERE D.IDOC_ID = {0}
---#3002@CDocument.20 Revise: the document's new revision is recorded as its latest one (DOC_LATEST_INFO, one row a revision, as the delete of a document or of a revision marks it) ({0} IDOC_ID)
+--#3002@CDocument.Revise Revise: the document's new revision is recorded as its latest one (DOC_LATEST_INFO, one row a revision, as the delete of a document or of a revision marks it) ({0} IDOC_ID)
 INSERT INTO DOC_LATEST_INFO (IDOC_ID, INT_REV_NO) SELECT IDOC_ID, INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
---#1005@CDocument.20 Revise: the new revision is not published yet (the revise then asks for its publication) ({0} IDOC_ID)
+--#1005@CDocument.Revise Revise: the new revision is not published yet (the revise then asks for its publication) ({0} IDOC_ID)
 UPDATE DOC_INFO SET IS_PUBLISHED = 0 WHERE IDOC_ID = {0}
---#405@CDocument.20 Revise: the documents that refer to the revised one (DOC_REF_DOC, as LinkDocument writes it), to bring their link up to its new revision ({0} IDOC_ID)
+--#405@CDocument.Revise Revise: the documents that refer to the revised one (DOC_REF_DOC, as LinkDocument writes it), to bring their link up to its new revision ({0} IDOC_ID)
 SELECT DISTINCT IDOC_ID AS PARENT_IDOC_ID FROM DOC_REF_DOC WHERE REF_IDOC_ID = {0}
 --#282@CDocument the files registered against documents, with their names ({0} further conditions, each beginning with AND, or nothing)
 SELECT * FROM (SELECT R.REGISTER_FILE_DTL_ID, R.ORDER_ID, R.FILE_PATH, R.IDOC_ID, R.FILE_ID, F.ORIGINAL_F_NAME FROM REGISTER_FILE_DETAILS R LEFT JOIN FILE_INDEX F ON F.FILE_ID = R.FILE_ID) R WHERE 1 = 1 {0}
@@ -564,21 +564,21 @@ UPDATE WF_RUN_ROUTING_HISTORY H SET PLAN_DATE = H.SENT_DATE + make_interval(days
 WHERE H.ROUTING_ID = {0} AND H.PLAN_DATE IS NULL AND R.RUN_ID = H.RUN_ID AND T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = H.SENT_TO_STAGE_ID
 --#1024@CWorkflow.ProcessAssign the users a new routing ({0} ROUTING_ID) is sent to without a sequence act first (sequence 1)
 UPDATE WF_RUN_ROUTING_HISTORY SET SEQUENCE = 1 WHERE ROUTING_ID = {0} AND SEQUENCE IS NULL
---#1@CDocument.102 OB_VALIDATE_DOC_UPLOAD_FAILED: the comment files of a session's activities whose upload did not complete ({0} SESSION_ID)
+--#1@CDocument.ValidateCreateLiveCommentConfiguration OB_VALIDATE_DOC_UPLOAD_FAILED: the comment files of a session's activities whose upload did not complete ({0} SESSION_ID)
 SELECT A.FILE_ID, A.COMMENT_FILE_ID FROM LIVE_COMMENT_SESSION_ACTVITIES A INNER JOIN FILE_INDEX F ON F.FILE_ID = A.COMMENT_FILE_ID
 WHERE A.SESSION_ID = {0} AND F.UPLOAD_STATUS = 3
---#2@CDocument.102 OB_VALIDATE_PRINT_FAILED: the files of a session whose PDF could not be made ({0} SESSION_ID)
+--#2@CDocument.ValidateCreateLiveCommentConfiguration OB_VALIDATE_PRINT_FAILED: the files of a session whose PDF could not be made ({0} SESSION_ID)
 SELECT S.FILE_ID FROM LIVE_COMMENT_SESSION_FILES S INNER JOIN FILE_INDEX F ON F.FILE_ID = S.FILE_ID WHERE S.SESSION_ID = {0} AND F.PDF_CREATION_STATUS < 0
---#9@CDocument.11 UPDATE_FILE_REPLICA_HIT_COUNT: a file asked again on a server counts one hit more ({0} set statement, {1} FILE_ID, {2} SERVER_ID)
+--#9@CDocument.CreateReplicationRequest UPDATE_FILE_REPLICA_HIT_COUNT: a file asked again on a server counts one hit more ({0} set statement, {1} FILE_ID, {2} SERVER_ID)
 UPDATE FILE_REPLICA SET {0} WHERE FILE_ID = {1} AND SERVER_ID = {2}
---#249@CDocument.80 ManageDocumentCommenting: the current revision and version of a document ({0} IDOC_ID)
+--#249@CDocument.ManageDocumentCommenting ManageDocumentCommenting: the current revision and version of a document ({0} IDOC_ID)
 SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
---#2056@CDocument.80 ManageDocumentCommenting: a user's comment markers of one type on a document taken away ({0} IDOC_ID, {1} USER_ID, {2} COMMENT_TYPE)
+--#2056@CDocument.ManageDocumentCommenting ManageDocumentCommenting: a user's comment markers of one type on a document taken away ({0} IDOC_ID, {1} USER_ID, {2} COMMENT_TYPE)
 DELETE FROM DOCUMENT_COMMENTING WHERE IDOC_ID = {0} AND USER_ID = {1} AND COMMENT_TYPE = {2}
---#285@CDocument.80 GetDocumentCommentingDetails: a user's comment markers of one type on a document ({0} IDOC_ID, {1} USER_ID, {2} COMMENT_TYPE)
+--#285@CDocument.ManageDocumentCommenting GetDocumentCommentingDetails: a user's comment markers of one type on a document ({0} IDOC_ID, {1} USER_ID, {2} COMMENT_TYPE)
 SELECT DOC_COMMENT_ID, IDOC_ID, INT_REV_NO, VERSION_NO, USER_ID, LOGIN_NAME, COMMENT_TYPE, PATH, MACHINE_NAME FROM DOCUMENT_COMMENTING
 WHERE IDOC_ID = {0} AND USER_ID = {1} AND COMMENT_TYPE = {2}
---#284@CDocument.80 GetDocumentCommentingDetails: a user's comment markers on a document ({0} IDOC_ID, {1} USER_ID)
+--#284@CDocument.ManageDocumentCommenting GetDocumentCommentingDetails: a user's comment markers on a document ({0} IDOC_ID, {1} USER_ID)
 SELECT DOC_COMMENT_ID, IDOC_ID, INT_REV_NO, VERSION_NO, USER_ID, LOGIN_NAME, COMMENT_TYPE, PATH, MACHINE_NAME FROM DOCUMENT_COMMENTING
 WHERE IDOC_ID = {0} AND USER_ID = {1}
 --#5001 GetPaymentTerms of CCost (GET_CONTRACTS_PAYMENT_TERM): the payment terms of commitment {0} in their order, {1} the caller's filter (" AND (...)" or empty)
@@ -729,11 +729,11 @@ SELECT count(DISTINCT DIST_LIST_ID) AS "COUNT" FROM DISTRIBUTION_LIST_MSTR WHERE
 SELECT count(DISTINCT GROUP_CODE) AS "COUNT" FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
 --#85@CCustomProperties.GetCustomObjectTableName InheritCustomPropertyClassFromParent: the custom property classes linked to the parent of a new genealogy level, which the level takes over ({0} the level's GENO_KEY)
 SELECT L.OBJ_TYPE_ID, L.OBJ_TYPE, L.CLASS_ID, L.IS_MODIFIED FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN GENEALOGY G ON G.PARENT_GENO_KEY = L.OBJ_TYPE_ID WHERE G.GENO_KEY = {0}
---#1038@CDocument.78 ManageCorrespondenceFollowUp: correspondence {1} takes the follow-up SET list {0}; login {2} is recorded as the one who changed it
+--#1038@CDocument.ManageCorrespondenceFollowUp ManageCorrespondenceFollowUp: correspondence {1} takes the follow-up SET list {0}; login {2} is recorded as the one who changed it
 UPDATE DOC_CORRESPONDENCE SET {0}, LAST_EDITED_BY = '{2}', LAST_EDITED_ON = getdate() WHERE CORR_ID = {1}
---#1004@CDocument.78 ManageCorrespondenceFollowUp: the correspondence of document {1} takes the follow-up SET list {0} (due date, comments)
+--#1004@CDocument.ManageCorrespondenceFollowUp ManageCorrespondenceFollowUp: the correspondence of document {1} takes the follow-up SET list {0} (due date, comments)
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1}
---#1042@CDocument.78 ManageCorrespondenceFollowUp on release: correspondence {1} takes the follow-up SET list {0}
+--#1042@CDocument.ManageCorrespondenceFollowUp ManageCorrespondenceFollowUp on release: correspondence {1} takes the follow-up SET list {0}
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE CORR_ID = {1}
 --#30059 CompleteLinkedTasks: the tasks linked to a document whose workflow is complete (WBS_OBJECTS, object type 0 a document), in projects that complete such tasks (ORDER_MASTER.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE) ({0} IDOC_ID)
 SELECT DISTINCT O.TASK_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O.TASK_ID JOIN WBS_HEADER H ON H.WBS_ID = W.WBS_ID JOIN ORDER_MASTER M ON M.ORDER_ID = H.ORDER_ID
@@ -744,11 +744,11 @@ JOIN WBS_OBJECTS O ON O.TASK_ID = W.TASK_ID AND O.OBJECT_TYPE = 0 LEFT JOIN DOC_
 WHERE W.TASK_ID = {0} AND M.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE = 1 AND isnull(W.STATUS, 0) NOT IN (3, 4) GROUP BY W.TASK_ID HAVING bool_and(isnull(D.DOC_STATUS, 0) = 12)
 --#86@CWorkflow.ProcessComplete GetRevisionDetails: the revision of the document workflow run {0} routes (internal, user and version numbers); no row for other objects
 SELECT D.INT_REV_NO, D.INT_USER_REV_NO, D.VERSION_NO FROM WF_RUN R INNER JOIN DOC_INFO D ON D.IDOC_ID = R.OBJECT_ID AND R.OBJECT_TYPE IN ('DOC', 'DOCUMENT') WHERE R.RUN_ID = {0}
---#24@CDocument.69 SearchDocument TablePRProjectGroupINDOCUMENTTABLE, a document search with a criterion on GROUP_CODE or GROUP_DESC: the join of a document to its group, as SEARCH #9@CSearch.2 (the project system AddDocument sets as DOC_INFO.SYSTEM_ID); #4 gives its columns
+--#24@CDocument.SearchDocument SearchDocument TablePRProjectGroupINDOCUMENTTABLE, a document search with a criterion on GROUP_CODE or GROUP_DESC: the join of a document to its group, as SEARCH #9@CSearch.2 (the project system AddDocument sets as DOC_INFO.SYSTEM_ID); #4 gives its columns
 LEFT JOIN ORDER_SYSTEM OS ON OS.ORDER_ID = DOC_INFO.ORDER_ID AND OS.ORD_SYS_ID = DOC_INFO.SYSTEM_ID
---#4@CDocument.69 SearchDocument FindGroupMatchInDocumentTable: the columns of the group #24 joins, added to the documents for the criterion that names them, as SEARCH #10@CSearch.2
+--#4@CDocument.SearchDocument SearchDocument FindGroupMatchInDocumentTable: the columns of the group #24 joins, added to the documents for the criterion that names them, as SEARCH #10@CSearch.2
 OS.SYSTEM_CODE AS GROUP_CODE, OS.DESCRIPTION AS GROUP_DESC, OS.ORD_SYS_ID AS GROUPCODE_ID
---#30182@CDocument.69 SearchDocument SimpleSearchFilterFieldsDefaultFields: the columns a document search returns beside ITEM_ID when no filter fields are named (IDOC_ID is its order)
+--#30182@CDocument.SearchDocument SearchDocument SimpleSearchFilterFieldsDefaultFields: the columns a document search returns beside ITEM_ID when no filter fields are named (IDOC_ID is its order)
 IDOC_ID, DOC_NO, DOC_DESCRIPTION, ORDER_ID, DOC_STATUS
 --#5@CWorkBreakdownStructure.136 GetProjectDeadlineDate: the calendar and end date of the project of WBS {0} (CALENDAR_ID is kept)
 SELECT * FROM (SELECT H.WBS_ID, O.CALENDAR_ID, O.END_DATE FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W WHERE W.WBS_ID = {0}
@@ -928,7 +928,7 @@ WHERE S.REMINDER_MAIL_REQUIRED = 1 AND O.DEFAULT_USER_ID IS NOT NULL AND T.BID_S
 AND coalesce(V.VENDOR_STATUS, 0) NOT IN (0, 6, 15) AND coalesce(V.REMINDER_MAIL_STATUS, 0) <> 1 ORDER BY V.TENDER_ID, V.ORIGIN_ID
 --#1007@CTender.36 ProcessTenderReminderNotification: the vendor row of origin {2} on tender {1} takes the SET list {0} (REMINDER_MAIL_STATUS 1, reminded)
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
---#9@CDocument.88 IsUserRevisionExits: how many revisions of document {0} (the current one, DOC_INFO, and the older ones kept in DOC_INFO_REV) carry user revision {1}
+--#9@CDocument.ReplaceScanCopy IsUserRevisionExits: how many revisions of document {0} (the current one, DOC_INFO, and the older ones kept in DOC_INFO_REV) carry user revision {1}
 SELECT count(*) AS CNT FROM (SELECT USER_REV_NO_VALUE FROM DOC_INFO WHERE IDOC_ID = {0} UNION ALL SELECT USER_REV_NO_VALUE FROM DOC_INFO_REV WHERE IDOC_ID = {0} AND IS_DELETED = 0) R WHERE R.USER_REV_NO_VALUE = '{1}'
 --#15@CTender.31 ValidateRemoveRecommendation: the status of tender {0} (its latest revision), whose recommendation is to be removed
 SELECT T.TENDER_STATUS FROM TENDER_DTL T WHERE T.TENDER_ID = {0} AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = T.TENDER_ID)

@@ -30,15 +30,15 @@ UPDATE OBJECT_GROUP_SECURITY SET {0} WHERE GROUP_ID = {2} AND OBJECT_TYPE = {3} 
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
 --#13 GetOrderFileDetailsSp: whether files of a type may be linked in a project ({0} ORDER_ID, {1} file extension)
 SELECT EXTENSION, ALLOW_LINKING FROM DOC_LINK_TYPES WHERE ORDER_ID = {0} AND upper(EXTENSION) = upper('{1}')
---#3@CDocument.37 GET_F_NAME_FROM_DOC_MASTER: the name, source, check-in comment and place of a file ({0} FILE_ID)
+--#3@CDocument.CheckDuplicateFileName GET_F_NAME_FROM_DOC_MASTER: the name, source, check-in comment and place of a file ({0} FILE_ID)
 SELECT FILE_ID, ORIGINAL_F_NAME, SOURCE_LOCATION, IS_ENCRYPTED, CIN_COMMENT, GPS_LATITUDE, GPS_LONGITUDE, GPS_ALTITUDE, GPS_LOCATION FROM FILE_INDEX WHERE FILE_ID = {0}
---#5@CDocument.37 UPDATE_DOC_MASTER_WITH_CIN: updates a file ({0} set statement, {1} FILE_ID)
+--#5@CDocument.CheckDuplicateFileName UPDATE_DOC_MASTER_WITH_CIN: updates a file ({0} set statement, {1} FILE_ID)
 UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
---#30017@CDocument.37 DELETE_CHECK_VERSION: the current version of a document ({0} IDOC_ID)
+--#30017@CDocument.CheckDuplicateFileName DELETE_CHECK_VERSION: the current version of a document ({0} IDOC_ID)
 SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
---#4@CDocument.37 UPDATE_DELETED_VERSION_IN_DOC_MASTER: takes a document back to the version before its current one ({0} IDOC_ID, {1} and {2} its current VERSION_NO)
+--#4@CDocument.CheckDuplicateFileName UPDATE_DELETED_VERSION_IN_DOC_MASTER: takes a document back to the version before its current one ({0} IDOC_ID, {1} and {2} its current VERSION_NO)
 UPDATE DOC_INFO SET VERSION_NO = {1} - 1 WHERE IDOC_ID = {0} AND VERSION_NO = {2}
---#2@CDocument.37 DELETE_DOC_MASTER_VERSION: drops the kept copy of the version a document is back at ({0} IDOC_ID)
+--#2@CDocument.CheckDuplicateFileName DELETE_DOC_MASTER_VERSION: drops the kept copy of the version a document is back at ({0} IDOC_ID)
 DELETE FROM DOC_INFO_VER V USING DOC_INFO D WHERE D.IDOC_ID = {0} AND V.IDOC_ID = D.IDOC_ID AND V.INT_REV_NO = D.INT_REV_NO AND V.VERSION_NO = D.VERSION_NO
 --#30064@CMail.2 ExternalMailOperations (GET_ALL_ADMINISTRATORS): the other servers of this installation, whose mails server {0} also sweeps
 SELECT SERVER_ID FROM SERVER_MST WHERE SERVER_ID <> {0}
@@ -54,7 +54,7 @@ JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE =
 SELECT coalesce(string_agg(DISTINCT CH.FIELD_NAME, ','), '') AS CHAR_LIST
 FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID AND CC.IS_OBSOLETE = 0
 JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = {0}
---#30063@CDocument.70 GetSecuritySettings: the project-security settings of login {0} (ENABLE_PROJ_SECURITY, SHOW_PROJ_INDEPENDENT_DOCS)
+--#30063@CDocument.BulkCopyFile GetSecuritySettings: the project-security settings of login {0} (ENABLE_PROJ_SECURITY, SHOW_PROJ_INDEPENDENT_DOCS)
 SELECT ENABLE_PROJ_SECURITY, SHOW_PROJ_INDEPENDENT_DOCS FROM USER_MSTR WHERE LOGIN_NAME = '{0}'
 --#301@CVendorManagement.21 ValidateManagePrequalificationAttachments: how many of the files {0} (comma separated) are stored, as COUNT
 SELECT COUNT(*) AS "COUNT" FROM FILE_INDEX WHERE FILE_ID IN ({0})

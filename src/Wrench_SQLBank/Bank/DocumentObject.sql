@@ -1,6 +1,6 @@
 --#1 CheckExSettings: whether documents are published (the system's document settings)
 SELECT ENABLE_PUBLISHING FROM CONFIG_DOC
---#2@CDocument.21 CheckLatestRevision (CreateAutoAttachSpector): the newest revision of a document, its current one ({0} IDOC_ID)
+--#2@CDocument.GetExternalRefDetails CheckLatestRevision (CreateAutoAttachSpector): the newest revision of a document, its current one ({0} IDOC_ID)
 SELECT INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 --#4 GetExternalRefDetails: the drawings a revision of a document refers to ({0} CHILDREN, {1} IDOC_ID, {2} INT_REV_NO): its links that AddXrefFiles writes, which have no link type
 SELECT * FROM (SELECT D.IDOC_ID, D.FILE_ID, D.DOC_NO, D.SHEET_NO, D.INT_REV_NO, D.VERSION_NO, D.DOC_STATUS, D.IS_PUBLISHED, F.ORIGINAL_F_NAME, L.LINK_FILE_LOCATION, L.RESET_XREF_PATH

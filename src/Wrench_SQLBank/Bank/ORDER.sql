@@ -14,7 +14,7 @@ SELECT count(DISTINCT LOGIN_NAME) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN 
 SELECT count(DISTINCT DIST_LIST_ID) AS "COUNT" FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_ID IN ({0})
 --#9@CProjects.82 VALIDATE_USER_GROUP: how many of the user groups given ({0}, a comma list of GROUP_CODEs) exist
 SELECT count(DISTINCT GROUP_CODE) AS "COUNT" FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
---#2@CDocument.89 GetRevisionInfo S_REV_SERIES_BY_ORDER_ID: the documents' revision series of project {0} (as DOC_REV_SERIES_ID and REV_SERIES_ID)
+--#2@CDocument.GetRevisionInfo GetRevisionInfo S_REV_SERIES_BY_ORDER_ID: the documents' revision series of project {0} (as DOC_REV_SERIES_ID and REV_SERIES_ID)
 SELECT * FROM (SELECT ORDER_ID, DOC_REV_SERIES_ID, DOC_REV_SERIES_ID AS REV_SERIES_ID FROM ORDER_MASTER) X WHERE ORDER_ID = {0}
---#1@CDocument.89 GetRevisionInfo S_LCS_ORDER_BY_LCS_ID_ORDER_ID: the revision series project {1} gives life-cycle status {0}
+--#1@CDocument.GetRevisionInfo GetRevisionInfo S_LCS_ORDER_BY_LCS_ID_ORDER_ID: the revision series project {1} gives life-cycle status {0}
 SELECT * FROM (SELECT O.ORDER_ID, L.STATUS_ID, O.REV_SERIES_ID, O.USE_EXISTING_REV_SERIES AS USE_EXT_REV_SERIES FROM ORDER_LCS O JOIN LIFECYCLE_STATUS_MASTER L ON L.STATUS_CODE = O.STATUS_CODE) X WHERE STATUS_ID = {0} AND ORDER_ID = {1}

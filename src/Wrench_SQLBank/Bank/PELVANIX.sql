@@ -49,13 +49,13 @@ SELECT T.TENDER_ID, T.ORDER_ID, T.TENDER_STATUS, T.CATEGORY, T.BID_SUBMISSION_DA
 SELECT T.TENDER_ID FROM TENDER_DTL T WHERE T.ORDER_ID = {0} AND T.TENDER_ID <> {1} AND T.TENDER_REF_NO = {2} AND T.CATEGORY = {3}
 --#3@CTender.5 SelectTenderSpecialisation (ValidateTenderProperties): how many specialisations tender {0} holds
 SELECT COUNT(*) AS "COUNT" FROM TENDER_SPECIALISATION WHERE TENDER_ID = {0}
---#47@CDocument.61 UpdateDocument (LCS history of a changed user revision): the life-cycle revision counter document {0} has reached in user revision series {1} (none: NULL)
+--#47@CDocument.UpdateDocument UpdateDocument (LCS history of a changed user revision): the life-cycle revision counter document {0} has reached in user revision series {1} (none: NULL)
 SELECT max(INT_LCS_REV_NO) AS INT_LCS_REV_NO FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0} AND USER_REV_SERIES_ID = {1}
---#209@CDocument.61 UpdateDocument (LCS history of a changed user revision): the user revision counter of document {0}, which the history entry takes plus one and the document plus two
+--#209@CDocument.UpdateDocument UpdateDocument (LCS history of a changed user revision): the user revision counter of document {0}, which the history entry takes plus one and the document plus two
 SELECT INT_USER_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
---#2044@CDocument.61 UpdateDocument: the users (internal recipients) of correspondence {0} removed, before the recipients given are written
+--#2044@CDocument.UpdateDocument UpdateDocument: the users (internal recipients) of correspondence {0} removed, before the recipients given are written
 DELETE FROM CORRESPONDENCE_RECIPIENTS WHERE CORR_ID = {0}
---#2045@CDocument.61 UpdateDocument: the parties (external recipients) of correspondence {0} removed, before the recipients given are written
+--#2045@CDocument.UpdateDocument UpdateDocument: the parties (external recipients) of correspondence {0} removed, before the recipients given are written
 DELETE FROM CORRESPONDENCE_EXT_RECIPIENTS WHERE CORR_ID = {0}
 --#6@CDocument.CreateDocUserOriginAccess_sae CheckDocEscalation (a document, DocTypes.DOCUMENT, as Revise asks access allowed on revise): the origins that shared the file of the revision the document left and do not share its current file yet, to be given it with the same share type ({0} IDOC_ID, {1} user id)
 SELECT D.FILE_ID, O.ORIGIN_ID, O.SHARE_TYPE FROM DOC_INFO D JOIN DOC_INFO_REV R ON R.IDOC_ID = D.IDOC_ID AND R.INT_REV_NO = D.INT_REV_NO - 1 AND R.IS_DELETED = 0

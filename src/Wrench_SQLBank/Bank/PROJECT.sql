@@ -116,5 +116,5 @@ SELECT * FROM ORDER_LCS WHERE STATUS_CODE = '{0}' AND ORDER_ID = {1}
 SELECT USER_NAME FROM USER_MSTR WHERE LOGIN_NAME IN ({0}) AND USERDISABLED = 1
 --#66 ValidateDocumentProperties, the internal To recipients a web correspondence names more than once ({0} their login names, quoted, comma separated): the names of those that are users, which it refuses (Document 417; none a user, Document 165)
 SELECT USER_NAME AS USER_NAMES FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
---#8@CDocument.50 ValidateDocumentProperties: whether a web correspondence's internal To recipient ({0} its login name, quoted) is a user, as COUNT (none refused, Document 165)
+--#8@CDocument.ValidateDocumentProperties ValidateDocumentProperties: whether a web correspondence's internal To recipient ({0} its login name, quoted) is a user, as COUNT (none refused, Document 165)
 SELECT COUNT(*) AS COUNT FROM USER_MSTR WHERE LOGIN_NAME = {0}

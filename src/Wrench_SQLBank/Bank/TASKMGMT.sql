@@ -5,5 +5,5 @@ FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID LEFT JOIN ORDER_MAST
     LEFT JOIN ORDER_SYSTEM OS ON OS.ORDER_ID = H.ORDER_ID AND OS.ORD_SYS_ID = D.SYSTEM_ID LEFT JOIN ORDER_AREA OA ON OA.ORDER_ID = H.ORDER_ID AND OA.ORD_AREA_ID = D.AREACODE_ID
     LEFT JOIN DOC_INFO DI ON DI.IDOC_ID = (SELECT min(W.OBJECT_ID) FROM WBS_OBJECTS W WHERE W.TASK_ID = D.TASK_ID AND W.OBJECT_TYPE = 0 AND W.LINK_TYPE = 0)
 WHERE D.TASK_ID = {0}
---#110@CDocument.4 LinkDocument: the tasks that follow the linked document (WBS_OBJECTS keeps a document as object type 0), whose scheduled process is asked for ({0} IDOC_ID)
+--#110@CDocument.LinkDocument LinkDocument: the tasks that follow the linked document (WBS_OBJECTS keeps a document as object type 0), whose scheduled process is asked for ({0} IDOC_ID)
 SELECT DISTINCT TASK_ID FROM WBS_OBJECTS WHERE OBJECT_TYPE = 0 AND OBJECT_ID = {0}

@@ -47,9 +47,9 @@ LEFT JOIN USER_MSTR U ON upper(U.LOGIN_NAME) = upper(V.CREATED_BY)
 WHERE upper(V.VIEW_NAME) = upper('{0}') AND V.MODULE = {1} AND V.OBJECT_TYPE = {2} AND isnull(V.OBJECT_SUB_CATEGORY, -1) = CAST(NULLIF('{3}', '') AS integer) AND V.VIEW_ID <> {4}
 --#5@CUtility.3 GetCacheDetails: the cached values of the user ({0} login name, {1} cache type, {2} cache item type, {3} "= '<item id>'" or "IS NULL")
 SELECT * FROM CACHE_DETAILS WHERE upper(LOGIN_NAME) = upper('{0}') AND CACHE_TYPE = {1} AND CACHE_ITEM_TYPE = {2} AND CACHE_ITEM_ID {3}
---#30152@CDocument.91 GetCorrespondenceDocWorkorderList: the numbers of the documents of the correspondences correspondence {0} replies to
+--#30152@CDocument.BulkAddAssoDocument GetCorrespondenceDocWorkorderList: the numbers of the documents of the correspondences correspondence {0} replies to
 SELECT DISTINCT D.DOC_NO FROM DOC_CORRESPONDENCE_DET T JOIN DOC_CORRESPONDENCE P ON P.CORR_ID = T.PARENT_CORR_ID JOIN DOC_INFO D ON D.IDOC_ID = P.IDOC_ID WHERE T.CORR_ID = {0}
---#2@CDocument.91 UpdateCorrespondenceParentReferenceNumber: correspondence {1} set as the caller's SET statement says ({0})
+--#2@CDocument.BulkAddAssoDocument UpdateCorrespondenceParentReferenceNumber: correspondence {1} set as the caller's SET statement says ({0})
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE CORR_ID = {1}
 --#20136@CDelegation GetNextId: advances counter {1} of table {0} by {2} and returns its new value
 UPDATE {0} SET {1} = {1} + {2} RETURNING {1}

@@ -190,5 +190,5 @@ SELECT coalesce(R.FORECAST_FINISH_DATE, R.PLAN_FINISH_DATE, now()) AS FORCAST_PL
 UPDATE WBS_DETAILS SET ACT_START_DATE = (SELECT min(R.ACT_FINISH_DATE) FROM WBS_TASK_RULES R WHERE R.TASK_ID = {0}) WHERE TASK_ID = {0}
 --#1213@CWorkBreakdownStructure.111 and finishes at the last of them once every rule of the task has one ({0} TASK_ID)
 UPDATE WBS_DETAILS SET ACT_FINISH_DATE = CASE WHEN EXISTS (SELECT 1 FROM WBS_TASK_RULES R WHERE R.TASK_ID = {0} AND R.ACT_FINISH_DATE IS NULL) THEN NULL ELSE (SELECT max(R.ACT_FINISH_DATE) FROM WBS_TASK_RULES R WHERE R.TASK_ID = {0}) END WHERE TASK_ID = {0}
---#112@CDocument.20 Revise of a released or obsolete document: the tasks the document {0} is linked to, whose work the revision opens again (TASK_ID and STATUS are read)
+--#112@CDocument.Revise Revise of a released or obsolete document: the tasks the document {0} is linked to, whose work the revision opens again (TASK_ID and STATUS are read)
 SELECT W.TASK_ID, W.STATUS FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O.TASK_ID WHERE O.OBJECT_ID = {0} AND O.OBJECT_TYPE = 0

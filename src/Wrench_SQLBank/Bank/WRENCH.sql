@@ -25,11 +25,11 @@ AND B.PLAN_START_DATE <= to_timestamp('{5}', 'YYYY/MM/DD HH24:MI:SS.MS') AND B.P
 SELECT * FROM (SELECT ORDER_GROUP_BOOKING_ID AS BOOKING_ID, ORDER_ID, GROUP_ID::text AS RESOURCE_ID, coalesce(ACTIVITY_ID, 0) AS ACTIVITY_ID, coalesce(DISCIPLINE_CODE, '') AS DISCIPLINE_CODE
 FROM ORDER_GROUP_BOOKING UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, ORDER_ID, LOGIN_NAME, coalesce(ACTIVITY_ID, 0), coalesce(DISCIPLINE_CODE, '') FROM ORDER_RESOURCE_BOOKING) B
 WHERE B.ORDER_ID = {0} AND B.RESOURCE_ID = '{1}' AND B.ACTIVITY_ID = {2} AND B.DISCIPLINE_CODE = '{3}' AND B.BOOKING_ID <> {4}
---#1007@CDocument.43 ManageVault: a file moves to its path in the vault ({0} set statement, {1} FILE_ID)
+--#1007@CDocument.CheckOrCopyFile ManageVault: a file moves to its path in the vault ({0} set statement, {1} FILE_ID)
 UPDATE FILE_INDEX SET {0} WHERE FILE_ID = {1}
---#187@CDocument.43 ManageVault: the copies of a file kept on servers ({0} FILE_ID)
+--#187@CDocument.CheckOrCopyFile ManageVault: the copies of a file kept on servers ({0} FILE_ID)
 SELECT * FROM (SELECT R.SERVER_ID, R.VAULT_PATH FROM FILE_REPLICA R WHERE R.FILE_ID = {0}) R
---#1010@CDocument.43 ManageVault: the copy of a file on a server after it was moved ({0} set statement, {1} FILE_ID, {2} SERVER_ID)
+--#1010@CDocument.CheckOrCopyFile ManageVault: the copy of a file on a server after it was moved ({0} set statement, {1} FILE_ID, {2} SERVER_ID)
 UPDATE FILE_REPLICA SET {0} WHERE FILE_ID = {1} AND SERVER_ID = {2}
 --#1@CProjects.ManageFilePath ALTER_FILE_PATH_DETAILS: changes a file path of a project ({0} the SET list, {1} ORDER_FILE_PATH_ID)
 UPDATE ORDER_FILE_PATH SET {0} WHERE ORDER_FILE_PATH_ID = {1}

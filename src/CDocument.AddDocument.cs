@@ -988,7 +988,7 @@ namespace PelvaNix
 						}
 						// After the copy, iFileId refers to the new copy, never to the source
 						// file.
-						// CopyVaultToVault answers Exception on each refusal, never Failure; its other callers (CDocument.20, CSubmittal.4) compare Success
+						// CopyVaultToVault answers Exception on each refusal, never Failure; its other callers (CDocument.Revise, CSubmittal.4) compare Success
 						if (CopyVaultToVault(iFileId, moBaton.iServerId, ref iNewFileId, eDocType, "", true, CEnumerator.Document.FileOperation.Copy) != CEnumerator.ReturnCode.Success)
 						{
 							eReturn = CEnumerator.ReturnCode.Failure;
@@ -2084,7 +2084,7 @@ namespace PelvaNix
 						}
 						oDrRegister["SOURCE_FILE_LOCATION"] = oDsInput.Tables["INPUT_MAIN"].Rows[0]["SOURCE_FILE_LOCATION"];
 						oDsRegister.Tables["INPUT_MAIN"].Rows.Add(oDrRegister);
-						// RegisterFiles (CDocument.80) answers Exception on each refusal, never Failure, as its own check's answer is compared there
+						// RegisterFiles (CDocument.ManageDocumentCommenting) answers Exception on each refusal, never Failure, as its own check's answer is compared there
 						if (RegisterFiles(oDsRegister) == CEnumerator.ReturnCode.Exception)
 						{
 							eReturn = CEnumerator.ReturnCode.Failure;

@@ -88,7 +88,7 @@ namespace PelvaNix
                        dtIndex = oDsInput.Tables["INPUT_CONTENT_SEARCH_CRITERIA_DETAILS"].Copy();
                        oDsData.Tables.Add(dtIndex);
                     // RETRIEVE TC SEARCH TOOL'S RESULT ROWS.
-                    // ContentSearch (CDocument.68) answers WrenchExceptionOccurred on each refusal, never the GenericError compared here
+                    // ContentSearch (CDocument.CollectPersonalFolderDetails) answers WrenchExceptionOccurred on each refusal, never the GenericError compared here
                     if (ContentSearch(oDsData, iContentSearchLimit, ref sFilterFields) != ReturnCode.WrenchSuccess) { return rc; }
                     if (sFilterFields.Length > 0)
                     {
