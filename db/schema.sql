@@ -3949,7 +3949,7 @@ CREATE TABLE IF NOT EXISTS ORDER_TRANS_AUTO_GEN_VALUES (BLK_RESERVE_ID integer P
     NUM_TEMPLATE_ID integer, BLK_ID integer, START_SERIAL_NO integer);
 -- ManageTranstype adds a type's distribution options under this name; they are the project's options that ORDER_TRANS_DISTRIBUTION_OPTION holds
 CREATE OR REPLACE VIEW DISTRIBUTION_OPTION_ORDER AS SELECT ORDER_ID, TRANS_TYPE_CODE, DOC_TYPE, NEED_REF_DOC FROM ORDER_TRANS_DISTRIBUTION_OPTION;
--- Job 68 SaveGenealogySettings (CGenealogy.7/.11): a document level's numbering from file properties, approval-code map, copy-out and check-out
+-- Job 68 SaveGenealogySettings (CGenealogy.SaveGenealogySettings/.ValidateSaveGenealogySettings): a document level's numbering from file properties, approval-code map, copy-out and check-out
 -- paths per project, user/group notification and resource pools, distribution options and default levels; read back by GetGenealogySettings.
 -- CONFIG_SYS_LOV: the system value lists the object-number setting (CONFIG_ID 204) is checked against.
 CREATE TABLE IF NOT EXISTS CONFIG_SYS_LOV (CONFIG_SYS_LOV_ID integer PRIMARY KEY, VALUE varchar(400));

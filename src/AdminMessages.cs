@@ -1,7 +1,7 @@
 namespace PelvaNix
 {
     /// <summary>
-    /// Names and numbers read by CGenealogy.8.cs.
+    /// Names and numbers read by CGenealogy.InheritOrExtendGenealogySettings.cs.
     /// </summary>
     public enum AdminMessages
     {

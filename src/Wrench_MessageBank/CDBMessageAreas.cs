@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CGenealogy.7.cs.
+    /// Names and numbers read by CGenealogy.SaveGenealogySettings.cs.
     /// </summary>
     public static class CDBMessageAreas
     {

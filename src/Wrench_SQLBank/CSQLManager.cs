@@ -109,7 +109,7 @@ namespace Wrench_SQLBank
                 oTable.Columns.Add("DATA_TYPE", typeof(int));
                 oTable.Columns.Add("VALUE", typeof(string));
                 oTable.Columns.Add("OPERATOR", typeof(int));
-                // Callers (CGenealogy.8, CTimeSheet.9) read the field name of a parameter row as FieldName.
+                // Callers (CGenealogy.InheritOrExtendGenealogySettings, CTimeSheet.9) read the field name of a parameter row as FieldName.
                 oTable.Columns.Add("FieldName", typeof(string), "FIELD_NAME");
             }
             oDataSet.Tables[PARM_TABLE].Rows.Add(strParameter, (int)oDataType, strValue, (int)oDBOperator);
@@ -361,7 +361,7 @@ namespace Wrench_SQLBank
                     }
                     // Callers give a number as an expression the database works out: a column raised or lowered by a number
                     // ("NEXT_ID+1", "ISNULL(C, 0) + 1"), a function of a quoted text ("dbo.fnGetuserID('name')") or a column of
-                    // another row of the statement ("D.COLUMN", CGenealogy.8), or a function of the column and a text the caller
+                    // another row of the statement ("D.COLUMN", CGenealogy.InheritOrExtendGenealogySettings), or a function of the column and a text the caller
                     // marks with SINGLE_QUOTES (ReviseTender's "RIGHT('00' + CAST((CAST(REVISION AS INT) + 1) as NVARCHAR), 2)", CTender.21).
                     if (moNumberExpression.IsMatch(sValue))
                     {

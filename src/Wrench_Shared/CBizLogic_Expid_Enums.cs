@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CGenealogy.6.cs.
+    /// Names and numbers read by CGenealogy.GetGenealogySettings.cs.
     /// </summary>
     public static class CBizLogic_Expid_Enums
     {

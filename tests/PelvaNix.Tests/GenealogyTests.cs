@@ -341,7 +341,7 @@ namespace PelvaNix.Tests
             GenealogySettings oNoNumber = new GenealogySettings { GENO_KEY = 673001, basicSettings = new List<Config> { new Config { CONFIG_ID = 202, OPERATION_ID = 2, VALUE = 1 } } };
             Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(oNoNumber));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "Setting 202 is turned on, but the object number (setting 204) is not given.");
-            // Numbering by template (setting 312 option 1) names a template that does not exist (BizLogic 29@CGenealogy.11, which had no text).
+            // Numbering by template (setting 312 option 1) names a template that does not exist (BizLogic 29@CGenealogy.ValidateSaveGenealogySettings, which had no text).
             GenealogySettings oNoTemplate = new GenealogySettings { GENO_KEY = 673001, basicSettings = new List<Config> { new Config { CONFIG_ID = 312, OPERATION_ID = 2, VALUE = 1 }, new Config { CONFIG_ID = 314, OPERATION_ID = 2, VALUE = 673009 } } };
             Assert.NotEqual(CEnumerator.ReturnCode.SuccessCompleted, oGenealogy.SaveGenealogySettings(oNoTemplate));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "The document numbering template given for the genealogy level does not exist.");
@@ -351,7 +351,7 @@ namespace PelvaNix.Tests
             Assert.True(oGenealogy.RemoveGenealogy(new Genealogy { GENO_KEY = 673001 }) == CEnumerator.ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal(0L, System.Convert.ToInt64(TestSession.Scalar("SELECT count(*) FROM DP_LEVEL_DOC_NOTIFICATION_RESOURCE_POOL WHERE GENO_KEY = 673001")));
 
-            // A level made with its parent's settings takes the parent's DP_LEVEL_DOC row, which setting 206's check reads (BizLogic 16@CGenealogy.11).
+            // A level made with its parent's settings takes the parent's DP_LEVEL_DOC row, which setting 206's check reads (BizLogic 16@CGenealogy.ValidateSaveGenealogySettings).
             TestSession.Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (673002, 0, 1, 'DOC67302', 'Documents') RETURNING GENO_KEY");
             TestSession.Query("INSERT INTO DP_LEVEL_DOC (GENO_KEY) VALUES (673002) RETURNING GENO_KEY");
             Genealogy oFolder = new Genealogy { PARENT_GENO_KEY = 673002, LEVEL_CODE = "INHERITED", LEVEL_DESCRIPTION = "Inherited" };

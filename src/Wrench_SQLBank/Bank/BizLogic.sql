@@ -77,7 +77,7 @@ WHERE INT_REV_NO >= {1} ORDER BY INT_REV_NO
 --#36@CPart.15 GetPartRevisionHistory PART_RevDocDetails: the documents attached to a part ({0}) ({1}: the revision the history starts at)
 SELECT PD.PART_ID, PD.IDOC_ID, PD.INT_REV_NO_DOC, PD.LINK_TYPE, D.DOC_NO, D.DOC_DESCRIPTION, PD.LAST_EDITED_BY, PD.LAST_EDITED_ON
 FROM PART_DOCUMENTS PD LEFT JOIN DOC_INFO D ON D.IDOC_ID = PD.IDOC_ID WHERE PD.PART_ID = {0} ORDER BY PD.IDOC_ID
---#8@CGenealogy.11 ValidateSaveGenealogySettings: the settings row of a genealogy level ({1}) in the settings table of its object ({0})
+--#8@CGenealogy.ValidateSaveGenealogySettings ValidateSaveGenealogySettings: the settings row of a genealogy level ({1}) in the settings table of its object ({0})
 SELECT * FROM {0} WHERE GENO_KEY = {1}
 --#5@CTimeSheet.15 LogOperation: the timesheet approvers of login {0}: the project's ({1}) and the user's own (ORDER_ID empty)
 SELECT APPROVER, ORDER_ID FROM (SELECT APPROVER, ORDER_ID FROM TSHT_APPROVAL_SETTINGS WHERE USERS = '{0}' AND ORDER_ID = {1}
@@ -175,7 +175,7 @@ SELECT * FROM (SELECT C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME, C.DATA_TYPE, C.FIELD
                       CC.CLASS_ID, CC.IS_OBSOLETE, CC.MULTIPLE_LOV, L.OBJ_TYPE_ID, L.OBJ_TYPE, L.IS_MODIFIED
                FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = CC.CHAR_ID) P
 WHERE upper(P.FIELD_NAME) = upper({0}) AND (P.OBJ_TYPE = {1} AND P.OBJ_TYPE_ID = {2} OR {1} = 0 AND P.OBJ_TYPE = 578 AND P.OBJ_TYPE_ID::text = (SELECT D.DOC_ORIGIN_TYPE FROM DOC_INFO D WHERE D.IDOC_ID = {3}))
---#3@CGenealogy.11 a genealogy level ({0} GENO_KEY; the file-link check reads OBJECT)
+--#3@CGenealogy.ValidateSaveGenealogySettings a genealogy level ({0} GENO_KEY; the file-link check reads OBJECT)
 SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
 --#15@CProjects.44 the status of the WBS of a project that is to be completed ({0} ORDER_ID; 2 marks the WBS for completion)
 SELECT WBS_ID, STATUS AS WBS_STATUS FROM WBS_HEADER WHERE ORDER_ID = {0}

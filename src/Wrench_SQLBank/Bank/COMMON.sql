@@ -4,7 +4,7 @@ FROM USER_MSTR U CROSS JOIN SYS_CONFIG SC WHERE upper(U.LOGIN_NAME) = upper({0})
 --#21 SEL_OTP_SQL: the one-time passwords of a registration code ({1}: further AND conditions)
 SELECT OTP_ID, AUTHENTICATION_TYPE, AUTHENTICATION_ID, OTP, OBJECT_TYPE, OBJECT_ID, OTP_TYPE, OTP_COUNTER, CREATED_ON, LAST_EDITED_ON
 FROM WRENCH_OTP WHERE AUTHENTICATION_ID = '{0}' {1}
---#1@CGenealogy.2 GetGenealogyAccessType: a new genealogy level ({0}) takes the access type of its parent
+--#1@CGenealogy.CreateGenealogy GetGenealogyAccessType: a new genealogy level ({0}) takes the access type of its parent
 UPDATE GENEALOGY SET ACCESS_TYPE = (SELECT P.ACCESS_TYPE FROM GENEALOGY P WHERE P.GENO_KEY = GENEALOGY.PARENT_GENO_KEY) WHERE GENO_KEY = {0}
 --#20498 AddUserTransaction: a user's rights row on an object, once ({0} object type, {1} object id, {2} login, {3} by, {4} on, {5} object id)
 INSERT INTO OBJECT_USER_SECURITY (OBJECT_TYPE, OBJECT_ID, LOGIN_NAME, CREATED_BY, CREATED_ON, IS_MODIFIED)

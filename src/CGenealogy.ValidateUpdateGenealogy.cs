@@ -139,7 +139,7 @@ namespace PelvaNix
                 // This runs even after the code check above fails. A null LEVEL_CODE then makes
                 // ToString throw, and the catch reports a general error instead of the specific
                 // message.
-                // The code is stored upper-cased (CreateGenealogy, CGenealogy.2), so it is looked for so.
+                // The code is stored upper-cased (CreateGenealogy, CGenealogy.CreateGenealogy), so it is looked for so.
                 Wrench_SQLBank.CSQLManager.MakeParm(ref dsTemp, "LEVEL_CODE", CEnumerator.DBManager.DataTypes.STRING, oGeno.LEVEL_CODE.ToString().ToUpper());
                 Wrench_SQLBank.CSQLManager.MakeParm(ref dsTemp, "PARENT_GENO_KEY", CEnumerator.DBManager.DataTypes.NUMBER, oGeno.PARENT_GENO_KEY.ToString());
                 // The code only has to be unique among the children of the same parent; the same
@@ -317,7 +317,7 @@ namespace PelvaNix
                 else if (oGeno.LEVEL_CODE != null && oGeno.LEVEL_CODE.Length > 0)
                 {
                     dsTemp = new DataSet();
-                    // The code is stored upper-cased (UpdateGenealogy, CGenealogy.3), so it is looked for so.
+                    // The code is stored upper-cased (UpdateGenealogy, CGenealogy.UpdateGenealogy), so it is looked for so.
                     Wrench_SQLBank.CSQLManager.MakeParm(ref dsTemp, "LEVEL_CODE", CEnumerator.DBManager.DataTypes.STRING, oGeno.LEVEL_CODE.ToString().ToUpper());
                     // Uniqueness is checked under the stored parent, not under a new
                     // PARENT_GENO_KEY from oGeno.
