@@ -476,7 +476,7 @@ namespace Wrench_Shared
             INVALID_CLASS_ID = 3,
             SystemError = 4,
         }
-        /// <summary>JMSStatus: the names the callers read (CJointMeasurementSheet.2.cs, CJointMeasurementSheet.3.cs).</summary>
+        /// <summary>JMSStatus: the names the callers read (CJointMeasurementSheet.ValidateManageJMS.cs, CJointMeasurementSheet.ManageJMS.cs).</summary>
         public enum JMSStatus
         {
             // ManageJMS writes the approver's quantities on an Approved sheet, the POSTED one ValidateManageJMS checks them on:
@@ -568,7 +568,7 @@ namespace Wrench_Shared
             EXCEPTION_OCCURED_WITH_PARM = 1,
             NO_DATA_FOUND = 2,
         }
-        /// <summary>AttachmentType: the names the callers read (CJointMeasurementSheet.7.cs).</summary>
+        /// <summary>AttachmentType: the names the callers read (CJointMeasurementSheet.GetJMSDetails.cs).</summary>
         public enum AttachmentType
         {
             JMS = 1,
@@ -734,13 +734,13 @@ namespace Wrench_Shared
             DocumentFileOriginRemove = 1,
             DocumentFileOriginUpdate = 2,
         }
-        /// <summary>ORDERS: the names the callers read (CJointMeasurementSheet.2.cs).</summary>
+        /// <summary>ORDERS: the names the callers read (CJointMeasurementSheet.ValidateManageJMS.cs).</summary>
         public enum ORDERS
         {
             ContractProjectClosed = 1,
             EnquiryProjectClosed = 2,
         }
-        /// <summary>ORDER_SQL_MAPPING: the names the callers read (CJointMeasurementSheet.2.cs).</summary>
+        /// <summary>ORDER_SQL_MAPPING: the names the callers read (CJointMeasurementSheet.ValidateManageJMS.cs).</summary>
         public enum ORDER_SQL_MAPPING
         {
             OWNER = 1,
@@ -847,12 +847,12 @@ namespace Wrench_Shared
         {
             GET_DOC_ATTACHMENTS = 1,
         }
-        /// <summary>ORDER_STATUS: the names the callers read (CJointMeasurementSheet.2.cs).</summary>
+        /// <summary>ORDER_STATUS: the names the callers read (CJointMeasurementSheet.ValidateManageJMS.cs).</summary>
         public enum ORDER_STATUS
         {
             COMPLETED = 1,
         }
-        /// <summary>PROJECT_ENQUIRY: the names the callers read (CJointMeasurementSheet.2.cs).</summary>
+        /// <summary>PROJECT_ENQUIRY: the names the callers read (CJointMeasurementSheet.ValidateManageJMS.cs).</summary>
         public enum PROJECT_ENQUIRY
         {
             ORDERS_CONTRACT = 1,

@@ -1,6 +1,6 @@
---#1@CJointMeasurementSheet.4 ValidateSubmitJMS of CJointMeasurementSheet: the stored sheet {0} (its order, commitment, status) and the origin of its commitment
+--#1@CJointMeasurementSheet.SubmitJMS ValidateSubmitJMS of CJointMeasurementSheet: the stored sheet {0} (its order, commitment, status) and the origin of its commitment
 SELECT JH.JMS_ID, JH.ORDER_ID, JH.COMMITMENT_ID, JH.JMS_REF_NO, JH.JMS_STATUS, CC.ORIGIN_ID FROM JMS_HDR JH LEFT JOIN COST_COMMITMENT CC ON CC.COMMITMENT_ID = JH.COMMITMENT_ID WHERE JH.JMS_ID = {0}
---#1@CJointMeasurementSheet.6 GetJMSList of CJointMeasurementSheet (JMS_LIST): the sheets with their commitments ({0}: the conditions " AND ...", the project's among them, on JH and CC; {1}: the language's description column, unused)
+--#1@CJointMeasurementSheet.GetJMSList GetJMSList of CJointMeasurementSheet (JMS_LIST): the sheets with their commitments ({0}: the conditions " AND ...", the project's among them, on JH and CC; {1}: the language's description column, unused)
 SELECT JH.JMS_ID, JH.JMS_REF_NO, JH.JMS_DESCRIPTION, JH.JMS_STATUS, JH.ORDER_ID, JH.COMMITMENT_ID, CC.COMMITMENT_REF_NO, CC.ORIGIN_ID,
        (SELECT count(*) FROM JMS_DTL JD WHERE JD.JMS_ID = JH.JMS_ID) AS ITEM_COUNT, (SELECT sum(JD.SUBMITTED_QTY) FROM JMS_DTL JD WHERE JD.JMS_ID = JH.JMS_ID) AS SUBMITTED_QTY,
        JH.CREATED_BY, JH.CREATED_ON, JH.SUBMITTED_BY, JH.SUBMITTED_ON, JH.APPROVED_BY, JH.APPROVED_ON

@@ -1,28 +1,28 @@
---#1@CJointMeasurementSheet.7 GetJMSDetails of CJointMeasurementSheet (JMS_DETAILS, GET_JMS): the sheets asked for with their commitments ({0}: " AND JH.JMS_ID IN(...)" and the caller's conditions, on JH; {1}: the language's description column, unused)
+--#1@CJointMeasurementSheet.GetJMSDetails GetJMSDetails of CJointMeasurementSheet (JMS_DETAILS, GET_JMS): the sheets asked for with their commitments ({0}: " AND JH.JMS_ID IN(...)" and the caller's conditions, on JH; {1}: the language's description column, unused)
 SELECT JH.JMS_ID, JH.JMS_REF_NO, JH.JMS_DESCRIPTION, JH.JMS_STATUS, JH.ORDER_ID, JH.COMMITMENT_ID, CC.COMMITMENT_REF_NO, CC.ORIGIN_ID,
        JH.CREATED_BY, JH.CREATED_ON, JH.LAST_EDITED_BY, JH.LAST_EDITED_ON, JH.SUBMITTED_BY, JH.SUBMITTED_ON, JH.APPROVED_BY, JH.APPROVED_ON
 FROM JMS_HDR JH LEFT JOIN COST_COMMITMENT CC ON CC.COMMITMENT_ID = JH.COMMITMENT_ID WHERE 1 = 1 {0} ORDER BY JH.JMS_REF_NO
---#2@CJointMeasurementSheet.7 GetJMSDetails of CJointMeasurementSheet (JMS_ATTACHMENTS, GET_JMS_ATTACHMENT): the attachments of the sheets asked for ({0} as in #1)
+--#2@CJointMeasurementSheet.GetJMSDetails GetJMSDetails of CJointMeasurementSheet (JMS_ATTACHMENTS, GET_JMS_ATTACHMENT): the attachments of the sheets asked for ({0} as in #1)
 SELECT JA.JMS_ID, JA.OBJECT_ID, JA.OBJECT_TYPE, JA.OBJECT_REV_NO, JA.ATTACHMENT_DESCRIPTION, JA.ATTACHED_BY, JA.ATTACHED_ON
 FROM JMS_ATTACHMENTS JA JOIN JMS_HDR JH ON JH.JMS_ID = JA.JMS_ID WHERE 1 = 1 {0} ORDER BY JA.JMS_ID, JA.OBJECT_ID
---#3@CJointMeasurementSheet.7 GetJMSDetails of CJointMeasurementSheet (JMS_ITEMS, GET_JMS_ITEMS): the measured items of the sheets asked for, each with its commitment BOQ line and BOQ item ({0} as in #1)
+--#3@CJointMeasurementSheet.GetJMSDetails GetJMSDetails of CJointMeasurementSheet (JMS_ITEMS, GET_JMS_ITEMS): the measured items of the sheets asked for, each with its commitment BOQ line and BOQ item ({0} as in #1)
 SELECT JD.JMS_ITEM_ID, JD.JMS_ID, JD.ITEM_SLNO, JD.COMMITMENT_BOQ_ID, CB.BOQ_ITEM_ID, BI.BOQ_ITEM_CODE, BI.BOQ_ITEM_DESCRIPTION, CB.QUANTITY AS COMMITMENT_QTY, CB.RATE,
        JD.WORK_DESCRIPTION, JD.SUBMITTED_QTY, JD.SUBMITTED_NUMBER, JD.SUBMITTED_LENGTH, JD.SUBMITTED_BREADTH, JD.SUBMITTED_HEIGHT, JD.SUBMITTER_REMARKS,
        JD.APPROVED_QTY, JD.APPROVED_NUMBER, JD.APPROVED_LENGTH, JD.APPROVED_BREADTH, JD.APPROVED_HEIGHT, JD.APPROVER_REMARKS
 FROM JMS_DTL JD JOIN JMS_HDR JH ON JH.JMS_ID = JD.JMS_ID LEFT JOIN COST_COMMITMENT_BOQ CB ON CB.COMMITMENT_BOQ_ID = JD.COMMITMENT_BOQ_ID LEFT JOIN BOQ_ITEM_DTL BI ON BI.BOQ_ITEM_ID = CB.BOQ_ITEM_ID
 WHERE 1 = 1 {0} ORDER BY JD.JMS_ID, JD.ITEM_SLNO
---#4@CJointMeasurementSheet.7 GetJMSDetails of CJointMeasurementSheet (JMS_REFERENCE, GET_JMS_REFERENCE): the references of the items of the sheets asked for ({0} as in #1)
+--#4@CJointMeasurementSheet.GetJMSDetails GetJMSDetails of CJointMeasurementSheet (JMS_REFERENCE, GET_JMS_REFERENCE): the references of the items of the sheets asked for ({0} as in #1)
 SELECT R.JMS_ITEM_ID, JD.JMS_ID, R.OBJECT_ID, R.OBJECT_TYPE, R.OBJECT_REV_NO, R.CREATED_BY, R.CREATED_ON
 FROM JMS_REFFERENCES R JOIN JMS_DTL JD ON JD.JMS_ITEM_ID = R.JMS_ITEM_ID JOIN JMS_HDR JH ON JH.JMS_ID = JD.JMS_ID WHERE 1 = 1 {0} ORDER BY R.JMS_ITEM_ID
---#3@CJointMeasurementSheet.8 GetJMSSummary of CJointMeasurementSheet (JMS_DETAILS, GetDetails): the sheet asked for with its commitment ({0}: " AND JH.JMS_ID = n" and the caller's conditions; {1}: the language's description column, unused)
+--#3@CJointMeasurementSheet.GetJMSSummary GetJMSSummary of CJointMeasurementSheet (JMS_DETAILS, GetDetails): the sheet asked for with its commitment ({0}: " AND JH.JMS_ID = n" and the caller's conditions; {1}: the language's description column, unused)
 SELECT JH.JMS_ID, JH.JMS_REF_NO, JH.JMS_DESCRIPTION, JH.JMS_STATUS, JH.ORDER_ID, JH.COMMITMENT_ID, CC.COMMITMENT_REF_NO,
        JH.SUBMITTED_BY, JH.SUBMITTED_ON, JH.APPROVED_BY, JH.APPROVED_ON
 FROM JMS_HDR JH LEFT JOIN COST_COMMITMENT CC ON CC.COMMITMENT_ID = JH.COMMITMENT_ID WHERE 1 = 1 {0}
---#1@CJointMeasurementSheet.8 GetJMSSummary of CJointMeasurementSheet (JMS_BOQ_SUMMARY, GetBOQSummary): per BOQ item of sheet {0}, the quantity committed and the quantities measured and approved on the sheet ({1}: the language's description column, unused)
+--#1@CJointMeasurementSheet.GetJMSSummary GetJMSSummary of CJointMeasurementSheet (JMS_BOQ_SUMMARY, GetBOQSummary): per BOQ item of sheet {0}, the quantity committed and the quantities measured and approved on the sheet ({1}: the language's description column, unused)
 SELECT CB.BOQ_ITEM_ID, BI.BOQ_ITEM_CODE, BI.BOQ_ITEM_DESCRIPTION, sum(CB.QUANTITY) AS COMMITMENT_QTY, sum(JD.SUBMITTED_QTY) AS SUBMITTED_QTY, sum(JD.APPROVED_QTY) AS APPROVED_QTY
 FROM JMS_DTL JD JOIN COST_COMMITMENT_BOQ CB ON CB.COMMITMENT_BOQ_ID = JD.COMMITMENT_BOQ_ID LEFT JOIN BOQ_ITEM_DTL BI ON BI.BOQ_ITEM_ID = CB.BOQ_ITEM_ID
 WHERE JD.JMS_ID = {0} GROUP BY CB.BOQ_ITEM_ID, BI.BOQ_ITEM_CODE, BI.BOQ_ITEM_DESCRIPTION ORDER BY BI.BOQ_ITEM_CODE
---#2@CJointMeasurementSheet.8 GetJMSSummary of CJointMeasurementSheet (JMS_COMMITMENT_SUMMARY, GetCommitmentSummary): per BOQ line of commitment {0}, the quantity committed and the quantities measured and approved on all its sheets ({1}: the language's description column, unused)
+--#2@CJointMeasurementSheet.GetJMSSummary GetJMSSummary of CJointMeasurementSheet (JMS_COMMITMENT_SUMMARY, GetCommitmentSummary): per BOQ line of commitment {0}, the quantity committed and the quantities measured and approved on all its sheets ({1}: the language's description column, unused)
 SELECT CB.COMMITMENT_BOQ_ID, CB.BOQ_ITEM_ID, BI.BOQ_ITEM_CODE, BI.BOQ_ITEM_DESCRIPTION, CB.QUANTITY AS COMMITMENT_QTY,
        coalesce((SELECT sum(JD.SUBMITTED_QTY) FROM JMS_DTL JD WHERE JD.COMMITMENT_BOQ_ID = CB.COMMITMENT_BOQ_ID), 0) AS SUBMITTED_QTY,
        coalesce((SELECT sum(JD.APPROVED_QTY) FROM JMS_DTL JD WHERE JD.COMMITMENT_BOQ_ID = CB.COMMITMENT_BOQ_ID), 0) AS APPROVED_QTY
