@@ -3194,7 +3194,7 @@ CREATE TABLE IF NOT EXISTS MEETING_EXT_USERS (MEETING_ID integer NOT NULL, EXTER
 ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS SIGNOFF_ON timestamp;
 -- Job 41: the agenda of a meeting (CMeeting.5 adds items; CMeeting.26 checks them before the meeting is processed).
 CREATE TABLE IF NOT EXISTS MEETING_AGENDA (AGENDA_ID integer, MEETING_ID integer NOT NULL, SL_NO integer, DESCRIPTION varchar(4000), STATUS integer, MINUTES_ID integer);
--- Job 41: meeting types linked per meeting operation to mail templates (CMeeting.ManageMeetingTypeOperationLink; CMail.25 reads HEADER_MESSGE).
+-- Job 41: meeting types linked per meeting operation to mail templates (CMeeting.ManageMeetingTypeOperationLink; CMail.GetConfiguredMail reads HEADER_MESSGE).
 CREATE TABLE IF NOT EXISTS MAIL_TEMPLATE_MSTR (MAIL_TEMPLATE_ID integer PRIMARY KEY, TEMPLATE_NAME varchar(200), SUBJECT varchar(400), HEADER_MESSGE text);
 ALTER TABLE MEETING_TYPE_MAIL_OPERATION_LINK ADD COLUMN IF NOT EXISTS MEETING_OPERATION_ID integer;
 ALTER TABLE MEETING_TYPE_MAIL_OPERATION_LINK ADD COLUMN IF NOT EXISTS MAIL_TEMPLATE_ID integer;
@@ -3290,13 +3290,13 @@ ALTER TABLE SEARCH_DISPLAY_DETAILS ADD COLUMN IF NOT EXISTS SEARCHABLE_OBJECT in
     ADD COLUMN IF NOT EXISTS DISPLAY_FIELD_NAME varchar(200);
 -- job 61 ReSubmitTimeSheet: the general lists of values (GENLOVType: 1 time log status); LOV_VALUE is the status a list entry stands for.
 CREATE TABLE IF NOT EXISTS GEN_LOV (LOV_TYPE integer NOT NULL, LOV_ID integer NOT NULL, LOV_VALUE integer, LOV_DESC varchar(100), PRIMARY KEY (LOV_TYPE, LOV_ID));
--- the mail handler of vendor registrations (CMail.18) reads the vendor's name
+-- the mail handler of vendor registrations (CMail.FrameMailStructure) reads the vendor's name
 ALTER TABLE VENDOR_REGISTRATION ADD COLUMN IF NOT EXISTS VENDOR_NAME varchar(400);
 CREATE TABLE IF NOT EXISTS VENDOR_OFFICE (VENDOR_REGISTRATION_ID integer NOT NULL, EMAIL_ID varchar(400));
 -- job 63: the default mail of a module operation, sub-operation and content type (CMail.GetDefaultMail: ModuleOperations, ModuleSubOperations, MessageType)
 CREATE TABLE IF NOT EXISTS MAIL_DEFAULT_MESSAGE (OPERATION_ID integer NOT NULL, SUB_OPERATION_ID integer NOT NULL, CONTENT_TYPE integer NOT NULL,
     SUBJECT varchar(1000), MESSAGE text, PRIMARY KEY (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE));
--- job 63 Post (CMail.46 through Wrench_SQLBank.ProcessManager CMailDA, PMActionDA, TL): the process manager's keys of a mail
+-- job 63 Post (CMail.Post through Wrench_SQLBank.ProcessManager CMailDA, PMActionDA, TL): the process manager's keys of a mail
 -- (its process, stage, workflow run and transmission), its transmissions with their tokens, the actions a transmission waits
 -- for, and the e-mail log of the posted mails (one row per internal recipient and per external address).
 ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS PROCESS_ID integer, ADD COLUMN IF NOT EXISTS STAGE_ID integer, ADD COLUMN IF NOT EXISTS RUN_ID integer,
@@ -4001,9 +4001,9 @@ CREATE TABLE IF NOT EXISTS WRENCH_DRIVE_AFFECTIVITY_STATUS (WS_ID integer NOT NU
 CREATE TABLE IF NOT EXISTS RISK_SOURCE_MASTER (RISK_SOURCE_ID integer PRIMARY KEY, RISK_SOURCE_CODE varchar(100));
 -- Files put on a bid (ManageBidAttachments, CTender.43, from CreateBid/UpdateBid); ids from the tender counter NEXT_BID_ATTACHMENT_ID
 CREATE TABLE IF NOT EXISTS TENDER_BID_ATTACHMENTS (BID_ATTACHMENT_ID integer PRIMARY KEY, FILE_ID integer, BID_ID integer, DESCRIPTION varchar(4000));
--- A user's mail signature file, by login name and correspondence mode (GetConfiguredMail, CMail.25, for a template holding <<Signature>>)
+-- A user's mail signature file, by login name and correspondence mode (GetConfiguredMail, CMail.GetConfiguredMail, for a template holding <<Signature>>)
 CREATE TABLE IF NOT EXISTS CORRESPONDENCE_SIGNATURE (LOGIN_NAME varchar(100), CORR_MODE integer, FILE_ID integer);
--- Message contents held as defaults: a mail naming one keeps its id (ProcessInternalMail, CMail.10); the scheduled move of contents skips them (CUtility.59)
+-- Message contents held as defaults: a mail naming one keeps its id (ProcessInternalMail, CMail.ProcessInternalMail); the scheduled move of contents skips them (CUtility.59)
 CREATE TABLE IF NOT EXISTS MESSAGE_CONTENT_MASTER_DEFAULT (MESSAGE_CONTENT_ID integer PRIMARY KEY);
 -- Rate types of a rate split-up (BOQ_ITEM_RATE_SPLITUP, TENDER_BID_DTL_RATE_SPLITUP .RATE_TYPE_ID): ManageBOQ checks and names them (CBillOfQuantity.ValidateManageBOQ/.LogOperation), ValidateManageBidDetails checks a bid's (TENDER #68@CTender.47)
 CREATE TABLE IF NOT EXISTS RATE_TYPE_MASTER (RATE_TYPE_ID integer PRIMARY KEY, RATE_TYPE_DESCRIPTION varchar(400));
@@ -4142,7 +4142,7 @@ ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS SPECTER_COUNT integer NOT NULL D
 ALTER TABLE TENDER_VENDORS ADD COLUMN IF NOT EXISTS REMINDER_MAIL_STATUS integer;
 -- A correspondence's reply status, written by UpdateDocument (CDocument.UpdateDocument) and read by CDocument.ValidateReplace and SaveAsDocument.
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS REPLY_STATUS integer;
--- Job 38: whether a routing entry went to the user's workspace, which CMail.15 filters a document's open routings on (SENT_TO_WS = 2) and the workspaces list (CDocument.DeleteXrefFiles, CWorkBreakdownStructure.14)
+-- Job 38: whether a routing entry went to the user's workspace, which CMail.GetMailSendApproveRejectButton filters a document's open routings on (SENT_TO_WS = 2) and the workspaces list (CDocument.DeleteXrefFiles, CWorkBreakdownStructure.14)
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS SENT_TO_WS integer;
 -- Job 23: the mail events a WBS notification is kept for (ValidateUpdateWBS reads an event's OBJECT_TYPE; GetWBSDetails lists them)
 -- and a WBS's notification contents, written by UpdateWBS (CWorkBreakdownStructure.22) and read back by GetWBSDetails.

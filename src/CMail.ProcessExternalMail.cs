@@ -27,7 +27,7 @@ namespace PelvaNix
         /// MAIL_MODE: TO, CC, BCC) and clears its EXT_MAIL_PENDING flag once sent. The sender is the
         /// address passed in, else the one of the mail's object (ManageFromEmailAddress), else the
         /// host's SMTP settings; with MailPickupDirectory set the mail is written to that folder.
-        /// The outcome is recorded on the external recipients as CMail.47 does (UpdateRecepientStatus:
+        /// The outcome is recorded on the external recipients as CMail.SendEwsExternalMail does (UpdateRecepientStatus:
         /// MAIL_STATUS 1 sent, 0 failed with the error as REMARKS, which RetryFailedExternalMail resets).
         /// A failed send leaves the mail pending; with bFailureMailRequired the sender is told of
         /// the failure by a mail of its own.

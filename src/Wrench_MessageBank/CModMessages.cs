@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CMail.44.cs.
+    /// Names and numbers read by CMail.GetMailDetails.cs.
     /// </summary>
     public static class CModMessages
     {

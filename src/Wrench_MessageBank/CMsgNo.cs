@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CMail.28.cs.
+    /// Names and numbers read by CMail.GetMailList.cs.
     /// </summary>
     public enum CMsgNo
     {

@@ -22,7 +22,7 @@ namespace Wrench_Shared
             TIME_ZONE = 15,
             XCHANGE_USE_SOURCE_TRANS_NO = 16,
         }
-        /// <summary>WorkFlowSubOperation: the names the callers read (CMail.21.cs).</summary>
+        /// <summary>WorkFlowSubOperation: the names the callers read (CMail.UpdateBatchMail.cs).</summary>
         public enum WorkFlowSubOperation
         {
             ApprovedList = 1,
@@ -169,7 +169,7 @@ namespace Wrench_Shared
             public const string TSHT_ACTIVITY_ORDER_TYPE = "TSHT_ACTIVITY_ORDER_TYPE";
             public const string TSHT_ACTIVITY_WORKFLOW = "TSHT_ACTIVITY_WORKFLOW";
         }
-        /// <summary>WorkflowMailSubOperation: the names the callers read (CMail.21.cs).</summary>
+        /// <summary>WorkflowMailSubOperation: the names the callers read (CMail.UpdateBatchMail.cs).</summary>
         public enum WorkflowMailSubOperation
         {
             FinalApprove = 1,
@@ -253,7 +253,7 @@ namespace Wrench_Shared
             REDIRECT_WFRUN_INVALID_STATUS = 18,
             SND_APR_STATUS_CODE_NOT_FOUND = 19,
         }
-        /// <summary>MailSqls: the names the callers read (CMail.21.cs).</summary>
+        /// <summary>MailSqls: the names the callers read (CMail.UpdateBatchMail.cs).</summary>
         public enum MailSqls
         {
             GetBatchMailDetail = 1,
@@ -490,7 +490,7 @@ namespace Wrench_Shared
             SAVED = 4,
             Submitted = NEW,
         }
-        /// <summary>ObjectOperation: the names the callers read (CMail.4.cs).</summary>
+        /// <summary>ObjectOperation: the names the callers read (CMail.UpdateBatchMailId.cs).</summary>
         public enum ObjectOperation
         {
             DELETE = 1,
@@ -667,19 +667,19 @@ namespace Wrench_Shared
             Num = 2,
             Date = 3,
         }
-        /// <summary>MailServerType: the names the callers read (CMail.12.cs).</summary>
+        /// <summary>MailServerType: the names the callers read (CMail.ValidateDeleteMailFromMailServer.cs).</summary>
         public enum MailServerType
         {
             EXCHANGE = 1,
             IMAP = 2,
             POP = 3,
         }
-        /// <summary>MailWFTeam: the names the callers read (CMail.21.cs).</summary>
+        /// <summary>MailWFTeam: the names the callers read (CMail.UpdateBatchMail.cs).</summary>
         public enum MailWFTeam
         {
             Personal = 1,
         }
-        /// <summary>WFTran: the names the callers read (CMail.4.cs).</summary>
+        /// <summary>WFTran: the names the callers read (CMail.UpdateBatchMailId.cs).</summary>
         public enum WFTran
         {
             GET_CHECK_REASSIGN_USER_EXISTS = 1,
@@ -745,25 +745,25 @@ namespace Wrench_Shared
         {
             OWNER = 1,
         }
-        /// <summary>LoginMessages: the names the callers read (CMail.17.cs).</summary>
+        /// <summary>LoginMessages: the names the callers read (CMail.ExtractImageFromMailMessage.cs).</summary>
         public enum LoginMessages
         {
             mGenerateOTP = 1,
             mOtpMissing = 2,
         }
-        /// <summary>WorkflowSqls: the names the callers read (CMail.21.cs).</summary>
+        /// <summary>WorkflowSqls: the names the callers read (CMail.UpdateBatchMail.cs).</summary>
         public enum WorkflowSqls
         {
             GetStageCondition = 1,
             GetStageConditions = 2,
         }
-        /// <summary>BatchQuery: the names the callers read (CMail.4.cs).</summary>
+        /// <summary>BatchQuery: the names the callers read (CMail.UpdateBatchMailId.cs).</summary>
         public enum BatchQuery
         {
             GETENHANCEDMAILLOGICWFWORKFLOWINFOFORMAIL = 1,
             GETWFTEAMINFOFORMAILICON = 2,
         }
-        /// <summary>MailQuery: the names the callers read (CMail.4.cs).</summary>
+        /// <summary>MailQuery: the names the callers read (CMail.UpdateBatchMailId.cs).</summary>
         public enum MailQuery
         {
             UPDATEMAILCONFIG = 1,
@@ -857,42 +857,42 @@ namespace Wrench_Shared
         {
             ORDERS_CONTRACT = 1,
         }
-        /// <summary>DataConnectorMsg: the names the callers read (CMail.17.cs).</summary>
+        /// <summary>DataConnectorMsg: the names the callers read (CMail.ExtractImageFromMailMessage.cs).</summary>
         public enum DataConnectorMsg
         {
             mExtOrderIdNotExist = 1,
         }
-        /// <summary>LcmGenealogyMessage: the names the callers read (CMail.17.cs).</summary>
+        /// <summary>LcmGenealogyMessage: the names the callers read (CMail.ExtractImageFromMailMessage.cs).</summary>
         public enum LcmGenealogyMessage
         {
             mInvalidGenealogyKey = 1,
         }
-        /// <summary>UserMessages: the names the callers read (CMail.17.cs).</summary>
+        /// <summary>UserMessages: the names the callers read (CMail.ExtractImageFromMailMessage.cs).</summary>
         public enum UserMessages
         {
             mInvalidUserId = 1,
         }
-        /// <summary>WorkflowStage: the names the callers read (CMail.21.cs).</summary>
+        /// <summary>WorkflowStage: the names the callers read (CMail.UpdateBatchMail.cs).</summary>
         public enum WorkflowStage
         {
             Owner = 1,
         }
-        /// <summary>ObjectCategoryID: the names the callers read (CMail.21.cs).</summary>
+        /// <summary>ObjectCategoryID: the names the callers read (CMail.UpdateBatchMail.cs).</summary>
         public enum ObjectCategoryID
         {
             Approval = 1,
         }
-        /// <summary>ConfigurationViewsMessage: the names the callers read (CMail.21.cs).</summary>
+        /// <summary>ConfigurationViewsMessage: the names the callers read (CMail.UpdateBatchMail.cs).</summary>
         public enum ConfigurationViewsMessage
         {
             ErrorSavingFromXML = 1,
         }
-        /// <summary>Change: the names the callers read (CMail.4.cs).</summary>
+        /// <summary>Change: the names the callers read (CMail.UpdateBatchMailId.cs).</summary>
         public enum Change
         {
             COULDNTFIND_AVAILABLE_REASSIGN = 1,
         }
-        /// <summary>CActionResult: the names the callers read (CMail.43.cs).</summary>
+        /// <summary>CActionResult: the names the callers read (CMail.GetMailList.DataRequest.cs).</summary>
         public enum CActionResult
         {
             MailDetailsNotFound = 1,
@@ -1049,7 +1049,7 @@ namespace Wrench_Shared
             New = 2,
             NoChange = 0,
         }
-        /// <summary>SQLQueryIndex: the names the callers read (CMail.39.cs).</summary>
+        /// <summary>SQLQueryIndex: the names the callers read (CMail.NotifyLiveCommenting.cs).</summary>
         public enum SQLQueryIndex
         {
             GetUserDetails = 1,

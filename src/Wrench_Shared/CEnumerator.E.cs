@@ -628,7 +628,7 @@ namespace Wrench_Shared
             public const int NoContext = 4;
             public const int Sellatro = 5;
             public const int SuccessMsg = 6;
-            public const int To = 0; // CCertificateOfPayment.CertifyCOP sets MAIL_MODE under this name: 0 is To (CMail.29, .31)
+            public const int To = 0; // CCertificateOfPayment.CertifyCOP sets MAIL_MODE under this name: 0 is To (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
         }
 
         /// <summary>ExternalMailTypes values as the callers name them; spellings of one name are aliases.</summary>

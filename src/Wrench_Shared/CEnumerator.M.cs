@@ -141,7 +141,7 @@ namespace Wrench_Shared
         /// <summary>MailMode values as the callers name them; spellings of one name are aliases.</summary>
         public enum MailMode
         {
-            BCC = 2, // the recipient modes as the first commit's framers write MAIL_MODE: 0 To, 1 Cc, 2 Bcc (CMail.29, .31, .45)
+            BCC = 2, // the recipient modes as the first commit's framers write MAIL_MODE: 0 To, 1 Cc, 2 Bcc (CMail.NotifyJointMeasurementSheet, .NotifyIssue, .SendMailUsingSMTP)
             CC = 1,
             HyperLink = 3,
             Normal = 4,
@@ -153,7 +153,7 @@ namespace Wrench_Shared
         /// <summary>MailModeType values as the callers name them; spellings of one name are aliases.</summary>
         public enum MailModeType
         {
-            CC = 1, // MAIL_MODE 1 is Cc, 0 To (CMail.29, .31)
+            CC = 1, // MAIL_MODE 1 is Cc, 0 To (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
             TO = 0,
         }
 

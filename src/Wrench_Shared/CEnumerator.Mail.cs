@@ -9,7 +9,7 @@ namespace Wrench_Shared
         public class Mail : MailBase
         {
             public const int MAIL_FAILED = 20424;
-            public const int Bcc = 2; // MAIL_MODE 0 To, 1 Cc, 2 Bcc (CMail.29, .31)
+            public const int Bcc = 2; // MAIL_MODE 0 To, 1 Cc, 2 Bcc (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
             public const int Cc = 1;
             public const int External = 3;
             public const int To = 0;
@@ -146,12 +146,12 @@ namespace Wrench_Shared
             /// <summary>eMailMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum eMailMode
             {
-                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
+                TO = 0, // MAIL_MODE 0 is To (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
             }
             /// <summary>EmailRecipientMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum EmailRecipientMode
             {
-                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
+                TO = 0, // MAIL_MODE 0 is To (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
             }
             /// <summary>EmailType values as the callers name them; spellings of one name are aliases.</summary>
             public enum EmailType
@@ -183,17 +183,17 @@ namespace Wrench_Shared
             /// <summary>ExternalMailSource values as the callers name them; spellings of one name are aliases.</summary>
             public enum ExternalMailSource
             {
-                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
+                TO = 0, // MAIL_MODE 0 is To (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
             }
             /// <summary>ExternalMailType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ExternalMailType
             {
                 BCC = 5,
-                EXTERNAL = 1, // the literal 1 of the external-mail rows (CDocument.SendCorrespondenceInternalMail, CChangeManagement.SubmitCR, CMail.11 "an external mail (EXT_MAIL_TYPE 1)") that MailOperations reads as EXTERNAL
+                EXTERNAL = 1, // the literal 1 of the external-mail rows (CDocument.SendCorrespondenceInternalMail, CChangeManagement.SubmitCR, CMail.ValidateFetchMails "an external mail (EXT_MAIL_TYPE 1)") that MailOperations reads as EXTERNAL
                 External = EXTERNAL,
                 EXTERNAL_ONLY = 3,
                 INCOMING = 4,
-                INTERNAL = 0, // the internal-mail schema's default "0" (CMail.7): a mail saved with it is not sent on at once; CDocument.SendCorrespondenceInternalMail queues its correspondence mails for the external send itself
+                INTERNAL = 0, // the internal-mail schema's default "0" (CMail.ValidateDataInternalMail): a mail saved with it is not sent on at once; CDocument.SendCorrespondenceInternalMail queues its correspondence mails for the external send itself
                 Mail = 6,
                 Notification = 7,
                 OUTGOING = 8,
@@ -337,7 +337,7 @@ namespace Wrench_Shared
             /// <summary>InternalUsers values as the callers name them; spellings of one name are aliases.</summary>
             public enum InternalUsers
             {
-                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
+                TO = 0, // MAIL_MODE 0 is To (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
             }
             /// <summary>InterpreterSource values as the callers name them; spellings of one name are aliases.</summary>
             public enum InterpreterSource
@@ -453,7 +453,7 @@ namespace Wrench_Shared
             /// <summary>MailMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailMode
             {
-                BCC = 2, // the recipient modes as the first commit's framers write MAIL_MODE: 0 To, 1 Cc, 2 Bcc (CMail.29, .31, .45)
+                BCC = 2, // the recipient modes as the first commit's framers write MAIL_MODE: 0 To, 1 Cc, 2 Bcc (CMail.NotifyJointMeasurementSheet, .NotifyIssue, .SendMailUsingSMTP)
                 CC = 1,
                 General = 3,
                 MailTo = 4,
@@ -463,7 +463,7 @@ namespace Wrench_Shared
             /// <summary>MailModes values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailModes
             {
-                TO = 0, // MAIL_MODE 0 To, 1 Cc, 2 Bcc (CMail.29, .31); TO and To are one mode
+                TO = 0, // MAIL_MODE 0 To, 1 Cc, 2 Bcc (CMail.NotifyJointMeasurementSheet, .NotifyIssue); TO and To are one mode
                 To = TO,
                 Cc = 1,
                 Bcc = 2,
@@ -762,7 +762,7 @@ namespace Wrench_Shared
             /// <summary>MailUserType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailUserType
             {
-                To = 0, // MAIL_MODE 0 is To (CMail.29, .31)
+                To = 0, // MAIL_MODE 0 is To (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
             }
             /// <summary>MailViewSubOption values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailViewSubOption
@@ -820,18 +820,18 @@ namespace Wrench_Shared
             /// <summary>Mode values as the callers name them; spellings of one name are aliases.</summary>
             public enum Mode
             {
-                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
+                TO = 0, // MAIL_MODE 0 is To (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
                 To = TO,
             }
             /// <summary>Modes values as the callers name them; spellings of one name are aliases.</summary>
             public enum Modes
             {
-                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
+                TO = 0, // MAIL_MODE 0 is To (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
             }
             /// <summary>ModeType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ModeType
             {
-                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
+                TO = 0, // MAIL_MODE 0 is To (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
             }
             /// <summary>ModuleSettings values as the callers name them; spellings of one name are aliases.</summary>
             public enum ModuleSettings
@@ -877,7 +877,7 @@ namespace Wrench_Shared
                 frame = 25,
                 GetloginNames = 26,
                 GS_MAIL_ADD = 27,
-                INSERT = ADD, // GetInputSchema(INSERT) callers (CMail.24, CMail.27, CMeeting.24) fill the internal-mail schema; CMeeting.31 and CDefectManagement.UpdateSnag hand framed mails on
+                INSERT = ADD, // GetInputSchema(INSERT) callers (CMail.NotifyProject, CMail.NotifyTender, CMeeting.24) fill the internal-mail schema; CMeeting.31 and CDefectManagement.UpdateSnag hand framed mails on
                 Insert = INSERT,
                 InsertMail = 29,
                 INTERNAL_MAIL = 31,
@@ -934,7 +934,7 @@ namespace Wrench_Shared
                 SendBulkCalendarInvite = 79,
                 SendEcsMailRequest = 80,
                 SendingMail = 81,
-                SendMail = INTERNAL_MAIL, // the framers (CMail.30/.41/.45, CWorkflow.IsWFDocumentFileUploaded) fill its schema as the internal mail's, and CDelegation, CRiskManagement.19, CTimeSheet.26, CChangeManagement.AcceptRequest hand the framed mails on under it (CDefectManagement.NotifySnag's send of saved snag mails names SendMailAsMailBeeEmail, as .52's of issue mails)
+                SendMail = INTERNAL_MAIL, // the framers (CMail.NotifySnag/.NotifyDelegateRequest/.SendMailUsingSMTP, CWorkflow.IsWFDocumentFileUploaded) fill its schema as the internal mail's, and CDelegation, CRiskManagement.19, CTimeSheet.26, CChangeManagement.AcceptRequest hand the framed mails on under it (CDefectManagement.NotifySnag's send of saved snag mails names SendMailAsMailBeeEmail, as .52's of issue mails)
                 SendMailAsMailBeeEmail = EXTERNAL_MAIL, // CDefectManagement.NotifyIssue sends the saved mails by MAIL_ID, SEND_RECEIVE and EXT_MAIL_TYPE, the external-mail schema
                 SendMailAsMailBeeObject = INTERNAL_MAIL, // CDefectManagement.NotifyIssue saves the mails CMail.NotifyIssue framed in the SingleMail schema under this name
                 SendMailRequest = 86,
@@ -982,18 +982,18 @@ namespace Wrench_Shared
             /// <summary>Recepient values as the callers name them; spellings of one name are aliases.</summary>
             public enum Recepient
             {
-                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
+                TO = 0, // MAIL_MODE 0 is To (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
             }
             /// <summary>Recipient values as the callers name them; spellings of one name are aliases.</summary>
             public enum Recipient
             {
-                TO = 0, // MAIL_MODE 0 is To (CMail.29, .31)
+                TO = 0, // MAIL_MODE 0 is To (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
                 To = TO,
             }
             /// <summary>RecipientMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum RecipientMode
             {
-                BCC = 2, // CMail.45 stamps MAIL_MODE 0, 1 and 2 as TO, CC and BCC
+                BCC = 2, // CMail.SendMailUsingSMTP stamps MAIL_MODE 0, 1 and 2 as TO, CC and BCC
                 CC = 1,
                 TO = 0,
                 To = TO,

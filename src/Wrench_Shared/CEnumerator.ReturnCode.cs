@@ -344,7 +344,7 @@ namespace Wrench_Shared
             Init = None,
             INIT_FAIL = Failure,
             InitFail = Failure,
-            InitialValue = Failure, // CPersonalFolder.11 and CMail.9 (its only users) return it for each refusal, which their callers read as Failure (GeneralFailure)
+            InitialValue = Failure, // CPersonalFolder.11 and CMail.IsMailRequired.MailSettings (its only users) return it for each refusal, which their callers read as Failure (GeneralFailure)
             I_None = None, // CSubmittal.4 (its only user) marks with it a transaction not begun or already committed, which its finally block must leave alone
             INPUT_DATA_IS_VALID = Success,
             InputDataValid = Success,
@@ -542,7 +542,7 @@ namespace Wrench_Shared
             PrerequisiteFailure = Failure,
             Problem = Failure,
             Procedure_Success = Success,
-            Proceed = Success, // CWorkflow.GetWFRoutingMessages (its only user) copies GetRoutingMessages' answer (Passed) back only on Proceed and answers Proceed itself, which CMail.4 compares with BUSINESSLOGIC_SUCCESS
+            Proceed = Success, // CWorkflow.GetWFRoutingMessages (its only user) copies GetRoutingMessages' answer (Passed) back only on Proceed and answers Proceed itself, which CMail.UpdateBatchMailId compares with BUSINESSLOGIC_SUCCESS
             PROCESS_COMPLETED = Success,
             ProcessContinue = Continue,
             Processed = Success,

@@ -1064,7 +1064,7 @@ namespace Wrench_Shared
         /// <summary>ToRCCMailMode values as the callers name them; spellings of one name are aliases.</summary>
         public enum ToRCCMailMode
         {
-            Bcc = 2, // MAIL_MODE 0 To, 1 Cc, 2 Bcc (CMail.29, .31)
+            Bcc = 2, // MAIL_MODE 0 To, 1 Cc, 2 Bcc (CMail.NotifyJointMeasurementSheet, .NotifyIssue)
             Cc = 1,
             To = 0,
         }

@@ -891,7 +891,7 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                // An open run is WF_RUN.STATUS 0, as CDocument.Release and CMail.15 read it.
+                // An open run is WF_RUN.STATUS 0, as CDocument.Release and CMail.GetMailSendApproveRejectButton read it.
                 Active = 0,
                 Created = 2,
                 Draft = 3,

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Mail message and query numbers that CMail.8.cs reads through using static.
+    /// Mail message and query numbers that CMail.IsMailRequired.cs reads through using static.
     /// </summary>
     public static class CMessageClass
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMail.42.cs.
+    /// Names and numbers read by CMail.NotifyWrenchXchange.cs.
     /// </summary>
     public static class CSchemaTables_Mail
     {

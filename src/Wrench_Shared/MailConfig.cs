@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMail.4.cs.
+    /// Names and numbers read by CMail.UpdateBatchMailId.cs.
     /// </summary>
     public static class MailConfig
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMail.33.cs.
+    /// Names and numbers read by CMail.NotifyTransmittal.cs.
     /// </summary>
     public enum WrenchContentType
     {

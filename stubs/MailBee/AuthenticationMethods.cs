@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's MailBee.AuthenticationMethods (not served here). Our own code, written from its callers
-// (CMail.14.cs, CMail.45.cs).
+// (CMail.DeleteMailFromMailServer.cs, CMail.SendMailUsingSMTP.cs).
 namespace MailBee
 {
     /// <summary>

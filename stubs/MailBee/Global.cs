@@ -1,4 +1,4 @@
-// Stand-in for MailBee.NET's MailBee.Global (not served here). Our own code, written from its caller (CMail.47.cs).
+// Stand-in for MailBee.NET's MailBee.Global (not served here). Our own code, written from its caller (CMail.SendEwsExternalMail.cs).
 // The key the caller sets is kept as given; nothing checks it and nothing makes one.
 namespace MailBee
 {

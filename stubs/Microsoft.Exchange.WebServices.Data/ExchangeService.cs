@@ -1,5 +1,5 @@
 // Stand-in for the EWS Managed API's Microsoft.Exchange.WebServices.Data.ExchangeService (not served here). Our own code, written from its
-// caller (CMail.47.cs: oEws.Service.ImpersonatedUserId, oEws.Service.HttpHeaders). It holds the settings of the
+// caller (CMail.SendEwsExternalMail.cs: oEws.Service.ImpersonatedUserId, oEws.Service.HttpHeaders). It holds the settings of the
 // requests MailBee's Ews sends.
 using System;
 using System.Collections.Generic;

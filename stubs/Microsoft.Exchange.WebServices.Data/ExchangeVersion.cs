@@ -1,5 +1,5 @@
 // Stand-in for the EWS Managed API's Microsoft.Exchange.WebServices.Data.ExchangeVersion (not served here). Our own code, written from its
-// caller (CMail.47.cs), which hands it to MailBee's Ews.
+// caller (CMail.SendEwsExternalMail.cs), which hands it to MailBee's Ews.
 namespace Microsoft.Exchange.WebServices.Data
 {
     /// <summary>

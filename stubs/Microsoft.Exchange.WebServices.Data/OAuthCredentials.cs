@@ -1,5 +1,5 @@
 // Stand-in for the EWS Managed API's Microsoft.Exchange.WebServices.Data.OAuthCredentials (not served here). Our own code, written from its
-// caller (CMail.47.cs).
+// caller (CMail.SendEwsExternalMail.cs).
 namespace Microsoft.Exchange.WebServices.Data
 {
     /// <summary>

@@ -2,9 +2,9 @@
 // ImportPOP3MailsUsingMailBee and ImportIMAPMailsUsingMailBee, handed on to MailKit as the MailBee stand-in in stubs/
 // does. The mails of the mailbox (IMAP: the folder INPUT_MAIN.FOLDER_NAME, else the inbox), sent between
 // INPUT_MAIN.MAIL_FROM_DATE and MAIL_TO_DATE when given, go into the caller's tables MAIL_DETAILS, RECIPIENTS and
-// ATTACHMENTS (CMail.8 GetMailSchema); each mail is kept as an .eml file and each attachment as a file in the given
+// ATTACHMENTS (CMail.IsMailRequired GetMailSchema); each mail is kept as an .eml file and each attachment as a file in the given
 // folder, named in MAIL_FILE_PATH and ATTACHMENT_FILE_PATH; INPUT_MAIN.NEW_MAIL_SERVER_UID takes the last
-// mail's UID. Our own code, written from the caller (CMail.13 FetchMails).
+// mail's UID. Our own code, written from the caller (CMail.FetchMails FetchMails).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -24,7 +24,7 @@ namespace PelvaNix.StandIns
     internal sealed class CMailImport
     {
         #region Members
-        private const int MODE_TO = 0; // MAIL_MODE as CMail.14 writes the RECIPIENTS rows (MailModeType: 0 To, 1 Cc, as the first commit's framers number them)
+        private const int MODE_TO = 0; // MAIL_MODE as CMail.DeleteMailFromMailServer writes the RECIPIENTS rows (MailModeType: 0 To, 1 Cc, as the first commit's framers number them)
         private const int MODE_CC = 1;
         private readonly string msFolder;
         #endregion

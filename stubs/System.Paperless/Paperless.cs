@@ -1,5 +1,5 @@
 // Stand-in for the Paperless library's System.Paperless.Paperless (not served here). Our own code, written from its
-// caller (CMail.4.2.cs, which hands it the output XML files of a mail reply).
+// caller (CMail.ProcessMailReply.cs, which hands it the output XML files of a mail reply).
 using System.Configuration;
 using System.IO;
 using System.Net;

@@ -339,7 +339,7 @@ namespace PelvaNix.Tests
             System.Data.DataSet oNoObject = null;
             Assert.NotEqual(CEnumerator.ReturnCode.Continue, oMail.GetMailDetails(0, 1, 14, ref oNoObject));
             Assert.Contains(oBaton.Messages, m => m.Message == "The mail request failed: The object of the mail, or the data the mail is built from, is missing.");
-            // An object's mails (NOTIFICATION 1/2@CMail.28, which read notification rules) and one operation's mails on it (CMAIL #41).
+            // An object's mails (NOTIFICATION 1/2@CMail.GetMailList, which read notification rules) and one operation's mails on it (CMAIL #41).
             TestSession.Query("UPDATE MAIL_BOX SET OBJECT_TYPE = 1, OBJECT_ID = MAIL_ID - 692820 WHERE MAIL_ID IN (692821, 692822) RETURNING MAIL_ID");
             System.Data.DataSet oOfObject = null;
             Assert.Equal(CEnumerator.ReturnCode.eSuccess, oMail.GetMailList(1, 1, null, ref oOfObject));
@@ -359,7 +359,7 @@ namespace PelvaNix.Tests
             string sSubject = "Plain 70580", sMessage = "A plain mail.";
             Assert.Equal(CEnumerator.ReturnCode.Success, oMail.GetConfiguredMail(70580, CEnumerator.Objects.MAIL, 70580, new List<int> { 70580 }, ref sSubject, ref sMessage));
             Assert.Equal("Plain 70580", sSubject);
-            // The document template's queries are not in the bank: the mail is refused, as CMail.27/.30/.33 test it.
+            // The document template's queries are not in the bank: the mail is refused, as CMail.NotifyTender/.NotifySnag/.NotifyTransmittal test it.
             Assert.Equal(CEnumerator.ReturnCode.Failed, oMail.GetConfiguredMail(70580, CEnumerator.Objects.Document, 70580, new List<int> { 70580 }, ref sSubject, ref sMessage));
             Assert.Contains(oBaton.Messages, m => m.Message.StartsWith("The configured mail could not be built:") && m.Message.Contains("no query 306"));
         }
@@ -586,7 +586,7 @@ namespace PelvaNix.Tests
             oUnknown.Tables["INPUT_MAIN"].Rows.Add(1, "608199");
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oAdmin.SendConsolidatedMail(CEnumerator.Mail.MailOperationList.APRROVE_DOCUMENT_MODIFICATION, ref oUnknown));
             Assert.Contains("None of the documents given exist.", oBaton.Messages.Select(m => m.ToString()));
-            // A mail operation other than the document-modification approval has no consolidated mail (ENGINE 2@CMail.6, which had no text).
+            // A mail operation other than the document-modification approval has no consolidated mail (ENGINE 2@CMail.ConsolidateAndSendMail, which had no text).
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oAdmin.GetSchemaSendConsolidatedMail(CEnumerator.Mail.MailOperationList.ReminderMail, ref oUnknown));
             Assert.Contains("The mail request is missing, or its mail operation takes no consolidated mail.", oBaton.Messages.Select(m => m.ToString()));
         }

@@ -62,7 +62,7 @@ namespace PelvaNix.Tests
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 1, (int)CEnumerator.Workflow.ResourceType.Resource);
             oAssign.Tables["INPUT_RESOURCES"].Rows.Add(1, "ADMIN", 2, (int)CEnumerator.Workflow.ResourceType.Resource);
             // The start is committed and its assignment mail saved for its resource (mail operation 54, Operations.Route, whose
-            // link settings WORKFLOW #107 reads). The run is kept under the document code (DOC) that CMail.15 reads it by, so the
+            // link settings WORKFLOW #107 reads). The run is kept under the document code (DOC) that CMail.GetMailSendApproveRejectButton reads it by, so the
             // mail link seeks the open routing entries sent to the workspace (SENT_TO_WS 2), which nothing writes.
             Assert.True(oWorkflow.WFOperations(Operations.RUN_ASSIGN, ref oAssign) != ReturnCode.Failure, Messages(oBaton));
             Assert.Equal("The routing details were not found.", Messages(oBaton));
@@ -673,7 +673,7 @@ namespace PelvaNix.Tests
         public void RoutingMessagesOfOneDocumentAreHandedBack()
         {
             // GetWFRoutingMessages copies the routing subject and message GetRoutingMessages builds for one object back onto its
-            // input, and answers with the success that CMail.4 compares (ReturnCode.Proceed had been Continue, so nothing was copied).
+            // input, and answers with the success that CMail.UpdateBatchMailId compares (ReturnCode.Proceed had been Continue, so nothing was copied).
             (CDocument _, CWorkflow oWorkflow, CBaton oBaton, int iDocId, string sRunId) = Started(72180);
             DataSet oInput = oWorkflow.GetSchemaWFRoutingMessages();
             oInput.Tables["INPUT_MAIN"].Rows.Add(1, (int)CEnumerator.Objects.DOCUMENT, (int)CEnumerator.GlobalOperation.Offhold, Convert.ToInt32(Scalar("SELECT WF_TEAM_ID FROM WF_RUN WHERE RUN_ID = {0}", sRunId)), 1, 1, 0, "");

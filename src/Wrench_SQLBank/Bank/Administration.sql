@@ -33,7 +33,7 @@ SELECT INTERNAL_REV_NO, EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR WHERE REV_SERIE
 SELECT OBJECT_ID FROM {0} WHERE OBJECT_TYPE = {1} AND OBJECT_ID = {2} AND OBJECT_REV_NO = {3} {4}
 --#1@CWorkBreakdownStructure.116 GET_PROJECT_SETTINGS_FOR_ORDER_ID: the settings of a project ({0} ORDER_ID; BLOCK_TIMESHEET_WITHOUT_RES_BOOKING is kept)
 SELECT * FROM ORDER_SETTINGS WHERE ORDER_ID = {0}
---#1@CMail.28 NotifyMail ePermittedUserLoginNames: the login names of the users {0} (a comma list of USER_IDs) a mail goes to, of those still permitted (neither disabled nor deleted)
+--#1@CMail.GetMailList NotifyMail ePermittedUserLoginNames: the login names of the users {0} (a comma list of USER_IDs) a mail goes to, of those still permitted (neither disabled nor deleted)
 SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0}) AND USERDISABLED = 0 AND IS_DELETED = 0
 --#15 ContentSearch (CSearch.6): the type, vault path and content-search settings of server {0} (CONTENT_SEARCH_MODE: 0 or none reads the vault's files, 1 the dtSearch index)
 SELECT SERVER_TYPE, SERVER_VAULT_PATH, CONTENT_SEARCH_MODE, DT_SEARCH_APP_PATH, DT_SEARCH_INDEX_REPOSITORY FROM SERVER_MST WHERE SERVER_ID = {0}

@@ -40,7 +40,7 @@ SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 UPDATE DOC_INFO SET VERSION_NO = {1} - 1 WHERE IDOC_ID = {0} AND VERSION_NO = {2}
 --#2@CDocument.CheckDuplicateFileName DELETE_DOC_MASTER_VERSION: drops the kept copy of the version a document is back at ({0} IDOC_ID)
 DELETE FROM DOC_INFO_VER V USING DOC_INFO D WHERE D.IDOC_ID = {0} AND V.IDOC_ID = D.IDOC_ID AND V.INT_REV_NO = D.INT_REV_NO AND V.VERSION_NO = D.VERSION_NO
---#30064@CMail.2 ExternalMailOperations (GET_ALL_ADMINISTRATORS): the other servers of this installation, whose mails server {0} also sweeps
+--#30064@CMail.UpdateBatchMailIdTimeSheetReject ExternalMailOperations (GET_ALL_ADMINISTRATORS): the other servers of this installation, whose mails server {0} also sweeps
 SELECT SERVER_ID FROM SERVER_MST WHERE SERVER_ID <> {0}
 --#31@CProjects.37 ValidateManageTranstype: how many of the transmittal type codes {0} (a quoted comma list) the master names, as COUNT
 SELECT count(DISTINCT TRANS_CODE) AS COUNT FROM TRANSMITTAL_TYPE_MSTR WHERE TRANS_CODE IN ({0})

@@ -1,4 +1,4 @@
---#6203@CMail.11 ValidateFetchMails: the mail account project {0} receives its mail on
+--#6203@CMail.ValidateFetchMails ValidateFetchMails: the mail account project {0} receives its mail on
 SELECT MAIL_GENO_KEY, MAIL_ID, MAIL_PASSWORD, DOC_REV_SERIES_ID FROM ORDER_MASTER WHERE ORDER_ID = {0}
 --#1 GetResourceActualDurationDetails: an actual duration a resource booked on a project ({0} ORDER_RESOURCE_ACTUAL_ID)
 SELECT A.*, O.ORDER_NO FROM ORDER_RESOURCE_ACTUAL A JOIN ORDER_MASTER O ON O.ORDER_ID = A.ORDER_ID WHERE A.ORDER_RESOURCE_ACTUAL_ID = {0}

@@ -416,7 +416,7 @@ SELECT COUNT(*) AS EXT FROM MAIL_BOX WHERE BATCH_MAIL_ID = {0}
 UPDATE MAIL_BOX SET {0} WHERE MAIL_ID = {1}
 --#1020@CUtility.59 ManageScheduledProcess: the mails of batch mail {1} take its message file {0}
 UPDATE MAIL_BOX SET MESSAGE_FILE_ID = {0} WHERE BATCH_MAIL_ID = {1}
---#75@CUtility.59 ManageScheduledProcess (operation 3, a workflow message content ProcessRoute saved): the mail that carries message content {0} (MAIL_BOX.MESSAGE_CONTENT_ID, as CMail.10 saves it), its message, the file it was moved to and its batch mail, if any
+--#75@CUtility.59 ManageScheduledProcess (operation 3, a workflow message content ProcessRoute saved): the mail that carries message content {0} (MAIL_BOX.MESSAGE_CONTENT_ID, as CMail.ProcessInternalMail saves it), its message, the file it was moved to and its batch mail, if any
 SELECT MAIL_ID, MESSAGE, MESSAGE_FILE_ID, BATCH_MAIL_ID FROM MAIL_BOX WHERE MESSAGE_CONTENT_ID = {0} ORDER BY MAIL_ID LIMIT 1
 --#77@CUtility.59 ManageScheduledProcess (operation 3): message content {0} itself (no mail carries it), its text and the file it was moved to, if any
 SELECT MESSAGE_CONTENT_ID, MESSAGE_CONTENT AS MESSAGE, MESSAGE_FILE_ID FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = {0}

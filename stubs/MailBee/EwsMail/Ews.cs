@@ -1,4 +1,4 @@
-// Stand-in for MailBee.NET's MailBee.EwsMail.Ews (not served here). Our own code, written from its caller (CMail.47.cs).
+// Stand-in for MailBee.NET's MailBee.EwsMail.Ews (not served here). Our own code, written from its caller (CMail.SendEwsExternalMail.cs).
 // PLAIN STAND-IN: the Exchange server is a host outside this build and nothing here stands in for it. The send is one
 // EWS CreateItem request (MessageDisposition SendAndSaveCopy, the message as MIME) posted to the URL the caller sets,
 // with the OAuth token as a bearer token, the impersonated mailbox and the extra HTTP headers; an answer other than

@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's MailBee.ImapMail.Imap (not served here). Our own code, written from its caller
-// (CMail.14.cs: delete listed mails by UID from the Inbox). It hands on to MailKit's ImapClient. The licence key is
+// (CMail.DeleteMailFromMailServer.cs: delete listed mails by UID from the Inbox). It hands on to MailKit's ImapClient. The licence key is
 // kept as given; nothing checks it.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's attachment list type of MailBee.Mime (not served here). Our own code, written from its
-// caller (CMail.17.cs: Attachments.Add(path, name, contentId)).
+// caller (CMail.ExtractImageFromMailMessage.cs: Attachments.Add(path, name, contentId)).
 using System.Collections.Generic;
 
 namespace MailBee.Mime

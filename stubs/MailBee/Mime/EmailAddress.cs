@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's e-mail address type of MailBee.Mime (not served here). Our own code, written from its
-// callers (CMail.45.cs, CMail.47.cs: msg.From.ToString() and (string)msg.From).
+// callers (CMail.SendMailUsingSMTP.cs, CMail.SendEwsExternalMail.cs: msg.From.ToString() and (string)msg.From).
 using System;
 
 namespace MailBee.Mime

@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's address list type of MailBee.Mime (not served here). Our own code, written from its
-// callers (CMail.45.cs, CMail.47.cs: msg.To.AsString).
+// callers (CMail.SendMailUsingSMTP.cs, CMail.SendEwsExternalMail.cs: msg.To.AsString).
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's header list type of MailBee.Mime (not served here). Our own code, written from its
-// caller (CMail.47.cs: msg.Headers["Disposition-Notification-To"] = ...).
+// caller (CMail.SendEwsExternalMail.cs: msg.Headers["Disposition-Notification-To"] = ...).
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's MailBee.Mime.MailMessage (not served here). Our own code, written from its callers
-// (CMail.17.cs, CMail.45.cs, CMail.47.cs). It holds an HTML mail and turns it into a System.Net.Mail message to send.
+// (CMail.ExtractImageFromMailMessage.cs, CMail.SendMailUsingSMTP.cs, CMail.SendEwsExternalMail.cs). It holds an HTML mail and turns it into a System.Net.Mail message to send.
 using System;
 using System.Text;
 

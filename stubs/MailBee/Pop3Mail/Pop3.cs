@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's MailBee.Pop3Mail.Pop3 (not served here). Our own code, written from its caller
-// (CMail.14.cs: delete listed mails by UID). It hands on to MailKit's Pop3Client. The licence key is kept as given;
+// (CMail.DeleteMailFromMailServer.cs: delete listed mails by UID). It hands on to MailKit's Pop3Client. The licence key is kept as given;
 // nothing checks it.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's MailBee.Security.SslStartupMode (not served here). Our own code, written from its caller
-// (CMail.45.cs).
+// (CMail.SendMailUsingSMTP.cs).
 namespace MailBee.Security
 {
     /// <summary>

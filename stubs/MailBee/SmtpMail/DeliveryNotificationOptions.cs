@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's delivery notification settings of MailBee.SmtpMail (not served here). Our own code,
-// written from its caller (CMail.45.cs: DeliveryNotification.NotifyCondition = ...).
+// written from its caller (CMail.SendMailUsingSMTP.cs: DeliveryNotification.NotifyCondition = ...).
 namespace MailBee.SmtpMail
 {
     /// <summary>

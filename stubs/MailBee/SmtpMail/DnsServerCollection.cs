@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's DNS server list of MailBee.SmtpMail (not served here). Our own code, written from its
-// caller (CMail.45.cs: DnsServers.Clear()).
+// caller (CMail.SendMailUsingSMTP.cs: DnsServers.Clear()).
 using System.Collections.Generic;
 
 namespace MailBee.SmtpMail

@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's MailBee.SmtpMail.ExtendedSmtpOptions (not served here). Our own code, written from its
-// caller (CMail.45.cs).
+// caller (CMail.SendMailUsingSMTP.cs).
 namespace MailBee.SmtpMail
 {
     /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's MailBee.SmtpMail.Smtp (not served here). Our own code, written from its caller
-// (CMail.45.cs). Sending hands on to System.Net.Mail: when the host's appSettings name a `MailPickupDirectory`,
+// (CMail.SendMailUsingSMTP.cs). Sending hands on to System.Net.Mail: when the host's appSettings name a `MailPickupDirectory`,
 // the mail is written there as an .eml file (SpecifiedPickupDirectory); otherwise it goes to the SMTP servers the
 // caller listed. The licence key is kept as given; nothing checks it.
 using System;

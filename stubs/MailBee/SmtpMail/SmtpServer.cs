@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's MailBee.SmtpMail.SmtpServer (not served here). Our own code, written from its caller
-// (CMail.45.cs). It holds one server's settings and makes the System.Net.Mail client that sends through it.
+// (CMail.SendMailUsingSMTP.cs). It holds one server's settings and makes the System.Net.Mail client that sends through it.
 using System.Net;
 using System.Net.Mail;
 using MailBee.Security;

@@ -1,5 +1,5 @@
 // Stand-in for MailBee.NET's SMTP server list of MailBee.SmtpMail (not served here). Our own code, written from its
-// caller (CMail.45.cs: SmtpServers.Clear(), Add(name), Add(server)).
+// caller (CMail.SendMailUsingSMTP.cs: SmtpServers.Clear(), Add(name), Add(server)).
 using System.Collections.Generic;
 
 namespace MailBee.SmtpMail

@@ -21,8 +21,8 @@ namespace PelvaNix
         /// CONTENT_TYPE of the header decide which input schema is loaded into oDsMailSchema. For
         /// HTML it adds one main row plus one row per resolved internal recipient and per distinct
         /// external address, in each of the TO, CC and BCC modes. It returns NoValue for invalid
-        /// input, when GetDefaultMail finds no default mail (it answers Failure, as CMail.34 and
-        /// CMail.41 compare it), or on an exception; those problems are
+        /// input, when GetDefaultMail finds no default mail (it answers Failure, as CMail.NotifyMaster and
+        /// CMail.NotifyDelegateRequest compare it), or on an exception; those problems are
         /// reported through moBaton.Messages. Otherwise it returns True, even when no row was
         /// added.
         /// </summary>

@@ -223,7 +223,7 @@ namespace PelvaNix
                             // schema below does not fill.
                             GetInputSchema(Operations.Templates, ref oDsMailSchema);
 
-                            // GetDefaultMail answers Failure when no default mail is set (as CMail.34/CMail.41 compare it), never Undefined
+                            // GetDefaultMail answers Failure when no default mail is set (as CMail.NotifyMaster/CMail.NotifyDelegateRequest compare it), never Undefined
                             if (GetDefaultMail(oMailList.mailHeader, ref sSubject, ref sMessage) == ReturnCode.Failed)
                                 return eRetCode;
 
@@ -289,7 +289,7 @@ namespace PelvaNix
                             // stored, and no recipient rows are written for it.
                             GetInputSchema(Operations.BatchMail, ref oDsMailSchema);
 
-                            // GetDefaultMail answers Failure when no default mail is set (as CMail.34/CMail.41 compare it), never Undefined
+                            // GetDefaultMail answers Failure when no default mail is set (as CMail.NotifyMaster/CMail.NotifyDelegateRequest compare it), never Undefined
                             if (GetDefaultMail(oMailList.mailHeader, ref sSubject, ref sMessage) == ReturnCode.Failed)
                                 return eRetCode;
 
