@@ -103,7 +103,7 @@ CREATE TABLE ORIGIN (
     ORIGIN_ID            integer PRIMARY KEY,
     ORIGIN_NAME          varchar(200) NOT NULL,
     ORIGIN               integer NOT NULL DEFAULT 0,
-    AUTHENTICATION_MODE  integer NOT NULL DEFAULT 0  -- CMaster.16/.17 read it unguarded
+    AUTHENTICATION_MODE  integer NOT NULL DEFAULT 0  -- CMaster.ValidateCreateUser/.ValidateUpdateUser read it unguarded
 );
 
 -- Sign-in log: one row per sign-in, closed at sign-out ---------------------------------------------------
@@ -196,7 +196,7 @@ CREATE TABLE GUEST_LOGIN_DETAILS (
     IP_ADDRESS           varchar(64)
 );
 
--- Legacy admin facade (CMaster.103/.104 and src/Components) ----------------------------------------------
+-- Legacy admin facade (CMaster.UpdateDocumentActivities/.SaveWorkFlowTeam and src/Components) ----------------------------------------------
 CREATE TABLE IF NOT EXISTS COST_CODE_MSTR (
     SL_NO serial PRIMARY KEY, COST_CODE_ID integer, COST_CODE varchar(100), COST_CODE_DESCRIPTION varchar(400), COST_CODE_PARENT_ID integer,
     IS_ACTIVE integer NOT NULL DEFAULT 1, FOR_VRS integer NOT NULL DEFAULT 0, FNA_ID integer, PROCESS_ID integer);
@@ -1426,7 +1426,7 @@ CREATE TABLE IF NOT EXISTS FILE_INDEX (FILE_ID integer PRIMARY KEY, VAULT_PATH v
 ALTER TABLE CUSTOM_CLASS_CHAR_MSTR ADD COLUMN IF NOT EXISTS CHAR_FIELD varchar(200);
 CREATE TABLE IF NOT EXISTS CUSTOM_OBJECT_CHAR_LOV_VALUES (OBJECT_TYPE integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer NOT NULL DEFAULT 0, CHAR_ID integer NOT NULL, LOV_ID integer, CHAR_VALUE text);
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS PROJ_MANDATORY integer NOT NULL DEFAULT 0;
--- Job 31: whether a node's correspondence keeps to its sender's origin (CDocument.ValidateDocumentProperties, CMaster.63).
+-- Job 31: whether a node's correspondence keeps to its sender's origin (CDocument.ValidateDocumentProperties, CMaster.GetDistributionListDetails).
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS RESTRICT_CORRES_TO_SAME_ORGIN integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS AUTO_GEN_STATUS (TEMPLATE_ID integer, GENERATED_NO varchar(200), OBJECT_TYPE integer, OBJECT_ID varchar(50), IS_USED varchar(1) NOT NULL DEFAULT '0',
     IS_DELETED varchar(1) NOT NULL DEFAULT '0', WRENCH_GEN_NO varchar(1000), WRENCH_BLOCK_ID varchar(1000));
@@ -1506,7 +1506,7 @@ CREATE TABLE WBS_TASK_RULES (
 CREATE TABLE IF NOT EXISTS MASTER_USAGE (
     MASTER_ID integer NOT NULL, USAGE_TABLE_NAME varchar(100) NOT NULL, USAGE_FIELD_NAME varchar(100) NOT NULL,
     USAGE_PROPERTY_NAME varchar(200), USAGE_TABLE_DESC varchar(200));
--- Job 8: risk categories, a tree of at most five levels (CMaster.90-92); ids from COUNTERS_RISK.NEXT_RISK_CATEGORY_ID.
+-- Job 8: risk categories, a tree of at most five levels (CMaster.CreateRiskCategory-92); ids from COUNTERS_RISK.NEXT_RISK_CATEGORY_ID.
 CREATE TABLE IF NOT EXISTS RISK_CATEGORY_MASTER (
     RISK_CATEGORY_ID integer PRIMARY KEY, RISK_CATEGORY_PARENT_ID integer, CATEGORY_LEVEL_NUMBER integer NOT NULL DEFAULT 0,
     RISK_CATEGORY_CODE varchar(100) NOT NULL, RISK_CATEGORY_DESC varchar(400), SL_NO integer,
@@ -1514,7 +1514,7 @@ CREATE TABLE IF NOT EXISTS RISK_CATEGORY_MASTER (
 -- The risks of a register name their category (a category still used by a risk is not removed).
 CREATE TABLE IF NOT EXISTS RISK_REGISTER_DTL (RISK_ID integer, RISK_REGISTER_ID integer);
 ALTER TABLE RISK_REGISTER_DTL ADD COLUMN IF NOT EXISTS RISK_CATEGORY_ID integer;
--- Job 8: risk consequences, a tree whose leaves carry the value (CMaster.92-95); ids from COUNTERS_RISK.NEXT_RISK_CONSEQUENCE_ID.
+-- Job 8: risk consequences, a tree whose leaves carry the value (CMaster.RemoveRiskCategory-95); ids from COUNTERS_RISK.NEXT_RISK_CONSEQUENCE_ID.
 CREATE TABLE IF NOT EXISTS RISK_CONSEQUENCE_MASTER (
     RISK_CONSEQUENCE_ID integer PRIMARY KEY, RISK_CONSEQUENCE_PARENT_ID integer, CONSEQUENCE_LEVEL_NUMBER integer NOT NULL DEFAULT 0,
     RISK_CONSEQUENCE_CODE varchar(100) NOT NULL, RISK_CONSEQUENCE_DESC varchar(400), RISK_CONSEQUENCE_TYPE integer, SL_NO integer,
@@ -1736,7 +1736,7 @@ ALTER TABLE VIEW_PUBLISH ADD COLUMN IF NOT EXISTS PUBLISHED_BY varchar(100);
 CREATE TABLE IF NOT EXISTS MENU_SETTINGS (MENU_SETTINGS_ID integer PRIMARY KEY, LOGIN_NAME varchar(100), GROUP_ID integer, MENU_ID integer, MENU_ORDER integer,
     PRIMARY_PIN integer, SETTINGS_TYPE integer, OBJECT_ID integer);
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_VIEW_PUBLISH_ID integer NOT NULL DEFAULT 0;
--- The values of custom characteristics with a value list (CMaster.56 writes them; personal folder criteria read them)
+-- The values of custom characteristics with a value list (CMaster.ManageCustomCharLOVMaster writes them; personal folder criteria read them)
 CREATE TABLE IF NOT EXISTS CUSTOM_LOV_MSTR (LOV_ID integer PRIMARY KEY, CHAR_ID integer, CLASS_ID integer, ORDER_ID integer, LOV_VALUE varchar(1000),
     LOV_DESCRIPTION varchar(2000), LOV_DISPLAY varchar(1000));
 -- The custom rules of personal folders per object type (ValidateUpdatePersonalFolder, GetPersonalFolderCriteria)
@@ -2060,7 +2060,7 @@ CREATE TABLE IF NOT EXISTS ORIGIN_SUB_ORIGIN (ORIGIN_ID integer NOT NULL, SUB_OR
 -- Job 8: the results a checklist item can be checked with (GetChecklistResultMasterList; CHECK_RESULT of a checklist's items).
 CREATE TABLE IF NOT EXISTS CHECKLIST_CHECK_RESULT_MASTER (
     CHECK_RESULT_ID integer PRIMARY KEY, CHECK_RESULT_CODE varchar(50) NOT NULL, CHECK_RESULT_DESC varchar(200), IS_ACTIVE integer NOT NULL DEFAULT 1);
--- Job 8: meeting types, two levels (CMaster.100-102); ids from the meeting counters (MEETING_SETTING_ID).
+-- Job 8: meeting types, two levels (CMaster.CreateMeetingType-102); ids from the meeting counters (MEETING_SETTING_ID).
 CREATE TABLE IF NOT EXISTS MEETING_TYPE_MASTER (
     MEETING_TYPE_ID integer PRIMARY KEY, MEETING_TYPE_PARENT_ID integer, LEVEL_NUMBER integer NOT NULL DEFAULT 0, MEETING_TYPE_NAME varchar(200) NOT NULL,
     SL_NO integer, CREATED_USER_ID integer, CREATED_ON timestamp, LAST_EDITED_USER_ID integer, LAST_EDITED_ON timestamp);
@@ -2074,7 +2074,7 @@ CREATE TABLE IF NOT EXISTS RFI_TYPE_MASTER (
 CREATE TABLE IF NOT EXISTS RFI_TYPE_USER_GROUPS (RFI_TYPE_ID integer NOT NULL, USER_GROUP_CODE integer NOT NULL, CREATED_BY integer, CREATED_ON timestamp);
 CREATE TABLE IF NOT EXISTS ORDER_RFI_TYPES (ORDER_ID integer NOT NULL, RFI_TYPE_ID integer NOT NULL);
 ALTER TABLE RFI_HDR ADD COLUMN IF NOT EXISTS RFI_TYPE_ID integer;
--- Job 8: activity masters (CMaster.20-25): the activity's code, its sub-activities, disciplines, project types and workflow stages;
+-- Job 8: activity masters (CMaster.CreateActivityMaster-25): the activity's code, its sub-activities, disciplines, project types and workflow stages;
 -- ids from SYS_COUNTERS.NEXT_ACTIVITY_ID (activities and sub-activities).
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_ACTIVITY_ID integer NOT NULL DEFAULT 100;
 ALTER TABLE TSHT_ACTIVITY_MASTER ADD COLUMN IF NOT EXISTS ACTIVITY_CODE varchar(100), ADD COLUMN IF NOT EXISTS IS_DELETED integer NOT NULL DEFAULT 0;
@@ -2086,7 +2086,7 @@ CREATE TABLE IF NOT EXISTS TSHT_ACTIVITY_WORKFLOW (ACTIVITY_ID integer NOT NULL,
 -- children names the cost code it was inherited from.
 CREATE TABLE IF NOT EXISTS ORDER_TYPE_MSTR (ORDER_TYPE_ID integer PRIMARY KEY, ORDER_TYPE_DESC varchar(200) NOT NULL);
 -- The project types are kept by CMaster.ProjectTypesMaintenance (job 16's activity catalogues: ActivityProjectTypes, whose
--- ORDER_TYPE_ID CMaster.21 checks here; its ORDER_TYPE_NAME is ORDER_TYPE_DESC); a new type takes the next id.
+-- ORDER_TYPE_ID CMaster.ValidateCreateActivityMaster checks here; its ORDER_TYPE_NAME is ORDER_TYPE_DESC); a new type takes the next id.
 ALTER TABLE ORDER_TYPE_MSTR ALTER COLUMN ORDER_TYPE_ID ADD GENERATED BY DEFAULT AS IDENTITY, ADD COLUMN IF NOT EXISTS PLANT_ID integer,
     ADD COLUMN IF NOT EXISTS CA_CODE integer, ADD COLUMN IF NOT EXISTS FNA_ID integer, ADD COLUMN IF NOT EXISTS OTC_ID integer,
     ADD COLUMN IF NOT EXISTS SOW_ID integer, ADD COLUMN IF NOT EXISTS LOB varchar(100), ADD COLUMN IF NOT EXISTS IS_ACTIVE integer NOT NULL DEFAULT 1;
@@ -2465,7 +2465,7 @@ CREATE TABLE IF NOT EXISTS NGEN_NUMBER_DETAILS (TEMPLATE_ID integer NOT NULL, GE
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS USE_MINOR integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS MAX_INTERNAL_REV_NO integer;
 -- Job 28: DESCR is the series name under the first commit's name (CDocument.ManageLog logs it for an edit of REV_SERIES_ID, CProjects.86 and CUtility.49 read it).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS DESCR varchar(200) GENERATED ALWAYS AS (REV_SERIES_NAME) STORED;
--- Job 11: a series documents take (a life-cycle status names only such a series: CMaster.4/.5 count it with IS_DOC_SERIES 1).
+-- Job 11: a series documents take (a life-cycle status names only such a series: CMaster.AdditionalValidateAddMaster/.AdditionalValidateUpdateMaster count it with IS_DOC_SERIES 1).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS IS_DOC_SERIES integer NOT NULL DEFAULT 0;
 ALTER TABLE REV_SERIES_DTL_MSTR ADD COLUMN IF NOT EXISTS EXTERNAL_REV_NO_MINOR varchar(20);
 -- Job 11: the list values of a value block of a numbering template, with the values of the blocks they depend on.
@@ -4058,7 +4058,7 @@ CREATE TABLE IF NOT EXISTS TASK_CORRESPONDENCE (TASK_ID integer NOT NULL, INT_RE
 CREATE TABLE IF NOT EXISTS MOM_DETAILS (ITEM_ID integer PRIMARY KEY, ITEM_HEADER varchar(4000), STATUS integer);
 -- Job 38: the purposes a routing may be forwarded for (ValidateForward refuses a FORWARD_PURPOSE_ID with no active row, IS_ACTIVE 1).
 CREATE TABLE IF NOT EXISTS FORWARD_PURPOSE_MASTER (FORWARD_PURPOSE_ID integer PRIMARY KEY, IS_ACTIVE integer NOT NULL DEFAULT 1);
--- Job 48: risk causes, master 109 of the master engine (MASTER_HEADER names this table; CMaster.6 refuses to remove a cause
+-- Job 48: risk causes, master 109 of the master engine (MASTER_HEADER names this table; CMaster.AdditionalValidateRemoveMaster refuses to remove a cause
 -- RISK_CAUSE_ANALYSIS uses); ManageRiskCauseAnalysis checks and names the causes by RISK_CAUSE_ID and RISK_CAUSE_CODE.
 CREATE TABLE IF NOT EXISTS RISK_CAUSE_MASTER (RISK_CAUSE_ID integer PRIMARY KEY, RISK_CAUSE_CODE varchar(100) NOT NULL);
 -- Job 36: who completed a submittal and when (CompleteSubmittal sets them; GetSubmittalDetails reads the header).

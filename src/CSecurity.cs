@@ -231,7 +231,7 @@ namespace PelvaNix
                         break;
                     default:
                         // A masters check that names its right in the object id and passes None as the right
-                        // (UpdateCustomCharMaster's EDIT_RIGHT, CMaster.92's CreateRiskConsequence) is a check of that right.
+                        // (UpdateCustomCharMaster's EDIT_RIGHT, CMaster.RemoveRiskCategory's CreateRiskConsequence) is a check of that right.
                         if (eSecurityType is CEnumerator.Masters.Security eMasterRight && eMasterRight == CEnumerator.Masters.Security.None && iObjectId > 0)
                         {
                             eSecurityAccess = CheckObjectTypeSecurity((CEnumerator.Masters.Security)iObjectId, sLoginName);

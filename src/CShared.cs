@@ -5,7 +5,7 @@ using System.Reflection;
 namespace PelvaNix
 {
     /// <summary>
-    /// Shared helpers of CMaster.30.cs and CWorkflow.ValidateNextStageResource.cs: the enums of CEnumerator under
+    /// Shared helpers of CMaster.CreateTypeMaster.cs and CWorkflow.ValidateNextStageResource.cs: the enums of CEnumerator under
     /// CShared.CEnumerator, and the description of an enum member.
     /// </summary>
     public static class CShared

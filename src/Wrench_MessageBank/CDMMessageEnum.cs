@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CMaster.27.cs.
+    /// Names and numbers read by CMaster.ValidateCreateDLMaster.cs.
     /// </summary>
     public enum CDMMessageEnum
     {

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CMaster.69.cs, CProjects_ManageResource.cs.
+    /// Names and numbers read by CMaster.ManageOrigin.cs, CProjects_ManageResource.cs.
     /// </summary>
     public static class CMsgBank
     {

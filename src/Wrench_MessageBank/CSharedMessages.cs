@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CMaster.87.cs.
+    /// Names and numbers read by CMaster.RemoveWFteamMaster.cs.
     /// </summary>
     public enum CSharedMessages
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CMaster.44.cs.
+    /// Names and numbers read by CMaster.ManageTimeSheetApprovers.cs.
     /// </summary>
     public static class CUserMasterSQLs
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CMaster.27.cs.
+    /// Names and numbers read by CMaster.ValidateCreateDLMaster.cs.
     /// </summary>
     public static class SQLConstants
     {
@@ -12,7 +12,7 @@ namespace Wrench_SQLBank
             public const string TRANSMITTAL_TYPE_MSTR = "TRANSMITTAL_TYPE_MSTR";
         }
 
-        /// <summary>Numbers of the risk consequence master's queries in the bank of Modules.ADM (CMaster.94.cs).</summary>
+        /// <summary>Numbers of the risk consequence master's queries in the bank of Modules.ADM (CMaster.UpdateRiskConsequence.cs).</summary>
         public enum MasterSql
         {
             GetRiskConsequenceDetails = 1,

@@ -786,14 +786,14 @@ namespace Wrench_Shared
         /// <summary>AUTH_METHOD values as the callers name them; spellings of one name are aliases.</summary>
         public enum AUTH_METHOD
         {
-            // CMaster.17 reads the origin's AUTHENTICATION_METHOD as 0 in the same OTP check.
+            // CMaster.ValidateUpdateUser reads the origin's AUTHENTICATION_METHOD as 0 in the same OTP check.
             Two_Factor_Authentication = 0,
         }
 
         /// <summary>AUTH_MODE values as the callers name them; spellings of one name are aliases.</summary>
         public enum AUTH_MODE
         {
-            // CMaster.17 reads AUTHENTICATION_MODE as 2 where a one-time password is asked.
+            // CMaster.ValidateUpdateUser reads AUTHENTICATION_MODE as 2 where a one-time password is asked.
             OTP = 2,
         }
 
@@ -828,7 +828,7 @@ namespace Wrench_Shared
         /// <summary>AuthModes values as the callers name them; spellings of one name are aliases.</summary>
         public enum AuthModes
         {
-            // The AUTHENTICATION_MODE of a one-time password, as CMaster.17 and CAccessControl.Login read it (2).
+            // The AUTHENTICATION_MODE of a one-time password, as CMaster.ValidateUpdateUser and CAccessControl.Login read it (2).
             SMS_OTP = 2,
         }
 

@@ -65,7 +65,7 @@ namespace Wrench_Shared
         /// <summary>CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE values as the callers name them; spellings of one name are aliases.</summary>
         public enum CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE
         {
-            // CMaster.17 reads the same column as 0 where the user may not override the OTP source.
+            // CMaster.ValidateUpdateUser reads the same column as 0 where the user may not override the OTP source.
             ReadOnly = 0,
         }
 

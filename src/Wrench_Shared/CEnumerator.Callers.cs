@@ -120,7 +120,7 @@ namespace Wrench_Shared
             PROJECT_TRNS_TYPE_DIST_LIST = 29,
             PROJECT_VIEW_RESOURCE_SUCCESS = 30,
         }
-        /// <summary>UserTable: the names the callers read (CMaster.63.cs, CMasterMngr.cs).</summary>
+        /// <summary>UserTable: the names the callers read (CMaster.GetDistributionListDetails.cs, CMasterMngr.cs).</summary>
         public enum UserTable
         {
             USER_GROUP_MSTR = 1,
@@ -272,7 +272,7 @@ namespace Wrench_Shared
             InsertMailWFAction = 14,
             UpdateApproveRejectStatus = 15,
         }
-        /// <summary>Message_Constants: the names the callers read (CMaster.84.cs).</summary>
+        /// <summary>Message_Constants: the names the callers read (CMaster.ValidateCreateWFTeamMaster.cs).</summary>
         public enum Message_Constants
         {
             IS_CALENDAR_IDS_EXISTS = 8401,
@@ -284,7 +284,7 @@ namespace Wrench_Shared
             IS_WF_STAGE_EXISTS_FOR_WF_ID = 8415,
             IS_WF_STAGE_LINK_EXISTS_FOR_WF_ID = 8408,
         }
-        /// <summary>MasterOpsCode: the names the callers read (CMaster.69.cs).</summary>
+        /// <summary>MasterOpsCode: the names the callers read (CMaster.ManageOrigin.cs).</summary>
         public enum MasterOpsCode
         {
             Insert = 1,
@@ -357,7 +357,7 @@ namespace Wrench_Shared
             Edit = 1,
             Delete = 2,
         }
-        /// <summary>Preloaded_ErrorMsgs: the names the callers read (CMaster.33.cs).</summary>
+        /// <summary>Preloaded_ErrorMsgs: the names the callers read (CMaster.RemoveTypeMaster.cs).</summary>
         public enum Preloaded_ErrorMsgs
         {
             CriticalError = 1,
@@ -686,21 +686,21 @@ namespace Wrench_Shared
             GET_REASSIGNED_USER_INFO = 2,
             IDENTFYFIRSTSTAGESUSER = 3,
         }
-        /// <summary>TypeCategory: the names the callers read (CMaster.33.cs).</summary>
+        /// <summary>TypeCategory: the names the callers read (CMaster.RemoveTypeMaster.cs).</summary>
         public enum TypeCategory
         {
             Standard = 1,
             StandardWithMailNotification = 2,
         }
-        /// <summary>ObjectMaster: the names the callers read (CMaster.43.cs).</summary>
+        /// <summary>ObjectMaster: the names the callers read (CMaster.ManagePredefinedLov.cs).</summary>
         public enum ObjectMaster
         {
             Block = 1,
         }
-        /// <summary>PreDefinedOption: the names the callers read (CMaster.43.cs).</summary>
+        /// <summary>PreDefinedOption: the names the callers read (CMaster.ManagePredefinedLov.cs).</summary>
         public enum PreDefinedOption
         {
-            // As CMaster.43's ValidateManagePredefinedLov reads OPERATION_ID: 0 new (Add right, value checks), 1 changed value, 2 ids left out of the held values.
+            // As CMaster.ManagePredefinedLov's ValidateManagePredefinedLov reads OPERATION_ID: 0 new (Add right, value checks), 1 changed value, 2 ids left out of the held values.
             Delete = 2,
             Edit = 1,
             New = 0,
@@ -768,7 +768,7 @@ namespace Wrench_Shared
         {
             UPDATEMAILCONFIG = 1,
         }
-        /// <summary>TemplateCategory: the names the callers read (CMaster.51.cs).</summary>
+        /// <summary>TemplateCategory: the names the callers read (CMaster.ManageTemplateMaster.cs).</summary>
         public enum TemplateCategory
         {
             VendorManagement = 1,
@@ -897,7 +897,7 @@ namespace Wrench_Shared
         {
             MailDetailsNotFound = 1,
         }
-        /// <summary>Maxkeytype: the names the callers read (CMaster.69.cs).</summary>
+        /// <summary>Maxkeytype: the names the callers read (CMaster.ManageOrigin.cs).</summary>
         public enum Maxkeytype
         {
             Origin = 1,
@@ -1002,7 +1002,7 @@ namespace Wrench_Shared
         {
             UnderRevision = 1,
         }
-        /// <summary>RiskCategorySQLs: the names the callers read (CMaster.91.cs).</summary>
+        /// <summary>RiskCategorySQLs: the names the callers read (CMaster.UpdateRiskCategory.cs).</summary>
         public enum RiskCategorySQLs
         {
             GET_RISK_CATEGORY = 1,

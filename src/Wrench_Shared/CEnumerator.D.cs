@@ -703,7 +703,7 @@ namespace Wrench_Shared
         public enum DistributionListType
         {
             Default = 1,
-            // DL_TYPE 0: CreateDistributionList writes it for a list given no type, and UpdateDistributionList (CMaster.62) checks a list of type 0 or none for a taken name, as ValidateCreate does for Manual or none.
+            // DL_TYPE 0: CreateDistributionList writes it for a list given no type, and UpdateDistributionList (CMaster.ValidateUpdateDistributionList) checks a list of type 0 or none for a taken name, as ValidateCreate does for Manual or none.
             Manual = 0,
         }
 

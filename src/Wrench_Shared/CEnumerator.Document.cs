@@ -1145,9 +1145,9 @@ namespace Wrench_Shared
             public enum OriginType
             {
                 // ValidateCreateTask and ValidateUpdateTask read one DOC_ORGIN_CODE (a DOC_ORG_MSTR id) as CUSTOMER/OTHERS and as
-                // Client/Office against the same tables; the vendor type is 1, as CMaster.69 and Master.Origins.Vendor write it, and
-                // the customer type 3, as CMaster.4 numbers DOC_ORG_MSTR (2 is the approver). ValidateManageOrigin takes an
-                // origin type that this enum defines and checks 0 (internal) and 2 as CMaster.4 does; CMaster.70 names type 2
+                // Client/Office against the same tables; the vendor type is 1, as CMaster.ManageOrigin and Master.Origins.Vendor write it, and
+                // the customer type 3, as CMaster.AdditionalValidateAddMaster numbers DOC_ORG_MSTR (2 is the approver). ValidateManageOrigin takes an
+                // origin type that this enum defines and checks 0 (internal) and 2 as CMaster.AdditionalValidateAddMaster does; CMaster.ValidateManageOrigin names type 2
                 // "Other Units", the OTHUNIT_HDR_MSTR codes the task checks read under OTHERS: INTERNAL is 0 and OTHERS 2.
                 CUSTOMER = 3,
                 Client = CUSTOMER,

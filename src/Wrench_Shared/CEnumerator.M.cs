@@ -834,12 +834,12 @@ namespace Wrench_Shared
             {
                 Error = 1,
             }
-            /// <summary>Master values as the callers name them (CMaster.94.cs).</summary>
+            /// <summary>Master values as the callers name them (CMaster.UpdateRiskConsequence.cs).</summary>
             public enum Master
             {
                 ExistInAnotherMaster = 4,
             }
-            /// <summary>System values as the callers name them (CMaster.94.cs).</summary>
+            /// <summary>System values as the callers name them (CMaster.UpdateRiskConsequence.cs).</summary>
             public enum System
             {
                 ApplicationError = 5,
@@ -2241,7 +2241,7 @@ namespace Wrench_Shared
         /// <summary>MULTI_FACTOR_AUTH_OTP_SOURCE values as the callers name them; spellings of one name are aliases.</summary>
         public enum MULTI_FACTOR_AUTH_OTP_SOURCE
         {
-            // CMaster.17 reads the column as 0 for the e-mail OTP check and 2 for the mobile one.
+            // CMaster.ValidateUpdateUser reads the column as 0 for the e-mail OTP check and 2 for the mobile one.
             Email = 0,
             Mobile = 2,
         }

@@ -280,7 +280,7 @@ namespace Wrench_Shared
             /// <summary>Object values as the callers name them; spellings of one name are aliases.</summary>
             public enum Object
             {
-                UserGroup = 52, // CMaster.64 publishes a folder to a group under it: PersonalFoldePublish reads PersonalFolderNodeType.Groups
+                UserGroup = 52, // CMaster.CreateUserGroupMaster publishes a folder to a group under it: PersonalFoldePublish reads PersonalFolderNodeType.Groups
             }
             /// <summary>ObjectsOfOpLog values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectsOfOpLog
@@ -332,7 +332,7 @@ namespace Wrench_Shared
                 MODIFY = UPDATE, // a row changed (the workflow design update's spelling of the UPDATE the origins compare)
                 Modify = MODIFY,
                 ModifyCustomCharMaster = 22,
-                NEW = None, // a new mail template of a type (CreateTypeMaster writes what ValidateCreateTypeMaster checks as 0) and a creation logged, as CMaster.100 logs one with None
+                NEW = None, // a new mail template of a type (CreateTypeMaster writes what ValidateCreateTypeMaster checks as 0) and a creation logged, as CMaster.CreateMeetingType logs one with None
                 New = NEW,
                 None = 0,
                 Obsolete = 24,

@@ -419,7 +419,7 @@ namespace Wrench_Shared
         /// <summary>NoYesEnum values as the callers name them; spellings of one name are aliases.</summary>
         public enum NoYesEnum
         {
-            // CMaster.17 reads CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE = 0 as "may not override".
+            // CMaster.ValidateUpdateUser reads CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE = 0 as "may not override".
             NO = 0,
         }
 
@@ -475,7 +475,7 @@ namespace Wrench_Shared
             {
                 AlphaNumeric = 1,
                 Alphanumeric = AlphaNumeric,
-                // The create checks a numeric block as Numeric, the update as Number and as 0 (its numeric default check, CMaster.41): one type.
+                // The create checks a numeric block as Numeric, the update as Number and as 0 (its numeric default check, CMaster.ValidateUpdateBlockMaster): one type.
                 NUMBER = 0,
                 Number = NUMBER,
                 Numeric = NUMBER,

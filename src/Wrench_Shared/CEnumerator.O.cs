@@ -526,7 +526,7 @@ namespace Wrench_Shared
         /// <summary>Operators values as the callers name them; spellings of one name are aliases.</summary>
         public enum Operators
         {
-            // The origin type (ORIGIN.ORIGIN) whose users sign in by the system's own setting: CMaster.17 (ValidateUpdateUser) reads it as 3.
+            // The origin type (ORIGIN.ORIGIN) whose users sign in by the system's own setting: CMaster.ValidateUpdateUser (ValidateUpdateUser) reads it as 3.
             AD = 3,
         }
 
@@ -770,7 +770,7 @@ namespace Wrench_Shared
         /// <summary>OTPSource values as the callers name them; spellings of one name are aliases.</summary>
         public enum OTPSource
         {
-            // The MULTI_FACTOR_AUTH_OTP_SOURCE values CMaster.17 reads: 0 e-mail, 2 mobile (SMS).
+            // The MULTI_FACTOR_AUTH_OTP_SOURCE values CMaster.ValidateUpdateUser reads: 0 e-mail, 2 mobile (SMS).
             EMAIL = 0,
             MAIL = EMAIL,
             SMS = 2,

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMaster.48.cs.
+    /// Names and numbers read by CMaster.RemoveCustomCharMaster.cs.
     /// </summary>
     public static class CFML_MasterOperationTypes
     {

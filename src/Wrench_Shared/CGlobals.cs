@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMaster.58.cs.
+    /// Names and numbers read by CMaster.ManageRevisionSeriesList.cs.
     /// </summary>
     public static class CGlobals
     {

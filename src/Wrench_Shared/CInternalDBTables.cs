@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names of the internal tables read by CMaster.23.cs.
+    /// Names of the internal tables read by CMaster.ValidateUpdateActivityMaster.cs.
     /// </summary>
     public static class CInternalDBTables
     {

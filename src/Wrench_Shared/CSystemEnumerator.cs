@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMaster.88.cs.
+    /// Names and numbers read by CMaster.ObsoleteWFTeamMaster.cs.
     /// </summary>
     public static class CSystemEnumerator
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMaster.33.cs.
+    /// Names and numbers read by CMaster.RemoveTypeMaster.cs.
     /// </summary>
     public static class ConstProcs
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMaster.38.cs.
+    /// Names and numbers read by CMaster.CreateBlockMaster.cs.
     /// </summary>
     public enum GENERIC_ERROR_MESSAGES
     {

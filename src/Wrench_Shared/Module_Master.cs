@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMaster.9.cs.
+    /// Names and numbers read by CMaster.UpdateCostCode.cs.
     /// </summary>
     public static class Module_Master
     {

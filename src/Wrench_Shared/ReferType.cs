@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMaster.7.cs.
+    /// Names and numbers read by CMaster.GetMasterDetails.cs.
     /// </summary>
     public static class ReferType
     {

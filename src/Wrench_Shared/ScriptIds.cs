@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMaster.67.cs.
+    /// Names and numbers read by CMaster.ValidateManageUsersInGroup.cs.
     /// </summary>
     public static class ScriptIds
     {

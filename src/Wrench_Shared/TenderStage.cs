@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMaster.51.cs.
+    /// Names and numbers read by CMaster.ManageTemplateMaster.cs.
     /// </summary>
     public static class TenderStage
     {

@@ -118,8 +118,8 @@ namespace PelvaNix.Tests
             Assert.StartsWith("The number blocks could not be removed: ", string.Join(" ", oRefused.ProcessDetails.SelectMany(d => d.Errors)));
         }
         /// <summary>
-        /// A block's value list (CMaster.43): values are added with the block, one already in the list is refused in any letter
-        /// case (the check upper-cases both sides, reading the list by Masters #3@CMaster.43); a removed value is gone and an edited one changed (#1/#2@CMaster.43).
+        /// A block's value list (CMaster.ManagePredefinedLov): values are added with the block, one already in the list is refused in any letter
+        /// case (the check upper-cases both sides, reading the list by Masters #3@CMaster.ManagePredefinedLov); a removed value is gone and an edited one changed (#1/#2@CMaster.ManagePredefinedLov).
         /// </summary>
         [Fact]
         public void BlockValueListRefusesAValueItHoldsInAnotherCaseAndDropsARemovedOne()

@@ -261,7 +261,7 @@ namespace PelvaNix.Tests
             ProcessResponse oNoValue = oGateway.PersonalFolderLinkCustomCharacteristic(new PersonalFolderLinkCustomCharacteristicRequest { Token = sToken, personalfolder = new List<PersonalFolder> { oValues } });
             Assert.Contains("A custom characteristic value given does not exist.", oNoValue.ProcessDetails.SelectMany(d => d.Errors));
 
-            // A rule saved past its check (SKIP_VALIDATION, as CMaster.64 skips it for a publish) is read back with its value's text (PF #21), and the publisher (PF #127).
+            // A rule saved past its check (SKIP_VALIDATION, as CMaster.CreateUserGroupMaster skips it for a publish) is read back with its value's text (PF #21), and the publisher (PF #127).
             CBaton oBaton = new CBaton();
             bool bIdle = false;
             Assert.Equal(CEnumerator.ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));

@@ -2231,7 +2231,7 @@ namespace PelvaNix.Tests
             Assert.Contains("The document genealogy level of the task does not exist.", oBaton.Messages.Select(m => m.ToString()));
             TestSession.Query("INSERT INTO VENDOR_HDR_MST (VENDOR_CODE) VALUES ('VN67370') ON CONFLICT DO NOTHING RETURNING VENDOR_CODE");
             Succeeded(CreateTask(oWBS, iWBSId, "Survey VN67370", 67380, out _, (oRow, oInput) => { oRow["DOC_ORGIN_CODE"] = 1; oRow["ORGIN_NAME_CODE"] = "VN67370"; }), oBaton);
-            // The seeded customer type 3 (CMaster.4's numbering) names a customer (it was read as a discipline).
+            // The seeded customer type 3 (CMaster.AdditionalValidateAddMaster's numbering) names a customer (it was read as a discipline).
             Succeeded(CreateTask(oWBS, iWBSId, "Survey C67370", 67380, out _, (oRow, oInput) => { oRow["DOC_ORGIN_CODE"] = 3; oRow["ORGIN_NAME_CODE"] = "C67370"; }), oBaton);
         }
     

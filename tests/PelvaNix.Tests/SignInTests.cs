@@ -112,7 +112,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void SignInOneTimePasswordBySmsIsRefusedToAUserWithoutAMobileNumber()
         {
-            // GenerateOTP reads the source as CMaster.17 numbers MULTI_FACTOR_AUTH_OTP_SOURCE: 2 is the mobile (SMS), 0 the e-mail.
+            // GenerateOTP reads the source as CMaster.ValidateUpdateUser numbers MULTI_FACTOR_AUTH_OTP_SOURCE: 2 is the mobile (SMS), 0 the e-mail.
             CBaton oBaton = new CBaton();
             CCryptography oCrypto = new CCryptography(ref oBaton);
             string sLogin = UserWithPassword(71784, oCrypto);

@@ -104,7 +104,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void OriginAskingAnOneTimePasswordByMailOrMobileRefusesAUserWithoutThem()
         {
-            // ValidateCreateUser reads the origin's two-factor OTP setting as CMaster.17 does: method 0, mode 2, source 0 (mail) or 2 (mobile), not to be overridden.
+            // ValidateCreateUser reads the origin's two-factor OTP setting as CMaster.ValidateUpdateUser does: method 0, mode 2, source 0 (mail) or 2 (mobile), not to be overridden.
             Fixture(71780, 71780);
             Fixture(71781, 71781);
             TestSession.Scalar("UPDATE ORIGIN SET AUTHENTICATION_METHOD = 0, AUTHENTICATION_MODE = 2, MULTI_FACTOR_AUTH_OTP_SOURCE = CASE ORIGIN_ID WHEN 71780 THEN 0 ELSE 2 END, CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE = 0 WHERE ORIGIN_ID IN (71780, 71781) RETURNING 1");
@@ -136,7 +136,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void SystemAskingAnOneTimePasswordByMailRefusesAUserOfItsOwnOriginWithoutAnAddressUnlessTheSourceMayBeOverridden()
         {
-            // ValidateCreateUser and ValidateUpdateUser read a user of origin type 3 against the system's setting (Utilities #9101, SECURITY #329@CMaster.17), the others against their origin's.
+            // ValidateCreateUser and ValidateUpdateUser read a user of origin type 3 against the system's setting (Utilities #9101, SECURITY #329@CMaster.ValidateUpdateUser), the others against their origin's.
             Fixture(71862, 71862);
             TestSession.Query("UPDATE ORIGIN SET ORIGIN = 3 WHERE ORIGIN_ID = 71862 RETURNING ORIGIN_ID");
             string sToken = TestSession.Open(71862), sLogin = TestSession.Unique("K.SYS").Replace(" ", "");

@@ -1,15 +1,15 @@
---#1@CMaster.94 GetRiskConsequenceDetails: risk consequence {0}
+--#1@CMaster.UpdateRiskConsequence GetRiskConsequenceDetails: risk consequence {0}
 SELECT RISK_CONSEQUENCE_ID, RISK_CONSEQUENCE_PARENT_ID, CONSEQUENCE_LEVEL_NUMBER, RISK_CONSEQUENCE_CODE, RISK_CONSEQUENCE_DESC, RISK_CONSEQUENCE_TYPE, SL_NO,
     IS_LEAF_LEVEL, FINANCIAL_VALUE, CONSEQUENCE_VALUE FROM RISK_CONSEQUENCE_MASTER WHERE RISK_CONSEQUENCE_ID = {0}
---#2@CMaster.94 UpdateRiskConsequence: {0} the SET list of GetSetStatement, {1} the consequence id
+--#2@CMaster.UpdateRiskConsequence UpdateRiskConsequence: {0} the SET list of GetSetStatement, {1} the consequence id
 UPDATE RISK_CONSEQUENCE_MASTER SET {0} WHERE RISK_CONSEQUENCE_ID = {1}
---#3@CMaster.94 CheckExistsRiskConsequenceInLibRiskDetails: the risks analysed with risk consequence {0}
+--#3@CMaster.UpdateRiskConsequence CheckExistsRiskConsequenceInLibRiskDetails: the risks analysed with risk consequence {0}
 SELECT COUNT(*) AS CNT FROM RISK_CONSEQUENCE_ANALYSIS WHERE RISK_CONSEQUENCE_ID = {0}
---#4@CMaster.94 CheckExistsRiskConsequenceInRefValTab: the consequences under risk consequence {0}
+--#4@CMaster.UpdateRiskConsequence CheckExistsRiskConsequenceInRefValTab: the consequences under risk consequence {0}
 SELECT COUNT(*) AS CNT FROM RISK_CONSEQUENCE_MASTER WHERE RISK_CONSEQUENCE_PARENT_ID = {0}
---#5@CMaster.94 RemoveRiskConsequenceFromLnkCompRisk: the analyses that name risk consequence {0}
+--#5@CMaster.UpdateRiskConsequence RemoveRiskConsequenceFromLnkCompRisk: the analyses that name risk consequence {0}
 DELETE FROM RISK_CONSEQUENCE_ANALYSIS WHERE RISK_CONSEQUENCE_ID = {0}
---#6@CMaster.94 RemoveRiskConsequence: risk consequence {0}
+--#6@CMaster.UpdateRiskConsequence RemoveRiskConsequence: risk consequence {0}
 DELETE FROM RISK_CONSEQUENCE_MASTER WHERE RISK_CONSEQUENCE_ID = {0}
 --#44 GET_USER_DETAILS_COUNT (ValidateManageModuleSecurity): how many of the listed logins are users ({0} quoted login names, comma separated)
 SELECT COUNT(DISTINCT upper(LOGIN_NAME)) FROM USER_MSTR WHERE upper(LOGIN_NAME) IN (SELECT upper(L) FROM unnest(ARRAY[{0}]::text[]) AS L) AND isnull(IS_DELETED, 0) = 0

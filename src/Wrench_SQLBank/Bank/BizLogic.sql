@@ -195,29 +195,29 @@ WHERE OBJECT_ID = {0} AND OBJECT_REV_NO = {1} AND OBJECT_TYPE = {2} AND CHAR_ID 
 --#166 GetBlockMasterList: the number blocks whose id is {0} {1} (">" and -1: all)
 SELECT BLOCK_ID, BLOCK_CODE, BLOCK_DESC, BLOCK_TYPE, LENGTH, DATA_TYPE, DEFAULT_VALUE, QUERY, DATE_FORMAT, DISPLAY_ORDER, LAST_EDITED_BY, LAST_EDITED_ON
 FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID {0} {1} ORDER BY BLOCK_CODE
---#134@CMaster.42 ValidateRemoveBlockMaster: number block {0}
+--#134@CMaster.GetBlockMasterDetails ValidateRemoveBlockMaster: number block {0}
 SELECT BLOCK_ID, BLOCK_CODE FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}
---#135@CMaster.42 ValidateRemoveBlockMaster: the numbering templates that use number block {0}
+--#135@CMaster.GetBlockMasterDetails ValidateRemoveBlockMaster: the numbering templates that use number block {0}
 SELECT TEMPLATE_ID, BLOCK_ID FROM NGEN_TEMPLATE_DETAILS WHERE BLOCK_ID = {0}
 --#2035 RemoveBlockMaster: number block {0} with its list of values
 WITH LOV AS (DELETE FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_ID = {0}) DELETE FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0}
---#1036@CMaster.78 sets {0} (a SET list) on workflow design {1}
+--#1036@CMaster.UpdateWFDesignMaster sets {0} (a SET list) on workflow design {1}
 UPDATE WF_MST SET {0} WHERE WF_ID = {1}
---#1037@CMaster.78 sets {0} on stage {2} of workflow design {1}
+--#1037@CMaster.UpdateWFDesignMaster sets {0} on stage {2} of workflow design {1}
 UPDATE WF_STAGE_DET SET {0} WHERE WF_ID = {1} AND STAGE_ID = {2}
---#2057@CMaster.78 removes stage {1} of workflow design {0}
+--#2057@CMaster.UpdateWFDesignMaster removes stage {1} of workflow design {0}
 DELETE FROM WF_STAGE_DET WHERE WF_ID = {0} AND STAGE_ID = {1}
---#1038@CMaster.78 sets {0} on link {2} of workflow design {1}
+--#1038@CMaster.UpdateWFDesignMaster sets {0} on link {2} of workflow design {1}
 UPDATE WF_LINK_DET SET {0} WHERE WF_ID = {1} AND LINK_ID = {2}
---#2058@CMaster.78 removes link {1} of workflow design {0}
+--#2058@CMaster.UpdateWFDesignMaster removes link {1} of workflow design {0}
 DELETE FROM WF_LINK_DET WHERE WF_ID = {0} AND LINK_ID = {1}
 --#30082 CHECK_WF_TEAM_EXISTS_BY_ID: team {0} with its status ({1}, the session's server when given, is not needed: teams are not kept per server)
 SELECT WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}
---#18@CMaster.87 UPDATE_FLD_WF_TEAM_MST_BY_ID: sets {0} (a SET list) on team {1}
+--#18@CMaster.RemoveWFteamMaster UPDATE_FLD_WF_TEAM_MST_BY_ID: sets {0} (a SET list) on team {1}
 UPDATE WF_TEAM_MST SET {0} WHERE WF_TEAM_ID = {1}
---#172@CMaster.88 FillWFDesignDetails: workflow design {0}
+--#172@CMaster.ObsoleteWFTeamMaster FillWFDesignDetails: workflow design {0}
 SELECT WF_ID, WF_NAME, STATUS, FILE_ID, ZOOM_PIXEL FROM WF_MST WHERE WF_ID = {0}
---#173@CMaster.88 FillWFDesignDetails: the stages of workflow design {0}, every number given (0 for none)
+--#173@CMaster.ObsoleteWFTeamMaster FillWFDesignDetails: the stages of workflow design {0}, every number given (0 for none)
 SELECT STAGE_ID, STAGE_NAME, isnull(STAGE_TYPE, 0) AS STAGE_TYPE, isnull(IS_COND, 0) AS IS_COND, isnull(RECEIPT_STAGE, 0) AS IS_RECEIPT_STAGE,
     isnull(APPROVAL_OF_STAGE, 0) AS APPROVAL_OF_STAGE, isnull(APPROVAL_OF_PARALLEL_STAGES, 0) AS APPROVAL_OF_PARALLEL_STAGES, ACCEPTED AS ACCEPTED_TEXT,
     REJECTED AS REJECTED_TEXT, MOREINFO AS MOREINFO_TEXT, isnull(TIME_ALLOT, 0) AS LEAD_TIME_ALLOT, coalesce(PERCENT_COMP, 0) AS PERCENT_COMP,
@@ -225,54 +225,54 @@ SELECT STAGE_ID, STAGE_NAME, isnull(STAGE_TYPE, 0) AS STAGE_TYPE, isnull(IS_COND
     isnull(AUTO_ROUTE, 0) AS AUTO_ROUTE, isnull(ALERT_DAYS_BEFORE_PLAN_FINISH, 0) AS ALERT_DAYS_BEFORE_PLAN_FINISH,
     isnull(ALERT_DAYS_AFTER_PLAN_FINISH, 0) AS ALERT_DAYS_AFTER_PLAN_FINISH, isnull(RECURRING_ALERT_REQD_AFTER_PLAN_FINISH, 0) AS RECURRING_ALERT_REQD_AFTER_PLAN_FINISH
 FROM WF_STAGE_DET WHERE WF_ID = {0} ORDER BY STAGE_ID
---#174@CMaster.88 FillWFDesignDetails: the links of workflow design {0}
+--#174@CMaster.ObsoleteWFTeamMaster FillWFDesignDetails: the links of workflow design {0}
 SELECT LINK_ID, SOURCE_STAGE_ID, DESTINATION_STAGE_ID, isnull(LINK_TYPE, 0) AS LINK_TYPE, LINK_TEXT, coalesce(DROP_PCNT, 0) AS DROP_PERCENTAGE
 FROM WF_LINK_DET WHERE WF_ID = {0} ORDER BY LINK_ID
---#13@CMaster.87 REMOVE_WF_TEAM_EMAIL_RECEPIENTS_BY_WF_TEAM_ID: the users the stages of team {0} mail
+--#13@CMaster.RemoveWFteamMaster REMOVE_WF_TEAM_EMAIL_RECEPIENTS_BY_WF_TEAM_ID: the users the stages of team {0} mail
 DELETE FROM WF_TEAM_CUS_MAIL_RES_DET WHERE WF_TEAM_ID = {0}
---#14@CMaster.87 REMOVE_WF_TEAM_EMAIL_RECEPIENTS_MAIN_BY_WF_TEAM_ID: the user groups the stages of team {0} mail
+--#14@CMaster.RemoveWFteamMaster REMOVE_WF_TEAM_EMAIL_RECEPIENTS_MAIN_BY_WF_TEAM_ID: the user groups the stages of team {0} mail
 DELETE FROM WF_TEAM_CUS_MAIL_GROUP_DET WHERE WF_TEAM_ID = {0}
---#30087@CMaster.87 REMOVE_WF_TEAM_MEMBERS_WORK_ASSIGNEES_BY_WF_TEAM_ID: the users and groups who act, are copied or are escalated to at the stages of team {0}
+--#30087@CMaster.RemoveWFteamMaster REMOVE_WF_TEAM_MEMBERS_WORK_ASSIGNEES_BY_WF_TEAM_ID: the users and groups who act, are copied or are escalated to at the stages of team {0}
 DELETE FROM WF_TEAM_RES_DET WHERE WF_TEAM_ID = {0};
 DELETE FROM WF_TEAM_CC_RES_DET WHERE WF_TEAM_ID = {0};
 DELETE FROM WF_TEAM_STAGE_RES_GROUP WHERE WF_TEAM_ID = {0};
 DELETE FROM WF_TEAM_STAGE_CC_RES_GROUP WHERE WF_TEAM_ID = {0};
 DELETE FROM WF_TEAM_ESCAL_USER WHERE WF_TEAM_ID = {0};
 DELETE FROM WF_TEAM_ESCAL_GROUP WHERE WF_TEAM_ID = {0}
---#30086@CMaster.87 REMOVE_WF_TEAM_MEMBERS_PANEL_ACTIONS_BY_WF_TEAM_ID: the action buttons of team {0}
+--#30086@CMaster.RemoveWFteamMaster REMOVE_WF_TEAM_MEMBERS_PANEL_ACTIONS_BY_WF_TEAM_ID: the action buttons of team {0}
 DELETE FROM WF_ACTION_BTNS WHERE WF_TEAM_ID = {0}
---#30084@CMaster.87 REMOVE_WBS_CONFIGURATIONS_BY_WF_TEAM_ID
+--#30084@CMaster.RemoveWFteamMaster REMOVE_WBS_CONFIGURATIONS_BY_WF_TEAM_ID
 DELETE FROM WBS_CONFIGURATIONS WHERE WF_TEAM_ID = {0}
---#17@CMaster.87 REMOVE_WORKFLOW_VIEW_USERS_BY_WF_TEAM_ID
+--#17@CMaster.RemoveWFteamMaster REMOVE_WORKFLOW_VIEW_USERS_BY_WF_TEAM_ID
 DELETE FROM WORKFLOW_VIEW_USERS WHERE WF_TEAM_ID = {0}
---#9@CMaster.87 REMOVE_WF_PANELS_BY_WF_TEAM_ID
+--#9@CMaster.RemoveWFteamMaster REMOVE_WF_PANELS_BY_WF_TEAM_ID
 DELETE FROM WF_PANELS WHERE WF_TEAM_ID = {0}
---#28@CMaster.87 REMOVE_WF_ACTION_BTNS_BY_WF_TEAM_ID
+--#28@CMaster.RemoveWFteamMaster REMOVE_WF_ACTION_BTNS_BY_WF_TEAM_ID
 DELETE FROM WF_ACTION_BTNS WHERE WF_TEAM_ID = {0}
---#29@CMaster.87 REMOVE_WF_FIELD_DETAILS_AND_USERS_BY_WF_TEAM_ID
+--#29@CMaster.RemoveWFteamMaster REMOVE_WF_FIELD_DETAILS_AND_USERS_BY_WF_TEAM_ID
 DELETE FROM WF_FIELD_USERS WHERE WF_TEAM_ID = {0};
 DELETE FROM WF_FIELD_DETAILS WHERE WF_TEAM_ID = {0}
---#11@CMaster.87 REMOVE_WF_SETTINGS_BY_WF_TEAM_ID
+--#11@CMaster.RemoveWFteamMaster REMOVE_WF_SETTINGS_BY_WF_TEAM_ID
 DELETE FROM WF_SETTINGS WHERE WF_TEAM_ID = {0}
---#8@CMaster.87 REMOVE_WF_OPTIONS_BY_WF_TEAM_ID
+--#8@CMaster.RemoveWFteamMaster REMOVE_WF_OPTIONS_BY_WF_TEAM_ID
 DELETE FROM WF_OPTIONS WHERE WF_TEAM_ID = {0}
---#30@CMaster.87 REMOVE_WF_SCHEDULER_BY_WF_TEAM_ID
+--#30@CMaster.RemoveWFteamMaster REMOVE_WF_SCHEDULER_BY_WF_TEAM_ID
 DELETE FROM WF_SCHEDULER WHERE WF_TEAM_ID = {0}
---#30083@CMaster.87 REMOVE_PPS_LEVEL_BY_WF_TEAM_ID
+--#30083@CMaster.RemoveWFteamMaster REMOVE_PPS_LEVEL_BY_WF_TEAM_ID
 DELETE FROM PPS_LEVEL WHERE WF_TEAM_ID = {0}
---#4@CMaster.87 REMOVE_WBS_CONSOLIDATED_ATTRIBUTES_BY_WF_TEAM_ID
+--#4@CMaster.RemoveWFteamMaster REMOVE_WBS_CONSOLIDATED_ATTRIBUTES_BY_WF_TEAM_ID
 DELETE FROM WBS_CONSOLIDATED_ATTRIBUTES WHERE WF_TEAM_ID = {0}
---#5@CMaster.87 REMOVE_WBS_USER_VISIBILITY_BY_WF_TEAM_ID
+--#5@CMaster.RemoveWFteamMaster REMOVE_WBS_USER_VISIBILITY_BY_WF_TEAM_ID
 DELETE FROM WBS_USER_VISIBILITY WHERE WF_TEAM_ID = {0}
---#30085@CMaster.87 REMOVE_WF_TEAM_BY_WF_TEAM_ID: team {0} with its stages, links, origins and modules
+--#30085@CMaster.RemoveWFteamMaster REMOVE_WF_TEAM_BY_WF_TEAM_ID: team {0} with its stages, links, origins and modules
 DELETE FROM WF_TEAM_STAGE_ORIGIN_DTLS WHERE WF_TEAM_ID = {0};
 DELETE FROM WF_MODULE_MANGER WHERE WF_TEAM_ID = {0};
 DELETE FROM WF_TEAM_LINK_DET WHERE WF_TEAM_ID = {0};
 DELETE FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = {0};
 DELETE FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}
---#181@CMaster.88 team {0} with its status (1 released, 2 obsolete)
+--#181@CMaster.ObsoleteWFTeamMaster team {0} with its status (1 released, 2 obsolete)
 SELECT WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}
---#1041@CMaster.88 sets {0} (a SET list) on team {1}
+--#1041@CMaster.ObsoleteWFTeamMaster sets {0} (a SET list) on team {1}
 UPDATE WF_TEAM_MST SET {0} WHERE WF_TEAM_ID = {1}
 --#269@CDocument the document and type of a file ({0} FILE_ID; IDOC_ID is empty for a file of no document)
 SELECT D.IDOC_ID, F.DOC_TYPE FROM FILE_INDEX F LEFT JOIN DOC_INFO D ON D.FILE_ID = F.FILE_ID WHERE F.FILE_ID = {0}

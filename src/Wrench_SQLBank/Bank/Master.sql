@@ -99,13 +99,13 @@ DELETE FROM TSHT_ACTIVITY_ORDER_TYPE WHERE ACTIVITY_ID = {0}
 DELETE FROM TSHT_ACTIVITY_WORKFLOW WHERE ACTIVITY_ID = {0}
 --#211 GetActivityMasterList: the activities, {0} the caller's " AND (<condition>)"
 SELECT ACTIVITY_ID, ACTIVITY_CODE, ACTIVITY_DESCRIPTION, IS_ACTIVE FROM TSHT_ACTIVITY_MASTER WHERE coalesce(IS_DELETED, 0) = 0 {0} ORDER BY ACTIVITY_CODE
---#2@CMaster.9 GETDETAILEDCOSTCODE: cost code {0} with the code of its parent
+--#2@CMaster.UpdateCostCode GETDETAILEDCOSTCODE: cost code {0} with the code of its parent
 SELECT C.COST_CODE_ID, C.COST_CODE, C.COST_CODE_DESCRIPTION, C.COST_CODE_PARENT_ID, P.COST_CODE AS COST_CODE_PARENT, C.COST_CODE_LEVEL, C.SL_NO,
     C.CREATED_USER_ID, C.CREATED_ON, C.LAST_EDITED_USER_ID, C.LAST_EDITED_ON
 FROM COST_CODE_MASTER C LEFT JOIN COST_CODE_MASTER P ON P.COST_CODE_ID = C.COST_CODE_PARENT_ID WHERE C.COST_CODE_ID = {0}
---#3@CMaster.9 UPDATECOSTCODE: {0} the SET list of cost code {1}
+--#3@CMaster.UpdateCostCode UPDATECOSTCODE: {0} the SET list of cost code {1}
 UPDATE COST_CODE_MASTER SET {0} WHERE COST_CODE_ID = {1}
---#30224@CMaster.9 VALIDATECOSTCODE: how many other cost codes (not {1}) have the code {0} (quotes doubled)
+--#30224@CMaster.UpdateCostCode VALIDATECOSTCODE: how many other cost codes (not {1}) have the code {0} (quotes doubled)
 SELECT COUNT(*) AS COST_CODE_EXISTS FROM COST_CODE_MASTER WHERE COST_CODE = '{0}' AND COST_CODE_ID <> {1}
 --#178 ValidateManageCostCodeOrderTypeLink: the project types of {0} (a comma list) that do not exist, as item
 SELECT V.ORDER_TYPE_ID AS item FROM unnest(string_to_array('{0}', ',')::integer[]) AS V(ORDER_TYPE_ID)
@@ -120,21 +120,21 @@ WHERE 1 = 1 {0} ORDER BY CCM.COST_CODE, L.ORDER_TYPE_ID
 SELECT L.ORDER_TYPE_ID, O.ORDER_TYPE_DESC, CCM.COST_CODE_ID, CCM.COST_CODE, CCM.COST_CODE_DESCRIPTION, CCM.COST_CODE_PARENT_ID, CCM.COST_CODE_LEVEL, L.INHERITED_FROM_COST_CODE_ID
 FROM COST_CODE_ORDER_TYPE_LINK L JOIN COST_CODE_MASTER CCM ON CCM.COST_CODE_ID = L.COST_CODE_ID LEFT JOIN ORDER_TYPE_MSTR O ON O.ORDER_TYPE_ID = L.ORDER_TYPE_ID
 WHERE L.ORDER_TYPE_ID IN ({0}) ORDER BY L.ORDER_TYPE_ID, CCM.COST_CODE_LEVEL, CCM.COST_CODE
---#163@CMaster.59 GetRevisonSeriesList: the revisions of series {0} whose internal number is {1} {2}
+--#163@CMaster.GetNumberingTemplateFieldsToMap GetRevisonSeriesList: the revisions of series {0} whose internal number is {1} {2}
 SELECT REV_SERIES_ID, INTERNAL_REV_NO, EXTERNAL_REV_NO, EXTERNAL_REV_NO_MINOR FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID = {0} AND INTERNAL_REV_NO {1} {2} ORDER BY INTERNAL_REV_NO
---#6@CMaster.34 GetTypeMasterList: the types, {0} the caller's " WHERE ( <filter> )" or nothing
+--#6@CMaster.GetTypeMasterList GetTypeMasterList: the types, {0} the caller's " WHERE ( <filter> )" or nothing
 SELECT TYPE_ID, TYPE_CODE, TYPE_DESC, CATEGORY, TEMPLATE_ID, IS_CLIENT_DOC_NO_MANDATORY, IS_CONVERT_RPT_TO_PDF, REF_DOC_DET_IN_COVERSHEET, IS_LCS_MANDATORY,
     DIST_LIST_ID, AGING_DAYS, SEND_MAILS_IN_BCC, ALLOW_MULT_TRANS_FOR_SAME_DOC_REV, OVRRIDE_DISTRIBUTION_LIST, AUTOMATIC_LIVE_COMMENTS,
     ENABLE_OTP_AUTH_IN_TRANSMITTAL_DIST_LINK, SRV_ID, LAST_EDITED_BY, LAST_EDITED_ON FROM TYPE_MSTR {0}
---#3@CMaster.34 GetTypeCategory: the category and code of type {0}
+--#3@CMaster.GetTypeMasterList GetTypeCategory: the category and code of type {0}
 SELECT TYPE_ID, TYPE_CODE, CATEGORY FROM TYPE_MSTR WHERE TYPE_ID = {0}
---#8@CMaster.34 ValidateTypeInConfigurationMaster: the projects whose transmittal types use type code {0}
+--#8@CMaster.GetTypeMasterList ValidateTypeInConfigurationMaster: the projects whose transmittal types use type code {0}
 SELECT ORDER_ID FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE = '{0}'
---#19@CMaster.53 GetTemplateMasterList: the templates whose category is {0} {1} and id {2} {3} ("=" or ">" and a value), {4} the caller's " AND ( <filter> )"
+--#19@CMaster.GetTemplateMasterList GetTemplateMasterList: the templates whose category is {0} {1} and id {2} {3} ("=" or ">" and a value), {4} the caller's " AND ( <filter> )"
 SELECT T.TEMPLATE_ID, T.TEMPLATE_NAME, T.TEMPLATE_CATEGORY_ID, T.TEMPLATE_FILE_TYPE, T.TEMPLATE_OBJECT_TYPE AS OBJECT_TYPE, T.FILE_NAMING_LOGIC,
     T.INSERT_TEMPLATE, T.FILE_ID, T.USE_DESKTOP_CONNECTOR, T.MAP_DESKTOP_CONNECTOR, T.REMARKS, T.CREATED_BY, T.CREATED_ON, T.LAST_EDITED_BY, T.LAST_EDITED_ON
 FROM TEMPLATE_HEADER T WHERE T.TEMPLATE_CATEGORY_ID {0} {1} AND T.TEMPLATE_ID {2} {3} {4}
---#18@CMaster.53 GetTemplateDetails: the properties template {0} maps with their settings, named in column {1}
+--#18@CMaster.GetTemplateMasterList GetTemplateDetails: the properties template {0} maps with their settings, named in column {1}
 SELECT D.TEMPLATE_ID, D.TEMPLATE_DETAILS_ID, D.SL_NO, D.CONTAINER, D.LOCATION, D.SECTION, D.PROPERTY_ID, D.PROPERTY_TYPE, D.RELATED_PROPERTY_ID,
     D.MAPPING_MODE, CASE WHEN D.PROPERTY_TYPE = 1 THEN P.FIELD_NAME ELSE C.FIELD_NAME END AS FIELD_NAME,
     CASE WHEN D.PROPERTY_TYPE = 1 THEN P.{1} ELSE C.CHAR_NAME END AS DISPLAY_FIELD_NAME,
@@ -142,10 +142,10 @@ SELECT D.TEMPLATE_ID, D.TEMPLATE_DETAILS_ID, D.SL_NO, D.CONTAINER, D.LOCATION, D
 FROM TEMPLATE_DETAILS D LEFT JOIN PROPERTY_MASTER P ON P.PROPERTY_ID = D.PROPERTY_ID LEFT JOIN CUSTOM_CHAR_MSTR C ON C.CHAR_ID = D.PROPERTY_ID
 LEFT JOIN TEMPLATE_DETAIL_MORE_INFO M ON M.TEMPLATE_DETAILS_ID = D.TEMPLATE_DETAILS_ID
 WHERE D.TEMPLATE_ID = {0} ORDER BY D.SECTION, D.SL_NO, D.TEMPLATE_DETAILS_ID
---#20@CMaster.53 GetTemplatePropertiesList: the properties of template {0} itself
+--#20@CMaster.GetTemplateMasterList GetTemplatePropertiesList: the properties of template {0} itself
 SELECT TEMPLATE_ID, TEMPLATE_PROPERTY_ID, TEMPLATE_PROPERTY_NAME, TEMPLATE_PROPERTY_DESC, TEMPLATE_PROPERTY_TYPE, DATA_TYPE, IS_MANDATORY, GROUP_NAME,
     MAX_SCORE, SL_NO, DEFECT_CATEGORY_ID FROM TEMPLATE_PROPERTIES WHERE TEMPLATE_ID = {0} ORDER BY SL_NO, TEMPLATE_PROPERTY_ID
---#21@CMaster.53 GetTemplatePropertyLOVList: the value lists of the properties of template {0}
+--#21@CMaster.GetTemplateMasterList GetTemplatePropertyLOVList: the value lists of the properties of template {0}
 SELECT TEMPLATE_ID, TEMPLATE_PROPERTY_ID, LOV_ID, LOV_VALUE, SL_NO FROM TEMPLATE_PROPERTY_LOV WHERE TEMPLATE_ID = {0} ORDER BY TEMPLATE_PROPERTY_ID, SL_NO
 --#150 ValidateManageTemplateMaster: the system properties a template can map, named in column {0}
 SELECT PROPERTY_ID, PROPERTY_TYPE, OBJECT_TYPE_ID AS OBJECT, FIELD_NAME, {0} AS DISPLAY_FIELD_NAME FROM PROPERTY_MASTER WHERE PROPERTY_TYPE = 1
@@ -182,7 +182,7 @@ UPDATE HOLIDAY_CALENDER SET {0} WHERE HOLIDAY_ID = {1}
 DELETE FROM HOLIDAY_CALENDER WHERE CALENDAR_ID = {0} AND HOLIDAY_ID = {1}
 --#192 ValidateUpdateDistributionList: the distribution lists, {0} the caller's " AND <condition>"
 SELECT DL_ID, DL_CODE, DL_DESC, OBJECT_TYPE, OBJECT_ID, DL_TYPE, DL_CATEGORY FROM DISTRIBUTION_LIST WHERE 1 = 1 {0}
---#266@CMaster.62 ValidateUpdateDistributionList: the lists other than {3} named {0} (escaped by the caller) of owner type {1} and list type {2}
+--#266@CMaster.ValidateUpdateDistributionList ValidateUpdateDistributionList: the lists other than {3} named {0} (escaped by the caller) of owner type {1} and list type {2}
 SELECT DL_ID FROM DISTRIBUTION_LIST WHERE DL_DESC = '{0}' AND OBJECT_TYPE = {1} AND DL_TYPE = {2} AND DL_ID <> {3}
 --#1045 UpdateUserGroupMaster: sets ({0} the SET list) user group {1}
 UPDATE USER_GROUP_MSTR SET {0} WHERE GROUP_CODE = {1}
@@ -198,20 +198,20 @@ FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.USER_ID
 --#30078 TaskMaster_Del_PreviousPasswords: of the passwords a user ({0} login name) had, only as many as the system remembers stay
 DELETE FROM USER_RECENT_PASSWORD WHERE upper(LOGIN_NAME) = upper('{0}')
 AND SL_NO <= (SELECT MAX(R.SL_NO) FROM USER_RECENT_PASSWORD R WHERE upper(R.LOGIN_NAME) = upper('{0}')) - (SELECT DIFF_PREV_PASS_COUNT FROM SYS_CONFIG LIMIT 1) + 1
---#2@CMaster.15 TaskMaster_Get_Least_AssigningDate: the password a user ({0} login name) was given first goes
+--#2@CMaster.ResetPassword TaskMaster_Get_Least_AssigningDate: the password a user ({0} login name) was given first goes
 DELETE FROM USER_RECENT_PASSWORD WHERE upper(LOGIN_NAME) = upper('{0}')
 AND SL_NO = (SELECT MIN(R.SL_NO) FROM USER_RECENT_PASSWORD R WHERE upper(R.LOGIN_NAME) = upper('{0}'))
---#3@CMaster.15 TaskMaster_Get_Old_User_Information: the number of the last password a user ({0} login name) was given (0: none)
+--#3@CMaster.ResetPassword TaskMaster_Get_Old_User_Information: the number of the last password a user ({0} login name) was given (0: none)
 SELECT isnull(MAX(SL_NO), 0) AS SL_NO FROM USER_RECENT_PASSWORD WHERE upper(LOGIN_NAME) = upper('{0}')
 --#30079 TaskMaster_Get_PasswordChanging_Configuration: how many earlier passwords a new one must differ from
 SELECT DIFF_PREV_PASS_COUNT FROM SYS_CONFIG
 --#30080 TaskMaster_Sel_Users: the user of an id ({0})
 SELECT USER_ID, LOGIN_NAME, USER_NAME, EXT_MAIL_ID FROM USER_MSTR WHERE USER_ID = {0}
---#6@CMaster.15 Task_Update_For_Password_Change: sets ({0} the SET list) the password of user {1}
+--#6@CMaster.ResetPassword Task_Update_For_Password_Change: sets ({0} the SET list) the password of user {1}
 UPDATE USER_MSTR SET {0} WHERE USER_ID = {1}
 --#113 ValidateDisableUser: the user ({0} login name) is the administrator, who cannot be disabled
 SELECT LOGIN_NAME FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper('{0}') AND upper(LOGIN_NAME) = 'ADMIN'
---#278@CMaster.99 ValidateDisableUser: the user groups whose default user is user {0}
+--#278@CMaster.DisableUser ValidateDisableUser: the user groups whose default user is user {0}
 SELECT GROUP_CODE, GROUP_DESC FROM USER_GROUP_MSTR WHERE DEFAULT_USER_ID = {0}
 --#278 CanRemoveUserPermanently: the work user {0} is assigned to (workflow teams, time requests)
 SELECT 1 AS ASSIGNED FROM WF_TEAM_MEMBERS WHERE USER_ID = {0} UNION ALL SELECT 1 FROM WF_TEAM_RES_DET WHERE USER_ID = {0} UNION ALL SELECT 1 FROM TSHT_REQUEST WHERE USER_ID = {0}
@@ -313,7 +313,7 @@ SELECT S.SPECIALISATION_ID FROM unnest(ARRAY[{0}]::integer[]) AS S(SPECIALISATIO
 SELECT L.LOCATION_ID FROM unnest(ARRAY[{0}]::integer[]) AS L(LOCATION_ID) WHERE NOT EXISTS (SELECT 1 FROM LOCATION_MASTER M WHERE M.LOCATION_ID = L.LOCATION_ID)
 --#92 ValidateManageOrigin (update): another origin of type {1} than origin {2} that has the code {0} (a row refuses the code)
 SELECT ORIGIN_ID FROM ORIGIN WHERE ORIGIN = {1} AND ORIGIN_CODE = '{0}' AND ORIGIN_ID <> {2}
---#7@CMaster.46 UpdateCustomCharMaster (GetCustomCharInfo): characteristic {0} as stored (its field and types, compared with the request)
+--#7@CMaster.UpdateCustomCharMaster UpdateCustomCharMaster (GetCustomCharInfo): characteristic {0} as stored (its field and types, compared with the request)
 SELECT CHAR_ID, CHAR_NAME, FIELD_NAME, DATA_TYPE, LOV_TYPE, FIELD_SIZE, DECIMAL_SIZE, IS_MANDATORY, DEFAULT_VALUE, QUERY FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID = {0}
---#8@CMaster.46 UpdateCustomCharMaster: characteristic {1} takes the SET list {0}
+--#8@CMaster.UpdateCustomCharMaster UpdateCustomCharMaster: characteristic {1} takes the SET list {0}
 UPDATE CUSTOM_CHAR_MSTR SET {0} WHERE CHAR_ID = {1}

@@ -9,10 +9,10 @@ SELECT COUNT(*) FROM USER_MSTR WHERE LOGIN_NAME IN ({0}) AND isnull(IS_DELETED, 
 SELECT CALENDAR_DATE, CASE WHEN DAY_STATUS = 0 OR DAY_END_TIME IS NULL THEN 0
     ELSE greatest(round(extract(epoch FROM DAY_END_TIME - greatest('{0}'::timestamp, coalesce(DAY_START_TIME, '{0}'::timestamp))) / 3600, 2), 0) END AS DURATION
 FROM CALENDAR_DETAILS WHERE CALENDAR_ID = {1} AND CALENDAR_DATE = '{2}'::date
---#329@CMaster.17 ValidateUpdateUser: how the system signs in users of the system's own origin (the four columns Utilities #9101 reads for ValidateCreateUser)
+--#329@CMaster.ValidateUpdateUser ValidateUpdateUser: how the system signs in users of the system's own origin (the four columns Utilities #9101 reads for ValidateCreateUser)
 SELECT isnull(AUTHENTICATION_METHOD, 0) AS AUTHENTICATION_METHOD, isnull(AUTHENTICATION_MODE, 0) AS AUTHENTICATION_MODE, isnull(MULTI_FACTOR_AUTH_OTP_SOURCE, 0) AS MULTI_FACTOR_AUTH_OTP_SOURCE,
        isnull(CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE, 0) AS CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE FROM SYS_CONFIG
---#381@CMaster.17 ValidateUpdateUser: how an origin ({0}) signs in its users
+--#381@CMaster.ValidateUpdateUser ValidateUpdateUser: how an origin ({0}) signs in its users
 SELECT isnull(AUTHENTICATION_METHOD, 0) AS AUTHENTICATION_METHOD, isnull(AUTHENTICATION_MODE, 0) AS AUTHENTICATION_MODE,
        isnull(MULTI_FACTOR_AUTH_OTP_SOURCE, 0) AS MULTI_FACTOR_AUTH_OTP_SOURCE, isnull(CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE, 0) AS CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE
 FROM ORIGIN WHERE ORIGIN_ID = {0}

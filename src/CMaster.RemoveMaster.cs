@@ -48,7 +48,7 @@ namespace PelvaNix
                     return eReturn;
                 }
 
-                // The data check answers Failure on each refusal and Success otherwise (CMaster.2).
+                // The data check answers Failure on each refusal and Success otherwise (CMaster.ValidateAddMaster).
                 if (ValidateDataRemoveMaster(iMasterID, ref oDsInput) != CEnumerator.ReturnCode.Success)
                 {
                     return eReturn;

@@ -312,7 +312,7 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref oNodeinforce, "RISK_CONSEQUENCE_ID", CEnumerator.DBManager.DataTypes.NVARCHAR, oRemoveRiskConsequence.RISK_CONSEQUENCE_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
                 // A record with no code found ends the removal with NoResult before anything is
                 // deleted. No message is added here.
-                // GetFieldValue answers Failure for no row (RemoveRiskCategory, CMaster.92, compares Faulted), never NoResult.
+                // GetFieldValue answers Failure for no row (RemoveRiskCategory, CMaster.RemoveRiskCategory, compares Faulted), never NoResult.
                 if (oDBManager.GetFieldValue("RISK_CONSEQUENCE_MASTER", "RISK_CONSEQUENCE_CODE", ref sConsequenceCode, oNodeinforce) == CEnumerator.ReturnCode.Failure)
                 {
                     return iReturnCode;
