@@ -18,12 +18,12 @@ SELECT PROPERTY_ID, MASTER_ID, FIELD_NAME, {1} AS PROPERTY_NAME, DATA_TYPE, IS_P
 --#1@CMaster.CreateRiskConsequence sqlQueryRiskConsequenceById: risk consequence {0}
 SELECT RISK_CONSEQUENCE_ID, RISK_CONSEQUENCE_PARENT_ID, CONSEQUENCE_LEVEL_NUMBER, RISK_CONSEQUENCE_CODE, RISK_CONSEQUENCE_DESC, RISK_CONSEQUENCE_TYPE, SL_NO,
     IS_LEAF_LEVEL, FINANCIAL_VALUE, CONSEQUENCE_VALUE FROM RISK_CONSEQUENCE_MASTER WHERE RISK_CONSEQUENCE_ID = {0}
---#7@CMasters.2 DefectCategoryCodeDoesNotExists: the defect categories of code {0} (quotes doubled) under parent {1} (0: the top) of defect type {2}
+--#7@CMasters.CreateDefectCategory DefectCategoryCodeDoesNotExists: the defect categories of code {0} (quotes doubled) under parent {1} (0: the top) of defect type {2}
 SELECT COUNT(*) AS COUNT FROM DEFECT_CATEGORY_MASTER
 WHERE CATEGORY_CODE = '{0}' AND coalesce(PARENT_CATEGORY_ID, 0) = {1} AND ({1} > 0 OR DEFECT_TYPE = {2})
---#9@CMasters.2 DecideSerialNumberBasedOnParentCategoryID: the last serial number under defect category {0}
+--#9@CMasters.CreateDefectCategory DecideSerialNumberBasedOnParentCategoryID: the last serial number under defect category {0}
 SELECT coalesce(max(SL_NO), 0) AS SL_NO FROM DEFECT_CATEGORY_MASTER WHERE PARENT_CATEGORY_ID = {0}
---#10@CMasters.2 DecideSerialNumberWhenNthereIsNoParentCategoryID: the last serial number of the top defect categories
+--#10@CMasters.CreateDefectCategory DecideSerialNumberWhenNthereIsNoParentCategoryID: the last serial number of the top defect categories
 SELECT coalesce(max(SL_NO), 0) AS SL_NO FROM DEFECT_CATEGORY_MASTER WHERE PARENT_CATEGORY_ID IS NULL
 --#231 defect category {0} with the codes and descriptions of its path
 SELECT DEFECT_CATEGORY_ID, PARENT_CATEGORY_ID, CATEGORY_CODE, CATEGORY_DESCRIPTION, CATEGORY_LEVEL, DEFECT_TYPE, SL_NO,
