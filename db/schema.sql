@@ -3186,13 +3186,13 @@ ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS CLOSED_BY varchar(100);
 CREATE TABLE IF NOT EXISTS MOM_MASTER (MOM_ID integer PRIMARY KEY, MOM_REF_NO varchar(100), STATUS integer);
 -- The document types given to a meeting's invitees (CMeeting.CloseMeeting removes them when the meeting closes).
 CREATE TABLE IF NOT EXISTS MEETING_INVITEE_DOCUMENT_TYPES (MEETING_ID integer NOT NULL, LOGIN_NAME varchar(100), DOCUMENT_TYPE_ID integer);
--- Job 41: attendance (CMeeting.8/.9) on meeting users and on the meeting's external users (CMeeting.5 adds them).
+-- Job 41: attendance (CMeeting.ValidateMarkAttendance/.UnMarkAttendance) on meeting users and on the meeting's external users (CMeeting.UpdateMeeting adds them).
 ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS ATTENDED integer;
 ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS EMAIL_SENT integer;
 CREATE TABLE IF NOT EXISTS MEETING_EXT_USERS (MEETING_ID integer NOT NULL, EXTERNAL_EMAIL_ID varchar(200) NOT NULL, ATTENDED integer);
 -- Job 41: the users of an approved meeting sign it off (CMeeting.ApproveMeeting).
 ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS SIGNOFF_ON timestamp;
--- Job 41: the agenda of a meeting (CMeeting.5 adds items; CMeeting.26 checks them before the meeting is processed).
+-- Job 41: the agenda of a meeting (CMeeting.UpdateMeeting adds items; CMeeting.ProcessMomEscalation checks them before the meeting is processed).
 CREATE TABLE IF NOT EXISTS MEETING_AGENDA (AGENDA_ID integer, MEETING_ID integer NOT NULL, SL_NO integer, DESCRIPTION varchar(4000), STATUS integer, MINUTES_ID integer);
 -- Job 41: meeting types linked per meeting operation to mail templates (CMeeting.ManageMeetingTypeOperationLink; CMail.GetConfiguredMail reads HEADER_MESSGE).
 CREATE TABLE IF NOT EXISTS MAIL_TEMPLATE_MSTR (MAIL_TEMPLATE_ID integer PRIMARY KEY, TEMPLATE_NAME varchar(200), SUBJECT varchar(400), HEADER_MESSGE text);
@@ -3421,14 +3421,14 @@ BEGIN
     INSERT INTO MAIL_RECIPIENTS (MAIL_ID, MAIL_TO, FOLDER_ID, MAIL_MODE) VALUES (i_mail_id::integer, i_mail_to, 1, i_mail_mode);
     RETURN 1;
 END $$ LANGUAGE plpgsql;
--- Job 41 GetMeetingMails (CMeeting.23): a meeting's deliverables (CMeeting.3 writes them), its external users as
--- CMeeting.3 writes them, and the mail texts of the meeting operations (APPLICATION_CONFIGURATION #1: the operation's
--- mail; MEETING #8@CMeeting.23: its reply to external users, CONFIG_OPERATION Meeting.ConfigOperations.REPLY_MINUTES).
+-- Job 41 GetMeetingMails (CMeeting.GetMeetingMail): a meeting's deliverables (CMeeting.CreateMeeting writes them), its external users as
+-- CMeeting.CreateMeeting writes them, and the mail texts of the meeting operations (APPLICATION_CONFIGURATION #1: the operation's
+-- mail; MEETING #8@CMeeting.GetMeetingMail: its reply to external users, CONFIG_OPERATION Meeting.ConfigOperations.REPLY_MINUTES).
 CREATE TABLE IF NOT EXISTS MEETING_DELIVERABLES (MEETING_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer, OBJECT_REV_NO integer, REMARKS varchar(4000));
 ALTER TABLE MEETING_EXT_USERS ADD COLUMN IF NOT EXISTS MEETING_EXT_USER_ID integer, ADD COLUMN IF NOT EXISTS USER_TYPE integer,
     ADD COLUMN IF NOT EXISTS CREATED_ON timestamp, ADD COLUMN IF NOT EXISTS CREATED_BY varchar(100);
 CREATE TABLE IF NOT EXISTS MEETING_MAIL_CONFIG (OPERATION_ID integer NOT NULL, CONFIG_OPERATION integer, SUBJECT varchar(1000), MESSAGE text);
--- Job 42 Hold/ResumeMinute (CMeeting.27/.28): the status history of minutes, who held or resumed them (ACTIONEE), when and why.
+-- Job 42 Hold/ResumeMinute (CMeeting.ValidateResumeMinutes/.ValidateCommentMinutes): the status history of minutes, who held or resumed them (ACTIONEE), when and why.
 CREATE TABLE IF NOT EXISTS MEETING_MINUTES_STATUS_HISTORY (HISTORY_ID serial PRIMARY KEY, MINUTES_ID integer NOT NULL, ACTIONEE varchar(100),
     STATUS integer, ACTION_TAKEN_ON timestamp, ACTION_TAKEN varchar(4000));
 -- Job 50: the date format that ManageCommitmentPaymentTermDistribution names distributed payment terms with (empty: dd/MM/yyyy).
@@ -4112,7 +4112,7 @@ ALTER TABLE COP_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp, ADD COLUMN 
 -- Scheduled processes run (CUtility.ManageScheduledProcess): one row per request processed, with the status its operation left.
 CREATE TABLE IF NOT EXISTS SCHEDULED_PROCESS_HISTORY (
     BACKGROUND_PROCESS_ID integer, OBJECT_ID integer, OBJECT_TYPE integer, OPERATION_ID integer, PARENT_PROCESS_ID integer, PROCESS_DATE timestamp, STATUS integer);
--- GetRoleBasedMeetingMail (CONFIG #1@CMeeting.24) reads the meeting operations' texts per sub-operation (role or event); ProcessMomEscalation marks a mailed escalation.
+-- GetRoleBasedMeetingMail (CONFIG #1@CMeeting.GetRoleBasedMeetingMail) reads the meeting operations' texts per sub-operation (role or event); ProcessMomEscalation marks a mailed escalation.
 ALTER TABLE MEETING_MAIL_CONFIG ADD COLUMN IF NOT EXISTS SUB_OPERATION_ID integer;
 ALTER TABLE MEETING_MINUTES_ESCALATION ADD COLUMN IF NOT EXISTS MINUTES_ESCALATION_STATUS integer NOT NULL DEFAULT 0;
 -- ManageScheduledProcess (operation 3) moves a workflow message content's text into a file of the vault (MAIL #1034@CUtility.59); GetWFCommentLogDetails reads it back from there.

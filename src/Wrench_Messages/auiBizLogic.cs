@@ -1,7 +1,7 @@
 namespace Wrench_Messages
 {
     /// <summary>
-    /// Message bank numbers of the business logic, by area (the meeting area is read by CMeeting.13.cs).
+    /// Message bank numbers of the business logic, by area (the meeting area is read by CMeeting.ManageMeetingTypeOperationLink.cs).
     /// </summary>
     public static class auiBizLogic
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CMeeting.14.cs.
+    /// Names and numbers read by CMeeting.GetMeetingTypeOperationLinkDetails.cs.
     /// </summary>
     public static class CSQLBankMeta
     {

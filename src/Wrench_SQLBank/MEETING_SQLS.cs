@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CMeeting.5.cs.
+    /// Names and numbers read by CMeeting.UpdateMeeting.cs.
     /// </summary>
     public enum MEETING_SQLS
     {

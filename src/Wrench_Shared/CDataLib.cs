@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMeeting.12.cs.
+    /// Names and numbers read by CMeeting.PublishMeeting.cs.
     /// </summary>
     public static class CDataLib
     {

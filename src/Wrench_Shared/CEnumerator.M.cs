@@ -662,7 +662,7 @@ namespace Wrench_Shared
         /// <summary>MeetingAssociateType values as the callers name them; spellings of one name are aliases.</summary>
         public enum MeetingAssociateType
         {
-            // A minute's document attachment: CreateMinute (CMeeting.16) looks up its revision at OBJECT_TYPE 0.
+            // A minute's document attachment: CreateMinute (CMeeting.CreateMinute) looks up its revision at OBJECT_TYPE 0.
             DOCUMENT = 0,
             MEETING = 2,
         }
@@ -1869,7 +1869,7 @@ namespace Wrench_Shared
         public enum MODULE
         {
             COP = 1,
-            // ValidateMinutesAttachment's document and action item, as CreateMinute (CMeeting.16, document 0) and meeting deliverables (CMeeting.2, 0 DOC, 1 TASK) number them.
+            // ValidateMinutesAttachment's document and action item, as CreateMinute (CMeeting.CreateMinute, document 0) and meeting deliverables (CMeeting.ValidateCreateMeeting, 0 DOC, 1 TASK) number them.
             DOCUMENT = 0,
             MINUTES = 3,
             NONE = 1,

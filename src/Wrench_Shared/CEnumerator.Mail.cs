@@ -877,7 +877,7 @@ namespace Wrench_Shared
                 frame = 25,
                 GetloginNames = 26,
                 GS_MAIL_ADD = 27,
-                INSERT = ADD, // GetInputSchema(INSERT) callers (CMail.NotifyProject, CMail.NotifyTender, CMeeting.24) fill the internal-mail schema; CMeeting.31 and CDefectManagement.UpdateSnag hand framed mails on
+                INSERT = ADD, // GetInputSchema(INSERT) callers (CMail.NotifyProject, CMail.NotifyTender, CMeeting.GetRoleBasedMeetingMail) fill the internal-mail schema; CMeeting.ManageMinutesAttachment and CDefectManagement.UpdateSnag hand framed mails on
                 Insert = INSERT,
                 InsertMail = 29,
                 INTERNAL_MAIL = 31,

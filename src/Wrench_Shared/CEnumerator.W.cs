@@ -984,7 +984,7 @@ namespace Wrench_Shared
         /// <summary>WorkFlowMandatoryOptions values as the callers name them; spellings of one name are aliases.</summary>
         public enum WorkFlowMandatoryOptions
         {
-            // ValidateUpdateMeeting (CMeeting.4) reads the agenda operations UpdateMeeting (CMeeting.5) writes as Operation.MEETING_AGENDA_*: Save adds, Approve updates, Reject deletes.
+            // ValidateUpdateMeeting (CMeeting.ValidateUpdateMeeting) reads the agenda operations UpdateMeeting (CMeeting.UpdateMeeting) writes as Operation.MEETING_AGENDA_*: Save adds, Approve updates, Reject deletes.
             Approve = (int)Operation.MEETING_AGENDA_UPDATED,
             Reject = (int)Operation.MEETING_AGENDA_DELETED,
             Save = (int)Operation.MEETING_AGENDA_TIME_UPDATED,

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMeeting.10.cs.
+    /// Names and numbers read by CMeeting.RejectMeeting.cs.
     /// </summary>
     public static class CMeetingEnumerator
     {

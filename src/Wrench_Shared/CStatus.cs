@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMeeting.28.cs.
+    /// Names and numbers read by CMeeting.ValidateCommentMinutes.cs.
     /// </summary>
     public enum CStatus
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Sqls
 {
     /// <summary>
-    /// SQL bank numbers of the business logic, by area (the meeting area is read by CMeeting.13.cs).
+    /// SQL bank numbers of the business logic, by area (the meeting area is read by CMeeting.ManageMeetingTypeOperationLink.cs).
     /// </summary>
     public static class auiBizLogic
     {

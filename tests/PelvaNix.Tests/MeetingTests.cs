@@ -175,7 +175,7 @@ namespace PelvaNix.Tests
             return new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
         }
 
-        /// <summary>An Edit adds the user to the meeting in the given role: minutes are approved by a user of the Actionee type (CMeeting.29).</summary>
+        /// <summary>An Edit adds the user to the meeting in the given role: minutes are approved by a user of the Actionee type (CMeeting.ValidateCloseMinutes).</summary>
         private static void AddUser(string sToken, int iMeetingId, string sLogin, int iUserType)
         {
             AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { new Meeting
@@ -544,7 +544,7 @@ namespace PelvaNix.Tests
             int iFirstId = oCreated.OutputCreateMeetings[0].MEETING_ID, iSecondId = oCreated.OutputCreateMeetings[1].MEETING_ID;
             Func<int, string, object> fnHeader = (iId, sField) => Field(new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iId }).DataList["MEETING_DETAILS"].Single(), sField);
 
-            // An edit to access type 2 or 3 checks the minutes' actionees and non-invitees (MEETING #77/#78, #65/#76@CMeeting.4).
+            // An edit to access type 2 or 3 checks the minutes' actionees and non-invitees (MEETING #77/#78, #65/#76@CMeeting.ValidateUpdateMeeting).
             foreach ((int iId, int iType) in new[] { (iFirstId, 3), (iSecondId, 2) })
             {
                 AssertDone(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
@@ -645,7 +645,7 @@ namespace PelvaNix.Tests
                 new List<MinuteNonInvitee> { new MinuteNonInvitee { OPERATION_ID = (int)MeetingEnums.SPDMLOPERATION.ADD, LOGIN_NAME = sGuest } }, null));
             Assert.Equal(new[] { "ADMIN", sParticipant }.OrderBy(s => s), fnRead("MINUTES_ACTIONIEE", "ACTIONEE"));
             Assert.Equal(new[] { sGuest }, fnRead("MINUTES_NON_INVITEE", "LOGIN_NAME"));
-            // While a non-invitee sees its minutes, the meeting cannot take access type 2 (MEETING #78@CMeeting.4).
+            // While a non-invitee sees its minutes, the meeting cannot take access type 2 (MEETING #78@CMeeting.ValidateUpdateMeeting).
             Assert.Equal("A non-invitee of the minutes is not a user of the meeting, so the meeting cannot take this access type.", Errors(new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting>
             {
                 new Meeting { PROCESS_ID = 1, meetingHeader = new MeetingHeader { OPERATION_ID = (int)MeetingEnums.Operations.Edit, MEETING_ID = iMeetingId, MEETING_ACCESS_TYPE = 2 } }

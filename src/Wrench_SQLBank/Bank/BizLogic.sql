@@ -681,18 +681,18 @@ SELECT T.*, P.ORDER_ID FROM TRANSMITTAL_MST T JOIN LATERAL (SELECT T.PROJECT_ID 
 UPDATE TRANS_DOC_DET SET {0} WHERE TRANS_ID = {1} AND IDOC_ID = {2}
 --#30020 GetUserOrigin (GET_ORIGIN_TYPE): the origin of user {0} with its type, code and name
 SELECT O.ORIGIN_TYPE AS ORIGIN, O.ORIGIN_CODE, O.ORIGIN_NAME FROM USER_MSTR U JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.LOGIN_NAME = '{0}'
---#9@CMeeting.27 Validate Hold/ResumeMinutes SEL_MINUTES: the minutes {0} with their meeting, description and status
+--#9@CMeeting.ValidateResumeMinutes Validate Hold/ResumeMinutes SEL_MINUTES: the minutes {0} with their meeting, description and status
 SELECT MINUTES_ID, MEETING_ID, DESCRIPTION, STATUS AS MINUTES_STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}
---#30183@CMeeting.27 Validate Hold/ResumeMinutes SEL_ACTION_OF_MINUTES: the action of login {0} (a quoted literal) on minutes {1}
+--#30183@CMeeting.ValidateResumeMinutes Validate Hold/ResumeMinutes SEL_ACTION_OF_MINUTES: the action of login {0} (a quoted literal) on minutes {1}
 SELECT MINUTES_ID, ACTIONEE, STATUS FROM MEETING_MINUTES_ACTIONEE WHERE ACTIONEE = {0} AND MINUTES_ID = {1}
---#30184@CMeeting.27 Validate Hold/ResumeMinutes SEL_ATTENDANCEID: login {1} in meeting {0}, USER_STATUS UserStatus.Present (2) when his attendance is marked, else Active (1)
+--#30184@CMeeting.ValidateResumeMinutes Validate Hold/ResumeMinutes SEL_ATTENDANCEID: login {1} in meeting {0}, USER_STATUS UserStatus.Present (2) when his attendance is marked, else Active (1)
 SELECT LOGIN_NAME, CASE WHEN ATTENDED = 1 THEN 2 ELSE 1 END AS USER_STATUS FROM MEETING_USERS WHERE MEETING_ID = {0} AND LOGIN_NAME = '{1}'
---#4@CMeeting.27 ValidateResumeMinutes SEL_MINUTE_STATUS_TRACK_BEFORE_HOLD: who held minutes {0}, when their last status change is {1} (Hold)
+--#4@CMeeting.ValidateResumeMinutes ValidateResumeMinutes SEL_MINUTE_STATUS_TRACK_BEFORE_HOLD: who held minutes {0}, when their last status change is {1} (Hold)
 SELECT H.ACTIONEE, COALESCE(U.USER_NAME, H.ACTIONEE) AS USER_NAME FROM MEETING_MINUTES_STATUS_HISTORY H LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = H.ACTIONEE
 WHERE H.MINUTES_ID = {0} AND H.STATUS = {1} AND H.HISTORY_ID = (SELECT MAX(L.HISTORY_ID) FROM MEETING_MINUTES_STATUS_HISTORY L WHERE L.MINUTES_ID = {0})
---#5@CMeeting.27 HoldMinute UPD_MINUTES_STATUS_MEETING_HELD: the set statement {0} on minutes {1}
+--#5@CMeeting.ValidateResumeMinutes HoldMinute UPD_MINUTES_STATUS_MEETING_HELD: the set statement {0} on minutes {1}
 UPDATE MEETING_MINUTES SET {0} WHERE MINUTES_ID = {1}
---#30185@CMeeting.27 HoldMinute UPD_MINUTES_STATUS_UPDATE_HISTORY_MINUTE_HELD: a status history row of minutes {1} by login {2}, with the set statement {0}
+--#30185@CMeeting.ValidateResumeMinutes HoldMinute UPD_MINUTES_STATUS_UPDATE_HISTORY_MINUTE_HELD: a status history row of minutes {1} by login {2}, with the set statement {0}
 INSERT INTO MEETING_MINUTES_STATUS_HISTORY (MINUTES_ID, ACTIONEE) VALUES ({1}, '{2}');
 UPDATE MEETING_MINUTES_STATUS_HISTORY SET {0} WHERE HISTORY_ID = (SELECT MAX(HISTORY_ID) FROM MEETING_MINUTES_STATUS_HISTORY WHERE MINUTES_ID = {1})
 --#29@CCost.GetSpentCashflow GetSpentCashflow of CCost: what the commitments of order {0} spend per period (a week where {4} is 2, else a month): the planned ({1}: the caller's range on SPENT_PLAN_DATE), forecast ({2}: on SPENT_FORECAST_DATE) and actual ({3}: on SPENT_ACTUAL_DATE) spending of their payment terms; {5} the week start and {6} the day of the month the caller gives (null: the calendar's)
@@ -884,7 +884,7 @@ DELETE FROM ORDER_IP_ADDRESS WHERE ORDER_IP_ADDRESS_ID = {0}
 UPDATE ORDER_IP_ADDRESS SET {0} WHERE ORDER_IP_ADDRESS_ID = {1}
 --#58 UpdateGenoAgeingDays: sets {0} (a SET list of the ageing limits) on the ageing days of genealogy node {1} in project {2}
 UPDATE ORDER_GENO_AGEING_DAYS SET {0} WHERE GENO_KEY = {1} AND ORDER_ID = {2}
---#17@CMeeting.24 GetRoleBasedMeetingMail GET_MINUTES_BODY: the minutes {1} (ids, comma separated) of meeting {0}, the minutes table of the reminder (as MEETING #7@CMeeting.23 gives it to the meeting mails)
+--#17@CMeeting.GetRoleBasedMeetingMail GetRoleBasedMeetingMail GET_MINUTES_BODY: the minutes {1} (ids, comma separated) of meeting {0}, the minutes table of the reminder (as MEETING #7@CMeeting.GetMeetingMail gives it to the meeting mails)
 SELECT MINUTES_ID, TITLE, DESCRIPTION AS MINUTES, DUE_DATE FROM MEETING_MINUTES WHERE MEETING_ID = {0} AND MINUTES_ID IN ({1}) ORDER BY MINUTES_ID
 --#30164@CWorkBreakdownStructure.88 GetResourceLoadingDetails (TB_GetResourceLoadingDetails, RES_LOADING_HDR): a role (BOOKING_MODE 0) or resource (1) booking of a task with its hours and spread settings ({0} booking id; as WSA_WI_WBS #271)
 SELECT * FROM (SELECT WBS_TASK_GROUP_BOOKING_ID AS BOOKING_ID, 0 AS BOOKING_MODE, TASK_ID, GROUP_ID::text AS RESOURCE_ID, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACTIVITY_ID, DISCIPLINE_CODE, BUDGETED_DURATION, FORECAST_DURATION, ACTUAL_DURATION, EARNED_DURATION, ETC_DURATION, DISTRIBUTION, LOADING_TYPE, DISTRIBUTION_MODE, ALPHA_VALUE, BETA_VALUE, WEEK, MONTH_END, DISTRIBUTION_DATE, EARNED_PERCENTAGE, DISTRIBUTION_INTERVAL, BETA_DISTRIBUTION_TYPE FROM WBS_TASK_GROUP_BOOKING

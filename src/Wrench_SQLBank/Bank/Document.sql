@@ -384,11 +384,11 @@ SELECT count(*) AS EXIST FROM DOC_REF_DOC WHERE IDOC_ID = {0} AND REF_IDOC_ID = 
 DELETE FROM DOC_REF_DOC WHERE IDOC_ID = {0} AND REF_IDOC_ID = {1} AND REF_INT_REV_NO = {2} AND DOC_INT_REV_NO = {3}
 --#252@CMeeting.ScheduleEmail ValidateMinutesAttachment: the documents {0} (ids, comma separated) that exist, one row each
 SELECT IDOC_ID, DOC_NO FROM DOC_INFO WHERE IDOC_ID IN ({0})
---#12@CMeeting.ScheduleEmail ValidateMinutesAttachment: the action items {0} (WBS tasks, as meeting deliverables of type 1 are checked in WBS_DETAILS by CMeeting.2; ids, comma separated) that exist, one row each
+--#12@CMeeting.ScheduleEmail ValidateMinutesAttachment: the action items {0} (WBS tasks, as meeting deliverables of type 1 are checked in WBS_DETAILS by CMeeting.ValidateCreateMeeting; ids, comma separated) that exist, one row each
 SELECT TASK_ID, TASK_NAME FROM WBS_DETAILS WHERE TASK_ID IN ({0})
---#2@CMeeting.31 ManageMinutesAttachment GET_DOCUMENT_DETAILS: the current revision and version of document {0}
+--#2@CMeeting.ManageMinutesAttachment ManageMinutesAttachment GET_DOCUMENT_DETAILS: the current revision and version of document {0}
 SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
---#1@CMeeting.16 CreateMinute: the current revision and version of document {0}, attached to the new minute
+--#1@CMeeting.CreateMinute CreateMinute: the current revision and version of document {0}, attached to the new minute
 SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 --#409@CDocument.ValidateDocumentProperties ValidateDocumentProperties (a web correspondence): the parents the correspondence of document {0} is linked under (DOC_CORRESPONDENCE_DET
 --   rows, as LinkCorrespondence writes them), read as decimal and counted against the links the request adds and removes

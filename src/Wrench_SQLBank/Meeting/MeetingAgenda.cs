@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank.Meeting
 {
     /// <summary>
-    /// Column names of MEETING_AGENDA that CMeeting.3.cs binds its parameters to.
+    /// Column names of MEETING_AGENDA that CMeeting.CreateMeeting.cs binds its parameters to.
     /// </summary>
     public static class MeetingAgenda
     {

@@ -486,7 +486,7 @@ namespace PelvaNix
 
                             // A failed role lookup marks the run as partly failed, and this meeting's
                             // mails and status updates are skipped. GetRoleBasedMeetingMail fails with
-                            // RETURN_CODE_ERROR_GENERIC, never Unassigned: compared as GetMeetingMail (CMeeting.23) does
+                            // RETURN_CODE_ERROR_GENERIC, never Unassigned: compared as GetMeetingMail (CMeeting.GetMeetingMail) does
                             if (objreturn == CEnumerator.ReturnCode.FAILURE)
                             {
                                 bEscalationFailed = true;
