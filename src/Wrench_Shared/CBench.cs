@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CNotifications.3.cs.
+    /// Names and numbers read by CNotifications.CreateNotificationConfiguration.cs.
     /// </summary>
     public static class CBench
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CNotifications.6.cs.
+    /// Names and numbers read by CNotifications.ProcessConfiguredNotification.cs.
     /// </summary>
     public static class CBizLogicEnumerator
     {

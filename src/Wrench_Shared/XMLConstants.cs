@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CNotifications.5.cs.
+    /// Names and numbers read by CNotifications.GetNotificationDetails.cs.
     /// </summary>
     public static class XMLConstants
     {

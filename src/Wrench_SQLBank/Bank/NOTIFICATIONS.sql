@@ -1,28 +1,28 @@
---#24@CNotifications.5 ValidateRemoveNotificationConfiguration: notification {0}
+--#24@CNotifications.GetNotificationDetails ValidateRemoveNotificationConfiguration: notification {0}
 SELECT * FROM NOTIFICATION_CONFIG WHERE NOTIFICATION_ID = {0}
---#1@CNotifications.10 GET_SMS_CONTENT: the text of the SMS template of operation {0}
+--#1@CNotifications.GetSmsContent GET_SMS_CONTENT: the text of the SMS template of operation {0}
 SELECT SMS_TEMPLATE_ID, SMS_OPERATION_ID, SMS_CONTENT FROM SMS_TEMPLATE_MASTER WHERE SMS_OPERATION_ID = {0} ORDER BY SMS_TEMPLATE_ID
---#2@CNotifications.10 GET_SMS_PRIMARY_PROVIDER_DET: the provider the SMS configuration sends through
+--#2@CNotifications.GetSmsContent GET_SMS_PRIMARY_PROVIDER_DET: the provider the SMS configuration sends through
 SELECT SMS_PROVIDER_ID FROM CONFIG_SMS WHERE SMS_PROVIDER_ID IS NOT NULL
---#3@CNotifications.10 GET_SMS_PROVIDER_DET: the account of provider {0}
+--#3@CNotifications.GetSmsContent GET_SMS_PROVIDER_DET: the account of provider {0}
 SELECT * FROM SMS_PROVIDER_DETAILS WHERE SMS_PROVIDER_ID = {0}
---#32@CNotifications.5 GetNotificationDetails: the settings of notifications {0} ({1}: further conditions, each starting with AND)
+--#32@CNotifications.GetNotificationDetails GetNotificationDetails: the settings of notifications {0} ({1}: further conditions, each starting with AND)
 SELECT C.* FROM NOTIFICATION_CONFIG C WHERE C.NOTIFICATION_ID IN ({0}) {1} ORDER BY C.NOTIFICATION_ID
---#33@CNotifications.5 GetNotificationDetails: the users notifications {0} go to, with their mode (to, cc, bcc)
+--#33@CNotifications.GetNotificationDetails GetNotificationDetails: the users notifications {0} go to, with their mode (to, cc, bcc)
 SELECT R.NOTIFICATION_ID, R.RESOURCE_TYPE, R.RESOURCE_MODE, R.RESOURCE_ID, U.LOGIN_NAME, U.USER_NAME
 FROM NOTIFICATION_RESOURCE R JOIN NOTIFICATION_CONFIG C ON C.NOTIFICATION_ID = R.NOTIFICATION_ID JOIN USER_MSTR U ON U.USER_ID = R.RESOURCE_ID
 WHERE R.NOTIFICATION_ID IN ({0}) AND R.RESOURCE_TYPE = 4 {1} ORDER BY R.NOTIFICATION_ID, U.LOGIN_NAME
---#34@CNotifications.5 GetNotificationDetails: the user groups notifications {0} go to
+--#34@CNotifications.GetNotificationDetails GetNotificationDetails: the user groups notifications {0} go to
 SELECT R.NOTIFICATION_ID, R.RESOURCE_TYPE, R.RESOURCE_MODE, R.RESOURCE_ID, G.GROUP_NAME
 FROM NOTIFICATION_RESOURCE R JOIN NOTIFICATION_CONFIG C ON C.NOTIFICATION_ID = R.NOTIFICATION_ID JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = R.RESOURCE_ID
 WHERE R.NOTIFICATION_ID IN ({0}) AND R.RESOURCE_TYPE = 3 {1} ORDER BY R.NOTIFICATION_ID, G.GROUP_NAME
---#35@CNotifications.5 GetNotificationDetails: the external addresses notifications {0} go to
+--#35@CNotifications.GetNotificationDetails GetNotificationDetails: the external addresses notifications {0} go to
 SELECT R.NOTIFICATION_ID, R.RESOURCE_TYPE, R.RESOURCE_MODE, R.RESOURCE_ID, E.*
 FROM NOTIFICATION_RESOURCE R JOIN NOTIFICATION_CONFIG C ON C.NOTIFICATION_ID = R.NOTIFICATION_ID JOIN EMAIL_ADDRESS_BOOK_MST E ON E.EMAIL_ADDRESS_ID = R.RESOURCE_ID
 WHERE R.NOTIFICATION_ID IN ({0}) AND R.RESOURCE_TYPE = 1 {1} ORDER BY R.NOTIFICATION_ID
---#36@CNotifications.5 GetNotificationDetails: the kinds of actionee of notifications {0}
+--#36@CNotifications.GetNotificationDetails GetNotificationDetails: the kinds of actionee of notifications {0}
 SELECT A.NOTIFICATION_ID, A.ACTIONEE_TYPE FROM NOTIFICATION_ACTIONEE_TYPE A JOIN NOTIFICATION_CONFIG C ON C.NOTIFICATION_ID = A.NOTIFICATION_ID
 WHERE A.NOTIFICATION_ID IN ({0}) {1} ORDER BY A.NOTIFICATION_ID, A.ACTIONEE_TYPE
---#51@CNotifications.5 GetNotificationDetails: the further-information kinds of notifications {0}
+--#51@CNotifications.GetNotificationDetails GetNotificationDetails: the further-information kinds of notifications {0}
 SELECT M.NOTIFICATION_ID, M.MORE_INFO_TYPE FROM NOTIFICATION_MORE_INFO M JOIN NOTIFICATION_CONFIG C ON C.NOTIFICATION_ID = M.NOTIFICATION_ID
 WHERE M.NOTIFICATION_ID IN ({0}) {1} ORDER BY M.NOTIFICATION_ID, M.MORE_INFO_TYPE
