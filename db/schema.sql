@@ -3182,7 +3182,7 @@ ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS SCHEDULED_ON timestamp;
 ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS SCHEDULED_BY varchar(100);
 ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
 ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS CLOSED_BY varchar(100);
--- Minutes of meeting as the number generator (CNumberGenerator.10, object type MoM 9) and CWorkflow.GetStatus_ActionItem read them.
+-- Minutes of meeting as the number generator (CNumberGenerator.ValidateGeneratedNumber, object type MoM 9) and CWorkflow.GetStatus_ActionItem read them.
 CREATE TABLE IF NOT EXISTS MOM_MASTER (MOM_ID integer PRIMARY KEY, MOM_REF_NO varchar(100), STATUS integer);
 -- The document types given to a meeting's invitees (CMeeting.CloseMeeting removes them when the meeting closes).
 CREATE TABLE IF NOT EXISTS MEETING_INVITEE_DOCUMENT_TYPES (MEETING_ID integer NOT NULL, LOGIN_NAME varchar(100), DOCUMENT_TYPE_ID integer);

@@ -168,7 +168,7 @@ namespace PelvaNix
                 CSQLManager.MakeParm(ref wDsInput, "GEN_NO", CEnumerator.DBManager.DataTypes.VARCHAR, wsSubmittalNo.ToString(),
                  CEnumerator.DBManager.DBOperators.EQUALS);
 
-                // The generator records a number under its template's object type, a submittal's 39 (CNumberGenerator.10).
+                // The generator records a number under its template's object type, a submittal's 39 (CNumberGenerator.ValidateGeneratedNumber).
                 CSQLManager.MakeParm(ref wDsInput, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.INTEGER, ((int)CDBEnumManager.EnumObjectType.clsSubmittal).ToString(),
                  CEnumerator.DBManager.DBOperators.EQUALS);
 

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CNumberGenerator.9.cs.
+    /// Names and numbers read by CNumberGenerator.UpdateNumberGenerationStatus.cs.
     /// </summary>
     public enum BIZ_MSG
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CNumberGenerator.9.cs.
+    /// Names and numbers read by CNumberGenerator.UpdateNumberGenerationStatus.cs.
     /// </summary>
     public enum BIZ_SQL
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CNumberGenerator.12.cs.
+    /// Names and numbers read by CNumberGenerator.CreateLOV.cs.
     /// </summary>
     public static class CBizSQLManager
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CNumberGenerator.10.cs: the object types whose numbers IsNumberAlreadyUsed looks up, numbered as its cases note them.
+    /// Names and numbers read by CNumberGenerator.ValidateGeneratedNumber.cs: the object types whose numbers IsNumberAlreadyUsed looks up, numbered as its cases note them.
     /// </summary>
     public static class CDBEnumManager
     {

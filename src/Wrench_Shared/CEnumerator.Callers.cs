@@ -391,7 +391,7 @@ namespace Wrench_Shared
             ZIssueGroupNotificationUsers = 7,
             ZIssueGroupResolveUsers = 8,
         }
-        /// <summary>BizLogicSql: the names the callers read (CNumberGenerator.8.cs).</summary>
+        /// <summary>BizLogicSql: the names the callers read (CNumberGenerator.GetSchemaNextAutoNumber.cs).</summary>
         public enum BizLogicSql
         {
             IUD_GET_DEFAULT_MASTER_DATA = 1,
@@ -576,7 +576,7 @@ namespace Wrench_Shared
             JMS_ITEMS = 3,
             JMS_REFERENCE = 4,
         }
-        /// <summary>TablesInDataSet: the names the callers read (CNumberGenerator.13.cs).</summary>
+        /// <summary>TablesInDataSet: the names the callers read (CNumberGenerator.GetNumberingTemplateMasterDetails.cs).</summary>
         public enum TablesInDataSet
         {
             BlockDetails = 1,
@@ -778,7 +778,7 @@ namespace Wrench_Shared
         {
             UNGUIDEDWORKFLOWSTAGE = 1,
         }
-        /// <summary>NumberGeneratorBlockPredefinedLovKW: the names the callers read (CNumberGenerator.13.cs).</summary>
+        /// <summary>NumberGeneratorBlockPredefinedLovKW: the names the callers read (CNumberGenerator.GetNumberingTemplateMasterDetails.cs).</summary>
         public enum NumberGeneratorBlockPredefinedLovKW
         {
             BLOCK_LOV_ID = 1,
@@ -902,7 +902,7 @@ namespace Wrench_Shared
         {
             Origin = 1,
         }
-        /// <summary>NGenResultsDictionaryKW: the names the callers read (CNumberGenerator.13.cs).</summary>
+        /// <summary>NGenResultsDictionaryKW: the names the callers read (CNumberGenerator.GetNumberingTemplateMasterDetails.cs).</summary>
         public enum NGenResultsDictionaryKW
         {
             TEMPLATE_ID = 1,

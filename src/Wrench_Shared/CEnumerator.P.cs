@@ -1026,7 +1026,7 @@ namespace Wrench_Shared
             /// <summary>ObjectType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectType
             {
-                // The number generator's object type of a package: the 40 a template records its numbers under (CNumberGenerator.10), as UpdatePackage reads it (CPackage.8).
+                // The number generator's object type of a package: the 40 a template records its numbers under (CNumberGenerator.ValidateGeneratedNumber), as UpdatePackage reads it (CPackage.8).
                 PACKAGE = 40,
             }
         }

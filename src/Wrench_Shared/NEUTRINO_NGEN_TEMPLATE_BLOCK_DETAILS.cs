@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CNumberGenerator.2.cs.
+    /// Names and numbers read by CNumberGenerator.IsValidQuery.cs.
     /// </summary>
     public static class NEUTRINO_NGEN_TEMPLATE_BLOCK_DETAILS
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CNumberGenerator.13.cs.
+    /// Names and numbers read by CNumberGenerator.GetNumberingTemplateMasterDetails.cs.
     /// </summary>
     public static class NumberConstant
     {

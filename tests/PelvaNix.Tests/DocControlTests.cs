@@ -88,7 +88,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// A number the generator gives out for the object type (CNumberGenerator.10: 39 a submittal, 40 a package): an automatic block and a
+        /// A number the generator gives out for the object type (CNumberGenerator.ValidateGeneratedNumber: 39 a submittal, 40 a package): an automatic block and a
         /// template of that type made through their entries, starting at a random number so that runs do not meet.
         /// </summary>
         private static string GeneratedNumber(CBaton oBaton, int iObjectType)

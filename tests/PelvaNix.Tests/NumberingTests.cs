@@ -191,7 +191,7 @@ namespace PelvaNix.Tests
             oNext.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, oBlock.BLOCK_ID, 0);
             Assert.True(oGenerator.GetNextAutoNumber(ref oNext) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.Equal("0003", oNext.Tables["INPUT_MAIN"].Rows[0]["GEN_NO"].ToString());
-            // Without its block the request is refused with its message (BIZ 1@CNumberGenerator.9 had no text).
+            // Without its block the request is refused with its message (BIZ 1@CNumberGenerator.UpdateNumberGenerationStatus had no text).
             DataSet oNoBlock = oGenerator.GetSchemaNextAutoNumber();
             oNoBlock.Tables["INPUT_MAIN"].Rows.Add(1, sTemplateId, null, 0);
             oBaton.Messages.Clear();
