@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.ValidateCheckin.cs, CMeeting.ManageMinutesAttachment.cs, CPackage.5.cs.
+    /// Names and numbers read by CDocument.ValidateCheckin.cs, CMeeting.ManageMinutesAttachment.cs, CPackage.ApprovePackage.cs.
     /// </summary>
     public static class CDBNames
     {

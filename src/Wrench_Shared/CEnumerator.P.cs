@@ -302,9 +302,9 @@ namespace Wrench_Shared
         /// <summary>PackageMsgs values as the callers name them; spellings of one name are aliases.</summary>
         public enum PackageMsgs
         {
-            // CPackage.5 sends it with no argument, so apart from the exception text (1), past MessageBank's 1-9
+            // CPackage.ApprovePackage sends it with no argument, so apart from the exception text (1), past MessageBank's 1-9
             ERROR_FETCHING_DATA = 10,
-            // PACKAGE's exception text, 1, as CPackage.3/.13 and MessageBank.Exception send it (2 is "Give the package input.", CPackage.5's SubmitPackage)
+            // PACKAGE's exception text, 1, as CPackage.GetSchemaUpdatePackage/.SendPackageMail and MessageBank.Exception send it (2 is "Give the package input.", CPackage.ApprovePackage's SubmitPackage)
             EXECUTION_EXCEPTION = 1,
             INVALID_INPUT = 3,
             INVALID_USER = 4,
@@ -1026,7 +1026,7 @@ namespace Wrench_Shared
             /// <summary>ObjectType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectType
             {
-                // The number generator's object type of a package: the 40 a template records its numbers under (CNumberGenerator.ValidateGeneratedNumber), as UpdatePackage reads it (CPackage.8).
+                // The number generator's object type of a package: the 40 a template records its numbers under (CNumberGenerator.ValidateGeneratedNumber), as UpdatePackage reads it (CPackage.UpdatePackage).
                 PACKAGE = 40,
             }
         }

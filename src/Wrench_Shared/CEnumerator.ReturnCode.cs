@@ -448,7 +448,7 @@ namespace Wrench_Shared
             NoRowsFound = NoData,
             NoRowsReturned = NoData,
             NoSuccess = Failure,
-            NOT_AOK = Warning, // CPackage.8 (its only user) sets it when only the log write failed and commits it, rolling back FAULT
+            NOT_AOK = Warning, // CPackage.UpdatePackage (its only user) sets it when only the log write failed and commits it, rolling back FAULT
             NotApplicable = NoChange,
             NOTASSIGNED = None,
             NotAssigned = Failure, // CDocument.PreValidateLiveCommentSession (its only user) returns it for each refusal of its live-comment checks, whose caller tests ValidationFailed
@@ -686,7 +686,7 @@ namespace Wrench_Shared
             SuccessResult = Success,
             Success_RF = Success,
             Success_WithAffectedData = Success,
-            SuccessWithAlert = PartialSuccess, // CPackage.5 (its only user) sets it when only the mail or the log failed and turns every other result into Success
+            SuccessWithAlert = PartialSuccess, // CPackage.ApprovePackage (its only user) sets it when only the mail or the log failed and turns every other result into Success
             SuccessWithData = Success,
             SuccessWithNoChange = NoChange,
             SuccessWithNoData = NoData,
@@ -787,7 +787,7 @@ namespace Wrench_Shared
             VariableInitializationError = Failure,
             Void = None,
             WARNING = Warning,
-            WarningFailure = Warning, // CPackage.2 (its only user) sets it when only the log write failed and commits it, rolling back Failed
+            WarningFailure = Warning, // CPackage.CreatePackage (its only user) sets it when only the log write failed and commits it, rolling back Failed
             WarningInExecution = Warning,
             WarningOperationFailed = Warning,
             WarningReturn = Warning,

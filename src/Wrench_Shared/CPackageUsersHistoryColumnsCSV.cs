@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CPackage.5.cs.
+    /// Names and numbers read by CPackage.ApprovePackage.cs.
     /// </summary>
     public static class CPackageUsersHistoryColumnsCSV
     {

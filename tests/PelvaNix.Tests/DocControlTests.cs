@@ -700,7 +700,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.ManagePackageDocsResponse(ref oResponse));
             Assert.Contains("You are not a user of this package who has accepted it.", Messages(oBaton));
 
-            // A package just created is registered: it is read back with its documents (GetPackageDetails, PACKAGE #3/#4@CPackage.7).
+            // A package just created is registered: it is read back with its documents (GetPackageDetails, PACKAGE #3/#4@CPackage.GetPackageDetails).
             DataSet oDetails = null;
             List<CEnumerator.Package.Properties> oRead = new List<CEnumerator.Package.Properties> { CEnumerator.Package.Properties.Header, CEnumerator.Package.Properties.Documents };
             Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
@@ -737,7 +737,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oPackage.DetachPackageDocs(oDetach));
             Assert.Contains("Documents can be detached only from a registered package.", Messages(oBaton));
 
-            // An approval that names no package is refused (PACKAGE 3@CPackage.5).
+            // An approval that names no package is refused (PACKAGE 3@CPackage.ApprovePackage).
             DataSet oApprove = oPackage.GetSchemaApprovePackage();
             Assert.NotEqual(ReturnCode.Success, oPackage.ApprovePackage(ref oApprove));
             Assert.Contains("Give the package to approve.", Messages(oBaton));
@@ -807,7 +807,7 @@ namespace PelvaNix.Tests
             Assert.True(oPackage.DeletePackage(ref oDelete) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT (SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}::int) + (SELECT COUNT(*) FROM PACKAGE_USERS_HISTORY WHERE PACKAGE_ID = {0}::int) + (SELECT COUNT(*) FROM PACKAGE_OPERATION_LOG WHERE PACKAGE_ID = {0}::int)", sFirstId).ToString());
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM PACKAGE_HDR WHERE PACKAGE_NUMBER = {0}", oNumbers[1]).ToString());
-            // The second is in its creator's workspace, among the packages no other user is assigned to (PACKAGE #10/#11@CPackage.7), the deleted one
+            // The second is in its creator's workspace, among the packages no other user is assigned to (PACKAGE #10/#11@CPackage.GetPackageDetails), the deleted one
             // not; nothing was rejected (#1) and none is submitted (#8).
             DataSet oWorkspace = oPackage.GetPackageWorkspace("ADMIN", CEnumerator.Package.WorkStatus.UnassignedWork, "PACKAGE_ID, PACKAGE_NUMBER, CREATED_BY", 1, 1000, 1);
             List<string> oListed = oWorkspace.Tables[0].Rows.Cast<DataRow>().Select(r => r["PACKAGE_NUMBER"].ToString()).ToList();
@@ -1646,7 +1646,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 37 UpdatePackage: a reviewer and a transmittal user are added (the reviewer under the package's next sub id, PACKAGE
-        /// #12@CPackage.7; the transmittal users' rows merge with the package's as the create schema types them) and a user is
+        /// #12@CPackage.GetPackageDetails; the transmittal users' rows merge with the package's as the create schema types them) and a user is
         /// changed; a user to change who is not one of the package's is refused (CPackage #14).
         /// </summary>
         [Fact]

@@ -395,7 +395,7 @@ namespace PelvaNix
                 }
 
 
-                // ValidateDataApprovePackage (CPackage.5) answers Undefined when it refuses, never Failure.
+                // ValidateDataApprovePackage (CPackage.ApprovePackage) answers Undefined when it refuses, never Failure.
                 if (ValidateDataApprovePackage(oDsInput) == ReturnCode.Undefined)
                 {
                     return enumRetVal;

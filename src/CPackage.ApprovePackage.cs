@@ -203,7 +203,7 @@ namespace PelvaNix
 
                 #region MAILS
                 //Mail Send
-                // SendPackageMail answers Failure, never Undefined (CPackage.6 compares FAILURE)
+                // SendPackageMail answers Failure, never Undefined (CPackage.ManagePackageDocsResponse compares FAILURE)
                 if (SendPackageMail(liPackageId, CEnumerator.Package.Operations.Submitted, ref lsMailIds) == CEnumerator.ReturnCode.Failure)
                 {
                     // A mail failure does not undo the database changes. It only downgrades the
@@ -230,7 +230,7 @@ namespace PelvaNix
                 //Log Operation
                 lsMessage = "Package '" + lsPackageName + "' has been submitted. ";
 
-                // LogOperation answers Failure, never Undefined (CPackage.8 compares FAULT)
+                // LogOperation answers Failure, never Undefined (CPackage.UpdatePackage compares FAULT)
                 if (LogOperation(CEnumerator.Package.Operations.Submitted, liPackageId, pkgVersion, lsMessage) == CEnumerator.ReturnCode.Failure)
                 {
                     iRetValue = CEnumerator.ReturnCode.SuccessWithAlert;
@@ -635,7 +635,7 @@ namespace PelvaNix
                 //Mail Send
                 if ((psType == (int)CEnumerator.PackageUsers.Approver) || (psType == (int)CEnumerator.PackageUsers.Reviewer))
                 {
-                    // SendPackageMail answers Failure, never Undefined (CPackage.6 compares FAILURE)
+                    // SendPackageMail answers Failure, never Undefined (CPackage.ManagePackageDocsResponse compares FAILURE)
                     if (SendPackageMail(liPackageId, CEnumerator.Package.Operations.Approved, ref lsMailIds, allotment) == CEnumerator.ReturnCode.Failure)
                     {
                         iRetValue = CEnumerator.ReturnCode.SuccessWithAlert;
@@ -659,7 +659,7 @@ namespace PelvaNix
 
                 lsMessage = " Package '" + lsPackageName + "' has been approved by " + moBaton.msLoginName + ".";
 
-                // LogOperation answers Failure, never Undefined (CPackage.8 compares FAULT)
+                // LogOperation answers Failure, never Undefined (CPackage.UpdatePackage compares FAULT)
                 if (LogOperation(CEnumerator.Package.Operations.Approved, liPackageId, pkgVersion, lsMessage) == CEnumerator.ReturnCode.Failure)
                 {
                     iRetValue = CEnumerator.ReturnCode.SuccessWithAlert;
