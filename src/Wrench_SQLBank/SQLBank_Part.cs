@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CPart.12.cs.
+    /// Names and numbers read by CPart.ValidateRevisePart.cs.
     /// </summary>
     public static class SQLBank_Part
     {

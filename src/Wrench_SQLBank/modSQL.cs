@@ -3,7 +3,7 @@ using Wrench_Shared;
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CPart.14.cs.
+    /// Names and numbers read by CPart.GetPartDetails.cs.
     /// </summary>
     public static class modSQL
     {

@@ -907,7 +907,7 @@ namespace Wrench_Shared
         {
             TEMPLATE_ID = 1,
         }
-        /// <summary>ERPStatus: the names the callers read (CPart.2.cs).</summary>
+        /// <summary>ERPStatus: the names the callers read (CPart.ApprovePart.cs).</summary>
         public enum ERPStatus
         {
             NotExisting = 1,

@@ -27,17 +27,17 @@ namespace Wrench_Shared
         public static class EditOperationType
         {
             public const int ADD = 1;
-            public const int ConversionFactorDelete = (int)PartOrderOperationType.Delete; // UpdatePart (CPart.4) gates the part orders DeletePartOrders (CPart.11) takes by PartOrderOperationType.Delete with it
-            public const int ConversionFactorInsert = 20; // UpdatePart (CPart.4) gates the part orders AddPartOrders (CPart.10) takes by the first-commit literal 20 with it
+            public const int ConversionFactorDelete = (int)PartOrderOperationType.Delete; // UpdatePart (CPart.UpdatePart) gates the part orders DeletePartOrders (CPart.AddPartUOMConvFactor) takes by PartOrderOperationType.Delete with it
+            public const int ConversionFactorInsert = 20; // UpdatePart (CPart.UpdatePart) gates the part orders AddPartOrders (CPart.ValidateAddPartSourceVendorDetails) takes by the first-commit literal 20 with it
             public const int DELETE = 3;
-            public const int DocDelete = 11; // UpdatePart (CPart.4) gates the documents DetachDocument (CPart.7) takes by the first-commit literal 11 with it
-            public const int DocInsert = 10; // and those AttachDocument (CPart.7) takes by 10
+            public const int DocDelete = 11; // UpdatePart (CPart.UpdatePart) gates the documents DetachDocument (CPart.AttachDocument) takes by the first-commit literal 11 with it
+            public const int DocInsert = 10; // and those AttachDocument (CPart.AttachDocument) takes by 10
             public const int PartUOMConversionDelete = 7;
             public const int PartUOMConversionInsert = 8;
-            public const int RelatedItemDelete = 13; // and the related items DetachRelatedItem (CPart.9) takes by 13
-            public const int RelatedItemInsert = 12; // and those AttachRelatedItem (CPart.9) takes by 12
-            public const int VendorDetailDelete = 15; // and the vendors DeletePartSourceVendor (CPart.10) takes by 15
-            public const int VendorDetailInsert = 14; // and those AddPartSourceVendor (CPart.10) takes by 14
+            public const int RelatedItemDelete = 13; // and the related items DetachRelatedItem (CPart.ValidateAttachRelatedItem) takes by 13
+            public const int RelatedItemInsert = 12; // and those AttachRelatedItem (CPart.ValidateAttachRelatedItem) takes by 12
+            public const int VendorDetailDelete = 15; // and the vendors DeletePartSourceVendor (CPart.ValidateAddPartSourceVendorDetails) takes by 15
+            public const int VendorDetailInsert = 14; // and those AddPartSourceVendor (CPart.ValidateAddPartSourceVendorDetails) takes by 14
         }
 
         /// <summary>EMail values as the callers name them; spellings of one name are aliases.</summary>

@@ -293,7 +293,7 @@ namespace Wrench_Shared
             Engineering = 246,
             EngineeringBOMHeader = 247,
             EngineeringDocuments = 248,
-            /// <summary>The part object type as CPart.3 spells it (an e before every name), checking a part's revoke right.</summary>
+            /// <summary>The part object type as CPart.ReleasePart spells it (an e before every name), checking a part's revoke right.</summary>
             ePart = PART,
             ePARTPLANT = 250,
             ePJPProject = 5,

@@ -419,7 +419,7 @@ namespace Wrench_Shared
             /// <summary>DocumentOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocumentOperations
             {
-                /// <summary>A part document row to detach: OPERATION_ID 11, the literal DetachDocument (CPart.7) takes them by (attach is 10).</summary>
+                /// <summary>A part document row to detach: OPERATION_ID 11, the literal DetachDocument (CPart.AttachDocument) takes them by (attach is 10).</summary>
                 DETACHED = 11,
             }
             /// <summary>GetPartDetailNodeType values as the callers name them; spellings of one name are aliases.</summary>
@@ -519,7 +519,7 @@ namespace Wrench_Shared
             /// <summary>RelatedParts values as the callers name them; spellings of one name are aliases.</summary>
             public enum RelatedParts
             {
-                ATTACHED = 12, // AttachRelatedItem (CPart.8) inserts the items its check ValidateAttachRelatedItem (CPart.9) takes by the first-commit literal 12
+                ATTACHED = 12, // AttachRelatedItem (CPart.ValidatePartShapeAttributes) inserts the items its check ValidateAttachRelatedItem (CPart.ValidateAttachRelatedItem) takes by the first-commit literal 12
             }
             /// <summary>RelationshipTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum RelationshipTypes
@@ -553,7 +553,7 @@ namespace Wrench_Shared
                 EditPdAsBuilt = 21,
                 eRELEASE = 22,
                 eREVOKE = 23,
-                /// <summary>The part's Revoke right (CAN_REVOKE), which ValidateRevokePart checks as eREVOKE (CPart.3 spells every name with an e).</summary>
+                /// <summary>The part's Revoke right (CAN_REVOKE), which ValidateRevokePart checks as eREVOKE (CPart.ReleasePart spells every name with an e).</summary>
                 Revoke = eREVOKE,
                 FLUSH_WORKFLOW = 24,
                 GENEALOGY_EDIT_TARGET = 25,

@@ -70,7 +70,7 @@ namespace Wrench_Shared
             BUSINESSLOGIC_ERROR = Failure,
             BusinessLogicError = Failure,
             BUSINESSLOGIC_SUCCESS = Success,
-            BusinessRuleException = Failure, // CPart.11 (its only user) answers it for each refusal of the part order and conversion steps, whose caller UpdatePart (CPart.4) compares FAILURE, as AddPartOrders answers it
+            BusinessRuleException = Failure, // CPart.AddPartUOMConvFactor (its only user) answers it for each refusal of the part order and conversion steps, whose caller UpdatePart (CPart.UpdatePart) compares FAILURE, as AddPartOrders answers it
             BusinessSuccess = Success,
             BusinessValidationFailure = Failure,
             CalendarManagementFailed = Failure,
@@ -492,7 +492,7 @@ namespace Wrench_Shared
             NucleusFailure = Failure,
             NucleusSuccess = Success,
             NullOrEmpty = ObjectNull,
-            NullReference = Failure, // CPart.7 (its only user) answers it for each refusal of AttachDocument and DetachDocument, whose caller UpdatePart (CPart.4) compares FAILURE
+            NullReference = Failure, // CPart.AttachDocument (its only user) answers it for each refusal of AttachDocument and DetachDocument, whose caller UpdatePart (CPart.UpdatePart) compares FAILURE
             ObjectCreated = Success,
             OBSANIX_INTERNAL_ERR = Failure,
             OBSANIX_SUCCESS = Success,

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CPart.2.cs.
+    /// Names and numbers read by CPart.ApprovePart.cs.
     /// </summary>
     public static class DBActionStatus
     {

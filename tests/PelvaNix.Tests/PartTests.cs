@@ -137,7 +137,7 @@ namespace PelvaNix.Tests
             }
             Assert.Equal("ADMIN", Query("SELECT OBSOLETED_BY FROM PART_MASTER WHERE PART_ID = {0}", iHousing.ToString()).Rows[0][0].ToString());
             Assert.Contains("Only a released part can be made obsolete.", Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.OBSOLETE, PART_ID = iPart }, out PartResponse _));
-            // A released part is revoked (ValidateRevokePart checks the part's Revoke right as CPart.3 spells it, eREVOKE on
+            // A released part is revoked (ValidateRevokePart checks the part's Revoke right as CPart.ReleasePart spells it, eREVOKE on
             // Objects.ePart); the revised first part, not released, is refused.
             Manage(sToken, fnNew(Unique("P")), out PartResponse oThird);
             int iThird = (int)oThird.OutputCreatePart.Single().PART_ID;

@@ -64,9 +64,9 @@ UPDATE RISK_CATEGORY_MASTER SET CATEGORY_LEVEL_NUMBER = {1} WHERE RISK_CATEGORY_
 --#273 ValidateGenerateOTP: how many codes were handed out in the last hour for an authentication type ({0}), id ({1}) and object type ({2})
 SELECT COUNT(*) AS CNT FROM WRENCH_OTP_DTL D INNER JOIN WRENCH_OTP O ON O.OTP_ID = D.OTP_ID
 WHERE O.AUTHENTICATION_TYPE = {0} AND O.AUTHENTICATION_ID = {1} AND O.OBJECT_TYPE = {2} AND D.CREATED_ON > getdate() - interval '1 hour'
---#3@CPart.5 ValidateUpdatePart: the part ({0}) at its latest internal revision
+--#3@CPart.ValidateUpdatePart ValidateUpdatePart: the part ({0}) at its latest internal revision
 SELECT * FROM PART_MASTER WHERE PART_ID = {0} ORDER BY INT_REV_NO DESC LIMIT 1
---#35@CPart.15 GetPartRevisionHistory PART_RevDetails: the revisions of a part ({0}) from revision {1} on, the kept ones and the current one
+--#35@CPart.GetPartRevisionHistory GetPartRevisionHistory PART_RevDetails: the revisions of a part ({0}) from revision {1} on, the kept ones and the current one
 SELECT PART_ID, INT_REV_NO, REV_NO_INDEX, PART_NO, PART_DESC, PART_STATUS, REV_COMMENTS, REVISED_BY, REVISED_ON, APPROVED_BY, APPROVED_ON, RELEASED_BY, RELEASED_ON
 FROM (SELECT PART_ID, INT_REV_NO, REV_NO_INDEX, PART_NO, PART_DESC, PART_STATUS, REV_COMMENTS, REVISED_BY, REVISED_ON, APPROVED_BY, APPROVED_ON, RELEASED_BY, RELEASED_ON
       FROM PART_MASTER_REV WHERE PART_ID = {0}
@@ -74,7 +74,7 @@ FROM (SELECT PART_ID, INT_REV_NO, REV_NO_INDEX, PART_NO, PART_DESC, PART_STATUS,
       SELECT PART_ID, INT_REV_NO, REV_NO_INDEX, PART_NO, PART_DESC, PART_STATUS, NULL, NULL, NULL, APPROVED_BY, APPROVED_ON, RELEASED_BY, RELEASED_ON
       FROM PART_MASTER WHERE PART_ID = {0}) R
 WHERE INT_REV_NO >= {1} ORDER BY INT_REV_NO
---#36@CPart.15 GetPartRevisionHistory PART_RevDocDetails: the documents attached to a part ({0}) ({1}: the revision the history starts at)
+--#36@CPart.GetPartRevisionHistory GetPartRevisionHistory PART_RevDocDetails: the documents attached to a part ({0}) ({1}: the revision the history starts at)
 SELECT PD.PART_ID, PD.IDOC_ID, PD.INT_REV_NO_DOC, PD.LINK_TYPE, D.DOC_NO, D.DOC_DESCRIPTION, PD.LAST_EDITED_BY, PD.LAST_EDITED_ON
 FROM PART_DOCUMENTS PD LEFT JOIN DOC_INFO D ON D.IDOC_ID = PD.IDOC_ID WHERE PD.PART_ID = {0} ORDER BY PD.IDOC_ID
 --#8@CGenealogy.ValidateSaveGenealogySettings ValidateSaveGenealogySettings: the settings row of a genealogy level ({1}) in the settings table of its object ({0})

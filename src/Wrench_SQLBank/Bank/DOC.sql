@@ -1,4 +1,4 @@
---#1@CPart.7 AttachDocument: the latest revision of a document ({0}) attached to a part
+--#1@CPart.AttachDocument AttachDocument: the latest revision of a document ({0}) attached to a part
 SELECT IDOC_ID, INT_REV_NO, DOC_NO, SHEET_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 --#2@CDocument_AddAssoDocument C28127_GetDocumentInfoForRefLinkOrAtt: the main document of the associations, with its correspondence source ({0} IDOC_ID; ORDER_ID, DOC_TYPE, CORR_SOURCE are kept)
 SELECT * FROM (SELECT D.IDOC_ID, D.ORDER_ID, D.DOC_TYPE, C.CORR_SOURCE FROM DOC_INFO D LEFT JOIN DOC_CORRESPONDENCE C ON C.IDOC_ID = D.IDOC_ID WHERE D.IDOC_ID = {0}) R
