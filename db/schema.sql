@@ -1709,7 +1709,7 @@ CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_OPERATION_LOG (
     IP_ADDRESS     varchar(100)
 );
 -- Personal folders published to users, groups, projects and project origins; hidden folders, manually linked objects,
--- rule criteria, copies and custom characteristic value lists (CPersonalFolder.12/.22/.7/.28/PersonalFolderCopy/.21)
+-- rule criteria, copies and custom characteristic value lists (CPersonalFolder.PersonalFoldePublish/.PersonalFolderHide/.ValidateCreatePersonalFolderLink/.CustomCriteriaSQLUsage/PersonalFolderCopy/.21)
 CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_PUBLISHED_USER (FOLDER_ID integer NOT NULL, USER_ID integer NOT NULL, CAN_MANAGE integer NOT NULL DEFAULT 0,
     PUBLISHED_USER_ID integer, PUBLISHED_ON timestamp, LAST_EDITED_USER_ID integer, LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_PUBLISHED_GROUP (FOLDER_ID integer NOT NULL, GROUP_CODE integer NOT NULL, CAN_MANAGE integer NOT NULL DEFAULT 0,

@@ -83,7 +83,7 @@ INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABL
 (336, 'Password of the external mail account', 20, 'USER_SETTINGS', 'EXT_MAIL_PWD', 3, NULL);
 -- This server's web application, where shared links lead (CUtility.CreateLinkURL builds them on it): this machine
 UPDATE SERVER_MST SET INTERNAL_ATOM_URL = 'http://localhost:8080/', EXTERNAL_ATOM_URL = 'http://localhost:8080/' WHERE SERVER_ID = 1 AND INTERNAL_ATOM_URL IS NULL;
--- Job 66: the system folder 16, Smart Folder, under which a user's own top-level folders are made (CPersonalFolder.2/.3 take
+-- Job 66: the system folder 16, Smart Folder, under which a user's own top-level folders are made (CPersonalFolder.ValidateCreatePersonalFolder/.PersonalFolderCreate take
 -- parent 16 as it, its type -1 as no type).
 INSERT INTO PERSONAL_FOLDER (FOLDER_ID, FOLDER_NAME, FOLDER_STRING, LEVEL_NUMBER, OBJECT_TYPE, OBJECT_SUB_TYPE) VALUES (16, 'Smart Folder', 'Smart Folder', 0, -1, -1) ON CONFLICT DO NOTHING;
 INSERT INTO COUNTERS_PERSONAL_FOLDER (NEXT_FOLDER_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_PERSONAL_FOLDER);

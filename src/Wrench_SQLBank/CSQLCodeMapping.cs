@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Numbers of the queries of the personal folder management and common banks (CPersonalFolder.21.cs).
+    /// Numbers of the queries of the personal folder management and common banks (CPersonalFolder.ValidateLinkPersonalFolderCustomCharacteristic.cs).
     /// </summary>
     public static class CSQLCodeMapping
     {

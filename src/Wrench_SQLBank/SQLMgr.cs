@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CPersonalFolder.33.cs.
+    /// Names and numbers read by CPersonalFolder.GetObjectPersonalFolderDetails.DataRequest.cs.
     /// </summary>
     public static class SQLMgr
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CPersonalFolder.34.cs.
+    /// Names and numbers read by CPersonalFolder.GetObjectPersonalFolderDetails_New.cs.
     /// </summary>
     public enum SystemSQL
     {

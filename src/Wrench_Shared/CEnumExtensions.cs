@@ -3,7 +3,7 @@ using System;
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Reads an enum member as the number it stands for (CPersonalFolder.31.cs: DocumentSubType.X.AsInteger()).
+    /// Reads an enum member as the number it stands for (CPersonalFolder.GetObjectPersonalFolderDetails.cs: DocumentSubType.X.AsInteger()).
     /// </summary>
     public static class CEnumExtensions
     {

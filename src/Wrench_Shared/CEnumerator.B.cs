@@ -690,7 +690,7 @@ namespace Wrench_Shared
         /// <summary>Bool values as the callers name them; spellings of one name are aliases.</summary>
         public enum Bool
         {
-            // CPersonalFolder.32 reads the same ENABLE_PROJ_SECURITY/SHOW_PROJ_INDEPENDENT_DOCS flags as 0/1.
+            // CPersonalFolder.GetObjectPersonalFolderDetails_1 reads the same ENABLE_PROJ_SECURITY/SHOW_PROJ_INDEPENDENT_DOCS flags as 0/1.
             FALSE = 0,
             TRUE = 1,
         }

@@ -387,7 +387,7 @@ namespace Wrench_Shared
         }
 
         /// <summary>FolderRuleExtendMsgs values as the callers name them; spellings of one name are aliases.
-        /// ValidateMangePersonalFolderRule (CPersonalFolder.26) reads these, FolderRuleSystemCriteriaMsg and RuleMessage as
+        /// ValidateMangePersonalFolderRule (CPersonalFolder.ValidateMangePersonalFolderRule) reads these, FolderRuleSystemCriteriaMsg and RuleMessage as
         /// PERSONAL_FOLDER message numbers: each refusal has a number of its own.</summary>
         public enum FolderRuleExtendMsgs
         {

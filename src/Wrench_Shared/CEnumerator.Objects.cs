@@ -65,7 +65,7 @@ namespace Wrench_Shared
             BillOfQuantityProject = 49,
             BIZ_PERSONAL_FOLDER_RULE = 50,
             BIZPROJECTS = PROJECT,
-            /// <summary>The user group a personal folder is published to: 52, as PublishChild (CPersonalFolder.13) and CProjects.120's order
+            /// <summary>The user group a personal folder is published to: 52, as PublishChild (CPersonalFolder.PublishChild) and CProjects.120's order
             /// access group read it. It stands in BIZ_TRANSMITTAL's place (52 in alphabetical order, now 658 in its place) so that the
             /// order of values, and the names Mono gives the other values, stay as they were.</summary>
             USER_GROUP_MSTR = 52,

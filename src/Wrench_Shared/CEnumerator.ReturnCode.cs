@@ -65,7 +65,7 @@ namespace Wrench_Shared
             bulkOperationfailed = Failure,
             BulkOperationPartialSuccess = PartialSuccess,
             BusinessError = Failure,
-            BusinessException = Failure, // CPersonalFolder.13 (its only user) answers it for each refusal of PublishChild, whose caller CPersonalFolder.12 compares Failure, as UnPublishChild answers it
+            BusinessException = Failure, // CPersonalFolder.PublishChild (its only user) answers it for each refusal of PublishChild, whose caller CPersonalFolder.PersonalFoldePublish compares Failure, as UnPublishChild answers it
             BusinessFail = Failure,
             BUSINESSLOGIC_ERROR = Failure,
             BusinessLogicError = Failure,
@@ -344,7 +344,7 @@ namespace Wrench_Shared
             Init = None,
             INIT_FAIL = Failure,
             InitFail = Failure,
-            InitialValue = Failure, // CPersonalFolder.11 and CMail.IsMailRequired.MailSettings (its only users) return it for each refusal, which their callers read as Failure (GeneralFailure)
+            InitialValue = Failure, // CPersonalFolder.ValidatePublishPersonalFolder and CMail.IsMailRequired.MailSettings (its only users) return it for each refusal, which their callers read as Failure (GeneralFailure)
             I_None = None, // CSubmittal.4 (its only user) marks with it a transaction not begun or already committed, which its finally block must leave alone
             INPUT_DATA_IS_VALID = Success,
             InputDataValid = Success,
@@ -747,7 +747,7 @@ namespace Wrench_Shared
             // A step that did not pass: ManagePersonalFolderRule returns it for each refusal and reads its validator's refusal
             // (Failure) under it; ManagePart reports it as -1 ("ProcessStatus = -1;//UNKNOWN"); the others return it on failure.
             UNKNOWN = Failure,
-            UnKnown = Failure, // CPersonalFolder.9 (its only user) returns it for each refusal, which its callers read as Failure
+            UnKnown = Failure, // CPersonalFolder.ValidateCopyPersonalFolder (its only user) returns it for each refusal, which its callers read as Failure
             Unknown = None,
             UNKNOWN_ERROR = Failure,
             UnKnownError = Failure,

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CPersonalFolder.4.cs.
+    /// Names and numbers read by CPersonalFolder.ValidatePersonalFolderRuleCriteria.cs.
     /// </summary>
     public enum EnumObjects
     {

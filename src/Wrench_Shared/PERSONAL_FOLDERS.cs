@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Columns of the PERSONAL_FOLDERS table, read by name (CPersonalFolder.28.cs).
+    /// Columns of the PERSONAL_FOLDERS table, read by name (CPersonalFolder.CustomCriteriaSQLUsage.cs).
     /// </summary>
     public static class PERSONAL_FOLDERS
     {

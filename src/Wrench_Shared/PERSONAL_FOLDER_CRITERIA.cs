@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Column names of the PERSONAL_FOLDER_CRITERIA table, as CPersonalFolder.28.cs reads them.
+    /// Column names of the PERSONAL_FOLDER_CRITERIA table, as CPersonalFolder.CustomCriteriaSQLUsage.cs reads them.
     /// </summary>
     public static class PERSONAL_FOLDER_CRITERIA
     {

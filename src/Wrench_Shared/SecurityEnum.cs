@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CPersonalFolder.3.cs.
+    /// Names and numbers read by CPersonalFolder.PersonalFolderCreate.cs.
     /// </summary>
     public static class SecurityEnum
     {

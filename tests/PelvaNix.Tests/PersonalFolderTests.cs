@@ -95,7 +95,7 @@ namespace PelvaNix.Tests
             oCopied = new GateWay.CPersonalFolder().PersonalFolderCopy(oCopy);
             Assert.True(oCopied.ProcessDetails.Last().ProcessStatus == 1, string.Join(" | ", oCopied.ProcessDetails.SelectMany(d => d.Errors)));
             Assert.Equal("2", TestSession.Scalar("SELECT COUNT(*) FROM PERSONAL_FOLDER WHERE FOLDER_NAME = 'Reports 95611'").ToString());
-            // Into a folder that does not exist the copy is refused with its text (PersonalFolder 16@CPersonalFolder.9, which had none).
+            // Into a folder that does not exist the copy is refused with its text (PersonalFolder 16@CPersonalFolder.ValidateCopyPersonalFolder, which had none).
             oCopy.personalfolder[0].personalFolderHeader.PARENT_FOLDER_ID = 95619;
             oCopied = new GateWay.CPersonalFolder().PersonalFolderCopy(oCopy);
             Assert.Contains("The folder to copy, or the folder to copy it into, was not found among your folders.", oCopied.ProcessDetails.Last().Errors);
@@ -145,7 +145,7 @@ namespace PelvaNix.Tests
             Assert.Contains("The rules of the personal folder are missing.", oNone.ProcessDetails.SelectMany(d => d.Errors));
         }
 
-        /// <summary>The rules of a folder not yet created (no FOLDER_ID) pass their check, default-property rules too (Mend CPersonalFolder.26).</summary>
+        /// <summary>The rules of a folder not yet created (no FOLDER_ID) pass their check, default-property rules too (Mend CPersonalFolder.ValidateMangePersonalFolderRule).</summary>
         [Fact]
         public void RulesOfANewFolderAreValidated()
         {
@@ -237,7 +237,7 @@ namespace PelvaNix.Tests
                 objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = 3L, PROPERTY_VALUE = 0L } } });
             ProcessDetail oExtended = oGateway.PersonalFoldePublish(new PersonalFolderPublishRequest { Token = sToken, extentToChild = true, personalfolder = new List<PersonalFolder> { oExtend } }).ProcessDetails.Single();
             Assert.True(oExtended.ProcessStatus == (int)CEnumerator.ReturnCode.PartialSuccess, string.Join(" | ", oExtended.Errors));
-            // The group publication (52) is written, and a folder made under the top one inherits it (CPersonalFolder.3); an unknown group is refused.
+            // The group publication (52) is written, and a folder made under the top one inherits it (CPersonalFolder.PersonalFolderCreate); an unknown group is refused.
             ProcessResponse oUnder = oGateway.PersonalFolderCreate(CreateRequest(sToken, iTop, Unique("Under")));
             AssertSucceeded(oUnder);
             Assert.Equal(iGroup.ToString(), Details(sToken, iTop, 6)["PERSONAL_FOLDER_PUBLISHED_GROUP"].Single()["GROUP_CODE"].ToString());
@@ -296,7 +296,7 @@ namespace PelvaNix.Tests
             Assert.Contains(oAgain.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("missing"));
         }
 
-        /// <summary>A folder counts its items on a custom rule as on a system one: either rule goes with the count (Mend CPersonalFolder.2).</summary>
+        /// <summary>A folder counts its items on a custom rule as on a system one: either rule goes with the count (Mend CPersonalFolder.ValidateCreatePersonalFolder).</summary>
         [Fact]
         public void FolderWithACountOnACustomRuleIsCreated()
         {
@@ -315,7 +315,7 @@ namespace PelvaNix.Tests
             Assert.Equal(("170812", "1"), (oHeader["CUST_CRITERIA_ID"].ToString(), oHeader["COUNT_REQURIED"].ToString()));
         }
 
-        /// <summary>Custom characteristic values that do not exist are not linked to a folder, also when none of them exists (Mend CPersonalFolder.21).</summary>
+        /// <summary>Custom characteristic values that do not exist are not linked to a folder, also when none of them exists (Mend CPersonalFolder.ValidateLinkPersonalFolderCustomCharacteristic).</summary>
         [Fact]
         public void OnlyMissingCustomValuesAreNotLinkedToAFolder()
         {

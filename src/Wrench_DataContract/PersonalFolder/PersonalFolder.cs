@@ -45,7 +45,7 @@ namespace Wrench_DataContract.PersonalFolder
 
         /// <summary>
         /// Kinds of object a folder is published to (OBJECT_TYPE of personalFolderPublish, the numbers
-        /// CPersonalFolder.13.cs publishes them under).
+        /// CPersonalFolder.PublishChild.cs publishes them under).
         /// </summary>
         public enum PublishedTo
         {

@@ -1,7 +1,7 @@
 namespace Wrench_DataContract.PersonalFolder
 {
     /// <summary>
-    /// Numbers of the PERSONAL_FOLDER queries that withdraw a folder's shares (CPersonalFolder.15.cs).
+    /// Numbers of the PERSONAL_FOLDER queries that withdraw a folder's shares (CPersonalFolder.PersonalFolderUnPublish.cs).
     /// </summary>
     public enum PersonalFolder_SQL_Keys
     {

@@ -16,7 +16,7 @@ SELECT P.FOLDER_ID, P.ORDER_ID, P.PUBLISHED_USER_ID, P.PUBLISHED_ON FROM PERSONA
 SELECT P.FOLDER_ID, P.ORDER_ID, P.ORIGIN_ID, P.PUBLISHED_USER_ID, P.PUBLISHED_ON FROM PERSONAL_FOLDER_PUBLISHED_ORDER_ORIGIN P WHERE P.FOLDER_ID = {0} ORDER BY P.ORDER_ID, P.ORIGIN_ID
 --#13 PERSONAL_FOLDER_OBJECTS: the objects linked by hand to a folder ({0})
 SELECT PO.FOLDER_ID, PO.OBJECT_ID, PF.OBJECT_TYPE FROM PERSONAL_FOLDER_OBJECTS PO JOIN PERSONAL_FOLDER PF ON PF.FOLDER_ID = PO.FOLDER_ID WHERE PO.FOLDER_ID = {0} ORDER BY PO.OBJECT_ID
---#22 PERSONAL_FOLDER_CUSTOMLOV_DETAILS: the custom characteristic values a folder ({0}) is narrowed to (PERSONAL_FOLDER_CUSTOM_CHAR_LOV, as CPersonalFolder.21 writes it)
+--#22 PERSONAL_FOLDER_CUSTOMLOV_DETAILS: the custom characteristic values a folder ({0}) is narrowed to (PERSONAL_FOLDER_CUSTOM_CHAR_LOV, as CPersonalFolder.ValidateLinkPersonalFolderCustomCharacteristic writes it)
 SELECT L.FOLDER_ID, L.LOV_ID, M.CHAR_ID, M.CLASS_ID, M.LOV_VALUE, M.LOV_DESCRIPTION FROM PERSONAL_FOLDER_CUSTOM_CHAR_LOV L LEFT JOIN CUSTOM_LOV_MSTR M ON M.LOV_ID = L.LOV_ID WHERE L.FOLDER_ID = {0} ORDER BY L.LOV_ID
 --#21 PERSONAL_FOLDER_RULE_DETAILS: the rule criteria of a folder ({0}), each with its property's description and display name ({1}/{2}: the columns of the user's language) and the values ({3}: the value column of the user's language) of its value-list keys; the properties are the custom characteristics (PROPERTY_TYPE 2, as #103@PERSONALFOLDER lists them) of the folder's custom-field object type ({4}); standard properties have no description source in this database, so theirs stay empty
 SELECT C.PF_CRITERIA_ID, C.FOLDER_ID, C.SL_NO, C.PROPERTY_ID, C.PROPERTY_TYPE, C.PROPERTY_VALUE, C.OPERATOR, C.CONDITION1, C.CONDITION2, C.CONDITION3,

@@ -7,7 +7,7 @@ SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
 --#30088 TM_GUEST_USER_GROUPS: the personal folders published to the user groups of the guest user, which a new user group is given too
 SELECT DISTINCT P.FOLDER_ID FROM PERSONAL_FOLDER_PUBLISH P INNER JOIN USERS_IN_GROUP G ON G.GROUP_CODE = P.OBJECT_ID AND P.OBJECT_TYPE = 1
 INNER JOIN SYS_CONFIG S ON upper(G.LOGIN_NAME) = upper(S.GUEST_USER_LOGIN_NAME)
---#1@CPersonalFolder.35 GetProjectFromProjectID: the descriptions of projects ({0}: 5,7,9) a personal folder is published to or withdrawn from, for its log
+--#1@CPersonalFolder.ManageLog GetProjectFromProjectID: the descriptions of projects ({0}: 5,7,9) a personal folder is published to or withdrawn from, for its log
 SELECT ORDER_ID, ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID IN ({0})
 --#4@CProjects.115 ValidateManageTimeSheetBookingCode (Select_ORDER_TIMELOG_BOOKINGCODE): the codes {1} project {0} already has, but for those being removed ({2})
 SELECT BOOKING_CODE_ID, BOOKING_CODE FROM ORDER_TIMELOG_BOOKINGCODE WHERE ORDER_ID = {0} AND BOOKING_CODE IN ({1}) AND BOOKING_CODE_ID NOT IN ({2})
