@@ -1976,7 +1976,7 @@ CREATE TABLE IF NOT EXISTS ORDER_LCS_USER_GROUP_DISTRIBUTION (ORDER_ID integer, 
 CREATE TABLE IF NOT EXISTS ORDER_LCS_USER_DISTRIBUTION_EXT (ORDER_ID integer, STATUS_CODE varchar(255), DIST_LIST_ID integer, EMAIL_ADDRESS_ID integer, USER_TYPE integer, USER_SL_NO integer);
 CREATE TABLE IF NOT EXISTS ORDER_APR_REQ_CODES (ORDER_ID integer, APR_REQ_CODE varchar(255));
 CREATE TABLE IF NOT EXISTS ORDER_DOC_NUM_TEMPLATE (ORDER_ID integer, DOC_NUM_TEMPLATE_ID integer, IS_INTERNAL_TYPE integer, IS_CLIENT_TYPE integer, IS_VENDOR_TYPE integer);
--- ORDER_TRANS_DISTRIBUTION.USER_ID holds the LOGIN_NAME of the input (CProjects.98/.99/.100).
+-- ORDER_TRANS_DISTRIBUTION.USER_ID holds the LOGIN_NAME of the input (CProjects.ValidateAddOrderTransTypeDistributionList/.AddOrderTransTypeDistributionList/.RemoveOrderTransTypeDistributionList).
 CREATE TABLE IF NOT EXISTS ORDER_TRANS_DISTRIBUTION (ORDER_ID integer, TRANS_TYPE_CODE varchar(255), USER_ID varchar(255), USER_TYPE integer, USER_SL_NO integer, NO_OF_COPIES integer, DIST_LIST_ID integer);
 CREATE TABLE IF NOT EXISTS DISTRIBUTION_LIST_ORDER_GROUP (ORDER_ID integer, TRANS_TYPE_CODE varchar(255), GROUP_CODE integer, USER_TYPE integer, DIST_LIST_ID integer);
 CREATE TABLE IF NOT EXISTS ORDER_TRANS_DISTRIBUTION_EXT (ORDER_ID integer, TRANS_TYPE_CODE varchar(255), DIST_LIST_ID integer, EMAIL_ADDRESS_ID integer, USER_TYPE integer, USER_SL_NO integer);
@@ -2418,7 +2418,7 @@ CREATE TABLE IF NOT EXISTS ORDER_GROUP_ACTUAL (
     ACTUAL_DATE timestamp, ACTUAL_DURATION numeric(18,4), BOOKING_CODE_ID integer, LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp);
 -- ORDER_RULE may have been made earlier with fewer columns: the rule's actual-date mode ManageRule writes
 ALTER TABLE ORDER_RULE ADD COLUMN IF NOT EXISTS ACT_DATE_MODE integer;
--- The discipline and its origin as the booking-code checks name them (CProjects.118, CProjects.121)
+-- The discipline and its origin as the booking-code checks name them (CProjects.IsBookingCodeValid, CProjects.RemoveNonProjectResources)
 ALTER TABLE DISCIPLINE_MSTR ADD COLUMN IF NOT EXISTS DISPLN_CODE varchar(50) GENERATED ALWAYS AS (DISCPLINE_CODE) STORED, ADD COLUMN IF NOT EXISTS ORIGIN_ID integer;
 CREATE TABLE IF NOT EXISTS ORDER_TIMELOG_BOOKINGCODE_ORIGIN (BOOKING_CODE_ORIGIN_ID integer, BOOKING_CODE_ID integer, ORIGIN_ID integer);
 CREATE TABLE IF NOT EXISTS ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL (BOOKING_CODE_ORIGIN_ID integer, ACTIVITY_ID integer);
@@ -2463,7 +2463,7 @@ CREATE TABLE IF NOT EXISTS NGEN_NUMBER_DETAILS (TEMPLATE_ID integer NOT NULL, GE
     WRENCH_GEN_NO varchar(400), WRENCH_BLOCK_ID varchar(400), OBJECT_TYPE integer, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
 -- Job 11: a revision series says whether its revisions carry a minor number and keeps its highest internal revision number.
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS USE_MINOR integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS MAX_INTERNAL_REV_NO integer;
--- Job 28: DESCR is the series name under the first commit's name (CDocument.ManageLog logs it for an edit of REV_SERIES_ID, CProjects.86 and CUtility.49 read it).
+-- Job 28: DESCR is the series name under the first commit's name (CDocument.ManageLog logs it for an edit of REV_SERIES_ID, CProjects.ManageLog and CUtility.49 read it).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS DESCR varchar(200) GENERATED ALWAYS AS (REV_SERIES_NAME) STORED;
 -- Job 11: a series documents take (a life-cycle status names only such a series: CMaster.AdditionalValidateAddMaster/.AdditionalValidateUpdateMaster count it with IS_DOC_SERIES 1).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS IS_DOC_SERIES integer NOT NULL DEFAULT 0;
@@ -3943,8 +3943,8 @@ CREATE TABLE IF NOT EXISTS BOQ_ITEM_AREA_QTY_HIST (BOQ_ITEM_ID integer NOT NULL,
 -- Job 35 Acknowledge (Biz_Transmittal #1): the acknowledgement a recipient records on the transmittal.
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS ACKNOWLEDGE_BY varchar(100), ADD COLUMN IF NOT EXISTS ACKNOWLEDGE_ON timestamp, ADD COLUMN IF NOT EXISTS ACK_REF varchar(400),
     ADD COLUMN IF NOT EXISTS ACK_BY_SYS varchar(100), ADD COLUMN IF NOT EXISTS ACK_ON_SYS timestamp;
--- Job 20 ManageTranstype (CProjects.38): the numbering blocks reserved for a project's transmittal types, one BLK_RESERVE_ID each
--- (SYS_COUNTERS.BLK_RESERVE_ID), changed and taken off by that id (BizLogic #17/#30214@CProjects.38), read back as TRANS_AUTO_GEN_VALUES
+-- Job 20 ManageTranstype (CProjects.ManageTranstype): the numbering blocks reserved for a project's transmittal types, one BLK_RESERVE_ID each
+-- (SYS_COUNTERS.BLK_RESERVE_ID), changed and taken off by that id (BizLogic #17/#30214@CProjects.ManageTranstype), read back as TRANS_AUTO_GEN_VALUES
 CREATE TABLE IF NOT EXISTS ORDER_TRANS_AUTO_GEN_VALUES (BLK_RESERVE_ID integer PRIMARY KEY, ORDER_ID integer NOT NULL, TRANS_TYPE_CODE varchar(50) NOT NULL,
     NUM_TEMPLATE_ID integer, BLK_ID integer, START_SERIAL_NO integer);
 -- ManageTranstype adds a type's distribution options under this name; they are the project's options that ORDER_TRANS_DISTRIBUTION_OPTION holds

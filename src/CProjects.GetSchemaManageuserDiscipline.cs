@@ -7,7 +7,7 @@ namespace PelvaNix
         #region Publics
 
         /// <summary>
-        /// The input shape of ManageuserDiscipline under the entry's own name: the schema CProjects.11 writes as
+        /// The input shape of ManageuserDiscipline under the entry's own name: the schema CProjects.ManageMeetingBoard writes as
         /// GetSchemaManageUserDisciplie (INPUT_MAIN, ADD_USER_DISCIPLINE, REMOVE_USER_DISCIPLINE).
         /// </summary>
         public DataSet GetSchemaManageuserDiscipline()

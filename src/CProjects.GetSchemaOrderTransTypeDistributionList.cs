@@ -7,7 +7,7 @@ namespace PelvaNix
         #region Publics
 
         /// <summary>
-        /// The input shape of AddOrderTransTypeDistributionList under the entry's own name: the schema CProjects.97 writes as
+        /// The input shape of AddOrderTransTypeDistributionList under the entry's own name: the schema CProjects.GetSchemaManageTransTypeDistributionList writes as
         /// GetSchemaManageTransTypeDistributionList (INPUT_MAIN and the add and remove tables of users, groups and external contacts).
         /// </summary>
         public DataSet GetSchemaAddOrderTransTypeDistributionList()

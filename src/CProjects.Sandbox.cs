@@ -6,7 +6,7 @@ namespace PelvaNix
     {
         #region Step trace
 
-        /// <summary>The step trace the preference readers write to (CProjects.122.cs).</summary>
+        /// <summary>The step trace the preference readers write to (CProjects.GetProductLineFromPrefsMemory.cs).</summary>
         private readonly CStackSandbox stackSandbox = new CStackSandbox();
 
         #endregion

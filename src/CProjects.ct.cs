@@ -7,7 +7,7 @@ namespace PelvaNix
         #region Specialisation names
 
         /// <summary>
-        /// Module, message, SQL bank and parameter names read by GetOrderSpecialisationDetails (CProjects.110.cs).
+        /// Module, message, SQL bank and parameter names read by GetOrderSpecialisationDetails (CProjects.GetOrderSpecialisationDetails.cs).
         /// </summary>
         private static class ct
         {

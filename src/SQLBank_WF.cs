@@ -8,7 +8,7 @@ using Wrench_Utilities;
 namespace PelvaNix
 {
     /// <summary>
-    /// Workflow preference look-ups that CProjects.122.cs runs on a connection of its own (it is made without a baton).
+    /// Workflow preference look-ups that CProjects.GetProductLineFromPrefsMemory.cs runs on a connection of its own (it is made without a baton).
     /// </summary>
     public class SQLBank_WF
     {

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CProjects.82.cs.
+    /// Names and numbers read by CProjects.RemoveOrderLifecycleDistributionOption.cs.
     /// </summary>
     public static class CBEMessages
     {

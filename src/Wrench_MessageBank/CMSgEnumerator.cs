@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Numbers of the resource (module RESOURCE) and order (module ORDER) messages, read by CProjects.15.cs.
+    /// Numbers of the resource (module RESOURCE) and order (module ORDER) messages, read by CProjects.ManageResource.cs.
     /// </summary>
     public static class CMSgEnumerator
     {

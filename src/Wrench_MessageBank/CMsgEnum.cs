@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CProjects.121.cs.
+    /// Names and numbers read by CProjects.RemoveNonProjectResources.cs.
     /// </summary>
     public static class CMsgEnum
     {

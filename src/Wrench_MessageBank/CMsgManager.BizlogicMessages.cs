@@ -4,7 +4,7 @@ namespace Wrench_MessageBank
     {
         #region Enumerations
 
-        /// <summary>Numbers of the messages of module BIZLOGIC read by CProjects.67.cs.</summary>
+        /// <summary>Numbers of the messages of module BIZLOGIC read by CProjects.GetSchemaManageTimesheetActivity.cs.</summary>
         public enum BizlogicMessages
         {
             BIZLOGIC_EXCEPTION_UNKNOWN = 9201,
@@ -16,7 +16,7 @@ namespace Wrench_MessageBank
             BIZLOGIC_ITEM_NOT_FOUND = 9207,
         }
 
-        /// <summary>Numbers of the messages of module PROJECT_CALENDAR read by CProjects.67.cs.</summary>
+        /// <summary>Numbers of the messages of module PROJECT_CALENDAR read by CProjects.GetSchemaManageTimesheetActivity.cs.</summary>
         public enum ProjectCalendarMessages
         {
             PROJECT_CALENDAR_FAILED_VALIDATION = 1,

@@ -238,7 +238,7 @@ namespace Wrench_MessageBank
         #endregion
 
         /// <summary>
-        /// The message whose number and display option are both enum members (CProjects.46.cs: a CMessage.MessageCode
+        /// The message whose number and display option are both enum members (CProjects.GetSchemaManageProjectTypes.cs: a CMessage.MessageCode
         /// and a CMessage.MessageMode). The bank keeps one text per number, so the option does not change the text.
         /// </summary>
         public static CMessage GetMessage<TNumber, TOption>(Modules intModule, TNumber i, List<string> forParams, TOption eOption, [CallerFilePath] string sCaller = "")

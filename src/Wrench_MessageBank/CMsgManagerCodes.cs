@@ -141,7 +141,7 @@ namespace Wrench_MessageBank
             UNKNOWN_EXCEPTION = 20200,
         }
 
-        /// <summary>CommonMsgConstants numbers (PROJECT messages beside ProjectMsgConstants 1-9, which CProjects.24 reads from the same module).</summary>
+        /// <summary>CommonMsgConstants numbers (PROJECT messages beside ProjectMsgConstants 1-9, which CProjects.ReleaseProject reads from the same module).</summary>
         public enum CommonMsgConstants
         {
             STR_ERR_UNSUCCESSFUL = 10,

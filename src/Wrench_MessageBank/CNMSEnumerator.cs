@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Numbers of the messages of module NUCLEUS, read by CProjects.15.cs.
+    /// Numbers of the messages of module NUCLEUS, read by CProjects.ManageResource.cs.
     /// </summary>
     public static class CNMSEnumerator
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Numbers of the resource management queries in the SQL bank (module RESOURCE), read by CProjects.15.cs.
+    /// Numbers of the resource management queries in the SQL bank (module RESOURCE), read by CProjects.ManageResource.cs.
     /// </summary>
     public static class CRMSEnumerator
     {

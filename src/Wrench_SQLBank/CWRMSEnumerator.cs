@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Numbers of the drive access queries in the SQL bank (module WRENCH), read by CProjects.15.cs.
+    /// Numbers of the drive access queries in the SQL bank (module WRENCH), read by CProjects.ManageResource.cs.
     /// </summary>
     public static class CWRMSEnumerator
     {

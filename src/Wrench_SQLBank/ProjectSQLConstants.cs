@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CProjects.24.cs.
+    /// Names and numbers read by CProjects.ReleaseProject.cs.
     /// </summary>
     public static class ProjectSQLConstants
     {

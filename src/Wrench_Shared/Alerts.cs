@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.27.cs.
+    /// Names and numbers read by CProjects.ManageProjectReference.cs.
     /// </summary>
     public static class Alerts
     {

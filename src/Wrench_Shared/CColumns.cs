@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.34.cs.
+    /// Names and numbers read by CProjects.ManageUserRoles.cs.
     /// </summary>
     public static class CColumns
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMaster.RemoveWFDesignMaster.cs, CMaster.RemoveWFteamMaster.cs, CProjects.34.cs and others.
+    /// Names and numbers read by CMaster.RemoveWFDesignMaster.cs, CMaster.RemoveWFteamMaster.cs, CProjects.ManageUserRoles.cs and others.
     /// </summary>
     public static class CConstants
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.43.cs.
+    /// Names and numbers read by CProjects.ManageCorrespondence.cs.
     /// </summary>
     public static class CData
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.86.cs.
+    /// Names and numbers read by CProjects.ManageLog.cs.
     /// </summary>
     public enum CDocuments
     {

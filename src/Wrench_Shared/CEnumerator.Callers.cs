@@ -2,7 +2,7 @@ namespace Wrench_Shared
 {
     public partial class CEnumerator
     {
-        /// <summary>ProjectConfigurationFields: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>ProjectConfigurationFields: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum ProjectConfigurationFields
         {
             ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING = 1,
@@ -86,7 +86,7 @@ namespace Wrench_Shared
             SyncWorkFlowRequestOutForApprovalList = 59,
             SyncWorkFlowRequestOutRejectedList = 60,
         }
-        /// <summary>ACTION_PERFORMED: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>ACTION_PERFORMED: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum ACTION_PERFORMED
         {
             PROJECT_AGEING_DAYS_SUCCESS = 1,
@@ -194,7 +194,7 @@ namespace Wrench_Shared
             ShortCircuit = 20,
             Withdraw = 21,
         }
-        /// <summary>ProjectsMessages: the names the callers read (CProjects.65.cs).</summary>
+        /// <summary>ProjectsMessages: the names the callers read (CProjects.ValidateManageRule.cs).</summary>
         public enum ProjectsMessages
         {
             ERROR_RULE_IS_LINKED = 1,
@@ -225,7 +225,7 @@ namespace Wrench_Shared
             ContentType_Html = 1,
             ContentType_Plain_Text = 2,
         }
-        /// <summary>UpdateActionFlag: the names the callers read (CProjects.65.cs).</summary>
+        /// <summary>UpdateActionFlag: the names the callers read (CProjects.ValidateManageRule.cs).</summary>
         public enum UpdateActionFlag
         {
             Updated = 1,
@@ -291,7 +291,7 @@ namespace Wrench_Shared
             Remove = 3,
             Update = 2,
         }
-        /// <summary>PMSQLs: the names the callers read (CProjects.16.cs).</summary>
+        /// <summary>PMSQLs: the names the callers read (CProjects.ManageArea.cs).</summary>
         public enum PMSQLs
         {
             GetAreaDetailsByOrdAreaId = 1,
@@ -420,7 +420,7 @@ namespace Wrench_Shared
             UpdateTaskTemplateItemDetails = 7,
             UpdateWorkStatus = 8,
         }
-        /// <summary>CBInfoQueries: the names the callers read (CProjects.65.cs).</summary>
+        /// <summary>CBInfoQueries: the names the callers read (CProjects.ValidateManageRule.cs).</summary>
         public enum CBInfoQueries
         {
             GetCBInfoControlField = 1,
@@ -428,7 +428,7 @@ namespace Wrench_Shared
             GetOrderRuleLinkCount = 3,
             GetRulesSetId = 4,
         }
-        /// <summary>PublicQueries: the names the callers read (CProjects.65.cs).</summary>
+        /// <summary>PublicQueries: the names the callers read (CProjects.ValidateManageRule.cs).</summary>
         public enum PublicQueries
         {
             GetOrderDescription = 1,
@@ -497,7 +497,7 @@ namespace Wrench_Shared
             POST = 2,
             REASSIGN_WITH_TEAM = 3,
         }
-        /// <summary>InputPropertiesTable: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>InputPropertiesTable: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum InputPropertiesTable
         {
             CHAR_FIELD = 1,
@@ -529,7 +529,7 @@ namespace Wrench_Shared
             Database_access = 2,
             Exception = 3,
         }
-        /// <summary>MsgIconType: the names the callers read (CProjects.76.cs).</summary>
+        /// <summary>MsgIconType: the names the callers read (CProjects.CopyPasteProjectRule.cs).</summary>
         public enum MsgIconType
         {
             Error = 1,
@@ -584,27 +584,27 @@ namespace Wrench_Shared
             TemplateList = 3,
             TemplateMaster = 4,
         }
-        /// <summary>GlobalTables: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>GlobalTables: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum GlobalTables
         {
             ORDER_MASTER = 1,
             ORDER_RESOURCES = 2,
             USERMASTER = 3,
         }
-        /// <summary>InputMainTable: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>InputMainTable: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum InputMainTable
         {
             OBJECT_ID = 1,
             OBJECT_TYPE = 2,
             PROCESS_ID = 3,
         }
-        /// <summary>ProjectsEvents: the names the callers read (CProjects.31.cs).</summary>
+        /// <summary>ProjectsEvents: the names the callers read (CProjects.ManageLifecycle.cs).</summary>
         public enum ProjectsEvents
         {
             ERRORINVALIDINPUTPARMS = 1,
             TECHNICALFAILURE = 2,
         }
-        /// <summary>CustomProgressType: the names the callers read (CProjects.65.cs).</summary>
+        /// <summary>CustomProgressType: the names the callers read (CProjects.ValidateManageRule.cs).</summary>
         public enum CustomProgressType
         {
             MANUAL = 1,
@@ -784,7 +784,7 @@ namespace Wrench_Shared
             BLOCK_LOV_ID = 1,
             LOV_VALUE = 2,
         }
-        /// <summary>NumberGenreationModule: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>NumberGenreationModule: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum NumberGenreationModule
         {
             PROJECT = 1,
@@ -912,32 +912,32 @@ namespace Wrench_Shared
         {
             NotExisting = 1,
         }
-        /// <summary>PMMessages: the names the callers read (CProjects.16.cs).</summary>
+        /// <summary>PMMessages: the names the callers read (CProjects.ManageArea.cs).</summary>
         public enum PMMessages
         {
             ManageAreaExceptionOccured = 1,
         }
-        /// <summary>WORKBREAKDOWN_STRUCTURE: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>WORKBREAKDOWN_STRUCTURE: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum WORKBREAKDOWN_STRUCTURE
         {
             PROGRESS_AS_ON_DATE = 1,
         }
-        /// <summary>TimesheetApprovalLevelCode: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>TimesheetApprovalLevelCode: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum TimesheetApprovalLevelCode
         {
             Single_Level = 1,
         }
-        /// <summary>PropertyReferenceSources: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>PropertyReferenceSources: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum PropertyReferenceSources
         {
             EXPLORER = 1,
         }
-        /// <summary>USER_MASTER: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>USER_MASTER: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum USER_MASTER
         {
             USER_ID = 1,
         }
-        /// <summary>ExceptionMessage: the names the callers read (CProjects.63.cs).</summary>
+        /// <summary>ExceptionMessage: the names the callers read (CProjects.ValidateManageArea.cs).</summary>
         public enum ExceptionMessage
         {
             INVALIDINPUTPARMS = 1,
@@ -1012,7 +1012,7 @@ namespace Wrench_Shared
             UPDATE_RISK_CATEGORY_MATRIX = 5,
             UPDATE_RISK_CATEGORY_SEVERITY = 6,
         }
-        /// <summary>reportUploadMessages: the names the callers read (CProjects.63.cs).</summary>
+        /// <summary>reportUploadMessages: the names the callers read (CProjects.ValidateManageArea.cs).</summary>
         public enum reportUploadMessages
         {
             ACCESSNOTALLOWED = 1,
@@ -1025,7 +1025,7 @@ namespace Wrench_Shared
             LiveCommentSessionResources_Delete = 3,
             LiveCommentSessionResources_Record_Check = 4,
         }
-        /// <summary>InputTables: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>InputTables: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum InputTables
         {
             INPUT_MAIN = 1,
@@ -1063,17 +1063,17 @@ namespace Wrench_Shared
             InvalidTask = 3,
             NoDataInTable = 4,
         }
-        /// <summary>timelogValidationEvents: the names the callers read (CProjects.31.cs).</summary>
+        /// <summary>timelogValidationEvents: the names the callers read (CProjects.ManageLifecycle.cs).</summary>
         public enum timelogValidationEvents
         {
             INVALIDNOOFCOLUMNS = 1,
         }
-        /// <summary>mailOperation: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>mailOperation: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum mailOperation
         {
             PROJECT_MANAGER_CHANGE = 1,
         }
-        /// <summary>mailSubOperation: the names the callers read (CProjects.22.cs).</summary>
+        /// <summary>mailSubOperation: the names the callers read (CProjects.UpdateProject.cs).</summary>
         public enum mailSubOperation
         {
             SEND_MAIL = 1,

@@ -302,13 +302,13 @@ namespace Wrench_Shared
         /// <summary>Load groups the enums below.</summary>
         public static class Load
         {
-            /// <summary>MessageList values as the callers name them (PROJ messages beside the module's own 1, 2 and 245 that CProjects.23 reads); spellings of one name are aliases.</summary>
+            /// <summary>MessageList values as the callers name them (PROJ messages beside the module's own 1, 2 and 245 that CProjects.RemoveProject reads); spellings of one name are aliases.</summary>
             public enum MessageList
             {
                 EnquiryTenderRelatedInfoExists = 250,
                 OrderTenderRelatedInfoExists = 251,
             }
-            /// <summary>SQLBank values as the callers name them (numbered in the PROJ bank beside Project.SQLBank, which CProjects.23 reads from the same module); spellings of one name are aliases.</summary>
+            /// <summary>SQLBank values as the callers name them (numbered in the PROJ bank beside Project.SQLBank, which CProjects.RemoveProject reads from the same module); spellings of one name are aliases.</summary>
             public enum SQLBank
             {
                 GetInwardProjectBOMCleanup = 48,

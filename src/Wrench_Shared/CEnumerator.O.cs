@@ -566,7 +566,7 @@ namespace Wrench_Shared
         }
 
         /// <summary>OrderAck_DurationType: whose actual time CheckTimeSpanforActvity leaves out of the total, as its callers
-        /// pass it (0 a time log of CTimeSheet, 1 a resource actual of CProjects.105, 2 a role/group actual of CProjects.95).</summary>
+        /// pass it (0 a time log of CTimeSheet, 1 a resource actual of CProjects.ValidateManageResourceActualDuration, 2 a role/group actual of CProjects.ValidateManageRoleActualDuration).</summary>
         public enum OrderAck_DurationType
         {
             Order = 0,

@@ -65,7 +65,7 @@ namespace Wrench_Shared
             BillOfQuantityProject = 49,
             BIZ_PERSONAL_FOLDER_RULE = 50,
             BIZPROJECTS = PROJECT,
-            /// <summary>The user group a personal folder is published to: 52, as PublishChild (CPersonalFolder.PublishChild) and CProjects.120's order
+            /// <summary>The user group a personal folder is published to: 52, as PublishChild (CPersonalFolder.PublishChild) and CProjects.ManageRuleAccess's order
             /// access group read it. It stands in BIZ_TRANSMITTAL's place (52 in alphabetical order, now 658 in its place) so that the
             /// order of values, and the names Mono gives the other values, stay as they were.</summary>
             USER_GROUP_MSTR = 52,
@@ -207,7 +207,7 @@ namespace Wrench_Shared
             CUSTOM_CHARACTERISTISC = 167,
             Custom_Char_Class = 168,
             CustomCharClassLink = 169,
-            // The custom characteristics' value lists, master item 30 (CProjects.2 checks Access on it as GetCustomCharLOVMaster does on Masters).
+            // The custom characteristics' value lists, master item 30 (CProjects.ValidateManageOrderPrequalificationTemplate checks Access on it as GetCustomCharLOVMaster does on Masters).
             Customcharlov = MASTERS,
             CustomCharLOVMaster = 171,
             Customer = 172,
@@ -563,7 +563,7 @@ namespace Wrench_Shared
             PREQUALIFICATION = 474,
             PREQUALIFICATION_FORM = 475,
             /// <summary>A prequalification's template object type: 84, as UpdatePrequalificationDetails' check (CVendorManagement.15) says and
-            /// CProjects' prequalification-template check (CProjects.2) writes it; CCO, numbered 84 in alphabetical order, moved apart.</summary>
+            /// CProjects' prequalification-template check (CProjects.ValidateManageOrderPrequalificationTemplate) writes it; CCO, numbered 84 in alphabetical order, moved apart.</summary>
             Prequalifications = 84,
             PreQualificaton = 477,
             Priority = 478,

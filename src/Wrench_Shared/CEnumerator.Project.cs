@@ -175,7 +175,7 @@ namespace Wrench_Shared
                 HR_FORM_BATCH_REJECTION = 3,
                 HR_FORM_BATCH_RESUBMISSION = 4,
             }
-            /// <summary>MessageList values as the callers name them (PROJ messages beside the module's own 1, 2 and 245 that CProjects.23 reads); spellings of one name are aliases.</summary>
+            /// <summary>MessageList values as the callers name them (PROJ messages beside the module's own 1, 2 and 245 that CProjects.RemoveProject reads); spellings of one name are aliases.</summary>
             public enum MessageList
             {
                 EnquiryAssociatedWithDocument = 246,
@@ -256,7 +256,7 @@ namespace Wrench_Shared
             public enum OrderStatus
             {
                 Cancelled = 1,
-                Closed = Cancelled, // the ORDER_STATUS 1 CompleteProject writes, which the first commit's closed-project checks (CProjects.53/.55/.72, messages 379/380) compare; 2 is a released project
+                Closed = Cancelled, // the ORDER_STATUS 1 CompleteProject writes, which the first commit's closed-project checks (CProjects.ManageDocLinkTypes/.ValidateBulkImportArea/.ValidateManageGroupWiseTransmittalTypeForProject, messages 379/380) compare; 2 is a released project
             }
             /// <summary>OrderType values as the callers name them; spellings of one name are aliases.</summary>
             public enum OrderType

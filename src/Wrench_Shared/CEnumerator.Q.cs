@@ -206,7 +206,7 @@ namespace Wrench_Shared
         /// <summary>Quote groups the enums below.</summary>
         public static class Quote
         {
-            /// <summary>SQLBank values as the callers name them (numbered in the PROJ bank beside Project.SQLBank, which CProjects.23 reads from the same module); spellings of one name are aliases.</summary>
+            /// <summary>SQLBank values as the callers name them (numbered in the PROJ bank beside Project.SQLBank, which CProjects.RemoveProject reads from the same module); spellings of one name are aliases.</summary>
             public enum SQLBank
             {
                 GetQuotation = 50,

@@ -55,7 +55,7 @@ namespace Wrench_Shared
             BizLogicError = Failure,
             BizLogic_Fatal = Failure,
             BIZ_WARNING = Warning,
-            BLANK = Failure, // CProjects.97 (its only user) returns it for each refusal of ValidateDataAddOrderTransTypeDistributionList, whose caller tests ValidationError
+            BLANK = Failure, // CProjects.GetSchemaManageTransTypeDistributionList (its only user) returns it for each refusal of ValidateDataAddOrderTransTypeDistributionList, whose caller tests ValidationError
             BONull = ObjectNull,
             BOOLTrue = Success,
             Break = Failure,

@@ -260,7 +260,7 @@ namespace Wrench_Shared
         /// <summary>WBSStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum WBSStatus
         {
-            // CompleteWBS writes CLOSED; ReopenWBS reopens a WBS in that state (CProjects.44 reads 2 as a completed WBS).
+            // CompleteWBS writes CLOSED; ReopenWBS reopens a WBS in that state (CProjects.CompleteProject reads 2 as a completed WBS).
             Approved = CLOSED,
             CLOSED = 2,
         }

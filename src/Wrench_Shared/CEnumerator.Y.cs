@@ -20,7 +20,7 @@ namespace Wrench_Shared
         /// <summary>YESNO values as the callers name them; spellings of one name are aliases.</summary>
         public enum YESNO
         {
-            // CProjects.10 reads the same CONFIG_ORDER.AUTO_ADD_USER_ROLE as 1 for yes; CTransmittal.cs IS_DOCUMENTTASK too.
+            // CProjects.CreateProject reads the same CONFIG_ORDER.AUTO_ADD_USER_ROLE as 1 for yes; CTransmittal.cs IS_DOCUMENTTASK too.
             No = 0,
             YES = 1,
             Yes = YES,

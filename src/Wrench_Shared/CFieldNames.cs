@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.31.cs.
+    /// Names and numbers read by CProjects.ManageLifecycle.cs.
     /// </summary>
     public static class CFieldNames
     {

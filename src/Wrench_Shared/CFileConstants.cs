@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Constants shared by the business files (CProjects.15.cs).
+    /// Constants shared by the business files (CProjects.ManageResource.cs).
     /// </summary>
     public static partial class CFileConstants
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.96.cs, CProjects.ManageFilePath.cs.
+    /// Names and numbers read by CProjects.ManageResourceloadingBulk.cs, CProjects.ManageFilePath.cs.
     /// </summary>
     public static class CProject
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.121.cs.
+    /// Names and numbers read by CProjects.RemoveNonProjectResources.cs.
     /// </summary>
     public static class CProjectsEnum
     {
@@ -42,7 +42,7 @@ namespace Wrench_Shared
         }
         public enum ProjectMsg
         {
-            // CProjects.121 reads BIZLOGIC 9 as CMsgEnum's INVALID_PARM too: this refusal has a number of its own.
+            // CProjects.RemoveNonProjectResources reads BIZLOGIC 9 as CMsgEnum's INVALID_PARM too: this refusal has a number of its own.
             NON_VALID_ORDER_RES_AS_RECP_ON_DOC_SHARING = 16,
         }
         public enum ProjectTable

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.111.cs.
+    /// Names and numbers read by CProjects.GetOrderUserRoles.cs.
     /// </summary>
     public static class CQueryConstants
     {

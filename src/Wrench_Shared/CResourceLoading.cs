@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names read by CProjects.96.cs (GetResourceBookingComparison).
+    /// Names read by CProjects.ManageResourceloadingBulk.cs (GetResourceBookingComparison).
     /// </summary>
     public static class CResourceLoading
     {

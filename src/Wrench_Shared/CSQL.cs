@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.13.cs.
+    /// Names and numbers read by CProjects.ManageLineItems.cs.
     /// </summary>
     public static class CSQL
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMail.NotifyDocument.cs, CProjects.34.cs.
+    /// Names and numbers read by CMail.NotifyDocument.cs, CProjects.ManageUserRoles.cs.
     /// </summary>
     public static class CTable
     {

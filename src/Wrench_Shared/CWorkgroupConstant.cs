@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.98.cs.
+    /// Names and numbers read by CProjects.ValidateAddOrderTransTypeDistributionList.cs.
     /// </summary>
     public static class CWorkgroupConstant
     {

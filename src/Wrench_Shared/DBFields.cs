@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.CreateDocUserOriginAccess_sae.cs, CDocument.IsFileLinkingEnabled.cs, CProjects.63.cs.
+    /// Names and numbers read by CDocument.CreateDocUserOriginAccess_sae.cs, CDocument.IsFileLinkingEnabled.cs, CProjects.ValidateManageArea.cs.
     /// </summary>
     public static class DBFields
     {

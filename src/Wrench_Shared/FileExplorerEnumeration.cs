@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CProjects.22.cs.
+    /// Names and numbers read by CProjects.UpdateProject.cs.
     /// </summary>
     public static class FileExplorerEnumeration
     {

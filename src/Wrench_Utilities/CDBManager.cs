@@ -384,7 +384,7 @@ namespace Wrench_Utilities
         /// <summary>
         /// Adds a column to a table when it has none of that name: strings are varchar of the given
         /// size (text when none), the rest the type of their kind. A default value is not applied (the
-        /// callers give none). Failure when the database refuses the change, the answer CProjects.71/.73 compare.
+        /// callers give none). Failure when the database refuses the change, the answer CProjects.ManageAreaLevel/.ValidateCopyPasteProject compare.
         /// </summary>
         public ReturnCode CreateColumn(string sTableName, string sColumnName, DBManager.DataTypes eType, string sSize = "",
                                        string sDefault = "", bool bNotNull = false)

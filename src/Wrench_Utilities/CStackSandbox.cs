@@ -3,7 +3,7 @@ using Wrench_Shared;
 namespace Wrench_Utilities
 {
     /// <summary>
-    /// The step trace of a business call (CProjects.122.cs): each step goes to the diagnostics trace, which a host
+    /// The step trace of a business call (CProjects.GetProductLineFromPrefsMemory.cs): each step goes to the diagnostics trace, which a host
     /// setting turns on.
     /// </summary>
     public class CStackSandbox

@@ -1429,7 +1429,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("The reference number was not given out by the number generator for submittals.", Messages(oBaton));
 
-            // A project that takes only its resources as recipients refuses a recipient who is none (BIZLOGIC #11@CProjects.121), and
+            // A project that takes only its resources as recipients refuses a recipient who is none (BIZLOGIC #11@CProjects.RemoveNonProjectResources), and
             // takes him once he is one.
             Query("UPDATE ORDER_SETTINGS SET ALLOW_ONLY_ORDER_RES_AS_RECP_ON_DOC_SHARING = 1 WHERE ORDER_ID = {0} RETURNING ORDER_ID", iOrderId.ToString());
             oInput = SubmittalInput(oSubmittal, iOrderId, GeneratedNumber(oBaton, Submittal));
@@ -1437,7 +1437,7 @@ namespace PelvaNix.Tests
             Assert.Contains("The project takes only its own resources as recipients", Messages(oBaton));
             Query("INSERT INTO ORDER_RESOURCES (ORDER_ID, LOGIN_NAME) VALUES ({0}, 'ADMIN') RETURNING ORDER_ID", iOrderId.ToString());
             Assert.True(oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput) == ReturnCode.Success, Messages(oBaton));
-            // A recipient who is no user is sought among its resources (PROJECTS #6@CProjects.121): refused until he is one.
+            // A recipient who is no user is sought among its resources (PROJECTS #6@CProjects.RemoveNonProjectResources): refused until he is one.
             oInput = SubmittalInput(oSubmittal, iOrderId, GeneratedNumber(oBaton, Submittal));
             oInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Add(1, "GONE31501", 0);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));

@@ -120,7 +120,7 @@ namespace PelvaNix.Tests
             Assert.Equal("A3", TestSession.Scalar("SELECT AREA_CODE FROM ORDER_AREA WHERE ORD_AREA_ID = {0}::int", sSecondArea).ToString());
 
             // A role held on the project (ManageUserRoles) is made a resource of area A1, once though given twice (PROJECTS
-            // #11/#12/#10@CProjects.63); a role the user does not hold on the project is refused.
+            // #11/#12/#10@CProjects.ValidateManageArea); a role the user does not hold on the project is refused.
             TestSession.Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_NAME) VALUES (68323, 'G68323') RETURNING GROUP_CODE");
             TestSession.Query("INSERT INTO USERS_IN_GROUP (GROUP_CODE, USER_ID, LOGIN_NAME) SELECT 68323, USER_ID, LOGIN_NAME FROM USER_MSTR WHERE LOGIN_NAME IN ('ADMIN', {0}) RETURNING GROUP_CODE", asUsers[0]);
             DataSet oRoles = ProjectTests.ProjectInput(oProjects.GetSchemaManageUserRoles(), iOrderId);

@@ -118,7 +118,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oProjects.ManageProjectIPAddress(Ranges(("10.3.0.9", "10.3.0.1"))));
             Assert.Contains("The start of an IP address range comes after its end.", oBaton.Messages.Select(m => m.ToString()));
 
-            // The first range is narrowed and the second taken off (BizLogic #278@CProjects.113, #1050/#2163@CProjects.114).
+            // The first range is narrowed and the second taken off (BizLogic #278@CProjects.IsValidIPAddress, #1050/#2163@CProjects.ManageProjectIPAddress).
             DataRow[] aoRanges = oDetails.Tables["ORDER_IP_ADDRESS_DTLS"].Select("", "IP_ADDRESS_START");
             DataSet oChange = Ranges();
             oChange.Tables["UPDATE_IP_ADDRESS"].Rows.Add(1, aoRanges[0]["ORDER_IP_ADDRESS_ID"], (int)CEnumerator.IpAddressType.IPv4, "10.1.0.2", "10.1.0.8", "Narrowed");
@@ -324,7 +324,7 @@ namespace PelvaNix.Tests
             oChange.Tables["UPDATE_LCS"].Rows.Add(oChanged);
             Assert.True(oProjects.ManageLifecycle(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("L60111 For review |L60112 Issued for construction 7", Read(CEnumerator.Project.ProjectProperties.Lcs, "LCS_DETAILS", r => r["STATUS_CODE"] + " " + r["STATUS_DESC"] + " " + r["AGING_DAYS"]));
-            // Two changes naming the same revision series are taken, and a fractional effort is kept (Mend CProjects.30.cs, .31.cs).
+            // Two changes naming the same revision series are taken, and a fractional effort is kept (Mend CProjects.ValidateManageLifecycle.cs, .31.cs).
             oChange = ProjectTests.ProjectInput(oProjects.GetSchemaManageLifecycle(), iOrderId);
             foreach (string sCode in new[] { "L60111", "L60112" })
             {

@@ -1,7 +1,7 @@
 namespace Wrench_DataContract.Mail
 {
     /// <summary>
-    /// Numbers the mail requests carry, as CProjects.15.cs names them.
+    /// Numbers the mail requests carry, as CProjects.ManageResource.cs names them.
     /// </summary>
     public static class clsEnumerator
     {

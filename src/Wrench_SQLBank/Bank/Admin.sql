@@ -10,9 +10,9 @@ UPDATE EMAIL_ADDRESS_BOOK_MST SET {0} WHERE EMAIL_ADDRESS_ID = {1}
 --#44 ValidateUpdateCustomUIView: the custom property fields (characteristics) of object type {0} with their list type
 SELECT CHAR_ID, LOV_TYPE FROM CUSTOM_CHAR_MSTR WHERE CHAR_ID IN (SELECT CC.CHAR_ID FROM CUSTOM_CLASS_CHAR_MSTR CC
 JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = {0})
---#13@CProjects.95 the time sheet settings (IS_PROJECT_MANDATORY, BLOCK_OLD_TIMELOG_DAYS, DISALLOW_NORMAL_HOLIDAY_TIMELOG, DISALLOW_OVERTIME_HOLIDAY_TIMELOG are kept)
+--#13@CProjects.ValidateManageRoleActualDuration the time sheet settings (IS_PROJECT_MANDATORY, BLOCK_OLD_TIMELOG_DAYS, DISALLOW_NORMAL_HOLIDAY_TIMELOG, DISALLOW_OVERTIME_HOLIDAY_TIMELOG are kept)
 SELECT * FROM CONFIG_TIMESHEET
---#47@CProjects.95 the status of a day in a calendar ({0} CALENDAR_ID, {1} the day as yyyy/MM/dd; DAY_STATUS is read, 0 a holiday)
+--#47@CProjects.ValidateManageRoleActualDuration the status of a day in a calendar ({0} CALENDAR_ID, {1} the day as yyyy/MM/dd; DAY_STATUS is read, 0 a holiday)
 SELECT CALENDAR_ID, CALENDAR_DATE, DAY_STATUS FROM CALENDAR_DETAILS WHERE CALENDAR_ID = {0} AND CALENDAR_DATE = to_date('{1}', 'YYYY/MM/DD')
 --#242 ValidateManageLiveCommentSessionResources: the users that exist, one row each ({0} USER_IDs, comma separated)
 SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})

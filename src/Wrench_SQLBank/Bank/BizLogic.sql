@@ -95,26 +95,26 @@ FROM DELEGATION_REQUEST R JOIN USER_MSTR F ON F.USER_ID = R.FROM_USER JOIN DELEG
     JOIN USER_MSTR U ON U.USER_ID = D.USER_ID
 WHERE F.LOGIN_NAME = '{0}' AND CAST('{1}' AS timestamp) BETWEEN R.FROM_DATE AND R.TO_DATE AND R.STATUS = {2}
 ORDER BY R.DELEGATION_ID DESC LIMIT 1
---#9202@CProjects.67 ValidateManageTimesheetActivity (GET_COUNT_EXISTED_ACTIVITIES): how many of the activities {0} project {1} already has
+--#9202@CProjects.GetSchemaManageTimesheetActivity ValidateManageTimesheetActivity (GET_COUNT_EXISTED_ACTIVITIES): how many of the activities {0} project {1} already has
 SELECT COUNT(*) AS COUNT FROM ORDER_TIMELOG_ACTIVITY WHERE ORDER_ID = {1} AND ACTIVITY_ID IN ({0})
---#15@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_ORDER_NO): how many of the booking codes {0} exist
+--#15@CProjects.ValidateManageTimeSheetBookingCodeLink ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_ORDER_NO): how many of the booking codes {0} exist
 SELECT COUNT(*) AS CNT FROM ORDER_TIMELOG_BOOKINGCODE WHERE BOOKING_CODE_ID IN ({0})
---#5@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_ORDER_NO): how many of the origins (disciplines) {0} exist
+--#5@CProjects.ValidateManageTimeSheetBookingCodeLink ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_ORDER_NO): how many of the origins (disciplines) {0} exist
 SELECT COUNT(*) AS CNT FROM ORIGIN WHERE ORIGIN_ID IN ({0})
---#2@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT): the stored links of booking codes {0} to origins {1}, but for those being removed ({2}), as "code-origin"
+--#2@CProjects.ValidateManageTimeSheetBookingCodeLink ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT): the stored links of booking codes {0} to origins {1}, but for those being removed ({2}), as "code-origin"
 SELECT CAST(BOOKING_CODE_ID AS varchar) || '-' || CAST(ORIGIN_ID AS varchar) AS COM, BOOKING_CODE_ORIGIN_ID FROM ORDER_TIMELOG_BOOKINGCODE_ORIGIN
 WHERE BOOKING_CODE_ID IN ({0}) AND ORIGIN_ID IN ({1}) AND BOOKING_CODE_ORIGIN_ID NOT IN ({2})
---#16@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_PROJECT_ROLE_BY_ID): how many of the groups (roles) {0} exist
+--#16@CProjects.ValidateManageTimeSheetBookingCodeLink ValidateManageTimeSheetBookingCodeLink (GET_PROJECT_ROLE_BY_ID): how many of the groups (roles) {0} exist
 SELECT COUNT(*) AS CNT FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
---#30172@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT, numbered 30172): as #2@CProjects.117
-#2@CProjects.117
---#30173@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_ORDER_NO, numbered 30173): as #15@CProjects.117
-#15@CProjects.117
---#30174@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_PROJECT_ROLE_BY_ID, numbered 30174): as #16@CProjects.117
-#16@CProjects.117
---#4@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ID): the roles linked through the code-origin links {0}
+--#30172@CProjects.ValidateManageTimeSheetBookingCodeLink ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_COM_CHECK_DATA_RESULT, numbered 30172): as #2@CProjects.ValidateManageTimeSheetBookingCodeLink
+#2@CProjects.ValidateManageTimeSheetBookingCodeLink
+--#30173@CProjects.ValidateManageTimeSheetBookingCodeLink ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_ORDER_NO, numbered 30173): as #15@CProjects.ValidateManageTimeSheetBookingCodeLink
+#15@CProjects.ValidateManageTimeSheetBookingCodeLink
+--#30174@CProjects.ValidateManageTimeSheetBookingCodeLink ValidateManageTimeSheetBookingCodeLink (GET_PROJECT_ROLE_BY_ID, numbered 30174): as #16@CProjects.ValidateManageTimeSheetBookingCodeLink
+#16@CProjects.ValidateManageTimeSheetBookingCodeLink
+--#4@CProjects.ValidateManageTimeSheetBookingCodeLink ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ID): the roles linked through the code-origin links {0}
 SELECT BOOKING_CODE_ORIGIN_ID, GROUP_CODE FROM ORDER_TIMELOG_BOOKINGCODE_ROLE_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
---#17@CProjects.117 ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ACT_ID): the activities linked through the code-origin links {0}
+--#17@CProjects.ValidateManageTimeSheetBookingCodeLink ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ACT_ID): the activities linked through the code-origin links {0}
 SELECT BOOKING_CODE_ORIGIN_ID, ACTIVITY_ID FROM ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
 --#27@CTimeSheet.21 ValidateTimeRequest: whether activity {1} is a timesheet activity of project {0}, as COUNT (none: not yet associated to the project)
 SELECT COUNT(*) AS COUNT FROM ORDER_TIMELOG_ACTIVITY WHERE ORDER_ID = {0} AND ACTIVITY_ID = {1}
@@ -160,7 +160,7 @@ SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, H.STATUS, H.WBS_REVNO, H.IS_LOCKED, 
                       O.IS_PACKAGE_BASED_PROGRESS, O.CALC_PROGRESS_BASED_ON
                FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W
 WHERE W.WBS_ID = {0}
---#1@CProjects the project (order) row ({0} ORDER_ID; CProjects.44/.45/.61 keep the columns they read with FilterFields)
+--#1@CProjects the project (order) row ({0} ORDER_ID; CProjects.CompleteProject/.ManageDocTemplates/.ValidateManageResource keep the columns they read with FilterFields)
 SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
 --#1@CDocument a document with the number of its project and the document settings of its genealogy node ({0} IDOC_ID; CDocument.Revise/.GetDocumentTemplates/.InheritPropertiesFromLinkedTaskORDocuments/UndoCheckOut keep the columns they read with FilterFields)
 SELECT * FROM (SELECT D.*, O.ORDER_NO, L.DEF_GENO_KEY_COMMENT, L.ADD_AS_RELEASED
@@ -177,7 +177,7 @@ SELECT * FROM (SELECT C.CHAR_ID, C.CHAR_NAME, C.FIELD_NAME, C.DATA_TYPE, C.FIELD
 WHERE upper(P.FIELD_NAME) = upper({0}) AND (P.OBJ_TYPE = {1} AND P.OBJ_TYPE_ID = {2} OR {1} = 0 AND P.OBJ_TYPE = 578 AND P.OBJ_TYPE_ID::text = (SELECT D.DOC_ORIGIN_TYPE FROM DOC_INFO D WHERE D.IDOC_ID = {3}))
 --#3@CGenealogy.ValidateSaveGenealogySettings a genealogy level ({0} GENO_KEY; the file-link check reads OBJECT)
 SELECT * FROM GENEALOGY WHERE GENO_KEY = {0}
---#15@CProjects.44 the status of the WBS of a project that is to be completed ({0} ORDER_ID; 2 marks the WBS for completion)
+--#15@CProjects.CompleteProject the status of the WBS of a project that is to be completed ({0} ORDER_ID; 2 marks the WBS for completion)
 SELECT WBS_ID, STATUS AS WBS_STATUS FROM WBS_HEADER WHERE ORDER_ID = {0}
 --#17@CProjects the users of a list of login names that are resources of a project ({0}: the quoted login names, comma separated; {1}: ORDER_ID)
 SELECT COUNT(*) AS "COUNT" FROM ORDER_RESOURCES WHERE LOGIN_NAME IN ({0}) AND ORDER_ID = {1}
@@ -324,162 +324,162 @@ SELECT PROPERTY_GROUP_ID FROM PROPERTY_GROUP_MASTER WHERE OBJECT_TYPE = {0}
 DELETE FROM CUSTOM_UI_VIEW_PROPERTY_SET_DTL WHERE PROPERTY_SET_ID = {0}
 --#2016 RemovePropertySet: property set {0}
 DELETE FROM CUSTOM_UI_VIEW_PROPERTY_SET WHERE PROPERTY_SET_ID = {0}
---#2091@CProjects.18 the list values of the custom-property details of rules that are removed ({0} RULE_ID list)
+--#2091@CProjects.ManageRule the list values of the custom-property details of rules that are removed ({0} RULE_ID list)
 DELETE FROM ORDER_RULE_CUSTOM_LOV_DTLS WHERE CUSTOM_RULE_ID IN (SELECT CUSTOM_RULE_ID FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID IN ({0}))
---#2090@CProjects.18 the custom-property details of rules that are removed ({0} RULE_ID list)
+--#2090@CProjects.ManageRule the custom-property details of rules that are removed ({0} RULE_ID list)
 DELETE FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID IN ({0})
---#2049@CProjects.18 the attribute details, user groups and date criteria of a rule that is removed ({0} RULE_ID)
+--#2049@CProjects.ManageRule the attribute details, user groups and date criteria of a rule that is removed ({0} RULE_ID)
 DELETE FROM ORDER_RULE_DTLS WHERE RULE_ID = {0}; DELETE FROM ORDER_RULE_ACCESS_USER_GROUP WHERE RULE_ID = {0}; DELETE FROM ORDER_RULE_DATE_CRITERIA_DTL WHERE RULE_ID = {0}
---#2048@CProjects.18 removes a rule ({0} RULE_ID)
+--#2048@CProjects.ManageRule removes a rule ({0} RULE_ID)
 DELETE FROM ORDER_RULE WHERE RULE_ID = {0}
---#2053@CProjects.18 removes an attribute detail of a rule ({0} RULE_ID, {1} ATTRIBUTE_ID)
+--#2053@CProjects.ManageRule removes an attribute detail of a rule ({0} RULE_ID, {1} ATTRIBUTE_ID)
 DELETE FROM ORDER_RULE_DTLS WHERE RULE_ID = {0} AND ATTRIBUTE_ID = {1}
---#2093@CProjects.18 the list values of a custom-property detail of a rule ({0} CHAR_ID, {1} CLASS_ID, {2} OBJECT_TYPE, {3} RULE_ID)
+--#2093@CProjects.ManageRule the list values of a custom-property detail of a rule ({0} CHAR_ID, {1} CLASS_ID, {2} OBJECT_TYPE, {3} RULE_ID)
 DELETE FROM ORDER_RULE_CUSTOM_LOV_DTLS WHERE CUSTOM_RULE_ID IN (SELECT CUSTOM_RULE_ID FROM ORDER_RULE_CUSTOM_DTLS WHERE CHAR_ID = {0} AND CLASS_ID = {1} AND OBJECT_TYPE = {2} AND RULE_ID = {3})
---#2092@CProjects.18 removes a custom-property detail of a rule ({0} CHAR_ID, {1} CLASS_ID, {2} OBJECT_TYPE, {3} RULE_ID)
+--#2092@CProjects.ManageRule removes a custom-property detail of a rule ({0} CHAR_ID, {1} CLASS_ID, {2} OBJECT_TYPE, {3} RULE_ID)
 DELETE FROM ORDER_RULE_CUSTOM_DTLS WHERE CHAR_ID = {0} AND CLASS_ID = {1} AND OBJECT_TYPE = {2} AND RULE_ID = {3}
---#60@CProjects.18 the serial number the next rule of a rule set takes ({0} RULE_SET_ID; SL_NO is read; no row when the rule set does not exist)
+--#60@CProjects.ManageRule the serial number the next rule of a rule set takes ({0} RULE_SET_ID; SL_NO is read; no row when the rule set does not exist)
 SELECT coalesce((SELECT max(R.SL_NO) FROM ORDER_RULE R WHERE R.RULE_SET_ID = S.RULE_SET_ID), 0) + 1 AS SL_NO FROM ORDER_RULE_SET_MSTR S WHERE S.RULE_SET_ID = {0}
---#1015@CProjects.18 changes a rule ({0} SET list, {1} RULE_ID)
+--#1015@CProjects.ManageRule changes a rule ({0} SET list, {1} RULE_ID)
 UPDATE ORDER_RULE SET {0} WHERE RULE_ID = {1}
---#62@CProjects.18 a rule ({0} RULE_ID; SL_NO and RULE_SET_ID are read)
+--#62@CProjects.ManageRule a rule ({0} RULE_ID; SL_NO and RULE_SET_ID are read)
 SELECT * FROM ORDER_RULE WHERE RULE_ID = {0}
---#1018@CProjects.18 changes an attribute detail of a rule ({0} SET list, {1} RULE_ID, {2} ATTRIBUTE_ID)
+--#1018@CProjects.ManageRule changes an attribute detail of a rule ({0} SET list, {1} RULE_ID, {2} ATTRIBUTE_ID)
 UPDATE ORDER_RULE_DTLS SET {0} WHERE RULE_ID = {1} AND ATTRIBUTE_ID = {2}
---#252@CProjects.18 how many attribute and custom-property details decide a rule's actual date ({0} RULE_ID; CNT becomes ACT_DATE_MODE)
+--#252@CProjects.ManageRule how many attribute and custom-property details decide a rule's actual date ({0} RULE_ID; CNT becomes ACT_DATE_MODE)
 SELECT (SELECT count(*) FROM ORDER_RULE_DTLS WHERE RULE_ID = {0}) + (SELECT count(*) FROM ORDER_RULE_CUSTOM_DTLS WHERE RULE_ID = {0}) AS CNT
---#67@CProjects.42 ORDER_DETAILS of GetProjectDetails: the project row with the names of its calendar, revision series, personal folder and overtime approver ({0} ORDER_ID)
+--#67@CProjects.GetProjectDetails ORDER_DETAILS of GetProjectDetails: the project row with the names of its calendar, revision series, personal folder and overtime approver ({0} ORDER_ID)
 SELECT O.*, O.INT_REV_NO AS PROJ_INT_REV_NO, C.CALENDAR_NAME, R.REV_SERIES_NAME AS DOC_REV_SERIES_DESCR, F.FOLDER_NAME, U.USER_NAME AS TIME_SHEET_OVER_TIME_APPROVER_USER_NAME
 FROM ORDER_MASTER O LEFT JOIN CALENDAR_MASTER C ON C.CALENDAR_ID = O.CALENDAR_ID LEFT JOIN REV_SERIES_HDR_MST R ON R.REV_SERIES_ID = O.DOC_REV_SERIES_ID
 LEFT JOIN PERSONAL_FOLDER F ON F.FOLDER_ID = O.PF_FOLDER_ID LEFT JOIN USER_MSTR U ON U.USER_ID::varchar = O.TIME_SHEET_OVER_TIME_APPROVER WHERE O.ORDER_ID = {0}
---#69@CProjects.42 ORDER_RESOURCES of GetProjectDetails: the users of a project with their rights and names ({0} ORDER_ID)
+--#69@CProjects.GetProjectDetails ORDER_RESOURCES of GetProjectDetails: the users of a project with their rights and names ({0} ORDER_ID)
 SELECT R.*, R.BUDGETED_DURATION AS B_DURATION_ORG, U.USER_ID, U.USER_NAME, U.USERDISABLED FROM ORDER_RESOURCES R LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = R.LOGIN_NAME WHERE R.ORDER_ID = {0} ORDER BY R.LOGIN_NAME
---#70@CProjects.42 ORDER_GROUP_RESOURCE of GetProjectDetails: the roles (user groups) the users of a project hold there ({0} ORDER_ID)
+--#70@CProjects.GetProjectDetails ORDER_GROUP_RESOURCE of GetProjectDetails: the roles (user groups) the users of a project hold there ({0} ORDER_ID)
 SELECT R.*, G.GROUP_NAME, U.USER_NAME FROM ORDER_RES_GROUP R LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = R.USER_GROUP_ID LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = R.LOGIN_NAME WHERE R.ORDER_ID = {0} ORDER BY R.USER_GROUP_ID, R.LOGIN_NAME
---#71@CProjects.42 SYSTEM_DETAILS of GetProjectDetails: the systems of a project ({0} ORDER_ID)
+--#71@CProjects.GetProjectDetails SYSTEM_DETAILS of GetProjectDetails: the systems of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_SYSTEM WHERE ORDER_ID = {0} ORDER BY ORD_SYS_ID
---#73@CProjects.42 APP_CODE_DETAILS of GetProjectDetails: the approval status codes of a project ({0} ORDER_ID)
+--#73@CProjects.GetProjectDetails APP_CODE_DETAILS of GetProjectDetails: the approval status codes of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_APP_STATUS_CODES WHERE ORDER_ID = {0} ORDER BY APP_STAT_CODE
---#74@CProjects.42 INT_STATUS_CODE_DETAILS of GetProjectDetails: the internal status codes of a project ({0} ORDER_ID)
+--#74@CProjects.GetProjectDetails INT_STATUS_CODE_DETAILS of GetProjectDetails: the internal status codes of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_INT_STATUS_CODES WHERE ORDER_ID = {0} ORDER BY INT_STATUS_CODE
---#75@CProjects.42 BOARDS_DETAILS of GetProjectDetails: the meeting boards of a project ({0} ORDER_ID)
+--#75@CProjects.GetProjectDetails BOARDS_DETAILS of GetProjectDetails: the meeting boards of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_MOM_BOARD WHERE ORDER_ID = {0} ORDER BY BOARD_CODE
---#76@CProjects.42 DOC_DETAILS of GetProjectDetails: the documents attached to a project ({0} ORDER_ID)
+--#76@CProjects.GetProjectDetails DOC_DETAILS of GetProjectDetails: the documents attached to a project ({0} ORDER_ID)
 SELECT O.*, D.DOC_NO FROM ORDER_DOCUMENTS O LEFT JOIN DOC_INFO D ON D.IDOC_ID = O.IDOC_ID WHERE O.ORDER_ID = {0} ORDER BY O.IDOC_ID
---#77@CProjects.42 VIEW_RESOURCES_DETAILS of GetProjectDetails: the users who may view a project ({0} ORDER_ID)
+--#77@CProjects.GetProjectDetails VIEW_RESOURCES_DETAILS of GetProjectDetails: the users who may view a project ({0} ORDER_ID)
 SELECT V.*, U.USER_NAME FROM ORDER_VIEW_RESOURCES V LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = V.LOGIN_NAME WHERE V.ORDER_ID = {0} ORDER BY V.LOGIN_NAME
---#78@CProjects.42 TYPE_DETAILS of GetProjectDetails: the project types (items) of a project ({0} ORDER_ID)
+--#78@CProjects.GetProjectDetails TYPE_DETAILS of GetProjectDetails: the project types (items) of a project ({0} ORDER_ID)
 SELECT T.*, P.ORDER_TYPE_DESC AS ORDER_TYPE_NAME FROM ORDER_TYPE T LEFT JOIN ORDER_TYPE_MSTR P ON P.ORDER_TYPE_ID = T.ORDER_TYPE_ID WHERE T.ORDER_ID = {0} ORDER BY T.ORD_ITEM_ID
---#79@CProjects.42 CORRESPONDENCE_DETAILS of GetProjectDetails: the correspondence attached to a project ({0} ORDER_ID)
+--#79@CProjects.GetProjectDetails CORRESPONDENCE_DETAILS of GetProjectDetails: the correspondence attached to a project ({0} ORDER_ID)
 SELECT * FROM ORDER_CORRESPONDENCE WHERE ORDER_ID = {0} ORDER BY CORR_ID
---#80@CProjects.42 REF_DETAILS of GetProjectDetails: the projects a project refers to ({0} ORDER_ID)
+--#80@CProjects.GetProjectDetails REF_DETAILS of GetProjectDetails: the projects a project refers to ({0} ORDER_ID)
 SELECT R.*, O.ORDER_NO AS REF_ORDER_NO, O.ORDER_DESCRIPTION AS REF_ORDER_DESCRIPTION FROM ORDER_REFERENCE R JOIN ORDER_MASTER O ON O.ORDER_ID = R.REF_ORDER_ID WHERE R.ORDER_ID = {0}
---#81@CProjects.42 REFERED_DETAILS of GetProjectDetails: the projects that refer to a project ({0} ORDER_ID)
+--#81@CProjects.GetProjectDetails REFERED_DETAILS of GetProjectDetails: the projects that refer to a project ({0} ORDER_ID)
 SELECT R.*, O.ORDER_NO, O.ORDER_DESCRIPTION FROM ORDER_REFERENCE R JOIN ORDER_MASTER O ON O.ORDER_ID = R.ORDER_ID WHERE R.REF_ORDER_ID = {0}
---#82@CProjects.42 AREA_DETAILS of GetProjectDetails: the areas of a project, with the serial numbers of each and of its parent ({0} ORDER_ID)
+--#82@CProjects.GetProjectDetails AREA_DETAILS of GetProjectDetails: the areas of a project, with the serial numbers of each and of its parent ({0} ORDER_ID)
 SELECT A.*, A.SL_NO AS SL_NO_ORDER_AREA, P.SL_NO AS PARENT_SL_NO_ORDER_AREA FROM ORDER_AREA A LEFT JOIN ORDER_AREA P ON P.ORD_AREA_ID = A.PARENT_ORD_AREA_ID WHERE A.ORDER_ID = {0} ORDER BY A.SL_NO, A.ORD_AREA_ID
---#83@CProjects.42 RULE_DETAILS of GetProjectDetails: the rules of a project's rule sets ({0} ORDER_ID)
+--#83@CProjects.GetProjectDetails RULE_DETAILS of GetProjectDetails: the rules of a project's rule sets ({0} ORDER_ID)
 SELECT R.*, S.RULE_SET_NAME FROM ORDER_RULE R JOIN ORDER_RULE_SET_MSTR S ON S.RULE_SET_ID = R.RULE_SET_ID WHERE S.ORDER_ID = {0} ORDER BY R.RULE_SET_ID, R.SL_NO
---#183@CProjects.42 RULE_ATTRIBUTE_LIST of GetProjectDetails: the attributes a project's rules test ({0} ORDER_ID, {1} the attribute name column of the session's language)
+--#183@CProjects.GetProjectDetails RULE_ATTRIBUTE_LIST of GetProjectDetails: the attributes a project's rules test ({0} ORDER_ID, {1} the attribute name column of the session's language)
 SELECT DISTINCT A.ATTRIBUTE_ID, A.{1} AS ATTRIBUTE_NAME, A.ATTRIBUTE_DATA_TYPE, D.ATTRIBUTE_VALUE FROM ORDER_RULE_DTLS D JOIN ORDER_RULE R ON R.RULE_ID = D.RULE_ID
 JOIN ORDER_RULE_SET_MSTR S ON S.RULE_SET_ID = R.RULE_SET_ID JOIN ORDER_RULE_ATTR_MSTR A ON A.ATTRIBUTE_ID = D.ATTRIBUTE_ID WHERE S.ORDER_ID = {0}
---#184@CProjects.42 RULE_ATTRIBUTE_DETAILS of GetProjectDetails: the attribute values of each rule of a project ({0} ORDER_ID, {1} the attribute name column of the session's language)
+--#184@CProjects.GetProjectDetails RULE_ATTRIBUTE_DETAILS of GetProjectDetails: the attribute values of each rule of a project ({0} ORDER_ID, {1} the attribute name column of the session's language)
 SELECT D.RULE_ID, D.ATTRIBUTE_ID, A.{1} AS ATTRIBUTE_NAME, A.ATTRIBUTE_DATA_TYPE, D.ATTRIBUTE_VALUE FROM ORDER_RULE_DTLS D JOIN ORDER_RULE R ON R.RULE_ID = D.RULE_ID
 JOIN ORDER_RULE_SET_MSTR S ON S.RULE_SET_ID = R.RULE_SET_ID LEFT JOIN ORDER_RULE_ATTR_MSTR A ON A.ATTRIBUTE_ID = D.ATTRIBUTE_ID WHERE S.ORDER_ID = {0} ORDER BY D.RULE_ID, D.ATTRIBUTE_ID
---#90@CProjects.42 RULE_SET of GetProjectDetails: the rule sets of a project ({0} ORDER_ID)
+--#90@CProjects.GetProjectDetails RULE_SET of GetProjectDetails: the rule sets of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_RULE_SET_MSTR WHERE ORDER_ID = {0} ORDER BY RULE_SET_ID
---#85@CProjects.42 LCS_DETAILS of GetProjectDetails: the lifecycle (status codes) of a project ({0} ORDER_ID)
+--#85@CProjects.GetProjectDetails LCS_DETAILS of GetProjectDetails: the lifecycle (status codes) of a project ({0} ORDER_ID)
 SELECT L.*, L.USE_EXISTING_REV_SERIES AS USE_EXT_REV_SERIES FROM ORDER_LCS L WHERE L.ORDER_ID = {0} ORDER BY L.ORD_LCS_ID
---#86@CProjects.42 TEMPLATE_DETAILS of GetProjectDetails: the document templates of a project ({0} ORDER_ID)
+--#86@CProjects.GetProjectDetails TEMPLATE_DETAILS of GetProjectDetails: the document templates of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_DOC_TEMPLATES WHERE ORDER_ID = {0} ORDER BY TEMPLATE_ID
---#233@CProjects.42 MEETING_TEMPLATE_DETAILS of GetProjectDetails: the meeting templates of a project ({0} ORDER_ID)
+--#233@CProjects.GetProjectDetails MEETING_TEMPLATE_DETAILS of GetProjectDetails: the meeting templates of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_MEETING_TEMPLATES WHERE ORDER_ID = {0} ORDER BY TEMPLATE_ID
---#102@CProjects.42 TIMESHEET_ACTIVITY_DETAILS of GetProjectDetails: the timesheet activities of a project ({0} ORDER_ID)
+--#102@CProjects.GetProjectDetails TIMESHEET_ACTIVITY_DETAILS of GetProjectDetails: the timesheet activities of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_TIMELOG_ACTIVITY WHERE ORDER_ID = {0} ORDER BY ACTIVITY_ID
---#87@CProjects.42 LINEITEM_DETAILS of GetProjectDetails: the line items of a project ({0} ORDER_ID)
+--#87@CProjects.GetProjectDetails LINEITEM_DETAILS of GetProjectDetails: the line items of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_LINE_ITEMS WHERE ORDER_ID = {0} ORDER BY ORD_LINE_ITEM_ID
---#72@CProjects.42 TRANSMITTAL_DETAILS of GetProjectDetails: the transmittal types of a project ({0} ORDER_ID; {1} the transmittal categories, a comma list)
+--#72@CProjects.GetProjectDetails TRANSMITTAL_DETAILS of GetProjectDetails: the transmittal types of a project ({0} ORDER_ID; {1} the transmittal categories, a comma list)
 SELECT T.*, T.DISTR_OPTION AS DISTRIBUTIONOPTION, T.OVERRIDE_DISTR_OPTION AS IS_OVERRIDE_DISTRIBUTIONOPTION, T.CONVERT_RPT_TO_PDF AS IS_CONVERT_RPT_TO_PDF
 FROM ORDER_TRANSMITTAL_TYPES T WHERE T.ORDER_ID = {0} AND coalesce(T.TRANS_CATEGORY, 0) IN ({1}) ORDER BY T.TRANS_TYPE_CODE
---#177@CProjects.42 FILE_MATCHING_HDR of GetProjectDetails: the file matching options of a project ({0} ORDER_ID)
+--#177@CProjects.GetProjectDetails FILE_MATCHING_HDR of GetProjectDetails: the file matching options of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_FILE_MATCHING_HDR WHERE ORDER_ID = {0} ORDER BY FILE_MATCHING_ID
---#178@CProjects.42 FILE_MATCHING_DTL of GetProjectDetails: the properties each file matching option of a project reads ({0} ORDER_ID)
+--#178@CProjects.GetProjectDetails FILE_MATCHING_DTL of GetProjectDetails: the properties each file matching option of a project reads ({0} ORDER_ID)
 SELECT D.* FROM ORDER_FILE_MATCHING_DTL D JOIN ORDER_FILE_MATCHING_HDR H ON H.FILE_MATCHING_ID = D.FILE_MATCHING_ID WHERE H.ORDER_ID = {0} ORDER BY D.FILE_MATCHING_ID, D.SL_NO
---#180@CProjects.42 LCS_DIST_OPTION_USER_DTL of GetProjectDetails: the users a status code of a project's lifecycle is distributed to ({0} ORDER_ID)
+--#180@CProjects.GetProjectDetails LCS_DIST_OPTION_USER_DTL of GetProjectDetails: the users a status code of a project's lifecycle is distributed to ({0} ORDER_ID)
 SELECT D.*, U.USER_NAME FROM ORDER_LCS_USER_DISTRIBUTION D LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = D.LOGIN_NAME WHERE D.ORDER_ID = {0} ORDER BY D.STATUS_CODE, D.USER_SL_NO
---#181@CProjects.42 LCS_DIST_OPTION_USER_GROUP_DTL of GetProjectDetails: the user groups a status code of a project's lifecycle is distributed to ({0} ORDER_ID)
+--#181@CProjects.GetProjectDetails LCS_DIST_OPTION_USER_GROUP_DTL of GetProjectDetails: the user groups a status code of a project's lifecycle is distributed to ({0} ORDER_ID)
 SELECT D.*, G.GROUP_NAME FROM ORDER_LCS_USER_GROUP_DISTRIBUTION D LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = D.GROUP_CODE WHERE D.ORDER_ID = {0} ORDER BY D.STATUS_CODE, D.GROUP_CODE
---#223@CProjects.42 LCS_DIST_OPTION_USER_EXT_DTL of GetProjectDetails: the external contacts a status code of a project's lifecycle is distributed to ({0} ORDER_ID)
+--#223@CProjects.GetProjectDetails LCS_DIST_OPTION_USER_EXT_DTL of GetProjectDetails: the external contacts a status code of a project's lifecycle is distributed to ({0} ORDER_ID)
 SELECT D.*, E.EMAIL_NAME, E.EMAIL_ADDRESS FROM ORDER_LCS_USER_DISTRIBUTION_EXT D LEFT JOIN EMAIL_ADDRESS_BOOK_MST E ON E.EMAIL_ADDRESS_ID = D.EMAIL_ADDRESS_ID WHERE D.ORDER_ID = {0} ORDER BY D.STATUS_CODE, D.USER_SL_NO
---#10@CProjects.42 APR_REQ_CODE_DETAILS of GetProjectDetails: the approval requirement codes of a project ({0} ORDER_ID)
+--#10@CProjects.GetProjectDetails APR_REQ_CODE_DETAILS of GetProjectDetails: the approval requirement codes of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_APR_REQ_CODES WHERE ORDER_ID = {0} ORDER BY APR_REQ_CODE
---#194@CProjects.42 TRANS_TYPE_LCS_DTL of GetProjectDetails: the status codes each transmittal type of a project may carry ({0} ORDER_ID)
+--#194@CProjects.GetProjectDetails TRANS_TYPE_LCS_DTL of GetProjectDetails: the status codes each transmittal type of a project may carry ({0} ORDER_ID)
 SELECT * FROM ORDER_TRANSMITTAL_TYPES_LCS WHERE ORDER_ID = {0} ORDER BY TRANS_TYPE_CODE, STATUS_CODE
---#206@CProjects.42 DOC_NUM_TEMPLATES of GetProjectDetails: the document numbering templates of a project ({0} ORDER_ID)
+--#206@CProjects.GetProjectDetails DOC_NUM_TEMPLATES of GetProjectDetails: the document numbering templates of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_DOC_NUM_TEMPLATE WHERE ORDER_ID = {0} ORDER BY DOC_NUM_TEMPLATE_ID
---#220@CProjects.42 ORDER_TRANS_TYPE_MAIL_TMPL of GetProjectDetails: the mail templates of a project's transmittal types ({0} ORDER_ID)
+--#220@CProjects.GetProjectDetails ORDER_TRANS_TYPE_MAIL_TMPL of GetProjectDetails: the mail templates of a project's transmittal types ({0} ORDER_ID)
 SELECT M.*, M.OPERATION_ID AS MAIL_OPERATION_ID FROM ORDER_TRANS_TYPE_MAIL_TMPL M WHERE M.ORDER_ID = {0} ORDER BY M.TRANS_TYPE_CODE
---#221@CProjects.42 PROJECT_SETTINGS of GetProjectDetails: the settings of a project, kept on its row ({0} ORDER_ID)
+--#221@CProjects.GetProjectDetails PROJECT_SETTINGS of GetProjectDetails: the settings of a project, kept on its row ({0} ORDER_ID)
 SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
---#330@CProjects.42 ORDER_SETTINGS of GetProjectDetails: the further settings of a project ({0} ORDER_ID)
+--#330@CProjects.GetProjectDetails ORDER_SETTINGS of GetProjectDetails: the further settings of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_SETTINGS WHERE ORDER_ID = {0}
---#222@CProjects.42 ORDER_RESOURCES_EXT of GetProjectDetails: the external contacts of a project ({0} ORDER_ID)
+--#222@CProjects.GetProjectDetails ORDER_RESOURCES_EXT of GetProjectDetails: the external contacts of a project ({0} ORDER_ID)
 SELECT R.*, E.EMAIL_NAME, E.EMAIL_ADDRESS, E.DESIGNATION, E.COMPANY, E.PHONE FROM ORDER_RESOURCES_EXT R JOIN EMAIL_ADDRESS_BOOK_MST E ON E.EMAIL_ADDRESS_ID = R.EMAIL_ADDRESS_ID WHERE R.ORDER_ID = {0} ORDER BY R.EMAIL_ADDRESS_ID
---#224@CProjects.42 TRANS_TYPE_DIST_USER_DTL of GetProjectDetails: the users each transmittal type of a project is distributed to, by login name ({0} ORDER_ID)
+--#224@CProjects.GetProjectDetails TRANS_TYPE_DIST_USER_DTL of GetProjectDetails: the users each transmittal type of a project is distributed to, by login name ({0} ORDER_ID)
 SELECT D.*, U.LOGIN_NAME, U.USER_NAME FROM ORDER_TRANS_DISTRIBUTION D LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = D.USER_ID WHERE D.ORDER_ID = {0} ORDER BY D.TRANS_TYPE_CODE, D.USER_SL_NO
---#225@CProjects.42 TRANS_TYPE_DIST_USER_GROUP_DTL of GetProjectDetails: the user groups each transmittal type of a project is distributed to ({0} ORDER_ID)
+--#225@CProjects.GetProjectDetails TRANS_TYPE_DIST_USER_GROUP_DTL of GetProjectDetails: the user groups each transmittal type of a project is distributed to ({0} ORDER_ID)
 SELECT D.*, G.GROUP_NAME FROM DISTRIBUTION_LIST_ORDER_GROUP D LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = D.GROUP_CODE WHERE D.ORDER_ID = {0} ORDER BY D.TRANS_TYPE_CODE, D.GROUP_CODE
---#226@CProjects.42 TRANS_TYPE_DIST_USER_EXT_DTL of GetProjectDetails: the external contacts each transmittal type of a project is distributed to ({0} ORDER_ID)
+--#226@CProjects.GetProjectDetails TRANS_TYPE_DIST_USER_EXT_DTL of GetProjectDetails: the external contacts each transmittal type of a project is distributed to ({0} ORDER_ID)
 SELECT D.*, E.EMAIL_NAME, E.EMAIL_ADDRESS FROM ORDER_TRANS_DISTRIBUTION_EXT D LEFT JOIN EMAIL_ADDRESS_BOOK_MST E ON E.EMAIL_ADDRESS_ID = D.EMAIL_ADDRESS_ID WHERE D.ORDER_ID = {0} ORDER BY D.TRANS_TYPE_CODE, D.USER_SL_NO
---#236@CProjects.42 AGEING_DAYS_DETAILS of GetProjectDetails: the ageing days of a project per genealogy node ({0} ORDER_ID)
+--#236@CProjects.GetProjectDetails AGEING_DAYS_DETAILS of GetProjectDetails: the ageing days of a project per genealogy node ({0} ORDER_ID)
 SELECT * FROM ORDER_GENO_AGEING_DAYS WHERE ORDER_ID = {0} ORDER BY GENO_KEY
---#238@CProjects.42 GENEALOGY_DETAILS of GetProjectDetails: the genealogy nodes of a project with their workflow team and status ({0} ORDER_ID)
+--#238@CProjects.GetProjectDetails GENEALOGY_DETAILS of GetProjectDetails: the genealogy nodes of a project with their workflow team and status ({0} ORDER_ID)
 SELECT O.*, G.LEVEL_CODE, G.LEVEL_DESCRIPTION FROM ORDER_GENEALOGY O LEFT JOIN GENEALOGY G ON G.GENO_KEY = O.GENO_KEY WHERE O.ORDER_ID = {0} ORDER BY O.GENO_KEY
---#244@CProjects.42 TRANS_DISTRIBUTION_OPTION of GetProjectDetails: the distribution option of each transmittal type of a project ({0} ORDER_ID)
+--#244@CProjects.GetProjectDetails TRANS_DISTRIBUTION_OPTION of GetProjectDetails: the distribution option of each transmittal type of a project ({0} ORDER_ID)
 SELECT TRANS_TYPE_CODE, DISTR_OPTION, OVERRIDE_DISTR_OPTION FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0} ORDER BY TRANS_TYPE_CODE
---#276@CProjects.42 TENDER_INT_DIST_LIST of GetProjectDetails: the internal distribution list of a project's tenders ({0} ORDER_ID)
+--#276@CProjects.GetProjectDetails TENDER_INT_DIST_LIST of GetProjectDetails: the internal distribution list of a project's tenders ({0} ORDER_ID)
 SELECT D.*, U.LOGIN_NAME, U.USER_NAME FROM ORDER_TENDER_INT_DISTRIBUTION_LIST D LEFT JOIN USER_MSTR U ON U.USER_ID = D.USER_ID WHERE D.ORDER_ID = {0} ORDER BY D.USER_ID
 --#276@CWorkBreakdownStructure.93 GetResourceLoadingSummaryList: the resource loadings of a task, role (BOOKING_MODE 0) and resource (1) bookings: the query GetResourceLoadingList reads ({0} TASK_ID)
 #30163@CWorkBreakdownStructure.88
---#280@CProjects.42 ORDER_IP_ADDRESS_DTLS of GetProjectDetails: the IP addresses a project may be reached from ({0} ORDER_ID)
+--#280@CProjects.GetProjectDetails ORDER_IP_ADDRESS_DTLS of GetProjectDetails: the IP addresses a project may be reached from ({0} ORDER_ID)
 SELECT * FROM ORDER_IP_ADDRESS WHERE ORDER_ID = {0} ORDER BY ORDER_IP_ADDRESS_ID
---#295@CProjects.42 ROLE_COST_DETAILS of GetProjectDetails: the cost and overtime rate of each role (user group) on a project ({0} ORDER_ID)
+--#295@CProjects.GetProjectDetails ROLE_COST_DETAILS of GetProjectDetails: the cost and overtime rate of each role (user group) on a project ({0} ORDER_ID)
 SELECT C.*, G.GROUP_NAME FROM ORDER_GROUP C LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = C.GROUP_ID WHERE C.ORDER_ID = {0} ORDER BY C.ORDER_GROUP_ID
---#306@CProjects.42 BOOKINGCODE of GetProjectDetails: the time booking codes of a project ({0} ORDER_ID)
+--#306@CProjects.GetProjectDetails BOOKINGCODE of GetProjectDetails: the time booking codes of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_TIMELOG_BOOKINGCODE WHERE ORDER_ID = {0} ORDER BY BOOKING_CODE_ID
---#324@CProjects.42 TIME_SHEET_LOCKING_EXCEPTIONS of GetProjectDetails: the timesheet locking exceptions of a project ({0} ORDER_ID)
+--#324@CProjects.GetProjectDetails TIME_SHEET_LOCKING_EXCEPTIONS of GetProjectDetails: the timesheet locking exceptions of a project ({0} ORDER_ID)
 SELECT E.*, U.LOGIN_NAME, U.USER_NAME FROM ORDER_TIMELOG_LOCK_EXCEPTIONS E LEFT JOIN USER_MSTR U ON U.USER_ID = E.USER_ID WHERE E.ORDER_ID = {0} ORDER BY E.EXCEPTION_ID
---#326@CProjects.42 RULE_ACCESS of GetProjectDetails: the user groups that may use each rule of a project ({0} ORDER_ID)
+--#326@CProjects.GetProjectDetails RULE_ACCESS of GetProjectDetails: the user groups that may use each rule of a project ({0} ORDER_ID)
 SELECT A.* FROM ORDER_RULE_ACCESS_USER_GROUP A JOIN ORDER_RULE R ON R.RULE_ID = A.RULE_ID JOIN ORDER_RULE_SET_MSTR S ON S.RULE_SET_ID = R.RULE_SET_ID WHERE S.ORDER_ID = {0} ORDER BY A.RULE_ID, A.GROUP_ID
---#331@CProjects.42 TRANS_TYPE_EXCHANGE_ORIGIN of GetProjectDetails: the exchange origins of each transmittal type of a project ({0} ORDER_ID)
+--#331@CProjects.GetProjectDetails TRANS_TYPE_EXCHANGE_ORIGIN of GetProjectDetails: the exchange origins of each transmittal type of a project ({0} ORDER_ID)
 SELECT * FROM ORDER_TRANS_TYPE_XCHANGE_ORIGIN WHERE ORDER_ID = {0} ORDER BY TRANS_TYPE_CODE, ORIGIN_ID
---#338@CProjects.42 TRANS_AUTO_GEN_VALUES of GetProjectDetails: the numbering start of each transmittal type of a project ({0} ORDER_ID)
+--#338@CProjects.GetProjectDetails TRANS_AUTO_GEN_VALUES of GetProjectDetails: the numbering start of each transmittal type of a project ({0} ORDER_ID)
 SELECT BLK_RESERVE_ID, TRANS_TYPE_CODE, NUM_TEMPLATE_ID, BLK_ID, START_SERIAL_NO FROM ORDER_TRANS_AUTO_GEN_VALUES WHERE ORDER_ID = {0} ORDER BY TRANS_TYPE_CODE, BLK_RESERVE_ID
---#286@CProjects.42 CHECK_USER_TO_VIEW_ONLY_MEMBERS_DETAILS: a row when the login is a resource of the project and so may see its members ({0} login name, {1} ORDER_ID)
+--#286@CProjects.GetProjectDetails CHECK_USER_TO_VIEW_ONLY_MEMBERS_DETAILS: a row when the login is a resource of the project and so may see its members ({0} login name, {1} ORDER_ID)
 SELECT LOGIN_NAME FROM ORDER_RESOURCES WHERE upper(LOGIN_NAME) = upper('{0}') AND ORDER_ID = {1}
---#88@CProjects.42 CHECK_USER_TO_VIEW_PROJECT: whether a login with project security may see a project: as its resource, as a named viewer, or because all may ({0} login name, {1} ORDER_ID)
+--#88@CProjects.GetProjectDetails CHECK_USER_TO_VIEW_PROJECT: whether a login with project security may see a project: as its resource, as a named viewer, or because all may ({0} login name, {1} ORDER_ID)
 SELECT COUNT(*) AS "COUNT" FROM ORDER_MASTER O WHERE O.ORDER_ID = {1} AND (coalesce(O.ORDER_VIEW_ALL_RESOURCES, 0) = 1
     OR EXISTS (SELECT 1 FROM ORDER_RESOURCES R WHERE R.ORDER_ID = O.ORDER_ID AND upper(R.LOGIN_NAME) = upper('{0}'))
     OR EXISTS (SELECT 1 FROM ORDER_VIEW_RESOURCES V WHERE V.ORDER_ID = O.ORDER_ID AND upper(V.LOGIN_NAME) = upper('{0}')))
---#243@CProjects.42 DOC_LINK_TYPES of GetProjectDetails: the document link types a project allows, and how cross-references follow them ({0} ORDER_ID)
+--#243@CProjects.GetProjectDetails DOC_LINK_TYPES of GetProjectDetails: the document link types a project allows, and how cross-references follow them ({0} ORDER_ID)
 SELECT * FROM ORDER_DOC_LINK_TYPES WHERE ORDER_ID = {0} ORDER BY LINK_TYPE_ID
---#255@CProjects.44 the tasks and milestones of a project that are not yet marked completed (STATUS 4, WorkBreakdownStructure.TaskStatus.Completed, which CompleteWBS asks of every task) ({0} ORDER_ID); a row keeps the project from being completed
+--#255@CProjects.CompleteProject the tasks and milestones of a project that are not yet marked completed (STATUS 4, WorkBreakdownStructure.TaskStatus.Completed, which CompleteWBS asks of every task) ({0} ORDER_ID); a row keeps the project from being completed
 SELECT D.TASK_ID, D.TASK_NAME, D.IS_MILESTONE, D.STATUS FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND coalesce(D.STATUS, 0) <> 4 AND coalesce(D.IS_INACTIVE, 0) = 0
---#1001@CProjects.44 completes a project: its row takes the SET list ({0} the SET list, {1} ORDER_ID)
+--#1001@CProjects.CompleteProject completes a project: its row takes the SET list ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
 --#30066@CSecurity.5 GetUserCountForObjectAndControlUserExistStatusSQL: the users a task is given to, and 1 (ControlsStatuses.Incorrect) when it has some and the login is not one of them ({0} TASK_ID, {1} login)
 SELECT count(*) AS User_Count, CASE WHEN count(*) > 0 AND count(*) FILTER (WHERE upper(LOGIN_NAME) = upper('{1}')) = 0 THEN 1 ELSE 0 END AS User_Exists FROM WBS_TASK_USERS WHERE TASK_ID = {0}
---#208@CProjects.92 the booking mode and project of a booking: 0 a role, 1 a resource ({0} booking id)
+--#208@CProjects.ManageResourceLoading the booking mode and project of a booking: 0 a role, 1 a resource ({0} booking id)
 SELECT * FROM (SELECT ORDER_GROUP_BOOKING_ID AS BOOKING_ID, 0 AS BOOKING_MODE, ORDER_ID FROM ORDER_GROUP_BOOKING UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, 1, ORDER_ID FROM ORDER_RESOURCE_BOOKING) B WHERE B.BOOKING_ID = {0}
---#2108@CProjects.92 removes a role booking of a project and its distribution ({0} booking id)
+--#2108@CProjects.ManageResourceLoading removes a role booking of a project and its distribution ({0} booking id)
 DELETE FROM ORDER_GROUP_BOOKING_DISTRIBUTION WHERE ORDER_GROUP_BOOKING_ID = {0}; DELETE FROM ORDER_GROUP_BOOKING WHERE ORDER_GROUP_BOOKING_ID = {0}
---#1035@CProjects.92 changes a role booking of a project ({0} SET list, {1} booking id)
+--#1035@CProjects.ManageResourceLoading changes a role booking of a project ({0} SET list, {1} booking id)
 UPDATE ORDER_GROUP_BOOKING SET {0} WHERE ORDER_GROUP_BOOKING_ID = {1}
---#2109@CProjects.92 removes a resource booking of a project and its distribution ({0} booking id)
+--#2109@CProjects.ManageResourceLoading removes a resource booking of a project and its distribution ({0} booking id)
 DELETE FROM ORDER_RESOURCE_BOOKING_DISTRIBUTION WHERE ORDER_RESOURCE_BOOKING_ID = {0}; DELETE FROM ORDER_RESOURCE_BOOKING WHERE ORDER_RESOURCE_BOOKING_ID = {0}
---#1036@CProjects.92 changes a resource booking of a project ({0} SET list, {1} booking id)
+--#1036@CProjects.ManageResourceLoading changes a resource booking of a project ({0} SET list, {1} booking id)
 UPDATE ORDER_RESOURCE_BOOKING SET {0} WHERE ORDER_RESOURCE_BOOKING_ID = {1}
---#30204@CProjects.121 GET_ORDER_SETTINGS: the settings of a project ({0} ORDER_ID; BLOCK_TIMESHEET_WITHOUT_RES_BOOKING is kept)
+--#30204@CProjects.RemoveNonProjectResources GET_ORDER_SETTINGS: the settings of a project ({0} ORDER_ID; BLOCK_TIMESHEET_WITHOUT_RES_BOOKING is kept)
 SELECT * FROM ORDER_SETTINGS WHERE ORDER_ID = {0}
 --#2003@CCustomProperties.RemoveCustomProperties RemoveCustomProperties: drops an object's custom property row of its object type's table ({0} object type, {1} object id, {2} the table, e.g. CUSTOM_PROJECT_CHAR_DETAILS)
 DELETE FROM {2} WHERE OBJECT_ID = {1}
@@ -497,17 +497,17 @@ DELETE FROM {3} WHERE OBJECT_ID = {1} AND INT_REV_NO = {2}
 DELETE FROM CUSTOM_OBJECT_CHAR_LOV_VALUES WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND OBJECT_REV_NO = {2}
 --#2010@CCustomProperties.RemoveCustomProperties drops the custom property details of one revision of an object ({0} object type, {1} object id, {2} revision)
 DELETE FROM CUSTOM_PROPERTY_DETAILS WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1} AND INT_REV_NO = {2}
---#30206@CProjects.121 UPD_ORDER_ARCHIVE_FIELD: marks a project archived, by whom and when ({0} the SET list, {1} ORDER_ID)
+--#30206@CProjects.RemoveNonProjectResources UPD_ORDER_ARCHIVE_FIELD: marks a project archived, by whom and when ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
 --#423@CDocument the genealogy node of the task a document is linked to (WBS_OBJECTS, object type 0 a document), from which its properties are inherited; no row when it is linked to none ({0} IDOC_ID)
 SELECT W.GENO_KEY, W.TASK_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O.TASK_ID WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0}
 --#40@CDocument a file's upload status, when and by whom it was uploaded ({0} FILE_ID)
 SELECT FILE_ID, UPLOAD_STATUS, FILE_UPLOADED_ON, LOGIN_NAME FROM FILE_INDEX WHERE FILE_ID = {0}
---#46@CProjects.70 RULE_DATE_CRITERIA_DTL_DEL_1: the date criteria of the rules of a rule set, before they are written again ({0} RULE_SET_ID)
+--#46@CProjects.ManageRuleCriteria RULE_DATE_CRITERIA_DTL_DEL_1: the date criteria of the rules of a rule set, before they are written again ({0} RULE_SET_ID)
 DELETE FROM ORDER_RULE_DATE_CRITERIA_DTL WHERE RULE_SET_ID = {0}
---#45@CProjects.70 RULE_DATE_CRITERIA_DEL_1: the date criteria settings (calendar) of a rule set, before they are written again ({0} RULE_SET_ID)
+--#45@CProjects.ManageRuleCriteria RULE_DATE_CRITERIA_DEL_1: the date criteria settings (calendar) of a rule set, before they are written again ({0} RULE_SET_ID)
 DELETE FROM ORDER_RULE_DATE_CRITERIA WHERE RULE_SET_ID = {0}
---#44@CProjects.70 RULE_CRITERIA_DTL_SEL_1: the date criteria of the rules of a rule set with its calendar ({0} RULE_SET_ID)
+--#44@CProjects.ManageRuleCriteria RULE_CRITERIA_DTL_SEL_1: the date criteria of the rules of a rule set with its calendar ({0} RULE_SET_ID)
 SELECT D.RULE_SET_ID, D.RULE_ID, R.RULE_DESCRIPTION, D.SL_NO, D.REF_TYPE, D.REF_ID, D.REF_CRITERIA_DATE_TYPE, D.CRITERIA_OPERATOR, D.DURATION, D.CONSTRAINT_OPERATOR,
 D.CONSTRAINT_REF_TYPE, D.CONSTRAINT_REF_ID, D.CONSTRAINT_REF_DATE_TYPE, C.CALENDAR_ID, C.IS_PLANNED_AS_FORECAST
 FROM ORDER_RULE_DATE_CRITERIA_DTL D JOIN ORDER_RULE R ON R.RULE_ID = D.RULE_ID LEFT JOIN ORDER_RULE_DATE_CRITERIA C ON C.RULE_SET_ID = D.RULE_SET_ID
@@ -521,11 +521,11 @@ CASE WHEN EXISTS (SELECT 1 FROM LINK_OTP_DTLS WHERE LINK_ID = {0} AND upper(RECI
 SELECT * FROM (SELECT H.OBJECT_TYPE, O.OBJECT_ID, O.LINK_ID FROM LINK_HDR H INNER JOIN LINK_OBJECTS O ON O.LINK_ID = H.LINK_ID) LINK_OBJECTS WHERE LINK_ID = {0}
 --#2092@CUtility.53 RemoveDivice: the device registration of registration code {0}
 DELETE FROM EXTERNAL_DEVICE_REGISTRATION WHERE REGISTRATION_CODE = '{0}'
---#18@CProjects.34 how many of the given (role, user) pairs a project already holds ({0} the pairs as an OR of (USER_GROUP_ID = .. AND LOGIN_NAME = ..), {1} ORDER_ID)
+--#18@CProjects.ManageUserRoles how many of the given (role, user) pairs a project already holds ({0} the pairs as an OR of (USER_GROUP_ID = .. AND LOGIN_NAME = ..), {1} ORDER_ID)
 SELECT COUNT(*) AS "COUNT" FROM ORDER_RES_GROUP WHERE ORDER_ID = {1} AND ({0})
---#2028@CProjects.34 drops a role a user holds on a project ({0} ORDER_ID, {1} login name, {2} USER_GROUP_ID)
+--#2028@CProjects.ManageUserRoles drops a role a user holds on a project ({0} ORDER_ID, {1} login name, {2} USER_GROUP_ID)
 DELETE FROM ORDER_RES_GROUP WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}' AND USER_GROUP_ID = {2}
---#1004@CProjects.34 changes a role a user holds on a project ({0} the SET list, {1} login name, {2} ORDER_ID, {3} USER_GROUP_ID)
+--#1004@CProjects.ManageUserRoles changes a role a user holds on a project ({0} the SET list, {1} login name, {2} ORDER_ID, {3} USER_GROUP_ID)
 UPDATE ORDER_RES_GROUP SET {0} WHERE LOGIN_NAME = '{1}' AND ORDER_ID = {2} AND USER_GROUP_ID = {3}
 --#30037@CWorkBreakdownStructure.104 GET_PROGRESS_TYPE_FOR_TASK: the project and progress type of a task whose rules are reforecast ({0} TASK_ID)
 SELECT * FROM (SELECT D.TASK_ID, H.ORDER_ID, D.PROGRESS_VALUE_TYPE FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID) T WHERE T.TASK_ID = {0}
@@ -592,17 +592,17 @@ DELETE FROM TENDER_LOCATION WHERE TENDER_ID = {0} AND LOCATION_ID = {1}
 --#388 the files of a document and the files attached to it, checked for live comment sessions before it is deleted ({0} IDOC_ID, {1} INT_REV_NO or -1 for every revision)
 SELECT DISTINCT F.FILE_ID::int AS FILE_ID FROM (SELECT FILE_ID, INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0} UNION ALL SELECT FILE_ID, INT_REV_NO FROM DOC_INFO_REV WHERE IDOC_ID = {0}
 UNION ALL SELECT FILE_ID, LINK_OBJECT_INT_REV_NO FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {0} AND LINK_OBJECT_TYPE = 0) F WHERE F.FILE_ID IS NOT NULL AND ({1} = -1 OR F.INT_REV_NO = {1})
---#24@CProjects.87 ValidateManageTransTypeLCS: how many of the transmittal type codes {0} (a quoted comma list) project {1} has set up, as COUNT
+--#24@CProjects.ManageTransTypeLCS ValidateManageTransTypeLCS: how many of the transmittal type codes {0} (a quoted comma list) project {1} has set up, as COUNT
 SELECT count(DISTINCT TRANS_TYPE_CODE) AS COUNT FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE IN ({0}) AND ORDER_ID = {1}
---#27@CProjects.87 ValidateManageTransTypeLCS: how many of the status codes {0} (a quoted comma list) are in the lifecycle of project {1}, as COUNT
+--#27@CProjects.ManageTransTypeLCS ValidateManageTransTypeLCS: how many of the status codes {0} (a quoted comma list) are in the lifecycle of project {1}, as COUNT
 SELECT count(DISTINCT STATUS_CODE) AS COUNT FROM ORDER_LCS WHERE STATUS_CODE IN ({0}) AND ORDER_ID = {1}
---#193@CProjects.87 ValidateManageTransTypeLCS: how many of the (transmittal type, status code) pairs {1} (an OR of conditions) project {0} has already, as COUNT
+--#193@CProjects.ManageTransTypeLCS ValidateManageTransTypeLCS: how many of the (transmittal type, status code) pairs {1} (an OR of conditions) project {0} has already, as COUNT
 SELECT count(*) AS COUNT FROM ORDER_TRANSMITTAL_TYPES_LCS WHERE ORDER_ID = {0} AND {1}
---#2104@CProjects.87 ManageTransTypeLCS: drops status code {0} from transmittal type {2} of project {1}
+--#2104@CProjects.ManageTransTypeLCS ManageTransTypeLCS: drops status code {0} from transmittal type {2} of project {1}
 DELETE FROM ORDER_TRANSMITTAL_TYPES_LCS WHERE STATUS_CODE = '{0}' AND ORDER_ID = {1} AND TRANS_TYPE_CODE = '{2}'
---#57@CProjects.54 SetGroupWiseSubmittalTypeForProject: gives submittal type {2} of project {0} to user group {1}
+--#57@CProjects.GetGroupWiseLCSForProject SetGroupWiseSubmittalTypeForProject: gives submittal type {2} of project {0} to user group {1}
 UPDATE ORDER_TRANSMITTAL_TYPES SET GROUP_CODE = {1} WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{2}'
---#43@CProjects.54 RemoveGroupWiseSubmittalTypeForProject: takes submittal type {2} of project {0} from user group {1}
+--#43@CProjects.GetGroupWiseLCSForProject RemoveGroupWiseSubmittalTypeForProject: takes submittal type {2} of project {0} from user group {1}
 UPDATE ORDER_TRANSMITTAL_TYPES SET GROUP_CODE = NULL WHERE ORDER_ID = {0} AND GROUP_CODE = {1} AND TRANS_TYPE_CODE = '{2}'
 --#66@CWorkflow.ValidateCustomProperties GetSentItems: the workflow routings login {0} sent, one row a routing and user it went to (the object, its run and team, the stage and user it went to, when, its status and comments)
 SELECT WFRH.RUN_ID, WFRH.ROUTING_ID, WFRH.ROUTING_SUB_ID, R.OBJECT_ID, R.OBJECT_TYPE, R.WF_TEAM_ID, WFRH.SENT_BY, WFRH.SENT_TO, WFRH.SENT_TO_STAGE_ID, WFRH.SENT_DATE AS SEND_ON,
@@ -617,25 +617,25 @@ UNION SELECT D.TASK_ID FROM WBS_DETAILS D JOIN CHILDREN C ON D.PARENT_ID = C.TAS
 SELECT D.TASK_ID, D.TASK_NAME, D.SLNO FROM WBS_DETAILS D JOIN CHILDREN C ON C.TASK_ID = D.TASK_ID ORDER BY D.SLNO
 --#30055 ViewByTask: task {0} (BetaDistributeTask keeps TASK_NAME)
 SELECT TASK_ID, TASK_NAME, WBS_ID, TASK_REVNO, STATUS FROM WBS_DETAILS WHERE TASK_ID = {0}
---#24@CProjects.100 ValidateRemoveOrderTransTypeDistributionList: how many of the transmittal type codes {0} (a quoted comma list) project {1} has set up, as COUNT
+--#24@CProjects.RemoveOrderTransTypeDistributionList ValidateRemoveOrderTransTypeDistributionList: how many of the transmittal type codes {0} (a quoted comma list) project {1} has set up, as COUNT
 SELECT count(DISTINCT TRANS_TYPE_CODE) AS COUNT FROM ORDER_TRANSMITTAL_TYPES WHERE TRANS_TYPE_CODE IN ({0}) AND ORDER_ID = {1}
---#2134@CProjects.100 RemoveOrderTransTypeDistributionList: takes login {2} of distribution list {3} off transmittal type {1} of project {0}
+--#2134@CProjects.RemoveOrderTransTypeDistributionList RemoveOrderTransTypeDistributionList: takes login {2} of distribution list {3} off transmittal type {1} of project {0}
 DELETE FROM ORDER_TRANS_DISTRIBUTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND USER_ID = '{2}' AND DIST_LIST_ID = {3}
---#2135@CProjects.100 RemoveOrderTransTypeDistributionList: takes user group {2} of distribution list {3} off transmittal type {1} of project {0}
+--#2135@CProjects.RemoveOrderTransTypeDistributionList RemoveOrderTransTypeDistributionList: takes user group {2} of distribution list {3} off transmittal type {1} of project {0}
 DELETE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND GROUP_CODE = {2} AND DIST_LIST_ID = {3}
---#2127@CProjects.100 RemoveOrderTransTypeDistributionList: takes external contact {3} of distribution list {2} off transmittal type {1} of project {0}
+--#2127@CProjects.RemoveOrderTransTypeDistributionList RemoveOrderTransTypeDistributionList: takes external contact {3} of distribution list {2} off transmittal type {1} of project {0}
 DELETE FROM ORDER_TRANS_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2} AND EMAIL_ADDRESS_ID = {3}
---#2141@CProjects.100 RemoveOrderTransTypeDistributionList: takes the users of distribution list {2} off transmittal type {1} of project {0}
+--#2141@CProjects.RemoveOrderTransTypeDistributionList RemoveOrderTransTypeDistributionList: takes the users of distribution list {2} off transmittal type {1} of project {0}
 DELETE FROM ORDER_TRANS_DISTRIBUTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2}
---#2142@CProjects.100 RemoveOrderTransTypeDistributionList: takes the user groups of distribution list {2} off transmittal type {1} of project {0}
+--#2142@CProjects.RemoveOrderTransTypeDistributionList RemoveOrderTransTypeDistributionList: takes the user groups of distribution list {2} off transmittal type {1} of project {0}
 DELETE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2}
---#2143@CProjects.100 RemoveOrderTransTypeDistributionList: takes the external contacts of distribution list {2} off transmittal type {1} of project {0}
+--#2143@CProjects.RemoveOrderTransTypeDistributionList RemoveOrderTransTypeDistributionList: takes the external contacts of distribution list {2} off transmittal type {1} of project {0}
 DELETE FROM ORDER_TRANS_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DIST_LIST_ID = {2}
---#30166@CProjects.25 ValidateManageOrderViewResources (ORDER_VIEW_RESOURCES): how many of the logins {0} (a quoted comma list) may already view project {1}, as COUNT
+--#30166@CProjects.ManageServerConfiguration ValidateManageOrderViewResources (ORDER_VIEW_RESOURCES): how many of the logins {0} (a quoted comma list) may already view project {1}, as COUNT
 SELECT COUNT(*) AS "COUNT" FROM ORDER_VIEW_RESOURCES WHERE LOGIN_NAME IN ({0}) AND ORDER_ID = {1}
---#9@CProjects.25 ManageOrderViewResources (ORDER_VIEW_RESOURCES_DELETE): login {1} may no longer view project {0}
+--#9@CProjects.ManageServerConfiguration ManageOrderViewResources (ORDER_VIEW_RESOURCES_DELETE): login {1} may no longer view project {0}
 DELETE FROM ORDER_VIEW_RESOURCES WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}'
---#30165@CProjects.25 ManageServerConfiguration (ORDER_REPLICA_SERVER_CONFIG_DELETE): project {0} no longer replicates to server {1}
+--#30165@CProjects.ManageServerConfiguration ManageServerConfiguration (ORDER_REPLICA_SERVER_CONFIG_DELETE): project {0} no longer replicates to server {1}
 DELETE FROM ORDER_REPLICA_SERVER_CONFIG WHERE ORDER_ID = {0} AND SERVER_ID = {1}
 --#1005@CWorkflow.CanNextStageBeExternal LockProcess: the lock update of workflow run {1}, setting {0} (its own RUN_ID) so the run row stays locked for the transaction
 UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
@@ -643,19 +643,19 @@ UPDATE WF_RUN SET {0} WHERE RUN_ID = {1}
 {1}
 --#67@CWorkflow.ValidateCustomProperties ValidateCustomProperties: the object routing {0} of a workflow run routes (object id and object type code)
 SELECT R.OBJECT_ID, R.OBJECT_TYPE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID WHERE S.ROUTING_ID = {0}
---#234@CProjects.45 ValidateManageMeetingTemplates: how many of the meeting templates {0} (comma list) project {1} has already
+--#234@CProjects.ManageDocTemplates ValidateManageMeetingTemplates: how many of the meeting templates {0} (comma list) project {1} has already
 SELECT COUNT(*) AS COUNT FROM ORDER_MEETING_TEMPLATES WHERE TEMPLATE_ID IN ({0}) AND ORDER_ID = {1}
---#2144@CProjects.45 ManageMeetingTemplates: removes meeting template {1} from project {0}
+--#2144@CProjects.ManageDocTemplates ManageMeetingTemplates: removes meeting template {1} from project {0}
 DELETE FROM ORDER_MEETING_TEMPLATES WHERE ORDER_ID = {0} AND TEMPLATE_ID = {1}
 --#1001@CRequestForInformation SubmitRFI: an RFI's header takes the SET list ({0} the SET list, {1} RFI_ID)
 UPDATE RFI_HDR SET {0} WHERE RFI_ID = {1}
---#2165@CProjects.4 drops an RFI type from a project ({0} ORDER_ID, {1} RFI_TYPE_ID)
+--#2165@CProjects.ManageProjectRFITypes drops an RFI type from a project ({0} ORDER_ID, {1} RFI_TYPE_ID)
 DELETE FROM ORDER_RFI_TYPES WHERE ORDER_ID = {0} AND RFI_TYPE_ID = {1}
---#2166@CProjects.4 drops the user groups of a project's RFI type ({0} ORDER_ID, {1} RFI_TYPE_ID)
+--#2166@CProjects.ManageProjectRFITypes drops the user groups of a project's RFI type ({0} ORDER_ID, {1} RFI_TYPE_ID)
 DELETE FROM ORDER_RFI_TYPE_USER_GROUPS WHERE ORDER_ID = {0} AND RFI_TYPE_ID = {1}
---#2164@CProjects.4 drops the given user groups of a project's RFI type ({0} ORDER_ID, {1} RFI_TYPE_ID, {2} the groups' codes, comma separated)
+--#2164@CProjects.ManageProjectRFITypes drops the given user groups of a project's RFI type ({0} ORDER_ID, {1} RFI_TYPE_ID, {2} the groups' codes, comma separated)
 DELETE FROM ORDER_RFI_TYPE_USER_GROUPS WHERE ORDER_ID = {0} AND RFI_TYPE_ID = {1} AND USER_GROUP_CODE IN ({2})
---#1051@CProjects.4 a project's RFI type takes the SET list ({0} the SET list, {1} RFI_TYPE_ID, {2} ORDER_ID)
+--#1051@CProjects.ManageProjectRFITypes a project's RFI type takes the SET list ({0} the SET list, {1} RFI_TYPE_ID, {2} ORDER_ID)
 UPDATE ORDER_RFI_TYPES SET {0} WHERE RFI_TYPE_ID = {1} AND ORDER_ID = {2}
 --#2006@CRequestForInformation RemoveRFI: an RFI's file deliveries ({0} RFI_ID)
 DELETE FROM RFI_FILE_DELIVERY WHERE RFI_ID = {0}
@@ -701,31 +701,31 @@ SELECT CASE WHEN {4} = 2 THEN date_trunc('week', SPENT_PLAN_DATE) ELSE date_trun
 UNION ALL SELECT CASE WHEN {4} = 2 THEN date_trunc('week', SPENT_FORECAST_DATE) ELSE date_trunc('month', SPENT_FORECAST_DATE) END, 0, coalesce(P.CERT_FORECAST_AMOUNT, P.CERT_PLAN_AMOUNT, 0), 0 FROM COST_COMMITMENT_PAYMENT_TERMS P WHERE coalesce(P.IS_SUMMARY, 0) = 0 AND P.OBJECT_ID IN (SELECT COMMITMENT_ID FROM COST_COMMITMENT WHERE ORDER_ID = {0}) {2}
 UNION ALL SELECT CASE WHEN {4} = 2 THEN date_trunc('week', SPENT_ACTUAL_DATE) ELSE date_trunc('month', SPENT_ACTUAL_DATE) END, 0, 0, coalesce(P.SPENT_AMOUNT, 0) FROM COST_COMMITMENT_PAYMENT_TERMS P WHERE coalesce(P.IS_SUMMARY, 0) = 0 AND P.OBJECT_ID IN (SELECT COMMITMENT_ID FROM COST_COMMITMENT WHERE ORDER_ID = {0}) {3}
 ) CASHFLOW_SPENT GROUP BY PERIOD_START ORDER BY PERIOD_START
---#22@CProjects.45 ValidateManageDocTemplates: how many of the document templates given ({0}, a comma list of TEMPLATE_IDs) project {1} has, as COUNT
+--#22@CProjects.ManageDocTemplates ValidateManageDocTemplates: how many of the document templates given ({0}, a comma list of TEMPLATE_IDs) project {1} has, as COUNT
 SELECT count(DISTINCT TEMPLATE_ID) AS "COUNT" FROM ORDER_DOC_TEMPLATES WHERE TEMPLATE_ID IN ({0}) AND ORDER_ID = {1}
---#2032@CProjects.45 ManageDocTemplates: takes document template {1} from project {0}
+--#2032@CProjects.ManageDocTemplates ManageDocTemplates: takes document template {1} from project {0}
 DELETE FROM ORDER_DOC_TEMPLATES WHERE ORDER_ID = {0} AND TEMPLATE_ID = {1}
---#34@CProjects.54 GetOrderStatus: the project (order) row ({0} ORDER_ID; FilterFields keeps ORDER_STATUS and PROJECT_ENQUIRY)
+--#34@CProjects.GetGroupWiseLCSForProject GetOrderStatus: the project (order) row ({0} ORDER_ID; FilterFields keeps ORDER_STATUS and PROJECT_ENQUIRY)
 SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
---#56@CProjects.54 SetGroupWiseLCSForProject: gives lifecycle status {2} of project {0} to user group {1} (once)
+--#56@CProjects.GetGroupWiseLCSForProject SetGroupWiseLCSForProject: gives lifecycle status {2} of project {0} to user group {1} (once)
 INSERT INTO ORDER_LCS_GRP_LINK (ORDER_ID, GROUP_CODE, STATUS_CODE) SELECT {0}, {1}, '{2}'
 WHERE NOT EXISTS (SELECT 1 FROM ORDER_LCS_GRP_LINK WHERE ORDER_ID = {0} AND GROUP_CODE = {1} AND STATUS_CODE = '{2}')
---#42@CProjects.54 RemoveGroupWiseLCSForProject: takes lifecycle status {2} of project {0} from user group {1}
+--#42@CProjects.GetGroupWiseLCSForProject RemoveGroupWiseLCSForProject: takes lifecycle status {2} of project {0} from user group {1}
 DELETE FROM ORDER_LCS_GRP_LINK WHERE ORDER_ID = {0} AND GROUP_CODE = {1} AND STATUS_CODE = '{2}'
---#30@CProjects.54 GetGroupWiseLCSForProject1: the lifecycle statuses of project {0}, each with a user group it is given to (IS_EXISTS 1) or none (IS_EXISTS 0)
+--#30@CProjects.GetGroupWiseLCSForProject GetGroupWiseLCSForProject1: the lifecycle statuses of project {0}, each with a user group it is given to (IS_EXISTS 1) or none (IS_EXISTS 0)
 SELECT L.ORDER_ID, L.ORD_LCS_ID, L.STATUS_CODE, L.STATUS_DESC, G.GROUP_CODE, CASE WHEN G.GROUP_CODE IS NULL THEN 0 ELSE 1 END AS IS_EXISTS
 FROM ORDER_LCS L LEFT JOIN ORDER_LCS_GRP_LINK G ON G.ORDER_ID = L.ORDER_ID AND G.STATUS_CODE = L.STATUS_CODE WHERE L.ORDER_ID = {0} ORDER BY L.ORD_LCS_ID, G.GROUP_CODE
---#9@CProjects.88 GET_NUMBERING_TEMPLATE_LIST_IDS: the numbering templates project {0} has
+--#9@CProjects.ManageNumberingTemplate GET_NUMBERING_TEMPLATE_LIST_IDS: the numbering templates project {0} has
 SELECT DOC_NUM_TEMPLATE_ID FROM ORDER_DOC_NUM_TEMPLATE WHERE ORDER_ID = {0} ORDER BY DOC_NUM_TEMPLATE_ID
---#30159@CProjects.88 GET_ORDER_INFO: the project (order) row ({0} ORDER_ID; FilterFields keeps the status columns)
+--#30159@CProjects.ManageNumberingTemplate GET_ORDER_INFO: the project (order) row ({0} ORDER_ID; FilterFields keeps the status columns)
 SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
---#30155@CProjects.88 DELETE_DOC_NUM_TEMPLATE: takes numbering template {0} from project {1}
+--#30155@CProjects.ManageNumberingTemplate DELETE_DOC_NUM_TEMPLATE: takes numbering template {0} from project {1}
 DELETE FROM ORDER_DOC_NUM_TEMPLATE WHERE DOC_NUM_TEMPLATE_ID = {0} AND ORDER_ID = {1}
---#8@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the users given ({0}, a list of quoted login names) exist
+--#8@CProjects.ValidateAddOrderLifecycleDistributionOption ValidateAddOrderLifecycleDistributionOption: how many of the users given ({0}, a list of quoted login names) exist
 SELECT count(DISTINCT LOGIN_NAME) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
---#74@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the distribution lists given ({0}, a comma list of DIST_LIST_IDs) exist
+--#74@CProjects.ValidateAddOrderLifecycleDistributionOption ValidateAddOrderLifecycleDistributionOption: how many of the distribution lists given ({0}, a comma list of DIST_LIST_IDs) exist
 SELECT count(DISTINCT DIST_LIST_ID) AS "COUNT" FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_ID IN ({0})
---#54@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the user groups given ({0}, a comma list of GROUP_CODEs) exist
+--#54@CProjects.ValidateAddOrderLifecycleDistributionOption ValidateAddOrderLifecycleDistributionOption: how many of the user groups given ({0}, a comma list of GROUP_CODEs) exist
 SELECT count(DISTINCT GROUP_CODE) AS "COUNT" FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
 --#85@CCustomProperties.GetCustomObjectTableName InheritCustomPropertyClassFromParent: the custom property classes linked to the parent of a new genealogy level, which the level takes over ({0} the level's GENO_KEY)
 SELECT L.OBJ_TYPE_ID, L.OBJ_TYPE, L.CLASS_ID, L.IS_MODIFIED FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN GENEALOGY G ON G.PARENT_GENO_KEY = L.OBJ_TYPE_ID WHERE G.GENO_KEY = {0}
@@ -778,7 +778,7 @@ UPDATE WF_RUN_STAGES SET IS_ACTIVE = 0 WHERE RUN_ID = {0} AND ROUTING_ID = {1}
 UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2}
 --#1006@CWorkflow.ProcessComplete ProcessComplete: the other stages of run {1} still in status {2} (open, parallel) take the SET list {0} (completed, with the object's revision)
 UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
---#9201@CProjects.67 ValidateManageMeetingBoard (GET_COUNT_EXISTED_MOM_BOARD): how many of the meeting boards {0} project {1} already has
+--#9201@CProjects.GetSchemaManageTimesheetActivity ValidateManageMeetingBoard (GET_COUNT_EXISTED_MOM_BOARD): how many of the meeting boards {0} project {1} already has
 SELECT COUNT(DISTINCT BOARD_CODE) AS COUNT FROM ORDER_MOM_BOARD WHERE ORDER_ID = {1} AND BOARD_CODE IN ({0})
 --#9@CRiskManagement.23 USER_TO_NOTIFY (CRiskManagement.ValidateManageRiskNotify): the users {0} (a list of ids) that exist, one row each
 SELECT USER_ID FROM USER_MSTR WHERE USER_ID IN ({0})
@@ -846,25 +846,25 @@ WITH T AS (SELECT DISTINCT ON (lower(O.TABLE_NAME)) O.OBJECT_TYPE, lower(O.TABLE
 SELECT A.OBJECT_TYPE, A.QUERY, B.QUERY AS QUERY_REV FROM Q A JOIN Q B ON B.OBJECT_TYPE = A.OBJECT_TYPE AND B.SEQ = 1 WHERE A.SEQ = 0 ORDER BY A.OBJECT_TYPE
 --#75@CCustomProperties.GetCustomObjectTableName ModifyCustomObjectView: whether the view {0} stands (VIEW_EXISTS 1 or 0)
 SELECT CASE WHEN EXISTS (SELECT 1 FROM information_schema.views WHERE table_name = lower('{0}')) THEN 1 ELSE 0 END AS VIEW_EXISTS
---#14@CProjects.38 ManageTranstype (IU_UPD_ORDER_TRANSMITTAL_TYPES): sets {0} (a SET list) on transmittal type {1} of project {2}
+--#14@CProjects.ManageTranstype ManageTranstype (IU_UPD_ORDER_TRANSMITTAL_TYPES): sets {0} (a SET list) on transmittal type {1} of project {2}
 UPDATE ORDER_TRANSMITTAL_TYPES SET {0} WHERE TRANS_TYPE_CODE = '{1}' AND ORDER_ID = {2}
---#30218@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_TYPE_MAIL_TMPL): takes mail template setting {0} off a transmittal type of the project
+--#30218@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_TYPE_MAIL_TMPL): takes mail template setting {0} off a transmittal type of the project
 DELETE FROM ORDER_TRANS_TYPE_MAIL_TMPL WHERE ORDER_TRANS_TYPE_MAIL_TMPL_ID = {0}
---#19@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANS_TYPE_XCHANGE_ORIGIN): takes Xchange origin {1} off the transmittal type of project {0} that has it
+--#19@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANS_TYPE_XCHANGE_ORIGIN): takes Xchange origin {1} off the transmittal type of project {0} that has it
 DELETE FROM ORDER_TRANS_TYPE_XCHANGE_ORIGIN WHERE ORDER_ID = {0} AND ORIGIN_ID = {1}
---#30214@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_AUTO_GEN_VALUES): takes the numbering block reserved as {0} (BLK_RESERVE_ID) off a transmittal type of the project
+--#30214@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_AUTO_GEN_VALUES): takes the numbering block reserved as {0} (BLK_RESERVE_ID) off a transmittal type of the project
 DELETE FROM ORDER_TRANS_AUTO_GEN_VALUES WHERE BLK_RESERVE_ID = {0}
---#17@CProjects.38 ManageTranstype (IU_UPD_ORDER_TRANSMITTAL_AUTO_GEN_VALUES): sets {0} (a SET list, START_SERIAL_NO) on the numbering block reserved as {1}
+--#17@CProjects.ManageTranstype ManageTranstype (IU_UPD_ORDER_TRANSMITTAL_AUTO_GEN_VALUES): sets {0} (a SET list, START_SERIAL_NO) on the numbering block reserved as {1}
 UPDATE ORDER_TRANS_AUTO_GEN_VALUES SET {0} WHERE BLK_RESERVE_ID = {1}
---#18@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANS_DISTR_OPTIONS): takes distribution option (document type {2}) off transmittal type {1} of project {0}
+--#18@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANS_DISTR_OPTIONS): takes distribution option (document type {2}) off transmittal type {1} of project {0}
 DELETE FROM ORDER_TRANS_DISTRIBUTION_OPTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}' AND DOC_TYPE = {2}
---#4@CProjects.13 ManageLineItems SET_LINE_ITEM: sets {0} (a SET list) on line item {1} of project {2}
+--#4@CProjects.ManageLineItems ManageLineItems SET_LINE_ITEM: sets {0} (a SET list) on line item {1} of project {2}
 UPDATE ORDER_LINE_ITEMS SET {0} WHERE ORD_LINE_ITEM_ID = {1} AND ORDER_ID = {2}
---#9@CProjects.13 ManageLineItems DELETE_LINE_ITEM_DOCUMENTS: the document links of line item {0}, removed before the item
+--#9@CProjects.ManageLineItems ManageLineItems DELETE_LINE_ITEM_DOCUMENTS: the document links of line item {0}, removed before the item
 DELETE FROM ORDER_LINE_ITEMS_DOCUMENTS WHERE ORD_LINE_ITEM_ID = {0}
---#30021@CProjects.13 ManageLineItems DELETE_LINE_ITEM: line item {1} of project {0}
+--#30021@CProjects.ManageLineItems ManageLineItems DELETE_LINE_ITEM: line item {1} of project {0}
 DELETE FROM ORDER_LINE_ITEMS WHERE ORDER_ID = {0} AND ORD_LINE_ITEM_ID = {1}
---#30022@CProjects.13 ManageLineItems DELETE_LINE_ITEMS_DOCUMENT: the link of line item {0} to document {1}
+--#30022@CProjects.ManageLineItems ManageLineItems DELETE_LINE_ITEMS_DOCUMENT: the link of line item {0} to document {1}
 DELETE FROM ORDER_LINE_ITEMS_DOCUMENTS WHERE ORD_LINE_ITEM_ID = {0} AND IDOC_ID = {1}
 --#3@CBillOfQuantity.GetOldData GetOldData BOQ_ITEM_DETAILS: the BOQ items BID of BOQ {1} matching the conditions {0} (" AND BID.BOQ_ITEM_ID IN( 5 )"), rate-only (IS_RATE_ONLY 1) where no quantity is stored, as ManageBOQ stores them
 SELECT BID.*, CASE WHEN BID.QTY IS NULL THEN 1 ELSE 0 END AS IS_RATE_ONLY FROM BOQ_ITEM_DTL BID WHERE BID.BOQ_ID = {1} {0}
@@ -876,11 +876,11 @@ SELECT BID.BOQ_ITEM_ID, BID.OBJECT_ID, BID.OBJECT_TYPE, BID.DESCRIPTION FROM BOQ
 SELECT BID.* FROM BOQ_ITEM_RATE_SPLITUP BID WHERE 1 = 1 {0} ORDER BY BID.RATE_TYPE_ID
 --#7@CBillOfQuantity.GetOldData GetOldData BOQ_ITEM_AREA_QTY: the area quantities of the BOQ items BID matching the conditions {0}
 SELECT BID.* FROM BOQ_ITEM_AREA_QTY BID WHERE 1 = 1 {0} ORDER BY BID.ORD_AREA_ID
---#278@CProjects.113 ValidateManageProjectIPAddress: IP address range {0} (ORDER_IP_ADDRESS_ID) of project {1}, whose type, start and end a change is checked against
+--#278@CProjects.IsValidIPAddress ValidateManageProjectIPAddress: IP address range {0} (ORDER_IP_ADDRESS_ID) of project {1}, whose type, start and end a change is checked against
 SELECT ORDER_IP_ADDRESS_ID, ORDER_ID, IP_ADDRESS_TYPE, IP_ADDRESS_START, IP_ADDRESS_END, DESCRIPTION FROM ORDER_IP_ADDRESS WHERE ORDER_IP_ADDRESS_ID = {0} AND ORDER_ID = {1}
---#2163@CProjects.114 ManageProjectIPAddress: removes IP address range {0} (ORDER_IP_ADDRESS_ID)
+--#2163@CProjects.ManageProjectIPAddress ManageProjectIPAddress: removes IP address range {0} (ORDER_IP_ADDRESS_ID)
 DELETE FROM ORDER_IP_ADDRESS WHERE ORDER_IP_ADDRESS_ID = {0}
---#1050@CProjects.114 ManageProjectIPAddress: sets {0} (a SET list) on IP address range {1} (ORDER_IP_ADDRESS_ID)
+--#1050@CProjects.ManageProjectIPAddress ManageProjectIPAddress: sets {0} (a SET list) on IP address range {1} (ORDER_IP_ADDRESS_ID)
 UPDATE ORDER_IP_ADDRESS SET {0} WHERE ORDER_IP_ADDRESS_ID = {1}
 --#58 UpdateGenoAgeingDays: sets {0} (a SET list of the ageing limits) on the ageing days of genealogy node {1} in project {2}
 UPDATE ORDER_GENO_AGEING_DAYS SET {0} WHERE GENO_KEY = {1} AND ORDER_ID = {2}
@@ -918,7 +918,7 @@ UPDATE COP_BANK_INSTRUMENT_DTL SET {0} WHERE COP_BANK_INSTRUMENT_DTL_ID = {1}
 --#3@CWorkflow.ValidateAutoSend ValidateAutoSend: whether the stage of routing {1} of run {0} routes on by itself (its team stage's AUTO_ROUTE, 0 when not set)
 SELECT A.AUTO_ROUTE FROM (SELECT isnull(T.AUTO_ROUTE, 0) AS AUTO_ROUTE FROM WF_RUN_STAGE_STATUS S JOIN WF_RUN R ON R.RUN_ID = S.RUN_ID
     JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}) A
---#11@CProjects.121 REMOVE_ORDER_RESOURCE_WITH_LOGIN_FIELD_CHECK (IsProjectResource): how many of the users {0} (quoted login names, comma separated) are resources of project {1}; the caller compares it with the count it gave
+--#11@CProjects.RemoveNonProjectResources REMOVE_ORDER_RESOURCE_WITH_LOGIN_FIELD_CHECK (IsProjectResource): how many of the users {0} (quoted login names, comma separated) are resources of project {1}; the caller compares it with the count it gave
 SELECT COUNT(DISTINCT LOGIN_NAME) AS RESOURCE_COUNT FROM ORDER_RESOURCES WHERE ORDER_ID = {1} AND LOGIN_NAME IN ({0})
 --#22@CTender.36 ProcessTenderReminderNotification: the vendors due the tender submission reminder mail (UpdateTenderSettings' "Tender submission reminder mail"): on tenders whose settings ask for it (REMINDER_MAIL_REQUIRED 1) and whose bid submission date, at the latest revision, is today or at most REMINDER_MAIL_DAYS days away, the vendors not left unselected, submitted or declined (VENDOR_STATUS 0/6/15, Tender.VendorStatus NotSelected/Submitted/Rejected) and not reminded yet (REMINDER_MAIL_STATUS, set by #1007), with the vendor's default user
 SELECT V.TENDER_ID, V.ORIGIN_ID, O.DEFAULT_USER_ID AS USER_ID FROM TENDER_VENDORS V
@@ -1033,7 +1033,7 @@ SELECT (SELECT COUNT(*) FROM TSHT_REQUEST R WHERE R.USER_ID = {2} AND R.ORDER_ID
         AND R.START_TIME < '{4}'::timestamp AND R.END_TIME > '{3}'::timestamp)
     + (SELECT COUNT(*) FROM TSHT_TIME_LOGS T JOIN USER_MSTR U ON U.LOGIN_NAME = T.LOGIN_NAME WHERE U.USER_ID = {2} AND T.ORDER_ID = {0}
         AND T.START_TIME < '{4}'::timestamp AND T.END_TIME > '{3}'::timestamp) AS CNT
---#30217@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_TYPES_ALL): transmittal type {1} comes off project {0} with its set-up (mail templates, Xchange origins, lifecycle statuses, distribution users and groups) and all its rows, the group-wise ones too; the project's lifecycle statuses and Xchange incoming type no longer name it
+--#30217@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_TYPES_ALL): transmittal type {1} comes off project {0} with its set-up (mail templates, Xchange origins, lifecycle statuses, distribution users and groups) and all its rows, the group-wise ones too; the project's lifecycle statuses and Xchange incoming type no longer name it
 DELETE FROM ORDER_TRANS_TYPE_MAIL_TMPL WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}';
 DELETE FROM ORDER_TRANS_TYPE_XCHANGE_ORIGIN WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}';
 DELETE FROM ORDER_TRANSMITTAL_TYPES_LCS WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}';
@@ -1042,25 +1042,25 @@ DELETE FROM DISTRIBUTION_LIST_ORDER_GROUP WHERE ORDER_ID = {0} AND TRANS_TYPE_CO
 UPDATE ORDER_LCS SET TRANS_TYPE_CODE = NULL WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}';
 UPDATE ORDER_MASTER SET XCHANGE_INCOMING_TRANS_TYPE_CODE = NULL WHERE ORDER_ID = {0} AND XCHANGE_INCOMING_TRANS_TYPE_CODE = '{1}';
 DELETE FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}'
---#30216@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOCS_BLKS): the numbering blocks reserved for transmittal type {1} on project {0}
+--#30216@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOCS_BLKS): the numbering blocks reserved for transmittal type {1} on project {0}
 DELETE FROM ORDER_TRANS_AUTO_GEN_VALUES WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}'
---#30215@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOCS): the documents of the transmittals of type {1} of project {0}: the log of those detached, their client details and the document rows
+--#30215@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOCS): the documents of the transmittals of type {1} of project {0}: the log of those detached, their client details and the document rows
 DELETE FROM TRANS_DOC_DET_DEL WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}');
 DELETE FROM TRANSMITTAL_DETAILS WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}');
 DELETE FROM TRANS_DOC_DET WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}')
---#4@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOC_REFERENCE): what names a transmittal of type {1} of project {0}: a document sent with it is marked as sent with the latest transmittal still holding it (none when no other does, as DetachTransmittalDocs does, DOCUMENT #1027), a review package made for it no longer names it
+--#4@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOC_REFERENCE): what names a transmittal of type {1} of project {0}: a document sent with it is marked as sent with the latest transmittal still holding it (none when no other does, as DetachTransmittalDocs does, DOCUMENT #1027), a review package made for it no longer names it
 UPDATE DOC_INFO SET TRANS_ID = (SELECT max(D.TRANS_ID) FROM TRANS_DOC_DET D WHERE D.IDOC_ID = DOC_INFO.IDOC_ID) WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}');
 UPDATE PACKAGE_HDR SET TRANS_ID = NULL WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}')
---#5@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_FILES): the files of the transmittals of type {1} of project {0}: distribution option files, attachments and acknowledgement attachments
+--#5@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_FILES): the files of the transmittals of type {1} of project {0}: distribution option files, attachments and acknowledgement attachments
 DELETE FROM TRANSMITTAL_DISTRIBUTION_OPTION_FILES WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}');
 DELETE FROM TRANSMITTAL_ATTACHMENT WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}');
 DELETE FROM TRANS_ACK_ATTACHMENT WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}')
---#28@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOC_MARKUP): no table here holds markups of a transmittal (DOC_MARKUPS are the document's, which stays); the nearest rows, the kinds of document each transmittal of type {1} of project {0} distributes, go
+--#28@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOC_MARKUP): no table here holds markups of a transmittal (DOC_MARKUPS are the document's, which stays); the nearest rows, the kinds of document each transmittal of type {1} of project {0} distributes, go
 DELETE FROM DISTRIBUTION_OPTION_TRANSMITTAL WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}')
---#29@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOC_RESERVE): no table here reserves documents for a transmittal (the type's numbering blocks go with #30216); the rows that keep each transmittal of type {1} of project {0} for Xchange origins (TRANS_ORIGIN) go
+--#29@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOC_RESERVE): no table here reserves documents for a transmittal (the type's numbering blocks go with #30216); the rows that keep each transmittal of type {1} of project {0} for Xchange origins (TRANS_ORIGIN) go
 DELETE FROM TRANS_ORIGIN WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}')
---#8@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_RELEASE_HISTORY): the log (creation, release, acknowledgement...) of the transmittals of type {1} of project {0}
+--#8@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_RELEASE_HISTORY): the log (creation, release, acknowledgement...) of the transmittals of type {1} of project {0}
 DELETE FROM TRANSMITTAL_OPERATION_LOG WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}')
---#9@CProjects.38 ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOC_SEAL): no table here holds seals; the last of the transmittal deletes takes the recipients of the transmittals of type {1} of project {0}, then the transmittals, after the rows that name them
+--#9@CProjects.ManageTranstype ManageTranstype (IU_DEL_ORDER_TRANSMITTAL_DOC_SEAL): no table here holds seals; the last of the transmittal deletes takes the recipients of the transmittals of type {1} of project {0}, then the transmittals, after the rows that name them
 DELETE FROM TRANS_TO_CC_DL_DET WHERE TRANS_ID IN (SELECT TRANS_ID FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}');
 DELETE FROM TRANSMITTAL_MST WHERE PROJECT_ID = {0} AND TRANS_TYPE_CODE = '{1}'

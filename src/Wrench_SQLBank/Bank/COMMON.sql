@@ -42,9 +42,9 @@ UPDATE DOC_INFO SET VERSION_NO = {1} - 1 WHERE IDOC_ID = {0} AND VERSION_NO = {2
 DELETE FROM DOC_INFO_VER V USING DOC_INFO D WHERE D.IDOC_ID = {0} AND V.IDOC_ID = D.IDOC_ID AND V.INT_REV_NO = D.INT_REV_NO AND V.VERSION_NO = D.VERSION_NO
 --#30064@CMail.UpdateBatchMailIdTimeSheetReject ExternalMailOperations (GET_ALL_ADMINISTRATORS): the other servers of this installation, whose mails server {0} also sweeps
 SELECT SERVER_ID FROM SERVER_MST WHERE SERVER_ID <> {0}
---#31@CProjects.37 ValidateManageTranstype: how many of the transmittal type codes {0} (a quoted comma list) the master names, as COUNT
+--#31@CProjects.ValidateManageTranstype ValidateManageTranstype: how many of the transmittal type codes {0} (a quoted comma list) the master names, as COUNT
 SELECT count(DISTINCT TRANS_CODE) AS COUNT FROM TRANSMITTAL_TYPE_MSTR WHERE TRANS_CODE IN ({0})
---#32@CProjects.37 ValidateManageTranstype: how many of the numbering templates {0} (a comma list of TEMPLATE_ID) exist, as COUNT
+--#32@CProjects.ValidateManageTranstype ValidateManageTranstype: how many of the numbering templates {0} (a comma list of TEMPLATE_ID) exist, as COUNT
 SELECT count(*) AS COUNT FROM NGEN_TEMPLATE_MASTER WHERE TEMPLATE_ID IN ({0})
 --#2@CSubmittal.4 GetSubmittalWorkspace (GetUniqueColumnValues): the custom field columns of object type {0} as one list (CHAR_LIST)
 SELECT coalesce(string_agg(DISTINCT CH.FIELD_NAME, ','), '') AS CHAR_LIST
@@ -67,7 +67,7 @@ SELECT FIELD_NAME, CHAR_NAME FROM CUSTOM_OBJECT_TYPE_CHAR_LINK WHERE OBJECT_TYPE
 --#15 InheritCustomProperties (after ReviseCustomProperties): the custom fields (FIELD_NAME) of the classes linked to object {1} of type {0} whose values are not kept on revise (INHERIT_ON_REVISE 0, set per class link by CMaster.UpdateCustomCharClassMaster/CCustomProperties.ValidateManageCustomCharClassLink and read nowhere else); the caller saves them empty, so the new revision takes their defaults; a document's as BASE #2
 SELECT DISTINCT CM.FIELD_NAME FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID AND CC.IS_OBSOLETE = 0
 JOIN CUSTOM_CHAR_MSTR CM ON CM.CHAR_ID = CC.CHAR_ID WHERE (L.OBJ_TYPE = {0} AND L.OBJ_TYPE_ID = {1} OR {0} = 0 AND L.OBJ_TYPE = 578 AND L.OBJ_TYPE_ID::text = (SELECT D.DOC_ORIGIN_TYPE FROM DOC_INFO D WHERE D.IDOC_ID = {1})) AND coalesce(CC.INHERIT_ON_REVISE, 0) = 0
---#10@CProjects.38 ManageTranstype (COMMON_DEL_OUTGOING_MAIL_ADDRESS): the outside e-mail addresses transmittal type {1} of project {0} sends to (ORDER_TRANS_DISTRIBUTION_EXT); the owning control tables {2} (ORDER_TRANSMITTAL_TYPES) and {3} (ORDER_TRANSMITTAL_DOCS) name no column here
+--#10@CProjects.ManageTranstype ManageTranstype (COMMON_DEL_OUTGOING_MAIL_ADDRESS): the outside e-mail addresses transmittal type {1} of project {0} sends to (ORDER_TRANS_DISTRIBUTION_EXT); the owning control tables {2} (ORDER_TRANSMITTAL_TYPES) and {3} (ORDER_TRANSMITTAL_DOCS) name no column here
 DELETE FROM ORDER_TRANS_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}'
---#11@CProjects.38 ManageTranstype (COMMON_DEL_OUTGOING_MAIL_ATTACH): the kinds of document transmittal type {1} of project {0} attaches to what it sends (ORDER_TRANS_DISTRIBUTION_OPTION); {2}, {3} as #10@CProjects.38
+--#11@CProjects.ManageTranstype ManageTranstype (COMMON_DEL_OUTGOING_MAIL_ATTACH): the kinds of document transmittal type {1} of project {0} attaches to what it sends (ORDER_TRANS_DISTRIBUTION_OPTION); {2}, {3} as #10@CProjects.ManageTranstype
 DELETE FROM ORDER_TRANS_DISTRIBUTION_OPTION WHERE ORDER_ID = {0} AND TRANS_TYPE_CODE = '{1}'

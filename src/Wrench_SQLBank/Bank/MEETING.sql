@@ -342,5 +342,5 @@ WITH D AS (DELETE FROM MEETING_INVITEE_DOCUMENT_TYPES WHERE MEETING_ID = {0}), E
 DELETE FROM MEETING_USERS WHERE MEETING_ID = {0}
 --#2026@CMeeting.GetMeetingDetails RemoveMeeting: removes meeting {0} with the rows of its attached files (the files themselves are deleted after, from #4)
 WITH A AS (DELETE FROM MEETING_ATTACHMENTS WHERE MEETING_ID = {0}) DELETE FROM MEETING_HEADER WHERE MEETING_ID = {0}
---#9201@CProjects.67 ValidateManageMeetingBoard (GET_COUNT_MOM_BOARD_BY_CODES): how many of the board codes {0} (quoted, comma separated) name a board (not blank); the caller refuses the add when fewer than its distinct codes do. Boards are a project's own codes (ORDER_MOM_BOARD, which this add writes; no table lists boards apart from it), so a code is not sought there: a new code would never be found
+--#9201@CProjects.GetSchemaManageTimesheetActivity ValidateManageMeetingBoard (GET_COUNT_MOM_BOARD_BY_CODES): how many of the board codes {0} (quoted, comma separated) name a board (not blank); the caller refuses the add when fewer than its distinct codes do. Boards are a project's own codes (ORDER_MOM_BOARD, which this add writes; no table lists boards apart from it), so a code is not sought there: a new code would never be found
 SELECT COUNT(DISTINCT C) AS COUNT FROM unnest(ARRAY[{0}]::varchar[]) C WHERE trim(C) <> ''

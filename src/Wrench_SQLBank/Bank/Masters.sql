@@ -262,7 +262,7 @@ DELETE FROM TSHT_APROVERS_MST WHERE APPROVER_USER_ID = {0} AND USER_ID = {1}
 SELECT * FROM (SELECT M.APPROVER_USER_ID, A.LOGIN_NAME AS APPROVER_LOGIN_NAME, A.USER_NAME AS APPROVER_NAME, M.USER_ID, U.LOGIN_NAME, U.USER_NAME
     FROM TSHT_APROVERS_MST M JOIN USER_MSTR A ON A.USER_ID = M.APPROVER_USER_ID JOIN USER_MSTR U ON U.USER_ID = M.USER_ID) TA
 WHERE TA.APPROVER_USER_ID {0} {1} {2} ORDER BY TA.APPROVER_NAME, TA.USER_NAME
---#8@CProjects.60 ValidateManageLineItems: how many of the users {0} (a comma list of quoted login names, the line items' COMPLETED_BY) exist, as COUNT
+--#8@CProjects.ValidateManageLineItems ValidateManageLineItems: how many of the users {0} (a comma list of quoted login names, the line items' COMPLETED_BY) exist, as COUNT
 SELECT count(DISTINCT LOGIN_NAME) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
 --#1@CMaster.ManagePredefinedLov ManagePredefinedLov MasterDelete_PredefinedLov_Old_Delete: the value-list rows {0} (a comma list of BLOCK_LOV_IDs) of a block
 DELETE FROM BLOCK_PREDEFINED_LOV WHERE BLOCK_LOV_ID IN ({0})

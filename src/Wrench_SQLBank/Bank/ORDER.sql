@@ -8,11 +8,11 @@ SELECT CASE WHEN {4} = 2 THEN date_trunc('week', CERT_PLAN_FINISH_DATE) ELSE dat
 UNION ALL SELECT CASE WHEN {4} = 2 THEN date_trunc('week', CERT_FORECAST_FINISH_DATE) ELSE date_trunc('month', CERT_FORECAST_FINISH_DATE) END, 0, coalesce(P.CERT_FORECAST_AMOUNT, P.CERT_PLAN_AMOUNT, 0), 0 FROM COST_COMMITMENT_PAYMENT_TERMS P WHERE coalesce(P.IS_SUMMARY, 0) = 0 AND P.OBJECT_ID IN (SELECT COMMITMENT_ID FROM COST_COMMITMENT WHERE ORDER_ID = {0}) {2}
 UNION ALL SELECT CASE WHEN {4} = 2 THEN date_trunc('week', CERT_ACTUAL_DATE) ELSE date_trunc('month', CERT_ACTUAL_DATE) END, 0, 0, coalesce(P.CERT_VOWD_AMOUNT, P.CERT_ACTUAL_AMOUNT, 0) FROM COST_COMMITMENT_PAYMENT_TERMS P WHERE coalesce(P.IS_SUMMARY, 0) = 0 AND P.OBJECT_ID IN (SELECT COMMITMENT_ID FROM COST_COMMITMENT WHERE ORDER_ID = {0}) {3}
 ) CASHFLOW_VOWD GROUP BY PERIOD_START ORDER BY PERIOD_START
---#1@CProjects.82 GET_ADDED_USER_COUNT_MULTIPLE_FOXO: how many of the users given ({0}, a list of quoted login names) exist
+--#1@CProjects.RemoveOrderLifecycleDistributionOption GET_ADDED_USER_COUNT_MULTIPLE_FOXO: how many of the users given ({0}, a list of quoted login names) exist
 SELECT count(DISTINCT LOGIN_NAME) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
---#8@CProjects.82 VALIDATE_DISTRIBUTION_LIST: how many of the distribution lists given ({0}, a comma list of DIST_LIST_IDs) exist
+--#8@CProjects.RemoveOrderLifecycleDistributionOption VALIDATE_DISTRIBUTION_LIST: how many of the distribution lists given ({0}, a comma list of DIST_LIST_IDs) exist
 SELECT count(DISTINCT DIST_LIST_ID) AS "COUNT" FROM DISTRIBUTION_LIST_MSTR WHERE DIST_LIST_ID IN ({0})
---#9@CProjects.82 VALIDATE_USER_GROUP: how many of the user groups given ({0}, a comma list of GROUP_CODEs) exist
+--#9@CProjects.RemoveOrderLifecycleDistributionOption VALIDATE_USER_GROUP: how many of the user groups given ({0}, a comma list of GROUP_CODEs) exist
 SELECT count(DISTINCT GROUP_CODE) AS "COUNT" FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
 --#2@CDocument.GetRevisionInfo GetRevisionInfo S_REV_SERIES_BY_ORDER_ID: the documents' revision series of project {0} (as DOC_REV_SERIES_ID and REV_SERIES_ID)
 SELECT * FROM (SELECT ORDER_ID, DOC_REV_SERIES_ID, DOC_REV_SERIES_ID AS REV_SERIES_ID FROM ORDER_MASTER) X WHERE ORDER_ID = {0}

@@ -8,23 +8,23 @@ SELECT ACTIVITY_ID, DISCPLINE_CODE FROM TSHT_ACTIVITY_DISCIPLINE WHERE coalesce(
 SELECT ACTIVITY_ID, ORDER_TYPE_ID FROM TSHT_ACTIVITY_ORDER_TYPE WHERE coalesce(IS_DELETED, 0) = 0 {0}
 --#216 GetActivityMasterDetails ACTIVITY_WORKFLOW: their workflow stages
 SELECT ACTIVITY_ID, WF_TEAM_ID, STAGE_ID FROM TSHT_ACTIVITY_WORKFLOW WHERE coalesce(IS_DELETED, 0) = 0 {0}
---#1@CProjects.116 ManageTimeSheetBookingCodeLink (SQL_10 BOOKINGCODEROLEDELINK): removes role {1} from code-origin link {0}
+--#1@CProjects.ManageTimeSheetBookingCodeLink ManageTimeSheetBookingCodeLink (SQL_10 BOOKINGCODEROLEDELINK): removes role {1} from code-origin link {0}
 DELETE FROM ORDER_TIMELOG_BOOKINGCODE_ROLE_DTL WHERE BOOKING_CODE_ORIGIN_ID = {0} AND GROUP_CODE = {1}
---#2@CProjects.116 ManageTimeSheetBookingCodeLink (SQL_1 TIMELOG_BOOKINGCODEORIGINBC_GETDETAIL): the links of booking codes {0} to origins {1} with their activities
+--#2@CProjects.ManageTimeSheetBookingCodeLink ManageTimeSheetBookingCodeLink (SQL_1 TIMELOG_BOOKINGCODEORIGINBC_GETDETAIL): the links of booking codes {0} to origins {1} with their activities
 SELECT O.BOOKING_CODE_ORIGIN_ID, O.BOOKING_CODE_ID, O.ORIGIN_ID, A.ACTIVITY_ID FROM ORDER_TIMELOG_BOOKINGCODE_ORIGIN O
     LEFT JOIN ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL A ON A.BOOKING_CODE_ORIGIN_ID = O.BOOKING_CODE_ORIGIN_ID
 WHERE O.BOOKING_CODE_ID IN ({0}) AND O.ORIGIN_ID IN ({1})
---#3@CProjects.116 ManageTimeSheetBookingCodeLink (SQL_4 TIMELOG_BOOKINGCODEORIGINBC): the links of booking codes {0} to origins {1} with their roles
+--#3@CProjects.ManageTimeSheetBookingCodeLink ManageTimeSheetBookingCodeLink (SQL_4 TIMELOG_BOOKINGCODEORIGINBC): the links of booking codes {0} to origins {1} with their roles
 SELECT O.BOOKING_CODE_ORIGIN_ID, O.BOOKING_CODE_ID, O.ORIGIN_ID, R.GROUP_CODE FROM ORDER_TIMELOG_BOOKINGCODE_ORIGIN O
     LEFT JOIN ORDER_TIMELOG_BOOKINGCODE_ROLE_DTL R ON R.BOOKING_CODE_ORIGIN_ID = O.BOOKING_CODE_ORIGIN_ID
 WHERE O.BOOKING_CODE_ID IN ({0}) AND O.ORIGIN_ID IN ({1})
---#4@CProjects.116 ManageTimeSheetBookingCodeLink (SQL_6 BOOKINGCODEDISCIPLINELINK_BOOKINGCODEACTIVITYLINK): removes the activities of code-origin links {0}
+--#4@CProjects.ManageTimeSheetBookingCodeLink ManageTimeSheetBookingCodeLink (SQL_6 BOOKINGCODEDISCIPLINELINK_BOOKINGCODEACTIVITYLINK): removes the activities of code-origin links {0}
 DELETE FROM ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
---#5@CProjects.116 ManageTimeSheetBookingCodeLink (SQL_7 BOOKINGCODEDISCIPLINELINK): removes the code-origin links {0}
+--#5@CProjects.ManageTimeSheetBookingCodeLink ManageTimeSheetBookingCodeLink (SQL_7 BOOKINGCODEDISCIPLINELINK): removes the code-origin links {0}
 DELETE FROM ORDER_TIMELOG_BOOKINGCODE_ORIGIN WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
---#6@CProjects.116 ManageTimeSheetBookingCodeLink (SQL_8 BOOKINGCODEDISCIPLINELINK_BOOKINGCODEROLELINK): removes the roles of code-origin links {0}
+--#6@CProjects.ManageTimeSheetBookingCodeLink ManageTimeSheetBookingCodeLink (SQL_8 BOOKINGCODEDISCIPLINELINK_BOOKINGCODEROLELINK): removes the roles of code-origin links {0}
 DELETE FROM ORDER_TIMELOG_BOOKINGCODE_ROLE_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
---#7@CProjects.116 ManageTimeSheetBookingCodeLink (SQL_9 BOOKINGCODEACTIVITYDELINK): removes activity {1} from code-origin link {0}
+--#7@CProjects.ManageTimeSheetBookingCodeLink ManageTimeSheetBookingCodeLink (SQL_9 BOOKINGCODEACTIVITYDELINK): removes activity {1} from code-origin link {0}
 DELETE FROM ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL WHERE BOOKING_CODE_ORIGIN_ID = {0} AND ACTIVITY_ID = {1}
 --#1001 updates a document's current record ({0} set statement, {1} IDOC_ID)
 UPDATE DOC_INFO SET {0} WHERE IDOC_ID = {1}

@@ -9,24 +9,24 @@ SELECT DISTINCT P.FOLDER_ID FROM PERSONAL_FOLDER_PUBLISH P INNER JOIN USERS_IN_G
 INNER JOIN SYS_CONFIG S ON upper(G.LOGIN_NAME) = upper(S.GUEST_USER_LOGIN_NAME)
 --#1@CPersonalFolder.ManageLog GetProjectFromProjectID: the descriptions of projects ({0}: 5,7,9) a personal folder is published to or withdrawn from, for its log
 SELECT ORDER_ID, ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID IN ({0})
---#4@CProjects.115 ValidateManageTimeSheetBookingCode (Select_ORDER_TIMELOG_BOOKINGCODE): the codes {1} project {0} already has, but for those being removed ({2})
+--#4@CProjects.ManageTimeSheetBookingCode ValidateManageTimeSheetBookingCode (Select_ORDER_TIMELOG_BOOKINGCODE): the codes {1} project {0} already has, but for those being removed ({2})
 SELECT BOOKING_CODE_ID, BOOKING_CODE FROM ORDER_TIMELOG_BOOKINGCODE WHERE ORDER_ID = {0} AND BOOKING_CODE IN ({1}) AND BOOKING_CODE_ID NOT IN ({2})
---#5@CProjects.115 ValidateManageTimeSheetBookingCode (Select_ORDER_TIMELOG_BOOKINGCODE_Update): the booking codes of project {0}
+--#5@CProjects.ManageTimeSheetBookingCode ValidateManageTimeSheetBookingCode (Select_ORDER_TIMELOG_BOOKINGCODE_Update): the booking codes of project {0}
 SELECT BOOKING_CODE_ID, BOOKING_CODE FROM ORDER_TIMELOG_BOOKINGCODE WHERE ORDER_ID = {0}
---#30146@CProjects.115 ValidateManageTimeSheetBookingCode (Select_ORDER_TIMELOG_BOOKINGCODE_Update, numbered 30146): as #5@CProjects.115
-#5@CProjects.115
---#6@CProjects.115 ManageTimeSheetBookingCode (Update_ORDER_TIMELOG_BOOKINGCODE): sets {0} on booking code {2} of project {1}
+--#30146@CProjects.ManageTimeSheetBookingCode ValidateManageTimeSheetBookingCode (Select_ORDER_TIMELOG_BOOKINGCODE_Update, numbered 30146): as #5@CProjects.ManageTimeSheetBookingCode
+#5@CProjects.ManageTimeSheetBookingCode
+--#6@CProjects.ManageTimeSheetBookingCode ManageTimeSheetBookingCode (Update_ORDER_TIMELOG_BOOKINGCODE): sets {0} on booking code {2} of project {1}
 UPDATE ORDER_TIMELOG_BOOKINGCODE SET {0} WHERE ORDER_ID = {1} AND BOOKING_CODE_ID = {2}
---#7@CProjects.115 ManageTimeSheetBookingCode (Update_ORDER_TIMESHEET_BOOKINGCODE): the time logs on the booking codes {0} being removed lose them
+--#7@CProjects.ManageTimeSheetBookingCode ManageTimeSheetBookingCode (Update_ORDER_TIMESHEET_BOOKINGCODE): the time logs on the booking codes {0} being removed lose them
 UPDATE TSHT_TIME_LOGS SET BOOKING_CODE_ID = NULL WHERE BOOKING_CODE_ID IN ({0})
---#8@CProjects.115 ManageTimeSheetBookingCode (Update_ORDER_TIMESHEET_BOOKINGCODE_ADDL_WORK_DETAILS): the activities and roles linked to the booking codes {0}
+--#8@CProjects.ManageTimeSheetBookingCode ManageTimeSheetBookingCode (Update_ORDER_TIMESHEET_BOOKINGCODE_ADDL_WORK_DETAILS): the activities and roles linked to the booking codes {0}
 DELETE FROM ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL WHERE BOOKING_CODE_ORIGIN_ID IN (SELECT BOOKING_CODE_ORIGIN_ID FROM ORDER_TIMELOG_BOOKINGCODE_ORIGIN WHERE BOOKING_CODE_ID IN ({0}));
 DELETE FROM ORDER_TIMELOG_BOOKINGCODE_ROLE_DTL WHERE BOOKING_CODE_ORIGIN_ID IN (SELECT BOOKING_CODE_ORIGIN_ID FROM ORDER_TIMELOG_BOOKINGCODE_ORIGIN WHERE BOOKING_CODE_ID IN ({0}))
---#9@CProjects.115 ManageTimeSheetBookingCode (Update_ORDER_TIMESHEET_BOOKINGCODE_DETAIL): removes the booking codes {1} of project {0}
+--#9@CProjects.ManageTimeSheetBookingCode ManageTimeSheetBookingCode (Update_ORDER_TIMESHEET_BOOKINGCODE_DETAIL): removes the booking codes {1} of project {0}
 DELETE FROM ORDER_TIMELOG_BOOKINGCODE WHERE ORDER_ID = {0} AND BOOKING_CODE_ID IN ({1})
---#10@CProjects.115 ManageTimeSheetBookingCode (Update_ORDER_TIMESHEET_BOOKINGCODE_MAP): the disciplines linked to the booking codes {0}
+--#10@CProjects.ManageTimeSheetBookingCode ManageTimeSheetBookingCode (Update_ORDER_TIMESHEET_BOOKINGCODE_MAP): the disciplines linked to the booking codes {0}
 DELETE FROM ORDER_TIMELOG_BOOKINGCODE_ORIGIN WHERE BOOKING_CODE_ID IN ({0})
---#12@CProjects.115 ValidateManageTimeSheetBookingCode (validchargeable): of the booking codes {0}, those time logs are booked on
+--#12@CProjects.ManageTimeSheetBookingCode ValidateManageTimeSheetBookingCode (validchargeable): of the booking codes {0}, those time logs are booked on
 SELECT B.BOOKING_CODE_ID, B.BOOKING_CODE FROM ORDER_TIMELOG_BOOKINGCODE B WHERE B.BOOKING_CODE_ID IN ({0})
     AND EXISTS (SELECT 1 FROM TSHT_TIME_LOGS T WHERE T.BOOKING_CODE_ID = B.BOOKING_CODE_ID)
 --#2 STR_ORDER_SQL_1001: changes a project (order) row ({0} the SET list, {1} ORDER_ID)
@@ -50,9 +50,9 @@ JOIN WBS_DETAILS D ON D.TASK_ID = T.TASK_ID JOIN WBS_HEADER H ON H.WBS_ID = D.WB
 SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
 --#30154@CTimeSheet.19 DM660_IsEntityPINValidationReqd: the settings of a project ({0} ORDER_ID; BLOCK_TIMESHEET_WITHOUT_RES_BOOKING is kept)
 SELECT * FROM ORDER_SETTINGS WHERE ORDER_ID = {0}
---#2112@CProjects.96 removes an actual duration a role booked on a project ({0} ORDER_GROUP_ACTUAL_ID)
+--#2112@CProjects.ManageResourceloadingBulk removes an actual duration a role booked on a project ({0} ORDER_GROUP_ACTUAL_ID)
 DELETE FROM ORDER_GROUP_ACTUAL WHERE ORDER_GROUP_ACTUAL_ID = {0}
---#1037@CProjects.96 changes an actual duration a role booked on a project ({0} SET list, {1} ORDER_GROUP_ACTUAL_ID)
+--#1037@CProjects.ManageResourceloadingBulk changes an actual duration a role booked on a project ({0} SET list, {1} ORDER_GROUP_ACTUAL_ID)
 UPDATE ORDER_GROUP_ACTUAL SET {0} WHERE ORDER_GROUP_ACTUAL_ID = {1}
 --#207 GetResourceLoadingList: the role (BOOKING_MODE 0) and resource (1) bookings of a project, each as #208 gives one ({0} ORDER_ID)
 SELECT * FROM (SELECT ORDER_GROUP_BOOKING_ID AS BOOKING_ID, 0 AS BOOKING_MODE, GROUP_ID::text AS RESOURCE_ID, ORDER_ID, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACTIVITY_ID, DISCIPLINE_CODE, BUDGETED_DURATION, FORECAST_DURATION, ACTUAL_DURATION, DISTRIBUTION, LOADING_TYPE, DISTRIBUTION_MODE, ALPHA_VALUE, BETA_VALUE, WEEK, MONTH_END, DISTRIBUTION_DATE, EARNED_PERCENTAGE, DISTRIBUTION_INTERVAL, BETA_DISTRIBUTION_TYPE FROM ORDER_GROUP_BOOKING
@@ -65,44 +65,44 @@ SELECT * FROM (SELECT ORDER_GROUP_BOOKING_ID AS BOOKING_ID, GROUP_DISTRIBUTION_I
 UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, RESOURCE_DISTRIBUTION_ID, SL_NO, DISTRIBUTION_DATE, BUDGETED_DURATION, FORECAST_DURATION FROM ORDER_RESOURCE_BOOKING_DISTRIBUTION) D WHERE D.BOOKING_ID = {0} ORDER BY D.SL_NO
 --#3@CWorkBreakdownStructure.43 TASK_DETAILS: task {0} (the callers keep WBS_ID and TASK_REVNO)
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
---#21@CProjects.24 ValidateManageServerConfiguration: how many of the servers {0} (a comma list of SERVER_IDs) project {1} already replicates to, as COUNT
+--#21@CProjects.ReleaseProject ValidateManageServerConfiguration: how many of the servers {0} (a comma list of SERVER_IDs) project {1} already replicates to, as COUNT
 SELECT COUNT(*) AS "COUNT" FROM ORDER_REPLICA_SERVER_CONFIG WHERE SERVER_ID IN ({0}) AND ORDER_ID = {1}
---#2@CProjects.84 VALIDATE_ORDER_APR_REQ_CODE: how many of the approval requirement codes given ({0}, quoted) project {1} has, as COUNT
+--#2@CProjects.ManageApprovalRequirementCode VALIDATE_ORDER_APR_REQ_CODE: how many of the approval requirement codes given ({0}, quoted) project {1} has, as COUNT
 SELECT count(DISTINCT APR_REQ_CODE) AS "COUNT" FROM ORDER_APR_REQ_CODES WHERE APR_REQ_CODE IN ({0}) AND ORDER_ID = {1}
---#30147@CProjects.84 MANAGE_ORDER_APR_REQ_CODE_DELETE: takes approval requirement code {1} from project {0}
+--#30147@CProjects.ManageApprovalRequirementCode MANAGE_ORDER_APR_REQ_CODE_DELETE: takes approval requirement code {1} from project {0}
 DELETE FROM ORDER_APR_REQ_CODES WHERE ORDER_ID = {0} AND APR_REQ_CODE = '{1}'
---#9@CProjects.31 ORDERLCS_UPD: changes lifecycle status {1} of project {2} ({0} the SET list; {1} has its quotes doubled)
+--#9@CProjects.ManageLifecycle ORDERLCS_UPD: changes lifecycle status {1} of project {2} ({0} the SET list; {1} has its quotes doubled)
 UPDATE ORDER_LCS SET {0} WHERE STATUS_CODE = '{1}' AND ORDER_ID = {2}
---#27@CProjects.80 ValidateAddOrderLifecycleDistributionOption: how many of the lifecycle status codes given ({0}, quoted) project {1} has
+--#27@CProjects.ValidateAddOrderLifecycleDistributionOption ValidateAddOrderLifecycleDistributionOption: how many of the lifecycle status codes given ({0}, quoted) project {1} has
 SELECT count(DISTINCT STATUS_CODE) AS "COUNT" FROM ORDER_LCS WHERE STATUS_CODE IN ({0}) AND ORDER_ID = {1}
---#223@CProjects.80 ValidateAddOrderLifecycleDistributionOption: the external contacts the statuses of project {0} are distributed to
+--#223@CProjects.ValidateAddOrderLifecycleDistributionOption ValidateAddOrderLifecycleDistributionOption: the external contacts the statuses of project {0} are distributed to
 SELECT * FROM ORDER_LCS_USER_DISTRIBUTION_EXT WHERE ORDER_ID = {0}
---#2@CProjects.82 GET_VALID_STATUS_BY_LIFECYCLE: how many of the lifecycle status codes given ({0}, quoted) project {1} has
+--#2@CProjects.RemoveOrderLifecycleDistributionOption GET_VALID_STATUS_BY_LIFECYCLE: how many of the lifecycle status codes given ({0}, quoted) project {1} has
 SELECT count(DISTINCT STATUS_CODE) AS "COUNT" FROM ORDER_LCS WHERE STATUS_CODE IN ({0}) AND ORDER_ID = {1}
---#30149@CProjects.82 REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS: takes user {2} off distribution list {3} of lifecycle status {1} of project {0}
+--#30149@CProjects.RemoveOrderLifecycleDistributionOption REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS: takes user {2} off distribution list {3} of lifecycle status {1} of project {0}
 DELETE FROM ORDER_LCS_USER_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND LOGIN_NAME = '{2}' AND DIST_LIST_ID = {3}
---#4@CProjects.82 REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_GROUPS: takes user group {2} off distribution list {3} of lifecycle status {1} of project {0}
+--#4@CProjects.RemoveOrderLifecycleDistributionOption REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_GROUPS: takes user group {2} off distribution list {3} of lifecycle status {1} of project {0}
 DELETE FROM ORDER_LCS_USER_GROUP_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND GROUP_CODE = {2} AND DIST_LIST_ID = {3}
---#6@CProjects.82 REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS_EXTERNAL: takes external contact {3} off distribution list {2} of lifecycle status {1} of project {0}
+--#6@CProjects.RemoveOrderLifecycleDistributionOption REMOVE_ORDER_LIFECYCLE_DISTRIBUTION_USERS_EXTERNAL: takes external contact {3} off distribution list {2} of lifecycle status {1} of project {0}
 DELETE FROM ORDER_LCS_USER_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2} AND EMAIL_ADDRESS_ID = {3}
---#7@CProjects.82 REMOVE_ORDER_MASTER_EMAIL_LIST: takes the external contacts off distribution list {2} of lifecycle status {1} of project {0}
+--#7@CProjects.RemoveOrderLifecycleDistributionOption REMOVE_ORDER_MASTER_EMAIL_LIST: takes the external contacts off distribution list {2} of lifecycle status {1} of project {0}
 DELETE FROM ORDER_LCS_USER_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2}
---#3@CProjects.82 REMOVE_ORDER_LIFECYCLE_DISTRIBUTION: takes the users and user groups off distribution list {2} of lifecycle status {1} of project {0}
+--#3@CProjects.RemoveOrderLifecycleDistributionOption REMOVE_ORDER_LIFECYCLE_DISTRIBUTION: takes the users and user groups off distribution list {2} of lifecycle status {1} of project {0}
 WITH G AS (DELETE FROM ORDER_LCS_USER_GROUP_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2})
 DELETE FROM ORDER_LCS_USER_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2}
 --#9@CTransmittal.20 GetAgeingDays: the transmittal types of project {0} with their ageing days
 SELECT TRANS_TYPE_CODE, AGING_DAYS FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0}
 --#95@CTransmittal.20 GetAgeingDays: the ageing days of lifecycle state {0} in project {1}
 SELECT AGING_DAYS FROM ORDER_LCS WHERE STATUS_CODE = '{0}' AND ORDER_ID = {1}
---#8@CProjects.31 ORDERLCS_DEL: takes lifecycle status {1} from project {0} ({1} has its quotes doubled)
+--#8@CProjects.ManageLifecycle ORDERLCS_DEL: takes lifecycle status {1} from project {0} ({1} has its quotes doubled)
 DELETE FROM ORDER_LCS WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
---#4@CProjects.31 ORDERLCSCHKLIST_DEL: the check lists of lifecycle status {1} of project {0}
+--#4@CProjects.ManageLifecycle ORDERLCSCHKLIST_DEL: the check lists of lifecycle status {1} of project {0}
 DELETE FROM ORDER_LCS_CHKLIST WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
---#30151@CProjects.31 ORDERLCSCHKLISTFAILED_CAUSE_DEL: the failure causes of the check lists of lifecycle status {1} of project {0}
+--#30151@CProjects.ManageLifecycle ORDERLCSCHKLISTFAILED_CAUSE_DEL: the failure causes of the check lists of lifecycle status {1} of project {0}
 DELETE FROM ORDER_LCS_CHKLIST_FAILED_CAUSE WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
---#6@CProjects.31 ORDERLCSCHKLIST_MVMNT_DEL: the check-list movements of lifecycle status {1} of project {0}
+--#6@CProjects.ManageLifecycle ORDERLCSCHKLIST_MVMNT_DEL: the check-list movements of lifecycle status {1} of project {0}
 DELETE FROM ORDER_LCS_CHKLIST_MVMNT WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
---#7@CProjects.31 ORDERLCSCNTRLLIST_DEL: the control lists of lifecycle status {1} of project {0}
+--#7@CProjects.ManageLifecycle ORDERLCSCNTRLLIST_DEL: the control lists of lifecycle status {1} of project {0}
 DELETE FROM ORDER_LCS_CNTRL_LIST WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
 --#2@CWorkBreakdownStructure.43 TASK_AND_CHILD_TASKS of ValidateRemoveTask: task {0} (first) and the tasks under it, at any depth (the caller reads TASK_ID, WBS_ID, TASK_NAME)
 WITH RECURSIVE T AS (SELECT D.*, 0 AS DEPTH FROM WBS_DETAILS D WHERE D.TASK_ID = {0} UNION ALL SELECT C.*, T.DEPTH + 1 FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID AND C.WBS_ID = T.WBS_ID) SELECT * FROM T ORDER BY DEPTH

@@ -20,9 +20,9 @@ DELETE FROM ORDER_RESOURCES_EXT WHERE EMAIL_ADDRESS_ID = {0}
 INSERT INTO CONFIG_ORDERS_USERS (ORDER_ID, LOGIN_NAME) VALUES ({0}, '{1}')
 --#31 UPD_ORDERRESOURCES: changes a user's resource row on an order ({0}: SET list, {1}: login name, {2}: order id)
 UPDATE ORDER_RESOURCES SET {0} WHERE LOGIN_NAME = '{1}' AND ORDER_ID = {2}
---#54@CProjects.95 whether the role (user group) exists ({0} GROUP_CODE; COUNT is read)
+--#54@CProjects.ValidateManageRoleActualDuration whether the role (user group) exists ({0} GROUP_CODE; COUNT is read)
 SELECT count(*) AS "COUNT" FROM USER_GROUP_MSTR WHERE GROUP_CODE = {0}
---#88@CProjects.95 the activity of a time booking ({0} ACTIVITY_ID; a row when it exists)
+--#88@CProjects.ValidateManageRoleActualDuration the activity of a time booking ({0} ACTIVITY_ID; a row when it exists)
 SELECT ACTIVITY_ID, ACTIVITY_DESCRIPTION FROM TSHT_ACTIVITY_MASTER WHERE ACTIVITY_ID = {0}
---#89@CProjects.95 the discipline of a time booking ({0} DISCIPLINE_CODE; a row when it exists)
+--#89@CProjects.ValidateManageRoleActualDuration the discipline of a time booking ({0} DISCIPLINE_CODE; a row when it exists)
 SELECT DISCPLINE_ID, DISCPLINE_CODE FROM DISCIPLINE_MSTR WHERE DISCPLINE_CODE = '{0}'

@@ -52,7 +52,7 @@ SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
 SELECT * FROM WBS_OBJECTS WHERE TASK_ID = {0}::int
 --#6@CWorkBreakdownStructure.37 TASK_GET_WBS_DETAILS_BY_ID: a WBS ({0} WBS_ID; STATUS is kept)
 SELECT * FROM WBS_HEADER WHERE WBS_ID = {0}::int
---#6@CWorkBreakdownStructure.79 GetTaskRuleDateCriteria (GetTaskRuleDateCriteriaDetails): the date criteria of the rules of task {0} with its rule set and calendar, as RULE_CRITERIA_DTL (the rule set's own criteria are BIZLOGIC #44@CProjects.70)
+--#6@CWorkBreakdownStructure.79 GetTaskRuleDateCriteria (GetTaskRuleDateCriteriaDetails): the date criteria of the rules of task {0} with its rule set and calendar, as RULE_CRITERIA_DTL (the rule set's own criteria are BIZLOGIC #44@CProjects.ManageRuleCriteria)
 SELECT D.TASK_ID, C.RULE_SET_ID, D.RULE_ID, R.RULE_DESCRIPTION, D.SL_NO, D.REF_TYPE, D.REF_ID, D.REF_CRITERIA_DATE_TYPE, D.CRITERIA_OPERATOR, D.DURATION, D.CONSTRAINT_OPERATOR,
 D.CONSTRAINT_REF_TYPE, D.CONSTRAINT_REF_ID, D.CONSTRAINT_REF_DATE_TYPE, C.CALENDAR_ID, C.IS_PLANNED_AS_FORECAST
 FROM WBS_RULE_DATE_CRITERIA_DTL D LEFT JOIN ORDER_RULE R ON R.RULE_ID = D.RULE_ID LEFT JOIN WBS_RULE_DATE_CRITERIA C ON C.TASK_ID = D.TASK_ID

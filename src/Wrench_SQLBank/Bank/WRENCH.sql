@@ -1,4 +1,4 @@
---#2066@CProjects.68 ManageTimesheetActivity: removes activity {0} from the time-log activities of project {1}
+--#2066@CProjects.ManageTimesheetActivity ManageTimesheetActivity: removes activity {0} from the time-log activities of project {1}
 DELETE FROM ORDER_TIMELOG_ACTIVITY WHERE ACTIVITY_ID = {0} AND ORDER_ID = {1}
 --#1 SEC_USER: the drive (Windows) access an internal user holds on an object ({0} object id, {1} object type, {2} login name, {3} permission type 2 internal)
 SELECT OBJECT_ID, OBJECT_TYPE, USER_NAME, PERMISSION_TYPE FROM WINDOWS_ACCESS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1} AND USER_NAME = '{2}' AND PERMISSION_TYPE = {3}
@@ -8,20 +8,20 @@ DELETE FROM WINDOWS_ACCESS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1} AND USER_
 SELECT OBJECT_ID, OBJECT_TYPE, USER_NAME, PERMISSION_TYPE FROM WINDOWS_ACCESS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1} AND USER_NAME = '{2}' AND PERMISSION_TYPE = {3}
 --#4 DEL_EXTERNAL: drops the drive (Windows) access of an external contact on an object (parameters as #3)
 DELETE FROM WINDOWS_ACCESS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1} AND USER_NAME = '{2}' AND PERMISSION_TYPE = {3}
---#1@CProjects.91 GetResourceBookingDetailsByRawIDFilter: a booking of a project, of a role (BOOKING_MODE 0) or a resource (1) ({0} booking id)
+--#1@CProjects.ValidateManageResourceLoading GetResourceBookingDetailsByRawIDFilter: a booking of a project, of a role (BOOKING_MODE 0) or a resource (1) ({0} booking id)
 SELECT * FROM (SELECT ORDER_GROUP_BOOKING_ID AS BOOKING_ID, 0 AS BOOKING_MODE, ORDER_ID, GROUP_ID::text AS RESOURCE_ID, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE,
 FORECAST_FINISH_DATE, ACTIVITY_ID, DISCIPLINE_CODE, BUDGETED_DURATION, FORECAST_DURATION, ACTUAL_DURATION FROM ORDER_GROUP_BOOKING
 UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, 1, ORDER_ID, LOGIN_NAME, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACTIVITY_ID,
 DISCIPLINE_CODE, BUDGETED_DURATION, FORECAST_DURATION, ACTUAL_DURATION FROM ORDER_RESOURCE_BOOKING) B WHERE B.BOOKING_ID = {0}
---#2@CProjects.91 GetOrderByIDFilter: a project ({0} ORDER_ID; TIME_BOOKING_MODE, START_DATE, END_DATE, TIME_BOOKING_LEVEL are kept)
+--#2@CProjects.ValidateManageResourceLoading GetOrderByIDFilter: a project ({0} ORDER_ID; TIME_BOOKING_MODE, START_DATE, END_DATE, TIME_BOOKING_LEVEL are kept)
 SELECT * FROM ORDER_MASTER WHERE ORDER_ID = {0}
---#3@CProjects.91 GetResourceBookingCountForFiveParamBtwnDateFilter: another booking of the project for the resource, activity and discipline overlapping the dates ({0} ORDER_ID, {1} resource, {2} ACTIVITY_ID, {3} DISCIPLINE_CODE, {4} start, {5} finish, {6} booking id left out)
+--#3@CProjects.ValidateManageResourceLoading GetResourceBookingCountForFiveParamBtwnDateFilter: another booking of the project for the resource, activity and discipline overlapping the dates ({0} ORDER_ID, {1} resource, {2} ACTIVITY_ID, {3} DISCIPLINE_CODE, {4} start, {5} finish, {6} booking id left out)
 SELECT * FROM (SELECT ORDER_GROUP_BOOKING_ID AS BOOKING_ID, ORDER_ID, GROUP_ID::text AS RESOURCE_ID, coalesce(ACTIVITY_ID, 0) AS ACTIVITY_ID, coalesce(DISCIPLINE_CODE, '') AS DISCIPLINE_CODE,
 PLAN_START_DATE, PLAN_FINISH_DATE FROM ORDER_GROUP_BOOKING UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, ORDER_ID, LOGIN_NAME, coalesce(ACTIVITY_ID, 0), coalesce(DISCIPLINE_CODE, ''),
 PLAN_START_DATE, PLAN_FINISH_DATE FROM ORDER_RESOURCE_BOOKING) B
 WHERE B.ORDER_ID = {0} AND B.RESOURCE_ID = '{1}' AND B.ACTIVITY_ID = {2} AND B.DISCIPLINE_CODE = '{3}' AND B.BOOKING_ID <> {6}
 AND B.PLAN_START_DATE <= to_timestamp('{5}', 'YYYY/MM/DD HH24:MI:SS.MS') AND B.PLAN_FINISH_DATE >= to_timestamp('{4}', 'YYYY/MM/DD HH24:MI:SS.MS')
---#4@CProjects.91 GetResourceBookingCountForFourParamExFilter: another booking of the project for the resource, activity and discipline with no dates ({0} ORDER_ID, {1} resource, {2} ACTIVITY_ID, {3} DISCIPLINE_CODE, {4} booking id left out)
+--#4@CProjects.ValidateManageResourceLoading GetResourceBookingCountForFourParamExFilter: another booking of the project for the resource, activity and discipline with no dates ({0} ORDER_ID, {1} resource, {2} ACTIVITY_ID, {3} DISCIPLINE_CODE, {4} booking id left out)
 SELECT * FROM (SELECT ORDER_GROUP_BOOKING_ID AS BOOKING_ID, ORDER_ID, GROUP_ID::text AS RESOURCE_ID, coalesce(ACTIVITY_ID, 0) AS ACTIVITY_ID, coalesce(DISCIPLINE_CODE, '') AS DISCIPLINE_CODE
 FROM ORDER_GROUP_BOOKING UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, ORDER_ID, LOGIN_NAME, coalesce(ACTIVITY_ID, 0), coalesce(DISCIPLINE_CODE, '') FROM ORDER_RESOURCE_BOOKING) B
 WHERE B.ORDER_ID = {0} AND B.RESOURCE_ID = '{1}' AND B.ACTIVITY_ID = {2} AND B.DISCIPLINE_CODE = '{3}' AND B.BOOKING_ID <> {4}

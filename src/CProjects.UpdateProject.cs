@@ -143,7 +143,7 @@ namespace PelvaNix
 
                 if (oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.ADD_USER_DISCIPLINE.ToString()) ||
                     oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.REMOVE_USER_DISCIPLINE.ToString()))
-                // It answers Undefined on each refusal, RECORD_NOT_FOUND with nothing to do and SUCCESS once done (CProjects.11).
+                // It answers Undefined on each refusal, RECORD_NOT_FOUND with nothing to do and SUCCESS once done (CProjects.ManageMeetingBoard).
                 { if (ManageuserDiscipline(oDsInput) == ReturnCode.Undefined) { bSuccess = false; } else { if (!sStatusCode.Contains(ACTION_PERFORMED.PROJECT_RESOURCE_SUCCESS.ToString())) sStatusCode.Add(ACTION_PERFORMED.PROJECT_RESOURCE_SUCCESS.ToString()); } }
 
                 #endregion User Discipline Handler
@@ -213,7 +213,7 @@ namespace PelvaNix
                     oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.UPDATE_MOM_BOARD.ToString()) ||
                     oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.REMOVE_MOM_BOARD.ToString()))
                 {
-                    // It answers Undefined on each refusal, RECORD_NOT_FOUND with nothing to do and SUCCESS once done (CProjects.11).
+                    // It answers Undefined on each refusal, RECORD_NOT_FOUND with nothing to do and SUCCESS once done (CProjects.ManageMeetingBoard).
                     if (ManageMeetingBoard(oDsInput) == ReturnCode.Undefined)
                     { bSuccess = false; }
                     else
@@ -356,7 +356,7 @@ namespace PelvaNix
                    oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP.ToString()) ||
                    oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_EXTERNAL.ToString()) ||
                    oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.INPUT_REMOVE_ORDER_TRANS_TYPE_DISTRIBUTION_EXTERNAL.ToString()))
-                // It answers NoOperationPerformed on each refusal and Success once done (CProjects.100).
+                // It answers NoOperationPerformed on each refusal and Success once done (CProjects.RemoveOrderTransTypeDistributionList).
                 { if (ManageOrderTransTypeDistributionList(oDsInput) != ReturnCode.Success) { bSuccess = false; } else { if (!sStatusCode.Contains(ACTION_PERFORMED.PROJECT_TRNS_TYPE_DIST_LIST.ToString())) sStatusCode.Add(ACTION_PERFORMED.PROJECT_TRNS_TYPE_DIST_LIST.ToString()); } }
 
                 #endregion TransmittalDistributionList
@@ -404,7 +404,7 @@ namespace PelvaNix
                 if (oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.ADD_TIMELOG_LOCK_EXCEPTIONS.ToString()) ||
                     oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.UPDATE_TIMELOG_LOCK_EXCEPTIONS.ToString()) ||
                     oDsInput.Tables.Contains(EnumerationValue.ProjectInputTables.REMOVE_TIMELOG_LOCK_EXCEPTIONS.ToString()))
-                // It answers Exception on each refusal and Success once done (CProjects.119).
+                // It answers Exception on each refusal and Success once done (CProjects.ManageTimeSheetLockExceptions).
                 { if (ManageTimeSheetLockExceptions(oDsInput) == ReturnCode.Exception) { bSuccess = false; } else { sStatusCode.Add(ACTION_PERFORMED.PROJECT_TIMELOG_LOCK_EXCEPTIONS_SUCCESS.ToString()); } }
                 #endregion
                 #region Project Rule Access Groups

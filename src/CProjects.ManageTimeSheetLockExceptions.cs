@@ -280,7 +280,7 @@ namespace PelvaNix
                 }
 
                 // This is a separate data check that runs ahead of the business rules below; it
-                // answers Failed or Passed (CProjects.120), and Failed stops validation straight away.
+                // answers Failed or Passed (CProjects.ManageRuleAccess), and Failed stops validation straight away.
                 if (ValidateDataManageTimeSheetLockExceptions(oDsInput) == CEnumerator.ReturnCode.Failed)
                 {
                     return eReturnCode;

@@ -53,7 +53,7 @@ namespace PelvaNix
                 }
 
                 // Validation is expected to record its own user message, so this branch returns
-                // without adding one. It answers -1 on each refusal and SUCCESS only when all checks pass (CProjects.5).
+                // without adding one. It answers -1 on each refusal and SUCCESS only when all checks pass (CProjects.ValidateManageProjectRFITypes).
                 if (ValidateManageProjectRFITypes(projectRFITypes) != CEnumerator.ReturnCode.SUCCESS)
                 {
                     return retVal;                 

@@ -44,7 +44,7 @@ namespace PelvaNix
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.BizLogic, 2));
                 }
 
-                // The data check answers Failure on each refusal and Success otherwise (CProjects.99).
+                // The data check answers Failure on each refusal and Success otherwise (CProjects.AddOrderTransTypeDistributionList).
                 if (ValidateDataRemoveOrderTransTypeDistributionList(oDsInput) == CEnumerator.ReturnCode.Failure)
                 {
                     return oReturnCode;
@@ -335,7 +335,7 @@ namespace PelvaNix
                 #region Add Order Trans Type, Dist List, Group, External Recepient
                 if (oDsInput.Tables.Contains("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION") || oDsInput.Tables.Contains("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_GROUP") || oDsInput.Tables.Contains("INPUT_ADD_ORDER_TRANS_TYPE_DISTRIBUTION_EXTERNAL"))
                 {
-                    // The add answers Failure on each refusal, Warning with no rows and Success once written (CProjects.99).
+                    // The add answers Failure on each refusal, Warning with no rows and Success once written (CProjects.AddOrderTransTypeDistributionList).
                     if (AddOrderTransTypeDistributionList(oDsInput) == CEnumerator.ReturnCode.Failure)
                     {
                         return oReturnCode;
