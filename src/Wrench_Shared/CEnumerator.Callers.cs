@@ -504,7 +504,7 @@ namespace Wrench_Shared
             CHAR_VALUE = 2,
             LOV_ID = 3,
         }
-        /// <summary>DatabaseColumns: the names the callers read (CRequestForInformation.14.cs).</summary>
+        /// <summary>DatabaseColumns: the names the callers read (CRequestForInformation.ReplyForwardedRFI.cs).</summary>
         public enum DatabaseColumns
         {
             LOGIN_NAME = 1,
@@ -942,7 +942,7 @@ namespace Wrench_Shared
         {
             INVALIDINPUTPARMS = 1,
         }
-        /// <summary>RFI_OPERATION: the names the callers read (CRequestForInformation.14.cs).</summary>
+        /// <summary>RFI_OPERATION: the names the callers read (CRequestForInformation.ReplyForwardedRFI.cs).</summary>
         public enum RFI_OPERATION
         {
             Modify = 1,

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CRequestForInformation.14.cs.
+    /// Names and numbers read by CRequestForInformation.ReplyForwardedRFI.cs.
     /// </summary>
     public static class RFISend
     {

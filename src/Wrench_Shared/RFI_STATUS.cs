@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Statuses of a request for information that CRequestForInformation.14.cs switches on.
+    /// Statuses of a request for information that CRequestForInformation.ReplyForwardedRFI.cs switches on.
     /// </summary>
     public enum RFI_STATUS
     {

@@ -9,7 +9,7 @@ WITH RECURSIVE T AS (SELECT G.GENO_KEY, coalesce(P.LEVEL_NUMBER, 0) + 1 AS LVL, 
                      FROM GENEALOGY G LEFT JOIN GENEALOGY P ON P.GENO_KEY = G.PARENT_GENO_KEY WHERE G.GENO_KEY = {0}
                      UNION ALL SELECT C.GENO_KEY, T.LVL + 1, T.STR || C.LEVEL_CODE FROM GENEALOGY C JOIN T ON C.PARENT_GENO_KEY = T.GENO_KEY AND C.GENO_KEY <> {0})
 UPDATE GENEALOGY SET LEVEL_NUMBER = T.LVL, GENEALOGY_STRING = T.STR FROM T WHERE GENEALOGY.GENO_KEY = T.GENO_KEY
---#1@CRequestForInformation.8 MD_GET_RFI_TYPE: the RFI types open on a project, for the type an edit changes to ({0} order id; {1} filter on RTM, ORTG (the type's user groups) and ORG (their members); {2} the language's description field)
+--#1@CRequestForInformation.ValidateEditRFI MD_GET_RFI_TYPE: the RFI types open on a project, for the type an edit changes to ({0} order id; {1} filter on RTM, ORTG (the type's user groups) and ORG (their members); {2} the language's description field)
 SELECT DISTINCT RTM.RFI_TYPE_ID, RTM.RFI_TYPE, RTM.DESCRIPTION, RTM.RFI_CATEGORY, COALESCE(RTM.IS_RFI_COORDINATOR_MANDATORY, 0) AS IS_RFI_COORDINATOR_MANDATORY
 FROM RFI_TYPE_MASTER RTM LEFT JOIN RFI_TYPE_USER_GROUPS ORTG ON ORTG.RFI_TYPE_ID = RTM.RFI_TYPE_ID
 LEFT JOIN (SELECT UG.GROUP_CODE, UM.LOGIN_NAME FROM USER_GROUP UG JOIN USER_MSTR UM ON UM.USER_ID = UG.USER_ID) ORG ON ORG.GROUP_CODE = ORTG.USER_GROUP_CODE

@@ -1,60 +1,60 @@
 --#20443 GET_RFI: a request's header ({0} RFI id)
 SELECT RH.RFI_ID, RH.INT_REV_NO, RH.ORDER_ID, RH.RFI_CATEGORY, RH.RFI_STATUS, RH.RFI_TYPE_ID, RH.RFI_COORDINATOR, RH.CREATED_BY FROM RFI_HDR RH WHERE RH.RFI_ID = {0}
---#1 a request's header as the checks of its operations read it ({0} RFI id); CanUserDoThisOperation (CRequestForInformation.6) also reads IS_CONFIDENTIAL and the creator's and coordinator's origins (USER_MSTR.ORIGIN_ID, as it reads the user's)
+--#1 a request's header as the checks of its operations read it ({0} RFI id); CanUserDoThisOperation (CRequestForInformation.ValidateManageRFIConversations) also reads IS_CONFIDENTIAL and the creator's and coordinator's origins (USER_MSTR.ORIGIN_ID, as it reads the user's)
 SELECT RH.RFI_ID, RH.INT_REV_NO, RH.ORDER_ID, RH.RFI_REF_NO, RH.RFI_SUBJECT, RH.RFI_CATEGORY, RH.RFI_STATUS, RH.RFI_TYPE_ID, RH.RFI_COORDINATOR, RH.CREATED_BY,
     RH.IS_CONFIDENTIAL, UC.ORIGIN_ID AS CREATOR_ORIGIN_ID, UR.ORIGIN_ID AS RFI_COORDINATOR_ORIGIN_ID
 FROM RFI_HDR RH LEFT JOIN USER_MSTR UC ON UC.USER_ID = RH.CREATED_BY LEFT JOIN USER_MSTR UR ON UR.USER_ID = RH.RFI_COORDINATOR WHERE RH.RFI_ID = {0}
---#6@CRequestForInformation.17 GET_RFI_DETAILS: a request with its project and type ({0} condition on RH; {1}, {2} the language's description fields; {3} the reader's user id)
+--#6@CRequestForInformation.GetRFIDetails GET_RFI_DETAILS: a request with its project and type ({0} condition on RH; {1}, {2} the language's description fields; {3} the reader's user id)
 SELECT RH.RFI_ID, RH.INT_REV_NO, RH.REVISION, RH.ORDER_ID, OM.ORDER_NO, RH.RFI_REF_NO, RH.RFI_SUBJECT, RH.RFI_STATUS, RH.RFI_CATEGORY, RH.RFI_TYPE_ID, RTM.DESCRIPTION AS RFI_TYPE_DESCRIPTION,
     RH.IS_CONFIDENTIAL, RH.PRIORITY, RH.TARGET_DATE, RH.RFI_COORDINATOR, RH.HAS_SCHEDULE_IMPACT, RH.SCHEDULE_IMPACT_DAYS, RH.TASK_ID, RH.HAS_COST_IMPACT, RH.COST_CODE_ID, RH.COST_IMPACT_AMOUNT,
     RH.CREATED_BY, UM.LOGIN_NAME AS CREATED_BY_NAME, RH.CREATED_ON, RH.LAST_EDITED_BY, RH.LAST_EDITED_ON
 FROM RFI_HDR RH JOIN ORDER_MASTER OM ON OM.ORDER_ID = RH.ORDER_ID LEFT JOIN RFI_TYPE_MASTER RTM ON RTM.RFI_TYPE_ID = RH.RFI_TYPE_ID LEFT JOIN USER_MSTR UM ON UM.USER_ID = RH.CREATED_BY
 WHERE 1 = 1 {0}
---#7@CRequestForInformation.17 GET_RFI_OBJECTS: the objects a request is raised on ({0} condition on RH)
+--#7@CRequestForInformation.GetRFIDetails GET_RFI_OBJECTS: the objects a request is raised on ({0} condition on RH)
 SELECT RO.RFI_ID, RO.INT_REV_NO, RO.OBJECT_ID, RO.OBJECT_TYPE, RO.OBJECT_REV_NO FROM RFI_OBJECTS RO JOIN RFI_HDR RH ON RH.RFI_ID = RO.RFI_ID WHERE 1 = 1 {0}
---#9@CRequestForInformation.17 GET_RFI_RECIPIENTS: the recipients of a request ({0} condition on RH)
+--#9@CRequestForInformation.GetRFIDetails GET_RFI_RECIPIENTS: the recipients of a request ({0} condition on RH)
 SELECT RR.RFI_ID, RR.USER_ID, UM.LOGIN_NAME, RR.RECIPIENT_TYPE FROM RFI_RECIPIENTS RR JOIN RFI_HDR RH ON RH.RFI_ID = RR.RFI_ID LEFT JOIN USER_MSTR UM ON UM.USER_ID = RR.USER_ID WHERE 1 = 1 {0}
---#10@CRequestForInformation.17 GET_RFI_REFFERENCES: the references of a request ({0} condition on RH)
+--#10@CRequestForInformation.GetRFIDetails GET_RFI_REFFERENCES: the references of a request ({0} condition on RH)
 SELECT RF.RFI_ID, RF.OBJECT_ID, RF.OBJECT_TYPE, RF.OBJECT_REV_NO FROM RFI_REFFERENCES RF JOIN RFI_HDR RH ON RH.RFI_ID = RF.RFI_ID WHERE 1 = 1 {0}
---#3@CRequestForInformation.17 GET_RFI_CONVERSATIONS: the conversations of a request ({0} condition on RH and RFIC)
+--#3@CRequestForInformation.GetRFIDetails GET_RFI_CONVERSATIONS: the conversations of a request ({0} condition on RH and RFIC)
 SELECT RFIC.RFI_CONVERSATION_ID, RFIC.RFI_ID, RFIC.INT_REV_NO, RFIC.PARENT_RFI_CONVERSATION_ID, RFIC.CONVERSATION_TYPE, RFIC.CONVERSATION_TEXT, RFIC.SEND_BY, RFIC.SEND_ON,
     RFIC.CREATED_BY, UM.LOGIN_NAME AS CREATED_BY_NAME, RFIC.CREATED_ON
 FROM RFI_CONVERSATIONS RFIC JOIN RFI_HDR RH ON RH.RFI_ID = RFIC.RFI_ID LEFT JOIN USER_MSTR UM ON UM.USER_ID = RFIC.CREATED_BY WHERE 1 = 1 {0} ORDER BY RFIC.RFI_CONVERSATION_ID
---#2@CRequestForInformation.17 GET_RFI_CONVERSATION_ATTACHMENTS: the attachments of a request's conversations ({0} condition on RH and RFIC)
+--#2@CRequestForInformation.GetRFIDetails GET_RFI_CONVERSATION_ATTACHMENTS: the attachments of a request's conversations ({0} condition on RH and RFIC)
 SELECT RCA.RFI_CONVERSATION_ID, RCA.OBJECT_ID, RCA.OBJECT_TYPE, RCA.FILE_ID, RCA.IDOC_ID, RCA.FILE_NAME, RCA.FILE_URL, RCA.ATTACHMENT_DESCRIPTION, RCA.ATTACHED_BY, RCA.ATTACHED_ON
 FROM RFI_CONVERSATION_ATTACHMENTS RCA JOIN RFI_CONVERSATIONS RFIC ON RFIC.RFI_CONVERSATION_ID = RCA.RFI_CONVERSATION_ID JOIN RFI_HDR RH ON RH.RFI_ID = RFIC.RFI_ID WHERE 1 = 1 {0}
---#8@CRequestForInformation.17 GET_RFI_RECIPIENT_DETAILS: the recipients of a request's forwards ({0} condition on RH and RFIC)
+--#8@CRequestForInformation.GetRFIDetails GET_RFI_RECIPIENT_DETAILS: the recipients of a request's forwards ({0} condition on RH and RFIC)
 SELECT RCR.RFI_CONVERSATION_ID, RCR.USER_ID, UM.LOGIN_NAME, RCR.RECIPIENT_TYPE
 FROM RFI_CONVERSATION_RECIPIENTS RCR JOIN RFI_CONVERSATIONS RFIC ON RFIC.RFI_CONVERSATION_ID = RCR.RFI_CONVERSATION_ID JOIN RFI_HDR RH ON RH.RFI_ID = RFIC.RFI_ID
 LEFT JOIN USER_MSTR UM ON UM.USER_ID = RCR.USER_ID WHERE 1 = 1 {0}
---#1@CRequestForInformation.8 GetRfiDetailsForValidation: a request with its type's settings and its creator's origin ({0} RFI id; {1} the language's description field of the type; {2} unused)
+--#1@CRequestForInformation.ValidateEditRFI GetRfiDetailsForValidation: a request with its type's settings and its creator's origin ({0} RFI id; {1} the language's description field of the type; {2} unused)
 SELECT RH.RFI_ID, RH.ORDER_ID, RH.RFI_STATUS, CAST(RH.RFI_STATUS AS varchar(20)) AS RFI_STATUS_DESC, RH.IS_CONFIDENTIAL, RH.RFI_COORDINATOR, RH.RFI_TYPE_ID, RTM.DESCRIPTION AS RFI_TYPE_DESCRIPTION,
     RH.RFI_CATEGORY, RTM.IS_RFI_COORDINATOR_MANDATORY, RH.CREATED_BY, RH.CREATED_ON, O.ORIGIN_NAME AS CREATOR_ORIGIN_NAME
 FROM RFI_HDR RH LEFT JOIN RFI_TYPE_MASTER RTM ON RTM.RFI_TYPE_ID = RH.RFI_TYPE_ID LEFT JOIN USER_MSTR UM ON UM.USER_ID = RH.CREATED_BY LEFT JOIN ORIGIN O ON O.ORIGIN_ID = UM.ORIGIN_ID
 WHERE RH.RFI_ID = {0}
---#3@CRequestForInformation.8 SelectRFIObjectFromMap: the objects a request is raised on ({0} condition on RH)
+--#3@CRequestForInformation.ValidateEditRFI SelectRFIObjectFromMap: the objects a request is raised on ({0} condition on RH)
 SELECT RO.RFI_ID, RO.OBJECT_ID, RO.OBJECT_TYPE FROM RFI_OBJECTS RO JOIN RFI_HDR RH ON RH.RFI_ID = RO.RFI_ID WHERE 1 = 1 {0}
 --#1001 an RFI's header takes the SET list (EditRFI, UpdateRFIResponse; {0} the SET list, {1} RFI id)
 UPDATE RFI_HDR SET {0} WHERE RFI_ID = {1}
---#101@CRequestForInformation.13 VALIDATE_Rfi: the project and status of a request ({0} RFI id)
+--#101@CRequestForInformation.ForwardRFI VALIDATE_Rfi: the project and status of a request ({0} RFI id)
 SELECT RH.RFI_ID, RH.ORDER_ID, RH.RFI_STATUS FROM RFI_HDR RH WHERE RH.RFI_ID = {0}
---#4@CRequestForInformation.3 DeleteRFIObjects: one object of a request ({0} RFI id, {1} object id, {2} object type)
+--#4@CRequestForInformation.ManageRFI DeleteRFIObjects: one object of a request ({0} RFI id, {1} object id, {2} object type)
 DELETE FROM RFI_OBJECTS WHERE RFI_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
---#5@CRequestForInformation.3 DeleteRFIRecipients: one recipient of a request ({0} RFI id, {1} user id, {2} recipient type)
+--#5@CRequestForInformation.ManageRFI DeleteRFIRecipients: one recipient of a request ({0} RFI id, {1} user id, {2} recipient type)
 DELETE FROM RFI_RECIPIENTS WHERE RFI_ID = {0} AND USER_ID = {1} AND RECIPIENT_TYPE = {2}
---#6@CRequestForInformation.3 DeleteRFIReferences: one reference of a request ({0} RFI id, {1} object id, {2} object type)
+--#6@CRequestForInformation.ManageRFI DeleteRFIReferences: one reference of a request ({0} RFI id, {1} object id, {2} object type)
 DELETE FROM RFI_REFFERENCES WHERE RFI_ID = {0} AND OBJECT_ID = {1} AND OBJECT_TYPE = {2}
---#102@CRequestForInformation.13 UPDATE_RFI: a request's header takes the SET list ({0} the SET list, {1} RFI id)
+--#102@CRequestForInformation.ForwardRFI UPDATE_RFI: a request's header takes the SET list ({0} the SET list, {1} RFI id)
 UPDATE RFI_HDR SET {0} WHERE RFI_ID = {1}
---#7@CRequestForInformation.11 a conversation of requests, to check the response an answer changes ({0} condition on the conversation's columns)
+--#7@CRequestForInformation.UpdateRFIResponse a conversation of requests, to check the response an answer changes ({0} condition on the conversation's columns)
 SELECT RFI_CONVERSATION_ID, RFI_ID, INT_REV_NO, PARENT_RFI_CONVERSATION_ID, CONVERSATION_TYPE, CONVERSATION_TEXT, SEND_BY, SEND_ON, CREATED_BY FROM RFI_CONVERSATIONS WHERE 1 = 1 {0}
---#111@CRequestForInformation.16 RFI_LIST_SEL (GetRFIList RFI_LIST): the RFIs with their project, type and creator ({1} the conditions on RH, RFI_HDR: ORDER_ID, SHOW_ONLY_MY_RFIS, RFI_CREATED_BY_ME, RFI_ASSIGNED_TO_ME; {4} the filter " AND ( ... )" on the list's columns; {0} the user and {2}, {3} the language's DESCRIPTION and OBJECT_TYPE_DESC fields, which RFI_TYPE_MASTER does not keep per language, are unused). The caller orders or pages it by RFI_ID (or SORT_BY_PROPERTIES) and counts it (#112, #113).
+--#111@CRequestForInformation.GetRFIList RFI_LIST_SEL (GetRFIList RFI_LIST): the RFIs with their project, type and creator ({1} the conditions on RH, RFI_HDR: ORDER_ID, SHOW_ONLY_MY_RFIS, RFI_CREATED_BY_ME, RFI_ASSIGNED_TO_ME; {4} the filter " AND ( ... )" on the list's columns; {0} the user and {2}, {3} the language's DESCRIPTION and OBJECT_TYPE_DESC fields, which RFI_TYPE_MASTER does not keep per language, are unused). The caller orders or pages it by RFI_ID (or SORT_BY_PROPERTIES) and counts it (#112, #113).
 SELECT * FROM (SELECT RH.RFI_ID, RH.INT_REV_NO, RH.REVISION, RH.ORDER_ID, OM.ORDER_NO, RH.RFI_REF_NO, RH.RFI_SUBJECT, RH.RFI_STATUS, RH.RFI_CATEGORY, RH.RFI_TYPE_ID, RTM.DESCRIPTION AS RFI_TYPE_DESCRIPTION,
     RH.IS_CONFIDENTIAL, RH.PRIORITY, RH.TARGET_DATE, RH.RFI_COORDINATOR, RH.CREATED_BY, UM.LOGIN_NAME AS CREATED_BY_NAME, RH.CREATED_ON, RH.LAST_EDITED_BY, RH.LAST_EDITED_ON
     FROM RFI_HDR RH JOIN ORDER_MASTER OM ON OM.ORDER_ID = RH.ORDER_ID LEFT JOIN RFI_TYPE_MASTER RTM ON RTM.RFI_TYPE_ID = RH.RFI_TYPE_ID LEFT JOIN USER_MSTR UM ON UM.USER_ID = RH.CREATED_BY
     WHERE 1 = 1 {1}) RFI_LIST
 WHERE 1 = 1 {4}
---#112@CRequestForInformation.16 RFI_STATUS_COUNT_SEL (GetRFIList RFI_STATUS_COUNT): per status, how many RFIs the list query {0} (#111 with its conditions, its quotes masked) gives
+--#112@CRequestForInformation.GetRFIList RFI_STATUS_COUNT_SEL (GetRFIList RFI_STATUS_COUNT): per status, how many RFIs the list query {0} (#111 with its conditions, its quotes masked) gives
 SELECT RFI_STATUS, COUNT(*) AS STATUS_COUNT FROM ({0}) RFI_LIST_STATUS GROUP BY RFI_STATUS ORDER BY RFI_STATUS
---#113@CRequestForInformation.16 RFI_SUMMARY_COUNT_SEL (GetRFIList RFI_TOTAL_COUNT): how many RFIs the list query {0} (#111 with its conditions, its quotes masked) gives before paging
+--#113@CRequestForInformation.GetRFIList RFI_SUMMARY_COUNT_SEL (GetRFIList RFI_TOTAL_COUNT): how many RFIs the list query {0} (#111 with its conditions, its quotes masked) gives before paging
 SELECT COUNT(*) AS TOTAL_COUNT FROM ({0}) RFI_LIST_TOTAL
