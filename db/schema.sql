@@ -3697,12 +3697,12 @@ CREATE TABLE IF NOT EXISTS TENDER_BID_VENDOR_COMM (BID_ID integer NOT NULL);
 -- DraftTender of a reverse auction reads the scheduler's interval (minutes; none set: 60 seconds) for its bid-start notice.
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp;
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS SCHEDULER_INTERVAL integer;
--- Job 48 CloseRisk (CRiskManagement.16): who closed a risk and when
+-- Job 48 CloseRisk (CRiskManagement.CloseRisk): who closed a risk and when
 ALTER TABLE RISK_REGISTER_DTL ADD COLUMN IF NOT EXISTS CLOSED_BY integer, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
--- Job 48 CloseRiskAction (CRiskManagement.24): who closed a risk action and when; what an actionee did and when
+-- Job 48 CloseRiskAction (CRiskManagement.CloseRiskAction): who closed a risk action and when; what an actionee did and when
 ALTER TABLE RISK_ACTION ADD COLUMN IF NOT EXISTS CLOSED_BY integer, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
 ALTER TABLE RISK_ACTIONEE ADD COLUMN IF NOT EXISTS ACTION_TAKEN varchar(4000), ADD COLUMN IF NOT EXISTS ACTION_TAKEN_ON timestamp;
--- Job 48 ManageRiskRegisterResponseDetails (CRiskManagement.26): who wrote and last edited a risk response
+-- Job 48 ManageRiskRegisterResponseDetails (CRiskManagement.ManageRiskRegisterResponseDetails): who wrote and last edited a risk response
 ALTER TABLE RISK_REGISTER_RESPONSE_DTL ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer;
 -- The reschedule and calendar state of a task that UpdateCriticalPath reads (job 26)
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS RESUME_DATE timestamp, ADD COLUMN IF NOT EXISTS RESCHEDULE_START_DATE timestamp,
@@ -3997,7 +3997,7 @@ CREATE TABLE IF NOT EXISTS TEMPLATE_HTML_LINK (TEMPLATE_ID integer NOT NULL, FIL
 CREATE TABLE IF NOT EXISTS WRENCH_DRIVE_AFFECTIVITY (WS_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer, SERVER_ID integer, LOGIN_ID integer, OPERATION_ID integer,
     MODIFIED_DATE timestamp);
 CREATE TABLE IF NOT EXISTS WRENCH_DRIVE_AFFECTIVITY_STATUS (WS_ID integer NOT NULL, SERVER_ID integer, STATUS integer, ATTEMPTS integer, REMARKS varchar(4000));
--- Risk sources a risk may name (RISK_REGISTER_DTL.RISK_SOURCE_ID): CreateRisk/UpdateRisk check the id (CRiskManagement.9/.11), the risk log names its code (CUtility.57)
+-- Risk sources a risk may name (RISK_REGISTER_DTL.RISK_SOURCE_ID): CreateRisk/UpdateRisk check the id (CRiskManagement.ValidateCreateRisk/.ValidateUpdateRisk), the risk log names its code (CUtility.57)
 CREATE TABLE IF NOT EXISTS RISK_SOURCE_MASTER (RISK_SOURCE_ID integer PRIMARY KEY, RISK_SOURCE_CODE varchar(100));
 -- Files put on a bid (ManageBidAttachments, CTender.43, from CreateBid/UpdateBid); ids from the tender counter NEXT_BID_ATTACHMENT_ID
 CREATE TABLE IF NOT EXISTS TENDER_BID_ATTACHMENTS (BID_ATTACHMENT_ID integer PRIMARY KEY, FILE_ID integer, BID_ID integer, DESCRIPTION varchar(4000));

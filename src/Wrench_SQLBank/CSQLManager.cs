@@ -385,7 +385,7 @@ namespace Wrench_SQLBank
                         DateTime.TryParse(sValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue) ||
                         DateTime.TryParseExact(sValue, masCompactDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue))
                     {
-                        // and a date column with DateTime.MinValue (CRiskManagement.4's reopen, CTender.20).
+                        // and a date column with DateTime.MinValue (CRiskManagement.ReopenRiskRegister's reopen, CTender.20).
                         if (dtValue == DateTime.MinValue)
                         {
                             return "NULL";

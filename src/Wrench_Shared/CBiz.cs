@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CRiskManagement.14.cs.
+    /// Names and numbers read by CRiskManagement.GetDeletedRiskList.cs.
     /// </summary>
     public static class CBiz
     {

@@ -710,7 +710,7 @@ namespace Wrench_Shared
         {
             High = 1,
         }
-        /// <summary>OperationCode: the names the callers read (CRiskManagement.14.cs).</summary>
+        /// <summary>OperationCode: the names the callers read (CRiskManagement.GetDeletedRiskList.cs).</summary>
         public enum OperationCode
         {
             eUITabRiskAdded = 1,

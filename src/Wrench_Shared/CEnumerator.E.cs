@@ -671,7 +671,7 @@ namespace Wrench_Shared
         public enum ExtMailType
         {
             Approve_TRQ = 2,
-            INTERNAL = (int)Mail.ExternalMailType.INTERNAL, // CRiskManagement.24 sets EXT_MAIL_TYPE under this name; MailOperations reads it as Mail.ExternalMailType
+            INTERNAL = (int)Mail.ExternalMailType.INTERNAL, // CRiskManagement.CloseRiskAction sets EXT_MAIL_TYPE under this name; MailOperations reads it as Mail.ExternalMailType
             mSingleMail = 4,
         }
 

@@ -934,7 +934,7 @@ namespace Wrench_Shared
                 SendBulkCalendarInvite = 79,
                 SendEcsMailRequest = 80,
                 SendingMail = 81,
-                SendMail = INTERNAL_MAIL, // the framers (CMail.NotifySnag/.NotifyDelegateRequest/.SendMailUsingSMTP, CWorkflow.IsWFDocumentFileUploaded) fill its schema as the internal mail's, and CDelegation, CRiskManagement.19, CTimeSheet.26, CChangeManagement.AcceptRequest hand the framed mails on under it (CDefectManagement.NotifySnag's send of saved snag mails names SendMailAsMailBeeEmail, as .52's of issue mails)
+                SendMail = INTERNAL_MAIL, // the framers (CMail.NotifySnag/.NotifyDelegateRequest/.SendMailUsingSMTP, CWorkflow.IsWFDocumentFileUploaded) fill its schema as the internal mail's, and CDelegation, CRiskManagement.UpdateRiskAction, CTimeSheet.26, CChangeManagement.AcceptRequest hand the framed mails on under it (CDefectManagement.NotifySnag's send of saved snag mails names SendMailAsMailBeeEmail, as .52's of issue mails)
                 SendMailAsMailBeeEmail = EXTERNAL_MAIL, // CDefectManagement.NotifyIssue sends the saved mails by MAIL_ID, SEND_RECEIVE and EXT_MAIL_TYPE, the external-mail schema
                 SendMailAsMailBeeObject = INTERNAL_MAIL, // CDefectManagement.NotifyIssue saves the mails CMail.NotifyIssue framed in the SingleMail schema under this name
                 SendMailRequest = 86,

@@ -441,7 +441,7 @@ namespace Wrench_Shared
             /// <summary>_RiskActionProcessSteps values as the callers name them; spellings of one name are aliases.</summary>
             public enum _RiskActionProcessSteps
             {
-                // 1 is _RiskProcessSteps.AccessRiskActionFailed, which CRiskManagement.20 also asks of RiskManagement: this one takes a number of its own.
+                // 1 is _RiskProcessSteps.AccessRiskActionFailed, which CRiskManagement.ValidateUpdateRiskAction also asks of RiskManagement: this one takes a number of its own.
                 ActionDueDatecannotbelessthanActionStarDate = 12,
                 ActionDueDatecannotexceedOverAllGraceDate = 2,
                 ActioneeNotallowedtoupdateactiondue = 3,

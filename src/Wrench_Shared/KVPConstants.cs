@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CRiskManagement.7.cs.
+    /// Names and numbers read by CRiskManagement.ValidateManageRiskConsequenseAnalysis.cs.
     /// </summary>
     public static class KVPConstants
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CRiskManagement.12.cs.
+    /// Names and numbers read by CRiskManagement.UpdateRisk.cs.
     /// </summary>
     public enum UserActions
     {

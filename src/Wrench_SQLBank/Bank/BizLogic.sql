@@ -780,7 +780,7 @@ UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2}
 UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
 --#9201@CProjects.GetSchemaManageTimesheetActivity ValidateManageMeetingBoard (GET_COUNT_EXISTED_MOM_BOARD): how many of the meeting boards {0} project {1} already has
 SELECT COUNT(DISTINCT BOARD_CODE) AS COUNT FROM ORDER_MOM_BOARD WHERE ORDER_ID = {1} AND BOARD_CODE IN ({0})
---#9@CRiskManagement.23 USER_TO_NOTIFY (CRiskManagement.ValidateManageRiskNotify): the users {0} (a list of ids) that exist, one row each
+--#9@CRiskManagement.ManageRiskNotify USER_TO_NOTIFY (CRiskManagement.ValidateManageRiskNotify): the users {0} (a list of ids) that exist, one row each
 SELECT USER_ID FROM USER_MSTR WHERE USER_ID IN ({0})
 --#4@CWorkBreakdownStructure.104 IS_SUMMARIZE_TASK (CheckIgnoreChildSummaryWeightage): how many summary tasks above task {0} ignore their children's weightage, as CNT
 WITH RECURSIVE P AS (SELECT D.PARENT_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {0}::int UNION ALL SELECT C.PARENT_ID FROM WBS_DETAILS C JOIN P ON C.TASK_ID = P.PARENT_ID) SELECT COUNT(*) AS CNT FROM WBS_DETAILS D JOIN P ON D.TASK_ID = P.PARENT_ID WHERE D.IGNORE_CHILD_SUMMARY_WEIGHTAGE = 1
