@@ -3638,7 +3638,7 @@ CREATE TABLE IF NOT EXISTS ORDER_LCS_CHKLIST_MVMNT (ORDER_ID integer NOT NULL, S
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CNTRL_LIST (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
 -- Job 34 SearchDocument: whether a user with project security sees documents outside projects (COMMON #30063@CDocument.BulkCopyFile)
 ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS SHOW_PROJ_INDEPENDENT_DOCS integer NOT NULL DEFAULT 0;
--- Job 34 LogSearch: the criteria of a log search of each searchable object (WRENCH_WEBUI #17@CSearch.7)
+-- Job 34 LogSearch: the criteria of a log search of each searchable object (WRENCH_WEBUI #17@CSearch.GetSearchCriteria)
 CREATE TABLE IF NOT EXISTS LOG_SEARCH_CRITERIA (LOG_SEARCH_CRITERIA_ID integer PRIMARY KEY, SEARCHABLE_OBJECT integer NOT NULL, SL_NO integer,
     CRITERIA_FIELD_NAME varchar(100), CRITERIA_NAME varchar(200), CRITERIA_DATA_TYPE integer, CRITERIA_FIELD_SIZE integer);
 -- Job 24 ReviseTask (CWorkBreakdownStructure.25, PRSchedule #3002-#3029): a task and its details as they stood before each revision

@@ -306,10 +306,10 @@ INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, 
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (44, 'Document alteration', 1) ON CONFLICT DO NOTHING;
 -- the items a user may delegate (CEnumerator.Delegation.DelegationItems): 1 every item, else the work of one kind
 INSERT INTO DELEGATION_ITEMS (DELEGATION_ITEM_ID, DELEGATION_ITEM_DESC) VALUES (1, 'All items'), (2, 'Workflow'), (3, 'Timesheet approval') ON CONFLICT DO NOTHING;
--- Job 34 SearchDocument: a document search by folder (GENEALOGY_STRING, a text criterion); a document is searchable object and object type 0 (SearchableObject.DOCUMENT = Objects.DOCUMENT, as CSearch.7 casts one to the other)
+-- Job 34 SearchDocument: a document search by folder (GENEALOGY_STRING, a text criterion); a document is searchable object and object type 0 (SearchableObject.DOCUMENT = Objects.DOCUMENT, as CSearch.GetSearchCriteria casts one to the other)
 INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME, CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE)
 VALUES (3, 0, 0, 0, 3, 'GENEALOGY_STRING', 'Folder', 1, 400) ON CONFLICT DO NOTHING;
--- Job 34: a document search by its group (GROUP_CODE, GROUP_DESC: the project system the document is set to, SEARCH #9/#10@CSearch.2), text criteria of PART_GROUP_MSTR's sizes
+-- Job 34: a document search by its group (GROUP_CODE, GROUP_DESC: the project system the document is set to, SEARCH #9/#10@CSearch.Search), text criteria of PART_GROUP_MSTR's sizes
 INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME, CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE)
 VALUES (4, 0, 0, 0, 4, 'GROUP_CODE', 'System code', 1, 100), (5, 0, 0, 0, 5, 'GROUP_DESC', 'System description', 1, 400) ON CONFLICT DO NOTHING;
 -- Job 34 LogSearch: the user-management log (searchable object 661 = Objects.USER_MGMT) is searched by login name and user group

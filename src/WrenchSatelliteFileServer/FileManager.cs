@@ -1,5 +1,5 @@
 // Client proxy of the product's own satellite file server (FileManager.asmx), a host that is not rebuilt here.
-// Our own code, a wsdl-style SOAP client written from its call sites (CDocument.*, CMail.FetchMails, CSearch.6, ...).
+// Our own code, a wsdl-style SOAP client written from its call sites (CDocument.*, CMail.FetchMails, CSearch.MakeQueryCreation, ...).
 using System.Configuration;
 using System.Web.Services;
 using System.Web.Services.Description;

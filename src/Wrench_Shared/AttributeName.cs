@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CSearch.6.cs.
+    /// Names and numbers read by CSearch.MakeQueryCreation.cs.
     /// </summary>
     public static class AttributeName
     {

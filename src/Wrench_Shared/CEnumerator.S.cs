@@ -200,7 +200,7 @@ namespace Wrench_Shared
                 SGUI_110 = 110,
                 SGUI_111 = 111,
             }
-            /// <summary>SearchableObject values as the callers name them; spellings of one name are aliases. CSearch.7 casts a searchable object
+            /// <summary>SearchableObject values as the callers name them; spellings of one name are aliases. CSearch.GetSearchCriteria casts a searchable object
             /// straight to Objects, so each object Objects also names takes its Objects number (a document 0, NONE -1).</summary>
             public enum SearchableObject
             {

@@ -182,7 +182,7 @@ namespace Wrench_Shared
                 MultipleDoers = 3,
             }
             /// <summary>Recipients values as the callers name them; spellings of one name are aliases. TRANS_TO_CC_DL_DET.TO_CC_DL as
-            /// the transmittal search reads it (CSearch.9: 0 a To recipient, 1 a CC one; WrenchXchange reads 0 as a user too).</summary>
+            /// the transmittal search reads it (CSearch.MakeFilterConditionLov: 0 a To recipient, 1 a CC one; WrenchXchange reads 0 as a user too).</summary>
             public enum Recipients
             {
                 CC = 1,

@@ -7,7 +7,7 @@
 // MailKit (CMailImport), their files into the library's temporary folder, where the caller reads them. Operations
 // answer 1 on success and -1 with their messages on failure, as the callers read.
 // Our own code, written from the callers (CDocument.ProcessReplicationRequests, .CommentConsolidation, .CheckOrCopyFile, .ManageWrenchDriveDocument, .CopyFromVault, .CopyToVault, .CollectPersonalFolderDetails, .ValidateGetRevisionInfo, .ExtractPdfComment, CDocumentV, CDocument_0,
-// CMail.FetchMails, CSearch.6, PelvaNix.Document.ExtractComment).
+// CMail.FetchMails, CSearch.MakeQueryCreation, PelvaNix.Document.ExtractComment).
 using System;
 using System.Collections.Generic;
 using System.Data;

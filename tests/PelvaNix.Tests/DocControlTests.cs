@@ -976,7 +976,7 @@ namespace PelvaNix.Tests
             Assert.True(oSearch.Search(oContent, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "", CEnumerator.Search.SearchResultMode.Results,
                 CEnumerator.Search.SearchType.Direct) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { iSecond.ToString(), oHolder.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString() }, oResults.Tables["SEARCH_RESULT"].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()));
-            // By group (GROUP_CODE, GROUP_DESC: SEARCH #9/#10@CSearch.2), the project system (ManageSystem) AddDocument sets as SYSTEM_ID: its document, not another group's.
+            // By group (GROUP_CODE, GROUP_DESC: SEARCH #9/#10@CSearch.Search), the project system (ManageSystem) AddDocument sets as SYSTEM_ID: its document, not another group's.
             Query("INSERT INTO PART_GROUP_MSTR (GROUP_ID, GROUP_CODE, GROUP_DESC) VALUES (60400, 'G60400', 'Group 60400'), (60401, 'G60401', 'Group 60401') ON CONFLICT DO NOTHING RETURNING GROUP_ID");
             CProjects oProjects = new CProjects(ref oBaton);
             DataSet oSystems = ProjectTests.ProjectInput(oProjects.GetSchemaManageSystem(), iOrderId);
@@ -1009,7 +1009,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSearch.Search(oInput, CEnumerator.Search.SearchableObject.DOCUMENT, ref oResults, "",
                 CEnumerator.Search.SearchResultMode.Results, CEnumerator.Search.SearchType.Direct));
             Assert.Contains("The operator given for the search criterion Document No is not valid.", Messages(oBaton));
-            // A request without all its input tables is refused (DAO 36 in COMMON 1@CSearch.3, which had no text, nor room for it).
+            // A request without all its input tables is refused (DAO 36 in COMMON 1@CSearch.GetSchemaSearch, which had no text, nor room for it).
             DataSet oShort = new DataSet();
             oShort.Tables.Add(oInput.Tables["INPUT_MAIN"].Copy());
             oBaton.Messages.Clear();
@@ -1148,7 +1148,7 @@ namespace PelvaNix.Tests
             oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "NO_SUCH_FIELD", "X", DBNull.Value, DBNull.Value);
             Assert.NotEqual(ReturnCode.Success, oSearch.LogSearch(oInput, CEnumerator.Search.SearchableObject.USER_MANAGEMENT, ref oResults));
             Assert.Contains("None of the criteria given is a log search criterion.", Messages(oBaton));
-            // An operator that is none of the search's is refused by the criterion's name (WRENCH_WEBUI 24@CSearch.7).
+            // An operator that is none of the search's is refused by the criterion's name (WRENCH_WEBUI 24@CSearch.GetSearchCriteria).
             oInput = oSearch.GetSchemaLogSearch(CEnumerator.Search.SearchableObject.USER_MANAGEMENT);
             oInput.Tables["INPUT_MAIN"].Rows.Add("1", ((int)CEnumerator.Search.SearchableObject.USER_MANAGEMENT).ToString());
             oInput.Tables["INPUT_CRITERIA_DETAILS"].Rows.Add("1", "LOGIN_NAME", "LOGSEARCH-A", "99", DBNull.Value);

@@ -35,5 +35,5 @@ SELECT OBJECT_ID FROM {0} WHERE OBJECT_TYPE = {1} AND OBJECT_ID = {2} AND OBJECT
 SELECT * FROM ORDER_SETTINGS WHERE ORDER_ID = {0}
 --#1@CMail.GetMailList NotifyMail ePermittedUserLoginNames: the login names of the users {0} (a comma list of USER_IDs) a mail goes to, of those still permitted (neither disabled nor deleted)
 SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0}) AND USERDISABLED = 0 AND IS_DELETED = 0
---#15 ContentSearch (CSearch.6): the type, vault path and content-search settings of server {0} (CONTENT_SEARCH_MODE: 0 or none reads the vault's files, 1 the dtSearch index)
+--#15 ContentSearch (CSearch.MakeQueryCreation): the type, vault path and content-search settings of server {0} (CONTENT_SEARCH_MODE: 0 or none reads the vault's files, 1 the dtSearch index)
 SELECT SERVER_TYPE, SERVER_VAULT_PATH, CONTENT_SEARCH_MODE, DT_SEARCH_APP_PATH, DT_SEARCH_INDEX_REPOSITORY FROM SERVER_MST WHERE SERVER_ID = {0}

@@ -744,9 +744,9 @@ JOIN WBS_OBJECTS O ON O.TASK_ID = W.TASK_ID AND O.OBJECT_TYPE = 0 LEFT JOIN DOC_
 WHERE W.TASK_ID = {0} AND M.COMPLETE_TASK_ON_LINKED_DOC_WF_COMPLETE = 1 AND isnull(W.STATUS, 0) NOT IN (3, 4) GROUP BY W.TASK_ID HAVING bool_and(isnull(D.DOC_STATUS, 0) = 12)
 --#86@CWorkflow.ProcessComplete GetRevisionDetails: the revision of the document workflow run {0} routes (internal, user and version numbers); no row for other objects
 SELECT D.INT_REV_NO, D.INT_USER_REV_NO, D.VERSION_NO FROM WF_RUN R INNER JOIN DOC_INFO D ON D.IDOC_ID = R.OBJECT_ID AND R.OBJECT_TYPE IN ('DOC', 'DOCUMENT') WHERE R.RUN_ID = {0}
---#24@CDocument.SearchDocument SearchDocument TablePRProjectGroupINDOCUMENTTABLE, a document search with a criterion on GROUP_CODE or GROUP_DESC: the join of a document to its group, as SEARCH #9@CSearch.2 (the project system AddDocument sets as DOC_INFO.SYSTEM_ID); #4 gives its columns
+--#24@CDocument.SearchDocument SearchDocument TablePRProjectGroupINDOCUMENTTABLE, a document search with a criterion on GROUP_CODE or GROUP_DESC: the join of a document to its group, as SEARCH #9@CSearch.Search (the project system AddDocument sets as DOC_INFO.SYSTEM_ID); #4 gives its columns
 LEFT JOIN ORDER_SYSTEM OS ON OS.ORDER_ID = DOC_INFO.ORDER_ID AND OS.ORD_SYS_ID = DOC_INFO.SYSTEM_ID
---#4@CDocument.SearchDocument SearchDocument FindGroupMatchInDocumentTable: the columns of the group #24 joins, added to the documents for the criterion that names them, as SEARCH #10@CSearch.2
+--#4@CDocument.SearchDocument SearchDocument FindGroupMatchInDocumentTable: the columns of the group #24 joins, added to the documents for the criterion that names them, as SEARCH #10@CSearch.Search
 OS.SYSTEM_CODE AS GROUP_CODE, OS.DESCRIPTION AS GROUP_DESC, OS.ORD_SYS_ID AS GROUPCODE_ID
 --#30182@CDocument.SearchDocument SearchDocument SimpleSearchFilterFieldsDefaultFields: the columns a document search returns beside ITEM_ID when no filter fields are named (IDOC_ID is its order)
 IDOC_ID, DOC_NO, DOC_DESCRIPTION, ORDER_ID, DOC_STATUS

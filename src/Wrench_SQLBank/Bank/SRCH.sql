@@ -1,6 +1,6 @@
 --#3 ValidateSearch: the search criteria of searchable object {0} named by the condition {1} (CRITERIA_FIELD_NAME = '...' OR ...), {3} the language column of CRITERIA_NAME; the caller keeps CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE, CRITERIA_FIELD_NAME, CRITERIA_NAME
 SELECT C.CRITERIA_DATA_TYPE, C.CRITERIA_FIELD_SIZE, C.CRITERIA_FIELD_NAME, C.{3} AS CRITERIA_NAME FROM SEARCH_CRITERIA C WHERE C.SEARCHABLE_OBJECT = {0} AND ({1})
---#4@CSearch.4 ValidateSearch: the custom-field criteria (active custom properties linked to custom field object type {2}) named by the condition {1} (CRITERIA_FIELD_NAME = '...' OR ...) for searchable object {0}; the caller keeps CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE, CRITERIA_FIELD_NAME, CRITERIA_TYPE (the value-list type), CHAR_ID, CRITERIA_NAME
+--#4@CSearch.ValidateSearch ValidateSearch: the custom-field criteria (active custom properties linked to custom field object type {2}) named by the condition {1} (CRITERIA_FIELD_NAME = '...' OR ...) for searchable object {0}; the caller keeps CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE, CRITERIA_FIELD_NAME, CRITERIA_TYPE (the value-list type), CHAR_ID, CRITERIA_NAME
 SELECT CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE, CRITERIA_FIELD_NAME, CRITERIA_TYPE, CHAR_ID, CRITERIA_NAME FROM (SELECT DISTINCT CH.DATA_TYPE AS CRITERIA_DATA_TYPE,
     CH.FIELD_SIZE AS CRITERIA_FIELD_SIZE, CH.FIELD_NAME AS CRITERIA_FIELD_NAME, CH.LOV_TYPE AS CRITERIA_TYPE, CH.CHAR_ID, CH.CHAR_NAME AS CRITERIA_NAME
     FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID AND CC.IS_OBSOLETE = 0

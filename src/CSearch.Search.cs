@@ -104,7 +104,7 @@ namespace PelvaNix
                         oDsCriteria = new DataSet();
                         oDtCriteria = oDsInput.Tables["INPUT_CONTENT_SEARCH_CRITERIA_DETAILS"].Copy();
                         oDsCriteria.Tables.Add(oDtCriteria);
-                        // ContentSearch (CSearch.6) answers RC_AN_EXCEPTION_OCCURED on each refusal, never Failure; CDocument.SearchDocument's twin compares its success
+                        // ContentSearch (CSearch.MakeQueryCreation) answers RC_AN_EXCEPTION_OCCURED on each refusal, never Failure; CDocument.SearchDocument's twin compares its success
                         if (ContentSearch(oDsCriteria, iRowCount, ref sContentFilter) != Wrench_Shared.CEnumerator.ReturnCode.Success)
                         {
                             return eReturnCode;
