@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CSecurity.27.cs.
+    /// Names and numbers read by CSecurity.RemoveUserPropertySecurityUserWise.cs.
     /// </summary>
     public static class CMsgESecurity
     {

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CSecurity.25.cs.
+    /// Names and numbers read by CSecurity.ValidateCreatePropertySecurityUserWise.cs.
     /// </summary>
     public static class GlobalMessages
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CSecurity.9.cs.
+    /// Names and numbers read by CSecurity.CheckDocumentObjectSecurity.cs.
     /// </summary>
     public static class CDefinitions
     {
@@ -22,7 +22,7 @@ namespace Wrench_Shared
         public const int DOC_STATUS_DRAFT = (int)DOC_STATUS.DOC_STATUS_DRAFT;
         public const int DOC_STATUS_INCOMING_OFFICIAL = (int)DOC_STATUS.DOC_STATUS_INCOMING_OFFICIAL;
         public const int ERROR_WRENCH_INVALID_PARAMETER_PASSED_TO_API = 3;
-        public const string INBOX_SQL_QUERY_FOROPEN = "0";   // the STATUS of an open (pending) workflow item, as CSecurity.9 filters the active stages with it
+        public const string INBOX_SQL_QUERY_FOROPEN = "0";   // the STATUS of an open (pending) workflow item, as CSecurity.CheckDocumentObjectSecurity filters the active stages with it
         public const string LC_STATUS_NOT_APPROVED = "LC_STATUS_NOT_APPROVED";
         public const string ROUTE_SUBTYPE_REVIEW_AND_APPROVE = "ROUTE_SUBTYPE_REVIEW_AND_APPROVE";
         public const int SECURITY_FAIL_GENOKEY_STRING = 4;

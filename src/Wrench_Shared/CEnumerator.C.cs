@@ -1229,7 +1229,7 @@ namespace Wrench_Shared
         {
             /// <summary>
             /// Its one use: ManageGenealogySecurity passes it as the document whose status maps a status-wise document right
-            /// (Edit, View, Copy, ...; CSecurity.2). A node's grant has no document: 0 is refused as none (Security 13), as the
+            /// (Edit, View, Copy, ...; CSecurity.GetSecurityAccessFieldBasedOnStatus). A node's grant has no document: 0 is refused as none (Security 13), as the
             /// object level's grant passes 0; 1 took document 1's status for every node.
             /// </summary>
             ENABLED = 0,

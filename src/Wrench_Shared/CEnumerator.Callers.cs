@@ -534,7 +534,7 @@ namespace Wrench_Shared
         {
             Error = 1,
         }
-        /// <summary>SecurityMsgCode: the names the callers read (CSecurity.25.cs).</summary>
+        /// <summary>SecurityMsgCode: the names the callers read (CSecurity.ValidateCreatePropertySecurityUserWise.cs).</summary>
         public enum SecurityMsgCode
         {
             GenoInvalid = 1,
@@ -947,7 +947,7 @@ namespace Wrench_Shared
         {
             Modify = 1,
         }
-        /// <summary>Utilities_MsgCode: the names the callers read (CSecurity.25.cs).</summary>
+        /// <summary>Utilities_MsgCode: the names the callers read (CSecurity.ValidateCreatePropertySecurityUserWise.cs).</summary>
         public enum Utilities_MsgCode
         {
             TblCntMisMatch = 1,

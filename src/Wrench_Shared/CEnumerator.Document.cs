@@ -1233,7 +1233,7 @@ namespace Wrench_Shared
             {
                 AddAssoDocument = 1,
                 AddDerivedDocsAsso = 2,
-                // A derived-from association is a squad check (ValidateAddAssoDocument counts it under ALLOW_MULTIPLE_SQUAD_CHECK): the AddSquadCheckComments right that CSecurity.2/.3 map.
+                // A derived-from association is a squad check (ValidateAddAssoDocument counts it under ALLOW_MULTIPLE_SQUAD_CHECK): the AddSquadCheckComments right that CSecurity.GetSecurityAccessFieldBasedOnStatus/.GetSecurityAccessFields map.
                 AddSquadCheckComments = AddDerivedDocsAsso,
                 AddDocumentWithParent = 3,
                 ADD_EDIT = 4,
@@ -1241,7 +1241,7 @@ namespace Wrench_Shared
                 AddReferenceDocsAsso = 6,
                 AddSpecterManually = 7,
                 AddSpecterManuallyNotReleased = 8,
-                // Adding a specter by hand to a document not released is the AddSpecter right, which CSecurity.2 maps for the statuses short of release.
+                // Adding a specter by hand to a document not released is the AddSpecter right, which CSecurity.GetSecurityAccessFieldBasedOnStatus maps for the statuses short of release.
                 AddSpecter = AddSpecterManuallyNotReleased,
                 AddToolpathAttachmentDoc = 9,
                 AddTprDocsAsso = 10,
@@ -1308,7 +1308,7 @@ namespace Wrench_Shared
                 DELETEGENEALOGY = 65,
                 DeleteLinks = 66,
                 DeleteResources = 67,
-                // Removing a stage's resources (CWorkflow.ValidateModifyStageResource) is the reassign-remove right (CAN_REASSIGN_REMOVE) that CSecurity.3 maps.
+                // Removing a stage's resources (CWorkflow.ValidateModifyStageResource) is the reassign-remove right (CAN_REASSIGN_REMOVE) that CSecurity.GetSecurityAccessFields maps.
                 ReassignRemove = DeleteResources,
                 DELETE_SO_ASSO_DOC = 68,
                 Discard = 69,
@@ -1362,7 +1362,7 @@ namespace Wrench_Shared
                 EDIT_PROPERTY = EDIT,
                 EXTERNAL_DP_DOCUMENT_THAT_IS_NOT_A_MASTER = 117,
                 FLUSH_WORKFLOW = 118,
-                // Flushing a document's workflow is the FlushWorkflow right (CAN_FLUSH_WORKFLOW) that CSecurity.3 maps.
+                // Flushing a document's workflow is the FlushWorkflow right (CAN_FLUSH_WORKFLOW) that CSecurity.GetSecurityAccessFields maps.
                 FlushWorkflow = FLUSH_WORKFLOW,
                 FormAccessView = 119,
                 GENEALOGY_EDIT_TARGET = 120,
@@ -1371,7 +1371,7 @@ namespace Wrench_Shared
                 StartWorkFlow = iDocWorkflow,
                 LinkOtherDocument = 123,
                 MAINTAIN_CHECKPOINTS = 124,
-                // Maintaining a checklist's check points is the UpdateMultipleCheckList right (CAN_UPDATE_MULT_CHECKLIST) that CSecurity.3 maps.
+                // Maintaining a checklist's check points is the UpdateMultipleCheckList right (CAN_UPDATE_MULT_CHECKLIST) that CSecurity.GetSecurityAccessFields maps.
                 UpdateMultipleCheckList = MAINTAIN_CHECKPOINTS,
                 MAINTAIN_INTERNAL_REVISION = 125,
                 MANAGE_DOCUMENT_SECURITY = 126,
@@ -1388,7 +1388,7 @@ namespace Wrench_Shared
                 PREVALIDATE = 134,
                 Read = 135,
                 ReassignResources = 136,
-                // Reassigning a stage's resources (CWorkflow.ValidateModifyStageResource) is the reassign right (CAN_REASSIGN_RESOURCES) that CSecurity.3 maps.
+                // Reassigning a stage's resources (CWorkflow.ValidateModifyStageResource) is the reassign right (CAN_REASSIGN_RESOURCES) that CSecurity.GetSecurityAccessFields maps.
                 ReassignResource = ReassignResources,
                 Revise = 137,
                 REVISE_DP_DOCUMENT_CONTROLLED_BY_DP = 138,
@@ -1418,8 +1418,8 @@ namespace Wrench_Shared
                 ViewWorkInProgress = 161,
                 ViewTransmittalReleased = 162,
                 ViewWorkFlowCompleted = 163,
-                // The right to handle obsolete documents (CAN_HANDLE_OBSELETE, which CSecurity.2 asks of every action on an obsolete
-                // document, Revoke's too), granted by the name CSecurity.3 maps (SecurityTypes.HandleObsolete).
+                // The right to handle obsolete documents (CAN_HANDLE_OBSELETE, which CSecurity.GetSecurityAccessFieldBasedOnStatus asks of every action on an obsolete
+                // document, Revoke's too), granted by the name CSecurity.GetSecurityAccessFields maps (SecurityTypes.HandleObsolete).
                 HandleObsolete = 164,
             }
             /// <summary>SessionFileOperations values as the callers name them; spellings of one name are aliases.</summary>
@@ -1588,7 +1588,7 @@ namespace Wrench_Shared
                 Unknown = 32,
                 Void = 33,
                 WIP = WorkInProgress,
-                // The status Release writes, in which a document's workflow ends (CSecurity.2's status-wise rights).
+                // The status Release writes, in which a document's workflow ends (CSecurity.GetSecurityAccessFieldBasedOnStatus's status-wise rights).
                 WorkflowCompleted = Released,
                 WorkInProgress = 0,
             }

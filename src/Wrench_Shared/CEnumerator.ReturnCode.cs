@@ -405,7 +405,7 @@ namespace Wrench_Shared
             nFail = Failure,
             nFailure = Failure,
             NOACTION = NoChange,
-            NO_ACTION = Failure, // CSecurity.11 (its only user) returns it for each refusal of a genealogy grant and reads its data check's Failure as it
+            NO_ACTION = Failure, // CSecurity.ValidateManageGenealogySecurity (its only user) returns it for each refusal of a genealogy grant and reads its data check's Failure as it
             NoAction = NoChange,
             noaction = Failure, // CProjects_ManageResource (its only user) returns it for each refusal of ValidateDataManageResource, whose caller tests Unsuccess
             NOCHANGE = NoChange,
@@ -417,7 +417,7 @@ namespace Wrench_Shared
             NoDataReturned = NoData,
             NoDataToReturn = NoData,
             NoDBTransaction = NoChange,
-            NO_ERROR = Success, // CSecurity.23 (its only user) compares it with CDBManager's ExecuteSQL and DBTransaction answers (Success) and returns it when every check passes; ERROR is its refusal
+            NO_ERROR = Success, // CSecurity.UpdatePropertySecurityGroupWise (its only user) compares it with CDBManager's ExecuteSQL and DBTransaction answers (Success) and returns it when every check passes; ERROR is its refusal
             NoError = Success,
             NO_ERROR_FAILED_RESULT = Failure,
             NoErrorFound = Success,

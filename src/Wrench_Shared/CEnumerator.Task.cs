@@ -294,11 +294,11 @@ namespace Wrench_Shared
                 // The edit right ValidateRemoveTask checks on each task it removes: editing the task.
                 EDIT_TASK = EDIT,
                 FLUSH_WORKFLOW = 37,
-                // Flushing a task's workflow (ValidateFlushWF) is the FlushWorkflow right (CAN_FLUSH_WORKFLOW) that CSecurity.3 maps.
+                // Flushing a task's workflow (ValidateFlushWF) is the FlushWorkflow right (CAN_FLUSH_WORKFLOW) that CSecurity.GetSecurityAccessFields maps.
                 FlushWorkflow = FLUSH_WORKFLOW,
                 FULL_CONTROL = 38,
                 FullControl = FULL_CONTROL,
-                // Full control of a task (ValidateAssignWF) maps to no one field: it is every right of the type, as ALL_OPERATIONS reads (CSecurity.4).
+                // Full control of a task (ValidateAssignWF) maps to no one field: it is every right of the type, as ALL_OPERATIONS reads (CSecurity.GetSecurityAccess).
                 ALL_OPERATIONS = FULL_CONTROL,
                 GENEALOGY_EDIT_TARGET = 39,
                 GN_TSK_MAIN_ADD_REV = 40,

@@ -373,7 +373,7 @@ namespace Wrench_Shared
         /// <summary>UserSecMode values as the callers name them; spellings of one name are aliases.</summary>
         public enum UserSecMode
         {
-            // A right's value: CSecurity.4 reads 1 as allowed and 0 as denied; CSecurity.12 takes DISABLED as not granted.
+            // A right's value: CSecurity.GetSecurityAccess reads 1 as allowed and 0 as denied; CSecurity.ManageGenealogySecurity takes DISABLED as not granted.
             DISABLED = 0,
             UNALLOCATED = 2,
         }

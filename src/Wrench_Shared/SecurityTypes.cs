@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// The security operations CSecurity.3.cs switches on by name (nameof).
+    /// The security operations CSecurity.GetSecurityAccessFields.cs switches on by name (nameof).
     /// </summary>
     public enum SecurityTypes
     {

@@ -127,7 +127,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oBOQ.ReviseBOQ(new BOQRevision { BOQ_ID = iBOQ, REVISION_NUMBER = asRevision[1] }));
             Assert.Contains("already", TenderTests.Said(oBaton));
             // A project member who is not its consultant admin revises the BOQ once ManageOrderSpecialisation makes him a resource
-            // of its specialisation with CAN_EDIT_BOQ (the order level right, CSecurity.32); before, he is refused.
+            // of its specialisation with CAN_EDIT_BOQ (the order level right, CSecurity.CheckTenderObjectSecurity); before, he is refused.
             CBaton oMember = SecurityTests.SignedInAs(67063, out string sMember, 67063);
             Assert.True(new CProjects(ref oBaton).ManageResource(ProjectTests.ResourcesInput(new CProjects(ref oBaton), iOrderId, new[] { sMember })) == ReturnCode.Success, TenderTests.Said(oBaton));
             Func<ReturnCode> fMemberRevises = () => new CBillOfQuantity(ref oMember).ReviseBOQ(new BOQRevision { BOQ_ID = iBOQ, REVISION_NUMBER = Unique("R58") });

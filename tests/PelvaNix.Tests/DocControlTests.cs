@@ -717,7 +717,7 @@ namespace PelvaNix.Tests
             Assert.True(oPackage.GetPackageDetails(int.Parse(sFirstId), ref oDetails, oRead) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iDocId.ToString(), oDetails.Tables["DOCUMENTS"].Rows.Cast<DataRow>().Single()["IDOC_ID"].ToString());
 
-            // It is submitted only with the Submit right on package objects (CAN_SUBMIT, CSecurity.3), granted by ManageSecurity.
+            // It is submitted only with the Submit right on package objects (CAN_SUBMIT, CSecurity.GetSecurityAccessFields), granted by ManageSecurity.
             DataSet oSubmit = oPackage.GetSchemaSubmitPackage();
             oSubmit.Tables["INPUT_MAIN"].Rows.Add("1", sFirstId);
             Assert.NotEqual(ReturnCode.Success, oPackage.SubmitPackage(ref oSubmit));

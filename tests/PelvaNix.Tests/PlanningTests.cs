@@ -656,7 +656,7 @@ namespace PelvaNix.Tests
             Succeeded(oWBS.ManageTask(ref oTakeOff, TaskOperations.Update), oBaton);
             Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.Resources }, ref oDetails, iFirstTaskId, 0), oBaton);
             Assert.Equal(new[] { sUser, asResources[0] }.OrderBy(s => s), oDetails.Tables["TASK_ACCESS_RESOURCE"].Rows.Cast<DataRow>().Select(r => r["LOGIN_NAME"].ToString()).OrderBy(s => s));
-            // ADMIN, not on the list, is refused the task (CSecurity.5).
+            // ADMIN, not on the list, is refused the task (CSecurity.CheckTaskObjectSecurity).
             CBaton oAdmin = ProjectTests.SignedIn(21504);
             DataSet oOther = TaskUpdate(oWBS, iFirstTaskId, "Survey", "BETA_INTERVAL", 0);
             Assert.NotEqual(ReturnCode.Success, new CWorkBreakdownStructure(ref oAdmin).ManageTask(ref oOther, TaskOperations.Update));

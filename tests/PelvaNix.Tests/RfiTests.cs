@@ -268,7 +268,7 @@ namespace PelvaNix.Tests
             bool bIdle = false;
             Assert.Equal(ReturnCode.Success, new CAccessControl(ref oReader).ManageLogin(sReaderToken, ref bIdle));
             DataResponse oDetails = new DataResponse();
-            // One who is neither a resource of the project nor tied to the RFI (REQUEST_FOR_INFORMATION_MODULE #14, CSecurity.34) is refused;
+            // One who is neither a resource of the project nor tied to the RFI (REQUEST_FOR_INFORMATION_MODULE #14, CSecurity.CheckRequestForInformationObjectSecurity) is refused;
             // a recipient of it reads it.
             Assert.NotEqual(ReturnCode.Success, new CRequestForInformation(ref oReader).GetRFIDetails(Request(sReaderToken, ("RFI_ID", (long)oRaised.rfiDetails.RFI_ID.Value), ("RFI_PROPERTIES", new List<int> { 0 })), ref oDetails));
             Assert.Contains(oReader.Messages, m => m.Message == "You are not a resource of the project.");

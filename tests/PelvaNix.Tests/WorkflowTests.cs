@@ -399,7 +399,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Failure, oDocument.Obsolete(oObsolete));
             Assert.Contains("released or obsoleted", Messages(oBaton));
 
-            // Revoked (with the right to handle obsolete documents on the node, the one right CSecurity.2 asks of an obsolete
+            // Revoked (with the right to handle obsolete documents on the node, the one right CSecurity.GetSecurityAccessFieldBasedOnStatus asks of an obsolete
             // document), it is revised back to the status it had when made obsolete: both revisions are listed, the obsolete one
             // kept with the revoke's comment.
             GrantOnNode(oBaton, 2, "ADMIN", (int)CEnumerator.Document.Security.Obsolete, (int)CEnumerator.Document.Security.HandleObsolete);
@@ -449,7 +449,7 @@ namespace PelvaNix.Tests
             Assert.Equal("The Document is not in a state that allows this workflow operation.", Messages(oBaton));
             // An approved one (DOC_STATUS 1, as CDocument.ValidateDeleteAssoDocument reads it) is resumed by the user who held it (ProcessResume: the
             // routing no longer held, the hold's duration and end kept on its entry and its WF_RUN_HELD row).
-            // (UpdateDocument writes it; an active document is edited with the work-in-progress right, CSecurity.2.)
+            // (UpdateDocument writes it; an active document is edited with the work-in-progress right, CSecurity.GetSecurityAccessFieldBasedOnStatus.)
             string sDoc = Scalar("SELECT OBJECT_ID FROM WF_RUN WHERE RUN_ID = {0}::int", sRunId).ToString();
             SetStatus(oBaton, sDoc, 1);
             oBaton.Messages.Clear();
@@ -510,7 +510,7 @@ namespace PelvaNix.Tests
             Assert.Equal(oRouting.Tables[0].Rows.Count + 1, oForwarded.Tables[0].Rows.Count);
             Assert.Single(oForwarded.Tables[0].Select("SENT_TO = '" + sOther + "' AND ROUTING_ID = " + oSent["ROUTING_ID"]));
             // A delegation's hand-over of the forwarded step (RUN_DELEGATION, as IsScheduledReassignAvailable builds it, its check not
-            // skipped) asks the reassign rights (CSecurity.3: CAN_REASSIGN_REMOVE, CAN_REASSIGN_RESOURCES) and is refused without them.
+            // skipped) asks the reassign rights (CSecurity.GetSecurityAccessFields: CAN_REASSIGN_REMOVE, CAN_REASSIGN_RESOURCES) and is refused without them.
             DataRow oToOther = oForwarded.Tables[0].Select("SENT_TO = '" + sOther + "' AND ROUTING_ID = " + oSent["ROUTING_ID"])[0];
             DataSet oHandOver = Input(oWorkflow, Operations.RUN_DELEGATION, ("RUN_ID", int.Parse(sRunId)), ("ROUTING_ID", Convert.ToInt32(oToOther["ROUTING_ID"])),
                 ("ROUTING_SUB_ID", Convert.ToInt32(oToOther["ROUTING_SUB_ID"])), ("ROUTING_COMMENTS", "Delegated"), ("REASSIGN_TYPE", (int)CEnumerator.Workflow.ReassignType.Forward));

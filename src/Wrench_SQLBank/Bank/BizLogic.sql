@@ -467,7 +467,7 @@ SELECT * FROM ORDER_DOC_LINK_TYPES WHERE ORDER_ID = {0} ORDER BY LINK_TYPE_ID
 SELECT D.TASK_ID, D.TASK_NAME, D.IS_MILESTONE, D.STATUS FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND coalesce(D.STATUS, 0) <> 4 AND coalesce(D.IS_INACTIVE, 0) = 0
 --#1001@CProjects.CompleteProject completes a project: its row takes the SET list ({0} the SET list, {1} ORDER_ID)
 UPDATE ORDER_MASTER SET {0} WHERE ORDER_ID = {1}
---#30066@CSecurity.5 GetUserCountForObjectAndControlUserExistStatusSQL: the users a task is given to, and 1 (ControlsStatuses.Incorrect) when it has some and the login is not one of them ({0} TASK_ID, {1} login)
+--#30066@CSecurity.CheckTaskObjectSecurity GetUserCountForObjectAndControlUserExistStatusSQL: the users a task is given to, and 1 (ControlsStatuses.Incorrect) when it has some and the login is not one of them ({0} TASK_ID, {1} login)
 SELECT count(*) AS User_Count, CASE WHEN count(*) > 0 AND count(*) FILTER (WHERE upper(LOGIN_NAME) = upper('{1}')) = 0 THEN 1 ELSE 0 END AS User_Exists FROM WBS_TASK_USERS WHERE TASK_ID = {0}
 --#208@CProjects.ManageResourceLoading the booking mode and project of a booking: 0 a role, 1 a resource ({0} booking id)
 SELECT * FROM (SELECT ORDER_GROUP_BOOKING_ID AS BOOKING_ID, 0 AS BOOKING_MODE, ORDER_ID FROM ORDER_GROUP_BOOKING UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, 1, ORDER_ID FROM ORDER_RESOURCE_BOOKING) B WHERE B.BOOKING_ID = {0}
@@ -808,7 +808,7 @@ SELECT CAST(NULL AS integer) AS PROCESS_ID, CAST(NULL AS varchar(500)) AS PROCES
 --#16@CChangeManagement.ValidateAcceptRequest ValidateAcceptRequest: request {1} of CR id {0} with its object
 SELECT R.REQUEST_ID, R.REQUEST_STATUS, O.OBJECT_ID, O.OBJECT_TYPE FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID
 WHERE R.CR_ID = {0} AND R.REQUEST_ID = {1}
---#15@CChangeManagement.ValidateAcceptRequest ValidateAcceptRequest: whether the object of request {1} of CR id {0} is checked out (IS_CHECKEDOUT; documents only), as RejectRequest's CHANGEMANAGEMENT #1@CChangeManagement.RejectRequest (plain #15 is CSecurity.4's WithOrgPrivilege)
+--#15@CChangeManagement.ValidateAcceptRequest ValidateAcceptRequest: whether the object of request {1} of CR id {0} is checked out (IS_CHECKEDOUT; documents only), as RejectRequest's CHANGEMANAGEMENT #1@CChangeManagement.RejectRequest (plain #15 is CSecurity.GetSecurityAccess's WithOrgPrivilege)
 SELECT O.CR_OBJ_ID, O.OBJECT_ID, O.OBJECT_TYPE, coalesce(F.IS_CHECKEDOUT, 0) AS IS_CHECKEDOUT FROM CR_REQUESTS R JOIN CR_OBJECTS O ON O.CR_OBJ_ID = R.CR_OBJ_ID
 LEFT JOIN DOC_INFO D ON O.OBJECT_TYPE = 0 AND D.IDOC_ID = O.OBJECT_ID LEFT JOIN FILE_INDEX F ON F.FILE_ID = D.FILE_ID WHERE R.CR_ID = {0}::int AND R.REQUEST_ID = {1}::int
 --#78@CCustomProperties.GetCustomObjectTableName ManageObjectCustomProperty: the characteristics of class {0} that an object type the class is linked to does not have as a field yet (the type's field link is added, and the column in its table pair)

@@ -10,23 +10,23 @@ SELECT * FROM (SELECT C.CHAR_ID, C.FIELD_NAME, R.GRANTED AS CAN_ADD, R.GRANTED A
     LEFT JOIN (SELECT SEC_USER_PROPERTY_ID AS HDR_ID, 'U' AS KIND, ORDER_ID, GENO_KEY FROM SEC_USER_PROPERTY_OBJECT_DTL
                UNION ALL SELECT SEC_GROUP_PROPERTY_ID, 'G', ORDER_ID, GENO_KEY FROM SEC_GROUP_PROPERTY_OBJECT_DTL) D ON D.HDR_ID = H.HDR_ID AND D.KIND = H.KIND
     WHERE H.CUSTOM_OBJECT_TYPE = {0}::int GROUP BY H.PROPERTY_ID) R ON R.PROPERTY_ID = C.CHAR_ID) PROPERTY_RIGHTS
---#20@CSecurity.19 GET_TABLE_DEF_INFO: the rights fields kept at genealogy level, as one list (FIELD_LIST) for an object type ({0}); which of them apply to the object type GetSecurityAccessFieldID decides
+--#20@CSecurity.GetSecurityDetails GET_TABLE_DEF_INFO: the rights fields kept at genealogy level, as one list (FIELD_LIST) for an object type ({0}); which of them apply to the object type GetSecurityAccessFieldID decides
 SELECT string_agg(FIELD_NAME, ',' ORDER BY SECURITY_ID) AS FIELD_LIST FROM SECURITY_ATTRIBUTES_MASTER
---#4@CSecurity.19 GET_GENO_USER_SECURITY_DETAILS: the rights a user ({1}, the login name as given) holds on a genealogy level ({0} GENO_KEY), its rights fields as columns
+--#4@CSecurity.GetSecurityDetails GET_GENO_USER_SECURITY_DETAILS: the rights a user ({1}, the login name as given) holds on a genealogy level ({0} GENO_KEY), its rights fields as columns
 SELECT * FROM (SELECT R.*, R.RELATED_ID AS GENO_KEY FROM SECURITY_RIGHTS R WHERE R.SECURITY_LEVEL = 5 AND R.RELATED_ID = {0} AND upper(R.LOGIN_NAME) = upper('{1}')) GENO_RIGHTS
---#3@CSecurity.19 GET_GENO_GROUP_SECURITY_DETAILS: the rights a user group ({1} GROUP_CODE) holds on a genealogy level ({0} GENO_KEY), its rights fields as columns with the group's code and description
+--#3@CSecurity.GetSecurityDetails GET_GENO_GROUP_SECURITY_DETAILS: the rights a user group ({1} GROUP_CODE) holds on a genealogy level ({0} GENO_KEY), its rights fields as columns with the group's code and description
 SELECT * FROM (SELECT R.*, R.RELATED_ID AS GENO_KEY, R.GROUP_ID AS GROUP_CODE, G.GROUP_DESC FROM SECURITY_RIGHTS R LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = R.GROUP_ID WHERE R.SECURITY_LEVEL = 5 AND R.RELATED_ID = {0} AND R.GROUP_ID = {1}) GENO_RIGHTS
---#5@CSecurity.19 GET_GROUP_OBJECT_SECURITY_DETAILS: the rights a user group ({2} GROUP_ID) holds on an object ({0} object type, {1} object id), as ManageObjectSecurity keeps them per group
+--#5@CSecurity.GetSecurityDetails GET_GROUP_OBJECT_SECURITY_DETAILS: the rights a user group ({2} GROUP_ID) holds on an object ({0} object type, {1} object id), as ManageObjectSecurity keeps them per group
 SELECT * FROM (SELECT S.*, S.GROUP_ID AS USER_GROUP_ID FROM OBJECT_GROUP_SECURITY S WHERE S.OBJECT_TYPE = {0} AND S.OBJECT_ID = {1} AND S.GROUP_ID = {2}) OBJECT_RIGHTS
---#7@CSecurity.19 GET_MI_GROUP_SECURITY_DETAILS: the rights a user group ({1} GROUP_ID) holds on a master item ({0} MASTER_ITEM_ID), as ManageMasterSecurity keeps them, its rights fields as columns
+--#7@CSecurity.GetSecurityDetails GET_MI_GROUP_SECURITY_DETAILS: the rights a user group ({1} GROUP_ID) holds on a master item ({0} MASTER_ITEM_ID), as ManageMasterSecurity keeps them, its rights fields as columns
 SELECT * FROM (SELECT R.*, R.RELATED_ID AS MASTER_ITEM_ID, R.GROUP_ID AS USER_GROUP_ID FROM SECURITY_RIGHTS R WHERE R.SECURITY_LEVEL = 9 AND R.RELATED_ID = {0} AND R.GROUP_ID = {1}) MASTER_RIGHTS
---#11@CSecurity.19 GET_MI_USER_SECURITY_DETAILS: the rights a user ({1}, the login name as given) holds on a master item ({0} MASTER_ITEM_ID), its rights fields as columns
+--#11@CSecurity.GetSecurityDetails GET_MI_USER_SECURITY_DETAILS: the rights a user ({1}, the login name as given) holds on a master item ({0} MASTER_ITEM_ID), its rights fields as columns
 SELECT * FROM (SELECT R.*, R.RELATED_ID AS MASTER_ITEM_ID FROM SECURITY_RIGHTS R WHERE R.SECURITY_LEVEL = 9 AND R.RELATED_ID = {0} AND upper(R.LOGIN_NAME) = upper('{1}')) MASTER_RIGHTS
---#12@CSecurity.19 GET_MODULE_GROUP_SECURITY_DETAILS: the rights a user group ({1} GROUP_ID) holds in a module ({0} MODULE_ID), as ManageModuleSecurity keeps them, its rights fields as columns
+--#12@CSecurity.GetSecurityDetails GET_MODULE_GROUP_SECURITY_DETAILS: the rights a user group ({1} GROUP_ID) holds in a module ({0} MODULE_ID), as ManageModuleSecurity keeps them, its rights fields as columns
 SELECT * FROM (SELECT R.*, R.RELATED_ID AS MODULE_ID, R.GROUP_ID AS USER_GROUP_ID FROM SECURITY_RIGHTS R WHERE R.SECURITY_LEVEL = 10 AND R.RELATED_ID = {0} AND R.GROUP_ID = {1}) MODULE_RIGHTS
---#13@CSecurity.19 GET_MODULE_USER_SECURITY_DETAILS: the rights a user ({1}, the login name as given) holds in a module ({0} MODULE_ID), its rights fields as columns
+--#13@CSecurity.GetSecurityDetails GET_MODULE_USER_SECURITY_DETAILS: the rights a user ({1}, the login name as given) holds in a module ({0} MODULE_ID), its rights fields as columns
 SELECT * FROM (SELECT R.*, R.RELATED_ID AS MODULE_ID FROM SECURITY_RIGHTS R WHERE R.SECURITY_LEVEL = 10 AND R.RELATED_ID = {0} AND upper(R.LOGIN_NAME) = upper('{1}')) MODULE_RIGHTS
---#21@CSecurity.19 GET_USER_OBJECT_SECURITY_DETAILS: the rights a user ({2}, the login name as given) holds on an object ({0} object type, {1} object id), as ManageObjectSecurity keeps them
+--#21@CSecurity.GetSecurityDetails GET_USER_OBJECT_SECURITY_DETAILS: the rights a user ({2}, the login name as given) holds on an object ({0} object type, {1} object id), as ManageObjectSecurity keeps them
 SELECT * FROM (SELECT S.* FROM OBJECT_USER_SECURITY S WHERE S.OBJECT_TYPE = {0} AND S.OBJECT_ID = {1} AND upper(S.LOGIN_NAME) = upper('{2}')) OBJECT_RIGHTS
 --#32@CWorkflow.GetWFCommentLogList GetWFCommentLogList: the origin type (ORIGIN) and origin code of user {0}
 SELECT O.ORIGIN, U.ORIGIN_CODE FROM USER_MSTR U LEFT JOIN ORIGIN O ON O.ORIGIN_CODE = U.ORIGIN_CODE WHERE U.USER_ID = {0}

@@ -143,7 +143,7 @@ namespace PelvaNix
           oParamList = new DataSet();
           CSQLManager.MakeParm(ref oParamList, "COP_ID", DBManager.DataTypes.Long, iObjectID.ToString(), DBManager.DBOperators.Equal);
          
-          // A certificate that is not found is refused here: GetFieldValue answers Failure when no row matches, as the twins in CSecurity.30/31 compare (Unknown is None).
+          // A certificate that is not found is refused here: GetFieldValue answers Failure when no row matches, as the twins in CSecurity.CheckCostObjectSecurity/31 compare (Unknown is None).
           if (oDBManager.GetFieldValue("COP_HDR", "ORDER_ID", ref nOrderId, oParamList) == ReturnCode.Failure)
           {
             throw (new NucleusException(CMsgManager.GetMessage(Modules.CERTIFICATE_OF_PAYMENT, 293, null)));

@@ -212,7 +212,7 @@ namespace PelvaNix
 
                             break;
                         // Releasing a transmittal (ValidateRelease's RELEASE) is the release right of its object type, CAN_RELEASE, the field
-                        // a transmittal's group rights keep for it (CSecurity.29), as a document's Release is at the object level.
+                        // a transmittal's group rights keep for it (CSecurity.GetSecurityAccessFieldID), as a document's Release is at the object level.
                         case nameof(SecurityTypes.Release):
                         // Releasing a transmittal of current revisions (ValidateRelease's RELEASE_PUBLIC, CTransmittal.11) is that release right too.
                         case nameof(CEnumerator.Transmittal.Security.RELEASE_PUBLIC):
@@ -489,7 +489,7 @@ namespace PelvaNix
 
                                         break;
 
-                                    // As at the workflow level, where a document's rights (CSecurity.18) take the same field.
+                                    // As at the workflow level, where a document's rights (CSecurity.ManageWorkflowSecurity) take the same field.
                                     case nameof(SecurityTypes.Revise):
 
                                         sUserAccess = "CAN_REVISE";

@@ -81,7 +81,7 @@ namespace PelvaNix
                 // An empty or null field name means no rule is configured for this level and type.
                 // The method then returns None without opening a database connection. When a name
                 // is returned, it is also the result column read from every privilege query below.
-                // The SD level role security of a project risk (CSecurity.31) keeps no rights of its own: it is the role's
+                // The SD level role security of a project risk (CSecurity.CheckNonConformanceQualityObjectSecurity) keeps no rights of its own: it is the role's
                 // rights on the risk object type, per action, as the Org level reads them (Modify is Edit, READ is View).
                 if (eSecurityLevel == CEnumerator.SecurityLevel.SD_PROJECTRISK)
                 {
