@@ -4064,7 +4064,7 @@ CREATE TABLE IF NOT EXISTS RISK_CAUSE_MASTER (RISK_CAUSE_ID integer PRIMARY KEY,
 -- Job 36: who completed a submittal and when (CompleteSubmittal sets them; GetSubmittalDetails reads the header).
 ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp;
 -- Job 36: RegisterSubmittalFiles writes a submittal file's registration (REGISTERED_BY/ON, the registered FILE_ID and its document
--- IDOC_ID, SUBMITTALS #6@CSubmittal.4) and reads the submittal's external agency transmission number (EXT_AGENCY_TRN_NO).
+-- IDOC_ID, SUBMITTALS #6@CSubmittal.RegisterSubmittalFiles) and reads the submittal's external agency transmission number (EXT_AGENCY_TRN_NO).
 ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS EXT_AGENCY_TRN_NO varchar(200);
 ALTER TABLE SUBMITTAL_DET ADD COLUMN IF NOT EXISTS REGISTERED_BY varchar(100), ADD COLUMN IF NOT EXISTS REGISTERED_ON timestamp, ADD COLUMN IF NOT EXISTS IDOC_ID integer;
 -- Job 37: a package user's approval result (ApprovePackage writes RESPONSE; GetPackageWorkspace's lists read it).

@@ -988,7 +988,7 @@ namespace PelvaNix
 						}
 						// After the copy, iFileId refers to the new copy, never to the source
 						// file.
-						// CopyVaultToVault answers Exception on each refusal, never Failure; its other callers (CDocument.Revise, CSubmittal.4) compare Success
+						// CopyVaultToVault answers Exception on each refusal, never Failure; its other callers (CDocument.Revise, CSubmittal.RegisterSubmittalFiles) compare Success
 						if (CopyVaultToVault(iFileId, moBaton.iServerId, ref iNewFileId, eDocType, "", true, CEnumerator.Document.FileOperation.Copy) != CEnumerator.ReturnCode.Success)
 						{
 							eReturn = CEnumerator.ReturnCode.Failure;

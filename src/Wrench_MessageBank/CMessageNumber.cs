@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CSubmittal.10.cs.
+    /// Names and numbers read by CSubmittal.ValidateUpdateSubmittalFiles.cs.
     /// </summary>
     public static class CMessageNumber
     {

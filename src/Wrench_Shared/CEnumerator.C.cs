@@ -1545,7 +1545,7 @@ namespace Wrench_Shared
         /// <summary>COMMON_MESSAGE_CODE values as the callers name them; spellings of one name are aliases.</summary>
         public enum COMMON_MESSAGE_CODE
         {
-            // BIZ_LOGIC's exception text, 1, as BLSubmittal's ValidateDataAttachSubmittalFiles sends it (9 is INIT_VALID's "incomplete" text in CSubmittal.9)
+            // BIZ_LOGIC's exception text, 1, as BLSubmittal's ValidateDataAttachSubmittalFiles sends it (9 is INIT_VALID's "incomplete" text in CSubmittal.ValidateAttachSubmittalFiles)
             GENERIC_EXCEPTION_MESSAGE = 1,
         }
 

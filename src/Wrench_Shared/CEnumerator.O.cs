@@ -233,7 +233,7 @@ namespace Wrench_Shared
             Template = 38,
             TRANSMITTAL = 39,
             Transmittal = TRANSMITTAL,
-            // The address book owner UpdateSubmittal (CSubmittal.6) names: ManageAddressBook reads a login under Objects.USER.
+            // The address book owner UpdateSubmittal (CSubmittal.UpdateSubmittal) names: ManageAddressBook reads a login under Objects.USER.
             USER = (int)Objects.USER,
             VENDOR_MANAGEMENT = 41,
             VendorManagement = VENDOR_MANAGEMENT,

@@ -345,7 +345,7 @@ namespace Wrench_Shared
             INIT_FAIL = Failure,
             InitFail = Failure,
             InitialValue = Failure, // CPersonalFolder.ValidatePublishPersonalFolder and CMail.IsMailRequired.MailSettings (its only users) return it for each refusal, which their callers read as Failure (GeneralFailure)
-            I_None = None, // CSubmittal.4 (its only user) marks with it a transaction not begun or already committed, which its finally block must leave alone
+            I_None = None, // CSubmittal.RegisterSubmittalFiles (its only user) marks with it a transaction not begun or already committed, which its finally block must leave alone
             INPUT_DATA_IS_VALID = Success,
             InputDataValid = Success,
             InternalAppError = Failure,
@@ -555,7 +555,7 @@ namespace Wrench_Shared
             PROCESS_NOTHING = NoChange,
             PROCESS_SUCCESS = Success,
             ProcessSuccessful = Success,
-            ProcessWithErrors = PartialSuccess, // CSubmittal.6 (its only user) commits it (a file change or the log failed) and rolls back FieldCheckError
+            ProcessWithErrors = PartialSuccess, // CSubmittal.UpdateSubmittal (its only user) commits it (a file change or the log failed) and rolls back FieldCheckError
             ProgramError = Failure,
             QueryError = Failure,
             QueryInputDataValidationSucced = Success,
@@ -678,7 +678,7 @@ namespace Wrench_Shared
             Successful_Result = Success,
             SUCCESSFUL_WITH_ERROR = Failure,
             SUCCESSFUL_WITH_ERRORS = Failure,
-            SUCCESSFUL_WITH_MESSAGE = PartialSuccess, // CSubmittal.2 (its only user) commits it (a file attach or the log failed) and rolls back FAIL
+            SUCCESSFUL_WITH_MESSAGE = PartialSuccess, // CSubmittal.CreateSubmittal (its only user) commits it (a file attach or the log failed) and rolls back FAIL
             SUCCESS_NO_DATA = NoData,
             SuccessNoData = NoData,
             SuccessNoDataReturned = Success,

@@ -1336,7 +1336,7 @@ namespace PelvaNix.Tests
             // The first submittal's description is updated (UpdateSubmittal) and read back.
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oInput));
             oInput.Tables["INPUT_MAIN"].Rows.Add("1", iFirstId.ToString(), sFirst, "Updated " + sFirst, "SUB", iOrderId.ToString(), "", "", "", 0);
-            // A recipient added on the way, whose address goes to the editor's address book (SUBMITTALS #18@CSubmittal.6).
+            // A recipient added on the way, whose address goes to the editor's address book (SUBMITTALS #18@CSubmittal.UpdateSubmittal).
             string sCc = Unique("CC").Replace(' ', '-');
             Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, EMAIL_ADDRESS) VALUES (70775, {0}, {0}, {1}) RETURNING USER_ID", sCc, sCc + "@example.com");
             oInput.Tables["INPUT_SUBMITTAL_RECIPIENTS_ADD"].Rows.Add(1, sCc, 1);
@@ -1399,7 +1399,7 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("specification.txt", oDetails.Tables["FILE_DETAILS"].Rows[0]["ORIGINAL_F_NAME"].ToString());
             // Its remarks are changed through UpdateSubmittal (UpdateSubmittalFiles: the file's DOC_TYPE is the submittal file type
-            // AttachSubmittalFiles writes, 37; BizLogic #1003@CSubmittal.5).
+            // AttachSubmittalFiles writes, 37; BizLogic #1003@CSubmittal.UpdateSubmittalFiles).
             string sFileId = oDetails.Tables["FILE_DETAILS"].Rows[0]["SUBMITTAL_FILE_ID"].ToString();
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.UpdateSubmittal, ref oInput));
             oInput.Tables["INPUT_MAIN"].Rows.Add("1", iFirstId.ToString(), sFirst, "Updated " + sFirst, "SUB", iOrderId.ToString(), "", "", "", 0);
@@ -1412,7 +1412,7 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(iFirstId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("Specification, revised", oDetails.Tables["FILE_DETAILS"].Rows[0]["REMARKS"].ToString());
             // It is detached again with the submittal's Edit right (DetachSubmittalFiles: ADD_OR_EDIT_SUBMITTALS, BIZ_SUBMITTAL #1,
-            // BizLogic #2001@CSubmittal.5); a file the submittal does not hold is refused.
+            // BizLogic #2001@CSubmittal.UpdateSubmittalFiles); a file the submittal does not hold is refused.
             Assert.NotEqual(ReturnCode.Success, oSubmittal.DetachSubmittalFiles(SubmittalFileDetach(iFirstId.ToString(), "0")));
             Assert.Contains("A file given does not belong to this submittal.", Messages(oBaton));
             Assert.True(oSubmittal.DetachSubmittalFiles(SubmittalFileDetach(iFirstId.ToString(), sFileId)) == ReturnCode.Success, Messages(oBaton));
@@ -1423,7 +1423,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
             Assert.Contains("already", Messages(oBaton));
 
-            // So is a reference number that the number generator never gave out (BizLogic 300@CSubmittal.2).
+            // So is a reference number that the number generator never gave out (BizLogic 300@CSubmittal.CreateSubmittal).
             string sNotGiven = Unique("SUB");
             oInput = SubmittalInput(oSubmittal, iOrderId, sNotGiven);
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CreateSubmittal, ref oInput));
@@ -1488,7 +1488,7 @@ namespace PelvaNix.Tests
 
             DataSet oSubmit = null, oComplete = null, oDetails = null;
             Assert.Equal(ReturnCode.Success, oSubmittal.GetInputSchema(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
-            // A submit naming no submittal is refused with its own message (SUBMITTAL 2@CSubmittal.3; it read the counter's).
+            // A submit naming no submittal is refused with its own message (SUBMITTAL 2@CSubmittal.AttachSubmittalFiles; it read the counter's).
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.SubmitSubmittal, ref oSubmit));
             Assert.Contains("The submittal request is incomplete", Messages(oBaton));
             oSubmit.Tables["INPUT_MAIN"].Rows.Add("1", sId);
@@ -1500,7 +1500,7 @@ namespace PelvaNix.Tests
             Assert.Equal("1", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTED_BY"].ToString());
             // Its file is registered as a document's file (RegisterSubmittalFiles: ADD_FILE_FROM_EXISTING_FILE is the submittal's Edit right;
-            // SUBMITTALS #6@CSubmittal.4), read back by GetSubmittalDetails; a file registered already is refused.
+            // SUBMITTALS #6@CSubmittal.RegisterSubmittalFiles), read back by GetSubmittalDetails; a file registered already is refused.
             string sSubmittalFileId = oDetails.Tables["FILE_DETAILS"].Rows[0]["SUBMITTAL_FILE_ID"].ToString();
             string sDocFileId = Scalar("SELECT FILE_ID::text FROM DOC_INFO WHERE IDOC_ID = {0}::int", PutDocument(oBaton, iOrderId, "registered drawing list").ToString()).ToString();
             DataSet oRegister = null;
@@ -1513,7 +1513,7 @@ namespace PelvaNix.Tests
             Assert.Equal("ADMIN", oDetails.Tables["FILE_DETAILS"].Rows[0]["REGISTERED_BY"].ToString());
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.RegisterSubmittalFiles, ref oRegister));
             Assert.Contains("The submittal file has already been replaced.", Messages(oBaton));
-            // Nor a new file (BizLogic 15@CSubmittal.9, UPLOAD_NOT_ALLOWED).
+            // Nor a new file (BizLogic 15@CSubmittal.ValidateAttachSubmittalFiles, UPLOAD_NOT_ALLOWED).
             Assert.NotEqual(ReturnCode.Success, oSubmittal.AttachSubmittalFiles(oFiles));
             Assert.Contains("Files cannot be attached to a submitted submittal", Messages(oBaton));
             // A submitted submittal takes no new recipient unless the configuration allows editing in submitted status.
@@ -1534,7 +1534,7 @@ namespace PelvaNix.Tests
             Assert.True(oSubmittal.GetSubmittalDetails(int.Parse(sId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("2", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["SUBMITTAL_STATUS"].ToString());
             Assert.Equal("ADMIN", oDetails.Tables["SUBMITTAL_HEADER"].Rows[0]["COMPLETED_BY"].ToString());
-            // It is not completed twice (16@CSubmittal.9, COMPLETE_NOT_ALLOWED), nor takes files (4@CSubmittal.9, INVALID_STATUS).
+            // It is not completed twice (16@CSubmittal.ValidateAttachSubmittalFiles, COMPLETE_NOT_ALLOWED), nor takes files (4@CSubmittal.ValidateAttachSubmittalFiles, INVALID_STATUS).
             Assert.NotEqual(ReturnCode.Success, oSubmittal.SubmittalOperations(CEnumerator.Operations.CompleteSubmittal, ref oComplete));
             Assert.Contains("Only a submitted submittal can be completed.", Messages(oBaton));
             Assert.NotEqual(ReturnCode.Success, oSubmittal.AttachSubmittalFiles(oFiles));

@@ -669,9 +669,9 @@ DELETE FROM RFI_SUPPORTING_FILES WHERE RFI_ID = {0}
 DELETE FROM RFI_ODAC WHERE RFI_ID = {0}
 --#2001@CRequestForInformation RemoveRFI: an RFI's conversations, then the RFI itself (the RFI_HDR row the removal audits as a DELETE) ({0} RFI_ID)
 DELETE FROM RFI_CONVERSATIONS WHERE RFI_ID = {0}; DELETE FROM RFI_HDR WHERE RFI_ID = {0}
---#2001@CSubmittal.5 DetachSubmittalFiles: file {1} of submittal {0}
+--#2001@CSubmittal.UpdateSubmittalFiles DetachSubmittalFiles: file {1} of submittal {0}
 DELETE FROM SUBMITTAL_DET WHERE SUBMITTAL_ID = {0} AND SUBMITTAL_FILE_ID = {1}
---#1003@CSubmittal.5 UpdateSubmittalFiles: file {2} of submittal {1} takes the SET list {0} (its remarks, document type, or the file that replaces it)
+--#1003@CSubmittal.UpdateSubmittalFiles UpdateSubmittalFiles: file {2} of submittal {1} takes the SET list {0} (its remarks, document type, or the file that replaces it)
 UPDATE SUBMITTAL_DET SET {0} WHERE SUBMITTAL_ID = {1} AND SUBMITTAL_FILE_ID = {2}
 --#1005@CTransmittal.8 UpdateTransmittalDocs: transmittal {1} takes the SET list {0} (its own id), which holds its row for the update of its documents
 UPDATE TRANSMITTAL_MST SET {0} WHERE TRANS_ID = {1}

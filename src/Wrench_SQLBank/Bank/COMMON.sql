@@ -46,7 +46,7 @@ SELECT SERVER_ID FROM SERVER_MST WHERE SERVER_ID <> {0}
 SELECT count(DISTINCT TRANS_CODE) AS COUNT FROM TRANSMITTAL_TYPE_MSTR WHERE TRANS_CODE IN ({0})
 --#32@CProjects.ValidateManageTranstype ValidateManageTranstype: how many of the numbering templates {0} (a comma list of TEMPLATE_ID) exist, as COUNT
 SELECT count(*) AS COUNT FROM NGEN_TEMPLATE_MASTER WHERE TEMPLATE_ID IN ({0})
---#2@CSubmittal.4 GetSubmittalWorkspace (GetUniqueColumnValues): the custom field columns of object type {0} as one list (CHAR_LIST)
+--#2@CSubmittal.RegisterSubmittalFiles GetSubmittalWorkspace (GetUniqueColumnValues): the custom field columns of object type {0} as one list (CHAR_LIST)
 SELECT coalesce(string_agg(DISTINCT CH.FIELD_NAME, ','), '') AS CHAR_LIST
 FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_ID AND CC.IS_OBSOLETE = 0
 JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = {0}
