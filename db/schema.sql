@@ -3687,7 +3687,7 @@ ALTER TABLE TENDER_BID_DTL ADD COLUMN IF NOT EXISTS RATE numeric(28,8), ADD COLU
 CREATE TABLE IF NOT EXISTS TENDER_BID_DTL_RATE_SPLITUP (TENDER_BID_DTL_ID integer, BID_ID integer NOT NULL, BOQ_ITEM_ID integer, RATE_TYPE_ID integer);
 ALTER TABLE TENDER_BID_DTL_RATE_SPLITUP ADD COLUMN IF NOT EXISTS RATE numeric(28,8), ADD COLUMN IF NOT EXISTS TAX_PERCENTAGE numeric(28,8), ADD COLUMN IF NOT EXISTS TAX_AMOUNT numeric(28,8);
 ALTER TABLE TENDER_VENDORS ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp;
--- The side tables of a bid that ReviseBid clears before the revised lines are written (CTender.49): its currencies, other
+-- The side tables of a bid that ReviseBid clears before the revised lines are written (CTender.ReviseBid): its currencies, other
 -- charges, terms and conditions and the vendor's communications.
 CREATE TABLE IF NOT EXISTS TENDER_BID_CURRENCY (BID_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS TENDER_BID_OTHER_CHARGES (BID_ID integer NOT NULL);
@@ -3999,13 +3999,13 @@ CREATE TABLE IF NOT EXISTS WRENCH_DRIVE_AFFECTIVITY (WS_ID integer NOT NULL, OBJ
 CREATE TABLE IF NOT EXISTS WRENCH_DRIVE_AFFECTIVITY_STATUS (WS_ID integer NOT NULL, SERVER_ID integer, STATUS integer, ATTEMPTS integer, REMARKS varchar(4000));
 -- Risk sources a risk may name (RISK_REGISTER_DTL.RISK_SOURCE_ID): CreateRisk/UpdateRisk check the id (CRiskManagement.ValidateCreateRisk/.ValidateUpdateRisk), the risk log names its code (CUtility.57)
 CREATE TABLE IF NOT EXISTS RISK_SOURCE_MASTER (RISK_SOURCE_ID integer PRIMARY KEY, RISK_SOURCE_CODE varchar(100));
--- Files put on a bid (ManageBidAttachments, CTender.43, from CreateBid/UpdateBid); ids from the tender counter NEXT_BID_ATTACHMENT_ID
+-- Files put on a bid (ManageBidAttachments, CTender.GetTenderVendorList, from CreateBid/UpdateBid); ids from the tender counter NEXT_BID_ATTACHMENT_ID
 CREATE TABLE IF NOT EXISTS TENDER_BID_ATTACHMENTS (BID_ATTACHMENT_ID integer PRIMARY KEY, FILE_ID integer, BID_ID integer, DESCRIPTION varchar(4000));
 -- A user's mail signature file, by login name and correspondence mode (GetConfiguredMail, CMail.GetConfiguredMail, for a template holding <<Signature>>)
 CREATE TABLE IF NOT EXISTS CORRESPONDENCE_SIGNATURE (LOGIN_NAME varchar(100), CORR_MODE integer, FILE_ID integer);
 -- Message contents held as defaults: a mail naming one keeps its id (ProcessInternalMail, CMail.ProcessInternalMail); the scheduled move of contents skips them (CUtility.59)
 CREATE TABLE IF NOT EXISTS MESSAGE_CONTENT_MASTER_DEFAULT (MESSAGE_CONTENT_ID integer PRIMARY KEY);
--- Rate types of a rate split-up (BOQ_ITEM_RATE_SPLITUP, TENDER_BID_DTL_RATE_SPLITUP .RATE_TYPE_ID): ManageBOQ checks and names them (CBillOfQuantity.ValidateManageBOQ/.LogOperation), ValidateManageBidDetails checks a bid's (TENDER #68@CTender.47)
+-- Rate types of a rate split-up (BOQ_ITEM_RATE_SPLITUP, TENDER_BID_DTL_RATE_SPLITUP .RATE_TYPE_ID): ManageBOQ checks and names them (CBillOfQuantity.ValidateManageBOQ/.LogOperation), ValidateManageBidDetails checks a bid's (TENDER #68@CTender.ValidateManageBidDetails)
 CREATE TABLE IF NOT EXISTS RATE_TYPE_MASTER (RATE_TYPE_ID integer PRIMARY KEY, RATE_TYPE_DESCRIPTION varchar(400));
 -- Who may hand out a user group: ValidateCreateUser/ValidateUpdateUser/ValidateManageUsersInGroup count a non-superuser
 -- caller's row for the group, then the group's rows (a group with rows is refused to callers without one)
@@ -4096,7 +4096,7 @@ CREATE TABLE IF NOT EXISTS EXT_MAIL_LOG (LOG_ID integer PRIMARY KEY, MAIL_ID int
 -- Job 58: who last edited a BOQ item (ManageBOQ's edit, UPDATE_BOQ_ITEM_DTL) and the images and attachments ManageBOQ links to
 -- BOQ items (BOQ_ITEM_RELATED_OBJECTS, LINK_TYPE BillOfQuantity.LinkTypes; read back by GetOldData, BIZLOGIC #4/#5@CBillOfQuantity.GetOldData).
 ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
--- Job 53: ManageBOQ on a tender flags the BOQ item of a tender BOQ line put on a tender (1) or taken off (0) (TENDER #1003@CTender.11).
+-- Job 53: ManageBOQ on a tender flags the BOQ item of a tender BOQ line put on a tender (1) or taken off (0) (TENDER #1003@CTender.ManageBOQ).
 ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS TENDER_FLAG integer;
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_RELATED_OBJECTS (BOQ_ITEM_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL, LINK_TYPE integer NOT NULL,
     DESCRIPTION varchar(4000), CREATED_BY integer, CREATED_ON timestamp);
@@ -4138,7 +4138,7 @@ ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS REGD_IDOC_ID integer, ADD COL
     ADD COLUMN IF NOT EXISTS REGISTERED_BY integer, ADD COLUMN IF NOT EXISTS REGISTERED_ON timestamp;
 -- The most references to specters a document may hold (0: no limit), ValidateAddAssoDocument.
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS SPECTER_COUNT integer NOT NULL DEFAULT 0;
--- Job 53: a tender vendor sent its submission reminder (CTender.ProcessTenderReminderNotification, BIZLOGIC #1007@CTender.36).
+-- Job 53: a tender vendor sent its submission reminder (CTender.ProcessTenderReminderNotification, BIZLOGIC #1007@CTender.IsTenderAdministrativeUser).
 ALTER TABLE TENDER_VENDORS ADD COLUMN IF NOT EXISTS REMINDER_MAIL_STATUS integer;
 -- A correspondence's reply status, written by UpdateDocument (CDocument.UpdateDocument) and read by CDocument.ValidateReplace and SaveAsDocument.
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS REPLY_STATUS integer;
@@ -4154,9 +4154,9 @@ ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS DOC_NO_REQ_SCHE integer NOT N
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_INTR_STAT_ID integer, ADD COLUMN IF NOT EXISTS PREV_LCS_STATUS_ID integer, ADD COLUMN IF NOT EXISTS PREV_USER_REV_NO_VALUE varchar(50);
 -- Job 35: what a transmittal's release writes on its header (QMS #14/#12@CTransmittal.12).
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RELEASED_ON_SYS timestamp, ADD COLUMN IF NOT EXISTS HAS_TRANS_WF_RUN_STARTED integer NOT NULL DEFAULT 0;
--- Job 53: who revised a tender's revision and when (ReviseTender, CTender.21, writes them through TENDER #1001; GetTenderRevisions #12 reads them).
+-- Job 53: who revised a tender's revision and when (ReviseTender, CTender.ReviseTender, writes them through TENDER #1001; GetTenderRevisions #12 reads them).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS REVISED_BY integer, ADD COLUMN IF NOT EXISTS REVISED_ON timestamp;
--- T-SQL's + of two texts in the given SQL (ReviseTender's REVISION, CTender.21: RIGHT('00' + CAST(... as NVARCHAR), 2)).
+-- T-SQL's + of two texts in the given SQL (ReviseTender's REVISION, CTender.ReviseTender: RIGHT('00' + CAST(... as NVARCHAR), 2)).
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '+' AND oprleft = 'text'::regtype AND oprright = 'text'::regtype) THEN CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat); END IF; END $$;
 -- Job 37 ManagePackageDocsResponse: a package document's response, its comments and the package user (PACKAGE_SUB_ID) who gave it;
 -- the "Closed By" user row's response type; CompletePackage's completing user and day on the header.

@@ -362,7 +362,7 @@ namespace Wrench_SQLBank
                     // Callers give a number as an expression the database works out: a column raised or lowered by a number
                     // ("NEXT_ID+1", "ISNULL(C, 0) + 1"), a function of a quoted text ("dbo.fnGetuserID('name')") or a column of
                     // another row of the statement ("D.COLUMN", CGenealogy.InheritOrExtendGenealogySettings), or a function of the column and a text the caller
-                    // marks with SINGLE_QUOTES (ReviseTender's "RIGHT('00' + CAST((CAST(REVISION AS INT) + 1) as NVARCHAR), 2)", CTender.21).
+                    // marks with SINGLE_QUOTES (ReviseTender's "RIGHT('00' + CAST((CAST(REVISION AS INT) + 1) as NVARCHAR), 2)", CTender.ReviseTender).
                     if (moNumberExpression.IsMatch(sValue))
                     {
                         return sValue;
@@ -385,7 +385,7 @@ namespace Wrench_SQLBank
                         DateTime.TryParse(sValue, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue) ||
                         DateTime.TryParseExact(sValue, masCompactDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtValue))
                     {
-                        // and a date column with DateTime.MinValue (CRiskManagement.ReopenRiskRegister's reopen, CTender.20).
+                        // and a date column with DateTime.MinValue (CRiskManagement.ReopenRiskRegister's reopen, CTender.RePublishTender).
                         if (dtValue == DateTime.MinValue)
                         {
                             return "NULL";

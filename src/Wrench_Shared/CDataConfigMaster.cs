@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CTender.3.cs.
+    /// Names and numbers read by CTender.DraftTender.cs.
     /// </summary>
     public static class CDataConfigMaster
     {

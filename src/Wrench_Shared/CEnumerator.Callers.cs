@@ -322,7 +322,7 @@ namespace Wrench_Shared
             NrIDtyds = 9,
             OperationIsYetToBeImplemented = 10,
         }
-        /// <summary>Tender_Messages: the names the callers read (CTender.40.cs).</summary>
+        /// <summary>Tender_Messages: the names the callers read (CTender.ValidateSubmitBid.cs).</summary>
         public enum Tender_Messages
         {
             Rx_BID_CAN_NOT_BE_ADDED_IN_TENDER_CLOSED_STATUS = 1,
@@ -437,7 +437,7 @@ namespace Wrench_Shared
             PrjGetRuleCount = 4,
             PrjGetRuleDescriptionCount = 5,
         }
-        /// <summary>BidVendorStatus: the names the callers read (CTender.40.cs).</summary>
+        /// <summary>BidVendorStatus: the names the callers read (CTender.ValidateSubmitBid.cs).</summary>
         public enum BidVendorStatus
         {
             Accepted = Tender.VendorStatus.Accepted,
@@ -609,7 +609,7 @@ namespace Wrench_Shared
         {
             MANUAL = 1,
         }
-        /// <summary>ErrorFlowControl: the names the callers read (CTender.51.cs).</summary>
+        /// <summary>ErrorFlowControl: the names the callers read (CTender.GetVendorBidRoomDetails.cs).</summary>
         public enum ErrorFlowControl
         {
             Continue = 1,
@@ -952,7 +952,7 @@ namespace Wrench_Shared
         {
             TblCntMisMatch = 1,
         }
-        /// <summary>BaseClassMessages: the names the callers read (CTender.36.cs).</summary>
+        /// <summary>BaseClassMessages: the names the callers read (CTender.IsTenderAdministrativeUser.cs).</summary>
         public enum BaseClassMessages
         {
             ERR_DATA_SAVE = 1,

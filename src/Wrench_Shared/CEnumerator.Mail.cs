@@ -846,7 +846,7 @@ namespace Wrench_Shared
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations
             {
-                ADD = INTERNAL_MAIL, // the framed mails handed on to be saved (CDefectManagement.ProcessIssue, CDelegation, CTender.55): the internal-mail schema the handlers fill
+                ADD = INTERNAL_MAIL, // the framed mails handed on to be saved (CDefectManagement.ProcessIssue, CDelegation, CTender.ProcessReverseBidAutoClose): the internal-mail schema the handlers fill
                 Add = ADD,
                 Add_Edit = 2,
                 ADD_EMAIL = 3,
@@ -858,7 +858,7 @@ namespace Wrench_Shared
                 BATCH_SEND = 8,
                 CONFIGURE_WRENCH_MARKET = (int)MailOperationList.WrenchXchangeInvite, // CWrenchXchange.EnrollWrenchXchange frames its mail to the Xchange operator with it: CMail.FrameMailStructure's Xchange case (NotifyWrenchXchange)
                 Contact = 10,
-                CREATE = ADD, // the framed mails CAccessControl.GenerateOTP, CProjects.ManageResource, CTender.38 and CVendorManagement.17 hand on, and CWorkflow.AutoRouteOnWorkflowStart's schema: the internal-mail schema
+                CREATE = ADD, // the framed mails CAccessControl.GenerateOTP, CProjects.ManageResource, CTender.RejectTender and CVendorManagement.17 hand on, and CWorkflow.AutoRouteOnWorkflowStart's schema: the internal-mail schema
                 Create = CREATE,
                 DefectManagement_Issues = 12,
                 DELETE = 13,

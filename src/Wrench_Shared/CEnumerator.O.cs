@@ -8,7 +8,7 @@ namespace Wrench_Shared
         /// <summary>ObjCommon values as the callers name them; spellings of one name are aliases.</summary>
         public enum ObjCommon
         {
-            // 1 is also CTender.49's Bid_Revise_Not_Allowed (its only user): its caught failures take TenderError.ExceptionOccured's text
+            // 1 is also CTender.ReviseBid's Bid_Revise_Not_Allowed (its only user): its caught failures take TenderError.ExceptionOccured's text
             Exception = 5,
             ReceiveError = 2,
         }

@@ -102,7 +102,7 @@ namespace Wrench_Shared
             CreateFailed = Failure,
             CriticalError = Failure,
             Critical_Error = Failure,
-            CustomError1 = Warning, // CTender.20 (RePublishTender, its only user) commits it with Success; its first-commit comments roll back every Failure
+            CustomError1 = Warning, // CTender.RePublishTender (RePublishTender, its only user) commits it with Success; its first-commit comments roll back every Failure
             DABAccessFailure = Failure,
             DataBaseOperationFailed = Failure,
             DATA_ERROR = Failure,

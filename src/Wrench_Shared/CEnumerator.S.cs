@@ -2406,7 +2406,7 @@ namespace Wrench_Shared
         {
             SYSTEM_ERR_CATEGORY_ID = 1,
         }
-        /// <summary>ScheuleProcessAction: the operation a scheduled process request carries (CTender.6).</summary>
+        /// <summary>ScheuleProcessAction: the operation a scheduled process request carries (CTender.UpdateTenderProperties).</summary>
         public enum ScheuleProcessAction
         {
             AddBooking = 1,

@@ -586,7 +586,7 @@ namespace Wrench_Shared
         public enum TenderError
         {
             Bid_Revise_Not_Allowed = 1,
-            // 2 is also CTender.49's literal for a missing bid (its only user): a number of its own
+            // 2 is also CTender.ReviseBid's literal for a missing bid (its only user): a number of its own
             ExceptionOccured = 5,
             Tender_Not_Started = 3,
             VENDOR_NOT_FOUND = 4,
@@ -659,7 +659,7 @@ namespace Wrench_Shared
             CanceledBeforeClosingDate = 11,
             Closed = 13,
             ClosedNoContractIssued = 12,
-            /// <summary>The current tender whose bids ReviseBid revises (CTender.49): the tender open for bids, Published.</summary>
+            /// <summary>The current tender whose bids ReviseBid revises (CTender.ReviseBid): the tender open for bids, Published.</summary>
             CurrentTender_Disp = Published,
             Declined = 15,
             DeclinedPendingBid = 16,
@@ -688,7 +688,7 @@ namespace Wrench_Shared
         /// <summary>TenderVendorStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum TenderVendorStatus
         {
-            /// <summary>A vendor of the current tender that ReviseBid lets revise its bid (CTender.49): one that submitted it (SubmitBid).</summary>
+            /// <summary>A vendor of the current tender that ReviseBid lets revise its bid (CTender.ReviseBid): one that submitted it (SubmitBid).</summary>
             CurrentTender_VEN = Tender.VendorStatus.Submitted,
             /// <summary>One whose bid is still pending: a vendor that accepted the invitation (AcceptTender).</summary>
             PendingTender_VEN = Tender.VendorStatus.Accepted,

@@ -426,7 +426,7 @@ namespace Wrench_Shared
                 Open = CEnumerator.TenderStatus.Open,
                 Published = CEnumerator.TenderStatus.Published,
                 Ready = 6,
-                /// <summary>A tender ready for publishing (PublishTender, CTender.18): the submitted tender that SubmitTender writes (CTender.15).</summary>
+                /// <summary>A tender ready for publishing (PublishTender, CTender.PublishTender): the submitted tender that SubmitTender writes (CTender.ValidateInviteTender).</summary>
                 Ready_For_Publish = SUBMITTED,
                 Re_bid = 8,
                 RECOMMENDED = 9,
@@ -444,7 +444,7 @@ namespace Wrench_Shared
             /// <summary>TenderStatuses values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderStatuses
             {
-                /// <summary>The tender open for bids: CreateBid takes it as ACTIVE, UpdateBid, which changes the bid it made, as Published (CTender.40), the status PublishTender writes.</summary>
+                /// <summary>The tender open for bids: CreateBid takes it as ACTIVE, UpdateBid, which changes the bid it made, as Published (CTender.ValidateSubmitBid), the status PublishTender writes.</summary>
                 ACTIVE = CEnumerator.TenderStatus.Published,
                 CANCELLED = 2,
                 U_PENDING = 3,
@@ -452,7 +452,7 @@ namespace Wrench_Shared
             /// <summary>TenderVendorStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TenderVendorStatus
             {
-                /// <summary>A vendor proceeded with, whom ValidateCreateRecommendation takes (CTender.30): one that submitted its bid (SubmitBid writes VendorStatus.Submitted).</summary>
+                /// <summary>A vendor proceeded with, whom ValidateCreateRecommendation takes (CTender.CreateRecommendation): one that submitted its bid (SubmitBid writes VendorStatus.Submitted).</summary>
                 PROCEEDED = VendorStatus.Submitted,
                 Tender_Published = 2,
                 TENDER_RECOMMENDED = 3,
@@ -466,9 +466,9 @@ namespace Wrench_Shared
             public enum VendorStatus
             {
                 Accepted = CEnumerator.TenderStatus.Accepted,
-                /// <summary>InviteTender marks each invited vendor VENDOR_STATUS 1 (CTender.16).</summary>
+                /// <summary>InviteTender marks each invited vendor VENDOR_STATUS 1 (CTender.InviteTender).</summary>
                 Invited = 1,
-                /// <summary>ManageVendor adds vendors not yet selected; InviteTender selects only vendors of status 0 or 9 (CTender.15).</summary>
+                /// <summary>ManageVendor adds vendors not yet selected; InviteTender selects only vendors of status 0 or 9 (CTender.ValidateInviteTender).</summary>
                 NotSelected = 0,
                 Rejected = CEnumerator.TenderStatus.Declined,
                 ReSolicitation = 5,

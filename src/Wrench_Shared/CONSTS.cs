@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CTender.18.cs.
+    /// Names and numbers read by CTender.PublishTender.cs.
     /// </summary>
     public static class CONSTS
     {

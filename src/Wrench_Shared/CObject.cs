@@ -2,7 +2,7 @@ namespace Wrench_Shared
 {
     /// <summary>
     /// The base of the business objects (CTimeSheet derives from it), with the enums and numbers of
-    /// the tender mails that CTender.35.cs reads through using static.
+    /// the tender mails that CTender.GetTenderMailMessage.cs reads through using static.
     /// </summary>
     public class CObject
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CTender.5.cs.
+    /// Names and numbers read by CTender.ValidateTenderProperties.cs.
     /// </summary>
     public static class CRuleSet
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CTender.54.cs.
+    /// Names and numbers read by CTender.EnterBidRoom.cs.
     /// </summary>
     public static class CTenderEnumerator
     {

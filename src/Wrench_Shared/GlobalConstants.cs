@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CTender.51.cs.
+    /// Names and numbers read by CTender.GetVendorBidRoomDetails.cs.
     /// </summary>
     public static class GlobalConstants
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CTender.40.cs.
+    /// Names and numbers read by CTender.ValidateSubmitBid.cs.
     /// </summary>
     public static class TenderBid
     {

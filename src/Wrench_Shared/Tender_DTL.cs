@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Table TENDER_DTL and its column names, as CTender.6.cs reads them.
+    /// Table TENDER_DTL and its column names, as CTender.UpdateTenderProperties.cs reads them.
     /// </summary>
     public static class Tender_DTL
     {

@@ -449,7 +449,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { aiVendors[0] + ":M0:12.5:50", aiVendors[0] + ":M1:4:40", aiVendors[1] + ":M0:10:40", aiVendors[1] + ":M1:2:20" }, oSummary.DataList["BID_DETAILS"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "MAKE") + ":" + Convert.ToDecimal(Field(r, "VENDOR_RATE")).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ":" + Convert.ToDecimal(Field(r, "VENDOR_AMOUNT")).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
             Assert.Equal(new[] { aiVendors[0] + ":1", aiVendors[1] + ":1", iDecliner + ":0" }, oSummary.DataList["BID_SUMMARY"].Select(r => Field(r, "ORIGIN_ID") + ":" + Field(r, "BID_COUNT")));
             Assert.Equal(oBaton.iUserId, Convert.ToInt32(Scalar("SELECT BID_OPENED_BY FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId)));
-            // Section 2 with the lowest vendor (MV, TENDER #1@CTender.28): the lowest rate of each item among the vendors
+            // Section 2 with the lowest vendor (MV, TENDER #1@CTender.GetTenderComparisonDetails): the lowest rate of each item among the vendors
             // compared, all of them or only the origins asked for.
             string sMinRates(params long[] alOrigins) => string.Join(" ", oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", 2L), ("ORIGIN_ID", Newtonsoft.Json.Linq.JArray.FromObject(alOrigins)), ("FIELD_LIST", "TV.ORIGIN_ID,TBD.BOQ_ITEM_ID,MV.MIN_VENDOR_RATE"))).DataList["BID_DETAILS"].Select(r => Convert.ToDecimal(Field(r, "MIN_VENDOR_RATE")).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)));
             Assert.Equal("10 2 10 2", sMinRates());
@@ -515,7 +515,7 @@ namespace PelvaNix.Tests
             Assert.Equal(((int)CEnumerator.Tender.TenderStatus.SUBMITTED).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_REF_NO = {0}", oRevAuction.tenderDetails.TENDER_REF_NO));
             // The auction (its BOQ line and vendor given with it; its bidding session two days ahead) is published to the vendor,
             // which accepts it; CreateBid makes its bid (category 2, the single-squid auction CreateBid takes); a line put on it
-            // outside the bidding session is refused (TENDER 113@CTender.47).
+            // outside the bidding session is refused (TENDER 113@CTender.ValidateManageBidDetails).
             int? iRevId = oRevAuction.tenderDetails.TENDER_ID;
             Assert.True(oTender.PublishTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = iRevId }, tenderMail = new TenderMail { SUBJECT = "Auction", MESSAGE = "Please bid" }, tenderVendor = new List<TenderVendor> { new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] } } }) == ReturnCode.OK, Said(oBaton));
             Assert.True(oTender.AcceptTender(new Bid { bidHeader = new BidHeader { TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] } }) == ReturnCode.Success, Said(oBaton));

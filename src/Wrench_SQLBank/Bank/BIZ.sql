@@ -39,9 +39,9 @@ SELECT TASK_ID FROM WBS_OBJECTS WHERE OBJECT_ID = {0} AND OBJECT_TYPE = {1}
 SELECT RUN_ID, OBJECT_ID, OBJECT_TYPE, WF_TEAM_ID, STATUS FROM WF_RUN WHERE RUN_ID = {0}
 --#30188 ValidateCreateRecommendation (BID_CLOSING_DATE): the status and bid opening date of tender {0} (its latest revision)
 SELECT T.TENDER_STATUS, T.BID_OPENING_DATE FROM TENDER_DTL T WHERE T.TENDER_ID = {0} AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = T.TENDER_ID)
---#7@CTender.30 CreateRecommendation (UPDATE_TENDER_STATUS): the status of tender {1} ({0} the SET list), its latest revision
+--#7@CTender.CreateRecommendation CreateRecommendation (UPDATE_TENDER_STATUS): the status of tender {1} ({0} the SET list), its latest revision
 UPDATE TENDER_DTL SET {0} WHERE TENDER_ID = {1} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {1})
---#8@CTender.30 CreateRecommendation (UPDATE_VENDOR_STATUS): the status of vendor (origin) {2} on tender {1} ({0} the SET list)
+--#8@CTender.CreateRecommendation CreateRecommendation (UPDATE_VENDOR_STATUS): the status of vendor (origin) {2} on tender {1} ({0} the SET list)
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
 --#356 GetDPRReportlog: the display name of a task (row prefix {0}; CONFIG_WBS.WBS_LEVEL_DISPLAY_STYLE 0, the default): its own name, as BIZ_WBS #356 for GetAdvancedTaskList on the same setting
 {0}TASK_NAME

@@ -583,11 +583,11 @@ SELECT DOC_COMMENT_ID, IDOC_ID, INT_REV_NO, VERSION_NO, USER_ID, LOGIN_NAME, COM
 WHERE IDOC_ID = {0} AND USER_ID = {1}
 --#5001 GetPaymentTerms of CCost (GET_CONTRACTS_PAYMENT_TERM): the payment terms of commitment {0} in their order, {1} the caller's filter (" AND (...)" or empty)
 SELECT * FROM (SELECT P.PAYMENT_TERM_ID, P.OBJECT_ID, P.OBJECT_TYPE, P.OBJECT_ID AS COMMITMENT_ID, P.PARENT_PAYMENT_TERM_ID, P.PAYMENT_TERM_LEVEL, P.SL_NO, P.IS_SUMMARY, P.PAYMENT_TERM_DESC, P.PAYMENT_TERM_TYPE, P.PAYMENT_PERCENTAGE, P.CERT_PLAN_START_DATE, P.CERT_PLAN_FINISH_DATE, P.CERT_FORECAST_START_DATE, P.CERT_FORECAST_FINISH_DATE, P.CERT_ACTUAL_DATE, P.CERT_PLAN_AMOUNT, P.CERT_FORECAST_AMOUNT, P.CERT_ACTUAL_AMOUNT, P.CERT_VOWD_AMOUNT, P.VOWD_PERCENTAGE, P.SPENT_PLAN_DATE, P.SPENT_FORECAST_DATE, P.SPENT_ACTUAL_DATE, P.SPENT_AMOUNT FROM COST_COMMITMENT_PAYMENT_TERMS P) PAYMENT_TERMS WHERE OBJECT_ID = {0} {1} ORDER BY PAYMENT_TERM_LEVEL, SL_NO
---#1001@CTender.6 UpdateTenderProperties: the header of tender {1} at its latest revision takes the SET list {0}
+--#1001@CTender.UpdateTenderProperties UpdateTenderProperties: the header of tender {1} at its latest revision takes the SET list {0}
 UPDATE TENDER_DTL SET {0} WHERE TENDER_ID = {1} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {1})
---#2012@CTender.6 UpdateTenderProperties: removes specialisation {1} from tender {0}
+--#2012@CTender.UpdateTenderProperties UpdateTenderProperties: removes specialisation {1} from tender {0}
 DELETE FROM TENDER_SPECIALISATION WHERE TENDER_ID = {0} AND SPECIALISATION_ID = {1}
---#2013@CTender.6 UpdateTenderProperties: removes location {1} from tender {0}
+--#2013@CTender.UpdateTenderProperties UpdateTenderProperties: removes location {1} from tender {0}
 DELETE FROM TENDER_LOCATION WHERE TENDER_ID = {0} AND LOCATION_ID = {1}
 --#388 the files of a document and the files attached to it, checked for live comment sessions before it is deleted ({0} IDOC_ID, {1} INT_REV_NO or -1 for every revision)
 SELECT DISTINCT F.FILE_ID::int AS FILE_ID FROM (SELECT FILE_ID, INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0} UNION ALL SELECT FILE_ID, INT_REV_NO FROM DOC_INFO_REV WHERE IDOC_ID = {0}
@@ -920,25 +920,25 @@ SELECT A.AUTO_ROUTE FROM (SELECT isnull(T.AUTO_ROUTE, 0) AS AUTO_ROUTE FROM WF_R
     JOIN WF_TEAM_STAGE_DET T ON T.WF_TEAM_ID = R.WF_TEAM_ID AND T.STAGE_ID = S.STAGE_ID WHERE S.RUN_ID = {0} AND S.ROUTING_ID = {1}) A
 --#11@CProjects.RemoveNonProjectResources REMOVE_ORDER_RESOURCE_WITH_LOGIN_FIELD_CHECK (IsProjectResource): how many of the users {0} (quoted login names, comma separated) are resources of project {1}; the caller compares it with the count it gave
 SELECT COUNT(DISTINCT LOGIN_NAME) AS RESOURCE_COUNT FROM ORDER_RESOURCES WHERE ORDER_ID = {1} AND LOGIN_NAME IN ({0})
---#22@CTender.36 ProcessTenderReminderNotification: the vendors due the tender submission reminder mail (UpdateTenderSettings' "Tender submission reminder mail"): on tenders whose settings ask for it (REMINDER_MAIL_REQUIRED 1) and whose bid submission date, at the latest revision, is today or at most REMINDER_MAIL_DAYS days away, the vendors not left unselected, submitted or declined (VENDOR_STATUS 0/6/15, Tender.VendorStatus NotSelected/Submitted/Rejected) and not reminded yet (REMINDER_MAIL_STATUS, set by #1007), with the vendor's default user
+--#22@CTender.IsTenderAdministrativeUser ProcessTenderReminderNotification: the vendors due the tender submission reminder mail (UpdateTenderSettings' "Tender submission reminder mail"): on tenders whose settings ask for it (REMINDER_MAIL_REQUIRED 1) and whose bid submission date, at the latest revision, is today or at most REMINDER_MAIL_DAYS days away, the vendors not left unselected, submitted or declined (VENDOR_STATUS 0/6/15, Tender.VendorStatus NotSelected/Submitted/Rejected) and not reminded yet (REMINDER_MAIL_STATUS, set by #1007), with the vendor's default user
 SELECT V.TENDER_ID, V.ORIGIN_ID, O.DEFAULT_USER_ID AS USER_ID FROM TENDER_VENDORS V
 INNER JOIN TENDER_SETTINGS S ON S.TENDER_ID = V.TENDER_ID INNER JOIN ORIGIN O ON O.ORIGIN_ID = V.ORIGIN_ID
 INNER JOIN TENDER_DTL T ON T.TENDER_ID = V.TENDER_ID AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = V.TENDER_ID)
 WHERE S.REMINDER_MAIL_REQUIRED = 1 AND O.DEFAULT_USER_ID IS NOT NULL AND T.BID_SUBMISSION_DATE::date - CURRENT_DATE BETWEEN 0 AND S.REMINDER_MAIL_DAYS
 AND coalesce(V.VENDOR_STATUS, 0) NOT IN (0, 6, 15) AND coalesce(V.REMINDER_MAIL_STATUS, 0) <> 1 ORDER BY V.TENDER_ID, V.ORIGIN_ID
---#1007@CTender.36 ProcessTenderReminderNotification: the vendor row of origin {2} on tender {1} takes the SET list {0} (REMINDER_MAIL_STATUS 1, reminded)
+--#1007@CTender.IsTenderAdministrativeUser ProcessTenderReminderNotification: the vendor row of origin {2} on tender {1} takes the SET list {0} (REMINDER_MAIL_STATUS 1, reminded)
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
 --#9@CDocument.ReplaceScanCopy IsUserRevisionExits: how many revisions of document {0} (the current one, DOC_INFO, and the older ones kept in DOC_INFO_REV) carry user revision {1}
 SELECT count(*) AS CNT FROM (SELECT USER_REV_NO_VALUE FROM DOC_INFO WHERE IDOC_ID = {0} UNION ALL SELECT USER_REV_NO_VALUE FROM DOC_INFO_REV WHERE IDOC_ID = {0} AND IS_DELETED = 0) R WHERE R.USER_REV_NO_VALUE = '{1}'
---#15@CTender.31 ValidateRemoveRecommendation: the status of tender {0} (its latest revision), whose recommendation is to be removed
+--#15@CTender.AddRecommendationAttachment ValidateRemoveRecommendation: the status of tender {0} (its latest revision), whose recommendation is to be removed
 SELECT T.TENDER_STATUS FROM TENDER_DTL T WHERE T.TENDER_ID = {0} AND T.INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = T.TENDER_ID)
---#79@CTender.31 RemoveRecommendation: the tender and the vendor (origin) of recommendation {0}
+--#79@CTender.AddRecommendationAttachment RemoveRecommendation: the tender and the vendor (origin) of recommendation {0}
 SELECT R.TENDER_ID, R.ORIGIN_ID FROM TENDER_RECOMMENDATION R WHERE R.RECOMMENDATION_ID = {0}
---#2017@CTender.31 RemoveRecommendation: recommendation {0} is removed (run with the vendor's and the tender's status changes; its audit entry is logged after them)
+--#2017@CTender.AddRecommendationAttachment RemoveRecommendation: recommendation {0} is removed (run with the vendor's and the tender's status changes; its audit entry is logged after them)
 DELETE FROM TENDER_RECOMMENDATION WHERE RECOMMENDATION_ID = {0}
---#1007@CTender.31 RemoveRecommendation (Procurement.ChangeVendorStatus): the vendor row of origin {2} on tender {1} takes the SET list {0} (VENDOR_STATUS ReSolicitation)
+--#1007@CTender.AddRecommendationAttachment RemoveRecommendation (Procurement.ChangeVendorStatus): the vendor row of origin {2} on tender {1} takes the SET list {0} (VENDOR_STATUS ReSolicitation)
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
---#1021@CTender.31 RemoveRecommendation (Procurement.UpdateStatusReSolicitation): tender {0}, its recommendation removed, is put out again: its latest revision takes Tender.TenderStatus.Re_bid (8), from which PublishTender publishes it
+--#1021@CTender.AddRecommendationAttachment RemoveRecommendation (Procurement.UpdateStatusReSolicitation): tender {0}, its recommendation removed, is put out again: its latest revision takes Tender.TenderStatus.Re_bid (8), from which PublishTender publishes it
 UPDATE TENDER_DTL SET TENDER_STATUS = 8 WHERE TENDER_ID = {0} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {0})
 --#9@CWorkBreakdownStructure.136 UpdateRemainingDuration (UpdateTaskRemainingDurationFromWBSId): before a reschedule, each task of WBS {0} keeps as REMAINING_DURATION the share of its budgeted duration its progress has not done (RescheduleUnCompletedTasks takes budget less remaining as the days worked)
 UPDATE WBS_DETAILS SET REMAINING_DURATION = coalesce(BUDGETED_DURATION, 0) * (100 - coalesce(PERCENT_COMPLETED, 0)) / 100 WHERE WBS_ID = {0}

@@ -43,11 +43,11 @@ SELECT R.RECIPIENTS AS EMAIL_ADDRESS FROM CORRESPONDENCE_EXT_RECIPIENTS R WHERE 
 AND NOT EXISTS (SELECT 1 FROM EMAIL_ADDRESS_BOOK_MST B WHERE upper(B.EMAIL_ADDRESS) = upper(R.RECIPIENTS) AND B.OBJECT_ID = {1}::text)
 --#407 where a correspondence came from ({0} CORR_ID)
 SELECT CORR_ID, IDOC_ID, CORR_SOURCE FROM DOC_CORRESPONDENCE WHERE CORR_ID = {0}
---#4@CTender.5 TenderByProps (ValidateTenderProperties): tender {0} at its latest revision with its project, status, category and bid dates
+--#4@CTender.ValidateTenderProperties TenderByProps (ValidateTenderProperties): tender {0} at its latest revision with its project, status, category and bid dates
 SELECT T.TENDER_ID, T.ORDER_ID, T.TENDER_STATUS, T.CATEGORY, T.BID_SUBMISSION_DATE, T.BID_OPENING_DATE, T.BID_START_DATE, T.BID_END_DATE FROM TENDER_DTL T WHERE T.TENDER_ID = {0} ORDER BY T.INT_REV_NO DESC LIMIT 1
---#5@CTender.5 TenderInByRef (ValidateTenderProperties): the other tenders of project {0} (not tender {1}) with reference {2} in category {3}
+--#5@CTender.ValidateTenderProperties TenderInByRef (ValidateTenderProperties): the other tenders of project {0} (not tender {1}) with reference {2} in category {3}
 SELECT T.TENDER_ID FROM TENDER_DTL T WHERE T.ORDER_ID = {0} AND T.TENDER_ID <> {1} AND T.TENDER_REF_NO = {2} AND T.CATEGORY = {3}
---#3@CTender.5 SelectTenderSpecialisation (ValidateTenderProperties): how many specialisations tender {0} holds
+--#3@CTender.ValidateTenderProperties SelectTenderSpecialisation (ValidateTenderProperties): how many specialisations tender {0} holds
 SELECT COUNT(*) AS "COUNT" FROM TENDER_SPECIALISATION WHERE TENDER_ID = {0}
 --#47@CDocument.UpdateDocument UpdateDocument (LCS history of a changed user revision): the life-cycle revision counter document {0} has reached in user revision series {1} (none: NULL)
 SELECT max(INT_LCS_REV_NO) AS INT_LCS_REV_NO FROM DOC_LCS_HISTORY WHERE IDOC_ID = {0} AND USER_REV_SERIES_ID = {1}

@@ -189,7 +189,7 @@ namespace PelvaNix
                 parms.Add(bidId.ToString());
                 sqlParams.Add(CSQLManager.GetSQL(Modules.TenderBid, (int)TenderBid.TenderBidScript.Qry_Update_BidHeader, parms));
 
-                // ExecuteSQL answers Failure, never ExceptionOccured (CreateBid, CTender.39, compares RC_NOK)
+                // ExecuteSQL answers Failure, never ExceptionOccured (CreateBid, CTender.CreateBid, compares RC_NOK)
                 if (((ReturnCode)oDbManager.ExecuteSQL(sqlParams)) == ReturnCode.RC_NOK)
                 {
                     return eReturnCode;
