@@ -1785,7 +1785,7 @@ CREATE TABLE IF NOT EXISTS TSHT_TIME_LOGS_DELETED (
 -- Timesheet approvers of users (CMaster.ManageTimeSheetApprovers) and of a project's users (CProjects.ManageTimesheetUsers).
 CREATE TABLE IF NOT EXISTS TSHT_APROVERS_MST (APPROVER_USER_ID integer NOT NULL, USER_ID integer NOT NULL, PRIMARY KEY (USER_ID));
 CREATE TABLE IF NOT EXISTS TSHT_APPROVAL_SETTINGS (ORDER_ID integer NOT NULL, APPROVER varchar(100) NOT NULL, USERS varchar(100) NOT NULL, CAN_MANAGE_OTHERS_TIMELOG integer);
--- Delegations as CDelegation writes them; the timesheet's approval path reads the active one of an approver (BizLogic #38 of CTimeSheet.15).
+-- Delegations as CDelegation writes them; the timesheet's approval path reads the active one of an approver (BizLogic #38 of CTimeSheet.LogOperation).
 CREATE TABLE IF NOT EXISTS DELEGATION_REQUEST (
     DELEGATION_ID integer PRIMARY KEY, DELEGATION_ITEM_ID integer, FROM_USER integer, FROM_DATE timestamp, TO_DATE timestamp, STATUS integer, COMMENTS text,
     IS_ACTION integer, IS_INFORMATION integer, IS_FORWARD integer, CREATED_BY integer, CREATED_ON timestamp, LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);

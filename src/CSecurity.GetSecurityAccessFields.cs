@@ -191,7 +191,7 @@ namespace PelvaNix
                         // the message depends on the object type.
                         case nameof(SecurityTypes.Approve):
                         case nameof(SecurityTypes.Complete):
-                        // Approving (or rejecting) time logs as their approver (CTimeSheet.3's ApproveOwnRights) is the timesheet's Approve right.
+                        // Approving (or rejecting) time logs as their approver (CTimeSheet.ValidateApprove's ApproveOwnRights) is the timesheet's Approve right.
                         case nameof(CEnumerator.TimeSheet.Security.ApproveOwnRights):
                         // Completing a submittal is the Complete right of the submittal object type.
                         case nameof(CEnumerator.Submittal.Security.COMPLETE_SUBMITTAL):

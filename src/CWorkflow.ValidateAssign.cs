@@ -311,7 +311,7 @@ namespace PelvaNix
                             SecurityLevel = SecurityAccess.FullAccess;
                             break;
                         }
-                    // A time request's run is started by its submit (CTimeSheet.26 submitTimeRequest), which has checked its status
+                    // A time request's run is started by its submit (CTimeSheet.submitTimeRequest submitTimeRequest), which has checked its status
                     // and owner already (ValidateSubmitTimeRequest), as the Params case is started by its caller.
                     case Objects.TIMEREQUEST:
                         {

@@ -34,7 +34,7 @@ namespace Wrench_MessageBank
 
         private const string RESOURCE_FOLDER = ".Wrench_MessageBank.Messages.";
         private static readonly Regex moPlaceHolder = new Regex(@"\{(\d+)\}");
-        /// <summary>A text's number (negative too), "1", or "1@CTimeSheet" for the callers of one class (or "1@CTimeSheet.21", one file).</summary>
+        /// <summary>A text's number (negative too), "1", or "1@CTimeSheet" for the callers of one class (or "1@CTimeSheet.ValidateTimeRequest", one file).</summary>
         private static readonly Regex moEntry = new Regex(@"^(-?\d+)(@[\w.]+)?$");
         private static readonly Lazy<Dictionary<int, Dictionary<string, string>>> moBank =
             new Lazy<Dictionary<int, Dictionary<string, string>>>(LoadBank);

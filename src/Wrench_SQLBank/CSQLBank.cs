@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CChecklist.GetAssignedChecklists.cs, CMaster.ManageOrigin.cs, CTimeSheet.11.cs and others.
+    /// Names and numbers read by CChecklist.GetAssignedChecklists.cs, CMaster.ManageOrigin.cs, CTimeSheet.SubmitTimeSheet.cs and others.
     /// </summary>
     public static class CSQLBank
     {

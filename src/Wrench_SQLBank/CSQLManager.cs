@@ -109,7 +109,7 @@ namespace Wrench_SQLBank
                 oTable.Columns.Add("DATA_TYPE", typeof(int));
                 oTable.Columns.Add("VALUE", typeof(string));
                 oTable.Columns.Add("OPERATOR", typeof(int));
-                // Callers (CGenealogy.InheritOrExtendGenealogySettings, CTimeSheet.9) read the field name of a parameter row as FieldName.
+                // Callers (CGenealogy.InheritOrExtendGenealogySettings, CTimeSheet.UpdateTimesheet) read the field name of a parameter row as FieldName.
                 oTable.Columns.Add("FieldName", typeof(string), "FIELD_NAME");
             }
             oDataSet.Tables[PARM_TABLE].Rows.Add(strParameter, (int)oDataType, strValue, (int)oDBOperator);

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CCost-Commitment.cs, CMail.cs, CTimeSheet.12.cs and others.
+    /// Names and numbers read by CCost-Commitment.cs, CMail.cs, CTimeSheet.Approve.cs and others.
     /// </summary>
     public static class SQLParameters
     {

@@ -1612,7 +1612,7 @@ namespace Wrench_Shared
         {
             APP_ERROR = 1,
             INVALID_PARAMETERS = 2,
-            // Read only by CTimeSheet.29 under the TimeSheet module, whose TimeSheetMessage takes 1-8 (3 a monthly overtime text): a number apart.
+            // Read only by CTimeSheet.GetClientDate under the TimeSheet module, whose TimeSheetMessage takes 1-8 (3 a monthly overtime text): a number apart.
             TAKE_SCREENSHOT_AND_SEND_IT_TO_YOUR_SUPPORT_PERSON = 9,
         }
 

@@ -336,7 +336,7 @@ namespace Wrench_Shared
             Rx_SUBMISSION_DATE_IS_OVER = 9,
             TenderBid_RateNotUpdated = 10,
         }
-        /// <summary>UserRecordStatus: the names the callers read (CTimeSheet.3.cs).</summary>
+        /// <summary>UserRecordStatus: the names the callers read (CTimeSheet.ValidateApprove.cs).</summary>
         public enum UserRecordStatus
         {
             ApprovalRejected = TimeSheet.Status.SendBack,
@@ -444,7 +444,7 @@ namespace Wrench_Shared
             Invited = Tender.VendorStatus.Invited,
             Submitted = Tender.VendorStatus.Submitted,
         }
-        /// <summary>DataContractMessages: the names the callers read (CTimeSheet.28.cs).</summary>
+        /// <summary>DataContractMessages: the names the callers read (CTimeSheet.ReSubmitTimeSheet.cs).</summary>
         public enum DataContractMessages
         {
             CatchMessage = 1,
@@ -614,7 +614,7 @@ namespace Wrench_Shared
         {
             Continue = 1,
         }
-        /// <summary>ApprovalLevel: the names the callers read (CTimeSheet.3.cs).</summary>
+        /// <summary>ApprovalLevel: the names the callers read (CTimeSheet.ValidateApprove.cs).</summary>
         public enum ApprovalLevel
         {
             ApprovalByMem = 1,

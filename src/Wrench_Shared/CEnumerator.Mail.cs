@@ -364,7 +364,7 @@ namespace Wrench_Shared
             {
                 Auto_Route = 1,
                 Content = HTML, // CDefectManagement.NotifyIssue's mail with its recipients, framed by CMail.NotifyIssue only as HTML
-                HTML = 1, // the full mail with recipients: content type 1, as the mail handlers and CTimeSheet.24 give it
+                HTML = 1, // the full mail with recipients: content type 1, as the mail handlers and CTimeSheet.ApproveTimeRequest give it
                 HTML_Pattern = 4,
                 NoContent = 8,
                 STANDARD = 5,
@@ -757,7 +757,7 @@ namespace Wrench_Shared
             /// <summary>MailTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailTypes
             {
-                TO = 0, // the MAIL_MODE To of the framers (MailMode.TO): CTimeSheet.28 names its approver with it
+                TO = 0, // the MAIL_MODE To of the framers (MailMode.TO): CTimeSheet.ReSubmitTimeSheet names its approver with it
             }
             /// <summary>MailUserType values as the callers name them; spellings of one name are aliases.</summary>
             public enum MailUserType
@@ -934,7 +934,7 @@ namespace Wrench_Shared
                 SendBulkCalendarInvite = 79,
                 SendEcsMailRequest = 80,
                 SendingMail = 81,
-                SendMail = INTERNAL_MAIL, // the framers (CMail.NotifySnag/.NotifyDelegateRequest/.SendMailUsingSMTP, CWorkflow.IsWFDocumentFileUploaded) fill its schema as the internal mail's, and CDelegation, CRiskManagement.UpdateRiskAction, CTimeSheet.26, CChangeManagement.AcceptRequest hand the framed mails on under it (CDefectManagement.NotifySnag's send of saved snag mails names SendMailAsMailBeeEmail, as .52's of issue mails)
+                SendMail = INTERNAL_MAIL, // the framers (CMail.NotifySnag/.NotifyDelegateRequest/.SendMailUsingSMTP, CWorkflow.IsWFDocumentFileUploaded) fill its schema as the internal mail's, and CDelegation, CRiskManagement.UpdateRiskAction, CTimeSheet.submitTimeRequest, CChangeManagement.AcceptRequest hand the framed mails on under it (CDefectManagement.NotifySnag's send of saved snag mails names SendMailAsMailBeeEmail, as .52's of issue mails)
                 SendMailAsMailBeeEmail = EXTERNAL_MAIL, // CDefectManagement.NotifyIssue sends the saved mails by MAIL_ID, SEND_RECEIVE and EXT_MAIL_TYPE, the external-mail schema
                 SendMailAsMailBeeObject = INTERNAL_MAIL, // CDefectManagement.NotifyIssue saves the mails CMail.NotifyIssue framed in the SingleMail schema under this name
                 SendMailRequest = 86,

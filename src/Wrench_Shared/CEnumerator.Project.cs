@@ -771,7 +771,7 @@ namespace Wrench_Shared
             /// <summary>TimeBookingLevel values as the callers name them; spellings of one name are aliases.</summary>
             public enum TimeBookingLevel
             {
-                // TIME_BOOKING_LEVEL 0 books time at project (order) level, 1 at task level (CTimeSheet.19; a task's
+                // TIME_BOOKING_LEVEL 0 books time at project (order) level, 1 at task level (CTimeSheet.ValidateBasedOnBooking; a task's
                 // BOOK_RESOURCE needs 1, CWorkBreakdownStructure.42), so a project at 0 takes no task bookings (.89).
                 EOProject = 0,
                 // 2 books at both levels: a task's bookings are then checked against the project's (CWorkBreakdownStructure.97).

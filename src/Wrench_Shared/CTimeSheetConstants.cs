@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CTimeSheet.28.cs.
+    /// Names and numbers read by CTimeSheet.ReSubmitTimeSheet.cs.
     /// </summary>
     public static class CTimeSheetConstants
     {

@@ -69,7 +69,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// A project that locks its timesheets weekly (CreateProject) takes a log of today and refuses one dated before the day the
-        /// lock last fell on (TIMESHEET #6@CTimeSheet.29), until the user's log of today is submitted (a locked timesheet after that day, #5).
+        /// lock last fell on (TIMESHEET #6@CTimeSheet.GetClientDate), until the user's log of today is submitted (a locked timesheet after that day, #5).
         /// </summary>
         [Fact]
         public void TimeLogOnALockedProjectBeforeTheLastLockDayIsRefused()
@@ -159,7 +159,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oInput));
             Assert.Contains("Time cannot be logged on a future date: only a booking can be made for it.", Errors(oBaton));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TSHT_TIME_LOGS WHERE REMARKS = {0}", sRemarks)));
-            // A create without time logs is refused with its message (QMS 2@CTimeSheet.5, which had no text).
+            // A create without time logs is refused with its message (QMS 2@CTimeSheet.CreateTimeSheet, which had no text).
             Assert.NotEqual(ReturnCode.Success, oTimeSheet.CreateTimeSheet(oTimeSheet.GetSchemaCreateTimeSheet()));
             Assert.Contains("The time logs to create are missing.", Errors(oBaton));
         }

@@ -79,17 +79,17 @@ SELECT PD.PART_ID, PD.IDOC_ID, PD.INT_REV_NO_DOC, PD.LINK_TYPE, D.DOC_NO, D.DOC_
 FROM PART_DOCUMENTS PD LEFT JOIN DOC_INFO D ON D.IDOC_ID = PD.IDOC_ID WHERE PD.PART_ID = {0} ORDER BY PD.IDOC_ID
 --#8@CGenealogy.ValidateSaveGenealogySettings ValidateSaveGenealogySettings: the settings row of a genealogy level ({1}) in the settings table of its object ({0})
 SELECT * FROM {0} WHERE GENO_KEY = {1}
---#5@CTimeSheet.15 LogOperation: the timesheet approvers of login {0}: the project's ({1}) and the user's own (ORDER_ID empty)
+--#5@CTimeSheet.LogOperation LogOperation: the timesheet approvers of login {0}: the project's ({1}) and the user's own (ORDER_ID empty)
 SELECT APPROVER, ORDER_ID FROM (SELECT APPROVER, ORDER_ID FROM TSHT_APPROVAL_SETTINGS WHERE USERS = '{0}' AND ORDER_ID = {1}
     UNION SELECT A.LOGIN_NAME AS APPROVER, NULL::integer AS ORDER_ID FROM TSHT_APROVERS_MST M JOIN USER_MSTR U ON U.USER_ID = M.USER_ID
     JOIN USER_MSTR A ON A.USER_ID = M.APPROVER_USER_ID WHERE U.LOGIN_NAME = '{0}') AP
---#24@CTimeSheet.15 LogOperation: the latest operation of time log {0} that reached login {1}
+--#24@CTimeSheet.LogOperation LogOperation: the latest operation of time log {0} that reached login {1}
 SELECT OPERATION_ID, PRE_OPERATION_ID FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0} AND SENT_TO = '{1}' ORDER BY OPERATION_ID DESC, ID DESC LIMIT 1
---#25@CTimeSheet.15 LogOperation: operation {1} of time log {0}, whose receiver a send-back returns to
+--#25@CTimeSheet.LogOperation LogOperation: operation {1} of time log {0}, whose receiver a send-back returns to
 SELECT SENT_TO, PRE_OPERATION_ID FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0} AND OPERATION_ID = {1} ORDER BY ID DESC LIMIT 1
---#26@CTimeSheet.15 LogOperation: the latest operation of time log {0}
+--#26@CTimeSheet.LogOperation LogOperation: the latest operation of time log {0}
 SELECT MAX(OPERATION_ID) AS OPERATION_ID FROM TSHT_TIME_LOG_OPERATIONS WHERE TL_ID = {0}
---#38@CTimeSheet.15 IsScheduleReassignAvailable: the user login {0} has delegated to at {1} (delegation in status {2}; project {3}, object {4} of type {5})
+--#38@CTimeSheet.LogOperation IsScheduleReassignAvailable: the user login {0} has delegated to at {1} (delegation in status {2}; project {3}, object {4} of type {5})
 SELECT U.LOGIN_NAME AS SCHEDULED_USER, R.DELEGATION_ID, D.USER_ID AS SCHEDULED_USER_ID
 FROM DELEGATION_REQUEST R JOIN USER_MSTR F ON F.USER_ID = R.FROM_USER JOIN DELEGATION_RESOURCE_DTL D ON D.DELEGATION_ID = R.DELEGATION_ID
     JOIN USER_MSTR U ON U.USER_ID = D.USER_ID
@@ -116,13 +116,13 @@ SELECT COUNT(*) AS CNT FROM USER_GROUP_MSTR WHERE GROUP_CODE IN ({0})
 SELECT BOOKING_CODE_ORIGIN_ID, GROUP_CODE FROM ORDER_TIMELOG_BOOKINGCODE_ROLE_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
 --#17@CProjects.ValidateManageTimeSheetBookingCodeLink ValidateManageTimeSheetBookingCodeLink (GET_LINK_VALIDATION_LOGS_BY_LINK_BK_ACT_ID): the activities linked through the code-origin links {0}
 SELECT BOOKING_CODE_ORIGIN_ID, ACTIVITY_ID FROM ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL WHERE BOOKING_CODE_ORIGIN_ID IN ({0})
---#27@CTimeSheet.21 ValidateTimeRequest: whether activity {1} is a timesheet activity of project {0}, as COUNT (none: not yet associated to the project)
+--#27@CTimeSheet.ValidateTimeRequest ValidateTimeRequest: whether activity {1} is a timesheet activity of project {0}, as COUNT (none: not yet associated to the project)
 SELECT COUNT(*) AS COUNT FROM ORDER_TIMELOG_ACTIVITY WHERE ORDER_ID = {0} AND ACTIVITY_ID = {1}
---#89@CTimeSheet.21 ValidateTimeRequest: time request {0}, its status and user
+--#89@CTimeSheet.ValidateTimeRequest ValidateTimeRequest: time request {0}, its status and user
 SELECT REQUEST_ID, STATUS, USER_ID FROM TSHT_REQUEST WHERE REQUEST_ID = {0}
---#90@CTimeSheet.21 ValidateTimeRequest: the projects user {0} is a resource of
+--#90@CTimeSheet.ValidateTimeRequest ValidateTimeRequest: the projects user {0} is a resource of
 SELECT R.ORDER_ID FROM ORDER_RESOURCES R JOIN USER_MSTR U ON U.LOGIN_NAME = R.LOGIN_NAME WHERE U.USER_ID = {0}
---#1009@CTimeSheet.22 UpdateTimeRequest: sets {0} on time request {1}
+--#1009@CTimeSheet.UpdateTimeRequest UpdateTimeRequest: sets {0} on time request {1}
 UPDATE TSHT_REQUEST SET {0} WHERE REQUEST_ID = {1}
 --#9301 HasLevelPrivilege: the rights a user holds at a security level on its related record ({0} login, {1} object type, {2} related id, {3} level): a module's (level 10) as one row of the fields every module he holds names (each module names its own fields); a genealogy node's (level 5) from the node, then its parents, nearest first; a master item's (9) from the item; a workflow's (32, {2} a run of it) from the stages of the run's team whose resource he is; an order specialisation's (17, CheckSpecialisationObjectSecurity) from his resource row on it, the CAN_*_BOQ rights ManageOrderSpecialisation gives
 WITH RECURSIVE NODES (GENO_KEY, DEPTH) AS (SELECT {2}::int, 0 UNION ALL SELECT G.PARENT_GENO_KEY, N.DEPTH + 1 FROM GENEALOGY G JOIN NODES N ON G.GENO_KEY = N.GENO_KEY WHERE {3}::int = 5 AND G.PARENT_GENO_KEY IS NOT NULL AND N.DEPTH < 100)
@@ -1020,15 +1020,15 @@ WHERE D.WBS_ID = {0} AND (D.ACT_FINISH_DATE IS NOT NULL OR coalesce(D.PERCENT_CO
     OR ({4} = 1 AND coalesce(D.FORECAST_FINISH_DATE, D.PLAN_FINISH_DATE, '{2}'::timestamp) >= '{2}'::timestamp)
     OR ({5} = 1 AND coalesce(D.FORECAST_FINISH_DATE, D.PLAN_FINISH_DATE, '{2}'::timestamp) < '{2}'::timestamp))
 ORDER BY D.SLNO, D.TASK_ID
---#83@CTimeSheet.21 ValidateTimeRequest: origin {1} is one of project {0}'s time-log origins, those its booking codes are linked to (ORDER_TIMELOG_BOOKINGCODE_ORIGIN, ManageTimeSheetBookingCodeLink); no row: not of the project
+--#83@CTimeSheet.ValidateTimeRequest ValidateTimeRequest: origin {1} is one of project {0}'s time-log origins, those its booking codes are linked to (ORDER_TIMELOG_BOOKINGCODE_ORIGIN, ManageTimeSheetBookingCodeLink); no row: not of the project
 SELECT O.ORIGIN_ID FROM ORDER_TIMELOG_BOOKINGCODE B JOIN ORDER_TIMELOG_BOOKINGCODE_ORIGIN O ON O.BOOKING_CODE_ID = B.BOOKING_CODE_ID WHERE B.ORDER_ID = {0} AND O.ORIGIN_ID = {1} LIMIT 1
---#87@CTimeSheet.21 ValidateTimeRequest: a row when origin {1} is an absence origin of project {0} (its booking codes link it to no activity) and the project has time requests with an activity, not rejected or cancelled, between {2} and {3}
+--#87@CTimeSheet.ValidateTimeRequest ValidateTimeRequest: a row when origin {1} is an absence origin of project {0} (its booking codes link it to no activity) and the project has time requests with an activity, not rejected or cancelled, between {2} and {3}
 SELECT R.REQUEST_ID FROM TSHT_REQUEST R WHERE R.ORDER_ID = '{0}' AND coalesce(R.ACTIVITY_ID, '') NOT IN ('', '0', '-1') AND coalesce(R.STATUS, 0) NOT IN (3, 5)
     AND R.START_TIME < '{3}'::timestamp AND R.END_TIME > '{2}'::timestamp
     AND NOT EXISTS (SELECT 1 FROM ORDER_TIMELOG_BOOKINGCODE B JOIN ORDER_TIMELOG_BOOKINGCODE_ORIGIN O ON O.BOOKING_CODE_ID = B.BOOKING_CODE_ID
         JOIN ORDER_TIMELOG_BOOKINGCODE_ACTIVITY_DTL A ON A.BOOKING_CODE_ORIGIN_ID = O.BOOKING_CODE_ORIGIN_ID WHERE B.ORDER_ID = {0} AND O.ORIGIN_ID = {1})
 LIMIT 1
---#97@CTimeSheet.21 ValidateTimeRequest: as CNT, the time requests of user {2} on project {0} other than request {8}, not rejected or cancelled, and his time logs there, whose times overlap {3} to {4} (times are kept as entered, on the client's clock)
+--#97@CTimeSheet.ValidateTimeRequest ValidateTimeRequest: as CNT, the time requests of user {2} on project {0} other than request {8}, not rejected or cancelled, and his time logs there, whose times overlap {3} to {4} (times are kept as entered, on the client's clock)
 SELECT (SELECT COUNT(*) FROM TSHT_REQUEST R WHERE R.USER_ID = {2} AND R.ORDER_ID = '{0}' AND R.REQUEST_ID <> {8} AND coalesce(R.STATUS, 0) NOT IN (3, 5)
         AND R.START_TIME < '{4}'::timestamp AND R.END_TIME > '{3}'::timestamp)
     + (SELECT COUNT(*) FROM TSHT_TIME_LOGS T JOIN USER_MSTR U ON U.LOGIN_NAME = T.LOGIN_NAME WHERE U.USER_ID = {2} AND T.ORDER_ID = {0}

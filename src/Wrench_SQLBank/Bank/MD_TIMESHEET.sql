@@ -1,6 +1,6 @@
 --#4 GET_COMPANY_SETTINGS: the company's timesheet settings
 SELECT IS_PROJECT_MANDATORY, BLOCK_OLD_TIMELOG_DAYS, BLOCK_FUTURE_TIMELOG_DAYS, DISALLOW_NORMAL_HOLIDAY_TIMELOG, DISALLOW_OVERTIME_HOLIDAY_TIMELOG, ALLOW_USR_CHANGE_DISPL, SUBMIT_APPROVE_MODE FROM CONFIG_TIMESHEET
---#1 CHECK_ACTIVITY_PROJECT (CTimeSheet.6 ValidateCreateTimeSheet): whether activity {1} is one of the time log activities of project {0} (ORDER_TIMELOG_ACTIVITY, ManageTimesheetActivity), as COUNT
+--#1 CHECK_ACTIVITY_PROJECT (CTimeSheet.ValidateTimeSheet ValidateCreateTimeSheet): whether activity {1} is one of the time log activities of project {0} (ORDER_TIMELOG_ACTIVITY, ManageTimesheetActivity), as COUNT
 SELECT count(*) AS "COUNT" FROM ORDER_TIMELOG_ACTIVITY WHERE ORDER_ID = {0} AND ACTIVITY_ID = {1}
---#2 CHECK_DISCIPLINE_VALUE_PROJ (CTimeSheet.6 ValidateCreateTimeSheet): a row if discipline {1} is one of project {0}'s, the disciplines its users hold on it (ORDER_RES_DISCIPLINE, ManageUserDiscipline)
+--#2 CHECK_DISCIPLINE_VALUE_PROJ (CTimeSheet.ValidateTimeSheet ValidateCreateTimeSheet): a row if discipline {1} is one of project {0}'s, the disciplines its users hold on it (ORDER_RES_DISCIPLINE, ManageUserDiscipline)
 SELECT DISCIPLINE_CODE FROM ORDER_RES_DISCIPLINE WHERE ORDER_ID = {0} AND DISCIPLINE_CODE = '{1}' LIMIT 1

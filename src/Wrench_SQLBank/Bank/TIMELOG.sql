@@ -1,6 +1,6 @@
 --#2 GetQuery_to_Get_Restrict_Info: whether time logs are held to the calendar hours
 SELECT RESTRICT_TL_MORE_THAN_CALENDER_HRS, RESTRICT_TL_LESS_THAN_CALENDER_HRS FROM CONFIG_TIMESHEET
---#1 GetQuery_To_Get_MaxAcceptableHrs_For_the_day: the day's and week's hours of the calendar of user {0} (USER_MSTR's, else SYS_CONFIG's, as CTimeSheet.14 takes it) and what the user's other time logs (not {2}; TL_DATE shifted by the client's UTC offset {3}) leave of them on day {1} and its week (from the calendar's WEEK_STARTS_ON, 1 Sunday), with the submission settings
+--#1 GetQuery_To_Get_MaxAcceptableHrs_For_the_day: the day's and week's hours of the calendar of user {0} (USER_MSTR's, else SYS_CONFIG's, as CTimeSheet.CanSubmitTimeSheet takes it) and what the user's other time logs (not {2}; TL_DATE shifted by the client's UTC offset {3}) leave of them on day {1} and its week (from the calendar's WEEK_STARTS_ON, 1 Sunday), with the submission settings
 SELECT CT.ENABLE_SUBMISSION_LOCKING, CT.SUBMISSION_MODE, CM.HOURS_DAY, CM.HOURS_WEEK,
     CM.HOURS_DAY - coalesce((SELECT SUM(L.DURATION) FROM TSHT_TIME_LOGS L WHERE L.LOGIN_NAME = U.LOGIN_NAME AND L.TL_ID <> {2}
         AND (L.TL_DATE + '{3}'::interval)::date = '{1}'::date), 0) AS REM_DAY_DURATION,

@@ -1,4 +1,4 @@
---#125@CTimeSheet.21 ValidateTimeRequest: the project (ORDER_ID) of task {0}, which must be the request's
+--#125@CTimeSheet.ValidateTimeRequest ValidateTimeRequest: the project (ORDER_ID) of task {0}, which must be the request's
 SELECT ORDER_ID FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#16 GetWBSDetailsOnTaskRedirect: the project (order) of a task ({0} task id)
 SELECT TASK_ID, ORDER_ID FROM WBS_DETAILS WHERE TASK_ID = {0}
@@ -181,7 +181,7 @@ FROM (SELECT coalesce(sum(U.DURATION), 0) AS DURATION FROM WBS_TASK_RESOURCE_DUR
 --#1125 AddTaskResource, RemoveTaskResource, then: its budgeted cost is the sum of its resources' durations times the man-hour rate of its project, as PasteTask works it out for a copied task's resources (none found: 0) ({0} TASK_ID, bound)
 UPDATE WBS_DETAILS D SET BUDGETED_COST = (SELECT coalesce(sum(U.DURATION), 0) FROM WBS_TASK_RESOURCE_DUR U WHERE U.TASK_ID = D.TASK_ID AND U.TASK_REVNO = coalesce(D.TASK_REVNO, 0))
 * coalesce((SELECT O.MAN_HOUR_RATE FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID WHERE H.WBS_ID = D.WBS_ID), 0) WHERE D.TASK_ID = {0}::int
---#26@CWorkBreakdownStructure.87 CheckResourceBookingAllowed (AddNewTask): the project of a task's WBS ({0} TASK_ID, bound; FilterFields keeps TIME_BOOKING_LEVEL: 0 the project level, 1 the task level, 2 both, as CTimeSheet.19 reads it; the method labels 0 ResourceBookedLevels.TaskLevel, a level its caller never refuses)
+--#26@CWorkBreakdownStructure.87 CheckResourceBookingAllowed (AddNewTask): the project of a task's WBS ({0} TASK_ID, bound; FilterFields keeps TIME_BOOKING_LEVEL: 0 the project level, 1 the task level, 2 both, as CTimeSheet.ValidateBasedOnBooking reads it; the method labels 0 ResourceBookedLevels.TaskLevel, a level its caller never refuses)
 SELECT * FROM (SELECT D.TASK_ID, O.ORDER_ID, O.TIME_BOOKING_LEVEL FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) T WHERE T.TASK_ID = {0}::int
 --#4@CWorkBreakdownStructure.87 CheckResourceBookingAllowed (GetCInfigureTask): the type of a task, as WSA_WI_WBS #368 ({0} TASK_ID; CONFIGURE_TYPE and TASK_NAME are read)
 SELECT TASK_ID, TASK_NAME, CONFIGURE_TYPE FROM WBS_DETAILS WHERE TASK_ID = {0}

@@ -4,7 +4,7 @@ SELECT WBS_ID, LOGIN_NAME, WBS_PERMISSION FROM WBS_USERS WHERE WBS_ID = {0}
 SELECT max(SLNO) AS SLNO FROM WBS_DETAILS WHERE WBS_ID = {0}
 --#1004 makes room for a task at serial number {1} of WBS {0}
 UPDATE WBS_DETAILS SET SLNO = SLNO + 1 WHERE WBS_ID = {0} AND SLNO >= {1}
---#1@CTimeSheet.13 WBSName_Ascending: the task name of the WBS row prefix {0}
+--#1@CTimeSheet.DeleteTimeSheet WBSName_Ascending: the task name of the WBS row prefix {0}
 {0}TASK_NAME
 --#2 WBSName_HM_Ascending: the task name of the WBS row prefix {0} after the name of its parent
 coalesce((SELECT P.TASK_NAME || ' / ' FROM WBS_DETAILS P WHERE P.TASK_ID = {0}PARENT_ID), '') || {0}TASK_NAME

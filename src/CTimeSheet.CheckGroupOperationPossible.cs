@@ -197,7 +197,7 @@ namespace PelvaNix
                     moTLDS = new DataSet();
 
                     CSQLManager.MakeParm(ref moTLDS, "CALENDAR_ID", CEnumerator.DBManager.DataTypes.ADONUMERIC, iCalendarId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-                    // GetFieldValue answers Failure when no row matches, as CTimeSheet.14 compares for the same read (Unknown is None).
+                    // GetFieldValue answers Failure when no row matches, as CTimeSheet.CanSubmitTimeSheet compares for the same read (Unknown is None).
                     if (oDBManager.GetFieldValue<int>("CALENDAR_MASTER", "WEEK_TYPE", ref iWeekType, moTLDS) == CEnumerator.ReturnCode.Failure)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.RESCMGMT, (int)CEnumerator.ResMgmt.SUBMISSION_UNABLETOFETCH, null), string.Empty, -1, -1, string.Empty, (int)CEnumerator.MessageType.Error, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Unknown, null);
@@ -449,7 +449,7 @@ namespace PelvaNix
         /// <param name="oDsInput">Contains details to check multi save possible or not</param>
         public CEnumerator.ReturnCode CheckGroupOperationPossible(ref DataSet oDsInput)
         {
-            // A refusal answers Failure, the one code its callers (CTimeSheet.4, CTimeSheet.8) compare with (Unknown is None).
+            // A refusal answers Failure, the one code its callers (CTimeSheet.ValidateCreateTimeSheet, CTimeSheet.ValidateUpdateTimesheet) compare with (Unknown is None).
             CEnumerator.ReturnCode oReturn = CEnumerator.ReturnCode.Failure;
             var oDiagnostics = new CDiagnostics(ref moBaton);
             CDBManager oDBManager = null;
