@@ -71,14 +71,14 @@ SELECT REQUEST_ID, USER_ID, STATUS, COALESCE(CAST(NULLIF(ORDER_ID, '') AS intege
 --#3@CTimeSheet.Validations ValidateSubmitTimeRequest (GET_ORDERS_TO_CHARGACCESS_BY_USER): the projects users {0} may charge time to (0: outside any project)
 SELECT U.USER_ID, R.ORDER_ID FROM ORDER_RESOURCES R JOIN USER_MSTR U ON U.LOGIN_NAME = R.LOGIN_NAME WHERE U.USER_ID IN ({0}) AND COALESCE(R.ALLOW_TIMELOG, 1) = 1
 UNION SELECT USER_ID, 0 AS ORDER_ID FROM USER_MSTR WHERE USER_ID IN ({0})
---#89@CTimesheet.27 ReviewTimeRequest: the time requests {0} with their user, status and project (0 when none)
+--#89@CTimesheet.ReviewTimeRequest ReviewTimeRequest: the time requests {0} with their user, status and project (0 when none)
 SELECT R.REQUEST_ID, R.USER_ID, U.LOGIN_NAME, R.STATUS, COALESCE(CAST(NULLIF(R.ORDER_ID, '') AS integer), 0) AS ORDER_ID, R.REMARKS, R.START_TIME, R.END_TIME, R.DURATION
 FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID WHERE R.REQUEST_ID IN ({0})
---#101@CTimesheet.27 ReviewTimeRequest: the approvers of the time requests of projects {0}: the project's timesheet approvers of each request's user
+--#101@CTimesheet.ReviewTimeRequest ReviewTimeRequest: the approvers of the time requests of projects {0}: the project's timesheet approvers of each request's user
 SELECT R.REQUEST_ID, CAST(R.ORDER_ID AS integer) AS ORDER_ID, S.APPROVER, A.USER_ID AS APPROVER_USER_ID FROM TSHT_REQUEST R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID
     JOIN TSHT_APPROVAL_SETTINGS S ON S.ORDER_ID = CAST(NULLIF(R.ORDER_ID, '') AS integer) AND S.USERS = U.LOGIN_NAME JOIN USER_MSTR A ON A.LOGIN_NAME = S.APPROVER
 WHERE NULLIF(R.ORDER_ID, '') IS NOT NULL AND CAST(R.ORDER_ID AS integer) IN ({0})
---#1010@CTimesheet.27 ReviewTimeRequest: sets status {1} (WRTimeStatus.Approved, approved by its reviewer) on time request {0} once its run is sent on
+--#1010@CTimesheet.ReviewTimeRequest ReviewTimeRequest: sets status {1} (WRTimeStatus.Approved, approved by its reviewer) on time request {0} once its run is sent on
 UPDATE TSHT_REQUEST SET STATUS = {1} WHERE REQUEST_ID = {0}
 --#5@CTimeSheet.ReSubmitTimeSheet ValidateReSubmitTimeSheet (ValidateSubmittedTimeSheets): the time logs {0} that may not be resubmitted, those in a status of the list {1} (GEN_LOV type, then its ids: Draft, ReSubmission)
 SELECT T.TL_ID, T.STATUS FROM TSHT_TIME_LOGS T JOIN GEN_LOV L ON L.LOV_VALUE = T.STATUS AND L.LOV_TYPE = (ARRAY[{1}])[1] AND L.LOV_ID = ANY ((ARRAY[{1}])[2:])

@@ -406,7 +406,7 @@ WHERE 1 = 1 {2} ORDER BY ROUTING_SUB_ID
 --#1@CTransmittal.19 ManageTransmitalQueue (GetOutPutStageDetail): routing {0} as the stage its queue entry is headed for: its first sub entry and the number of users it went to
 SELECT RH.ROUTING_ID AS NEXT_ROUTING_ID, MIN(RH.ROUTING_SUB_ID) AS NEXT_ROUTING_SUB_ID, COUNT(*) AS NEXT_STAGE_USER_COUNT
 FROM WF_RUN_ROUTING_HISTORY RH WHERE RH.ROUTING_ID = {0} GROUP BY RH.ROUTING_ID
---#149@CTimesheet.27 ReviewTimeRequest: the open workflow step of time request {0} (object type code {1}, "TRQ") held by login {2}: its run, routing, sub entry and the stage it was sent to
+--#149@CTimesheet.ReviewTimeRequest ReviewTimeRequest: the open workflow step of time request {0} (object type code {1}, "TRQ") held by login {2}: its run, routing, sub entry and the stage it was sent to
 SELECT RUN_ID, ROUTING_ID, ROUTING_SUB_ID, SENT_TO_STAGE_ID FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1 ORDER BY ROUTING_ID DESC, ROUTING_SUB_ID DESC
 --#76@CUtility.59 ManageScheduledProcess: the message of mail {0} (a saved mail, or the batch mail of a batch) and the file it was moved to, if any
 SELECT MAIL_ID, MESSAGE, MESSAGE_FILE_ID FROM MAIL_BOX WHERE MAIL_ID = {0}
