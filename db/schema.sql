@@ -3544,7 +3544,7 @@ ALTER TABLE DOC_INFO_REV ADD COLUMN IF NOT EXISTS OBSOLETE_COMMENTS varchar(2000
     ADD COLUMN IF NOT EXISTS STATUS_ON_OBSOLETE integer NOT NULL DEFAULT 0;
 -- Job 29 GetRevisionInfo (and ValidateGetRevisionInfo): a life-cycle status is known by its id and says whether it uses the external revision series.
 ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS STATUS_ID integer, ADD COLUMN IF NOT EXISTS USE_EXT_REV_SERIES integer NOT NULL DEFAULT 0;
--- Job 35 Release: whether a life-cycle status keeps a transmittal from overriding the revision of the documents it releases (CTransmittal.12).
+-- Job 35 Release: whether a life-cycle status keeps a transmittal from overriding the revision of the documents it releases (CTransmittal.Release).
 ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS RESTRICT_OVERRIDING_ON_TRANSMITTAL integer;
 -- Job 29 IssueDocument: who issued (released) a document and when.
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;
@@ -3832,10 +3832,10 @@ CREATE TABLE IF NOT EXISTS PACKAGE_TRANS_USERS (PACKAGE_ID integer NOT NULL, LOG
 CREATE TABLE IF NOT EXISTS CONFIG_PACKAGE (NEXT_PACKAGE_ID integer NOT NULL DEFAULT 1, NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1);
 CREATE TABLE IF NOT EXISTS PACKAGE_OPERATION_LOG (OPERATION_LOG_ID integer PRIMARY KEY, OPERATION_TYPE integer, PACKAGE_ID integer, VERSION_NO integer, LOGIN_NAME varchar(100),
     LOG_TIME timestamp, DESCRIPTION varchar(4000), IP_ADDRESS varchar(100));
--- Job 35 Release (TRANSMITTAL #7@CTransmittal.11): a document's disposition (1 accepted) and whether its level wants receipt details for external documents.
+-- Job 35 Release (TRANSMITTAL #7@CTransmittal.ValidateRelease): a document's disposition (1 accepted) and whether its level wants receipt details for external documents.
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION integer NOT NULL DEFAULT 0;
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS RECEIPT_DETAILS integer NOT NULL DEFAULT 0;
--- Job 35 Release (DOCUMENT_INDEX #2@CTransmittal.11): whether older versions may be sent, and whether release-category transmittals skip the document status checks
+-- Job 35 Release (DOCUMENT_INDEX #2@CTransmittal.ValidateRelease): whether older versions may be sent, and whether release-category transmittals skip the document status checks
 -- (a document setting: ValidateTransmittalDocs reads CONFIG_DOC.ALLOW_STATUS_INDPNDNT_LCS).
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ALLOW_OLD_VERSION_DOCUMENTS integer NOT NULL DEFAULT 0;
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ALLOW_STATUS_INDPNDNT_LCS integer NOT NULL DEFAULT 0;
@@ -4152,7 +4152,7 @@ CREATE TABLE IF NOT EXISTS WBS_NOTIFICATION_CONTENTS (WBS_ID integer NOT NULL, M
 ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS DOC_NO_REQ_SCHE integer NOT NULL DEFAULT 0;
 -- Job 29: what a revise keeps of the revision it leaves (CDocument.Revise writes PREV_* from BIZLOGIC #421).
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_INTR_STAT_ID integer, ADD COLUMN IF NOT EXISTS PREV_LCS_STATUS_ID integer, ADD COLUMN IF NOT EXISTS PREV_USER_REV_NO_VALUE varchar(50);
--- Job 35: what a transmittal's release writes on its header (QMS #14/#12@CTransmittal.12).
+-- Job 35: what a transmittal's release writes on its header (QMS #14/#12@CTransmittal.Release).
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RELEASED_ON_SYS timestamp, ADD COLUMN IF NOT EXISTS HAS_TRANS_WF_RUN_STARTED integer NOT NULL DEFAULT 0;
 -- Job 53: who revised a tender's revision and when (ReviseTender, CTender.ReviseTender, writes them through TENDER #1001; GetTenderRevisions #12 reads them).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS REVISED_BY integer, ADD COLUMN IF NOT EXISTS REVISED_ON timestamp;

@@ -72,7 +72,7 @@ namespace PelvaNix
                         case nameof(SecurityTypes.Create):
                         // Processing (creating) a transmittal is the Create right of the transmittal object type.
                         case nameof(CEnumerator.Transmittal.Security.ProcessTransmittal):
-                        // Updating a transmittal of current revisions (TRANSMITTED_DOCUMENTS) asks what creating one asks (ProcessTransmittal, CTransmittal.2).
+                        // Updating a transmittal of current revisions (TRANSMITTED_DOCUMENTS) asks what creating one asks (ProcessTransmittal, CTransmittal.ValidateCreateTransmittal).
                         case nameof(CEnumerator.Transmittal.Security.TRANSMITTED_DOCUMENTS):
                         case nameof(CEnumerator.Submittal.Security.CREATE_SUBMITTAL):
                         // Inserting a BOQ item (ManageBOQ's add) is the Create right of the bill of quantities object type.
@@ -150,7 +150,7 @@ namespace PelvaNix
                         case nameof(CEnumerator.SnagList.Security.Full):
                         // Removing an issue group (ValidateRemoveIssueGroup's TASK_MAKE) asks the same, as removing a snag or an NCR group does.
                         case nameof(CEnumerator.IssueList.Security.TASK_MAKE):
-                        // Removing a transmittal (ValidateRemoveTransmittal's TRANSMITT_OPERATIONS, its only caller, CTransmittal.7) is the Delete right of the transmittal object type.
+                        // Removing a transmittal (ValidateRemoveTransmittal's TRANSMITT_OPERATIONS, its only caller, CTransmittal.RemoveTransmittal) is the Delete right of the transmittal object type.
                         case nameof(CEnumerator.Transmittal.Security.TRANSMITT_OPERATIONS):
 
                             sUserAccess = "CAN_DELETE";
@@ -214,7 +214,7 @@ namespace PelvaNix
                         // Releasing a transmittal (ValidateRelease's RELEASE) is the release right of its object type, CAN_RELEASE, the field
                         // a transmittal's group rights keep for it (CSecurity.GetSecurityAccessFieldID), as a document's Release is at the object level.
                         case nameof(SecurityTypes.Release):
-                        // Releasing a transmittal of current revisions (ValidateRelease's RELEASE_PUBLIC, CTransmittal.11) is that release right too.
+                        // Releasing a transmittal of current revisions (ValidateRelease's RELEASE_PUBLIC, CTransmittal.ValidateRelease) is that release right too.
                         case nameof(CEnumerator.Transmittal.Security.RELEASE_PUBLIC):
 
                             sUserAccess = "CAN_RELEASE";
@@ -324,7 +324,7 @@ namespace PelvaNix
 
                         case nameof(SecurityTypes.TransmitOldRevision):
                         case nameof(CEnumerator.Transmittal.Security.SetTransmittalRevisionForOldDocuments):
-                        // Updating a transmittal of older revisions (REFERENCE_DOCUMENTS) asks what creating one asks (CTransmittal.2).
+                        // Updating a transmittal of older revisions (REFERENCE_DOCUMENTS) asks what creating one asks (CTransmittal.ValidateCreateTransmittal).
                         case nameof(CEnumerator.Transmittal.Security.REFERENCE_DOCUMENTS):
 
                             sUserAccess = "CAN_TRANSMIT_OLD_REVISION";

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Cache names that CTransmittal.17.cs reads through using static.
+    /// Cache names that CTransmittal.GetTransmittalDetails.cs reads through using static.
     /// </summary>
     public static class CCacheManager
     {

@@ -328,7 +328,7 @@ namespace Wrench_Shared
             /// <summary>DocStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocStatus
             {
-                /// <summary>No code writes a deleted document status; 1 is an approved document's (CDocument.ValidateDeleteAssoDocument), which CTransmittal.16 must take: kept apart.</summary>
+                /// <summary>No code writes a deleted document status; 1 is an approved document's (CDocument.ValidateDeleteAssoDocument), which CTransmittal.ValidateTransmittalDocs must take: kept apart.</summary>
                 DELETED = -2,
                 NEW = 2,
                 // The status Obsolete writes into DOC_INFO.DOC_STATUS (CDocument.Obsolete: 4).

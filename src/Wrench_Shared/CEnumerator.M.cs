@@ -384,7 +384,7 @@ namespace Wrench_Shared
         /// <summary>MakeSelection values as the callers name them; spellings of one name are aliases.</summary>
         public enum MakeSelection
         {
-            // CWorkflow.IsWFDocumentFileUploaded sets IS_FINAL_TRANSMITTAL with it; CWorkflow.ValidateSend/.ProcessRoute read 1 as a final transmittal and CTransmittal.12 writes 0 for none.
+            // CWorkflow.IsWFDocumentFileUploaded sets IS_FINAL_TRANSMITTAL with it; CWorkflow.ValidateSend/.ProcessRoute read 1 as a final transmittal and CTransmittal.Release writes 0 for none.
             NO = 0,
         }
 

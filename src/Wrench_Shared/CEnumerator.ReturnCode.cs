@@ -653,7 +653,7 @@ namespace Wrench_Shared
             Succeeded = Success,
             SucceededNoChangeMade = NoChange,
             SucceededWithToolTip = Success,
-            SucceedWithExceptions = 116, // CTransmittal.19 (its only user) answers it for "already queued", which its summary and its document branch tell apart from Success ("created now")
+            SucceedWithExceptions = 116, // CTransmittal.ManageTransmitalQueue (its only user) answers it for "already queued", which its summary and its document branch tell apart from Success ("created now")
             SucceedWithMessages = Failure,
             SUCCESS = Success,
             success = Success,

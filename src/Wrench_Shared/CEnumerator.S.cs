@@ -2035,7 +2035,7 @@ namespace Wrench_Shared
         /// <summary>StageStatus values as the callers name them; spellings of one name are aliases.</summary>
         public enum StageStatus
         {
-            // The status the run writes on a stage it opens (Workflow.StageStatus.Active, CWorkflow.ProcessActivateDeActivateStage's "//Active"), which CTransmittal.19 seeks.
+            // The status the run writes on a stage it opens (Workflow.StageStatus.Active, CWorkflow.ProcessActivateDeActivateStage's "//Active"), which CTransmittal.ManageTransmitalQueue seeks.
             ACTIVE = Workflow.StageStatus.Active,
             SENT_TO = 2,
         }
@@ -2094,7 +2094,7 @@ namespace Wrench_Shared
             eApproved = 2,
             eComplete = (int)ReturnCode.Success,
             Failed = (int)ReturnCode.Failure,
-            // The statuses IssueDocument and Release write to DOC_STATUS, which CTransmittal.12 and CDocument.Checkin read.
+            // The statuses IssueDocument and Release write to DOC_STATUS, which CTransmittal.Release and CDocument.Checkin read.
             Issued = Document.DocumentStatus.ISSUED,
             RELEASED = DocumentStatus.Released,
             Released = RELEASED,

@@ -1122,7 +1122,7 @@ namespace Wrench_Shared
             /// <summary>TransmitOldRevision values as the callers name them; spellings of one name are aliases.</summary>
             public enum TransmitOldRevision
             {
-                // ValidateUpdateTransmittal (CTransmittal.5) reads these as a document's IS_OLD_REVISION (0 current, 1 older, as
+                // ValidateUpdateTransmittal (CTransmittal.ValidateUpdateTransmittal) reads these as a document's IS_OLD_REVISION (0 current, 1 older, as
                 // CreateTransmittal selects them) and as TRANSMIT_OLD_REVISION, which CreateTransmittal writes 0/1/2 (2 both, its literal).
                 ActualRevisionOnly = 0,
                 BothActualAndOldRevision = 2,
@@ -1211,7 +1211,7 @@ namespace Wrench_Shared
         /// <summary>TransmittalStatusType values as the callers name them; spellings of one name are aliases.</summary>
         public enum TransmittalStatusType
         {
-            DRAFT = 0, // CTransmittal.14 (its only user) reads it as not yet released: CreateTransmittal writes 0, Release the literal 1 (CTransmittal.12)
+            DRAFT = 0, // CTransmittal.ValidateTransmittalProperties (its only user) reads it as not yet released: CreateTransmittal writes 0, Release the literal 1 (CTransmittal.Release)
         }
 
         /// <summary>TransmittalSts values as the callers name them; spellings of one name are aliases.</summary>

@@ -45,8 +45,8 @@ namespace Wrench_Shared
                 ECNOTICE_TYPE = 7,
                 ENGINEERING_CHANGE_NOTICE_TYPE = 8,
                 Query = 9,
-                // TRANS_CATEGORY 1: the release check of documents against the transmittal's lifecycle status (CTransmittal.11)
-                // is the attach check CTransmittal.16 makes for category 1.
+                // TRANS_CATEGORY 1: the release check of documents against the transmittal's lifecycle status (CTransmittal.ValidateRelease)
+                // is the attach check CTransmittal.ValidateTransmittalDocs makes for category 1.
                 RELEASE = 1,
                 REQUEST = 11,
             }
@@ -85,7 +85,7 @@ namespace Wrench_Shared
             /// <summary>DocStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum DocStatus
             {
-                // The document statuses 1 and 3 that CTransmittal.16 lets a lifecycle status of type 1 or 3 take.
+                // The document statuses 1 and 3 that CTransmittal.ValidateTransmittalDocs lets a lifecycle status of type 1 or 3 take.
                 CHECKED_IN = 1,
                 UNDER_REVIEW = 3,
             }
@@ -229,7 +229,7 @@ namespace Wrench_Shared
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status
             {
-                // TRANS_STATUS 2: the acknowledged transmittal the customer workspace update asks for (CTransmittal.18's literal).
+                // TRANS_STATUS 2: the acknowledged transmittal the customer workspace update asks for (CTransmittal.UpdateCustomerWorkSpace's literal).
                 ACKNOWLEDGED = 2,
                 CLOSED = 3,
                 Distribute = RELEASED,

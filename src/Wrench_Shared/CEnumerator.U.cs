@@ -173,7 +173,7 @@ namespace Wrench_Shared
             IN_PROCESS = 1,
             Pending = 2,
             Removed = 3,
-            /// <summary>A file whose upload completed (FILE_INDEX.UPLOAD_STATUS), as Release (CTransmittal.11) reads it and AddDocument (CDocument.LinkCorrespondence) writes it.</summary>
+            /// <summary>A file whose upload completed (FILE_INDEX.UPLOAD_STATUS), as Release (CTransmittal.ValidateRelease) reads it and AddDocument (CDocument.LinkCorrespondence) writes it.</summary>
             SUCCESS = Document.UploadStatus.Complete,
             UPLOADED = 5,
             Uploaded = UPLOADED,

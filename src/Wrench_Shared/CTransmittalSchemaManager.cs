@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CTransmittal.4.cs.
+    /// Names and numbers read by CTransmittal.GetSchemaUpdateTransmittal.cs.
     /// </summary>
     public static class CTransmittalSchemaManager
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CCustomProperties.ValidateDataSaveCustomProperties.cs, CTransmittal.6.cs.
+    /// Names and numbers read by CCustomProperties.ValidateDataSaveCustomProperties.cs, CTransmittal.UpdateTransmittal.cs.
     /// </summary>
     public static class CommonConstants
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CTransmittal.19.cs.
+    /// Names and numbers read by CTransmittal.ManageTransmitalQueue.cs.
     /// </summary>
     public enum ManageWork
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CTransmittal.23.cs.
+    /// Names and numbers read by CTransmittal.ValidateAttachTransmittalDocs.cs.
     /// </summary>
     public static class SubObjects
     {

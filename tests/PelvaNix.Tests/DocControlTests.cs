@@ -252,7 +252,7 @@ namespace PelvaNix.Tests
             Assert.Equal(0, oDetails.Tables["DOC_DETAILS"].Rows.Count);
             Assert.Equal("", Scalar("SELECT TRANS_ID FROM DOC_INFO WHERE IDOC_ID = {0}", iDocId.ToString()).ToString());
 
-            // The document is attached to the transmittal with a lifecycle status too (PREFERENCE #95, PROJMGMT #80@CTransmittal.16).
+            // The document is attached to the transmittal with a lifecycle status too (PREFERENCE #95, PROJMGMT #80@CTransmittal.ValidateTransmittalDocs).
             Attach(oTransmittal, oBaton, iLcsTransId, iDocId);
             Assert.True(oTransmittal.GetTransmittalDetails(iLcsTransId, ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(iDocId.ToString(), oDetails.Tables["DOC_DETAILS"].Rows[0]["IDOC_ID"].ToString());
@@ -417,7 +417,7 @@ namespace PelvaNix.Tests
             DataSet oDetails = null;
             Assert.True(oTransmittal.GetTransmittalDetails(Convert.ToInt32(sTransId), ref oDetails) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(sFileId + " signed copy", oDetails.Tables["ACKNOWLEDGEMENT_ATTACHMENT"].AsEnumerable().Select(r => r["FILE_ID"] + " " + r["DESCRIPTION"]).Single());
-            // Acknowledged is TRANS_STATUS 2, the status the customer workspace update asks of an acknowledged transmittal (CTransmittal.18).
+            // Acknowledged is TRANS_STATUS 2, the status the customer workspace update asks of an acknowledged transmittal (CTransmittal.UpdateCustomerWorkSpace).
             Assert.Equal("2", oDetails.Tables["TRANSMITTAL_HEADER"].Rows[0]["TRANS_STATUS"].ToString());
             Assert.Equal("received", Scalar("SELECT ACK_REMARKS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", sTransId).ToString());
 
@@ -453,7 +453,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 35 ManageTransmitalQueue, document branch (DOCUMENT #1 and #2@CTransmittal.19): two registered documents that no
+        /// Job 35 ManageTransmitalQueue, document branch (DOCUMENT #1 and #2@CTransmittal.ManageTransmitalQueue): two registered documents that no
         /// workflow drives need no queue entry; a document id not given and an unknown one are refused.
         /// </summary>
         [Fact]
@@ -475,7 +475,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 35 ManageTransmitalQueue for documents a workflow drives: at an active record stage (BIZLOGIC #69@CWorkflow.ValidateCustomProperties; the
-        /// first stage of a run started by RUN_ASSIGN, sent from no routing) the routing that reached the stage (WORKFLOW #1@CTransmittal.19)
+        /// first stage of a run started by RUN_ASSIGN, sent from no routing) the routing that reached the stage (WORKFLOW #1@CTransmittal.ManageTransmitalQueue)
         /// is queued for transmittal, one entry per document; a second call for the same stage adds none.
         /// </summary>
         [Fact]
@@ -521,7 +521,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 35 ManageTransmitalQueue, task branch: a document task at an active record stage of its workflow run is queued with
-        /// the routing it came from and the routing it is headed for (TASK #5, #1, #3@CTransmittal.19), once; a task that is no
+        /// the routing it came from and the routing it is headed for (TASK #5, #1, #3@CTransmittal.ManageTransmitalQueue), once; a task that is no
         /// document task needs none; a task not given and an unknown one are refused. (The run is written here at a record stage, which
         /// StartWorkFlow alone does not reach (it starts a task's run at its first stage, PlanningTests); its stage is active as the run
         /// writes it, STATUS 0.)
@@ -562,7 +562,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 35 Release: a transmittal with no documents is refused; one holding a registered document has its documents read
-        /// with their files (TRANSMITTAL #7@CTransmittal.11) and is released with the release right, read back by GetTransmittalDetails.
+        /// with their files (TRANSMITTAL #7@CTransmittal.ValidateRelease) and is released with the release right, read back by GetTransmittalDetails.
         /// </summary>
         [Fact]
         public void ReleaseChecksTheDocumentsOfTheTransmittal()
@@ -573,11 +573,11 @@ namespace PelvaNix.Tests
 
             int iDocId = PutDocument(oBaton, iOrderId);
             Attach(oTransmittal, oBaton, iTransId, iDocId);
-            // A release dated before the transmittal was created is refused (TRANSMITTAL 35@CTransmittal.11).
+            // A release dated before the transmittal was created is refused (TRANSMITTAL 35@CTransmittal.ValidateRelease).
             Assert.NotEqual(ReturnCode.Success, Release(oTransmittal, iTransId, DateTime.Today.AddDays(-3)));
             Assert.Contains("The release date cannot be earlier than the date the transmittal was created.", Messages(oBaton));
             Assert.Equal("0", Scalar("SELECT TRANS_STATUS FROM TRANSMITTAL_MST WHERE TRANS_ID = {0}", iTransId.ToString()).ToString());
-            // A document whose file is still being uploaded is refused (TRANSMITTAL 116@CTransmittal.11).
+            // A document whose file is still being uploaded is refused (TRANSMITTAL 116@CTransmittal.ValidateRelease).
             Query("UPDATE FILE_INDEX SET UPLOAD_STATUS = {0}::int WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {1}::int) RETURNING FILE_ID",
                 ((int)CEnumerator.Document.UploadStatus.Incomplete).ToString(), iDocId.ToString());
             oBaton.Messages.Clear();
@@ -586,8 +586,8 @@ namespace PelvaNix.Tests
             Query("UPDATE FILE_INDEX SET UPLOAD_STATUS = {0}::int WHERE FILE_ID = (SELECT FILE_ID FROM DOC_INFO WHERE IDOC_ID = {1}::int) RETURNING FILE_ID",
                 ((int)CEnumerator.Document.UploadStatus.Complete).ToString(), iDocId.ToString());
             // With the release right of the transmittal type (RELEASE_PUBLIC, a transmittal of current revisions) it is released: the
-            // document's file is found and checked (#7@CTransmittal.11 reads it from DOC_INFO), the type's setting for revisions sent
-            // before is read (#18@CTransmittal.11, QMS #2) and the documents' user revisions (QMS #6, InnovaDocs #3).
+            // document's file is found and checked (#7@CTransmittal.ValidateRelease reads it from DOC_INFO), the type's setting for revisions sent
+            // before is read (#18@CTransmittal.ValidateRelease, QMS #2) and the documents' user revisions (QMS #6, InnovaDocs #3).
             Grant(oBaton, CEnumerator.Objects.Transmittal, (int)CEnumerator.Masters.Security.Release);
             oBaton.Messages.Clear();
             Assert.True(Release(oTransmittal, iTransId, DateTime.Today) == ReturnCode.Success, Messages(oBaton));
@@ -1555,7 +1555,7 @@ namespace PelvaNix.Tests
         /// <summary>
         /// Job 35: a transmittal is created with a distribution option, an option file (DISTRIBUTION_OPTION_TRANSMITTAL keeps
         /// its type code, TRANSMITTAL_DISTRIBUTION_OPTION_FILES its id under the writers' names) and an attached file (ZENDAVO_BIZ_TRANSMITTAL
-        /// #5, TRANSMITTAL_ATTACHMENT.ATTACHED_BY/ON) and read back; an update swaps the options (TRANSMITTAL #4-#8@CTransmittal.6), takes
+        /// #5, TRANSMITTAL_ATTACHMENT.ATTACHED_BY/ON) and read back; an update swaps the options (TRANSMITTAL #4-#8@CTransmittal.UpdateTransmittal), takes
         /// the file off (#3) and may name only the transmittal's own recipients and files (ZENDAVO_CARRIER_BIZ_TRANSMITTAL #7, #3).
         /// </summary>
         [Fact]
@@ -1622,7 +1622,7 @@ namespace PelvaNix.Tests
             Assert.Equal(iOtherDocId.ToString(), Scalar("SELECT IDOC_ID FROM TRANSMITTAL_ATTACHMENT WHERE TRANS_ID = {0} AND FILE_ID = {1}", iTransId.ToString(), sOtherFileId).ToString());
 
             // An update giving the recipients anew writes them, and a recipient's address goes to the editor's address book
-            // (TRANSMITTAL #1@CTransmittal.6, which had no text, so such an update failed).
+            // (TRANSMITTAL #1@CTransmittal.UpdateTransmittal, which had no text, so such an update failed).
             string sTo = Unique("TO").Replace(' ', '-');
             Query("INSERT INTO USER_MSTR (USER_ID, LOGIN_NAME, USER_NAME, EMAIL_ADDRESS) VALUES (71991, {0}, {0}, {1}) RETURNING USER_ID", sTo, sTo + "@example.org");
             Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Update, ref oUpdate));
@@ -1705,7 +1705,7 @@ namespace PelvaNix.Tests
             int iDocId = PutDocument(oBaton, iOrderId);
             Attach(oTransmittal, oBaton, iTransId, iDocId);
             Query("UPDATE TRANSMITTAL_MST SET TRANSMIT_OLD_REVISION = 2 WHERE TRANS_ID = {0} RETURNING TRANS_ID", iTransId.ToString());
-            // A release naming no transmittal is refused with its message (InnovaDocs 2@CTransmittal.12, which had no text).
+            // A release naming no transmittal is refused with its message (InnovaDocs 2@CTransmittal.Release, which had no text).
             DataSet oEmpty = null;
             Assert.Equal(ReturnCode.Success, oTransmittal.GetInputSchema(CEnumerator.Transmittal.Operations.Release, ref oEmpty));
             Assert.NotEqual(ReturnCode.Success, oTransmittal.TransmittalOperations(CEnumerator.Transmittal.Operations.Release, ref oEmpty));
@@ -1728,7 +1728,7 @@ namespace PelvaNix.Tests
             // Past them, Release reads the status as the project keeps it (PROJECT #30075, ORDER_LCS): a project keeping none is refused.
             Assert.Contains("The project defines no revision series", Messages(oBaton));
             Query("INSERT INTO ORDER_LCS (ORDER_ID, STATUS_CODE, REV_SERIES_ID) VALUES ({0}::int, 'DC-REL1', 0) RETURNING ORDER_ID", iOrderId.ToString());
-            // With it the release passes its checks (its document list, TRANSMITTAL #12@CTransmittal.11), reads the header, documents and
+            // With it the release passes its checks (its document list, TRANSMITTAL #12@CTransmittal.ValidateRelease), reads the header, documents and
             // their user revisions (QMS #5/#9/#6) and is released, read back by GetTransmittalDetails.
             oBaton.Messages.Clear();
             Assert.True(Release(oTransmittal, iTransId, DateTime.Today) == ReturnCode.Success, Messages(oBaton));

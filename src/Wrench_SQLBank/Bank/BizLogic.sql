@@ -673,11 +673,11 @@ DELETE FROM RFI_CONVERSATIONS WHERE RFI_ID = {0}; DELETE FROM RFI_HDR WHERE RFI_
 DELETE FROM SUBMITTAL_DET WHERE SUBMITTAL_ID = {0} AND SUBMITTAL_FILE_ID = {1}
 --#1003@CSubmittal.UpdateSubmittalFiles UpdateSubmittalFiles: file {2} of submittal {1} takes the SET list {0} (its remarks, document type, or the file that replaces it)
 UPDATE SUBMITTAL_DET SET {0} WHERE SUBMITTAL_ID = {1} AND SUBMITTAL_FILE_ID = {2}
---#1005@CTransmittal.8 UpdateTransmittalDocs: transmittal {1} takes the SET list {0} (its own id), which holds its row for the update of its documents
+--#1005@CTransmittal.UpdateTransmittalDocs UpdateTransmittalDocs: transmittal {1} takes the SET list {0} (its own id), which holds its row for the update of its documents
 UPDATE TRANSMITTAL_MST SET {0} WHERE TRANS_ID = {1}
---#4@CTransmittal.8 UpdateTransmittalDocs: the header of transmittal {0}, its project as ORDER_ID, narrowed by the caller to the fields it reads
+--#4@CTransmittal.UpdateTransmittalDocs UpdateTransmittalDocs: the header of transmittal {0}, its project as ORDER_ID, narrowed by the caller to the fields it reads
 SELECT T.*, P.ORDER_ID FROM TRANSMITTAL_MST T JOIN LATERAL (SELECT T.PROJECT_ID AS ORDER_ID) P ON TRUE WHERE T.TRANS_ID = {0}
---#1008@CTransmittal.8 UpdateTransmittalDocs: document {2} of transmittal {1} takes the SET list {0}
+--#1008@CTransmittal.UpdateTransmittalDocs UpdateTransmittalDocs: document {2} of transmittal {1} takes the SET list {0}
 UPDATE TRANS_DOC_DET SET {0} WHERE TRANS_ID = {1} AND IDOC_ID = {2}
 --#30020 GetUserOrigin (GET_ORIGIN_TYPE): the origin of user {0} with its type, code and name
 SELECT O.ORIGIN_TYPE AS ORIGIN, O.ORIGIN_CODE, O.ORIGIN_NAME FROM USER_MSTR U JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.LOGIN_NAME = '{0}'

@@ -200,7 +200,7 @@ UPDATE FILE_THUMBNAIL_INDEX SET {0} WHERE FILE_ID = {1}
 SELECT IDOC_ID, DOC_NO, GENO_KEY, INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
 --#1@CWorkflow.GetWorkflowTeams RoutingMessage: document {0}'s number, which the caller names OBJECT_NO in the routing message
 SELECT DOC_NO FROM DOC_INFO WHERE IDOC_ID = {0}
---#1@CTransmittal.10 DetachTransmittalDocs: document {0}, narrowed by the caller to its revision, number and version
+--#1@CTransmittal.DetachTransmittalDocs DetachTransmittalDocs: document {0}, narrowed by the caller to its revision, number and version
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 --#1027 DetachTransmittalDocs: document {0} is marked as sent with the latest transmittal that still holds it (none when no other does)
 UPDATE DOC_INFO SET TRANS_ID = (SELECT MAX(TRANS_ID) FROM TRANS_DOC_DET WHERE IDOC_ID = {0}) WHERE IDOC_ID = {0}
@@ -276,9 +276,9 @@ DELETE FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = {0} AND PARENT_CORR_ID = {1}
 DELETE FROM DOC_CORRESPONDENCE_DET WHERE CORR_ID = {0} AND PARENT_CORR_ID = {1} AND (GROUP_CORR_ID = {2} OR {2} = 0)
 --#1@CDocument.DeLinkCorrespondence DeLinkCorrespondence: document {0} as DOC_INFO keeps it (the caller keeps its version, revision and number for the log)
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
---#1@CTransmittal.19 ManageTransmitalQueue GetPhysicalFileTask: the tasks document {0} is linked to (WBS_OBJECTS, object type 0 a document) that are document tasks of kind {1} (IS_DOCUMENTTASK), with the document's workflow team
+--#1@CTransmittal.ManageTransmitalQueue ManageTransmitalQueue GetPhysicalFileTask: the tasks document {0} is linked to (WBS_OBJECTS, object type 0 a document) that are document tasks of kind {1} (IS_DOCUMENTTASK), with the document's workflow team
 SELECT T.TASK_ID, D.DOC_WF_TEAM_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS T ON T.TASK_ID = O.TASK_ID JOIN DOC_INFO D ON D.IDOC_ID = O.OBJECT_ID WHERE O.OBJECT_ID = {0} AND O.OBJECT_TYPE = 0 AND T.IS_DOCUMENTTASK = {1}
---#2@CTransmittal.19 ManageTransmitalQueue GetDocumentDetails: document {0} as DOC_INFO keeps it (the caller keeps its workflow team, DOC_WF_TEAM_ID)
+--#2@CTransmittal.ManageTransmitalQueue ManageTransmitalQueue GetDocumentDetails: document {0} as DOC_INFO keeps it (the caller keeps its workflow team, DOC_WF_TEAM_ID)
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 --#65 GetUsageInformation PROJECT_INFO: the project of document {0} when its revision is {1} {2} ({1} is "<=" for the current revision, else "=")
 SELECT O.ORDER_ID, O.ORDER_NO, O.ORDER_DESCRIPTION, D.IDOC_ID, D.INT_REV_NO, D.REV_NO_VALUE

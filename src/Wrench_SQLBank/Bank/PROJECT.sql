@@ -90,9 +90,9 @@ DELETE FROM ORDER_LCS_USER_DISTRIBUTION_EXT WHERE ORDER_ID = {0} AND STATUS_CODE
 --#3@CProjects.RemoveOrderLifecycleDistributionOption REMOVE_ORDER_LIFECYCLE_DISTRIBUTION: takes the users and user groups off distribution list {2} of lifecycle status {1} of project {0}
 WITH G AS (DELETE FROM ORDER_LCS_USER_GROUP_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2})
 DELETE FROM ORDER_LCS_USER_DISTRIBUTION WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}' AND DIST_LIST_ID = {2}
---#9@CTransmittal.20 GetAgeingDays: the transmittal types of project {0} with their ageing days
+--#9@CTransmittal.GetAgeingDays GetAgeingDays: the transmittal types of project {0} with their ageing days
 SELECT TRANS_TYPE_CODE, AGING_DAYS FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0}
---#95@CTransmittal.20 GetAgeingDays: the ageing days of lifecycle state {0} in project {1}
+--#95@CTransmittal.GetAgeingDays GetAgeingDays: the ageing days of lifecycle state {0} in project {1}
 SELECT AGING_DAYS FROM ORDER_LCS WHERE STATUS_CODE = '{0}' AND ORDER_ID = {1}
 --#8@CProjects.ManageLifecycle ORDERLCS_DEL: takes lifecycle status {1} from project {0} ({1} has its quotes doubled)
 DELETE FROM ORDER_LCS WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'

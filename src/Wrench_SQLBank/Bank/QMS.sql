@@ -10,7 +10,7 @@ SELECT D.*, D.INT_APPR_STATUS_CODE AS TRANS_INT_APPR_STATUS_CODE FROM TRANS_DOC_
 SELECT D.*, D.INT_APPR_STATUS_CODE AS TRANS_INT_APPR_STATUS_CODE FROM TRANS_DOC_DET D WHERE D.TRANS_ID = {0} ORDER BY D.DOC_NO
 --#6 Release (GET_TRANS_DOC_USER_REV_INFO): the user revision a document carries, a row only when it has one (DOC_INFO.USER_REV_NO_VALUE); without it the release leaves the revision fields alone ({0} IDOC_ID)
 SELECT IDOC_ID, INT_USER_REV_NO, USER_REV_NO_VALUE, USER_REV_NO_INDEX, USER_REV_SERIES_ID FROM DOC_INFO WHERE IDOC_ID = {0} AND USER_REV_NO_VALUE IS NOT NULL AND USER_REV_NO_VALUE <> ''
---#2 Release (GET_ALLOW_DUPLICATE_USER_REV_SETTING): whether transmittal {0} may send a user revision another transmittal has released, its type's setting in its project as TRANSMITTAL #18@CTransmittal.11 reads it (ALLOW; no row when the transmittal has no project type)
+--#2 Release (GET_ALLOW_DUPLICATE_USER_REV_SETTING): whether transmittal {0} may send a user revision another transmittal has released, its type's setting in its project as TRANSMITTAL #18@CTransmittal.ValidateRelease reads it (ALLOW; no row when the transmittal has no project type)
 SELECT coalesce(OT.ALLOW_MULT_TRANS_FOR_SAME_DOC_REV, 1) AS ALLOW FROM TRANSMITTAL_MST TM
 JOIN ORDER_TRANSMITTAL_TYPES OT ON OT.ORDER_ID = TM.PROJECT_ID AND OT.TRANS_TYPE_CODE = TM.TRANS_TYPE_CODE WHERE TM.TRANS_ID = {0}
 --#15 Release (UPDATE_TRANS_DTLS_FOR_IDOC): the row of document {2} on transmittal {1} takes the SET list {0} (the revision, status and dates the release gives it)

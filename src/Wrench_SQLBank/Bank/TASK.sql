@@ -35,15 +35,15 @@ UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
 UPDATE WBS_DETAILS SET {0}, IS_SUMMARY = CASE WHEN EXISTS (SELECT 1 FROM WBS_DETAILS C WHERE C.PARENT_ID = {1}) THEN IS_SUMMARY ELSE 0 END WHERE TASK_ID = {1}
 --#387 PasteTask: the external links of task {0} (EXT_LINK_ID, EXT_LINK_TYPE, REF_OBJECT_ID, REF_OBJECT_TYPE are read)
 SELECT * FROM WBS_TASK_EXTERNAL_LINKS WHERE TASK_ID = {0}::int
---#5@CTransmittal.19 ManageTransmitalQueue (TaskDetailForBackUserModification): task {0} with its workflow team, whether it is a document task and its document node, narrowed by the caller to the fields it reads
+--#5@CTransmittal.ManageTransmitalQueue ManageTransmitalQueue (TaskDetailForBackUserModification): task {0} with its workflow team, whether it is a document task and its document node, narrowed by the caller to the fields it reads
 SELECT TASK_ID, TASK_NAME, WF_TEAM_ID, IS_DOCUMENTTASK, DOC_GENO_KEY FROM WBS_DETAILS WHERE TASK_ID = {0}
---#3@CTransmittal.19 ManageTransmitalQueue (GetTaskOuputStage): routing {0} as the stage the task's queue entry is headed for: its first sub entry and the number of users it went to
+--#3@CTransmittal.ManageTransmitalQueue ManageTransmitalQueue (GetTaskOuputStage): routing {0} as the stage the task's queue entry is headed for: its first sub entry and the number of users it went to
 SELECT RH.ROUTING_ID AS NEXT_ROUTING_ID, MIN(RH.ROUTING_SUB_ID) AS NEXT_ROUTING_SUB_ID, COUNT(*) AS NEXT_STAGE_USER_COUNT
 FROM WF_RUN_ROUTING_HISTORY RH WHERE RH.ROUTING_ID = {0} GROUP BY RH.ROUTING_ID
---#2@CTransmittal.19 ManageTransmitalQueue (GetParallelTaskOuputStage): routing {0} of a parallel stage, one row per sub entry (one queue entry each), with the number of users it went to
+--#2@CTransmittal.ManageTransmitalQueue ManageTransmitalQueue (GetParallelTaskOuputStage): routing {0} of a parallel stage, one row per sub entry (one queue entry each), with the number of users it went to
 SELECT RH.ROUTING_ID AS NEXT_ROUTING_ID, RH.ROUTING_SUB_ID AS NEXT_ROUTING_SUB_ID, COUNT(*) OVER () AS NEXT_STAGE_USER_COUNT
 FROM WF_RUN_ROUTING_HISTORY RH WHERE RH.ROUTING_ID = {0} ORDER BY RH.ROUTING_SUB_ID
---#1@CTransmittal.19 ManageTransmitalQueue (CheckRoutingIdForCondition): routing {0} when its stage is a conditional stage of its run's workflow team (none otherwise)
+--#1@CTransmittal.ManageTransmitalQueue ManageTransmitalQueue (CheckRoutingIdForCondition): routing {0} when its stage is a conditional stage of its run's workflow team (none otherwise)
 SELECT SS.ROUTING_ID FROM WF_RUN_STAGE_STATUS SS JOIN WF_RUN WR ON WR.RUN_ID = SS.RUN_ID
 JOIN WF_TEAM_STAGE_DET TS ON TS.WF_TEAM_ID = WR.WF_TEAM_ID AND TS.STAGE_ID = SS.STAGE_ID WHERE SS.ROUTING_ID = {0} AND TS.IS_COND = 1
 --#5@CWorkBreakdownStructure.37 TASK_GET_TASK_DETAILS_BY_ID: a task ({0} TASK_ID; the callers keep what they read with FilterFields: TASK_NAME, WBS_ID, STATUS, IS_SUMMARY, TASK_REVNO, WF_TEAM_ID, IS_DOCUMENTTASK, DOC_GENO_KEY, DOC_NO, ..., GENO_KEY)

@@ -1,6 +1,6 @@
 --#54 the active workflow stages of an object that a user holds ({0} object id, {1} object type code, {2} login name)
 SELECT * FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1
---#54@CDocument.Release Release ("my tasks with status new"): the open entries ({0} object id, {1} object type code) the login {2} holds at the object's active stages, the TO entry first (ROUTE_SUB_TYPE 2, as CTransmittal.12 names a TO resource; the one CanUserDoThisOperation lets complete)
+--#54@CDocument.Release Release ("my tasks with status new"): the open entries ({0} object id, {1} object type code) the login {2} holds at the object's active stages, the TO entry first (ROUTE_SUB_TYPE 2, as CTransmittal.Release names a TO resource; the one CanUserDoThisOperation lets complete)
 SELECT * FROM (SELECT S.RUN_ID, S.ROUTING_ID, S.ROUTING_SUB_ID, S.STAGE_TYPE, H.ROUTE_SUB_TYPE FROM WF_RUN_STAGES S
     JOIN WF_RUN_ROUTING_HISTORY H ON H.RUN_ID = S.RUN_ID AND H.ROUTING_ID = S.ROUTING_ID AND H.ROUTING_SUB_ID = S.ROUTING_SUB_ID
     WHERE S.OBJECT_ID = {0} AND S.OBJECT_TYPE = '{1}' AND upper(S.LOGIN_NAME) = upper('{2}') AND S.IS_ACTIVE = 1 AND H.STATUS = 0) MY_TASKS
@@ -403,7 +403,7 @@ SELECT * FROM (SELECT H.RUN_ID, H.ROUTING_ID, H.ROUTING_SUB_ID, H.WF_OPERATION_I
         LEFT JOIN USER_MSTR SU ON upper(SU.LOGIN_NAME) = upper(H.SENT_BY)
     WHERE H.ROUTING_ID = {0} AND H.WF_OPERATION_ID = {1} AND ('{3}' = '' OR date_trunc('second', H.SENT_DATE) = CAST(NULLIF('{3}', '') AS timestamp))) WF_COMMENT_LOG_DETAILS
 WHERE 1 = 1 {2} ORDER BY ROUTING_SUB_ID
---#1@CTransmittal.19 ManageTransmitalQueue (GetOutPutStageDetail): routing {0} as the stage its queue entry is headed for: its first sub entry and the number of users it went to
+--#1@CTransmittal.ManageTransmitalQueue ManageTransmitalQueue (GetOutPutStageDetail): routing {0} as the stage its queue entry is headed for: its first sub entry and the number of users it went to
 SELECT RH.ROUTING_ID AS NEXT_ROUTING_ID, MIN(RH.ROUTING_SUB_ID) AS NEXT_ROUTING_SUB_ID, COUNT(*) AS NEXT_STAGE_USER_COUNT
 FROM WF_RUN_ROUTING_HISTORY RH WHERE RH.ROUTING_ID = {0} GROUP BY RH.ROUTING_ID
 --#149@CTimesheet.ReviewTimeRequest ReviewTimeRequest: the open workflow step of time request {0} (object type code {1}, "TRQ") held by login {2}: its run, routing, sub entry and the stage it was sent to

@@ -1,2 +1,2 @@
---#1@CTransmittal.12 Release (CHECK_REQ_FOR_XCHNG): whether transmittal {0} is sent through Xchange, the Xchange origins its type takes in its project (ORDER_TRANS_TYPE_XCHANGE_ORIGIN, as ManageTranstype sets them); no row when none
+--#1@CTransmittal.Release Release (CHECK_REQ_FOR_XCHNG): whether transmittal {0} is sent through Xchange, the Xchange origins its type takes in its project (ORDER_TRANS_TYPE_XCHANGE_ORIGIN, as ManageTranstype sets them); no row when none
 SELECT X.ORIGIN_ID FROM TRANSMITTAL_MST TM JOIN ORDER_TRANS_TYPE_XCHANGE_ORIGIN X ON X.ORDER_ID = TM.PROJECT_ID AND X.TRANS_TYPE_CODE = TM.TRANS_TYPE_CODE WHERE TM.TRANS_ID = {0}
