@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CUICustomization.6.cs.
+    /// Names and numbers read by CUICustomization.ValidateManageUIObjectLInks.cs.
     /// </summary>
     public enum CSQLQueryIndex
     {

@@ -18,11 +18,11 @@ DELETE FROM UI_CUSTOMIZED_ITEM_DEFAULT_VALUES WHERE UI_CUSTOMIZED_ITEM_ID IN (SE
 DELETE FROM UI_CUSTOMIZED_ITEMS WHERE UI_ID = {0} AND UI_ITEM_GROUP_ID IS NOT NULL
 --#30171 CustomManageUI_DeleteUISections: the sections of screen {0} and the items outside one
 DELETE FROM UI_CUSTOMIZED_ITEMS WHERE UI_ID = {0}
---#5@CUICustomization.2 CustomManageUI_DeleteUIProfile: the screens made from screen {0} take its parent as theirs
+--#5@CUICustomization.UpdateCustomUI CustomManageUI_DeleteUIProfile: the screens made from screen {0} take its parent as theirs
 UPDATE UI_MASTER SET PARENT_UI_ID = (SELECT P.PARENT_UI_ID FROM UI_MASTER P WHERE P.UI_ID = {0}) WHERE PARENT_UI_ID = {0}
---#4@CUICustomization.2 CustomManageUI_DeleteUIObjectLinks: the objects screen {0} is linked to
+--#4@CUICustomization.UpdateCustomUI CustomManageUI_DeleteUIObjectLinks: the objects screen {0} is linked to
 DELETE FROM UI_OBJECT_LINKS WHERE UI_ID = {0}
---#3@CUICustomization.2 CustomManageUI_DeleteUIMaster: screen {0}
+--#3@CUICustomization.UpdateCustomUI CustomManageUI_DeleteUIMaster: screen {0}
 DELETE FROM UI_MASTER WHERE UI_ID = {0}
 --#30168 SEL_UI_LIST_FOR_OBJECT_AND_GROUP: the screens linked to an object type ({3}; {2} object ids or -1) that user {4} (primary group {5}) may use ({0} one screen or -1, {1} the description column, {6} further AND conditions); STATUS 0 when screen and link are active
 SELECT UI.UI_ID, UI.{1} AS UI_DESCRIPTION, UI.PARENT_UI_ID, UI.UI_TYPE, UI.OBJECT_TYPE, UI.UI_CATEGORY, UI.UI_ACCESSIBILITY, UI.CREATED_BY,
@@ -38,7 +38,7 @@ SELECT UI.UI_ID, UI.{1} AS UI_DESCRIPTION, UI.PARENT_UI_ID, UI.UI_TYPE, UI.OBJEC
        CASE WHEN isnull(UI.STATUS, 1) = 1 AND isnull(L.STATUS, 1) = 1 THEN 0 ELSE 1 END AS STATUS
 FROM UI_MASTER UI INNER JOIN UI_OBJECT_LINKS L ON L.UI_ID = UI.UI_ID
 WHERE ({0} < 0 OR UI.UI_ID = {0}) AND L.OBJECT_ID = {2} AND L.OBJECT_TYPE = {3} {4}
---#3@CUICustomization.7 SEL_UI_OBJECT_OF_USER: the screens linked to object {4} of type {5} under the link of parent object {2} of type {3} ({0} one screen or -1, {1} the description column, {6} further AND conditions)
+--#3@CUICustomization.GetUIList SEL_UI_OBJECT_OF_USER: the screens linked to object {4} of type {5} under the link of parent object {2} of type {3} ({0} one screen or -1, {1} the description column, {6} further AND conditions)
 SELECT UI.UI_ID, UI.{1} AS UI_DESCRIPTION, UI.PARENT_UI_ID, UI.UI_TYPE, UI.OBJECT_TYPE, UI.UI_CATEGORY, UI.UI_ACCESSIBILITY, UI.CREATED_BY,
        L.UI_OBJECT_LINK_ID, L.OBJECT_ID AS LINK_OBJECT_ID, L.OBJECT_TYPE AS LINK_OBJECT_TYPE, L.IS_DEFAULT, L.PRIORITY,
        CASE WHEN isnull(UI.STATUS, 1) = 1 AND isnull(L.STATUS, 1) = 1 THEN 0 ELSE 1 END AS STATUS
