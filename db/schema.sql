@@ -1725,7 +1725,7 @@ CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_CRITERIA (PF_CRITERIA_ID integer PRIM
     PROPERTY_KEY_VALUE varchar(4000));
 CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_COPY_LOG (FOLDER_ID integer NOT NULL, PARENT_FOLDER_ID integer, USER_ID integer, CREATED_ON timestamp);
 CREATE TABLE IF NOT EXISTS PERSONAL_FOLDER_CUSTOM_CHAR_LOV (FOLDER_ID integer NOT NULL, LOV_ID integer NOT NULL);
--- Views published to groups for an object such as a personal folder, and the side-menu settings of a folder (CUtility.29, .55, .61)
+-- Views published to groups for an object such as a personal folder, and the side-menu settings of a folder (CUtility.ManagePublishView, .CreateGuestPassword, .ReadQRCode)
 CREATE TABLE IF NOT EXISTS VIEW_PUBLISH (VIEW_PUBLISH_ID integer PRIMARY KEY, VIEW_ID integer, OBJECT_ID integer, GROUP_CODE integer, IS_DEFAULT integer,
     PUBLISHED_ON timestamp, PUBLISHED_BY varchar(100));
 ALTER TABLE VIEW_PUBLISH ADD COLUMN IF NOT EXISTS OBJECT_ID integer;
@@ -2463,7 +2463,7 @@ CREATE TABLE IF NOT EXISTS NGEN_NUMBER_DETAILS (TEMPLATE_ID integer NOT NULL, GE
     WRENCH_GEN_NO varchar(400), WRENCH_BLOCK_ID varchar(400), OBJECT_TYPE integer, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
 -- Job 11: a revision series says whether its revisions carry a minor number and keeps its highest internal revision number.
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS USE_MINOR integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS MAX_INTERNAL_REV_NO integer;
--- Job 28: DESCR is the series name under the first commit's name (CDocument.ManageLog logs it for an edit of REV_SERIES_ID, CProjects.ManageLog and CUtility.49 read it).
+-- Job 28: DESCR is the series name under the first commit's name (CDocument.ManageLog logs it for an edit of REV_SERIES_ID, CProjects.ManageLog and CUtility.SaveControlSettings read it).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS DESCR varchar(200) GENERATED ALWAYS AS (REV_SERIES_NAME) STORED;
 -- Job 11: a series documents take (a life-cycle status names only such a series: CMaster.AdditionalValidateAddMaster/.AdditionalValidateUpdateMaster count it with IS_DOC_SERIES 1).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS IS_DOC_SERIES integer NOT NULL DEFAULT 0;
@@ -3997,13 +3997,13 @@ CREATE TABLE IF NOT EXISTS TEMPLATE_HTML_LINK (TEMPLATE_ID integer NOT NULL, FIL
 CREATE TABLE IF NOT EXISTS WRENCH_DRIVE_AFFECTIVITY (WS_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer, SERVER_ID integer, LOGIN_ID integer, OPERATION_ID integer,
     MODIFIED_DATE timestamp);
 CREATE TABLE IF NOT EXISTS WRENCH_DRIVE_AFFECTIVITY_STATUS (WS_ID integer NOT NULL, SERVER_ID integer, STATUS integer, ATTEMPTS integer, REMARKS varchar(4000));
--- Risk sources a risk may name (RISK_REGISTER_DTL.RISK_SOURCE_ID): CreateRisk/UpdateRisk check the id (CRiskManagement.ValidateCreateRisk/.ValidateUpdateRisk), the risk log names its code (CUtility.57)
+-- Risk sources a risk may name (RISK_REGISTER_DTL.RISK_SOURCE_ID): CreateRisk/UpdateRisk check the id (CRiskManagement.ValidateCreateRisk/.ValidateUpdateRisk), the risk log names its code (CUtility.GetRefrenceValue)
 CREATE TABLE IF NOT EXISTS RISK_SOURCE_MASTER (RISK_SOURCE_ID integer PRIMARY KEY, RISK_SOURCE_CODE varchar(100));
 -- Files put on a bid (ManageBidAttachments, CTender.GetTenderVendorList, from CreateBid/UpdateBid); ids from the tender counter NEXT_BID_ATTACHMENT_ID
 CREATE TABLE IF NOT EXISTS TENDER_BID_ATTACHMENTS (BID_ATTACHMENT_ID integer PRIMARY KEY, FILE_ID integer, BID_ID integer, DESCRIPTION varchar(4000));
 -- A user's mail signature file, by login name and correspondence mode (GetConfiguredMail, CMail.GetConfiguredMail, for a template holding <<Signature>>)
 CREATE TABLE IF NOT EXISTS CORRESPONDENCE_SIGNATURE (LOGIN_NAME varchar(100), CORR_MODE integer, FILE_ID integer);
--- Message contents held as defaults: a mail naming one keeps its id (ProcessInternalMail, CMail.ProcessInternalMail); the scheduled move of contents skips them (CUtility.59)
+-- Message contents held as defaults: a mail naming one keeps its id (ProcessInternalMail, CMail.ProcessInternalMail); the scheduled move of contents skips them (CUtility.ManageScheduledProcess)
 CREATE TABLE IF NOT EXISTS MESSAGE_CONTENT_MASTER_DEFAULT (MESSAGE_CONTENT_ID integer PRIMARY KEY);
 -- Rate types of a rate split-up (BOQ_ITEM_RATE_SPLITUP, TENDER_BID_DTL_RATE_SPLITUP .RATE_TYPE_ID): ManageBOQ checks and names them (CBillOfQuantity.ValidateManageBOQ/.LogOperation), ValidateManageBidDetails checks a bid's (TENDER #68@CTender.ValidateManageBidDetails)
 CREATE TABLE IF NOT EXISTS RATE_TYPE_MASTER (RATE_TYPE_ID integer PRIMARY KEY, RATE_TYPE_DESCRIPTION varchar(400));
@@ -4115,7 +4115,7 @@ CREATE TABLE IF NOT EXISTS SCHEDULED_PROCESS_HISTORY (
 -- GetRoleBasedMeetingMail (CONFIG #1@CMeeting.GetRoleBasedMeetingMail) reads the meeting operations' texts per sub-operation (role or event); ProcessMomEscalation marks a mailed escalation.
 ALTER TABLE MEETING_MAIL_CONFIG ADD COLUMN IF NOT EXISTS SUB_OPERATION_ID integer;
 ALTER TABLE MEETING_MINUTES_ESCALATION ADD COLUMN IF NOT EXISTS MINUTES_ESCALATION_STATUS integer NOT NULL DEFAULT 0;
--- ManageScheduledProcess (operation 3) moves a workflow message content's text into a file of the vault (MAIL #1034@CUtility.59); GetWFCommentLogDetails reads it back from there.
+-- ManageScheduledProcess (operation 3) moves a workflow message content's text into a file of the vault (MAIL #1034@CUtility.ManageScheduledProcess); GetWFCommentLogDetails reads it back from there.
 ALTER TABLE MESSAGE_CONTENT_MASTER ADD COLUMN IF NOT EXISTS MESSAGE_FILE_ID integer;
 -- A task started or completed before its predecessor met the link keeps the warning on the link (BIZLOGIC_WBS #7, ProcessTaskLinkingConstraints).
 ALTER TABLE TASK_LINKED_WBS_DTL ADD COLUMN IF NOT EXISTS WARNING varchar(1000);

@@ -317,7 +317,7 @@ namespace PelvaNix
                         CUtility cutility = new CUtility(ref moBaton);
                         // A failure here returns NothingProcessed even though the registration is
                         // already marked Certified and the origin exists.
-                        // CreateGuestAuthentication answers Failure, never NothingProcessed (CUtility.55 compares it with -1)
+                        // CreateGuestAuthentication answers Failure, never NothingProcessed (CUtility.CreateGuestPassword compares it with -1)
                         if (cutility.CreateGuestAuthentication(iOriginId, CEnumerator.Objects.VENDOR, sAuthenticationId, sPassword) == CEnumerator.ReturnCode.Failure)
                             return nReturnCode;
                     }

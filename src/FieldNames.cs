@@ -1,7 +1,7 @@
 namespace PelvaNix
 {
     /// <summary>
-    /// Names and numbers read by CDocument.ProcessReplicationRequests.cs, CUtility.35.cs.
+    /// Names and numbers read by CDocument.ProcessReplicationRequests.cs, CUtility.CreateCustomUIView.cs.
     /// </summary>
     public static class FieldNames
     {

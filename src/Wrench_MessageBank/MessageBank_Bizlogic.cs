@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CUtility.77.cs.
+    /// Names and numbers read by CUtility.ValidateMandatoryAndNonMandatoryFields.cs.
     /// </summary>
     public static class MessageBank_Bizlogic
     {

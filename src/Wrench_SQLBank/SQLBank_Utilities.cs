@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CUtility.60.cs.
+    /// Names and numbers read by CUtility.GenerateQRCode.cs.
     /// </summary>
     public static class SQLBank_Utilities
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CUtility.34.cs.
+    /// Names and numbers read by CUtility.UpdatePropertyGroup.cs.
     /// </summary>
     public static class CBizLogic
     {

@@ -385,7 +385,7 @@ namespace Wrench_Shared
             /// <summary>ReturnCodes values as the callers name them; spellings of one name are aliases.</summary>
             public enum ReturnCodes
             {
-                // 9 is Task.ReturnCodes.INVALID_INPUT, which CUtility.80 also asks of BizLogic: this one takes a number of its own.
+                // 9 is Task.ReturnCodes.INVALID_INPUT, which CUtility.GetExternalEMailIds also asks of BizLogic: this one takes a number of its own.
                 FAILED_OBJECT_ID_FETCH = 96,
             }
         }

@@ -2004,7 +2004,7 @@ namespace Wrench_Shared
 
         /// <summary>CopyProjectUpdateType: the codes GetSchemaUpdateProject takes, ProjectSettings (every area) first and the
         /// areas in the order its switch lists them (CMaster.CreateUser passes 2 for resources and 3 for user roles,
-        /// CUtility.58 16 for document templates).</summary>
+        /// CUtility.ManageTemplateObjectLink 16 for document templates).</summary>
         public enum CopyProjectUpdateType
         {
             ProjectSettings = 1,

@@ -57,7 +57,7 @@ namespace Wrench_Shared
                 NotAvailable = 2,
             }
             /// <summary>AssociationType values as the callers name them; spellings of one name are aliases. The link
-            /// distribution options keep the numbers CUtility.65 stores and reads (-1 all documents, 0 latest, 1 amendment, 4 issue,
+            /// distribution options keep the numbers CUtility.CreateLink stores and reads (-1 all documents, 0 latest, 1 amendment, 4 issue,
             /// 6 continuation, 10 cancelled, 11 supporting, 13 reference documents).</summary>
             public enum AssociationType
             {

@@ -231,7 +231,7 @@ namespace Wrench_Shared
             DATAFEED_MANAGEMENT = 189,
             DATA_INFO = DOCUMENT,
             DCN = 191,
-            // The change request as a workflow object: SubmitCR starts its run with OBJECT_TYPE 3, CUtility.24 maps the client code
+            // The change request as a workflow object: SubmitCR starts its run with OBJECT_TYPE 3, CUtility.GetProcessReturnValue maps the client code
             // DCR to 3 and CWorkflow.GetWFCommentLogList reads 3 as DCR, the code CChangeManagement reads its runs by (Workflow #54 with "DCR").
             DCR = 3,
             Default = 193,

@@ -20,13 +20,13 @@ namespace Wrench_Shared
                 EMAIL = 1,
                 SMS = 2,
             }
-            /// <summary>CacheItemType values as CUtility.23's CACHE_DETAILS inserts write them: 0 with an empty CACHE_ITEM_ID, 1 with the setting's label as CACHE_ITEM_ID.</summary>
+            /// <summary>CacheItemType values as CUtility.ManageOldData's CACHE_DETAILS inserts write them: 0 with an empty CACHE_ITEM_ID, 1 with the setting's label as CACHE_ITEM_ID.</summary>
             public enum CacheItemType
             {
                 NoItem = 0,
                 NamedItem = 1,
             }
-            /// <summary>CacheType values as CUtility.23's CACHE_DETAILS inserts write them, named by the USER_CACHE and MESSAGE_SETTING columns they copy.</summary>
+            /// <summary>CacheType values as CUtility.ManageOldData's CACHE_DETAILS inserts write them, named by the USER_CACHE and MESSAGE_SETTING columns they copy.</summary>
             public enum CacheType
             {
                 MY_DOC_GENO_KEY = 28,

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Modules of the error codes; CUtility.22.cs takes its mail-mapping queries and messages from WF_MailMapping.Module.
+    /// Modules of the error codes; CUtility.AddMailMappingDetails.cs takes its mail-mapping queries and messages from WF_MailMapping.Module.
     /// </summary>
     public static class CErrorCodes
     {

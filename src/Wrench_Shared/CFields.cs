@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CDocument.DeleteFile.cs, CUtility.33.cs.
+    /// Names and numbers read by CDocument.DeleteFile.cs, CUtility.GetCalendarDetails.cs.
     /// </summary>
     public static class CFields
     {

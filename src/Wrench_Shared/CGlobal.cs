@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CRequestForInformation.GetRFIDetails.cs, CTimeSheet.LogOperation.cs, CUtility.7.cs.
+    /// Names and numbers read by CRequestForInformation.GetRFIDetails.cs, CTimeSheet.LogOperation.cs, CUtility.UpdateView.cs.
     /// </summary>
     public static class CGlobal
     {

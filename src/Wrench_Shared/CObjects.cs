@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CUtility.24.cs.
+    /// Names and numbers read by CUtility.GetProcessReturnValue.cs.
     /// </summary>
     public static class CObjects
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// A result the BOQ validations fill (CBillOfQuantity.16.cs), and the process statuses and query numbers CUtility.24.cs reads.
+    /// A result the BOQ validations fill (CBillOfQuantity.16.cs), and the process statuses and query numbers CUtility.GetProcessReturnValue.cs reads.
     /// </summary>
     public class CResult
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CUtility.38.cs.
+    /// Names and numbers read by CUtility.CheckViewLinkAffectivity.cs.
     /// </summary>
     public static class Structures
     {

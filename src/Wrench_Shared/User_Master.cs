@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CUtility.33.cs.
+    /// Names and numbers read by CUtility.GetCalendarDetails.cs.
     /// </summary>
     public enum User_Master
     {

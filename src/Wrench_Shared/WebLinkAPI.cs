@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CUtility.16.cs.
+    /// Names and numbers read by CUtility.GenerateWebLink.SCWebLink.cs.
     /// </summary>
     public enum WebLinkAPI
     {

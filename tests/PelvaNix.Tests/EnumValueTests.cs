@@ -24,7 +24,7 @@ namespace PelvaNix.Tests
             Assert.Equal(13, System.Convert.ToInt32(oDetails.Tables["LINK_DIST_OPTIONS"].Rows.Cast<DataRow>().Single()["DIST_OPTION"]));
         }
 
-        /// <summary>A user cache of the types CUtility.23 writes is stored, stored again in place and removed; a type it never writes is refused.</summary>
+        /// <summary>A user cache of the types CUtility.ManageOldData writes is stored, stored again in place and removed; a type it never writes is refused.</summary>
         [Fact]
         public void CacheTakesTheTypesTheUpgradeWrites()
         {

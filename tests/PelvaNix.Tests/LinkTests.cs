@@ -194,7 +194,7 @@ namespace PelvaNix.Tests
             Assert.Equal("DOC-L-1", TestSession.Field(oRead.DataList["OBJECT_INFO"].Single(), "DOC_NO"));
             Assert.Empty(oUtility.ReadQRCode(TestSession.Request(null, ("QR_CODE", sCode.Replace("SYSTEM_ID:1", "SYSTEM_ID:9")))).DataList);
             Assert.Contains(oBaton.Messages, m => m.ToString() == "The QR code was made by another installation.");
-            // A QR code of a document that does not exist is refused with its message (Utilities 5@CUtility.60, which had no text).
+            // A QR code of a document that does not exist is refused with its message (Utilities 5@CUtility.GenerateQRCode, which had no text).
             oCode.OBJECT_ID = 1570199;
             Assert.NotEqual(ReturnCode.Success, oUtility.GenerateQRCode(oCode, ref sCode));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "The object of the QR code does not exist.");

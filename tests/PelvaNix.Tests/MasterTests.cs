@@ -59,7 +59,7 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oUtility.GetDueDate(ref oDue));
             Assert.Equal(new DateTime(2027, 1, 6), Convert.ToDateTime(oDue.Tables[0].Rows[0]["DUE_DATE"]));
             Assert.Equal(new DateTime(2027, 1, 5), Convert.ToDateTime(oDue.Tables[0].Rows[1]["DUE_DATE"]));
-            // A user that does not exist has no calendar: refused with its message (SECURITY 237@CUtility.4 had no text).
+            // A user that does not exist has no calendar: refused with its message (SECURITY 237@CUtility.ValidateGetDueDate had no text).
             DataSet oNobody = oUtility.GetSchemaDueDate();
             oNobody.Tables[0].Rows.Add(1, new DateTime(2027, 1, 1), 3m, 0, Unique("NOBODY").Replace(' ', '.'));
             Assert.NotEqual(ReturnCode.Success, oUtility.GetDueDate(ref oNobody));

@@ -2,7 +2,7 @@
 DELETE FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = {0} AND OBJECT_ID = '{1}' AND upper(EMAIL_ADDRESS) = upper('{2}')
 --#2056 ManageAddressBook: removes address book entry {0}
 DELETE FROM EMAIL_ADDRESS_BOOK_MST WHERE EMAIL_ADDRESS_ID = {0}
---#205@CUtility.28 GetAddressBookDetails: the address book of an object ({0} type, {1} id: a user's is kept under his login id, as ManageAddressBook writes it)
+--#205@CUtility.ManageAddressBook GetAddressBookDetails: the address book of an object ({0} type, {1} id: a user's is kept under his login id, as ManageAddressBook writes it)
 SELECT EMAIL_ADDRESS_ID, OBJECT_TYPE, OBJECT_ID, OBJECT_SUB_TYPE, EMAIL_NAME, EMAIL_ADDRESS, DESIGNATION, COMPANY, PHONE, SHOW_IN_AUTOSUGGEST
 FROM EMAIL_ADDRESS_BOOK_MST WHERE OBJECT_TYPE = {0} AND OBJECT_ID = '{1}' ORDER BY EMAIL_ADDRESS
 --#1026 ManageAddressBook: sets ({0} the SET list) address book entry {1}

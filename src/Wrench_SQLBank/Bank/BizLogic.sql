@@ -304,21 +304,21 @@ DELETE FROM FILE_BATCH WHERE BATCH_ID = {0}
 --#397@CDocument the object a file belongs to, with its revision and version: the document whose current file it is, else the object it is attached to ({0} IDOC_ID, {1} FILE_ID)
 SELECT IDOC_ID AS LINK_OBJECT_ID, INT_REV_NO AS LINK_OBJECT_INT_REV_NO, VERSION_NO AS LINK_OBJECT_VER_NO FROM DOC_INFO WHERE IDOC_ID = {0} AND FILE_ID = {1}
 UNION ALL SELECT LINK_OBJECT_ID, LINK_OBJECT_INT_REV_NO, LINK_OBJECT_VER_NO FROM DOC_INFO_ASSO WHERE FILE_ID = {1} AND NOT EXISTS (SELECT 1 FROM DOC_INFO WHERE IDOC_ID = {0} AND FILE_ID = {1})
---#1@CUtility.34 GET_DUPLICATE_GROUP_DETAILS: another property group of the same object type as group {0} with the name {1}
+--#1@CUtility.UpdatePropertyGroup GET_DUPLICATE_GROUP_DETAILS: another property group of the same object type as group {0} with the name {1}
 SELECT O.PROPERTY_GROUP_ID FROM PROPERTY_GROUP_MASTER G JOIN PROPERTY_GROUP_MASTER O ON O.OBJECT_TYPE = G.OBJECT_TYPE AND O.PROPERTY_GROUP_ID <> G.PROPERTY_GROUP_ID
 WHERE G.PROPERTY_GROUP_ID = {0} AND upper(O.PROPERTY_GROUP_NAME) = upper('{1}')
---#2@CUtility.34 GET_GROUP_DETAILS: property group {0} with PROPERTY_GROUP_ID set when a property of a custom view is in it, and its type
+--#2@CUtility.UpdatePropertyGroup GET_GROUP_DETAILS: property group {0} with PROPERTY_GROUP_ID set when a property of a custom view is in it, and its type
 SELECT (SELECT MAX(D.PROPERTY_GROUP_ID) FROM CUSTOM_UI_VIEW_DTL D WHERE D.PROPERTY_GROUP_ID = G.PROPERTY_GROUP_ID) AS PROPERTY_GROUP_ID, G.GROUP_TYPE
 FROM PROPERTY_GROUP_MASTER G WHERE G.PROPERTY_GROUP_ID = {0}
---#3@CUtility.34 GET_PROPERTY_MNGMT_GROUP: the property groups of object type {0}
+--#3@CUtility.UpdatePropertyGroup GET_PROPERTY_MNGMT_GROUP: the property groups of object type {0}
 SELECT PROPERTY_GROUP_ID, PROPERTY_GROUP_NAME, OBJECT_TYPE, GROUP_TYPE FROM PROPERTY_GROUP_MASTER WHERE OBJECT_TYPE = {0} ORDER BY PROPERTY_GROUP_NAME
---#4@CUtility.34 REMOVE_PROPERTY_GROUP: property group {0}
+--#4@CUtility.UpdatePropertyGroup REMOVE_PROPERTY_GROUP: property group {0}
 DELETE FROM PROPERTY_GROUP_MASTER WHERE PROPERTY_GROUP_ID = {0}
---#5@CUtility.34 UPDATE_PROPERTY_GROUP: sets ({0} the SET list) property group {1}
+--#5@CUtility.UpdatePropertyGroup UPDATE_PROPERTY_GROUP: sets ({0} the SET list) property group {1}
 UPDATE PROPERTY_GROUP_MASTER SET {0} WHERE PROPERTY_GROUP_ID = {1}
---#129@CUtility.35 the properties of object type {0}, mandatory or not
+--#129@CUtility.CreateCustomUIView the properties of object type {0}, mandatory or not
 SELECT PROPERTY_ID, MANDATORY FROM PROPERTY_MASTER WHERE OBJECT_TYPE_ID = {0}
---#130@CUtility.35 the property groups of object type {0}
+--#130@CUtility.CreateCustomUIView the property groups of object type {0}
 SELECT PROPERTY_GROUP_ID FROM PROPERTY_GROUP_MASTER WHERE OBJECT_TYPE = {0}
 --#2042 RemovePropertySet: the properties of property set {0}
 DELETE FROM CUSTOM_UI_VIEW_PROPERTY_SET_DTL WHERE PROPERTY_SET_ID = {0}
@@ -519,7 +519,7 @@ SELECT CASE WHEN EXISTS (SELECT 1 FROM LINK_OTP_DTLS WHERE LINK_ID = {0} AND upp
 CASE WHEN EXISTS (SELECT 1 FROM LINK_OTP_DTLS WHERE LINK_ID = {0} AND upper(RECIPIENT) = upper('{1}') AND OTP = {2}) THEN 1 ELSE 0 END AS IS_VALID_OTP
 --#154 ValidateAccessLink: the objects of link {0} with the link's object type; the caller picks the fields
 SELECT * FROM (SELECT H.OBJECT_TYPE, O.OBJECT_ID, O.LINK_ID FROM LINK_HDR H INNER JOIN LINK_OBJECTS O ON O.LINK_ID = H.LINK_ID) LINK_OBJECTS WHERE LINK_ID = {0}
---#2092@CUtility.53 RemoveDivice: the device registration of registration code {0}
+--#2092@CUtility.RegisterDivice RemoveDivice: the device registration of registration code {0}
 DELETE FROM EXTERNAL_DEVICE_REGISTRATION WHERE REGISTRATION_CODE = '{0}'
 --#18@CProjects.ManageUserRoles how many of the given (role, user) pairs a project already holds ({0} the pairs as an OR of (USER_GROUP_ID = .. AND LOGIN_NAME = ..), {1} ORDER_ID)
 SELECT COUNT(*) AS "COUNT" FROM ORDER_RES_GROUP WHERE ORDER_ID = {1} AND ({0})

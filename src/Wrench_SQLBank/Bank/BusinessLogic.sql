@@ -7,7 +7,7 @@ SELECT {0} - 1 + row_number() OVER (ORDER BY VIEW_PUBLISH_ID), VIEW_ID, {2}, GRO
 SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, H.STATUS, O.IS_PACKAGE_BASED_PROGRESS, O.CALC_PROGRESS_BASED_ON
                FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W
 WHERE W.WBS_ID = {0}
---#274 CreateGuestPassword (CUtility.55): the one-time code {1} given to authentication id {0}, with the object it was given for and the guest already made for that id and object (0: none yet)
+--#274 CreateGuestPassword (CUtility.CreateGuestPassword): the one-time code {1} given to authentication id {0}, with the object it was given for and the guest already made for that id and object (0: none yet)
 SELECT O.OBJECT_ID, O.OBJECT_TYPE, coalesce((SELECT max(G.GUEST_USER_ID) FROM GUEST_USER_AUTHENTICATION G WHERE upper(G.AUTHENTICATION_ID) = upper(O.AUTHENTICATION_ID) AND G.OBJECT_ID = O.OBJECT_ID AND G.OBJECT_TYPE = O.OBJECT_TYPE), 0) AS GUEST_USER_ID FROM WRENCH_OTP O WHERE O.AUTHENTICATION_ID = {0} AND O.OTP = {1}
 --#1101 UpdateActualCompletionPercentage (CWorkBreakdownStructure.53): the actual percentage of the quantity tasks of WBS {0} (not summary tasks) from their actual against their budgeted quantity, at most 100
 UPDATE WBS_DETAILS SET PERCENT_COMPLETED = least(100, round(100 * ACTUAL_QUANTITY / BUDGETED_QUANTITY, 4))

@@ -105,7 +105,7 @@ DELETE FROM FILE_INDEX WHERE FILE_ID = {0}
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
 --#7 GET_FILE_PROPERTIES: the stored properties of file {0}
 SELECT * FROM FILE_INDEX WHERE FILE_ID = {0}
---#1@CUtility.67 ValidateUpdateLink: the documents {0} (ids, comma separated) of a link with their current revision, version and file
+--#1@CUtility.ValidateUpdateLink ValidateUpdateLink: the documents {0} (ids, comma separated) of a link with their current revision, version and file
 SELECT IDOC_ID, DOC_NO, INT_REV_NO, VERSION_NO, FILE_ID FROM DOC_INFO WHERE IDOC_ID IN ({0})
 --#13@CWorkflow.ProcessAssign the document a workflow starts on ({0} IDOC_ID; its revision and version are read)
 SELECT IDOC_ID, DOC_NO, INT_REV_NO, INT_USER_REV_NO, VERSION_NO, ORDER_ID, GENO_KEY FROM DOC_INFO WHERE IDOC_ID = {0}

@@ -49,12 +49,12 @@ UPDATE MAIL_BOX SET {0} WHERE MAIL_ID IN ({1})
 SELECT MAIL_SERVER_TYPE, COALESCE(MAIL_FETCH_SERVER_NAME, MAIL_SERVER_NAME) AS MAIL_FETCH_SERVER_NAME, COALESCE(MAIL_FETCH_PORT, MAIL_PORT) AS MAIL_FETCH_PORT FROM CONFIG_MAIL LIMIT 1
 --#1@CMail.FetchMails FetchMails (FETCH_MAIL_CLOUD_SETTINGS): the cloud sign-in of the system's mail server
 SELECT CLIENT_ID, TENANT_ID, CLIENT_SECRET, SCOPE, OAUTH_TOKEN_URL, FETCH_MAIL_AUTHENTICATION_TYPE FROM CONFIG_MAIL LIMIT 1
---#3001@CUtility.22 the mail mapping of team {0}, object type {1}, source stage {2}, destination stage {3}, response {4} and mail type {7}: {5} the INSERT of its keys when there is none yet, then {6} the set clause (subject, message, mail type, editor)
+--#3001@CUtility.AddMailMappingDetails the mail mapping of team {0}, object type {1}, source stage {2}, destination stage {3}, response {4} and mail type {7}: {5} the INSERT of its keys when there is none yet, then {6} the set clause (subject, message, mail type, editor)
 DO $$ BEGIN
 IF NOT EXISTS (SELECT 1 FROM WF_TEAM_MAIL_MAPPING_DTLS WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {1} AND SOURCE_STAGE_ID = {2} AND DESTINATION_STAGE_ID = {3} AND RESPONSE = {4} AND isnull(WF_MAIL_TYPE, {7}) = {7}) THEN {5}; END IF;
 UPDATE WF_TEAM_MAIL_MAPPING_DTLS SET {6} WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {1} AND SOURCE_STAGE_ID = {2} AND DESTINATION_STAGE_ID = {3} AND RESPONSE = {4} AND isnull(WF_MAIL_TYPE, {7}) = {7};
 END $$
---#2007@CUtility.22 the mail fields of content type {5} placed in the mapping of team {0}, object type {1}, source stage {2}, destination stage {3}, response {4} and mail type {6} (the new ones follow)
+--#2007@CUtility.AddMailMappingDetails the mail fields of content type {5} placed in the mapping of team {0}, object type {1}, source stage {2}, destination stage {3}, response {4} and mail type {6} (the new ones follow)
 DELETE FROM WF_TEAM_MAIL_MAPPING_PROPERTY_DTLS WHERE isnull(CONTENT_TYPE, {5}) = {5} AND WF_MAIL_MAPPING_ID IN (SELECT WF_MAIL_MAPPING_ID FROM WF_TEAM_MAIL_MAPPING_DTLS
 WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {1} AND SOURCE_STAGE_ID = {2} AND DESTINATION_STAGE_ID = {3} AND RESPONSE = {4} AND isnull(WF_MAIL_TYPE, {6}) = {6})
 --#10@CMail.GetDefaultMailObjectDetails GetDefaultMailStructure (Get_Default_Mail_WithoutObject): the default mail of operation {0}, sub-operation {1} and content type {2}
@@ -67,5 +67,5 @@ SELECT USER_ID, LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0})
 SELECT S.OPERATION_ID, S.ENABLE_INT_MAIL, S.ENABLE_EXT_MAIL, S.IMMEDIATE_EXT_MAIL_REQD FROM MAIL_BOX B JOIN MAIL_SETTINGS_SYS S ON S.OPERATION_ID = B.OPERATION_ID WHERE B.MAIL_ID = {0}
 --#1@CMail.SendMailUsingSMTP SendMailUsingSMTP (Internal.Operations.UpdateMail): sets {0} (the ERROR of a failed send) on the SMTP log row {1}
 UPDATE EXT_MAIL_LOG SET {0} WHERE LOG_ID = {1}
---#1034@CUtility.59 ManageScheduledProcess (operation 3): message content {1} takes the SET list {0} (the file its text was moved to, and the text cleared)
+--#1034@CUtility.ManageScheduledProcess ManageScheduledProcess (operation 3): message content {1} takes the SET list {0} (the file its text was moved to, and the text cleared)
 UPDATE MESSAGE_CONTENT_MASTER SET {0} WHERE MESSAGE_CONTENT_ID = {1}

@@ -287,7 +287,7 @@ DELETE FROM WF_TEAM_STAGE_RES_GROUP WHERE GROUP_CODE = {0}
 UPDATE TSHT_TIME_LOGS SET GROUP_CODE = NULL WHERE GROUP_CODE = {0}
 --#2112 RemoveUserGroupMaster: the administrators of user group {0}
 DELETE FROM GROUP_ADMIN_USERS WHERE GROUP_CODE = {0}
---#2@CUtility.25 ValidateManagePersonalSettings: the user of a login name ({0}) with the passwords it has
+--#2@CUtility.ValidateManagePersonalSettings ValidateManagePersonalSettings: the user of a login name ({0}) with the passwords it has
 SELECT USER_ID, LOGIN_NAME, USER_NAME, PASSWORD, STAMP_PASSWORD FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper('{0}')
 --#2113 RemoveUserGroupMaster: the views published to user group {0}
 DELETE FROM VIEW_PUBLISH WHERE GROUP_CODE = {0}

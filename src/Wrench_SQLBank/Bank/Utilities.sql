@@ -26,26 +26,26 @@ SELECT AUTHENTICATION_MODE, AUTHENTICATION_METHOD, MULTI_FACTOR_AUTH_OTP_SOURCE 
 SELECT AUTHENTICATION_MODE, AUTHENTICATION_METHOD, MULTI_FACTOR_AUTH_OTP_SOURCE, CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE FROM SYS_CONFIG
 --#20036 GET_OPERATOR_AUTH_MODE_DET: the authentication mode and method of an origin (none when ValidateCreateUser is given no origin, {0} empty)
 SELECT AUTHENTICATION_MODE, AUTHENTICATION_METHOD, MULTI_FACTOR_AUTH_OTP_SOURCE, CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE FROM ORIGIN WHERE ORIGIN_ID = NULLIF('{0}', '')::integer
---#36@CUtility.11 GetObjectLogDetails: the BOQ of an id ({0})
+--#36@CUtility.GetObjectLogDetails GetObjectLogDetails: the BOQ of an id ({0})
 SELECT * FROM BOQ_HDR WHERE BOQ_ID = {0}
---#37@CUtility.11 GetObjectLogDetails: the BOQ item of an id ({0})
+--#37@CUtility.GetObjectLogDetails GetObjectLogDetails: the BOQ item of an id ({0})
 SELECT * FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID = {0}
---#38@CUtility.11 GetObjectLogDetails: the checklist of an id ({0})
+--#38@CUtility.GetObjectLogDetails GetObjectLogDetails: the checklist of an id ({0})
 SELECT * FROM CHECKLIST_MASTER WHERE CHECKLIST_ID = {0}
---#39@CUtility.11 GetObjectLogDetails: the checklist task (assignment) of an id ({0})
+--#39@CUtility.GetObjectLogDetails GetObjectLogDetails: the checklist task (assignment) of an id ({0})
 SELECT * FROM CHECKLIST_ASSIGNMENT_HDR WHERE CHECKLIST_ASSIGN_ID = {0}
---#40@CUtility.11 GetObjectLogDetails: the checklist and BOQ operation log rows of the ids given ({0}, comma separated), with the user who logged them
+--#40@CUtility.GetObjectLogDetails GetObjectLogDetails: the checklist and BOQ operation log rows of the ids given ({0}, comma separated), with the user who logged them
 SELECT L.OPERATION_LOG_ID, L.OPERATION_TYPE, L.OBJECT_TYPE, L.OBJECT_ID, L.ITEM_ID, L.LOG_TIME, L.DESCRIPTION, L.IP_ADDRESS, L.USER_ID, U.LOGIN_NAME, U.USER_NAME FROM (
     SELECT OPERATION_LOG_ID, OPERATION_TYPE, OBJECT_TYPE, OBJECT_ID, CHECKLIST_ITEM_ID AS ITEM_ID, LOG_TIME, DESCRIPTION, IP_ADDRESS, USER_ID FROM CHECKLIST_OPERATION_LOG
     UNION ALL SELECT OPERATION_LOG_ID, OPERATION_TYPE, 72, BOQ_ID, BOQ_ITEM_ID, LOG_TIME, LOG_DESCRIPTION, IP_ADDRESS, USER_ID FROM BOQ_OPERATION_LOG
 ) L LEFT JOIN USER_MSTR U ON U.USER_ID = L.USER_ID WHERE L.OPERATION_LOG_ID IN ({0}) ORDER BY L.LOG_TIME DESC
---#6@CUtility.6 ValidateUpdateView: the stored view {0}, its creator and where it belongs
+--#6@CUtility.ValidateUpdateView ValidateUpdateView: the stored view {0}, its creator and where it belongs
 SELECT VIEW_ID, VIEW_NAME, FILE_ID, ACCESSIBILITY, MODULE, OBJECT_TYPE, VIEW_TYPE, IS_MODULE_DEFAULT, USAGE, OBJECT_SUB_CATEGORY, CREATED_BY FROM VIEW_HEADER WHERE VIEW_ID = {0}
 --#66 the views of a name ({0}) for a module ({1}), object type ({2}) and sub category ({3}, -1 for none) but view {4}, with the name of their creator
 SELECT V.VIEW_ID, V.VIEW_NAME, V.ACCESSIBILITY, V.CREATED_BY, U.USER_NAME AS CREATED_BY_USER_NAME FROM VIEW_HEADER V
 LEFT JOIN USER_MSTR U ON upper(U.LOGIN_NAME) = upper(V.CREATED_BY)
 WHERE upper(V.VIEW_NAME) = upper('{0}') AND V.MODULE = {1} AND V.OBJECT_TYPE = {2} AND isnull(V.OBJECT_SUB_CATEGORY, -1) = CAST(NULLIF('{3}', '') AS integer) AND V.VIEW_ID <> {4}
---#5@CUtility.3 GetCacheDetails: the cached values of the user ({0} login name, {1} cache type, {2} cache item type, {3} "= '<item id>'" or "IS NULL")
+--#5@CUtility.GetDueDate GetCacheDetails: the cached values of the user ({0} login name, {1} cache type, {2} cache item type, {3} "= '<item id>'" or "IS NULL")
 SELECT * FROM CACHE_DETAILS WHERE upper(LOGIN_NAME) = upper('{0}') AND CACHE_TYPE = {1} AND CACHE_ITEM_TYPE = {2} AND CACHE_ITEM_ID {3}
 --#30152@CDocument.BulkAddAssoDocument GetCorrespondenceDocWorkorderList: the numbers of the documents of the correspondences correspondence {0} replies to
 SELECT DISTINCT D.DOC_NO FROM DOC_CORRESPONDENCE_DET T JOIN DOC_CORRESPONDENCE P ON P.CORR_ID = T.PARENT_CORR_ID JOIN DOC_INFO D ON D.IDOC_ID = P.IDOC_ID WHERE T.CORR_ID = {0}
@@ -57,9 +57,9 @@ UPDATE {0} SET {1} = {1} + {2} RETURNING {1}
 SELECT C.CONFIG_ID, C.CONFIG_DESCRIPTION, C.OBJECT_TYPE, C.CONFIG_FIELD_NAME, C.CONFIG_DATA_TYPE, C.CONFIG_TABLE_NAME, C.DEFAULT_VALUE AS VALUE, C.DEFAULT_VALUE AS VALUE_DESC, C.CONFIG_TYPE,
 C.IS_LOV, C.IS_MANDATORY, C.OBJECT_SUB_TYPE, C.DEFAULT_VALUE, C.REFERENCE_TABLE, C.REFERENCE_FIELD
 FROM CONFIG_MSTR C WHERE C.OBJECT_TYPE = {0} AND ({1} = -1 OR C.OBJECT_SUB_TYPE = {1}) AND C.CONFIG_TABLE_NAME = '{2}' AND C.CONFIG_ID {3} {4} ORDER BY C.CONFIG_ID
---#1@CUtility.2 CreateCache (CACHE_UPDATE): the user's cache of a type, item type and item id set as the caller's SET statement says ({0} set, {1} login name, {2} cache type, {3} cache item type, {4} item id)
+--#1@CUtility.CreateCache CreateCache (CACHE_UPDATE): the user's cache of a type, item type and item id set as the caller's SET statement says ({0} set, {1} login name, {2} cache type, {3} cache item type, {4} item id)
 UPDATE CACHE_DETAILS SET {0} WHERE LOGIN_NAME = '{1}' AND CACHE_TYPE = {2} AND CACHE_ITEM_TYPE = {3} AND CACHE_ITEM_ID = '{4}'
---#2@CUtility.2 CreateCache (CACHE_UPDATE_EXCLUDE_ITEM_ID): the user's cache of a type and item type set as the caller's SET statement says ({0} set, {1} login name, {2} cache type, {3} cache item type)
+--#2@CUtility.CreateCache CreateCache (CACHE_UPDATE_EXCLUDE_ITEM_ID): the user's cache of a type and item type set as the caller's SET statement says ({0} set, {1} login name, {2} cache type, {3} cache item type)
 UPDATE CACHE_DETAILS SET {0} WHERE LOGIN_NAME = '{1}' AND CACHE_TYPE = {2} AND CACHE_ITEM_TYPE = {3}
 --#2001 DeleteCache: drops the user's cache of a type, item type and item id ({0} login name, {1} cache type, {2} cache item type, {3} item id)
 DELETE FROM CACHE_DETAILS WHERE LOGIN_NAME = '{0}' AND CACHE_TYPE = {1} AND CACHE_ITEM_TYPE = {2} AND CACHE_ITEM_ID = '{3}'

@@ -2,23 +2,23 @@
 SELECT ACTIVITY_ID, DISPLN_CODE, MODE, TIMELOG_LIMIT_INTERVAL, TIME_SPAN_FROM, TIME_SPAN_TO FROM TSHT_ACTIVITY_LIMITS WHERE ACTIVITY_ID = {0}
 --#399 CopyPasteSFMenus: the menu settings of a folder ({0} folder id), which are copied to another folder
 SELECT MENU_SETTINGS_ID, LOGIN_NAME, GROUP_ID, MENU_ID, MENU_ORDER, PRIMARY_PIN, SETTINGS_TYPE, OBJECT_ID FROM MENU_SETTINGS WHERE OBJECT_ID = {0} ORDER BY MENU_ORDER
---#1@CUtility.7 GET_VIEW_INFO: the stored view {0}
+--#1@CUtility.UpdateView GET_VIEW_INFO: the stored view {0}
 SELECT VIEW_ID, VIEW_NAME, FILE_ID, ACCESSIBILITY, MODULE, OBJECT_TYPE, VIEW_TYPE, IS_MODULE_DEFAULT, USAGE, OBJECT_SUB_CATEGORY, CREATED_BY FROM VIEW_HEADER WHERE VIEW_ID = {0}
---#2@CUtility.7 DELETE_VIEW_USER_DEFAULTS_FOR_VIEW_ID: the users' defaults of view {0}
+--#2@CUtility.UpdateView DELETE_VIEW_USER_DEFAULTS_FOR_VIEW_ID: the users' defaults of view {0}
 DELETE FROM VIEW_USER_DEFAULTS WHERE VIEW_ID = {0}
---#3@CUtility.7 DELETE_VIEW_VISIBILITIES_FOR_VIEW_ID: who sees view {0}
+--#3@CUtility.UpdateView DELETE_VIEW_VISIBILITIES_FOR_VIEW_ID: who sees view {0}
 DELETE FROM VIEW_USER_VISIBILITY WHERE VIEW_ID = {0}
---#4@CUtility.7 UPDATE_VIEW_NONDEFAULT_EXCEPT_NEW_VIEW: no view of module {0} and object type {1} stays the module default (the view being saved takes it after)
+--#4@CUtility.UpdateView UPDATE_VIEW_NONDEFAULT_EXCEPT_NEW_VIEW: no view of module {0} and object type {1} stays the module default (the view being saved takes it after)
 UPDATE VIEW_HEADER SET IS_MODULE_DEFAULT = 0 WHERE MODULE = {0} AND OBJECT_TYPE = {1}
---#5@CUtility.7 UPDATE_VIEWS: sets ({0} the SET list) view {1}
+--#5@CUtility.UpdateView UPDATE_VIEWS: sets ({0} the SET list) view {1}
 UPDATE VIEW_HEADER SET {0} WHERE VIEW_ID = {1}
---#6@CUtility.7 REMOVE_VIEW_USER_DEFAULTS_IS_MODULE_DEFAULT: the default of user {3} for object {4} ("=id" or "IS NULL") leaves the views of module {0}, object type {1} and view type {2} (the data management utility's grid and table schema views, each of the pair)
+--#6@CUtility.UpdateView REMOVE_VIEW_USER_DEFAULTS_IS_MODULE_DEFAULT: the default of user {3} for object {4} ("=id" or "IS NULL") leaves the views of module {0}, object type {1} and view type {2} (the data management utility's grid and table schema views, each of the pair)
 DELETE FROM VIEW_USER_DEFAULTS WHERE LOGIN_NAME = '{3}' AND OBJECT_ID {4} AND VIEW_ID IN (SELECT VIEW_ID FROM VIEW_HEADER WHERE MODULE = {0} AND OBJECT_TYPE = {1} AND VIEW_TYPE = {2})
---#7@CUtility.7 TRANSFER_ASC_UTILITY_VIEW_IS_MODULE_DEFAULT: the default of user {3} for object {4} ("=id" or "IS NULL") leaves the utility views of module {0} and object type {1} of view type {2} or {6} and usage {5} (a usage other than grid read as table schema, as the caller does), for the view being saved to take it
+--#7@CUtility.UpdateView TRANSFER_ASC_UTILITY_VIEW_IS_MODULE_DEFAULT: the default of user {3} for object {4} ("=id" or "IS NULL") leaves the utility views of module {0} and object type {1} of view type {2} or {6} and usage {5} (a usage other than grid read as table schema, as the caller does), for the view being saved to take it
 DELETE FROM VIEW_USER_DEFAULTS WHERE LOGIN_NAME = '{3}' AND OBJECT_ID {4} AND VIEW_ID IN (SELECT VIEW_ID FROM VIEW_HEADER WHERE MODULE = {0} AND OBJECT_TYPE = {1} AND VIEW_TYPE IN ({2}, {6}) AND isnull(USAGE, 2) = {5})
---#8@CUtility.7 TRANSFER_ASC_UTILITY_VIEW_IS_MODULE_DEFAULT_PERSONAL: the default of user {2} for object {3} ("=id" or "IS NULL"), personal module default or not, leaves the views of module {0}, object type {1}, usage {4} (a usage other than grid read as table schema) and sub category {5} (" = n" or ">=-1"; none read as 0, as the caller does), for the view being saved to take it
+--#8@CUtility.UpdateView TRANSFER_ASC_UTILITY_VIEW_IS_MODULE_DEFAULT_PERSONAL: the default of user {2} for object {3} ("=id" or "IS NULL"), personal module default or not, leaves the views of module {0}, object type {1}, usage {4} (a usage other than grid read as table schema) and sub category {5} (" = n" or ">=-1"; none read as 0, as the caller does), for the view being saved to take it
 DELETE FROM VIEW_USER_DEFAULTS WHERE LOGIN_NAME = '{2}' AND OBJECT_ID {3} AND VIEW_ID IN (SELECT VIEW_ID FROM VIEW_HEADER WHERE MODULE = {0} AND OBJECT_TYPE = {1} AND isnull(USAGE, 2) = {4} AND isnull(OBJECT_SUB_CATEGORY, 0) {5})
---#1@CUtility.71 UTILITY_REMOVELINK_VALIDATE: the link {0} and who made it
+--#1@CUtility.ManageRevit UTILITY_REMOVELINK_VALIDATE: the link {0} and who made it
 SELECT LINK_ID, CREATED_BY, OBJECT_TYPE FROM LINK_HDR WHERE LINK_ID = {0}
 --#20179 RemoveLink: the objects link {0} shares
 DELETE FROM LINK_OBJECTS WHERE LINK_ID = {0}
@@ -32,12 +32,12 @@ DELETE FROM LINK_ACCESS_DTLS WHERE LINK_ID = {0}
 DELETE FROM LINK_OTP_DTLS WHERE LINK_ID = {0}
 --#20184 RemoveLink: link {0}
 DELETE FROM LINK_HDR WHERE LINK_ID = {0}
---#389@CUtility.61 ReadQRCode: the order of the documents a code may name, the latest version first ({0} their condition, given before)
+--#389@CUtility.ReadQRCode ReadQRCode: the order of the documents a code may name, the latest version first ({0} their condition, given before)
 ORDER BY VERSION_NO DESC
---#386@CUtility.61 ReadQRCode: the documents a code may name (object type 0), by object id, revision and version ({0} a WHERE of their fields or empty, {1} what follows)
+--#386@CUtility.ReadQRCode ReadQRCode: the documents a code may name (object type 0), by object id, revision and version ({0} a WHERE of their fields or empty, {1} what follows)
 SELECT 0 AS OBJECT_TYPE, D.IDOC_ID AS OBJECT_ID, isnull(D.INT_REV_NO, 0) AS REVISION_NO, isnull(D.VERSION_NO, 0) AS VERSION_NO, D.DOC_NO, D.SHEET_NO, D.DOC_DESCRIPTION, D.ORDER_ID, D.FILE_ID
 FROM DOC_INFO D {0} {1}
---#387@CUtility.61 ReadQRCode: the objects of a query ({0}) that match the fields of a code ({1})
+--#387@CUtility.ReadQRCode ReadQRCode: the objects of a query ({0}) that match the fields of a code ({1})
 SELECT * FROM ({0}) Q WHERE {1}
 --#134 CheckViewLinkAffectivity: custom view {0} with the object type of its screen
 SELECT H.CUST_UI_VIEW_ID, H.CUST_UI_VIEW_NAME, H.SYSTEM_VIEW, H.UI_ID, U.OBJECT_TYPE FROM CUSTOM_UI_VIEW_HEADER H LEFT JOIN UI_MASTER U ON U.UI_ID = H.UI_ID WHERE H.CUST_UI_VIEW_ID = {0}
@@ -58,7 +58,7 @@ SELECT FIELD_ID, FIELD_NAME, FIELD_NAME_DISPLAY, FIELD_NAME_DISPLAY_ENGLISH FROM
 SELECT COUNT(*) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME IN ({0})
 --#48@CProjects the calendars among a list of calendar ids ({0}: comma separated); ValidateManageResource compares COUNT with the number of distinct ids given
 SELECT COUNT(*) AS "COUNT" FROM CALENDAR_MASTER WHERE CALENDAR_ID IN ({0})
---#1@CUtility.67 ValidateUpdateLink: the files of documents {1} a link gives ({0} distribution options, {2} "=": the files given, "<>": the others); main files only, as LINK #146
+--#1@CUtility.ValidateUpdateLink ValidateUpdateLink: the files of documents {1} a link gives ({0} distribution options, {2} "=": the files given, "<>": the others); main files only, as LINK #146
 SELECT * FROM (SELECT D.IDOC_ID AS OBJECT_ID, D.DOC_NO AS OBJECT_DESC, D.IDOC_ID AS LINK_OBJECT_ID, D.INT_REV_NO AS LINK_OBJECT_INT_REV_NO, D.FILE_ID, 24 AS ASSOCIATION_TYPE, D.DOC_TYPE
 FROM DOC_INFO D WHERE D.IDOC_ID IN ({1}) AND D.FILE_ID IS NOT NULL) LINK_FILES WHERE '{2}' = '='
 --#128 ValidateUpdateCustomUIView: custom view {0}
@@ -110,10 +110,10 @@ DELETE FROM CUSTOM_UI_VIEW_GROUPS WHERE CUST_UI_VIEW_ID = {0}
 DELETE FROM CUSTOM_UI_VIEW_FILES WHERE CUST_UI_VIEW_ID = {0}
 --#20264 RemoveCustomUIView: custom view {0}, removed last
 DELETE FROM CUSTOM_UI_VIEW_HEADER WHERE CUST_UI_VIEW_ID = {0}
---#2007@CUtility.78 the mail fields of the mail mappings of team {0}, object type {1}, source stage {2}, destination stage {3} and response {4}
+--#2007@CUtility.IsProjectConfiguredIPAddress the mail fields of the mail mappings of team {0}, object type {1}, source stage {2}, destination stage {3} and response {4}
 DELETE FROM WF_TEAM_MAIL_MAPPING_PROPERTY_DTLS WHERE WF_MAIL_MAPPING_ID IN (SELECT WF_MAIL_MAPPING_ID FROM WF_TEAM_MAIL_MAPPING_DTLS
 WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {1} AND SOURCE_STAGE_ID = {2} AND DESTINATION_STAGE_ID = {3} AND RESPONSE = {4})
---#2012@CUtility.78 the mail mappings of team {0}, object type {1}, source stage {2}, destination stage {3} and response {4}
+--#2012@CUtility.IsProjectConfiguredIPAddress the mail mappings of team {0}, object type {1}, source stage {2}, destination stage {3} and response {4}
 DELETE FROM WF_TEAM_MAIL_MAPPING_DTLS WHERE WF_TEAM_ID = {0} AND OBJECT_TYPE = {1} AND SOURCE_STAGE_ID = {2} AND DESTINATION_STAGE_ID = {3} AND RESPONSE = {4}
 --#1@CWorkflow.ProcessForward ProcessForward (ObjectCheckListTriggerUsers): the open checklists triggered on routing {0} (object type {1}, the plan graph) that are with the forwarding login {2}, which the forwardee joins
 SELECT DISTINCT H.CHECKLIST_TRIGGER_ID FROM CHECKLIST_TRIGGER_HDR H JOIN CHECKLIST_TRIGGER_USERS U ON U.CHECKLIST_TRIGGER_ID = H.CHECKLIST_TRIGGER_ID

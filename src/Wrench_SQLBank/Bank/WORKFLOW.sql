@@ -408,19 +408,19 @@ SELECT RH.ROUTING_ID AS NEXT_ROUTING_ID, MIN(RH.ROUTING_SUB_ID) AS NEXT_ROUTING_
 FROM WF_RUN_ROUTING_HISTORY RH WHERE RH.ROUTING_ID = {0} GROUP BY RH.ROUTING_ID
 --#149@CTimesheet.ReviewTimeRequest ReviewTimeRequest: the open workflow step of time request {0} (object type code {1}, "TRQ") held by login {2}: its run, routing, sub entry and the stage it was sent to
 SELECT RUN_ID, ROUTING_ID, ROUTING_SUB_ID, SENT_TO_STAGE_ID FROM WF_RUN_STAGES WHERE OBJECT_ID = {0} AND OBJECT_TYPE = '{1}' AND upper(LOGIN_NAME) = upper('{2}') AND IS_ACTIVE = 1 ORDER BY ROUTING_ID DESC, ROUTING_SUB_ID DESC
---#76@CUtility.59 ManageScheduledProcess: the message of mail {0} (a saved mail, or the batch mail of a batch) and the file it was moved to, if any
+--#76@CUtility.ManageScheduledProcess ManageScheduledProcess: the message of mail {0} (a saved mail, or the batch mail of a batch) and the file it was moved to, if any
 SELECT MAIL_ID, MESSAGE, MESSAGE_FILE_ID FROM MAIL_BOX WHERE MAIL_ID = {0}
---#78@CUtility.59 ManageScheduledProcess: how many mails carry mail {0} as their batch mail (BATCH_MAIL_ID); a batch split into its mails shares its message file with them
+--#78@CUtility.ManageScheduledProcess ManageScheduledProcess: how many mails carry mail {0} as their batch mail (BATCH_MAIL_ID); a batch split into its mails shares its message file with them
 SELECT COUNT(*) AS EXT FROM MAIL_BOX WHERE BATCH_MAIL_ID = {0}
---#1003@CUtility.59 ManageScheduledProcess: mail {1} takes the SET list {0} (its message file and the message's plain text)
+--#1003@CUtility.ManageScheduledProcess ManageScheduledProcess: mail {1} takes the SET list {0} (its message file and the message's plain text)
 UPDATE MAIL_BOX SET {0} WHERE MAIL_ID = {1}
---#1020@CUtility.59 ManageScheduledProcess: the mails of batch mail {1} take its message file {0}
+--#1020@CUtility.ManageScheduledProcess ManageScheduledProcess: the mails of batch mail {1} take its message file {0}
 UPDATE MAIL_BOX SET MESSAGE_FILE_ID = {0} WHERE BATCH_MAIL_ID = {1}
---#75@CUtility.59 ManageScheduledProcess (operation 3, a workflow message content ProcessRoute saved): the mail that carries message content {0} (MAIL_BOX.MESSAGE_CONTENT_ID, as CMail.ProcessInternalMail saves it), its message, the file it was moved to and its batch mail, if any
+--#75@CUtility.ManageScheduledProcess ManageScheduledProcess (operation 3, a workflow message content ProcessRoute saved): the mail that carries message content {0} (MAIL_BOX.MESSAGE_CONTENT_ID, as CMail.ProcessInternalMail saves it), its message, the file it was moved to and its batch mail, if any
 SELECT MAIL_ID, MESSAGE, MESSAGE_FILE_ID, BATCH_MAIL_ID FROM MAIL_BOX WHERE MESSAGE_CONTENT_ID = {0} ORDER BY MAIL_ID LIMIT 1
---#77@CUtility.59 ManageScheduledProcess (operation 3): message content {0} itself (no mail carries it), its text and the file it was moved to, if any
+--#77@CUtility.ManageScheduledProcess ManageScheduledProcess (operation 3): message content {0} itself (no mail carries it), its text and the file it was moved to, if any
 SELECT MESSAGE_CONTENT_ID, MESSAGE_CONTENT AS MESSAGE, MESSAGE_FILE_ID FROM MESSAGE_CONTENT_MASTER WHERE MESSAGE_CONTENT_ID = {0}
---#1019@CUtility.59 ManageScheduledProcess (operation 3): the mails that carry message content {1} take the SET list {0} (its message file and the message's plain text)
+--#1019@CUtility.ManageScheduledProcess ManageScheduledProcess (operation 3): the mails that carry message content {1} take the SET list {0} (its message file and the message's plain text)
 UPDATE MAIL_BOX SET {0} WHERE MESSAGE_CONTENT_ID = {1}
 --#1@CWorkflow.ValidateUpdateRoutingDetails ValidateUpdateRoutingDetails (GetWFStageStakeholders): the resources of stage {1} of run {0} (its resource list, with their sequence and plan date), with the status of the stage's latest routing (STAGE_STATUS) and of the resource's entry in it (STATUS, none while not sent to)
 SELECT L.LOGIN_NAME, L.SEQUENCE, L.PLAN_DATE, S.STATUS AS STAGE_STATUS, H.STATUS FROM WF_RUN_STAGE_RES_LIST L
@@ -437,5 +437,5 @@ UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AN
 UPDATE WF_RUN_ROUTING_HISTORY SET {0} WHERE RUN_ID = {1} AND ROUTING_ID = {2} AND ROUTING_SUB_ID = {3}
 --#180 the latest run of an object on a workflow team (CWorkflow.GetWFResources GetWFResources: {0} object id, {1} object type code, {2} WF_TEAM_ID; RUN_ID and INT_REV_NO, the revision the run was started for, are read)
 SELECT R.RUN_ID, S.INT_REV_NO FROM WF_RUN R LEFT JOIN WF_RUN_STAGE_STATUS S ON S.RUN_ID = R.RUN_ID WHERE R.OBJECT_ID = {0} AND R.OBJECT_TYPE = '{1}' AND R.WF_TEAM_ID = {2} ORDER BY R.RUN_ID DESC, S.ROUTING_ID LIMIT 1
---#107@CUtility.18 GetWebLinkSetting: the web-link flags (ENABLE_LINK_IN_INT_MAIL, ENABLE_LINK_IN_EXT_MAIL) of the mails of workflow operation {0}; every workflow operation's mail is saved under the workflow routing mail operation (CEnumerator.Operations.Route 54: CWorkflow.IsWFDocumentFileUploaded, GetMailDetails), whose system mail settings hold them
+--#107@CUtility.GetMessageMapFields GetWebLinkSetting: the web-link flags (ENABLE_LINK_IN_INT_MAIL, ENABLE_LINK_IN_EXT_MAIL) of the mails of workflow operation {0}; every workflow operation's mail is saved under the workflow routing mail operation (CEnumerator.Operations.Route 54: CWorkflow.IsWFDocumentFileUploaded, GetMailDetails), whose system mail settings hold them
 SELECT ENABLE_LINK_IN_INT_MAIL, ENABLE_LINK_IN_EXT_MAIL FROM MAIL_SETTINGS_SYS WHERE OPERATION_ID = 54

@@ -100,7 +100,7 @@ namespace PelvaNix
                     eObject == CEnumerator.Objects.TenderAttachments))
                 {
                     iObjectIds = new int[] { iObjectId };
-                    // GenerateWebLink reports success as Success (CUtility.17; CDocument.AddDocument, CWorkflow.GetWorkflowTeams/.CollectInfoForRouting1 and CUtility.79 compare that). Only the first row is
+                    // GenerateWebLink reports success as Success (CUtility.GenerateWebLink; CDocument.AddDocument, CWorkflow.GetWorkflowTeams/.CollectInfoForRouting1 and CUtility.MailMessageInterpreter compare that). Only the first row is
                     // read, because a single object id is passed in. The column names read below
                     // differ by object type, so each branch must match the columns that type
                     // produces.
@@ -331,7 +331,7 @@ namespace PelvaNix
                                 CSQLManager.MakeParm(ref oDsLinkParam, "LINK_ID", CEnumerator.DBManager.DataTypes.Varchar, iLinkId.ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
                                 oDbManager.GetFieldValue("LINK_HDR", "LINK_DESC", ref sLinkDesc, oDsLinkParam);
-                                if (CreateLinkURL(new int[]{ iLinkId }, ref oDsLocal) == CEnumerator.ReturnCode.Success)   // CreateLinkURL answers Success, as CUtility.62 compares it
+                                if (CreateLinkURL(new int[]{ iLinkId }, ref oDsLocal) == CEnumerator.ReturnCode.Success)   // CreateLinkURL answers Success, as CUtility.GetLinkDetails compares it
                                 {
                                     // Within this block the object is always a transmittal, so the
                                     // LINK_DESC just fetched is replaced by the fixed label.
@@ -455,7 +455,7 @@ namespace PelvaNix
                                     // requested, so it only matters if none of the four attachment
                                     // fields match.
                                     oDbManager.GetFieldValue("LINK_HDR", "LINK_DESC", ref sLinkDesc, oDsLinkParam);
-                                    if (CreateLinkURL(new int[] { iLinkId }, ref oDsLocal) == CEnumerator.ReturnCode.Success)   // as CUtility.62 compares it
+                                    if (CreateLinkURL(new int[] { iLinkId }, ref oDsLocal) == CEnumerator.ReturnCode.Success)   // as CUtility.GetLinkDetails compares it
                                     {
                                         // Each requested field uses its own URL column. The plain
                                         // fields use INT_URL and EXT_URL, and the _LOGIN fields

@@ -209,7 +209,7 @@ namespace PelvaNix
                 oDBParameters = new DataSet();
                 CSQLManager.MakeParm(ref oDBParameters, "VIEW_ID", CEnumerator.DBManager.DataTypes.INTEGER, iViewID.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
               
-                // A view that is not found is a failed lookup: GetFieldValue answers Failure when no row matches, as CUtility.4 compares (UOE is never given).
+                // A view that is not found is a failed lookup: GetFieldValue answers Failure when no row matches, as CUtility.ValidateGetDueDate compares (UOE is never given).
                 if (oDBManager.GetFieldValue<int>("VIEW_HEADER", "FILE_ID", ref iFileId, oDBParameters) == CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VIEW, (int)CEnumerator.View.ReturnCodes.VIEW_CONTENT_FETCH_FAILED, oParameters, 1), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.UOE);
