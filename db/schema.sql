@@ -3796,7 +3796,7 @@ ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_LCS_REV_NO integer, ADD
 CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION (RECOMMENDATION_ID integer PRIMARY KEY, TENDER_ID integer, ORIGIN_ID integer, RECOMMENDED_BY integer, RECOMMENDED_ON timestamp);
 CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION_ATTACHMENTS (RECOMMENDATION_ATTACHMENT_ID integer PRIMARY KEY, TENDER_ID integer, OBJECT_ID integer, OBJECT_REV_NO integer,
     OBJECT_TYPE integer, DESCRIPTION varchar(4000), ATTACHED_BY integer, ATTACHED_ON timestamp);
--- Job 57: the attachments of a vendor's prequalification answers (CVendorManagement.22 ManagePrequalificationAttachment, read by GetVendorPrequalificationDetails)
+-- Job 57: the attachments of a vendor's prequalification answers (CVendorManagement.ManagePrequalificationAttachment ManagePrequalificationAttachment, read by GetVendorPrequalificationDetails)
 CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_ATTACHMENT (PREQUALIFICATION_DTL_ID integer NOT NULL, FILE_ID integer, ATTACHMENT_DESC varchar(4000));
 ALTER TABLE MEETING_MINUTES ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp, ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100);
 -- Forecast progress roll-up of a WBS (CWorkBreakdownStructure.53, BusinessLogic #1014/#1071/#1019/#1096/#1100/#1015/#1112/#1113)

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CVendorManagement.25.cs.
+    /// Names and numbers read by CVendorManagement.CreateVendorPrequalificationPassword.cs.
     /// </summary>
     public enum CProject_SQLIndexes
     {

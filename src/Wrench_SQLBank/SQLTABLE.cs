@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CVendorManagement.8.cs.
+    /// Names and numbers read by CVendorManagement.GenerateVendorRegistrationOTP.cs.
     /// </summary>
     public static class SQLTABLE
     {

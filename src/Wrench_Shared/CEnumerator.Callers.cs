@@ -789,7 +789,7 @@ namespace Wrench_Shared
         {
             PROJECT = 1,
         }
-        /// <summary>MetaOperations: the names the callers read (CVendorManagement.8.cs).</summary>
+        /// <summary>MetaOperations: the names the callers read (CVendorManagement.GenerateVendorRegistrationOTP.cs).</summary>
         public enum MetaOperations
         {
             Add = 1,

@@ -681,10 +681,10 @@ namespace Wrench_Shared
                 VENDOR = 207,
                 VendorPrequalification = 208,
                 View = 209,
-                VM_PREQUALIFICATION_ADDITIONAL_DOCUMENT_TEMPORARY = 9, // an attachment removal: ValidateManagePrequalificationAttachments (CVendorManagement.21) reads the same request's removals as OPERATION_ID 9
+                VM_PREQUALIFICATION_ADDITIONAL_DOCUMENT_TEMPORARY = 9, // an attachment removal: ValidateManagePrequalificationAttachments (CVendorManagement.ValidateManagePrequalificationAttachments) reads the same request's removals as OPERATION_ID 9
                 VM_PREQUALIFICATION_ATTACHMENT = 211,
                 VM_PREQUALIFICATION_ATTACHMENTS_WITH_COST_DESCRIPTION_TEMPORARY = 212,
-                VM_PREQUALIFICATION_ATTACHMENT_TEMPORARY = 8, // an added attachment (an upload or a stored FILE_ID): CVendorManagement.21 checks the same request's additions as OPERATION_ID 8
+                VM_PREQUALIFICATION_ATTACHMENT_TEMPORARY = 8, // an added attachment (an upload or a stored FILE_ID): CVendorManagement.ValidateManagePrequalificationAttachments checks the same request's additions as OPERATION_ID 8
                 WIP_Archived_Document = 214,
                 WorkingDoc = 215,
                 WorkingDwgIFD = 216,

@@ -858,7 +858,7 @@ namespace Wrench_Shared
                 BATCH_SEND = 8,
                 CONFIGURE_WRENCH_MARKET = (int)MailOperationList.WrenchXchangeInvite, // CWrenchXchange.EnrollWrenchXchange frames its mail to the Xchange operator with it: CMail.FrameMailStructure's Xchange case (NotifyWrenchXchange)
                 Contact = 10,
-                CREATE = ADD, // the framed mails CAccessControl.GenerateOTP, CProjects.ManageResource, CTender.RejectTender and CVendorManagement.17 hand on, and CWorkflow.AutoRouteOnWorkflowStart's schema: the internal-mail schema
+                CREATE = ADD, // the framed mails CAccessControl.GenerateOTP, CProjects.ManageResource, CTender.RejectTender and CVendorManagement.RemovePrequalificationDetails hand on, and CWorkflow.AutoRouteOnWorkflowStart's schema: the internal-mail schema
                 Create = CREATE,
                 DefectManagement_Issues = 12,
                 DELETE = 13,

@@ -562,7 +562,7 @@ namespace Wrench_Shared
             PreConstruction = 473,
             PREQUALIFICATION = 474,
             PREQUALIFICATION_FORM = 475,
-            /// <summary>A prequalification's template object type: 84, as UpdatePrequalificationDetails' check (CVendorManagement.15) says and
+            /// <summary>A prequalification's template object type: 84, as UpdatePrequalificationDetails' check (CVendorManagement.ValidateUpdatePrequalificationDetails) says and
             /// CProjects' prequalification-template check (CProjects.ValidateManageOrderPrequalificationTemplate) writes it; CCO, numbered 84 in alphabetical order, moved apart.</summary>
             Prequalifications = 84,
             PreQualificaton = 477,

@@ -271,7 +271,7 @@ namespace Wrench_Shared
             /// <summary>VendorPrequalificationOperations values as the callers name them; spellings of one name are aliases.</summary>
             public enum VendorPrequalificationOperations
             {
-                // A vendor taken off is the one ValidateUpdatePrequalificationDetails (CVendorManagement.15) reads as PrequalifyingVendorDeleted, not its Added (1).
+                // A vendor taken off is the one ValidateUpdatePrequalificationDetails (CVendorManagement.ValidateUpdatePrequalificationDetails) reads as PrequalifyingVendorDeleted, not its Added (1).
                 Remove = OperationID.PrequalifyingVendorDeleted,
                 Removed = 2,
                 Update = 3,

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CVendorManagement.7.cs.
+    /// Names and numbers read by CVendorManagement.RejectVendorRegistration.cs.
     /// </summary>
     public static class CStrings
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CVendorManagement.25.cs.
+    /// Names and numbers read by CVendorManagement.CreateVendorPrequalificationPassword.cs.
     /// </summary>
     public static class PRJ_WORK_PACKAGE
     {

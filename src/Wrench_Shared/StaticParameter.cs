@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers of prequalification template properties read by CVendorManagement.23.cs.
+    /// Names and numbers of prequalification template properties read by CVendorManagement.ValidateManagePrequalificationProperties.cs.
     /// </summary>
     public static class StaticParameter
     {

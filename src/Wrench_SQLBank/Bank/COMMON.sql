@@ -56,7 +56,7 @@ FROM CUSTOM_CHAR_MSTR CH JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CHAR_ID = CH.CHAR_
 JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE = {0}
 --#30063@CDocument.BulkCopyFile GetSecuritySettings: the project-security settings of login {0} (ENABLE_PROJ_SECURITY, SHOW_PROJ_INDEPENDENT_DOCS)
 SELECT ENABLE_PROJ_SECURITY, SHOW_PROJ_INDEPENDENT_DOCS FROM USER_MSTR WHERE LOGIN_NAME = '{0}'
---#301@CVendorManagement.21 ValidateManagePrequalificationAttachments: how many of the files {0} (comma separated) are stored, as COUNT
+--#301@CVendorManagement.ValidateManagePrequalificationAttachments ValidateManagePrequalificationAttachments: how many of the files {0} (comma separated) are stored, as COUNT
 SELECT COUNT(*) AS "COUNT" FROM FILE_INDEX WHERE FILE_ID IN ({0})
 --#30068@CTender.ValidateManageBidAttachments ValidateManageBidAttachments (GetAttachmentDownloadDetails): the stored files {0} (comma separated), one row each, with their name and vault path
 SELECT F.FILE_ID, F.ORIGINAL_F_NAME AS FILE_NAME, F.VAULT_PATH FROM FILE_INDEX F WHERE F.FILE_ID = ANY (string_to_array('{0}', ',')::integer[])

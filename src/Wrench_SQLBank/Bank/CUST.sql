@@ -1,9 +1,9 @@
 --#3 GetUIObjLinksInfo: the type of screen {0} whose object links are managed
 SELECT UI_ID, UI_TYPE, STATUS FROM UI_MASTER WHERE UI_ID = {0}
---#44@CVendorManagement.19 GetPrequalificationProcessDetails (PROCESS_DETAILS): the vendors of prequalification {0} with the status and consolidated score ProcessPrequalificationRequest gave them; {1} the caller's filter (" AND (...)" or empty)
+--#44@CVendorManagement.GetPrequalificationProcessDetails GetPrequalificationProcessDetails (PROCESS_DETAILS): the vendors of prequalification {0} with the status and consolidated score ProcessPrequalificationRequest gave them; {1} the caller's filter (" AND (...)" or empty)
 SELECT * FROM (SELECT D.PREQUALIFICATION_DTL_ID, D.PREQUALIFICATION_ID, D.VENDOR_ID, V.ORIGIN_NAME AS VENDOR_NAME, D.STATUS, D.CONSOLIDATED_SCORE, D.SUBMITTED_ON FROM VENDOR_PREQUALIFICATION_DTL D
 LEFT JOIN ORIGIN V ON V.ORIGIN_ID = D.VENDOR_ID WHERE D.PREQUALIFICATION_ID = {0}) PROCESS_DETAILS WHERE 1 = 1 {1} ORDER BY PREQUALIFICATION_DTL_ID
---#37@CVendorManagement.19 GetPrequalificationProcessDetails (PROCESS_PROPERTIES): the answers of the vendors of prequalification {0} with their scores and the template's maximum; {1} the caller's filter (" AND (...)" or empty)
+--#37@CVendorManagement.GetPrequalificationProcessDetails GetPrequalificationProcessDetails (PROCESS_PROPERTIES): the answers of the vendors of prequalification {0} with their scores and the template's maximum; {1} the caller's filter (" AND (...)" or empty)
 SELECT * FROM (SELECT P.PREQUALIFICATION_DTL_ID, D.VENDOR_ID, P.PROPERTY_ID, T.TEMPLATE_PROPERTY_NAME AS PROPERTY_NAME, P.PROPERTY_VALUE, P.SCORE, T.MAX_SCORE FROM VENDOR_PREQUALIFICATION_PROPERTY P
 JOIN VENDOR_PREQUALIFICATION_DTL D ON D.PREQUALIFICATION_DTL_ID = P.PREQUALIFICATION_DTL_ID JOIN VENDOR_PREQUALIFICATION_HDR H ON H.PREQUALIFICATION_ID = D.PREQUALIFICATION_ID
 LEFT JOIN TEMPLATE_PROPERTIES T ON T.TEMPLATE_ID = H.TEMPLATE_ID AND T.TEMPLATE_PROPERTY_ID = P.PROPERTY_ID WHERE D.PREQUALIFICATION_ID = {0}) PROCESS_PROPERTIES WHERE 1 = 1 {1} ORDER BY PREQUALIFICATION_DTL_ID, PROPERTY_ID
