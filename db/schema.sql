@@ -1544,7 +1544,7 @@ CREATE TABLE IF NOT EXISTS WINDOWS_ACCESS (OBJECT_ID integer NOT NULL, OBJECT_TY
 -- Per project and user: the time-log rights and the timesheet rows of a project resource (bank RESOURCE #11/#12 drop them with the resource)
 CREATE TABLE IF NOT EXISTS ORDER_RESOURCES_TIMELOG (ORDER_ID integer NOT NULL, LOGIN_NAME varchar(100) NOT NULL, ACTIVITY_ID integer);
 CREATE TABLE IF NOT EXISTS ORDER_RESOURCES_TS (ORDER_ID integer NOT NULL, LOGIN_NAME varchar(100) NOT NULL, APPROVER varchar(100));
--- The WBS reference number (WORKBREAKDOWNSTRUCTURE #1 for CWorkBreakdownStructure.20) and the user caches (Utilities #5 for CUtility.GetCacheDetails)
+-- The WBS reference number (WORKBREAKDOWNSTRUCTURE #1 for CWorkBreakdownStructure.ValidateUpdateWBS) and the user caches (Utilities #5 for CUtility.GetCacheDetails)
 ALTER TABLE WBS_HEADER ADD COLUMN IF NOT EXISTS WBS_REF_NO varchar(100);
 CREATE TABLE IF NOT EXISTS CACHE_DETAILS (CONFIG_CACHE_ID integer);
 ALTER TABLE CACHE_DETAILS ADD COLUMN IF NOT EXISTS LOGIN_NAME varchar(100), ADD COLUMN IF NOT EXISTS CACHE_TYPE integer, ADD COLUMN IF NOT EXISTS CACHE_ITEM_TYPE integer,
@@ -2038,7 +2038,7 @@ CREATE TABLE IF NOT EXISTS SEC_GROUP_PROPERTY_HDR (SEC_GROUP_PROPERTY_ID integer
 CREATE TABLE IF NOT EXISTS SEC_GROUP_PROPERTY_OBJECT_DTL (SEC_OBJECT_DTL_ID integer PRIMARY KEY, SEC_GROUP_PROPERTY_ID integer NOT NULL, ORDER_ID integer,
     GENO_KEY integer, EXCLUDE_ACTIVE_WF_USER integer NOT NULL DEFAULT 0);
 -- The record queries that BizLogic #1 gives each calling class (CProjects, CDocument, CRequestForInformation, CWorkflow)
--- The WBS reference number (WORKBREAKDOWNSTRUCTURE #1 for CWorkBreakdownStructure.20) and the user caches (Utilities #5 for CUtility.GetCacheDetails)
+-- The WBS reference number (WORKBREAKDOWNSTRUCTURE #1 for CWorkBreakdownStructure.ValidateUpdateWBS) and the user caches (Utilities #5 for CUtility.GetCacheDetails)
 ALTER TABLE CACHE_DETAILS ADD COLUMN IF NOT EXISTS LOGIN_NAME varchar(100), ADD COLUMN IF NOT EXISTS CACHE_TYPE integer, ADD COLUMN IF NOT EXISTS CACHE_ITEM_TYPE integer,
     ADD COLUMN IF NOT EXISTS CACHE_ITEM_ID varchar(200), ADD COLUMN IF NOT EXISTS CACHE_VALUE text;
 -- Job 8: origins (companies) as CMaster.ManageOrigin keeps them: ORIGIN the origin type (DOC_ORG_MSTR.ID), ORIGIN_STR its code and
@@ -2298,7 +2298,7 @@ CREATE TABLE IF NOT EXISTS WBS_HEADER_DEL (
     WBS_ID integer, WBS_REF_NO varchar(100), WBS_NAME varchar(400), STATUS integer, WBS_REVNO integer, ORDER_ID integer, TENANT_ID integer,
     LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp, APPROVED_BY varchar(200), APPROVED_ON timestamp, CLOSED_BY varchar(200), CLOSED_ON timestamp,
     REVISED_BY varchar(200), REVISED_ON timestamp, REVISED_REASON varchar(4000), REMARKS varchar(4000), LOCKED_BY varchar(200), LOCKED_ON timestamp);
--- Job 24: a removed task's row, kept as RemoveWBS keeps a header (RemoveTask, BIZLOGIC #3012@CWorkBreakdownStructure.45)
+-- Job 24: a removed task's row, kept as RemoveWBS keeps a header (RemoveTask, BIZLOGIC #3012@CWorkBreakdownStructure.RemoveTask)
 CREATE TABLE IF NOT EXISTS WBS_DETAILS_DEL (TASK_ID integer NOT NULL, WBS_ID integer, WBS_REVNO integer, TASK_REVNO integer, PARENT_ID integer, SLNO integer,
     TASK_NAME varchar(4000), LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS WBS_XSPONSORSHIPS (WBS_ID integer NOT NULL, SPONSORED_TO varchar(400), SPONSORED_ON timestamp);
@@ -2536,7 +2536,7 @@ ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS LAST_REFRESH_ON timestamp, ADD
 ALTER TABLE COUNTERS_CONFIG ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_ID integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_LOG_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_PROCESS_ID integer NOT NULL DEFAULT 0;
 -- COUNTERS_ORDER may be made first with the role-cost counter alone: the specialisation counter beside it (seed.sql fills both)
--- Job 22: the type of a task (CONFIGURE_TYPE: 1 a milestone, 2 a summary task), which takes no role or resource bookings (CWorkBreakdownStructure.89)
+-- Job 22: the type of a task (CONFIGURE_TYPE: 1 a milestone, 2 a summary task), which takes no role or resource bookings (CWorkBreakdownStructure.ValidateManageResourceLoading)
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS CONFIGURE_TYPE integer;
 -- Xchange receipts: the objects a received request was taken in as (UpdateXChangeReceiptDetails, GetXChangeReceiptDetails)
 CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_OBJECT_LINK (XCHANGE_OBJECT_LINK_ID integer PRIMARY KEY, XCHANGE_CODE varchar(200),
@@ -3641,7 +3641,7 @@ ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS SHOW_PROJ_INDEPENDENT_DOCS intege
 -- Job 34 LogSearch: the criteria of a log search of each searchable object (WRENCH_WEBUI #17@CSearch.GetSearchCriteria)
 CREATE TABLE IF NOT EXISTS LOG_SEARCH_CRITERIA (LOG_SEARCH_CRITERIA_ID integer PRIMARY KEY, SEARCHABLE_OBJECT integer NOT NULL, SL_NO integer,
     CRITERIA_FIELD_NAME varchar(100), CRITERIA_NAME varchar(200), CRITERIA_DATA_TYPE integer, CRITERIA_FIELD_SIZE integer);
--- Job 24 ReviseTask (CWorkBreakdownStructure.25, PRSchedule #3002-#3029): a task and its details as they stood before each revision
+-- Job 24 ReviseTask (CWorkBreakdownStructure.ProcessReviseTask, PRSchedule #3002-#3029): a task and its details as they stood before each revision
 CREATE TABLE IF NOT EXISTS WBS_DETAILS_REV (TASK_ID integer NOT NULL, TASK_REVNO integer, WBS_ID integer, PARENT_ID integer, SLNO integer, TASK_NAME varchar(4000), STATUS integer,
     PLAN_START_DATE timestamp, PLAN_FINISH_DATE timestamp, ACT_START_DATE timestamp, ACT_FINISH_DATE timestamp, PERCENT_COMPLETED numeric(18,4),
     REVISED_BY varchar(200), REVISED_ON timestamp, IS_WBS_REVISED integer, REVISE_WITH_WBS integer);
@@ -3767,14 +3767,14 @@ CREATE TABLE IF NOT EXISTS WF_RUN_ROUTING_HISTORY_REV (CYCLE integer, SL_NO inte
 -- Job 57: a vendor's consolidated prequalification score (CVendorManagement.ProcessPrequalificationRequest)
 ALTER TABLE VENDOR_PREQUALIFICATION_DTL ADD COLUMN IF NOT EXISTS CONSOLIDATED_SCORE numeric(18, 2);
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS IS_FORWARDED integer, ADD COLUMN IF NOT EXISTS FORWARD_PURPOSE_ID integer;
--- Job 21: the attributes a task rule carries and its manual override (WrenchIPS #49/#1023, CWorkBreakdownStructure.113)
+-- Job 21: the attributes a task rule carries and its manual override (WrenchIPS #49/#1023, CWorkBreakdownStructure.UpdateTaskRule)
 ALTER TABLE WBS_TASK_RULES ADD COLUMN IF NOT EXISTS USER_REV_NO_VALUE varchar(100), ADD COLUMN IF NOT EXISTS APP_STAT_CODE varchar(100),
     ADD COLUMN IF NOT EXISTS INTR_STAT_CODE varchar(100), ADD COLUMN IF NOT EXISTS LCS_CODE varchar(100), ADD COLUMN IF NOT EXISTS WF_TEAM_ID integer,
     ADD COLUMN IF NOT EXISTS STAGE_NAME varchar(200), ADD COLUMN IF NOT EXISTS WF_STAGE_MODE integer, ADD COLUMN IF NOT EXISTS DOCUMENT_ATTACHED integer,
     ADD COLUMN IF NOT EXISTS ASSOCIATION_TYPE integer, ADD COLUMN IF NOT EXISTS LINK_TYPE integer, ADD COLUMN IF NOT EXISTS DOC_GENO_KEY integer,
     ADD COLUMN IF NOT EXISTS RULE_OVERRIDEN varchar(400), ADD COLUMN IF NOT EXISTS OVERRIDDEN_BY varchar(200), ADD COLUMN IF NOT EXISTS OVERRIDDEN_ON timestamp;
 
--- Planned progress roll-up of a WBS (CWorkBreakdownStructure.54, BIZLOGIC_TASK #1-#3/#13/#14/#17-#20) ------------------------------
+-- Planned progress roll-up of a WBS (CWorkBreakdownStructure.UpdatePlannedCompletionPercentage, BIZLOGIC_TASK #1-#3/#13/#14/#17-#20) ------------------------------
 CREATE TABLE IF NOT EXISTS WBSGANTT_PLAN (
     WBS_ID               integer NOT NULL,
     TASK_ID              integer NOT NULL,
@@ -3799,7 +3799,7 @@ CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION_ATTACHMENTS (RECOMMENDATION_ATT
 -- Job 57: the attachments of a vendor's prequalification answers (CVendorManagement.ManagePrequalificationAttachment ManagePrequalificationAttachment, read by GetVendorPrequalificationDetails)
 CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_ATTACHMENT (PREQUALIFICATION_DTL_ID integer NOT NULL, FILE_ID integer, ATTACHMENT_DESC varchar(4000));
 ALTER TABLE MEETING_MINUTES ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp, ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100);
--- Forecast progress roll-up of a WBS (CWorkBreakdownStructure.53, BusinessLogic #1014/#1071/#1019/#1096/#1100/#1015/#1112/#1113)
+-- Forecast progress roll-up of a WBS (CWorkBreakdownStructure.UpdateSummaryTaskDetailsForWBS, BusinessLogic #1014/#1071/#1019/#1096/#1100/#1015/#1112/#1113)
 CREATE TABLE IF NOT EXISTS WBSGANTT_FORECAST (
     WBS_ID               integer NOT NULL,
     TASK_ID              integer NOT NULL,
@@ -4142,13 +4142,13 @@ ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS SPECTER_COUNT integer NOT NULL D
 ALTER TABLE TENDER_VENDORS ADD COLUMN IF NOT EXISTS REMINDER_MAIL_STATUS integer;
 -- A correspondence's reply status, written by UpdateDocument (CDocument.UpdateDocument) and read by CDocument.ValidateReplace and SaveAsDocument.
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS REPLY_STATUS integer;
--- Job 38: whether a routing entry went to the user's workspace, which CMail.GetMailSendApproveRejectButton filters a document's open routings on (SENT_TO_WS = 2) and the workspaces list (CDocument.DeleteXrefFiles, CWorkBreakdownStructure.14)
+-- Job 38: whether a routing entry went to the user's workspace, which CMail.GetMailSendApproveRejectButton filters a document's open routings on (SENT_TO_WS = 2) and the workspaces list (CDocument.DeleteXrefFiles, CWorkBreakdownStructure.GetTaskWorkspace)
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS SENT_TO_WS integer;
 -- Job 23: the mail events a WBS notification is kept for (ValidateUpdateWBS reads an event's OBJECT_TYPE; GetWBSDetails lists them)
--- and a WBS's notification contents, written by UpdateWBS (CWorkBreakdownStructure.22) and read back by GetWBSDetails.
+-- and a WBS's notification contents, written by UpdateWBS (CWorkBreakdownStructure.LogOperation) and read back by GetWBSDetails.
 CREATE TABLE IF NOT EXISTS WBS_NOTIFICATION_EVENTS_MASTER (NOTIFICATION_EVENT_ID integer PRIMARY KEY, OBJECT_TYPE integer);
 CREATE TABLE IF NOT EXISTS WBS_NOTIFICATION_CONTENTS (WBS_ID integer NOT NULL, MAIL_EVENT integer NOT NULL, MAIL_SUBJECT varchar(4000), MAIL_MESSAGE varchar(4000));
--- Job 25: whether a task node asks a document task's number before the task is scheduled (CWorkBreakdownStructure.33/.56/.58 read it).
+-- Job 25: whether a task node asks a document task's number before the task is scheduled (CWorkBreakdownStructure.ValidateUpdateTask/.ValidateTaskScheduleAndStartWorkflow/.ValidateStartExistingWorkflow read it).
 ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS DOC_NO_REQ_SCHE integer NOT NULL DEFAULT 0;
 -- Job 29: what a revise keeps of the revision it leaves (CDocument.Revise writes PREV_* from BIZLOGIC #421).
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_INTR_STAT_ID integer, ADD COLUMN IF NOT EXISTS PREV_LCS_STATUS_ID integer, ADD COLUMN IF NOT EXISTS PREV_USER_REV_NO_VALUE varchar(50);

@@ -1,7 +1,7 @@
 namespace PelvaNix
 {
     /// <summary>
-    /// Message numbers read by CWorkBreakdownStructure.108.cs.
+    /// Message numbers read by CWorkBreakdownStructure.ValidateBetaDistribution.cs.
     /// </summary>
     public static class CClass10BizMessage
     {

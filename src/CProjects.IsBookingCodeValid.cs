@@ -204,7 +204,7 @@ namespace PelvaNix
         {
             Wrench_Utilities.CDiagnostics loDiagnostics = new Wrench_Utilities.CDiagnostics(ref moBaton);
             Wrench_Utilities.CDBManager loDBManager = null;
-            // Failure, as every caller compares it (CProjects.ValidateManageRoleActualDuration/.ValidateManageResourceActualDuration, CWorkBreakdownStructure.94/.96, CTimeSheet.ValidateTimeSheet): Undefined went on unrefused.
+            // Failure, as every caller compares it (CProjects.ValidateManageRoleActualDuration/.ValidateManageResourceActualDuration, CWorkBreakdownStructure.ValidateManageRoleActualDuration/.ValidateManageResourceActualDuration, CTimeSheet.ValidateTimeSheet): Undefined went on unrefused.
             Wrench_Shared.CEnumerator.ReturnCode loReturnCode = Wrench_Shared.CEnumerator.ReturnCode.Failure;
             // This is the starting value; it changes only if the discipline lookup sets it.
             int oOriginId = -1;

@@ -1265,7 +1265,7 @@ namespace PelvaNix
                                         sUserAccess = "CAN_FLUSH_WORKFLOW";
                                         sMessage = CMsgManager.GetMessage(Modules.NONE, 85).ToString();
                                         break;
-                                    // Attaching related files to a task (ValidateCreateRelatedFile, CWorkBreakdownStructure.101) is the right
+                                    // Attaching related files to a task (ValidateCreateRelatedFile, CWorkBreakdownStructure.AttachRelatedFile) is the right
                                     // AddRelatedFiles is on a document: adding related files.
                                     case nameof(CEnumerator.Task.Security.AttachRelatedItem):
                                         sUserAccess = "CAN_ADD_RELATED_FILES";

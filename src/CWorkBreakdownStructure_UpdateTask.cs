@@ -918,7 +918,7 @@ namespace PelvaNix
                     if (blnProjectedProgressFlag)
                     {
                         int.TryParse(oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["IS_PROJECTED_PROGRESS"].ToString(), out iProjectedProgress);
-                        // It answers Failure on each refusal and NoError once done (CWorkBreakdownStructure.105; PasteTask compares FailedUndone).
+                        // It answers Failure on each refusal and NoError once done (CWorkBreakdownStructure.GetPlannedProgressAsOn; PasteTask compares FailedUndone).
                         if (ManageProjectedProgressofChildTasks(iTaskId, iProjectedProgress) == CEnumerator.ReturnCode.Failure)
                         {
                             return eRetCode;
@@ -927,7 +927,7 @@ namespace PelvaNix
 
                     if (oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["AUTO_SCHEDULE_ENABLED"] != DBNull.Value && oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["AUTO_SCHEDULE_ENABLED"].ToString().Length > 0)
                     {
-                        // It answers Failure on each refusal and Success once done (CWorkBreakdownStructure.104).
+                        // It answers Failure on each refusal and Success once done (CWorkBreakdownStructure.ReforecastTaskRule).
                         if (ManageAutoScheduleMode(iTaskId, Convert.ToInt32(oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["AUTO_SCHEDULE_ENABLED"].ToString())) == CEnumerator.ReturnCode.Failure)
                         {
                             return eRetCode;
@@ -1006,7 +1006,7 @@ namespace PelvaNix
                         dr["PROCESS_ID"] = 1;
                         dr["OPTIONS"] = 0;
                         oDsPaste.Tables["INPUT_PASTE_OPTIONS"].Rows.Add(dr);
-                        // It answers FailedUndone on each refusal and Successful once done (CWorkBreakdownStructure.13).
+                        // It answers FailedUndone on each refusal and Successful once done (CWorkBreakdownStructure.PasteTask).
                         if (PasteTask(oDsPaste, true) == CEnumerator.ReturnCode.Failure)
                         {
                             return eRetCode;
@@ -1062,7 +1062,7 @@ namespace PelvaNix
                     // progress right away and also queues a schedule recalculation.
                     if (oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["BUDGETED_QUANTITY"] != DBNull.Value || oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["FORECAST_QUANTITY"] != DBNull.Value || oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["CONTRIBUTION_TOWARDS"] != DBNull.Value)
                     {
-                        // It answers FAILURE on each refusal and SUCCESS once done (CWorkBreakdownStructure.31; CreateTaskRule compares FAILURE).
+                        // It answers FAILURE on each refusal and SUCCESS once done (CWorkBreakdownStructure.CalculatePercentageProgress; CreateTaskRule compares FAILURE).
                         if (CalculatePercentageProgress(iTaskId, false, string.Empty) == CEnumerator.ReturnCode.Failure)
                         {
                             return eRetCode;
@@ -1668,7 +1668,7 @@ namespace PelvaNix
                         {
                             blnRepairCriticalPath = true;
                         }
-                        // It answers FAILURE on each refusal, NO_DATA with no rows and SUCCEDED once done (CWorkBreakdownStructure.111; CWorkBreakdownStructure.110 compares Failed).
+                        // It answers FAILURE on each refusal, NO_DATA with no rows and SUCCEDED once done (CWorkBreakdownStructure.CreateTaskRule; CWorkBreakdownStructure.RefreshTaskRule compares Failed).
                         if (CreateTaskRule(oDsInput) == CEnumerator.ReturnCode.Failure)
                         {
                             sAllErrors.Add(CMsgManager.GetMessage(CEnumerator.Modules.WBS, 601).ToString());
@@ -1882,7 +1882,7 @@ namespace PelvaNix
                     }
                     if (sCnt.Length > 0)
                     {
-                        // It answers Error on a failure and Success once done (CWorkBreakdownStructure.22).
+                        // It answers Error on a failure and Success once done (CWorkBreakdownStructure.LogOperation).
                         if (LogOperation(CEnumerator.LogOperations.TaskStatusUpdated, CEnumerator.Objects.Task, iTaskId, iOldRevNbr, sCnt) == CEnumerator.ReturnCode.Failure)
                         {
                             blnAuditFlag = false;

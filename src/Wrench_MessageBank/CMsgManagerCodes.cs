@@ -178,7 +178,7 @@ namespace Wrench_MessageBank
         /// <summary>ERRORCODES numbers.</summary>
         public enum ERRORCODES
         {
-            // 1 is the exception text CWorkBreakdownStructure.48 also asks of WBS: this one takes a number of its own.
+            // 1 is the exception text CWorkBreakdownStructure.GetChildTaskList also asks of WBS: this one takes a number of its own.
             MISSINGINPUT = 5,
             INVALIDTASK = 2,
             OPERATIONFAILED = 3,

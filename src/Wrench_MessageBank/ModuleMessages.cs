@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.99.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.PrevalidateScheduleDates.cs.
     /// </summary>
     public static class ModuleMessages
     {

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.74.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.ValidateManageNotificationForTaskGenealogy.cs.
     /// </summary>
     public static class MsgCode
     {

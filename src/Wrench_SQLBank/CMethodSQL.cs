@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.60.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.GetNotification.cs.
     /// </summary>
     public enum CMethodSQL
     {

@@ -18,7 +18,7 @@ namespace Wrench_SQLBank
         /// The object types whose workflow runs are stored and read under a code of their own, not their member's name: a time
         /// request's TRQ (CTimeSheet.ApproveTimeRequest/.RejectTimeRequest/.27 read it), a change request's DCR (CChangeManagement.CloseCR/.ValidateApproveCR/.ApproveCR), a document's DOC
         /// (CWorkflow.ProcessUpdateRoutingDetails/.CollectInfoForRouting1/.GetWFCommentLogList, CMail.GetMailSendApproveRejectButton, CTransmittal.UpdateCustomerWorkSpace, CUtility.GetProcessReturnValue) and a task's TSK (CTransmittal.UpdateCustomerWorkSpace/.ValidateAttachTransmittalDocs, CWorkflow.CollectInfoForRouting1/.GetWFCommentLogList,
-        /// CWorkBreakdownStructure.55, CUtility.GetProcessReturnValue).
+        /// CWorkBreakdownStructure.ValidateRemoveRelatedItem, CUtility.GetProcessReturnValue).
         /// </summary>
         private static readonly Dictionary<Wrench_Shared.CEnumerator.Objects, string> oRunCodes = new Dictionary<Wrench_Shared.CEnumerator.Objects, string>
         {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.92.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.BetaDistributeResDetails.cs.
     /// </summary>
     public static class FMSQL
     {

@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.31.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.CalculatePercentageProgress.cs.
     /// </summary>
     public static class SQL_ROLLUP_PERCENTAGE
     {

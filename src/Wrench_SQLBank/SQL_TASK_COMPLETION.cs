@@ -1,7 +1,7 @@
 namespace Wrench_SQLBank
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.31.cs; numbers of their own, as the same file reads WBS 1-3 and
+    /// Names and numbers read by CWorkBreakdownStructure.CalculatePercentageProgress.cs; numbers of their own, as the same file reads WBS 1-3 and
     /// SQL_ROLLUP_PERCENTAGE as other queries.
     /// </summary>
     public static class SQL_TASK_COMPLETION

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMail.NotifyChangeRequest.cs, CWorkBreakdownStructure.57.cs.
+    /// Names and numbers read by CMail.NotifyChangeRequest.cs, CWorkBreakdownStructure.TaskScheduleAndStartWorkflow.cs.
     /// </summary>
     public static class CConst
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.12.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.ChangeTaskLevel.cs.
     /// </summary>
     public static class CConstantBank
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.56.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.ValidateTaskScheduleAndStartWorkflow.cs.
     /// </summary>
     public static class CEnumer
     {

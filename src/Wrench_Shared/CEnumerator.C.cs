@@ -844,7 +844,7 @@ namespace Wrench_Shared
             /// <summary>HeaderObjTypes values as the callers name them; spellings of one name are aliases.</summary>
             public enum HeaderObjTypes
             {
-                // ProcessCheckList hands ManageAutoChecklistAssignment a document as 0 (CDocument.AddDocument/.Checkin) and a task as 1 (CWorkBreakdownStructure.13).
+                // ProcessCheckList hands ManageAutoChecklistAssignment a document as 0 (CDocument.AddDocument/.Checkin) and a task as 1 (CWorkBreakdownStructure.PasteTask).
                 IDOC = 0,
                 TASK = 1,
             }

@@ -345,7 +345,7 @@ namespace Wrench_Shared
             New = TimeSheet.Status.Submitted,
             Rejected = TimeSheet.Status.Rejected,
         }
-        /// <summary>MessageFlags: the names the callers read (CWorkBreakdownStructure.97.cs).</summary>
+        /// <summary>MessageFlags: the names the callers read (CWorkBreakdownStructure.ManageResourceActualDuration.cs).</summary>
         public enum MessageFlags
         {
             Show = 1,
@@ -403,12 +403,12 @@ namespace Wrench_Shared
             TRANSL_LOADPROCESSBLKSBYID = 7,
             TRANSL_RESERVE_BLOCK_BY_KEY = 8,
         }
-        /// <summary>ValidationCategories: the names the callers read (CWorkBreakdownStructure.50.cs).</summary>
+        /// <summary>ValidationCategories: the names the callers read (CWorkBreakdownStructure.GetSchemaCreateTaskRule.cs).</summary>
         public enum ValidationCategories
         {
             Initial = 1,
         }
-        /// <summary>SQLTask: the names the callers read (CWorkBreakdownStructure.30.cs); GetTask is the plain task query #4 that the same file reads by its number.</summary>
+        /// <summary>SQLTask: the names the callers read (CWorkBreakdownStructure.AttachRelatedItem.cs); GetTask is the plain task query #4 that the same file reads by its number.</summary>
         public enum SQLTask
         {
             GetTask = 4,
@@ -620,7 +620,7 @@ namespace Wrench_Shared
             ApprovalByMem = 1,
             NoApproval = 2,
         }
-        /// <summary>WbsMsgs: the names the callers read (CWorkBreakdownStructure.61.cs).</summary>
+        /// <summary>WbsMsgs: the names the callers read (CWorkBreakdownStructure.OverrideRuleCriteriaOld.cs).</summary>
         public enum WbsMsgs
         {
             EXCEPTION_OCCURED = 1,
@@ -795,17 +795,17 @@ namespace Wrench_Shared
             Add = 1,
             Update = 2,
         }
-        /// <summary>SQLDocument: the names the callers read (CWorkBreakdownStructure.30.cs).</summary>
+        /// <summary>SQLDocument: the names the callers read (CWorkBreakdownStructure.AttachRelatedItem.cs).</summary>
         public enum SQLDocument
         {
             GetDoc = 1,
         }
-        /// <summary>FlagStatus: the names the callers read (CWorkBreakdownStructure.30.cs).</summary>
+        /// <summary>FlagStatus: the names the callers read (CWorkBreakdownStructure.AttachRelatedItem.cs).</summary>
         public enum FlagStatus
         {
             Yes = 1,
         }
-        /// <summary>ProcAct: the names the callers read (CWorkBreakdownStructure.61.cs).</summary>
+        /// <summary>ProcAct: the names the callers read (CWorkBreakdownStructure.OverrideRuleCriteriaOld.cs).</summary>
         public enum ProcAct
         {
             GetRuleSetNew = 1,
@@ -957,42 +957,42 @@ namespace Wrench_Shared
         {
             ERR_DATA_SAVE = 1,
         }
-        /// <summary>TaskProgressType: the names the callers read (CWorkBreakdownStructure.104.cs).</summary>
+        /// <summary>TaskProgressType: the names the callers read (CWorkBreakdownStructure.ReforecastTaskRule.cs).</summary>
         public enum TaskProgressType
         {
             Units = 1,
         }
-        /// <summary>SQLWorkSheet: the names the callers read (CWorkBreakdownStructure.30.cs).</summary>
+        /// <summary>SQLWorkSheet: the names the callers read (CWorkBreakdownStructure.AttachRelatedItem.cs).</summary>
         public enum SQLWorkSheet
         {
             GetDocumentDetail = 1,
         }
-        /// <summary>SQLForms: the names the callers read (CWorkBreakdownStructure.30.cs).</summary>
+        /// <summary>SQLForms: the names the callers read (CWorkBreakdownStructure.AttachRelatedItem.cs).</summary>
         public enum SQLForms
         {
             GetFormDetail = 1,
         }
-        /// <summary>StatusUpdateMethod: the names the callers read (CWorkBreakdownStructure.30.cs).</summary>
+        /// <summary>StatusUpdateMethod: the names the callers read (CWorkBreakdownStructure.AttachRelatedItem.cs).</summary>
         public enum StatusUpdateMethod
         {
             Manual = 1,
         }
-        /// <summary>OrderMsgs: the names the callers read (CWorkBreakdownStructure.61.cs).</summary>
+        /// <summary>OrderMsgs: the names the callers read (CWorkBreakdownStructure.OverrideRuleCriteriaOld.cs).</summary>
         public enum OrderMsgs
         {
             RULESET_DOESNOT_EXIST = 1,
         }
-        /// <summary>RuleTypes: the names the callers read (CWorkBreakdownStructure.61.cs).</summary>
+        /// <summary>RuleTypes: the names the callers read (CWorkBreakdownStructure.OverrideRuleCriteriaOld.cs).</summary>
         public enum RuleTypes
         {
             Static = 1,
         }
-        /// <summary>STAT: the names the callers read (CWorkBreakdownStructure.8.cs).</summary>
+        /// <summary>STAT: the names the callers read (CWorkBreakdownStructure.CompleteTask.cs).</summary>
         public enum STAT
         {
             Pending = 1,
         }
-        /// <summary>MSGM: the names the callers read (CWorkBreakdownStructure.8.cs).</summary>
+        /// <summary>MSGM: the names the callers read (CWorkBreakdownStructure.CompleteTask.cs).</summary>
         public enum MSGM
         {
             CompleteTask = 1,
@@ -1054,11 +1054,11 @@ namespace Wrench_Shared
         {
             GetUserDetails = 1,
         }
-        /// <summary>ErrorCode: the names the callers read (CWorkBreakdownStructure.8.cs).</summary>
+        /// <summary>ErrorCode: the names the callers read (CWorkBreakdownStructure.CompleteTask.cs).</summary>
         public enum ErrorCode
         {
             DBError = 1,
-            // Apart from 2: CompleteTask (CWorkBreakdownStructure.8) gives WBSDetails 2 as its missing-task-id message.
+            // Apart from 2: CompleteTask (CWorkBreakdownStructure.CompleteTask) gives WBSDetails 2 as its missing-task-id message.
             ExceptionCaught = 5,
             InvalidTask = 3,
             NoDataInTable = 4,

@@ -130,7 +130,7 @@ namespace Wrench_Shared
                 InvalidInputData = 1,
                 NO_DATA_EXISTS = 2,
                 StatusOfTheDocument = 3,
-                // 4 is Workflow.Messages.MANDATORY_INFO_MISSING, which CWorkBreakdownStructure.26 also asks of BizLogic: this one takes a number of its own.
+                // 4 is Workflow.Messages.MANDATORY_INFO_MISSING, which CWorkBreakdownStructure.SendMailTaskSchedule also asks of BizLogic: this one takes a number of its own.
                 UNHANDLED = 99,
                 ValidateDataSetProcess = 5,
             }

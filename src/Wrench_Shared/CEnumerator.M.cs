@@ -789,7 +789,7 @@ namespace Wrench_Shared
             /// <summary>Application values as the callers name them; spellings of one name are aliases.</summary>
             public enum Application
             {
-                // 1 is Common.NO_DATA_AVAILABLE, which CWorkBreakdownStructure.3 also asks of ManageWorkBreakdownStructure: this one takes a number of its own.
+                // 1 is Common.NO_DATA_AVAILABLE, which CWorkBreakdownStructure.GetTaskDetails also asks of ManageWorkBreakdownStructure: this one takes a number of its own.
                 INVALID_OPERATION = 14,
                 NO_DATA_AVAILABLE = 2,
             }
@@ -815,7 +815,7 @@ namespace Wrench_Shared
             /// <summary>ManageWorkBreakdownStructure values as the callers name them; spellings of one name are aliases.</summary>
             public enum ManageWorkBreakdownStructure
             {
-                // 1 and 2 are Message.Common's NO_DATA_AVAILABLE and SERVICE_ERROR, which CWorkBreakdownStructure.3 also asks of this
+                // 1 and 2 are Message.Common's NO_DATA_AVAILABLE and SERVICE_ERROR, which CWorkBreakdownStructure.GetTaskDetails also asks of this
                 // module: these two take numbers of their own.
                 ACTION_ITEM_NOT_FOUND = 12,
                 CORRESPONDENCE_NOT_FOUND = 13,
@@ -1646,7 +1646,7 @@ namespace Wrench_Shared
         /// <summary>MethodWorkBreakdownStructure values as the callers name them; spellings of one name are aliases.</summary>
         public enum MethodWorkBreakdownStructure
         {
-            // 1 and 2 are MethodAll.NoCallingParameter/SystemFatalError, which CWorkBreakdownStructure.87 also asks of WBS: these two take numbers of their own.
+            // 1 and 2 are MethodAll.NoCallingParameter/SystemFatalError, which CWorkBreakdownStructure.CheckResourceBookingAllowed also asks of WBS: these two take numbers of their own.
             AddNewTask = 26,
             AddNewTask1 = 27,
             GetAssignResource = 3,

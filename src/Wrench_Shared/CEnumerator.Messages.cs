@@ -229,7 +229,7 @@ namespace Wrench_Shared
                 /// <summary>WBS values as the callers name them; spellings of one name are aliases.</summary>
                 public enum WBS
                 {
-                    // 1 is BL.TS.InputInvalid, which CWorkBreakdownStructure.21 also asks of BL: this one takes a number of its own.
+                    // 1 is BL.TS.InputInvalid, which CWorkBreakdownStructure.CreateWBS also asks of BL: this one takes a number of its own.
                     LinkOrderError = 3,
                 }
             }

@@ -97,7 +97,7 @@ namespace Wrench_Shared
             PO_LIST = 3,
         }
 
-        /// <summary>ObjectColumns: the columns of a task rule (WBS_TASK_RULES) that a fixed rule's actual date overrides, as CWorkBreakdownStructure.113 names them.</summary>
+        /// <summary>ObjectColumns: the columns of a task rule (WBS_TASK_RULES) that a fixed rule's actual date overrides, as CWorkBreakdownStructure.UpdateTaskRule names them.</summary>
         public static class ObjectColumns
         {
             public const string AppStatCode = "APP_STAT_CODE";
@@ -553,7 +553,7 @@ namespace Wrench_Shared
             /// <summary>ValidateCustomProperyOnlyOnRuleClosure values as the callers name them; spellings of one name are aliases.</summary>
             public enum ValidateCustomProperyOnlyOnRuleClosure
             {
-                // CWorkBreakdownStructure.114 reads 0 as every row checked, .111/.113 read 1 as closure only.
+                // CWorkBreakdownStructure.ValidateUpdateTaskRule reads 0 as every row checked, .111/.113 read 1 as closure only.
                 No = 0,
             }
         }

@@ -772,9 +772,9 @@ namespace Wrench_Shared
             public enum TimeBookingLevel
             {
                 // TIME_BOOKING_LEVEL 0 books time at project (order) level, 1 at task level (CTimeSheet.ValidateBasedOnBooking; a task's
-                // BOOK_RESOURCE needs 1, CWorkBreakdownStructure.42), so a project at 0 takes no task bookings (.89).
+                // BOOK_RESOURCE needs 1, CWorkBreakdownStructure.ValidateCreateTask), so a project at 0 takes no task bookings (.89).
                 EOProject = 0,
-                // 2 books at both levels: a task's bookings are then checked against the project's (CWorkBreakdownStructure.97).
+                // 2 books at both levels: a task's bookings are then checked against the project's (CWorkBreakdownStructure.ManageResourceActualDuration).
                 Order = 2,
                 Employee = 3,
             }
@@ -782,7 +782,7 @@ namespace Wrench_Shared
             public enum TimeBookingMode
             {
                 Anonymous = 1,
-                // TIME_BOOKING_MODE as CWorkBreakdownStructure.90 reads it: 0 books roles (groups), 1 resources.
+                // TIME_BOOKING_MODE as CWorkBreakdownStructure.ManageResourceLoading reads it: 0 books roles (groups), 1 resources.
                 By_Group = 0,
                 By_Resource = 1,
                 Date = 4,
@@ -790,7 +790,7 @@ namespace Wrench_Shared
                 GroupResource = 6,
                 IndividualResource = 7,
                 Managed = 8,
-                // TIME_BOOKING_MODE as ValidateManageResourceLoading (CWorkBreakdownStructure.89) reads it: Manhour books roles, Mandays resources.
+                // TIME_BOOKING_MODE as ValidateManageResourceLoading (CWorkBreakdownStructure.ValidateManageResourceLoading) reads it: Manhour books roles, Mandays resources.
                 Mandays = By_Resource,
                 Manhour = By_Group,
                 Resource = By_Resource,

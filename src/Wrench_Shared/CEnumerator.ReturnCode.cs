@@ -214,7 +214,7 @@ namespace Wrench_Shared
             Fail_But_No_Messages_To_Users = Failure,
             FAILED = Failure,
             Failed = Failure,
-            FailedButCommit = PartialSuccess, // CWorkBreakdownStructure.13 (PasteTask, its only user) commits it and rolls back FailedUndone, as its comments say each failed step does
+            FailedButCommit = PartialSuccess, // CWorkBreakdownStructure.PasteTask (PasteTask, its only user) commits it and rolls back FailedUndone, as its comments say each failed step does
             FailedDB = Failure,
             FailedGeneral = Failure,
             Failed_Login = Failure,
@@ -227,7 +227,7 @@ namespace Wrench_Shared
             FailedWithError = Failure,
             FailedWithErrors = Failure,
             FAILED_WITH_EXCEPTION = Exception,
-            FailedWithinException = Failure, // CWorkBreakdownStructure.77 (its only user) returns it for each refusal of ValidateManageRuleCriteria (its caller tests Failure) and tests it for the FAILURE of ValidateDataManageRuleCriteria and CheckCyclicRefExists
+            FailedWithinException = Failure, // CWorkBreakdownStructure.ValidateManageRuleCriteria (its only user) returns it for each refusal of ValidateManageRuleCriteria (its caller tests Failure) and tests it for the FAILURE of ValidateDataManageRuleCriteria and CheckCyclicRefExists
             Failed_with_Warning = PartialSuccess,
             FAILURE = Failure,
             failure = Failure,
@@ -432,7 +432,7 @@ namespace Wrench_Shared
             NonZeroSuccess = Success,
             NoOperationPerformed = NoChange,
             NoRecordFound = NoData,
-            NoRecordFoundForThisCriteria = Failure, // CWorkBreakdownStructure.80 (its only user) compares it with CDBManager.GetFieldValue, which answers Failure when no row matches, as its other callers compare
+            NoRecordFoundForThisCriteria = Failure, // CWorkBreakdownStructure.PlanDistribution (its only user) compares it with CDBManager.GetFieldValue, which answers Failure when no row matches, as its other callers compare
             NoRecords = NoData,
             NoRecordSaved = Failure,
             NoRecordsFound = NoData,
@@ -602,7 +602,7 @@ namespace Wrench_Shared
             ReturnCodeError = Failure,
             RETURN_CODE_ERROR_GENERIC = Failure,
             RETURN_CODE_FAIL = Failure,
-            ReturnCodeNone = None, // CWorkBreakdownStructure.103 (its only user) returns it for each refusal and failure, "ReturnCodeNone, not Success" as its comments say
+            ReturnCodeNone = None, // CWorkBreakdownStructure.CalculateScheduleDate (its only user) returns it for each refusal and failure, "ReturnCodeNone, not Success" as its comments say
             ReturnCode_NotExecuted = Failure,
             RETURN_CODE_PASS = Success,
             RETURN_CODE_SUCCESS = Success,
@@ -617,7 +617,7 @@ namespace Wrench_Shared
             RetVal_FunctionFailure = Failure,
             RetVal_None = None,
             RetVal_Success = Success,
-            RetVal_ValidationFailure = Warning, // CWorkBreakdownStructure.12 (ChangeTaskLevel, its only user) commits it with RetVal_Success; its first-commit comments roll back RetVal_FunctionFailure
+            RetVal_ValidationFailure = Warning, // CWorkBreakdownStructure.ChangeTaskLevel (ChangeTaskLevel, its only user) commits it with RetVal_Success; its first-commit comments roll back RetVal_FunctionFailure
             RollbackAsExpected = Failure,
             RollbackTransaction = Failure,
             RoutingProcessCancelled = Failure,
@@ -644,7 +644,7 @@ namespace Wrench_Shared
             SQLNoRowsFound = NoData,
             SQL_SUCCESSFUL = Success,
             SQLTransactionError = Failure,
-            StarCore = Failure, // CWorkBreakdownStructure.68 (its only user) returns it for each refusal of its correspondence checks, whose callers test it and SystemError
+            StarCore = Failure, // CWorkBreakdownStructure.GetSchemaManageCorrespondence (its only user) returns it for each refusal of its correspondence checks, whose callers test it and SystemError
             SubmitSuccessAndChangesMade = Success,
             SUCCEDED = Success,
             SUCCEED = Success,
@@ -742,7 +742,7 @@ namespace Wrench_Shared
             UNHANDLED_EXCEPTION = Exception,
             UnHandledException = Exception,
             UnhandledException = Failure,
-            Unidentified = Failure, // CWorkBreakdownStructure.107 (its only user) returns it for each refusal and reads ValidatePlanDistribution's refusal (FailWithError) as it
+            Unidentified = Failure, // CWorkBreakdownStructure.ForecastDistribution (its only user) returns it for each refusal and reads ValidatePlanDistribution's refusal (FailWithError) as it
             UNINITIALIZED = None,
             // A step that did not pass: ManagePersonalFolderRule returns it for each refusal and reads its validator's refusal
             // (Failure) under it; ManagePart reports it as -1 ("ProcessStatus = -1;//UNKNOWN"); the others return it on failure.

@@ -1736,7 +1736,7 @@ namespace Wrench_Shared
             submittalIssueMaster = 22,
             submittalReceiptMaster = 23,
             taskTemplate = (int)Objects.TASK_RULE_DETAILS, // a task's rule, whose properties CreateTaskRule saves under TASK_RULE_DETAILS
-            TaskTemplateMaster = (int)Objects.TASK_RULE, // the rule template of a task level (GetCustomProperties(TaskRule, GENO_KEY)); folded into taskTemplate as CWorkBreakdownStructure.111 asks of TASK_RULE
+            TaskTemplateMaster = (int)Objects.TASK_RULE, // the rule template of a task level (GetCustomProperties(TaskRule, GENO_KEY)); folded into taskTemplate as CWorkBreakdownStructure.CreateTaskRule asks of TASK_RULE
             TimesheetMaster = 26,
             TransmittalIssueMaster = 27,
             TransmittalReceiptMaster = 28,

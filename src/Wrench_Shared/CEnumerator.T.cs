@@ -362,7 +362,7 @@ namespace Wrench_Shared
             public enum RuleType
             {
                 BMI = 1,
-                // CWorkBreakdownStructure.51 reads RULE_TYPE=0 as a rule, as CreateTaskRuleSet (.115) writes it.
+                // CWorkBreakdownStructure.ValidateCreateTaskRule reads RULE_TYPE=0 as a rule, as CreateTaskRuleSet (.115) writes it.
                 Rule = 0,
             }
             /// <summary>SQLStatements values as the callers name them; spellings of one name are aliases.</summary>
@@ -419,7 +419,7 @@ namespace Wrench_Shared
             GetTaskWBSOrderInfo = 1,
         }
 
-        /// <summary>TaskStatus values as the callers name them; spellings of one name are aliases. COMPLETED is a finished task's WBS_DETAILS.STATUS (4: CWorkBreakdownStructure.13/.16/.60).</summary>
+        /// <summary>TaskStatus values as the callers name them; spellings of one name are aliases. COMPLETED is a finished task's WBS_DETAILS.STATUS (4: CWorkBreakdownStructure.PasteTask/.CalculateCustomerWeightage/.GetNotification).</summary>
         public enum TaskStatus
         {
             COMPLETED = 4,
@@ -428,7 +428,7 @@ namespace Wrench_Shared
         /// <summary>TaskStatusDefinition values as the callers name them; spellings of one name are aliases.</summary>
         public enum TaskStatusDefinition
         {
-            NotStarted = 0, // CWorkBreakdownStructure.25 (its only user) puts a revised task back to not started: WBS_DETAILS.STATUS 0, as Task.Status.NotStarted (first-commit CWorkBreakdownStructure.13/.60/.46)
+            NotStarted = 0, // CWorkBreakdownStructure.ProcessReviseTask (its only user) puts a revised task back to not started: WBS_DETAILS.STATUS 0, as Task.Status.NotStarted (first-commit CWorkBreakdownStructure.PasteTask/.GetNotification/.AssignWF)
             Plan = 2,
         }
 
@@ -436,7 +436,7 @@ namespace Wrench_Shared
         public enum TaskStatusIds
         {
             CANCELLED = 1,
-            COMPLETED = 4, // a finished task's STATUS, as first-commit CPersonalFolder and CWorkBreakdownStructure.103 compare it (TASK_STATUS 4)
+            COMPLETED = 4, // a finished task's STATUS, as first-commit CPersonalFolder and CWorkBreakdownStructure.CalculateScheduleDate compare it (TASK_STATUS 4)
         }
 
         /// <summary>TaskType values as the callers name them; spellings of one name are aliases.</summary>
@@ -1315,7 +1315,7 @@ namespace Wrench_Shared
         {
             // CChecklist.TriggerChecklist reads a rule of OBJECT_TYPE 0 as a document's, and CChecklist.ValidateManageManualChecklistAssignment an assignment of type 0 as a document's.
             IDOC = 0,
-            // ProcessCheckList hands TriggerChecklist a task as 1 (CWorkBreakdownStructure.13).
+            // ProcessCheckList hands TriggerChecklist a task as 1 (CWorkBreakdownStructure.PasteTask).
             TASK = 1,
         }
 

@@ -211,7 +211,7 @@ namespace Wrench_Shared
             EXCEPTION_ASSESSMENT = 1,
         }
         /// <summary>WJWPStatus values as the callers name them; spellings of one name are aliases. Obsoleted is a task STATUS that
-        /// nothing here writes: 1 is the status of a scheduled and baselined task (CWorkBreakdownStructure.10, .13), 0 a new one, 4 a finished one.</summary>
+        /// nothing here writes: 1 is the status of a scheduled and baselined task (CWorkBreakdownStructure.WBSScheduleAndBaseline, .PasteTask), 0 a new one, 4 a finished one.</summary>
         public enum WJWPStatus
         {
             Obsoleted = -9,

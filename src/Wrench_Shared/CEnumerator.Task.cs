@@ -132,7 +132,7 @@ namespace Wrench_Shared
             /// <summary>IsSummaryValues values as the callers name them; spellings of one name are aliases.</summary>
             public enum IsSummaryValues
             {
-                IsTask = 0, // CWorkBreakdownStructure.57 (its only user) schedules the task rows: IS_SUMMARY 0, as first-commit CWorkBreakdownStructure.100/.13 read a task (1 a summary task)
+                IsTask = 0, // CWorkBreakdownStructure.TaskScheduleAndStartWorkflow (its only user) schedules the task rows: IS_SUMMARY 0, as first-commit CWorkBreakdownStructure.UpdateScheduleViolation/.PasteTask read a task (1 a summary task)
             }
             /// <summary>LinkingType values as the callers name them; spellings of one name are aliases.</summary>
             public enum LinkingType
@@ -160,7 +160,7 @@ namespace Wrench_Shared
                 FAILED_TO_UPDATE_INPUT = 1,
                 RESULT_FOUND_UNKNOWN = 2,
                 TASK_CONSTRAINTS_WARNING_DESC = 3,
-                // 4 and 5 are Workflow.Messages' MANDATORY_INFO_MISSING and WORKFLOW_IN_PROGRESS, which CWorkBreakdownStructure.26 and
+                // 4 and 5 are Workflow.Messages' MANDATORY_INFO_MISSING and WORKFLOW_IN_PROGRESS, which CWorkBreakdownStructure.SendMailTaskSchedule and
                 // .ValidateStartWorkflow also ask of BizLogic: these two take numbers of their own.
                 TASK_INVALID = 97,
                 TASK_WITH_ASSIGNMENTS = 98,
@@ -369,12 +369,12 @@ namespace Wrench_Shared
                 Closed = 3,
                 COMPLETE = 4,
                 Complete = COMPLETE,
-                /// <summary>A finished task's WBS_DETAILS.STATUS (4: CWorkBreakdownStructure.13/.16/.60), as GetStatus_Task reads it.</summary>
+                /// <summary>A finished task's WBS_DETAILS.STATUS (4: CWorkBreakdownStructure.PasteTask/.CalculateCustomerWeightage/.GetNotification), as GetStatus_Task reads it.</summary>
                 COmpleted = COMPLETE,
                 Completed = COmpleted,
                 CreateByFile = 6,
                 Created = 7,
-                /// <summary>A new task's WBS_DETAILS.STATUS (0: copies start at 0, CWorkBreakdownStructure.13; GetTaskList's behind-schedule filter, .60; a workflow needs 0 or 1, .46).</summary>
+                /// <summary>A new task's WBS_DETAILS.STATUS (0: copies start at 0, CWorkBreakdownStructure.PasteTask; GetTaskList's behind-schedule filter, .60; a workflow needs 0 or 1, .46).</summary>
                 Defined = 0,
                 Execute = 9,
                 External = 10,
@@ -405,7 +405,7 @@ namespace Wrench_Shared
                 Rejected = 28,
                 Released = 29,
                 Review = 30,
-                /// <summary>A scheduled task's WBS_DETAILS.STATUS (1: WBSScheduleAndBaseline writes it, AutoTaskLinking resumes the workflow of a task at 1, a workflow needs 0 or 1, CWorkBreakdownStructure.10/.84/.46).</summary>
+                /// <summary>A scheduled task's WBS_DETAILS.STATUS (1: WBSScheduleAndBaseline writes it, AutoTaskLinking resumes the workflow of a task at 1, a workflow needs 0 or 1, CWorkBreakdownStructure.WBSScheduleAndBaseline/.AutoTaskLinking/.AssignWF).</summary>
                 Scheduled = 1,
                 STOPPED = 32,
                 Superseded = 33,

@@ -99,7 +99,7 @@ namespace Wrench_Shared
             }
         }
 
-        /// <summary>WBS_ACTION_STATUS values as the callers name them: UpdateSummaryTaskStatus (CWorkBreakdownStructure.40) reads the child tasks'
+        /// <summary>WBS_ACTION_STATUS values as the callers name them: UpdateSummaryTaskStatus (CWorkBreakdownStructure.RemoveTaskRule) reads the child tasks'
         /// WBS_DETAILS.STATUS under them and writes one on their summary task, so they are the task statuses (they were 1-5 by the alphabet:
         /// a completed child, 4, read as not applicable, a closed one, 3, as in progress, and a summary task was written scheduled or closed).</summary>
         public enum WBS_ACTION_STATUS
@@ -354,7 +354,7 @@ namespace Wrench_Shared
         /// <summary>WFMessages values as the callers name them; spellings of one name are aliases.</summary>
         public enum WFMessages
         {
-            // 1 is the exception text CWorkBreakdownStructure.10 also asks of WBS: this one takes a number of its own.
+            // 1 is the exception text CWorkBreakdownStructure.WBSScheduleAndBaseline also asks of WBS: this one takes a number of its own.
             NO_WF_PARTICIPATION = 7,
         }
 
@@ -574,9 +574,9 @@ namespace Wrench_Shared
                 EventLogId = 3,
                 EventLogVerId = 4,
                 GroupActualId = 5,
-                // The spread rows of task bookings (CWorkBreakdownStructure.91) take the WBS resource distribution counter.
+                // The spread rows of task bookings (CWorkBreakdownStructure.ManageResourceloadingBulk) take the WBS resource distribution counter.
                 GroupDistributionID = ResourceDistributionId,
-                // The role actual durations of a task (CWorkBreakdownStructure.95) are the rows of WBS_TASK_GROUP_ACTUAL.
+                // The role actual durations of a task (CWorkBreakdownStructure.ManageRoleActualDuration) are the rows of WBS_TASK_GROUP_ACTUAL.
                 ID_ROLE_ACTUAL = GroupActualId,
                 NOTIFICATION_GENO_ID = WBSTaskGenoNotificationId,
                 NotificationID = 9,
@@ -598,7 +598,7 @@ namespace Wrench_Shared
                 WBS_TASK_ID = WBSTask,
                 WBSTaskRuleId = 26,
                 WBSTaskRuleNotificationId = 27,
-                // The key role and resource bookings of tasks share (CWorkBreakdownStructure.90): the WBS resource booking counter.
+                // The key role and resource bookings of tasks share (CWorkBreakdownStructure.ManageResourceLoading): the WBS resource booking counter.
                 WTSTTaskId = ResourceBookingId,
                 TaskId = WBSTask,
                 TaskRuleId = WBSTaskRuleId,
@@ -653,8 +653,8 @@ namespace Wrench_Shared
             /// <summary>PlanningMode values as the callers name them; spellings of one name are aliases.</summary>
             public enum PlanningMode
             {
-                // A task's PLANNING_MODE: 0 a summary task whose dates roll up from its children (CWorkBreakdownStructure.105 refuses its
-                // planned progress), 1 planned by hand (copies of plain tasks are written 1, CWorkBreakdownStructure.13; .125 reads 1 as manual).
+                // A task's PLANNING_MODE: 0 a summary task whose dates roll up from its children (CWorkBreakdownStructure.GetPlannedProgressAsOn refuses its
+                // planned progress), 1 planned by hand (copies of plain tasks are written 1, CWorkBreakdownStructure.PasteTask; .125 reads 1 as manual).
                 ACTIVE = 0,
                 INACTIVITY = 1,
             }
@@ -774,7 +774,7 @@ namespace Wrench_Shared
             /// <summary>TaskStatus values as the callers name them; spellings of one name are aliases.</summary>
             public enum TaskStatus
             {
-                /// <summary>A finished task's WBS_DETAILS.STATUS (4: CWorkBreakdownStructure.13/.16/.60).</summary>
+                /// <summary>A finished task's WBS_DETAILS.STATUS (4: CWorkBreakdownStructure.PasteTask/.CalculateCustomerWeightage/.GetNotification).</summary>
                 Completed = 4,
             }
             /// <summary>WBS values as the callers name them; spellings of one name are aliases.</summary>
@@ -1132,7 +1132,7 @@ namespace Wrench_Shared
             /// <summary>MessageCodes values as the callers name them; spellings of one name are aliases.</summary>
             public enum MessageCodes
             {
-                // 1 is BizLogic.MessageCodes.ExceptionOccurred_s_, which CWorkBreakdownStructure.22 also asks of Wrench: this one takes a number of its own.
+                // 1 is BizLogic.MessageCodes.ExceptionOccurred_s_, which CWorkBreakdownStructure.LogOperation also asks of Wrench: this one takes a number of its own.
                 FailedToGetWBSRevisionNumber_ = 7,
                 InvalidParameter_s_ = 2,
                 InvalidWBSIdOrNotAccessible_s_ = 3,

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.78.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.ManageRuleCriteria.cs.
     /// </summary>
     public static class CLiterals
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CMaster.ValidateUpdateActivityMaster.cs, CWorkBreakdownStructure.121.cs.
+    /// Names and numbers read by CMaster.ValidateUpdateActivityMaster.cs, CWorkBreakdownStructure.GetBulkUpdateTaskList.cs.
     /// </summary>
     public static class CMsgConstants
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.47.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.NeedAutoManualTaskRule.cs.
     /// </summary>
     public static class CPlanning
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.116.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.IsResourceBookingAvailable.cs.
     /// </summary>
     public enum CProjectDetails
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.13.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.PasteTask.cs.
     /// </summary>
     public static class CTask
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.68.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.GetSchemaManageCorrespondence.cs.
     /// </summary>
     public static class ConstString
     {

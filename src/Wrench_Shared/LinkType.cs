@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Link types of the objects linked to a task (WBS_OBJECTS.LINK_TYPE), read by CWorkBreakdownStructure.30.cs and CWorkflow.ValidateAssign.cs.
+    /// Link types of the objects linked to a task (WBS_OBJECTS.LINK_TYPE), read by CWorkBreakdownStructure.AttachRelatedItem.cs and CWorkflow.ValidateAssign.cs.
     /// </summary>
     public static class LinkType
     {

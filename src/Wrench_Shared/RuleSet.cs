@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.15.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.InheritRulesetToTask.cs.
     /// </summary>
     public static class RuleSet
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.106.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.UpdateDistributionPropertyToChild.cs.
     /// </summary>
     public static class WBSMsgIds
     {

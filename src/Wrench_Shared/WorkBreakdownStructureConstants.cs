@@ -1,11 +1,11 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CWorkBreakdownStructure.12.cs.
+    /// Names and numbers read by CWorkBreakdownStructure.ChangeTaskLevel.cs.
     /// </summary>
     public enum WorkBreakdownStructureConstants
     {
-        // 1 is the exception text CWorkBreakdownStructure.12 also asks of TaskManagement: this one takes a number of its own.
+        // 1 is the exception text CWorkBreakdownStructure.ChangeTaskLevel also asks of TaskManagement: this one takes a number of its own.
         MSG_INVALID_INPUT_PARAMETERS = 14,
         MSG_NONMATCHING_TASKID = 2,
         SQLID_GET_NEXT_SIBLING = 3,

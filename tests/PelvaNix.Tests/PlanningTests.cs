@@ -506,7 +506,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oFinished, TaskOperations.Update));
             Assert.Contains("A finished task cannot be given a workflow.", oBaton.Messages.Select(m => m.ToString()));
-            // The update sets a task's completion by hand (a task with no child tasks, WBS #2@CWorkBreakdownStructure.33); 150 percent,
+            // The update sets a task's completion by hand (a task with no child tasks, WBS #2@CWorkBreakdownStructure.ValidateUpdateTask); 150 percent,
             // and the completion of a summary task with a child task, are refused.
             Succeeded(CreateTask(oWBS, iWBSId, "Phase", 21510, out int iPhaseId, (oRow, oInput) => { oRow["IS_SUMMARY"] = 1; oRow["WBS_CODE"] = "PHASE"; }), oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Dig", 21510, out _, (oRow, oInput) => oRow["PARENT_ID"] = iPhaseId), oBaton);
@@ -526,7 +526,7 @@ namespace PelvaNix.Tests
                 oBaton.Messages.Clear();
                 Assert.True((oWBS.ManageTask(ref oInterval, TaskOperations.Update) == ReturnCode.Success) == (iInterval == 0), string.Join(" | ", oBaton.Messages));
             }
-            // It changes a summary task's WBS code to one no other task has (WBS #9@CWorkBreakdownStructure.33); one in use is refused.
+            // It changes a summary task's WBS code to one no other task has (WBS #9@CWorkBreakdownStructure.ValidateUpdateTask); one in use is refused.
             TestSession.Query("UPDATE WBS_DETAILS SET WBS_CODE = 'SURVEY' WHERE TASK_ID = {0}::int RETURNING TASK_ID", iFirstTaskId.ToString());
             foreach (string sCode in new[] { "SURVEY", "YARD" })
             {
@@ -679,7 +679,7 @@ namespace PelvaNix.Tests
             Assert.Equal(asResources[1] + " 6 of 6", Resources("INPUT_TASK_RESOURCES_REMOVE", asResources[0]));
             Assert.Equal(asResources[1] + " 6 of 6", Resources("INPUT_TASK_RESOURCES_CREATE", "NOBODY21529"));
             Assert.Contains("A resource given to the task is not a user.", oBaton.Messages.Select(m => m.ToString()));
-            // A user given with no duration after one given with his gets none of the other's duration (CWorkBreakdownStructure.48).
+            // A user given with no duration after one given with his gets none of the other's duration (CWorkBreakdownStructure.GetChildTaskList).
             int iDesignId = Convert.ToInt32(TestSession.Scalar("SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0}::int AND TASK_NAME = 'Design'", iWBSId.ToString()));
             DataSet oNoDuration = TaskInput(oWBS, TaskOperations.Update, iDesignId);
             oNoDuration.Tables["INPUT_TASK_RESOURCES_CREATE"].Rows.Add(1, asResources[0], 8);
@@ -895,7 +895,7 @@ namespace PelvaNix.Tests
             }
             Assert.Equal(1, Convert.ToInt32(TestSession.Scalar("SELECT CALENDAR_ID FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iPour.ToString())));
             // Checked in, a plan finish after the end of the project is still refused: the check reads the project's dates
-            // (WBS #1@CWorkBreakdownStructure.33; WorkBreakdownStructure.IsSummary had a plain task as 1, a summary task's IS_SUMMARY).
+            // (WBS #1@CWorkBreakdownStructure.ValidateUpdateTask; WorkBreakdownStructure.IsSummary had a plain task as 1, a summary task's IS_SUMMARY).
             DataSet oLate = TaskUpdate(oWBS, iPour, "Pour", "PLAN_FINISH_DATE", new DateTime(2028, 2, 1));
             oLate.Tables["INPUT_MAIN"].Rows[0]["CHECK_IN_REQUIRED"] = 1;
             Assert.NotEqual(ReturnCode.Success, oWBS.ManageTask(ref oLate, TaskOperations.Update));
@@ -1187,7 +1187,7 @@ namespace PelvaNix.Tests
 
             DataSet oInput = null;
             oWBS.GetInputSchemaManageTask(TaskOperations.Create, ref oInput);
-            // An input with no rows is refused with its text (OBA 2@CWorkBreakdownStructure.86, which had none).
+            // An input with no rows is refused with its text (OBA 2@CWorkBreakdownStructure.ManageTaskBulk, which had none).
             Assert.Equal(ReturnCode.Failure, oWBS.ManageTaskBulk(TaskOperations.Create, ref oInput));
             Assert.Equal("The input of the tasks is missing: give INPUT_MAIN rows with their PROCESS_ID.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
             foreach (string sName in new[] { "Alpha", "Beta", "" })
@@ -1868,8 +1868,8 @@ namespace PelvaNix.Tests
             {
                 Func<DataSet> Schema = () => iKind == 0 ? oWBS.GetSchemaManageRoleActualDuration() : oWBS.GetSchemaManageResourceActualDuration();
                 Func<DataSet, ReturnCode> Manage = oIn => iKind == 0 ? oWBS.ManageRoleActualDuration(oIn) : oWBS.ManageResourceActualDuration(oIn);
-                // The rows are read back by GetRoleActualDurationList/Details (WBS #11/#10/#13@CWorkBreakdownStructure.87) and
-                // GetResourceActualDurationList/Details (WORKBREAKDOWNSTRUCTURE #20/#21/#22@CWorkBreakdownStructure.97), empty before the first.
+                // The rows are read back by GetRoleActualDurationList/Details (WBS #11/#10/#13@CWorkBreakdownStructure.CheckResourceBookingAllowed) and
+                // GetResourceActualDurationList/Details (WORKBREAKDOWNSTRUCTURE #20/#21/#22@CWorkBreakdownStructure.ManageResourceActualDuration), empty before the first.
                 Func<int, DataSet> Read = iId =>
                 {
                     DataSet oRead = null;
@@ -2095,7 +2095,7 @@ namespace PelvaNix.Tests
             }
             Assert.Equal("40", Convert.ToDecimal(TestSession.Scalar("SELECT SUM(BUDGETED_DURATION) FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}::int AND GROUP_ID = 69080", iTaskId.ToString())).ToString("0"));
 
-            // A project that books resources (TIME_BOOKING_MODE 1: the resource level of WBS #9@CWorkBreakdownStructure.87) gives a new task a resource booking.
+            // A project that books resources (TIME_BOOKING_MODE 1: the resource level of WBS #9@CWorkBreakdownStructure.CheckResourceBookingAllowed) gives a new task a resource booking.
             TestSession.Query("UPDATE ORDER_MASTER SET TIME_BOOKING_MODE = 1, VALIDATE_RESOURCE_BOOKING = 0 WHERE ORDER_ID = (SELECT ORDER_ID FROM WBS_HEADER WHERE WBS_ID = {0}::int) RETURNING ORDER_ID", iWBSId.ToString());
             Succeeded(CreateTask(oWBS, iWBSId, "Rebar", 69090, out int iRebarId), oBaton);
             DataSet oResource = oWBS.GetSchemaManageResourceLoading();
@@ -2238,7 +2238,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Job 24: ValidateUpdateTask (and ValidateCreateTask) refuse values out of their ranges, a WBS code on a plain task, document fields on a summary task and
-        /// the ignoring of child weightage that a child task has, each with its text (WBS nnn@CWorkBreakdownStructure.33 had none).
+        /// the ignoring of child weightage that a child task has, each with its text (WBS nnn@CWorkBreakdownStructure.ValidateUpdateTask had none).
         /// </summary>
         [Fact]
         public void TaskUpdateRefusesValuesItsRulesDoNotAllow()
@@ -2248,7 +2248,7 @@ namespace PelvaNix.Tests
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Phase", 80855, out int iPhaseId, (oRow, oInput) => { oRow["IS_SUMMARY"] = 1; oRow["WBS_CODE"] = "PH"; }), oBaton);
             Succeeded(CreateTask(oWBS, iWBSId, "Dig", 80855, out int iDigId, (oRow, oInput) => oRow["PARENT_ID"] = iPhaseId), oBaton);
-            // ValidateCreateTask's like refusal (COMMON 43@CWorkBreakdownStructure.42 had no text).
+            // ValidateCreateTask's like refusal (COMMON 43@CWorkBreakdownStructure.ValidateCreateTask had no text).
             Assert.NotEqual(ReturnCode.Success, CreateTask(oWBS, iWBSId, "Fill", 80855, out _, (oRow, oInput) => oRow["CAPTURE_WEIGHTAGE_AS"] = 7));
             Assert.Contains("The weightage factor given is not valid.", oBaton.Messages.Select(m => m.ToString()));
             foreach (var oCase in new (int, string, string, object, string)[] {
@@ -2264,7 +2264,7 @@ namespace PelvaNix.Tests
                 Assert.True(oWBS.ManageTask(ref oUpdate, TaskOperations.Update) != ReturnCode.Success, oCase.Item3);
                 Assert.True(new[] { oCase.Item5 }.SequenceEqual(oBaton.Messages.Select(m => m.ToString())), string.Join(" | ", oBaton.Messages));
             }
-            // A summary task ignores its child tasks' weightage only while none of them has one (WBS #10@CWorkBreakdownStructure.33; refused with 339).
+            // A summary task ignores its child tasks' weightage only while none of them has one (WBS #10@CWorkBreakdownStructure.ValidateUpdateTask; refused with 339).
             foreach (int iWeightage in new[] { 5, 0 })
             {
                 TestSession.Query("UPDATE WBS_DETAILS SET WEIGHTAGE = {1}::int WHERE TASK_ID = {0}::int RETURNING TASK_ID", iDigId.ToString(), iWeightage.ToString());

@@ -91,7 +91,7 @@ namespace PelvaNix.Tests
             }
 
             Assert.True(oWBS.ReforecastTaskRule(iTaskId, 71931) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
-            // AutoCorrectSchedules' failures read as failures, not as CheckResourceBookingAllowed's task-type text (WBS 1/2@CWorkBreakdownStructure.87).
+            // AutoCorrectSchedules' failures read as failures, not as CheckResourceBookingAllowed's task-type text (WBS 1/2@CWorkBreakdownStructure.CheckResourceBookingAllowed).
             Assert.DoesNotContain(oBaton.Messages.Cast<object>(), m => m.ToString().Contains("takes no role or resource bookings"));
             Assert.Equal("2026-03-10 2026-03-18 2026-03-20", TestSession.Scalar("SELECT string_agg(to_char(FORECAST_FINISH_DATE, 'YYYY-MM-DD'), ' ' ORDER BY SL_NO) FROM WBS_TASK_RULES WHERE TASK_ID = {0}::int", iTaskId.ToString()));
             Assert.Equal(ReturnCode.Failure, oWBS.ReforecastTaskRule(0, 71931));

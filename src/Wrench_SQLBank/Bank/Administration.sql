@@ -31,7 +31,7 @@ SELECT REV_SERIES_ID, USE_EXT_REV_SERIES FROM LIFECYCLE_STATUS_MASTER WHERE STAT
 SELECT INTERNAL_REV_NO, EXTERNAL_REV_NO FROM REV_SERIES_DTL_MSTR WHERE REV_SERIES_ID = {0} AND INTERNAL_REV_NO = {1}
 --#82 the object's row of a custom property table when it already holds the value given ({0} table, {1} object type, {2} object id, {3} revision, {4} the caller's condition on the field)
 SELECT OBJECT_ID FROM {0} WHERE OBJECT_TYPE = {1} AND OBJECT_ID = {2} AND OBJECT_REV_NO = {3} {4}
---#1@CWorkBreakdownStructure.116 GET_PROJECT_SETTINGS_FOR_ORDER_ID: the settings of a project ({0} ORDER_ID; BLOCK_TIMESHEET_WITHOUT_RES_BOOKING is kept)
+--#1@CWorkBreakdownStructure.IsResourceBookingAvailable GET_PROJECT_SETTINGS_FOR_ORDER_ID: the settings of a project ({0} ORDER_ID; BLOCK_TIMESHEET_WITHOUT_RES_BOOKING is kept)
 SELECT * FROM ORDER_SETTINGS WHERE ORDER_ID = {0}
 --#1@CMail.GetMailList NotifyMail ePermittedUserLoginNames: the login names of the users {0} (a comma list of USER_IDs) a mail goes to, of those still permitted (neither disabled nor deleted)
 SELECT LOGIN_NAME FROM USER_MSTR WHERE USER_ID IN ({0}) AND USERDISABLED = 0 AND IS_DELETED = 0

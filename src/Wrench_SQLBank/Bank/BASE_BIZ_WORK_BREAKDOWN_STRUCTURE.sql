@@ -10,9 +10,9 @@ SELECT {0}::integer AS IDOC_ID WHERE false
 SELECT O.*, W.WF_TEAM_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O.TASK_ID WHERE O.TASK_ID = {0}::int
 --#1003 RemoveRelatedItem: sets the columns of a task ({0} SET list of DOC_CREATED_ON and STATUS_UPDATE_METHOD, {1} TASK_ID)
 UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
---#1118 RemoveRelatedItem, after the status change: the first of three refreshes of task {0} (bound) where AttachRelatedItem refreshes the task's templates of processes (TASK #1@CWorkBreakdownStructure.30); no table holds them: changes nothing
+--#1118 RemoveRelatedItem, after the status change: the first of three refreshes of task {0} (bound) where AttachRelatedItem refreshes the task's templates of processes (TASK #1@CWorkBreakdownStructure.AttachRelatedItem); no table holds them: changes nothing
 SELECT {0}::integer AS TASK_ID WHERE false
---#1120 RemoveRelatedItem, then: as TASK #5@CWorkBreakdownStructure.30, the templates of workflow activities of task {0} (bound); no table holds them: changes nothing
+--#1120 RemoveRelatedItem, then: as TASK #5@CWorkBreakdownStructure.AttachRelatedItem, the templates of workflow activities of task {0} (bound); no table holds them: changes nothing
 #1118
---#1122 RemoveRelatedItem, then: as TASK #6@CWorkBreakdownStructure.30, the templates of workflow items of task {0} (bound); no table holds them: changes nothing
+--#1122 RemoveRelatedItem, then: as TASK #6@CWorkBreakdownStructure.AttachRelatedItem, the templates of workflow items of task {0} (bound); no table holds them: changes nothing
 #1118

@@ -6,7 +6,7 @@ SELECT * FROM WBS_HEADER WHERE WBS_ID = {0}
 UPDATE WBS_HEADER SET REVISED_BY = '{0}', REVISED_ON = '{1}', REVISED_REASON = '{3}' WHERE WBS_ID = {2}
 --#1001 updates a WBS ({0} SET list, {1} WBS_ID)
 UPDATE WBS_HEADER SET {0} WHERE WBS_ID = {1}
---#4@CWorkBreakdownStructure.4 ChangeTaskPosition: a task ({0} TASK_ID; SLNO, PARENT_ID and WBS_ID are kept)
+--#4@CWorkBreakdownStructure.ChangeTaskPosition ChangeTaskPosition: a task ({0} TASK_ID; SLNO, PARENT_ID and WBS_ID are kept)
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#89 the last serial number of the block of a task: the task and all the tasks under it ({0} TASK_ID; MAX_SLNO is read)
 WITH RECURSIVE B AS (SELECT TASK_ID, SLNO FROM WBS_DETAILS WHERE TASK_ID = {0} UNION ALL SELECT D.TASK_ID, D.SLNO FROM WBS_DETAILS D JOIN B ON D.PARENT_ID = B.TASK_ID) SELECT max(SLNO) AS MAX_SLNO FROM B

@@ -3,7 +3,7 @@ SELECT * FROM (SELECT R.ORDER_ID, R.TASK_LINK_CRITERIA, R.RULE_SET_ID FROM ORDER
 WHERE D.TASK_ID = {0} AND coalesce(R.TASK_LINK_CRITERIA, '') <> '') T
 --#100 InheritRulesetToTask: the rule sets task {0} already has (RULE_SET_ID is kept)
 SELECT RULE_SET_ID FROM WBS_TASK_RULE_SET WHERE TASK_ID = {0}
---#1003 a task's update (CWorkBreakdownStructure.16: UpdateWBSActualPercentage and the weightage reset; {0} SET list, {1} TASK_ID)
+--#1003 a task's update (CWorkBreakdownStructure.CalculateCustomerWeightage: UpdateWBSActualPercentage and the weightage reset; {0} SET list, {1} TASK_ID)
 UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
 --#184 UpdateWBSActualPercentage: the tasks of WBS {0} (not summary tasks) that have finished (an actual finish date) short of 100 percent (TASK_ID)
 SELECT TASK_ID FROM WBS_DETAILS WHERE WBS_ID = {0} AND coalesce(IS_SUMMARY, 0) = 0 AND ACT_FINISH_DATE IS NOT NULL AND coalesce(PERCENT_COMPLETED, 0) < 100 ORDER BY TASK_ID

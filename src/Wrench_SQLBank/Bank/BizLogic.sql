@@ -8,7 +8,7 @@ UPDATE LOGIN_DETAILS SET LOGOUT_TIME = getdate(), LOGIN_STATUS = 0 WHERE LOGIN_I
 SELECT USER_ID, USER_NAME, LANGUAGE FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper({0}) AND isnull(IS_DELETED, 0) = 0
 --#10@CAccessControl ReleaseUsedLicenceQry: frees the licence seat of a session
 DELETE FROM USED_LICENSE WHERE LOGIN_ID = {0}
---#1@CWorkBreakdownStructure.42 a WBS with the dates, status and progress mode of its project ({0} WBS_ID; STATUS is the project's, which ManageTask checks for a blocked order)
+--#1@CWorkBreakdownStructure.ValidateCreateTask a WBS with the dates, status and progress mode of its project ({0} WBS_ID; STATUS is the project's, which ManageTask checks for a blocked order)
 SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, O.START_DATE, O.END_DATE, O.IS_PACKAGE_BASED_PROGRESS, O.STATUS, H.IS_LOCKED, H.LOCKED_BY
                FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W
 WHERE W.WBS_ID = {0}
@@ -155,7 +155,7 @@ UNION ALL
 UNION ALL
 (SELECT (jsonb_populate_record(NULL::SECURITY_RIGHTS, to_jsonb(R))).* FROM ORDER_SPECIALISATION_RESOURCES R JOIN USER_MSTR U ON U.USER_ID = R.USER_ID
  WHERE {3}::int = 17 AND R.ORDER_SPECIALISATION_ID = {2}::int AND upper(U.LOGIN_NAME) = upper({0}::text))
---#1@CWorkBreakdownStructure a WBS with its own status and lock and the dates, calendar and progress settings of its project ({0} WBS_ID; CWorkBreakdownStructure.101 reads STATUS, .132 CALENDAR_ID and START_DATE)
+--#1@CWorkBreakdownStructure a WBS with its own status and lock and the dates, calendar and progress settings of its project ({0} WBS_ID; CWorkBreakdownStructure.AttachRelatedFile reads STATUS, .132 CALENDAR_ID and START_DATE)
 SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, H.STATUS, H.WBS_REVNO, H.IS_LOCKED, H.LOCKED_BY, O.START_DATE, O.END_DATE, O.CALENDAR_ID,
                       O.IS_PACKAGE_BASED_PROGRESS, O.CALC_PROGRESS_BASED_ON
                FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W
@@ -439,8 +439,8 @@ SELECT O.*, G.LEVEL_CODE, G.LEVEL_DESCRIPTION FROM ORDER_GENEALOGY O LEFT JOIN G
 SELECT TRANS_TYPE_CODE, DISTR_OPTION, OVERRIDE_DISTR_OPTION FROM ORDER_TRANSMITTAL_TYPES WHERE ORDER_ID = {0} ORDER BY TRANS_TYPE_CODE
 --#276@CProjects.GetProjectDetails TENDER_INT_DIST_LIST of GetProjectDetails: the internal distribution list of a project's tenders ({0} ORDER_ID)
 SELECT D.*, U.LOGIN_NAME, U.USER_NAME FROM ORDER_TENDER_INT_DISTRIBUTION_LIST D LEFT JOIN USER_MSTR U ON U.USER_ID = D.USER_ID WHERE D.ORDER_ID = {0} ORDER BY D.USER_ID
---#276@CWorkBreakdownStructure.93 GetResourceLoadingSummaryList: the resource loadings of a task, role (BOOKING_MODE 0) and resource (1) bookings: the query GetResourceLoadingList reads ({0} TASK_ID)
-#30163@CWorkBreakdownStructure.88
+--#276@CWorkBreakdownStructure.RollupResourceBooking GetResourceLoadingSummaryList: the resource loadings of a task, role (BOOKING_MODE 0) and resource (1) bookings: the query GetResourceLoadingList reads ({0} TASK_ID)
+#30163@CWorkBreakdownStructure.GetResourceLoadingDetails
 --#280@CProjects.GetProjectDetails ORDER_IP_ADDRESS_DTLS of GetProjectDetails: the IP addresses a project may be reached from ({0} ORDER_ID)
 SELECT * FROM ORDER_IP_ADDRESS WHERE ORDER_ID = {0} ORDER BY ORDER_IP_ADDRESS_ID
 --#295@CProjects.GetProjectDetails ROLE_COST_DETAILS of GetProjectDetails: the cost and overtime rate of each role (user group) on a project ({0} ORDER_ID)
@@ -527,11 +527,11 @@ SELECT COUNT(*) AS "COUNT" FROM ORDER_RES_GROUP WHERE ORDER_ID = {1} AND ({0})
 DELETE FROM ORDER_RES_GROUP WHERE ORDER_ID = {0} AND LOGIN_NAME = '{1}' AND USER_GROUP_ID = {2}
 --#1004@CProjects.ManageUserRoles changes a role a user holds on a project ({0} the SET list, {1} login name, {2} ORDER_ID, {3} USER_GROUP_ID)
 UPDATE ORDER_RES_GROUP SET {0} WHERE LOGIN_NAME = '{1}' AND ORDER_ID = {2} AND USER_GROUP_ID = {3}
---#30037@CWorkBreakdownStructure.104 GET_PROGRESS_TYPE_FOR_TASK: the project and progress type of a task whose rules are reforecast ({0} TASK_ID)
+--#30037@CWorkBreakdownStructure.ReforecastTaskRule GET_PROGRESS_TYPE_FOR_TASK: the project and progress type of a task whose rules are reforecast ({0} TASK_ID)
 SELECT * FROM (SELECT D.TASK_ID, H.ORDER_ID, D.PROGRESS_VALUE_TYPE FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID) T WHERE T.TASK_ID = {0}
---#11@CWorkBreakdownStructure.104 GET_PREDECESSOR_RULE_DETAIL: the rule of a task whose finish moves the forecasts of the rules after it ({0} TASK_ID, {1} RULE_ID)
+--#11@CWorkBreakdownStructure.ReforecastTaskRule GET_PREDECESSOR_RULE_DETAIL: the rule of a task whose finish moves the forecasts of the rules after it ({0} TASK_ID, {1} RULE_ID)
 SELECT * FROM WBS_TASK_RULES WHERE TASK_ID = {0} AND RULE_ID = {1}
---#30041@CWorkBreakdownStructure.104 GET_SUCCESSOR_RULE_TO_REFORECAST: the rules of a task after the given rule, whose forecast finish dates are moved ({0} TASK_ID, {1} RULE_ID)
+--#30041@CWorkBreakdownStructure.ReforecastTaskRule GET_SUCCESSOR_RULE_TO_REFORECAST: the rules of a task after the given rule, whose forecast finish dates are moved ({0} TASK_ID, {1} RULE_ID)
 SELECT S.* FROM WBS_TASK_RULES S JOIN WBS_TASK_RULES P ON P.TASK_ID = S.TASK_ID AND P.RULE_ID = {1} WHERE S.TASK_ID = {0} AND S.SL_NO > P.SL_NO ORDER BY S.SL_NO
 --#6@CCustomProperties.ValidateSaveCustomProperties ValidateSaveCustomProperties: the custom property row an object ({0} object type, {1} object id) already has in its object type's table {2}, with its field columns (read for the fields the input does not give)
 SELECT * FROM {2} WHERE OBJECT_ID = {1}
@@ -609,7 +609,7 @@ SELECT WFRH.RUN_ID, WFRH.ROUTING_ID, WFRH.ROUTING_SUB_ID, R.OBJECT_ID, R.OBJECT_
     WFRH.STATUS, WFRH.ACTION_TAKEN, WFRH.ACTION_DATE, MC.MESSAGE_CONTENT AS ROUTING_COMMENTS
 FROM WF_RUN_ROUTING_HISTORY WFRH JOIN WF_RUN R ON R.RUN_ID = WFRH.RUN_ID LEFT JOIN MESSAGE_CONTENT_MASTER MC ON MC.MESSAGE_CONTENT_ID = WFRH.ROUTING_COMMENTS_ID
 WHERE WFRH.SENT_BY = '{0}'
---#5@CWorkBreakdownStructure.104 UPDATE_AUTO_SCHEDULE_MODE: sets ({0} the SET list, AUTO_SCHEDULE_ENABLED) task {1}
+--#5@CWorkBreakdownStructure.ReforecastTaskRule UPDATE_AUTO_SCHEDULE_MODE: sets ({0} the SET list, AUTO_SCHEDULE_ENABLED) task {1}
 UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
 --#30054 GetAllChildTasks: the tasks under task {0}, at any depth (BetaDistributeTask reads TASK_ID and TASK_NAME)
 WITH RECURSIVE CHILDREN (TASK_ID) AS (SELECT D.TASK_ID FROM WBS_DETAILS D WHERE D.PARENT_ID = {0}
@@ -750,17 +750,17 @@ LEFT JOIN ORDER_SYSTEM OS ON OS.ORDER_ID = DOC_INFO.ORDER_ID AND OS.ORD_SYS_ID =
 OS.SYSTEM_CODE AS GROUP_CODE, OS.DESCRIPTION AS GROUP_DESC, OS.ORD_SYS_ID AS GROUPCODE_ID
 --#30182@CDocument.SearchDocument SearchDocument SimpleSearchFilterFieldsDefaultFields: the columns a document search returns beside ITEM_ID when no filter fields are named (IDOC_ID is its order)
 IDOC_ID, DOC_NO, DOC_DESCRIPTION, ORDER_ID, DOC_STATUS
---#5@CWorkBreakdownStructure.136 GetProjectDeadlineDate: the calendar and end date of the project of WBS {0} (CALENDAR_ID is kept)
+--#5@CWorkBreakdownStructure.GetUnCompletedTaskForReschedule GetProjectDeadlineDate: the calendar and end date of the project of WBS {0} (CALENDAR_ID is kept)
 SELECT * FROM (SELECT H.WBS_ID, O.CALENDAR_ID, O.END_DATE FROM WBS_HEADER H JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) W WHERE W.WBS_ID = {0}
---#30009@CWorkBreakdownStructure.137 WBS_REQ_DTL: the lock of WBS {0} (ValidateRescheduleUnCompletedTasks keeps IS_LOCKED, LOCKED_BY, LOCKED_ON)
+--#30009@CWorkBreakdownStructure.CheckConstraintViolated WBS_REQ_DTL: the lock of WBS {0} (ValidateRescheduleUnCompletedTasks keeps IS_LOCKED, LOCKED_BY, LOCKED_ON)
 SELECT WBS_ID, IS_LOCKED, LOCKED_BY, LOCKED_ON FROM WBS_HEADER WHERE WBS_ID = {0}
---#5@CWorkBreakdownStructure.137 WBS_TASKS_MIN_MAX (UpdateTaskConstraint builds it and runs it not): the earliest early start and latest early finish of the tasks of WBS {0}
+--#5@CWorkBreakdownStructure.CheckConstraintViolated WBS_TASKS_MIN_MAX (UpdateTaskConstraint builds it and runs it not): the earliest early start and latest early finish of the tasks of WBS {0}
 SELECT min(EARLY_START_DATE) AS MIN_EARLY_START_DATE, max(EARLY_FINISH_DATE) AS MAX_EARLY_FINISH_DATE FROM WBS_DETAILS WHERE WBS_ID = {0}
---#4@CWorkBreakdownStructure.137 WBS_TASKS_BY_PROJID_PLUS_DURATION (UpdateRescheduleTasks): each task of WBS {0} staged in #WBS_DETAILS6 takes its rescheduled early dates as its early and forecast dates (the summary durations are then worked out from the forecast dates), its resume date where one is staged
+--#4@CWorkBreakdownStructure.CheckConstraintViolated WBS_TASKS_BY_PROJID_PLUS_DURATION (UpdateRescheduleTasks): each task of WBS {0} staged in #WBS_DETAILS6 takes its rescheduled early dates as its early and forecast dates (the summary durations are then worked out from the forecast dates), its resume date where one is staged
 UPDATE WBS_DETAILS D SET EARLY_START_DATE = T.EARLY_START_DATE, EARLY_FINISH_DATE = T.EARLY_FINISH_DATE, FORECAST_START_DATE = T.EARLY_START_DATE, FORECAST_FINISH_DATE = T.EARLY_FINISH_DATE, RESUME_DATE = coalesce(T.RESUME_DATE, D.RESUME_DATE) FROM #WBS_DETAILS6 T WHERE T.TASK_ID = D.TASK_ID AND D.WBS_ID = {0}
---#9@CWorkBreakdownStructure.137 WBS_TASK_LEVEL_DETAILS (UpdateRescheduleTasks): the levels of the tasks of WBS {0}, the deepest first (the caller keeps TASK_LEVEL of the first row)
+--#9@CWorkBreakdownStructure.CheckConstraintViolated WBS_TASK_LEVEL_DETAILS (UpdateRescheduleTasks): the levels of the tasks of WBS {0}, the deepest first (the caller keeps TASK_LEVEL of the first row)
 SELECT DISTINCT coalesce(TASK_LEVEL, 0) AS TASK_LEVEL FROM WBS_DETAILS WHERE WBS_ID = {0} ORDER BY 1 DESC
---#30010@CWorkBreakdownStructure.137 WBS_UPD_TASK_CONSTRAINTS (UpdateRescheduleTasks): the summary tasks (IS_SUMMARY {0}) at level {1} of WBS {2} take the earliest forecast start and latest forecast finish of their child tasks as their early and forecast dates, a level at a time from the deepest up
+--#30010@CWorkBreakdownStructure.CheckConstraintViolated WBS_UPD_TASK_CONSTRAINTS (UpdateRescheduleTasks): the summary tasks (IS_SUMMARY {0}) at level {1} of WBS {2} take the earliest forecast start and latest forecast finish of their child tasks as their early and forecast dates, a level at a time from the deepest up
 UPDATE WBS_DETAILS P SET EARLY_START_DATE = C.START_DATE, EARLY_FINISH_DATE = C.FINISH_DATE, FORECAST_START_DATE = C.START_DATE, FORECAST_FINISH_DATE = C.FINISH_DATE
 FROM (SELECT PARENT_ID, min(FORECAST_START_DATE) AS START_DATE, max(FORECAST_FINISH_DATE) AS FINISH_DATE FROM WBS_DETAILS WHERE WBS_ID = {2} GROUP BY PARENT_ID) C
 WHERE C.PARENT_ID = P.TASK_ID AND P.WBS_ID = {2} AND P.IS_SUMMARY = {0} AND coalesce(P.TASK_LEVEL, 0) = {1} AND C.START_DATE IS NOT NULL
@@ -782,7 +782,7 @@ UPDATE WF_RUN_STAGE_STATUS SET {0} WHERE RUN_ID = {1} AND STATUS = {2}
 SELECT COUNT(DISTINCT BOARD_CODE) AS COUNT FROM ORDER_MOM_BOARD WHERE ORDER_ID = {1} AND BOARD_CODE IN ({0})
 --#9@CRiskManagement.ManageRiskNotify USER_TO_NOTIFY (CRiskManagement.ValidateManageRiskNotify): the users {0} (a list of ids) that exist, one row each
 SELECT USER_ID FROM USER_MSTR WHERE USER_ID IN ({0})
---#4@CWorkBreakdownStructure.104 IS_SUMMARIZE_TASK (CheckIgnoreChildSummaryWeightage): how many summary tasks above task {0} ignore their children's weightage, as CNT
+--#4@CWorkBreakdownStructure.ReforecastTaskRule IS_SUMMARIZE_TASK (CheckIgnoreChildSummaryWeightage): how many summary tasks above task {0} ignore their children's weightage, as CNT
 WITH RECURSIVE P AS (SELECT D.PARENT_ID FROM WBS_DETAILS D WHERE D.TASK_ID = {0}::int UNION ALL SELECT C.PARENT_ID FROM WBS_DETAILS C JOIN P ON C.TASK_ID = P.PARENT_ID) SELECT COUNT(*) AS CNT FROM WBS_DETAILS D JOIN P ON D.TASK_ID = P.PARENT_ID WHERE D.IGNORE_CHILD_SUMMARY_WEIGHTAGE = 1
 --#30187 GET_TASK_MIN_DET_W_ID (CWorkBreakdownStructure ValidateStartWorkflow, ValidateRemoveWorkflow): the task row of task {0} (FilterFields keeps APP_STATUS_CODE, TASK_NAME)
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
@@ -886,13 +886,13 @@ UPDATE ORDER_IP_ADDRESS SET {0} WHERE ORDER_IP_ADDRESS_ID = {1}
 UPDATE ORDER_GENO_AGEING_DAYS SET {0} WHERE GENO_KEY = {1} AND ORDER_ID = {2}
 --#17@CMeeting.GetRoleBasedMeetingMail GetRoleBasedMeetingMail GET_MINUTES_BODY: the minutes {1} (ids, comma separated) of meeting {0}, the minutes table of the reminder (as MEETING #7@CMeeting.GetMeetingMail gives it to the meeting mails)
 SELECT MINUTES_ID, TITLE, DESCRIPTION AS MINUTES, DUE_DATE FROM MEETING_MINUTES WHERE MEETING_ID = {0} AND MINUTES_ID IN ({1}) ORDER BY MINUTES_ID
---#30164@CWorkBreakdownStructure.88 GetResourceLoadingDetails (TB_GetResourceLoadingDetails, RES_LOADING_HDR): a role (BOOKING_MODE 0) or resource (1) booking of a task with its hours and spread settings ({0} booking id; as WSA_WI_WBS #271)
+--#30164@CWorkBreakdownStructure.GetResourceLoadingDetails GetResourceLoadingDetails (TB_GetResourceLoadingDetails, RES_LOADING_HDR): a role (BOOKING_MODE 0) or resource (1) booking of a task with its hours and spread settings ({0} booking id; as WSA_WI_WBS #271)
 SELECT * FROM (SELECT WBS_TASK_GROUP_BOOKING_ID AS BOOKING_ID, 0 AS BOOKING_MODE, TASK_ID, GROUP_ID::text AS RESOURCE_ID, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACTIVITY_ID, DISCIPLINE_CODE, BUDGETED_DURATION, FORECAST_DURATION, ACTUAL_DURATION, EARNED_DURATION, ETC_DURATION, DISTRIBUTION, LOADING_TYPE, DISTRIBUTION_MODE, ALPHA_VALUE, BETA_VALUE, WEEK, MONTH_END, DISTRIBUTION_DATE, EARNED_PERCENTAGE, DISTRIBUTION_INTERVAL, BETA_DISTRIBUTION_TYPE FROM WBS_TASK_GROUP_BOOKING
 UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, 1, TASK_ID, LOGIN_NAME, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACTIVITY_ID, DISCIPLINE_CODE, BUDGETED_DURATION, FORECAST_DURATION, ACTUAL_DURATION, EARNED_DURATION, ETC_DURATION, DISTRIBUTION, LOADING_TYPE, DISTRIBUTION_MODE, ALPHA_VALUE, BETA_VALUE, WEEK, MONTH_END, DISTRIBUTION_DATE, EARNED_PERCENTAGE, DISTRIBUTION_INTERVAL, BETA_DISTRIBUTION_TYPE FROM WBS_TASK_RESOURCE_BOOKING) B WHERE B.BOOKING_ID = {0}
---#30163@CWorkBreakdownStructure.88 GetResourceLoadingList (GetResourceLoadingListExport): the role (BOOKING_MODE 0) and resource (1) bookings of a task, each as #30164 gives one ({0} TASK_ID)
+--#30163@CWorkBreakdownStructure.GetResourceLoadingDetails GetResourceLoadingList (GetResourceLoadingListExport): the role (BOOKING_MODE 0) and resource (1) bookings of a task, each as #30164 gives one ({0} TASK_ID)
 SELECT * FROM (SELECT WBS_TASK_GROUP_BOOKING_ID AS BOOKING_ID, 0 AS BOOKING_MODE, TASK_ID, GROUP_ID::text AS RESOURCE_ID, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACTIVITY_ID, DISCIPLINE_CODE, BUDGETED_DURATION, FORECAST_DURATION, ACTUAL_DURATION, EARNED_DURATION, ETC_DURATION, DISTRIBUTION, LOADING_TYPE, DISTRIBUTION_MODE, ALPHA_VALUE, BETA_VALUE, WEEK, MONTH_END, DISTRIBUTION_DATE, EARNED_PERCENTAGE, DISTRIBUTION_INTERVAL, BETA_DISTRIBUTION_TYPE FROM WBS_TASK_GROUP_BOOKING
 UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, 1, TASK_ID, LOGIN_NAME, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACTIVITY_ID, DISCIPLINE_CODE, BUDGETED_DURATION, FORECAST_DURATION, ACTUAL_DURATION, EARNED_DURATION, ETC_DURATION, DISTRIBUTION, LOADING_TYPE, DISTRIBUTION_MODE, ALPHA_VALUE, BETA_VALUE, WEEK, MONTH_END, DISTRIBUTION_DATE, EARNED_PERCENTAGE, DISTRIBUTION_INTERVAL, BETA_DISTRIBUTION_TYPE FROM WBS_TASK_RESOURCE_BOOKING) B WHERE B.TASK_ID = {0} ORDER BY B.BOOKING_MODE, B.BOOKING_ID
---#9@CWorkBreakdownStructure.88 GetResourceLoadingDetails (TB_GetResourceLoadingDistribution, DISTRIBUTION_DTL): the hours of a booking of a task spread over dates ({0} booking id; as TASK #1@CWorkBreakdownStructure.92)
+--#9@CWorkBreakdownStructure.GetResourceLoadingDetails GetResourceLoadingDetails (TB_GetResourceLoadingDistribution, DISTRIBUTION_DTL): the hours of a booking of a task spread over dates ({0} booking id; as TASK #1@CWorkBreakdownStructure.BetaDistributeResDetails)
 SELECT * FROM (SELECT WBS_TASK_GROUP_BOOKING_ID AS BOOKING_ID, GROUP_DISTRIBUTION_ID AS DISTRIBUTION_ID, SL_NO, DISTRIBUTION_DATE, BUDGETED_DURATION, FORECAST_DURATION FROM WBS_TASK_GROUP_BOOKING_DISTRIBUTION
 UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, RESOURCE_DISTRIBUTION_ID, SL_NO, DISTRIBUTION_DATE, BUDGETED_DURATION, FORECAST_DURATION FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION) D WHERE D.BOOKING_ID = {0} ORDER BY D.SL_NO
 --#2007@CCertificateOfPayment.ManageCOP ManageCOP: removes the attachment of certificate {0} that is object {1} of object type {2}
@@ -940,78 +940,78 @@ DELETE FROM TENDER_RECOMMENDATION WHERE RECOMMENDATION_ID = {0}
 UPDATE TENDER_VENDORS SET {0} WHERE TENDER_ID = {1} AND ORIGIN_ID = {2}
 --#1021@CTender.AddRecommendationAttachment RemoveRecommendation (Procurement.UpdateStatusReSolicitation): tender {0}, its recommendation removed, is put out again: its latest revision takes Tender.TenderStatus.Re_bid (8), from which PublishTender publishes it
 UPDATE TENDER_DTL SET TENDER_STATUS = 8 WHERE TENDER_ID = {0} AND INT_REV_NO = (SELECT max(R.INT_REV_NO) FROM TENDER_DTL R WHERE R.TENDER_ID = {0})
---#9@CWorkBreakdownStructure.136 UpdateRemainingDuration (UpdateTaskRemainingDurationFromWBSId): before a reschedule, each task of WBS {0} keeps as REMAINING_DURATION the share of its budgeted duration its progress has not done (RescheduleUnCompletedTasks takes budget less remaining as the days worked)
+--#9@CWorkBreakdownStructure.GetUnCompletedTaskForReschedule UpdateRemainingDuration (UpdateTaskRemainingDurationFromWBSId): before a reschedule, each task of WBS {0} keeps as REMAINING_DURATION the share of its budgeted duration its progress has not done (RescheduleUnCompletedTasks takes budget less remaining as the days worked)
 UPDATE WBS_DETAILS SET REMAINING_DURATION = coalesce(BUDGETED_DURATION, 0) * (100 - coalesce(PERCENT_COMPLETED, 0)) / 100 WHERE WBS_ID = {0}
---#9@CWorkBreakdownStructure.18 GetWBSUsers: the header of WBS {0} with its project (the caller keeps ORDER_ID with FilterFields: a project's WBS reads #30016/#30015)
+--#9@CWorkBreakdownStructure.GetNextId GetWBSUsers: the header of WBS {0} with its project (the caller keeps ORDER_ID with FilterFields: a project's WBS reads #30016/#30015)
 SELECT * FROM (SELECT H.WBS_ID, H.ORDER_ID, H.STATUS, H.WBS_REVNO, H.REMARKS FROM WBS_HEADER H) W WHERE W.WBS_ID = {0}
---#30016@CWorkBreakdownStructure.18 GetWBSUsers (GetOrderWBSTask), read back as WBS_USERS: the users of project WBS {0} with their WBS permission and name
+--#30016@CWorkBreakdownStructure.GetNextId GetWBSUsers (GetOrderWBSTask), read back as WBS_USERS: the users of project WBS {0} with their WBS permission and name
 SELECT U.WBS_ID, H.ORDER_ID, U.LOGIN_NAME, M.USER_NAME, U.WBS_PERMISSION, U.LAST_EDITED_BY, U.LAST_EDITED_ON
 FROM WBS_USERS U JOIN WBS_HEADER H ON H.WBS_ID = U.WBS_ID LEFT JOIN USER_MSTR M ON upper(M.LOGIN_NAME) = upper(U.LOGIN_NAME) WHERE U.WBS_ID = {0} ORDER BY U.LOGIN_NAME
---#30015@CWorkBreakdownStructure.18 GetWBSUsers (GetOrderSecurityDetails), batched after #30016: the rights users hold on the project of WBS {0} (OBJECT_USER_SECURITY, object type 490, Objects.PROJECT)
+--#30015@CWorkBreakdownStructure.GetNextId GetWBSUsers (GetOrderSecurityDetails), batched after #30016: the rights users hold on the project of WBS {0} (OBJECT_USER_SECURITY, object type 490, Objects.PROJECT)
 SELECT S.* FROM OBJECT_USER_SECURITY S JOIN WBS_HEADER H ON H.ORDER_ID = S.OBJECT_ID WHERE S.OBJECT_TYPE = 490 AND H.WBS_ID = {0}
 --#30072 GET_CUST_CLASS_LST: the characteristic classes, whose names ManageCustomCharClassObjectLink logs for the classes it linked or took off (it picks them by CLASS_ID)
 SELECT CLASS_ID, CLASS_NAME FROM CUSTOM_CLASS_MSTR
---#92@CWorkBreakdownStructure.45 RemoveTask: task {0} and the tasks under it at any depth, the deepest first and task {0} last, with the columns the caller reads (PARENT_ID, TASK_ID, TASK_REVNO, WBS_REVNO, WBS_ID, the task's last run RUN_ID, DOC_NO, CLIENT_DOC_NO, VENDOR_DOC_NO)
+--#92@CWorkBreakdownStructure.RemoveTask RemoveTask: task {0} and the tasks under it at any depth, the deepest first and task {0} last, with the columns the caller reads (PARENT_ID, TASK_ID, TASK_REVNO, WBS_REVNO, WBS_ID, the task's last run RUN_ID, DOC_NO, CLIENT_DOC_NO, VENDOR_DOC_NO)
 WITH RECURSIVE T AS (SELECT D.TASK_ID, D.PARENT_ID, D.WBS_ID, 0 AS DEPTH FROM WBS_DETAILS D WHERE D.TASK_ID = {0} UNION ALL SELECT C.TASK_ID, C.PARENT_ID, C.WBS_ID, T.DEPTH + 1 FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID AND C.WBS_ID = T.WBS_ID)
 SELECT D.PARENT_ID, D.TASK_ID, D.TASK_REVNO, H.WBS_REVNO, D.WBS_ID, (SELECT max(R.RUN_ID) FROM WF_RUN R WHERE R.OBJECT_ID = D.TASK_ID AND R.OBJECT_TYPE = 'TSK') AS RUN_ID, D.DOC_NO, D.CLIENT_DOC_NO, D.VENDOR_DOC_NO, D.TASK_NAME
 FROM T JOIN WBS_DETAILS D ON D.TASK_ID = T.TASK_ID LEFT JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID ORDER BY T.DEPTH DESC, D.SLNO DESC
---#315@CWorkBreakdownStructure.45 RemoveTask: the files related to task {0} (WBS_TASK_RELATED_FILES), read before the batch takes the links away, so that their files are deleted after it
+--#315@CWorkBreakdownStructure.RemoveTask RemoveTask: the files related to task {0} (WBS_TASK_RELATED_FILES), read before the batch takes the links away, so that their files are deleted after it
 SELECT FILE_ID FROM WBS_TASK_RELATED_FILES WHERE TASK_ID = {0} AND FILE_ID IS NOT NULL
---#2011@CWorkBreakdownStructure.45 RemoveTask: the spread of the role bookings of task {0}
+--#2011@CWorkBreakdownStructure.RemoveTask RemoveTask: the spread of the role bookings of task {0}
 DELETE FROM WBS_TASK_GROUP_BOOKING_DISTRIBUTION WHERE WBS_TASK_GROUP_BOOKING_ID IN (SELECT WBS_TASK_GROUP_BOOKING_ID FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0})
---#2012@CWorkBreakdownStructure.45 RemoveTask: the links of task {0} to its predecessors, and, with {1} 1, the links that name it as a predecessor
+--#2012@CWorkBreakdownStructure.RemoveTask RemoveTask: the links of task {0} to its predecessors, and, with {1} 1, the links that name it as a predecessor
 DELETE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0} OR ({1} = 1 AND PRE_TASK_ID = {0})
---#2007@CWorkBreakdownStructure.45 RemoveTask: the spread of the resource bookings of task {0}
+--#2007@CWorkBreakdownStructure.RemoveTask RemoveTask: the spread of the resource bookings of task {0}
 DELETE FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION WHERE WBS_TASK_RESOURCE_BOOKING_ID IN (SELECT WBS_TASK_RESOURCE_BOOKING_ID FROM WBS_TASK_RESOURCE_BOOKING WHERE TASK_ID = {0})
---#2047@CWorkBreakdownStructure.45 RemoveTask: the role bookings of task {0}
+--#2047@CWorkBreakdownStructure.RemoveTask RemoveTask: the role bookings of task {0}
 DELETE FROM WBS_TASK_GROUP_BOOKING WHERE TASK_ID = {0}
---#2046@CWorkBreakdownStructure.45 RemoveTask: the resource bookings of task {0}
+--#2046@CWorkBreakdownStructure.RemoveTask RemoveTask: the resource bookings of task {0}
 DELETE FROM WBS_TASK_RESOURCE_BOOKING WHERE TASK_ID = {0}
---#2006@CWorkBreakdownStructure.45 RemoveTask: the actual effort of task {0} by role
+--#2006@CWorkBreakdownStructure.RemoveTask RemoveTask: the actual effort of task {0} by role
 DELETE FROM WBS_TASK_GROUP_ACTUAL WHERE TASK_ID = {0}
---#2014@CWorkBreakdownStructure.45 RemoveTask: the actual effort of task {0} by resource
+--#2014@CWorkBreakdownStructure.RemoveTask RemoveTask: the actual effort of task {0} by resource
 DELETE FROM WBS_TASK_RESOURCE_ACTUAL WHERE TASK_ID = {0}
---#2030@CWorkBreakdownStructure.45 RemoveTask: the durations of the resources of task {0}
+--#2030@CWorkBreakdownStructure.RemoveTask RemoveTask: the durations of the resources of task {0}
 DELETE FROM WBS_TASK_RESOURCE_DUR WHERE TASK_ID = {0}
---#2031@CWorkBreakdownStructure.45 RemoveTask: the attribute details of the rules of task {0}
+--#2031@CWorkBreakdownStructure.RemoveTask RemoveTask: the attribute details of the rules of task {0}
 DELETE FROM WBS_TASK_RULES_DTL WHERE TASK_ID = {0}
---#2032@CWorkBreakdownStructure.45 RemoveTask: the list values of the custom rules of task {0}
+--#2032@CWorkBreakdownStructure.RemoveTask RemoveTask: the list values of the custom rules of task {0}
 DELETE FROM WBS_TASK_RULE_CUSTOM_LOV_DTLS WHERE TASK_ID = {0}
---#2024@CWorkBreakdownStructure.45 RemoveTask: the custom rules of task {0}
+--#2024@CWorkBreakdownStructure.RemoveTask RemoveTask: the custom rules of task {0}
 DELETE FROM WBS_TASK_RULE_CUSTOM_DTLS WHERE TASK_ID = {0}
---#2023@CWorkBreakdownStructure.45 RemoveTask: the notifications of the rules of task {0}
+--#2023@CWorkBreakdownStructure.RemoveTask RemoveTask: the notifications of the rules of task {0}
 DELETE FROM WBS_TASK_RULE_NOTIFICATION WHERE TASK_ID = {0}
---#2027@CWorkBreakdownStructure.45 RemoveTask: the date criteria of the rules of task {0}
+--#2027@CWorkBreakdownStructure.RemoveTask RemoveTask: the date criteria of the rules of task {0}
 DELETE FROM WBS_RULE_DATE_CRITERIA WHERE TASK_ID = {0}
---#2034@CWorkBreakdownStructure.45 RemoveTask: the rule sets of task {0}
+--#2034@CWorkBreakdownStructure.RemoveTask RemoveTask: the rule sets of task {0}
 DELETE FROM WBS_TASK_RULE_SET WHERE TASK_ID = {0}
---#2033@CWorkBreakdownStructure.45 RemoveTask: the progress balances of task {0}
+--#2033@CWorkBreakdownStructure.RemoveTask RemoveTask: the progress balances of task {0}
 DELETE FROM WBS_TASK_BALANCE WHERE TASK_ID = {0}
---#2041@CWorkBreakdownStructure.45 RemoveTask: the rules of task {0}
+--#2041@CWorkBreakdownStructure.RemoveTask RemoveTask: the rules of task {0}
 DELETE FROM WBS_TASK_RULES WHERE TASK_ID = {0}
---#2051@CWorkBreakdownStructure.45 RemoveTask: the correspondence of task {0}
+--#2051@CWorkBreakdownStructure.RemoveTask RemoveTask: the correspondence of task {0}
 DELETE FROM TASK_CORRESPONDENCE WHERE TASK_ID = {0}
---#2052@CWorkBreakdownStructure.45 RemoveTask: the event log of task {0}
+--#2052@CWorkBreakdownStructure.RemoveTask RemoveTask: the event log of task {0}
 DELETE FROM WBS_TASK_EVENT_LOG WHERE TASK_ID = {0}
---#2053@CWorkBreakdownStructure.45 RemoveTask: the users given access to task {0}
+--#2053@CWorkBreakdownStructure.RemoveTask RemoveTask: the users given access to task {0}
 DELETE FROM WBS_TASK_USERS WHERE TASK_ID = {0}
---#2065@CWorkBreakdownStructure.45 RemoveTask: the objects (documents) linked to task {0}
+--#2065@CWorkBreakdownStructure.RemoveTask RemoveTask: the objects (documents) linked to task {0}
 DELETE FROM WBS_OBJECTS WHERE TASK_ID = {0}
---#1003@CWorkBreakdownStructure.45 RemoveTask: task {1} takes the SET list {0} (who removes it, and when), kept with the row by #3012
+--#1003@CWorkBreakdownStructure.RemoveTask RemoveTask: task {1} takes the SET list {0} (who removes it, and when), kept with the row by #3012
 UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
---#3012@CWorkBreakdownStructure.45 RemoveTask: the row of task {1} is kept in WBS_DETAILS_DEL at revision {0} of its WBS, as RemoveWBS keeps a header in WBS_HEADER_DEL
+--#3012@CWorkBreakdownStructure.RemoveTask RemoveTask: the row of task {1} is kept in WBS_DETAILS_DEL at revision {0} of its WBS, as RemoveWBS keeps a header in WBS_HEADER_DEL
 INSERT INTO WBS_DETAILS_DEL (TASK_ID, WBS_ID, WBS_REVNO, TASK_REVNO, PARENT_ID, SLNO, TASK_NAME, LAST_EDITED_BY, LAST_EDITED_ON) SELECT TASK_ID, WBS_ID, {0}, TASK_REVNO, PARENT_ID, SLNO, TASK_NAME, LAST_EDITED_BY, LAST_EDITED_ON FROM WBS_DETAILS WHERE TASK_ID = {1}
---#2013@CWorkBreakdownStructure.45 RemoveTask: the workflow runs of task {0} (WF_RUN of its id and type TSK, the last one flushed first by Workflow Remove) with the rows that name them, dependents first: their held routings, routing history and its kept copy, the copies of their stage statuses, resources and CC users that the flush kept (SaveOldRoutingDetails), their stage statuses, stages, resources and CC users, their operation logs and lock; then task {0} itself. Routing comments (MESSAGE_CONTENT_MASTER) stay: #175 gives one text to every routing that writes it
+--#2013@CWorkBreakdownStructure.RemoveTask RemoveTask: the workflow runs of task {0} (WF_RUN of its id and type TSK, the last one flushed first by Workflow Remove) with the rows that name them, dependents first: their held routings, routing history and its kept copy, the copies of their stage statuses, resources and CC users that the flush kept (SaveOldRoutingDetails), their stage statuses, stages, resources and CC users, their operation logs and lock; then task {0} itself. Routing comments (MESSAGE_CONTENT_MASTER) stay: #175 gives one text to every routing that writes it
 DELETE FROM WF_RUN_HELD WHERE ROUTING_ID IN (SELECT ROUTING_ID FROM WF_RUN_STAGE_STATUS WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK')); DELETE FROM WF_RUN_ROUTING_HISTORY_REV WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK'); DELETE FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK');
 DELETE FROM WF_RUN_STAGE_STATUS_PRES WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK'); DELETE FROM WF_RUN_STAGE_RES_LIST_PRES WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK'); DELETE FROM WF_RUN_STAGE_CC_RES_LIST_PRES WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK');
 DELETE FROM WF_RUN_STAGE_STATUS WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK'); DELETE FROM WF_RUN_STAGES WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK'); DELETE FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK'); DELETE FROM WF_RUN_STAGE_CC_RES_LIST WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK');
 DELETE FROM WF_OPERATION_LOG WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK'); DELETE FROM OPERATION_LOG WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK'); DELETE FROM WF_RUN_LOCK WHERE RUN_ID IN (SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK');
 DELETE FROM WF_RUN WHERE OBJECT_ID = {0} AND OBJECT_TYPE = 'TSK'; DELETE FROM WBS_DETAILS WHERE TASK_ID = {0}
---#1022@CWorkBreakdownStructure.45 RemoveTask: the parent task {1} of a removed task takes the SET list {0} (back to not started, no progress or actual dates)
+--#1022@CWorkBreakdownStructure.RemoveTask RemoveTask: the parent task {1} of a removed task takes the SET list {0} (back to not started, no progress or actual dates)
 UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}
---#1061@CWorkBreakdownStructure.45 RemoveTask: the tasks of WBS {0} after the removed task's place {1} move up one place
+--#1061@CWorkBreakdownStructure.RemoveTask RemoveTask: the tasks of WBS {0} after the removed task's place {1} move up one place
 UPDATE WBS_DETAILS SET SLNO = SLNO - 1 WHERE WBS_ID = {0} AND SLNO > {1}
---#30057@CWorkBreakdownStructure.136 GetUnCompletedTaskForReschedule: the tasks of WBS {0} as RescheduleUnCompletedTasks walks them, a row for each predecessor link (PRE_TASK_ID, TYPE, LAG, ELAG; IS_INACTIVE of the predecessor; a task with none once with PRE_TASK_ID empty), with the columns the caller reads, as #3@CWorkBreakdownStructure.133 gives them to UpdateCriticalPath; a finished task (actual finish or 100 percent) comes marked with the run's process code {1}, so its actual dates serve as its early dates, the others with an empty PROCESS_CODE to be scheduled from the reschedule date {2}; of the tasks under way, those whose finish ({3}: zero-progress tasks, read by the caller itself) has not passed by {2} come when {4} is 1, those whose finish has passed when {5} is 1
+--#30057@CWorkBreakdownStructure.GetUnCompletedTaskForReschedule GetUnCompletedTaskForReschedule: the tasks of WBS {0} as RescheduleUnCompletedTasks walks them, a row for each predecessor link (PRE_TASK_ID, TYPE, LAG, ELAG; IS_INACTIVE of the predecessor; a task with none once with PRE_TASK_ID empty), with the columns the caller reads, as #3@CWorkBreakdownStructure.GetMaxEarlyFinishParents gives them to UpdateCriticalPath; a finished task (actual finish or 100 percent) comes marked with the run's process code {1}, so its actual dates serve as its early dates, the others with an empty PROCESS_CODE to be scheduled from the reschedule date {2}; of the tasks under way, those whose finish ({3}: zero-progress tasks, read by the caller itself) has not passed by {2} come when {4} is 1, those whose finish has passed when {5} is 1
 SELECT D.TASK_ID, D.WBS_ID, L.PRE_TASK_ID, L.TYPE, L.LAG, L.ELAG, P.IS_INACTIVE, D.IS_SUMMARY, D.BUDGETED_DURATION, D.REMAINING_DURATION, D.PERCENT_COMPLETED, D.TASK_CALENDAR_ID, D.ACT_START_DATE, D.ACT_FINISH_DATE,
 D.FORECAST_START_DATE, D.FORECAST_FINISH_DATE, D.CONSTRAINT_TYPE, D.CONSTRAINT_DATE,
 CASE WHEN D.ACT_FINISH_DATE IS NOT NULL OR coalesce(D.PERCENT_COMPLETED, 0) >= 100 THEN '{1}' ELSE '' END AS PROCESS_CODE

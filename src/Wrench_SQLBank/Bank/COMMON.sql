@@ -62,7 +62,7 @@ SELECT COUNT(*) AS "COUNT" FROM FILE_INDEX WHERE FILE_ID IN ({0})
 SELECT F.FILE_ID, F.ORIGINAL_F_NAME AS FILE_NAME, F.VAULT_PATH FROM FILE_INDEX F WHERE F.FILE_ID = ANY (string_to_array('{0}', ',')::integer[])
 --#30212 ValidateLOV (ValidateLinkPersonalFolderCustomCharacteristic): the custom characteristic values among {0} (a comma list of LOV_ID) that exist
 SELECT LOV_ID FROM CUSTOM_LOV_MSTR WHERE LOV_ID IN ({0})
---#8@CWorkBreakdownStructure.114 COMMON_CUSTOMPROPERTYFORADD (ValidateUpdateTaskRule): the custom fields the rule template defines at a genealogy node, whose mandatory ones are then checked ({0} object type WBS_RULES, {1} GENO_KEY; FIELD_NAME, CHAR_NAME are read), as Property #18 reads an object type's fields at a node
+--#8@CWorkBreakdownStructure.ValidateUpdateTaskRule COMMON_CUSTOMPROPERTYFORADD (ValidateUpdateTaskRule): the custom fields the rule template defines at a genealogy node, whose mandatory ones are then checked ({0} object type WBS_RULES, {1} GENO_KEY; FIELD_NAME, CHAR_NAME are read), as Property #18 reads an object type's fields at a node
 SELECT FIELD_NAME, CHAR_NAME FROM CUSTOM_OBJECT_TYPE_CHAR_LINK WHERE OBJECT_TYPE = {0} AND OBJECT_ID = {1}
 --#15 InheritCustomProperties (after ReviseCustomProperties): the custom fields (FIELD_NAME) of the classes linked to object {1} of type {0} whose values are not kept on revise (INHERIT_ON_REVISE 0, set per class link by CMaster.UpdateCustomCharClassMaster/CCustomProperties.ValidateManageCustomCharClassLink and read nowhere else); the caller saves them empty, so the new revision takes their defaults; a document's as BASE #2
 SELECT DISTINCT CM.FIELD_NAME FROM CUSTOM_OBJ_TYPE_CLASS_LINK L JOIN CUSTOM_CLASS_CHAR_MSTR CC ON CC.CLASS_ID = L.CLASS_ID AND CC.IS_OBSOLETE = 0

@@ -11,9 +11,9 @@ SELECT min(C.PLAN_START_DATE) AS PLAN_START_DATE, max(C.PLAN_FINISH_DATE) AS PLA
 FROM WBS_DETAILS C WHERE C.PARENT_ID = {0}
 --#4 PREV_GET_TASK_DATES: the stored dates of task {0}
 SELECT TASK_ID, PARENT_ID, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACT_START_DATE, ACT_FINISH_DATE FROM WBS_DETAILS WHERE TASK_ID = {0}
---#54@CWorkBreakdownStructure.94 whether the role (user group) of a task's actual duration exists ({0} GROUP_CODE; COUNT is read)
+--#54@CWorkBreakdownStructure.ValidateManageRoleActualDuration whether the role (user group) of a task's actual duration exists ({0} GROUP_CODE; COUNT is read)
 SELECT count(*) AS "COUNT" FROM USER_GROUP_MSTR WHERE GROUP_CODE = {0}
---#88@CWorkBreakdownStructure.94 the activity of a task's actual duration ({0} ACTIVITY_ID; a row when it exists)
+--#88@CWorkBreakdownStructure.ValidateManageRoleActualDuration the activity of a task's actual duration ({0} ACTIVITY_ID; a row when it exists)
 SELECT ACTIVITY_ID, ACTIVITY_DESCRIPTION FROM TSHT_ACTIVITY_MASTER WHERE ACTIVITY_ID = {0}
---#89@CWorkBreakdownStructure.94 the discipline of a task's actual duration ({0} DISCIPLINE_CODE; a row when it exists)
+--#89@CWorkBreakdownStructure.ValidateManageRoleActualDuration the discipline of a task's actual duration ({0} DISCIPLINE_CODE; a row when it exists)
 SELECT DISCPLINE_ID, DISCPLINE_CODE FROM DISCIPLINE_MSTR WHERE DISCPLINE_CODE = '{0}'

@@ -8,5 +8,5 @@ SELECT ASSO_ID, DOC_ID_ASSO, FILE_ID FROM DOC_INFO_ASSO WHERE LINK_OBJECT_ID = {
 SELECT * FROM (SELECT IDOC_ID, INT_REV_NO, VERSION_NO, DOC_NO FROM DOC_INFO WHERE FILE_ID = {0}) R
 --#3@CDocument_AddAssoDocument C28138_GetDocumentInfoDetailsForSameRevision: the version of a document's revision ({0} IDOC_ID, {1} INT_REV_NO; VERSION_NO is read)
 SELECT IDOC_ID, INT_REV_NO, VERSION_NO FROM DOC_INFO WHERE IDOC_ID = {0} AND INT_REV_NO = {1}
---#1@CWorkBreakdownStructure.30 AttachRelatedItem GetDoc: a document related to a task ({0} IDOC_ID, bound; the caller keeps its revision, completion and genealogy node, and whether its genealogy level needs a transmittal, TRANSMITTAL_NEEDED of DP_LEVEL_DOC)
+--#1@CWorkBreakdownStructure.AttachRelatedItem AttachRelatedItem GetDoc: a document related to a task ({0} IDOC_ID, bound; the caller keeps its revision, completion and genealogy node, and whether its genealogy level needs a transmittal, TRANSMITTAL_NEEDED of DP_LEVEL_DOC)
 SELECT * FROM (SELECT D.*, isnull(P.TRANSMITTAL_NEEDED, 0) AS TRANSMITTAL_NEEDED FROM DOC_INFO D LEFT JOIN DP_LEVEL_DOC P ON P.GENO_KEY = D.GENO_KEY WHERE D.IDOC_ID = {0}::int) R

@@ -412,5 +412,5 @@ DELETE FROM FILE_INFO_ASSO WHERE FILE_ID IN (SELECT FILE_ID FROM DOC_INFO_ASSO W
 DELETE FROM DOC_INFO_ASSO WHERE ASSO_ID = {0}
 --#13@CDocumentDelete DeleteAssoDocument: the document the association was made on, its revision and version
 #13@CWorkflow.ProcessAssign
---#1@CWorkBreakdownStructure.37 ValidateAttachRelatedItem DOCUMENT_GET_DOCUMENT_DETAILS_BY_ID: a document related to a task ({0} IDOC_ID; the caller keeps its number, sheet, genealogy node, client and vendor numbers, approval code and status)
+--#1@CWorkBreakdownStructure.ValidateAttachRelatedItem ValidateAttachRelatedItem DOCUMENT_GET_DOCUMENT_DETAILS_BY_ID: a document related to a task ({0} IDOC_ID; the caller keeps its number, sheet, genealogy node, client and vendor numbers, approval code and status)
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}

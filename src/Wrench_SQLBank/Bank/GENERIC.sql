@@ -6,7 +6,7 @@ UPDATE SECURITY_RIGHTS SET {0} WHERE SECURITY_LEVEL = 32 AND WF_TEAM_ID = {1} AN
 INSERT INTO SECURITY_RIGHTS (SECURITY_LEVEL, RELATED_ID, STAGE_ID) SELECT 32, {1}, {2}
 WHERE NOT EXISTS (SELECT 1 FROM SECURITY_RIGHTS WHERE SECURITY_LEVEL = 32 AND WF_TEAM_ID IS NULL AND RELATED_ID = {1} AND STAGE_ID = {2});
 UPDATE SECURITY_RIGHTS SET {0} WHERE SECURITY_LEVEL = 32 AND WF_TEAM_ID IS NULL AND RELATED_ID = {1} AND STAGE_ID = {2}
---#1@CWorkBreakdownStructure.96 ACTIVITY_DETAILS: the activity of a task's actual duration ({0} ACTIVITY_ID; a row when it exists)
+--#1@CWorkBreakdownStructure.ValidateManageResourceActualDuration ACTIVITY_DETAILS: the activity of a task's actual duration ({0} ACTIVITY_ID; a row when it exists)
 SELECT ACTIVITY_ID, ACTIVITY_DESCRIPTION FROM TSHT_ACTIVITY_MASTER WHERE ACTIVITY_ID = {0}
---#2@CWorkBreakdownStructure.96 GROUP_DETAILS: whether the role (user group) of a task's actual duration exists ({0} GROUP_CODE; COUNT is read)
+--#2@CWorkBreakdownStructure.ValidateManageResourceActualDuration GROUP_DETAILS: whether the role (user group) of a task's actual duration exists ({0} GROUP_CODE; COUNT is read)
 SELECT count(*) AS "COUNT" FROM USER_GROUP_MSTR WHERE GROUP_CODE = {0}

@@ -63,7 +63,7 @@ UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, 1, LOGIN_NAME, ORDER_ID, PLAN_START_
 --#209 DISTRIBUTION_DTL of GetResourceLoadingDetails: the hours of a booking of a project spread over dates ({0} booking id)
 SELECT * FROM (SELECT ORDER_GROUP_BOOKING_ID AS BOOKING_ID, GROUP_DISTRIBUTION_ID AS DISTRIBUTION_ID, SL_NO, DISTRIBUTION_DATE, BUDGETED_DURATION, FORECAST_DURATION FROM ORDER_GROUP_BOOKING_DISTRIBUTION
 UNION ALL SELECT ORDER_RESOURCE_BOOKING_ID, RESOURCE_DISTRIBUTION_ID, SL_NO, DISTRIBUTION_DATE, BUDGETED_DURATION, FORECAST_DURATION FROM ORDER_RESOURCE_BOOKING_DISTRIBUTION) D WHERE D.BOOKING_ID = {0} ORDER BY D.SL_NO
---#3@CWorkBreakdownStructure.43 TASK_DETAILS: task {0} (the callers keep WBS_ID and TASK_REVNO)
+--#3@CWorkBreakdownStructure.GetSchemaRemoveWBS TASK_DETAILS: task {0} (the callers keep WBS_ID and TASK_REVNO)
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}
 --#21@CProjects.ReleaseProject ValidateManageServerConfiguration: how many of the servers {0} (a comma list of SERVER_IDs) project {1} already replicates to, as COUNT
 SELECT COUNT(*) AS "COUNT" FROM ORDER_REPLICA_SERVER_CONFIG WHERE SERVER_ID IN ({0}) AND ORDER_ID = {1}
@@ -104,9 +104,9 @@ DELETE FROM ORDER_LCS_CHKLIST_FAILED_CAUSE WHERE ORDER_ID = {0} AND STATUS_CODE 
 DELETE FROM ORDER_LCS_CHKLIST_MVMNT WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
 --#7@CProjects.ManageLifecycle ORDERLCSCNTRLLIST_DEL: the control lists of lifecycle status {1} of project {0}
 DELETE FROM ORDER_LCS_CNTRL_LIST WHERE ORDER_ID = {0} AND STATUS_CODE = '{1}'
---#2@CWorkBreakdownStructure.43 TASK_AND_CHILD_TASKS of ValidateRemoveTask: task {0} (first) and the tasks under it, at any depth (the caller reads TASK_ID, WBS_ID, TASK_NAME)
+--#2@CWorkBreakdownStructure.GetSchemaRemoveWBS TASK_AND_CHILD_TASKS of ValidateRemoveTask: task {0} (first) and the tasks under it, at any depth (the caller reads TASK_ID, WBS_ID, TASK_NAME)
 WITH RECURSIVE T AS (SELECT D.*, 0 AS DEPTH FROM WBS_DETAILS D WHERE D.TASK_ID = {0} UNION ALL SELECT C.*, T.DEPTH + 1 FROM WBS_DETAILS C JOIN T ON C.PARENT_ID = T.TASK_ID AND C.WBS_ID = T.WBS_ID) SELECT * FROM T ORDER BY DEPTH
---#30148@CWorkBreakdownStructure.43 LOAD_WORK_BREAKDOWN of ValidateRemoveTask: WBS {0} (the caller keeps STATUS, IS_LOCKED, LOCKED_BY)
+--#30148@CWorkBreakdownStructure.GetSchemaRemoveWBS LOAD_WORK_BREAKDOWN of ValidateRemoveTask: WBS {0} (the caller keeps STATUS, IS_LOCKED, LOCKED_BY)
 SELECT * FROM WBS_HEADER WHERE WBS_ID = {0}
 --#30144@CCost.ValidateManageBudgetLineItemDistribution ValidateManageBudgetLineItemDistribution of CCost (ORDER_GET_STARTENDDATE): the start and end dates of project {0}, which a budget line item's distribution must lie within
 SELECT ORDER_ID, START_DATE, END_DATE FROM ORDER_MASTER WHERE ORDER_ID = {0}

@@ -1,2 +1,2 @@
---#1@CWorkBreakdownStructure.96 ROLE_LIST: whether the resource (user) of a task's actual duration exists ({0} quoted login name; COUNT is read)
+--#1@CWorkBreakdownStructure.ValidateManageResourceActualDuration ROLE_LIST: whether the resource (user) of a task's actual duration exists ({0} quoted login name; COUNT is read)
 SELECT count(*) AS "COUNT" FROM USER_MSTR WHERE LOGIN_NAME = {0}

@@ -18,13 +18,13 @@ SELECT isnull(AUTHENTICATION_METHOD, 0) AS AUTHENTICATION_METHOD, isnull(AUTHENT
 FROM ORIGIN WHERE ORIGIN_ID = {0}
 --#1008 CreateGuestPassword (CUtility.CreateGuestPassword): the guest {1} takes the SET list {0} (a new password)
 UPDATE GUEST_USER_AUTHENTICATION SET {0} WHERE GUEST_USER_ID = {1}
---#45@CWorkBreakdownStructure.114 SECURITYMGR_VALIDATE_EVENT_DATA: the rules of a task ({0} TASK_ID; ValidateUpdateTaskRule keeps RULE_ID, RULE_DESCRIPTION, the finish dates, RULE_TYPE, CUST_PLANNED_VALUE, COMPLETION_PERCENTAGE)
+--#45@CWorkBreakdownStructure.ValidateUpdateTaskRule SECURITYMGR_VALIDATE_EVENT_DATA: the rules of a task ({0} TASK_ID; ValidateUpdateTaskRule keeps RULE_ID, RULE_DESCRIPTION, the finish dates, RULE_TYPE, CUST_PLANNED_VALUE, COMPLETION_PERCENTAGE)
 SELECT * FROM WBS_TASK_RULES WHERE TASK_ID = {0}
---#1@CWorkBreakdownStructure.114 GET_CUSTOM_PROPERTY_BY_TASK: the WBS and genealogy node of a task and whether the task-level settings of its genealogy node check custom properties only when a rule closes ({0} TASK_ID)
+--#1@CWorkBreakdownStructure.ValidateUpdateTaskRule GET_CUSTOM_PROPERTY_BY_TASK: the WBS and genealogy node of a task and whether the task-level settings of its genealogy node check custom properties only when a rule closes ({0} TASK_ID)
 SELECT T.TASK_ID, T.WBS_ID, T.GENO_KEY, coalesce(L.VALIDATE_CUST_PROPERTY_ONLY_ON_RULE_CLOSURE, 0) AS VALIDATE_CUST_PROPERTY_ONLY_ON_RULE_CLOSURE FROM WBS_DETAILS T LEFT JOIN DP_LEVEL_TASK L ON L.GENO_KEY = T.GENO_KEY WHERE T.TASK_ID = {0}
---#2@CWorkBreakdownStructure.114 GET_LATEST_WBS_TASK_VERSION_DETAILS: the completion of the current revision of a task ({0} TASK_ID; COMPLETION_PERCENTAGE is read)
+--#2@CWorkBreakdownStructure.ValidateUpdateTaskRule GET_LATEST_WBS_TASK_VERSION_DETAILS: the completion of the current revision of a task ({0} TASK_ID; COMPLETION_PERCENTAGE is read)
 SELECT TASK_ID, TASK_REVNO, PERCENT_COMPLETED AS COMPLETION_PERCENTAGE FROM WBS_DETAILS WHERE TASK_ID = {0}
---#41@CWorkBreakdownStructure.114 SECURITYMGR_RULEEXISTS: a task with the dates of its project ({0} TASK_ID; START_DATE, END_DATE, PARENT_ID, IS_SUMMARY, ORDER_ID, EDIT_ACTUAL, GENO_KEY are kept)
+--#41@CWorkBreakdownStructure.ValidateUpdateTaskRule SECURITYMGR_RULEEXISTS: a task with the dates of its project ({0} TASK_ID; START_DATE, END_DATE, PARENT_ID, IS_SUMMARY, ORDER_ID, EDIT_ACTUAL, GENO_KEY are kept)
 SELECT * FROM (SELECT D.TASK_ID, D.PARENT_ID, D.IS_SUMMARY, D.EDIT_ACTUAL, H.ORDER_ID, D.GENO_KEY, O.START_DATE, O.END_DATE FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID LEFT JOIN ORDER_MASTER O ON O.ORDER_ID = H.ORDER_ID) T WHERE T.TASK_ID = {0}
 --#32 WFProcess (CWorkflow.WFProcess): the origin of the signed-in user {0}, named in the comments of workflow reassignments
 SELECT U.USER_ID, O.ORIGIN_NAME FROM USER_MSTR U JOIN ORIGIN O ON O.ORIGIN_ID = U.ORIGIN_ID WHERE U.USER_ID = {0}

@@ -6,7 +6,7 @@ SELECT C.RULE_ID, L.CUSTOM_RULE_ID, L.LOV_ID FROM ORDER_RULE_CUSTOM_LOV_DTLS L J
 SELECT * FROM (SELECT D.TASK_ID, D.WBS_ID, H.ORDER_ID FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID) T WHERE T.TASK_ID = {0}
 --#1@CCustomProperties the genealogy node of task {0} (GENO_KEY, kept as MODULE_ID)
 SELECT GENO_KEY FROM WBS_DETAILS WHERE TASK_ID = {0}
---#1@CWorkBreakdownStructure.15 ValidateTaskLinkingConstraints (WBS_TASK_LINK_CONSTRAINTS_SELECT): the predecessor links of task {0} (PRE_TASK_ID, TYPE: SS/FS checked on a start, FF/SF on a completion)
+--#1@CWorkBreakdownStructure.InheritRulesetToTask ValidateTaskLinkingConstraints (WBS_TASK_LINK_CONSTRAINTS_SELECT): the predecessor links of task {0} (PRE_TASK_ID, TYPE: SS/FS checked on a start, FF/SF on a completion)
 SELECT PRE_TASK_ID, TYPE FROM TASK_LINKED_WBS_DTL WHERE TASK_ID = {0}
 --#4 a task ({0} TASK_ID, filled or bound; the callers keep what they read with FilterFields: SLNO, PARENT_ID, TASK_LEVEL, STATUS, IS_SUMMARY, IS_DOCUMENTTASK, TASK_NAME, GENO_KEY, TASK_REVNO, ORDER_ID)
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
@@ -46,21 +46,21 @@ FROM WF_RUN_ROUTING_HISTORY RH WHERE RH.ROUTING_ID = {0} ORDER BY RH.ROUTING_SUB
 --#1@CTransmittal.ManageTransmitalQueue ManageTransmitalQueue (CheckRoutingIdForCondition): routing {0} when its stage is a conditional stage of its run's workflow team (none otherwise)
 SELECT SS.ROUTING_ID FROM WF_RUN_STAGE_STATUS SS JOIN WF_RUN WR ON WR.RUN_ID = SS.RUN_ID
 JOIN WF_TEAM_STAGE_DET TS ON TS.WF_TEAM_ID = WR.WF_TEAM_ID AND TS.STAGE_ID = SS.STAGE_ID WHERE SS.ROUTING_ID = {0} AND TS.IS_COND = 1
---#5@CWorkBreakdownStructure.37 TASK_GET_TASK_DETAILS_BY_ID: a task ({0} TASK_ID; the callers keep what they read with FilterFields: TASK_NAME, WBS_ID, STATUS, IS_SUMMARY, TASK_REVNO, WF_TEAM_ID, IS_DOCUMENTTASK, DOC_GENO_KEY, DOC_NO, ..., GENO_KEY)
+--#5@CWorkBreakdownStructure.ValidateAttachRelatedItem TASK_GET_TASK_DETAILS_BY_ID: a task ({0} TASK_ID; the callers keep what they read with FilterFields: TASK_NAME, WBS_ID, STATUS, IS_SUMMARY, TASK_REVNO, WF_TEAM_ID, IS_DOCUMENTTASK, DOC_GENO_KEY, DOC_NO, ..., GENO_KEY)
 SELECT * FROM WBS_DETAILS WHERE TASK_ID = {0}::int
---#7@CWorkBreakdownStructure.37 TASK_SELECT_DEPENDENCIES_BY_TASK_ID: the items linked to a task ({0} TASK_ID; OBJECT_ID, OBJECT_TYPE and LINK_TYPE are kept)
+--#7@CWorkBreakdownStructure.ValidateAttachRelatedItem TASK_SELECT_DEPENDENCIES_BY_TASK_ID: the items linked to a task ({0} TASK_ID; OBJECT_ID, OBJECT_TYPE and LINK_TYPE are kept)
 SELECT * FROM WBS_OBJECTS WHERE TASK_ID = {0}::int
---#6@CWorkBreakdownStructure.37 TASK_GET_WBS_DETAILS_BY_ID: a WBS ({0} WBS_ID; STATUS is kept)
+--#6@CWorkBreakdownStructure.ValidateAttachRelatedItem TASK_GET_WBS_DETAILS_BY_ID: a WBS ({0} WBS_ID; STATUS is kept)
 SELECT * FROM WBS_HEADER WHERE WBS_ID = {0}::int
---#6@CWorkBreakdownStructure.79 GetTaskRuleDateCriteria (GetTaskRuleDateCriteriaDetails): the date criteria of the rules of task {0} with its rule set and calendar, as RULE_CRITERIA_DTL (the rule set's own criteria are BIZLOGIC #44@CProjects.ManageRuleCriteria)
+--#6@CWorkBreakdownStructure.ProcessRuleDateCriteria GetTaskRuleDateCriteria (GetTaskRuleDateCriteriaDetails): the date criteria of the rules of task {0} with its rule set and calendar, as RULE_CRITERIA_DTL (the rule set's own criteria are BIZLOGIC #44@CProjects.ManageRuleCriteria)
 SELECT D.TASK_ID, C.RULE_SET_ID, D.RULE_ID, R.RULE_DESCRIPTION, D.SL_NO, D.REF_TYPE, D.REF_ID, D.REF_CRITERIA_DATE_TYPE, D.CRITERIA_OPERATOR, D.DURATION, D.CONSTRAINT_OPERATOR,
 D.CONSTRAINT_REF_TYPE, D.CONSTRAINT_REF_ID, D.CONSTRAINT_REF_DATE_TYPE, C.CALENDAR_ID, C.IS_PLANNED_AS_FORECAST
 FROM WBS_RULE_DATE_CRITERIA_DTL D LEFT JOIN ORDER_RULE R ON R.RULE_ID = D.RULE_ID LEFT JOIN WBS_RULE_DATE_CRITERIA C ON C.TASK_ID = D.TASK_ID
 WHERE D.TASK_ID = {0} ORDER BY D.SL_NO, D.RULE_ID
---#2@CWorkBreakdownStructure.92 BetaDistributeResDetails (Task_BETA_RESOURCE_FORECAST_DETAILS): a role (BOOKING_MODE 0) or resource (1) booking of a task with its hours and spread settings ({0} booking id; as WSA_WI_WBS #271)
+--#2@CWorkBreakdownStructure.BetaDistributeResDetails BetaDistributeResDetails (Task_BETA_RESOURCE_FORECAST_DETAILS): a role (BOOKING_MODE 0) or resource (1) booking of a task with its hours and spread settings ({0} booking id; as WSA_WI_WBS #271)
 SELECT * FROM (SELECT WBS_TASK_GROUP_BOOKING_ID AS BOOKING_ID, 0 AS BOOKING_MODE, TASK_ID, GROUP_ID::text AS RESOURCE_ID, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACTIVITY_ID, DISCIPLINE_CODE, BUDGETED_DURATION, FORECAST_DURATION, ACTUAL_DURATION, EARNED_DURATION, ETC_DURATION, DISTRIBUTION, LOADING_TYPE, DISTRIBUTION_MODE, ALPHA_VALUE, BETA_VALUE, WEEK, MONTH_END, DISTRIBUTION_DATE, EARNED_PERCENTAGE, DISTRIBUTION_INTERVAL, BETA_DISTRIBUTION_TYPE FROM WBS_TASK_GROUP_BOOKING
 UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, 1, TASK_ID, LOGIN_NAME, PLAN_START_DATE, PLAN_FINISH_DATE, FORECAST_START_DATE, FORECAST_FINISH_DATE, ACTIVITY_ID, DISCIPLINE_CODE, BUDGETED_DURATION, FORECAST_DURATION, ACTUAL_DURATION, EARNED_DURATION, ETC_DURATION, DISTRIBUTION, LOADING_TYPE, DISTRIBUTION_MODE, ALPHA_VALUE, BETA_VALUE, WEEK, MONTH_END, DISTRIBUTION_DATE, EARNED_PERCENTAGE, DISTRIBUTION_INTERVAL, BETA_DISTRIBUTION_TYPE FROM WBS_TASK_RESOURCE_BOOKING) B WHERE B.BOOKING_ID = {0}
---#1@CWorkBreakdownStructure.92 BetaDistributeResDetails (TASK_BETA_RESOURCE): the hours of a booking of a task already spread over dates ({0} booking id; as BLL #209 for a project's booking)
+--#1@CWorkBreakdownStructure.BetaDistributeResDetails BetaDistributeResDetails (TASK_BETA_RESOURCE): the hours of a booking of a task already spread over dates ({0} booking id; as BLL #209 for a project's booking)
 SELECT * FROM (SELECT WBS_TASK_GROUP_BOOKING_ID AS BOOKING_ID, GROUP_DISTRIBUTION_ID AS DISTRIBUTION_ID, SL_NO, DISTRIBUTION_DATE, BUDGETED_DURATION, FORECAST_DURATION FROM WBS_TASK_GROUP_BOOKING_DISTRIBUTION
 UNION ALL SELECT WBS_TASK_RESOURCE_BOOKING_ID, RESOURCE_DISTRIBUTION_ID, SL_NO, DISTRIBUTION_DATE, BUDGETED_DURATION, FORECAST_DURATION FROM WBS_TASK_RESOURCE_BOOKING_DISTRIBUTION) D WHERE D.BOOKING_ID = {0} ORDER BY D.SL_NO
 --#146 the details of task {0} its workflow resources are read from (CWorkflow.GetWFResources: ORDER_ID its project's, SYSTEM_ID, AREACODE_ID, DOC_GENO_KEY, TASK_REVNO)
@@ -69,17 +69,17 @@ SELECT D.TASK_ID, H.ORDER_ID, D.SYSTEM_ID, D.AREACODE_ID, D.DOC_GENO_KEY, D.TASK
 SELECT COUNT(*) AS CNT FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_ID WHERE H.ORDER_ID = {0} AND D.TASK_ID IN ({1})
 --#2@CDefectManagement.ValidateCreateSnag VALIDATE_SNAG_TASK (ValidateCreateSnag): how many of the tasks {1} (ids, comma separated) are tasks under the parent task {0} (CNT)
 SELECT COUNT(*) AS CNT FROM WBS_DETAILS WHERE PARENT_ID = {0} AND TASK_ID IN ({1})
---#1@CWorkBreakdownStructure.30 AttachRelatedItem UpdateTaskTemplateForAllProcesses: no table holds a task's templates of processes ({0} TASK_ID): changes nothing
+--#1@CWorkBreakdownStructure.AttachRelatedItem AttachRelatedItem UpdateTaskTemplateForAllProcesses: no table holds a task's templates of processes ({0} TASK_ID): changes nothing
 SELECT {0}::integer AS TASK_ID WHERE false
---#5@CWorkBreakdownStructure.30 AttachRelatedItem UpdateTaskTemplateForAllWFActivities: no table holds a task's templates of workflow activities ({0} TASK_ID): changes nothing
-#1@CWorkBreakdownStructure.30
---#6@CWorkBreakdownStructure.30 AttachRelatedItem UpdateTaskTemplateForAllWFItems: no table holds a task's templates of workflow items ({0} TASK_ID): changes nothing
-#1@CWorkBreakdownStructure.30
---#7@CWorkBreakdownStructure.30 AttachRelatedItem UpdateTaskTemplateItemDetails (a related item has a workflow run): no table holds a task's template item details ({0} TASK_ID, bound): changes nothing
-#1@CWorkBreakdownStructure.30
---#2@CWorkBreakdownStructure.30 AttachRelatedItem InsertIntoTaskTemplateItemDetails (no related item has a workflow run): no table holds a task's template item details ({0} TASK_ID, bound): adds nothing
-#1@CWorkBreakdownStructure.30
---#8@CWorkBreakdownStructure.30 AttachRelatedItem UpdateWorkStatus: the links of tasks to document {0} (WBS_OBJECTS, object type 0) take the document's completion, as the link just made does and as CWorkflow.UpdateObjectPercentage writes it when the document's run moves
+--#5@CWorkBreakdownStructure.AttachRelatedItem AttachRelatedItem UpdateTaskTemplateForAllWFActivities: no table holds a task's templates of workflow activities ({0} TASK_ID): changes nothing
+#1@CWorkBreakdownStructure.AttachRelatedItem
+--#6@CWorkBreakdownStructure.AttachRelatedItem AttachRelatedItem UpdateTaskTemplateForAllWFItems: no table holds a task's templates of workflow items ({0} TASK_ID): changes nothing
+#1@CWorkBreakdownStructure.AttachRelatedItem
+--#7@CWorkBreakdownStructure.AttachRelatedItem AttachRelatedItem UpdateTaskTemplateItemDetails (a related item has a workflow run): no table holds a task's template item details ({0} TASK_ID, bound): changes nothing
+#1@CWorkBreakdownStructure.AttachRelatedItem
+--#2@CWorkBreakdownStructure.AttachRelatedItem AttachRelatedItem InsertIntoTaskTemplateItemDetails (no related item has a workflow run): no table holds a task's template item details ({0} TASK_ID, bound): adds nothing
+#1@CWorkBreakdownStructure.AttachRelatedItem
+--#8@CWorkBreakdownStructure.AttachRelatedItem AttachRelatedItem UpdateWorkStatus: the links of tasks to document {0} (WBS_OBJECTS, object type 0) take the document's completion, as the link just made does and as CWorkflow.UpdateObjectPercentage writes it when the document's run moves
 UPDATE WBS_OBJECTS SET PERCENTAGE_PROGRESS = isnull(D.PERCENTAGE_COMPLETED_DOC, 0) FROM DOC_INFO D WHERE D.IDOC_ID = {0} AND WBS_OBJECTS.OBJECT_ID = D.IDOC_ID AND WBS_OBJECTS.OBJECT_TYPE = 0
---#3@CWorkBreakdownStructure.30 AttachRelatedItem UpdateTask: sets the columns of a task ({0} SET list of DOC_CREATED_ON and STATUS_UPDATE_METHOD, {1} TASK_ID), as #1003@CWorkBreakdownStructure
+--#3@CWorkBreakdownStructure.AttachRelatedItem AttachRelatedItem UpdateTask: sets the columns of a task ({0} SET list of DOC_CREATED_ON and STATUS_UPDATE_METHOD, {1} TASK_ID), as #1003@CWorkBreakdownStructure
 UPDATE WBS_DETAILS SET {0} WHERE TASK_ID = {1}

@@ -19,5 +19,5 @@ SELECT M.SUBJECT, M.MESSAGE FROM WF_TEAM_MAIL_MAPPING_DTLS M WHERE M.WF_TEAM_ID 
 --#131 CollectInfoForRouting: the recipients of stage {3} of run {2} with the mail framed for them (subject {0}, message {1}): its resources (WF_RUN_STAGE_RES_LIST, route sub-type 2, as ModGeneric #5@CWorkflow.GetSentItems reads them) and its CC users (WF_RUN_STAGE_CC_RES_LIST, sub-type 1): ProcessAssign and ProcessRoute keep a resource of type 2 (Standard) in the one list and every other in the other
 SELECT STAGE_ID, LOGIN_NAME, 2 AS ROUTE_SUB_TYPE, SEQUENCE, '{0}' AS SUBJECT, '{1}' AS MESSAGE FROM WF_RUN_STAGE_RES_LIST WHERE RUN_ID = {2} AND STAGE_ID = {3}
 UNION ALL SELECT STAGE_ID, LOGIN_NAME, 1, NULL, '{0}', '{1}' FROM WF_RUN_STAGE_CC_RES_LIST WHERE RUN_ID = {2} AND STAGE_ID = {3}
---#58@CWorkBreakdownStructure.46 ValidateAssignWF: the workflow teams in status {0} or {1} (2 checked in, 3; not the active, released 1 of TeamStatus), which a task may not take
+--#58@CWorkBreakdownStructure.AssignWF ValidateAssignWF: the workflow teams in status {0} or {1} (2 checked in, 3; not the active, released 1 of TeamStatus), which a task may not take
 SELECT WF_TEAM_ID FROM WF_TEAM_MST WHERE STATUS IN ({0}, {1})

@@ -43,9 +43,9 @@ UPDATE ORDER_GENEALOGY SET {0} WHERE ORDER_GENO_ID = {1}
 DELETE FROM ORDER_GENEALOGY WHERE ORDER_GENO_ID = {0}
 --#11@CProjects.ManageFilePath GET_COUNT_FOR_OTHER_ORDERS_WITH_SAME_FILEPATH: how many other file path rows already hold the path a file path is changed to, as COUNT ({0} ORDER_ID, {1} the path with its quotes doubled, {2} the ORDER_FILE_PATH_ID changed)
 SELECT count(*) AS "COUNT" FROM ORDER_FILE_PATH WHERE FILE_PATH = '{1}' AND ORDER_FILE_PATH_ID <> {2}
---#4@CWorkBreakdownStructure.22 UpdateWbs: sets the columns of a WBS header ({0} the SET list, {1} WBS_ID)
+--#4@CWorkBreakdownStructure.LogOperation UpdateWbs: sets the columns of a WBS header ({0} the SET list, {1} WBS_ID)
 UPDATE WBS_HEADER SET {0} WHERE WBS_ID = {1}
---#1@CWorkBreakdownStructure.22 DeleteWbsNotificationContent (UpdateWbs): takes the notification content of mail event {1} off WBS {0}
+--#1@CWorkBreakdownStructure.LogOperation DeleteWbsNotificationContent (UpdateWbs): takes the notification content of mail event {1} off WBS {0}
 DELETE FROM WBS_NOTIFICATION_CONTENTS WHERE WBS_ID = {0} AND MAIL_EVENT = {1}
---#5@CWorkBreakdownStructure.22 UpdateWbsNotificationContent (UpdateWbs): sets the subject and message ({0} the SET list) of the notification content of mail event {2} of WBS {1}
+--#5@CWorkBreakdownStructure.LogOperation UpdateWbsNotificationContent (UpdateWbs): sets the subject and message ({0} the SET list) of the notification content of mail event {2} of WBS {1}
 UPDATE WBS_NOTIFICATION_CONTENTS SET {0} WHERE WBS_ID = {1} AND MAIL_EVENT = {2}

@@ -77,7 +77,7 @@ namespace PelvaNix
                 // The empty update schema is built once and copied for each row, so one row's data
                 // never reaches another row's request.
                 mDsInput = GetSchemaUpdateTask();
-                // The request carries the error column read back from it on a failure, as BulkEdit's schema copy does (CWorkBreakdownStructure.67).
+                // The request carries the error column read back from it on a failure, as BulkEdit's schema copy does (CWorkBreakdownStructure.BulkUpdate).
                 mDsInput.Tables["INPUT_MAIN"].Columns.Add("_NUCLEUS_ERROR_MESSAGE_", typeof(string));
 
                 for (int idx = 0; idx < oDsInput.Tables["INPUT_MAIN"].Rows.Count; idx++)

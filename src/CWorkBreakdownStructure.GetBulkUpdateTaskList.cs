@@ -63,7 +63,7 @@ namespace PelvaNix
             }
             finally
             {
-                // Handed on as the class's other input checks do (CWorkBreakdownStructure.23): ManageTaskEventLog adds no text of its own.
+                // Handed on as the class's other input checks do (CWorkBreakdownStructure.UpdateTaskResource): ManageTaskEventLog adds no text of its own.
                 if (oMessages != null && oMessages.Count > 0)
                     moBaton.Messages.AddRange(oMessages);
                 oDiags.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.EndLogic);
