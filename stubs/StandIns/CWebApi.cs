@@ -7,7 +7,7 @@
 //    WrenchXchange/UploadToFileShare, WrenchXchange/DownloadfromfileShare) run the library here on the caller's session
 //    (the token), as that service layer does: the file manager's temporary folder, CDocument.CopyDocument, and the file share of the
 //    library's file manager (the storage account that Enrollment/GetXchangeServerConfiguration gives is empty).
-// Our own code, written from the callers (CWrenchXchange.2, .3, .4, .6, .8, .9, .10, .11).
+// Our own code, written from the callers (CWrenchXchange.FetchXChangeInbox, .FetchXChangeInboxItemDetails, .UpdateXChangeReceiptDetails, .CreateXchangeRequest, .EnrollWrenchXchange, .ManageWrenchXchangePropertyMapping, .GetWrenchXchange, .ManageXChangeFiles).
 using System;
 using System.Collections.Generic;
 using System.Data;

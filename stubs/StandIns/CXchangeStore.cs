@@ -3,7 +3,7 @@
 // (XchangeInfo, by partitionKey and rowKey), their files (XchangeFileInfo) and recipients (XchangeMoreInfo) - and
 // answers the lists from it as DataResponse tables (one row a list of FieldName/Value/ValueType, ValueType the
 // library's kinds: 1 Int32, 2 Decimal, 3 String, 4 DateTime, 6 Boolean). Our own code, written from the callers
-// (CWrenchXchange.2, .3, .4, .6, .8, .10, .11).
+// (CWrenchXchange.FetchXChangeInbox, .FetchXChangeInboxItemDetails, .UpdateXChangeReceiptDetails, .CreateXchangeRequest, .EnrollWrenchXchange, .GetWrenchXchange, .ManageXChangeFiles).
 using System;
 using System.Collections.Generic;
 using System.Linq;
