@@ -277,7 +277,7 @@ namespace PelvaNix
                     }
                 }
                 CMaster cmaster = new CMaster(ref moBaton);
-                // ManageOrigin answers eRCError (Failure) when it refuses, never NothingProcessed (its gateway caller, GateWay/CMaster.14, reads Success)
+                // ManageOrigin answers eRCError (Failure) when it refuses, never NothingProcessed (its gateway caller, GateWay/CMaster.Origins, reads Success)
                 if (cmaster.ManageOrigin(oOriginMaster) == CEnumerator.ReturnCode.eRCError)
                     return nReturnCode;
                 // ManageOrigin is expected to fill ORIGIN_ID on success. The cast throws if it is

@@ -458,7 +458,7 @@ namespace Wrench_SQLBank
         /// <summary>
         /// The entry of a number for a caller: the one written for its file ("1@CDocument.Revise"), else for its class
         /// ("1@CDocument"), else the module's own ("1"); null when there is none. A gateway piece is first told from the
-        /// business piece of the same name by its folder ("27@GateWay.CMaster.2"). An entry whose text is only another
+        /// business piece of the same name by its folder ("27@GateWay.CMaster.Users"). An entry whose text is only another
         /// entry's key ("#17@CMeeting.GetMeetingDetails", "#3001") gives that entry's text.
         /// </summary>
         internal static string BankEntry(Dictionary<string, string> oEntries, int iNumber, string sCaller)

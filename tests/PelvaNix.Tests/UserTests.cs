@@ -281,7 +281,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new object[] { "5550123", "Tromsø", 1 }, TestSession.Query("SELECT PHONE, CITY, USERDISABLED FROM USER_MSTR WHERE USER_ID = {0}", iUserId.ToString()).Rows[0].ItemArray);
             Assert.NotEqual(CEnumerator.ReturnCode.Success, new CMaster(ref oAdmin).DisableUser(new DisableUser { PROCESS_ID = 1, USER_ID = 0 }));
 
-            // The gateway's own MASTER 27 (GateWay/CMaster.2), not the business piece's of the same file name.
+            // The gateway's own MASTER 27 (GateWay/CMaster.Users), not the business piece's of the same file name.
             Assert.Contains("The process id of a user to remove is missing.", new GateWay.CMaster().RemoveUser(new UserRequest { Token = sToken, oUser = new List<User> { new User { userInfo = new UserInfo { USER_ID = iOtherId } } } }).ProcessDetails.Single().Errors);
             Assert.Equal(1, new GateWay.CMaster().RemoveUser(new UserRequest { Token = sToken, oUser = new List<User> { new User { PROCESS_ID = 1, userInfo = new UserInfo { USER_ID = iOtherId } } } }).ProcessDetails.Single().ProcessStatus);
             Assert.Null(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE USER_ID = {0}", iOtherId.ToString()));
