@@ -133,7 +133,7 @@ namespace PelvaNix
                 //Validate FILE_ID - check if .PDF file exist
                 oDsParms = null;
                 Wrench_SQLBank.CSQLManager.MakeParm(ref oDsParms, "FILE_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, miFileID.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.EqualTo);
-                // Only a missing file row (GetFieldValue's Failure, never NothingFound; CDocumentV's read of FILE_INDEX.FILE_TYPE
+                // Only a missing file row (GetFieldValue's Failure, never NothingFound; CDocument_ComparePDF's read of FILE_INDEX.FILE_TYPE
                 // compares it) counts here. The type test below then works on whatever value was returned.
                 if (moDBManager.GetFieldValue("FILE_INDEX", "FILE_TYPE", ref msFileTypeVal, oDsParms) == Wrench_Shared.CEnumerator.ReturnCode.Failure)
                 {
@@ -228,7 +228,7 @@ namespace PelvaNix
                     int.TryParse(oDsInput.Tables["INPUT_COMMENTS"].Rows[index]["FILE_ID"].ToString(), out miFileID);
                     oDsParms = null;
                     Wrench_SQLBank.CSQLManager.MakeParm(ref oDsParms, "FILE_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, miFileID.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.EqualTo);
-                    // GetFieldValue answers Failure for no row, never NothingFound (as CDocumentV's read of FILE_INDEX.FILE_TYPE compares)
+                    // GetFieldValue answers Failure for no row, never NothingFound (as CDocument_ComparePDF's read of FILE_INDEX.FILE_TYPE compares)
                     if (moDBManager.GetFieldValue("FILE_INDEX", "FILE_TYPE", ref msFileTypeVal, oDsParms) == Wrench_Shared.CEnumerator.ReturnCode.Failure)
                     {
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, 312), "", -1, -1);
@@ -367,7 +367,7 @@ namespace PelvaNix
                 //Validate FILE_ID - check if .PDF file exist
                 oDsParms = null;
                 Wrench_SQLBank.CSQLManager.MakeParm(ref oDsParms, "FILE_ID", Wrench_Shared.CEnumerator.DBManager.DataTypes.INTEGER, miFileID.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.EqualTo);
-                // GetFieldValue answers Failure for no row, never NothingFound (as CDocumentV's read of FILE_INDEX.FILE_TYPE compares)
+                // GetFieldValue answers Failure for no row, never NothingFound (as CDocument_ComparePDF's read of FILE_INDEX.FILE_TYPE compares)
                 if (moDBManager.GetFieldValue("FILE_INDEX", "FILE_TYPE", ref msFileTypeVal, oDsParms) == Wrench_Shared.CEnumerator.ReturnCode.Failure)
                 {
                     moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.Biz_Logic, 312), "", -1, -1);

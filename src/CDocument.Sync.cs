@@ -138,7 +138,7 @@ namespace PelvaNix
                     int iUploadStatus = -1;
                     odsParams = new System.Data.DataSet();
                     CSQLManager.MakeParm(ref odsParams, "FILE_ID", Nucleus.CEnumerator.DBManager.DataTypes.BigInt, liFileId.ToString(), Nucleus.CEnumerator.DBManager.DBOperators.EqualTo);
-                    // No FILE_INDEX row (GetFieldValue's Failure, never NoData, as CDocumentV's read of FILE_INDEX compares) is
+                    // No FILE_INDEX row (GetFieldValue's Failure, never NoData, as CDocument_ComparePDF's read of FILE_INDEX compares) is
                     // reported as an invalid file id before the status value is looked at.
                     if (oCDBAccess.GetFieldValue<int>("FILE_INDEX", "UPLOAD_STATUS", ref iUploadStatus, odsParams) == Nucleus.CEnumerator.ReturnCode.Failure) {
                         ///Invalid File Id///

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by +Search.Criteria.cs.
+    /// Names and numbers read by CSearch.MakeFilterCondition.cs.
     /// </summary>
     public static class CModuleMessageBank
     {

@@ -1,7 +1,7 @@
 namespace Wrench_MessageBank
 {
     /// <summary>
-    /// Names and numbers read by CSecurity.MethodGroup13.cs.
+    /// Names and numbers read by CSecurity.PropertySecurityUserWise.cs.
     /// </summary>
     public static class MessageNo
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by CTender_Remove_O.cs.
+    /// Names and numbers read by CTender.ObsoleteTender.cs.
     /// </summary>
     public enum ADDITIONAL_INFORMATION
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by BLSubmittal.cs.cs, CWorkflow.ValidateAutoSend.cs.
+    /// Names and numbers read by CSubmittal.Validations.cs, CWorkflow.ValidateAutoSend.cs.
     /// </summary>
     public static class CBizLogicConstants
     {

@@ -451,7 +451,7 @@ namespace Wrench_Shared
             InputEmpty = 2,
             NoRecordMessage = 3,
         }
-        /// <summary>CustomCharacteristicClass: the names the callers read (cmaster.50.cs).</summary>
+        /// <summary>CustomCharacteristicClass: the names the callers read (CMaster_CustomCharClassMaster.cs).</summary>
         public enum CustomCharacteristicClass
         {
             CUSTOM_CHARACTERISTIC_CLASS_NOT_FOUND = 1,

@@ -624,7 +624,7 @@ namespace Wrench_Shared
         {
             public const int All = 3;
             public const int ExtAlert = 2;
-            public const int External = (int)Mail.ExternalMailType.EXTERNAL; // CTender_Remove_O sets EXT_MAIL_TYPE under this name; MailOperations reads it as Mail.ExternalMailType
+            public const int External = (int)Mail.ExternalMailType.EXTERNAL; // CTender.ObsoleteTender sets EXT_MAIL_TYPE under this name; MailOperations reads it as Mail.ExternalMailType
             public const int NoContext = 4;
             public const int Sellatro = 5;
             public const int SuccessMsg = 6;

@@ -89,7 +89,7 @@ namespace Wrench_Shared
         /// <summary>ImageSize values as the callers name them; spellings of one name are aliases.</summary>
         public enum ImageSize
         {
-            Default = 64, // CDocument_0.ManageThumbnail: "iSize = 64; // default" when no SIZE is given
+            Default = 64, // CDocument_LiveCommentingNotification.ManageThumbnail: "iSize = 64; // default" when no SIZE is given
         }
 
         /// <summary>Inbox values as the callers name them; spellings of one name are aliases.</summary>

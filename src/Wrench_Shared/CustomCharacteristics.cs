@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by cmaster.50.cs.
+    /// Names and numbers read by CMaster_CustomCharClassMaster.cs.
     /// </summary>
     public static class CustomCharacteristics
     {

@@ -1,7 +1,7 @@
 namespace Wrench_Shared
 {
     /// <summary>
-    /// Names and numbers read by +Search.Criteria.cs, CChangeManagement.ValidateCreateCR.cs, CProjects.UpdateProject.cs.
+    /// Names and numbers read by CSearch.MakeFilterCondition.cs, CChangeManagement.ValidateCreateCR.cs, CProjects.UpdateProject.cs.
     /// </summary>
     public static class ORDER_MASTER
     {

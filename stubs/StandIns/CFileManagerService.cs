@@ -6,7 +6,7 @@
 // mail import are not rebuilt: they answer -1 with a "not supported" message. POP3 and IMAP imports go through
 // MailKit (CMailImport), their files into the library's temporary folder, where the caller reads them. Operations
 // answer 1 on success and -1 with their messages on failure, as the callers read.
-// Our own code, written from the callers (CDocument.ProcessReplicationRequests, .CommentConsolidation, .CheckOrCopyFile, .ManageWrenchDriveDocument, .CopyFromVault, .CopyToVault, .CollectPersonalFolderDetails, .ValidateGetRevisionInfo, .ExtractPdfComment, CDocumentV, CDocument_0,
+// Our own code, written from the callers (CDocument.ProcessReplicationRequests, .CommentConsolidation, .CheckOrCopyFile, .ManageWrenchDriveDocument, .CopyFromVault, .CopyToVault, .CollectPersonalFolderDetails, .ValidateGetRevisionInfo, .ExtractPdfComment, CDocument_ComparePDF, CDocument_LiveCommentingNotification,
 // CMail.FetchMails, CSearch.MakeQueryCreation, PelvaNix.Document.ExtractComment).
 using System;
 using System.Collections.Generic;

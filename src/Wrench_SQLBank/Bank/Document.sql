@@ -133,9 +133,9 @@ SELECT FILE_ID, IDOC_ID FROM DOC_INFO WHERE IDOC_ID IN ({0}) AND FILE_ID IS NOT 
 SELECT COUNT(*) AS "COUNT" FROM DOC_INFO WHERE IDOC_ID IN ({0})
 --#365 ValidateManageLiveCommentSessionFiles: the files already in the session, other than those being taken out ({0} SESSION_ID, {1} FILE_IDs taken out or -1)
 SELECT FILE_ID FROM LIVE_COMMENT_SESSION_FILES WHERE SESSION_ID = {0} AND FILE_ID NOT IN ({1})
---#1@bizlogic.document DeleteExistingLiveCommentSessionFile: a file added to a session again replaces its earlier row ({0} SESSION_ID, {1} FILE_ID)
+--#1@CDocument_LiveCommentSessions DeleteExistingLiveCommentSessionFile: a file added to a session again replaces its earlier row ({0} SESSION_ID, {1} FILE_ID)
 DELETE FROM LIVE_COMMENT_SESSION_FILES WHERE SESSION_ID = {0} AND FILE_ID = {1}
---#6@bizlogic.document DeleteUnNotifiedLiveUserDetailsFile: the activities of a file added to a session again ({0} SESSION_ID, {1} FILE_ID)
+--#6@CDocument_LiveCommentSessions DeleteUnNotifiedLiveUserDetailsFile: the activities of a file added to a session again ({0} SESSION_ID, {1} FILE_ID)
 DELETE FROM LIVE_COMMENT_SESSION_ACTVITIES WHERE SESSION_ID = {0} AND FILE_ID = {1}
 --#3@CDocument.ManageLiveCommentSessionActvites LiveCommentSessionResources_Delete: a participant taken out of a session ({0} SESSION_ID, {1} USER_ID)
 DELETE FROM LIVE_COMMENT_SESSION_RESOURCES WHERE SESSION_ID = {0} AND USER_ID = {1}
@@ -150,19 +150,19 @@ DELETE FROM LIVE_COMMENT_SESSION_ACTVITIES WHERE SESSION_ID = {0} AND USER_ID = 
 SELECT DISTINCT RELATED_IDOC_ID AS IDOC_ID FROM LIVE_COMMENT_SESSION_FILES WHERE SESSION_ID = {0} AND RELATED_IDOC_ID IS NOT NULL
 --#364 ValidateManageLiveCommentSessionResources: the participants of a session other than those given again ({0} SESSION_ID, {1} USER_IDs or -1)
 SELECT USER_ID, RESOURCE_TYPE FROM LIVE_COMMENT_SESSION_RESOURCES WHERE SESSION_ID = {0} AND USER_ID NOT IN ({1})
---#3@bizlogic.document DeleteLiveCommentSessionfiles: the files of a session removed ({0} SESSION_ID)
+--#3@CDocument_LiveCommentSessions DeleteLiveCommentSessionfiles: the files of a session removed ({0} SESSION_ID)
 DELETE FROM LIVE_COMMENT_SESSION_FILES WHERE SESSION_ID = {0}
---#4@bizlogic.document DeleteLiveCommentSessionMembers: the session removed ({0} SESSION_ID)
+--#4@CDocument_LiveCommentSessions DeleteLiveCommentSessionMembers: the session removed ({0} SESSION_ID)
 DELETE FROM LIVE_COMMENT_SESSION WHERE SESSION_ID = {0}
---#5@bizlogic.document DeleteLiveCommentSessionResources: the participants of a session removed ({0} SESSION_ID)
+--#5@CDocument_LiveCommentSessions DeleteLiveCommentSessionResources: the participants of a session removed ({0} SESSION_ID)
 DELETE FROM LIVE_COMMENT_SESSION_RESOURCES WHERE SESSION_ID = {0}
---#2@bizlogic.document DeleteLiveCommentSessionActivities: the activities of a session removed ({0} SESSION_ID)
+--#2@CDocument_LiveCommentSessions DeleteLiveCommentSessionActivities: the activities of a session removed ({0} SESSION_ID)
 DELETE FROM LIVE_COMMENT_SESSION_ACTVITIES WHERE SESSION_ID = {0}
---#7@bizlogic.document Modify_LiveCommentSession: closes or revises a session ({0} set statement, {1} SESSION_ID)
+--#7@CDocument_LiveCommentSessions Modify_LiveCommentSession: closes or revises a session ({0} set statement, {1} SESSION_ID)
 UPDATE LIVE_COMMENT_SESSION SET {0} WHERE SESSION_ID = {1}
---#9@bizlogic.document Select_LiveCommentSessionMembers: the participants of a revised session, mailed ({0} SESSION_ID)
+--#9@CDocument_LiveCommentSessions Select_LiveCommentSessionMembers: the participants of a revised session, mailed ({0} SESSION_ID)
 SELECT SESSION_ID, USER_ID, RESOURCE_TYPE FROM LIVE_COMMENT_SESSION_RESOURCES WHERE SESSION_ID = {0}
---#8@bizlogic.document Select_LiveCommentSessionFiles: the files of a revised session, mailed ({0} SESSION_ID)
+--#8@CDocument_LiveCommentSessions Select_LiveCommentSessionFiles: the files of a revised session, mailed ({0} SESSION_ID)
 SELECT SESSION_ID, FILE_ID, RELATED_IDOC_ID FROM LIVE_COMMENT_SESSION_FILES WHERE SESSION_ID = {0} AND RELATED_IDOC_ID IS NOT NULL
 --#402@CDocument.MergeFiles ValidateMergeFiles: the files to merge with their document, upload state, size and type ({0} FILE_IDs, comma separated)
 SELECT I.FILE_ID, D.IDOC_ID, I.UPLOAD_STATUS, I.FILE_SIZE_KB, upper(I.FILE_TYPE) AS FILE_TYPE
@@ -192,9 +192,9 @@ UPDATE DOC_CORRESPONDENCE SET {0} WHERE CORR_ID = {1}
 UPDATE DOC_CORRESPONDENCE SET {0} WHERE IDOC_ID = {1} AND CORR_SOURCE = {2}
 --#1@CDocument.Obsolete Obsolete / ValidateObsoleteRevision: document {0} as DOC_INFO keeps it; each caller keeps the columns it reads (its status, revision and version; its project)
 SELECT * FROM DOC_INFO WHERE IDOC_ID = {0}
---#101@CDocument_0 ManageThumbnail: the type of a file ({0} FILE_ID)
+--#101@CDocument_LiveCommentingNotification ManageThumbnail: the type of a file ({0} FILE_ID)
 SELECT * FROM (SELECT F.FILE_ID, F.FILE_TYPE, F.ORIGINAL_F_NAME FROM FILE_INDEX F WHERE F.FILE_ID = {0}) R
---#116@CDocument_0 ManageThumbnail: the thumbnail of a file made again ({0} set statement, {1} FILE_ID)
+--#116@CDocument_LiveCommentingNotification ManageThumbnail: the thumbnail of a file made again ({0} set statement, {1} FILE_ID)
 UPDATE FILE_THUMBNAIL_INDEX SET {0} WHERE FILE_ID = {1}
 --#1@CWorkflow.ValidateCustomProperties ValidateCustomProperties: document {0}'s number, genealogy node and current revision
 SELECT IDOC_ID, DOC_NO, GENO_KEY, INT_REV_NO FROM DOC_INFO WHERE IDOC_ID = {0}
