@@ -10,11 +10,11 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 58, bills of quantities: CBillOfQuantity behind the licence check, on a session from TestSession.Open.</summary>
+    /// <summary>Bills of quantities: CBillOfQuantity behind the licence check, on a session from TestSession.Open.</summary>
     public class BillOfQuantityTests
     {
         /// <summary>
-        /// Job 58: a BOQ is created (CreateBOQ, as ManageOrderSpecialisation runs it) for each of two specialisations of a project
+        /// A BOQ is created (CreateBOQ, as ManageOrderSpecialisation runs it) for each of two specialisations of a project
         /// and read back through GetBOQList; a second BOQ for the same specialisation is refused.
         /// </summary>
         [Fact]
@@ -59,7 +59,7 @@ namespace PelvaNix.Tests
             Assert.Contains("missing its input", TenderTests.Said(oBaton));
         }
 
-        /// <summary>Job 58: GetBOQList reads a BOQ's items a page at a time (ROW_COUNT, PAGE_NUMBER).</summary>
+        /// <summary>GetBOQList reads a BOQ's items a page at a time (ROW_COUNT, PAGE_NUMBER).</summary>
         [Fact]
         public void BOQItemsAreReadBackAPageAtATime()
         {
@@ -75,7 +75,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 58: RemoveBOQ removes a BOQ that has no items and leaves the project's other BOQ; the removed (now unknown) BOQ
+        /// RemoveBOQ removes a BOQ that has no items and leaves the project's other BOQ; the removed (now unknown) BOQ
         /// and a BOQ with items are refused.
         /// </summary>
         [Fact]
@@ -98,7 +98,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 58: ReviseBOQ revises a BOQ twice (its specialisation right: the project's consultant admin, MANAGE_BOQ) and
+        /// ReviseBOQ revises a BOQ twice (its specialisation right: the project's consultant admin, MANAGE_BOQ) and
         /// GetBOQRevisionList reads both revisions back; RemoveBOQRevision removes the first, which is no longer listed. A revision
         /// of a BOQ that does not exist, a revision number already given and a revision that does not exist are refused.
         /// </summary>
@@ -145,7 +145,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 58: ManageBOQ adds a grouping to a BOQ (the Create right of the bill of quantities object type, which it asks as
+        /// ManageBOQ adds a grouping to a BOQ (the Create right of the bill of quantities object type, which it asks as
         /// Insert); BulkImportBOQ adds a grouping and one below it that names its parent by the parent's PROCESS_ID (an item's
         /// OPERATION_ID 0 is an add; its progress is kept on the bulk operation given, and it refuses no request); GetBOQItemHierarchy reads them back; a second grouping with a code its level holds is refused.
         /// An edit (OPERATION_ID 1) needs the Edit right of the object type (asked as Update), is logged and read back. A component
@@ -253,7 +253,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "G1" }, oBOQ.GetBOQList(Request(null, ("BOQ_ID", (long)iBOQ))).DataList["BOQ_ITEM_DETAILS"].Select(r => Field(r, "BOQ_ITEM_CODE").ToString()));
         }
 
-        /// <summary>Job 58: ReOrderBOQItems given no item to delete gives the items back in their order.</summary>
+        /// <summary>ReOrderBOQItems given no item to delete gives the items back in their order.</summary>
         [Fact]
         public void BOQItemsWithNoneToDeleteKeepTheirOrder()
         {

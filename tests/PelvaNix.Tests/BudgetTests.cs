@@ -11,11 +11,11 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 49, budget line items: CCost behind the licence check, on a session from TestSession.Open.</summary>
+    /// <summary>Budget line items: CCost behind the licence check, on a session from TestSession.Open.</summary>
     public class BudgetTests
     {
         /// <summary>
-        /// Job 49: two budget line items created on a project, with cost codes of job 9, are read back through
+        /// Two budget line items created on a project, with cost codes made by CreateCostCode, are read back through
         /// GetBudgetLineItemList/Details and GetBudget; one is updated, a number used twice on the project is refused,
         /// and a removed line item leaves the list.
         /// </summary>
@@ -30,7 +30,7 @@ namespace PelvaNix.Tests
             CostCodeMaster oCivil = new CostCodeMaster { PROCESS_ID = 1, COST_CODE = Unique("CC49"), COST_CODE_DESCRIPTION = "Civil works" };
             CostCodeMaster oSteel = new CostCodeMaster { PROCESS_ID = 2, COST_CODE = Unique("CC49"), COST_CODE_DESCRIPTION = "Steel" };
             AssertSucceeded(new GateWay.CMaster().CreateCostCode(new CostCodeMasterRequest { Token = sToken, costCodeMasters = new List<CostCodeMaster> { oCivil, oSteel } }));
-            // The project is of a project type that the civil cost code is linked with (job 9): GetProjectCostCodes gives it.
+            // The project is of a project type that the civil cost code is linked with: GetProjectCostCodes gives it.
             int iType = ProjectTests.ProjectType(oBaton, Unique("Type"));
             CProjects oProjects = new CProjects(ref oBaton);
             System.Data.DataSet oTypes = ProjectTests.ProjectInput(oProjects.GetSchemaManageProjectTypes(), iOrderId);

@@ -10,11 +10,11 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 60: certificates of payment (business class on a baton after ManageLogin).</summary>
+    /// <summary>Certificates of payment (business class on a baton after ManageLogin).</summary>
     public class CertificateOfPaymentTests
     {
         /// <summary>
-        /// Job 60: two certificates created on a commitment of a project made as ProjectTests makes one (ADMIN given the
+        /// Two certificates created on a commitment of a project made as ProjectTests makes one (ADMIN given the
         /// certificate rights on the project's node and the view right on the project type) are listed (GetCOPList) and read
         /// back (GetCOPDetails); a draft is updated and its operation log read (GetCOPOperationLog); an approved one is no
         /// longer changed; one on an unknown project is refused.
@@ -198,7 +198,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 60: a currency that has no row is refused on create and on update; the operation log is read through a filter;
+        /// A currency that has no row is refused on create and on update; the operation log is read through a filter;
         /// one update replaces a job order by another within the certification amount; an update giving a line only its
         /// opening quantity keeps the line's quantity.
         /// </summary>

@@ -8,7 +8,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Job 44: change requests, CChangeManagement on a session (no gateway entry). CreateCR runs its checks (reference number
+    /// Change requests, CChangeManagement on a session (no gateway entry). CreateCR runs its checks (reference number
     /// against CR_MST, category, the ChangeProposal create right, CONFIG_CR, the custom properties of the change request's
     /// genealogy node) and writes CR_MST; an unknown category and request are refused.
     /// </summary>
@@ -80,7 +80,7 @@ namespace PelvaNix.Tests
             return iOrderId;
         }
 
-        /// <summary>Job 44: two change requests pass their custom-property check (the change request genealogy node) and are written; GetCRDetails reads one's header.</summary>
+        /// <summary>Two change requests pass their custom-property check (the change request genealogy node) and are written; GetCRDetails reads one's header.</summary>
         [Fact]
         public void ChangeRequestsAreCreatedPastTheirCustomPropertyCheck()
         {
@@ -162,7 +162,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 44: a change request on an approved part (CR_OBJECTS) is created and read back with its object and request,
+        /// A change request on an approved part (CR_OBJECTS) is created and read back with its object and request,
         /// its request is not accepted before the change request is submitted.
         /// </summary>
         [Fact]
@@ -252,7 +252,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 44: RejectRequest rejects a request given without a comment (its remarks are optional); a request that is not in
+        /// RejectRequest rejects a request given without a comment (its remarks are optional); a request that is not in
         /// the change request is refused with its message.
         /// </summary>
         [Fact]
@@ -273,7 +273,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 44: a change request on a part is submitted with a released workflow team; SubmitCR starts the team's run on it
+        /// A change request on a part is submitted with a released workflow team; SubmitCR starts the team's run on it
         /// as RUN_ASSIGN (the start whose input it builds); it is not approved at the first stage, and FlushCRWorkflow ends the run.
         /// </summary>
         [Fact]
@@ -311,7 +311,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 44: a change request submitted with a starting stage is started and sent on into that stage (RUN, the engine's send,
+        /// A change request submitted with a starting stage is started and sent on into that stage (RUN, the engine's send,
         /// which takes a change request at the Active status SubmitCR writes); one whose starting stage has no owner stays at its
         /// first stage, with a warning.
         /// </summary>

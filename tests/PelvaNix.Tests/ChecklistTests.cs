@@ -11,7 +11,7 @@ using TaskOperations = Wrench_Shared.CEnumerator.Task.Operations;
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Job 39: checklists made through the gateway once ADMIN holds the Create right on checklists (Objects.Masters, master level),
+    /// Checklists made through the gateway once ADMIN holds the Create right on checklists (Objects.Masters, master level),
     /// read back through GetCheckListDetails and renamed through UpdateCheckList (Edit right); a second checklist of the same name is refused.
     /// </summary>
     public class ChecklistTests
@@ -154,7 +154,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 39: BulkImportChecklist goes on past a checklist with no leading Header item (refused) and imports the next one,
+        /// BulkImportChecklist goes on past a checklist with no leading Header item (refused) and imports the next one,
         /// whose items, their parents named by SL_NO, are read back through GetCheckListDetails.
         /// </summary>
         [Fact]
@@ -190,7 +190,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 39: line-item rules made on a checklist with a filter to its item are read back through GetCheckListRules, and one is renamed
+        /// Line-item rules made on a checklist with a filter to its item are read back through GetCheckListRules, and one is renamed
         /// (UpdateCheckListRule, refused without the Edit right); a rule name twice,
         /// a filter of an unknown rule and a group link to an unknown item are refused; a filter and a rule are removed; a user group linked
         /// to the item shows in the linked-groups section of GetCheckListDetails.
@@ -282,7 +282,7 @@ namespace PelvaNix.Tests
             TestSession.AssertSucceeded(oGateway.RemoveCheckListRule(oRemoveFirst));
         }
 
-        /// <summary>Job 39: a line-item rule made with no related rule (RELATED_RULE_ID left empty, as only a sorting rule needs one) is created and read back.</summary>
+        /// <summary>A line-item rule made with no related rule (RELATED_RULE_ID left empty, as only a sorting rule needs one) is created and read back.</summary>
         [Fact]
         public void ARuleWithoutARelatedRuleIsCreated()
         {
@@ -304,7 +304,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 40: a checklist of job 39 is assigned by hand to a registered document (the SetChecklist right on its genealogy node),
+        /// A checklist is assigned by hand to a registered document (the SetChecklist right on its genealogy node),
         /// read back through GetAssignedChecklists, triggered by the start of a workflow on the document, filled, closed and auto-closed;
         /// removing an assignment that does not exist is refused.
         /// </summary>
@@ -423,7 +423,7 @@ namespace PelvaNix.Tests
                 { new ChecklistAutoClosureDetail { PROCESS_ID = 1, TRIGGER_OBJECT_ID = iDoc, TRIGGER_OBJECT_TYPE = 0, VALIDATE_EVENT = System.DateTime.Now } } }));
             Assert.Equal(new[] { "closed", "Auto close" }, fHistoryOf("CHECKLIST_HEADER", "CHECKLIST_REMARKS"));
 
-            // An assigned checklist is not removed (job 39: BizLogic_Checklist 17); its assignment, triggered, is kept inactive and its run removed (CHECKLIST #10/#9/#2/#4/#3@CChecklist.ManageManualChecklistAssignment).
+            // An assigned checklist is not removed (BizLogic_Checklist 17); its assignment, triggered, is kept inactive and its run removed (CHECKLIST #10/#9/#2/#4/#3@CChecklist.22).
             Grant(sToken, CEnumerator.Masters.Security.DELETE);
             Assert.Contains("The checklist is in use and cannot be removed.", oGateway.RemoveCheckList(Checklist(sToken, iOther, "")).ProcessDetails.SelectMany(d => d.Errors));
             int iOtherAssignment = System.Convert.ToInt32(TestSession.Field(oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"]
@@ -434,7 +434,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { iChecklist.ToString() }, fTriggered().DataList["TRIGGER_HEADER"].Select(r => System.Convert.ToString(TestSession.Field(r, "CHECKLIST_ID"))));
         }
 
-        /// <summary>Job 40: GetTriggeredCheckLists answers with the files attached to the check points (CHECKLIST_ATTACHMENT_DETAILS) beside the triggered checklists and their check points.</summary>
+        /// <summary>GetTriggeredCheckLists answers with the files attached to the check points (CHECKLIST_ATTACHMENT_DETAILS) beside the triggered checklists and their check points.</summary>
         [Fact]
         public void TriggeredChecklistsComeWithTheirAttachments()
         {
@@ -444,7 +444,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Jobs 39/40 with rule texts: ManageCustomCharClassObjectLink links a class to a document organisation, whose documents' table
+        /// With rule texts: ManageCustomCharClassObjectLink links a class to a document organisation, whose documents' table
         /// pair takes its characteristic as a field (ManageObjectCustomProperty, which builds the view CUSTOM_OBJECT_CHAR_DETAILS over the
         /// per-object-type tables, BIZLOGIC #73-#75), where a value SaveCustomProperties writes on a document of it shows;
         /// ManageAutoChecklistAssignment makes the assignment of the checklist whose rule text meets that value active again
@@ -551,9 +551,9 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 40 on a task: ManageAutoChecklistAssignment on a task (object type 1) assigns the checklist whose task rule the task meets
-        /// (CHECKLIST #5/#6@CChecklist.ManageAutoChecklistAssignment), not the one whose rule it does not, and passes it on, inherited from the task, to the document
-        /// linked to the task (DMSMAIN #1@CChecklist.ManageAutoChecklistAssignment), read back through GetAssignedChecklists; a second call keeps both (#14/#7@CChecklist.ManageAutoChecklistAssignment).
+        /// On a task: ManageAutoChecklistAssignment on a task (object type 1) assigns the checklist whose task rule the task meets
+        /// (CHECKLIST #5/#6@CChecklist.13), not the one whose rule it does not, and passes it on, inherited from the task, to the document
+        /// linked to the task (DMSMAIN #1@CChecklist.13), read back through GetAssignedChecklists; a second call keeps both (#14/#7@CChecklist.13).
         /// </summary>
         [Fact]
         public void ChecklistRulesATaskMeetsAssignChecklistsToItsDocuments()
@@ -661,8 +661,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 40: checklists assigned directly to a user (object type 2) are read back active on the user by GetAssignedChecklists and
-        /// triggered again on him (CHECKLIST #7@CChecklist.ManageManualChecklistAssignment); one removed is taken off the user (never triggered: #1@CChecklist.ManageManualChecklistAssignment), the other kept.
+        /// Checklists assigned directly to a user (object type 2) are read back active on the user by GetAssignedChecklists and
+        /// triggered again on him (CHECKLIST #7@CChecklist.22); one removed is taken off the user (never triggered: #1@CChecklist.22), the other kept.
         /// </summary>
         [Fact]
         public void ChecklistsAssignedToAUserAreReadBackAndOneIsRemoved()
@@ -693,7 +693,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 40: check points added by hand to a checklist assigned to a document (ManageManualCheckpointAssignment, given the
+        /// Check points added by hand to a checklist assigned to a document (ManageManualCheckpointAssignment, given the
         /// document's MAINTAIN_CHECKPOINTS right on its genealogy node) are written to the assignment once each; a description
         /// the assignment already has is refused.
         /// </summary>

@@ -13,10 +13,10 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Jobs 50-52, commitments, cost change requests and orders, cash flows: CCost behind the licence check.</summary>
+    /// <summary>Commitments, cost change requests and orders, cash flows: CCost behind the licence check.</summary>
     public class CostTests
     {
-        /// <summary>A project with two cost codes and a budget line item on each (job 49), ADMIN given the cost rights.</summary>
+        /// <summary>A project with two cost codes and a budget line item on each, ADMIN given the cost rights.</summary>
         internal static (CBaton, string, int, BudgetLineItem[]) Budgeted(int iLoginId)
         {
             string sToken = Open(iLoginId);
@@ -47,8 +47,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 50: a payment term on a budget line item asks BUDGET_EDIT, the EditBudget right (CAN_EDIT_CST_BUDGET): refused
-        /// without it; with it the term is written, and a baseline (job 49) freezes it.
+        /// A payment term on a budget line item asks BUDGET_EDIT, the EditBudget right (CAN_EDIT_CST_BUDGET): refused
+        /// without it; with it the term is written, and a baseline freezes it.
         /// </summary>
         [Fact]
         public void APaymentTermOnABudgetLineItemNeedsTheBudgetEditRight()
@@ -72,7 +72,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 50: a payment term spread by hand in the default mode (PAYMENT_DISTRIBUTION_MODE 1, its plan and forecast as given):
+        /// A payment term spread by hand in the default mode (PAYMENT_DISTRIBUTION_MODE 1, its plan and forecast as given):
         /// ManageCommitmentPaymentTermDistribution takes shares that give their plan alone, and a share given again with a forecast on
         /// a new date keeps its plan once. A term keeps its summary flag (IS_SUMMARY) while one of its sub-terms is left.
         /// </summary>
@@ -110,7 +110,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 50: two commitments on the budget line items of a project are read back through GetCommitmentList and
+        /// Two commitments on the budget line items of a project are read back through GetCommitmentList and
         /// GetCommitmentDetails; a reference number used twice is refused.
         /// </summary>
         [Fact]
@@ -157,7 +157,7 @@ namespace PelvaNix.Tests
             Assert.True(oTerms?.DataList != null, Said(oBaton));
             Assert.Equal(new[] { 240m, 360m }, oTerms.DataList["PAYMENT_TERMS"].Select(r => Convert.ToDecimal(Field(r, "CERT_PLAN_AMOUNT"))));
 
-            // Job 52: the payment cash flow of the project gives the planned payments of those terms in their month.
+            // The payment cash flow of the project gives the planned payments of those terms in their month.
             DataResponse oFlow = oCost.GetPaymentCashflow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 5, 1)), ("TO_DATE", new DateTime(2026, 5, 31)), ("DISTRIBUTION_INTERVAL", 1L)));
             Assert.True(oFlow?.DataList != null, Said(oBaton));
             Assert.Equal(600m, Convert.ToDecimal(Field(Assert.Single(oFlow.DataList["CASHFLOW_PAYMENT"]), "PLANNED_AMOUNT")));
@@ -216,7 +216,7 @@ namespace PelvaNix.Tests
 
             // Invoices against the commitments, listed for the project and read back by their details.
             CommitmentInvoice[] aoInvoices = aoCommitments.Select(c => new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = c.COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Invoice of " + c.COMMITMENT_REF_NO, INVOICE_DATE = new DateTime(2026, 5, 20), INVOICE_AMOUNT = 100, PAYMENT_STATUS = (int)CEnumerator.Cost.CommitmentInvoicePaymentStatus.GRN, CONVERSION_RATE = 1 } }).ToArray();
-            // The first carries a document (written here as job 26 writes it), checked and pinned to its revision.
+            // The first carries a document (written here), checked and pinned to its revision.
             Query("INSERT INTO DOC_INFO (IDOC_ID, INT_REV_NO) VALUES (33000, 3) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
             aoInvoices[0].invoiceAttachments = new List<InvoiceAttachment> { new InvoiceAttachment { OPERATION_ID = (int)CEnumerator.Operation.AddInvoiceAttachment, OBJECT_TYPE = (int)CEnumerator.DocumentObjectType.InvoiceDocument, OBJECT_ID = 33000 } };
             foreach (CommitmentInvoice oInvoice in aoInvoices)
@@ -296,7 +296,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 51: two change requests and two change orders on a project are read back through their lists and details, updated and removed;
+        /// Two change requests and two change orders on a project are read back through their lists and details, updated and removed;
         /// a reference number used twice is refused.
         /// </summary>
         [Fact]
@@ -460,7 +460,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 51: a change request dated now (today, past midnight) is created, listed and updated with that date, and a change
+        /// A change request dated now (today, past midnight) is created, listed and updated with that date, and a change
         /// order dated now is created; a change request dated tomorrow is refused.
         /// </summary>
         [Fact]
@@ -485,7 +485,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The date of the change request lies in the future." }, oBaton.Messages.Select(m => m.Message));
         }
 
-        /// <summary>Job 51: an order item on another project's budget line item is refused, and nothing of the order is kept.</summary>
+        /// <summary>An order item on another project's budget line item is refused, and nothing of the order is kept.</summary>
         [Fact]
         public void AnOrderItemOnAnotherProjectIsRefused()
         {
@@ -498,7 +498,7 @@ namespace PelvaNix.Tests
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM COST_CHANGE_ORDER_DTL WHERE OBJECT_ID = {0}::int", oElsewhere.BUDGET_LINEITEM_ID.ToString())));
         }
 
-        /// <summary>Job 51: a change request item on another project's budget line item is refused, and no item of it is kept.</summary>
+        /// <summary>A change request item on another project's budget line item is refused, and no item of it is kept.</summary>
         [Fact]
         public void AChangeRequestItemOnAnotherProjectIsRefused()
         {
@@ -512,7 +512,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 51: a change request item edited to a quantity of 0 is refused and keeps its stored values; an edit that names no
+        /// A change request item edited to a quantity of 0 is refused and keeps its stored values; an edit that names no
         /// budget line item (the update keeps the stored one) is taken and read back.
         /// </summary>
         [Fact]
@@ -536,7 +536,7 @@ namespace PelvaNix.Tests
             Assert.Equal("3:150", fnItem());
         }
 
-        /// <summary>Job 51: a change request item whose rate is zero written with decimals ("0.00") is refused, and not kept.</summary>
+        /// <summary>A change request item whose rate is zero written with decimals ("0.00") is refused, and not kept.</summary>
         [Fact]
         public void AChangeRequestItemOfRateZeroWithDecimalsIsRefused()
         {
@@ -548,7 +548,7 @@ namespace PelvaNix.Tests
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM COST_CHANGE_REQUEST_DTL WHERE OBJECT_ID = {0}::int", aoItems[0].BUDGET_LINEITEM_ID.ToString())));
         }
 
-        /// <summary>Job 51: a change order item edited to a quantity of 0 is refused and keeps its stored values.</summary>
+        /// <summary>A change order item edited to a quantity of 0 is refused and keeps its stored values.</summary>
         [Fact]
         public void AChangeOrderItemEditedToZeroIsRefused()
         {
@@ -568,7 +568,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 52: the cash flows of a project's payment terms per month: what its commitments spend, the value of work done on them
+        /// The cash flows of a project's payment terms per month: what its commitments spend, the value of work done on them
         /// (also at each commitment's rate) and what of it is not yet invoiced, and the terms behind one month; a range with only
         /// its start is refused.
         /// </summary>
@@ -592,7 +592,7 @@ namespace PelvaNix.Tests
             (string, object)[] aoApril = { ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 4, 1)), ("TO_DATE", new DateTime(2026, 4, 30)), ("DISTRIBUTION_INTERVAL", 1L) };
             decimal Planned(DataResponse oFlow, string sTable) => Convert.ToDecimal(Field(Assert.Single(Assert.IsType<DataResponse>(oFlow).DataList[sTable]), "PLANNED_AMOUNT"));
             Assert.Equal(1800m, Planned(oCost.GetSpentCashflow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 5, 1)), ("TO_DATE", new DateTime(2026, 5, 31)), ("DISTRIBUTION_INTERVAL", 1L))), "CASHFLOW_SPENT"));
-            // The budget cash flow sets the budget's time distribution (ManageBudgetLineItemDistribution, job 49) beside what was spent.
+            // The budget cash flow sets the budget's time distribution (ManageBudgetLineItemDistribution) beside what was spent.
             Assert.True(oCost.ManageBudgetLineItemDistribution(new BudgetDistribution { PROCESS_ID = 1, budgetDistributionHeader = new BudgetDistributionHeader { OPERATION_ID = 0, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, BUDGET_DISTRIBUTION = 1, BUDGET_DISTRIBUTION_MODE = 1, BUDGET_LOADING_TYPE = 1, BUDGET_ALPHA_VALUE = 2, BUDGET_BETA_VALUE = 2, BUDGET_WEEK_START = 1, BUDGET_MONTH_MODE = 1, BUDGET_DISTRIBUTED = 1, BUDGET_DISTRIBUTION_INTERVAL = 1 },
                 budgetDistributionDetails = new List<BudgetDistributionDetail> { new BudgetDistributionDetail { OPERATION_ID = 0, SL_NO = 1, BUDGET_DIST_DATE = new DateTime(2026, 5, 10), BUDGET_DIST_AMOUNT = 700, DISTRIBUTION_RULE_ID = 1 } } }) == ReturnCode.Success, "distribution " + Said(oBaton));
             DataResponse oBudgetFlow = oCost.GetBudgetCashflow(Request(sToken, ("ORDER_ID", (long)iOrderId), ("FROM_DATE", new DateTime(2026, 5, 1)), ("TO_DATE", new DateTime(2026, 5, 31)), ("DISTRIBUTION_INTERVAL", 1L)));
@@ -631,7 +631,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 50: RemoveCommitment refuses a commitment on BOQ items while a non-conformance is raised on a joint measurement sheet of
+        /// RemoveCommitment refuses a commitment on BOQ items while a non-conformance is raised on a joint measurement sheet of
         /// those items, and otherwise removes it: its sheets lose it, its BOQ items go back from committed (2) to added (0). UpdateCommitment
         /// refuses a change to a BOQ row measured on a sheet, and updates and removes the other rows.
         /// </summary>
@@ -639,7 +639,7 @@ namespace PelvaNix.Tests
         public void ACommitmentWithNonConformancesOnItsSheetsIsNotRemoved()
         {
             (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoBudget) = Budgeted(63400);
-            // The BOQ items through ManageOrderSpecialisation and ManageBOQ (job 58), the sheet through ManageJMS (job 59).
+            // The BOQ items through ManageOrderSpecialisation and ManageBOQ, the sheet through ManageJMS.
             GrantOnNode(oBaton, Convert.ToInt32(Scalar("SELECT GENO_KEY FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iOrderId.ToString())), "ADMIN", (int)CEnumerator.Project.Security.nCreateBOQ, (int)CEnumerator.Project.Security.isJMSCreate);
             int[] aiItems = BillOfQuantityTests.Components(oBaton, Convert.ToInt32(Scalar("SELECT BOQ_ID FROM BOQ_HDR WHERE ORDER_SPECIALISATION_ID = {0}::int", BillOfQuantityTests.Specialised(oBaton, iOrderId, 63400).ToString())), 2);
             CCost oCost = new CCost(ref oBaton);
@@ -689,7 +689,7 @@ namespace PelvaNix.Tests
             Assert.Contains("non-conformances", Said(oBaton));
             Assert.Equal("JMS-634", Assert.Single(oBaton.Messages.Single().SubObjects).SubObjectDesc);
             Assert.Equal(2, Convert.ToInt32(Scalar("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID = {0}::int", aiItems[0].ToString())));
-            // The committed BOQ item is not removed from its BOQ (ManageBOQ delete, job 58).
+            // The committed BOQ item is not removed from its BOQ (ManageBOQ delete).
             GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.BillOfQuantity, "ADMIN", (int)CEnumerator.Masters.Security.Delete);
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.Success, new CBillOfQuantity(ref oBaton).ManageBOQ(new Wrench_DataContract.BillOfQuantity.BOQItem { PROCESS_ID = 1, boqItemDetails = new Wrench_DataContract.BillOfQuantity.BOQItemBoqItemDetails { OPERATION_ID = 2, BOQ_ITEM_ID = aiItems[0] } }));

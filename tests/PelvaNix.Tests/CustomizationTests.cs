@@ -13,7 +13,7 @@ using UICustomization = Wrench_Shared.CEnumerator.UICustomization;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 6: customised screens, made on CUICustomization after ManageLogin as a host does.</summary>
+    /// <summary>Customised screens, made on CUICustomization after ManageLogin as a host does.</summary>
     public class CustomizationTests
     {
         private static CUICustomization SignedIn(int iLoginId, out CBaton oBaton)

@@ -10,7 +10,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Jobs 35, 36 and 37: transmittals, submittals and review packages, through their business classes as the host calls them.</summary>
+    /// <summary>Transmittals, submittals and review packages, through their business classes as the host calls them.</summary>
     public class DocControlTests
     {
         private static string Messages(CBaton oBaton)
@@ -152,7 +152,7 @@ namespace PelvaNix.Tests
             return iDocId;
         }
 
-        #region Job 35: transmittals
+        #region Transmittals
 
         private static DataSet TransmittalInput(CTransmittal oTransmittal, int iOrderId, string sRefNo)
         {
@@ -291,7 +291,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 35: an older revision of a document (its DOC_INFO_REV row, as a revision writes it) is attached with that
+        /// An older revision of a document (its DOC_INFO_REV row, as a revision writes it) is attached with that
         /// revision's number and description, and UpdateTransmittalDocs reads it again; a revision the document lacks is refused.
         /// </summary>
         [Fact]
@@ -346,7 +346,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 35 DetachTransmittalDocs on a released transmittal (TRANS_STATUS 1 as Release writes it; Release itself stops at
+        /// DetachTransmittalDocs on a released transmittal (TRANS_STATUS 1 as Release writes it; Release itself stops at
         /// its right): the document is detached and the detach is logged with its own id (TRANSMITTAL #3002, TRANS_DOC_DET_DEL).
         /// </summary>
         [Fact]
@@ -377,7 +377,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 35 Acknowledge: a transmittal released to a To recipient (TRANS_STATUS 1, RELEASED_ON and RELEASED_BY as Release
+        /// Acknowledge: a transmittal released to a To recipient (TRANS_STATUS 1, RELEASED_ON and RELEASED_BY as Release
         /// writes them; Release itself stops at its right) is distributed: an acknowledgement dated before the release is refused,
         /// one after it is recorded (Biz_Transmittal #1) and read back as Acknowledged.
         /// </summary>
@@ -453,7 +453,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 35 ManageTransmitalQueue, document branch (DOCUMENT #1 and #2@CTransmittal.ManageTransmitalQueue): two registered documents that no
+        /// ManageTransmitalQueue, document branch (DOCUMENT #1 and #2@CTransmittal.19): two registered documents that no
         /// workflow drives need no queue entry; a document id not given and an unknown one are refused.
         /// </summary>
         [Fact]
@@ -474,8 +474,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 35 ManageTransmitalQueue for documents a workflow drives: at an active record stage (BIZLOGIC #69@CWorkflow.ValidateCustomProperties; the
-        /// first stage of a run started by RUN_ASSIGN, sent from no routing) the routing that reached the stage (WORKFLOW #1@CTransmittal.ManageTransmitalQueue)
+        /// ManageTransmitalQueue for documents a workflow drives: at an active record stage (BIZLOGIC #69@CWorkflow.4; the
+        /// first stage of a run started by RUN_ASSIGN, sent from no routing) the routing that reached the stage (WORKFLOW #1@CTransmittal.19)
         /// is queued for transmittal, one entry per document; a second call for the same stage adds none.
         /// </summary>
         [Fact]
@@ -520,8 +520,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 35 ManageTransmitalQueue, task branch: a document task at an active record stage of its workflow run is queued with
-        /// the routing it came from and the routing it is headed for (TASK #5, #1, #3@CTransmittal.ManageTransmitalQueue), once; a task that is no
+        /// ManageTransmitalQueue, task branch: a document task at an active record stage of its workflow run is queued with
+        /// the routing it came from and the routing it is headed for (TASK #5, #1, #3@CTransmittal.19), once; a task that is no
         /// document task needs none; a task not given and an unknown one are refused. (The run is written here at a record stage, which
         /// StartWorkFlow alone does not reach (it starts a task's run at its first stage, PlanningTests); its stage is active as the run
         /// writes it, STATUS 0.)
@@ -561,8 +561,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 35 Release: a transmittal with no documents is refused; one holding a registered document has its documents read
-        /// with their files (TRANSMITTAL #7@CTransmittal.ValidateRelease) and is released with the release right, read back by GetTransmittalDetails.
+        /// Release: a transmittal with no documents is refused; one holding a registered document has its documents read
+        /// with their files (TRANSMITTAL #7@CTransmittal.11) and is released with the release right, read back by GetTransmittalDetails.
         /// </summary>
         [Fact]
         public void ReleaseChecksTheDocumentsOfTheTransmittal()
@@ -598,7 +598,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 37: review packages
+        #region Review packages
 
         /// <summary>A package input as CreatePackage reads it: the header, no documents, one reviewer, no transmittal users.</summary>
         private static DataSet PackageInput(CPackage oPackage, int iOrderId, string sNumber, string sDueOn)
@@ -631,7 +631,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 37: two review packages are created on a project (with the Create right on package objects granted at master level),
+        /// Two review packages are created on a project (with the Create right on package objects granted at master level),
         /// each with its users and log; a repeated package number is refused.
         /// </summary>
         [Fact]
@@ -822,7 +822,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 37 UpdatePackage asks the package's Modify right, its Edit right on package objects: refused without it; with it
+        /// UpdatePackage asks the package's Modify right, its Edit right on package objects: refused without it; with it
         /// the description of a package is updated and read back.
         /// </summary>
         [Fact]
@@ -870,7 +870,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Updated " + sNumber, Scalar("SELECT DESCRIPTION FROM PACKAGE_HDR WHERE PACKAGE_ID = {0}", sId).ToString());
         }
 
-        /// <summary>Job 37: a package whose transmittal users name a login that is no user is refused with its message and not created.</summary>
+        /// <summary>A package whose transmittal users name a login that is no user is refused with its message and not created.</summary>
         [Fact]
         public void APackageNamingAnUnknownTransmittalUserIsRefused()
         {
@@ -892,7 +892,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 34: search
+        #region Search
 
         /// <summary>The input of a direct document search (CSearch.Search) by one criterion of the given criteria table.</summary>
         internal static DataSet DocumentSearchInput(CSearch oSearch, string sCriteriaTable, string sField, string sValue)
@@ -909,7 +909,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 34: a document search by criteria (CSearch.Search, direct, DOC_NO equal to a value) finds the document
+        /// A document search by criteria (CSearch.Search, direct, DOC_NO equal to a value) finds the document
         /// registered with that number and not the other one registered beside it; a criterion without a value is
         /// refused; a branch search reads the branch criteria.
         /// </summary>
@@ -1027,7 +1027,7 @@ namespace PelvaNix.Tests
             Assert.Contains("DOC_NO", oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
         }
 
-        /// <summary>Job 34: a Folder search with the equals operator (6) finds the documents of the level whose string it names, an underscore in it included.</summary>
+        /// <summary>A Folder search with the equals operator (6) finds the documents of the level whose string it names, an underscore in it included.</summary>
         [Fact]
         public void AFolderSearchWithEqualsTakesAnUnderscoreAsItIs()
         {
@@ -1045,7 +1045,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 34 CDocument.SearchDocument: a search by criteria (the folder, GENEALOGY_STRING) on the input of
+        /// CDocument.SearchDocument: a search by criteria (the folder, GENEALOGY_STRING) on the input of
         /// GetSchemaDocumentSearch finds the document registered in that folder and not the one beside it, with its
         /// count; a criterion on an unknown field is refused.
         /// </summary>
@@ -1088,7 +1088,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 34 document workspaces: the documents the login registered come back in its workspace
+        /// Document workspaces: the documents the login registered come back in its workspace
         /// (GetDocumentWorkspace) and its counts (GetDocumentWorkspaceCount), and in its own workspace
         /// (GetMyDocumentWorkspaceData), narrowed to the documents asked for; a workspace without a login is refused.
         /// </summary>
@@ -1113,7 +1113,7 @@ namespace PelvaNix.Tests
             Assert.Equal(sMine, oWorkspace.Tables[0].Rows[0]["TOTAL_DOCUMENTS_COUNT"].ToString());
             Assert.True(oDocument.GetDocumentWorkspaceCount("ADMIN", "", "ORDER_ID = " + iOrderId, ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("2", oWorkspace.Tables[0].Rows[0]["TOTAL_DOCUMENTS_COUNT"].ToString());
-            // A document column in the field list gives the counts of each document (job 28, issue 55).
+            // A document column in the field list gives the counts of each document.
             Assert.True(oDocument.GetDocumentWorkspaceCount("ADMIN", "IDOC_ID, TOTAL_DOCUMENTS_COUNT, UNREAD_COUNT", "ORDER_ID = " + iOrderId, ref oWorkspace) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(new[] { iFirst + "/1/0", iSecond + "/1/0" }, oWorkspace.Tables[0].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt64(r["IDOC_ID"])).Select(r => r["IDOC_ID"] + "/" + r["TOTAL_DOCUMENTS_COUNT"] + "/" + r["UNREAD_COUNT"]));
 
@@ -1126,7 +1126,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 34 CSearch.LogSearch: a search of the user-management log (USER_LOG) by login name finds that
+        /// CSearch.LogSearch: a search of the user-management log (USER_LOG) by login name finds that
         /// login's sign-ins and not another's; a criterion that is no log search criterion is refused.
         /// </summary>
         [Fact]
@@ -1158,7 +1158,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 34 GetSearchCriteria by search mode (WRENCH_WEBUI #101): the display fields of the document search
+        /// GetSearchCriteria by search mode (WRENCH_WEBUI #101): the display fields of the document search
         /// and the custom property linked to documents come back; a custom-field criterion on a field that is no
         /// searchable custom property is refused (SRCH #4).
         /// </summary>
@@ -1188,7 +1188,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 34 CSearch.Search with value-list criteria (INPUT_CUST_LOV_CRITERIA_DETAILS): two values of one
+        /// CSearch.Search with value-list criteria (INPUT_CUST_LOV_CRITERIA_DETAILS): two values of one
         /// value-list property find the two documents holding them and not the third; a list naming a field that is
         /// no searchable custom property beside one that is, is refused.
         /// </summary>
@@ -1226,7 +1226,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 34 CDocument.SearchDocument with custom-property criteria (INPUT_DOC_CUST_CRITERIA_DETAILS): a plain
+        /// CDocument.SearchDocument with custom-property criteria (INPUT_DOC_CUST_CRITERIA_DETAILS): a plain
         /// property is matched on its column of CUSTOM_DOC_CHAR_DETAILS, a value-list property on the list value the
         /// document holds (CUSTOM_OBJECT_CHAR_LOV_VALUES); each finds the two documents holding the value and not the
         /// third; a field that is no custom property of documents is refused.
@@ -1273,7 +1273,7 @@ namespace PelvaNix.Tests
         }
         #endregion
 
-        #region Job 36: submittals
+        #region Submittals
 
         /// <summary>A DetachSubmittalFiles input: file sFileId of submittal sId.</summary>
         private static DataSet SubmittalFileDetach(string sId, string sFileId)
@@ -1447,7 +1447,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 36 SubmitSubmittal and CompleteSubmittal, each refused without its right on the submittal object type
+        /// SubmitSubmittal and CompleteSubmittal, each refused without its right on the submittal object type
         /// (SUBMIT_SUBMITTAL is its Submit right, CAN_SUBMIT; COMPLETE_SUBMITTAL its Complete right, CAN_COMPLETE, granted as Approve): a
         /// submittal with a file is submitted and then completed, each read back by GetSubmittalDetails.
         /// </summary>
@@ -1553,7 +1553,7 @@ namespace PelvaNix.Tests
         #endregion
 
         /// <summary>
-        /// Job 35: a transmittal is created with a distribution option, an option file (DISTRIBUTION_OPTION_TRANSMITTAL keeps
+        /// A transmittal is created with a distribution option, an option file (DISTRIBUTION_OPTION_TRANSMITTAL keeps
         /// its type code, TRANSMITTAL_DISTRIBUTION_OPTION_FILES its id under the writers' names) and an attached file (ZENDAVO_BIZ_TRANSMITTAL
         /// #5, TRANSMITTAL_ATTACHMENT.ATTACHED_BY/ON) and read back; an update swaps the options (TRANSMITTAL #4-#8@CTransmittal.UpdateTransmittal), takes
         /// the file off (#3) and may name only the transmittal's own recipients and files (ZENDAVO_CARRIER_BIZ_TRANSMITTAL #7, #3).
@@ -1645,8 +1645,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 37 UpdatePackage: a reviewer and a transmittal user are added (the reviewer under the package's next sub id, PACKAGE
-        /// #12@CPackage.GetPackageDetails; the transmittal users' rows merge with the package's as the create schema types them) and a user is
+        /// UpdatePackage: a reviewer and a transmittal user are added (the reviewer under the package's next sub id, PACKAGE
+        /// #12@CPackage.7; the transmittal users' rows merge with the package's as the create schema types them) and a user is
         /// changed; a user to change who is not one of the package's is refused (CPackage #14).
         /// </summary>
         [Fact]
@@ -1693,7 +1693,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 35 Release of a transmittal holding current and older revisions (TRANSMIT_OLD_REVISION 2, which asks RELEASE alone):
+        /// Release of a transmittal holding current and older revisions (TRANSMIT_OLD_REVISION 2, which asks RELEASE alone):
         /// RELEASE is the transmittal object type's release right (CAN_RELEASE), which a transmittal's group rights keep; refused without it.
         /// </summary>
         [Fact]
@@ -1738,7 +1738,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 34 CSearch.Search by content reads the server's content-search settings (ADMINISTRATION #15): with the dtSearch
+        /// CSearch.Search by content reads the server's content-search settings (ADMINISTRATION #15): with the dtSearch
         /// index (CONTENT_SEARCH_MODE 1), which the file manager does not support, the content search refuses and the search
         /// stops with its message.
         /// </summary>

@@ -11,7 +11,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Jobs 27 and 28: documents registered, edited and read back through CDocument as the host calls it.</summary>
+    /// <summary>Documents registered, edited and read back through CDocument as the host calls it.</summary>
     public class DocumentTests
     {
         internal static CDocument SignedIn(int iLoginId, out CBaton oBaton)
@@ -88,7 +88,7 @@ namespace PelvaNix.Tests
                 Parameter = new List<string>() } });
         }
 
-        #region Job 27: register a document
+        #region Register a document
 
         [Fact]
         public void DocumentAddedIsStoredWithItsNumber()
@@ -587,7 +587,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 27: a thumbnail made again for a file that has one replaces it (ManageThumbnail): the file keeps one thumbnail row.
+        /// A thumbnail made again for a file that has one replaces it (ManageThumbnail): the file keeps one thumbnail row.
         /// </summary>
         [Fact]
         public void ThumbnailMadeAgainReplacesTheFilesThumbnail()
@@ -607,7 +607,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 31: two correspondences (DOC_TYPE 28) registered with their mail row are read back through
+        /// Two correspondences (DOC_TYPE 28) registered with their mail row are read back through
         /// GetDocumentDetails, each subject following its document's description (query 1033); one without its
         /// correspondence row is refused.
         /// </summary>
@@ -840,7 +840,7 @@ namespace PelvaNix.Tests
         }
         #endregion
 
-        #region Job 28: edit and read documents
+        #region Edit and read documents
 
         /// <summary>
         /// Two documents added are edited (UpdateDocument, on the rights GrantDocumentRights grants) and read back with their
@@ -1069,10 +1069,10 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 30: associate files
+        #region Associate files
 
         /// <summary>
-        /// Job 30: a document's file is associated with another registered file as its related file (AddAssoFile), read back by
+        /// A document's file is associated with another registered file as its related file (AddAssoFile), read back by
         /// GetAssoFileDetails with that file's name; an edit of its remarks alone keeps the related file.
         /// </summary>
         [Fact]
@@ -1323,7 +1323,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 29: release and revise a document
+        #region Release and revise a document
 
         /// <summary>
         /// A registered document is released, then revised: its revisions are read back through GetDocumentRevisions.
@@ -1489,7 +1489,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "0/0", "1/1" }, oRevisions.Tables["DOC_DETAILS"].Rows.Cast<DataRow>().Select(r => r["INT_REV_NO"] + "/" + r["IS_CURRENT"]));
         }
 
-        /// <summary>Job 34: a document search's criteria and display columns come from their configuration; branch-only criteria stay out of an object search.</summary>
+        /// <summary>A document search's criteria and display columns come from their configuration; branch-only criteria stay out of an object search.</summary>
         [Fact]
         public void SearchCriteriaAndDisplayDetailsOfDocuments()
         {
@@ -1511,7 +1511,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "TRANS_REF_NO" }, oCriteria.Tables[0].Rows.Cast<DataRow>().Select(r => r["CRITERIA_FIELD_NAME"].ToString()));
         }
 
-        /// <summary>Job 34 CDocument.SearchDocument: a criterion on a plain column (DOC_NO) finds the document with that number and not the one beside it; so does a CONTAINS_MARKUP one (job 27's markup check builds the same filter).</summary>
+        /// <summary>CDocument.SearchDocument: a criterion on a plain column (DOC_NO) finds the document with that number and not the one beside it; so does a CONTAINS_MARKUP one (the markup check builds the same filter).</summary>
         [Fact]
         public void SearchDocumentByNumberFindsThatDocumentOnly()
         {
@@ -1543,7 +1543,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { oIds[0] }, oResults.Tables[0].Rows.Cast<DataRow>().Select(r => r["ITEM_ID"].ToString()).Intersect(oIds));
         }
 
-        /// <summary>Job 34 CSearch.Search with a custom-field criterion: the document holding the property value is found, its neighbour is not.</summary>
+        /// <summary>CSearch.Search with a custom-field criterion: the document holding the property value is found, its neighbour is not.</summary>
         [Fact]
         public void SearchByCustomPropertyFindsTheDocumentHoldingTheValue()
         {
@@ -1575,7 +1575,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 31: a correspondence with no mail template is mailed to its internal recipient with the default
+        /// A correspondence with no mail template is mailed to its internal recipient with the default
         /// correspondence mail (operation 25, sub-operation 1).
         /// </summary>
         [Fact]
@@ -1594,7 +1594,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 27: a document added under a node whose notification resources ask to be told on add mails them (the
+        /// A document added under a node whose notification resources ask to be told on add mails them (the
         /// document-added mail, operation 27) into their mailbox; a document under a node with none mails nobody.
         /// </summary>
         [Fact]
@@ -1617,7 +1617,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 28: two documents edited in bulk under a node whose notification resources ask to be told on edit mail them
+        /// Two documents edited in bulk under a node whose notification resources ask to be told on edit mail them
         /// (SendMailForDocumentModificationBulk on the bulk input): one mail for both, in their mailbox; a document id below
         /// zero stops the whole run.
         /// </summary>
@@ -1699,7 +1699,7 @@ namespace PelvaNix.Tests
         #endregion
 
         /// <summary>
-        /// Job 29: a document in a workflow is released only by a login that holds a stage of its current workflow
+        /// A document in a workflow is released only by a login that holds a stage of its current workflow
         /// (ValidateRelease, WORKFLOW_ENGINE #54); another login's stage is refused with its text. The holder's release
         /// completes its step of the open run (STATUS 0), which the run refuses before its end stage.
         /// </summary>
@@ -1737,7 +1737,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 30: a document's file is associated with another document as derived from (a squad check, checked as the
+        /// A document's file is associated with another document as derived from (a squad check, checked as the
         /// AddSquadCheckComments right, here editing work in progress): the association is written to DOC_INFO_ASSO. A second
         /// one on the same revision is refused while multiple squad checks are not allowed, and a reference to a specter is
         /// refused for a document whose folder holds no specters and written in a folder of specters.
@@ -1819,7 +1819,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 30: a document linked to another by LinkDocument (DOC_REF_DOC; a self-link and a second link refused) is brought up to the
+        /// A document linked to another by LinkDocument (DOC_REF_DOC; a self-link and a second link refused) is brought up to the
         /// referred document's current file, revision and version by UpdateAssoDocumentWithLatest, and the link back is added;
         /// replacing its file as a duplicate (ReplaceAssoDocument) does the same; DeLinkDocument takes both links away. An unknown referred document is refused by each.
         /// </summary>

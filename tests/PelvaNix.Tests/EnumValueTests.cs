@@ -7,10 +7,10 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Values that one caller sets and another reads (issue 12, item 2), each through the job that rests on it.</summary>
+    /// <summary>Values that one caller sets and another reads, each through the job that rests on it.</summary>
     public class EnumValueTests
     {
-        /// <summary>Job 7: a link's distribution option is stored as the number the host passes (13: the reference documents).</summary>
+        /// <summary>A link's distribution option is stored as the number the host passes (13: the reference documents).</summary>
         [Fact]
         public void LinkKeepsTheDistributionOptionItWasGiven()
         {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 68: genealogy levels created under a parent level and read back.</summary>
+    /// <summary>Genealogy levels created under a parent level and read back.</summary>
     public class GenealogyTests
     {
         private static CGenealogy Open(int iLoginId, out CBaton oBaton)
@@ -104,7 +104,7 @@ namespace PelvaNix.Tests
             Assert.Empty(TestSession.Query("SELECT GENO_KEY FROM GENEALOGY WHERE GENO_KEY = {0}", oLevel.GENO_KEY.ToString()).Rows);
         }
         /// <summary>
-        /// Issue 77 item 3: a folder's GENEALOGY_STRING is its parent's string followed by its code, from CreateGenealogy and
+        /// A folder's GENEALOGY_STRING is its parent's string followed by its code, from CreateGenealogy and
         /// after a move (the levels under it follow), so a rights refusal names it and a Folder search (a prefix) finds its documents.
         /// </summary>
         [Fact]
@@ -152,7 +152,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Issue 85 item 3: a level moved under its own grand-child is not refused (UpdateGenealogy has no check for it); the
+        /// A level moved under its own grand-child is not refused (UpdateGenealogy has no check for it); the
         /// recalculation of the strings (MASTERDATA #4) ends when it comes back to the level, and the level is read and moved back.
         /// </summary>
         [Fact]

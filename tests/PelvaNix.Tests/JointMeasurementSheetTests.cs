@@ -13,7 +13,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 59, joint measurement sheets: CJointMeasurementSheet behind the licence check, on a session from TestSession.Open.</summary>
+    /// <summary>Joint measurement sheets: CJointMeasurementSheet behind the licence check, on a session from TestSession.Open.</summary>
     public class JointMeasurementSheetTests
     {
         private static string Said(CBaton oBaton)
@@ -22,7 +22,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 59: on a project with a budget (CostTests.Budgeted), a specialisation with its BOQ (ManageOrderSpecialisation), two
+        /// On a project with a budget (CostTests.Budgeted), a specialisation with its BOQ (ManageOrderSpecialisation), two
         /// components of it (ManageBOQ) and a commitment on them (CreateCommitment), two sheets measuring the committed lines are recorded (ManageJMS) and listed (GetJMSList); a sheet
         /// measuring more than is committed is refused. One is submitted (SubmitJMS) and read back (GetJMSDetails, GetJMSSummary),
         /// the other edited and removed; each with the right on the project's node, refused without it.

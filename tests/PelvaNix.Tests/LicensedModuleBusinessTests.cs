@@ -63,9 +63,9 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 48: Risk (the registers are made as the project creation makes them, SKIP_EDIT_SECURITY = 1, but the first)
+        #region Risk (the registers are made as the project creation makes them, SKIP_EDIT_SECURITY = 1, but the first)
 
-        /// <summary>Job 48: without SKIP_EDIT_SECURITY (as from the UI) a register asks the Create right on risk objects.</summary>
+        /// <summary>Without SKIP_EDIT_SECURITY (as from the UI) a register asks the Create right on risk objects.</summary>
         [Fact]
         public void Job48_CreatedRiskRegisterIsInTheRegisterList()
         {
@@ -106,7 +106,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 48: UpdateRiskRegister and RemoveRiskRegister ask Risk.Security.Modify, the Edit right on risk objects: an update is
+        /// UpdateRiskRegister and RemoveRiskRegister ask Risk.Security.Modify, the Edit right on risk objects: an update is
         /// refused without it; with it a register's remarks are updated, read back by GetRiskRegisterList, and another register is removed.
         /// </summary>
         [Fact]
@@ -145,7 +145,7 @@ namespace PelvaNix.Tests
             Assert.Contains("The risk register does not exist.", Messages(oBaton));
         }
 
-        /// <summary>Job 48: risks on a register are created and read back by GetRiskDetails; a repeated risk number is refused.</summary>
+        /// <summary>Risks on a register are created and read back by GetRiskDetails; a repeated risk number is refused.</summary>
         [Fact]
         public void Job48_RisksOnARegisterAreCreatedAndReadBack()
         {
@@ -278,7 +278,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The risk action request is missing." }, oBaton.Messages.Select(m => m.Message));
         }
 
-        /// <summary>Job 48: risk causes added through the master engine (master 109) are analysed on a risk and read back by GetRiskDetails;
+        /// <summary>Risk causes added through the master engine (master 109) are analysed on a risk and read back by GetRiskDetails;
         /// an unknown cause is refused, and the engine refuses to remove a cause the analysis uses.</summary>
         [Fact]
         public void Job48_RiskCausesOfTheMasterEngineAreAnalysedAndReadBack()
@@ -325,7 +325,7 @@ namespace PelvaNix.Tests
             Assert.Equal("1", TestSession.Scalar("SELECT count(*) || '' FROM RISK_CAUSE_MASTER WHERE RISK_CAUSE_ID = {0}", iWeather.ToString()));
         }
 
-        /// <summary>Job 48: risks and risk actions are closed; a register is completed by closing its open risks (refused while a risk has an open action) and reopened; each refuses a repeat.</summary>
+        /// <summary>Risks and risk actions are closed; a register is completed by closing its open risks (refused while a risk has an open action) and reopened; each refuses a repeat.</summary>
         [Fact]
         public void Job48_RegisterIsCompletedWithItsRisksClosedAndIsReopened()
         {
@@ -408,7 +408,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 45: Defects (snag groups and snags are refused before the order's rights are checked)
+        #region Defects (snag groups and snags are refused before the order's rights are checked)
 
         [Fact]
         public void Job45_SnagGroupOfAnUnknownOrderIsRefusedWithTheOrderMessageAlone()
@@ -431,7 +431,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The order does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
-        /// <summary>Job 45: a snag group and a snag on a project are read back by the group list/details and the snag details; a second group of the same name is refused.</summary>
+        /// <summary>A snag group and a snag on a project are read back by the group list/details and the snag details; a second group of the same name is refused.</summary>
         [Fact]
         public void Job45_SnagGroupAndSnagOnAProjectAreReadBack()
         {
@@ -552,7 +552,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 45: an image uploaded with a new snag is read back once, as the defect's own image (1, as UpdateSnag adds them), not
+        /// An image uploaded with a new snag is read back once, as the defect's own image (1, as UpdateSnag adds them), not
         /// as a step's (2); the snag's file, attached to another snag by UpdateSnag, is linked there and stays (it is not deleted).
         /// </summary>
         [Fact]
@@ -581,7 +581,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 45 UpdateSnagGroup asks SnagList.Security.xModify, the Edit right on snag objects: refused without it; with it the
+        /// UpdateSnagGroup asks SnagList.Security.xModify, the Edit right on snag objects: refused without it; with it the
         /// group is renamed, read back by GetSnagGroupDetails.
         /// </summary>
         [Fact]
@@ -635,7 +635,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Level 2 fit-out", Rows(oDefects.GetSnagGroupDetails(oGroupId), "GROUP_HEADER")[0]["GROUP_NAME"]);
         }
 
-        /// <summary>Job 45: an update that sends no group name, only a resolve user to add, keeps the name and adds the user.</summary>
+        /// <summary>An update that sends no group name, only a resolve user to add, keeps the name and adds the user.</summary>
         [Fact]
         public void Job45_SnagGroupUpdateWithoutItsNameKeepsTheNameAndAddsTheUser()
         {
@@ -657,7 +657,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 45: a snag made by CreateSnag goes through the status changes ProcessSnag offers, each by the user the step
+        /// A snag made by CreateSnag goes through the status changes ProcessSnag offers, each by the user the step
         /// asks for (approver, resolve user, closure user), read back through GetSnagDetails (header and history); a step by
         /// a user who may not take it is refused and the status stays.
         /// </summary>
@@ -709,7 +709,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 49: Cost
+        #region Cost
 
         [Fact]
         public void Job49_BudgetLineItemOfAClosedOrderIsRefused()

@@ -11,7 +11,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 7: links that share documents, made and read back through CUtility as the host calls it.</summary>
+    /// <summary>Links that share documents, made and read back through CUtility as the host calls it.</summary>
     public class LinkTests
     {
         internal static CUtility SignedIn(int iLoginId, out CBaton oBaton)

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 4: the operation log of reports, through the gateway as the host calls it.</summary>
+    /// <summary>The operation log of reports, through the gateway as the host calls it.</summary>
     public class LogTests
     {
         private static DataRow LoggedRow(int iReportId)

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Jobs 63 and 64: mail settings through the gateway, and the in-app mailbox.</summary>
+    /// <summary>Mail settings through the gateway, and the in-app mailbox.</summary>
     public class MailTests
     {
         private static void AddMailOperation(int iMailOperationId)

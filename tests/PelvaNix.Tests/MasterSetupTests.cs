@@ -12,7 +12,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Jobs 15, 13 and 10: distribution lists, workflow teams and custom characteristics, through the CMaster gateway.</summary>
+    /// <summary>Distribution lists, workflow teams and custom characteristics, through the CMaster gateway.</summary>
     public class MasterSetupTests
     {
 
@@ -21,7 +21,7 @@ namespace PelvaNix.Tests
             return Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN"));
         }
 
-        #region Job 15: distribution lists
+        #region Distribution lists
 
         /// <summary>ADMIN is given rights on an object type at the master level, where the checks ask them of every login (no ADMIN bypass there).</summary>
         internal static void Grant(string sToken, CEnumerator.Objects eType, params CEnumerator.Masters.Security[] aeRights)
@@ -157,7 +157,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 10: custom characteristics
+        #region Custom characteristics
 
         private static ProcessResponse CreateCharacteristic(string sToken, CustomCharMaster oCharacteristic)
         {
@@ -589,7 +589,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 15: mail mappings
+        #region Mail mappings
 
         private static DataSet MailMapping(int iTeam, int iResponse, string sSubject, params int[] aiFields)
         {
@@ -611,7 +611,7 @@ namespace PelvaNix.Tests
             return oInput;
         }
 
-        /// <summary>Job 15: a team's stage-move mail is mapped once per keys (a second save changes it and its fields), another response gets its own mapping, and removal takes a mapping with its fields.</summary>
+        /// <summary>A team's stage-move mail is mapped once per keys (a second save changes it and its fields), another response gets its own mapping, and removal takes a mapping with its fields.</summary>
         [Fact]
         public void MailMappingsAreSavedOncePerStageMoveAndRemoved()
         {
@@ -637,7 +637,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 15: mail templates
+        #region Mail templates
 
         private static ProcessResponse ManageMailTemplate(string sToken, MailTemplateHeader oHeader, CEnumerator.Operations eDetailOperation, params int[] aiProperties)
         {
@@ -706,7 +706,7 @@ namespace PelvaNix.Tests
             string sFirst = Unique("DLM"), sSecond = Unique("DLM");
             DL_Masters oFirst = new DL_Masters { PROCESS_ID = 1, DistributionListHeader = new DistributionListHeader { DIST_LIST_CODE = sFirst, DIST_LIST_DESC = sFirst },
                 DistributionListUsers = new List<DistributionListUser> { new DistributionListUser { OPERATION_ID = 0, USER_ID = AdminUserId(), USER_TYPE = 0 } } };
-            // A transmittal type (TRANS_TYPE_ID) is a type of the type master (job 12): the list is set on it (MASTERS #1017).
+            // A transmittal type (TRANS_TYPE_ID) is a type of the type master: the list is set on it (MASTERS #1017).
             string sType = Scalar("INSERT INTO TYPE_MSTR (TYPE_ID, TYPE_CODE, TYPE_DESC, CATEGORY) VALUES (79040, {0}, {0}, 0) ON CONFLICT (TYPE_ID) DO UPDATE SET DIST_LIST_ID = NULL RETURNING TYPE_ID", sFirst).ToString();
             DL_Masters oSecond = new DL_Masters { PROCESS_ID = 1, DistributionListHeader = new DistributionListHeader { DIST_LIST_CODE = sSecond, DIST_LIST_DESC = sSecond },
                 DistributionListTransOrSubmittalTypes = new List<DistributionListTransOrSubmittalType> { new DistributionListTransOrSubmittalType { OPERATION_ID = 0, TRANS_TYPE_ID = 79040 } } };
@@ -839,7 +839,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 13: workflow teams
+        #region Workflow teams
 
         /// <summary>A design of a start stage (type 1) and an end stage (type 4), linked there and back.</summary>
         private static WorkFlowDesignMaster NewDesign(string sName)

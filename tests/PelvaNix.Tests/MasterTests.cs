@@ -13,11 +13,11 @@ using TypeMasters = Wrench_DataContract.Master.TypeMasters;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Jobs 14, 9, 8 and 12: the masters, through the CMaster gateway as the host calls it.</summary>
+    /// <summary>The masters, through the CMaster gateway as the host calls it.</summary>
     public class MasterTests
     {
 
-        #region Job 14: calendars
+        #region Calendars
 
         [Fact]
         public void CalendarCreatedFromTheStandardCalendarIsReadBackAndGivesDueDates()
@@ -92,7 +92,7 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain(oSecond.calendarMasterHeader.CALENDAR_NAME, oNames);
         }
 
-        /// <summary>Job 14: a holiday moved to another day leaves its old day a working day again (UpdateCalendarMaster).</summary>
+        /// <summary>A holiday moved to another day leaves its old day a working day again (UpdateCalendarMaster).</summary>
         [Fact]
         public void HolidayMovedToAnotherDayGivesItsOldDayBack()
         {
@@ -134,7 +134,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 9: cost codes
+        #region Cost codes
 
         private static ProcessResponse CreateCostCode(string sToken, CostCodeMaster oCostCode)
         {
@@ -196,7 +196,7 @@ namespace PelvaNix.Tests
             Assert.Equal(9, Convert.ToInt32(Scalar("SELECT max(COST_CODE_LEVEL) FROM COST_CODE_MASTER WHERE COST_CODE LIKE {0}", sCode + ".%")));
         }
 
-        /// <summary>Job 9: a cost code is updated, linked with project types for itself and its children (read back by GetCostCodeOrderTypeLinkList), and removed child first.</summary>
+        /// <summary>A cost code is updated, linked with project types for itself and its children (read back by GetCostCodeOrderTypeLinkList), and removed child first.</summary>
         [Fact]
         public void CostCodeIsUpdatedLinkedWithProjectTypesAndRemoved()
         {
@@ -230,7 +230,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 8: the generic master engine (the sheet-size master, 20)
+        #region The generic master engine (the sheet-size master, 20)
 
         private static MasterDataResponse AddSheetSize(string sToken, string sSize)
         {
@@ -273,7 +273,7 @@ namespace PelvaNix.Tests
             Assert.NotEmpty(oNoLogin.ProcessDetails[0].Errors);
         }
 
-        /// <summary>Job 8: the engine's list takes a filter and a sort together (GetMasterList); its details are refused without the record's id (GetMasterDetails).</summary>
+        /// <summary>The engine's list takes a filter and a sort together (GetMasterList); its details are refused without the record's id (GetMasterDetails).</summary>
         [Fact]
         public void MasterListIsFilteredAndSortedAndDetailsWithoutARecordAreRefused()
         {
@@ -301,7 +301,7 @@ namespace PelvaNix.Tests
             return new GateWay.CMaster().ManageMaster(oRequest);
         }
 
-        /// <summary>Job 8: the engine updates and removes a record (MasterDataRequest: 2 update, 3 delete), read back by GetMasterData and GetMasterDetails.</summary>
+        /// <summary>The engine updates and removes a record (MasterDataRequest: 2 update, 3 delete), read back by GetMasterData and GetMasterDetails.</summary>
         [Fact]
         public void MasterRecordIsUpdatedAndRemovedThroughTheEngine()
         {
@@ -334,7 +334,7 @@ namespace PelvaNix.Tests
             Assert.Equal(sSecond, Field(oDetails.DataList["DOC_SIZE_MSTR"].Single(), "SHEET_SIZE").ToString());
         }
 
-        /// <summary>Job 8: an activity master's update removes a sub-activity with none added (CMaster.UpdateActivityMaster), and the details read with no section list give all sections (CMaster.GetActivityMasterDetails).</summary>
+        /// <summary>An activity master's update removes a sub-activity with none added (CMaster.22), and the details read with no section list give all sections (CMaster.25).</summary>
         [Fact]
         public void ActivityUpdateRemovesASubActivityWithNoneAdded()
         {
@@ -358,7 +358,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Setting out", Field(oDetails.DataList["ACTIVITY_DETAILS"].Single(), "SUB_ACTIVITY_DESCRIPTION").ToString());
         }
 
-        /// <summary>Job 8: a unit of measure (master 56) is removed unless a task names its code (CommonMaster #280).</summary>
+        /// <summary>A unit of measure (master 56) is removed unless a task names its code (CommonMaster #280).</summary>
         [Fact]
         public void UnitOfMeasureNamedByATaskIsNotRemoved()
         {
@@ -381,7 +381,7 @@ namespace PelvaNix.Tests
             Assert.Contains("UOM does not exist.", Remove(aiUnits[1]));
         }
 
-        /// <summary>Job 8, the typed lookups kept as trees (defect categories here): a child takes its parent's type and path, a bulk import links children to the serial number of their parent.</summary>
+        /// <summary>The typed lookups kept as trees (defect categories here): a child takes its parent's type and path, a bulk import links children to the serial number of their parent.</summary>
         [Fact]
         public void DefectCategoryTreeIsCreatedImportedAndListedWithItsPath()
         {
@@ -412,7 +412,7 @@ namespace PelvaNix.Tests
             Assert.Contains("has categories under it", string.Join(" ", oParent.ProcessDetails[0].Errors));
         }
 
-        /// <summary>Job 8: a bulk import links a child listed before its parent (a lower serial number) to that parent, and rows without serial number stay top categories (Mend CMaster.ManageVendorManagementTemplate.cs).</summary>
+        /// <summary>A bulk import links a child listed before its parent (a lower serial number) to that parent, and rows without serial number stay top categories.</summary>
         [Fact]
         public void DefectCategoryImportLinksAChildListedBeforeItsParent()
         {
@@ -436,7 +436,7 @@ namespace PelvaNix.Tests
             Assert.All(oList.DataList["DEFECT_CATEGORY_LIST"].Where(r => Field(r, "CATEGORY_CODE").ToString().StartsWith(sCode) && !Field(r, "CATEGORY_CODE").ToString().Contains(".")), r => Assert.Equal("", Convert.ToString(Field(r, "PARENT_CATEGORY_ID"))));
         }
 
-        /// <summary>Job 8: a user who may only read the risk categories cannot add one; given the add right, the user can (Mend CMaster.CreateRiskCategory.cs).</summary>
+        /// <summary>A user who may only read the risk categories cannot add one; given the add right, the user can.</summary>
         [Fact]
         public void RiskCategoryIsAddedOnlyWithTheAddRight()
         {
@@ -452,7 +452,7 @@ namespace PelvaNix.Tests
             AssertSucceeded(Create(Unique("RK").Replace(" ", "")));
         }
 
-        /// <summary>Job 8: a risk consequence is changed by a user given the edit right on the masters and refused to one without it (Mend CMaster.CreateRiskConsequence.cs).</summary>
+        /// <summary>A risk consequence is changed by a user given the edit right on the masters and refused to one without it.</summary>
         [Fact]
         public void RiskConsequenceIsChangedOnlyWithTheEditRight()
         {
@@ -469,7 +469,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Late delivery", Scalar("SELECT RISK_CONSEQUENCE_DESC FROM RISK_CONSEQUENCE_MASTER WHERE RISK_CONSEQUENCE_ID = {0}::int", iId.ToString()));
         }
 
-        /// <summary>Job 8: removing a risk consequence that does not exist is refused; one that exists is removed.</summary>
+        /// <summary>Removing a risk consequence that does not exist is refused; one that exists is removed.</summary>
         [Fact]
         public void RiskConsequenceIsRemovedAndAnUnknownOneIsRefused()
         {
@@ -483,7 +483,7 @@ namespace PelvaNix.Tests
             Assert.Empty(Query("SELECT 1 FROM RISK_CONSEQUENCE_MASTER WHERE RISK_CONSEQUENCE_ID = 72320").Rows);
         }
 
-        /// <summary>Job 8: an external origin (ORIGIN_TYPE 1) takes an active user of its own as its default user, and that user's e-mail (GetOriginDetails); a user of no origin is refused.</summary>
+        /// <summary>An external origin (ORIGIN_TYPE 1) takes an active user of its own as its default user, and that user's e-mail (GetOriginDetails); a user of no origin is refused.</summary>
         [Fact]
         public void ExternalOriginTakesAnActiveUserOfItsOwnAsDefaultUser()
         {
@@ -501,7 +501,7 @@ namespace PelvaNix.Tests
             Assert.Equal("71061 vendor@example.org", Field(oOrigin, "DEFAULT_USER_ID") + " " + Field(oOrigin, "EMAIL"));
         }
 
-        /// <summary>Job 8: an internal origin (type 0, refused while OriginType did not define it) keeps its specialisation (one the master lacks refused, Master #254) and the exchange details of an enrolled system, and an update changes them (eFinance #3) and its code (Master #92).</summary>
+        /// <summary>An internal origin (type 0, refused while OriginType did not define it) keeps its specialisation (one the master lacks refused, Master #254) and the exchange details of an enrolled system, and an update changes them (eFinance #3) and its code (Master #92).</summary>
         [Fact]
         public void InternalOriginKeepsItsSpecialisationAndXchangeDetails()
         {
@@ -530,7 +530,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 12: object types
+        #region Object types
 
         private static ProcessResponse CreateType(string sToken, string sCode, int iCategory)
         {
@@ -591,7 +591,7 @@ namespace PelvaNix.Tests
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TYPE_MSTR WHERE TYPE_CODE = {0}", sCode)));
         }
 
-        /// <summary>Job 12: a type is not changed to name a distribution list that does not exist (ValidateUpdateTypeMaster).</summary>
+        /// <summary>A type is not changed to name a distribution list that does not exist (ValidateUpdateTypeMaster).</summary>
         [Fact]
         public void TypeUpdateIsRefusedForADistributionListThatDoesNotExist()
         {
@@ -637,7 +637,7 @@ namespace PelvaNix.Tests
             Assert.Equal(sFirst, Field(oDetails.DataList["TEMPLATE_HEADER"].Single(), "TEMPLATE_NAME").ToString());
             Assert.Equal(new[] { "A1", "A2" }, oDetails.DataList["TEMPLATE_DETAILS"].Select(r => Field(r, "LOCATION").ToString()));
 
-            // Job 12, template-object links: the template is linked with the root genealogy node, read back by its links, and an unknown template is refused.
+            // Template-object links: the template is linked with the root genealogy node, read back by its links, and an unknown template is refused.
             CBaton oBaton = new CBaton();
             bool bIdle = false;
             new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);

@@ -13,7 +13,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 41: meetings, through the CMeeting gateway as the host calls it.</summary>
+    /// <summary>Meetings, through the CMeeting gateway as the host calls it.</summary>
     public class MeetingTests
     {
 

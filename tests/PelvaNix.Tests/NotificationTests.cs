@@ -14,7 +14,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 65: in-app messages to users, through the CMaster gateway as the host calls it.</summary>
+    /// <summary>In-app messages to users, through the CMaster gateway as the host calls it.</summary>
     public class NotificationTests
     {
 

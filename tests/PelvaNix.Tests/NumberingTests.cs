@@ -14,7 +14,7 @@ using BlockDataType = Wrench_Shared.CEnumerator.NumberGenerator.DataType;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 11: number blocks, through the CMaster gateway as the host calls it.</summary>
+    /// <summary>Number blocks, through the CMaster gateway as the host calls it.</summary>
     public class NumberingTests
     {
 

@@ -11,7 +11,7 @@ using static PelvaNix.Tests.TestSession;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 67: parts through the gateway CPart (ManagePart, GetPartDetails).</summary>
+    /// <summary>Parts through the gateway CPart (ManagePart, GetPartDetails).</summary>
     public class PartTests
     {
         private static int miPlant;

@@ -11,7 +11,7 @@ using static PelvaNix.Tests.TestSession;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 66: personal folders created through the gateway and read back.</summary>
+    /// <summary>Personal folders created through the gateway and read back.</summary>
     public class PersonalFolderTests
     {
         /// <summary>A folder of the administrator's own that new folders go under.</summary>
@@ -145,7 +145,7 @@ namespace PelvaNix.Tests
             Assert.Contains("The rules of the personal folder are missing.", oNone.ProcessDetails.SelectMany(d => d.Errors));
         }
 
-        /// <summary>The rules of a folder not yet created (no FOLDER_ID) pass their check, default-property rules too (Mend CPersonalFolder.ValidateMangePersonalFolderRule).</summary>
+        /// <summary>The rules of a folder not yet created (no FOLDER_ID) pass their check, default-property rules too.</summary>
         [Fact]
         public void RulesOfANewFolderAreValidated()
         {
@@ -296,7 +296,7 @@ namespace PelvaNix.Tests
             Assert.Contains(oAgain.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("missing"));
         }
 
-        /// <summary>A folder counts its items on a custom rule as on a system one: either rule goes with the count (Mend CPersonalFolder.ValidateCreatePersonalFolder).</summary>
+        /// <summary>A folder counts its items on a custom rule as on a system one: either rule goes with the count.</summary>
         [Fact]
         public void FolderWithACountOnACustomRuleIsCreated()
         {
@@ -315,7 +315,7 @@ namespace PelvaNix.Tests
             Assert.Equal(("170812", "1"), (oHeader["CUST_CRITERIA_ID"].ToString(), oHeader["COUNT_REQURIED"].ToString()));
         }
 
-        /// <summary>Custom characteristic values that do not exist are not linked to a folder, also when none of them exists (Mend CPersonalFolder.ValidateLinkPersonalFolderCustomCharacteristic).</summary>
+        /// <summary>Custom characteristic values that do not exist are not linked to a folder, also when none of them exists.</summary>
         [Fact]
         public void OnlyMissingCustomValuesAreNotLinkedToAFolder()
         {

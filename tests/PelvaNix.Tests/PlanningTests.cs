@@ -13,7 +13,7 @@ using WBSOperations = Wrench_Shared.CEnumerator.WorkBreakdownStructure.Operation
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Jobs 22 to 26, planning: a project's role costs and resource loading; a work breakdown structure made for a project and read back, its tasks, and their schedule.
+    /// Planning: a project's role costs and resource loading; a work breakdown structure made for a project and read back, its tasks, and their schedule.
     /// The project row and its manager's team row are put in place directly, as CreateProject writes them (CreateProject stops at its security check, see ProjectTests).
     /// </summary>
     public class PlanningTests
@@ -122,7 +122,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// A project made from the start by CreateProject, with the user as its manager (job 17). The set-up it needs is
+        /// A project made from the start by CreateProject, with the user as its manager. The set-up it needs is
         /// the test's own: a project genealogy node with a revision series (DP_LEVEL_PROJECT), a customer, and the AddProject
         /// and ViewProject rights (and those the test names) on the node, which the administrator gives the user through ManageSecurity. CreateProject makes the
         /// project's WBS too; its id is returned.
@@ -203,9 +203,9 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 23: a WBS is locked (a second lock is refused), revised (before it has tasks: a task's revision is job 24), baselined twice, completed and reopened, each read
+        /// A WBS is locked (a second lock is refused), revised (before it has tasks: a task's revision is ReviseTask's), baselined twice, completed and reopened, each read
         /// back through GetWBSDetails and GetBaselineList; a WBS with no tasks is refused a baseline and is removed. The
-        /// projects and their WBS are made by CreateProject; the task row is put in place directly (tasks are job 24).
+        /// projects and their WBS are made by CreateProject; the task row is put in place directly.
         /// </summary>
         [Fact]
         public void WBSIsLockedRevisedBaselinedCompletedReopenedAndRemoved()
@@ -306,12 +306,12 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 22: a project's role costs and its resource loading. Two roles get a cost (ManageRoleCost), read back through
+        /// A project's role costs and its resource loading. Two roles get a cost (ManageRoleCost), read back through
         /// GetProjectDetails; a role that does not exist is refused. Two roles are booked on the project (ManageResourceLoading,
         /// the project booking by roles), read back through GetResourceBookingComparison; a booking of a role that does not
         /// exist is refused. The first booking's hours are spread over dates (ManageResDistributionDetails) and read back through
         /// GetResourceLoadingDetails. Two line items are added, changed and accepted (ManageLineItems), read back through GetProjectDetails,
-        /// and linked to documents. The project is made by CreateProject (job 17), the roles are the test's own.
+        /// and linked to documents. The project is made by CreateProject, the roles are the test's own.
         /// </summary>
         [Fact]
         public void RoleCostsAndResourceLoadingOfAProjectAreReadBack()
@@ -454,7 +454,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: two tasks are created by ManageTask in a WBS that CreateProject made (job 17) and take serial numbers 1 and 2 (GetWBSDetails pages them);
+        /// Two tasks are created by ManageTask in a WBS that CreateProject made and take serial numbers 1 and 2 (GetWBSDetails pages them);
         /// the first takes two correspondences by ManageTask's update, read back by GetTaskDetails, then loses one and has its
         /// captions changed; a detach of a reply in a thread takes it out of the thread; a detach of an unknown correspondence and an unknown related minute item are refused;
         /// a task with no name is refused; a new task past its forecast start is listed as behind schedule, and a finished one is refused a workflow team;
@@ -700,7 +700,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: two created tasks are completed by CompleteTask and GetTaskList reads them back at 100 percent; a task id of 0 is refused.
+        /// Two created tasks are completed by CompleteTask and GetTaskList reads them back at 100 percent; a task id of 0 is refused.
         /// Cure, linked finish to finish after Pour, is completed first: its link keeps the warning that Pour had not finished (BIZLOGIC_WBS #7).
         /// </summary>
         [Fact]
@@ -755,7 +755,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// A WBS made by CreateProject (job 17) on genealogy node iGenoKey for a user who is given the WBS edit right and the task
+        /// A WBS made by CreateProject on genealogy node iGenoKey for a user who is given the WBS edit right and the task
         /// create and edit rights on a task genealogy node under it (iGenoKey + 10); the administrators sign in with iAdminLoginId and the two ids after it.
         /// </summary>
         internal static int WBSForTasks(CBaton oUser, string sUser, int iAdminLoginId, int iGenoKey, string sPrefix, params CEnumerator.Project.Security[] aeMoreRights)
@@ -821,11 +821,11 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 26: two tasks, the second linked after the first, are scheduled. ManageAutoSchedule moves the second to start on
+        /// Two tasks, the second linked after the first, are scheduled. ManageAutoSchedule moves the second to start on
         /// 9 March: 5 days on it finishes on 14 March, and its predecessor comes back with it unchanged. ManageAutoScheduleMode
         /// turns auto-scheduling off for the first task and ManageConstraints sets its start constraint, then the finish
         /// constraints of the whole WBS, read back by GetTaskList; GetSmartScheduledTaskList gives the link. A constraint with
-        /// neither date chosen, a task id of 0 and a schedule of no task are refused. Job 24: ManageTask's update removes the link of the second, once scheduled.
+        /// neither date chosen, a task id of 0 and a schedule of no task are refused. ManageTask's update removes the link of the second, once scheduled.
         /// </summary>
         [Fact]
         public void LinkedTasksAreScheduledAndConstrained()
@@ -876,7 +876,7 @@ namespace PelvaNix.Tests
             DataResponse oSmart = oWBS.GetSmartScheduledTaskList(oRequest);
             Assert.Equal(new[] { "Dig ", "Pour " + iDig }, oSmart.DataList["TASK_LIST"].Select(r => r.First(f => f.FieldName == "TASK_NAME").Value + " " + r.First(f => f.FieldName == "PREDECESSOR_TASKS").Value));
 
-            // Job 24: a scheduled task (STATUS 1, as WBSScheduleAndBaseline leaves it) loses its predecessor through ManageTask's update.
+            // A scheduled task (STATUS 1, as WBSScheduleAndBaseline leaves it) loses its predecessor through ManageTask's update.
             TestSession.Query("UPDATE WBS_DETAILS SET STATUS = 1 WHERE TASK_ID = {0}::int RETURNING TASK_ID", iPour.ToString());
             DataSet oUnlink = TaskInput(oWBS, TaskOperations.Update, iPour);
             oUnlink.Tables["INPUT_TASK_LINKED_WBS_REMOVE"].Rows.Add(1, iDig, 0);
@@ -925,7 +925,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// The date rules of job 26. CalculateScheduleDate counts a duration in days from a start or back from a finish, and takes
+        /// The date rules of scheduling. CalculateScheduleDate counts a duration in days from a start or back from a finish, and takes
         /// the days between two given dates as the duration. CUtility.BetaDistribution refuses an alpha under 1 and a distribution that
         /// starts and ends on one day. PlanDistribution spreads a task's budgeted quantity of 100 over its plan, March to May (alpha = beta = 2,
         /// month ends, cumulative): the share at day x of 91 is 3t² - 2t³ with t = x / 91, so 25.44 by 31 March, 73.09 by 30 April
@@ -1020,7 +1020,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 26: the plan spread of a task whose progress its user enters (PlanDistribution, then PlanDistribution kept with that spread) becomes
+        /// The plan spread of a task whose progress its user enters (PlanDistribution, then PlanDistribution kept with that spread) becomes
         /// its task rules Month 1-3 at 25.44, 73.09 and 100 percent through the task update and its progress roll-up (CalculatePercentageProgress: no rule
         /// achieved yet, so 0 percent and a balance of all 100);
         /// ForecastDistribution then spreads the forecast quantity of 100 over the forecast period, April to June (24.46 by 30 April, 74.07 by 31 May);
@@ -1071,7 +1071,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 26: UpdateCriticalPath on two tasks, the second linked finish to start after the first with a day's lag. The forward
+        /// UpdateCriticalPath on two tasks, the second linked finish to start after the first with a day's lag. The forward
         /// pass gives Pour its early start the day after Dig's early finish; the backward pass counts back from the latest forecast
         /// finish (12 March), so each task has late dates two days after its early ones and a total float of 2, read back by
         /// GetSmartScheduledTaskList. A WBS locked for editing is refused.
@@ -1112,7 +1112,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 26: RescheduleUnCompletedTasks reads the lock of the WBS (BIZLOGIC #30009) and refuses a WBS locked for editing;
+        /// RescheduleUnCompletedTasks reads the lock of the WBS (BIZLOGIC #30009) and refuses a WBS locked for editing;
         /// on an unlocked one the user's WBS edit right (AccessWBS) lets it lock the WBS, work out each task's remaining duration
         /// (BIZLOGIC #9) and reschedule the two uncompleted tasks from the given date, leaving the WBS unlocked.
         /// </summary>
@@ -1167,7 +1167,7 @@ namespace PelvaNix.Tests
 
 
         /// <summary>
-        /// Job 24: ManageTaskBulk creates two tasks in one call (a third, nameless, is refused with its message in its row); ChangeTaskPosition
+        /// ManageTaskBulk creates two tasks in one call (a third, nameless, is refused with its message in its row); ChangeTaskPosition
         /// moves the second above the first, and a second move up of the first task is refused; CutCopyTask moves it back after the other's block;
         /// BulkImport adds a third task at the end. GetTaskList reads each order back.
         /// </summary>
@@ -1263,7 +1263,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: GetAdvancedTaskList, by the current week of the project's calendar (PURPOSE 1, PLAN_CONDITION 2), gives the two tasks of the WBS
+        /// GetAdvancedTaskList, by the current week of the project's calendar (PURPOSE 1, PLAN_CONDITION 2), gives the two tasks of the WBS
         /// asked for that are planned in it, with their display names (BIZ_WBS #356), and not the task of another WBS; with the pending tasks
         /// (SHOW_PENDING) a task planned later comes too. A missing request is refused.
         /// </summary>
@@ -1301,7 +1301,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: PasteTask copies a task (CUT_COPY 1) with its remarks under a summary task, twice: GetTaskList reads both copies back
+        /// PasteTask copies a task (CUT_COPY 1) with its remarks under a summary task, twice: GetTaskList reads both copies back
         /// under it. A move of the summary task under itself is refused.
         /// </summary>
         [Fact]
@@ -1335,7 +1335,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: tasks created under a summary task (ManageTask with PARENT_ID) go at the end of its block: Pour, under Build, comes
+        /// Tasks created under a summary task (ManageTask with PARENT_ID) go at the end of its block: Pour, under Build, comes
         /// after it, and GetTaskList reads order and parents back. A task under a task that is not a summary is refused.
         /// </summary>
         [Fact]
@@ -1370,7 +1370,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: a task update moves a task under a summary task (PasteTask); one whose move is refused (a task goes only under a summary
+        /// A task update moves a task under a summary task (PasteTask); one whose move is refused (a task goes only under a summary
         /// task) keeps the task as it was; PasteTask moves the last task out of a summary task, which becomes a plain task; and one whose new rule is refused
         /// (CreateTaskRule) writes no rule; none answers Success.
         /// </summary>
@@ -1427,7 +1427,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: GetPlannedProgressAsOn reads a task's progress on a date from its rules, or by time from its dates (a summary task is refused);
+        /// GetPlannedProgressAsOn reads a task's progress on a date from its rules, or by time from its dates (a summary task is refused);
         /// ManageProjectedProgressofChildTasks gives the child tasks of a summary task its projected-progress setting, read back by
         /// GetTaskList (the summary task itself and the tasks of other parents keep theirs); a task id of 0 is refused.
         /// </summary>
@@ -1475,7 +1475,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Build:0 Dig:1 Pour:1 Survey:0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Select(r => r["TASK_NAME"] + ":" + (r["IS_PROJECTED_PROGRESS"] is DBNull ? 0 : Convert.ToInt32(r["IS_PROJECTED_PROGRESS"])))));
         }
             /// <summary>
-        /// Job 25: IssueTask issues the documents linked to a task (CDocument.IssueDocument) and closes the task, read back by
+        /// IssueTask issues the documents linked to a task (CDocument.IssueDocument) and closes the task, read back by
         /// GetTaskList with who issued it; a second task with its own document gives a second; a task with no linked document is refused.
         /// </summary>
         [Fact]
@@ -1517,7 +1517,7 @@ namespace PelvaNix.Tests
             Assert.Equal("The task is closed (issued), so it cannot be completed.", oBaton.Messages[oBaton.Messages.Count - 1].ToString());
         }
         /// <summary>
-        /// Job 25: CompleteLinkedTasks (a document's workflow run complete) completes the tasks linked to the document when its
+        /// CompleteLinkedTasks (a document's workflow run complete) completes the tasks linked to the document when its
         /// project completes such tasks, read back by GetTaskList at 100 percent; a project that does not keeps them open, and a
         /// task whose linked document is still in work is refused.
         /// </summary>
@@ -1564,7 +1564,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: ManageNotification checks a task's new user notifications (the users exist, Interface #1; the task has none for
+        /// ManageNotification checks a task's new user notifications (the users exist, Interface #1; the task has none for
         /// the same user and event, BizLogic #30043) and refuses one whose event type it does not know: NotificationEventType names none;
         /// ManageNotificationExtendToChild for the task alone refuses it too.
         /// </summary>
@@ -1598,13 +1598,13 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: StartWorkFlow takes a task on its released workflow team (job 13), which ManageTask's create gives it (AssignWF: the
+        /// StartWorkFlow takes a task on its released workflow team, which ManageTask's create gives it (AssignWF: the
         /// task's FullControl, every right of the type on its node; the team not among those checked in, WF #58), through the workflow's assign validation
         /// (GetSchemaStartWorkFlow gives the assign input) and reads the task (BizLogic #30187); a task without an id is refused,
         /// and so is a user without the task's start-workflow right on its genealogy node (CAN_START_WORKFLOW); once it is granted the
         /// right passes, the workflow's assign validation takes the task (its project, GANTT #4; the objects mapped to it, ATTACHMENT #82;
-        /// its documents' check-out, TASKMANAGER #3) and the run is written under TSK with its first routing; its mail reads its link settings (WORKFLOW #107@CUtility.GetMessageMapFields).
-        /// Job 24: ManageTask then removes the started task with its run (flushed first) and the run's routing rows.
+        /// its documents' check-out, TASKMANAGER #3) and the run is written under TSK with its first routing; its mail reads its link settings (WORKFLOW #107@CUtility.18).
+        /// ManageTask then removes the started task with its run (flushed first) and the run's routing rows.
         /// </summary>
         [Fact]
         public void TaskWorkflowStartsOnceItsStartRightIsGiven()
@@ -1656,7 +1656,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: ReviseTask revises two tasks, GetTaskList reads each back at revision 1; a task id of 0 is refused.
+        /// ReviseTask revises two tasks, GetTaskList reads each back at revision 1; a task id of 0 is refused.
         /// Asked for as a process's (RevisePurpose.Process) it is not gated by the task's CreateSubtask right; asked for otherwise it is, and a user without that right is refused.
         /// </summary>
         [Fact]
@@ -1691,7 +1691,7 @@ namespace PelvaNix.Tests
         }
     
         /// <summary>
-        /// Job 24: ManageTaskEventLog logs two events on a task in one call for a user with the task's View right (its Manager_View),
+        /// ManageTaskEventLog logs two events on a task in one call for a user with the task's View right (its Manager_View),
         /// GetTaskDetails' EventDetails reads both back and, once one is removed, the other alone; a user with only the node's Create and
         /// Edit rights is refused, as is an event dated after now or before the project starts, and a call naming no task (with the input check's message).
         /// </summary>
@@ -1737,7 +1737,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: BulkUpdate edits two tasks in one call (each row a full task edit through UpdateTask) and GetTaskList reads their new
+        /// BulkUpdate edits two tasks in one call (each row a full task edit through UpdateTask) and GetTaskList reads their new
         /// names and remarks back; a row whose name is emptied is refused with its message in its row (UpdateTask answers its validation's refusal as Exception) and keeps its old name.
         /// </summary>
         [Fact]
@@ -1784,7 +1784,7 @@ namespace PelvaNix.Tests
             Assert.Equal("Excavate trench:100/40 Backfill trench:0/0", string.Join(" ", oTasks.Tables["TASKS"].Rows.Cast<DataRow>().OrderBy(r => Convert.ToInt32(r["SLNO"])).Take(2).Select(r => r["TASK_NAME"] + ":" + Convert.ToDecimal(r["PLANNED_PERCENT"]).ToString("0.##") + "/" + Convert.ToDecimal(r["PERCENT_COMPLETED"]).ToString("0.##"))));
         }
         /// <summary>
-        /// Job 24: UpdateWBSPercentage (BulkUpdate's last step) rolls the tasks up by budgeted duration (the project's default progress basis):
+        /// UpdateWBSPercentage (BulkUpdate's last step) rolls the tasks up by budgeted duration (the project's default progress basis):
         /// Build, a summary task over Pour (100 percent, 3 days, its forecast gone by) and Cure (0, 1 day), comes to 75 percent actual and forecast;
         /// the WBS, Build and Clean (50 percent) 4 days each, comes to 62.5, kept on its project as 63. Pour, planned to start before Build,
         /// marks both with a schedule violation. A WBS id of 0 is refused.
@@ -1821,7 +1821,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: TaskScheduleAndStartWorkflow reads its task and checks the WBS Calendar right on the task's WBS (the WBS object type's edit right,
+        /// TaskScheduleAndStartWorkflow reads its task and checks the WBS Calendar right on the task's WBS (the WBS object type's edit right,
         /// which SKIP_EDIT_SECURITY skips), reads the task and those below it (WBS #47/#10) and schedules each: ScheduleTask reads the task and the
         /// day of the system calendar, and stops in AutoCorrectSchedules at WBS #22, so nothing is kept. A project that has ended is refused.
         /// </summary>
@@ -1847,7 +1847,7 @@ namespace PelvaNix.Tests
     
 
         /// <summary>
-        /// Job 22, task level: actual effort booked on a task by role (ManageRoleActualDuration, WBS_TASK_GROUP_ACTUAL) and by resource
+        /// Task level: actual effort booked on a task by role (ManageRoleActualDuration, WBS_TASK_GROUP_ACTUAL) and by resource
         /// (ManageResourceActualDuration, WBS_TASK_RESOURCE_ACTUAL). Two rows of each go in; the second is changed (the update reads the
         /// task's rows back) and the first removed, as each kind's list and details read them with the task's name; a date before the project's start is refused, as is a booking code the project does not open. The user has the task View right.
         /// </summary>
@@ -1937,7 +1937,7 @@ namespace PelvaNix.Tests
     
 
         /// <summary>
-        /// Job 22: a task takes a role booking (CWorkBreakdownStructure.ManageResourceLoading, WBS_TASK_GROUP_BOOKING) only when its
+        /// A task takes a role booking (CWorkBreakdownStructure.ManageResourceLoading, WBS_TASK_GROUP_BOOKING) only when its
         /// project books time at task level (TIME_BOOKING_LEVEL 1 by UpdateProject, which a task's BOOK_RESOURCE needs); at project level (0) it is refused.
         /// Then the task-level bulk booking, beta spread and spread-details entries, the move to both levels (2) refused while the task holds
         /// bookings (171), and a resource booking on a project that books resources.
@@ -2111,7 +2111,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: ManageTask's update relates files to a task (TASK_RELATED_FILES, with the task AttachRelatedItem right, a document's
+        /// ManageTask's update relates files to a task (TASK_RELATED_FILES, with the task AttachRelatedItem right, a document's
         /// AddRelatedFiles), read back by GetTaskDetails' RelatedFiles; a file related twice is refused.
         /// </summary>
         [Fact]
@@ -2140,7 +2140,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: ManageTask's update relates a document to a task (INPUT_TASK_RELATED_ITEMS_CREATE, WBS_OBJECTS) and BulkAttachRelatedItems a
+        /// ManageTask's update relates a document to a task (INPUT_TASK_RELATED_ITEMS_CREATE, WBS_OBJECTS) and BulkAttachRelatedItems a
         /// second, read back by GetTaskDetails' RelatedItems; the bulk row of a document that does not exist is refused with its message;
         /// one document is taken off again (INPUT_TASK_RELATED_ITEMS_REMOVE).
         /// </summary>
@@ -2197,7 +2197,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 24: a task whose origin is of type OTHERS names an other unit of OTHUNIT_HDR_MSTR; one that is not there is refused.
+        /// A task whose origin is of type OTHERS names an other unit of OTHUNIT_HDR_MSTR; one that is not there is refused.
         /// </summary>
         [Fact]
         public void TaskOfAnOtherUnitOriginNamesAKnownUnit()
@@ -2237,8 +2237,8 @@ namespace PelvaNix.Tests
     
 
         /// <summary>
-        /// Job 24: ValidateUpdateTask (and ValidateCreateTask) refuse values out of their ranges, a WBS code on a plain task, document fields on a summary task and
-        /// the ignoring of child weightage that a child task has, each with its text (WBS nnn@CWorkBreakdownStructure.ValidateUpdateTask had none).
+        /// ValidateUpdateTask (and ValidateCreateTask) refuse values out of their ranges, a WBS code on a plain task, document fields on a summary task and
+        /// the ignoring of child weightage that a child task has, each with its text (WBS nnn@CWorkBreakdownStructure.33 had none).
         /// </summary>
         [Fact]
         public void TaskUpdateRefusesValuesItsRulesDoNotAllow()
@@ -2277,7 +2277,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 25: a task that names a checklist (CHKL_TRN_HDR, put on the task directly) is not completed while the checklist is open (STATUS 0); once it is closed, CompleteTask completes it.
+        /// A task that names a checklist (CHKL_TRN_HDR, put on the task directly) is not completed while the checklist is open (STATUS 0); once it is closed, CompleteTask completes it.
         /// </summary>
         [Fact]
         public void TaskWithAnOpenChecklistIsNotCompleted()

@@ -8,7 +8,7 @@ using ProjectProperties = Wrench_Shared.CEnumerator.Project.ProjectProperties;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 18: a project's staff and structure (CProjects.ManageResource, ManageUserRoles, ManageProjectUserGroup, ManageSystem, ManageArea, BulkImportArea, ManageOrderViewResources, ReleaseArea, RevokeArea).</summary>
+    /// <summary>A project's staff and structure (CProjects.ManageResource, ManageUserRoles, ManageProjectUserGroup, ManageSystem, ManageArea, BulkImportArea, ManageOrderViewResources, ReleaseArea, RevokeArea).</summary>
     public class ProjectResourceTests
     {
         static DataTable Details(CProjects oProjects, CBaton oBaton, int iOrderId, ProjectProperties eProperty, string sTable)
@@ -227,7 +227,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 18, area removal: of three areas added to a project created from the start, one set on a WBS task (the timeline)
+        /// Area removal: of three areas added to a project created from the start, one set on a WBS task (the timeline)
         /// and one on a document revision are refused with their usage messages and stay; the unused one is removed through
         /// ManageArea and is gone from GetProjectDetails.
         /// </summary>
@@ -277,7 +277,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 18, specialisations: two specialisations added to a project (one with an area and the project manager, a resource of the project) are
+        /// Specialisations: two specialisations added to a project (one with an area and the project manager, a resource of the project) are
         /// stored each with its BOQ header; the same one added twice is refused; the resource's BOQ rights are changed; a removal
         /// takes the specialisation with its area, resource and BOQ.
         /// </summary>

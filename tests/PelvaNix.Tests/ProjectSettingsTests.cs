@@ -10,7 +10,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 19, project document-control settings: a project's ageing days for a genealogy node added, then removed, through ManageAgeingDays and read back from the table; the IP addresses a project may be reached from; the servers it replicates to; its code masters.</summary>
+    /// <summary>Project document-control settings: a project's ageing days for a genealogy node added, then removed, through ManageAgeingDays and read back from the table; the IP addresses a project may be reached from; the servers it replicates to; its code masters.</summary>
     public class ProjectSettingsTests
     {
         private static DataTable AgeingRows(int iOrderId)
@@ -54,7 +54,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 19: two projects a project refers to, added through ManageProjectReference, are read back by GetProjectDetails
+        /// Two projects a project refers to, added through ManageProjectReference, are read back by GetProjectDetails
         /// (REF_DETAILS) and one is taken off again; a project referring to itself, or to one it already refers to, is refused.
         /// </summary>
         [Fact]
@@ -85,7 +85,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 19: two IP address ranges a project may be reached from, added through ManageProjectIPAddress on a project
+        /// Two IP address ranges a project may be reached from, added through ManageProjectIPAddress on a project
         /// created from the start, are read back by GetProjectDetails; a range whose start comes after its end is refused.
         /// </summary>
         [Fact]
@@ -130,7 +130,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 19: two satellite servers a project created from the start replicates to, added through ManageServerConfiguration, are
+        /// Two satellite servers a project created from the start replicates to, added through ManageServerConfiguration, are
         /// in ORDER_REPLICA_SERVER_CONFIG (no read entry of the project shows them) and one is taken off again; a server given again
         /// and one that does not exist are refused.
         /// </summary>
@@ -159,7 +159,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 19: the code masters of a project created from the start. Two approval status codes (active codes of the project's
+        /// The code masters of a project created from the start. Two approval status codes (active codes of the project's
         /// customer), two internal status codes and two approval requirement codes from their code masters, and two document link
         /// types, are read back by GetProjectDetails; a code the master lacks is refused, and so is a code given again; an approval
         /// status code is changed and one of each is removed again; cross-referencing turned off removes the project's drawing references.
@@ -266,7 +266,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 19: the lifecycle of a project created from the start. Two statuses of the lifecycle status master (each on a revision
+        /// The lifecycle of a project created from the start. Two statuses of the lifecycle status master (each on a revision
         /// series) are added through ManageLifecycle and read back by GetProjectDetails; a status the master lacks and a status given
         /// again are refused; a status is changed; ManageGroupWiseLCSForProject gives a status to a user group and takes it back, read back
         /// by GetGroupWiseLCSForProject (a status the project lacks is refused); AddOrderLifecycleDistributionOption puts two users on a
@@ -324,7 +324,7 @@ namespace PelvaNix.Tests
             oChange.Tables["UPDATE_LCS"].Rows.Add(oChanged);
             Assert.True(oProjects.ManageLifecycle(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("L60111 For review |L60112 Issued for construction 7", Read(CEnumerator.Project.ProjectProperties.Lcs, "LCS_DETAILS", r => r["STATUS_CODE"] + " " + r["STATUS_DESC"] + " " + r["AGING_DAYS"]));
-            // Two changes naming the same revision series are taken, and a fractional effort is kept (Mend CProjects.ValidateManageLifecycle.cs, .31.cs).
+            // Two changes naming the same revision series are taken, and a fractional effort is kept.
             oChange = ProjectTests.ProjectInput(oProjects.GetSchemaManageLifecycle(), iOrderId);
             foreach (string sCode in new[] { "L60111", "L60112" })
             {
@@ -445,7 +445,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 19: two file paths of a project, added through ManageFilePath (operation 1), are read back by GetFilePath; the same
+        /// Two file paths of a project, added through ManageFilePath (operation 1), are read back by GetFilePath; the same
         /// path again is refused; one is changed (operation 3) and the other removed (operation 2).
         /// </summary>
         [Fact]
@@ -478,7 +478,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 19: two documents and two correspondences attached to a project through ManageDocument and ManageCorrespondence
+        /// Two documents and two correspondences attached to a project through ManageDocument and ManageCorrespondence
         /// are read back by GetProjectDetails; a document that does not exist and a correspondence attached again are refused; one
         /// of each is detached again, and the group caption of the correspondence left is renamed.
         /// </summary>
@@ -540,7 +540,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 19: ManageGenealogy gives two genealogy levels, each with a workflow team, to a project, read back by GetProjectDetails;
+        /// ManageGenealogy gives two genealogy levels, each with a workflow team, to a project, read back by GetProjectDetails;
         /// a level already on the project and a level that does not exist are refused; one is changed to another team and removed.
         /// </summary>
         [Fact]
@@ -591,7 +591,7 @@ namespace PelvaNix.Tests
             Assert.Equal("63122", string.Join("|", Read().Select(r => r["GENO_KEY"])));
         }
 
-        /// <summary>Jobs 18 to 20: an input without its tables is refused by each settings entry with a message that says so.</summary>
+        /// <summary>An input without its tables is refused by each settings entry with a message that says so.</summary>
         [Fact]
         public void SettingsGivenNoInputTablesAreRefusedWithTheirMessages()
         {

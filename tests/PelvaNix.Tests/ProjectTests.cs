@@ -10,7 +10,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 17, projects: created from the DataSet of GetSchemaCreateProject and read back.</summary>
+    /// <summary>Projects: created from the DataSet of GetSchemaCreateProject and read back.</summary>
     public class ProjectTests
     {
         internal static CBaton SignedIn(int iLoginId)
@@ -135,7 +135,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 17: two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
+        /// Two projects created from GetSchemaCreateProject are read back by GetProjectDetails; one is revised, released,
         /// completed (once its WBS is completed), reopened (not without its remarks), the other given two project types (not one twice) and the first one's area (CopyPasteProject, and to two new projects CopyPasteProjectBulk; a new project copied without a property list has none of it; an unknown source is refused), archived and removed; an unknown project is refused.
         /// </summary>
         [Fact]
@@ -157,7 +157,7 @@ namespace PelvaNix.Tests
             oUpdate.Tables["INPUT_MAIN"].Rows[0]["ORDER_DESCRIPTION"] = "Revised " + sFirst;
             Assert.True(oProjects.UpdateProject(oUpdate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("Revised " + sFirst, TestSession.Scalar("SELECT ORDER_DESCRIPTION FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()));
-            // Job 22's task bookings need a project that books time at task level: UpdateProject sets TIME_BOOKING_LEVEL 1 on one with no
+            // Resource loading's task bookings need a project that books time at task level: UpdateProject sets TIME_BOOKING_LEVEL 1 on one with no
             // time booked (Projects #219) and 0 again (#218), each read back by GetProjectDetails.
             foreach (int iLevel in new[] { 1, 0 })
             {
@@ -214,7 +214,7 @@ namespace PelvaNix.Tests
             Assert.True(oWBS.CompleteWBS(iWBSId) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.True(oProjects.CompleteProject(ProjectInput(oProjects.GetSchemaCompleteProject(), iFirst)) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("1", TestSession.Scalar("SELECT ORDER_STATUS FROM ORDER_MASTER WHERE ORDER_ID = {0}::int", iFirst.ToString()).ToString());
-            // A completed (closed) project's areas are not released (job 18).
+            // A completed (closed) project's areas are not released.
             Assert.NotEqual(ReturnCode.Success, oProjects.ReleaseArea(iFirst));
             Assert.Contains("The project is closed: its areas cannot be released or revoked.", oBaton.Messages.Select(m => m.ToString()));
             DataSet oReopen = ProjectInput(oProjects.GetSchemaReopenProject(), iFirst);
@@ -301,7 +301,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 17: RemoveProject of a project made by CreateProject whose WBS holds a task made by ManageTask, given its team and started
+        /// RemoveProject of a project made by CreateProject whose WBS holds a task made by ManageTask, given its team and started
         /// by StartWorkFlow, takes each task through ValidateRemoveTask (the task and the tasks under it, the WBS's remove-task right, each
         /// task's edit right, the WBS's lock): a WBS locked by LockUnlockWBS is refused with its message, and everything is rolled back: the
         /// project, its WBS and the task stay. Unlocked, the flush of the task's run (WFOperations, inside RemoveProject's transaction) is

@@ -9,7 +9,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 20, project transmittal set-up: a group-wise transmittal type for a type the project has not set up is refused.</summary>
+    /// <summary>Project transmittal set-up: a group-wise transmittal type for a type the project has not set up is refused.</summary>
     public class ProjectTransmittalSetupTests
     {
         [Fact]
@@ -31,7 +31,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 20: two transmittal types set up on a project created from the start through ManageTranstype are read back by
+        /// Two transmittal types set up on a project created from the start through ManageTranstype are read back by
         /// GetProjectDetails (TRANSMITTAL_DETAILS), one is changed (a change the project's Xchange incoming type may not take is refused), a mail template and Xchange origins are set on them and taken off (an origin given twice is refused), and a status code of the project's lifecycle given to both through ManageTransTypeLCS
         /// is read back (TRANS_TYPE_LCS_DTL), and each given to a user group (ManageGroupWiseTransmittalTypeForProject, ManageGroupWiseSubmittalTypeForProject for the submittal type), the transmittal type taken from it again (ManageGroupWiseTransTypeForProject); a type removed through ManageTranstype is gone from those reads (removed again, refused); a type named twice in one request is refused.
         /// </summary>
@@ -201,7 +201,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 20: two project resources put on a transmittal type's distribution (AddOrderTransTypeDistributionList, on the shape of
+        /// Two project resources put on a transmittal type's distribution (AddOrderTransTypeDistributionList, on the shape of
         /// GetSchemaManageTransTypeDistributionList) are read back by GetProjectDetails (TRANS_TYPE_DIST_USER_DTL); a user put on it
         /// twice is refused; one is taken off again through ManageOrderTransTypeDistributionList and the other through
         /// RemoveOrderTransTypeDistributionList. Two users put on the project's internal tender distribution list

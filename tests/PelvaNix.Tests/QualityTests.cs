@@ -11,7 +11,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Quality (jobs 46 issues, 47 NCRs): licensed Defects module, so CDefectManagement is called behind the check on a
+    /// Quality (issues, NCRs): licensed Defects module, so CDefectManagement is called behind the check on a
     /// session opened as Login does once its seat is allotted (DESIGN.md 5).
     /// </summary>
     public class QualityTests
@@ -67,7 +67,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        /// <summary>Job 46: issue groups and issues on a project.</summary>
+        /// <summary>Issue groups and issues on a project.</summary>
         [Fact]
         public void Job46_IssueGroupsAndIssuesAreRaisedReadBackProcessedAndRemoved()
         {
@@ -187,7 +187,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The issue does not exist." }, oBaton.Messages.Select(m => m.Message));
         }
 
-        /// <summary>Job 46: an image uploaded with a new issue is read back once, as a before-correction image (not as a step's).</summary>
+        /// <summary>An image uploaded with a new issue is read back once, as a before-correction image (not as a step's).</summary>
         [Fact]
         public void Job46_AnImageUploadedWithANewIssueIsReadBackOnceAsBeforeCorrection()
         {
@@ -203,7 +203,7 @@ namespace PelvaNix.Tests
             Assert.Equal((int)CEnumerator.Document.IssueImageType.BeforeCorrection, System.Convert.ToInt32(Assert.Single(Rows(oImages, "IMAGES", oBaton))["IMAGE_TYPE"]));
         }
 
-        /// <summary>Job 47: NCR groups and NCRs (quality) on a project.</summary>
+        /// <summary>NCR groups and NCRs (quality) on a project.</summary>
         [Fact]
         public void Job47_NCRGroupsAndNCRsAreRaisedReadBackProcessedAndRemoved()
         {
@@ -324,7 +324,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 46: status changes by hand, as the UpdateIssueStatus gateway hands each log to ProcessIssue: the approver
+        /// Status changes by hand, as the UpdateIssueStatus gateway hands each log to ProcessIssue: the approver
         /// approves, a resolve user takes it on, a closure user closes it (with its mail step); a change the rules do not
         /// allow is refused and the status stays.
         /// </summary>
@@ -364,7 +364,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 46: on a project as created (ORDER_SETTINGS lets its issues be reassigned to be rectified), a user who is
+        /// On a project as created (ORDER_SETTINGS lets its issues be reassigned to be rectified), a user who is
         /// neither the issue's creator, approver nor closure user needs the Edit right to update it; and an issue in progress
         /// is closed by a resolve user only. Both are refused to such a user and the issue stays as it was.
         /// </summary>
@@ -397,7 +397,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 47: status changes by hand, as the UpdateNCRStatus gateway hands each log to ProcessNCR: an open NCR is
+        /// Status changes by hand, as the UpdateNCRStatus gateway hands each log to ProcessNCR: an open NCR is
         /// completed, taken back to work in progress, sent back open, closed by its closure user and reopened; a change to the
         /// status it has is refused.
         /// </summary>
@@ -484,7 +484,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 46: NotifyIssue of an approved issue frames its mails under MailOperationList.Dashboard_Issue (Mail.Operations.IssueManagement),
+        /// NotifyIssue of an approved issue frames its mails under MailOperationList.Dashboard_Issue (Mail.Operations.IssueManagement),
         /// saves them for the approver and the issue's users, and marks the issue notified; a second notice is refused.
         /// </summary>
         [Fact]

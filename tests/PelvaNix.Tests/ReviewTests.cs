@@ -12,7 +12,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Jobs 32 to 34: documents reviewed in live comment sessions, their files served, searched and opened in workspaces.</summary>
+    /// <summary>Documents reviewed in live comment sessions, their files served, searched and opened in workspaces.</summary>
     public class ReviewTests
     {
         private static CDocument SignedIn(int iLoginId, out CBaton oBaton)
@@ -57,7 +57,7 @@ namespace PelvaNix.Tests
                 Parameter = new List<string>() } });
         }
 
-        #region Job 32: live comment sessions
+        #region Live comment sessions
 
         private static LiveCommentSessions Session(string sName, int iDocId, int iFileId, int iUserId)
         {
@@ -169,7 +169,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 35: legacy transmittals
+        #region Legacy transmittals
 
         /// <summary>A legacy transmittal (no release date) on project 64300 with transmittal type TRA; returns what the call answers.</summary>
         private static ReturnCode CreateLegacy(CTransmittal oTransmittal, string sRefNo, ref DataSet oInput, int iDocId = 0)
@@ -195,7 +195,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 35 CreateLegacyTransmittal: two legacy transmittals given no release date are created (and kept) and read
+        /// CreateLegacyTransmittal: two legacy transmittals given no release date are created (and kept) and read
         /// back through GetTransmittalDetails; a repeated reference number is refused.
         /// </summary>
         [Fact]
@@ -225,7 +225,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Job 33: file services
+        #region File services
 
         /// <summary>
         /// The files of two documents are asked for on satellite server 2: each request is kept (FILE_REPLICA, waiting) and logged,
@@ -250,7 +250,7 @@ namespace PelvaNix.Tests
                 Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM FILE_REPLICATION_LOG WHERE FILE_ID = {0} AND RAISED_FROM_MACHINE = 'tests'", iFileId.ToString()));
                 Assert.Equal(oHits[0] + 1, oHits[1]);
             }
-            // PDF files are merged (job 33) and their comments read (job 32, ExtractComment) by a renderer this installation lacks: the file manager says so.
+            // PDF files are merged and their comments read (ExtractComment) by a renderer this installation lacks: the file manager says so.
             List<int> oPdfs = new List<int> { AddDocument(oDocument, oBaton, Unique("PDF").Replace(' ', '-'), ".pdf").Item2, AddDocument(oDocument, oBaton, Unique("PDF").Replace(' ', '-'), ".pdf").Item2 };
             string sMerged = string.Empty;
             Assert.NotEqual(ReturnCode.Success, oDocument.MergeFiles(new MergeFiles { FILE_ID = oPdfs }, ref sMerged));
@@ -367,7 +367,7 @@ namespace PelvaNix.Tests
         #endregion
 
         /// <summary>
-        /// Job 32: comments consolidated onto a file that does not exist, and a reviewed file processed for one, are refused
+        /// Comments consolidated onto a file that does not exist, and a reviewed file processed for one, are refused
         /// as such by their file checks (CommentConsolidation, ProcessReviewedComments), not as a file that is no PDF.
         /// </summary>
         [Fact]

@@ -11,7 +11,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 43, requests for information: CRequestForInformation behind the licence check, on a session from TestSession.Open.</summary>
+    /// <summary>Requests for information: CRequestForInformation behind the licence check, on a session from TestSession.Open.</summary>
     public class RfiTests
     {
         /// <summary>An RFI of the project, of the given type, opening with its first conversation.</summary>
@@ -57,7 +57,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 43: two RFIs raised on a project are read back through GetRFIDetails; the second is sent, clarified, answered,
+        /// Two RFIs raised on a project are read back through GetRFIDetails; the second is sent, clarified, answered,
         /// forwarded, replied to and removed (a second removal refused), the first edited, closed and reopened, each read back through GetRFIDetails and
         /// GetRFIConversations, and listed by GetRFIList without the removed one; closing a closed RFI and an RFI without its subject are refused.
         /// </summary>
@@ -249,7 +249,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 43: a user of the origin of an RFI's creator reads the RFI, unless it is confidential (CanUserDoThisOperation reads
+        /// A user of the origin of an RFI's creator reads the RFI, unless it is confidential (CanUserDoThisOperation reads
         /// the creator's origin and IS_CONFIDENTIAL from RFI #1).
         /// </summary>
         [Fact]

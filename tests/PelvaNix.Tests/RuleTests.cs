@@ -11,13 +11,13 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Job 21, task rules: the rule sets and rules of a project, the rules of its tasks taken from them, and the gateway's
+    /// Task rules: the rule sets and rules of a project, the rules of its tasks taken from them, and the gateway's
     /// rule list of a WBS that reads them back.
     /// </summary>
     public class RuleTests
     {
         /// <summary>
-        /// Job 21: RefreshTaskRule checks the planner's edit right on the WBS of the project (CheckSecurity on
+        /// RefreshTaskRule checks the planner's edit right on the WBS of the project (CheckSecurity on
         /// CEnumerator.WorkbreakdownStructure.Security, an object type of that spelling) and takes a WBS row of the project;
         /// a task row is refused with its message.
         /// </summary>
@@ -41,7 +41,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 21: ManageTaskRuleLinking on a stage-based task (progress value type 1): the daily muster links each closed
+        /// ManageTaskRuleLinking on a stage-based task (progress value type 1): the daily muster links each closed
         /// milestone to the first stage not closed before it, read back by the gateway's rule list; a pack-repro unlinks
         /// them, and a second pack-repro, with nothing linked, is refused.
         /// </summary>
@@ -72,7 +72,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 21: on a project that reforecasts rules (AUTO_REFORECAST_RULE_FORECAST_DATE), ReforecastTaskRule moves the forecasts of the
+        /// On a project that reforecasts rules (AUTO_REFORECAST_RULE_FORECAST_DATE), ReforecastTaskRule moves the forecasts of the
         /// open rules after a rule of a units task that finished late by its slip in working days (Tuesday 10 March to Thursday 12 March: two),
         /// through the task's rule update; a task id of 0 is refused.
         /// </summary>
@@ -119,7 +119,7 @@ namespace PelvaNix.Tests
         /// A project made by CreateProject gets a rule set with two rules (ManageRuleSet), a third rule and a user group's
         /// access to it (ManageRule, ManageRuleAccess); a task of its WBS takes the rules of the set (CreateTaskRuleSet,
         /// CreateTaskRule), which the gateway's rule list reads back and ProcessTaskRules processes. A second rule set of
-        /// the same name is refused. The rule set gets date criteria and is copied. The task row is put in place directly (tasks are job 24).
+        /// the same name is refused. The rule set gets date criteria and is copied. The task row is put in place directly.
         /// </summary>
         [Fact]
         public void RulesOfARuleSetBecomeTheRulesOfATaskAndAreListed()

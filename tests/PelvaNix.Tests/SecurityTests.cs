@@ -12,7 +12,7 @@ using SecurityLevel = Wrench_Shared.CEnumerator.SecurityLevel;
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Job 3, security: ManageSecurity refuses what it cannot store, and says why; a right it grants at each level is what
+    /// Security: ManageSecurity refuses what it cannot store, and says why; a right it grants at each level is what
     /// the run-time checks read back: a create is refused without it and passes its rights check with it.
     /// </summary>
     public class SecurityTests
@@ -102,7 +102,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Object level (jobs 3, 28)
+        #region Object level
 
         [Fact]
         public void ObjectRightGrantedToAUserIsReadBackByTheDocumentCheckAndTheSecurityList()
@@ -137,7 +137,7 @@ namespace PelvaNix.Tests
             Assert.True(oBaton.Messages.Count > iMessages);
         }
 
-        /// <summary>Job 28: UpdateDocument checks EDIT_PROPERTY, an edit whose field follows the document's status.</summary>
+        /// <summary>UpdateDocument checks EDIT_PROPERTY, an edit whose field follows the document's status.</summary>
         [Fact]
         public void EditOfAWorkInProgressDocumentPassesOnceItsStatusRightIsGranted()
         {
@@ -149,7 +149,7 @@ namespace PelvaNix.Tests
             Assert.Equal(CEnumerator.SecurityAccess.Allow, oSecurity.CheckSecurity(CEnumerator.Objects.DOCUMENT, 10010, CEnumerator.Document.Security.EDIT_PROPERTY, "R10010.EDITOR"));
         }
 
-        /// <summary>Issue 81: a group's object grant reads back and lets a member pass the document check; a user's grant
+        /// <summary>A group's object grant reads back and lets a member pass the document check; a user's grant
         /// applied to all in the genealogy reaches a second document of the level.</summary>
         [Fact]
         public void ObjectGrantsToAGroupAndToEveryDocumentOfTheLevelReachTheirMembersAndDocuments()
@@ -234,7 +234,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Master level, read by the object-type checks (jobs 13, 39, 49) and the master checks
+        #region Master level, read by the object-type checks and the master checks
 
         [Fact]
         public void MasterRightsOnAnObjectTypeLetItsCreatesPass()
@@ -271,7 +271,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Module level (job 45)
+        #region Module level
 
         [Fact]
         public void ModuleRightLetsASnagBeRaisedOnTheProject()
@@ -294,7 +294,7 @@ namespace PelvaNix.Tests
             Assert.DoesNotContain("You have not been given the rights of this module on the project.", Messages(oUser));
         }
 
-        /// <summary>Issue 77: a module and a master grant to a user and a group read back through GetSecurityDetails; a level with no grant reads back empty.</summary>
+        /// <summary>A module and a master grant to a user and a group read back through GetSecurityDetails; a level with no grant reads back empty.</summary>
         [Fact]
         public void ModuleAndMasterGrantsReadBackThroughGetSecurityDetails()
         {
@@ -341,7 +341,7 @@ namespace PelvaNix.Tests
 
         #endregion
 
-        #region Genealogy level (jobs 17, 60) and the security operation log
+        #region Genealogy level and the security operation log
 
         [Fact]
         public void GenealogyRightsLetAProjectAndItsCertificateBeCreatedAndAreLogged()
@@ -381,7 +381,7 @@ namespace PelvaNix.Tests
                 d.Tables["INPUT_USERS"].Rows.Add(1, sUser);
                 d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.AddProject, 1);
                 d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.CreateCertificateOfPayment, 1);
-                // Issue 81: two rights that map to one field (CAN_EDIT_TENDER) in one grant.
+                // Two rights that map to one field (CAN_EDIT_TENDER) in one grant.
                 d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.RevTenderSubmit, 1);
                 d.Tables["INPUT_SECURITY_DETAILS"].Rows.Add(1, (int)CEnumerator.Project.Security.UPDATE_PROPOSED_CONTRACT_TENDER, 1);
             });

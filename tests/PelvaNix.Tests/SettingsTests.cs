@@ -9,7 +9,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 5: control settings and the recent-items list, as the host calls them.</summary>
+    /// <summary>Control settings and the recent-items list, as the host calls them.</summary>
     public class SettingsTests
     {
         private static CBaton SignedIn(int iLoginId)

@@ -12,7 +12,7 @@ using SubModules = Wrench_Shared.CEnumerator.SubModules;
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Job 1, sign-in. No licence ships, so Login refuses at the seat; a test opens its session as Login does once
+    /// Sign-in. No licence ships, so Login refuses at the seat; a test opens its session as Login does once
     /// the seat is allotted (TestSession) and goes on from there.
     /// </summary>
     public class SignInTests

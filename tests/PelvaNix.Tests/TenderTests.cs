@@ -10,10 +10,10 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Jobs 53 to 55, tenders: CTender behind the licence check, on a session from TestSession.Open.</summary>
+    /// <summary>Tenders: CTender behind the licence check, on a session from TestSession.Open.</summary>
     public class TenderTests
     {
-        /// <summary>A session of ADMIN on the given login id and a project made as job 17 makes it.</summary>
+        /// <summary>A session of ADMIN on the given login id and a project made as ProjectTests makes one.</summary>
         internal static (CBaton, string, int) TenderProject(int iLoginId)
         {
             string sToken = Open(iLoginId);
@@ -33,7 +33,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 53: two tenders drafted on a project are read back through GetTenderList and GetTenderDetails;
+        /// Two tenders drafted on a project are read back through GetTenderList and GetTenderDetails;
         /// a tender on an unknown project is refused.
         /// </summary>
         [Fact]
@@ -82,7 +82,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 53: a drafted tender with vendors on it is published (its status is read back through GetTenderDetails) and
+        /// A drafted tender with vendors on it is published (its status is read back through GetTenderDetails) and
         /// gets a management team; a vendor without contact and a second entry of a team member are refused.
         /// </summary>
         [Fact]
@@ -94,7 +94,7 @@ namespace PelvaNix.Tests
             Tender oDraft = new Tender { PROCESS_ID = 1, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Paving", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12), CURRENCY_ID = 69240 } };
             Assert.True(oTender.DraftTender(oDraft) == ReturnCode.Success, Said(oBaton));
             string sTenderId = oDraft.tenderDetails.TENDER_ID.Value.ToString();
-            // Two vendors (origins as job 56's tests make them), each with a contact user that has a mail address.
+            // Two vendors (origins as VendorTests makes them), each with a contact user that has a mail address.
             int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN, DEFAULT_USER_ID) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 63800), {0}, 1, {1}::int FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor"), Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", Unique("V53").Replace(" ", ""), "vendor@example.com").ToString()))).ToArray();
             Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             oBaton.Messages.Clear();
@@ -143,7 +143,7 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateTenderProperties(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID, TENDER_REF_NO = oTaken.tenderDetails.TENDER_REF_NO } }));
             Assert.Contains("already used by another tender", Said(oBaton));
             oBaton.Messages.Clear();
-            // A request for tender (category 1, with a specialisation: master data, as job 13 keeps it) is drafted; the draft changes its settings under UPDATE_PROPOSED_CONTRACT_TENDER, the right to edit tenders; refused without it.
+            // A request for tender (category 1, with a specialisation: master data) is drafted; the draft changes its settings under UPDATE_PROPOSED_CONTRACT_TENDER, the right to edit tenders; refused without it.
             Query("INSERT INTO SPECIALISATION_MASTER (SPECIALISATION_ID, SPECIALISATION_NAME) VALUES (63800, 'Paving') ON CONFLICT DO NOTHING RETURNING SPECIALISATION_ID");
             Tender oOther = new Tender { PROCESS_ID = 4, tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("P53"), TENDER_DESCRIPTION = "Kerbs", BID_SUBMISSION_DATE = DateTime.Today.AddDays(10), BID_OPENING_DATE = DateTime.Today.AddDays(12), CURRENCY_ID = 69240 }, tenderSpecialisation = new List<TenderSpecialisation> { new TenderSpecialisation { SPECIALISATION_ID = 63800 } } };
             Assert.True(oTender.DraftTender(oOther) == ReturnCode.Success, Said(oBaton));
@@ -300,9 +300,9 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 54: three vendors (origins made as job 56's tests make them) are put on an open tender by ManageVendor; two accept
+        /// Three vendors (origins made as VendorTests makes them) are put on an open tender by ManageVendor; two accept
         /// its invitation and bid (one changes its bid), the third declines; GetLiveBidSessionDetail and the bid comparison
-        /// (job 55) read the bids back; a reverse auction is published, accepted and bid on, and its bid room (enter, exit), session and closing run. A second bid, a change of an unknown bid, a bid on a
+        /// read the bids back; a reverse auction is published, accepted and bid on, and its bid room (enter, exit), session and closing run. A second bid, a change of an unknown bid, a bid on a
         /// closed tender and a bid on an unknown tender are refused.
         /// </summary>
         [Fact]
@@ -319,7 +319,7 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ManageVendor(aiVendors.Append(iDecliner).Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             Assert.True(oBaton.Messages.Count == 0, Said(oBaton));
 
-            // The tender's bill of quantities: two BOQ items (as job 58 writes them) put on the tender by ManageBOQ.
+            // The tender's bill of quantities: two BOQ items (written as a BOQ holds them) put on the tender by ManageBOQ.
             int[] aiItems = new[] { 4m, 10m }.Select(q => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY, ESTIMATED_RATE) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 61100), {0}, {0}, {1}::numeric, 25 FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), q.ToString()))).ToArray();
             Assert.True(oTender.ManageBOQ(aiItems.Select(i => new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oDraft.tenderDetails.TENDER_ID, BOQ_ITEM_ID = i }).ToList()) == ReturnCode.Success, Said(oBaton));
             // PublishTender publishes the submitted tender (ready for publishing) to the two vendors; AcceptTender reads the status
@@ -442,7 +442,7 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ReviseBid(oRevised) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("10 2 rev 1", Scalar("SELECT string_agg(D.RATE::int::text, ' ' ORDER BY D.BOQ_ITEM_ID) || ' rev ' || max(B.TENDER_INT_REV_NO) FROM TENDER_BID_DTL D JOIN TENDER_BID_HDR B ON B.BID_ID = D.BID_ID WHERE D.BID_ID = {0}::int", iSecondBidId.ToString()));
 
-            // Job 55: the bids are opened and compared: the bids of each vendor in the summary, the opening is written on the tender.
+            // The bids are opened and compared: the bids of each vendor in the summary, the opening is written on the tender.
             DataResponse oSummary = oTender.GetTenderComparisonDetails(Request(sToken, ("TENDER_ID", (long)oDraft.tenderDetails.TENDER_ID.Value), ("COMPARISON_PROPERTIES", Newtonsoft.Json.Linq.JArray.FromObject(new[] { 1, 2, 3 }))));
             Assert.True(oSummary?.DataList != null && oSummary.DataList.ContainsKey("BID_SUMMARY"), Said(oBaton));
             Assert.Equal(aiItems, oSummary.DataList["TENDER_BOQ"].Select(r => Convert.ToInt32(Field(r, "BOQ_ITEM_ID"))));
@@ -455,7 +455,7 @@ namespace PelvaNix.Tests
             Assert.Equal("10 2 10 2", sMinRates());
             Assert.Equal("12.5 4", sMinRates(aiVendors[0]));
 
-            // Job 55: once the bids are opened (and the opening date is over: set here, as UpdateTenderProperties refuses an
+            // Once the bids are opened (and the opening date is over: set here, as UpdateTenderProperties refuses an
             // opening date before the submission date and that before now), the vendor that submitted its bid, one
             // proceeded with, is recommended for the award under the Edit right of the tender object type; the one whose bid
             // is still pending is refused. The tender and the vendor are RECOMMENDED (GetTenderDetails). RemoveRecommendation
@@ -573,7 +573,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 55: the purchase orders placed on a tender (commitments that name it, written here as job 50 would write
+        /// The purchase orders placed on a tender (commitments that name it, written here as CreateCommitment would write
         /// them) are listed by GetPOList; a comparison asked for without its tender is refused.
         /// </summary>
         [Fact]
@@ -592,7 +592,7 @@ namespace PelvaNix.Tests
             Assert.True(oPOs?.DataList != null, Said(oBaton));
             Assert.Equal(new[] { "PO-34100", "PO-34101" }, oPOs.DataList["PO_LIST"].Select(r => Field(r, "PO_NO").ToString()).OrderBy(s => s));
 
-            // A bid evaluator of the tender (added by ManageTenderBidEvaluators, job 53) is refused a wrong OTP.
+            // A bid evaluator of the tender (added by ManageTenderBidEvaluators) is refused a wrong OTP.
             string sEvaluator = Unique("EVAL").Replace(" ", "");
             object oEvaluatorId = Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", sEvaluator, sEvaluator + "@example.com");
             GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.PROJECT, "ADMIN", (int)CEnumerator.Masters.Security.Edit);

@@ -12,7 +12,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Jobs 61 and 62: time logs and time requests, on the business class a host creates after ManageLogin.</summary>
+    /// <summary>Time logs and time requests, on the business class a host creates after ManageLogin.</summary>
     public class TimeSheetTests
     {
 

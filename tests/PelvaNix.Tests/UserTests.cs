@@ -10,7 +10,7 @@ using Xunit;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 2, users: the gateway creates a user in an origin and a primary group, and lists and reads it back.</summary>
+    /// <summary>Users: the gateway creates a user in an origin and a primary group, and lists and reads it back.</summary>
     public class UserTests
     {
         /// <summary>The origin and user group a new user needs (ids of this class's range).</summary>
@@ -191,7 +191,7 @@ namespace PelvaNix.Tests
             Assert.Equal(1, new CDBManager(ref oBaton).GetRowCount("USERS_IN_GROUP", "USER_ID", oMember));
         }
 
-        /// <summary>A user created with a project is made a resource of that project under its login name (Mend CMaster.CreateUser.cs).</summary>
+        /// <summary>A user created with a project is made a resource of that project under its login name.</summary>
         [Fact]
         public void UserCreatedWithAProjectIsAResourceOfIt()
         {

@@ -10,7 +10,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Jobs 56 and 57, vendor registration and prequalification: CVendorManagement behind the licence check, on a session from TestSession.Open.</summary>
+    /// <summary>Vendor registration and prequalification: CVendorManagement behind the licence check, on a session from TestSession.Open.</summary>
     public class VendorTests
     {
         private static string Said(CBaton oBaton)
@@ -19,7 +19,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 56: a vendor asks for a one-time code (the registration is made with it) and sets a password with it; a
+        /// A vendor asks for a one-time code (the registration is made with it) and sets a password with it; a
         /// second registration is made directly. Both are filed under a register index, updated and read back in the
         /// registration list; the first is submitted and rejected, the second submitted and certified as a vendor. Certifying the rejected
         /// one and the same e-mail id twice are refused.
@@ -115,7 +115,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 56: each of two registrations answers the properties of its register index's template (with a pick-list
+        /// Each of two registrations answers the properties of its register index's template (with a pick-list
         /// value) through UpdateVendorRegistration; the answers are read back through GetVendorRegistrationDetails, a
         /// second update replaces them, and a property the template lacks or an empty mandatory answer is refused. The second,
         /// certified, makes a vendor linked to the specialisation and location it picked (read back by GetOriginDetails); the first,
@@ -213,7 +213,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Job 57: two prequalifications of a project, on a prequalification template and with two vendors each, are read
+        /// Two prequalifications of a project, on a prequalification template and with two vendors each, are read
         /// back in the project's prequalification list; a prequalification number used twice in the project is refused.
         /// </summary>
         [Fact]

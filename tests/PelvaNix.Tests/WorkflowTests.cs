@@ -15,7 +15,7 @@ using Delegation = Wrench_DataContract.Mail.Delegation;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 38: a document routed through a released workflow team (job 13) by CWorkflow as the host calls it.</summary>
+    /// <summary>A document routed through a released workflow team by CWorkflow as the host calls it.</summary>
     public class WorkflowTests
     {
         private static string Messages(CBaton oBaton)
@@ -239,7 +239,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// Jobs 17 and 38: once the team is changed, CProjects.RefreshWorkflow finds each of the project's documents running on
+        /// Once the team is changed, CProjects.RefreshWorkflow finds each of the project's documents running on
         /// the team whose open stage lacks the team stage's new user (PROJECTS #29-#33, DB_BIZLOGIC #125-#128/#33) and hands
         /// them to WFProcess EW_REFRESHWORKFLOW (modify stage resources), which passes its checks and stops in
         /// ProcessModifyStageResource; an input without its project is refused.
@@ -273,7 +273,7 @@ namespace PelvaNix.Tests
                 asRunIds.Add(Scalar("SELECT RUN_ID FROM WF_RUN WHERE OBJECT_ID = {0} AND WF_TEAM_ID = {1}", iDocId.ToString(), iTeamId.ToString()).ToString());
             }
 
-            // The team's first stage is given the runs' ADMIN and a second user (the team as job 13 changes it).
+            // The team's first stage is given the runs' ADMIN and a second user.
             string sNewUser = Unique("RF");
             int iNewUser = NewUser(sNewUser);
             TestSession.Query("INSERT INTO WF_TEAM_RES_DET (WF_TEAM_ID, STAGE_ID, USER_ID, SEQUENCE) VALUES ({0}::int, 1, {1}::int, 1), ({0}::int, 1, {2}::int, 2) RETURNING WF_TEAM_ID", iTeamId.ToString(), Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = {0}", "ADMIN").ToString(), iNewUser.ToString());

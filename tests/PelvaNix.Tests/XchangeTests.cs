@@ -8,7 +8,7 @@ using static PelvaNix.Tests.TestSession;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>Job 69: this system enrols in Xchange with the one-time password mailed to its organisation.</summary>
+    /// <summary>This system enrols in Xchange with the one-time password mailed to its organisation.</summary>
     public class XchangeTests
     {
         /// <summary>A baton signed in with the token, as a gateway would sign it in before the business call.</summary>
