@@ -1,4 +1,4 @@
-// Stands in for the satellite document server's Document.asmx (issue 25), with the operations the proxy
+// Stands in for the satellite document server's Document.asmx, with the operations the proxy
 // src/WrenchSatelliteDocumentServer/Document.cs calls, in its parameter names. A satellite server runs this same
 // library against the same database; so does this stand-in: each call opens the caller's session from its token
 // (CAccessControl.ManageLogin, as a gateway does, which also sets the server the token names) and runs the library's

@@ -1,4 +1,4 @@
-// Stands in for the satellite file server's FileManager.asmx (issue 25), with the operations the proxy
+// Stands in for the satellite file server's FileManager.asmx, with the operations the proxy
 // src/WrenchSatelliteFileServer/FileManager.cs calls, in its parameter names. File work is done on this machine: a
 // relative path lies under the server's folder, a URL of a server's temporary folder here is that file, other URLs are
 // fetched over HTTP; backslashes and drive letters of Windows paths are taken as this system's paths. Renderer and

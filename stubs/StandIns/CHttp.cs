@@ -1,4 +1,4 @@
-// Part of the stand-in servers (issue 25): reading a request's body and writing an answer. Our own code.
+// Part of the stand-in servers: reading a request's body and writing an answer. Our own code.
 using System.IO;
 using System.Net;
 using System.Text;

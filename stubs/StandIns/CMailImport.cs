@@ -1,4 +1,4 @@
-// Part of the stand-in for the satellite file server (issue 25): the POP3 and IMAP imports of
+// Part of the stand-in for the satellite file server: the POP3 and IMAP imports of
 // ImportPOP3MailsUsingMailBee and ImportIMAPMailsUsingMailBee, handed on to MailKit as the MailBee stand-in in stubs/
 // does. The mails of the mailbox (IMAP: the folder INPUT_MAIN.FOLDER_NAME, else the inbox), sent between
 // INPUT_MAIN.MAIL_FROM_DATE and MAIL_TO_DATE when given, go into the caller's tables MAIL_DETAILS, RECIPIENTS and

@@ -1,4 +1,4 @@
-// Stands in for the outside services that only receive what the jobs send (issue 25): the push service of
+// Stands in for the outside services that only receive what the jobs send: the push service of
 // CNotifications.SendMobileNotification (the external API FIREBASE_NOTIFICATION, "fcm/send" under the setting
 // ExternalApiUrl.FIREBASE_NOTIFICATION), the SMS gateway of CNotifications.SendSMSUsingGupShup (the setting
 // SmsGatewayUrl) and Exchange's EWS endpoint, to which the EWS stand-in in stubs/ posts its CreateItem (the mail

@@ -1,4 +1,4 @@
-// Stands in for the product's satellite servers (issue 25): the SOAP services FileManager.asmx and Document.asmx that
+// Stands in for the product's satellite servers: the SOAP services FileManager.asmx and Document.asmx that
 // the proxies in src/WrenchSatelliteFileServer and src/WrenchSatelliteDocumentServer call, and the files of their
 // temporary folders, which other servers fetch over HTTP. One listener serves any number of servers: the part of the
 // URL before the service's name names the server ("http://localhost:8081/2/WrenchENTService.asmx" is server "2", whose

@@ -1,4 +1,4 @@
-// Part of the stand-ins for the satellite file and document servers (issue 25): a document/literal SOAP 1.1 endpoint
+// Part of the stand-ins for the satellite file and document servers: a document/literal SOAP 1.1 endpoint
 // over the public methods of a service object, in the message shapes of the proxies in src/WrenchSatelliteFileServer
 // and src/WrenchSatelliteDocumentServer (namespace http://tempuri.org/, one wrapper element per operation holding the
 // parameters; the answer "<operation>Response" holds "<operation>Result" and then the ref parameters). Our own code.

@@ -1,4 +1,4 @@
-// Starts the stand-ins for the servers the jobs reach (issue 25), on this machine, at the ports the host's settings
+// Starts the stand-ins for the servers the jobs reach, on this machine, at the ports the host's settings
 // name: the satellite file and document servers (SatelliteFileServerUrl, SatelliteDocumentServerUrl: 8081), the
 // product's Web API (WebApiBaseUrl: 8080) and the recorder of push, SMS and Exchange sends (ExternalApiUrl.*,
 // SmsGatewayUrl: 8082). Our own code; the tests start it in-process, Program starts it as a program of its own.

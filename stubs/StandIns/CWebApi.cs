@@ -1,4 +1,4 @@
-// Stands in for the product's Web API (issue 25): the routes CWebAPIManager.Post reaches under the setting
+// Stands in for the product's Web API: the routes CWebAPIManager.Post reaches under the setting
 // WebApiBaseUrl, which CWrenchXchange calls (JSON in, JSON out, in the shapes of Wrench_DataContract).
 //  - The exchange service (Enrollment/*, Xchange/*) keeps what is posted, in memory, and answers each route from it
 //    (CXchangeStore): a request one enrolled system creates for another shows in the other's inbox. The exchange

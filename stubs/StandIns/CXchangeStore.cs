@@ -1,4 +1,4 @@
-// Part of the stand-in for the product's Web API (issue 25): the exchange service behind the routes Enrollment/* and
+// Part of the stand-in for the product's Web API: the exchange service behind the routes Enrollment/* and
 // Xchange/*. It keeps in memory what the systems post - enrolments (by rowKey, the system id), exchange requests
 // (XchangeInfo, by partitionKey and rowKey), their files (XchangeFileInfo) and recipients (XchangeMoreInfo) - and
 // answers the lists from it as DataResponse tables (one row a list of FieldName/Value/ValueType, ValueType the

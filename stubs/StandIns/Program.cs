@@ -1,4 +1,4 @@
-// Starts the stand-ins for the servers the jobs reach (issue 25) as a program of its own:
+// Starts the stand-ins for the servers the jobs reach as a program of its own:
 //     mono stubs/StandIns/bin/Debug/net48/StandIns.exe [root folder]
 // It reads the example's settings (StandIns.exe.config is example/App.config): the ports of WebApiBaseUrl (8080),
 // SatelliteFileServerUrl/SatelliteDocumentServerUrl (8081) and ExternalApiUrl.FIREBASE_NOTIFICATION/SmsGatewayUrl
