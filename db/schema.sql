@@ -65,7 +65,7 @@ CREATE TABLE USED_LICENSE (
     ALLOTTED_ON        timestamp NOT NULL DEFAULT getdate()
 );
 
--- Sign-in (job 1) --------------------------------------------------------------------------------
+-- Sign-in --------------------------------------------------------------------------------
 ALTER TABLE SYS_CONFIG ADD COLUMN DENY_MASKED_IP_LOGIN integer NOT NULL DEFAULT 0;      -- 1: a client must give its address
 ALTER TABLE SYS_CONFIG ADD COLUMN PWD_EXPIRY_DAYS integer NOT NULL DEFAULT 0;           -- 0: passwords do not expire
 ALTER TABLE SYS_CONFIG ADD COLUMN ALLOW_TERMINATE_USER integer NOT NULL DEFAULT 0;
@@ -361,7 +361,7 @@ CREATE TABLE CONFIG_LOV (
     LOV_DESCRIPTION      varchar(400)
 );
 
--- Masters (jobs 8, 9, 12, 14): the counters of CMaster.GetNextId and the log of CMaster.LogOperation.
+-- Masters: the counters of CMaster.GetNextId and the log of CMaster.LogOperation.
 CREATE TABLE IF NOT EXISTS COUNTERS_MASTER (NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1);
 ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_CALENDAR_ID integer NOT NULL DEFAULT 1;
 CREATE TABLE IF NOT EXISTS MASTER_OPERATION_LOG (
@@ -375,7 +375,7 @@ CREATE TABLE IF NOT EXISTS MASTER_OPERATION_LOG (
     IP_ADDRESS           varchar(64)
 );
 
--- Working calendars (job 14). CALENDAR_DETAILS holds one row a day: DAY_STATUS 1 working, 0 holiday (Calendar.Status).
+-- Working calendars. CALENDAR_DETAILS holds one row a day: DAY_STATUS 1 working, 0 holiday (Calendar.Status).
 CREATE TABLE CALENDAR_MASTER (
     CALENDAR_ID          integer PRIMARY KEY,
     CALENDAR_NAME        varchar(200) NOT NULL,
@@ -413,7 +413,7 @@ CREATE TABLE CALENDAR_DETAILS (
 );
 ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS CALENDAR_ID integer;
 
--- The cost-code tree (job 9); its ids come from the NEXT_COST_ID counter of CCost.GetNextId.
+-- The cost-code tree; its ids come from the NEXT_COST_ID counter of CCost.GetNextId.
 CREATE TABLE IF NOT EXISTS COUNTERS_COST (NEXT_COST_ID integer NOT NULL DEFAULT 1);
 CREATE TABLE COST_CODE_MASTER (
     COST_CODE_ID         integer PRIMARY KEY,
@@ -428,7 +428,7 @@ CREATE TABLE COST_CODE_MASTER (
     LAST_EDITED_ON       timestamp
 );
 
--- The generic master engine (job 8): a master (MASTER_HEADER) names its table and keeps the counter of its keys; its
+-- The generic master engine: a master (MASTER_HEADER) names its table and keeps the counter of its keys; its
 -- properties (MASTER_DTL) name the columns, their kind (CEnumerator.DBManager.DataTypes) and rules.
 CREATE TABLE MASTER_HEADER (
     MASTER_ID            integer PRIMARY KEY,
@@ -460,7 +460,7 @@ CREATE TABLE DOC_SIZE_MSTR (
     CREATED_ON           timestamp
 );
 
--- Object types (job 12): TYPE_MSTR with its per-operation mail templates; ids from NEXT_TRANS_TYPE_ID of CONFIG_TRANSMITTAL.
+-- Object types: TYPE_MSTR with its per-operation mail templates; ids from NEXT_TRANS_TYPE_ID of CONFIG_TRANSMITTAL.
 CREATE TABLE IF NOT EXISTS CONFIG_TRANSMITTAL (NEXT_TRANS_TYPE_ID integer NOT NULL DEFAULT 1);
 CREATE TABLE IF NOT EXISTS TYPE_MSTR (
     TYPE_ID              integer PRIMARY KEY,
@@ -489,7 +489,7 @@ CREATE TABLE IF NOT EXISTS TYPE_MAIL_TEMP_DTLS (
     MAIL_TMPL_ID         integer NOT NULL
 );
 
--- Users and user groups (job 2) ----------------------------------------------------------------------
+-- Users and user groups ----------------------------------------------------------------------
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS AUTHENTICATION_METHOD integer NOT NULL DEFAULT 0;            -- 0: two-factor
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_OVERRIDE_MULTI_FACTOR_AUTH_OTP_SOURCE integer NOT NULL DEFAULT 0;
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS USER_NAME_DUPLICATION integer;                               -- 1: the same user name may be used twice
@@ -940,7 +940,7 @@ CREATE TABLE WBS_DETAILS (
 ALTER TABLE CONFIG_WBS ADD COLUMN IF NOT EXISTS PROJECTED_PROGRESS integer;
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS DOC_NO varchar(400);
 
--- In-app messages to users (job 65: GW CMaster.CreateMessageToUser / GetMessageToUser / UpdateMessageToUserStatus); ids from NEXT_MESSAGE_ID.
+-- In-app messages to users (GW CMaster.CreateMessageToUser / GetMessageToUser / UpdateMessageToUserStatus); ids from NEXT_MESSAGE_ID.
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_MESSAGE_ID integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS MESSAGE_QUEUE (
     MESSAGE_ID           integer PRIMARY KEY,
@@ -955,7 +955,7 @@ CREATE TABLE IF NOT EXISTS MESSAGE_QUEUE (
     SENT_BY_USER_ID      integer
 );
 
--- Meetings (job 41: GW CMeeting.ManageMeeting create, GetMeetingDetails); ids from COUNTERS_MEETING (CMeeting.GetNextId).
+-- Meetings (GW CMeeting.ManageMeeting create, GetMeetingDetails); ids from COUNTERS_MEETING (CMeeting.GetNextId).
 CREATE TABLE IF NOT EXISTS COUNTERS_MEETING (NEXT_MEETING_ID integer NOT NULL DEFAULT 1);
 ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1;
 ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MEETING_EXT_USER_ID integer NOT NULL DEFAULT 1;
@@ -1000,7 +1000,7 @@ CREATE TABLE IF NOT EXISTS MEETING_OPERATION_LOG (
     DESCRIPTION          varchar(4000)
 );
 
--- Custom screens (job 6: CUICustomization.ManageCustomUI create, GetUIDetails); ids from COUNTERS_UI (CUICustomization.GetNextId).
+-- Custom screens (CUICustomization.ManageCustomUI create, GetUIDetails); ids from COUNTERS_UI (CUICustomization.GetNextId).
 CREATE TABLE IF NOT EXISTS COUNTERS_UI (NEXT_UI_ID integer NOT NULL DEFAULT 1);
 ALTER TABLE COUNTERS_UI ADD COLUMN IF NOT EXISTS NEXT_UI_OBJECT_LINK_ID integer NOT NULL DEFAULT 1;
 CREATE TABLE IF NOT EXISTS UI_MASTER (
@@ -1030,7 +1030,7 @@ CREATE TABLE IF NOT EXISTS UI_OBJECT_LINKS (
     STATUS               integer
 );
 
--- Distribution lists (job 15): the list (OBJECT_TYPE 1 master, 2 personal; DL_TYPE 1 default, 2 manual), its internal users,
+-- Distribution lists: the list (OBJECT_TYPE 1 master, 2 personal; DL_TYPE 1 default, 2 manual), its internal users,
 -- user groups and external contacts of the address book; ids from NEXT_DIST_LIST_ID of SYS_COUNTERS.
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_DIST_LIST_ID integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS DISTRIBUTION_LIST (
@@ -1074,7 +1074,7 @@ CREATE TABLE IF NOT EXISTS EMAIL_ADDRESS_BOOK_MST (
     SHOW_IN_AUTOSUGGEST  integer NOT NULL DEFAULT 1
 );
 
--- Workflow designs and workflow teams (job 13): a design (WF_MST, STATUS 1 active) with its stages and links; a team
+-- Workflow designs and workflow teams: a design (WF_MST, STATUS 1 active) with its stages and links; a team
 -- (WF_TEAM_MST) of a design takes a copy of its stages and links and names who acts at each stage.
 -- Ids from NEXT_WF_ID / NEXT_TEAM_ID of WF_IDS.
 CREATE TABLE IF NOT EXISTS WF_IDS (NEXT_WF_ID integer NOT NULL DEFAULT 1, NEXT_TEAM_ID integer NOT NULL DEFAULT 1);
@@ -1153,7 +1153,7 @@ CREATE TABLE IF NOT EXISTS WF_TEAM_CUS_MAIL_GROUP_DET (WF_TEAM_ID integer NOT NU
 CREATE TABLE IF NOT EXISTS WF_TEAM_STAGE_ORIGIN_DTLS (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, ORIGIN_ID integer);
 CREATE TABLE IF NOT EXISTS WF_MODULE_MANGER (WF_TEAM_ID integer NOT NULL, MODULE_ID integer NOT NULL);
 
--- Custom characteristics (job 10): a characteristic names its column FIELD_NAME (CHAR_<id>), its kind DATA_TYPE and
+-- Custom characteristics: a characteristic names its column FIELD_NAME (CHAR_<id>), its kind DATA_TYPE and
 -- LOV_TYPE (CEnumerator.DBManager.DataTypes: 1 integer, 2 decimal, 3 string, 4 date and time), its size and default.
 
 -- Mail: the system mail settings of each mail operation (OPERATION_ID: CMail.ConfigureMailSettings/GetMailSettings call it
@@ -1290,9 +1290,9 @@ CREATE TABLE MAIL_FOLDER_RULES (
 );
 ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS THREAD_ID integer;
 
--- Orders (projects) the licensed modules work on: risk registers, snags, budget line items (jobs 45, 48, 49).
+-- Orders (projects) the licensed modules work on: risk registers, snags, budget line items.
 
--- Risk registers (job 48): RISK_REGISTER, one per order; ids from COUNTERS_RISK (CRiskManagement.GetNextId, RiskCounter).
+-- Risk registers: RISK_REGISTER, one per order; ids from COUNTERS_RISK (CRiskManagement.GetNextId, RiskCounter).
 CREATE TABLE IF NOT EXISTS COUNTERS_RISK (NEXT_RISK_ID integer NOT NULL DEFAULT 1);
 ALTER TABLE COUNTERS_RISK ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_RISK_ACTION_ID integer NOT NULL DEFAULT 1,
     ADD COLUMN IF NOT EXISTS NEXT_RISK_CATEGORY_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_RISK_CAUSE_ANALYSIS_ID integer NOT NULL DEFAULT 1,
@@ -1314,7 +1314,7 @@ CREATE TABLE IF NOT EXISTS RISK_REGISTER (
 );
 ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS ORDER_STATUS integer;   -- 1: closed (no budget line item is added: CCost.ValidateCreateBudgetLineItem)
 
--- Object security (job 3: CSecurity.ManageObjectSecurity grants, CheckDocumentObjectSecurity reads back) -------
+-- Object security (CSecurity.ManageObjectSecurity grants, CheckDocumentObjectSecurity reads back) -------
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS GENO_KEY integer;
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS CREATED_BY varchar(100);
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS DOC_NO varchar(100);
@@ -1331,7 +1331,7 @@ CREATE TABLE IF NOT EXISTS OBJECT_GROUP_SECURITY AS SELECT * FROM OBJECT_USER_SE
 ALTER TABLE OBJECT_GROUP_SECURITY DROP COLUMN IF EXISTS LOGIN_NAME;
 ALTER TABLE OBJECT_GROUP_SECURITY ADD COLUMN IF NOT EXISTS GROUP_ID integer;
 
--- Job 11: number blocks and the number templates that use them (BLOCK_TYPE/DATA_TYPE hold enum member names).
+-- Number blocks and the number templates that use them (BLOCK_TYPE/DATA_TYPE hold enum member names).
 CREATE TABLE IF NOT EXISTS NGEN_BLOCK_MASTER (
     BLOCK_ID integer PRIMARY KEY, BLOCK_CODE varchar(100) NOT NULL, BLOCK_DESC varchar(400), BLOCK_TYPE varchar(50), LENGTH integer,
     DATA_TYPE varchar(50), DEFAULT_VALUE varchar(400), QUERY text, DATE_FORMAT varchar(50), DISPLAY_ORDER integer,
@@ -1345,7 +1345,7 @@ CREATE TABLE IF NOT EXISTS NGEN_TEMPLATE_DETAILS (
     DEPENDENT_QUERY text, MODULE_ID integer, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS NGEN_BLOCK_LINKS (TEMPLATE_ID integer, BLOCK_ID integer NOT NULL, DEPENDENT_BLOCK_ID integer NOT NULL);
 
--- Jobs 61/62: timesheets and time requests. The timesheet code names the discipline code DISPLN_CODE, the legacy
+-- Timesheets and time requests. The timesheet code names the discipline code DISPLN_CODE, the legacy
 -- discipline master DISCPLINE_CODE: one value under both names.
 ALTER TABLE DISCIPLINE_MSTR ADD COLUMN IF NOT EXISTS DISPLN_CODE varchar(50) GENERATED ALWAYS AS (DISCPLINE_CODE) STORED;
 CREATE TABLE IF NOT EXISTS CONFIG_TIMESHEET (
@@ -1396,7 +1396,7 @@ CREATE TABLE IF NOT EXISTS ORG_GROUP_SECURITY (          -- the same rights per 
     CREATED_BY varchar(100), CREATED_ON timestamp, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp,
     PRIMARY KEY (OBJECT_TYPE, GROUP_ID)
 );
--- Documents (jobs 27, 28): revision series, the document settings of a genealogy node.
+-- Documents: revision series, the document settings of a genealogy node.
 CREATE TABLE IF NOT EXISTS REV_SERIES_DTL_MSTR (REV_SERIES_ID integer NOT NULL, INTERNAL_REV_NO integer NOT NULL, EXTERNAL_REV_NO varchar(20), PRIMARY KEY (REV_SERIES_ID, INTERNAL_REV_NO));
 CREATE TABLE IF NOT EXISTS DP_LEVEL_DOC (GENO_KEY integer PRIMARY KEY);
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS ALLOW_ADD_DUMMY_DOC_NO integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS DOC_ORIGIN_CODE integer,
@@ -1426,7 +1426,7 @@ CREATE TABLE IF NOT EXISTS FILE_INDEX (FILE_ID integer PRIMARY KEY, VAULT_PATH v
 ALTER TABLE CUSTOM_CLASS_CHAR_MSTR ADD COLUMN IF NOT EXISTS CHAR_FIELD varchar(200);
 CREATE TABLE IF NOT EXISTS CUSTOM_OBJECT_CHAR_LOV_VALUES (OBJECT_TYPE integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer NOT NULL DEFAULT 0, CHAR_ID integer NOT NULL, LOV_ID integer, CHAR_VALUE text);
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS PROJ_MANDATORY integer NOT NULL DEFAULT 0;
--- Job 31: whether a node's correspondence keeps to its sender's origin (CDocument.ValidateDocumentProperties, CMaster.GetDistributionListDetails).
+-- Whether a node's correspondence keeps to its sender's origin (CDocument.50, CMaster.63).
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS RESTRICT_CORRES_TO_SAME_ORGIN integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS AUTO_GEN_STATUS (TEMPLATE_ID integer, GENERATED_NO varchar(200), OBJECT_TYPE integer, OBJECT_ID varchar(50), IS_USED varchar(1) NOT NULL DEFAULT '0',
     IS_DELETED varchar(1) NOT NULL DEFAULT '0', WRENCH_GEN_NO varchar(1000), WRENCH_BLOCK_ID varchar(1000));
@@ -1454,7 +1454,7 @@ ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS ALLOW_MULT_DOC_REV integer NOT
 CREATE TABLE IF NOT EXISTS CUSTOM_OBJECT_TYPE_CHAR_LINK (OBJECT_TYPE integer NOT NULL, OBJECT_ID integer NOT NULL, CHAR_ID integer NOT NULL);
 ALTER TABLE CUSTOM_OBJECT_TYPE_CHAR_LINK ADD COLUMN IF NOT EXISTS FIELD_NAME varchar(200), ADD COLUMN IF NOT EXISTS CHAR_NAME varchar(200), ADD COLUMN IF NOT EXISTS IS_MANDATORY integer NOT NULL DEFAULT 0;
 ALTER TABLE GENEALOGY ADD COLUMN IF NOT EXISTS GENEALOGY_STRING varchar(4000);
--- Parts (job 67): the part master, its plants, the per-genealogy number rules, types, units and the operation log
+-- Parts: the part master, its plants, the per-genealogy number rules, types, units and the operation log
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_PART_ID integer NOT NULL DEFAULT 0;
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_PART_DOC_ID integer NOT NULL DEFAULT 0;
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_PART_PLANT_ID integer NOT NULL DEFAULT 0;
@@ -1475,7 +1475,7 @@ CREATE TABLE IF NOT EXISTS DP_LEVEL_PART (GENO_KEY integer PRIMARY KEY, REVISION
     PART_NO_LEN integer NOT NULL DEFAULT 0, PART_DESC_LEN integer NOT NULL DEFAULT 0, PART_LONG_DESC_LEN integer NOT NULL DEFAULT 0);
 CREATE TABLE IF NOT EXISTS PART_TYPE_MASTER (PART_TYPE_ID integer PRIMARY KEY, PART_TYPE_DESC varchar(200));
 CREATE TABLE IF NOT EXISTS UOM_MSTR (UOM_ID integer PRIMARY KEY, UOM_CODE varchar(50), UOM_DESC varchar(200));
--- Job 8: UOM is the unit's name under the first commit's name (CUtility.GetTableKeyFields reads it beside UOM_CODE).
+-- UOM is the unit's name under the first commit's name (CUtility.GetTableKeyFields reads it beside UOM_CODE).
 ALTER TABLE UOM_MSTR ADD COLUMN IF NOT EXISTS UOM varchar(200);
 CREATE TABLE IF NOT EXISTS PART_OPERATION_LOG (LOG_OPERATION_ID integer PRIMARY KEY, OPERATION_TYPE integer, OBJECT_ID integer, LOGIN_NAME varchar(100),
     LOG_TIME timestamp, DESCRIPTION varchar(4000), INT_REV_NO integer, IP_ADDRESS varchar(100));
@@ -1502,11 +1502,11 @@ CREATE TABLE WBS_TASK_RULES (
     ACT_START_DATE       timestamp,
     ACT_FINISH_DATE      timestamp
 );
--- Job 8: where the key of a master engine record is used (RemoveMaster refuses to remove a record still used there).
+-- Where the key of a master engine record is used (RemoveMaster refuses to remove a record still used there).
 CREATE TABLE IF NOT EXISTS MASTER_USAGE (
     MASTER_ID integer NOT NULL, USAGE_TABLE_NAME varchar(100) NOT NULL, USAGE_FIELD_NAME varchar(100) NOT NULL,
     USAGE_PROPERTY_NAME varchar(200), USAGE_TABLE_DESC varchar(200));
--- Job 8: risk categories, a tree of at most five levels (CMaster.CreateRiskCategory-92); ids from COUNTERS_RISK.NEXT_RISK_CATEGORY_ID.
+-- Risk categories, a tree of at most five levels (CMaster.90-92); ids from COUNTERS_RISK.NEXT_RISK_CATEGORY_ID.
 CREATE TABLE IF NOT EXISTS RISK_CATEGORY_MASTER (
     RISK_CATEGORY_ID integer PRIMARY KEY, RISK_CATEGORY_PARENT_ID integer, CATEGORY_LEVEL_NUMBER integer NOT NULL DEFAULT 0,
     RISK_CATEGORY_CODE varchar(100) NOT NULL, RISK_CATEGORY_DESC varchar(400), SL_NO integer,
@@ -1514,7 +1514,7 @@ CREATE TABLE IF NOT EXISTS RISK_CATEGORY_MASTER (
 -- The risks of a register name their category (a category still used by a risk is not removed).
 CREATE TABLE IF NOT EXISTS RISK_REGISTER_DTL (RISK_ID integer, RISK_REGISTER_ID integer);
 ALTER TABLE RISK_REGISTER_DTL ADD COLUMN IF NOT EXISTS RISK_CATEGORY_ID integer;
--- Job 8: risk consequences, a tree whose leaves carry the value (CMaster.RemoveRiskCategory-95); ids from COUNTERS_RISK.NEXT_RISK_CONSEQUENCE_ID.
+-- Risk consequences, a tree whose leaves carry the value (CMaster.92-95); ids from COUNTERS_RISK.NEXT_RISK_CONSEQUENCE_ID.
 CREATE TABLE IF NOT EXISTS RISK_CONSEQUENCE_MASTER (
     RISK_CONSEQUENCE_ID integer PRIMARY KEY, RISK_CONSEQUENCE_PARENT_ID integer, CONSEQUENCE_LEVEL_NUMBER integer NOT NULL DEFAULT 0,
     RISK_CONSEQUENCE_CODE varchar(100) NOT NULL, RISK_CONSEQUENCE_DESC varchar(400), RISK_CONSEQUENCE_TYPE integer, SL_NO integer,
@@ -1765,7 +1765,7 @@ ALTER TABLE PART_TYPE_MASTER ADD COLUMN IF NOT EXISTS PART_TYPE_CODE varchar(50)
 -- The tables that hold the settings of a genealogy level, per object type (NULL: every object type); RemoveGenealogy clears them, the level itself last
 CREATE TABLE IF NOT EXISTS GENEALOGY_CONFIG_TABLES (OBJECT integer, CONFIG_TABLE_NAME varchar(100) NOT NULL, SL_NO integer NOT NULL DEFAULT 1);
 CREATE TABLE IF NOT EXISTS DP_LEVEL_TASK (GENO_KEY integer PRIMARY KEY);
--- Jobs 61-65: timesheet workflow, time requests, mail, mailbox and notifications --------------------------------
+-- Timesheet workflow, time requests, mail, mailbox and notifications --------------------------------
 ALTER TABLE CONFIG_TIMESHEET ADD COLUMN IF NOT EXISTS SUBMISSION_MODE integer NOT NULL DEFAULT 0;
 ALTER TABLE CONFIG_TIMESHEET ADD COLUMN IF NOT EXISTS ALLOW_EDITING_SUBMITTED_TIMELOGS integer NOT NULL DEFAULT 0;
 ALTER TABLE CONFIG_TIMESHEET ADD COLUMN IF NOT EXISTS ENABLE_SUBMISSION_LOCKING integer NOT NULL DEFAULT 0;
@@ -1827,7 +1827,7 @@ ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS BATCH_MAIL_ID integer;
 CREATE TABLE IF NOT EXISTS MAIL_MAP_FIELDS (
     FIELD_ID integer PRIMARY KEY, OBJECT_TYPE integer NOT NULL, FIELD_NAME varchar(200) NOT NULL, FIELD_NAME_DISPLAY varchar(200) NOT NULL,
     FIELD_NAME_DISPLAY_ENGLISH varchar(200), IS_ACTIVE integer NOT NULL DEFAULT 1);
--- Job 3: the rights CSecurity.ManageSecurity grants at the module, master and genealogy levels and the workflow level's
+-- The rights CSecurity.ManageSecurity grants at the module, master and genealogy levels and the workflow level's
 -- stage rights: one row per level (CEnumerator.SecurityLevel: 10 module, 9 master, 5 genealogy, 32 workflow), related
 -- record (RELATED_ID: the module id, the master item or object type, the genealogy node, the workflow; STAGE_ID its
 -- stage) and login or group, a column per field of CSecurity.GetSecurityAccessFields (1 allow, 0 deny, null not set).
@@ -1882,7 +1882,7 @@ CREATE TABLE IF NOT EXISTS SECURITY_RIGHTS (
 -- ManageGenealogySecurity reads a user's genealogy rights under this name.
 CREATE OR REPLACE VIEW SEC_GENEALOGY_USER AS SELECT R.RELATED_ID AS GENO_KEY, R.* FROM SECURITY_RIGHTS R WHERE R.SECURITY_LEVEL = 5 AND R.LOGIN_NAME IS NOT NULL;
 
--- Job 3: the security operation log (CSecurity.ManageLog writes, GetSecuirtyOperationLog reads), the list of the rights
+-- The security operation log (CSecurity.ManageLog writes, GetSecuirtyOperationLog reads), the list of the rights
 -- with their ids and descriptions, the counters CSecurity.GetNextId raises, and the T-SQL function the log's callers use.
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_LOG_ID integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS NEXT_SEC_GROUP_PROPERTY_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_SEC_OBJECT_DTL_ID integer NOT NULL DEFAULT 0,
@@ -1896,7 +1896,7 @@ CREATE TABLE IF NOT EXISTS SEC_OPERATION_LOG_DETAILS (
 CREATE SCHEMA IF NOT EXISTS dbo;
 CREATE OR REPLACE FUNCTION dbo.fnGetuserID(sLoginName text) RETURNS integer LANGUAGE sql STABLE AS
 $$ SELECT USER_ID FROM USER_MSTR WHERE upper(LOGIN_NAME) = upper(sLoginName) $$;
--- Job 8: defect categories keep who made and last changed them (CMaster.CreateDefectCategory).
+-- Defect categories keep who made and last changed them (CMaster.CreateDefectCategory).
 ALTER TABLE DEFECT_CATEGORY_MASTER ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp,
     ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
 -- The counters of the defect module (CDefectManagement.GetNextId): each NEXT_ column holds the next number to give.
@@ -1915,7 +1915,7 @@ ALTER TABLE DEFECT_CATEGORY_MASTER ADD COLUMN IF NOT EXISTS LEVEL_CODE_0 varchar
     ADD COLUMN IF NOT EXISTS LEVEL_CODE_4 varchar(100), ADD COLUMN IF NOT EXISTS LEVEL_DESC_4 varchar(400),
     ADD COLUMN IF NOT EXISTS LEVEL_CODE_5 varchar(100), ADD COLUMN IF NOT EXISTS LEVEL_DESC_5 varchar(400);
 
--- Job 12: document/file templates (TEMPLATE_HEADER, ids from NEXT_TEMPLATE_ID of SYS_COUNTERS) with the properties each maps
+-- Document/file templates (TEMPLATE_HEADER, ids from NEXT_TEMPLATE_ID of SYS_COUNTERS) with the properties each maps
 -- (TEMPLATE_DETAILS, ids from NEXT_TEMPLATE_DETAILS_ID of COUNTERS_MASTER) and their workflow/group settings; the properties a
 -- template can map (PROPERTY_MASTER: PROPERTY_TYPE 1 system, OBJECT_TYPE_ID the object the field is read from); the file types
 -- a template file may have; a vendor template's own properties and value lists; the objects a template is linked to.
@@ -1940,7 +1940,7 @@ CREATE TABLE IF NOT EXISTS TEMPLATE_PROPERTIES (
     TEMPLATE_PROPERTY_TYPE integer, DATA_TYPE integer, IS_MANDATORY integer, GROUP_NAME varchar(200), MAX_SCORE numeric(18, 2), SL_NO integer,
     DEFECT_CATEGORY_ID integer);
 CREATE TABLE IF NOT EXISTS TEMPLATE_PROPERTY_LOV (TEMPLATE_ID integer NOT NULL, TEMPLATE_PROPERTY_ID integer NOT NULL, LOV_ID integer, LOV_VALUE varchar(400), SL_NO integer);
--- Job 12: templates linked to genealogy nodes (CGenealogy.SaveGenealogySettings) and to projects (CProjects.UpdateProject);
+-- Templates linked to genealogy nodes (CGenealogy.SaveGenealogySettings) and to projects (CProjects.UpdateProject);
 -- a business-process template's own workflow (header, stage details, activities) and the tender stages using a document
 -- template, which are cleared with the template.
 CREATE TABLE IF NOT EXISTS DOC_GENO_TEMPLATES (GENO_KEY integer NOT NULL, TEMPLATE_ID integer NOT NULL);
@@ -1953,7 +1953,7 @@ CREATE TABLE IF NOT EXISTS ORDER_COUNTER (NEXT_OPERATION_LOG_ID integer NOT NULL
 CREATE TABLE IF NOT EXISTS ORDER_OPERATION_LOG (
     OPERATION_ID bigint PRIMARY KEY, OPERATION_TYPE integer, OBJECT_TYPE integer, OBJECT_ID integer, LOGIN_NAME varchar(100), LOG_TIME timestamp,
     DESCRIPTION text, REVISION_NO integer, IP_ADDRESS varchar(100));
--- Project (order) set-up tables as CProjects' Manage entries write them (jobs 17-20): systems, areas, status codes, boards, documents, types,
+-- Project (order) set-up tables as CProjects' Manage entries write them: systems, areas, status codes, boards, documents, types,
 -- references, lifecycles, templates, line items, distribution lists, IP addresses, booking codes, rules, disciplines, reopenings, specialisations
 CREATE TABLE IF NOT EXISTS ORDER_SYSTEM (ORDER_ID integer, ORD_SYS_ID integer, PART_ID integer, SYSTEM_CODE varchar(255), DESCRIPTION varchar(4000), UOM varchar(255), QTY numeric(18,2), FILTER_TASK_RES_SYSTEM integer, WF_TEAM_ID integer, PARENT_ORD_SYS_ID integer);
 CREATE TABLE IF NOT EXISTS ORDER_SYSTEM_RESOURCES (ORDER_ID integer, ORD_SYS_ID integer, USER_GROUP_ID integer, LOGIN_NAME varchar(255));
@@ -2023,11 +2023,11 @@ ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD
 -- The tenders of a project, which RemoveProject checks before it removes the project (the tender module adds its columns)
 CREATE TABLE IF NOT EXISTS TENDER_DTL (TENDER_ID integer, ORDER_ID integer);
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS TENDER_REF_NO varchar(255);
--- Job 3: the workflow level's stage rights (ManageWorkflowSecurity, GENERIC 1015/1016) name the team of a controlled workflow.
+-- The workflow level's stage rights (ManageWorkflowSecurity, GENERIC 1015/1016) name the team of a controlled workflow.
 ALTER TABLE SECURITY_RIGHTS ADD COLUMN IF NOT EXISTS WF_TEAM_ID integer;
--- Job 3: CSecurity.CheckBOMObjectSecurity checks a product structure's rights on the part it is built for.
+-- CSecurity.CheckBOMObjectSecurity checks a product structure's rights on the part it is built for.
 CREATE TABLE IF NOT EXISTS BOM_HDR (BOM_ID integer PRIMARY KEY, PARENT_PART_ID integer);
--- Job 3, property level: a custom property of an object type kept for users or groups (CSecurity.CreatePropertySecurity),
+-- Property level: a custom property of an object type kept for users or groups (CSecurity.CreatePropertySecurity),
 -- within projects or genealogy nodes (the object details); CSecurity.CheckCustomPropertySecurity reads them (CORE 4).
 CREATE TABLE IF NOT EXISTS SEC_USER_PROPERTY_HDR (SEC_USER_PROPERTY_ID integer PRIMARY KEY, USER_ID integer NOT NULL, PROPERTY_ID integer NOT NULL,
     PROPERTY_TYPE integer, CUSTOM_OBJECT_TYPE integer);
@@ -2041,7 +2041,7 @@ CREATE TABLE IF NOT EXISTS SEC_GROUP_PROPERTY_OBJECT_DTL (SEC_OBJECT_DTL_ID inte
 -- The WBS reference number (WORKBREAKDOWNSTRUCTURE #1 for CWorkBreakdownStructure.ValidateUpdateWBS) and the user caches (Utilities #5 for CUtility.GetCacheDetails)
 ALTER TABLE CACHE_DETAILS ADD COLUMN IF NOT EXISTS LOGIN_NAME varchar(100), ADD COLUMN IF NOT EXISTS CACHE_TYPE integer, ADD COLUMN IF NOT EXISTS CACHE_ITEM_TYPE integer,
     ADD COLUMN IF NOT EXISTS CACHE_ITEM_ID varchar(200), ADD COLUMN IF NOT EXISTS CACHE_VALUE text;
--- Job 8: origins (companies) as CMaster.ManageOrigin keeps them: ORIGIN the origin type (DOC_ORG_MSTR.ID), ORIGIN_STR its code and
+-- Origins (companies) as CMaster.ManageOrigin keeps them: ORIGIN the origin type (DOC_ORG_MSTR.ID), ORIGIN_STR its code and
 -- ORIGIN_TYPE its description, the address and contacts; DOC_ORG_MSTR the origin types.
 ALTER TABLE ORIGIN ALTER COLUMN ORIGIN_TYPE TYPE varchar(200) USING ORIGIN_TYPE::varchar;
 ALTER TABLE ORIGIN ADD COLUMN IF NOT EXISTS ORIGIN_STR varchar(50), ADD COLUMN IF NOT EXISTS ADDR1 varchar(400), ADD COLUMN IF NOT EXISTS ADDR2 varchar(400),
@@ -2055,18 +2055,18 @@ ALTER TABLE DOC_ORG_MSTR ADD COLUMN IF NOT EXISTS CAN_MODIFY_PERSONAL_EMAILID in
 CREATE TABLE IF NOT EXISTS ORIGIN_LOCATION_LINK (ORIGIN_ID integer NOT NULL, LOCATION_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS ORIGIN_SPECIALISATION_LINK (ORIGIN_ID integer NOT NULL, SPECIALISATION_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_ORIGIN_DETAILS (ORIGIN_ID integer NOT NULL, SYSTEM_ID varchar(100), STATUS integer, CONNECTION_TYPE integer, SERVER_URL varchar(400));
--- Job 8: the origins linked under an origin (CMaster.ManageSubOrigin).
+-- The origins linked under an origin (CMaster.ManageSubOrigin).
 CREATE TABLE IF NOT EXISTS ORIGIN_SUB_ORIGIN (ORIGIN_ID integer NOT NULL, SUB_ORIGIN_ID integer NOT NULL);
--- Job 8: the results a checklist item can be checked with (GetChecklistResultMasterList; CHECK_RESULT of a checklist's items).
+-- The results a checklist item can be checked with (GetChecklistResultMasterList; CHECK_RESULT of a checklist's items).
 CREATE TABLE IF NOT EXISTS CHECKLIST_CHECK_RESULT_MASTER (
     CHECK_RESULT_ID integer PRIMARY KEY, CHECK_RESULT_CODE varchar(50) NOT NULL, CHECK_RESULT_DESC varchar(200), IS_ACTIVE integer NOT NULL DEFAULT 1);
--- Job 8: meeting types, two levels (CMaster.CreateMeetingType-102); ids from the meeting counters (MEETING_SETTING_ID).
+-- Meeting types, two levels (CMaster.100-102); ids from the meeting counters (MEETING_SETTING_ID).
 CREATE TABLE IF NOT EXISTS MEETING_TYPE_MASTER (
     MEETING_TYPE_ID integer PRIMARY KEY, MEETING_TYPE_PARENT_ID integer, LEVEL_NUMBER integer NOT NULL DEFAULT 0, MEETING_TYPE_NAME varchar(200) NOT NULL,
     SL_NO integer, CREATED_USER_ID integer, CREATED_ON timestamp, LAST_EDITED_USER_ID integer, LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS MEETING_TYPE_MAIL_OPERATION_LINK (MEETING_TYPE_ID integer NOT NULL);
 ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MEETING_TYPE_ID integer NOT NULL DEFAULT 1;
--- Job 8: RFI types, kept through the master engine (master 120, CMaster.CreateRFIType) with the user groups that handle them.
+-- RFI types, kept through the master engine (master 120, CMaster.CreateRFIType) with the user groups that handle them.
 CREATE TABLE IF NOT EXISTS RFI_TYPE_MASTER (
     RFI_TYPE_ID integer PRIMARY KEY, RFI_TYPE integer NOT NULL, DESCRIPTION varchar(400), RFI_CATEGORY integer,
     AGEING_DAYS_HIGH integer, AGEING_DAYS_MEDIUM integer, AGEING_DAYS_LOW integer, CREATED_BY varchar(100), CREATED_ON timestamp,
@@ -2074,7 +2074,7 @@ CREATE TABLE IF NOT EXISTS RFI_TYPE_MASTER (
 CREATE TABLE IF NOT EXISTS RFI_TYPE_USER_GROUPS (RFI_TYPE_ID integer NOT NULL, USER_GROUP_CODE integer NOT NULL, CREATED_BY integer, CREATED_ON timestamp);
 CREATE TABLE IF NOT EXISTS ORDER_RFI_TYPES (ORDER_ID integer NOT NULL, RFI_TYPE_ID integer NOT NULL);
 ALTER TABLE RFI_HDR ADD COLUMN IF NOT EXISTS RFI_TYPE_ID integer;
--- Job 8: activity masters (CMaster.CreateActivityMaster-25): the activity's code, its sub-activities, disciplines, project types and workflow stages;
+-- Activity masters (CMaster.20-25): the activity's code, its sub-activities, disciplines, project types and workflow stages;
 -- ids from SYS_COUNTERS.NEXT_ACTIVITY_ID (activities and sub-activities).
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_ACTIVITY_ID integer NOT NULL DEFAULT 100;
 ALTER TABLE TSHT_ACTIVITY_MASTER ADD COLUMN IF NOT EXISTS ACTIVITY_CODE varchar(100), ADD COLUMN IF NOT EXISTS IS_DELETED integer NOT NULL DEFAULT 0;
@@ -2082,18 +2082,18 @@ ALTER TABLE TSHT_ACTIVITY_DETAILS ADD COLUMN IF NOT EXISTS IS_DELETED integer NO
 CREATE TABLE IF NOT EXISTS TSHT_ACTIVITY_DISCIPLINE (ACTIVITY_ID integer NOT NULL, DISCPLINE_CODE varchar(50) NOT NULL, IS_DELETED integer NOT NULL DEFAULT 0);
 CREATE TABLE IF NOT EXISTS TSHT_ACTIVITY_ORDER_TYPE (ACTIVITY_ID integer NOT NULL, ORDER_TYPE_ID integer NOT NULL, IS_DELETED integer NOT NULL DEFAULT 0);
 CREATE TABLE IF NOT EXISTS TSHT_ACTIVITY_WORKFLOW (ACTIVITY_ID integer NOT NULL, WF_TEAM_ID integer, STAGE_ID integer, IS_DELETED integer NOT NULL DEFAULT 0);
--- Job 9: the project (order) types and the cost codes linked with them; a link made on a parent and applied to its
+-- The project (order) types and the cost codes linked with them; a link made on a parent and applied to its
 -- children names the cost code it was inherited from.
 CREATE TABLE IF NOT EXISTS ORDER_TYPE_MSTR (ORDER_TYPE_ID integer PRIMARY KEY, ORDER_TYPE_DESC varchar(200) NOT NULL);
--- The project types are kept by CMaster.ProjectTypesMaintenance (job 16's activity catalogues: ActivityProjectTypes, whose
--- ORDER_TYPE_ID CMaster.ValidateCreateActivityMaster checks here; its ORDER_TYPE_NAME is ORDER_TYPE_DESC); a new type takes the next id.
+-- The project types are kept by CMaster.ProjectTypesMaintenance (the legacy admin facade's activity catalogues: ActivityProjectTypes, whose
+-- ORDER_TYPE_ID CMaster.21 checks here; its ORDER_TYPE_NAME is ORDER_TYPE_DESC); a new type takes the next id.
 ALTER TABLE ORDER_TYPE_MSTR ALTER COLUMN ORDER_TYPE_ID ADD GENERATED BY DEFAULT AS IDENTITY, ADD COLUMN IF NOT EXISTS PLANT_ID integer,
     ADD COLUMN IF NOT EXISTS CA_CODE integer, ADD COLUMN IF NOT EXISTS FNA_ID integer, ADD COLUMN IF NOT EXISTS OTC_ID integer,
     ADD COLUMN IF NOT EXISTS SOW_ID integer, ADD COLUMN IF NOT EXISTS LOB varchar(100), ADD COLUMN IF NOT EXISTS IS_ACTIVE integer NOT NULL DEFAULT 1;
 CREATE TABLE IF NOT EXISTS COST_CODE_ORDER_TYPE_LINK (COST_CODE_ID integer NOT NULL, ORDER_TYPE_ID integer NOT NULL, INHERITED_FROM_COST_CODE_ID integer);
--- Job 10: the classes that group characteristics (CMaster.CreateCustomCharClassMaster); ids max + 1 (CMaster.GetNextId).
+-- The classes that group characteristics (CMaster.CreateCustomCharClassMaster); ids max + 1 (CMaster.GetNextId).
 CREATE TABLE IF NOT EXISTS CUSTOM_CLASS_MSTR (CLASS_ID integer PRIMARY KEY, CLASS_NAME varchar(200) NOT NULL, INHERIT_ON_REVISE integer NOT NULL DEFAULT 0);
--- Job 10: the list of values of a characteristic within a class (CMaster.ManageCustomCharLOVMaster), the projects a value is
+-- The list of values of a characteristic within a class (CMaster.ManageCustomCharLOVMaster), the projects a value is
 -- kept for, the values chosen on objects, and how a value is shown (SYS_CONFIG.FORMAT_CUST_LOV: 0 value, 1 description, 2 both).
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS FORMAT_CUST_LOV integer NOT NULL DEFAULT 0;
 ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_CUSTOM_LOV_ID integer NOT NULL DEFAULT 1;
@@ -2101,12 +2101,12 @@ CREATE TABLE IF NOT EXISTS CUSTOM_LOV_MSTR (
     LOV_ID integer PRIMARY KEY, CLASS_ID integer, CHAR_ID integer NOT NULL, LOV_VALUE varchar(1024) NOT NULL, LOV_DESCRIPTION varchar(1024), LOV_DISPLAY varchar(2100));
 CREATE TABLE IF NOT EXISTS CUSTOM_PROJECT_LOV (LOV_ID integer NOT NULL, ORDER_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS CUSTOM_OBJECT_CHAR_LOV_VALUES_REV (OBJECT_TYPE integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer NOT NULL DEFAULT 0, CHAR_ID integer NOT NULL, LOV_ID integer, CHAR_VALUE text);
--- Job 11: the list of values a number block of type list offers (CMaster.ManagePredefinedLov).
+-- The list of values a number block of type list offers (CMaster.ManagePredefinedLov).
 CREATE TABLE IF NOT EXISTS BLOCK_PREDEFINED_LOV (BLOCK_LOV_ID integer PRIMARY KEY, BLOCK_ID integer NOT NULL, LOV_VALUE varchar(400) NOT NULL);
 ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_BLOCK_LOV_ID integer NOT NULL DEFAULT 1;   -- ids of a block's value-list rows (CMaster.GetNextId BLOCK_LOV_ID)
--- Job 13: who holds a workflow design open for editing (UpdateWFDesignMaster and ReleaseWFDesignMaster set and clear it).
+-- Who holds a workflow design open for editing (UpdateWFDesignMaster and ReleaseWFDesignMaster set and clear it).
 ALTER TABLE WF_MST ADD COLUMN IF NOT EXISTS LOCKED_BY varchar(100), ADD COLUMN IF NOT EXISTS LOCKED_ON timestamp;
--- Job 13: the settings a workflow team keeps for the workflow form designer and the WBS (panels, action buttons, fields and
+-- The settings a workflow team keeps for the workflow form designer and the WBS (panels, action buttons, fields and
 -- their users, settings, options, scheduler, progress levels, WBS configurations, consolidated attributes and user
 -- visibility, view users); CMaster.RemoveWFteamMaster removes them with the team.
 CREATE TABLE IF NOT EXISTS WF_PANELS (WF_TEAM_ID integer NOT NULL, PANEL_ID integer);
@@ -2123,7 +2123,7 @@ CREATE TABLE IF NOT EXISTS WBS_USER_VISIBILITY (WF_TEAM_ID integer NOT NULL, USE
 CREATE TABLE IF NOT EXISTS WORKFLOW_VIEW_USERS (WF_TEAM_ID integer NOT NULL, USER_ID integer);
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS WF_TEAM_ID integer;
 ALTER TABLE WF_TEAM_MST ADD COLUMN IF NOT EXISTS LOCKED_BY varchar(100), ADD COLUMN IF NOT EXISTS LOCKED_ON timestamp;
--- Job 13: un-guided workflow stages are stages of the system workflow 1 and its team 1 (seeded with their start stage 1);
+-- Un-guided workflow stages are stages of the system workflow 1 and its team 1 (seeded with their start stage 1);
 -- each links back to the start stage. The stage and user rules of the un-guided workflow (WOW) are removed with a stage.
 ALTER TABLE WF_STAGE_DET ADD COLUMN IF NOT EXISTS USER_ACCESS_COMMENT integer, ADD COLUMN IF NOT EXISTS USER_ACCESS_COMMENT_MARKUP integer;
 ALTER TABLE WF_TEAM_STAGE_DET ADD COLUMN IF NOT EXISTS USER_ACCESS_COMMENT integer, ADD COLUMN IF NOT EXISTS USER_ACCESS_COMMENT_MARKUP integer;
@@ -2131,19 +2131,19 @@ CREATE TABLE IF NOT EXISTS WF_WOW_STAGE_RULE_DET (STAGE_ID integer NOT NULL, RUL
 CREATE TABLE IF NOT EXISTS WF_WOW_USER_RULE_DET (STAGE_ID integer NOT NULL, RULE_ID integer, USER_ID integer);
 ALTER TABLE WF_TEAM_STAGE_DET ALTER COLUMN WF_ID DROP NOT NULL;
 ALTER TABLE WF_TEAM_LINK_DET ALTER COLUMN WF_ID DROP NOT NULL;
--- Job 14: holiday ids (CMaster.GetNextId HOLIDAY_ID) for the holidays UpdateCalendarMaster adds.
+-- Holiday ids (CMaster.GetNextId HOLIDAY_ID) for the holidays UpdateCalendarMaster adds.
 ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_HOLIDAY_ID integer NOT NULL DEFAULT 0;
--- Job 15: a user's personal settings (CMaster.GetDistributionListForCorrespondance reads whether he may use the public lists).
+-- A user's personal settings (CMaster.GetDistributionListForCorrespondance reads whether he may use the public lists).
 CREATE TABLE IF NOT EXISTS USER_PERSONAL_SETTINGS (LOGIN_NAME varchar(100) NOT NULL);
 ALTER TABLE USER_PERSONAL_SETTINGS ADD COLUMN IF NOT EXISTS CAN_USE_PUBLIC_DISTRIBUTION_LIST integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS TRACK_MAIL integer, ADD COLUMN IF NOT EXISTS PROMPT_TRACK_MAIL integer, ADD COLUMN IF NOT EXISTS SL_NO integer;
--- Job 15: mail templates (ids from NEXT_TRANS_MAIL_TMPL_ID of SYS_COUNTERS) and the properties each one shows.
+-- Mail templates (ids from NEXT_TRANS_MAIL_TMPL_ID of SYS_COUNTERS) and the properties each one shows.
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_TRANS_MAIL_TMPL_ID integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS TRANS_MAIL_TMPL_MSTR (
     TRANS_MAIL_TMPL_ID integer PRIMARY KEY, CODE varchar(100) NOT NULL, DESCRIPTION varchar(400), OBJECT_TYPE integer, SUBJECT varchar(1000),
     HEADER_MESSAGE text);
 CREATE TABLE IF NOT EXISTS TRANS_MAIL_TMPL_DTLS (TRANS_MAIL_TMPL_ID integer NOT NULL, SLNO integer, PROPERTY_ID integer NOT NULL, PROPERTY_TYPE integer NOT NULL);
--- Jobs 27-29, documents: the servers' vaults and the credentials a server is reached with (CTools.GetServerRow), the file
+-- Documents: the servers' vaults and the credentials a server is reached with (CTools.GetServerRow), the file
 -- record's upload, check-out and location columns, the revisions (DOC_INFO_REV, the document's columns with the revision
 -- date) and versions (DOC_INFO_VER) of a document, and the file types that may be linked (DOC_LINK_TYPES; ORDER_ID NULL
 -- for all projects). Columns added to DOC_INFO later are added to DOC_INFO_REV too.
@@ -2219,7 +2219,7 @@ CREATE TABLE IF NOT EXISTS PDF_CONVERTABLE_FILETYPES (FILE_TYPE varchar(50) NOT 
 CREATE TABLE IF NOT EXISTS CHECKLIST_RULE_HEADER (RULE_ID integer PRIMARY KEY, CHECKLIST_ID integer, OBJECT_TYPE integer, GENO_KEY integer, VALIDATE_EVENT integer, RULE_TEXT text);
 CREATE TABLE IF NOT EXISTS CHECKLIST_TRIGGER_HDR (CHECKLIST_TRIGGER_ID integer PRIMARY KEY, CHECKLIST_ID integer, OBJECT_ID integer, OBJECT_TYPE integer, STATUS integer);
 CREATE TABLE IF NOT EXISTS CHECKLIST_TRIGGER_DTL (CHECKLIST_TRIGGER_ID integer NOT NULL, CHECKLIST_ITEM_ID integer NOT NULL);
--- Documents attached to documents and other objects (job 30 writes them), files registered against documents, batches of files
+-- Documents attached to documents and other objects (the file and document associations write them), files registered against documents, batches of files
 CREATE TABLE IF NOT EXISTS DOC_INFO_ASSO (ASSO_ID integer PRIMARY KEY);
 ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS DOC_ID_ASSO integer, ADD COLUMN IF NOT EXISTS ASSOCIATION_TYPE integer, ADD COLUMN IF NOT EXISTS ASSO_VER_NO integer,
     ADD COLUMN IF NOT EXISTS LINK_OBJECT_ID integer, ADD COLUMN IF NOT EXISTS LINK_OBJECT_INT_REV_NO integer, ADD COLUMN IF NOT EXISTS LINK_OBJECT_VER_NO integer,
@@ -2250,7 +2250,7 @@ ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_CUST_UI_VIEW_ID integer N
 -- A personal folder's first and default published views (CUtility.ManagePublishView/UnPublishView)
 ALTER TABLE PERSONAL_FOLDER ADD COLUMN IF NOT EXISTS FIRST_VIEW_ID integer, ADD COLUMN IF NOT EXISTS DEFAULT_VIEW_ID integer;
 
--- Job 69 Xchange: the organisation this system enrols under and the state of its enrolment (CWrenchXchange)
+-- Xchange: the organisation this system enrols under and the state of its enrolment (CWrenchXchange)
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS ORGANISATION_NAME varchar(200);
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS ORG_EMAIL varchar(200);
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS WRENCH_XCHANGE_ENABLED integer;
@@ -2288,7 +2288,7 @@ CREATE TABLE IF NOT EXISTS NOTIFICATION_PROCESS_RESOURCE (
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_PUSH_NOTIFICATION_REGISTER_ID integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS PUSH_NOTIFICATION_REGISTER (PUSH_NOTIFICATION_REGISTER_ID integer PRIMARY KEY, REGISTRATION_TOKEN varchar(4000) NOT NULL, USER_ID integer NOT NULL);
 
--- Job 23: a WBS removed (the header kept in WBS_HEADER_DEL), revised, locked, baselined, completed and reopened (CWorkBreakdownStructure)
+-- A WBS removed (the header kept in WBS_HEADER_DEL), revised, locked, baselined, completed and reopened (CWorkBreakdownStructure)
 ALTER TABLE WBS_HEADER ADD COLUMN IF NOT EXISTS WBS_NAME varchar(400), ADD COLUMN IF NOT EXISTS APPROVED_BY varchar(200), ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp,
     ADD COLUMN IF NOT EXISTS CLOSED_BY varchar(200), ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp, ADD COLUMN IF NOT EXISTS REVISED_BY varchar(200),
     ADD COLUMN IF NOT EXISTS REVISED_ON timestamp, ADD COLUMN IF NOT EXISTS REVISED_REASON varchar(4000), ADD COLUMN IF NOT EXISTS LOCKED_ON timestamp,
@@ -2298,7 +2298,7 @@ CREATE TABLE IF NOT EXISTS WBS_HEADER_DEL (
     WBS_ID integer, WBS_REF_NO varchar(100), WBS_NAME varchar(400), STATUS integer, WBS_REVNO integer, ORDER_ID integer, TENANT_ID integer,
     LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp, APPROVED_BY varchar(200), APPROVED_ON timestamp, CLOSED_BY varchar(200), CLOSED_ON timestamp,
     REVISED_BY varchar(200), REVISED_ON timestamp, REVISED_REASON varchar(4000), REMARKS varchar(4000), LOCKED_BY varchar(200), LOCKED_ON timestamp);
--- Job 24: a removed task's row, kept as RemoveWBS keeps a header (RemoveTask, BIZLOGIC #3012@CWorkBreakdownStructure.RemoveTask)
+-- A removed task's row, kept as RemoveWBS keeps a header (RemoveTask, BIZLOGIC #3012@CWorkBreakdownStructure.45)
 CREATE TABLE IF NOT EXISTS WBS_DETAILS_DEL (TASK_ID integer NOT NULL, WBS_ID integer, WBS_REVNO integer, TASK_REVNO integer, PARENT_ID integer, SLNO integer,
     TASK_NAME varchar(4000), LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS WBS_XSPONSORSHIPS (WBS_ID integer NOT NULL, SPONSORED_TO varchar(400), SPONSORED_ON timestamp);
@@ -2313,7 +2313,7 @@ CREATE TABLE IF NOT EXISTS WBS_BASELINE_DETAILS (
     PLAN_START_DATE timestamp, PLAN_FINISH_DATE timestamp, FORECAST_START_DATE timestamp, FORECAST_FINISH_DATE timestamp,
     BUDGETED_DURATION numeric(18,4), WEIGHTAGE numeric(18,4), BUDGETED_COST numeric(18,4), FORECAST_COST numeric(18,4), ACTUAL_COST numeric(18,4));
 
--- Job 21: rules of a project (rule sets, rules, their attribute and custom-property details, access and date criteria;
+-- Rules of a project (rule sets, rules, their attribute and custom-property details, access and date criteria;
 -- CProjects.ManageRuleSet/ManageRule/ManageRuleAccess/ManageRuleCriteria) and of its tasks (CWorkBreakdownStructure.CreateTaskRule,
 -- ProcessTaskRule, ...); the counters GetNextId raises for them
 ALTER TABLE CONFIG_ORDER ADD COLUMN IF NOT EXISTS NEXT_RULE_SET_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_RULE_ID integer NOT NULL DEFAULT 1,
@@ -2368,7 +2368,7 @@ ALTER TABLE CONFIG_WBS ADD COLUMN IF NOT EXISTS ACT_QTY_CAN_EXCEED_PLANNED_QTY i
 CREATE TABLE IF NOT EXISTS WBS_TASK_USERS (TASK_ID integer NOT NULL, LOGIN_NAME varchar(200) NOT NULL, TASK_REVNO integer, LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp);
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS LAST_ACCESS_BY varchar(200), ADD COLUMN IF NOT EXISTS LAST_ACCESS_ON timestamp;
 
--- Job 22: resource loading of a project and of its tasks (bookings of roles and resources, their distributions over time,
+-- Resource loading of a project and of its tasks (bookings of roles and resources, their distributions over time,
 -- the actual effort booked by resource and by role), role costs and line items (CProjects and CWorkBreakdownStructure)
 ALTER TABLE CONFIG_ORDER ADD COLUMN IF NOT EXISTS NEXT_ORD_LINE_ITEM_ID integer NOT NULL DEFAULT 1,
     ADD COLUMN IF NOT EXISTS NEXT_ORDER_RESOURCE_BOOKING_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_RESOURCE_DISTRIBUTION_ID integer NOT NULL DEFAULT 1,
@@ -2451,24 +2451,24 @@ ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS CONSIDER_DEPENDENT integer NOT
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS WF_MANDATORY_FOR_LINKED_DOC integer NOT NULL DEFAULT 0;
 -- Revise reads whether a revision clears the customer workspace details of a document (1) or keeps them
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS CLEAR_CUST_WS_DET_ON_REV integer NOT NULL DEFAULT 0;
--- Job 15: distribution list masters (CMaster.Create/Update/RemoveDLMaster); their users and groups go to DISTRIBUTION_LIST_USERS/GROUP.
+-- Distribution list masters (CMaster.Create/Update/RemoveDLMaster); their users and groups go to DISTRIBUTION_LIST_USERS/GROUP.
 CREATE TABLE IF NOT EXISTS DISTRIBUTION_LIST_MSTR (DIST_LIST_ID integer PRIMARY KEY, DIST_LIST_CODE varchar(100) NOT NULL, DIST_LIST_DESC varchar(400));
--- Job 11: the counters of the number generator (template ids, list ids, automatic numbers), one row.
+-- The counters of the number generator (template ids, list ids, automatic numbers), one row.
 CREATE TABLE IF NOT EXISTS CONFIG_NGEN (NEXT_NGEN_TEMPLATE_ID integer NOT NULL DEFAULT 1, NGEN_LIST_ID integer NOT NULL DEFAULT 1, NGEN_AUTO_ID integer NOT NULL DEFAULT 1);
--- Job 11: the values automatic blocks gave (per template and block, with the values of the blocks they depend on) and the numbers generated.
+-- The values automatic blocks gave (per template and block, with the values of the blocks they depend on) and the numbers generated.
 CREATE TABLE IF NOT EXISTS NGEN_AUTO_VALUE (NGEN_AUTO_ID integer PRIMARY KEY, TEMPLATE_ID integer NOT NULL, BLOCK_ID integer NOT NULL, BLOCK_RESERVE_ID integer, VALUE varchar(100) NOT NULL,
     IS_USED integer NOT NULL DEFAULT 0, DEPENDENT_BLOCK_ID_1 integer, DEPENDENT_BLOCK_VALUE_1 varchar(400), DEPENDENT_BLOCK_ID_2 integer, DEPENDENT_BLOCK_VALUE_2 varchar(400),
     DEPENDENT_BLOCK_ID_3 integer, DEPENDENT_BLOCK_VALUE_3 varchar(400), DEPENDENT_BLOCK_ID_4 integer, DEPENDENT_BLOCK_VALUE_4 varchar(400), DEPENDENT_BLOCK_ID_5 integer, DEPENDENT_BLOCK_VALUE_5 varchar(400));
 CREATE TABLE IF NOT EXISTS NGEN_NUMBER_DETAILS (TEMPLATE_ID integer NOT NULL, GEN_NO varchar(200) NOT NULL, IS_USED integer NOT NULL DEFAULT 0, IS_DELETED integer NOT NULL DEFAULT 0,
     WRENCH_GEN_NO varchar(400), WRENCH_BLOCK_ID varchar(400), OBJECT_TYPE integer, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
--- Job 11: a revision series says whether its revisions carry a minor number and keeps its highest internal revision number.
+-- A revision series says whether its revisions carry a minor number and keeps its highest internal revision number.
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS USE_MINOR integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS MAX_INTERNAL_REV_NO integer;
--- Job 28: DESCR is the series name under the first commit's name (CDocument.ManageLog logs it for an edit of REV_SERIES_ID, CProjects.ManageLog and CUtility.SaveControlSettings read it).
+-- DESCR is the series name under the first commit's name (CDocument.35 logs it for an edit of REV_SERIES_ID, CProjects.86 and CUtility.49 read it).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS DESCR varchar(200) GENERATED ALWAYS AS (REV_SERIES_NAME) STORED;
--- Job 11: a series documents take (a life-cycle status names only such a series: CMaster.AdditionalValidateAddMaster/.AdditionalValidateUpdateMaster count it with IS_DOC_SERIES 1).
+-- A series documents take (a life-cycle status names only such a series: CMaster.4/.5 count it with IS_DOC_SERIES 1).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS IS_DOC_SERIES integer NOT NULL DEFAULT 0;
 ALTER TABLE REV_SERIES_DTL_MSTR ADD COLUMN IF NOT EXISTS EXTERNAL_REV_NO_MINOR varchar(20);
--- Job 11: the list values of a value block of a numbering template, with the values of the blocks they depend on.
+-- The list values of a value block of a numbering template, with the values of the blocks they depend on.
 CREATE TABLE IF NOT EXISTS NGEN_LIST_VALUE (NGEN_LIST_ID integer PRIMARY KEY, TEMPLATE_ID integer NOT NULL, BLOCK_ID integer NOT NULL, VALUE varchar(400) NOT NULL, DESCRIPTION varchar(1000),
     DEPENDENT_BLOCK_ID_1 integer, DEPENDENT_BLOCK_VALUE_1 varchar(400), DEPENDENT_BLOCK_ID_2 integer, DEPENDENT_BLOCK_VALUE_2 varchar(400), DEPENDENT_BLOCK_ID_3 integer, DEPENDENT_BLOCK_VALUE_3 varchar(400),
     DEPENDENT_BLOCK_ID_4 integer, DEPENDENT_BLOCK_VALUE_4 varchar(400), DEPENDENT_BLOCK_ID_5 integer, DEPENDENT_BLOCK_VALUE_5 varchar(400));
@@ -2517,7 +2517,7 @@ CREATE TABLE IF NOT EXISTS VENDOR_HDR_MST (VENDOR_CODE varchar(100) PRIMARY KEY,
 ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS AREA_RELEASED integer;
 -- A project area's level (ManageAreaLevel adds a LEVEL_n and LEVEL_DESC_n column per level)
 ALTER TABLE ORDER_AREA ADD COLUMN IF NOT EXISTS LEVEL integer;
--- Job 69 Xchange: the counters of CWrenchXchange.GetNextId (SYSMGMT #15 advances the column it names)
+-- Xchange: the counters of CWrenchXchange.GetNextId (SYSMGMT #15 advances the column it names)
 CREATE TABLE IF NOT EXISTS COUNTERS_WRENCH_XCHANGE (NEXT_PROPERTY_MAP_ID integer NOT NULL DEFAULT 0);
 ALTER TABLE COUNTERS_WRENCH_XCHANGE ADD COLUMN IF NOT EXISTS NEXT_PROPERTY_MAP_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_MAP_DTL_ID integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS NEXT_XCHANGE_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_XCHANGE_OBJECT_LINK_ID integer NOT NULL DEFAULT 0;
@@ -2530,13 +2530,13 @@ CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_PROPERTY_MAP (PROPERTY_MAP_ID integer 
 -- GetXChangeHistory reads them), and the Xchange system id of an origin (the organisation a partner system belongs to)
 CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_HISTORY (XCHANGE_CODE varchar(200), SOURCE_SYSTEM_ID varchar(100), CREATED_ON timestamp, STATUS integer, REMARKS varchar(4000));
 ALTER TABLE ORIGIN ADD COLUMN IF NOT EXISTS SYSTEM_ID varchar(100);
--- Job 21: when and by whom the task rules of a project were last refreshed (RefreshTaskRule, CWorkBreakdownStructure.ManageLastRefreshDate)
+-- When and by whom the task rules of a project were last refreshed (RefreshTaskRule, CWorkBreakdownStructure.ManageLastRefreshDate)
 ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS LAST_REFRESH_ON timestamp, ADD COLUMN IF NOT EXISTS LAST_REFRESH_BY varchar(200);
 -- COUNTERS_CONFIG is made earlier with the OTP counters alone: the counters CUtility.GetNextId and the notifications read (seed.sql fills NEXT_NOTIFICATION_ID)
 ALTER TABLE COUNTERS_CONFIG ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_ID integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_LOG_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_PROCESS_ID integer NOT NULL DEFAULT 0;
 -- COUNTERS_ORDER may be made first with the role-cost counter alone: the specialisation counter beside it (seed.sql fills both)
--- Job 22: the type of a task (CONFIGURE_TYPE: 1 a milestone, 2 a summary task), which takes no role or resource bookings (CWorkBreakdownStructure.ValidateManageResourceLoading)
+-- The type of a task (CONFIGURE_TYPE: 1 a milestone, 2 a summary task), which takes no role or resource bookings (CWorkBreakdownStructure.89)
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS CONFIGURE_TYPE integer;
 -- Xchange receipts: the objects a received request was taken in as (UpdateXChangeReceiptDetails, GetXChangeReceiptDetails)
 CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_OBJECT_LINK (XCHANGE_OBJECT_LINK_ID integer PRIMARY KEY, XCHANGE_CODE varchar(200),
@@ -2566,7 +2566,7 @@ ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS LEVEL_CODE_0 varchar(4000), ADD
     ADD COLUMN IF NOT EXISTS LEVEL_CODE_11 varchar(4000), ADD COLUMN IF NOT EXISTS LEVEL_DESC_11 varchar(4000),
     ADD COLUMN IF NOT EXISTS LEVEL_CODE_12 varchar(4000), ADD COLUMN IF NOT EXISTS LEVEL_DESC_12 varchar(4000);
 ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS AUTO_LINK_DOC integer;
--- Job 44: change requests (CChangeManagement), columns as CreateCR/UpdateCR/GetCRDetails name them
+-- Change requests (CChangeManagement), columns as CreateCR/UpdateCR/GetCRDetails name them
 CREATE TABLE IF NOT EXISTS CR_CATEGORY_MSTR (CATEGORY_ID integer PRIMARY KEY, CATEGORY_NAME varchar(500));
 CREATE TABLE IF NOT EXISTS CR_MST (CR_ID integer PRIMARY KEY, CR_REF_NO varchar(500), CR_CATEGORY integer, REMARKS varchar(4000),
     CREATED_BY varchar(100), CREATED_ON timestamp, STATUS integer, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp,
@@ -2582,12 +2582,12 @@ ALTER TABLE CONFIG_CR ADD COLUMN IF NOT EXISTS NEXT_CR_ID integer NOT NULL DEFAU
     ADD COLUMN IF NOT EXISTS NEXT_CR_OBJ_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_COMMENT_ID integer NOT NULL DEFAULT 1,
     ADD COLUMN IF NOT EXISTS REV_HDR_SHT_WITH_DOCS integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS AUTO_CN integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS CN_REL_TYPE integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS PROJECT_MANDATORY_FOR_CR integer NOT NULL DEFAULT 0;
--- Job 44 ApproveCR (CChangeManagement.ApproveCR): whether the approval revises the objects only as each approval asks (OBJECT_REVISE_REQUIRED); who approved a change request, when.
+-- ApproveCR (CChangeManagement.18): whether the approval revises the objects only as each approval asks (OBJECT_REVISE_REQUIRED); who approved a change request, when.
 ALTER TABLE CONFIG_CR ADD COLUMN IF NOT EXISTS IS_OBJ_REV_CR_APP integer NOT NULL DEFAULT 0;
 ALTER TABLE CR_MST ADD COLUMN IF NOT EXISTS APPROVED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp;
 CREATE TABLE IF NOT EXISTS CUSTOM_TASK_CHAR_DETAILS (OBJECT_ID integer NOT NULL, INT_REV_NO integer NOT NULL DEFAULT 0);
 CREATE TABLE IF NOT EXISTS CUSTOM_TASK_CHAR_DETAILS_REV (OBJECT_ID integer NOT NULL, INT_REV_NO integer NOT NULL DEFAULT 0); -- a removed task's kept custom property revisions (RemoveCustomProperties under SQLObjectTypes.ActionMaster)
--- Snag groups and snags of a project (job 45): CreateSnagGroup/CreateSnag write them, the group list/details and snag details read them
+-- Snag groups and snags of a project: CreateSnagGroup/CreateSnag write them, the group list/details and snag details read them
 CREATE TABLE IF NOT EXISTS SNAG_GROUP_HDR (SNAG_GROUP_ID integer PRIMARY KEY, ORDER_ID integer NOT NULL, GROUP_NAME varchar(500) NOT NULL,
     ORD_AREA_ID integer, ORIGIN_ID integer, APPROVER integer, SPECIALISATION_ID integer, VENDOR_ID integer, OPERATION_ID integer, IS_PPA_ENABLED varchar(1),
     CREATED_BY integer, CREATED_ON timestamp, LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
@@ -2607,7 +2607,7 @@ CREATE TABLE IF NOT EXISTS SNAG_RESOLVE_USERS (SNAG_ID integer NOT NULL, USER_ID
 CREATE TABLE IF NOT EXISTS SNAG_NOTIFICATION_USERS (SNAG_ID integer NOT NULL, USER_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS SNAG_CLOSURE_USERS (SNAG_ID integer NOT NULL, USER_ID integer NOT NULL);
 
--- Job 60: certificates of payment (CCertificateOfPayment) and the commitment they are raised on
+-- Certificates of payment (CCertificateOfPayment) and the commitment they are raised on
 CREATE TABLE IF NOT EXISTS COST_COMMITMENT (COMMITMENT_ID int PRIMARY KEY, ORDER_ID int);
 ALTER TABLE COST_COMMITMENT ADD COLUMN IF NOT EXISTS COMMITMENT_REF_NO varchar(100);
 ALTER TABLE COST_COMMITMENT ADD COLUMN IF NOT EXISTS COMMITMENT_DESCRIPTION varchar(4000);
@@ -2626,17 +2626,17 @@ ALTER TABLE COUNTERS_COP ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer 
 CREATE TABLE IF NOT EXISTS COP_ITEMS (COP_ITEM_ID int PRIMARY KEY, COP_ID int, COMMITMENT_BOQ_ID int, JMS_ITEM_ID int, ITEM_SLNO int, OPENING_QUANTITY numeric(28,8), QUANTITY numeric(28,8), RATE numeric(28,8), AMOUNT numeric(28,8));
 CREATE TABLE IF NOT EXISTS COP_OBJECTS (COP_ID int, OBJECT_ID int, OBJECT_TYPE int, CERTIFYING_AMOUNT numeric(28,8));
 CREATE TABLE IF NOT EXISTS COP_ATTACHMENTS (COP_ID int, OBJECT_ID int, OBJECT_TYPE int, OBJECT_REV_NO int, FILE_NAME varchar(4000), FILE_URL varchar(4000), DESCRIPTION varchar(4000));
--- Job 49: budget line items of a project (CCost), their operation log and the cost counters they take ids from.
+-- Budget line items of a project (CCost), their operation log and the cost counters they take ids from.
 CREATE TABLE IF NOT EXISTS COST_BUDGET_LINEITEM (BUDGET_LINEITEM_ID integer PRIMARY KEY, BUDGET_LINEITEM_NO varchar(255), BUDGET_LINEITEM_DESC varchar(4000), ORDER_ID integer, COST_CODE_ID integer, BUDGET_REVISION integer, BUDGET_QUANTITY numeric(28,8), BUDGET_RATE numeric(28,8), BUDGET_AMOUNT numeric(28,8), PR_VALUE numeric(28,8), RULE_SET_ID integer, CREATED_USER_ID integer, CREATED_ON timestamp, LAST_EDITED_USER_ID integer, LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS COST_OPERATION_LOG (OPERATION_LOG_ID integer, OPERATION_TYPE integer, OBJECT_ID integer, OBJECT_TYPE integer, USER_ID integer, LOG_TIME timestamp, LOG_DESCRIPTION varchar(4000), IP_ADDRESS varchar(255));
 ALTER TABLE COUNTERS_COST ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1;
--- Job 49: what RemoveBudgetLineItem looks at and removes with a line item (commitments on it, its time distribution);
+-- What RemoveBudgetLineItem looks at and removes with a line item (commitments on it, its time distribution);
 -- the other columns of these tables come with the entries that write them.
 CREATE TABLE IF NOT EXISTS COST_COMMITMENT (COMMITMENT_ID integer);
 ALTER TABLE COST_COMMITMENT ADD COLUMN IF NOT EXISTS BUDGET_LINEITEM_ID integer;
 CREATE TABLE IF NOT EXISTS COST_BUDGET_DISTRIBUTION_HDR (BUDGET_LINEITEM_ID integer);
 CREATE TABLE IF NOT EXISTS COST_BUDGET_DISTRIBUTION_DTL (BUDGET_LINEITEM_ID integer);
--- Checklists (job 39: GW CChecklist.CreateCheckList, GetCheckListDetails); ids from COUNTERS_CHECKLIST (CChecklist.GetNextId).
+-- Checklists (GW CChecklist.CreateCheckList, GetCheckListDetails); ids from COUNTERS_CHECKLIST (CChecklist.GetNextId).
 CREATE TABLE IF NOT EXISTS COUNTERS_CHECKLIST (NEXT_CHECKLIST_ITEM_ID integer NOT NULL DEFAULT 1);
 ALTER TABLE COUNTERS_CHECKLIST ADD COLUMN IF NOT EXISTS NEXT_RULE_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_RULE_DETAIL_ID integer NOT NULL DEFAULT 1,
     ADD COLUMN IF NOT EXISTS NEXT_RULE_DETAIL_FILTER_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_CHECKLIST_ASSIGN_ID integer NOT NULL DEFAULT 1,
@@ -2649,7 +2649,7 @@ ALTER TABLE CHECKLIST_ITEM_DETAILS ADD COLUMN IF NOT EXISTS CHECKLIST_ID integer
     ADD COLUMN IF NOT EXISTS ITEM_LEVEL_CODE varchar(500), ADD COLUMN IF NOT EXISTS ITEM_LEVEL_CODE_INT varchar(500), ADD COLUMN IF NOT EXISTS SL_NO integer,
     ADD COLUMN IF NOT EXISTS ITEM_TYPE integer, ADD COLUMN IF NOT EXISTS ITEM_DESCRIPTION varchar(4000), ADD COLUMN IF NOT EXISTS ITEM_REMARKS varchar(4000),
     ADD COLUMN IF NOT EXISTS CHECK_POINT_ID integer;
--- Job 38: workflow runs (CWorkflow.WFOperations). 1: a workflow other than the folder's default team may be started.
+-- Workflow runs (CWorkflow.WFOperations). 1: a workflow other than the folder's default team may be started.
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_CHANGE_DEFAULT_WF_TEAM integer NOT NULL DEFAULT 1;
 -- A run of a workflow team on an object (WF_RUN), its routings (WF_RUN_STAGE_STATUS, STATUS 0 open), the resources
 -- and CC users of its stages, the routing history (one row per user a routing is sent to), the run's lock and the
@@ -2668,13 +2668,13 @@ ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS RUN_ID integer, ADD COL
     ADD COLUMN IF NOT EXISTS CONSIDER_ENTRY integer, ADD COLUMN IF NOT EXISTS APPROVAL_OF_STAGE integer, ADD COLUMN IF NOT EXISTS STAGE_TYPE integer,
     ADD COLUMN IF NOT EXISTS IS_EXTERNAL integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS INT_REV_NO integer, ADD COLUMN IF NOT EXISTS INT_USER_REV_NO integer,
     ADD COLUMN IF NOT EXISTS VERSION_NO integer, ADD COLUMN IF NOT EXISTS PERCENTAGE numeric(18,2), ADD COLUMN IF NOT EXISTS PREV_ROUTING_ID integer;
--- Job 38: a routing's hold (who and when, ProcessHold/ProcessResume, read by GetStageHeldUser), its acknowledgement (ProcessAcknowledge),
+-- A routing's hold (who and when, ProcessHold/ProcessResume, read by GetStageHeldUser), its acknowledgement (ProcessAcknowledge),
 -- and the held-run rows of each hold (WF_RUN_HELD: opened by ProcessHold, closed by ProcessResume).
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS HELD_BY varchar(100), ADD COLUMN IF NOT EXISTS HELD_DATE timestamp,
     ADD COLUMN IF NOT EXISTS OPERATION_ID integer, ADD COLUMN IF NOT EXISTS OPERATION_ON timestamp,
     ADD COLUMN IF NOT EXISTS LAST_EDITED_BY varchar(100), ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
 CREATE TABLE IF NOT EXISTS WF_RUN_HELD (ROUTING_ID integer NOT NULL, ROUTING_SUB_ID integer NOT NULL, HELD_FROM timestamp NOT NULL, HELD_TO timestamp);
--- Job 38: the "ref count" of a routing and of its entries that a forward updates (WF #4/#3@CWorkflow.ProcessForward): how many entries the routing holds.
+-- The "ref count" of a routing and of its entries that a forward updates (WF #4/#3@CWorkflow.28): how many entries the routing holds.
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS REF_CNT integer;
 CREATE TABLE IF NOT EXISTS WF_RUN_STAGE_RES_LIST (RUN_ID integer NOT NULL, STAGE_ID integer NOT NULL, LOGIN_NAME varchar(100) NOT NULL);
 ALTER TABLE WF_RUN_STAGE_RES_LIST ADD COLUMN IF NOT EXISTS SEQUENCE integer, ADD COLUMN IF NOT EXISTS SEND_MAIL integer, ADD COLUMN IF NOT EXISTS LOCK_SEQUENCE integer,
@@ -2699,17 +2699,17 @@ ALTER TABLE WF_TEAM_STAGE_DET ADD COLUMN IF NOT EXISTS USER_ACCESS_ATTACHMENT_MA
     ADD COLUMN IF NOT EXISTS USER_ACCESS_REFER_MANDATORY integer, ADD COLUMN IF NOT EXISTS USER_ACCESS_REFER_DOCUMENT_MANDATORY integer,
     ADD COLUMN IF NOT EXISTS USER_ACCESS_INT_APPR_STATUS_CODE_MANDATORY integer;
 
--- Job 30 associations: an association made by AddAssoDocument links a document (LINK_OBJECT_ID is its IDOC_ID, Objects.DOCUMENT 0);
+-- Associations: an association made by AddAssoDocument links a document (LINK_OBJECT_ID is its IDOC_ID, Objects.DOCUMENT 0);
 -- ValidateAddAssoDocument finds an existing one by LINK_OBJECT_TYPE
 ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS LINK_OBJECT_TYPE integer NOT NULL DEFAULT 0;
--- Job 30 file associations (CDocument.AddAssoFile/UpdateAssoFile/DeleteAssoFile, read by GetAssoFileDetails): a file's
+-- File associations (CDocument.AddAssoFile/UpdateAssoFile/DeleteAssoFile, read by GetAssoFileDetails): a file's
 -- related files, external links and documents, numbered from CONFIG_DOC.NEXT_FILE_ASSO_ID
 CREATE TABLE IF NOT EXISTS FILE_INFO_ASSO (FILE_ASSO_ID integer PRIMARY KEY, FILE_ID integer NOT NULL);
 ALTER TABLE FILE_INFO_ASSO ADD COLUMN IF NOT EXISTS PARENT_FILE_ASSO_ID integer, ADD COLUMN IF NOT EXISTS ASSO_FILE_ID integer, ADD COLUMN IF NOT EXISTS FILE_ASSO_TYPE integer,
     ADD COLUMN IF NOT EXISTS FILE_ASSO_INFO varchar(4000), ADD COLUMN IF NOT EXISTS REMARKS varchar(4000), ADD COLUMN IF NOT EXISTS CREATED_BY varchar(100),
     ADD COLUMN IF NOT EXISTS CREATED_ON timestamp;
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS NEXT_FILE_ASSO_ID integer NOT NULL DEFAULT 0;
--- Job 32: live comment sessions - the viewer types, the configuration of a viewer type, the resources and activities of a session,
+-- Live comment sessions - the viewer types, the configuration of a viewer type, the resources and activities of a session,
 -- the session log, and the counters of sessions and log rows
 CREATE TABLE IF NOT EXISTS LIVE_COMMENT_VIEWER_TYPES (VIEWER_TYPE_ID integer PRIMARY KEY, VIEWER_TYPE_NAME varchar(200));
 CREATE TABLE IF NOT EXISTS CONFIG_LIVE_COMMENT_SESSION (VIEWER_TYPE_ID integer PRIMARY KEY, NUMBERING_TEMPLATE_ID integer, IS_DEFAULT_VIEWER integer NOT NULL DEFAULT 0,
@@ -2722,18 +2722,18 @@ CREATE TABLE IF NOT EXISTS LIVE_COMMENT_OPERATION_LOG (OPERATION_LOG_ID integer 
     USER_ID integer, LOG_TIME timestamp, DESCRIPTION varchar(2000));
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS NEXT_LIVE_COMMENT_SESSION_ID integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS NEXT_LIVE_COMMENT_LOG_ID integer NOT NULL DEFAULT 0;
--- Job 33: replication requests of files to satellite servers (the request log and its counter)
+-- Replication requests of files to satellite servers (the request log and its counter)
 CREATE TABLE IF NOT EXISTS FILE_REPLICATION_LOG (FILE_REPLICATION_LOG_ID integer PRIMARY KEY, FILE_ID integer, RAISED_FROM_SERVER_ID integer, RAISED_ON timestamp,
     RAISED_BY varchar(100), RAISED_FROM_MACHINE varchar(200), PROCESSED_ON timestamp);
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS NEXT_FILE_REPLICATION_LOG_ID integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS DENY_REPLICATION_SERVER (SOURCE_SERVER_ID integer NOT NULL, DEST_SERVER_ID integer NOT NULL);
 -- How files travel between servers (0 through the client's share, 1 over HTTP) and the size of the chunks they travel in
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS FILE_TRANSPORT integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS FILE_CHUNK_SIZE integer NOT NULL DEFAULT 1048576;
--- Job 32: the comment markers a user keeps on a document's revision and version (ManageDocumentCommenting)
+-- The comment markers a user keeps on a document's revision and version (ManageDocumentCommenting)
 CREATE TABLE IF NOT EXISTS DOCUMENT_COMMENTING (DOC_COMMENT_ID integer PRIMARY KEY, IDOC_ID integer NOT NULL, INT_REV_NO integer, VERSION_NO integer,
     USER_ID integer, LOGIN_NAME varchar(100), COMMENT_TYPE integer, PATH varchar(1000), MACHINE_NAME varchar(200));
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS NEXT_COMMENT_ID integer NOT NULL DEFAULT 0;
--- Transmittals (job 35): the counters of CTransmittal.GetNextId, the transmittal types, the transmittal header, its recipients,
+-- Transmittals: the counters of CTransmittal.GetNextId, the transmittal types, the transmittal header, its recipients,
 -- documents, attachments, distribution options and their files, acknowledgement attachments, the origins that may see it and its log
 ALTER TABLE CONFIG_TRANSMITTAL ADD COLUMN IF NOT EXISTS NEXT_QUEUE_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_TRANS_ID integer NOT NULL DEFAULT 1,
     ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_TRANSMITTAL_DISTRIBUTION_OPTION_FILES_ID integer NOT NULL DEFAULT 1,
@@ -2766,7 +2766,7 @@ ALTER TABLE ORDER_TRANSMITTAL_TYPES ADD COLUMN IF NOT EXISTS IS_OVERRIDE_DISTRIB
 -- LAST_GENERATED_NO holds the reference number last generated for a project's transmittal type, as its callers write it (text)
 ALTER TABLE ORDER_TRANSMITTAL_TYPES ALTER COLUMN LAST_GENERATED_NO TYPE varchar(200);
 ALTER TABLE PACKAGE_HDR ADD COLUMN IF NOT EXISTS TRANS_ID integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY varchar(100), ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
--- Submittals (job 36): their counters, header, recipients, files and log
+-- Submittals: their counters, header, recipients, files and log
 CREATE TABLE IF NOT EXISTS COUNTERS_SUBMITTAL (NEXT_SUBMITTAL_ID integer NOT NULL DEFAULT 1);
 CREATE TABLE IF NOT EXISTS CONFIG_SUBMITTAL (NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1);
 ALTER TABLE CONFIG_SUBMITTAL ADD COLUMN IF NOT EXISTS CAN_EDIT_IN_SUBMITTED_STATUS integer NOT NULL DEFAULT 0;
@@ -2778,7 +2778,7 @@ CREATE TABLE IF NOT EXISTS SUBMITTAL_RECIPIENTS (SUBMITTAL_ID integer NOT NULL, 
 CREATE TABLE IF NOT EXISTS SUBMITTAL_DET (SUBMITTAL_ID integer NOT NULL, FILE_ID integer, SUBMITTAL_DOC_TYPE_ID integer, REMARKS varchar(4000));
 CREATE TABLE IF NOT EXISTS SUBMITTAL_OPERATION_LOG (ID integer PRIMARY KEY, OPERATION_TYPE integer, SUBMITTAL_ID integer, LOGIN_NAME varchar(100), LOG_TIME timestamp,
     DESCRIPTION varchar(4000), IP_ADDRESS varchar(100));
--- Issue groups and issues of a project (job 46): CreateIssueGroup/CreateIssue write them, the group list/details and issue list/details read them
+-- Issue groups and issues of a project: CreateIssueGroup/CreateIssue write them, the group list/details and issue list/details read them
 CREATE TABLE IF NOT EXISTS ISSUE_GROUP_HDR (ISSUE_GROUP_ID integer PRIMARY KEY, ORDER_ID integer NOT NULL, GROUP_NAME varchar(500) NOT NULL,
     ORD_AREA_ID integer, ORIGIN_ID integer, APPROVER integer, SPECIALISATION_ID integer, VENDOR_ID integer, OPERATION_ID integer,
     CREATED_BY integer, CREATED_ON timestamp, LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
@@ -2801,7 +2801,7 @@ CREATE TABLE IF NOT EXISTS ISSUE_IMAGES (ISSUE_ID integer NOT NULL, FILE_ID inte
 CREATE TABLE IF NOT EXISTS ISSUE_DOCS (ISSUE_ID integer NOT NULL, IDOC_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS ISSUE_FILES (ISSUE_ID integer NOT NULL, FILE_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS ISSUE_TASKS (ISSUE_ID integer NOT NULL, TASK_ID integer NOT NULL);
--- NCR groups and NCRs of a project (job 47), of quality or safety (NCR_TYPE_ID)
+-- NCR groups and NCRs of a project, of quality or safety (NCR_TYPE_ID)
 CREATE TABLE IF NOT EXISTS NCR_GROUP_HDR (NCR_GROUP_ID integer PRIMARY KEY, NCR_TYPE_ID integer, ORDER_ID integer NOT NULL, GROUP_NAME varchar(500) NOT NULL,
     ORD_AREA_ID integer, ORIGIN_ID integer, APPROVER integer, SPECIALISATION_ID integer, VENDOR_ID integer, OPERATION_ID integer,
     CREATED_BY integer, CREATED_ON timestamp, LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
@@ -2834,11 +2834,11 @@ ALTER TABLE NCR_IMAGES ADD COLUMN IF NOT EXISTS NCR_PROCESS_ID integer;
 -- The operation log of the defect module (CDefectManagement.LogOperation): snags, issues, NCRs
 CREATE TABLE IF NOT EXISTS DEFECT_OPERATION_LOG (OPERATION_LOG_ID integer PRIMARY KEY, OPERATION_TYPE integer, OBJECT_ID integer, OBJECT_TYPE integer,
     USER_ID integer, LOG_TIME timestamp, LOG_DESCRIPTION varchar(4000), IP_ADDRESS varchar(100));
--- Jobs 50, 51 (CCost.GetNextId): the counters of commitment BOQ rows, attachments, invoices and change request/order items.
+-- CCost.GetNextId: the counters of commitment BOQ rows, attachments, invoices and change request/order items.
 ALTER TABLE COUNTERS_COST ADD COLUMN IF NOT EXISTS NEXT_COMMITMENT_BOQ_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_COMMITMENT_ATTACHMENT_ID integer NOT NULL DEFAULT 1,
     ADD COLUMN IF NOT EXISTS NEXT_COMMITMENT_INVOICE_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_COMMITMENT_INVOICE_ATTACHMENT_ID integer NOT NULL DEFAULT 1,
     ADD COLUMN IF NOT EXISTS NEXT_CHANGE_REQUEST_DTL_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_CHANGE_ORDER_DTL_ID integer NOT NULL DEFAULT 1;
--- Job 50: commitments (CCost.CreateCommitment/UpdateCommitment), their BOQ rows and attachments, payment terms and their distribution.
+-- Commitments (CCost.CreateCommitment/UpdateCommitment), their BOQ rows and attachments, payment terms and their distribution.
 ALTER TABLE COST_COMMITMENT ADD COLUMN IF NOT EXISTS COMMITMENT_TYPE integer, ADD COLUMN IF NOT EXISTS TOTAL_AMOUNT numeric(28,8), ADD COLUMN IF NOT EXISTS COMMITMENT_DATE timestamp,
     ADD COLUMN IF NOT EXISTS CONVERSION_DATE timestamp, ADD COLUMN IF NOT EXISTS PO_NO varchar(255), ADD COLUMN IF NOT EXISTS ORIGIN_ID integer, ADD COLUMN IF NOT EXISTS PAYMENT_DAYS integer,
     ADD COLUMN IF NOT EXISTS PR_RAISED_VALUE numeric(28,8), ADD COLUMN IF NOT EXISTS PR_NO varchar(255), ADD COLUMN IF NOT EXISTS CHANGE_ORDER_ID integer, ADD COLUMN IF NOT EXISTS QUANTITY numeric(28,8),
@@ -2857,16 +2857,16 @@ CREATE TABLE IF NOT EXISTS COST_COMMITMENT_PAYMENT_DISTRIBUTION_HDR (PAYMENT_TER
     PAYMENT_DIST_FROM timestamp, PAYMENT_DIST_TO timestamp, PAYMENT_ALPHA_VALUE numeric(28,8), PAYMENT_BETA_VALUE numeric(28,8), PAYMENT_WEEK_START integer, PAYMENT_MONTH_MODE integer,
     PAYMENT_DISTRIBUTION_DATE timestamp, PAYMENT_DISTRIBUTED integer, PAYMENT_DISTRIBUTION_INTERVAL integer, PAYMENT_MONTH_DAY integer, PAYMENT_DISTRIBUTION_TYPE integer, SHOW_CUMULATIVE integer);
 CREATE TABLE IF NOT EXISTS COST_CHANGE_ORDER_HDR (CHANGE_ORDER_ID integer PRIMARY KEY, ORDER_ID integer, CHANGE_ORDER_STATUS integer);
--- Job 50: commitment invoices (CCost.CreateCommitmentInvoice/BulkImportCommitmentInvoice) and their attachments.
+-- Commitment invoices (CCost.CreateCommitmentInvoice/BulkImportCommitmentInvoice) and their attachments.
 CREATE TABLE IF NOT EXISTS COST_COMMITMENT_INVOICE_REGISTER (INVOICE_ID integer PRIMARY KEY, INVOICE_REF_NO varchar(255), INVOICE_DESC varchar(4000), INVOICE_DATE timestamp, COMMITMENT_ID integer,
     PAYMENT_TERM_ID integer, PAYMENT_STATUS integer, INVOICE_AMOUNT numeric(28,8), PAID_AMOUNT numeric(28,8), CONVERSION_RATE numeric(28,8), EXPECTED_PAYMENT_DATE timestamp,
     CREATED_USER_ID integer, CREATED_ON timestamp, LAST_EDITED_USER_ID integer, LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS COST_COMMITMENT_INVOICE_ATTACHMENTS (INVOICE_ATTACHMENT_ID integer PRIMARY KEY, INVOICE_ID integer, OBJECT_ID integer, OBJECT_TYPE integer, OBJECT_REV_NO integer,
     FILE_NAME varchar(4000), FILE_URL varchar(4000), INVOICE_ATTACHMENTS_REMARKS varchar(4000), ATTACHED_BY integer, ATTACHED_ON timestamp);
--- Job 50: UpdateCommitment and RemoveCommitment look for the joint measurement sheets (job 59) of a commitment.
+-- UpdateCommitment and RemoveCommitment look for the joint measurement sheets of a commitment.
 CREATE TABLE IF NOT EXISTS JMS_HDR (JMS_ID integer PRIMARY KEY);
 ALTER TABLE JMS_HDR ADD COLUMN IF NOT EXISTS COMMITMENT_ID integer;
--- Job 51: cost change requests and change orders (CCost) with their items.
+-- Cost change requests and change orders (CCost) with their items.
 CREATE TABLE IF NOT EXISTS COST_CHANGE_REQUEST_HDR (CHANGE_REQUEST_ID integer PRIMARY KEY, CHANGE_REQUEST_REF_NO varchar(255), CHANGE_REQUEST_TYPE integer, CHANGE_REQUEST_STATUS integer,
     CHANGE_REQUEST_REMARKS varchar(4000), ORDER_ID integer, CATEGORY_ID integer, COMMITMENT_ID integer, CREATED_ON timestamp, CREATED_USER_ID integer, CREATED_USER_ID_SYS integer,
     LAST_EDITED_USER_ID integer, LAST_EDITED_ON timestamp);
@@ -2878,7 +2878,7 @@ ALTER TABLE COST_CHANGE_ORDER_HDR ADD COLUMN IF NOT EXISTS CHANGE_ORDER_REF_NO v
 CREATE TABLE IF NOT EXISTS COST_CHANGE_ORDER_DTL (CHANGE_ORDER_DTL_ID integer PRIMARY KEY, CHANGE_ORDER_ID integer, OBJECT_ID integer, QUANTITY numeric(28,8), RATE numeric(28,8),
     AMOUNT numeric(28,8), CHANGE_ORDER_DTL_REMARKS varchar(4000), REFERED_CHANGE_REQUEST_DTL_ID integer);
 ALTER TABLE COST_CHANGE_ORDER_HDR ADD COLUMN IF NOT EXISTS APPROVED_REJECTED_USER_ID integer, ADD COLUMN IF NOT EXISTS APPROVED_REJECTED_ON timestamp;
--- Jobs 53-55, tenders (CTender): a tender's header, settings and lists, its vendors, bids and recommendations;
+-- Tenders (CTender): a tender's header, settings and lists, its vendors, bids and recommendations;
 -- COUNTERS_TENDER gives their ids (CTender.GetNextId).
 CREATE TABLE IF NOT EXISTS COUNTERS_TENDER (NEXT_TENDER_ID integer NOT NULL DEFAULT 1);
 ALTER TABLE COUNTERS_TENDER ADD COLUMN IF NOT EXISTS NEXT_TENDER_ATTACHMENT_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_TENDER_BOQ_ID integer NOT NULL DEFAULT 1,
@@ -2928,7 +2928,7 @@ ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS BID_EVAL_OTP_EXPIRY_DUR_MIN in
 ALTER TABLE COST_COMMITMENT ADD COLUMN IF NOT EXISTS TENDER_ID integer, ADD COLUMN IF NOT EXISTS PO_NO varchar(100), ADD COLUMN IF NOT EXISTS ORIGIN_ID integer,
     ADD COLUMN IF NOT EXISTS COMMITMENT_DATE timestamp;
 ALTER TABLE TENDER_OPERATION_LOG ADD COLUMN IF NOT EXISTS OBJECT_ID integer, ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer;
--- Job 56, vendor self-registration (CVendorManagement): the counters of the module (GetNextId), the registrations with
+-- Vendor self-registration (CVendorManagement): the counters of the module (GetNextId), the registrations with
 -- their log, the register indexes a registration is filed under (on a template of category 5), the property values and
 -- attachments of a registration, and the vendor's own sign-in (CUtility.CreateGuestAuthentication)
 CREATE TABLE IF NOT EXISTS COUNTERS_VENDOR_MANAGEMENT (NEXT_REGISTRATION_ID integer NOT NULL DEFAULT 1);
@@ -2953,7 +2953,7 @@ CREATE TABLE IF NOT EXISTS VENDOR_REGISTER_INDEX (VENDOR_REGISTER_INDEX_ID integ
 CREATE TABLE IF NOT EXISTS VENDOR_REGISTRATION_ATTACHMENT (VENDOR_REGISTRATION_ID integer, FILE_ID integer, ATTACHMENT_DESC varchar(4000));
 CREATE TABLE IF NOT EXISTS GUEST_USER_AUTHENTICATION (GUEST_USER_ID integer PRIMARY KEY, OBJECT_ID integer, OBJECT_TYPE integer,
     AUTHENTICATION_ID varchar(400), PASSWORD varchar(400), IS_ACTIVE integer, CREATED_ON timestamp, LAST_EDITED_ON timestamp);
--- Job 57, vendor prequalification (CVendorManagement): the prequalification of a project on a template (object type VENDOR_MANAGEMENT),
+-- Vendor prequalification (CVendorManagement): the prequalification of a project on a template (object type VENDOR_MANAGEMENT),
 -- the vendors asked to prequalify (one detail row each) and the log
 ALTER TABLE VENDOR_PREQUALIFICATION_HDR ADD COLUMN IF NOT EXISTS PREQUALIFICATION_REF_NO varchar(400), ADD COLUMN IF NOT EXISTS PREQUALIFICATION_DESCR varchar(4000),
     ADD COLUMN IF NOT EXISTS TEMPLATE_ID integer, ADD COLUMN IF NOT EXISTS SUBMISSION_DUE_DATE timestamp, ADD COLUMN IF NOT EXISTS STATUS integer,
@@ -2969,7 +2969,7 @@ ALTER TABLE TENDER_BID_EVALUATORS ADD COLUMN IF NOT EXISTS BID_EVAL_OTP_VALIDATE
 -- The prequalification templates a project offers (CProjects.ManageOrderPrequalificationTemplate)
 CREATE TABLE IF NOT EXISTS ORDER_PREQUALIFICATION_TEMPLATE (ORDER_ID integer NOT NULL, TEMPLATE_ID integer NOT NULL);
 ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS LINK_OBJECT_TYPE integer;
--- Job 30 CAD xrefs (CDocument.AddXrefFiles): the versions a drawing's reference was made between, and the counter of references
+-- CAD xrefs (CDocument.AddXrefFiles): the versions a drawing's reference was made between, and the counter of references
 -- kept by file name until the referenced file is stored
 CREATE TABLE IF NOT EXISTS DOC_INFO_LINKS_VERSIONS (IDOC_ID integer NOT NULL, INT_REV_NO integer, VERSION_NO integer, X_IDOC_ID integer NOT NULL, X_INT_REV_NO integer,
     X_VERSION_NO integer);
@@ -2983,7 +2983,7 @@ ALTER TABLE ISSUE_CLOSURE_USERS ADD COLUMN IF NOT EXISTS IS_CLOSED integer NOT N
 -- What was done on a workflow run, one row per user of a routing (CWorkflow.LogOperation; ids from WF_IDS.NEXT_LOG_ID).
 CREATE TABLE IF NOT EXISTS WF_OPERATION_LOG (LOG_ID integer PRIMARY KEY, OPERATION_TYPE integer, OPERATION_SUB_TYPE integer, RUN_ID integer, ROUTING_ID integer,
     ROUTING_SUB_ID integer, USER_ID integer, LOG_TIME timestamp, IP_ADDRESS varchar(100), COMMENTS_ID integer);
--- Documents attached to transmittals (job 35): what AttachTransmittalDocs writes, and the transmittal queue it reads
+-- Documents attached to transmittals: what AttachTransmittalDocs writes, and the transmittal queue it reads
 ALTER TABLE TRANS_DOC_DET ADD COLUMN IF NOT EXISTS DOC_STATUS integer, ADD COLUMN IF NOT EXISTS COPIES integer, ADD COLUMN IF NOT EXISTS REMARKS varchar(4000), ADD COLUMN IF NOT EXISTS ROUTE_ON_RELEASE integer,
     ADD COLUMN IF NOT EXISTS PRINT_SIZE integer, ADD COLUMN IF NOT EXISTS SL_NO integer, ADD COLUMN IF NOT EXISTS EXPECTED_RCPT_DATE timestamp, ADD COLUMN IF NOT EXISTS EXPECTED_RECEIVE_BACK_DATE timestamp,
     ADD COLUMN IF NOT EXISTS QUEUE_ID integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY varchar(100), ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp, ADD COLUMN IF NOT EXISTS USER_REV_SERIES_ID integer,
@@ -2992,15 +2992,15 @@ ALTER TABLE TRANS_DOC_DET ADD COLUMN IF NOT EXISTS DOC_STATUS integer, ADD COLUM
     ADD COLUMN IF NOT EXISTS USER_REV_NO_STATUS integer, ADD COLUMN IF NOT EXISTS OVERRIDEN_BY varchar(100), ADD COLUMN IF NOT EXISTS INT_APPR_STATUS_CODE varchar(50), ADD COLUMN IF NOT EXISTS VERSION_NO integer,
     ADD COLUMN IF NOT EXISTS DOC_NO varchar(200), ADD COLUMN IF NOT EXISTS DOC_DESCRIPTION varchar(4000), ADD COLUMN IF NOT EXISTS IS_OLD_REVISION integer;
 CREATE TABLE IF NOT EXISTS TRANS_QUEUE (QUEUE_ID integer PRIMARY KEY, IDOC_ID integer, QUEUE_TYPE integer, STATUS integer);
--- Job 58 (CBillOfQuantity.GetNextId): the counters of BOQs, their items, revisions and operation logs.
+-- CBillOfQuantity.GetNextId: the counters of BOQs, their items, revisions and operation logs.
 CREATE TABLE IF NOT EXISTS COUNTERS_BOQ (NEXT_BOQ_ID integer NOT NULL DEFAULT 1);
 ALTER TABLE COUNTERS_BOQ ADD COLUMN IF NOT EXISTS NEXT_BOQ_ITEM_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_BOQ_REV_ID integer NOT NULL DEFAULT 1,
     ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1;
--- Job 58: the BOQ header of a project's specialisation (CBillOfQuantity.CreateBOQ), one per ORDER_ID and ORDER_SPECIALISATION_ID.
+-- The BOQ header of a project's specialisation (CBillOfQuantity.CreateBOQ), one per ORDER_ID and ORDER_SPECIALISATION_ID.
 CREATE TABLE IF NOT EXISTS BOQ_HDR (BOQ_ID integer PRIMARY KEY);
 ALTER TABLE BOQ_HDR ADD COLUMN IF NOT EXISTS ORDER_ID integer, ADD COLUMN IF NOT EXISTS ORDER_SPECIALISATION_ID integer, ADD COLUMN IF NOT EXISTS INT_REV_NO integer,
     ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp, ADD COLUMN IF NOT EXISTS MODIFIED_BY integer, ADD COLUMN IF NOT EXISTS MODIFIED_ON timestamp;
--- Job 43: requests for information (CRequestForInformation): the request, its conversations, recipients, linked objects and references, its counters and operation log.
+-- Requests for information (CRequestForInformation): the request, its conversations, recipients, linked objects and references, its counters and operation log.
 ALTER TABLE RFI_HDR ADD COLUMN IF NOT EXISTS INT_REV_NO integer, ADD COLUMN IF NOT EXISTS REVISION varchar(20), ADD COLUMN IF NOT EXISTS RFI_REF_NO varchar(200),
     ADD COLUMN IF NOT EXISTS RFI_SUBJECT varchar(4000), ADD COLUMN IF NOT EXISTS RFI_CATEGORY integer, ADD COLUMN IF NOT EXISTS IS_CONFIDENTIAL integer, ADD COLUMN IF NOT EXISTS PRIORITY integer,
     ADD COLUMN IF NOT EXISTS TARGET_DATE timestamp, ADD COLUMN IF NOT EXISTS HAS_SCHEDULE_IMPACT integer, ADD COLUMN IF NOT EXISTS SCHEDULE_IMPACT_DAYS numeric(28,8), ADD COLUMN IF NOT EXISTS TASK_ID integer,
@@ -3019,13 +3019,13 @@ CREATE TABLE IF NOT EXISTS RFI_REFFERENCES (RFI_ID integer NOT NULL, INT_REV_NO 
 CREATE TABLE IF NOT EXISTS RFI_OPERATION_LOG (OPERATION_LOG_ID integer PRIMARY KEY, RFI_ID integer, INT_REV_NO integer, OPERATION_TYPE integer, OBJECT_ID integer, OBJECT_TYPE integer,
     LOG_DESCRIPTION varchar(4000), USER_ID integer, LOG_TIME timestamp, IP_ADDRESS varchar(100));
 ALTER TABLE RFI_CONVERSATION_ATTACHMENTS ADD COLUMN IF NOT EXISTS OBJECT_ID integer, ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer, ADD COLUMN IF NOT EXISTS FILE_NAME varchar(1000), ADD COLUMN IF NOT EXISTS FILE_URL varchar(4000);
--- Job 40: a checklist assigned to an object (a document, task or user), by hand (ASSIGN_TYPE 1) or by rule (0).
+-- A checklist assigned to an object (a document, task or user), by hand (ASSIGN_TYPE 1) or by rule (0).
 CREATE TABLE IF NOT EXISTS CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID integer PRIMARY KEY, CHECKLIST_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer,
     IS_ACTIVE integer DEFAULT 1, ASSIGN_TYPE integer, RECURRING_TYPE integer, ASSIGNED_ON timestamp, INHERITED_OBJECT_ID integer, INHERITED_OBJECT_TYPE integer);
--- The check points added by hand to a checklist assignment (CChecklist.ValidateManageManualCheckpointAssignment/.ManageManualCheckpointAssignment, job 40).
+-- The check points added by hand to a checklist assignment (CChecklist.14/.15).
 CREATE TABLE IF NOT EXISTS CHECKLIST_ASSIGNMENT_DTL (CHECKLIST_ASSIGN_ID integer NOT NULL, CHECKLIST_ITEM_ID integer NOT NULL, PARENT_ITEM_ID integer,
     IS_MANUAL integer, MANUAL_ITEM_DESCRIPTION varchar(2000), PRIMARY KEY (CHECKLIST_ASSIGN_ID, CHECKLIST_ITEM_ID));
--- Certificates of payment (job 60): their other payments, bank instruments, and the columns CCertificateOfPayment.ManageCOP writes.
+-- Certificates of payment: their other payments, bank instruments, and the columns CCertificateOfPayment.6 writes.
 CREATE TABLE IF NOT EXISTS COP_OTHER_PAYMENT_ITEMS (COP_OTHER_PAYMENT_ITEM_ID int PRIMARY KEY, COP_ID int, PAYMENT_HEAD_ID int, PERCENTAGE numeric(28,8), AMOUNT numeric(28,8), LAST_EDITED_BY int, LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS COP_BANK_INSTRUMENT_DTL (COP_BANK_INSTRUMENT_DTL_ID int PRIMARY KEY, COP_ID int, BANK_INSTRUMENT_TYPE int, BANK_INSTRUMENT_DESC varchar(4000), BANK_INSTRUMENT_DATE timestamp, LAST_EDITED_BY int, LAST_EDITED_ON timestamp);
 ALTER TABLE COP_ATTACHMENTS ADD COLUMN IF NOT EXISTS ATTACHMENT_DESCRIPTION varchar(4000), ADD COLUMN IF NOT EXISTS ATTACHED_BY int, ADD COLUMN IF NOT EXISTS ATTACHED_ON timestamp;
@@ -3035,7 +3035,7 @@ ALTER TABLE COP_OBJECTS ADD COLUMN IF NOT EXISTS CREATED_BY int, ADD COLUMN IF N
 ALTER TABLE COP_OPERATION_LOG ADD COLUMN IF NOT EXISTS OPERATION_LOG_ID integer, ADD COLUMN IF NOT EXISTS INT_REV_NO integer, ADD COLUMN IF NOT EXISTS OBJECT_ID integer, ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer,
     ADD COLUMN IF NOT EXISTS LOG_DESCRIPTION varchar(4000), ADD COLUMN IF NOT EXISTS USER_ID integer, ADD COLUMN IF NOT EXISTS LOG_TIME timestamp, ADD COLUMN IF NOT EXISTS IP_ADDRESS varchar(100);
 CREATE TABLE IF NOT EXISTS COP_OPERATION_LOG_DTL (OPERATION_LOG_ID integer, PROPERTY_ID integer, ACTION_ID integer, NEW_VALUE varchar(4000), OLD_VALUE varchar(4000));
--- The lifecycle status codes a project's lifecycle and its transmittal types draw on (job 20)
+-- The lifecycle status codes a project's lifecycle and its transmittal types draw on
 CREATE TABLE IF NOT EXISTS LIFECYCLE_STATUS_MASTER (STATUS_CODE varchar(255) NOT NULL, STATUS_DESC varchar(4000), REV_SERIES_ID integer);
 -- The comments and follow-up due date a correspondence is registered with (INPUT_DOC_CORRESPONDENCE), read back when it is released.
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS COMMENTS varchar(4000), ADD COLUMN IF NOT EXISTS FOLLOWUP_DUE_DATE timestamp;
@@ -3043,7 +3043,7 @@ ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS CLEAR_FOLLOW_UP_ON_REPLY smallin
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS APPROVED_BY varchar(100), ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp;
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS CORR_STATUS integer;
 
--- Minutes of meetings and their action items (job 42: ManageMeeting edit with minutes, GetMinutesDetails); ids from COUNTERS_MEETING.
+-- Minutes of meetings and their action items (ManageMeeting edit with minutes, GetMinutesDetails); ids from COUNTERS_MEETING.
 ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MINUTES_ID integer NOT NULL DEFAULT 1;
 ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MEETING_MINUTES_ESCALATION_ID integer NOT NULL DEFAULT 1;
 ALTER TABLE COUNTERS_MEETING ADD COLUMN IF NOT EXISTS NEXT_MINUTES_COMMENT_ID integer NOT NULL DEFAULT 1;
@@ -3110,8 +3110,8 @@ ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS BOQ_ITEM_ID integer, ADD COLUMN
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS IS_LOCKED integer, ADD COLUMN IF NOT EXISTS LOCKED_BY varchar(200), ADD COLUMN IF NOT EXISTS AUTO_SCH_OPTION integer,
     ADD COLUMN IF NOT EXISTS NO_OF_DAYS integer, ADD COLUMN IF NOT EXISTS AUTO_SCHEDULED_BY integer, ADD COLUMN IF NOT EXISTS START_DATE timestamp, ADD COLUMN IF NOT EXISTS END_DATE timestamp,
     ADD COLUMN IF NOT EXISTS CLIENT_REF varchar(4000), ADD COLUMN IF NOT EXISTS RECIVE_BACK_ON timestamp, ADD COLUMN IF NOT EXISTS WORK_PERCENT numeric;
--- Job 59: joint measurement sheets (CJointMeasurementSheet): the sheet, its measured items, attachments and references, its counters (GetNextId) and
--- the operation log GetJMSDetails reads; and the BOQ items of job 58 (BOQ_ITEM_DTL as ManageBOQ writes it) that commitment BOQ lines name.
+-- Joint measurement sheets (CJointMeasurementSheet): the sheet, its measured items, attachments and references, its counters (GetNextId) and
+-- the operation log GetJMSDetails reads; and the BOQ items (BOQ_ITEM_DTL as ManageBOQ writes it) that commitment BOQ lines name.
 ALTER TABLE JMS_HDR ADD COLUMN IF NOT EXISTS ORDER_ID integer, ADD COLUMN IF NOT EXISTS JMS_REF_NO varchar(200), ADD COLUMN IF NOT EXISTS JMS_DESCRIPTION varchar(4000),
     ADD COLUMN IF NOT EXISTS JMS_STATUS integer, ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer,
     ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp, ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer, ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp, ADD COLUMN IF NOT EXISTS APPROVED_BY integer,
@@ -3139,22 +3139,22 @@ ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS BOQ_ID integer, ADD COLUMN IF 
     ADD COLUMN IF NOT EXISTS REMARKS varchar(4000), ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp;
 ALTER TABLE JMS_OPERATION_LOG ADD COLUMN IF NOT EXISTS INT_REV_NO integer, ADD COLUMN IF NOT EXISTS OBJECT_ID integer, ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer,
     ADD COLUMN IF NOT EXISTS LOG_DESCRIPTION varchar(4000), ADD COLUMN IF NOT EXISTS USER_ID integer, ADD COLUMN IF NOT EXISTS LOG_TIME timestamp, ADD COLUMN IF NOT EXISTS IP_ADDRESS varchar(100);
--- Job 27: the documents as ManageFile reads them (CEnumerator.ViewDoc.Tables.DOCUMENT_INFO: a file's document and project)
+-- The documents as ManageFile reads them (CEnumerator.ViewDoc.Tables.DOCUMENT_INFO: a file's document and project)
 CREATE OR REPLACE VIEW DOCUMENT_INFO AS SELECT IDOC_ID, ORDER_ID, FILE_ID FROM DOC_INFO;
--- Job 27: the thumbnails of image files (ManageThumbnail), as base64 text
+-- The thumbnails of image files (ManageThumbnail), as base64 text
 CREATE TABLE IF NOT EXISTS FILE_THUMBNAIL_INDEX (FILE_ID integer NOT NULL);
 ALTER TABLE FILE_THUMBNAIL_INDEX ADD COLUMN IF NOT EXISTS BASE64_STRING text;
 -- The users, user groups and files of a custom UI view, which RemoveCustomUIView (DEL_CUST_VIEW) removes with the view.
 CREATE TABLE IF NOT EXISTS CUSTOM_UI_VIEW_USERS (CUST_UI_VIEW_ID integer NOT NULL, LOGIN_NAME varchar(100) NOT NULL);
 CREATE TABLE IF NOT EXISTS CUSTOM_UI_VIEW_GROUPS (CUST_UI_VIEW_ID integer NOT NULL, GROUP_CODE integer NOT NULL);
 CREATE TABLE IF NOT EXISTS CUSTOM_UI_VIEW_FILES (CUST_UI_VIEW_ID integer NOT NULL, FILE_ID integer NOT NULL);
--- The rights checks of job 3: a measurement sheet's project (CheckJointMeasurementSheetObjectSecurity) and whether only a
--- comment's creator may change its attachments (CheckCommentManageSecurity, CDocument.ValidateCheckin; 1 = only the creator).
+-- The security rights checks: a measurement sheet's project (CheckJointMeasurementSheetObjectSecurity) and whether only a
+-- comment's creator may change its attachments (CheckCommentManageSecurity, CDocument.17; 1 = only the creator).
 ALTER TABLE JMS_HDR ADD COLUMN IF NOT EXISTS ORDER_ID integer;
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ONLY_CREATOR_CAN_MODIFY_ATTACHMENT integer NOT NULL DEFAULT 0;
 -- The document types a genealogy node's review stages ask for in response (CheckCommentManageSecurity, CDocument.ValidateDeleteAssoDocument).
 CREATE TABLE IF NOT EXISTS DP_LEVEL_STAGE_RES_DOC_TYPES (GENO_KEY integer NOT NULL, DOC_TYPE integer NOT NULL);
--- Job 15: the mails of a workflow team's stage moves (CUtility.AddMailMappingDetails / RemoveMailMappingDetails): one
+-- The mails of a workflow team's stage moves (CUtility.AddMailMappingDetails / RemoveMailMappingDetails): one
 -- mapping per team, object type, source and destination stage, response and mail type, with the mail fields
 -- (MAIL_MAP_FIELDS) placed in it per content type; ids from NEXT_WF_MAIL_MAPPING_ID of SYS_COUNTERS.
 CREATE TABLE IF NOT EXISTS WF_TEAM_MAIL_MAPPING_DTLS (WF_MAIL_MAPPING_ID integer PRIMARY KEY, WF_TEAM_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL,
@@ -3162,21 +3162,21 @@ CREATE TABLE IF NOT EXISTS WF_TEAM_MAIL_MAPPING_DTLS (WF_MAIL_MAPPING_ID integer
     WF_MAIL_TYPE integer, LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS WF_TEAM_MAIL_MAPPING_PROPERTY_DTLS (WF_MAIL_MAPPING_ID integer NOT NULL, FIELD_ID integer NOT NULL, SL_NO integer, CONTENT_TYPE integer);
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_WF_MAIL_MAPPING_ID integer NOT NULL DEFAULT 0;
--- Job 10: the workflow stages at which a characteristic of a class linked with an object is asked for
+-- The workflow stages at which a characteristic of a class linked with an object is asked for
 -- (CCustomProperties.ManageCustomCharClassObjectLink; O_C_LINK_ID the object's class link).
 CREATE TABLE IF NOT EXISTS CUSTOM_CLASS_WORKFLOW_LINK (O_C_LINK_ID integer NOT NULL, CLASS_ID integer NOT NULL, CHAR_ID integer NOT NULL, WF_ID integer,
     WF_TEAM_ID bigint, SOURCE_STAGE_ID integer, IS_MODIFIED integer);
--- Task links (predecessors) written by ManageTask's task linking and read by the schedule (job 26)
+-- Task links (predecessors) written by ManageTask's task linking and read by the schedule
 CREATE TABLE IF NOT EXISTS TASK_LINKED_WBS_DTL (TASK_ID integer NOT NULL, PRE_TASK_ID integer NOT NULL, TYPE varchar(20), LAG varchar(50), ELAG varchar(50),
     TASK_REVNO integer, CREATED_BY varchar(200), CREATED_ON timestamp);
--- The actual value a task rule has reached (ForecastDistribution reads it back with the rule's actual finish, job 26)
+-- The actual value a task rule has reached (ForecastDistribution reads it back with the rule's actual finish)
 ALTER TABLE WBS_TASK_RULES ADD COLUMN IF NOT EXISTS ACTUAL_VALUE numeric(18,4);
--- job 38: a routing's progress/closure recipient kind (ProgressClosureType) that IsProgressBlocked/IsClosureBlocked read
+-- A routing's progress/closure recipient kind (ProgressClosureType) that IsProgressBlocked/IsClosureBlocked read
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS PROGRESS_AND_CLOSURE integer;
 ALTER TABLE WF_TEAM_STAGE_DET ADD COLUMN IF NOT EXISTS GENERAL_TRANS_MANDATORY integer;
--- job 38: the responses a team stage offers (ValidateSend asks for one where the stage has any)
+-- The responses a team stage offers (ValidateSend asks for one where the stage has any)
 CREATE TABLE IF NOT EXISTS WF_TEAM_STAGE_RESPONSE_DET (WF_TEAM_ID integer NOT NULL, STAGE_ID integer NOT NULL, RESPONSE_ID integer NOT NULL);
--- Job 41: a meeting edited (SEND_MAIL: its details mail is due), scheduled (CMeetings.ScheduleMeeting) and closed (CMeeting.CloseMeeting).
+-- A meeting edited (SEND_MAIL: its details mail is due), scheduled (CMeetings.ScheduleMeeting) and closed (CMeeting.CloseMeeting).
 ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS SEND_MAIL integer;
 ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS SCHEDULED_ON timestamp;
 ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS SCHEDULED_BY varchar(100);
@@ -3186,40 +3186,40 @@ ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS CLOSED_BY varchar(100);
 CREATE TABLE IF NOT EXISTS MOM_MASTER (MOM_ID integer PRIMARY KEY, MOM_REF_NO varchar(100), STATUS integer);
 -- The document types given to a meeting's invitees (CMeeting.CloseMeeting removes them when the meeting closes).
 CREATE TABLE IF NOT EXISTS MEETING_INVITEE_DOCUMENT_TYPES (MEETING_ID integer NOT NULL, LOGIN_NAME varchar(100), DOCUMENT_TYPE_ID integer);
--- Job 41: attendance (CMeeting.ValidateMarkAttendance/.UnMarkAttendance) on meeting users and on the meeting's external users (CMeeting.UpdateMeeting adds them).
+-- Attendance (CMeeting.8/.9) on meeting users and on the meeting's external users (CMeeting.5 adds them).
 ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS ATTENDED integer;
 ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS EMAIL_SENT integer;
 CREATE TABLE IF NOT EXISTS MEETING_EXT_USERS (MEETING_ID integer NOT NULL, EXTERNAL_EMAIL_ID varchar(200) NOT NULL, ATTENDED integer);
--- Job 41: the users of an approved meeting sign it off (CMeeting.ApproveMeeting).
+-- The users of an approved meeting sign it off (CMeeting.ApproveMeeting).
 ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS SIGNOFF_ON timestamp;
--- Job 41: the agenda of a meeting (CMeeting.UpdateMeeting adds items; CMeeting.ProcessMomEscalation checks them before the meeting is processed).
+-- The agenda of a meeting (CMeeting.5 adds items; CMeeting.26 checks them before the meeting is processed).
 CREATE TABLE IF NOT EXISTS MEETING_AGENDA (AGENDA_ID integer, MEETING_ID integer NOT NULL, SL_NO integer, DESCRIPTION varchar(4000), STATUS integer, MINUTES_ID integer);
--- Job 41: meeting types linked per meeting operation to mail templates (CMeeting.ManageMeetingTypeOperationLink; CMail.GetConfiguredMail reads HEADER_MESSGE).
+-- Meeting types linked per meeting operation to mail templates (CMeeting.ManageMeetingTypeOperationLink; CMail.25 reads HEADER_MESSGE).
 CREATE TABLE IF NOT EXISTS MAIL_TEMPLATE_MSTR (MAIL_TEMPLATE_ID integer PRIMARY KEY, TEMPLATE_NAME varchar(200), SUBJECT varchar(400), HEADER_MESSGE text);
 ALTER TABLE MEETING_TYPE_MAIL_OPERATION_LINK ADD COLUMN IF NOT EXISTS MEETING_OPERATION_ID integer;
 ALTER TABLE MEETING_TYPE_MAIL_OPERATION_LINK ADD COLUMN IF NOT EXISTS MAIL_TEMPLATE_ID integer;
--- Job 69 Xchange: the Xchange state of a transmittal sent (CreateXchangeRequest, WRENCH_TRANSMITTAL #1) and a file's remark
+-- Xchange: the Xchange state of a transmittal sent (CreateXchangeRequest, WRENCH_TRANSMITTAL #1) and a file's remark
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS XCHANGE_STATUS integer;
 ALTER TABLE WRENCH_XCHANGE_FILE_INFO ADD COLUMN IF NOT EXISTS REMARKS varchar(4000);
--- Job 43: who submitted, answered and closed a request, and when.
+-- Who submitted, answered and closed a request, and when.
 ALTER TABLE RFI_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer, ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp, ADD COLUMN IF NOT EXISTS RESPONDED_BY integer, ADD COLUMN IF NOT EXISTS RESPONDED_ON timestamp,
     ADD COLUMN IF NOT EXISTS CLOSED_BY integer, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
 ALTER TABLE RFI_HDR ADD COLUMN IF NOT EXISTS REOPENED_BY integer, ADD COLUMN IF NOT EXISTS REOPENED_ON timestamp;
--- Job 43: a project's RFI types (CProjects.ManageProjectRFITypes) with their settings and the user groups that handle them.
+-- A project's RFI types (CProjects.ManageProjectRFITypes) with their settings and the user groups that handle them.
 ALTER TABLE ORDER_RFI_TYPES ADD COLUMN IF NOT EXISTS NUM_TEMPLATE_ID integer, ADD COLUMN IF NOT EXISTS RFI_COORDINATOR integer, ADD COLUMN IF NOT EXISTS IS_RFI_COORDINATOR_MANDATORY integer,
     ADD COLUMN IF NOT EXISTS AGEING_DAYS_HIGH integer, ADD COLUMN IF NOT EXISTS AGEING_DAYS_LOW integer, ADD COLUMN IF NOT EXISTS AGEING_DAYS_MEDIUM integer,
     ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp;
 CREATE TABLE IF NOT EXISTS ORDER_RFI_TYPE_USER_GROUPS (ORDER_ID integer NOT NULL, RFI_TYPE_ID integer NOT NULL, USER_GROUP_CODE integer NOT NULL);
--- Job 43: the tables RemoveRFI clears of a request's rows besides its conversations (CRequestForInformation.SubmitRFI names them).
+-- The tables RemoveRFI clears of a request's rows besides its conversations (CRequestForInformation.9 names them).
 CREATE TABLE IF NOT EXISTS RFI_FILE_DELIVERY (RFI_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS RFI_NOTIFICATIONS (RFI_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS RFI_HIST (RFI_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS RFI_SUPPORTING_FILES (RFI_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS RFI_ODAC (RFI_ID integer NOT NULL);
--- The revision history of documents (job 35): a revision cancelled, or taken for a transmittal, as the detach of a transmittal's documents reads it
+-- The revision history of documents: a revision cancelled, or taken for a transmittal, as the detach of a transmittal's documents reads it
 CREATE TABLE IF NOT EXISTS DOC_LCS_HISTORY (IDOC_ID integer NOT NULL, INT_REV_NO integer, USER_REV_NO_VALUE varchar(100), REVISION_STATUS integer, TRANS_ID integer);
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_APP_STAT_CODE varchar(50);
--- Checklist rules, their details and item filters (job 39: CChecklist.CreateCheckListRule, ManageChecklistRuleFilter, GetCheckListRules).
+-- Checklist rules, their details and item filters (CChecklist.CreateCheckListRule, ManageChecklistRuleFilter, GetCheckListRules).
 ALTER TABLE CHECKLIST_RULE_HEADER ADD COLUMN IF NOT EXISTS RULE_NAME varchar(500), ADD COLUMN IF NOT EXISTS RULE_TYPE integer, ADD COLUMN IF NOT EXISTS RECURRING_TYPE integer,
     ADD COLUMN IF NOT EXISTS RELATED_RULE_ID integer, ADD COLUMN IF NOT EXISTS LINKED_ACT_RULE_ID integer;
 CREATE TABLE IF NOT EXISTS CHECKLIST_RULE_DETAILS (RULE_DETAIL_ID integer PRIMARY KEY, RULE_ID integer NOT NULL, PROPERTY_ID integer, OPERATOR integer, PROPERTY_VALUE varchar(4000),
@@ -3227,7 +3227,7 @@ CREATE TABLE IF NOT EXISTS CHECKLIST_RULE_DETAILS (RULE_DETAIL_ID integer PRIMAR
 CREATE TABLE IF NOT EXISTS CHECKLIST_RULE_FILTER (RULE_FILTER_ID integer PRIMARY KEY, RULE_ID integer NOT NULL, CHECKLIST_ITEM_ID integer NOT NULL, INHERITED_FROM_ITEM_ID integer);
 CREATE TABLE IF NOT EXISTS CHECKLIST_USER_GROUP_LINK (CHECKLIST_ITEM_ID integer NOT NULL, GROUP_CODE integer NOT NULL, INHERITED_FROM_ITEM_ID integer);
 CREATE TABLE IF NOT EXISTS CHECKLIST_RULE_DETAILS_PERSON (RULE_ID integer NOT NULL, RULE_DETAIL_ID integer, USER_ID integer);
--- Triggered checklists filled in, closed and read back (job 40: CChecklist.UpdateTriggeredChecklist, CloseChecklist, GetCheckListHistory).
+-- Triggered checklists filled in, closed and read back (CChecklist.UpdateTriggeredChecklist, CloseChecklist, GetCheckListHistory).
 ALTER TABLE CHECKLIST_TRIGGER_HDR ADD COLUMN IF NOT EXISTS CHECKLIST_STATUS integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS CHECKLIST_ASSIGN_ID integer,
     ADD COLUMN IF NOT EXISTS TRIGGERED_USER_ID integer, ADD COLUMN IF NOT EXISTS TRIGGERED_ON timestamp, ADD COLUMN IF NOT EXISTS VALIDATE_EVENT integer,
     ADD COLUMN IF NOT EXISTS CHECKLIST_REMARKS text, ADD COLUMN IF NOT EXISTS LAST_EDITED_USER_ID integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp,
@@ -3240,7 +3240,7 @@ CREATE TABLE IF NOT EXISTS CHECKLIST_TRIGGER_ATTACHMENTS (TRIGGER_ATTACHMENTS_ID
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CHKLST_TOBE_COMPLETED integer NOT NULL DEFAULT 0;
 -- The internal recipients of a correspondence, as AddDocument writes them (CDocument.AddDocument) and SaveAsDocument copies them.
 CREATE TABLE IF NOT EXISTS CORRESPONDENCE_RECIPIENTS (CORR_ID integer NOT NULL, SL_NO integer, RECIPIENTS varchar(400), RECIPIENTS_TYPE integer, READ_STATUS integer NOT NULL DEFAULT 0, GROUP_ID integer, GROUP_TYPE integer);
--- Job 49: cost baselines (CCost.CreateBaseline, GetBaselines, GetBaselineDetails, GetBaselineItemDetails): the header and
+-- Cost baselines (CCost.CreateBaseline, GetBaselines, GetBaselineDetails, GetBaselineItemDetails): the header and
 -- what CostManagement SQLs 3001-3008 freeze of an order's budget line items, their amounts, distribution and payment terms.
 CREATE TABLE IF NOT EXISTS COST_BASELINE_HDR (BASELINE_ID integer PRIMARY KEY, BASELINE_NO varchar(255), BASELINE_DESC varchar(4000), BASELINE_REMARKS varchar(4000),
     ORDER_ID integer, BASELINE_USER_ID integer, BASELINE_DATE timestamp);
@@ -3257,20 +3257,20 @@ ALTER TABLE COUNTERS_COST ADD COLUMN IF NOT EXISTS NEXT_BASELINE_ID integer NOT 
 ALTER TABLE COST_BUDGET_DISTRIBUTION_DTL ADD COLUMN IF NOT EXISTS BUDGET_DISTRIBUTION_DTL_ID integer, ADD COLUMN IF NOT EXISTS DISTRIBUTION_RULE_ID integer,
     ADD COLUMN IF NOT EXISTS BUDGET_DIST_DATE timestamp, ADD COLUMN IF NOT EXISTS BUDGET_DIST_QUANTITY numeric(28,8), ADD COLUMN IF NOT EXISTS BUDGET_DIST_RATE numeric(28,8),
     ADD COLUMN IF NOT EXISTS BUDGET_DIST_AMOUNT numeric(28,8), ADD COLUMN IF NOT EXISTS SL_NO integer;
--- Job 49: the time distribution of a budget line item (CCost.ManageBudgetLineItemDistribution, GetBudgetLineItemDistributionDetails).
+-- The time distribution of a budget line item (CCost.ManageBudgetLineItemDistribution, GetBudgetLineItemDistributionDetails).
 ALTER TABLE COST_BUDGET_DISTRIBUTION_HDR ADD COLUMN IF NOT EXISTS BUDGET_DISTRIBUTION integer, ADD COLUMN IF NOT EXISTS BUDGET_DISTRIBUTION_MODE integer,
     ADD COLUMN IF NOT EXISTS BUDGET_LOADING_TYPE integer, ADD COLUMN IF NOT EXISTS BUDGET_DIST_FROM timestamp, ADD COLUMN IF NOT EXISTS BUDGET_DIST_TO timestamp,
     ADD COLUMN IF NOT EXISTS BUDGET_ALPHA_VALUE numeric(28,8), ADD COLUMN IF NOT EXISTS BUDGET_BETA_VALUE numeric(28,8), ADD COLUMN IF NOT EXISTS BUDGET_WEEK_START integer,
     ADD COLUMN IF NOT EXISTS BUDGET_MONTH_MODE integer, ADD COLUMN IF NOT EXISTS BUDGET_DISTRIBUTION_DATE timestamp, ADD COLUMN IF NOT EXISTS BUDGET_DISTRIBUTED integer,
     ADD COLUMN IF NOT EXISTS BUDGET_DISTRIBUTION_INTERVAL integer, ADD COLUMN IF NOT EXISTS RULE_ID integer;
 ALTER TABLE COUNTERS_COST ADD COLUMN IF NOT EXISTS NEXT_BUDGET_DISTRIBUTION_DTL_ID integer NOT NULL DEFAULT 1;
--- Job 50: what RemoveCommitment (CCosts) clears with a commitment: its cost notes and temporary detail rows, the tender request of its
+-- What RemoveCommitment (CCosts) clears with a commitment: its cost notes and temporary detail rows, the tender request of its
 -- joint measurement sheets; the other columns of these tables come with the entries that write them.
 CREATE TABLE IF NOT EXISTS COST_COMMITMENT_NOTES (COMMITMENT_ID integer);
 CREATE TABLE IF NOT EXISTS COST_COMMITMENT_TEMP_DTL (COMMITMENT_ID integer);
 ALTER TABLE JMS_HDR ADD COLUMN IF NOT EXISTS TENDER_ID integer;
 ALTER TABLE ISSUE_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_STATUS integer NOT NULL DEFAULT 0;
--- Job 31: the columns AddDocument writes when it registers a correspondence (DOC_TYPE 28), and its recipient display lists
+-- The columns AddDocument writes when it registers a correspondence (DOC_TYPE 28), and its recipient display lists
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS LETTER_DATE timestamp, ADD COLUMN IF NOT EXISTS GROUP_CAPTION varchar(400), ADD COLUMN IF NOT EXISTS CORR_MODE integer,
     ADD COLUMN IF NOT EXISTS IS_READ integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS FETCH_MAIL_INFO_ID integer, ADD COLUMN IF NOT EXISTS TRACK_MAIL integer,
     ADD COLUMN IF NOT EXISTS SHORT_MESSAGE varchar(4000), ADD COLUMN IF NOT EXISTS EXPECTED_REPLY_RECEIPT_DATE timestamp, ADD COLUMN IF NOT EXISTS REPLAY_EXPECTED_FROM varchar(400),
@@ -3279,7 +3279,7 @@ ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS LETTER_DATE timestamp, A
     ADD COLUMN IF NOT EXISTS FETCH_MODE integer, ADD COLUMN IF NOT EXISTS ORIGINAL_FILE_ID integer, ADD COLUMN IF NOT EXISTS USE_DISTRIBUTION_OPTION integer,
     ADD COLUMN IF NOT EXISTS RECIPIENTS_TO varchar(1023), ADD COLUMN IF NOT EXISTS RECIPIENTS_CC varchar(1023), ADD COLUMN IF NOT EXISTS RECIPIENTS_BCC varchar(1023);
 
--- Job 34: the search-criteria and search-display configuration of each searchable object (CSearch.GetSearchCriteria, GetSearchDisplayDetails; WRENCH_WEBUI #10, #11, #62)
+-- The search-criteria and search-display configuration of each searchable object (CSearch.GetSearchCriteria, GetSearchDisplayDetails; WRENCH_WEBUI #10, #11, #62)
 CREATE TABLE IF NOT EXISTS SEARCH_CRITERIA (SEARCH_CRITERIA_ID integer PRIMARY KEY);
 ALTER TABLE SEARCH_CRITERIA ADD COLUMN IF NOT EXISTS SEARCHABLE_OBJECT integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS BRANCH_SEARCH integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS SL_NO integer, ADD COLUMN IF NOT EXISTS CRITERIA_FIELD_NAME varchar(100),
@@ -3288,15 +3288,15 @@ CREATE TABLE IF NOT EXISTS SEARCH_DISPLAY_DETAILS (SEARCH_DISPLAY_ID integer PRI
 ALTER TABLE SEARCH_DISPLAY_DETAILS ADD COLUMN IF NOT EXISTS SEARCHABLE_OBJECT integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS BRANCH_SEARCH integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS SL_NO integer, ADD COLUMN IF NOT EXISTS FIELD_NAME varchar(100),
     ADD COLUMN IF NOT EXISTS DISPLAY_FIELD_NAME varchar(200);
--- job 61 ReSubmitTimeSheet: the general lists of values (GENLOVType: 1 time log status); LOV_VALUE is the status a list entry stands for.
+-- ReSubmitTimeSheet: the general lists of values (GENLOVType: 1 time log status); LOV_VALUE is the status a list entry stands for.
 CREATE TABLE IF NOT EXISTS GEN_LOV (LOV_TYPE integer NOT NULL, LOV_ID integer NOT NULL, LOV_VALUE integer, LOV_DESC varchar(100), PRIMARY KEY (LOV_TYPE, LOV_ID));
 -- the mail handler of vendor registrations (CMail.FrameMailStructure) reads the vendor's name
 ALTER TABLE VENDOR_REGISTRATION ADD COLUMN IF NOT EXISTS VENDOR_NAME varchar(400);
 CREATE TABLE IF NOT EXISTS VENDOR_OFFICE (VENDOR_REGISTRATION_ID integer NOT NULL, EMAIL_ID varchar(400));
--- job 63: the default mail of a module operation, sub-operation and content type (CMail.GetDefaultMail: ModuleOperations, ModuleSubOperations, MessageType)
+-- The default mail of a module operation, sub-operation and content type (CMail.GetDefaultMail: ModuleOperations, ModuleSubOperations, MessageType)
 CREATE TABLE IF NOT EXISTS MAIL_DEFAULT_MESSAGE (OPERATION_ID integer NOT NULL, SUB_OPERATION_ID integer NOT NULL, CONTENT_TYPE integer NOT NULL,
     SUBJECT varchar(1000), MESSAGE text, PRIMARY KEY (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE));
--- job 63 Post (CMail.Post through Wrench_SQLBank.ProcessManager CMailDA, PMActionDA, TL): the process manager's keys of a mail
+-- Post (CMail.46 through Wrench_SQLBank.ProcessManager CMailDA, PMActionDA, TL): the process manager's keys of a mail
 -- (its process, stage, workflow run and transmission), its transmissions with their tokens, the actions a transmission waits
 -- for, and the e-mail log of the posted mails (one row per internal recipient and per external address).
 ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS PROCESS_ID integer, ADD COLUMN IF NOT EXISTS STAGE_ID integer, ADD COLUMN IF NOT EXISTS RUN_ID integer,
@@ -3356,7 +3356,7 @@ CREATE OR REPLACE FUNCTION pr_wr_post_transmission(i_tl_id integer, i_by_mail in
     UPDATE PM_TRANSMISSION SET TL_TOKEN = coalesce(TL_TOKEN, md5(TL_ID::text || clock_timestamp()::text)), BY_MAIL = i_by_mail, POSTED_ON = getdate()
     WHERE TL_ID = i_tl_id RETURNING TL_TOKEN
 $$ LANGUAGE sql;
--- job 64 ProcessMailReply (CMailReplyDA.getMailReplyPostInfo): the mail settings of a process action (whether its replies go on
+-- ProcessMailReply (CMailReplyDA.getMailReplyPostInfo): the mail settings of a process action (whether its replies go on
 -- internally or by e-mail, and the envelope of the sender), the performers a reply to it is passed on to, the replies taken,
 -- and the mails each reply passes on (one per performer, with its mail id in the mailbox).
 CREATE TABLE IF NOT EXISTS PM_ACTION_MAIL_CONFIG (ACTION_ID integer PRIMARY KEY, EXECUTIONINFO_ID integer NOT NULL DEFAULT 0,
@@ -3421,19 +3421,19 @@ BEGIN
     INSERT INTO MAIL_RECIPIENTS (MAIL_ID, MAIL_TO, FOLDER_ID, MAIL_MODE) VALUES (i_mail_id::integer, i_mail_to, 1, i_mail_mode);
     RETURN 1;
 END $$ LANGUAGE plpgsql;
--- Job 41 GetMeetingMails (CMeeting.GetMeetingMail): a meeting's deliverables (CMeeting.CreateMeeting writes them), its external users as
--- CMeeting.CreateMeeting writes them, and the mail texts of the meeting operations (APPLICATION_CONFIGURATION #1: the operation's
--- mail; MEETING #8@CMeeting.GetMeetingMail: its reply to external users, CONFIG_OPERATION Meeting.ConfigOperations.REPLY_MINUTES).
+-- GetMeetingMails (CMeeting.23): a meeting's deliverables (CMeeting.3 writes them), its external users as
+-- CMeeting.3 writes them, and the mail texts of the meeting operations (APPLICATION_CONFIGURATION #1: the operation's
+-- mail; MEETING #8@CMeeting.23: its reply to external users, CONFIG_OPERATION Meeting.ConfigOperations.REPLY_MINUTES).
 CREATE TABLE IF NOT EXISTS MEETING_DELIVERABLES (MEETING_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer, OBJECT_REV_NO integer, REMARKS varchar(4000));
 ALTER TABLE MEETING_EXT_USERS ADD COLUMN IF NOT EXISTS MEETING_EXT_USER_ID integer, ADD COLUMN IF NOT EXISTS USER_TYPE integer,
     ADD COLUMN IF NOT EXISTS CREATED_ON timestamp, ADD COLUMN IF NOT EXISTS CREATED_BY varchar(100);
 CREATE TABLE IF NOT EXISTS MEETING_MAIL_CONFIG (OPERATION_ID integer NOT NULL, CONFIG_OPERATION integer, SUBJECT varchar(1000), MESSAGE text);
--- Job 42 Hold/ResumeMinute (CMeeting.ValidateResumeMinutes/.ValidateCommentMinutes): the status history of minutes, who held or resumed them (ACTIONEE), when and why.
+-- Hold/ResumeMinute (CMeeting.27/.28): the status history of minutes, who held or resumed them (ACTIONEE), when and why.
 CREATE TABLE IF NOT EXISTS MEETING_MINUTES_STATUS_HISTORY (HISTORY_ID serial PRIMARY KEY, MINUTES_ID integer NOT NULL, ACTIONEE varchar(100),
     STATUS integer, ACTION_TAKEN_ON timestamp, ACTION_TAKEN varchar(4000));
--- Job 50: the date format that ManageCommitmentPaymentTermDistribution names distributed payment terms with (empty: dd/MM/yyyy).
+-- The date format that ManageCommitmentPaymentTermDistribution names distributed payment terms with (empty: dd/MM/yyyy).
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CUSTOM_DATE_FORMAT_WITH_OUT_TIME varchar(50);
--- job 19, the code masters a project's document-control codes are chosen from: approval status codes, per customer and
+-- The code masters a project's document-control codes are chosen from: approval status codes, per customer and
 -- active (ManageApprovalStatusCode, PMGMT #5; also read by documents, genealogy settings and rules), internal status codes
 -- (ManageInternalStatusCode, COMM #39), approval requirement codes (ManageApprovalRequirementCode, COMMON_QUERIES #1; the
 -- WBS reads APR_REQ_DESC) and the document link types' ids (CMaster numbers LINK_TYPE_ID; ManageDocLinkTypes checks them).
@@ -3441,21 +3441,21 @@ CREATE TABLE IF NOT EXISTS APPROV_STAT_MSTR (APP_STAT_CODE varchar(50) NOT NULL,
 CREATE TABLE IF NOT EXISTS INT_STAT_MSTR (INTR_STAT_CODE varchar(50) NOT NULL, DESCRIPTION varchar(4000));
 CREATE TABLE IF NOT EXISTS APR_REQ_MSTR (APR_REQ_CODE varchar(50) NOT NULL, APR_REQ_DESC varchar(4000));
 ALTER TABLE DOC_LINK_TYPES ADD COLUMN IF NOT EXISTS LINK_TYPE_ID integer;
--- job 19 ManageGroupWiseLCSForProject: the user groups a lifecycle status of a project is given to (GetGroupWiseLCSForProject reads them)
+-- ManageGroupWiseLCSForProject: the user groups a lifecycle status of a project is given to (GetGroupWiseLCSForProject reads them)
 CREATE TABLE IF NOT EXISTS ORDER_LCS_GRP_LINK (ORDER_ID integer NOT NULL, GROUP_CODE integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
--- job 19 ManageCorrespondence: the caption of the group a correspondence is attached to a project under
+-- ManageCorrespondence: the caption of the group a correspondence is attached to a project under
 ALTER TABLE ORDER_CORRESPONDENCE ADD COLUMN IF NOT EXISTS GROUP_CAPTION varchar(4000);
--- Job 68: a genealogy setting may be linked to another (CGenealogy.InheritOrExtendGenealogySettings selects by either id).
+-- A genealogy setting may be linked to another (CGenealogy.InheritOrExtendGenealogySettings selects by either id).
 ALTER TABLE CONFIG_MSTR ADD COLUMN IF NOT EXISTS LINK_CONFIG_ID integer;
--- ProcessNCR (job 47): who rectified an NCR and when, and which closure users closed it
+-- ProcessNCR: who rectified an NCR and when, and which closure users closed it
 ALTER TABLE NCR_HDR ADD COLUMN IF NOT EXISTS USER_ID integer, ADD COLUMN IF NOT EXISTS RECTIFICATION_STATUS integer,
     ADD COLUMN IF NOT EXISTS RECTIFICATION_REMARKS varchar(4000), ADD COLUMN IF NOT EXISTS RECTIFIED_BY integer, ADD COLUMN IF NOT EXISTS RECTIFIED_ON timestamp,
     ADD COLUMN IF NOT EXISTS ACTUAL_FINISH_DATE timestamp;
 ALTER TABLE NCR_CLOSURE_USERS ADD COLUMN IF NOT EXISTS IS_CLOSED integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
--- UpdateNCR (job 47): an NCR's notification status, and images removed from an NCR but kept with its status changes
+-- UpdateNCR: an NCR's notification status, and images removed from an NCR but kept with its status changes
 ALTER TABLE NCR_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_STATUS integer NOT NULL DEFAULT 0;
 ALTER TABLE NCR_IMAGES ADD COLUMN IF NOT EXISTS IS_DELETED integer NOT NULL DEFAULT 0;
--- Snags (job 45): their images, documents, files, tasks and status changes (GetSnagDetails, ProcessSnag, RemoveSnag)
+-- Snags: their images, documents, files, tasks and status changes (GetSnagDetails, ProcessSnag, RemoveSnag)
 CREATE TABLE IF NOT EXISTS SNAG_IMAGES (SNAG_ID integer NOT NULL, FILE_ID integer NOT NULL, IMAGE_TYPE integer);
 ALTER TABLE SNAG_IMAGES ADD COLUMN IF NOT EXISTS SNAG_PROCESS_ID integer, ADD COLUMN IF NOT EXISTS IS_DELETED integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS SNAG_DOCS (SNAG_ID integer NOT NULL, IDOC_ID integer NOT NULL);
@@ -3467,7 +3467,7 @@ ALTER TABLE SNAG_HDR ADD COLUMN IF NOT EXISTS USER_ID integer, ADD COLUMN IF NOT
     ADD COLUMN IF NOT EXISTS RECTIFICATION_REMARKS varchar(4000), ADD COLUMN IF NOT EXISTS RECTIFIED_BY integer, ADD COLUMN IF NOT EXISTS RECTIFIED_ON timestamp,
     ADD COLUMN IF NOT EXISTS ACTUAL_FINISH_DATE timestamp, ADD COLUMN IF NOT EXISTS NOTIFICATION_STATUS integer NOT NULL DEFAULT 0;
 ALTER TABLE SNAG_CLOSURE_USERS ADD COLUMN IF NOT EXISTS IS_CLOSED integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
--- Risks of a register (job 48: CRiskManagement.CreateRisk, UpdateRisk, GetRiskDetails)
+-- Risks of a register (CRiskManagement.CreateRisk, UpdateRisk, GetRiskDetails)
 ALTER TABLE RISK_REGISTER_DTL ADD COLUMN IF NOT EXISTS RISK_NUMBER varchar(100), ADD COLUMN IF NOT EXISTS RISK_NAME varchar(400),
     ADD COLUMN IF NOT EXISTS RISK_DESC varchar(4000), ADD COLUMN IF NOT EXISTS RISK_SOURCE_ID integer, ADD COLUMN IF NOT EXISTS RISK_DUE_DATE timestamp,
     ADD COLUMN IF NOT EXISTS RISK_REMARKS varchar(4000), ADD COLUMN IF NOT EXISTS RISK_APPROACH integer, ADD COLUMN IF NOT EXISTS RISK_OWNER integer,
@@ -3476,7 +3476,7 @@ ALTER TABLE RISK_REGISTER_DTL ADD COLUMN IF NOT EXISTS RISK_NUMBER varchar(100),
     ADD COLUMN IF NOT EXISTS WORST_CONSEQUENCE_VALUE varchar(400), ADD COLUMN IF NOT EXISTS NET_CONSEQUENCE_VALUE varchar(400), ADD COLUMN IF NOT EXISTS FUTURE_CONSEQUENCE_VALUE varchar(400),
     ADD COLUMN IF NOT EXISTS WORST_SCORE_VALUE varchar(400), ADD COLUMN IF NOT EXISTS NET_SCORE_VALUE varchar(400), ADD COLUMN IF NOT EXISTS FUTURE_SCORE_VALUE varchar(400),
     ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
--- A risk's cause and consequence analysis, objects, actions (actionees, users notified) and responses (job 48)
+-- A risk's cause and consequence analysis, objects, actions (actionees, users notified) and responses
 CREATE TABLE IF NOT EXISTS RISK_CAUSE_ANALYSIS (RISK_CAUSE_ANALYSIS_ID integer PRIMARY KEY, RISK_ID integer NOT NULL, RISK_CAUSE_ID integer, CAUSE_ANALYSIS_COMMENTS varchar(4000));
 ALTER TABLE RISK_CONSEQUENCE_ANALYSIS ADD COLUMN IF NOT EXISTS RISK_CONSEQUENCE_ANALYSIS_ID integer, ADD COLUMN IF NOT EXISTS CONSEQUENCE_ANALYSIS_COMMENTS varchar(4000),
     ADD COLUMN IF NOT EXISTS WORST_CONSEQUENCE_VALUE varchar(400), ADD COLUMN IF NOT EXISTS NET_CONSEQUENCE_VALUE varchar(400), ADD COLUMN IF NOT EXISTS FUTURE_CONSEQUENCE_VALUE varchar(400);
@@ -3489,20 +3489,20 @@ CREATE TABLE IF NOT EXISTS RISK_ACTION_NOTIFICATION (RISK_ACTION_ID integer NOT 
 CREATE TABLE IF NOT EXISTS RISK_REGISTER_RESPONSE_DTL (RISK_REGISTER_RESPONSE_ID integer PRIMARY KEY, RISK_ID integer NOT NULL, RISK_RESPONSE varchar(4000), RISK_STATUS integer,
     CLOSED_BY integer, CLOSED_ON timestamp, CREATED_ON timestamp, LAST_EDITED_ON timestamp);
 ALTER TABLE RISK_ACTIONEE ADD COLUMN IF NOT EXISTS RISK_ACTIONEE_STATUS integer;
--- Job 35: files being uploaded for an object (CDocument.UpdateUploadDetails writes them; a transmittal is not released while one is in process)
+-- Files being uploaded for an object (CDocument.77 writes them; a transmittal is not released while one is in process)
 CREATE TABLE IF NOT EXISTS UPLOAD_DETAILS (FILE_UPLOAD_ID integer, OBJECT_ID integer, OBJECT_TYPE integer, STATUS integer, LOGIN_NAME varchar(100),
     FILE_NAME varchar(1000), ORIGINAL_F_NAME varchar(1000), SERVER_ID integer, UPLOADED_ON timestamp);
--- Job 34: whether documents are shown only to the users they are visible to (MakeQueryCreation of CSearch reads it; 0 off)
+-- Whether documents are shown only to the users they are visible to (MakeQueryCreation of CSearch reads it; 0 off)
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS RESTRICT_DOC_VISIBLITY_TO_USER integer NOT NULL DEFAULT 0;
--- Job 35 ValidateRelease: who holds a transmittal locked, and the type of a lifecycle state (read with the transmittal header as
+-- ValidateRelease: who holds a transmittal locked, and the type of a lifecycle state (read with the transmittal header as
 -- LCS_TYPE; ValidateTransmittalProperties and ValidateTransmittalDocs name it STATUS_TYPE)
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS LOCKED_BY varchar(100);
 ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS STATUS_TYPE integer;
--- Job 36: who submitted a submittal and when (SubmitSubmittal writes them; the submittal workspace reads them)
+-- Who submitted a submittal and when (SubmitSubmittal writes them; the submittal workspace reads them)
 ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS SUBMITTED_BY varchar(100), ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp;
--- Job 36: a submittal's file rows as AttachSubmittalFiles writes them and RemoveSubmittal reads them
+-- A submittal's file rows as AttachSubmittalFiles writes them and RemoveSubmittal reads them
 ALTER TABLE SUBMITTAL_DET ADD COLUMN IF NOT EXISTS SUBMITTAL_FILE_ID integer, ADD COLUMN IF NOT EXISTS UPLOADED_BY varchar(100), ADD COLUMN IF NOT EXISTS UPLOADED_ON timestamp;
--- Job 28 DeleteDocument (DocTransformationBank #36 and following): a deleted document, its revisions, versions and the rows
+-- DeleteDocument (DocTransformationBank #36 and following): a deleted document, its revisions, versions and the rows
 -- that hang on it are marked deleted (IS_DELETED 1), with who deleted it and when; the tables the batch names beside them.
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS IS_DELETED integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS DELETED_BY integer, ADD COLUMN IF NOT EXISTS DELETED_ON timestamp;
 ALTER TABLE DOC_INFO_REV ADD COLUMN IF NOT EXISTS IS_DELETED integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS DELETED_BY integer, ADD COLUMN IF NOT EXISTS DELETED_ON timestamp;
@@ -3529,34 +3529,34 @@ CREATE TABLE IF NOT EXISTS BUNDLE_DOC_DET (BUNDLE_ID integer, IDOC_ID integer NO
 -- The custom property rows of documents (GetCustomObjectTableName: a document, object type 0), as those of projects.
 CREATE TABLE IF NOT EXISTS CUSTOM_DOC_CHAR_DETAILS (OBJECT_ID integer NOT NULL, INT_REV_NO integer NOT NULL DEFAULT 0);
 CREATE TABLE IF NOT EXISTS CUSTOM_DOC_CHAR_DETAILS_REV (OBJECT_ID integer NOT NULL, INT_REV_NO integer NOT NULL DEFAULT 0);
--- Job 28 DeleteDocument removes its files through DeleteFile (FILE #2/#3, Document #6@CDocument.DeleteFile): who deleted a file and
+-- DeleteDocument removes its files through DeleteFile (FILE #2/#3, Document #6@CDocument.66): who deleted a file and
 -- when, the recycle bin a deleted file is recorded in, the rows of FILE_INDEX_DEL_DTL, and whether files are deleted for good.
 ALTER TABLE FILE_INDEX ADD COLUMN IF NOT EXISTS DELETED_BY integer, ADD COLUMN IF NOT EXISTS DELETED_ON timestamp;
 CREATE TABLE IF NOT EXISTS FILE_RECYCLE_BIN (FILE_ID integer NOT NULL, SERVER_ID integer, MOVED_ON timestamp);
 CREATE TABLE IF NOT EXISTS FILE_INDEX_DEL_DTL (FILE_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer, REMARKS varchar(2000), INT_REV_NO integer, VERSION_NO integer);
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS PERMENANT_DELETE_DOCUMENT integer NOT NULL DEFAULT 0;
--- Job 29 Obsolete and Revoke: who made a document obsolete or revoked it, when and why, and the status it had when made obsolete.
+-- Obsolete and Revoke: who made a document obsolete or revoked it, when and why, and the status it had when made obsolete.
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS OBSOLETE_COMMENTS varchar(2000), ADD COLUMN IF NOT EXISTS OBSOLETE_BY varchar(100), ADD COLUMN IF NOT EXISTS OBSOLETE_ON timestamp,
     ADD COLUMN IF NOT EXISTS REVOKE_COMMENTS varchar(2000), ADD COLUMN IF NOT EXISTS REVOKED_BY varchar(100), ADD COLUMN IF NOT EXISTS REVOKED_ON timestamp,
     ADD COLUMN IF NOT EXISTS STATUS_ON_OBSOLETE integer NOT NULL DEFAULT 0;
 ALTER TABLE DOC_INFO_REV ADD COLUMN IF NOT EXISTS OBSOLETE_COMMENTS varchar(2000), ADD COLUMN IF NOT EXISTS OBSOLETE_BY varchar(100), ADD COLUMN IF NOT EXISTS OBSOLETE_ON timestamp,
     ADD COLUMN IF NOT EXISTS REVOKE_COMMENTS varchar(2000), ADD COLUMN IF NOT EXISTS REVOKED_BY varchar(100), ADD COLUMN IF NOT EXISTS REVOKED_ON timestamp,
     ADD COLUMN IF NOT EXISTS STATUS_ON_OBSOLETE integer NOT NULL DEFAULT 0;
--- Job 29 GetRevisionInfo (and ValidateGetRevisionInfo): a life-cycle status is known by its id and says whether it uses the external revision series.
+-- GetRevisionInfo (and ValidateGetRevisionInfo): a life-cycle status is known by its id and says whether it uses the external revision series.
 ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS STATUS_ID integer, ADD COLUMN IF NOT EXISTS USE_EXT_REV_SERIES integer NOT NULL DEFAULT 0;
--- Job 35 Release: whether a life-cycle status keeps a transmittal from overriding the revision of the documents it releases (CTransmittal.Release).
+-- Release: whether a life-cycle status keeps a transmittal from overriding the revision of the documents it releases (CTransmittal.12).
 ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS RESTRICT_OVERRIDING_ON_TRANSMITTAL integer;
--- Job 29 IssueDocument: who issued (released) a document and when.
+-- IssueDocument: who issued (released) a document and when.
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;
 ALTER TABLE DOC_INFO_REV ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;
--- Job 31: the threads correspondences are linked into (LinkCorrespondence writes them; GetCorrespondenceHierarchy, Document #217 and
+-- The threads correspondences are linked into (LinkCorrespondence writes them; GetCorrespondenceHierarchy, Document #217 and
 -- following, reads them): a correspondence, the one it replies to (-1 for the first of a thread), the thread's first correspondence and caption,
 -- the object the thread belongs to, and who linked the reply when.
 CREATE TABLE IF NOT EXISTS DOC_CORRESPONDENCE_DET (CORR_ID integer NOT NULL, PARENT_CORR_ID integer, GROUP_CORR_ID integer, GROUP_CAPTION varchar(400),
     OBJECT_TYPE integer, OBJECT_ID integer, REPLIED_BY varchar(100), REPLIED_ON timestamp);
--- Job 31 LinkCorrespondence: the numbers of the documents a correspondence replies to.
+-- LinkCorrespondence: the numbers of the documents a correspondence replies to.
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS PARENT_CORRESPONDENCE_REF_NUMBERS varchar(1024);
--- Job 31 ManageCorrespondenceReadStatus and HideReplyPending: when a recipient read a correspondence, and whether its pending reply is hidden for the recipient.
+-- ManageCorrespondenceReadStatus and HideReplyPending: when a recipient read a correspondence, and whether its pending reply is hidden for the recipient.
 ALTER TABLE CORRESPONDENCE_RECIPIENTS ADD COLUMN IF NOT EXISTS READ_ON timestamp, ADD COLUMN IF NOT EXISTS HIDE_REPLY_PENDING integer NOT NULL DEFAULT 0;
 -- Delegations (CDelegation): who cancelled one that had started, the objects (projects, OBJECT_TYPE 5) one is limited to, the items
 -- a user may delegate (DELEGATION_ITEM_ID 1: every item), whether users other than the administrator may delegate, the id counter.
@@ -3567,21 +3567,21 @@ ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_NON_ADMIN_DELEGATE integer N
 ALTER TABLE COUNTERS_MASTER ADD COLUMN IF NOT EXISTS NEXT_DELEGATION_ID integer NOT NULL DEFAULT 1;
 
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS WBS_CODE_COUNTER integer;
--- Job 54, bids: a vendor's acceptance of the invitation (AcceptTender) and the bid headers it makes (CreateBid), one per
+-- Bids: a vendor's acceptance of the invitation (AcceptTender) and the bid headers it makes (CreateBid), one per
 -- tender vendor and revision, with the bidding session it belongs to.
 ALTER TABLE TENDER_VENDORS ADD COLUMN IF NOT EXISTS INVITATION_ACCEPTED_ON timestamp;
 CREATE TABLE IF NOT EXISTS TENDER_BID_HDR (BID_ID integer NOT NULL, BID_INT_REV_NO integer NOT NULL DEFAULT 1, TENDER_VENDOR_ID integer NOT NULL);
 ALTER TABLE TENDER_BID_HDR ADD COLUMN IF NOT EXISTS TENDER_INT_REV_NO integer, ADD COLUMN IF NOT EXISTS SESSION_ID integer, ADD COLUMN IF NOT EXISTS CREATED_BY integer,
     ADD COLUMN IF NOT EXISTS CREATED_ON timestamp, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
--- Job 54, the bid room of a reverse auction (CTender.EnterBidRoom): who is in the room of a live tender, and since when.
+-- The bid room of a reverse auction (CTender.EnterBidRoom): who is in the room of a live tender, and since when.
 CREATE TABLE IF NOT EXISTS TENDER_BID_PARTICIPANTS (BID_PARTICIPANT_ID integer PRIMARY KEY, TENDER_ID integer NOT NULL, LOGIN_ID integer, USER_ID integer, LIVE_ON timestamp);
 -- The bidding session a reverse auction was closed in (CTender.AutoCloseBid).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS SESSION_ID integer;
--- Job 55: who opened the bids of a tender and when (CTender.GetTenderComparisonDetails).
+-- Who opened the bids of a tender and when (CTender.GetTenderComparisonDetails).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS BID_OPENED_BY integer, ADD COLUMN IF NOT EXISTS BID_OPENED_ON timestamp;
--- Job 55: when the bid evaluators' one-time passwords of a tender were made (GenerateBidEvaluatorsOTP; ReviseTender clears it).
+-- When the bid evaluators' one-time passwords of a tender were made (GenerateBidEvaluatorsOTP; ReviseTender clears it).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS BID_EVAL_OTP_GENERATED_ON timestamp;
--- Job 53: who obsoleted a tender and when (ObsoleteTender, CConstants OBSOLETED_BY/OBSOLETED_ON, TENDER #1001).
+-- Who obsoleted a tender and when (ObsoleteTender, CConstants OBSOLETED_BY/OBSOLETED_ON, TENDER #1001).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS OBSOLETED_BY integer, ADD COLUMN IF NOT EXISTS OBSOLETED_ON timestamp;
 -- Whether a vendor may still edit a submitted bid (CTender.ValidateUpdateBid reads it; 0 refuses, empty allows).
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_EDIT_IN_SUBMITTED_STATUS integer;
@@ -3589,59 +3589,59 @@ ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_EDIT_IN_SUBMITTED_STATUS int
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS NEXT_BID_END_DATE timestamp;
 -- The PDF server licence (job 33: ValidatePdfGenerationLicence reads its mode and expiry date, stored encrypted). None ships.
 CREATE TABLE IF NOT EXISTS PDF_SERVER_LICENSE (PDF_SERVER_LICENSE_MODE varchar(500), LICENSE_EXPIRY_DATE varchar(500));
--- A server whose drive check-out list (Checkout.xml) is to be written again (job 33: ManageWrenchDriveCheckOutXml).
+-- A server whose drive check-out list (Checkout.xml) is to be written again (ManageWrenchDriveCheckOutXml).
 ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS DOC_DIRTY integer NOT NULL DEFAULT 0;
 ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS CONTENT_SEARCH_MODE integer, ADD COLUMN IF NOT EXISTS DT_SEARCH_APP_PATH varchar(1000),
     ADD COLUMN IF NOT EXISTS DT_SEARCH_INDEX_REPOSITORY varchar(1000);   -- CSearch ContentSearch (ADMINISTRATION #15): 0 or none reads the vault's files, 1 the dtSearch index
--- Job 48: the operation logs of risk registers and risks as CUtility.LogOperation writes them (ObjectType.RiskRegister/Risks).
+-- The operation logs of risk registers and risks as CUtility.LogOperation writes them (ObjectType.RiskRegister/Risks).
 CREATE TABLE IF NOT EXISTS RISK_REGISTER_OPERATION_LOG (OPERATION_LOG_ID integer PRIMARY KEY, RISK_REGISTER_ID integer, INT_REV_NO integer, OPERATION_TYPE integer, OBJECT_ID integer, OBJECT_TYPE integer,
     LOG_DESCRIPTION varchar(4000), USER_ID integer, LOG_TIME timestamp, IP_ADDRESS varchar(100));
 CREATE TABLE IF NOT EXISTS RISK_REGISTER_OPERATION_LOG_DTL (OPERATION_LOG_ID integer NOT NULL, PROPERTY_ID integer, ACTION_ID integer, NEW_VALUE varchar(4000), OLD_VALUE varchar(4000));
 CREATE TABLE IF NOT EXISTS RISK_OPERATION_LOG (OPERATION_LOG_ID integer PRIMARY KEY, RISK_ID integer, INT_REV_NO integer, OPERATION_TYPE integer, OBJECT_ID integer, OBJECT_TYPE integer,
     LOG_DESCRIPTION varchar(4000), USER_ID integer, LOG_TIME timestamp, IP_ADDRESS varchar(100));
 CREATE TABLE IF NOT EXISTS RISK_OPERATION_LOG_DTL (OPERATION_LOG_ID integer NOT NULL, PROPERTY_ID integer, ACTION_ID integer, NEW_VALUE varchar(4000), OLD_VALUE varchar(4000));
--- Job 31 ManageCorrespondenceFollowUp: the follow-up status of a correspondence and who changed it last.
+-- ManageCorrespondenceFollowUp: the follow-up status of a correspondence and who changed it last.
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS FOLLOWUP_STATUS integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY varchar(100), ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
--- Job 35 ManageTransmitalQueue: a queue entry of a task or document for the next routing step of its workflow.
+-- ManageTransmitalQueue: a queue entry of a task or document for the next routing step of its workflow.
 ALTER TABLE TRANS_QUEUE ADD COLUMN IF NOT EXISTS LOGIN_NAME varchar(100), ADD COLUMN IF NOT EXISTS OBJECT_ID integer, ADD COLUMN IF NOT EXISTS OBJECT_TYPE varchar(100),
     ADD COLUMN IF NOT EXISTS ROUTING_ID integer, ADD COLUMN IF NOT EXISTS ROUTING_SUB_ID integer, ADD COLUMN IF NOT EXISTS NEXT_ROUTING_ID integer, ADD COLUMN IF NOT EXISTS NEXT_ROUTING_SUB_ID integer,
     ADD COLUMN IF NOT EXISTS CREATED_DATE timestamp, ADD COLUMN IF NOT EXISTS GUIDED_UNGUIDED integer, ADD COLUMN IF NOT EXISTS RUN_ID integer, ADD COLUMN IF NOT EXISTS NEXT_STAGE_USER_COUNT integer,
     ADD COLUMN IF NOT EXISTS REQUEST text;
 -- A task issued with its documents (IssueTask): who issued it, when, and whether it needs a revision
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS REVISION_REQUIRED varchar(50), ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;
--- The BOM view links of a task (job 38: ValidateSend, WORKFLOW #6@CWorkflow.ValidateSend): a document it references at a revision.
+-- The BOM view links of a task (ValidateSend, WORKFLOW #6@CWorkflow.13): a document it references at a revision.
 CREATE TABLE IF NOT EXISTS TASK_BOM_VIEW_LINK (TASK_ID integer NOT NULL, REF_IDOC_ID integer NOT NULL, REF_USER_REV_NO_VALUE varchar(50));
--- Job 38 RUN_ROUTE (CWorkflow.ProcessRoute): a routing closed, the operation its users took on it, and whether force-closed entries show.
+-- RUN_ROUTE (CWorkflow.ProcessRoute): a routing closed, the operation its users took on it, and whether force-closed entries show.
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp, ADD COLUMN IF NOT EXISTS REDIRECTED_BY varchar(100), ADD COLUMN IF NOT EXISTS REDIRECTED_ON timestamp;
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS OPERATION_ID integer, ADD COLUMN IF NOT EXISTS OPERATION_ON timestamp, ADD COLUMN IF NOT EXISTS PERCENT_USER_COMPLETED numeric(18,2),
     ADD COLUMN IF NOT EXISTS RECEIVERS_COMMENTS_ID integer, ADD COLUMN IF NOT EXISTS RESPONSE_ID integer, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp, ADD COLUMN IF NOT EXISTS BATCH_DELEGATION_ID integer,
     ADD COLUMN IF NOT EXISTS FROM_ROUTING_ID integer, ADD COLUMN IF NOT EXISTS FROM_ROUTING_SUB_ID integer;
--- Job 38 RUN_UPDATE_ROUTING_DETAILS (CWorkflow.ProcessUpdateRoutingDetails): a routing entry's note on its user's percentage, one of the entry's columns CWorkflow.GetSchemaDelegation lists as editable.
+-- RUN_UPDATE_ROUTING_DETAILS (CWorkflow.31): a routing entry's note on its user's percentage, one of the entry's columns CWorkflow.8 lists as editable.
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS USER_PERCENT_DESC varchar(4000);
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS SHOW_FC_WF_ENTRY integer NOT NULL DEFAULT 0;
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS FORCE_CLOSE_CC_STAGE_EXIT integer NOT NULL DEFAULT 0;
 ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS FORCE_CLOSE_CC_STAGE_EXIT integer NOT NULL DEFAULT 0;
 ALTER TABLE WF_RUN ADD COLUMN IF NOT EXISTS ROUTING_ID integer;
--- Job 38 RUN_ROUTE (IsTransmittalAvailableInStage): the workflow routing a transmittal is sent in.
+-- RUN_ROUTE (IsTransmittalAvailableInStage): the workflow routing a transmittal is sent in.
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RUN_ID integer, ADD COLUMN IF NOT EXISTS ROUTING_ID integer;
 -- Document change notices (CWorkflow.ValidateCustomProperties names DCN_MST, CDocument.GetRevisionInfoBulkObsoleted DCN_OBJECTS) as GetUsageInformation reads them (Document #91)
 CREATE TABLE IF NOT EXISTS DCN_MST (DCN_ID integer PRIMARY KEY, DCN_REF_NO varchar(200), STATUS integer);
 CREATE TABLE IF NOT EXISTS DCN_OBJECTS (DCN_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
--- Job 45 NotifySnag (CDefectManagement.NotifySnag): when a closed or cancelled snag was notified
+-- NotifySnag (CDefectManagement.51): when a closed or cancelled snag was notified
 ALTER TABLE SNAG_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_SENT_ON timestamp;
--- Job 46 NotifyIssue (CDefectManagement.NotifyIssue): when an issue was notified
+-- NotifyIssue (CDefectManagement.52): when an issue was notified
 ALTER TABLE ISSUE_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_SENT_ON timestamp;
--- job 19 ManageLifecycle: the check lists, their failure causes and movements, and the control lists of a project's lifecycle status (removed with it)
+-- ManageLifecycle: the check lists, their failure causes and movements, and the control lists of a project's lifecycle status (removed with it)
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CHKLIST (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CHKLIST_FAILED_CAUSE (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CHKLIST_MVMNT (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CNTRL_LIST (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
--- Job 34 SearchDocument: whether a user with project security sees documents outside projects (COMMON #30063@CDocument.BulkCopyFile)
+-- SearchDocument: whether a user with project security sees documents outside projects (COMMON #30063@CDocument.70)
 ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS SHOW_PROJ_INDEPENDENT_DOCS integer NOT NULL DEFAULT 0;
--- Job 34 LogSearch: the criteria of a log search of each searchable object (WRENCH_WEBUI #17@CSearch.GetSearchCriteria)
+-- LogSearch: the criteria of a log search of each searchable object (WRENCH_WEBUI #17@CSearch.7)
 CREATE TABLE IF NOT EXISTS LOG_SEARCH_CRITERIA (LOG_SEARCH_CRITERIA_ID integer PRIMARY KEY, SEARCHABLE_OBJECT integer NOT NULL, SL_NO integer,
     CRITERIA_FIELD_NAME varchar(100), CRITERIA_NAME varchar(200), CRITERIA_DATA_TYPE integer, CRITERIA_FIELD_SIZE integer);
--- Job 24 ReviseTask (CWorkBreakdownStructure.ProcessReviseTask, PRSchedule #3002-#3029): a task and its details as they stood before each revision
+-- ReviseTask (CWorkBreakdownStructure.25, PRSchedule #3002-#3029): a task and its details as they stood before each revision
 CREATE TABLE IF NOT EXISTS WBS_DETAILS_REV (TASK_ID integer NOT NULL, TASK_REVNO integer, WBS_ID integer, PARENT_ID integer, SLNO integer, TASK_NAME varchar(4000), STATUS integer,
     PLAN_START_DATE timestamp, PLAN_FINISH_DATE timestamp, ACT_START_DATE timestamp, ACT_FINISH_DATE timestamp, PERCENT_COMPLETED numeric(18,4),
     REVISED_BY varchar(200), REVISED_ON timestamp, IS_WBS_REVISED integer, REVISE_WITH_WBS integer);
@@ -3672,13 +3672,13 @@ ALTER TABLE WBS_RULE_DATE_CRITERIA ADD COLUMN IF NOT EXISTS TASK_REVNO integer;
 -- The columns ReviseTask sets on the revised task (PRSchedule #1003); AUTO_SCHEDULED_BY holds a login name, as every caller sets it
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS PLAN_STATUS integer, ADD COLUMN IF NOT EXISTS ACT_FINISH_DATE_MANUAL timestamp;
 ALTER TABLE WBS_DETAILS ALTER COLUMN AUTO_SCHEDULED_BY TYPE varchar(200);
--- Job 28 DeleteDocument of one old revision (MarkupBank #2, MdrReportBank #1-#3): the markups and the MDR report rows of a
+-- DeleteDocument of one old revision (MarkupBank #2, MdrReportBank #1-#3): the markups and the MDR report rows of a
 -- document's revision, in their plainest form (nothing here fills them yet)
 CREATE TABLE IF NOT EXISTS DOC_MARKUPS (IDOC_ID integer NOT NULL, INT_REV_NO integer NOT NULL, FILE_ID integer);
 CREATE TABLE IF NOT EXISTS MDR_REPORT (OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
 CREATE TABLE IF NOT EXISTS MDR_REPORT_VER_HIST (OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
 CREATE TABLE IF NOT EXISTS MDR_REPORT_SETTINGS_VER_HIST (OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
--- Job 54: the lines of a bid, one per BOQ item of the tender (CTender.ManageBidDetails), with their rate split-up, and the
+-- The lines of a bid, one per BOQ item of the tender (CTender.ManageBidDetails), with their rate split-up, and the
 -- vendor's submission time (SubmitBid; its status is TENDER_VENDORS.VENDOR_STATUS).
 CREATE TABLE IF NOT EXISTS TENDER_BID_DTL (TENDER_BID_DTL_ID integer PRIMARY KEY, BID_ID integer NOT NULL, BOQ_ITEM_ID integer);
 ALTER TABLE TENDER_BID_DTL ADD COLUMN IF NOT EXISTS RATE numeric(28,8), ADD COLUMN IF NOT EXISTS TAX_PERCENTAGE numeric(28,8), ADD COLUMN IF NOT EXISTS TAX_AMOUNT numeric(28,8),
@@ -3693,27 +3693,27 @@ CREATE TABLE IF NOT EXISTS TENDER_BID_CURRENCY (BID_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS TENDER_BID_OTHER_CHARGES (BID_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS TENDER_BID_TC (BID_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS TENDER_BID_VENDOR_COMM (BID_ID integer NOT NULL);
--- Job 54 CreateReverseBid: SubmitTender writes who submitted a tender and when (TENDER #1001 with CREATED_BY/ON), and
+-- CreateReverseBid: SubmitTender writes who submitted a tender and when (TENDER #1001 with CREATED_BY/ON), and
 -- DraftTender of a reverse auction reads the scheduler's interval (minutes; none set: 60 seconds) for its bid-start notice.
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp;
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS SCHEDULER_INTERVAL integer;
--- Job 48 CloseRisk (CRiskManagement.CloseRisk): who closed a risk and when
+-- CloseRisk (CRiskManagement.16): who closed a risk and when
 ALTER TABLE RISK_REGISTER_DTL ADD COLUMN IF NOT EXISTS CLOSED_BY integer, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
--- Job 48 CloseRiskAction (CRiskManagement.CloseRiskAction): who closed a risk action and when; what an actionee did and when
+-- CloseRiskAction (CRiskManagement.24): who closed a risk action and when; what an actionee did and when
 ALTER TABLE RISK_ACTION ADD COLUMN IF NOT EXISTS CLOSED_BY integer, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
 ALTER TABLE RISK_ACTIONEE ADD COLUMN IF NOT EXISTS ACTION_TAKEN varchar(4000), ADD COLUMN IF NOT EXISTS ACTION_TAKEN_ON timestamp;
--- Job 48 ManageRiskRegisterResponseDetails (CRiskManagement.ManageRiskRegisterResponseDetails): who wrote and last edited a risk response
+-- ManageRiskRegisterResponseDetails (CRiskManagement.26): who wrote and last edited a risk response
 ALTER TABLE RISK_REGISTER_RESPONSE_DTL ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer;
--- The reschedule and calendar state of a task that UpdateCriticalPath reads (job 26)
+-- The reschedule and calendar state of a task that UpdateCriticalPath reads
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS RESUME_DATE timestamp, ADD COLUMN IF NOT EXISTS RESCHEDULE_START_DATE timestamp,
     ADD COLUMN IF NOT EXISTS RESCHEDULE_PERCENT_COMPLETE numeric(18,4), ADD COLUMN IF NOT EXISTS TASK_CALENDAR_ID integer;
--- Job 38: the workflow operation log CWorkflow.LogOperation writes (one row per routing an operation touches)
+-- The workflow operation log CWorkflow.LogOperation writes (one row per routing an operation touches)
 CREATE TABLE IF NOT EXISTS OPERATION_LOG (RUN_ID integer, ROUTING_ID integer);
 ALTER TABLE OPERATION_LOG ADD COLUMN IF NOT EXISTS RUN_ID integer, ADD COLUMN IF NOT EXISTS ROUTING_ID integer, ADD COLUMN IF NOT EXISTS ROUTING_SUB_ID integer,
     ADD COLUMN IF NOT EXISTS OPERATION_TYPE integer, ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer, ADD COLUMN IF NOT EXISTS OBJECT_ID integer,
     ADD COLUMN IF NOT EXISTS REVISION_NO integer, ADD COLUMN IF NOT EXISTS VERSION_NO integer, ADD COLUMN IF NOT EXISTS LOGIN_NAME varchar(100),
     ADD COLUMN IF NOT EXISTS LOG_TIME timestamp, ADD COLUMN IF NOT EXISTS DESCRIPTION varchar(4000), ADD COLUMN IF NOT EXISTS IP_ADDRESS varchar(100);
--- Job 10 SaveCustomProperties: an object's custom property row names its object type, object and revision (OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO).
+-- SaveCustomProperties: an object's custom property row names its object type, object and revision (OBJECT_TYPE, OBJECT_ID, OBJECT_REV_NO).
 ALTER TABLE CUSTOM_DOC_CHAR_DETAILS ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer, ADD COLUMN IF NOT EXISTS OBJECT_REV_NO integer;
 ALTER TABLE CUSTOM_DOC_CHAR_DETAILS_REV ADD COLUMN IF NOT EXISTS OBJECT_TYPE integer, ADD COLUMN IF NOT EXISTS OBJECT_REV_NO integer;
 -- Custom property values of task rules and rule templates (CCustomProperties.GetCustomObjectTableName: taskTemplate/TaskTemplateMaster)
@@ -3726,15 +3726,15 @@ ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS REASSIGN_TYPE intege
     ADD COLUMN IF NOT EXISTS HOLD_DURATION numeric(18,2), ADD COLUMN IF NOT EXISTS HELD_DETAILS varchar(4000), ADD COLUMN IF NOT EXISTS CHECK_OUT_DURATION numeric(18,2),
     ADD COLUMN IF NOT EXISTS ALERT_DATE timestamp, ADD COLUMN IF NOT EXISTS DUE_DATE timestamp, ADD COLUMN IF NOT EXISTS REASSIGNED_USER varchar(100),
     ADD COLUMN IF NOT EXISTS REASSIGN_DETAILS varchar(4000), ADD COLUMN IF NOT EXISTS REASSIGNED_ON timestamp;
--- Job 56: a vendor registration's answers to the properties of its register index's template and their pick-list values
+-- A vendor registration's answers to the properties of its register index's template and their pick-list values
 -- (CVendorManagement.ManageVendorRegistrationTemplate writes them; GetVendorRegistrationDetails reads them)
 CREATE TABLE IF NOT EXISTS VENDOR_REGISTRATION_TEMPLATE_PROPERTIES (VENDOR_REGISTRATION_ID integer, PROPERTY_ID integer, PROPERTY_VALUE varchar(4000));
 CREATE TABLE IF NOT EXISTS VENDOR_REGISTRATION_TEMPLATE_PROPERTY_LOV (VENDOR_REGISTRATION_ID integer, PROPERTY_ID integer, LOV_ID integer, LOV_VALUE varchar(4000));
--- Job 57: when a prequalification was published (CVendorManagement.PublishPrequalificationDetails)
+-- When a prequalification was published (CVendorManagement.PublishPrequalificationDetails)
 ALTER TABLE VENDOR_PREQUALIFICATION_HDR ADD COLUMN IF NOT EXISTS PUBLISHED_ON timestamp;
--- Job 57: the vendor's answered prequalification template (UpdatePrequalificationRequest) and when it was submitted (SubmitPrequalificationRequest)
+-- The vendor's answered prequalification template (UpdatePrequalificationRequest) and when it was submitted (SubmitPrequalificationRequest)
 ALTER TABLE VENDOR_PREQUALIFICATION_DTL ADD COLUMN IF NOT EXISTS TEMPLATE_FILE_ID integer, ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp;
--- Job 57: a vendor's answers to its prequalification template and their pick-list values (ManagePrequalificationProperties)
+-- A vendor's answers to its prequalification template and their pick-list values (ManagePrequalificationProperties)
 CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_PROPERTY (PREQUALIFICATION_DTL_ID integer, PROPERTY_ID integer, PROPERTY_VALUE varchar(4000), SCORE numeric(18, 2));
 CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_PROPERTY_LOV (PREQUALIFICATION_DTL_ID integer, PROPERTY_ID integer, LOV_ID integer, LOV_VALUE varchar(4000));
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS PUBLISHED_BY integer, ADD COLUMN IF NOT EXISTS PUBLISHED_ON timestamp;
@@ -3764,10 +3764,10 @@ CREATE TABLE IF NOT EXISTS WF_RUN_ROUTING_HISTORY_REV (CYCLE integer, SL_NO inte
     SEND_MAIL integer, ROUTE_STATUS integer, HELD_ON timestamp, HOLD_DURATION numeric(18,2), IS_READ integer, HELD_DETAILS varchar(4000), IS_REDIRECTED integer, WF_ON_HOLD integer,
     OPERATION_ID integer, OPERATION_ON timestamp, IS_FORWARDED integer, INT_USER_REV_NO integer, INT_REV_NO integer, VERSION_NO integer, RECEIVERS_COMMENTS text, CLOSED_ON timestamp,
     ROUTING_COMMENTS_ID integer, RECEIVERS_COMMENTS_ID integer, RESPONSE_ID integer);
--- Job 57: a vendor's consolidated prequalification score (CVendorManagement.ProcessPrequalificationRequest)
+-- A vendor's consolidated prequalification score (CVendorManagement.ProcessPrequalificationRequest)
 ALTER TABLE VENDOR_PREQUALIFICATION_DTL ADD COLUMN IF NOT EXISTS CONSOLIDATED_SCORE numeric(18, 2);
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS IS_FORWARDED integer, ADD COLUMN IF NOT EXISTS FORWARD_PURPOSE_ID integer;
--- Job 21: the attributes a task rule carries and its manual override (WrenchIPS #49/#1023, CWorkBreakdownStructure.UpdateTaskRule)
+-- The attributes a task rule carries and its manual override (WrenchIPS #49/#1023, CWorkBreakdownStructure.113)
 ALTER TABLE WBS_TASK_RULES ADD COLUMN IF NOT EXISTS USER_REV_NO_VALUE varchar(100), ADD COLUMN IF NOT EXISTS APP_STAT_CODE varchar(100),
     ADD COLUMN IF NOT EXISTS INTR_STAT_CODE varchar(100), ADD COLUMN IF NOT EXISTS LCS_CODE varchar(100), ADD COLUMN IF NOT EXISTS WF_TEAM_ID integer,
     ADD COLUMN IF NOT EXISTS STAGE_NAME varchar(200), ADD COLUMN IF NOT EXISTS WF_STAGE_MODE integer, ADD COLUMN IF NOT EXISTS DOCUMENT_ATTACHED integer,
@@ -3784,19 +3784,19 @@ CREATE TABLE IF NOT EXISTS WBSGANTT_PLAN (
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS PLANNED_PERCENT numeric(18,4), ADD COLUMN IF NOT EXISTS BASELINE_PERCENT numeric(18,4);
 -- The user revision history that ValidateObsoleteRevision reads (its latest revision and its LCS code; a revision obsoleted)
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_USER_REV_NO integer, ADD COLUMN IF NOT EXISTS LCS_CODE varchar(50), ADD COLUMN IF NOT EXISTS OBSOLETED_ON timestamp;
--- Job 29: the status and user revision index and series an entry keeps (as the edits of CDocument.AddDocument/.UpdateDocument write them), which
+-- The status and user revision index and series an entry keeps (as the edits of CDocument.14/.61 write them), which
 -- ObsoleteRevision gives back to the document, and who obsoleted it and why.
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS DOC_STATUS integer, ADD COLUMN IF NOT EXISTS USER_REV_NO_INDEX integer,
     ADD COLUMN IF NOT EXISTS USER_REV_SERIES_ID integer, ADD COLUMN IF NOT EXISTS OBSOLETED_USER_ID integer, ADD COLUMN IF NOT EXISTS OBSOLETED_REMARKS varchar(4000);
--- Jobs 27/28: what the edits of CDocument.AddDocument/.UpdateDocument write besides into an entry: its life-cycle revision counter, the file and date of
+-- What the edits of CDocument.14/.61 write besides into an entry: its life-cycle revision counter, the file and date of
 -- the revision it records and the user revision's remarks.
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_LCS_REV_NO integer, ADD COLUMN IF NOT EXISTS FILE_ID integer, ADD COLUMN IF NOT EXISTS DOC_REVISED_ON timestamp,
     ADD COLUMN IF NOT EXISTS REVISION_REMARKS varchar(2000);
--- Job 55: the award recommendation of a tender and its attachments (CTender.CreateRecommendation, RemoveRecommendation, Add/Update/RemoveRecommendationAttachment)
+-- The award recommendation of a tender and its attachments (CTender.CreateRecommendation, RemoveRecommendation, Add/Update/RemoveRecommendationAttachment)
 CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION (RECOMMENDATION_ID integer PRIMARY KEY, TENDER_ID integer, ORIGIN_ID integer, RECOMMENDED_BY integer, RECOMMENDED_ON timestamp);
 CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION_ATTACHMENTS (RECOMMENDATION_ATTACHMENT_ID integer PRIMARY KEY, TENDER_ID integer, OBJECT_ID integer, OBJECT_REV_NO integer,
     OBJECT_TYPE integer, DESCRIPTION varchar(4000), ATTACHED_BY integer, ATTACHED_ON timestamp);
--- Job 57: the attachments of a vendor's prequalification answers (CVendorManagement.ManagePrequalificationAttachment ManagePrequalificationAttachment, read by GetVendorPrequalificationDetails)
+-- The attachments of a vendor's prequalification answers (CVendorManagement.22 ManagePrequalificationAttachment, read by GetVendorPrequalificationDetails)
 CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_ATTACHMENT (PREQUALIFICATION_DTL_ID integer NOT NULL, FILE_ID integer, ATTACHMENT_DESC varchar(4000));
 ALTER TABLE MEETING_MINUTES ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp, ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100);
 -- Forecast progress roll-up of a WBS (CWorkBreakdownStructure.UpdateSummaryTaskDetailsForWBS, BusinessLogic #1014/#1071/#1019/#1096/#1100/#1015/#1112/#1113)
@@ -3814,13 +3814,13 @@ ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS IS_EXPORTABLE integer;
 CREATE TABLE IF NOT EXISTS WBS_TASK_EXTERNAL_LINKS (TASK_ID integer NOT NULL);
 ALTER TABLE WBS_TASK_EXTERNAL_LINKS ADD COLUMN IF NOT EXISTS EXT_LINK_ID varchar(255), ADD COLUMN IF NOT EXISTS EXT_LINK_TYPE integer,
     ADD COLUMN IF NOT EXISTS REF_OBJECT_ID varchar(255), ADD COLUMN IF NOT EXISTS REF_OBJECT_TYPE varchar(255);
--- Job 25: a task's user notifications (CWorkBreakdownStructure.ManageNotification).
+-- A task's user notifications (CWorkBreakdownStructure.ManageNotification).
 CREATE TABLE IF NOT EXISTS WBS_TASK_NOTIFICATION (NOTIFICATION_ID integer PRIMARY KEY, TASK_ID integer, LOGIN_NAME varchar(255), NOTIFICATION_EVENT_TYPE integer, ON_EVENT integer, BEFORE_EVENT timestamp, AFTER_EVENT timestamp, ON_DELAY_EVENT integer, CREATED_BY varchar(255), CREATED_ON timestamp, LAST_EDITED_BY varchar(255), LAST_EDITED_ON timestamp);
--- Job 44: the custom property values kept on a genealogy node (SQLObjectTypes.GenericMaster, the Independant_Column key CreateCR validates on)
+-- The custom property values kept on a genealogy node (SQLObjectTypes.GenericMaster, the Independant_Column key CreateCR validates on)
 CREATE TABLE IF NOT EXISTS CUSTOM_GENO_CHAR_DETAILS (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);
 CREATE TABLE IF NOT EXISTS CUSTOM_GENO_CHAR_DETAILS_REV (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);
 
--- Job 37: review packages (CPackage.CreatePackage): the header's columns, its users and transmittal users, and the id counters (CONFIG_PACKAGE).
+-- Review packages (CPackage.CreatePackage): the header's columns, its users and transmittal users, and the id counters (CONFIG_PACKAGE).
 ALTER TABLE PACKAGE_HDR ADD COLUMN IF NOT EXISTS PACKAGE_CATEGORY integer, ADD COLUMN IF NOT EXISTS DESCRIPTION varchar(2000), ADD COLUMN IF NOT EXISTS PACKAGE_TYPE varchar(50),
     ADD COLUMN IF NOT EXISTS LEAD_REVIEWER varchar(100), ADD COLUMN IF NOT EXISTS COMPLETION_DUE_ON timestamp, ADD COLUMN IF NOT EXISTS APPROVAL_DUE_ON timestamp,
     ADD COLUMN IF NOT EXISTS TRANS_CATEGORY integer, ADD COLUMN IF NOT EXISTS TRANS_TYPE varchar(50), ADD COLUMN IF NOT EXISTS LCS_CODE varchar(50),
@@ -3832,21 +3832,21 @@ CREATE TABLE IF NOT EXISTS PACKAGE_TRANS_USERS (PACKAGE_ID integer NOT NULL, LOG
 CREATE TABLE IF NOT EXISTS CONFIG_PACKAGE (NEXT_PACKAGE_ID integer NOT NULL DEFAULT 1, NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1);
 CREATE TABLE IF NOT EXISTS PACKAGE_OPERATION_LOG (OPERATION_LOG_ID integer PRIMARY KEY, OPERATION_TYPE integer, PACKAGE_ID integer, VERSION_NO integer, LOGIN_NAME varchar(100),
     LOG_TIME timestamp, DESCRIPTION varchar(4000), IP_ADDRESS varchar(100));
--- Job 35 Release (TRANSMITTAL #7@CTransmittal.ValidateRelease): a document's disposition (1 accepted) and whether its level wants receipt details for external documents.
+-- Release (TRANSMITTAL #7@CTransmittal.11): a document's disposition (1 accepted) and whether its level wants receipt details for external documents.
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION integer NOT NULL DEFAULT 0;
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS RECEIPT_DETAILS integer NOT NULL DEFAULT 0;
--- Job 35 Release (DOCUMENT_INDEX #2@CTransmittal.ValidateRelease): whether older versions may be sent, and whether release-category transmittals skip the document status checks
+-- Release (DOCUMENT_INDEX #2@CTransmittal.11): whether older versions may be sent, and whether release-category transmittals skip the document status checks
 -- (a document setting: ValidateTransmittalDocs reads CONFIG_DOC.ALLOW_STATUS_INDPNDNT_LCS).
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ALLOW_OLD_VERSION_DOCUMENTS integer NOT NULL DEFAULT 0;
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ALLOW_STATUS_INDPNDNT_LCS integer NOT NULL DEFAULT 0;
--- Job 35 ManageTransmitalQueue, task branch: a routing's stage counter, parallel flag and step (read with the routing details, BIZLOGIC #69@CWorkflow.ValidateCustomProperties) and a task's version counters (TASK_VERSION).
+-- ManageTransmitalQueue, task branch: a routing's stage counter, parallel flag and step (read with the routing details, BIZLOGIC #69@CWorkflow.4) and a task's version counters (TASK_VERSION).
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS STAGE_MAX_COUNTER integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS IS_PARALLEL_TASK integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS STAGE_SEQ_NO integer;
 -- The automatic route attempts of a routing (ProcessAutoRoute counts one more on each, AUTO_CLOSE_ATTEMPT + 1).
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS AUTO_CLOSE_ATTEMPT integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS TASK_VERSION (TASK_ID integer NOT NULL, TASK_TYPE integer, TV_COUNTER integer NOT NULL DEFAULT 0, TV_MAX_COUNTERS integer NOT NULL DEFAULT 1);
 ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS WF_MANDATORY_FOR_LINKED_DOC integer NOT NULL DEFAULT 0;
--- Job 44: the change request's detail tables, columns as UpdateCR, AcceptRequest and RejectRequest write them
+-- The change request's detail tables, columns as UpdateCR, AcceptRequest and RejectRequest write them
 CREATE TABLE IF NOT EXISTS CR_ATTACHMENTS (CR_ID integer, OBJECT_ID integer, OBJECT_TYPE integer, INT_REV_NO integer, VERSION_NO integer,
     ATTACHED_BY integer, ATTACHED_ON timestamp);
 CREATE TABLE IF NOT EXISTS CR_OBJECT_RESOURCES (CR_ID integer, CR_OBJ_ID integer, SEQUENCE integer, APPROVE_TYPE integer, USER_ID integer);
@@ -3896,11 +3896,11 @@ CREATE OPERATOR < (LEFTARG = numeric, RIGHTARG = bpchar, FUNCTION = tsql_num_lt)
 CREATE OPERATOR <= (LEFTARG = numeric, RIGHTARG = bpchar, FUNCTION = tsql_num_le);
 CREATE OPERATOR > (LEFTARG = numeric, RIGHTARG = bpchar, FUNCTION = tsql_num_gt);
 CREATE OPERATOR >= (LEFTARG = numeric, RIGHTARG = bpchar, FUNCTION = tsql_num_ge);
--- Job 44: SubmitCR marks the change request submitted (CHANGEMGMT #1011), FlushCRWorkflow clears it
+-- SubmitCR marks the change request submitted (CHANGEMGMT #1011), FlushCRWorkflow clears it
 ALTER TABLE CR_MST ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp, ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer;
 -- The field links ManageObjectCustomProperty adds per object type carry no object (OBJECT_ID is set only on per-object links)
 ALTER TABLE CUSTOM_OBJECT_TYPE_CHAR_LINK ALTER COLUMN OBJECT_ID DROP NOT NULL;
--- RejectRequest (job 44) writes the rejection on the request and on its object (unit) row
+-- RejectRequest writes the rejection on the request and on its object (unit) row
 ALTER TABLE CR_REQUESTS ADD COLUMN IF NOT EXISTS REJECTED_ON timestamp, ADD COLUMN IF NOT EXISTS REJECTED_BY integer, ADD COLUMN IF NOT EXISTS REJECTED_REMARKS varchar(4000);
 ALTER TABLE CR_OBJECTS ADD COLUMN IF NOT EXISTS REQUEST_STATUS integer, ADD COLUMN IF NOT EXISTS REJECTED_ON timestamp, ADD COLUMN IF NOT EXISTS REJECTED_BY integer,
     ADD COLUMN IF NOT EXISTS REJECTED_REMARKS varchar(4000);
@@ -3913,22 +3913,22 @@ ALTER TABLE CR_OBJECTS ADD COLUMN IF NOT EXISTS ACCEPTED_BY integer, ADD COLUMN 
 -- T-SQL's nvarchar for the given SQL's CAST(x AS NVARCHAR) (CChecklist.RemoveAllExistingCustomPropertyColumnNames, ADMINISTRATION #82).
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'nvarchar') THEN CREATE DOMAIN nvarchar AS varchar; END IF; END $$;
 -- SQL Server's tinyint (0 to 255), a column its callers read as a byte: CDBManager.GetData gives a column of this domain
--- back as Byte (PostgreSQL reports it as smallint). Job 48: ValidateManageRiskNotify reads NOTIFICATION_TYPE as Field<byte>.
+-- back as Byte (PostgreSQL reports it as smallint). ValidateManageRiskNotify reads NOTIFICATION_TYPE as Field<byte>.
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'tinyint') THEN CREATE DOMAIN tinyint AS smallint CHECK (VALUE BETWEEN 0 AND 255); END IF; END $$;
 ALTER TABLE RISK_ACTION_NOTIFICATION ALTER COLUMN NOTIFICATION_TYPE TYPE tinyint;
--- Job 31: the mail template a correspondence is sent with (Document #304@CDocument.SendCorrespondenceInternalMail), the uniform correspondence mail setting SendCorrespondenceInternalMail reads, and the distribution option files AddDocument writes (#326).
+-- The mail template a correspondence is sent with (Document #304@CDocument.96), the uniform correspondence mail setting SendCorrespondenceInternalMail reads, and the distribution option files AddDocument writes (#326).
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS CORR_MAIL_TEMPLATE_ID integer;
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS UNIFORM_CORRESPONDENCE_MAIL integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS CORRESPONDENCE_DISTRIBUTION_OPTION_FILES (CORR_DISTRIBUTION_FILES_ID integer PRIMARY KEY, CORR_ID integer NOT NULL, DOC_TYPE integer, IDOC_ID integer,
     FILE_ID integer, IS_CHECKED integer, REMARKS varchar(4000));
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS NEXT_CORR_DISTRIBUTION_FILES_ID integer NOT NULL DEFAULT 0;
--- Job 58: the revisions of a BOQ header (CBillOfQuantity.ReviseBOQ writes them, RemoveBOQRevision reads them by BOQ_REV_ID).
+-- The revisions of a BOQ header (CBillOfQuantity.ReviseBOQ writes them, RemoveBOQRevision reads them by BOQ_REV_ID).
 CREATE TABLE IF NOT EXISTS BOQ_HDR_REV (BOQ_REV_ID integer PRIMARY KEY);
 ALTER TABLE BOQ_HDR_REV ADD COLUMN IF NOT EXISTS REV_NUMBER varchar(200), ADD COLUMN IF NOT EXISTS REV_DESCRIPTION varchar(4000), ADD COLUMN IF NOT EXISTS BOQ_ID integer,
     ADD COLUMN IF NOT EXISTS INT_REV_NO integer, ADD COLUMN IF NOT EXISTS REMARKS varchar(4000), ADD COLUMN IF NOT EXISTS ORDER_SPECIALISATION_ID integer, ADD COLUMN IF NOT EXISTS ORDER_ID integer,
     ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp;
--- Job 58: a BOQ as it stood at each internal revision, kept by ReviseBOQ (BILL_OF_QUANTITIES #3001-#3004: the header, its items, their rate
--- split-ups and area quantities) and removed with the revision (RemoveBOQRevision, BOQ #3/#5/#6/#7@CBillOfQuantity.RemoveBOQRevision).
+-- A BOQ as it stood at each internal revision, kept by ReviseBOQ (BILL_OF_QUANTITIES #3001-#3004: the header, its items, their rate
+-- split-ups and area quantities) and removed with the revision (RemoveBOQRevision, BOQ #3/#5/#6/#7@CBillOfQuantity.10).
 CREATE TABLE IF NOT EXISTS BOQ_HDR_HIST (BOQ_ID integer NOT NULL, INT_REV_NO integer NOT NULL, ORDER_ID integer, ORDER_SPECIALISATION_ID integer, CREATED_BY integer,
     CREATED_ON timestamp, MODIFIED_BY integer, MODIFIED_ON timestamp, LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_DTL_HIST (BOQ_ITEM_ID integer NOT NULL, BOQ_ID integer NOT NULL, INT_REV_NO integer NOT NULL, BOQ_ITEM_TYPE integer, BOQ_PARENT_ITEM_ID integer,
@@ -3940,16 +3940,16 @@ CREATE TABLE IF NOT EXISTS BOQ_ITEM_RATE_SPLITUP_HIST (BOQ_ITEM_ID integer NOT N
     BOQ_ITEM_RATE numeric(28,8), BOQ_ITEM_TAX_PERCENTAGE numeric(28,8), BOQ_ITEM_TAX_AMOUNT numeric(28,8), LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_AREA_QTY_HIST (BOQ_ITEM_ID integer NOT NULL, BOQ_ID integer NOT NULL, INT_REV_NO integer NOT NULL, ORD_AREA_ID integer, QTY numeric(28,8),
     LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
--- Job 35 Acknowledge (Biz_Transmittal #1): the acknowledgement a recipient records on the transmittal.
+-- Acknowledge (Biz_Transmittal #1): the acknowledgement a recipient records on the transmittal.
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS ACKNOWLEDGE_BY varchar(100), ADD COLUMN IF NOT EXISTS ACKNOWLEDGE_ON timestamp, ADD COLUMN IF NOT EXISTS ACK_REF varchar(400),
     ADD COLUMN IF NOT EXISTS ACK_BY_SYS varchar(100), ADD COLUMN IF NOT EXISTS ACK_ON_SYS timestamp;
--- Job 20 ManageTranstype (CProjects.ManageTranstype): the numbering blocks reserved for a project's transmittal types, one BLK_RESERVE_ID each
--- (SYS_COUNTERS.BLK_RESERVE_ID), changed and taken off by that id (BizLogic #17/#30214@CProjects.ManageTranstype), read back as TRANS_AUTO_GEN_VALUES
+-- ManageTranstype (CProjects.38): the numbering blocks reserved for a project's transmittal types, one BLK_RESERVE_ID each
+-- (SYS_COUNTERS.BLK_RESERVE_ID), changed and taken off by that id (BizLogic #17/#30214@CProjects.38), read back as TRANS_AUTO_GEN_VALUES
 CREATE TABLE IF NOT EXISTS ORDER_TRANS_AUTO_GEN_VALUES (BLK_RESERVE_ID integer PRIMARY KEY, ORDER_ID integer NOT NULL, TRANS_TYPE_CODE varchar(50) NOT NULL,
     NUM_TEMPLATE_ID integer, BLK_ID integer, START_SERIAL_NO integer);
 -- ManageTranstype adds a type's distribution options under this name; they are the project's options that ORDER_TRANS_DISTRIBUTION_OPTION holds
 CREATE OR REPLACE VIEW DISTRIBUTION_OPTION_ORDER AS SELECT ORDER_ID, TRANS_TYPE_CODE, DOC_TYPE, NEED_REF_DOC FROM ORDER_TRANS_DISTRIBUTION_OPTION;
--- Job 68 SaveGenealogySettings (CGenealogy.SaveGenealogySettings/.ValidateSaveGenealogySettings): a document level's numbering from file properties, approval-code map, copy-out and check-out
+-- SaveGenealogySettings (CGenealogy.7/.11): a document level's numbering from file properties, approval-code map, copy-out and check-out
 -- paths per project, user/group notification and resource pools, distribution options and default levels; read back by GetGenealogySettings.
 -- CONFIG_SYS_LOV: the system value lists the object-number setting (CONFIG_ID 204) is checked against.
 CREATE TABLE IF NOT EXISTS CONFIG_SYS_LOV (CONFIG_SYS_LOV_ID integer PRIMARY KEY, VALUE varchar(400));
@@ -3973,23 +3973,23 @@ CREATE TABLE IF NOT EXISTS DP_LEVEL_DOC_GRP_RESOURCE_POOL (GENO_KEY integer NOT 
 CREATE TABLE IF NOT EXISTS DISTRIBUTION_OPTION_GENEALOGY (GENO_KEY integer NOT NULL, DOC_TYPE integer NOT NULL, NEED_REF_DOC integer);
 CREATE TABLE IF NOT EXISTS DP_LEVEL_DOC_DEFAULT_GENO_KEY (GENO_KEY integer NOT NULL, DEF_GENO_TYPE integer NOT NULL, DEF_GENO_KEY integer NOT NULL);
 -- Tables the document paths name that stop before them or read them only (tab_docs list; see README rows 3, 18, 27, 28, 30, 31, 33, 61):
--- DOC_REF_DOC: reference links LinkDocument/UpdateAssoDocumentWithLatest write and check (job 30, behind their rights check).
+-- DOC_REF_DOC: reference links LinkDocument/UpdateAssoDocumentWithLatest write and check (behind their rights check).
 CREATE TABLE IF NOT EXISTS DOC_REF_DOC (IDOC_ID integer NOT NULL, DOC_INT_REV_NO integer, REF_IDOC_ID integer NOT NULL, REF_INT_REV_NO integer, REF_VERSION_NO integer,
     REF_FILE_ID integer, REF_USER_REV_NO_VALUE varchar(200), DESCRIPTION varchar(4000), LOGIN_NAME varchar(100), REFERRED_BY integer, REFERRED_ON timestamp,
     LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
--- DOC_ANNOT_COMMENTS: comments AddAssoDocument copies with a replicated associated document (job 30, behind its rights check).
+-- DOC_ANNOT_COMMENTS: comments AddAssoDocument copies with a replicated associated document (behind its rights check).
 CREATE TABLE IF NOT EXISTS DOC_ANNOT_COMMENTS (COMMENT_ID integer PRIMARY KEY, ASSO_ID integer, IDOC_ID_ASSO integer, ASSOCIATION_TYPE integer, COMMENT_TEXT varchar(4000),
     COMMENT_BY varchar(200), LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
--- DOC_INFO_DEL: deleted documents (ValidateTimeSheet, job 61, looks a document up here when DOC_INFO has it no longer; GetDeletedDocumentDetails).
+-- DOC_INFO_DEL: deleted documents (ValidateTimeSheet looks a document up here when DOC_INFO has it no longer; GetDeletedDocumentDetails).
 CREATE TABLE IF NOT EXISTS DOC_INFO_DEL (IDOC_ID integer NOT NULL);
--- GTT_INFO: the GTT a GTT document belongs to (ValidateCheckin, job 27).
+-- GTT_INFO: the GTT a GTT document belongs to (ValidateCheckin).
 CREATE TABLE IF NOT EXISTS GTT_INFO (GTT_ID integer NOT NULL, DOC_ID integer);
 -- PDF_CONVERSION_INSTANCES: which object operations convert to PDF (NeedPDFConversion on Checkin/Release); PDF_CONVERSION_REQUEST: the queue CreatePDFRequest writes (job 33, behind its PDF licence check).
 CREATE TABLE IF NOT EXISTS PDF_CONVERSION_INSTANCES (OBJECT_TYPE integer NOT NULL, OPERATION_ID integer NOT NULL, CHECK_STATE integer);
 CREATE TABLE IF NOT EXISTS PDF_CONVERSION_REQUEST (QUEUE_ID integer PRIMARY KEY, PROCESS_QUEUE integer, FILE_ID integer, IS_MAIN integer, LOGIN_NAME varchar(100), STATUS integer,
     CREATED_BY varchar(100), CREATED_ON timestamp, ORIGINAL_FILENAME varchar(1000), PUBLISH_SERV_ID integer, OBJECT_TYPE integer, OBJECT_ID integer, OBJECT_ASSO_TYPE integer,
     PARENT_ID integer, DOC_REV_NO integer, DOC_VER_NO integer, PRIORITY integer);
--- TEMPLATE_HDR: templates AddDocument/UpdateDocument accept beside TEMPLATE_HEADER (jobs 27/28); TEMPLATE_HTML_LINK: a correspondence template's HTML file (Checkin, job 27).
+-- TEMPLATE_HDR: templates AddDocument/UpdateDocument accept beside TEMPLATE_HEADER; TEMPLATE_HTML_LINK: a correspondence template's HTML file (Checkin).
 CREATE TABLE IF NOT EXISTS TEMPLATE_HDR (TEMPLATE_ID integer PRIMARY KEY);
 CREATE TABLE IF NOT EXISTS TEMPLATE_HTML_LINK (TEMPLATE_ID integer NOT NULL, FILE_ID integer);
 -- WRENCH_DRIVE_AFFECTIVITY(_STATUS): drive access changes CreateWindowsAffectivityFlag records per user and per server (UpdateDocument, ManageResource,
@@ -4024,7 +4024,7 @@ CREATE TABLE IF NOT EXISTS SOURCE_MASTER (SOURCE_ID integer PRIMARY KEY);
 CREATE TABLE IF NOT EXISTS BOM_USAGE_MASTER (BOM_USAGE_ID integer PRIMARY KEY);
 -- The documents (at their revision) linked to a project's line items (CProjects.ManageLineItems)
 CREATE TABLE IF NOT EXISTS ORDER_LINE_ITEMS_DOCUMENTS (ORD_LINE_ITEM_ID integer NOT NULL, IDOC_ID integer NOT NULL, INT_REV_NO integer);
--- Job 22, task level: the actual effort booked on a task by role (CWorkBreakdownStructure.ManageRoleActualDuration) and by
+-- Task level: the actual effort booked on a task by role (CWorkBreakdownStructure.ManageRoleActualDuration) and by
 -- resource (ManageResourceActualDuration); ids from WBS_COUNTERS, as their project-level twins ORDER_GROUP_ACTUAL/ORDER_RESOURCE_ACTUAL.
 CREATE TABLE IF NOT EXISTS WBS_TASK_GROUP_ACTUAL (
     WBS_TASK_GROUP_ACTUAL_ID integer PRIMARY KEY, TASK_ID integer NOT NULL, GROUP_ID integer NOT NULL, ACTIVITY_ID integer, DISCIPLINE_CODE varchar(50),
@@ -4032,7 +4032,7 @@ CREATE TABLE IF NOT EXISTS WBS_TASK_GROUP_ACTUAL (
 CREATE TABLE IF NOT EXISTS WBS_TASK_RESOURCE_ACTUAL (
     WBS_TASK_RESOURCE_ACTUAL_ID integer PRIMARY KEY, TASK_ID integer NOT NULL, LOGIN_NAME varchar(200) NOT NULL, GROUP_ID integer, ACTIVITY_ID integer,
     DISCIPLINE_CODE varchar(50), ACTUAL_DATE timestamp, ACTUAL_DURATION numeric(18,4), BOOKING_CODE_ID integer);
--- Job 24: the files related to a task. The code writes and checks them under TASK_RELATED_FILES (ManageTask's related-file create:
+-- The files related to a task. The code writes and checks them under TASK_RELATED_FILES (ManageTask's related-file create:
 -- ValidateAttachRelatedFile, AttachRelatedFile; RemoveRelatedFile) and the task details read them under WBS_TASK_RELATED_FILES
 -- (BIZ_WorkBreakdown #1): one table, the view gives it the code's name.
 ALTER TABLE WBS_TASK_RELATED_FILES ADD COLUMN IF NOT EXISTS REF_OBJECT_ID varchar(400), ADD COLUMN IF NOT EXISTS REF_OBJECT_TYPE varchar(100),
@@ -4042,71 +4042,71 @@ CREATE OR REPLACE VIEW TASK_RELATED_FILES AS SELECT * FROM WBS_TASK_RELATED_FILE
 ALTER TABLE WBS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_RELATED_FILE_ID integer NOT NULL DEFAULT 1;
 -- The purposes a file is related to a task for (PURPOSE_ID checked by ValidateAttachRelatedFile/ValidateUpdateRelatedFile; the task log names ASSOC_PURPOSE).
 CREATE TABLE IF NOT EXISTS ASSOCIATION_PURPOSE (PURPOSE_ID integer PRIMARY KEY, ASSOC_PURPOSE varchar(400));
--- Job 39: the check points a checklist item (ITEM_TYPE 0) may name (UpdateCheckList checks CHECK_POINT_ID and takes CHECK_POINT_DESCRIPTION for its log).
+-- The check points a checklist item (ITEM_TYPE 0) may name (UpdateCheckList checks CHECK_POINT_ID and takes CHECK_POINT_DESCRIPTION for its log).
 CREATE TABLE IF NOT EXISTS CHECK_POINT_MASTER (CHECK_POINT_ID integer PRIMARY KEY, CHECK_POINT_DESCRIPTION varchar(4000));
--- Job 24: the other units a task's origin of type OTHERS names (ValidateCreateTask/ValidateUpdateTask check ORGIN_NAME_CODE against OTHER_UNIT_CODE).
+-- The other units a task's origin of type OTHERS names (ValidateCreateTask/ValidateUpdateTask check ORGIN_NAME_CODE against OTHER_UNIT_CODE).
 CREATE TABLE IF NOT EXISTS OTHUNIT_HDR_MSTR (OTHER_UNIT_CODE varchar(100) PRIMARY KEY);
--- Job 25: the checklist a task names (WBS_DETAILS.CHECKLIST_ID): ValidateCompleteTask refuses to complete the task while its STATUS is 0, the task log names it by DESCR.
+-- The checklist a task names (WBS_DETAILS.CHECKLIST_ID): ValidateCompleteTask refuses to complete the task while its STATUS is 0, the task log names it by DESCR.
 CREATE TABLE IF NOT EXISTS CHKL_TRN_HDR (CHKL_TRN_ID integer PRIMARY KEY, STATUS integer, DESCR varchar(4000));
--- Job 24: a task's resources with their share of its duration (AddTaskResource on ManageTask's INPUT_TASK_RESOURCES_CREATE; PasteTask copies them).
+-- A task's resources with their share of its duration (AddTaskResource on ManageTask's INPUT_TASK_RESOURCES_CREATE; PasteTask copies them).
 CREATE TABLE IF NOT EXISTS WBS_TASK_RESOURCE_DUR (TASK_ID integer NOT NULL, LOGIN_NAME varchar(200) NOT NULL, TASK_REVNO integer, DURATION numeric(18,4),
     GROUP_CODE integer, LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp);
--- Job 24: the correspondence attached to a task (ManageTask's update through ManageCorrespondence; PasteTask copies them).
+-- The correspondence attached to a task (ManageTask's update through ManageCorrespondence; PasteTask copies them).
 CREATE TABLE IF NOT EXISTS TASK_CORRESPONDENCE (TASK_ID integer NOT NULL, INT_REV_NO integer, CORR_ID integer NOT NULL, GROUP_CAPTION varchar(400));
--- Job 24: the action items of minutes a task may be related to (ValidateAttachRelatedItem checks ITEM_ID; the task log names ITEM_HEADER;
+-- The action items of minutes a task may be related to (ValidateAttachRelatedItem checks ITEM_ID; the task log names ITEM_HEADER;
 -- CWorkflow.GetStatus_ActionItem reads STATUS).
 CREATE TABLE IF NOT EXISTS MOM_DETAILS (ITEM_ID integer PRIMARY KEY, ITEM_HEADER varchar(4000), STATUS integer);
--- Job 38: the purposes a routing may be forwarded for (ValidateForward refuses a FORWARD_PURPOSE_ID with no active row, IS_ACTIVE 1).
+-- The purposes a routing may be forwarded for (ValidateForward refuses a FORWARD_PURPOSE_ID with no active row, IS_ACTIVE 1).
 CREATE TABLE IF NOT EXISTS FORWARD_PURPOSE_MASTER (FORWARD_PURPOSE_ID integer PRIMARY KEY, IS_ACTIVE integer NOT NULL DEFAULT 1);
--- Job 48: risk causes, master 109 of the master engine (MASTER_HEADER names this table; CMaster.AdditionalValidateRemoveMaster refuses to remove a cause
+-- Risk causes, master 109 of the master engine (MASTER_HEADER names this table; CMaster.6 refuses to remove a cause
 -- RISK_CAUSE_ANALYSIS uses); ManageRiskCauseAnalysis checks and names the causes by RISK_CAUSE_ID and RISK_CAUSE_CODE.
 CREATE TABLE IF NOT EXISTS RISK_CAUSE_MASTER (RISK_CAUSE_ID integer PRIMARY KEY, RISK_CAUSE_CODE varchar(100) NOT NULL);
--- Job 36: who completed a submittal and when (CompleteSubmittal sets them; GetSubmittalDetails reads the header).
+-- Who completed a submittal and when (CompleteSubmittal sets them; GetSubmittalDetails reads the header).
 ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp;
--- Job 36: RegisterSubmittalFiles writes a submittal file's registration (REGISTERED_BY/ON, the registered FILE_ID and its document
--- IDOC_ID, SUBMITTALS #6@CSubmittal.RegisterSubmittalFiles) and reads the submittal's external agency transmission number (EXT_AGENCY_TRN_NO).
+-- RegisterSubmittalFiles writes a submittal file's registration (REGISTERED_BY/ON, the registered FILE_ID and its document
+-- IDOC_ID, SUBMITTALS #6@CSubmittal.4) and reads the submittal's external agency transmission number (EXT_AGENCY_TRN_NO).
 ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS EXT_AGENCY_TRN_NO varchar(200);
 ALTER TABLE SUBMITTAL_DET ADD COLUMN IF NOT EXISTS REGISTERED_BY varchar(100), ADD COLUMN IF NOT EXISTS REGISTERED_ON timestamp, ADD COLUMN IF NOT EXISTS IDOC_ID integer;
--- Job 37: a package user's approval result (ApprovePackage writes RESPONSE; GetPackageWorkspace's lists read it).
+-- A package user's approval result (ApprovePackage writes RESPONSE; GetPackageWorkspace's lists read it).
 ALTER TABLE PACKAGE_USERS_HISTORY ADD COLUMN IF NOT EXISTS RESPONSE integer;
--- Job 37 SubmitPackage: the day a package was submitted.
+-- SubmitPackage: the day a package was submitted.
 ALTER TABLE PACKAGE_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp;
--- Job 37 ApprovePackage: the day a package was approved, the day each reviewer finished, and the process mark it clears.
+-- ApprovePackage: the day a package was approved, the day each reviewer finished, and the process mark it clears.
 ALTER TABLE PACKAGE_HDR ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp;
 ALTER TABLE PACKAGE_USERS_HISTORY ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp, ADD COLUMN IF NOT EXISTS PROCESS_ID integer;
--- Jobs 63/65: a mail's push notification is sent once (CMail.PushNotification reads the status and sets it to 1 once sent).
+-- A mail's push notification is sent once (CMail.PushNotification reads the status and sets it to 1 once sent).
 ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS PUSH_NOTIFICATION_STATUS integer NOT NULL DEFAULT 0;
--- Job 35 DetachTransmittalDocs: a document detached from a released transmittal is logged (its id from CONFIG_TRANSMITTAL's
+-- DetachTransmittalDocs: a document detached from a released transmittal is logged (its id from CONFIG_TRANSMITTAL's
 -- NEXT_TRANS_DOC_DET_DEL_ID, the detaching user's id and the time).
 CREATE TABLE IF NOT EXISTS TRANS_DOC_DET_DEL (ID integer PRIMARY KEY, DELETED_BY integer, DELETED_ON timestamp, IDOC_ID integer, TRANS_ID integer);
--- Job 18: a specialisation's name, read by CProjects.ManageOrderSpecialisation for its log line.
+-- A specialisation's name, read by CProjects.ManageOrderSpecialisation for its log line.
 ALTER TABLE SPECIALISATION_MASTER ADD COLUMN IF NOT EXISTS SPECIALISATION_NAME varchar(255);
--- Job 58: ManageBOQ marks the BOQ header whose items it changed (BILLOFQUANTITY #12) and checks a component's BOQ type against its master.
+-- ManageBOQ marks the BOQ header whose items it changed (BILLOFQUANTITY #12) and checks a component's BOQ type against its master.
 ALTER TABLE BOQ_HDR ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
 CREATE TABLE IF NOT EXISTS BOQ_TYPE_MASTER (BOQ_TYPE_ID integer PRIMARY KEY, BOQ_TYPE_NAME varchar(200));
 -- ManageBOQ's area quantities of a BOQ item (BOQ_ITEM_AREA_QTY, read by BILLOFQUANTITY #13) and who last edited a rate split-up row (#14 reads only those).
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_AREA_QTY (BOQ_ITEM_ID integer NOT NULL, ORD_AREA_ID integer NOT NULL, QTY numeric(28,8), LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
 ALTER TABLE BOQ_ITEM_RATE_SPLITUP ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
--- Job 60: who approved or rejected a certificate of payment, and when (ApproveCOP/RejectCOP set them through CERTIFICATE_OF_PAYMENT #1@CCertificateOfPayment.ApproveCOP).
+-- Who approved or rejected a certificate of payment, and when (ApproveCOP/RejectCOP set them through CERTIFICATE_OF_PAYMENT #1@CCertificateOfPayment.8).
 ALTER TABLE COP_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp, ADD COLUMN IF NOT EXISTS REJECTED_BY varchar(100), ADD COLUMN IF NOT EXISTS REJECTED_ON timestamp;
--- job 63: the log of mails sent through SMTP (CMail.SendMailUsingSMTP writes a row before each send of a saved mail, numbered by
+-- The log of mails sent through SMTP (CMail.SendMailUsingSMTP writes a row before each send of a saved mail, numbered by
 -- CONFIG_MAIL.NEXT_EXT_MAIL_LOG_ID, and puts the error, at most 1000 characters, on it when the send fails)
 CREATE TABLE IF NOT EXISTS EXT_MAIL_LOG (LOG_ID integer PRIMARY KEY, MAIL_ID integer NOT NULL, MAIL_FROM varchar(400), MAIL_TO text,
     SUBJECT varchar(1000), SEND_DATE timestamp, ERROR varchar(1000));
--- Job 58: who last edited a BOQ item (ManageBOQ's edit, UPDATE_BOQ_ITEM_DTL) and the images and attachments ManageBOQ links to
--- BOQ items (BOQ_ITEM_RELATED_OBJECTS, LINK_TYPE BillOfQuantity.LinkTypes; read back by GetOldData, BIZLOGIC #4/#5@CBillOfQuantity.GetOldData).
+-- Who last edited a BOQ item (ManageBOQ's edit, UPDATE_BOQ_ITEM_DTL) and the images and attachments ManageBOQ links to
+-- BOQ items (BOQ_ITEM_RELATED_OBJECTS, LINK_TYPE BillOfQuantity.LinkTypes; read back by GetOldData, BIZLOGIC #4/#5@CBillOfQuantity.6).
 ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
--- Job 53: ManageBOQ on a tender flags the BOQ item of a tender BOQ line put on a tender (1) or taken off (0) (TENDER #1003@CTender.ManageBOQ).
+-- ManageBOQ on a tender flags the BOQ item of a tender BOQ line put on a tender (1) or taken off (0) (TENDER #1003@CTender.11).
 ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS TENDER_FLAG integer;
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_RELATED_OBJECTS (BOQ_ITEM_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL, LINK_TYPE integer NOT NULL,
     DESCRIPTION varchar(4000), CREATED_BY integer, CREATED_ON timestamp);
 -- Custom properties of a BOQ item (GetCustomObjectTableName of oBILLOFQUANTITY; BizLogic #10@CCustomProperties.ValidateSaveCustomProperties).
 CREATE TABLE IF NOT EXISTS CUSTOM_BOQ_CHAR_DETAILS (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);
 CREATE TABLE IF NOT EXISTS CUSTOM_BOQ_CHAR_DETAILS_REV (OBJECT_TYPE integer, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer);
--- Job 18: the mail map of an external contact and its rows, which ManageResource clears when it takes the contact off a project (RESOURCE #2/#15/#16).
+-- The mail map of an external contact and its rows, which ManageResource clears when it takes the contact off a project (RESOURCE #2/#15/#16).
 CREATE TABLE IF NOT EXISTS EMAIL_MAP (EMAIL_ADDRESS_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS EMAIL_MAP_DTL (EMAIL_ADDRESS_ID integer NOT NULL);
--- Job 60: SubmitCOP records when a certificate was submitted; CertifyCOP who certified it and when it ran. REJECTED_BY
+-- SubmitCOP records when a certificate was submitted; CertifyCOP who certified it and when it ran. REJECTED_BY
 -- (above) is text: SubmitCOP and CertifyCOP blank it as a text, ApproveCOP and RejectCOP write it as a number.
 ALTER TABLE COP_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_ON timestamp, ADD COLUMN IF NOT EXISTS CERTIFIED_BY integer, ADD COLUMN IF NOT EXISTS CERTIFIED_ON_SYS timestamp;
 -- Scheduled processes run (CUtility.ManageScheduledProcess): one row per request processed, with the status its operation left.
@@ -4119,7 +4119,7 @@ ALTER TABLE MEETING_MINUTES_ESCALATION ADD COLUMN IF NOT EXISTS MINUTES_ESCALATI
 ALTER TABLE MESSAGE_CONTENT_MASTER ADD COLUMN IF NOT EXISTS MESSAGE_FILE_ID integer;
 -- A task started or completed before its predecessor met the link keeps the warning on the link (BIZLOGIC_WBS #7, ProcessTaskLinkingConstraints).
 ALTER TABLE TASK_LINKED_WBS_DTL ADD COLUMN IF NOT EXISTS WARNING varchar(1000);
--- Job 24: a task's event log (ManageTaskEventLog writes each entry with its version; GetTaskDetails' EventDetails reads them back),
+-- A task's event log (ManageTaskEventLog writes each entry with its version; GetTaskDetails' EventDetails reads them back),
 -- its ids from WBS_COUNTERS (GetNextId: NEXT_EVENT_LOG_ID, NEXT_EVENT_LOG_VER_ID).
 CREATE TABLE IF NOT EXISTS WBS_TASK_EVENT_LOG (
     EVENT_LOG_ID integer PRIMARY KEY, TASK_ID integer NOT NULL, TASK_REV_NO integer, CREATED_ON timestamp, USER_ID integer, VERSION_NO integer,
@@ -4138,32 +4138,32 @@ ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS REGD_IDOC_ID integer, ADD COL
     ADD COLUMN IF NOT EXISTS REGISTERED_BY integer, ADD COLUMN IF NOT EXISTS REGISTERED_ON timestamp;
 -- The most references to specters a document may hold (0: no limit), ValidateAddAssoDocument.
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS SPECTER_COUNT integer NOT NULL DEFAULT 0;
--- Job 53: a tender vendor sent its submission reminder (CTender.ProcessTenderReminderNotification, BIZLOGIC #1007@CTender.IsTenderAdministrativeUser).
+-- A tender vendor sent its submission reminder (CTender.ProcessTenderReminderNotification, BIZLOGIC #1007@CTender.36).
 ALTER TABLE TENDER_VENDORS ADD COLUMN IF NOT EXISTS REMINDER_MAIL_STATUS integer;
 -- A correspondence's reply status, written by UpdateDocument (CDocument.UpdateDocument) and read by CDocument.ValidateReplace and SaveAsDocument.
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS REPLY_STATUS integer;
--- Job 38: whether a routing entry went to the user's workspace, which CMail.GetMailSendApproveRejectButton filters a document's open routings on (SENT_TO_WS = 2) and the workspaces list (CDocument.DeleteXrefFiles, CWorkBreakdownStructure.GetTaskWorkspace)
+-- Whether a routing entry went to the user's workspace, which CMail.15 filters a document's open routings on (SENT_TO_WS = 2) and the workspaces list (CDocument.34, CWorkBreakdownStructure.14)
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS SENT_TO_WS integer;
--- Job 23: the mail events a WBS notification is kept for (ValidateUpdateWBS reads an event's OBJECT_TYPE; GetWBSDetails lists them)
--- and a WBS's notification contents, written by UpdateWBS (CWorkBreakdownStructure.LogOperation) and read back by GetWBSDetails.
+-- The mail events a WBS notification is kept for (ValidateUpdateWBS reads an event's OBJECT_TYPE; GetWBSDetails lists them)
+-- and a WBS's notification contents, written by UpdateWBS (CWorkBreakdownStructure.22) and read back by GetWBSDetails.
 CREATE TABLE IF NOT EXISTS WBS_NOTIFICATION_EVENTS_MASTER (NOTIFICATION_EVENT_ID integer PRIMARY KEY, OBJECT_TYPE integer);
 CREATE TABLE IF NOT EXISTS WBS_NOTIFICATION_CONTENTS (WBS_ID integer NOT NULL, MAIL_EVENT integer NOT NULL, MAIL_SUBJECT varchar(4000), MAIL_MESSAGE varchar(4000));
--- Job 25: whether a task node asks a document task's number before the task is scheduled (CWorkBreakdownStructure.ValidateUpdateTask/.ValidateTaskScheduleAndStartWorkflow/.ValidateStartExistingWorkflow read it).
+-- Whether a task node asks a document task's number before the task is scheduled (CWorkBreakdownStructure.33/.56/.58 read it).
 ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS DOC_NO_REQ_SCHE integer NOT NULL DEFAULT 0;
--- Job 29: what a revise keeps of the revision it leaves (CDocument.Revise writes PREV_* from BIZLOGIC #421).
+-- What a revise keeps of the revision it leaves (CDocument.20 writes PREV_* from BIZLOGIC #421).
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_INTR_STAT_ID integer, ADD COLUMN IF NOT EXISTS PREV_LCS_STATUS_ID integer, ADD COLUMN IF NOT EXISTS PREV_USER_REV_NO_VALUE varchar(50);
--- Job 35: what a transmittal's release writes on its header (QMS #14/#12@CTransmittal.Release).
+-- What a transmittal's release writes on its header (QMS #14/#12@CTransmittal.12).
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RELEASED_ON_SYS timestamp, ADD COLUMN IF NOT EXISTS HAS_TRANS_WF_RUN_STARTED integer NOT NULL DEFAULT 0;
--- Job 53: who revised a tender's revision and when (ReviseTender, CTender.ReviseTender, writes them through TENDER #1001; GetTenderRevisions #12 reads them).
+-- Who revised a tender's revision and when (ReviseTender, CTender.21, writes them through TENDER #1001; GetTenderRevisions #12 reads them).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS REVISED_BY integer, ADD COLUMN IF NOT EXISTS REVISED_ON timestamp;
 -- T-SQL's + of two texts in the given SQL (ReviseTender's REVISION, CTender.ReviseTender: RIGHT('00' + CAST(... as NVARCHAR), 2)).
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '+' AND oprleft = 'text'::regtype AND oprright = 'text'::regtype) THEN CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat); END IF; END $$;
--- Job 37 ManagePackageDocsResponse: a package document's response, its comments and the package user (PACKAGE_SUB_ID) who gave it;
+-- ManagePackageDocsResponse: a package document's response, its comments and the package user (PACKAGE_SUB_ID) who gave it;
 -- the "Closed By" user row's response type; CompletePackage's completing user and day on the header.
 ALTER TABLE PACKAGE_DOC_DET ADD COLUMN IF NOT EXISTS RESPONSE integer, ADD COLUMN IF NOT EXISTS COMMENTS varchar(4000), ADD COLUMN IF NOT EXISTS PACKAGE_SUB_ID integer;
 ALTER TABLE PACKAGE_USERS_HISTORY ADD COLUMN IF NOT EXISTS RESPONSE_TYPE integer;
 ALTER TABLE PACKAGE_HDR ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp;
--- Job 40: a checklist triggered on a workflow routing of its object (CChecklist.TriggerChecklist TriggerChecklist, CChecklistManager): the header
+-- A checklist triggered on a workflow routing of its object (CChecklist.17 TriggerChecklist, CChecklistManager): the header
 -- keeps the routing it was triggered on (TRIGGER_OBJECT_TYPE 12) and whether it recurs, the items the rule that triggered them.
 ALTER TABLE CHECKLIST_TRIGGER_HDR ADD COLUMN IF NOT EXISTS TRIGGER_OBJECT_TYPE integer, ADD COLUMN IF NOT EXISTS TRIGGER_OBJECT_ID integer,
     ADD COLUMN IF NOT EXISTS RECURRING_ENTRY integer;
@@ -4179,7 +4179,7 @@ BEGIN
     RETURN NEW;
 END $$;
 CREATE OR REPLACE TRIGGER CHECKLIST_TRIGGER_HDR_OBJECT BEFORE INSERT ON CHECKLIST_TRIGGER_HDR FOR EACH ROW EXECUTE FUNCTION checklist_trigger_hdr_object();
--- Job 40: the view over the object types' custom property tables, which CCustomProperties.ModifyCustomObjectView builds again with
+-- The view over the object types' custom property tables, which CCustomProperties.ModifyCustomObjectView builds again with
 -- their fields once a class is linked to an object type. A fresh installation has it with its keys alone, so that the checklist rule
 -- queries that join it (#4@CChecklist.ManageAutoChecklistAssignment, #14@CChecklist.TriggerChecklist) run before any class is linked.
 CREATE OR REPLACE VIEW CUSTOM_OBJECT_CHAR_DETAILS AS SELECT CAST(NULL AS integer) AS OBJECT_TYPE, CAST(NULL AS integer) AS OBJECT_ID, CAST(NULL AS integer) AS OBJECT_REV_NO WHERE false;

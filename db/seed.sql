@@ -9,7 +9,7 @@ INSERT INTO SYS_COUNTERS (NEXT_TOKEN_ID, NEXT_USER_LOG_ID, NEXT_OTP_ID, NEXT_GUE
 -- The system setting of the recent-items list length (object type 601: Objects.SYSTEM).
 INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, IS_MANDATORY, DEFAULT_VALUE)
 VALUES (901, 'Number of recently opened objects listed', 601, 'SYS_CONFIG', 'NUMBER_OF_OPENED_PROJECTS', 2, '1', '5');
--- Job 69: the organisation's name and e-mail address, which Xchange enrolment reads from SYS_CONFIG (its one-time password goes
+-- The organisation's name and e-mail address, which Xchange enrolment reads from SYS_CONFIG (its one-time password goes
 -- to that address); set as system settings (SaveControlSettings), as nothing else writes them.
 INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, IS_MANDATORY, DEFAULT_VALUE)
 VALUES (902, 'Name of the organisation', 601, 'SYS_CONFIG', 'ORGANISATION_NAME', 1, '0', NULL), (903, 'E-mail address of the organisation', 601, 'SYS_CONFIG', 'ORG_EMAIL', 1, '0', NULL);
@@ -66,7 +66,7 @@ INSERT INTO COUNTERS_MEETING (NEXT_MEETING_ID) SELECT 1 WHERE NOT EXISTS (SELECT
 INSERT INTO CONFIG_MOM (MEETING_TYPE_IS_MANDATORY) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_MOM);
 -- Custom screens: one counter row.
 INSERT INTO COUNTERS_UI (NEXT_UI_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_UI);
--- Workflow design and team counters (job 13).
+-- Workflow design and team counters.
 INSERT INTO WF_IDS (NEXT_WF_ID, NEXT_TEAM_ID) SELECT 1, 1 WHERE NOT EXISTS (SELECT 1 FROM WF_IDS);
 INSERT INTO COUNTERS_MASTER (NEXT_OPERATION_LOG_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_MASTER);
 INSERT INTO CONFIG_MAIL (NEXT_MAIL_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_MAIL);
@@ -83,7 +83,7 @@ INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABL
 (336, 'Password of the external mail account', 20, 'USER_SETTINGS', 'EXT_MAIL_PWD', 3, NULL);
 -- This server's web application, where shared links lead (CUtility.CreateLinkURL builds them on it): this machine
 UPDATE SERVER_MST SET INTERNAL_ATOM_URL = 'http://localhost:8080/', EXTERNAL_ATOM_URL = 'http://localhost:8080/' WHERE SERVER_ID = 1 AND INTERNAL_ATOM_URL IS NULL;
--- Job 66: the system folder 16, Smart Folder, under which a user's own top-level folders are made (CPersonalFolder.ValidateCreatePersonalFolder/.PersonalFolderCreate take
+-- The system folder 16, Smart Folder, under which a user's own top-level folders are made (CPersonalFolder.2/.3 take
 -- parent 16 as it, its type -1 as no type).
 INSERT INTO PERSONAL_FOLDER (FOLDER_ID, FOLDER_NAME, FOLDER_STRING, LEVEL_NUMBER, OBJECT_TYPE, OBJECT_SUB_TYPE) VALUES (16, 'Smart Folder', 'Smart Folder', 0, -1, -1) ON CONFLICT DO NOTHING;
 INSERT INTO COUNTERS_PERSONAL_FOLDER (NEXT_FOLDER_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_PERSONAL_FOLDER);
@@ -97,7 +97,7 @@ UPDATE SERVER_MST SET SERVER_URL = 'http://localhost:8081/WrenchENTService.asmx'
 -- Integration settings: no drive integration.
 INSERT INTO CONFIG_INTEGRATION (INTEGRATE_WRENCH_DRIVE) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_INTEGRATION);
 
--- Job 3: the rights CSecurity keeps (the fields of GetSecurityAccessFields) with the id the security operation log
+-- The rights CSecurity keeps (the fields of GetSecurityAccessFields) with the id the security operation log
 -- writes for each (CSecurity.GetSecurityID) and the description GetSecurityList reads.
 INSERT INTO SECURITY_ATTRIBUTES_MASTER (SECURITY_ID, FIELD_NAME, DESCRIPTION) VALUES
     (1, 'ADD_TENDER', 'Add tender'), (2, 'APPR_REJ_CST_CHG_ORD', 'Appr rej cst chg ord'), (3, 'CAN_ADD', 'Can add'),
@@ -220,7 +220,7 @@ INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_
     (12011, 120, 'LAST_EDITED_ON', 'Last edited on', 3, 0, 0, 0, '_#WRENCH_TAG_START#_DATETIME_#WRENCH_TAG_END#_', 3, 11)) T
     WHERE NOT EXISTS (SELECT 1 FROM MASTER_DTL WHERE MASTER_ID = 120);
 
--- Job 12: the file types a template file may have, and the project fields a template can map (object 2, the main order, as
+-- The file types a template file may have, and the project fields a template can map (object 2, the main order, as
 -- CUtility.GetTemplateMappingData reads them).
 INSERT INTO MAPPING_FILE_EXTENTIONS (FILE_EXTETION) VALUES ('doc'), ('docx'), ('xls'), ('xlsx'), ('pdf'), ('htm'), ('html'), ('txt'), ('rtf')
 ON CONFLICT DO NOTHING;
@@ -230,14 +230,14 @@ INSERT INTO PROPERTY_MASTER (PROPERTY_ID, PROPERTY_TYPE, OBJECT_TYPE_ID, FIELD_N
     (5, 1, 2, 'START_DATE', 'Start date', 3), (6, 1, 2, 'END_DATE', 'End date', 3)
 ON CONFLICT DO NOTHING;
 
--- Job 13: the system workflow 1 and its team 1 that hold the un-guided workflow stages, with their start stage 1.
+-- The system workflow 1 and its team 1 that hold the un-guided workflow stages, with their start stage 1.
 INSERT INTO WF_MST (WF_ID, WF_NAME, SERVER_ID, NEXT_OBJ_ID, STATUS, LAST_EDITED_BY) VALUES (1, 'Un-guided workflow', 1, 2, 1, 'SYSTEM') ON CONFLICT DO NOTHING;
 INSERT INTO WF_STAGE_DET (WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
     VALUES (1, 1, 'Start', 1, 0, 0, 'OK', 'REJECTED', 'MORE INFO', 0) ON CONFLICT DO NOTHING;
 INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS, LAST_EDITED_BY) VALUES (1, 1, 'Un-guided workflow', 1, 'SYSTEM') ON CONFLICT DO NOTHING;
 INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
     SELECT 1, 1, 1, 'Start', 1, 0, 0, 'OK', 'REJECTED', 'MORE INFO', 0 WHERE NOT EXISTS (SELECT 1 FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = 1 AND STAGE_ID = 1);
--- Job 62: the time requests' route (CTimeSheet.submitTimeRequest submitTimeRequest: team 1, to stage 2 and, from 2, back to stage 1) on the un-guided team 1.
+-- The time requests' route (CTimeSheet.26 submitTimeRequest: team 1, to stage 2 and, from 2, back to stage 1) on the un-guided team 1.
 INSERT INTO WF_STAGE_DET (WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
     VALUES (1, 2, 'Approval', 4, 0, 0, 'OK', 'REJECTED', 'MORE INFO', 0) ON CONFLICT DO NOTHING;
 INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
@@ -274,82 +274,82 @@ UPDATE SERVER_MST SET SERVER_VAULT_PATH = 'vault' WHERE SERVER_ID = 1 AND SERVER
 -- Projects: the operation log counter.
 -- Xchange: the counters of its ids.
 INSERT INTO COUNTERS_WRENCH_XCHANGE (NEXT_PROPERTY_MAP_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_WRENCH_XCHANGE);
--- Job 22: the counters of a project's role costs (CProjects.GetNextId reads COUNTERS_ORDER)
+-- The counters of a project's role costs (CProjects.GetNextId reads COUNTERS_ORDER)
 INSERT INTO COUNTERS_ORDER (NEXT_ORDER_GROUP_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_ORDER);
--- Job 60: the counters of the certificates of payment
+-- The counters of the certificates of payment
 INSERT INTO COUNTERS_COP (NEXT_COP_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_COP);
 INSERT INTO COUNTERS_CHECKLIST (NEXT_CHECKLIST_ITEM_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_CHECKLIST);
--- Job 32: the viewer type of live comment sessions (1, the PDF viewer that a private session uses)
+-- The viewer type of live comment sessions (1, the PDF viewer that a private session uses)
 INSERT INTO LIVE_COMMENT_VIEWER_TYPES (VIEWER_TYPE_ID, VIEWER_TYPE_NAME) VALUES (1, 'PDF') ON CONFLICT DO NOTHING;
--- The submittal counters (job 36)
+-- The submittal counters
 INSERT INTO COUNTERS_SUBMITTAL (NEXT_SUBMITTAL_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_SUBMITTAL);
 INSERT INTO CONFIG_SUBMITTAL (NEXT_OPERATION_LOG_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_SUBMITTAL);
--- Jobs 53-55: the tender counters (CTender.GetNextId).
+-- The tender counters (CTender.GetNextId).
 INSERT INTO COUNTERS_TENDER (NEXT_TENDER_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_TENDER);
--- Job 56: the counters of vendor management (registrations, prequalifications and their logs)
+-- The counters of vendor management (registrations, prequalifications and their logs)
 INSERT INTO COUNTERS_VENDOR_MANAGEMENT (NEXT_REGISTRATION_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_VENDOR_MANAGEMENT);
 INSERT INTO COUNTERS_BOQ (NEXT_BOQ_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_BOQ);
 INSERT INTO COUNTERS_RFI (NEXT_RFI_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_RFI);
 INSERT INTO COUNTERS_JMS (NEXT_JMS_ID) SELECT 1 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_JMS);
--- Job 34: the search criteria and display columns of a document search (searchable object and object type 0); a title is DOC_INFO.DOC_DESCRIPTION, as AddDocument writes it
+-- The search criteria and display columns of a document search (searchable object and object type 0); a title is DOC_INFO.DOC_DESCRIPTION, as AddDocument writes it
 INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME, CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE)
 VALUES (1, 0, 0, 0, 1, 'DOC_NO', 'Document No', 1, 100), (2, 0, 0, 0, 2, 'DOC_DESCRIPTION', 'Title', 1, 400) ON CONFLICT DO NOTHING;
 INSERT INTO SEARCH_DISPLAY_DETAILS (SEARCH_DISPLAY_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, FIELD_NAME, DISPLAY_FIELD_NAME)
 VALUES (1, 0, 0, 0, 1, 'DOC_NO', 'Document No'), (2, 0, 0, 0, 2, 'DOC_DESCRIPTION', 'Title') ON CONFLICT DO NOTHING;
 -- time log statuses of GEN_LOV (GENLOVType.TimeLogStatus 1): Draft is a saved log (0), ReSubmission a log sent for resubmission (11)
 INSERT INTO GEN_LOV (LOV_TYPE, LOV_ID, LOV_VALUE, LOV_DESC) VALUES (1, 1, 0, 'Draft'), (1, 2, 11, 'ReSubmission') ON CONFLICT DO NOTHING;
--- job 63: the document-modification mails (ModuleOperations.DOCUMENT 1; DOCUMENT_REVISED 4, DOCUMENT_UPDATED 5; content type 1)
+-- The document-modification mails (ModuleOperations.DOCUMENT 1; DOCUMENT_REVISED 4, DOCUMENT_UPDATED 5; content type 1)
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (1, 4, 1, 'Documents revised', 'The documents you follow have been revised. Open them to see the new revision.'),
     (1, 5, 1, 'Documents modified', 'The documents you follow have been modified. Open them to see the changes.') ON CONFLICT DO NOTHING;
--- job 63: the mail operation of document-modification mails (MailOperationList.DocumentAlteration 44; CMail.ConsolidateAndSendMail)
+-- The mail operation of document-modification mails (MailOperationList.DocumentAlteration 44; CMail.ConsolidateAndSendMail)
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (44, 'Document alteration', 1) ON CONFLICT DO NOTHING;
 -- the items a user may delegate (CEnumerator.Delegation.DelegationItems): 1 every item, else the work of one kind
 INSERT INTO DELEGATION_ITEMS (DELEGATION_ITEM_ID, DELEGATION_ITEM_DESC) VALUES (1, 'All items'), (2, 'Workflow'), (3, 'Timesheet approval') ON CONFLICT DO NOTHING;
--- Job 34 SearchDocument: a document search by folder (GENEALOGY_STRING, a text criterion); a document is searchable object and object type 0 (SearchableObject.DOCUMENT = Objects.DOCUMENT, as CSearch.GetSearchCriteria casts one to the other)
+-- SearchDocument: a document search by folder (GENEALOGY_STRING, a text criterion); a document is searchable object and object type 0 (SearchableObject.DOCUMENT = Objects.DOCUMENT, as CSearch.7 casts one to the other)
 INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME, CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE)
 VALUES (3, 0, 0, 0, 3, 'GENEALOGY_STRING', 'Folder', 1, 400) ON CONFLICT DO NOTHING;
--- Job 34: a document search by its group (GROUP_CODE, GROUP_DESC: the project system the document is set to, SEARCH #9/#10@CSearch.Search), text criteria of PART_GROUP_MSTR's sizes
+-- A document search by its group (GROUP_CODE, GROUP_DESC: the project system the document is set to, SEARCH #9/#10@CSearch.2), text criteria of PART_GROUP_MSTR's sizes
 INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME, CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE)
 VALUES (4, 0, 0, 0, 4, 'GROUP_CODE', 'System code', 1, 100), (5, 0, 0, 0, 5, 'GROUP_DESC', 'System description', 1, 400) ON CONFLICT DO NOTHING;
--- Job 34 LogSearch: the user-management log (searchable object 661 = Objects.USER_MGMT) is searched by login name and user group
+-- LogSearch: the user-management log (searchable object 661 = Objects.USER_MGMT) is searched by login name and user group
 INSERT INTO LOG_SEARCH_CRITERIA (LOG_SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME, CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE)
 VALUES (1, 661, 1, 'LOGIN_NAME', 'Login name', 1, 100), (2, 661, 2, 'GROUP_CODE', 'User group', 0, 10) ON CONFLICT DO NOTHING;
--- Job 37: the package id counters (CPackage.GetNextId).
+-- The package id counters (CPackage.GetNextId).
 INSERT INTO CONFIG_PACKAGE (NEXT_PACKAGE_ID, NEXT_OPERATION_LOG_ID) SELECT 1, 1 WHERE NOT EXISTS (SELECT 1 FROM CONFIG_PACKAGE);
--- Job 68: the settings of project genealogy levels (object type 10, genealogy levels; sub type 490, projects), kept in
+-- The settings of project genealogy levels (object type 10, genealogy levels; sub type 490, projects), kept in
 -- DP_LEVEL_PROJECT, which the project code reads; a level takes them from its parent (CGenealogy.InheritOrExtendGenealogySettings).
 INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, OBJECT_SUB_TYPE, CONFIG_TABLE_NAME, CONFIG_FIELD_NAME, CONFIG_DATA_TYPE, DEFAULT_VALUE) VALUES
 (4901, 'Revision series of projects', 10, 490, 'DP_LEVEL_PROJECT', 'PROJECT_REVISION_SERIES_ID', 2, NULL),
 (4902, 'Timesheet level of projects', 10, 490, 'DP_LEVEL_PROJECT', 'TIMESHEET_LEVEL_ID', 2, NULL),
 (4903, 'Line items are mandatory', 10, 490, 'DP_LEVEL_PROJECT', 'IS_LINE_ITEM_MANDATORY', 2, '0'),
 (4904, 'Release is mandatory', 10, 490, 'DP_LEVEL_PROJECT', 'IS_RELEASE_MANDATORY', 2, '0') ON CONFLICT DO NOTHING;
--- job 8: the unit-of-measure master (master 56: CMaster.AdditionalValidateRemoveMaster checks a removal of 56 by UOM_ID and UOM_CODE
+-- The unit-of-measure master (master 56: CMaster.AdditionalValidateRemoveMaster checks a removal of 56 by UOM_ID and UOM_CODE
 -- of UOM_MSTR): a unit is added through the engine, then a part names it (UOM_ID)
 INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (56, 'Units of measure', 'UOM_MSTR') ON CONFLICT DO NOTHING;
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
     (5601, 56, 'UOM_ID', 'Unit id', 2, 1, 0, 0, NULL, NULL, 1),
     (5602, 56, 'UOM_CODE', 'Unit code', 1, 0, 1, 1, NULL, NULL, 2),
     (5603, 56, 'UOM', 'Unit of measure', 1, 0, 0, 0, NULL, NULL, 3) ON CONFLICT DO NOTHING;
--- job 56: the default mail a vendor gets when it asks for its registration code (CVendorManagement.GenerateVendorRegistrationOTP:
+-- The default mail a vendor gets when it asks for its registration code (CVendorManagement.GenerateVendorRegistrationOTP:
 -- operation 100 MailOperationList.VendorRegistration, sub-operation 1, content type 1; CMail.NotifyVendorRegistration)
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (100, 1, 1, 'Vendor registration', 'A vendor registration was started with this e-mail id. Enter the verification code you were given to set your password and go on with the registration.') ON CONFLICT DO NOTHING;
--- job 56: the mail operation of the vendor registration mails (MailOperationList.VendorRegistration 100), sent to the vendor's e-mail id at once
+-- The mail operation of the vendor registration mails (MailOperationList.VendorRegistration 100), sent to the vendor's e-mail id at once
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL, ENABLE_EXT_MAIL, IMMEDIATE_EXT_MAIL_REQD) VALUES (100, 'Vendor registration', 1, 1, 1) ON CONFLICT DO NOTHING;
--- job 61: the mail the approvers of resubmitted time logs get (CTimeSheet.ReSubmitTimeSheet: operation 138 MailOperationList.TSApproval,
+-- The mail the approvers of resubmitted time logs get (CTimeSheet.ReSubmitTimeSheet: operation 138 MailOperationList.TSApproval,
 -- sub-operation 1 TimesheetSubOperations.PENDINGMAIL, content type 1; CMail.NotifyTimesheet), saved as an internal mail
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (138, 1, 1, 'Time logs resubmitted for your approval', 'Time logs you approve have been changed and resubmitted. Open your timesheet approvals to review them.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (138, 'Timesheet approval', 1) ON CONFLICT DO NOTHING;
--- job 46: the mails CDefectManagement.NotifyIssue sends for a submitted issue (operation Mail.Operations.IssueManagement 33,
+-- The mails CDefectManagement.NotifyIssue sends for a submitted issue (operation Mail.Operations.IssueManagement 33,
 -- MailOperationList.Dashboard_Issue; sub-operations Issue.MailOperations NotifyIssueApprover 1, NotifyIssueUsers 2; content type 1;
 -- CMail.NotifyIssue), saved as internal mails
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (33, 1, 1, 'An issue awaits your approval', 'An issue you approve has been raised. Open the issue list to review and approve it.'),
     (33, 2, 1, 'An issue was raised', 'An issue you are told of has been raised. Open the issue list to see it.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (33, 'Issue notification', 1) ON CONFLICT DO NOTHING;
--- job 46: the mails CDefectManagement.ProcessIssue sends on a status change (operation 94, MailOperationList.IssueReply; content type 1;
+-- The mails CDefectManagement.ProcessIssue sends on a status change (operation 94, MailOperationList.IssueReply; content type 1;
 -- CMail.NotifyIssue), as its comments name them: 3 the owners of a closed new issue, 6 the resolve users of an issue sent for completion,
 -- 7 the approver, users and owners of an issue completed, closed, cancelled or reopened, 8 the owners of a resolved issue
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
@@ -358,27 +358,27 @@ INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, 
     (94, 7, 1, 'An issue changed its status', 'An issue you take part in has changed its status. Open the issue list to see it.'),
     (94, 8, 1, 'An issue was resolved', 'An issue you own has been resolved. Open the issue list to see it.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (94, 'Issue status change', 1) ON CONFLICT DO NOTHING;
--- job 47: the mails CDefectManagement.UpdateNCR sends when an NCR's users change (operation 97, MailOperationList.NCR; content type 1;
+-- The mails CDefectManagement.UpdateNCR sends when an NCR's users change (operation 97, MailOperationList.NCR; content type 1;
 -- CMail.NotifyNCR): 2 the newly added notification users, 4 the removed users and the previous approver
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (97, 2, 1, 'You were added to an NCR', 'You have been added to the users told of an NCR. Open the NCR list to see it.'),
     (97, 4, 1, 'You were taken off an NCR', 'You are no longer among the users of an NCR.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (97, 'NCR users changed', 1) ON CONFLICT DO NOTHING;
--- job 31: the default mail of a released correspondence without a mail template (CDocument.SendCorrespondenceInternalMail:
+-- The default mail of a released correspondence without a mail template (CDocument.SendCorrespondenceInternalMail:
 -- operation 25, sub-operation 1, content type 1; the marker @#$NCS$#@ takes the correspondence's body file), saved for its
 -- internal and external recipients and sent to the external ones at once (SendCorrespondenceExternalMail)
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (25, 1, 1, 'Correspondence', 'A correspondence has been sent to you.<br/>@#$NCS$#@') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL, ENABLE_EXT_MAIL, IMMEDIATE_EXT_MAIL_REQD) VALUES (25, 'Correspondence', 1, 1, 1) ON CONFLICT DO NOTHING;
--- job 27: the mail operation of the document-added mail (CDocument.AddDocument, the literal 27, MailOperationList.Document),
+-- The mail operation of the document-added mail (CDocument.AddDocument, the literal 27, MailOperationList.Document),
 -- saved for the users the document's genealogy node notifies on add
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (27, 'Document added', 1) ON CONFLICT DO NOTHING;
--- job 48: the risk-cause master (master 109) of the master engine: a cause is added, changed and removed through ManageMaster
+-- The risk-cause master (master 109) of the master engine: a cause is added, changed and removed through ManageMaster
 INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) SELECT 109, 'Risk causes', 'RISK_CAUSE_MASTER' WHERE NOT EXISTS (SELECT 1 FROM MASTER_HEADER WHERE MASTER_ID = 109);
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
     (10901, 109, 'RISK_CAUSE_ID', 'Risk cause id', 2, 1, 0, 0, NULL, NULL, 1),
     (10902, 109, 'RISK_CAUSE_CODE', 'Risk cause code', 1, 0, 1, 1, NULL, NULL, 2) ON CONFLICT DO NOTHING;
--- job 11: the revision-series master (master 53: CMaster.ManageRevisionSeriesList checks its right and logs a series under 53): a series header is
+-- The revision-series master (master 53: CMaster.58 checks its right and logs a series under 53): a series header is
 -- added through the engine, then ManageRevisionSeriesList adds its revisions
 INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (53, 'Revision series', 'REV_SERIES_HDR_MST') ON CONFLICT DO NOTHING;
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
@@ -386,14 +386,14 @@ INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_
     (5302, 53, 'REV_SERIES_NAME', 'Revision series', 1, 0, 1, 1, NULL, NULL, 2),
     (5303, 53, 'USE_MINOR', 'Minor revisions', 2, 0, 0, 0, NULL, NULL, 3),
     (5304, 53, 'IS_DOC_SERIES', 'Document series', 2, 0, 0, 0, NULL, NULL, 4) ON CONFLICT DO NOTHING;
--- job 56: the default mail a vendor gets when its registration is rejected (CVendorManagement.RejectVendorRegistration:
+-- The default mail a vendor gets when its registration is rejected (CVendorManagement.RejectVendorRegistration:
 -- operation 100 MailOperationList.VendorRegistration, sub-operation 5 RejectVendor, content type 1; CMail.NotifyVendorRegistration)
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (100, 5, 1, 'Vendor registration rejected', 'The vendor registration made with this e-mail id was rejected.') ON CONFLICT DO NOTHING;
--- job 38: the mail operation of workflow routing mails (CEnumerator.Operations.Route 54, the OPERATION_ID with which CWorkflow.IsWFDocumentFileUploaded
+-- The mail operation of workflow routing mails (CEnumerator.Operations.Route 54, the OPERATION_ID with which CWorkflow.52
 -- and CWorkflow.GetMailDetails save them: the start's assignment, the route and completion mails), saved as internal mails
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (54, 'Workflow routing', 1) ON CONFLICT DO NOTHING;
--- job 38: the delegation mails (CDelegation: operation 144, MailOperationList.DelegateRequest; content type 1; CMail.NotifyDelegateRequest),
+-- The delegation mails (CDelegation: operation 144, MailOperationList.DelegateRequest; content type 1; CMail.NotifyDelegateRequest),
 -- as their writers send them: 1 the delegate of a new delegation, 2 the user whose work ADMIN delegated, 3 the delegates of a changed one,
 -- 4/6 the delegates and the delegating user of a cancelled one, 5/7 the delegating user of one that ended (4/5 with the status sheet attached)
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
@@ -407,24 +407,24 @@ INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, 
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (144, 'Delegation', 1) ON CONFLICT DO NOTHING;
 -- The WBS notification event (WorkBreakdownStructure.NotificationEvent.TaskScheduled 1), its fields those of a task (object type 605).
 INSERT INTO WBS_NOTIFICATION_EVENTS_MASTER (NOTIFICATION_EVENT_ID, OBJECT_TYPE) VALUES (1, 605) ON CONFLICT DO NOTHING;
--- job 69: the mail EnrollWrenchXchange sends the Xchange operator for approval (operation 145 MailOperationList.WrenchXchangeInvite,
+-- The mail EnrollWrenchXchange sends the Xchange operator for approval (operation 145 MailOperationList.WrenchXchangeInvite,
 -- sub-operation 1 PROC_WRENCHXCHANGE_SENDING, content type 1; CMail.NotifyWrenchXchange), sent to the operator's address at once
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (145, 1, 1, 'Xchange enrolment for approval', 'A system has asked to be enrolled in Xchange. Review its enrolment and approve it.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL, ENABLE_EXT_MAIL, IMMEDIATE_EXT_MAIL_REQD) VALUES (145, 'Xchange enrolment', 1, 1, 1) ON CONFLICT DO NOTHING;
--- job 32: the mail the participants of a live comment session get when it is created or they are added to it
+-- The mail the participants of a live comment session get when it is created or they are added to it
 -- (CDocument.CreateLiveCommentSession and ManageLiveCommentSessionActvites: operation 139, sub-operation 1, content type 1;
 -- FrameMailStructure hands it to CMail.NotifyMail), saved as an internal mail
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (139, 1, 1, 'Live comment session', 'You have been invited to a live comment session. Open the session to review its documents and add your comments.') ON CONFLICT DO NOTHING;
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (139, 'Live comment session', 1) ON CONFLICT DO NOTHING;
--- job 17: the customer master of the master engine (CUSTOMER_MSTR, whose CUSTOMER_CODE CreateProject/UpdateProject check a
+-- The customer master of the master engine (CUSTOMER_MSTR, whose CUSTOMER_CODE CreateProject/UpdateProject check a
 -- project's customer against; no other entry writes it; master 172, Objects.Customer): a customer is added through ManageMaster
 INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (172, 'Customers', 'CUSTOMER_MSTR') ON CONFLICT DO NOTHING;
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
     (17201, 172, 'CUSTOMER_CODE', 'Customer code', 1, 1, 1, 1, NULL, NULL, 1),
     (17202, 172, 'CUSTOMER_NAME', 'Customer name', 1, 0, 0, 0, NULL, NULL, 2) ON CONFLICT DO NOTHING;
--- job 19: the lifecycle-status master of the master engine (master 40: CMaster.AdditionalValidateRemoveMaster checks a removal of 40 by the STATUS_ID of
+-- The lifecycle-status master of the master engine (master 40: CMaster.6 checks a removal of 40 by the STATUS_ID of
 -- LIFECYCLE_STATUS_MASTER): a status is added through ManageMaster, then ManageLifecycle gives it to a project
 INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (40, 'Lifecycle statuses', 'LIFECYCLE_STATUS_MASTER') ON CONFLICT DO NOTHING;
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
@@ -434,7 +434,7 @@ INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_
     (4004, 40, 'STATUS_TYPE', 'Status type', 2, 0, 0, 0, NULL, NULL, 4),
     (4005, 40, 'REV_SERIES_ID', 'Revision series', 2, 0, 0, 0, NULL, NULL, 5),
     (4006, 40, 'USE_EXT_REV_SERIES', 'Use the external revision series', 2, 0, 0, 0, NULL, NULL, 6) ON CONFLICT DO NOTHING;
--- job 19: the approval-status and internal-status code masters of the master engine (APPROV_STAT_MSTR by APP_STAT_CODE, of a
+-- The approval-status and internal-status code masters of the master engine (APPROV_STAT_MSTR by APP_STAT_CODE, of a
 -- customer, and INT_STAT_MSTR by INTR_STAT_CODE, which ManageApprovalStatusCode/ManageInternalStatusCode give a project; no entry
 -- writes them and no first-commit line numbers their masters: 41 and 42 here)
 INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (41, 'Approval status codes', 'APPROV_STAT_MSTR'), (42, 'Internal status codes', 'INT_STAT_MSTR') ON CONFLICT DO NOTHING;
@@ -444,7 +444,7 @@ INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_
     (4103, 41, 'CUSTOMER', 'Customer', 1, 0, 0, 0, NULL, NULL, 3),
     (4201, 42, 'INTR_STAT_CODE', 'Internal status code', 1, 1, 1, 1, NULL, NULL, 1),
     (4202, 42, 'DESCRIPTION', 'Description', 1, 0, 0, 0, NULL, NULL, 2) ON CONFLICT DO NOTHING;
--- job 67: the genealogy root part levels are created under (CreateGenealogy takes a parent and its object type, Objects.PART;
+-- The genealogy root part levels are created under (CreateGenealogy takes a parent and its object type, Objects.PART;
 -- nothing creates a root), with the part-level settings a level takes from its parent (DP_LEVEL_PART, GENEALOGY_CONFIG_TABLES: no limits)
 INSERT INTO GENEALOGY (GENO_KEY, PARENT_GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION, GENEALOGY_STRING) VALUES (3, NULL, 449, 1, 'PARTS', 'Parts', 'PARTS') ON CONFLICT DO NOTHING;
 INSERT INTO DP_LEVEL_PART (GENO_KEY) VALUES (3) ON CONFLICT DO NOTHING;
@@ -456,13 +456,13 @@ INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, OBJECT_SUB_
 (4493, 'Length of part numbers', 10, 449, 'DP_LEVEL_PART', 'PART_NO_LEN', 2, '0'),
 (4494, 'Length of part descriptions', 10, 449, 'DP_LEVEL_PART', 'PART_DESC_LEN', 2, '0'),
 (4495, 'Length of long part descriptions', 10, 449, 'DP_LEVEL_PART', 'PART_LONG_DESC_LEN', 2, '0') ON CONFLICT DO NOTHING;
--- job 67: the part-type master of the master engine (PART_TYPE_MASTER by PART_TYPE_ID and PART_TYPE_CODE, as CUtility.GetTableKeyFields
+-- The part-type master of the master engine (PART_TYPE_MASTER by PART_TYPE_ID and PART_TYPE_CODE, as CUtility.GetTableKeyFields
 -- keys it; a part create names its type, PART 69; no entry writes it and no first-commit line numbers its master: 57 here)
 INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (57, 'Part types', 'PART_TYPE_MASTER') ON CONFLICT DO NOTHING;
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
     (5701, 57, 'PART_TYPE_ID', 'Part type id', 2, 1, 0, 0, NULL, NULL, 1),
     (5702, 57, 'PART_TYPE_CODE', 'Part type code', 1, 0, 1, 1, NULL, NULL, 2),
     (5703, 57, 'PART_TYPE_DESC', 'Part type', 1, 0, 0, 0, NULL, NULL, 3) ON CONFLICT DO NOTHING;
--- job 37: the mail operation of the package mails (Mail.MailOperations.Send 3, the OPERATION_ID CPackage.SendPackageMail saves its
+-- The mail operation of the package mails (Mail.MailOperations.Send 3, the OPERATION_ID CPackage.SendPackageMail saves its
 -- submit and approval mails under), saved as internal mails
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (3, 'Package', 1) ON CONFLICT DO NOTHING;
