@@ -412,7 +412,7 @@ namespace PelvaNix.Tests
             Assert.Contains("has categories under it", string.Join(" ", oParent.ProcessDetails[0].Errors));
         }
 
-        /// <summary>A bulk import links a child listed before its parent (a lower serial number) to that parent, and rows without serial number stay top categories.</summary>
+        /// <summary>A bulk import links a child listed before its parent (a lower serial number) to that parent, and rows without serial number stay top categories (CMaster.97.cs).</summary>
         [Fact]
         public void DefectCategoryImportLinksAChildListedBeforeItsParent()
         {
@@ -436,7 +436,7 @@ namespace PelvaNix.Tests
             Assert.All(oList.DataList["DEFECT_CATEGORY_LIST"].Where(r => Field(r, "CATEGORY_CODE").ToString().StartsWith(sCode) && !Field(r, "CATEGORY_CODE").ToString().Contains(".")), r => Assert.Equal("", Convert.ToString(Field(r, "PARENT_CATEGORY_ID"))));
         }
 
-        /// <summary>A user who may only read the risk categories cannot add one; given the add right, the user can.</summary>
+        /// <summary>A user who may only read the risk categories cannot add one; given the add right, the user can (CMaster.90.cs).</summary>
         [Fact]
         public void RiskCategoryIsAddedOnlyWithTheAddRight()
         {
@@ -452,7 +452,7 @@ namespace PelvaNix.Tests
             AssertSucceeded(Create(Unique("RK").Replace(" ", "")));
         }
 
-        /// <summary>A risk consequence is changed by a user given the edit right on the masters and refused to one without it.</summary>
+        /// <summary>A risk consequence is changed by a user given the edit right on the masters and refused to one without it (CMaster.93.cs).</summary>
         [Fact]
         public void RiskConsequenceIsChangedOnlyWithTheEditRight()
         {

@@ -191,7 +191,7 @@ namespace PelvaNix.Tests
             Assert.Equal(1, new CDBManager(ref oBaton).GetRowCount("USERS_IN_GROUP", "USER_ID", oMember));
         }
 
-        /// <summary>A user created with a project is made a resource of that project under its login name.</summary>
+        /// <summary>A user created with a project is made a resource of that project under its login name (CMaster.CreateUser.cs).</summary>
         [Fact]
         public void UserCreatedWithAProjectIsAResourceOfIt()
         {
