@@ -67,7 +67,7 @@ namespace PelvaNix.Tests
 
         /// <summary>Without SKIP_EDIT_SECURITY (as from the UI) a register asks the Create right on risk objects.</summary>
         [Fact]
-        public void Job48_CreatedRiskRegisterIsInTheRegisterList()
+        public void CreatedRiskRegisterIsInTheRegisterList()
         {
             CBaton oBaton = SignedIn(9850);
             Order(985001, "T-RISK-1");
@@ -90,7 +90,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void Job48_RiskRegisterOfAnUnknownOrderIsRefusedAndNotWritten()
+        public void RiskRegisterOfAnUnknownOrderIsRefusedAndNotWritten()
         {
             CBaton oBaton = SignedIn(9851);
             CRiskManagement oRisk = new CRiskManagement(ref oBaton);
@@ -110,7 +110,7 @@ namespace PelvaNix.Tests
         /// refused without it; with it a register's remarks are updated, read back by GetRiskRegisterList, and another register is removed.
         /// </summary>
         [Fact]
-        public void Job48_RiskRegistersAreUpdatedAndRemovedWithTheEditRight()
+        public void RiskRegistersAreUpdatedAndRemovedWithTheEditRight()
         {
             CBaton oBaton = SignedIn(67624);
             Order(676240, "T-RISK-67624");
@@ -147,7 +147,7 @@ namespace PelvaNix.Tests
 
         /// <summary>Risks on a register are created and read back by GetRiskDetails; a repeated risk number is refused.</summary>
         [Fact]
-        public void Job48_RisksOnARegisterAreCreatedAndReadBack()
+        public void RisksOnARegisterAreCreatedAndReadBack()
         {
             CBaton oBaton = SignedIn(60601);
             Order(606001, "T-RISK-3");
@@ -281,7 +281,7 @@ namespace PelvaNix.Tests
         /// <summary>Risk causes added through the master engine (master 109) are analysed on a risk and read back by GetRiskDetails;
         /// an unknown cause is refused, and the engine refuses to remove a cause the analysis uses.</summary>
         [Fact]
-        public void Job48_RiskCausesOfTheMasterEngineAreAnalysedAndReadBack()
+        public void RiskCausesOfTheMasterEngineAreAnalysedAndReadBack()
         {
             string sToken = TestSession.Open(67661);
             System.Func<int, Dictionary<string, object>, Wrench_DataContract.Master.MasterDataResponse> Cause = (iOperation, oRow) =>
@@ -327,7 +327,7 @@ namespace PelvaNix.Tests
 
         /// <summary>Risks and risk actions are closed; a register is completed by closing its open risks (refused while a risk has an open action) and reopened; each refuses a repeat.</summary>
         [Fact]
-        public void Job48_RegisterIsCompletedWithItsRisksClosedAndIsReopened()
+        public void RegisterIsCompletedWithItsRisksClosedAndIsReopened()
         {
             CBaton oBaton = SignedIn(62501);
             Order(625001, "T-RISK-4");
@@ -411,7 +411,7 @@ namespace PelvaNix.Tests
         #region Defects (snag groups and snags are refused before the order's rights are checked)
 
         [Fact]
-        public void Job45_SnagGroupOfAnUnknownOrderIsRefusedWithTheOrderMessageAlone()
+        public void SnagGroupOfAnUnknownOrderIsRefusedWithTheOrderMessageAlone()
         {
             CBaton oBaton = SignedIn(9860);
             SnagGroup oGroup = new SnagGroup { snagGroupHeader = new SnagGroupHeader { ORDER_ID = 986001, GROUP_NAME = "T-SG-1" } };
@@ -422,7 +422,7 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
-        public void Job45_SnagOfAnUnknownOrderIsRefusedWithTheOrderMessageAlone()
+        public void SnagOfAnUnknownOrderIsRefusedWithTheOrderMessageAlone()
         {
             CBaton oBaton = SignedIn(9861);
             Snaglist oSnag = new Snaglist { snagHeader = new SnagHeader { ORDER_ID = 986101, SNAG_REF_NO = "T-SN-1", SNAG_DESCRIPTION = "Cracked tile" } };
@@ -433,7 +433,7 @@ namespace PelvaNix.Tests
 
         /// <summary>A snag group and a snag on a project are read back by the group list/details and the snag details; a second group of the same name is refused.</summary>
         [Fact]
-        public void Job45_SnagGroupAndSnagOnAProjectAreReadBack()
+        public void SnagGroupAndSnagOnAProjectAreReadBack()
         {
             CBaton oBaton = SignedIn(25000);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(25000, oBaton), TestSession.Unique("SNG"));
@@ -556,7 +556,7 @@ namespace PelvaNix.Tests
         /// as a step's (2); the snag's file, attached to another snag by UpdateSnag, is linked there and stays (it is not deleted).
         /// </summary>
         [Fact]
-        public void Job45_AnImageAndAFileGivenWithASnagAreKept()
+        public void AnImageAndAFileGivenWithASnagAreKept()
         {
             CBaton oBaton = SignedIn(25150);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(25150, oBaton), TestSession.Unique("SNI"));
@@ -585,7 +585,7 @@ namespace PelvaNix.Tests
         /// group is renamed, read back by GetSnagGroupDetails.
         /// </summary>
         [Fact]
-        public void Job45_SnagGroupIsRenamedWithTheEditRight()
+        public void SnagGroupIsRenamedWithTheEditRight()
         {
             CBaton oBaton = SignedIn(67626);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(67626, oBaton), TestSession.Unique("SNG"));
@@ -637,7 +637,7 @@ namespace PelvaNix.Tests
 
         /// <summary>An update that sends no group name, only a resolve user to add, keeps the name and adds the user.</summary>
         [Fact]
-        public void Job45_SnagGroupUpdateWithoutItsNameKeepsTheNameAndAddsTheUser()
+        public void SnagGroupUpdateWithoutItsNameKeepsTheNameAndAddsTheUser()
         {
             CBaton oBaton = SignedIn(77701);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(77701, oBaton), TestSession.Unique("SNU"));
@@ -662,7 +662,7 @@ namespace PelvaNix.Tests
         /// a user who may not take it is refused and the status stays.
         /// </summary>
         [Fact]
-        public void Job45_SnagStatusIsChangedByHandAndAStepByAnotherUserIsRefused()
+        public void SnagStatusIsChangedByHandAndAStepByAnotherUserIsRefused()
         {
             CBaton oBaton = SignedIn(66550);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(66550, oBaton), TestSession.Unique("SNS"));
@@ -677,7 +677,7 @@ namespace PelvaNix.Tests
             DataRequest oHistory = new DataRequest { objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "SNAG_ID", PROPERTY_VALUE = (long)oSnag.snagHeader.SNAG_ID }, new ObjectProperty { PROPERTY = "SNAG_PROPERTIES", PROPERTY_VALUE = 9L } } };
             Assert.Equal((int)CEnumerator.SnagStatus.New, System.Convert.ToInt32(Rows(oDefects.GetSnagDetails(oHeader), "SNAG_HEADER")[0]["SNAG_STATUS"]));
             // Opened, cancelled and reopened (approver), in QA and resolved (resolve user), closed, reopened and closed again (closure user):
-            // it ends closed, so the dashboard of the user (Job45_SnagGroupAndSnagOnAProjectAreReadBack) does not count it.
+            // it ends closed, so the dashboard of the user (SnagGroupAndSnagOnAProjectAreReadBack) does not count it.
             foreach (CEnumerator.SnagStatus eStatus in new[] { CEnumerator.SnagStatus.Open, CEnumerator.SnagStatus.Due, CEnumerator.SnagStatus.Open, CEnumerator.SnagStatus.InQA,
                 CEnumerator.SnagStatus.Resolved, CEnumerator.SnagStatus.Closed, CEnumerator.SnagStatus.Open, CEnumerator.SnagStatus.Closed })
             {
@@ -712,7 +712,7 @@ namespace PelvaNix.Tests
         #region Cost
 
         [Fact]
-        public void Job49_BudgetLineItemOfAClosedOrderIsRefused()
+        public void BudgetLineItemOfAClosedOrderIsRefused()
         {
             CBaton oBaton = SignedIn(9870);
             Order(987001, "T-COST-1");

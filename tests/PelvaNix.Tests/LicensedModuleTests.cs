@@ -61,7 +61,7 @@ namespace PelvaNix.Tests
         #region Defects: GW CDefectManagement, checked as module WII (= DefectManagement) with a sub-module
 
         [Fact]
-        public void Job45_CreateSnagGroupIsRefusedWithoutLicence()
+        public void CreateSnagGroupIsRefusedWithoutLicence()
         {
             AssertRefused(9601, s => new GateWay.CDefectManagement().CreateSnagGroup(new SnagGroupRequest
             {
@@ -75,7 +75,7 @@ namespace PelvaNix.Tests
         #region Cost: GW CCost, checked as Cost_Budgeten (= Cost)
 
         [Fact]
-        public void Job49_CreateBudgetLineItemIsRefusedWithoutLicence()
+        public void CreateBudgetLineItemIsRefusedWithoutLicence()
         {
             AssertRefused(9604, s => new GateWay.CCost().CreateBudgetLineItem(new BudgetLineItemRequest
             {

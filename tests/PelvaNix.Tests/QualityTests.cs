@@ -69,7 +69,7 @@ namespace PelvaNix.Tests
 
         /// <summary>Issue groups and issues on a project.</summary>
         [Fact]
-        public void Job46_IssueGroupsAndIssuesAreRaisedReadBackProcessedAndRemoved()
+        public void IssueGroupsAndIssuesAreRaisedReadBackProcessedAndRemoved()
         {
             CBaton oBaton = SignedIn(32000);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(32000, oBaton), TestSession.Unique("ISS"));
@@ -189,7 +189,7 @@ namespace PelvaNix.Tests
 
         /// <summary>An image uploaded with a new issue is read back once, as a before-correction image (not as a step's).</summary>
         [Fact]
-        public void Job46_AnImageUploadedWithANewIssueIsReadBackOnceAsBeforeCorrection()
+        public void AnImageUploadedWithANewIssueIsReadBackOnceAsBeforeCorrection()
         {
             CBaton oBaton = SignedIn(32150);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(32150, oBaton), TestSession.Unique("ISI"));
@@ -205,7 +205,7 @@ namespace PelvaNix.Tests
 
         /// <summary>NCR groups and NCRs (quality) on a project.</summary>
         [Fact]
-        public void Job47_NCRGroupsAndNCRsAreRaisedReadBackProcessedAndRemoved()
+        public void NCRGroupsAndNCRsAreRaisedReadBackProcessedAndRemoved()
         {
             CBaton oBaton = SignedIn(32100);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(32100, oBaton), TestSession.Unique("NCR"));
@@ -329,7 +329,7 @@ namespace PelvaNix.Tests
         /// allow is refused and the status stays.
         /// </summary>
         [Fact]
-        public void Job46_IssueStatusIsChangedByHandAndAnIllegalChangeIsRefused()
+        public void IssueStatusIsChangedByHandAndAnIllegalChangeIsRefused()
         {
             CBaton oBaton = SignedIn(63301);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(63301, oBaton), TestSession.Unique("IST"));
@@ -369,7 +369,7 @@ namespace PelvaNix.Tests
         /// is closed by a resolve user only. Both are refused to such a user and the issue stays as it was.
         /// </summary>
         [Fact]
-        public void Job46_AnotherUserNeitherUpdatesNorClosesAnIssueWithoutItsRight()
+        public void AnotherUserNeitherUpdatesNorClosesAnIssueWithoutItsRight()
         {
             CBaton oBaton = SignedIn(77702);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(77702, oBaton), TestSession.Unique("IOU"));
@@ -402,7 +402,7 @@ namespace PelvaNix.Tests
         /// status it has is refused.
         /// </summary>
         [Fact]
-        public void Job47_NCRStatusIsChangedByHandAndAChangeToItsOwnStatusIsRefused()
+        public void NCRStatusIsChangedByHandAndAChangeToItsOwnStatusIsRefused()
         {
             CBaton oBaton = SignedIn(63302);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(63302, oBaton), TestSession.Unique("NST"));
@@ -488,7 +488,7 @@ namespace PelvaNix.Tests
         /// saves them for the approver and the issue's users, and marks the issue notified; a second notice is refused.
         /// </summary>
         [Fact]
-        public void Job46_NotifyIssueMailsTheApproverAndUsersAndMarksTheIssueNotified()
+        public void NotifyIssueMailsTheApproverAndUsersAndMarksTheIssueNotified()
         {
             CBaton oBaton = SignedIn(67020);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(67020, oBaton), TestSession.Unique("INM"));
