@@ -13,7 +13,7 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Licensed modules behind the check (DESIGN.md 5): a session opened as Login does once its seat is allotted,
+    /// Licensed modules behind the check: a session opened as Login does once its seat is allotted,
     /// ManageLogin without a module, and the licensed modules' business classes called directly.
     /// </summary>
     public class LicensedModuleBusinessTests

@@ -11,8 +11,8 @@ using ReturnCode = Wrench_Shared.CEnumerator.ReturnCode;
 namespace PelvaNix.Tests
 {
     /// <summary>
-    /// Quality (issues, NCRs): licensed Defects module, so CDefectManagement is called behind the check on a
-    /// session opened as Login does once its seat is allotted (DESIGN.md 5).
+    /// Quality (jobs 46 issues, 47 NCRs): licensed Defects module, so CDefectManagement is called behind the check on a
+    /// session opened as Login does once its seat is allotted.
     /// </summary>
     public class QualityTests
     {
