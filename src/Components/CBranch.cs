@@ -21,8 +21,7 @@ namespace PelvaNix
         /// <summary>Adds (no BRANCH_ID) or changes a row of the branches: its BRANCH_ID, or -1.</summary>
         public int SaveBranch(Branch oBranch)
         {
-            Branch o = oBranch;
-            return Save("BRANCH_MSTR", "BRANCH_ID", o.BRANCH_ID, false, ("BRANCH_CODE", o.BRANCH_CODE), ("BRANCH_NAME", o.BRANCH_NAME), ("UNIT_ID", o.UNIT_ID), ("IS_ACTIVE", o.IS_ACTIVE));
+            return Save("BRANCH_MSTR", "BRANCH_ID", oBranch.BRANCH_ID, false, ("BRANCH_CODE", oBranch.BRANCH_CODE), ("BRANCH_NAME", oBranch.BRANCH_NAME), ("UNIT_ID", oBranch.UNIT_ID), ("IS_ACTIVE", oBranch.IS_ACTIVE));
         }
     }
 }

@@ -40,15 +40,14 @@ namespace PelvaNix
         /// <summary>Adds (no COST_CODE_ID: it becomes the row's SL_NO) or changes a cost code: its COST_CODE_ID, or -1.</summary>
         public int SaveCostCodeMaster(CostCodeMaster oCostCodeMaster)
         {
-            CostCodeMaster o = oCostCodeMaster;
-            if (o.COST_CODE_ID.GetValueOrDefault() == 0)
+            if (oCostCodeMaster.COST_CODE_ID.GetValueOrDefault() == 0)
             {
-                o.COST_CODE_ID = Scalar("INSERT INTO COST_CODE_MSTR (COST_CODE, COST_CODE_DESCRIPTION, COST_CODE_PARENT_ID, IS_ACTIVE, FNA_ID, PROCESS_ID) VALUES ({0}, {1}, {2}, COALESCE({3}::int, 1), {4}, {5}) " +
-                    "RETURNING SL_NO", o.COST_CODE, o.COST_CODE_DESCRIPTION, o.COST_CODE_PARENT_ID, o.IS_ACTIVE, o.FNA_ID, o.PROCESS_ID);
-                return o.COST_CODE_ID <= 0 ? -1 : Execute(Sql("UPDATE COST_CODE_MSTR SET COST_CODE_ID = SL_NO WHERE SL_NO = {0}", o.COST_CODE_ID)) < 0 ? -1 : o.COST_CODE_ID.Value;
+                oCostCodeMaster.COST_CODE_ID = Scalar("INSERT INTO COST_CODE_MSTR (COST_CODE, COST_CODE_DESCRIPTION, COST_CODE_PARENT_ID, IS_ACTIVE, FNA_ID, PROCESS_ID) VALUES ({0}, {1}, {2}, COALESCE({3}::int, 1), {4}, {5}) " +
+                    "RETURNING SL_NO", oCostCodeMaster.COST_CODE, oCostCodeMaster.COST_CODE_DESCRIPTION, oCostCodeMaster.COST_CODE_PARENT_ID, oCostCodeMaster.IS_ACTIVE, oCostCodeMaster.FNA_ID, oCostCodeMaster.PROCESS_ID);
+                return oCostCodeMaster.COST_CODE_ID <= 0 ? -1 : Execute(Sql("UPDATE COST_CODE_MSTR SET COST_CODE_ID = SL_NO WHERE SL_NO = {0}", oCostCodeMaster.COST_CODE_ID)) < 0 ? -1 : oCostCodeMaster.COST_CODE_ID.Value;
             }
             return Execute(Sql("UPDATE COST_CODE_MSTR SET COST_CODE = {1}, COST_CODE_DESCRIPTION = {2}, COST_CODE_PARENT_ID = {3}, IS_ACTIVE = COALESCE({4}::int, IS_ACTIVE), FNA_ID = {5}, PROCESS_ID = {6} " +
-                "WHERE COST_CODE_ID = {0}", o.COST_CODE_ID, o.COST_CODE, o.COST_CODE_DESCRIPTION, o.COST_CODE_PARENT_ID, o.IS_ACTIVE, o.FNA_ID, o.PROCESS_ID)) < 0 ? -1 : o.COST_CODE_ID.Value;
+                "WHERE COST_CODE_ID = {0}", oCostCodeMaster.COST_CODE_ID, oCostCodeMaster.COST_CODE, oCostCodeMaster.COST_CODE_DESCRIPTION, oCostCodeMaster.COST_CODE_PARENT_ID, oCostCodeMaster.IS_ACTIVE, oCostCodeMaster.FNA_ID, oCostCodeMaster.PROCESS_ID)) < 0 ? -1 : oCostCodeMaster.COST_CODE_ID.Value;
         }
 
         /// <summary>Saves every cost code of the list in its order: 1, or -1 at the first refused one.</summary>

@@ -10,9 +10,8 @@ namespace PelvaNix
         /// <summary>Removes (OPERATION_ID Delete), adds (STAGE_ID 0) or changes a stage: its id (1 for a removal), or -1.</summary>
         public int SaveActivityWorkflowMaintainance(ActivityWorkflow objActiveDetailsMaint)
         {
-            ActivityWorkflow o = objActiveDetailsMaint;
-            return Save("WF_STAGES", "STAGE_ID", o.STAGE_ID, o.OPERATION_ID == (int)CEnumerator.Action.DELETE, ("WF_ID", o.WF_ID), ("PLANT_ID", o.PLANT_ID), ("PROJ_TYPE_ID", o.PROJ_TYPE_ID),
-                ("STAGE_NAME", o.STAGE_NAME), ("STAGE_SEQUENCE", o.STAGE_SEQUENCE), ("WF_TEAM_ID", o.WF_TEAM_ID), ("IS_ACTIVE", o.IS_ACTIVE));
+            return Save("WF_STAGES", "STAGE_ID", objActiveDetailsMaint.STAGE_ID, objActiveDetailsMaint.OPERATION_ID == (int)CEnumerator.Action.DELETE, ("WF_ID", objActiveDetailsMaint.WF_ID), ("PLANT_ID", objActiveDetailsMaint.PLANT_ID), ("PROJ_TYPE_ID", objActiveDetailsMaint.PROJ_TYPE_ID),
+                ("STAGE_NAME", objActiveDetailsMaint.STAGE_NAME), ("STAGE_SEQUENCE", objActiveDetailsMaint.STAGE_SEQUENCE), ("WF_TEAM_ID", objActiveDetailsMaint.WF_TEAM_ID), ("IS_ACTIVE", objActiveDetailsMaint.IS_ACTIVE));
         }
 
         /// <summary>The additional (other) documents uploaded for project type ProjectTypeID.</summary>

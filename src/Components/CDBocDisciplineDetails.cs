@@ -9,9 +9,8 @@ namespace PelvaNix
         /// <summary>Removes (OPERATION_ID Delete), adds (no id) or changes a discipline: its id (1 for a removal), or -1.</summary>
         public int DisciplinesMaintainance(ActivityDiscplines objDiscipline)
         {
-            ActivityDiscplines o = objDiscipline;
-            return Save("DISCIPLINE_MSTR", "DISCPLINE_ID", o.DISCPLINE_ID, o.OPERATION_ID == (int)CEnumerator.Action.DELETE, ("DISCPLINE_CODE", o.DISCPLINE_CODE),
-                ("DISCPLINE_DESCRIPTION", o.DISCPLINE_DESCRIPTION), ("PLANT_ID", o.PLANT_ID), ("IS_ACTIVE", o.IS_ACTIVE));
+            return Save("DISCIPLINE_MSTR", "DISCPLINE_ID", objDiscipline.DISCPLINE_ID, objDiscipline.OPERATION_ID == (int)CEnumerator.Action.DELETE, ("DISCPLINE_CODE", objDiscipline.DISCPLINE_CODE),
+                ("DISCPLINE_DESCRIPTION", objDiscipline.DISCPLINE_DESCRIPTION), ("PLANT_ID", objDiscipline.PLANT_ID), ("IS_ACTIVE", objDiscipline.IS_ACTIVE));
         }
     }
 }

@@ -9,16 +9,14 @@ namespace PelvaNix
         /// <summary>Removes (OPERATION_ID Delete), adds (ORDER_TYPE_ID 0) or changes a project type: its id (1 for a removal), or -1.</summary>
         public int ProjectTypesMaintenance(ActivityProjectTypes objActProjectTypes)
         {
-            ActivityProjectTypes o = objActProjectTypes;
-            return Save("ORDER_TYPE_MSTR", "ORDER_TYPE_ID", o.ORDER_TYPE_ID, o.OPERATION_ID == (int)CEnumerator.Action.DELETE, ("ORDER_TYPE_DESC", o.ORDER_TYPE_NAME), ("PLANT_ID", o.PLANT_ID),
-                ("CA_CODE", o.CA_CODE), ("FNA_ID", o.FNA_ID), ("OTC_ID", o.OTC_ID), ("SOW_ID", o.SOW_ID), ("LOB", o.LOB), ("IS_ACTIVE", o.IS_ACTIVE));
+            return Save("ORDER_TYPE_MSTR", "ORDER_TYPE_ID", objActProjectTypes.ORDER_TYPE_ID, objActProjectTypes.OPERATION_ID == (int)CEnumerator.Action.DELETE, ("ORDER_TYPE_DESC", objActProjectTypes.ORDER_TYPE_NAME), ("PLANT_ID", objActProjectTypes.PLANT_ID),
+                ("CA_CODE", objActProjectTypes.CA_CODE), ("FNA_ID", objActProjectTypes.FNA_ID), ("OTC_ID", objActProjectTypes.OTC_ID), ("SOW_ID", objActProjectTypes.SOW_ID), ("LOB", objActProjectTypes.LOB), ("IS_ACTIVE", objActProjectTypes.IS_ACTIVE));
         }
 
         /// <summary>Removes (OPERATION_ID Delete), adds (no SOW_ID) or changes a scope of work: its id (1 for a removal), or -1.</summary>
         public int ProjectSOWTypesMaintenance(ActivitySOW objActSOWTypes)
         {
-            ActivitySOW o = objActSOWTypes;
-            return Save("SOW_MSTR", "SOW_ID", o.SOW_ID, o.OPERATION_ID == (int)CEnumerator.Action.DELETE, ("SOW_DESCRIPTION", o.SOW_DESCRIPTION), ("IS_ACTIVE", o.IS_ACTIVE));
+            return Save("SOW_MSTR", "SOW_ID", objActSOWTypes.SOW_ID, objActSOWTypes.OPERATION_ID == (int)CEnumerator.Action.DELETE, ("SOW_DESCRIPTION", objActSOWTypes.SOW_DESCRIPTION), ("IS_ACTIVE", objActSOWTypes.IS_ACTIVE));
         }
     }
 }

@@ -16,9 +16,8 @@ namespace PelvaNix
         /// <summary>Removes (OPERATION_ID Delete), adds (USER_AUTHENTICATION_ID 0) or changes an entry: its id (1 for a removal), or -1.</summary>
         public int WinAuthMaintenance(WindowsAuthentication objWindowsAuthentication)
         {
-            WindowsAuthentication o = objWindowsAuthentication;
-            return Save("AD_GROUP_AUTHENTICATION", "USER_AUTHENTICATION_ID", o.USER_AUTHENTICATION_ID, o.OPERATION_ID == (int)CEnumerator.Action.DELETE, ("AD_DOMAIN_NAME", o.AD_DOMAIN_NAME),
-                ("AD_USER_NAME", o.AD_USER_NAME), ("GROUP_CODE", o.GROUP_CODE));
+            return Save("AD_GROUP_AUTHENTICATION", "USER_AUTHENTICATION_ID", objWindowsAuthentication.USER_AUTHENTICATION_ID, objWindowsAuthentication.OPERATION_ID == (int)CEnumerator.Action.DELETE, ("AD_DOMAIN_NAME", objWindowsAuthentication.AD_DOMAIN_NAME),
+                ("AD_USER_NAME", objWindowsAuthentication.AD_USER_NAME), ("GROUP_CODE", objWindowsAuthentication.GROUP_CODE));
         }
     }
 }

@@ -20,8 +20,7 @@ namespace PelvaNix
         /// <summary>Adds (no ENTRY_ID) or changes a data-entry type as the administrator's: its id, or -1.</summary>
         public int SaveDataEntryTypes(DataEntryTypes oDataEntryTypes, AdminUser objAdminUser)
         {
-            DataEntryTypes o = oDataEntryTypes;
-            return Save("DATA_ENTRY_TYPES", "ENTRY_ID", o.ENTRY_ID, false, ("ENTRY_NAME", o.ENTRY_NAME), ("IS_ACTIVE", o.IS_ACTIVE), ("UPDATED_BY", objAdminUser?.USER_ID), ("UPDATED_ON", System.DateTime.Now));
+            return Save("DATA_ENTRY_TYPES", "ENTRY_ID", oDataEntryTypes.ENTRY_ID, false, ("ENTRY_NAME", oDataEntryTypes.ENTRY_NAME), ("IS_ACTIVE", oDataEntryTypes.IS_ACTIVE), ("UPDATED_BY", objAdminUser?.USER_ID), ("UPDATED_ON", System.DateTime.Now));
         }
     }
 }

@@ -41,22 +41,20 @@ namespace PelvaNix
         /// <summary>Adds a sender: the sender with its new SENDER_ID (-1 when refused).</summary>
         public DocNumberFormat CreateSender(DocNumberFormat oDocNumberFormat)
         {
-            DocNumberFormat o = oDocNumberFormat;
-            o.SENDER_ID = Save("DOC_NUMBER_SENDER", "SENDER_ID", null, false, ("SENDER_CODE", o.SENDER_CODE), ("SENDER_NAME", o.SENDER_NAME), ("PLANT_ID", o.PLANT_ID));
-            return o;
+            oDocNumberFormat.SENDER_ID = Save("DOC_NUMBER_SENDER", "SENDER_ID", null, false, ("SENDER_CODE", oDocNumberFormat.SENDER_CODE), ("SENDER_NAME", oDocNumberFormat.SENDER_NAME), ("PLANT_ID", oDocNumberFormat.PLANT_ID));
+            return oDocNumberFormat;
         }
 
         /// <summary>Changes a sender (added when it has no SENDER_ID) and adds or changes its format: the saved sender with its format.</summary>
         public DocNumberFormat SaveSender(DocNumberFormat oDocNumberFormat)
         {
-            DocNumberFormat o = oDocNumberFormat;
-            int iSender = Save("DOC_NUMBER_SENDER", "SENDER_ID", o.SENDER_ID, false, ("SENDER_CODE", o.SENDER_CODE), ("SENDER_NAME", o.SENDER_NAME), ("PLANT_ID", o.PLANT_ID));
-            if (iSender > 0 && o.NUMBER_FORMAT != null)
+            int iSender = Save("DOC_NUMBER_SENDER", "SENDER_ID", oDocNumberFormat.SENDER_ID, false, ("SENDER_CODE", oDocNumberFormat.SENDER_CODE), ("SENDER_NAME", oDocNumberFormat.SENDER_NAME), ("PLANT_ID", oDocNumberFormat.PLANT_ID));
+            if (iSender > 0 && oDocNumberFormat.NUMBER_FORMAT != null)
             {
-                o.DOC_NUMBER_SETUP_ID = Save("DOC_NUMBER_SETUP", "DOC_NUMBER_SETUP_ID", o.DOC_NUMBER_SETUP_ID, false, ("SENDER_ID", iSender), ("NUMBER_FORMAT", o.NUMBER_FORMAT));
+                oDocNumberFormat.DOC_NUMBER_SETUP_ID = Save("DOC_NUMBER_SETUP", "DOC_NUMBER_SETUP_ID", oDocNumberFormat.DOC_NUMBER_SETUP_ID, false, ("SENDER_ID", iSender), ("NUMBER_FORMAT", oDocNumberFormat.NUMBER_FORMAT));
             }
-            o.SENDER_ID = iSender;
-            return iSender > 0 ? ToObject<DocNumberFormat>(Read(FORMATS + "WHERE S.SENDER_ID = {0} AND (F.DOC_NUMBER_SETUP_ID = {1}::int OR {1}::int IS NULL)", iSender, o.DOC_NUMBER_SETUP_ID).Tables[0]) ?? o : o;
+            oDocNumberFormat.SENDER_ID = iSender;
+            return iSender > 0 ? ToObject<DocNumberFormat>(Read(FORMATS + "WHERE S.SENDER_ID = {0} AND (F.DOC_NUMBER_SETUP_ID = {1}::int OR {1}::int IS NULL)", iSender, oDocNumberFormat.DOC_NUMBER_SETUP_ID).Tables[0]) ?? oDocNumberFormat : oDocNumberFormat;
         }
 
         /// <summary>Copies the format DOC_NUMBER_SETUP_ID to sender SENDER_ID, numbering from 1: the copy, or null when there is nothing to copy.</summary>

@@ -21,8 +21,7 @@ namespace PelvaNix
         /// <summary>Adds (no GROUP_CODE) or changes a row of the groups (roles): its GROUP_CODE, or -1.</summary>
         public int SaveGroups(Groups oGroups)
         {
-            Groups o = oGroups;
-            return Save("USER_GROUP_MSTR", "GROUP_CODE", o.GROUP_CODE, false, ("GROUP_NAME", o.GROUP_NAME), ("GROUP_DESC", o.GROUP_DESC), ("IS_ACTIVE", o.IS_ACTIVE));
+            return Save("USER_GROUP_MSTR", "GROUP_CODE", oGroups.GROUP_CODE, false, ("GROUP_NAME", oGroups.GROUP_NAME), ("GROUP_DESC", oGroups.GROUP_DESC), ("IS_ACTIVE", oGroups.IS_ACTIVE));
         }
     }
 }

@@ -28,14 +28,13 @@ namespace PelvaNix
         /// <summary>Adds (no ORIGIN_ID: the next free one) or changes an origin (ORIGIN_DESCR its name): its id, or -1.</summary>
         public int SaveOrigin(Origin oOrigin)
         {
-            Origin o = oOrigin;
-            if (o.ORIGIN_ID.GetValueOrDefault() == 0)
+            if (oOrigin.ORIGIN_ID.GetValueOrDefault() == 0)
             {
                 return Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN_TYPE, ORIGIN_DESCR_REGIONAL, ENTRY_TYPE_ID, PLANT_ID, PARENT_ORIGIN_ID, IS_TRANSMITTAL) SELECT COALESCE(MAX(ORIGIN_ID), 0) + 1, " +
-                    "{0}, {1}::int, {2}, {3}::int, {4}::int, {5}::int, {6}::int FROM ORIGIN RETURNING ORIGIN_ID", o.ORIGIN_DESCR, o.ORIGIN_TYPE, o.ORIGIN_DESCR_REGIONAL, o.ENTRY_TYPE_ID, o.PLANT_ID, o.PARENT_ORIGIN_ID, o.IS_TRANSMITTAL);
+                    "{0}, {1}::int, {2}, {3}::int, {4}::int, {5}::int, {6}::int FROM ORIGIN RETURNING ORIGIN_ID", oOrigin.ORIGIN_DESCR, oOrigin.ORIGIN_TYPE, oOrigin.ORIGIN_DESCR_REGIONAL, oOrigin.ENTRY_TYPE_ID, oOrigin.PLANT_ID, oOrigin.PARENT_ORIGIN_ID, oOrigin.IS_TRANSMITTAL);
             }
-            return Save("ORIGIN", "ORIGIN_ID", o.ORIGIN_ID, false, ("ORIGIN_NAME", o.ORIGIN_DESCR), ("ORIGIN_TYPE", o.ORIGIN_TYPE), ("ORIGIN_DESCR_REGIONAL", o.ORIGIN_DESCR_REGIONAL),
-                ("ENTRY_TYPE_ID", o.ENTRY_TYPE_ID), ("PLANT_ID", o.PLANT_ID), ("PARENT_ORIGIN_ID", o.PARENT_ORIGIN_ID), ("IS_TRANSMITTAL", o.IS_TRANSMITTAL));
+            return Save("ORIGIN", "ORIGIN_ID", oOrigin.ORIGIN_ID, false, ("ORIGIN_NAME", oOrigin.ORIGIN_DESCR), ("ORIGIN_TYPE", oOrigin.ORIGIN_TYPE), ("ORIGIN_DESCR_REGIONAL", oOrigin.ORIGIN_DESCR_REGIONAL),
+                ("ENTRY_TYPE_ID", oOrigin.ENTRY_TYPE_ID), ("PLANT_ID", oOrigin.PLANT_ID), ("PARENT_ORIGIN_ID", oOrigin.PARENT_ORIGIN_ID), ("IS_TRANSMITTAL", oOrigin.IS_TRANSMITTAL));
         }
     }
 }

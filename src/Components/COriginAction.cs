@@ -21,13 +21,12 @@ namespace PelvaNix
         /// <summary>Adds (no ACTION_LINK_CODE; a new action when no ACTION_CODE) or changes an action link: its ACTION_LINK_CODE, or -1.</summary>
         public int SaveOriginAction(OriginAction oOriginAction)
         {
-            OriginAction o = oOriginAction;
-            if (o.ACTION_LINK_CODE.GetValueOrDefault() == 0)
+            if (oOriginAction.ACTION_LINK_CODE.GetValueOrDefault() == 0)
             {
                 return Scalar("INSERT INTO ORIGIN_ACTION (ACTION_CODE, ACTION_NAME, ORIGIN_ID) SELECT COALESCE(NULLIF({0}::int, 0), COALESCE(MAX(ACTION_CODE), 0) + 1), {1}, {2}::int FROM ORIGIN_ACTION " +
-                    "RETURNING ACTION_LINK_CODE", o.ACTION_CODE, o.ACTION_NAME, o.ORIGIN_ID);
+                    "RETURNING ACTION_LINK_CODE", oOriginAction.ACTION_CODE, oOriginAction.ACTION_NAME, oOriginAction.ORIGIN_ID);
             }
-            return Save("ORIGIN_ACTION", "ACTION_LINK_CODE", o.ACTION_LINK_CODE, false, ("ACTION_NAME", o.ACTION_NAME), ("ORIGIN_ID", o.ORIGIN_ID));
+            return Save("ORIGIN_ACTION", "ACTION_LINK_CODE", oOriginAction.ACTION_LINK_CODE, false, ("ACTION_NAME", oOriginAction.ACTION_NAME), ("ORIGIN_ID", oOriginAction.ORIGIN_ID));
         }
     }
 }

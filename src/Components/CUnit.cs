@@ -21,8 +21,7 @@ namespace PelvaNix
         /// <summary>Adds (no UNIT_ID) or changes a row of the units: its UNIT_ID, or -1.</summary>
         public int SaveUnit(Unit oUnit)
         {
-            Unit o = oUnit;
-            return Save("UNIT_MSTR", "UNIT_ID", o.UNIT_ID, false, ("UNIT_CODE", o.UNIT_CODE), ("UNIT_NAME", o.UNIT_NAME), ("IS_ACTIVE", o.IS_ACTIVE));
+            return Save("UNIT_MSTR", "UNIT_ID", oUnit.UNIT_ID, false, ("UNIT_CODE", oUnit.UNIT_CODE), ("UNIT_NAME", oUnit.UNIT_NAME), ("IS_ACTIVE", oUnit.IS_ACTIVE));
         }
     }
 }

@@ -27,8 +27,7 @@ namespace PelvaNix
         /// <summary>Adds (no WF_DESIGN_SEQ_ID) or changes a sequence: its id, or -1.</summary>
         public int SaveWorkFlowDesignSeq(WorkFlowDesignSeq oWorkFlowDesignSeq)
         {
-            WorkFlowDesignSeq o = oWorkFlowDesignSeq;
-            return Save("WF_DESIGN_SEQ", "WF_DESIGN_SEQ_ID", o.WF_DESIGN_SEQ_ID, false, ("WF_ID", o.WF_ID), ("PLANT_ID", o.PLANT_ID), ("SEQ_NAME", o.SEQ_NAME), ("PREFIX", o.PREFIX), ("NEXT_NUMBER", o.NEXT_NUMBER));
+            return Save("WF_DESIGN_SEQ", "WF_DESIGN_SEQ_ID", oWorkFlowDesignSeq.WF_DESIGN_SEQ_ID, false, ("WF_ID", oWorkFlowDesignSeq.WF_ID), ("PLANT_ID", oWorkFlowDesignSeq.PLANT_ID), ("SEQ_NAME", oWorkFlowDesignSeq.SEQ_NAME), ("PREFIX", oWorkFlowDesignSeq.PREFIX), ("NEXT_NUMBER", oWorkFlowDesignSeq.NEXT_NUMBER));
         }
     }
 }

@@ -21,8 +21,7 @@ namespace PelvaNix
         /// <summary>Adds (no CATEGORY_CODE) or changes a row of the workflow stage categories: its CATEGORY_CODE, or -1.</summary>
         public int SaveWorkFlowDesignStageCategory(WorkFlowDesignStageCategory oCategory)
         {
-            WorkFlowDesignStageCategory o = oCategory;
-            return Save("WF_STAGE_CATEGORY", "CATEGORY_CODE", o.CATEGORY_CODE, false, ("CATEGORY_NAME", o.CATEGORY_NAME), ("IS_ACTIVE", o.IS_ACTIVE));
+            return Save("WF_STAGE_CATEGORY", "CATEGORY_CODE", oCategory.CATEGORY_CODE, false, ("CATEGORY_NAME", oCategory.CATEGORY_NAME), ("IS_ACTIVE", oCategory.IS_ACTIVE));
         }
     }
 }

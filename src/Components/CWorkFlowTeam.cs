@@ -47,8 +47,7 @@ namespace PelvaNix
         /// </summary>
         public int SaveWorkFlowTeam(WorkFlowTeam oWorkFlowTeam)
         {
-            WorkFlowTeam o = oWorkFlowTeam;
-            int iTeam = Save("WF_TEAM_MSTR", "TEAM_SEQ_ID", o.TEAM_SEQ_ID, false, ("TEAM_NAME", o.TEAM_NAME), ("PLANT_ID", o.PLANT_ID));
+            int iTeam = Save("WF_TEAM_MSTR", "TEAM_SEQ_ID", oWorkFlowTeam.TEAM_SEQ_ID, false, ("TEAM_NAME", oWorkFlowTeam.TEAM_NAME), ("PLANT_ID", oWorkFlowTeam.PLANT_ID));
             if (iTeam <= 0)
             {
                 return -1;
@@ -57,13 +56,13 @@ namespace PelvaNix
             const string USER = "INSERT INTO WF_TEAM_MEMBERS (TEAM_SEQ_ID, MEMBER_TYPE, USER_ID) VALUES ({0}, {1}, {2})";
             const string GROUP = "INSERT INTO WF_TEAM_MEMBERS (TEAM_SEQ_ID, MEMBER_TYPE, GROUP_CODE) VALUES ({0}, {1}, {2})";
             List<SQL> oStatements = new List<SQL> { Sql("DELETE FROM WF_TEAM_MEMBERS WHERE TEAM_SEQ_ID = {0}", iTeam), Sql("DELETE FROM WF_TEAM_ORIGINS WHERE TEAM_SEQ_ID = {0}", iTeam) };
-            oStatements.AddRange((o.wfTeamResUsers ?? new List<WfTeamResUsers>()).Where(x => x.OPERATION_ID != iDelete).Select(x => Sql(USER, iTeam, "RES", x.USER_ID)));
-            oStatements.AddRange((o.wfTeamEscalUsers ?? new List<WfTeamEscalUsers>()).Where(x => x.OPERATION_ID != iDelete).Select(x => Sql(USER, iTeam, "ESCAL", x.USER_ID)));
-            oStatements.AddRange((o.wfTeamCustMailUsers ?? new List<WfTeamCustMailUsers>()).Where(x => x.OPERATION_ID != iDelete).Select(x => Sql(USER, iTeam, "MAIL", x.USER_ID)));
-            oStatements.AddRange((o.wfTeamResGroups ?? new List<WfTeamResGroups>()).Where(x => x.OPERATION_ID != iDelete).Select(x => Sql(GROUP, iTeam, "RES", x.GROUP_CODE)));
-            oStatements.AddRange((o.wfTeamEscalGroups ?? new List<WfTeamEscalGroups>()).Where(x => x.OPERATION_ID != iDelete).Select(x => Sql(GROUP, iTeam, "ESCAL", x.GROUP_CODE)));
-            oStatements.AddRange((o.wfTeamCustMailGroups ?? new List<WfTeamCustMailGroups>()).Where(x => x.OPERATION_ID != iDelete).Select(x => Sql(GROUP, iTeam, "MAIL", x.GROUP_CODE)));
-            oStatements.AddRange((o.wfTeamOrgLinks ?? new List<WfTeamOrgLinks>()).Where(x => x.OPERATION_ID != iDelete)
+            oStatements.AddRange((oWorkFlowTeam.wfTeamResUsers ?? new List<WfTeamResUsers>()).Where(x => x.OPERATION_ID != iDelete).Select(x => Sql(USER, iTeam, "RES", x.USER_ID)));
+            oStatements.AddRange((oWorkFlowTeam.wfTeamEscalUsers ?? new List<WfTeamEscalUsers>()).Where(x => x.OPERATION_ID != iDelete).Select(x => Sql(USER, iTeam, "ESCAL", x.USER_ID)));
+            oStatements.AddRange((oWorkFlowTeam.wfTeamCustMailUsers ?? new List<WfTeamCustMailUsers>()).Where(x => x.OPERATION_ID != iDelete).Select(x => Sql(USER, iTeam, "MAIL", x.USER_ID)));
+            oStatements.AddRange((oWorkFlowTeam.wfTeamResGroups ?? new List<WfTeamResGroups>()).Where(x => x.OPERATION_ID != iDelete).Select(x => Sql(GROUP, iTeam, "RES", x.GROUP_CODE)));
+            oStatements.AddRange((oWorkFlowTeam.wfTeamEscalGroups ?? new List<WfTeamEscalGroups>()).Where(x => x.OPERATION_ID != iDelete).Select(x => Sql(GROUP, iTeam, "ESCAL", x.GROUP_CODE)));
+            oStatements.AddRange((oWorkFlowTeam.wfTeamCustMailGroups ?? new List<WfTeamCustMailGroups>()).Where(x => x.OPERATION_ID != iDelete).Select(x => Sql(GROUP, iTeam, "MAIL", x.GROUP_CODE)));
+            oStatements.AddRange((oWorkFlowTeam.wfTeamOrgLinks ?? new List<WfTeamOrgLinks>()).Where(x => x.OPERATION_ID != iDelete)
                 .Select(x => Sql("INSERT INTO WF_TEAM_ORIGINS (TEAM_SEQ_ID, ORIGIN_ID) VALUES ({0}, {1})", iTeam, x.ORIGIN_ID)));
             return Execute(oStatements) < 0 ? -1 : iTeam;
         }
