@@ -75,16 +75,16 @@ namespace PelvaNix.StandIns
                 if (!Open(sToken, ref oBaton))
                 {
                     saMessages = Messages(oBaton);
-                    return -1;
+                    return (int)CEnumerator.ReturnCode.Failure;
                 }
                 bool bDone = oCall(new CDocument(ref oBaton)) == CEnumerator.ReturnCode.Success;
                 saMessages = Messages(oBaton);
-                return bDone ? 1 : -1;
+                return bDone ? (int)CEnumerator.ReturnCode.Success : (int)CEnumerator.ReturnCode.Failure;
             }
             catch (Exception oException)
             {
                 saMessages = Messages(oBaton).Concat(new[] { oException.Message }).ToArray();
-                return -1;
+                return (int)CEnumerator.ReturnCode.Failure;
             }
         }
 

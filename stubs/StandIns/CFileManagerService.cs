@@ -16,6 +16,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Mail;
 using System.Security.Cryptography;
+using Wrench_Shared;
 
 namespace PelvaNix.StandIns
 {
@@ -25,9 +26,6 @@ namespace PelvaNix.StandIns
     public sealed class CFileManagerService
     {
         #region Members
-        private const int SUCCESS = 1;
-        private const int FAILURE = -1;
-
         private readonly CSatelliteServers moServers;
         private readonly string msServer;
         private readonly string msBaseUrl;
@@ -78,7 +76,7 @@ namespace PelvaNix.StandIns
                 Copy(sSourcePath, moServers.LocalFileOfUrl(sBase + CSatelliteServers.TEMP_SEGMENT + "/" + sName));
                 sUrl = sBase + CSatelliteServers.TEMP_SEGMENT + "/" + Uri.EscapeDataString(sName);
             });
-            if (iResult == SUCCESS)
+            if (iResult == (int)CEnumerator.ReturnCode.Success)
             {
                 sFileUrl = sUrl;
             }
@@ -132,7 +130,7 @@ namespace PelvaNix.StandIns
                     sFoundHash = BitConverter.ToString(oMD5.ComputeHash(oStream)).Replace("-", string.Empty);
                 }
             });
-            if (iResult == SUCCESS)
+            if (iResult == (int)CEnumerator.ReturnCode.Success)
             {
                 sExtension = oFile.Extension;
                 sHash = sFoundHash;
@@ -162,7 +160,7 @@ namespace PelvaNix.StandIns
         {
             string sBase64 = null;
             int iResult = Run(ref saMessages, () => sBase64 = Convert.ToBase64String(ReadAll(sFileUrl)));
-            if (iResult == SUCCESS)
+            if (iResult == (int)CEnumerator.ReturnCode.Success)
             {
                 sBase64String = sBase64;
             }
@@ -209,7 +207,7 @@ namespace PelvaNix.StandIns
                     Directory.Delete(sPickup, true);
                 }
             });
-            if (iResult == SUCCESS)
+            if (iResult == (int)CEnumerator.ReturnCode.Success)
             {
                 sEMLFileUrl = sUrl;
             }
@@ -287,12 +285,12 @@ namespace PelvaNix.StandIns
             {
                 oWork();
                 saMessages = new string[0];
-                return SUCCESS;
+                return (int)CEnumerator.ReturnCode.Success;
             }
             catch (Exception oException)
             {
                 saMessages = new[] { oException.Message };
-                return FAILURE;
+                return (int)CEnumerator.ReturnCode.Failure;
             }
         }
 
@@ -302,7 +300,7 @@ namespace PelvaNix.StandIns
         private static int NotSupported(ref string[] saMessages, string sWork)
         {
             saMessages = new[] { "The satellite file server does not support " + sWork + " on this installation." };
-            return FAILURE;
+            return (int)CEnumerator.ReturnCode.Failure;
         }
 
         /// <summary>

@@ -24,8 +24,6 @@ namespace PelvaNix.StandIns
     internal sealed class CMailImport
     {
         #region Members
-        private const int MODE_TO = 0; // MAIL_MODE as CMail.DeleteMailFromMailServer writes the RECIPIENTS rows (MailModeType: 0 To, 1 Cc, as the first commit's framers number them)
-        private const int MODE_CC = 1;
         private readonly string msFolder;
         #endregion
 
@@ -113,11 +111,11 @@ namespace PelvaNix.StandIns
                 oDetails.Rows.Add(oRow);
                 foreach (MailboxAddress oTo in oMail.To.Mailboxes)
                 {
-                    oRecipients.Rows.Add(Values(oRecipients, ("MAIL_ID", iMailId), ("NAME", oTo.Name ?? string.Empty), ("ADDRESS", oTo.Address), ("MAIL_MODE", MODE_TO)));
+                    oRecipients.Rows.Add(Values(oRecipients, ("MAIL_ID", iMailId), ("NAME", oTo.Name ?? string.Empty), ("ADDRESS", oTo.Address), ("MAIL_MODE", (int)Wrench_Shared.CEnumerator.MailModeType.TO)));
                 }
                 foreach (MailboxAddress oCc in oMail.Cc.Mailboxes)
                 {
-                    oRecipients.Rows.Add(Values(oRecipients, ("MAIL_ID", iMailId), ("NAME", oCc.Name ?? string.Empty), ("ADDRESS", oCc.Address), ("MAIL_MODE", MODE_CC)));
+                    oRecipients.Rows.Add(Values(oRecipients, ("MAIL_ID", iMailId), ("NAME", oCc.Name ?? string.Empty), ("ADDRESS", oCc.Address), ("MAIL_MODE", (int)Wrench_Shared.CEnumerator.MailModeType.CC)));
                 }
                 int iAttachment = 0;
                 foreach (MimePart oPart in oMail.Attachments.OfType<MimePart>())

@@ -229,8 +229,8 @@ namespace PelvaNix.StandIns
                     string sValue = oField == null || oField.Value.Type == JTokenType.Null ? string.Empty : oField.Value.ToString();
                     string sWanted = (string)oCriteria[i]["PROPERTY_VALUE"] ?? string.Empty;
                     int iOperator = (int?)oCriteria[i]["OPERATOR"] ?? 0;
-                    bool bMatch = iOperator == 2 ? !string.Equals(sValue, sWanted, StringComparison.OrdinalIgnoreCase)
-                                : iOperator == 7 ? sValue.IndexOf(sWanted.Trim('%'), StringComparison.OrdinalIgnoreCase) >= 0
+                    bool bMatch = iOperator == (int)Wrench_Shared.CEnumerator.DBManager.DBOperators.NotEqual ? !string.Equals(sValue, sWanted, StringComparison.OrdinalIgnoreCase)
+                                : iOperator == (int)Wrench_Shared.CEnumerator.DBManager.DBOperators.Like ? sValue.IndexOf(sWanted.Trim('%'), StringComparison.OrdinalIgnoreCase) >= 0
                                 : string.Equals(sValue, sWanted, StringComparison.OrdinalIgnoreCase);
                     bool bOr = i > 0 && ((string)oCriteria[i]["CONDITION_START1"] ?? string.Empty).Trim().Equals("or", StringComparison.OrdinalIgnoreCase);
                     bResult = i == 0 ? bMatch : bOr ? bResult || bMatch : bResult && bMatch;
