@@ -179,7 +179,7 @@ namespace PelvaNix.StandIns
         /// <summary>A column's date, null when missing or not a date.</summary>
         private static DateTime? DateOf(DataRow oRow, string sColumn)
         {
-            return DateTime.TryParse(Text(oRow, sColumn), out DateTime dtValue) ? dtValue : (DateTime?)null;
+            return DateTime.TryParse(Text(oRow, sColumn), out DateTime dtValue) ? dtValue : null;
         }
         #endregion
     }

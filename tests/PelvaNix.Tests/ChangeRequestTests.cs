@@ -20,7 +20,7 @@ namespace PelvaNix.Tests
             (int iLevel, int iType, int iUnit) = PartTests.Prepare(oBaton.msToken);
             TestSession.GrantOnNode(oBaton, iNode = iLevel, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Approve);
             PartTests.Manage(oBaton.msToken, new Wrench_DataContract.Part.PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = TestSession.Unique("P"), PART_DESC = sPart, GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit, APPROVAL_MODE = 0 }, out Wrench_DataContract.Part.PartResponse oCreated);
-            int iPart = (int)System.Linq.Enumerable.Single(oCreated.OutputCreatePart).PART_ID;
+            int iPart = System.Linq.Enumerable.Single(oCreated.OutputCreatePart).PART_ID;
             Assert.Empty(PartTests.Manage(oBaton.msToken, new Wrench_DataContract.Part.PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.APPROVE, PART_ID = iPart }, out _));
             return iPart;
         }

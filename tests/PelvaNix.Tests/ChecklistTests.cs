@@ -203,7 +203,7 @@ namespace PelvaNix.Tests
             GateWay.CChecklist oGateway = new GateWay.CChecklist();
             ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
             TestSession.AssertSucceeded(oCreated);
-            int iChecklist = (int)oCreated.ObjectInfo[0].ObjectId;
+            int iChecklist = oCreated.ObjectInfo[0].ObjectId;
             DataResponse oDetails = oGateway.GetCheckListDetails(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
             int iItem = System.Convert.ToInt32(TestSession.Field(oDetails.DataList["CHECKLIST_ITEM_DETAILS"][0], "CHECKLIST_ITEM_ID"));
 
@@ -231,7 +231,7 @@ namespace PelvaNix.Tests
             // A criteria filter whose condition has no data type is refused with the failure's text (SERVICE 1@CChecklist.ValidateCheckList, which had none).
             Assert.Equal(new[] { "The checklist criteria could not be read: The data type of a filter condition is not valid." }, oGateway.GetCheckListCriteria(new DataRequest { Token = sToken, filterCriteria = new List<FilterCriteria> { new FilterCriteria { PROPERTY = "OBJECT_TYPE", PROPERTY_VALUE = "0", OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo } } }).ProcessDetails.SelectMany(d => d.Errors));
             TestSession.Scalar("DELETE FROM CUSTOM_OBJ_TYPE_CLASS_LINK WHERE CLASS_ID = {0}::int", iChar.ToString());
-            int iFirst = (int)oFirst.ObjectInfo[0].ObjectId, iSecond = (int)oSecond.ObjectInfo[0].ObjectId;
+            int iFirst = oFirst.ObjectInfo[0].ObjectId, iSecond = oSecond.ObjectInfo[0].ObjectId;
             Assert.Contains("A rule of this name and type already exists on the checklist.", oGateway.CreateCheckListRule(Rule(sToken, iChecklist, iItem, "R1")).ProcessDetails.SelectMany(d => d.Errors));
             Assert.Contains("The checklist request is missing or not valid.", oGateway.GetCheckListRules(TestSession.Request(sToken)).ProcessDetails.SelectMany(d => d.Errors));
             DataResponse oRules = oGateway.GetCheckListRules(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist)));
@@ -291,7 +291,7 @@ namespace PelvaNix.Tests
             GateWay.CChecklist oGateway = new GateWay.CChecklist();
             ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
             TestSession.AssertSucceeded(oCreated);
-            int iChecklist = (int)oCreated.ObjectInfo[0].ObjectId;
+            int iChecklist = oCreated.ObjectInfo[0].ObjectId;
             int iItem = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", iChecklist.ToString()));
             ChecklistRuleRequest oRule = Rule(sToken, iChecklist, iItem, "NO RELATED");
             oRule.checklistRule[0].checklistRuleHeader.RELATED_RULE_ID = null;
@@ -299,7 +299,7 @@ namespace PelvaNix.Tests
             TestSession.AssertSucceeded(oRuleCreated);
             Assert.Equal(new[] { "NO RELATED" }, oGateway.GetCheckListRules(TestSession.Request(sToken, ("CHECKLIST_ID", (long)iChecklist))).DataList["CHECKLIST_RULE_HEADER"].Select(r => (string)TestSession.Field(r, "RULE_NAME")));
             // The rule names no validating event, so it is removed before the later tests register documents.
-            oRule.checklistRule[0].checklistRuleHeader.RULE_ID = (int)oRuleCreated.ObjectInfo[0].ObjectId;
+            oRule.checklistRule[0].checklistRuleHeader.RULE_ID = oRuleCreated.ObjectInfo[0].ObjectId;
             TestSession.AssertSucceeded(oGateway.RemoveCheckListRule(oRule));
         }
 
@@ -316,10 +316,10 @@ namespace PelvaNix.Tests
             GateWay.CChecklist oGateway = new GateWay.CChecklist();
             ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
             TestSession.AssertSucceeded(oCreated);
-            int iChecklist = (int)oCreated.ObjectInfo[0].ObjectId;
+            int iChecklist = oCreated.ObjectInfo[0].ObjectId;
             ProcessResponse oOther = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
             TestSession.AssertSucceeded(oOther);
-            int iOther = (int)oOther.ObjectInfo[0].ObjectId;
+            int iOther = oOther.ObjectInfo[0].ObjectId;
 
             System.Func<int, int> fItem = iId => System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", iId.ToString()));
             int iItem = fItem(iChecklist);
@@ -497,7 +497,7 @@ namespace PelvaNix.Tests
             {
                 ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
                 TestSession.AssertSucceeded(oCreated);
-                aiChecklists[i] = (int)oCreated.ObjectInfo[0].ObjectId;
+                aiChecklists[i] = oCreated.ObjectInfo[0].ObjectId;
                 int iItem = System.Convert.ToInt32(TestSession.Scalar("SELECT CHECKLIST_ITEM_ID FROM CHECKLIST_ITEM_DETAILS WHERE CHECKLIST_ID = {0}::int", aiChecklists[i].ToString()));
                 ChecklistRuleRequest oRule = Rule(sToken, aiChecklists[i], iItem, "AREA " + asAreas[i]);
                 oRule.checklistRule[0].checklistRuleHeader.VALIDATE_EVENT = (int)CEnumerator.MessageEvent.Create;
@@ -563,7 +563,7 @@ namespace PelvaNix.Tests
             Grant(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.VIEW, CEnumerator.Masters.Security.Edit);
             ProcessResponse oOther = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
             TestSession.AssertSucceeded(oOther);
-            int[] aiChecklists = { iChecklist, (int)oOther.ObjectInfo[0].ObjectId };
+            int[] aiChecklists = { iChecklist, oOther.ObjectInfo[0].ObjectId };
             CBaton oBaton = ProjectTests.SignedIn(74381);
             CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
             Assert.Equal(ReturnCode.Success, PlanningTests.CreateTask(oWBS, PlanningTests.WBSForTasks(oBaton, "ADMIN", 74382, 74380, "CLA"), "Inspect", 74390, out int iTask));
@@ -596,7 +596,7 @@ namespace PelvaNix.Tests
             Grant(sToken, CEnumerator.Masters.Security.CREATE);
             ProcessResponse oCreated = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
             TestSession.AssertSucceeded(oCreated);
-            return (int)oCreated.ObjectInfo[0].ObjectId;
+            return oCreated.ObjectInfo[0].ObjectId;
         }
 
         /// <summary>A check point the request adds, removes or rewrites by hand on a checklist assignment.</summary>
@@ -671,7 +671,7 @@ namespace PelvaNix.Tests
             int iChecklist = CreatedChecklist(oGateway, 73370, out string sToken);
             ProcessResponse oOther = oGateway.CreateCheckList(Checklist(sToken, null, TestSession.Unique("CL")));
             TestSession.AssertSucceeded(oOther);
-            int[] aiChecklists = { iChecklist, (int)oOther.ObjectInfo[0].ObjectId };
+            int[] aiChecklists = { iChecklist, oOther.ObjectInfo[0].ObjectId };
             int iUser = System.Convert.ToInt32(TestSession.Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"));
             System.Func<int, int?, CEnumerator.Operations, ChecklistTransactionRequest> fOnUser = (iId, iAssignment, eOperation) =>
             {

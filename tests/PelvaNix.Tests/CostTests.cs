@@ -87,7 +87,7 @@ namespace PelvaNix.Tests
                 paymentTermDistributionHeader = new PaymentTermDistributionHeader { PAYMENT_DISTRIBUTION_MODE = 1 } };
             Assert.True(oCost.CreatePaymentTerms(oTerm) == ReturnCode.Success, Said(oBaton));
             int iTerm = oTerm.paymentTermDetail.PAYMENT_TERM_ID.Value;
-            PaymentTerm Share(int iProcess, int iMonth, decimal dAmount, DateTime? dForecast = null) => new PaymentTerm { PROCESS_ID = iProcess, paymentTermDetail = new PaymentTermDetail { PARENT_PAYMENT_TERM_ID = iTerm, CERT_PLAN_FINISH_DATE = new DateTime(2026, iMonth, 28), CERT_PLAN_AMOUNT = dAmount, CERT_FORECAST_FINISH_DATE = dForecast, CERT_FORECAST_AMOUNT = dForecast.HasValue ? dAmount : (decimal?)null } };
+            PaymentTerm Share(int iProcess, int iMonth, decimal dAmount, DateTime? dForecast = null) => new PaymentTerm { PROCESS_ID = iProcess, paymentTermDetail = new PaymentTermDetail { PARENT_PAYMENT_TERM_ID = iTerm, CERT_PLAN_FINISH_DATE = new DateTime(2026, iMonth, 28), CERT_PLAN_AMOUNT = dAmount, CERT_FORECAST_FINISH_DATE = dForecast, CERT_FORECAST_AMOUNT = dForecast.HasValue ? dAmount : null } };
             List<List<BaseDataType>> Terms() => oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)oCommitment.COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS))).DataList["PAYMENT_TERMS"];
             List<List<BaseDataType>> Shares() => Terms().Where(r => Convert.ToString(Field(r, "PARENT_PAYMENT_TERM_ID")) == iTerm.ToString()).ToList();
             oCost.ManageCommitmentPaymentTermDistribution(new PaymentTermsRequest { Token = sToken, paymentTerms = new List<PaymentTerm> { Share(1, 4, 100), Share(2, 5, 200) } });

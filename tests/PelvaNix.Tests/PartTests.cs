@@ -95,7 +95,7 @@ namespace PelvaNix.Tests
             List<string> oErrors = Manage(sToken, fnNew(sNo1), out PartResponse oFirst);
             Assert.True(oFirst.OutputCreatePart != null, string.Join(" | ", oErrors));
             Manage(sToken, fnNew(sNo2), out PartResponse oSecond);
-            int iPart = (int)oFirst.OutputCreatePart.Single().PART_ID, iHousing = (int)oSecond.OutputCreatePart.Single().PART_ID;
+            int iPart = oFirst.OutputCreatePart.Single().PART_ID, iHousing = oSecond.OutputCreatePart.Single().PART_ID;
             Assert.Equal(iUnit.ToString(), Query("SELECT UOM_ID FROM PART_MASTER WHERE PART_ID = {0}::int", iPart.ToString()).Rows[0][0].ToString());
             // The first part is installed in the second (relation type 1), given as a related item of an UPDATE (OPERATION_ID 12);
             // the part itself as its related item is refused.
@@ -140,7 +140,7 @@ namespace PelvaNix.Tests
             // A released part is revoked (ValidateRevokePart checks the part's Revoke right as CPart.ReleasePart spells it, eREVOKE on
             // Objects.ePart); the revised first part, not released, is refused.
             Manage(sToken, fnNew(Unique("P")), out PartResponse oThird);
-            int iThird = (int)oThird.OutputCreatePart.Single().PART_ID;
+            int iThird = oThird.OutputCreatePart.Single().PART_ID;
             foreach (CEnumerator.PartOperation eOperation in new[] { CEnumerator.PartOperation.APPROVE, CEnumerator.PartOperation.RELEASE, CEnumerator.PartOperation.REVOKE })
             {
                 oErrors = Manage(sToken, new PartInfo { OPERATION_ID = (int)eOperation, PART_ID = iThird }, out PartResponse oDone);
@@ -217,7 +217,7 @@ namespace PelvaNix.Tests
             GrantOnNode(oAdmin, iLevel, "ADMIN", (int)CEnumerator.Part.Security.CREATE, (int)CEnumerator.Part.Security.Approve, (int)CEnumerator.Part.Security.eRELEASE, (int)CEnumerator.Part.Security.Reject, (int)CEnumerator.Part.Security.PartsView);
             string sNo = Unique("P");
             Manage(sToken, new PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = sNo, PART_DESC = "Valve " + sNo, GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit, APPROVAL_MODE = 0 }, out PartResponse oCreated);
-            int iPart = (int)oCreated.OutputCreatePart.Single().PART_ID;
+            int iPart = oCreated.OutputCreatePart.Single().PART_ID;
             foreach (CEnumerator.PartOperation eOperation in new[] { CEnumerator.PartOperation.APPROVE, CEnumerator.PartOperation.RELEASE, CEnumerator.PartOperation.OBSOLETE })
             {
                 List<string> oErrors = Manage(sToken, new PartInfo { OPERATION_ID = (int)eOperation, PART_ID = iPart }, out PartResponse oDone);
@@ -239,7 +239,7 @@ namespace PelvaNix.Tests
             string sNo = Unique("P");
             Func<int, PartInfo> fnInfo = iOperation => new PartInfo { OPERATION_ID = iOperation, PART_NO = sNo, PART_DESC = "Valve", GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit, APPROVAL_MODE = 0 };
             Manage(sToken, fnInfo((int)CEnumerator.PartOperation.CREATE), out PartResponse oCreated);
-            int iPart = (int)oCreated.OutputCreatePart.Single().PART_ID;
+            int iPart = oCreated.OutputCreatePart.Single().PART_ID;
             Query("INSERT INTO DOC_INFO (IDOC_ID, DOC_NO, DOC_STATUS, INT_REV_NO) VALUES (726001, 'D-726001', 0, 0), (726002, 'D-726002', 0, 0) ON CONFLICT DO NOTHING RETURNING IDOC_ID");
             // UpdatePart attaches the documents AttachDocument takes (OPERATION_ID 10; link type 1, which asks no delta, ECO or ECR).
             Func<int[], PartResponse> fnUpdate = aDocs => new PelvaNix.GateWay.CPart().ManagePart(new PartRequests { Token = sToken, Part = new List<Part> { new Part { PROCESS_ID = 1,

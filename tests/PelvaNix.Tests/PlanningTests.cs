@@ -1238,7 +1238,7 @@ namespace PelvaNix.Tests
             DataRow oImported = oImport.Tables["INPUT_MAIN"].NewRow();
             foreach (DataColumn oColumn in oImport.Tables["INPUT_MAIN"].Columns.Cast<DataColumn>().Where(c => !c.AllowDBNull))
             {
-                oImported[oColumn] = oColumn.DataType == typeof(string) ? (object)"" : Convert.ChangeType(0, oColumn.DataType);
+                oImported[oColumn] = oColumn.DataType == typeof(string) ? "" : Convert.ChangeType(0, oColumn.DataType);
             }
             oImported["PROCESS_ID"] = 1;
             oImported["TASK_ID"] = -1;
@@ -1283,7 +1283,7 @@ namespace PelvaNix.Tests
             Func<long, string> List = lPending =>
             {
                 DataRequest oRequest = new DataRequest();
-                foreach (var oProperty in new[] { ("PURPOSE", 1L), ("PLAN_CONDITION", 2L), ("WBS_ID", (long)iWBSId), ("SHOW_PENDING", lPending) })
+                foreach (var oProperty in new[] { ("PURPOSE", 1L), ("PLAN_CONDITION", 2L), ("WBS_ID", iWBSId), ("SHOW_PENDING", lPending) })
                 {
                     oRequest.objectProperties.Add(new ObjectProperty { PROPERTY = oProperty.Item1, PROPERTY_VALUE = oProperty.Item2 });
                 }
@@ -1756,7 +1756,7 @@ namespace PelvaNix.Tests
                 DataRow oRow = oInput.Tables["INPUT_MAIN"].NewRow();
                 foreach (DataColumn oColumn in oInput.Tables["INPUT_MAIN"].Columns.Cast<DataColumn>().Where(c => !c.AllowDBNull))
                 {
-                    oRow[oColumn] = oColumn.DataType == typeof(string) ? (object)"" : Convert.ChangeType(0, oColumn.DataType);
+                    oRow[oColumn] = oColumn.DataType == typeof(string) ? "" : Convert.ChangeType(0, oColumn.DataType);
                 }
                 oRow["PROCESS_ID"] = ++iProcess;
                 oRow["TASK_ID"] = oTask.Key;
@@ -1800,7 +1800,7 @@ namespace PelvaNix.Tests
             {
                 Succeeded(CreateTask(oWBS, iWBSId, asTask[0], 65660, out int iTaskId, (oRow, oInput) =>
                 {
-                    oRow["PARENT_ID"] = asTask[1] == "" ? (object)DBNull.Value : oIds[asTask[1]];
+                    oRow["PARENT_ID"] = asTask[1] == "" ? DBNull.Value : oIds[asTask[1]];
                     oRow["IS_SUMMARY"] = asTask[0] == "Build" ? 1 : 0;
                     oRow["WBS_CODE"] = asTask[0] == "Build" ? "BUILD" : "";
                 }), oBaton);

@@ -211,7 +211,7 @@ namespace PelvaNix.Tests
             CBaton oBaton = ProjectTests.SignedIn(19130);
             TestSession.GrantOnNode(oBaton, iLevel, "ADMIN", (int)CEnumerator.Part.Security.CREATE);
             PartTests.Manage(sToken, new Wrench_DataContract.Part.PartInfo { OPERATION_ID = (int)CEnumerator.PartOperation.CREATE, PART_NO = TestSession.Unique("P"), PART_DESC = "Pump", GENO_KEY = iLevel, PART_TYPE_ID = iType, UOM_ID = iUnit, APPROVAL_MODE = 0 }, out Wrench_DataContract.Part.PartResponse oPart);
-            int iPartId = (int)oPart.OutputCreatePart.Single().PART_ID;
+            int iPartId = oPart.OutputCreatePart.Single().PART_ID;
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(19130, oBaton), TestSession.Unique("P18"));
             CProjects oProjects = new CProjects(ref oBaton);
             TestSession.Query("INSERT INTO PART_GROUP_MSTR (GROUP_ID, GROUP_CODE, GROUP_DESC) VALUES (19130, 'S19130', 'System 19130') RETURNING GROUP_ID");

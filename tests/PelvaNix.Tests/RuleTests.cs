@@ -202,7 +202,7 @@ namespace PelvaNix.Tests
             // The task's own date criteria (CWorkBreakdownStructure.ManageRuleCriteria, checked against the task edit right of the task
             // object type): a second save replaces the first, read back by GetTaskRuleDateCriteriaDetails; a rule not of the set is refused.
             TestSession.GrantOnMasterItem(ProjectTests.SignedIn(68340), (int)CEnumerator.Objects.Task, sUser, (int)CEnumerator.Masters.Security.Edit);
-            foreach ((object oRule, int iDays) in new[] { (oStored.Rows[0]["RULE_ID"], 5), (oStored.Rows[0]["RULE_ID"], 7), ((object)68341, 9) })
+            foreach ((object oRule, int iDays) in new[] { (oStored.Rows[0]["RULE_ID"], 5), (oStored.Rows[0]["RULE_ID"], 7), (68341, 9) })
             {
                 DataSet oTaskCriteria = oWBS.GetSchemaManageRuleCriteria();
                 oTaskCriteria.Tables["INPUT_MAIN"].Rows.Add(1, iTaskId, iRuleSetId, 1, 0);
@@ -256,7 +256,7 @@ namespace PelvaNix.Tests
 
             // Date criteria: the first rule finishes 5 days after the planned finish of the second (ManageRuleCriteria), read back by
             // GetOrderRuleDateCriteriaDetails; a criterion that refers to a rule that does not exist is refused. The set is copied (CopyPasteProjectRule), a second copy of the same name refused.
-            foreach ((object oRefRule, bool bKnown) in new[] { (oStored.Rows[1]["RULE_ID"], true), ((object)21199, false) })
+            foreach ((object oRefRule, bool bKnown) in new[] { (oStored.Rows[1]["RULE_ID"], true), (21199, false) })
             {
                 DataSet oCriteria = oProjects.GetSchemaManageRuleCriteria();
                 oCriteria.Tables["INPUT_MAIN"].Rows.Add(1, iRuleSetId, 1, 0);

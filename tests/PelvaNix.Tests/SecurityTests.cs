@@ -331,7 +331,7 @@ namespace PelvaNix.Tests
                 foreach (bool bUser in new[] { true, false })
                 {
                     DataSet oInput = oSecurity.GetSchemaGetSecurityDetails(eLevel, bUser);
-                    oInput.Tables["INPUT_MAIN"].Rows.Add(bUser ? (object)sUser : iGroup, iId);
+                    oInput.Tables["INPUT_MAIN"].Rows.Add(bUser ? sUser : iGroup, iId);
                     DataRow[] oRights = oSecurity.GetSecurityDetails(eLevel, oInput).Tables["SECURITY_SETTINGS"].Select();
                     Assert.Equal(sField == null ? 0 : 1, oRights.Length);
                     Assert.All(oRights, r => Assert.Equal(1, System.Convert.ToInt32(r[sField])));

@@ -98,7 +98,7 @@ namespace PelvaNix.Tests
             int[] aiVendors = Enumerable.Range(0, 2).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN, DEFAULT_USER_ID) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 63800), {0}, 1, {1}::int FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor"), Scalar("INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, EXT_MAIL_ID) VALUES ({0}, {0}, {1}) RETURNING USER_ID", Unique("V53").Replace(" ", ""), "vendor@example.com").ToString()))).ToArray();
             Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             oBaton.Messages.Clear();
-            Tender oPublish = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = new TenderMail { SUBJECT = "Invitation", MESSAGE = "Please bid" }, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
+            Tender oPublish = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = new TenderMail { SUBJECT = "Invitation", MESSAGE = "Please bid" }, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
             // ManageBOQ puts three BOQ items on the draft (a line each), changes one and takes the third off again;
             // GetTenderDetails reads the two lines back.
             int[] aiItems = new[] { 2m, 5m, 7m }.Select(dQty => Convert.ToInt32(Scalar("INSERT INTO BOQ_ITEM_DTL (BOQ_ITEM_ID, BOQ_ITEM_CODE, BOQ_ITEM_DESCRIPTION, QTY) SELECT greatest(coalesce(max(BOQ_ITEM_ID), 0) + 1, 63800), {0}, {0}, {1}::numeric FROM BOQ_ITEM_DTL RETURNING BOQ_ITEM_ID", Unique("Item"), dQty.ToString()))).ToArray();
@@ -115,13 +115,13 @@ namespace PelvaNix.Tests
             // Publishing to a vendor that has no contact user is refused, and the tender stays a draft.
             int iNoContact = Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 63800), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")));
             Assert.True(oTender.ManageVendor(new List<TenderVendor> { new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iNoContact } }) == ReturnCode.Success, Said(oBaton));
-            Tender oRefused = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = oPublish.tenderVendor.Append(new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iNoContact }).ToList() };
+            Tender oRefused = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = oPublish.tenderVendor.Append(new TenderVendor { OPERATION_ID = CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iNoContact }).ToList() };
             Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oRefused));
             Assert.Contains("has no contact user", Said(oBaton));
             Assert.NotEqual(((int)CEnumerator.Tender.TenderStatus.Published).ToString(), Scalar("SELECT TENDER_STATUS::text FROM TENDER_DTL WHERE TENDER_ID = {0}::int", sTenderId));
             // So is a vendor that is not on the tender, named after one that is.
             oBaton.Messages.Clear();
-            Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(new Tender { tenderDetails = oPublish.tenderDetails, tenderMail = oPublish.tenderMail, tenderVendor = oPublish.tenderVendor.Take(1).Append(new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = -63800 }).ToList() }));
+            Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(new Tender { tenderDetails = oPublish.tenderDetails, tenderMail = oPublish.tenderMail, tenderVendor = oPublish.tenderVendor.Take(1).Append(new TenderVendor { OPERATION_ID = CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = -63800 }).ToList() }));
             Assert.Contains("has no contact user", Said(oBaton));
             oBaton.Messages.Clear();
             // UpdateTender changes the draft's description (UpdateTenderProperties) and bidding instruction (UpdateTenderSettings),
@@ -242,7 +242,7 @@ namespace PelvaNix.Tests
             string sReverseId = oReverse.tenderDetails.TENDER_ID.Value.ToString();
             Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oReverse.tenderDetails.TENDER_ID, BOQ_ITEM_ID = aiItems[0] } }) == ReturnCode.Success, Said(oBaton));
-            Tender oPublishReverse = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
+            Tender oPublishReverse = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oReverse.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oReverse.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishReverse));
             Assert.Contains("right to publish tenders", Said(oBaton));
@@ -260,7 +260,7 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ManageVendor(aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.Tender.Operation.COPY_VENDORS, TENDER_ID = oOther.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList()) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.ManageBOQ(new List<TenderBOQ> { new TenderBOQ { OPERATION_ID = (int)CEnumerator.OperationLogic.OperationTypes.NEW_DELETE_RECORD, TENDER_ID = oOther.tenderDetails.TENDER_ID, BOQ_ITEM_ID = aiItems[1] } }) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.InviteTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = 17, TENDER_ID = oOther.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.Success, Said(oBaton));
-            Tender oPublishOther = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oOther.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
+            Tender oPublishOther = new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID }, tenderMail = oPublish.tenderMail, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oOther.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() };
             oBaton.Messages.Clear();
             Assert.NotEqual(ReturnCode.OK, oTender.PublishTender(oPublishOther));
             Assert.True(oTender.SubmitTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oOther.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
@@ -325,7 +325,7 @@ namespace PelvaNix.Tests
             // PublishTender publishes the submitted tender (ready for publishing) to the two vendors; AcceptTender reads the status
             // it writes as TenderStatus.TenderPublished.
             Assert.True(oTender.SubmitTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID } }) == ReturnCode.Success, Said(oBaton));
-            Assert.True(oTender.PublishTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = new TenderMail { SUBJECT = "Invitation", MESSAGE = "Please bid" }, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.OK, Said(oBaton));
+            Assert.True(oTender.PublishTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = oDraft.tenderDetails.TENDER_ID }, tenderMail = new TenderMail { SUBJECT = "Invitation", MESSAGE = "Please bid" }, tenderVendor = aiVendors.Select(v => new TenderVendor { OPERATION_ID = CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = v }).ToList() }) == ReturnCode.OK, Said(oBaton));
             foreach (int iVendor in aiVendors)
             {
                 Assert.True(oTender.AcceptTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor } }) == ReturnCode.Success, Said(oBaton));
@@ -517,7 +517,7 @@ namespace PelvaNix.Tests
             // which accepts it; CreateBid makes its bid (category 2, the single-squid auction CreateBid takes); a line put on it
             // outside the bidding session is refused (TENDER 113@CTender.ValidateManageBidDetails).
             int? iRevId = oRevAuction.tenderDetails.TENDER_ID;
-            Assert.True(oTender.PublishTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = iRevId }, tenderMail = new TenderMail { SUBJECT = "Auction", MESSAGE = "Please bid" }, tenderVendor = new List<TenderVendor> { new TenderVendor { OPERATION_ID = (int)CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] } } }) == ReturnCode.OK, Said(oBaton));
+            Assert.True(oTender.PublishTender(new Tender { tenderDetails = new TenderDetails { TENDER_ID = iRevId }, tenderMail = new TenderMail { SUBJECT = "Auction", MESSAGE = "Please bid" }, tenderVendor = new List<TenderVendor> { new TenderVendor { OPERATION_ID = CEnumerator.WorkFlow.TENDER_PUBLISH, TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] } } }) == ReturnCode.OK, Said(oBaton));
             Assert.True(oTender.AcceptTender(new Bid { bidHeader = new BidHeader { TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0] } }) == ReturnCode.Success, Said(oBaton));
             Bid oRevBid = new Bid { bidHeader = new BidHeader { TENDER_ID = iRevId, ORIGIN_ID = aiVendors[0], TENDER_INT_REV_NO = 0 } };
             Assert.True(oTender.CreateBid(oRevBid) == ReturnCode.Success, Said(oBaton));

@@ -282,8 +282,8 @@ namespace PelvaNix.Tests
             CProjects oProjects = new CProjects(ref oBaton);
             DataSet oRefresh = ProjectTests.ProjectInput(oProjects.GetSchemaRefreshWorkflow(), iOrderId);
             Assert.True(oProjects.RefreshWorkflow(ref oRefresh) == ReturnCode.Success, Messages(oBaton));
-            // The stage-resource change (ProcessModifyStageResource, WORKFLOW #20109-#20130@CWorkflow.ProcessModifyStageResource) gives each running document's stage the new user.
-            Assert.Equal((long)asDocNos.Length, Convert.ToInt64(Scalar("SELECT count(DISTINCT RUN_ID) FROM WF_RUN_STAGE_RES_LIST WHERE LOGIN_NAME = {0}", sNewUser)));
+            // The stage-resource change (ProcessModifyStageResource, WORKFLOW #20109-#20130@CWorkflow.30) gives each running document's stage the new user.
+            Assert.Equal(asDocNos.Length, Convert.ToInt64(Scalar("SELECT count(DISTINCT RUN_ID) FROM WF_RUN_STAGE_RES_LIST WHERE LOGIN_NAME = {0}", sNewUser)));
 
             oBaton.Messages.Clear();
             DataSet oEmpty = oProjects.GetSchemaRefreshWorkflow();
@@ -498,7 +498,7 @@ namespace PelvaNix.Tests
             oBaton.Messages.Clear();
             Assert.Equal(ReturnCode.Failure, oWorkflow.WFOperations(Operations.RUN_FORWARD, ref oForward));
             Assert.Equal("The user " + sOther + " is disabled: work is not forwarded to a disabled user.", Messages(oBaton));
-            Assert.Equal((long)oRouting.Tables[0].Rows.Count, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId)));
+            Assert.Equal(oRouting.Tables[0].Rows.Count, Convert.ToInt64(Scalar("SELECT count(*) FROM WF_RUN_ROUTING_HISTORY WHERE RUN_ID = {0}", sRunId)));
             // A forward to an enabled user is written (ProcessForward: the entry marked forwarded, WF #2, a new entry of the routing
             // sent to him, and the routing's entry count, WF #4/#3@CWorkflow.ProcessForward), read back by GetRoutingDetails.
             Query("UPDATE USER_MSTR SET USERDISABLED = 0 WHERE LOGIN_NAME = {0} RETURNING USER_ID", sOther);
