@@ -1426,7 +1426,7 @@ CREATE TABLE IF NOT EXISTS FILE_INDEX (FILE_ID integer PRIMARY KEY, VAULT_PATH v
 ALTER TABLE CUSTOM_CLASS_CHAR_MSTR ADD COLUMN IF NOT EXISTS CHAR_FIELD varchar(200);
 CREATE TABLE IF NOT EXISTS CUSTOM_OBJECT_CHAR_LOV_VALUES (OBJECT_TYPE integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_REV_NO integer NOT NULL DEFAULT 0, CHAR_ID integer NOT NULL, LOV_ID integer, CHAR_VALUE text);
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS PROJ_MANDATORY integer NOT NULL DEFAULT 0;
--- Whether a node's correspondence keeps to its sender's origin (CDocument.50, CMaster.63).
+-- Whether a node's correspondence keeps to its sender's origin (CDocument.ValidateDocumentProperties, CMaster.GetDistributionListDetails).
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS RESTRICT_CORRES_TO_SAME_ORGIN integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS AUTO_GEN_STATUS (TEMPLATE_ID integer, GENERATED_NO varchar(200), OBJECT_TYPE integer, OBJECT_ID varchar(50), IS_USED varchar(1) NOT NULL DEFAULT '0',
     IS_DELETED varchar(1) NOT NULL DEFAULT '0', WRENCH_GEN_NO varchar(1000), WRENCH_BLOCK_ID varchar(1000));
@@ -1506,7 +1506,7 @@ CREATE TABLE WBS_TASK_RULES (
 CREATE TABLE IF NOT EXISTS MASTER_USAGE (
     MASTER_ID integer NOT NULL, USAGE_TABLE_NAME varchar(100) NOT NULL, USAGE_FIELD_NAME varchar(100) NOT NULL,
     USAGE_PROPERTY_NAME varchar(200), USAGE_TABLE_DESC varchar(200));
--- Risk categories, a tree of at most five levels (CMaster.90-92); ids from COUNTERS_RISK.NEXT_RISK_CATEGORY_ID.
+-- Risk categories, a tree of at most five levels (CMaster.CreateRiskCategory-92); ids from COUNTERS_RISK.NEXT_RISK_CATEGORY_ID.
 CREATE TABLE IF NOT EXISTS RISK_CATEGORY_MASTER (
     RISK_CATEGORY_ID integer PRIMARY KEY, RISK_CATEGORY_PARENT_ID integer, CATEGORY_LEVEL_NUMBER integer NOT NULL DEFAULT 0,
     RISK_CATEGORY_CODE varchar(100) NOT NULL, RISK_CATEGORY_DESC varchar(400), SL_NO integer,
@@ -1514,7 +1514,7 @@ CREATE TABLE IF NOT EXISTS RISK_CATEGORY_MASTER (
 -- The risks of a register name their category (a category still used by a risk is not removed).
 CREATE TABLE IF NOT EXISTS RISK_REGISTER_DTL (RISK_ID integer, RISK_REGISTER_ID integer);
 ALTER TABLE RISK_REGISTER_DTL ADD COLUMN IF NOT EXISTS RISK_CATEGORY_ID integer;
--- Risk consequences, a tree whose leaves carry the value (CMaster.92-95); ids from COUNTERS_RISK.NEXT_RISK_CONSEQUENCE_ID.
+-- Risk consequences, a tree whose leaves carry the value (CMaster.RemoveRiskCategory-95); ids from COUNTERS_RISK.NEXT_RISK_CONSEQUENCE_ID.
 CREATE TABLE IF NOT EXISTS RISK_CONSEQUENCE_MASTER (
     RISK_CONSEQUENCE_ID integer PRIMARY KEY, RISK_CONSEQUENCE_PARENT_ID integer, CONSEQUENCE_LEVEL_NUMBER integer NOT NULL DEFAULT 0,
     RISK_CONSEQUENCE_CODE varchar(100) NOT NULL, RISK_CONSEQUENCE_DESC varchar(400), RISK_CONSEQUENCE_TYPE integer, SL_NO integer,
@@ -2060,7 +2060,7 @@ CREATE TABLE IF NOT EXISTS ORIGIN_SUB_ORIGIN (ORIGIN_ID integer NOT NULL, SUB_OR
 -- The results a checklist item can be checked with (GetChecklistResultMasterList; CHECK_RESULT of a checklist's items).
 CREATE TABLE IF NOT EXISTS CHECKLIST_CHECK_RESULT_MASTER (
     CHECK_RESULT_ID integer PRIMARY KEY, CHECK_RESULT_CODE varchar(50) NOT NULL, CHECK_RESULT_DESC varchar(200), IS_ACTIVE integer NOT NULL DEFAULT 1);
--- Meeting types, two levels (CMaster.100-102); ids from the meeting counters (MEETING_SETTING_ID).
+-- Meeting types, two levels (CMaster.CreateMeetingType-102); ids from the meeting counters (MEETING_SETTING_ID).
 CREATE TABLE IF NOT EXISTS MEETING_TYPE_MASTER (
     MEETING_TYPE_ID integer PRIMARY KEY, MEETING_TYPE_PARENT_ID integer, LEVEL_NUMBER integer NOT NULL DEFAULT 0, MEETING_TYPE_NAME varchar(200) NOT NULL,
     SL_NO integer, CREATED_USER_ID integer, CREATED_ON timestamp, LAST_EDITED_USER_ID integer, LAST_EDITED_ON timestamp);
@@ -2074,7 +2074,7 @@ CREATE TABLE IF NOT EXISTS RFI_TYPE_MASTER (
 CREATE TABLE IF NOT EXISTS RFI_TYPE_USER_GROUPS (RFI_TYPE_ID integer NOT NULL, USER_GROUP_CODE integer NOT NULL, CREATED_BY integer, CREATED_ON timestamp);
 CREATE TABLE IF NOT EXISTS ORDER_RFI_TYPES (ORDER_ID integer NOT NULL, RFI_TYPE_ID integer NOT NULL);
 ALTER TABLE RFI_HDR ADD COLUMN IF NOT EXISTS RFI_TYPE_ID integer;
--- Activity masters (CMaster.20-25): the activity's code, its sub-activities, disciplines, project types and workflow stages;
+-- Activity masters (CMaster.CreateActivityMaster-25): the activity's code, its sub-activities, disciplines, project types and workflow stages;
 -- ids from SYS_COUNTERS.NEXT_ACTIVITY_ID (activities and sub-activities).
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_ACTIVITY_ID integer NOT NULL DEFAULT 100;
 ALTER TABLE TSHT_ACTIVITY_MASTER ADD COLUMN IF NOT EXISTS ACTIVITY_CODE varchar(100), ADD COLUMN IF NOT EXISTS IS_DELETED integer NOT NULL DEFAULT 0;
@@ -2086,7 +2086,7 @@ CREATE TABLE IF NOT EXISTS TSHT_ACTIVITY_WORKFLOW (ACTIVITY_ID integer NOT NULL,
 -- children names the cost code it was inherited from.
 CREATE TABLE IF NOT EXISTS ORDER_TYPE_MSTR (ORDER_TYPE_ID integer PRIMARY KEY, ORDER_TYPE_DESC varchar(200) NOT NULL);
 -- The project types are kept by CMaster.ProjectTypesMaintenance (the legacy admin facade's activity catalogues: ActivityProjectTypes, whose
--- ORDER_TYPE_ID CMaster.21 checks here; its ORDER_TYPE_NAME is ORDER_TYPE_DESC); a new type takes the next id.
+-- ORDER_TYPE_ID CMaster.ValidateCreateActivityMaster checks here; its ORDER_TYPE_NAME is ORDER_TYPE_DESC); a new type takes the next id.
 ALTER TABLE ORDER_TYPE_MSTR ALTER COLUMN ORDER_TYPE_ID ADD GENERATED BY DEFAULT AS IDENTITY, ADD COLUMN IF NOT EXISTS PLANT_ID integer,
     ADD COLUMN IF NOT EXISTS CA_CODE integer, ADD COLUMN IF NOT EXISTS FNA_ID integer, ADD COLUMN IF NOT EXISTS OTC_ID integer,
     ADD COLUMN IF NOT EXISTS SOW_ID integer, ADD COLUMN IF NOT EXISTS LOB varchar(100), ADD COLUMN IF NOT EXISTS IS_ACTIVE integer NOT NULL DEFAULT 1;
@@ -2298,7 +2298,7 @@ CREATE TABLE IF NOT EXISTS WBS_HEADER_DEL (
     WBS_ID integer, WBS_REF_NO varchar(100), WBS_NAME varchar(400), STATUS integer, WBS_REVNO integer, ORDER_ID integer, TENANT_ID integer,
     LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp, APPROVED_BY varchar(200), APPROVED_ON timestamp, CLOSED_BY varchar(200), CLOSED_ON timestamp,
     REVISED_BY varchar(200), REVISED_ON timestamp, REVISED_REASON varchar(4000), REMARKS varchar(4000), LOCKED_BY varchar(200), LOCKED_ON timestamp);
--- A removed task's row, kept as RemoveWBS keeps a header (RemoveTask, BIZLOGIC #3012@CWorkBreakdownStructure.45)
+-- A removed task's row, kept as RemoveWBS keeps a header (RemoveTask, BIZLOGIC #3012@CWorkBreakdownStructure.RemoveTask)
 CREATE TABLE IF NOT EXISTS WBS_DETAILS_DEL (TASK_ID integer NOT NULL, WBS_ID integer, WBS_REVNO integer, TASK_REVNO integer, PARENT_ID integer, SLNO integer,
     TASK_NAME varchar(4000), LAST_EDITED_BY varchar(200), LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS WBS_XSPONSORSHIPS (WBS_ID integer NOT NULL, SPONSORED_TO varchar(400), SPONSORED_ON timestamp);
@@ -2463,9 +2463,9 @@ CREATE TABLE IF NOT EXISTS NGEN_NUMBER_DETAILS (TEMPLATE_ID integer NOT NULL, GE
     WRENCH_GEN_NO varchar(400), WRENCH_BLOCK_ID varchar(400), OBJECT_TYPE integer, LAST_EDITED_BY varchar(100), LAST_EDITED_ON timestamp);
 -- A revision series says whether its revisions carry a minor number and keeps its highest internal revision number.
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS USE_MINOR integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS MAX_INTERNAL_REV_NO integer;
--- DESCR is the series name under the first commit's name (CDocument.35 logs it for an edit of REV_SERIES_ID, CProjects.86 and CUtility.49 read it).
+-- DESCR is the series name under the first commit's name (CDocument.ManageLog logs it for an edit of REV_SERIES_ID, CProjects.ManageLog and CUtility.SaveControlSettings read it).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS DESCR varchar(200) GENERATED ALWAYS AS (REV_SERIES_NAME) STORED;
--- A series documents take (a life-cycle status names only such a series: CMaster.4/.5 count it with IS_DOC_SERIES 1).
+-- A series documents take (a life-cycle status names only such a series: CMaster.AdditionalValidateAddMaster/.AdditionalValidateUpdateMaster count it with IS_DOC_SERIES 1).
 ALTER TABLE REV_SERIES_HDR_MST ADD COLUMN IF NOT EXISTS IS_DOC_SERIES integer NOT NULL DEFAULT 0;
 ALTER TABLE REV_SERIES_DTL_MSTR ADD COLUMN IF NOT EXISTS EXTERNAL_REV_NO_MINOR varchar(20);
 -- The list values of a value block of a numbering template, with the values of the blocks they depend on.
@@ -2536,7 +2536,7 @@ ALTER TABLE ORDER_MASTER ADD COLUMN IF NOT EXISTS LAST_REFRESH_ON timestamp, ADD
 ALTER TABLE COUNTERS_CONFIG ADD COLUMN IF NOT EXISTS NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_ID integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_LOG_ID integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS NEXT_NOTIFICATION_PROCESS_ID integer NOT NULL DEFAULT 0;
 -- COUNTERS_ORDER may be made first with the role-cost counter alone: the specialisation counter beside it (seed.sql fills both)
--- The type of a task (CONFIGURE_TYPE: 1 a milestone, 2 a summary task), which takes no role or resource bookings (CWorkBreakdownStructure.89)
+-- The type of a task (CONFIGURE_TYPE: 1 a milestone, 2 a summary task), which takes no role or resource bookings (CWorkBreakdownStructure.ValidateManageResourceLoading)
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS CONFIGURE_TYPE integer;
 -- Xchange receipts: the objects a received request was taken in as (UpdateXChangeReceiptDetails, GetXChangeReceiptDetails)
 CREATE TABLE IF NOT EXISTS WRENCH_XCHANGE_OBJECT_LINK (XCHANGE_OBJECT_LINK_ID integer PRIMARY KEY, XCHANGE_CODE varchar(200),
@@ -2582,7 +2582,7 @@ ALTER TABLE CONFIG_CR ADD COLUMN IF NOT EXISTS NEXT_CR_ID integer NOT NULL DEFAU
     ADD COLUMN IF NOT EXISTS NEXT_CR_OBJ_ID integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS NEXT_COMMENT_ID integer NOT NULL DEFAULT 1,
     ADD COLUMN IF NOT EXISTS REV_HDR_SHT_WITH_DOCS integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS AUTO_CN integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS CN_REL_TYPE integer NOT NULL DEFAULT 0, ADD COLUMN IF NOT EXISTS PROJECT_MANDATORY_FOR_CR integer NOT NULL DEFAULT 0;
--- ApproveCR (CChangeManagement.18): whether the approval revises the objects only as each approval asks (OBJECT_REVISE_REQUIRED); who approved a change request, when.
+-- ApproveCR (CChangeManagement.ApproveCR): whether the approval revises the objects only as each approval asks (OBJECT_REVISE_REQUIRED); who approved a change request, when.
 ALTER TABLE CONFIG_CR ADD COLUMN IF NOT EXISTS IS_OBJ_REV_CR_APP integer NOT NULL DEFAULT 0;
 ALTER TABLE CR_MST ADD COLUMN IF NOT EXISTS APPROVED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp;
 CREATE TABLE IF NOT EXISTS CUSTOM_TASK_CHAR_DETAILS (OBJECT_ID integer NOT NULL, INT_REV_NO integer NOT NULL DEFAULT 0);
@@ -2674,7 +2674,7 @@ ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS HELD_BY varchar(100), A
     ADD COLUMN IF NOT EXISTS OPERATION_ID integer, ADD COLUMN IF NOT EXISTS OPERATION_ON timestamp,
     ADD COLUMN IF NOT EXISTS LAST_EDITED_BY varchar(100), ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
 CREATE TABLE IF NOT EXISTS WF_RUN_HELD (ROUTING_ID integer NOT NULL, ROUTING_SUB_ID integer NOT NULL, HELD_FROM timestamp NOT NULL, HELD_TO timestamp);
--- The "ref count" of a routing and of its entries that a forward updates (WF #4/#3@CWorkflow.28): how many entries the routing holds.
+-- The "ref count" of a routing and of its entries that a forward updates (WF #4/#3@CWorkflow.ProcessForward): how many entries the routing holds.
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS REF_CNT integer;
 CREATE TABLE IF NOT EXISTS WF_RUN_STAGE_RES_LIST (RUN_ID integer NOT NULL, STAGE_ID integer NOT NULL, LOGIN_NAME varchar(100) NOT NULL);
 ALTER TABLE WF_RUN_STAGE_RES_LIST ADD COLUMN IF NOT EXISTS SEQUENCE integer, ADD COLUMN IF NOT EXISTS SEND_MAIL integer, ADD COLUMN IF NOT EXISTS LOCK_SEQUENCE integer,
@@ -3022,10 +3022,10 @@ ALTER TABLE RFI_CONVERSATION_ATTACHMENTS ADD COLUMN IF NOT EXISTS OBJECT_ID inte
 -- A checklist assigned to an object (a document, task or user), by hand (ASSIGN_TYPE 1) or by rule (0).
 CREATE TABLE IF NOT EXISTS CHECKLIST_ASSIGNMENT_HDR (CHECKLIST_ASSIGN_ID integer PRIMARY KEY, CHECKLIST_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer,
     IS_ACTIVE integer DEFAULT 1, ASSIGN_TYPE integer, RECURRING_TYPE integer, ASSIGNED_ON timestamp, INHERITED_OBJECT_ID integer, INHERITED_OBJECT_TYPE integer);
--- The check points added by hand to a checklist assignment (CChecklist.14/.15).
+-- The check points added by hand to a checklist assignment (CChecklist.ValidateManageManualCheckpointAssignment/.ManageManualCheckpointAssignment).
 CREATE TABLE IF NOT EXISTS CHECKLIST_ASSIGNMENT_DTL (CHECKLIST_ASSIGN_ID integer NOT NULL, CHECKLIST_ITEM_ID integer NOT NULL, PARENT_ITEM_ID integer,
     IS_MANUAL integer, MANUAL_ITEM_DESCRIPTION varchar(2000), PRIMARY KEY (CHECKLIST_ASSIGN_ID, CHECKLIST_ITEM_ID));
--- Certificates of payment: their other payments, bank instruments, and the columns CCertificateOfPayment.6 writes.
+-- Certificates of payment: their other payments, bank instruments, and the columns CCertificateOfPayment.ManageCOP writes.
 CREATE TABLE IF NOT EXISTS COP_OTHER_PAYMENT_ITEMS (COP_OTHER_PAYMENT_ITEM_ID int PRIMARY KEY, COP_ID int, PAYMENT_HEAD_ID int, PERCENTAGE numeric(28,8), AMOUNT numeric(28,8), LAST_EDITED_BY int, LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS COP_BANK_INSTRUMENT_DTL (COP_BANK_INSTRUMENT_DTL_ID int PRIMARY KEY, COP_ID int, BANK_INSTRUMENT_TYPE int, BANK_INSTRUMENT_DESC varchar(4000), BANK_INSTRUMENT_DATE timestamp, LAST_EDITED_BY int, LAST_EDITED_ON timestamp);
 ALTER TABLE COP_ATTACHMENTS ADD COLUMN IF NOT EXISTS ATTACHMENT_DESCRIPTION varchar(4000), ADD COLUMN IF NOT EXISTS ATTACHED_BY int, ADD COLUMN IF NOT EXISTS ATTACHED_ON timestamp;
@@ -3149,7 +3149,7 @@ CREATE TABLE IF NOT EXISTS CUSTOM_UI_VIEW_USERS (CUST_UI_VIEW_ID integer NOT NUL
 CREATE TABLE IF NOT EXISTS CUSTOM_UI_VIEW_GROUPS (CUST_UI_VIEW_ID integer NOT NULL, GROUP_CODE integer NOT NULL);
 CREATE TABLE IF NOT EXISTS CUSTOM_UI_VIEW_FILES (CUST_UI_VIEW_ID integer NOT NULL, FILE_ID integer NOT NULL);
 -- The security rights checks: a measurement sheet's project (CheckJointMeasurementSheetObjectSecurity) and whether only a
--- comment's creator may change its attachments (CheckCommentManageSecurity, CDocument.17; 1 = only the creator).
+-- comment's creator may change its attachments (CheckCommentManageSecurity, CDocument.ValidateCheckin; 1 = only the creator).
 ALTER TABLE JMS_HDR ADD COLUMN IF NOT EXISTS ORDER_ID integer;
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ONLY_CREATOR_CAN_MODIFY_ATTACHMENT integer NOT NULL DEFAULT 0;
 -- The document types a genealogy node's review stages ask for in response (CheckCommentManageSecurity, CDocument.ValidateDeleteAssoDocument).
@@ -3186,15 +3186,15 @@ ALTER TABLE MEETING_HEADER ADD COLUMN IF NOT EXISTS CLOSED_BY varchar(100);
 CREATE TABLE IF NOT EXISTS MOM_MASTER (MOM_ID integer PRIMARY KEY, MOM_REF_NO varchar(100), STATUS integer);
 -- The document types given to a meeting's invitees (CMeeting.CloseMeeting removes them when the meeting closes).
 CREATE TABLE IF NOT EXISTS MEETING_INVITEE_DOCUMENT_TYPES (MEETING_ID integer NOT NULL, LOGIN_NAME varchar(100), DOCUMENT_TYPE_ID integer);
--- Attendance (CMeeting.8/.9) on meeting users and on the meeting's external users (CMeeting.5 adds them).
+-- Attendance (CMeeting.ValidateMarkAttendance/.UnMarkAttendance) on meeting users and on the meeting's external users (CMeeting.UpdateMeeting adds them).
 ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS ATTENDED integer;
 ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS EMAIL_SENT integer;
 CREATE TABLE IF NOT EXISTS MEETING_EXT_USERS (MEETING_ID integer NOT NULL, EXTERNAL_EMAIL_ID varchar(200) NOT NULL, ATTENDED integer);
 -- The users of an approved meeting sign it off (CMeeting.ApproveMeeting).
 ALTER TABLE MEETING_USERS ADD COLUMN IF NOT EXISTS SIGNOFF_ON timestamp;
--- The agenda of a meeting (CMeeting.5 adds items; CMeeting.26 checks them before the meeting is processed).
+-- The agenda of a meeting (CMeeting.UpdateMeeting adds items; CMeeting.ProcessMomEscalation checks them before the meeting is processed).
 CREATE TABLE IF NOT EXISTS MEETING_AGENDA (AGENDA_ID integer, MEETING_ID integer NOT NULL, SL_NO integer, DESCRIPTION varchar(4000), STATUS integer, MINUTES_ID integer);
--- Meeting types linked per meeting operation to mail templates (CMeeting.ManageMeetingTypeOperationLink; CMail.25 reads HEADER_MESSGE).
+-- Meeting types linked per meeting operation to mail templates (CMeeting.ManageMeetingTypeOperationLink; CMail.GetConfiguredMail reads HEADER_MESSGE).
 CREATE TABLE IF NOT EXISTS MAIL_TEMPLATE_MSTR (MAIL_TEMPLATE_ID integer PRIMARY KEY, TEMPLATE_NAME varchar(200), SUBJECT varchar(400), HEADER_MESSGE text);
 ALTER TABLE MEETING_TYPE_MAIL_OPERATION_LINK ADD COLUMN IF NOT EXISTS MEETING_OPERATION_ID integer;
 ALTER TABLE MEETING_TYPE_MAIL_OPERATION_LINK ADD COLUMN IF NOT EXISTS MAIL_TEMPLATE_ID integer;
@@ -3210,7 +3210,7 @@ ALTER TABLE ORDER_RFI_TYPES ADD COLUMN IF NOT EXISTS NUM_TEMPLATE_ID integer, AD
     ADD COLUMN IF NOT EXISTS AGEING_DAYS_HIGH integer, ADD COLUMN IF NOT EXISTS AGEING_DAYS_LOW integer, ADD COLUMN IF NOT EXISTS AGEING_DAYS_MEDIUM integer,
     ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp;
 CREATE TABLE IF NOT EXISTS ORDER_RFI_TYPE_USER_GROUPS (ORDER_ID integer NOT NULL, RFI_TYPE_ID integer NOT NULL, USER_GROUP_CODE integer NOT NULL);
--- The tables RemoveRFI clears of a request's rows besides its conversations (CRequestForInformation.9 names them).
+-- The tables RemoveRFI clears of a request's rows besides its conversations (CRequestForInformation.SubmitRFI names them).
 CREATE TABLE IF NOT EXISTS RFI_FILE_DELIVERY (RFI_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS RFI_NOTIFICATIONS (RFI_ID integer NOT NULL);
 CREATE TABLE IF NOT EXISTS RFI_HIST (RFI_ID integer NOT NULL);
@@ -3296,7 +3296,7 @@ CREATE TABLE IF NOT EXISTS VENDOR_OFFICE (VENDOR_REGISTRATION_ID integer NOT NUL
 -- The default mail of a module operation, sub-operation and content type (CMail.GetDefaultMail: ModuleOperations, ModuleSubOperations, MessageType)
 CREATE TABLE IF NOT EXISTS MAIL_DEFAULT_MESSAGE (OPERATION_ID integer NOT NULL, SUB_OPERATION_ID integer NOT NULL, CONTENT_TYPE integer NOT NULL,
     SUBJECT varchar(1000), MESSAGE text, PRIMARY KEY (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE));
--- Post (CMail.46 through Wrench_SQLBank.ProcessManager CMailDA, PMActionDA, TL): the process manager's keys of a mail
+-- Post (CMail.Post through Wrench_SQLBank.ProcessManager CMailDA, PMActionDA, TL): the process manager's keys of a mail
 -- (its process, stage, workflow run and transmission), its transmissions with their tokens, the actions a transmission waits
 -- for, and the e-mail log of the posted mails (one row per internal recipient and per external address).
 ALTER TABLE MAIL_BOX ADD COLUMN IF NOT EXISTS PROCESS_ID integer, ADD COLUMN IF NOT EXISTS STAGE_ID integer, ADD COLUMN IF NOT EXISTS RUN_ID integer,
@@ -3421,14 +3421,14 @@ BEGIN
     INSERT INTO MAIL_RECIPIENTS (MAIL_ID, MAIL_TO, FOLDER_ID, MAIL_MODE) VALUES (i_mail_id::integer, i_mail_to, 1, i_mail_mode);
     RETURN 1;
 END $$ LANGUAGE plpgsql;
--- GetMeetingMails (CMeeting.23): a meeting's deliverables (CMeeting.3 writes them), its external users as
--- CMeeting.3 writes them, and the mail texts of the meeting operations (APPLICATION_CONFIGURATION #1: the operation's
--- mail; MEETING #8@CMeeting.23: its reply to external users, CONFIG_OPERATION Meeting.ConfigOperations.REPLY_MINUTES).
+-- GetMeetingMails (CMeeting.GetMeetingMail): a meeting's deliverables (CMeeting.CreateMeeting writes them), its external users as
+-- CMeeting.CreateMeeting writes them, and the mail texts of the meeting operations (APPLICATION_CONFIGURATION #1: the operation's
+-- mail; MEETING #8@CMeeting.GetMeetingMail: its reply to external users, CONFIG_OPERATION Meeting.ConfigOperations.REPLY_MINUTES).
 CREATE TABLE IF NOT EXISTS MEETING_DELIVERABLES (MEETING_ID integer NOT NULL, OBJECT_ID integer, OBJECT_TYPE integer, OBJECT_REV_NO integer, REMARKS varchar(4000));
 ALTER TABLE MEETING_EXT_USERS ADD COLUMN IF NOT EXISTS MEETING_EXT_USER_ID integer, ADD COLUMN IF NOT EXISTS USER_TYPE integer,
     ADD COLUMN IF NOT EXISTS CREATED_ON timestamp, ADD COLUMN IF NOT EXISTS CREATED_BY varchar(100);
 CREATE TABLE IF NOT EXISTS MEETING_MAIL_CONFIG (OPERATION_ID integer NOT NULL, CONFIG_OPERATION integer, SUBJECT varchar(1000), MESSAGE text);
--- Hold/ResumeMinute (CMeeting.27/.28): the status history of minutes, who held or resumed them (ACTIONEE), when and why.
+-- Hold/ResumeMinute (CMeeting.ValidateResumeMinutes/.ValidateCommentMinutes): the status history of minutes, who held or resumed them (ACTIONEE), when and why.
 CREATE TABLE IF NOT EXISTS MEETING_MINUTES_STATUS_HISTORY (HISTORY_ID serial PRIMARY KEY, MINUTES_ID integer NOT NULL, ACTIONEE varchar(100),
     STATUS integer, ACTION_TAKEN_ON timestamp, ACTION_TAKEN varchar(4000));
 -- The date format that ManageCommitmentPaymentTermDistribution names distributed payment terms with (empty: dd/MM/yyyy).
@@ -3489,7 +3489,7 @@ CREATE TABLE IF NOT EXISTS RISK_ACTION_NOTIFICATION (RISK_ACTION_ID integer NOT 
 CREATE TABLE IF NOT EXISTS RISK_REGISTER_RESPONSE_DTL (RISK_REGISTER_RESPONSE_ID integer PRIMARY KEY, RISK_ID integer NOT NULL, RISK_RESPONSE varchar(4000), RISK_STATUS integer,
     CLOSED_BY integer, CLOSED_ON timestamp, CREATED_ON timestamp, LAST_EDITED_ON timestamp);
 ALTER TABLE RISK_ACTIONEE ADD COLUMN IF NOT EXISTS RISK_ACTIONEE_STATUS integer;
--- Files being uploaded for an object (CDocument.77 writes them; a transmittal is not released while one is in process)
+-- Files being uploaded for an object (CDocument.UpdateUploadDetails writes them; a transmittal is not released while one is in process)
 CREATE TABLE IF NOT EXISTS UPLOAD_DETAILS (FILE_UPLOAD_ID integer, OBJECT_ID integer, OBJECT_TYPE integer, STATUS integer, LOGIN_NAME varchar(100),
     FILE_NAME varchar(1000), ORIGINAL_F_NAME varchar(1000), SERVER_ID integer, UPLOADED_ON timestamp);
 -- Whether documents are shown only to the users they are visible to (MakeQueryCreation of CSearch reads it; 0 off)
@@ -3529,7 +3529,7 @@ CREATE TABLE IF NOT EXISTS BUNDLE_DOC_DET (BUNDLE_ID integer, IDOC_ID integer NO
 -- The custom property rows of documents (GetCustomObjectTableName: a document, object type 0), as those of projects.
 CREATE TABLE IF NOT EXISTS CUSTOM_DOC_CHAR_DETAILS (OBJECT_ID integer NOT NULL, INT_REV_NO integer NOT NULL DEFAULT 0);
 CREATE TABLE IF NOT EXISTS CUSTOM_DOC_CHAR_DETAILS_REV (OBJECT_ID integer NOT NULL, INT_REV_NO integer NOT NULL DEFAULT 0);
--- DeleteDocument removes its files through DeleteFile (FILE #2/#3, Document #6@CDocument.66): who deleted a file and
+-- DeleteDocument removes its files through DeleteFile (FILE #2/#3, Document #6@CDocument.DeleteFile): who deleted a file and
 -- when, the recycle bin a deleted file is recorded in, the rows of FILE_INDEX_DEL_DTL, and whether files are deleted for good.
 ALTER TABLE FILE_INDEX ADD COLUMN IF NOT EXISTS DELETED_BY integer, ADD COLUMN IF NOT EXISTS DELETED_ON timestamp;
 CREATE TABLE IF NOT EXISTS FILE_RECYCLE_BIN (FILE_ID integer NOT NULL, SERVER_ID integer, MOVED_ON timestamp);
@@ -3544,7 +3544,7 @@ ALTER TABLE DOC_INFO_REV ADD COLUMN IF NOT EXISTS OBSOLETE_COMMENTS varchar(2000
     ADD COLUMN IF NOT EXISTS STATUS_ON_OBSOLETE integer NOT NULL DEFAULT 0;
 -- GetRevisionInfo (and ValidateGetRevisionInfo): a life-cycle status is known by its id and says whether it uses the external revision series.
 ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS STATUS_ID integer, ADD COLUMN IF NOT EXISTS USE_EXT_REV_SERIES integer NOT NULL DEFAULT 0;
--- Release: whether a life-cycle status keeps a transmittal from overriding the revision of the documents it releases (CTransmittal.12).
+-- Release: whether a life-cycle status keeps a transmittal from overriding the revision of the documents it releases (CTransmittal.Release).
 ALTER TABLE LIFECYCLE_STATUS_MASTER ADD COLUMN IF NOT EXISTS RESTRICT_OVERRIDING_ON_TRANSMITTAL integer;
 -- IssueDocument: who issued (released) a document and when.
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;
@@ -3609,14 +3609,14 @@ ALTER TABLE TRANS_QUEUE ADD COLUMN IF NOT EXISTS LOGIN_NAME varchar(100), ADD CO
     ADD COLUMN IF NOT EXISTS REQUEST text;
 -- A task issued with its documents (IssueTask): who issued it, when, and whether it needs a revision
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS REVISION_REQUIRED varchar(50), ADD COLUMN IF NOT EXISTS RELEASED_BY varchar(100), ADD COLUMN IF NOT EXISTS RELEASED_ON timestamp;
--- The BOM view links of a task (ValidateSend, WORKFLOW #6@CWorkflow.13): a document it references at a revision.
+-- The BOM view links of a task (ValidateSend, WORKFLOW #6@CWorkflow.ValidateSend): a document it references at a revision.
 CREATE TABLE IF NOT EXISTS TASK_BOM_VIEW_LINK (TASK_ID integer NOT NULL, REF_IDOC_ID integer NOT NULL, REF_USER_REV_NO_VALUE varchar(50));
 -- RUN_ROUTE (CWorkflow.ProcessRoute): a routing closed, the operation its users took on it, and whether force-closed entries show.
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp, ADD COLUMN IF NOT EXISTS REDIRECTED_BY varchar(100), ADD COLUMN IF NOT EXISTS REDIRECTED_ON timestamp;
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS OPERATION_ID integer, ADD COLUMN IF NOT EXISTS OPERATION_ON timestamp, ADD COLUMN IF NOT EXISTS PERCENT_USER_COMPLETED numeric(18,2),
     ADD COLUMN IF NOT EXISTS RECEIVERS_COMMENTS_ID integer, ADD COLUMN IF NOT EXISTS RESPONSE_ID integer, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp, ADD COLUMN IF NOT EXISTS BATCH_DELEGATION_ID integer,
     ADD COLUMN IF NOT EXISTS FROM_ROUTING_ID integer, ADD COLUMN IF NOT EXISTS FROM_ROUTING_SUB_ID integer;
--- RUN_UPDATE_ROUTING_DETAILS (CWorkflow.31): a routing entry's note on its user's percentage, one of the entry's columns CWorkflow.8 lists as editable.
+-- RUN_UPDATE_ROUTING_DETAILS (CWorkflow.ProcessUpdateRoutingDetails): a routing entry's note on its user's percentage, one of the entry's columns CWorkflow.GetSchemaDelegation lists as editable.
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS USER_PERCENT_DESC varchar(4000);
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS SHOW_FC_WF_ENTRY integer NOT NULL DEFAULT 0;
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS FORCE_CLOSE_CC_STAGE_EXIT integer NOT NULL DEFAULT 0;
@@ -3627,21 +3627,21 @@ ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RUN_ID integer, ADD COLUMN 
 -- Document change notices (CWorkflow.ValidateCustomProperties names DCN_MST, CDocument.GetRevisionInfoBulkObsoleted DCN_OBJECTS) as GetUsageInformation reads them (Document #91)
 CREATE TABLE IF NOT EXISTS DCN_MST (DCN_ID integer PRIMARY KEY, DCN_REF_NO varchar(200), STATUS integer);
 CREATE TABLE IF NOT EXISTS DCN_OBJECTS (DCN_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL DEFAULT 0, INT_REV_NO integer);
--- NotifySnag (CDefectManagement.51): when a closed or cancelled snag was notified
+-- NotifySnag (CDefectManagement.NotifySnag): when a closed or cancelled snag was notified
 ALTER TABLE SNAG_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_SENT_ON timestamp;
--- NotifyIssue (CDefectManagement.52): when an issue was notified
+-- NotifyIssue (CDefectManagement.NotifyIssue): when an issue was notified
 ALTER TABLE ISSUE_HDR ADD COLUMN IF NOT EXISTS NOTIFICATION_SENT_ON timestamp;
 -- ManageLifecycle: the check lists, their failure causes and movements, and the control lists of a project's lifecycle status (removed with it)
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CHKLIST (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CHKLIST_FAILED_CAUSE (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CHKLIST_MVMNT (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
 CREATE TABLE IF NOT EXISTS ORDER_LCS_CNTRL_LIST (ORDER_ID integer NOT NULL, STATUS_CODE varchar(255) NOT NULL);
--- SearchDocument: whether a user with project security sees documents outside projects (COMMON #30063@CDocument.70)
+-- SearchDocument: whether a user with project security sees documents outside projects (COMMON #30063@CDocument.BulkCopyFile)
 ALTER TABLE USER_MSTR ADD COLUMN IF NOT EXISTS SHOW_PROJ_INDEPENDENT_DOCS integer NOT NULL DEFAULT 0;
--- LogSearch: the criteria of a log search of each searchable object (WRENCH_WEBUI #17@CSearch.7)
+-- LogSearch: the criteria of a log search of each searchable object (WRENCH_WEBUI #17@CSearch.GetSearchCriteria)
 CREATE TABLE IF NOT EXISTS LOG_SEARCH_CRITERIA (LOG_SEARCH_CRITERIA_ID integer PRIMARY KEY, SEARCHABLE_OBJECT integer NOT NULL, SL_NO integer,
     CRITERIA_FIELD_NAME varchar(100), CRITERIA_NAME varchar(200), CRITERIA_DATA_TYPE integer, CRITERIA_FIELD_SIZE integer);
--- ReviseTask (CWorkBreakdownStructure.25, PRSchedule #3002-#3029): a task and its details as they stood before each revision
+-- ReviseTask (CWorkBreakdownStructure.ProcessReviseTask, PRSchedule #3002-#3029): a task and its details as they stood before each revision
 CREATE TABLE IF NOT EXISTS WBS_DETAILS_REV (TASK_ID integer NOT NULL, TASK_REVNO integer, WBS_ID integer, PARENT_ID integer, SLNO integer, TASK_NAME varchar(4000), STATUS integer,
     PLAN_START_DATE timestamp, PLAN_FINISH_DATE timestamp, ACT_START_DATE timestamp, ACT_FINISH_DATE timestamp, PERCENT_COMPLETED numeric(18,4),
     REVISED_BY varchar(200), REVISED_ON timestamp, IS_WBS_REVISED integer, REVISE_WITH_WBS integer);
@@ -3697,12 +3697,12 @@ CREATE TABLE IF NOT EXISTS TENDER_BID_VENDOR_COMM (BID_ID integer NOT NULL);
 -- DraftTender of a reverse auction reads the scheduler's interval (minutes; none set: 60 seconds) for its bid-start notice.
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp;
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS SCHEDULER_INTERVAL integer;
--- CloseRisk (CRiskManagement.16): who closed a risk and when
+-- CloseRisk (CRiskManagement.CloseRisk): who closed a risk and when
 ALTER TABLE RISK_REGISTER_DTL ADD COLUMN IF NOT EXISTS CLOSED_BY integer, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
--- CloseRiskAction (CRiskManagement.24): who closed a risk action and when; what an actionee did and when
+-- CloseRiskAction (CRiskManagement.CloseRiskAction): who closed a risk action and when; what an actionee did and when
 ALTER TABLE RISK_ACTION ADD COLUMN IF NOT EXISTS CLOSED_BY integer, ADD COLUMN IF NOT EXISTS CLOSED_ON timestamp;
 ALTER TABLE RISK_ACTIONEE ADD COLUMN IF NOT EXISTS ACTION_TAKEN varchar(4000), ADD COLUMN IF NOT EXISTS ACTION_TAKEN_ON timestamp;
--- ManageRiskRegisterResponseDetails (CRiskManagement.26): who wrote and last edited a risk response
+-- ManageRiskRegisterResponseDetails (CRiskManagement.ManageRiskRegisterResponseDetails): who wrote and last edited a risk response
 ALTER TABLE RISK_REGISTER_RESPONSE_DTL ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer;
 -- The reschedule and calendar state of a task that UpdateCriticalPath reads
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS RESUME_DATE timestamp, ADD COLUMN IF NOT EXISTS RESCHEDULE_START_DATE timestamp,
@@ -3767,7 +3767,7 @@ CREATE TABLE IF NOT EXISTS WF_RUN_ROUTING_HISTORY_REV (CYCLE integer, SL_NO inte
 -- A vendor's consolidated prequalification score (CVendorManagement.ProcessPrequalificationRequest)
 ALTER TABLE VENDOR_PREQUALIFICATION_DTL ADD COLUMN IF NOT EXISTS CONSOLIDATED_SCORE numeric(18, 2);
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS IS_FORWARDED integer, ADD COLUMN IF NOT EXISTS FORWARD_PURPOSE_ID integer;
--- The attributes a task rule carries and its manual override (WrenchIPS #49/#1023, CWorkBreakdownStructure.113)
+-- The attributes a task rule carries and its manual override (WrenchIPS #49/#1023, CWorkBreakdownStructure.UpdateTaskRule)
 ALTER TABLE WBS_TASK_RULES ADD COLUMN IF NOT EXISTS USER_REV_NO_VALUE varchar(100), ADD COLUMN IF NOT EXISTS APP_STAT_CODE varchar(100),
     ADD COLUMN IF NOT EXISTS INTR_STAT_CODE varchar(100), ADD COLUMN IF NOT EXISTS LCS_CODE varchar(100), ADD COLUMN IF NOT EXISTS WF_TEAM_ID integer,
     ADD COLUMN IF NOT EXISTS STAGE_NAME varchar(200), ADD COLUMN IF NOT EXISTS WF_STAGE_MODE integer, ADD COLUMN IF NOT EXISTS DOCUMENT_ATTACHED integer,
@@ -3784,11 +3784,11 @@ CREATE TABLE IF NOT EXISTS WBSGANTT_PLAN (
 ALTER TABLE WBS_DETAILS ADD COLUMN IF NOT EXISTS PLANNED_PERCENT numeric(18,4), ADD COLUMN IF NOT EXISTS BASELINE_PERCENT numeric(18,4);
 -- The user revision history that ValidateObsoleteRevision reads (its latest revision and its LCS code; a revision obsoleted)
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_USER_REV_NO integer, ADD COLUMN IF NOT EXISTS LCS_CODE varchar(50), ADD COLUMN IF NOT EXISTS OBSOLETED_ON timestamp;
--- The status and user revision index and series an entry keeps (as the edits of CDocument.14/.61 write them), which
+-- The status and user revision index and series an entry keeps (as the edits of CDocument.AddDocument/.UpdateDocument write them), which
 -- ObsoleteRevision gives back to the document, and who obsoleted it and why.
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS DOC_STATUS integer, ADD COLUMN IF NOT EXISTS USER_REV_NO_INDEX integer,
     ADD COLUMN IF NOT EXISTS USER_REV_SERIES_ID integer, ADD COLUMN IF NOT EXISTS OBSOLETED_USER_ID integer, ADD COLUMN IF NOT EXISTS OBSOLETED_REMARKS varchar(4000);
--- What the edits of CDocument.14/.61 write besides into an entry: its life-cycle revision counter, the file and date of
+-- What the edits of CDocument.AddDocument/.UpdateDocument write besides into an entry: its life-cycle revision counter, the file and date of
 -- the revision it records and the user revision's remarks.
 ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_LCS_REV_NO integer, ADD COLUMN IF NOT EXISTS FILE_ID integer, ADD COLUMN IF NOT EXISTS DOC_REVISED_ON timestamp,
     ADD COLUMN IF NOT EXISTS REVISION_REMARKS varchar(2000);
@@ -3796,7 +3796,7 @@ ALTER TABLE DOC_LCS_HISTORY ADD COLUMN IF NOT EXISTS INT_LCS_REV_NO integer, ADD
 CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION (RECOMMENDATION_ID integer PRIMARY KEY, TENDER_ID integer, ORIGIN_ID integer, RECOMMENDED_BY integer, RECOMMENDED_ON timestamp);
 CREATE TABLE IF NOT EXISTS TENDER_RECOMMENDATION_ATTACHMENTS (RECOMMENDATION_ATTACHMENT_ID integer PRIMARY KEY, TENDER_ID integer, OBJECT_ID integer, OBJECT_REV_NO integer,
     OBJECT_TYPE integer, DESCRIPTION varchar(4000), ATTACHED_BY integer, ATTACHED_ON timestamp);
--- The attachments of a vendor's prequalification answers (CVendorManagement.22 ManagePrequalificationAttachment, read by GetVendorPrequalificationDetails)
+-- The attachments of a vendor's prequalification answers (CVendorManagement.ManagePrequalificationAttachment ManagePrequalificationAttachment, read by GetVendorPrequalificationDetails)
 CREATE TABLE IF NOT EXISTS VENDOR_PREQUALIFICATION_ATTACHMENT (PREQUALIFICATION_DTL_ID integer NOT NULL, FILE_ID integer, ATTACHMENT_DESC varchar(4000));
 ALTER TABLE MEETING_MINUTES ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp, ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100);
 -- Forecast progress roll-up of a WBS (CWorkBreakdownStructure.UpdateSummaryTaskDetailsForWBS, BusinessLogic #1014/#1071/#1019/#1096/#1100/#1015/#1112/#1113)
@@ -3832,14 +3832,14 @@ CREATE TABLE IF NOT EXISTS PACKAGE_TRANS_USERS (PACKAGE_ID integer NOT NULL, LOG
 CREATE TABLE IF NOT EXISTS CONFIG_PACKAGE (NEXT_PACKAGE_ID integer NOT NULL DEFAULT 1, NEXT_OPERATION_LOG_ID integer NOT NULL DEFAULT 1);
 CREATE TABLE IF NOT EXISTS PACKAGE_OPERATION_LOG (OPERATION_LOG_ID integer PRIMARY KEY, OPERATION_TYPE integer, PACKAGE_ID integer, VERSION_NO integer, LOGIN_NAME varchar(100),
     LOG_TIME timestamp, DESCRIPTION varchar(4000), IP_ADDRESS varchar(100));
--- Release (TRANSMITTAL #7@CTransmittal.11): a document's disposition (1 accepted) and whether its level wants receipt details for external documents.
+-- Release (TRANSMITTAL #7@CTransmittal.ValidateRelease): a document's disposition (1 accepted) and whether its level wants receipt details for external documents.
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS SPECTER_DISPOSITION integer NOT NULL DEFAULT 0;
 ALTER TABLE DP_LEVEL_DOC ADD COLUMN IF NOT EXISTS RECEIPT_DETAILS integer NOT NULL DEFAULT 0;
--- Release (DOCUMENT_INDEX #2@CTransmittal.11): whether older versions may be sent, and whether release-category transmittals skip the document status checks
+-- Release (DOCUMENT_INDEX #2@CTransmittal.ValidateRelease): whether older versions may be sent, and whether release-category transmittals skip the document status checks
 -- (a document setting: ValidateTransmittalDocs reads CONFIG_DOC.ALLOW_STATUS_INDPNDNT_LCS).
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ALLOW_OLD_VERSION_DOCUMENTS integer NOT NULL DEFAULT 0;
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS ALLOW_STATUS_INDPNDNT_LCS integer NOT NULL DEFAULT 0;
--- ManageTransmitalQueue, task branch: a routing's stage counter, parallel flag and step (read with the routing details, BIZLOGIC #69@CWorkflow.4) and a task's version counters (TASK_VERSION).
+-- ManageTransmitalQueue, task branch: a routing's stage counter, parallel flag and step (read with the routing details, BIZLOGIC #69@CWorkflow.ValidateCustomProperties) and a task's version counters (TASK_VERSION).
 ALTER TABLE WF_RUN_STAGE_STATUS ADD COLUMN IF NOT EXISTS STAGE_MAX_COUNTER integer NOT NULL DEFAULT 1, ADD COLUMN IF NOT EXISTS IS_PARALLEL_TASK integer NOT NULL DEFAULT 0,
     ADD COLUMN IF NOT EXISTS STAGE_SEQ_NO integer;
 -- The automatic route attempts of a routing (ProcessAutoRoute counts one more on each, AUTO_CLOSE_ATTEMPT + 1).
@@ -3916,7 +3916,7 @@ DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'nvarchar') THE
 -- back as Byte (PostgreSQL reports it as smallint). ValidateManageRiskNotify reads NOTIFICATION_TYPE as Field<byte>.
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_type WHERE typname = 'tinyint') THEN CREATE DOMAIN tinyint AS smallint CHECK (VALUE BETWEEN 0 AND 255); END IF; END $$;
 ALTER TABLE RISK_ACTION_NOTIFICATION ALTER COLUMN NOTIFICATION_TYPE TYPE tinyint;
--- The mail template a correspondence is sent with (Document #304@CDocument.96), the uniform correspondence mail setting SendCorrespondenceInternalMail reads, and the distribution option files AddDocument writes (#326).
+-- The mail template a correspondence is sent with (Document #304@CDocument.SendCorrespondenceInternalMail), the uniform correspondence mail setting SendCorrespondenceInternalMail reads, and the distribution option files AddDocument writes (#326).
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS CORR_MAIL_TEMPLATE_ID integer;
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS UNIFORM_CORRESPONDENCE_MAIL integer NOT NULL DEFAULT 0;
 CREATE TABLE IF NOT EXISTS CORRESPONDENCE_DISTRIBUTION_OPTION_FILES (CORR_DISTRIBUTION_FILES_ID integer PRIMARY KEY, CORR_ID integer NOT NULL, DOC_TYPE integer, IDOC_ID integer,
@@ -3928,7 +3928,7 @@ ALTER TABLE BOQ_HDR_REV ADD COLUMN IF NOT EXISTS REV_NUMBER varchar(200), ADD CO
     ADD COLUMN IF NOT EXISTS INT_REV_NO integer, ADD COLUMN IF NOT EXISTS REMARKS varchar(4000), ADD COLUMN IF NOT EXISTS ORDER_SPECIALISATION_ID integer, ADD COLUMN IF NOT EXISTS ORDER_ID integer,
     ADD COLUMN IF NOT EXISTS CREATED_BY integer, ADD COLUMN IF NOT EXISTS CREATED_ON timestamp;
 -- A BOQ as it stood at each internal revision, kept by ReviseBOQ (BILL_OF_QUANTITIES #3001-#3004: the header, its items, their rate
--- split-ups and area quantities) and removed with the revision (RemoveBOQRevision, BOQ #3/#5/#6/#7@CBillOfQuantity.10).
+-- split-ups and area quantities) and removed with the revision (RemoveBOQRevision, BOQ #3/#5/#6/#7@CBillOfQuantity.RemoveBOQRevision).
 CREATE TABLE IF NOT EXISTS BOQ_HDR_HIST (BOQ_ID integer NOT NULL, INT_REV_NO integer NOT NULL, ORDER_ID integer, ORDER_SPECIALISATION_ID integer, CREATED_BY integer,
     CREATED_ON timestamp, MODIFIED_BY integer, MODIFIED_ON timestamp, LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_DTL_HIST (BOQ_ITEM_ID integer NOT NULL, BOQ_ID integer NOT NULL, INT_REV_NO integer NOT NULL, BOQ_ITEM_TYPE integer, BOQ_PARENT_ITEM_ID integer,
@@ -3943,13 +3943,13 @@ CREATE TABLE IF NOT EXISTS BOQ_ITEM_AREA_QTY_HIST (BOQ_ITEM_ID integer NOT NULL,
 -- Acknowledge (Biz_Transmittal #1): the acknowledgement a recipient records on the transmittal.
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS ACKNOWLEDGE_BY varchar(100), ADD COLUMN IF NOT EXISTS ACKNOWLEDGE_ON timestamp, ADD COLUMN IF NOT EXISTS ACK_REF varchar(400),
     ADD COLUMN IF NOT EXISTS ACK_BY_SYS varchar(100), ADD COLUMN IF NOT EXISTS ACK_ON_SYS timestamp;
--- ManageTranstype (CProjects.38): the numbering blocks reserved for a project's transmittal types, one BLK_RESERVE_ID each
--- (SYS_COUNTERS.BLK_RESERVE_ID), changed and taken off by that id (BizLogic #17/#30214@CProjects.38), read back as TRANS_AUTO_GEN_VALUES
+-- ManageTranstype (CProjects.ManageTranstype): the numbering blocks reserved for a project's transmittal types, one BLK_RESERVE_ID each
+-- (SYS_COUNTERS.BLK_RESERVE_ID), changed and taken off by that id (BizLogic #17/#30214@CProjects.ManageTranstype), read back as TRANS_AUTO_GEN_VALUES
 CREATE TABLE IF NOT EXISTS ORDER_TRANS_AUTO_GEN_VALUES (BLK_RESERVE_ID integer PRIMARY KEY, ORDER_ID integer NOT NULL, TRANS_TYPE_CODE varchar(50) NOT NULL,
     NUM_TEMPLATE_ID integer, BLK_ID integer, START_SERIAL_NO integer);
 -- ManageTranstype adds a type's distribution options under this name; they are the project's options that ORDER_TRANS_DISTRIBUTION_OPTION holds
 CREATE OR REPLACE VIEW DISTRIBUTION_OPTION_ORDER AS SELECT ORDER_ID, TRANS_TYPE_CODE, DOC_TYPE, NEED_REF_DOC FROM ORDER_TRANS_DISTRIBUTION_OPTION;
--- SaveGenealogySettings (CGenealogy.7/.11): a document level's numbering from file properties, approval-code map, copy-out and check-out
+-- SaveGenealogySettings (CGenealogy.SaveGenealogySettings/.ValidateSaveGenealogySettings): a document level's numbering from file properties, approval-code map, copy-out and check-out
 -- paths per project, user/group notification and resource pools, distribution options and default levels; read back by GetGenealogySettings.
 -- CONFIG_SYS_LOV: the system value lists the object-number setting (CONFIG_ID 204) is checked against.
 CREATE TABLE IF NOT EXISTS CONFIG_SYS_LOV (CONFIG_SYS_LOV_ID integer PRIMARY KEY, VALUE varchar(400));
@@ -4058,13 +4058,13 @@ CREATE TABLE IF NOT EXISTS TASK_CORRESPONDENCE (TASK_ID integer NOT NULL, INT_RE
 CREATE TABLE IF NOT EXISTS MOM_DETAILS (ITEM_ID integer PRIMARY KEY, ITEM_HEADER varchar(4000), STATUS integer);
 -- The purposes a routing may be forwarded for (ValidateForward refuses a FORWARD_PURPOSE_ID with no active row, IS_ACTIVE 1).
 CREATE TABLE IF NOT EXISTS FORWARD_PURPOSE_MASTER (FORWARD_PURPOSE_ID integer PRIMARY KEY, IS_ACTIVE integer NOT NULL DEFAULT 1);
--- Risk causes, master 109 of the master engine (MASTER_HEADER names this table; CMaster.6 refuses to remove a cause
+-- Risk causes, master 109 of the master engine (MASTER_HEADER names this table; CMaster.AdditionalValidateRemoveMaster refuses to remove a cause
 -- RISK_CAUSE_ANALYSIS uses); ManageRiskCauseAnalysis checks and names the causes by RISK_CAUSE_ID and RISK_CAUSE_CODE.
 CREATE TABLE IF NOT EXISTS RISK_CAUSE_MASTER (RISK_CAUSE_ID integer PRIMARY KEY, RISK_CAUSE_CODE varchar(100) NOT NULL);
 -- Who completed a submittal and when (CompleteSubmittal sets them; GetSubmittalDetails reads the header).
 ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp;
 -- RegisterSubmittalFiles writes a submittal file's registration (REGISTERED_BY/ON, the registered FILE_ID and its document
--- IDOC_ID, SUBMITTALS #6@CSubmittal.4) and reads the submittal's external agency transmission number (EXT_AGENCY_TRN_NO).
+-- IDOC_ID, SUBMITTALS #6@CSubmittal.RegisterSubmittalFiles) and reads the submittal's external agency transmission number (EXT_AGENCY_TRN_NO).
 ALTER TABLE SUBMITTAL_MST ADD COLUMN IF NOT EXISTS EXT_AGENCY_TRN_NO varchar(200);
 ALTER TABLE SUBMITTAL_DET ADD COLUMN IF NOT EXISTS REGISTERED_BY varchar(100), ADD COLUMN IF NOT EXISTS REGISTERED_ON timestamp, ADD COLUMN IF NOT EXISTS IDOC_ID integer;
 -- A package user's approval result (ApprovePackage writes RESPONSE; GetPackageWorkspace's lists read it).
@@ -4087,16 +4087,16 @@ CREATE TABLE IF NOT EXISTS BOQ_TYPE_MASTER (BOQ_TYPE_ID integer PRIMARY KEY, BOQ
 -- ManageBOQ's area quantities of a BOQ item (BOQ_ITEM_AREA_QTY, read by BILLOFQUANTITY #13) and who last edited a rate split-up row (#14 reads only those).
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_AREA_QTY (BOQ_ITEM_ID integer NOT NULL, ORD_AREA_ID integer NOT NULL, QTY numeric(28,8), LAST_EDITED_BY integer, LAST_EDITED_ON timestamp);
 ALTER TABLE BOQ_ITEM_RATE_SPLITUP ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
--- Who approved or rejected a certificate of payment, and when (ApproveCOP/RejectCOP set them through CERTIFICATE_OF_PAYMENT #1@CCertificateOfPayment.8).
+-- Who approved or rejected a certificate of payment, and when (ApproveCOP/RejectCOP set them through CERTIFICATE_OF_PAYMENT #1@CCertificateOfPayment.ApproveCOP).
 ALTER TABLE COP_HDR ADD COLUMN IF NOT EXISTS SUBMITTED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_BY integer, ADD COLUMN IF NOT EXISTS APPROVED_ON timestamp, ADD COLUMN IF NOT EXISTS REJECTED_BY varchar(100), ADD COLUMN IF NOT EXISTS REJECTED_ON timestamp;
 -- The log of mails sent through SMTP (CMail.SendMailUsingSMTP writes a row before each send of a saved mail, numbered by
 -- CONFIG_MAIL.NEXT_EXT_MAIL_LOG_ID, and puts the error, at most 1000 characters, on it when the send fails)
 CREATE TABLE IF NOT EXISTS EXT_MAIL_LOG (LOG_ID integer PRIMARY KEY, MAIL_ID integer NOT NULL, MAIL_FROM varchar(400), MAIL_TO text,
     SUBJECT varchar(1000), SEND_DATE timestamp, ERROR varchar(1000));
 -- Who last edited a BOQ item (ManageBOQ's edit, UPDATE_BOQ_ITEM_DTL) and the images and attachments ManageBOQ links to
--- BOQ items (BOQ_ITEM_RELATED_OBJECTS, LINK_TYPE BillOfQuantity.LinkTypes; read back by GetOldData, BIZLOGIC #4/#5@CBillOfQuantity.6).
+-- BOQ items (BOQ_ITEM_RELATED_OBJECTS, LINK_TYPE BillOfQuantity.LinkTypes; read back by GetOldData, BIZLOGIC #4/#5@CBillOfQuantity.GetOldData).
 ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS LAST_EDITED_BY integer, ADD COLUMN IF NOT EXISTS LAST_EDITED_ON timestamp;
--- ManageBOQ on a tender flags the BOQ item of a tender BOQ line put on a tender (1) or taken off (0) (TENDER #1003@CTender.11).
+-- ManageBOQ on a tender flags the BOQ item of a tender BOQ line put on a tender (1) or taken off (0) (TENDER #1003@CTender.ManageBOQ).
 ALTER TABLE BOQ_ITEM_DTL ADD COLUMN IF NOT EXISTS TENDER_FLAG integer;
 CREATE TABLE IF NOT EXISTS BOQ_ITEM_RELATED_OBJECTS (BOQ_ITEM_ID integer NOT NULL, OBJECT_ID integer NOT NULL, OBJECT_TYPE integer NOT NULL, LINK_TYPE integer NOT NULL,
     DESCRIPTION varchar(4000), CREATED_BY integer, CREATED_ON timestamp);
@@ -4138,23 +4138,23 @@ ALTER TABLE DOC_INFO_ASSO ADD COLUMN IF NOT EXISTS REGD_IDOC_ID integer, ADD COL
     ADD COLUMN IF NOT EXISTS REGISTERED_BY integer, ADD COLUMN IF NOT EXISTS REGISTERED_ON timestamp;
 -- The most references to specters a document may hold (0: no limit), ValidateAddAssoDocument.
 ALTER TABLE CONFIG_DOC ADD COLUMN IF NOT EXISTS SPECTER_COUNT integer NOT NULL DEFAULT 0;
--- A tender vendor sent its submission reminder (CTender.ProcessTenderReminderNotification, BIZLOGIC #1007@CTender.36).
+-- A tender vendor sent its submission reminder (CTender.ProcessTenderReminderNotification, BIZLOGIC #1007@CTender.IsTenderAdministrativeUser).
 ALTER TABLE TENDER_VENDORS ADD COLUMN IF NOT EXISTS REMINDER_MAIL_STATUS integer;
 -- A correspondence's reply status, written by UpdateDocument (CDocument.UpdateDocument) and read by CDocument.ValidateReplace and SaveAsDocument.
 ALTER TABLE DOC_CORRESPONDENCE ADD COLUMN IF NOT EXISTS REPLY_STATUS integer;
--- Whether a routing entry went to the user's workspace, which CMail.15 filters a document's open routings on (SENT_TO_WS = 2) and the workspaces list (CDocument.34, CWorkBreakdownStructure.14)
+-- Whether a routing entry went to the user's workspace, which CMail.GetMailSendApproveRejectButton filters a document's open routings on (SENT_TO_WS = 2) and the workspaces list (CDocument.DeleteXrefFiles, CWorkBreakdownStructure.GetTaskWorkspace)
 ALTER TABLE WF_RUN_ROUTING_HISTORY ADD COLUMN IF NOT EXISTS SENT_TO_WS integer;
 -- The mail events a WBS notification is kept for (ValidateUpdateWBS reads an event's OBJECT_TYPE; GetWBSDetails lists them)
--- and a WBS's notification contents, written by UpdateWBS (CWorkBreakdownStructure.22) and read back by GetWBSDetails.
+-- and a WBS's notification contents, written by UpdateWBS (CWorkBreakdownStructure.LogOperation) and read back by GetWBSDetails.
 CREATE TABLE IF NOT EXISTS WBS_NOTIFICATION_EVENTS_MASTER (NOTIFICATION_EVENT_ID integer PRIMARY KEY, OBJECT_TYPE integer);
 CREATE TABLE IF NOT EXISTS WBS_NOTIFICATION_CONTENTS (WBS_ID integer NOT NULL, MAIL_EVENT integer NOT NULL, MAIL_SUBJECT varchar(4000), MAIL_MESSAGE varchar(4000));
--- Whether a task node asks a document task's number before the task is scheduled (CWorkBreakdownStructure.33/.56/.58 read it).
+-- Whether a task node asks a document task's number before the task is scheduled (CWorkBreakdownStructure.ValidateUpdateTask/.ValidateTaskScheduleAndStartWorkflow/.ValidateStartExistingWorkflow read it).
 ALTER TABLE DP_LEVEL_TASK ADD COLUMN IF NOT EXISTS DOC_NO_REQ_SCHE integer NOT NULL DEFAULT 0;
--- What a revise keeps of the revision it leaves (CDocument.20 writes PREV_* from BIZLOGIC #421).
+-- What a revise keeps of the revision it leaves (CDocument.Revise writes PREV_* from BIZLOGIC #421).
 ALTER TABLE DOC_INFO ADD COLUMN IF NOT EXISTS PREV_INTR_STAT_ID integer, ADD COLUMN IF NOT EXISTS PREV_LCS_STATUS_ID integer, ADD COLUMN IF NOT EXISTS PREV_USER_REV_NO_VALUE varchar(50);
--- What a transmittal's release writes on its header (QMS #14/#12@CTransmittal.12).
+-- What a transmittal's release writes on its header (QMS #14/#12@CTransmittal.Release).
 ALTER TABLE TRANSMITTAL_MST ADD COLUMN IF NOT EXISTS RELEASED_ON_SYS timestamp, ADD COLUMN IF NOT EXISTS HAS_TRANS_WF_RUN_STARTED integer NOT NULL DEFAULT 0;
--- Who revised a tender's revision and when (ReviseTender, CTender.21, writes them through TENDER #1001; GetTenderRevisions #12 reads them).
+-- Who revised a tender's revision and when (ReviseTender, CTender.ReviseTender, writes them through TENDER #1001; GetTenderRevisions #12 reads them).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS REVISED_BY integer, ADD COLUMN IF NOT EXISTS REVISED_ON timestamp;
 -- T-SQL's + of two texts in the given SQL (ReviseTender's REVISION, CTender.ReviseTender: RIGHT('00' + CAST(... as NVARCHAR), 2)).
 DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '+' AND oprleft = 'text'::regtype AND oprright = 'text'::regtype) THEN CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat); END IF; END $$;
@@ -4163,7 +4163,7 @@ DO $$ BEGIN IF NOT EXISTS (SELECT 1 FROM pg_operator WHERE oprname = '+' AND opr
 ALTER TABLE PACKAGE_DOC_DET ADD COLUMN IF NOT EXISTS RESPONSE integer, ADD COLUMN IF NOT EXISTS COMMENTS varchar(4000), ADD COLUMN IF NOT EXISTS PACKAGE_SUB_ID integer;
 ALTER TABLE PACKAGE_USERS_HISTORY ADD COLUMN IF NOT EXISTS RESPONSE_TYPE integer;
 ALTER TABLE PACKAGE_HDR ADD COLUMN IF NOT EXISTS COMPLETED_BY varchar(100), ADD COLUMN IF NOT EXISTS COMPLETED_ON timestamp;
--- A checklist triggered on a workflow routing of its object (CChecklist.17 TriggerChecklist, CChecklistManager): the header
+-- A checklist triggered on a workflow routing of its object (CChecklist.TriggerChecklist TriggerChecklist, CChecklistManager): the header
 -- keeps the routing it was triggered on (TRIGGER_OBJECT_TYPE 12) and whether it recurs, the items the rule that triggered them.
 ALTER TABLE CHECKLIST_TRIGGER_HDR ADD COLUMN IF NOT EXISTS TRIGGER_OBJECT_TYPE integer, ADD COLUMN IF NOT EXISTS TRIGGER_OBJECT_ID integer,
     ADD COLUMN IF NOT EXISTS RECURRING_ENTRY integer;

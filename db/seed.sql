@@ -83,7 +83,7 @@ INSERT INTO CONFIG_MSTR (CONFIG_ID, CONFIG_DESCRIPTION, OBJECT_TYPE, CONFIG_TABL
 (336, 'Password of the external mail account', 20, 'USER_SETTINGS', 'EXT_MAIL_PWD', 3, NULL);
 -- This server's web application, where shared links lead (CUtility.CreateLinkURL builds them on it): this machine
 UPDATE SERVER_MST SET INTERNAL_ATOM_URL = 'http://localhost:8080/', EXTERNAL_ATOM_URL = 'http://localhost:8080/' WHERE SERVER_ID = 1 AND INTERNAL_ATOM_URL IS NULL;
--- The system folder 16, Smart Folder, under which a user's own top-level folders are made (CPersonalFolder.2/.3 take
+-- The system folder 16, Smart Folder, under which a user's own top-level folders are made (CPersonalFolder.ValidateCreatePersonalFolder/.PersonalFolderCreate take
 -- parent 16 as it, its type -1 as no type).
 INSERT INTO PERSONAL_FOLDER (FOLDER_ID, FOLDER_NAME, FOLDER_STRING, LEVEL_NUMBER, OBJECT_TYPE, OBJECT_SUB_TYPE) VALUES (16, 'Smart Folder', 'Smart Folder', 0, -1, -1) ON CONFLICT DO NOTHING;
 INSERT INTO COUNTERS_PERSONAL_FOLDER (NEXT_FOLDER_ID) SELECT 0 WHERE NOT EXISTS (SELECT 1 FROM COUNTERS_PERSONAL_FOLDER);
@@ -237,7 +237,7 @@ INSERT INTO WF_STAGE_DET (WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPR
 INSERT INTO WF_TEAM_MST (WF_TEAM_ID, WF_ID, WF_TEAM_NAME, STATUS, LAST_EDITED_BY) VALUES (1, 1, 'Un-guided workflow', 1, 'SYSTEM') ON CONFLICT DO NOTHING;
 INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
     SELECT 1, 1, 1, 'Start', 1, 0, 0, 'OK', 'REJECTED', 'MORE INFO', 0 WHERE NOT EXISTS (SELECT 1 FROM WF_TEAM_STAGE_DET WHERE WF_TEAM_ID = 1 AND STAGE_ID = 1);
--- The time requests' route (CTimeSheet.26 submitTimeRequest: team 1, to stage 2 and, from 2, back to stage 1) on the un-guided team 1.
+-- The time requests' route (CTimeSheet.submitTimeRequest submitTimeRequest: team 1, to stage 2 and, from 2, back to stage 1) on the un-guided team 1.
 INSERT INTO WF_STAGE_DET (WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
     VALUES (1, 2, 'Approval', 4, 0, 0, 'OK', 'REJECTED', 'MORE INFO', 0) ON CONFLICT DO NOTHING;
 INSERT INTO WF_TEAM_STAGE_DET (WF_TEAM_ID, WF_ID, STAGE_ID, STAGE_NAME, STAGE_TYPE, IS_COND, APPROVAL_OF_STAGE, ACCEPTED, REJECTED, MOREINFO, TIME_ALLOT)
@@ -306,10 +306,10 @@ INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, 
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (44, 'Document alteration', 1) ON CONFLICT DO NOTHING;
 -- the items a user may delegate (CEnumerator.Delegation.DelegationItems): 1 every item, else the work of one kind
 INSERT INTO DELEGATION_ITEMS (DELEGATION_ITEM_ID, DELEGATION_ITEM_DESC) VALUES (1, 'All items'), (2, 'Workflow'), (3, 'Timesheet approval') ON CONFLICT DO NOTHING;
--- SearchDocument: a document search by folder (GENEALOGY_STRING, a text criterion); a document is searchable object and object type 0 (SearchableObject.DOCUMENT = Objects.DOCUMENT, as CSearch.7 casts one to the other)
+-- SearchDocument: a document search by folder (GENEALOGY_STRING, a text criterion); a document is searchable object and object type 0 (SearchableObject.DOCUMENT = Objects.DOCUMENT, as CSearch.GetSearchCriteria casts one to the other)
 INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME, CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE)
 VALUES (3, 0, 0, 0, 3, 'GENEALOGY_STRING', 'Folder', 1, 400) ON CONFLICT DO NOTHING;
--- A document search by its group (GROUP_CODE, GROUP_DESC: the project system the document is set to, SEARCH #9/#10@CSearch.2), text criteria of PART_GROUP_MSTR's sizes
+-- A document search by its group (GROUP_CODE, GROUP_DESC: the project system the document is set to, SEARCH #9/#10@CSearch.Search), text criteria of PART_GROUP_MSTR's sizes
 INSERT INTO SEARCH_CRITERIA (SEARCH_CRITERIA_ID, SEARCHABLE_OBJECT, OBJECT_TYPE, BRANCH_SEARCH, SL_NO, CRITERIA_FIELD_NAME, CRITERIA_NAME, CRITERIA_DATA_TYPE, CRITERIA_FIELD_SIZE)
 VALUES (4, 0, 0, 0, 4, 'GROUP_CODE', 'System code', 1, 100), (5, 0, 0, 0, 5, 'GROUP_DESC', 'System description', 1, 400) ON CONFLICT DO NOTHING;
 -- LogSearch: the user-management log (searchable object 661 = Objects.USER_MGMT) is searched by login name and user group
@@ -378,7 +378,7 @@ INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) SELECT 109, 'Risk
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
     (10901, 109, 'RISK_CAUSE_ID', 'Risk cause id', 2, 1, 0, 0, NULL, NULL, 1),
     (10902, 109, 'RISK_CAUSE_CODE', 'Risk cause code', 1, 0, 1, 1, NULL, NULL, 2) ON CONFLICT DO NOTHING;
--- The revision-series master (master 53: CMaster.58 checks its right and logs a series under 53): a series header is
+-- The revision-series master (master 53: CMaster.ManageRevisionSeriesList checks its right and logs a series under 53): a series header is
 -- added through the engine, then ManageRevisionSeriesList adds its revisions
 INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (53, 'Revision series', 'REV_SERIES_HDR_MST') ON CONFLICT DO NOTHING;
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
@@ -390,7 +390,7 @@ INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_
 -- operation 100 MailOperationList.VendorRegistration, sub-operation 5 RejectVendor, content type 1; CMail.NotifyVendorRegistration)
 INSERT INTO MAIL_DEFAULT_MESSAGE (OPERATION_ID, SUB_OPERATION_ID, CONTENT_TYPE, SUBJECT, MESSAGE) VALUES
     (100, 5, 1, 'Vendor registration rejected', 'The vendor registration made with this e-mail id was rejected.') ON CONFLICT DO NOTHING;
--- The mail operation of workflow routing mails (CEnumerator.Operations.Route 54, the OPERATION_ID with which CWorkflow.52
+-- The mail operation of workflow routing mails (CEnumerator.Operations.Route 54, the OPERATION_ID with which CWorkflow.IsWFDocumentFileUploaded
 -- and CWorkflow.GetMailDetails save them: the start's assignment, the route and completion mails), saved as internal mails
 INSERT INTO MAIL_SETTINGS_SYS (OPERATION_ID, OPERATION_NAME, ENABLE_INT_MAIL) VALUES (54, 'Workflow routing', 1) ON CONFLICT DO NOTHING;
 -- The delegation mails (CDelegation: operation 144, MailOperationList.DelegateRequest; content type 1; CMail.NotifyDelegateRequest),
@@ -424,7 +424,7 @@ INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (172, 'Cus
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES
     (17201, 172, 'CUSTOMER_CODE', 'Customer code', 1, 1, 1, 1, NULL, NULL, 1),
     (17202, 172, 'CUSTOMER_NAME', 'Customer name', 1, 0, 0, 0, NULL, NULL, 2) ON CONFLICT DO NOTHING;
--- The lifecycle-status master of the master engine (master 40: CMaster.6 checks a removal of 40 by the STATUS_ID of
+-- The lifecycle-status master of the master engine (master 40: CMaster.AdditionalValidateRemoveMaster checks a removal of 40 by the STATUS_ID of
 -- LIFECYCLE_STATUS_MASTER): a status is added through ManageMaster, then ManageLifecycle gives it to a project
 INSERT INTO MASTER_HEADER (MASTER_ID, MASTER_NAME, TABLE_NAME) VALUES (40, 'Lifecycle statuses', 'LIFECYCLE_STATUS_MASTER') ON CONFLICT DO NOTHING;
 INSERT INTO MASTER_DTL (PROPERTY_ID, MASTER_ID, FIELD_NAME, PROPERTY_NAME, DATA_TYPE, IS_PRIMARY_KEY, IS_UNIQUE, IS_MANDATORY, DEFAULT_VALUE, DEFAULT_ON_OPERATION, SL_NO) VALUES

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PelvaNix.Tests
 {
-    /// <summary>The legacy admin facade (CMaster.103/.104) over its components.</summary>
+    /// <summary>The legacy admin facade (CMaster.UpdateDocumentActivities/.SaveWorkFlowTeam) over its components.</summary>
     public class AdminFacadeTests
     {
         [Fact]

@@ -423,7 +423,7 @@ namespace PelvaNix.Tests
                 { new ChecklistAutoClosureDetail { PROCESS_ID = 1, TRIGGER_OBJECT_ID = iDoc, TRIGGER_OBJECT_TYPE = 0, VALIDATE_EVENT = System.DateTime.Now } } }));
             Assert.Equal(new[] { "closed", "Auto close" }, fHistoryOf("CHECKLIST_HEADER", "CHECKLIST_REMARKS"));
 
-            // An assigned checklist is not removed (BizLogic_Checklist 17); its assignment, triggered, is kept inactive and its run removed (CHECKLIST #10/#9/#2/#4/#3@CChecklist.22).
+            // An assigned checklist is not removed (BizLogic_Checklist 17); its assignment, triggered, is kept inactive and its run removed (CHECKLIST #10/#9/#2/#4/#3@CChecklist.ManageManualChecklistAssignment).
             Grant(sToken, CEnumerator.Masters.Security.DELETE);
             Assert.Contains("The checklist is in use and cannot be removed.", oGateway.RemoveCheckList(Checklist(sToken, iOther, "")).ProcessDetails.SelectMany(d => d.Errors));
             int iOtherAssignment = System.Convert.ToInt32(TestSession.Field(oGateway.GetAssignedChecklists(TestSession.Request(sToken, ("OBJECT_ID", (long)iDoc), ("OBJECT_TYPE", 0L))).DataList["ASSIGN_HEADER"]
@@ -552,8 +552,8 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// On a task: ManageAutoChecklistAssignment on a task (object type 1) assigns the checklist whose task rule the task meets
-        /// (CHECKLIST #5/#6@CChecklist.13), not the one whose rule it does not, and passes it on, inherited from the task, to the document
-        /// linked to the task (DMSMAIN #1@CChecklist.13), read back through GetAssignedChecklists; a second call keeps both (#14/#7@CChecklist.13).
+        /// (CHECKLIST #5/#6@CChecklist.ManageAutoChecklistAssignment), not the one whose rule it does not, and passes it on, inherited from the task, to the document
+        /// linked to the task (DMSMAIN #1@CChecklist.ManageAutoChecklistAssignment), read back through GetAssignedChecklists; a second call keeps both (#14/#7@CChecklist.ManageAutoChecklistAssignment).
         /// </summary>
         [Fact]
         public void ChecklistRulesATaskMeetsAssignChecklistsToItsDocuments()
@@ -662,7 +662,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Checklists assigned directly to a user (object type 2) are read back active on the user by GetAssignedChecklists and
-        /// triggered again on him (CHECKLIST #7@CChecklist.22); one removed is taken off the user (never triggered: #1@CChecklist.22), the other kept.
+        /// triggered again on him (CHECKLIST #7@CChecklist.ManageManualChecklistAssignment); one removed is taken off the user (never triggered: #1@CChecklist.ManageManualChecklistAssignment), the other kept.
         /// </summary>
         [Fact]
         public void ChecklistsAssignedToAUserAreReadBackAndOneIsRemoved()

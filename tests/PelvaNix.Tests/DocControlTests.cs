@@ -453,7 +453,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// ManageTransmitalQueue, document branch (DOCUMENT #1 and #2@CTransmittal.19): two registered documents that no
+        /// ManageTransmitalQueue, document branch (DOCUMENT #1 and #2@CTransmittal.ManageTransmitalQueue): two registered documents that no
         /// workflow drives need no queue entry; a document id not given and an unknown one are refused.
         /// </summary>
         [Fact]
@@ -474,8 +474,8 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// ManageTransmitalQueue for documents a workflow drives: at an active record stage (BIZLOGIC #69@CWorkflow.4; the
-        /// first stage of a run started by RUN_ASSIGN, sent from no routing) the routing that reached the stage (WORKFLOW #1@CTransmittal.19)
+        /// ManageTransmitalQueue for documents a workflow drives: at an active record stage (BIZLOGIC #69@CWorkflow.ValidateCustomProperties; the
+        /// first stage of a run started by RUN_ASSIGN, sent from no routing) the routing that reached the stage (WORKFLOW #1@CTransmittal.ManageTransmitalQueue)
         /// is queued for transmittal, one entry per document; a second call for the same stage adds none.
         /// </summary>
         [Fact]
@@ -521,7 +521,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// ManageTransmitalQueue, task branch: a document task at an active record stage of its workflow run is queued with
-        /// the routing it came from and the routing it is headed for (TASK #5, #1, #3@CTransmittal.19), once; a task that is no
+        /// the routing it came from and the routing it is headed for (TASK #5, #1, #3@CTransmittal.ManageTransmitalQueue), once; a task that is no
         /// document task needs none; a task not given and an unknown one are refused. (The run is written here at a record stage, which
         /// StartWorkFlow alone does not reach (it starts a task's run at its first stage, PlanningTests); its stage is active as the run
         /// writes it, STATUS 0.)
@@ -562,7 +562,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// Release: a transmittal with no documents is refused; one holding a registered document has its documents read
-        /// with their files (TRANSMITTAL #7@CTransmittal.11) and is released with the release right, read back by GetTransmittalDetails.
+        /// with their files (TRANSMITTAL #7@CTransmittal.ValidateRelease) and is released with the release right, read back by GetTransmittalDetails.
         /// </summary>
         [Fact]
         public void ReleaseChecksTheDocumentsOfTheTransmittal()
@@ -1646,7 +1646,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// UpdatePackage: a reviewer and a transmittal user are added (the reviewer under the package's next sub id, PACKAGE
-        /// #12@CPackage.7; the transmittal users' rows merge with the package's as the create schema types them) and a user is
+        /// #12@CPackage.GetPackageDetails; the transmittal users' rows merge with the package's as the create schema types them) and a user is
         /// changed; a user to change who is not one of the package's is refused (CPackage #14).
         /// </summary>
         [Fact]

@@ -334,7 +334,7 @@ namespace PelvaNix.Tests
             Assert.Equal(sSecond, Field(oDetails.DataList["DOC_SIZE_MSTR"].Single(), "SHEET_SIZE").ToString());
         }
 
-        /// <summary>An activity master's update removes a sub-activity with none added (CMaster.22), and the details read with no section list give all sections (CMaster.25).</summary>
+        /// <summary>An activity master's update removes a sub-activity with none added (CMaster.UpdateActivityMaster), and the details read with no section list give all sections (CMaster.GetActivityMasterDetails).</summary>
         [Fact]
         public void ActivityUpdateRemovesASubActivityWithNoneAdded()
         {
@@ -412,7 +412,7 @@ namespace PelvaNix.Tests
             Assert.Contains("has categories under it", string.Join(" ", oParent.ProcessDetails[0].Errors));
         }
 
-        /// <summary>A bulk import links a child listed before its parent (a lower serial number) to that parent, and rows without serial number stay top categories (CMaster.97.cs).</summary>
+        /// <summary>A bulk import links a child listed before its parent (a lower serial number) to that parent, and rows without serial number stay top categories (CMaster.ManageVendorManagementTemplate.cs).</summary>
         [Fact]
         public void DefectCategoryImportLinksAChildListedBeforeItsParent()
         {
@@ -436,7 +436,7 @@ namespace PelvaNix.Tests
             Assert.All(oList.DataList["DEFECT_CATEGORY_LIST"].Where(r => Field(r, "CATEGORY_CODE").ToString().StartsWith(sCode) && !Field(r, "CATEGORY_CODE").ToString().Contains(".")), r => Assert.Equal("", Convert.ToString(Field(r, "PARENT_CATEGORY_ID"))));
         }
 
-        /// <summary>A user who may only read the risk categories cannot add one; given the add right, the user can (CMaster.90.cs).</summary>
+        /// <summary>A user who may only read the risk categories cannot add one; given the add right, the user can (CMaster.CreateRiskCategory.cs).</summary>
         [Fact]
         public void RiskCategoryIsAddedOnlyWithTheAddRight()
         {
@@ -452,7 +452,7 @@ namespace PelvaNix.Tests
             AssertSucceeded(Create(Unique("RK").Replace(" ", "")));
         }
 
-        /// <summary>A risk consequence is changed by a user given the edit right on the masters and refused to one without it (CMaster.93.cs).</summary>
+        /// <summary>A risk consequence is changed by a user given the edit right on the masters and refused to one without it (CMaster.CreateRiskConsequence.cs).</summary>
         [Fact]
         public void RiskConsequenceIsChangedOnlyWithTheEditRight()
         {

@@ -198,7 +198,7 @@ namespace PelvaNix.Tests
             Assert.Contains("The notification cannot be processed: its settings, object type or sub type are missing or unknown.", oBaton.Messages.Select(m => m.Message));
         }
 
-        /// <summary>Notifications of an object type with no rules here are neither run nor read as done (CNotifications.6 and .7).</summary>
+        /// <summary>Notifications of an object type with no rules here are neither run nor read as done (CNotifications.ProcessConfiguredNotification and .GetTransmittalDocumentRelatedDetailsForMailSending).</summary>
         [Fact]
         public void NotificationsOfAnObjectTypeWithoutRulesAreNotReportedAsDone()
         {

@@ -145,7 +145,7 @@ namespace PelvaNix.Tests
             Assert.Contains("The rules of the personal folder are missing.", oNone.ProcessDetails.SelectMany(d => d.Errors));
         }
 
-        /// <summary>The rules of a folder not yet created (no FOLDER_ID) pass their check, default-property rules too (CPersonalFolder.26).</summary>
+        /// <summary>The rules of a folder not yet created (no FOLDER_ID) pass their check, default-property rules too (CPersonalFolder.ValidateMangePersonalFolderRule).</summary>
         [Fact]
         public void RulesOfANewFolderAreValidated()
         {
@@ -296,7 +296,7 @@ namespace PelvaNix.Tests
             Assert.Contains(oAgain.ProcessDetails.SelectMany(d => d.Errors), e => e.Contains("missing"));
         }
 
-        /// <summary>A folder counts its items on a custom rule as on a system one: either rule goes with the count (CPersonalFolder.2).</summary>
+        /// <summary>A folder counts its items on a custom rule as on a system one: either rule goes with the count (CPersonalFolder.ValidateCreatePersonalFolder).</summary>
         [Fact]
         public void FolderWithACountOnACustomRuleIsCreated()
         {
@@ -315,7 +315,7 @@ namespace PelvaNix.Tests
             Assert.Equal(("170812", "1"), (oHeader["CUST_CRITERIA_ID"].ToString(), oHeader["COUNT_REQURIED"].ToString()));
         }
 
-        /// <summary>Custom characteristic values that do not exist are not linked to a folder, also when none of them exists (CPersonalFolder.21).</summary>
+        /// <summary>Custom characteristic values that do not exist are not linked to a folder, also when none of them exists (CPersonalFolder.ValidateLinkPersonalFolderCustomCharacteristic).</summary>
         [Fact]
         public void OnlyMissingCustomValuesAreNotLinkedToAFolder()
         {

@@ -1603,7 +1603,7 @@ namespace PelvaNix.Tests
         /// (GetSchemaStartWorkFlow gives the assign input) and reads the task (BizLogic #30187); a task without an id is refused,
         /// and so is a user without the task's start-workflow right on its genealogy node (CAN_START_WORKFLOW); once it is granted the
         /// right passes, the workflow's assign validation takes the task (its project, GANTT #4; the objects mapped to it, ATTACHMENT #82;
-        /// its documents' check-out, TASKMANAGER #3) and the run is written under TSK with its first routing; its mail reads its link settings (WORKFLOW #107@CUtility.18).
+        /// its documents' check-out, TASKMANAGER #3) and the run is written under TSK with its first routing; its mail reads its link settings (WORKFLOW #107@CUtility.GetMessageMapFields).
         /// ManageTask then removes the started task with its run (flushed first) and the run's routing rows.
         /// </summary>
         [Fact]
@@ -2238,7 +2238,7 @@ namespace PelvaNix.Tests
 
         /// <summary>
         /// ValidateUpdateTask (and ValidateCreateTask) refuse values out of their ranges, a WBS code on a plain task, document fields on a summary task and
-        /// the ignoring of child weightage that a child task has, each with its text (WBS nnn@CWorkBreakdownStructure.33 had none).
+        /// the ignoring of child weightage that a child task has, each with its text (WBS nnn@CWorkBreakdownStructure.ValidateUpdateTask had none).
         /// </summary>
         [Fact]
         public void TaskUpdateRefusesValuesItsRulesDoNotAllow()

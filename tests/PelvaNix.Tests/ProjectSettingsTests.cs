@@ -324,7 +324,7 @@ namespace PelvaNix.Tests
             oChange.Tables["UPDATE_LCS"].Rows.Add(oChanged);
             Assert.True(oProjects.ManageLifecycle(oChange) == ReturnCode.Success, string.Join(" | ", oBaton.Messages));
             Assert.Equal("L60111 For review |L60112 Issued for construction 7", Read(CEnumerator.Project.ProjectProperties.Lcs, "LCS_DETAILS", r => r["STATUS_CODE"] + " " + r["STATUS_DESC"] + " " + r["AGING_DAYS"]));
-            // Two changes naming the same revision series are taken, and a fractional effort is kept (CProjects.30.cs, .31.cs).
+            // Two changes naming the same revision series are taken, and a fractional effort is kept (CProjects.ValidateManageLifecycle.cs, .31.cs).
             oChange = ProjectTests.ProjectInput(oProjects.GetSchemaManageLifecycle(), iOrderId);
             foreach (string sCode in new[] { "L60111", "L60112" })
             {

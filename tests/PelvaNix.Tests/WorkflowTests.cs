@@ -282,7 +282,7 @@ namespace PelvaNix.Tests
             CProjects oProjects = new CProjects(ref oBaton);
             DataSet oRefresh = ProjectTests.ProjectInput(oProjects.GetSchemaRefreshWorkflow(), iOrderId);
             Assert.True(oProjects.RefreshWorkflow(ref oRefresh) == ReturnCode.Success, Messages(oBaton));
-            // The stage-resource change (ProcessModifyStageResource, WORKFLOW #20109-#20130@CWorkflow.30) gives each running document's stage the new user.
+            // The stage-resource change (ProcessModifyStageResource, WORKFLOW #20109-#20130@CWorkflow.ProcessModifyStageResource) gives each running document's stage the new user.
             Assert.Equal(asDocNos.Length, Convert.ToInt64(Scalar("SELECT count(DISTINCT RUN_ID) FROM WF_RUN_STAGE_RES_LIST WHERE LOGIN_NAME = {0}", sNewUser)));
 
             oBaton.Messages.Clear();
