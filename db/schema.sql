@@ -3587,7 +3587,7 @@ ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS OBSOLETED_BY integer, ADD COLUMN
 ALTER TABLE SYS_CONFIG ADD COLUMN IF NOT EXISTS CAN_EDIT_IN_SUBMITTED_STATUS integer;
 -- The end of the next bidding session of a reverse auction when the last one was challenged (CTender.UpdateSessionStatus).
 ALTER TABLE TENDER_DTL ADD COLUMN IF NOT EXISTS NEXT_BID_END_DATE timestamp;
--- The PDF server licence (job 33: ValidatePdfGenerationLicence reads its mode and expiry date, stored encrypted). None ships.
+-- The PDF server licence (ValidatePdfGenerationLicence reads its mode and expiry date, stored encrypted). None ships.
 CREATE TABLE IF NOT EXISTS PDF_SERVER_LICENSE (PDF_SERVER_LICENSE_MODE varchar(500), LICENSE_EXPIRY_DATE varchar(500));
 -- A server whose drive check-out list (Checkout.xml) is to be written again (ManageWrenchDriveCheckOutXml).
 ALTER TABLE SERVER_MST ADD COLUMN IF NOT EXISTS DOC_DIRTY integer NOT NULL DEFAULT 0;
@@ -3984,7 +3984,7 @@ CREATE TABLE IF NOT EXISTS DOC_ANNOT_COMMENTS (COMMENT_ID integer PRIMARY KEY, A
 CREATE TABLE IF NOT EXISTS DOC_INFO_DEL (IDOC_ID integer NOT NULL);
 -- GTT_INFO: the GTT a GTT document belongs to (ValidateCheckin).
 CREATE TABLE IF NOT EXISTS GTT_INFO (GTT_ID integer NOT NULL, DOC_ID integer);
--- PDF_CONVERSION_INSTANCES: which object operations convert to PDF (NeedPDFConversion on Checkin/Release); PDF_CONVERSION_REQUEST: the queue CreatePDFRequest writes (job 33, behind its PDF licence check).
+-- PDF_CONVERSION_INSTANCES: which object operations convert to PDF (NeedPDFConversion on Checkin/Release); PDF_CONVERSION_REQUEST: the queue CreatePDFRequest writes (behind its PDF licence check).
 CREATE TABLE IF NOT EXISTS PDF_CONVERSION_INSTANCES (OBJECT_TYPE integer NOT NULL, OPERATION_ID integer NOT NULL, CHECK_STATE integer);
 CREATE TABLE IF NOT EXISTS PDF_CONVERSION_REQUEST (QUEUE_ID integer PRIMARY KEY, PROCESS_QUEUE integer, FILE_ID integer, IS_MAIN integer, LOGIN_NAME varchar(100), STATUS integer,
     CREATED_BY varchar(100), CREATED_ON timestamp, ORIGINAL_FILENAME varchar(1000), PUBLISH_SERV_ID integer, OBJECT_TYPE integer, OBJECT_ID integer, OBJECT_ASSO_TYPE integer,
