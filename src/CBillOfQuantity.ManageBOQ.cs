@@ -264,7 +264,7 @@ namespace PelvaNix
 
                         // Uses the stored item type, not the one sent, to decide whether line-item
                         // fields may be updated.
-                        if ((int)iBOQItemType == 1)
+                        if (iBOQItemType == 1)
                         {
                             if (oBOQItem.boqItemDetails.UOM_ID != null)
                                 CSQLManager.MakeParm(ref oDS, "UOM_ID", CEnumerator.DBManager.DataTypes.INT, ((int)oBOQItem.boqItemDetails.UOM_ID).ToString());
@@ -337,7 +337,7 @@ namespace PelvaNix
 
                         // Area-wise quantities have no meaning for a rate-only line item, so every
                         // area row of the item is removed.
-                        if ((int)iBOQItemType == 1)
+                        if (iBOQItemType == 1)
                         {
                             if (oBOQItem.boqItemDetails.IS_RATE_ONLY != null && (int)oBOQItem.boqItemDetails.IS_RATE_ONLY == 1)
                             {
@@ -352,7 +352,7 @@ namespace PelvaNix
 
                 // Saving a header item, whether added or edited, queues DISABLED_CHILD_ITEMS for
                 // it.
-                if ((int)iBOQItemType == 0 && (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnumerator.BillOfQuantity.Operations.ADD 
+                if (iBOQItemType == 0 && (oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnumerator.BillOfQuantity.Operations.ADD 
                     || oBOQItem.boqItemDetails.OPERATION_ID == (int)CEnumerator.BillOfQuantity.Operations.EDIT))
                 {
                     lsParameters = new List<string>();
@@ -739,7 +739,7 @@ namespace PelvaNix
                 // Custom properties are saved after the SQL batch, inside the same transaction.
                 // They are saved only for line items, under the item id and the header revision
                 // read earlier.
-                if ((int)iBOQItemType == 1 && oBOQItem.boqItemCustomPropertyDetails != null && oBOQItem.boqItemCustomPropertyDetails.Count > 0)
+                if (iBOQItemType == 1 && oBOQItem.boqItemCustomPropertyDetails != null && oBOQItem.boqItemCustomPropertyDetails.Count > 0)
                 {
                     CCustomProperties oCCustomProperties = new CCustomProperties(ref moBaton);
                     oCustomProperties = new CustomProperty();

@@ -98,7 +98,7 @@ namespace PelvaNix
                 }
                 // The user must hold ViewCommitmentCost on the owning tender before any commitment
                 // data is read.
-                if ((int)oTeamPermissions.CanUserDoThisOperation((int)lnTenderId, Wrench_Shared.CEnumerator.Tender.TeamOperationsPermission.ViewCommitmentCost) == (int)Wrench_Shared.CEnumerator.ReturnCode.Error)
+                if ((int)oTeamPermissions.CanUserDoThisOperation(lnTenderId, Wrench_Shared.CEnumerator.Tender.TeamOperationsPermission.ViewCommitmentCost) == (int)Wrench_Shared.CEnumerator.ReturnCode.Error)
                 {
                     moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ReturnCode.Error;
                     return loResult; //not authorized

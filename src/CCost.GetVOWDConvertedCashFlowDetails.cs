@@ -139,8 +139,8 @@ namespace PelvaNix
                 // query does not follow the local date order.
                 oParamaters.Add(lDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
                 oParamaters.Add(Convert.ToString(lDistributionDayInterval));
-                oParamaters.Add(Convert.ToString(sWeekStart));
-                oParamaters.Add(Convert.ToString(sDistDay));
+                oParamaters.Add(sWeekStart);
+                oParamaters.Add(sDistDay);
                 lstSQLClass.Add(new SQLClass { Query = CSQLManager.GetSQL(CEnumerator.Modules.CASH_FLOW_EDIT, (int)CEnumerator.CashFlowEditSQL.GetVOWDFlowGraphData, oParamaters), TableName = "CASHFLOW_DETAILS" });
                 if (lstSQLClass.Count > 0)
                 {

@@ -295,7 +295,7 @@ namespace PelvaNix
                     // For active and DIST_REMOVED snags the switch adds no one. For every other
                     // status it adds the approver, the distribution-notify users and the notify
                     // users.
-                    switch (Convert.ToInt32(iStage))
+                    switch (iStage)
                     {
                         case (int)CEnumerator.DefectManagement.Status.IS_ACTIVE:
                         case (int)CEnumerator.DefectManagement.Status.DIST_REMOVED:

@@ -581,7 +581,7 @@ namespace PelvaNix
 								sFileUrl = Convert.ToString(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"]);
 								sFileName = Convert.ToString(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"]);
 								sFileExtension = Path.GetExtension(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"].ToString());
-								sSourceFileLocation = Convert.ToString(oDsInput.Tables["INPUT_MAIN"].Rows[0]["SOURCE_FILE_LOCATION"].ToString());
+								sSourceFileLocation = oDsInput.Tables["INPUT_MAIN"].Rows[0]["SOURCE_FILE_LOCATION"].ToString();
 								// GPS values are read only when a GPS_LOCATION column exists.
 								// Otherwise latitude, longitude and altitude keep their defaults
 								// of 0 and the location is null.
@@ -891,7 +891,7 @@ namespace PelvaNix
 								sFileUrl = Convert.ToString(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"]);
 								sFileName = Convert.ToString(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"]);
 								sFileExtension = Path.GetExtension(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"].ToString());
-								sSourceFileLocation = Convert.ToString(oDsInput.Tables["INPUT_MAIN"].Rows[0]["SOURCE_FILE_LOCATION"].ToString());
+								sSourceFileLocation = oDsInput.Tables["INPUT_MAIN"].Rows[0]["SOURCE_FILE_LOCATION"].ToString();
 								if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("GPS_LOCATION"))
 								{
 									if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("GPS_LATITUDE"))
@@ -2035,7 +2035,7 @@ namespace PelvaNix
 						sFileUrl = Convert.ToString(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"]);
 						sFileName = Convert.ToString(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"]);
 						sFileExtension = Path.GetExtension(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"].ToString());
-						sSourceFileLocation = Convert.ToString(oDsInput.Tables["INPUT_MAIN"].Rows[0]["SOURCE_FILE_LOCATION"].ToString());
+						sSourceFileLocation = oDsInput.Tables["INPUT_MAIN"].Rows[0]["SOURCE_FILE_LOCATION"].ToString();
 						if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("GPS_LOCATION"))
 						{
 							if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("GPS_LATITUDE"))

@@ -365,7 +365,7 @@ namespace PelvaNix
 
             try
             {      
-                oDsInput.Tables[0].TableName = (string)"INPUT_MAIN";
+                oDsInput.Tables[0].TableName = "INPUT_MAIN";
 
                 lsInputTableName = "INPUT_FILE" + moBaton.miLoginId.ToString();
                 // prepare temporary table for input

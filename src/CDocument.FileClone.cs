@@ -376,7 +376,7 @@ namespace PelvaNix
 							int.TryParse(oDS.Tables[0].Rows[iIndex]["NEXT_REV_OVERRIDDEN"].ToString(), out iNxtRevOverridden);
 							if (oDS.Tables[0].Rows[iIndex]["NEXT_USER_REV_NO_VALUE"] != System.DBNull.Value)
 							{
-								sNxtUsrRevCode = System.Convert.ToString(oDS.Tables[0].Rows[iIndex]["NEXT_USER_REV_NO_VALUE"].ToString());
+								sNxtUsrRevCode = oDS.Tables[0].Rows[iIndex]["NEXT_USER_REV_NO_VALUE"].ToString();
 							}
 							//Validate if the next LCS and Revisions are having data
 							if (oDS.Tables[0].Rows[iIndex]["NEXT_LCS_CODE"].ToString().Length > 0 &&
@@ -466,7 +466,7 @@ namespace PelvaNix
 						int.TryParse(oDS.Tables[0].Rows[0]["NEXT_REV_OVERRIDDEN"].ToString(), out iNxtRevOverridden);
 						if (oDS.Tables[0].Rows[0]["NEXT_USER_REV_NO_VALUE"] != System.DBNull.Value)
 						{
-							sNxtUsrRevCode = System.Convert.ToString(oDS.Tables[0].Rows[0]["NEXT_USER_REV_NO_VALUE"].ToString());
+							sNxtUsrRevCode = oDS.Tables[0].Rows[0]["NEXT_USER_REV_NO_VALUE"].ToString();
 						}
 						//Validate if the values are set and have valid data
 						if (oDS.Tables[0].Rows[0]["NEXT_LCS_CODE"].ToString().Length > 0 &&

@@ -505,7 +505,7 @@ namespace PelvaNix
                 {
                     lsParams = new List<string>();
                     lsParams.Add(moBaton.msLoginName);
-                    lsParams.Add(sFilterCondition.Replace("'", "*_NCS_SINGLE_QUOTES_*").ToString());
+                    lsParams.Add(sFilterCondition.Replace("'", "*_NCS_SINGLE_QUOTES_*"));
                     sSQL = CSQLManager.GetSQL(CEnumerator.Modules.DocumentManagement, 250, lsParams);
                 }
                 else
@@ -514,14 +514,14 @@ namespace PelvaNix
                     if (oTools.IsAdminUser(moBaton.msLoginName))
                     {
                         lsParams = new List<string>();
-                        lsParams.Add(sFilterCondition.Replace("'", "*_NCS_SINGLE_QUOTES_*").ToString());
+                        lsParams.Add(sFilterCondition.Replace("'", "*_NCS_SINGLE_QUOTES_*"));
                         sSQL = CSQLManager.GetSQL(CEnumerator.Modules.DocumentManagement, 271, lsParams);
                     }
                     else
                     {
                         lsParams = new List<string>();
                         lsParams.Add(moBaton.msLoginName);
-                        lsParams.Add(sFilterCondition.Replace("'", "*_NCS_SINGLE_QUOTES_*").ToString());
+                        lsParams.Add(sFilterCondition.Replace("'", "*_NCS_SINGLE_QUOTES_*"));
                         sSQL = CSQLManager.GetSQL(CEnumerator.Modules.DocumentManagement, 250, lsParams);
                     }                
                     

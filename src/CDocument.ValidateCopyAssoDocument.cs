@@ -236,7 +236,7 @@ namespace PelvaNix
 
 				if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("LOGIN_NAME") && oDsInput.Tables["INPUT_MAIN"].Rows[0]["LOGIN_NAME"].ToString().Length > 0)
 				{
-					sLoginName = Convert.ToString(oDsInput.Tables["INPUT_MAIN"].Rows[0]["LOGIN_NAME"].ToString());
+					sLoginName = oDsInput.Tables["INPUT_MAIN"].Rows[0]["LOGIN_NAME"].ToString();
 				}
 				else
 				{

@@ -72,7 +72,7 @@ namespace PelvaNix
                 oDataSet = new DataSet();
                 // Each check builds a fresh DataSet so that parameters from an earlier check never
                 // leak into the next count.
-                CSQLManager.MakeParm(ref oDataSet, "SESSION_ID", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(Convert.ToString(oLiveCommentSessions.LiveCommentSession.SESSION_ID)), CEnumerator.DBManager.DBOperators.EqualTo);
+                CSQLManager.MakeParm(ref oDataSet, "SESSION_ID", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(oLiveCommentSessions.LiveCommentSession.SESSION_ID), CEnumerator.DBManager.DBOperators.EqualTo);
                 CSQLManager.MakeParm(ref oDataSet, "USER_ID", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(moBaton.iUserId), CEnumerator.DBManager.DBOperators.EqualTo);
                 CSQLManager.MakeParm(ref oDataSet, "RESOURCE_TYPE", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(Convert.ToInt32(CEnumerator.UserType.LC_MST)), CEnumerator.DBManager.DBOperators.EqualTo);
                 // The three parameters together require a resources row for this session, the
@@ -95,7 +95,7 @@ namespace PelvaNix
                 }
 
                 oDataSet = new DataSet();
-                CSQLManager.MakeParm(ref oDataSet, "SESSION_ID", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(Convert.ToString(oLiveCommentSessions.LiveCommentSession.SESSION_ID)), CEnumerator.DBManager.DBOperators.EqualTo);
+                CSQLManager.MakeParm(ref oDataSet, "SESSION_ID", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(oLiveCommentSessions.LiveCommentSession.SESSION_ID), CEnumerator.DBManager.DBOperators.EqualTo);
                 CSQLManager.MakeParm(ref oDataSet, "SESSION_STATUS", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(Convert.ToInt32(CEnumerator.Document.LiveCommentSessionStatus.CLOSED)), CEnumerator.DBManager.DBOperators.EqualTo);
                 // Any row for this session with status CLOSED means it was already closed, and
                 // closing it twice is refused. A session id with no row at all passes this check,
@@ -199,7 +199,7 @@ namespace PelvaNix
                 }
 
                 oDataSet = new DataSet();
-                CSQLManager.MakeParm(ref oDataSet, "SESSION_ID", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(Convert.ToString(oLiveCommentSessions.LiveCommentSession.SESSION_ID)), CEnumerator.DBManager.DBOperators.EqualTo);
+                CSQLManager.MakeParm(ref oDataSet, "SESSION_ID", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(oLiveCommentSessions.LiveCommentSession.SESSION_ID), CEnumerator.DBManager.DBOperators.EqualTo);
                 CSQLManager.MakeParm(ref oDataSet, "USER_ID", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(moBaton.iUserId), CEnumerator.DBManager.DBOperators.EqualTo);
                 CSQLManager.MakeParm(ref oDataSet, "RESOURCE_TYPE", CEnumerator.DBManager.DataTypes.INT, Convert.ToString(Convert.ToInt32(CEnumerator.UserType.LC_MST)), CEnumerator.DBManager.DBOperators.EqualTo);
                 // Only the session master (the LC_MST resource type) may revise. The session's

@@ -95,7 +95,7 @@ namespace PelvaNix
 
                 //JMS Security Check
                 CSecurity oSecurity = new CSecurity(ref moBaton);
-                if (oSecurity.CheckSecurity(CEnumerator.Objects.JOINT_MEASUREMENT_SHEET, (int)iJMSId, CEnumerator.JointMeasurementSheet.Security.Approve_JMS, moBaton.msLoginName, false) != CEnumerator.SecurityAccess.Allowed)
+                if (oSecurity.CheckSecurity(CEnumerator.Objects.JOINT_MEASUREMENT_SHEET, iJMSId, CEnumerator.JointMeasurementSheet.Security.Approve_JMS, moBaton.msLoginName, false) != CEnumerator.SecurityAccess.Allowed)
                 {
                     return oRetCode;
                 }

@@ -94,7 +94,7 @@ namespace PelvaNix
 
                 // Security Check
                 CSecurity oSecurity = new CSecurity(ref moBaton);
-                if (oSecurity.CheckSecurity<CEnumerator.JointMeasurementSheet.Security>(CEnumerator.Objects.JointMeasurementSheet, (int)nJMSId, CEnumerator.JointMeasurementSheet.Security.ReadAccess, moBaton.msLoginName) != CEnumerator.SecurityAccess.Allowed) { return ReturnCode; }
+                if (oSecurity.CheckSecurity<CEnumerator.JointMeasurementSheet.Security>(CEnumerator.Objects.JointMeasurementSheet, nJMSId, CEnumerator.JointMeasurementSheet.Security.ReadAccess, moBaton.msLoginName) != CEnumerator.SecurityAccess.Allowed) { return ReturnCode; }
 
                 // Filter Conditions
                 if (oDataRequest.filterCriteria != null && oDataRequest.filterCriteria.Count > 0)

@@ -90,7 +90,7 @@ namespace PelvaNix
                 {
                     sColumnList = String.Join(",", dbTemplate.Tables["MAIL_TEMPLATE_DTLS"].AsEnumerable().Select(row => row.Field<string>("FIELD_NAME_DESC")).Distinct().ToArray());
                     if (!string.IsNullOrEmpty(sColumnList) && !sColumnList.StartsWith(","))
-                        sColumnList = ",".ToString() + sColumnList;
+                        sColumnList = "," + sColumnList;
                 }
                 
                 dummySql = new List<string>();

@@ -67,7 +67,7 @@ namespace PelvaNix
                         //check object level mail setting
                         List<MailSetting> objMailSetting = JsonConvert.DeserializeObject<List<MailSetting>>(JsonConvert.SerializeObject(mailDetail.Tables[1])).Where(x => x.OPERATION_ID == 0).ToList();
                         var mailopr = objMailSetting.Select(x => x.MAIL_OPERATION_ID.ToString()).ToList();
-                        string objMailOprid = string.Join(",", mailopr).ToString();
+                        string objMailOprid = string.Join(",", mailopr);
                         // All() is true for an empty settings list, so no object-level settings
                         // means links are enabled. A null flag makes .Value throw.
                         bool enable_link = objMailSetting.All(x => (x.ENABLE_LINK_IN_EXT_MAIL.Value == 1 || x.ENABLE_LINK_IN_INT_MAIL.Value == 1));

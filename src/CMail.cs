@@ -318,7 +318,7 @@ namespace PelvaNix
                                     // for the same PROCESS_ID. Each request entry is added once
                                     // per processed row, and the catch below would then skip the
                                     // remaining rows.
-                                    BatchMailOutput oBatchMailMapper = oBatchMailOutput.Where(x => Convert.ToInt32(x.PROCESS_ID) == Convert.ToInt32(iProcessId)).SingleOrDefault();
+                                    BatchMailOutput oBatchMailMapper = oBatchMailOutput.Where(x => Convert.ToInt32(x.PROCESS_ID) == iProcessId).SingleOrDefault();
                                     if (oBatchMailMapper != null)
                                     {
                                         // Only the first batch entry of a process is compared,

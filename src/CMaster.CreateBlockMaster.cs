@@ -99,7 +99,7 @@ namespace PelvaNix
                     if (oDBManager.ExecuteSQL(cSQL) == CEnumerator.ReturnCode.Success)
                     {
                         nReturnValue = CEnumerator.ReturnCode.Success;
-                        LogOperation(CEnumerator.Masters.Operations.Remove, (int)CEnumerator.Masters.LogTableType.CALENDAR, (int)nID, "Calendar Master " + cName + " has been removed");
+                        LogOperation(CEnumerator.Masters.Operations.Remove, (int)CEnumerator.Masters.LogTableType.CALENDAR, nID, "Calendar Master " + cName + " has been removed");
                     }
                 }
             }

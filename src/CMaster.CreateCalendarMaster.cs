@@ -254,7 +254,7 @@ namespace PelvaNix
 
                 // An empty name is recorded but does not stop validation, so the source-calendar
                 // error can be reported in the same pass.
-                if (oCalendarMaster.calendarMasterHeader.CALENDAR_NAME == null || oCalendarMaster.calendarMasterHeader.CALENDAR_NAME.Trim().ToString().Length == 0)
+                if (oCalendarMaster.calendarMasterHeader.CALENDAR_NAME == null || oCalendarMaster.calendarMasterHeader.CALENDAR_NAME.Trim().Length == 0)
                 {
                     bIsSuccess = false;
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Master, 334, null, 1), "", -1, -1, "", 1, null,

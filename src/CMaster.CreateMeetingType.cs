@@ -442,7 +442,7 @@ namespace PelvaNix
                     // The log entry and the id written back onto oMeetingType happen only after
                     // every statement has succeeded. Callers can read MEETING_TYPE_ID from the
                     // passed object on success.
-                    LogOperation(CEnumerator.Masters.Operations.None, (int) CEnumerator.Masters.Access.ADD_MEETING_TYPE, (int) iMeetingTypeId, "Meeting type " + oMeetingType.MEETING_TYPE_NAME + " has been created.");                    
+                    LogOperation(CEnumerator.Masters.Operations.None, (int) CEnumerator.Masters.Access.ADD_MEETING_TYPE, iMeetingTypeId, "Meeting type " + oMeetingType.MEETING_TYPE_NAME + " has been created.");                    
 
                     oMeetingType.MEETING_TYPE_ID =iMeetingTypeId;
 

@@ -329,7 +329,7 @@ namespace PelvaNix
                 if (oReturnCode == CEnumerator.ReturnCode.ValidationSuccess || oReturnCode == CEnumerator.ReturnCode.Success)
                 {
                     LogOperation(CEnumerator.Masters.Operations.ModifyCustomCharMaster, (int)CEnumerator.CustomCharMaster.Characteristics,
-                        (int)iCharID, "Characteristics " + oCustomCharMaster.CHAR_NAME + "has been updated");
+                        iCharID, "Characteristics " + oCustomCharMaster.CHAR_NAME + "has been updated");
 
                     oReturnCode = CEnumerator.ReturnCode.Success;
                 }

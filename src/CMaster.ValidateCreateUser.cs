@@ -128,7 +128,7 @@ namespace PelvaNix
                 }
 
                 slistMsg = new List<string>();
-                slistMsg.Add(oUser.userInfo.LOGIN_NAME.Trim().ToString().Replace("'", "''"));
+                slistMsg.Add(oUser.userInfo.LOGIN_NAME.Trim().Replace("'", "''"));
 
                 oDataSet = oCDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Master, 
                     (int)CMsg.Masters.Security.USER_NAME_AVAIL_QRY, slistMsg), false);

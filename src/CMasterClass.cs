@@ -181,7 +181,7 @@ namespace PelvaNix
                 oDataSet = new DataSet();
                 CSQLManager.MakeParm(ref oDataSet, "CHAR_ID", CEnumerator.DBManager.DataTypes.NumberData, Convert.ToString(iCHAR_ID), CEnumerator.DBManager.DBOperators.SQLInsert);
                 CSQLManager.MakeParm(ref oDataSet, "CHAR_NAME", CEnumerator.DBManager.DataTypes.CharacterData, Convert.ToString(oCustomCharMaster.CHAR_NAME), CEnumerator.DBManager.DBOperators.SQLInsert);
-                CSQLManager.MakeParm(ref oDataSet, "FIELD_NAME", CEnumerator.DBManager.DataTypes.CharacterData, Convert.ToString(sNewChar), CEnumerator.DBManager.DBOperators.SQLInsert);
+                CSQLManager.MakeParm(ref oDataSet, "FIELD_NAME", CEnumerator.DBManager.DataTypes.CharacterData, sNewChar, CEnumerator.DBManager.DBOperators.SQLInsert);
                 CSQLManager.MakeParm(ref oDataSet, "DATA_TYPE", CEnumerator.DBManager.DataTypes.NumberData, Convert.ToString(oCustomCharMaster.DATA_TYPE), CEnumerator.DBManager.DBOperators.SQLInsert);
                 CSQLManager.MakeParm(ref oDataSet, "FIELD_SIZE", CEnumerator.DBManager.DataTypes.NumberData, Convert.ToString(oCustomCharMaster.FIELD_SIZE), CEnumerator.DBManager.DBOperators.SQLInsert);
                 if (oCustomCharMaster.DECIMAL_SIZE != null)

@@ -602,28 +602,28 @@ namespace PelvaNix
                                     strColName = "Group Name";
                                     break;
                                 case "IS_PM":
-                                    strActivityDescription = oDsInput.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString().ToString();
+                                    strActivityDescription = oDsInput.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString();
                                     strActivityType = oDsOldData.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString();
                                     break;
                                 case "IS_VEND":
-                                    strActivityDescription = oDsInput.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString().ToString();
+                                    strActivityDescription = oDsInput.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString();
                                     strActivityType = oDsOldData.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString();
                                     break;
                                 case "IS_CUST":
-                                    strActivityDescription = oDsInput.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString().ToString();
+                                    strActivityDescription = oDsInput.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString();
                                     strActivityType = oDsOldData.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString();
                                     break;
                                 case "IS_OU":
-                                    strActivityDescription = oDsInput.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString().ToString();
+                                    strActivityDescription = oDsInput.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString();
                                     strActivityType = oDsOldData.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString();
                                     break;
                                 case "ENABLE_SELF_REGISTRATION":
-                                    strActivityDescription = oDsInput.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString().ToString();
+                                    strActivityDescription = oDsInput.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString();
                                     strActivityType = oDsOldData.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString();
                                     strColName = "User group for new self registering vendors";
                                     break;
                                 case "CALENDAR_ID":
-                                    strActivityDescription = oDsInput.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString().ToString();
+                                    strActivityDescription = oDsInput.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString();
                                     strActivityType = oDsOldData.Tables[UserTable.USER_GROUP_MSTR.ToString()].Rows[0][strColName].ToString();
                                     if (!strActivityDescription.Equals(strActivityType))
                                     {

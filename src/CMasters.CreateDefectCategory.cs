@@ -84,7 +84,7 @@ namespace PelvaNix
                     // incremented to give the new category's level.
                     if (loMgrSql.GetFieldValue("DEFECT_CATEGORY_MASTER", "CATEGORY_LEVEL", ref lnParentCategoryLevel, loDs) != Enumerators.ReturnCode.Failure)
                     {
-                        lnCategoryLevel = Convert.ToInt32(lnParentCategoryLevel);
+                        lnCategoryLevel = lnParentCategoryLevel;
                         lnCategoryLevel++;
                     }
                     else
@@ -287,7 +287,7 @@ namespace PelvaNix
                     // 0.
                     if (loMgrSql.GetFieldValue("DEFECT_CATEGORY_MASTER", "CATEGORY_LEVEL", ref lnParentCategoryLevel, loDs) != Enumerators.ReturnCode.Failure)
                     {
-                        lnCategoryLevel = Convert.ToInt32(lnParentCategoryLevel);
+                        lnCategoryLevel = lnParentCategoryLevel;
                         lnCategoryLevel++;
                     }
                     //Get the next SERIAL NUMBER from SQL Bank
