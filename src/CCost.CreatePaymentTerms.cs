@@ -34,7 +34,7 @@ namespace PelvaNix
             string sSetStatement = string.Empty;
             int iNewId = -1;
             int iLevel = -1;
-            DataSet sLevelGetDS = null;
+            DataSet oLevelGetDS = null;
             int iSlSequence = -1;
             int iObject_Id = -1;
             int iObject_Type = -1;
@@ -68,11 +68,11 @@ namespace PelvaNix
                 {
                     lstSelectCols = new List<string>();
                     lstSelectCols.Add(oPaymentTerm.paymentTermDetail.PARENT_PAYMENT_TERM_ID.ToString());
-                    sLevelGetDS = new DataSet();
-                    sLevelGetDS = oDBManager.GetData((CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.COST, 73, lstSelectCols), "PAYMENT_TERM_LEVEL,OBJECT_ID,PAYMENT_TERM_ID,OBJECT_TYPE")), false);
+                    oLevelGetDS = new DataSet();
+                    oLevelGetDS = oDBManager.GetData((CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.COST, 73, lstSelectCols), "PAYMENT_TERM_LEVEL,OBJECT_ID,PAYMENT_TERM_ID,OBJECT_TYPE")), false);
                     // A parent id that matches no row stops creation with an error message before
                     // anything is written.
-                    if (sLevelGetDS == null || sLevelGetDS.Tables.Count < 1 || sLevelGetDS.Tables[0].Rows.Count < 1)
+                    if (oLevelGetDS == null || oLevelGetDS.Tables.Count < 1 || oLevelGetDS.Tables[0].Rows.Count < 1)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COST, 45), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure);
                         return eReturnCode;
@@ -80,9 +80,9 @@ namespace PelvaNix
                     // A child term inherits the object id and object type from its parent row.
                     // This overrides any OBJECT_ID or OBJECT_TYPE sent in the request, so a child
                     // always stays on its parent's object. A failed parse leaves the value at 0.
-                    int.TryParse(sLevelGetDS.Tables[0].Rows[0]["OBJECT_TYPE"].ToString(), out iObject_Type);
-                    int.TryParse(sLevelGetDS.Tables[0].Rows[0]["OBJECT_ID"].ToString(), out iObject_Id);
-                    int.TryParse(sLevelGetDS.Tables[0].Rows[0]["PAYMENT_TERM_LEVEL"].ToString(), out iLevel);
+                    int.TryParse(oLevelGetDS.Tables[0].Rows[0]["OBJECT_TYPE"].ToString(), out iObject_Type);
+                    int.TryParse(oLevelGetDS.Tables[0].Rows[0]["OBJECT_ID"].ToString(), out iObject_Id);
+                    int.TryParse(oLevelGetDS.Tables[0].Rows[0]["PAYMENT_TERM_LEVEL"].ToString(), out iLevel);
                     // A child sits one level below its parent. Example: a parent at level 0 gives
                     // a child at level 1.
                     iLevel++;
@@ -90,14 +90,14 @@ namespace PelvaNix
                     lstSelectCols.Add(iObject_Id.ToString());
                     lstSelectCols.Add(oPaymentTerm.paymentTermDetail.PARENT_PAYMENT_TERM_ID.ToString());
                     lstSelectCols.Add(iObject_Type.ToString());
-                    sLevelGetDS = new DataSet();
-                    sLevelGetDS = oDBManager.GetData((CSQLManager.GetSQL(CEnumerator.Modules.COST, 20, lstSelectCols)), false);
-                    if (sLevelGetDS != null && sLevelGetDS.Tables.Count > 0 && sLevelGetDS.Tables[0].Rows.Count > 0)
+                    oLevelGetDS = new DataSet();
+                    oLevelGetDS = oDBManager.GetData((CSQLManager.GetSQL(CEnumerator.Modules.COST, 20, lstSelectCols)), false);
+                    if (oLevelGetDS != null && oLevelGetDS.Tables.Count > 0 && oLevelGetDS.Tables[0].Rows.Count > 0)
                     {
                         // The sequence number is one more than the largest SL_NO among the
                         // parent's existing children. If no row comes back, iSlSequence stays -1
                         // and that value is written.
-                        int.TryParse(sLevelGetDS.Tables[0].Rows[0]["MAX_SL_NO"].ToString(), out iSlSequence);
+                        int.TryParse(oLevelGetDS.Tables[0].Rows[0]["MAX_SL_NO"].ToString(), out iSlSequence);
                         iSlSequence++;
                     }
                 }
@@ -110,13 +110,13 @@ namespace PelvaNix
                     // If the request carried no OBJECT_ID, both values here are still -1.
                     lstSelectCols.Add(iObject_Id.ToString());
                     lstSelectCols.Add(iObject_Type.ToString());
-                    sLevelGetDS = new DataSet();
-                    sLevelGetDS = oDBManager.GetData((CSQLManager.GetSQL(CEnumerator.Modules.COST, 21, lstSelectCols)), false);
-                    if (sLevelGetDS != null && sLevelGetDS.Tables.Count > 0 && sLevelGetDS.Tables[0].Rows.Count > 0)
+                    oLevelGetDS = new DataSet();
+                    oLevelGetDS = oDBManager.GetData((CSQLManager.GetSQL(CEnumerator.Modules.COST, 21, lstSelectCols)), false);
+                    if (oLevelGetDS != null && oLevelGetDS.Tables.Count > 0 && oLevelGetDS.Tables[0].Rows.Count > 0)
                     {
                         // This works the same way as the child case: the highest SL_NO plus one,
                         // or -1 when no row is returned.
-                        int.TryParse(sLevelGetDS.Tables[0].Rows[0]["MAX_SL_NO"].ToString(), out iSlSequence);
+                        int.TryParse(oLevelGetDS.Tables[0].Rows[0]["MAX_SL_NO"].ToString(), out iSlSequence);
                         iSlSequence++;
                     }
                 }

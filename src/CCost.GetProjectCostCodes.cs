@@ -129,7 +129,7 @@ namespace PelvaNix
             DataSet oDataSet = null;
 
             List<string> lstMessages;
-            int sOrder = -1;
+            int iOrderID = -1;
 
             try
             {
@@ -149,7 +149,7 @@ namespace PelvaNix
 
                 CSQLManager.MakeParm(ref oDataSet, "BUDGET_LINEITEM_ID", DataTypes.NUMBER,
                                      oBudgetLineItemRequest.BUDGET_LINEITEM_ID.Value.ToString(), DBOperators.EQUAL);
-                if (oDBManager.GetFieldValue("COST_BUDGET_LINEITEM", "ORDER_ID", ref sOrder, oDataSet) == CEnumerator.ReturnCode.BIZ_ERROR)
+                if (oDBManager.GetFieldValue("COST_BUDGET_LINEITEM", "ORDER_ID", ref iOrderID, oDataSet) == CEnumerator.ReturnCode.BIZ_ERROR)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.COST_BAL, 14), "",
                         -1, -1, "", 1, null,

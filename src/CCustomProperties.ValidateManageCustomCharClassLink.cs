@@ -33,9 +33,9 @@ namespace PelvaNix
             Wrench_Utilities.CDBManager oDBManager = new Wrench_Utilities.CDBManager(ref moBaton);
             CSecurity oCSecurity = new CSecurity(ref moBaton);
 
-            DataSet nCustomCharClassLink = new DataSet();
-            DataSet nCustomCharClassCharacteristicsData = new DataSet();
-            DataSet nCharacteristicsData = new DataSet();
+            DataSet oDsCustomCharClassLink = new DataSet();
+            DataSet oDsCustomCharClassCharacteristicsData = new DataSet();
+            DataSet oDsCharacteristicsData = new DataSet();
 
             List<string> Parameters = null;
             List<string> oCharName = null;
@@ -89,16 +89,16 @@ namespace PelvaNix
                 {
                     Parameters = new List<string>();
                     Parameters.Add(oCustomCharClassLinkMaster.CLASS_ID.ToString());
-                    nCustomCharClassLink = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CCUSTOMPROPERTIES,
+                    oDsCustomCharClassLink = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CCUSTOMPROPERTIES,
                             Wrench_Shared.CEnumerator.CCustomPropertiesSQLNum.CCUSTOMPROPERTIES_CHARCLASS_ID_NAME, Parameters), false);
 
                     // The class must exist. Its INHERIT_ON_REVISE and CLASS_NAME are kept for
                     // defaults and for messages later. If the INHERIT_ON_REVISE value is not
                     // numeric, dInheritOnRevise is set to 0.
-                    if (nCustomCharClassLink != null && nCustomCharClassLink.Tables.Count > 0 && nCustomCharClassLink.Tables[0].Rows.Count > 0)
+                    if (oDsCustomCharClassLink != null && oDsCustomCharClassLink.Tables.Count > 0 && oDsCustomCharClassLink.Tables[0].Rows.Count > 0)
                     {
-                        int.TryParse(nCustomCharClassLink.Tables[0].Rows[0]["INHERIT_ON_REVISE"].ToString(), out dInheritOnRevise);
-                        sClassName = nCustomCharClassLink.Tables[0].Rows[0]["CLASS_NAME"].ToString();
+                        int.TryParse(oDsCustomCharClassLink.Tables[0].Rows[0]["INHERIT_ON_REVISE"].ToString(), out dInheritOnRevise);
+                        sClassName = oDsCustomCharClassLink.Tables[0].Rows[0]["CLASS_NAME"].ToString();
                     }
                     else
                     {
@@ -133,12 +133,12 @@ namespace PelvaNix
                         
                             Parameters = new List<string>();
                             Parameters.Add(oCustomCharClassCharacteristics[i].CHAR_ID.Value.ToString());
-                            nCharacteristicsData = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CCUSTOMPROPERTIES,
+                            oDsCharacteristicsData = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CCUSTOMPROPERTIES,
                                       Wrench_Shared.CEnumerator.CCustomPropertiesSQLNum.CHARCLASS_CHARACTERISTICS_DATA, Parameters), false);
 
                             // A characteristic id with no stored record stops validation at once.
                             // Its id is reported as "Characteristics (<id>)".
-                            if (nCharacteristicsData==null || nCharacteristicsData.Tables.Count==0 || nCharacteristicsData.Tables[0].Rows.Count==0)
+                            if (oDsCharacteristicsData==null || oDsCharacteristicsData.Tables.Count==0 || oDsCharacteristicsData.Tables[0].Rows.Count==0)
                             {
                                 bIsValid = false;
                                 oCharName = new List<string>();
@@ -165,7 +165,7 @@ namespace PelvaNix
                                     // that into an error message.
                                     if (!oCustomCharClassCharacteristics[i].IS_MANDATORY.HasValue)
                                     {
-                                        oCustomCharClassCharacteristics[i].IS_MANDATORY = Convert.ToInt32(nCharacteristicsData.Tables[0].Rows[0]["IS_MANDATORY"].ToString());
+                                        oCustomCharClassCharacteristics[i].IS_MANDATORY = Convert.ToInt32(oDsCharacteristicsData.Tables[0].Rows[0]["IS_MANDATORY"].ToString());
                                     }
                                     if (!oCustomCharClassCharacteristics[i].INHERIT_ON_REVISE.HasValue)
                                     {
@@ -181,23 +181,23 @@ namespace PelvaNix
                                     Parameters = new List<string>();
                                     Parameters.Add(oCustomCharClassLinkMaster.CLASS_ID.ToString());
                                     Parameters.Add(oCustomCharClassCharacteristics[i].CHAR_ID.Value.ToString());
-                                    nCustomCharClassCharacteristicsData = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTYSETTING,
+                                    oDsCustomCharClassCharacteristicsData = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTYSETTING,
                                                Wrench_Shared.CEnumerator.CCustomPropertySettingsSQLNum.CUSTOMCHARCLASSUSEDIN_OBJECTSNAMES, Parameters), false);
                                     // When this query returns rows, the characteristic already
                                     // conflicts through other characteristics. The names are
                                     // joined with commas, so rows named "A" and "B" give "A,B".
                                     // The first row's CHAR_NAME labels the detail entry.
-                                    if (nCustomCharClassCharacteristicsData != null && nCustomCharClassCharacteristicsData.Tables.Count > 0 && nCustomCharClassCharacteristicsData.Tables[0].Rows.Count > 0)
+                                    if (oDsCustomCharClassCharacteristicsData != null && oDsCustomCharClassCharacteristicsData.Tables.Count > 0 && oDsCustomCharClassCharacteristicsData.Tables[0].Rows.Count > 0)
                                     {
                                         sUsedInObjectsName = string.Empty;
-                                        sUsedInObjectsName = string.Join(",", nCustomCharClassCharacteristicsData.Tables[0].AsEnumerable().Select(x => x.Field<string>("CHAR_NAME").ToString()).ToArray());
+                                        sUsedInObjectsName = string.Join(",", oDsCustomCharClassCharacteristicsData.Tables[0].AsEnumerable().Select(x => x.Field<string>("CHAR_NAME").ToString()).ToArray());
                                         bIsValid = false;
                                         oCharName = new List<string>();
                                         oCharName.Add(sUsedInObjectsName);
                                         sUsedInObjectsMsg = (string)CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTIES, Wrench_Shared.CEnumerator.CustomPropertiesMsgNum.USED_IN_MORE_THAN_ONE_CHAR_EXISTS, oCharName);
                                         oCMessageDetail = new Wrench_Shared.CMessageDetail(sUsedInObjectsMsg, moBaton.Messages.ProcessId, "ValidateManageCustomCharClassLink",
                                             Wrench_Shared.CEnumerator.Objects.Custom_Property, oCustomCharClassCharacteristics[i].CHAR_ID.Value,
-                                            nCustomCharClassCharacteristicsData.Tables[0].Rows[0]["CHAR_NAME"].ToString(),
+                                            oDsCustomCharClassCharacteristicsData.Tables[0].Rows[0]["CHAR_NAME"].ToString(),
                                             CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTIES,Wrench_Shared.CEnumerator.CustomPropertiesMsgNum.USED_IN_MORE_THAN_ONE_CHAR_EXISTS, oCharName).Code,
                                             Wrench_Shared.CEnumerator.ErrorType.Failure);
                                         moBaton.Messages.MessageDetails.Add(oCMessageDetail);
@@ -207,22 +207,22 @@ namespace PelvaNix
                                     Parameters = new List<string>();
                                     Parameters.Add(oCustomCharClassLinkMaster.CLASS_ID.ToString());
                                     Parameters.Add(oCustomCharClassCharacteristics[i].CHAR_ID.Value.ToString());
-                                    nCustomCharClassCharacteristicsData = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTYSETTING,
+                                    oDsCustomCharClassCharacteristicsData = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTYSETTING,
                                                Wrench_Shared.CEnumerator.CCustomPropertySettingsSQLNum.CUSTOMCHARCLASSUSEDIN_OBJECTS, Parameters), false);
                                     // When this query returns rows, objects already use this class
                                     // and characteristic, and each one is listed on its own line.
                                     // The leading "\n\r" puts the list under the message text.
-                                    if (nCustomCharClassCharacteristicsData!=null && nCustomCharClassCharacteristicsData.Tables.Count>0 && nCustomCharClassCharacteristicsData.Tables[0].Rows.Count>0)
+                                    if (oDsCustomCharClassCharacteristicsData!=null && oDsCustomCharClassCharacteristicsData.Tables.Count>0 && oDsCustomCharClassCharacteristicsData.Tables[0].Rows.Count>0)
                                     {
                                         sUsedInObjectsName = string.Empty;
-                                        sUsedInObjectsName = string.Join("\n\r", nCustomCharClassCharacteristicsData.Tables[0].AsEnumerable().Select(x => x.Field<string>("Object").ToString()).ToArray());
+                                        sUsedInObjectsName = string.Join("\n\r", oDsCustomCharClassCharacteristicsData.Tables[0].AsEnumerable().Select(x => x.Field<string>("Object").ToString()).ToArray());
                                         oCharName = new List<string>();
                                         oCharName.Add("\n\r" + sUsedInObjectsName);
                                         sUsedInObjectsMsg = (string)CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTIES,
                                             Wrench_Shared.CEnumerator.CustomPropertiesMsgNum.REMOVE_CUSTOMCHARCLASSUSEDIN_OBJECTS, oCharName);
                                         oCMessageDetail = new Wrench_Shared.CMessageDetail(sUsedInObjectsMsg, moBaton.Messages.ProcessId, "ValidateManageCustomCharClassLink",
                                             Wrench_Shared.CEnumerator.Objects.Custom_Property, oCustomCharClassCharacteristics[i].CHAR_ID.Value,
-                                            nCustomCharClassCharacteristicsData.Tables[0].Rows[0]["CHAR_NAME"].ToString(),
+                                            oDsCustomCharClassCharacteristicsData.Tables[0].Rows[0]["CHAR_NAME"].ToString(),
                                             CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTIES,
                                             Wrench_Shared.CEnumerator.CustomPropertiesMsgNum.REMOVE_CUSTOMCHARCLASSUSEDIN_OBJECTS, oCharName).Code,
                                             Wrench_Shared.CEnumerator.ErrorType.Failure);
@@ -239,18 +239,18 @@ namespace PelvaNix
                                 // If LOV_TYPE is empty or not numeric, TryParse sets
                                 // dListOfValChar to 0. The characteristic is then treated as not
                                 // list-of-values, and asking for multiple values is reported.
-                                int.TryParse(nCharacteristicsData.Tables[0].Rows[0]["LOV_TYPE"].ToString(), out dListOfValChar);
+                                int.TryParse(oDsCharacteristicsData.Tables[0].Rows[0]["LOV_TYPE"].ToString(), out dListOfValChar);
 
                                 if (dListOfValChar == 1) { continue; }
                                 bIsValid = false;
                                 oClassName = new List<string>();
-                                oClassName.Add(nCharacteristicsData.Tables[0].Rows[0]["CHAR_NAME"].ToString());
+                                oClassName.Add(oDsCharacteristicsData.Tables[0].Rows[0]["CHAR_NAME"].ToString());
                                 sUsedInObjectsMsg = (string)CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTIES,
                                                    Wrench_Shared.CEnumerator.CustomPropertiesMsgNum.MULTIPLE_ALLOWED_IS_ONLY_WHEN_LIST_OF_VAL, oClassName);
 
                                 oCMessageDetail = new Wrench_Shared.CMessageDetail(sUsedInObjectsMsg, moBaton.Messages.ProcessId, "ValidateManageCustomCharClassLink",
                                            Wrench_Shared.CEnumerator.Objects.Custom_Property, oCustomCharClassCharacteristics[i].CHAR_ID.Value,
-                                           nCharacteristicsData.Tables[0].Rows[0]["CHAR_NAME"].ToString(),
+                                           oDsCharacteristicsData.Tables[0].Rows[0]["CHAR_NAME"].ToString(),
                                            CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTIES,
                                            Wrench_Shared.CEnumerator.CustomPropertiesMsgNum.MULTIPLE_ALLOWED_IS_ONLY_WHEN_LIST_OF_VAL, oClassName).Code,
                                            Wrench_Shared.CEnumerator.ErrorType.Failure);
@@ -261,16 +261,16 @@ namespace PelvaNix
                                 Parameters = new List<string>();
                                 Parameters.Add(oCustomCharClassLinkMaster.CLASS_ID.ToString());
                                 Parameters.Add(oCustomCharClassCharacteristics[i].CHAR_ID.Value.ToString());
-                                nCustomCharClassCharacteristicsData = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTYSETTING,
+                                oDsCustomCharClassCharacteristicsData = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTYSETTING,
                                     67, Parameters), false);
 
 
-                                if (nCustomCharClassCharacteristicsData != null &&
-                                    nCustomCharClassCharacteristicsData.Tables.Count > 0 &&
-                                    nCustomCharClassCharacteristicsData.Tables[0].Rows.Count > 0)
+                                if (oDsCustomCharClassCharacteristicsData != null &&
+                                    oDsCustomCharClassCharacteristicsData.Tables.Count > 0 &&
+                                    oDsCustomCharClassCharacteristicsData.Tables[0].Rows.Count > 0)
                                 {
                                     sUsedInObjectsName = string.Empty;
-                                    sUsedInObjectsName = string.Join("\n\r", nCustomCharClassCharacteristicsData.Tables[0].AsEnumerable().Select(x => (x.Field<string>("Object").ToString() + "(" + x.Field<string>("OBJECT_TYPE") + ")") ).Distinct().ToArray());
+                                    sUsedInObjectsName = string.Join("\n\r", oDsCustomCharClassCharacteristicsData.Tables[0].AsEnumerable().Select(x => (x.Field<string>("Object").ToString() + "(" + x.Field<string>("OBJECT_TYPE") + ")") ).Distinct().ToArray());
 
                                     oCharName = new List<string>();
                                     oCharName.Add("\n\r" + sUsedInObjectsName);
@@ -287,16 +287,16 @@ namespace PelvaNix
                                 Parameters = new List<string>();
                                 Parameters.Add(oCustomCharClassLinkMaster.CLASS_ID.ToString());
                                 Parameters.Add(oCustomCharClassCharacteristics[i].CHAR_ID.Value.ToString());
-                                nCustomCharClassCharacteristicsData = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTYSETTING,
+                                oDsCustomCharClassCharacteristicsData = oDBManager.GetData(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTYSETTING,
                                     Wrench_Shared.CEnumerator.CCustomPropertySettingsSQLNum.CUSTOMCHARCLASSUSEDIN_OBJECTSNAMES, Parameters), false);
 
 
-                                if (nCustomCharClassCharacteristicsData != null &&
-                                    nCustomCharClassCharacteristicsData.Tables.Count > 0 &&
-                                    nCustomCharClassCharacteristicsData.Tables[0].Rows.Count > 0)
+                                if (oDsCustomCharClassCharacteristicsData != null &&
+                                    oDsCustomCharClassCharacteristicsData.Tables.Count > 0 &&
+                                    oDsCustomCharClassCharacteristicsData.Tables[0].Rows.Count > 0)
                                 {
                                     sUsedInObjectsName = string.Empty;
-                                    sUsedInObjectsName = string.Join("\n\r", nCustomCharClassCharacteristicsData.Tables[0].AsEnumerable().Select(x => (x.Field<string>("Object").ToString() + "(" + x.Field<string>("OBJECT_TYPE") + ")")).Distinct().ToArray());
+                                    sUsedInObjectsName = string.Join("\n\r", oDsCustomCharClassCharacteristicsData.Tables[0].AsEnumerable().Select(x => (x.Field<string>("Object").ToString() + "(" + x.Field<string>("OBJECT_TYPE") + ")")).Distinct().ToArray());
 
                                     oCharName = new List<string>();
                                     oCharName.Add("\n\r" + sUsedInObjectsName);
@@ -304,8 +304,8 @@ namespace PelvaNix
                                         Wrench_Shared.CEnumerator.CustomPropertiesMsgNum.USERDATA_FOUND, oCharName),
                                         moBaton.Messages.ProcessId, "ValidateManageCustomCharClassLink",
                                         Wrench_Shared.CEnumerator.Objects.Custom_Property,
-                                        Convert.ToInt32(nCustomCharClassCharacteristicsData.Tables[0].Rows[0]["CHAR_ID"].ToString()),
-                                        nCustomCharClassCharacteristicsData.Tables[0].Rows[0]["CHAR_NAME"].ToString(),
+                                        Convert.ToInt32(oDsCustomCharClassCharacteristicsData.Tables[0].Rows[0]["CHAR_ID"].ToString()),
+                                        oDsCustomCharClassCharacteristicsData.Tables[0].Rows[0]["CHAR_NAME"].ToString(),
                                         CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.CUSTOMPROPERTIES,Wrench_Shared.CEnumerator.CustomPropertiesMsgNum.USERDATA_FOUND, oCharName).Code,
                                         Wrench_Shared.CEnumerator.ErrorType.Failure);
                                     moBaton.Messages.MessageDetails.Add(oCMessageDetail);
@@ -346,9 +346,9 @@ namespace PelvaNix
                 DiagTimer = null;
                 oDBManager = null;
                 oCharName = null;
-                nCustomCharClassLink = null;
-                nCharacteristicsData = null;
-                nCustomCharClassCharacteristicsData = null;
+                oDsCustomCharClassLink = null;
+                oDsCharacteristicsData = null;
+                oDsCustomCharClassCharacteristicsData = null;
                 Parameters = null;
                 oMessages = null;
                 oCustomCharClassCharacteristics = null;

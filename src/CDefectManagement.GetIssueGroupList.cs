@@ -25,7 +25,7 @@ namespace PelvaNix
             Dictionary<string, string> oSQL = null;
             DataResponse oReturnDS = null;
             string oFilterCondition = string.Empty;
-            long oOrderID = -1;
+            long nOrderID = -1;
 
             try
             {
@@ -53,7 +53,7 @@ namespace PelvaNix
                     {
                         if ((getIssueGroupListRequest.objectProperties[i].PROPERTY_VALUE) is long)
                         {
-                            oOrderID = getIssueGroupListRequest.objectProperties[i].PROPERTY_VALUE;
+                            nOrderID = getIssueGroupListRequest.objectProperties[i].PROPERTY_VALUE;
 
                         }
 
@@ -75,7 +75,7 @@ namespace PelvaNix
 
                 oSQLParam = new List<string>();
 
-                oSQLParam.Add(Convert.ToString((oOrderID)));
+                oSQLParam.Add(Convert.ToString((nOrderID)));
 
                 if (oFilterCondition.Length > 0)
                 {

@@ -36,7 +36,7 @@ namespace PelvaNix
       List<string> oParams = null;
       List<string> oLocalParams = null;      
       CTools oTools = null;
-      int oGroupId = -1;
+      int nGroupId = -1;
       DataSet oDataSet = null;
       string sSetStatement = String.Empty;
       List<NCRGroupResolveUser> oNCRResolveUsers = null;
@@ -108,7 +108,7 @@ namespace PelvaNix
         oParams = new List<string>();
 
         // get our inputs
-        oGroupId = oUpdateNCRGroup.nCRGroupHeader.NCR_GROUP_ID.Value;
+        nGroupId = oUpdateNCRGroup.nCRGroupHeader.NCR_GROUP_ID.Value;
 
         //updating only required values thru dataset..instead of updating all the Group properties
         oDataSet = new DataSet();
@@ -138,7 +138,7 @@ namespace PelvaNix
 
         oLocalParams = new List<string>();
         oLocalParams.Add(sSetStatement);
-        oLocalParams.Add(oGroupId.ToString());
+        oLocalParams.Add(nGroupId.ToString());
 
         // The header update is always the first statement in the batch. All add and remove
         // statements are appended after it and executed together in one ExecuteSQL call.
@@ -157,7 +157,7 @@ namespace PelvaNix
             for (int i = 0; i < oNCRResolveUsers.Count(); i++)
             {
               oLocalParams = new List<string>();
-              oLocalParams.Add(oGroupId.ToString());
+              oLocalParams.Add(nGroupId.ToString());
               // USER_ID.Value throws when USER_ID is null. That exception lands in the catch
               // before ExecuteSQL, so none of the batched statements run.
               oLocalParams.Add(oNCRResolveUsers[i].USER_ID.Value.ToString());
@@ -176,7 +176,7 @@ namespace PelvaNix
               // A fresh DataSet per user keeps one user's key parameters from carrying into the
               // next statement.
               oDataSet = new DataSet();
-              CSQLManager.MakeParm(ref oDataSet, "NCR_GROUP_ID", CEnumerator.DBManager.DataTypes.INT, oGroupId.ToString(), CEnumerator.DBManager.DBOperators.AssignEqualTo);
+              CSQLManager.MakeParm(ref oDataSet, "NCR_GROUP_ID", CEnumerator.DBManager.DataTypes.INT, nGroupId.ToString(), CEnumerator.DBManager.DBOperators.AssignEqualTo);
               CSQLManager.MakeParm(ref oDataSet, "USER_ID", CEnumerator.DBManager.DataTypes.INT, oNCRResolveUsersToBeRemoved[i].USER_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.AssignEqualTo);
               oParams.Add(CSQLManager.GetSQL("NCR_GROUP_RESOLVE_USERS", oDataSet));
             }
@@ -196,7 +196,7 @@ namespace PelvaNix
             for (int i = 0; i < oNCRNotificationUsers.Count(); i++)
             {
               oLocalParams = new List<string>();
-              oLocalParams.Add(oGroupId.ToString());
+              oLocalParams.Add(nGroupId.ToString());
               oLocalParams.Add(oNCRNotificationUsers[i].USER_ID.Value.ToString());
               oParams.Add(CSQLManager.GetSQL(CEnumerator.Modules.DEFECTMANAGEMENT, 2029, oLocalParams));
             }
@@ -210,7 +210,7 @@ namespace PelvaNix
             for (int i = 0; i < oNCRNotificationUsersToBeRemoved.Count(); i++)
             {
               oDataSet = new DataSet();
-              CSQLManager.MakeParm(ref oDataSet, "NCR_GROUP_ID", CEnumerator.DBManager.DataTypes.INT, oGroupId.ToString(), CEnumerator.DBManager.DBOperators.AssignEqualTo);
+              CSQLManager.MakeParm(ref oDataSet, "NCR_GROUP_ID", CEnumerator.DBManager.DataTypes.INT, nGroupId.ToString(), CEnumerator.DBManager.DBOperators.AssignEqualTo);
               CSQLManager.MakeParm(ref oDataSet, "USER_ID", CEnumerator.DBManager.DataTypes.INT, oNCRNotificationUsersToBeRemoved[i].USER_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.AssignEqualTo);
               oParams.Add(CSQLManager.GetSQL("NCR_GROUP_NOTIFICATION_USERS", oDataSet));
             }
@@ -229,7 +229,7 @@ namespace PelvaNix
             for (int i = 0; i < oNCRClosureUsers.Count(); i++)
             {
               oLocalParams = new List<string>();
-              oLocalParams.Add(oGroupId.ToString());
+              oLocalParams.Add(nGroupId.ToString());
               oLocalParams.Add(oNCRClosureUsers[i].USER_ID.Value.ToString());
               oParams.Add(CSQLManager.GetSQL(CEnumerator.Modules.DEFECTMANAGEMENT, 2030, oLocalParams));
             }
@@ -244,7 +244,7 @@ namespace PelvaNix
             {
               oDataSet = new DataSet();
 
-              CSQLManager.MakeParm(ref oDataSet, "NCR_GROUP_ID", CEnumerator.DBManager.DataTypes.INT, oGroupId.ToString(), CEnumerator.DBManager.DBOperators.AssignEqualTo);
+              CSQLManager.MakeParm(ref oDataSet, "NCR_GROUP_ID", CEnumerator.DBManager.DataTypes.INT, nGroupId.ToString(), CEnumerator.DBManager.DBOperators.AssignEqualTo);
               CSQLManager.MakeParm(ref oDataSet, "USER_ID", CEnumerator.DBManager.DataTypes.INT, oNCRClosureUsersToBeRemoved[i].USER_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.AssignEqualTo);
               oParams.Add(CSQLManager.GetSQL("NCR_GROUP_CLOSURE_USERS", oDataSet));
             }

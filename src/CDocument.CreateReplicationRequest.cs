@@ -270,9 +270,9 @@ namespace PelvaNix
         {
             CDiagnostics oDiag = new CDiagnostics(ref moBaton);
             CEnumerator.ReturnCode functionReturnValue = CEnumerator.ReturnCode.Failure;
-            string dsPrimaryKeyCols = string.Empty;
-            string dsCols = string.Empty;
-            string dsMandatoryCols = string.Empty;
+            string sPrimaryKeyCols = string.Empty;
+            string sCols = string.Empty;
+            string sMandatoryCols = string.Empty;
             List<CMessage> oMessages = null;
             List<string> lMessages = null;
             try
@@ -290,12 +290,12 @@ namespace PelvaNix
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CORE, (int)CMessage.MessageCore.NO_INPUT_FOUND, null));
                     }
                     CTools oTools = new CTools(ref moBaton);
-                    dsPrimaryKeyCols = "INPUT_MAIN";
-                    dsCols = "PROCESS_ID,FILE_ID,SERVER_ID";
+                    sPrimaryKeyCols = "INPUT_MAIN";
+                    sCols = "PROCESS_ID,FILE_ID,SERVER_ID";
                     // SERVER_ID may be absent when processing a request, unlike
                     // CreateReplicationRequest, where it is mandatory.
-                    dsMandatoryCols = "PROCESS_ID,FILE_ID";
-                    if (oTools.ValidateInputDataTable(CEnumerator.Modules.BIZLOGIC, ref oMessages, ref oDsInput, dsPrimaryKeyCols, dsCols, dsMandatoryCols))
+                    sMandatoryCols = "PROCESS_ID,FILE_ID";
+                    if (oTools.ValidateInputDataTable(CEnumerator.Modules.BIZLOGIC, ref oMessages, ref oDsInput, sPrimaryKeyCols, sCols, sMandatoryCols))
                     {
                         functionReturnValue = CEnumerator.ReturnCode.Success;
                     }
@@ -336,9 +336,9 @@ namespace PelvaNix
         {
             CDiagnostics oDiag = new CDiagnostics(ref moBaton);
             CEnumerator.ReturnCode functionReturnValue = CEnumerator.ReturnCode.Failure;
-            string dsPrimaryKeyCols = string.Empty;
-            string dsCols = string.Empty;
-            string dsMandatoryCols = string.Empty;
+            string sPrimaryKeyCols = string.Empty;
+            string sCols = string.Empty;
+            string sMandatoryCols = string.Empty;
             List<CMessage> oMessages = null;
             List<string> lMessages = null;
             try
@@ -353,13 +353,13 @@ namespace PelvaNix
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.CORE, (int)CMessage.MessageCore.NO_INPUT_FOUND, null));
                     }
                     CTools oTools = new CTools(ref moBaton);
-                    dsPrimaryKeyCols = "INPUT_MAIN";
-                    dsCols = "PROCESS_ID,FILE_ID,SERVER_ID,RAISED_FROM_MACHINE,REPLACE_REPLICATED_FILE";
+                    sPrimaryKeyCols = "INPUT_MAIN";
+                    sCols = "PROCESS_ID,FILE_ID,SERVER_ID,RAISED_FROM_MACHINE,REPLACE_REPLICATED_FILE";
                     // REPLACE_REPLICATED_FILE and RAISED_FROM_MACHINE are optional.
                     // CreateReplicationRequest treats their absence as no replacement and an empty
                     // machine name.
-                    dsMandatoryCols = "PROCESS_ID,FILE_ID,SERVER_ID";
-                    if (oTools.ValidateInputDataTable(CEnumerator.Modules.BIZLOGIC, ref oMessages, ref oDsInput, dsPrimaryKeyCols, dsCols, dsMandatoryCols))
+                    sMandatoryCols = "PROCESS_ID,FILE_ID,SERVER_ID";
+                    if (oTools.ValidateInputDataTable(CEnumerator.Modules.BIZLOGIC, ref oMessages, ref oDsInput, sPrimaryKeyCols, sCols, sMandatoryCols))
                     {
                         functionReturnValue = CEnumerator.ReturnCode.Success;
                     }

@@ -93,12 +93,12 @@ namespace PelvaNix
                         oDsResult = oDBManager.GetData(lstSQL, false);
                         if (oDsResult != null && oDsResult.Tables.Count > 0 && oDsResult.Tables[0].Rows.Count > 0)
                         {
-                            var _with1 = oDsResult.Tables[0];
+                            var dtResult = oDsResult.Tables[0];
                             // VALUE is added only when the query did not already return it, so the
                             // readers always have a column to write into.
-                            if (!_with1.Columns.Contains("VALUE"))
+                            if (!dtResult.Columns.Contains("VALUE"))
                             {
-                                _with1.Columns.Add("VALUE", typeof(string));
+                                dtResult.Columns.Add("VALUE", typeof(string));
                             }
 
                             oFileManager = new CFileManager(ref moBaton);

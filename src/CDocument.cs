@@ -43,7 +43,7 @@ namespace PelvaNix
             CDBManager oCDBManager = new CDBManager(ref moBaton);
             Doc.Status eReturn = Doc.Status.Unknown;
             DataSet oDsInput = null;
-            int oDocStatus = -1;
+            int iDocStatus = -1;
 
             try
             {
@@ -52,12 +52,12 @@ namespace PelvaNix
                 {
                     oDsInput = new DataSet();
                     CSQLManager.MakeParm(ref oDsInput, "IDOC_ID", CEnumerator.DBManager.DataTypes.Number, iObjectId.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                    if (oCDBManager.GetFieldValue<int>("DOC_INFO", "DOC_STATUS", ref oDocStatus, oDsInput) ==
+                    if (oCDBManager.GetFieldValue<int>("DOC_INFO", "DOC_STATUS", ref iDocStatus, oDsInput) ==
                         CEnumerator.ReturnCode.RC_Success)
                     {
-                        if (oDocStatus != -1)
+                        if (iDocStatus != -1)
                         {
-                            eReturn = (Doc.Status) oDocStatus;
+                            eReturn = (Doc.Status) iDocStatus;
                         }
                         else
                         {
@@ -97,7 +97,7 @@ namespace PelvaNix
             DataSet oDAVFileInformation = null;
             DataSet oDsInputXML = null;
             bool bIsCheckedOut = false;
-            int oFile_ID = -1;
+            int iFileID = -1;
 
             rsCheckedOutBy = string.Empty;
             try
@@ -113,13 +113,13 @@ namespace PelvaNix
                     iDoc_Id.ToString(), CEnumerator.DBManager.DBOperators.Equals);
 
                 CDBManager oDBManager = new CDBManager(ref moBaton);
-                if (oDBManager.GetFieldValue<int>("DOC_INFO", "FILE_ID", ref oFile_ID, oDsInputXML) ==
+                if (oDBManager.GetFieldValue<int>("DOC_INFO", "FILE_ID", ref iFileID, oDsInputXML) ==
                     CEnumerator.ReturnCode.RC_Failure)
                 {
                     throw new NucleusException(CMsgManager.GetMessage(Mod_Document_Management, 258));
                 }
 
-                bIsCheckedOut = IsFileCheckedOut(oFile_ID, ref oDAVFileInformation);
+                bIsCheckedOut = IsFileCheckedOut(iFileID, ref oDAVFileInformation);
                 if (bIsCheckedOut)
                 {
                     rsCheckedOutBy = oDAVFileInformation.Tables[0].Rows[0]["COUT_BY"].ToString();

@@ -206,9 +206,9 @@ namespace PelvaNix
 
                 if (!(moBaton.msLoginName.ToUpper().Equals(CEnumerator.AdminUser.ADMIN.ToString()) || bSkipSecurity))
                 {
-                    int bUserOrglevelAccess = -1;
-                    oDBManager.GetFieldValue<int>("SYS_CONFIG", "ENABLE_ORIGIN_WISE_USER_ACCOUNT", ref bUserOrglevelAccess);
-                    if (bUserOrglevelAccess == 1)
+                    int iUserOrglevelAccess = -1;
+                    oDBManager.GetFieldValue<int>("SYS_CONFIG", "ENABLE_ORIGIN_WISE_USER_ACCOUNT", ref iUserOrglevelAccess);
+                    if (iUserOrglevelAccess == 1)
                     {
                         olstrError = new List<string>();
                         olstrError.Add("3");
