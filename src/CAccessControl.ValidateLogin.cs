@@ -30,7 +30,7 @@ namespace PelvaNix
 
         public Wrench_Shared.CEnumerator.ReturnCode ValidateLogin(ref string sLoginName, string sPassword, ref int iActionFlag, ref int iNativeServerId, bool bFromLogin = false)
         {
-            CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton); //T2#875
+            CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton);
             CTools ooTools = new CTools(ref moBaton);
             CDBManager ooDBManager = null;
             Wrench_Shared.CEnumerator.ReturnCode oReturn = Wrench_Shared.CEnumerator.ReturnCode.NucleusError;
@@ -227,8 +227,8 @@ namespace PelvaNix
             }
             finally
             {
-                oDiagnostics.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.MethodEnd); //T2#875
-                oDiagnostics = null; //T2#875
+                oDiagnostics.WrenchDiagnosis(Wrench_Shared.CEnumerator.DiagnosisTrigger.MethodEnd);
+                oDiagnostics = null;
                 ooDBManager = null;
                 olsDetail = null;
                 olsInputs = null;

@@ -953,7 +953,7 @@ namespace PelvaNix
                 }
                 else
                 {
-                    //Check mandatory : Added in bug 37355
+                    //Check mandatory
                     oCustomProperties = new CCustomProperties(ref moBaton);
                     dsinput = new DataSet();
 

@@ -14,7 +14,7 @@ using Wrench_Utilities;
 namespace PelvaNix { 
     public partial class CDocument { 
         
-        //#473:PKG#3:Upload Correspondence - Uniform Template
+        //Upload Correspondence - Uniform Template
         #region Public Functions 
         public CEnumerator.ReturnCode SendCorrespondenceInternalMail(int iIDocID, string sAccessKey, int iAccessKeyType, ref DataSet oDsExternalMail) {
             // Builds and saves the correspondence notification mails for one document, then fills
@@ -194,7 +194,7 @@ namespace PelvaNix {
                 arrObjectId[0] = System.Convert.ToInt32(iCorrespondID);
                 lstObjectId.Add(arrObjectId[0]);
 
-                // Get the view link for shared correspondence for announce and send for comments - UniversalCorrespondenceMail #660
+                // Get the view link for shared correspondence for announce and send for comments - UniversalCorrespondenceMail
                 if (iCorrespTemplateId > 0) {
                     // A configured template produces the subject and body. The correspondence file
                     // content is then framed by horizontal rules and injected into that body.
@@ -293,7 +293,7 @@ namespace PelvaNix {
                         odr["OPERATION_ID"] = 25;
                         odsMail.Tables["INPUT_MAIN"].Rows.Add(odr);
 
-                        //#660:DocumentNotificationMessageAndMail - Announce and send for comments - UniversalCorrespondenceMail
+                        //DocumentNotificationMessageAndMail - Announce and send for comments - UniversalCorrespondenceMail
                         //Fill Correspondence Notification Recipients
                         for (int iMailRecipientsCount = 0; iMailRecipientsCount < oDsCorrTemplate.Tables[2].Rows.Count; iMailRecipientsCount++) {
                             odr = odsMail.Tables["INPUT_MAIL_RECIPIENTS_INTERNAL"].NewRow();
@@ -391,7 +391,7 @@ namespace PelvaNix {
                         odr["OPERATION_ID"] = 25;
                         odsMail.Tables["INPUT_MAIN"].Rows.Add(odr);
 
-                        //#660:DocumentNotificationMessageAndMail - Announce and send for comments - UniversalCorrespondenceMail
+                        //DocumentNotificationMessageAndMail - Announce and send for comments - UniversalCorrespondenceMail
                         //Fill Correspondence Notification Recipients
                         for (int iMailRecipientsCount = 0; iMailRecipientsCount < oDsCorrTemplate.Tables[3].Rows.Count; iMailRecipientsCount++) {
                             odr = odsMail.Tables["INPUT_MAIL_RECIPIENTS_EXTERNAL"].NewRow();
@@ -499,9 +499,9 @@ namespace PelvaNix {
             }
             return oReturnStatus;
         }
-        //#473:PKG#3:Upload Correspondence - Uniform Template 
+        //Upload Correspondence - Uniform Template 
 
-        //#451:PKG#6:Document Copy Actions - Document Deletion (#418 - #450)
+        //Document Copy Actions - Document Deletion
         public CEnumerator.ReturnCode GetDeletedDocumentDetails(int iDocID, ref DataSet oDsDocumentDetails, bool bAllowDirtyReads = false) {
             // Returns the stored details of a deleted document as a table named
             // DOC_DELETE_DETAILS. The result is Undefined, with a message added, when the id is
@@ -585,7 +585,7 @@ namespace PelvaNix {
             }
             return eReturnStatus;
         }
-        //#451:PKG#6:Document Copy Actions
+        //Document Copy Actions
         #endregion Public Functions
     }
 }

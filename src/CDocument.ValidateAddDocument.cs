@@ -374,7 +374,7 @@ namespace PelvaNix
                 }
                 if (oDsInput != null && oDsInput.Tables.Count > 1 &&
                     oDsInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows.Count > 1)
-                { //for RQ: 82830 Task: 87455
+                {
                     Int32.TryParse(oDsInput.Tables["INPUT_DOC_CORRESPONDENCE"].Rows[0]["AGEING_DAYS_PRIORITY"]
                             .ToString(), out checkSameDocNoInProject);
                     if (!Enum.IsDefined(typeof(CEnumerator.Document.AgeingDaysPriority), checkSameDocNoInProject))

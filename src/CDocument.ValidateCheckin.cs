@@ -88,10 +88,10 @@ namespace PelvaNix
 
             int docDiscipId = -1;
 
-            int intFileId2 = -1; // #5606484
-            int intNewFileId = -1; // #5606484
-            string strOldFileName = String.Empty; // #5606484
-            int intVectorType = -1; // #5606484
+            int intFileId2 = -1;
+            int intNewFileId = -1;
+            string strOldFileName = String.Empty;
+            int intVectorType = -1;
 
             try
             {
@@ -109,7 +109,6 @@ namespace PelvaNix
                 }
                 oDBManager = new CDBManager(ref moBaton);
 
-                // #5606484 - Start
                 int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"].ToString(), out intFileId2);
                 strOldFileName = oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORIGINAL_F_NAME"].ToString();
                 List<int> lstdocids = new List<int>();
@@ -176,7 +175,6 @@ namespace PelvaNix
                         }
                     }
                 }
-                // #5606484 - End
 
                 strFileName = oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORIGINAL_F_NAME"].ToString();
                 strDefFileExt = oDsInput.Tables["INPUT_MAIN"].Rows[0]["FILE_TYPE"].ToString();
@@ -328,7 +326,7 @@ namespace PelvaNix
                     }
                 }
 
-                // #873143:  DP attachment validation
+                // DP attachment validation
                 if (enDocType == CEnumerator.Document.DocumentType.EXT)
                 {
                     oLstAttach = new List<string>();
@@ -360,7 +358,7 @@ namespace PelvaNix
                         }
                     }
 
-                    //#848176 - added control for external dp attachment
+                    //added control for external dp attachment
                     //#start
                     if (IsFileLinkingEnabled(intOrderId, enDocType.ToString()))
                     {
@@ -1154,7 +1152,7 @@ namespace PelvaNix
                     }
                 }
 
-                else if (enDocType == DocumentType.GLO_INVITATION_TO_REQUEST_FOR_PROPOSAL || enDocType == DocumentType.GLO_TERMS_OF_REFFERENCE_AMAN || enDocType == DocumentType.GLO_TERMS_OF_REFFERENCE_GHASHAM || enDocType == DocumentType.GLO_FINAL_SOW) // #5440445 , #5440454, #5440459 // #5581410
+                else if (enDocType == DocumentType.GLO_INVITATION_TO_REQUEST_FOR_PROPOSAL || enDocType == DocumentType.GLO_TERMS_OF_REFFERENCE_AMAN || enDocType == DocumentType.GLO_TERMS_OF_REFFERENCE_GHASHAM || enDocType == DocumentType.GLO_FINAL_SOW)
                 {
                     
                     oDsExt = new DataSet();

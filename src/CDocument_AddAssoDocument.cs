@@ -622,7 +622,7 @@ namespace PelvaNix
                 {
                     oRC = CEnumerator.ReturnCode.Successful;
 
-                    //bug# 13996 - used to remove default flag in selected to base doc while adding multiple as default (having ref id id as 0)
+                    //used to remove default flag in selected to base doc while adding multiple as default (having ref id id as 0)
                     if (iAssoc_Type == (int)CEnumerator.Document.AssociationTypes.PrivateRef)
                     {
                         if (bDuplicateDefaultAssoFlagInInput)

@@ -102,7 +102,7 @@ namespace PelvaNix
                 }
                 catch
                 {
-                    //added try catch since this wont take on upgrade, redmine #112139
+                    //added try catch since this wont take on upgrade
                 }
 
 

@@ -176,7 +176,7 @@ namespace PelvaNix
                 // The mutex is static, so every CMail instance in the process waits here. Only one
                 // bulk run works at a time, and the finally block always releases it, even when
                 // the body throws.
-                oLock.WaitOne(); // to handle Bug-ID-3021...Completed 
+                oLock.WaitOne();
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.StartOfClassMethod);
                 oTools = new CTools(ref moBaton);
                 iTotalProcessCount = roDsMail.Tables["INPUT_MAIN"].Rows.Count;
@@ -349,7 +349,7 @@ namespace PelvaNix
             {
                 // The mutex is released before the file logging and the exit handling below, so
                 // those steps run outside the lock.
-                oLock.ReleaseMutex(); // for Bug-ID-3021...Completed
+                oLock.ReleaseMutex();
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.EndOfClassMethod);
 
                 oDiagnostics = null;
