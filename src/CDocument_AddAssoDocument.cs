@@ -684,7 +684,7 @@ namespace PelvaNix
                 // Unprocessed tasks that use this document get a scheduled WBS rebuild. This runs
                 // even when the status update failed, and a failure here is caught below without
                 // changing an already set result.
-                oDsTasks = oDB.GetData(CSQLManager.GetSQL(CEnumerator.Modules.WBS, (int)CEnumerator.WBS.ID.C32088_GetUnProcessedTaskIDByTaskDocId, oParam), false);
+                oDsTasks = oDB.GetData(CSQLManager.GetSQL(CEnumerator.Modules.WBS, (int)CEnumerator.WBS.ID.GetUnProcessedTaskIDByTaskDocId, oParam), false);
                 if (oDsTasks != null && oDsTasks.Tables.Count > 0 && oDsTasks.Tables[0].Rows.Count > 0)
                 {
                     for (int iRow = 0; iRow < oDsTasks.Tables[0].Rows.Count; iRow++)

@@ -67,7 +67,7 @@ namespace Wrench_Shared
             /// <summary>ID values as the callers name them; spellings of one name are aliases.</summary>
             public enum ID
             {
-                C32088_GetUnProcessedTaskIDByTaskDocId = 1,
+                GetUnProcessedTaskIDByTaskDocId = 1,
             }
             /// <summary>ObjectLinkType values as the callers name them; spellings of one name are aliases.</summary>
             public enum ObjectLinkType

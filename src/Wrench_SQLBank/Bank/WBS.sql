@@ -231,7 +231,7 @@ SELECT count(*) AS CNT FROM WBS_DETAILS D JOIN WBS_HEADER H ON H.WBS_ID = D.WBS_
 SELECT * FROM (SELECT GA.*, {1} AS TASK_NAME, WD.WBS_ID, G.GROUP_NAME FROM WBS_TASK_GROUP_ACTUAL GA JOIN WBS_DETAILS WD ON WD.TASK_ID = GA.TASK_ID LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = GA.GROUP_ID) T WHERE 1 = 1 {0} ORDER BY ACTUAL_DATE, WBS_TASK_GROUP_ACTUAL_ID
 --#10@CWorkBreakdownStructure.CheckResourceBookingAllowed GetRoleActualDurationDetails: an actual duration a role booked on a task, with the task's name {1} (#13) and WBS ({0} WBS_TASK_GROUP_ACTUAL_ID; as BL_PROJECTS #228 gives a project's)
 SELECT GA.*, {1} AS TASK_NAME, WD.WBS_ID, G.GROUP_NAME FROM WBS_TASK_GROUP_ACTUAL GA JOIN WBS_DETAILS WD ON WD.TASK_ID = GA.TASK_ID LEFT JOIN USER_GROUP_MSTR G ON G.GROUP_CODE = GA.GROUP_ID WHERE GA.WBS_TASK_GROUP_ACTUAL_ID = {0}
---#1@CDocument_AddAssoDocument C32088_GetUnProcessedTaskIDByTaskDocId: the tasks that follow document {0} (WBS_OBJECTS, object type 0) and are not yet processed, neither completed (4) nor closed (3) nor cancelled (2), whose WBS information is rebuilt
+--#1@CDocument_AddAssoDocument GetUnProcessedTaskIDByTaskDocId: the tasks that follow document {0} (WBS_OBJECTS, object type 0) and are not yet processed, neither completed (4) nor closed (3) nor cancelled (2), whose WBS information is rebuilt
 SELECT DISTINCT O.TASK_ID FROM WBS_OBJECTS O JOIN WBS_DETAILS W ON W.TASK_ID = O.TASK_ID WHERE O.OBJECT_TYPE = 0 AND O.OBJECT_ID = {0} AND isnull(W.STATUS, 0) NOT IN (2, 3, 4)
 --#356 the display name of a task (row prefix {0}; CONFIG_WBS.WBS_LEVEL_DISPLAY_STYLE as shipped, 0): its own name, as BIZ_WBS #356
 {0}TASK_NAME
