@@ -115,7 +115,7 @@ namespace PelvaNix
             bool bEditSheetNo = false;
             bool bCheckValidations = true;
             bool bSingleDocTask = false;
-            DataTable dsAffectivityDetails = null;
+            DataTable dtAffectivityDetails = null;
             bool bAppStatusChanged = false;
             int percentageCompleted = 0;
             int iDocStatus = 0;
@@ -427,7 +427,7 @@ namespace PelvaNix
                                 return eRetVal;
                             }
 
-                            oDTools.FillAffectivityDetails(ref dsAffectivityDetails, iProcessId, iDocID, CEnumerator.Objects.DOCUMENT, CEnumerator.Document.Operations.Revise, "document revise");
+                            oDTools.FillAffectivityDetails(ref dtAffectivityDetails, iProcessId, iDocID, CEnumerator.Objects.DOCUMENT, CEnumerator.Document.Operations.Revise, "document revise");
 
                             if (iVaultType == 1)
                             {
@@ -1372,7 +1372,7 @@ namespace PelvaNix
                     return eRetVal;
                 }
 
-                oDTools.FillAffectivityDetails(ref dsAffectivityDetails, iProcessId, iDocID, CEnumerator.Objects.DOCUMENT, CEnumerator.Document.Operations.Edit, "document edit");
+                oDTools.FillAffectivityDetails(ref dtAffectivityDetails, iProcessId, iDocID, CEnumerator.Objects.DOCUMENT, CEnumerator.Document.Operations.Edit, "document edit");
 
                 #region -------- CUSTOM PROPERTIES ---------
                 if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("SKIP_CUSTOM_PROPERTY") && oDsInput.Tables["INPUT_MAIN"].Rows[0]["SKIP_CUSTOM_PROPERTY"].ToString().Length > 0 && oDsInput.Tables["INPUT_MAIN"].Rows[0]["SKIP_CUSTOM_PROPERTY"].ToString().Equals("1"))
@@ -1756,7 +1756,7 @@ namespace PelvaNix
                         }
                         else
                         {
-                            oDTools.FillAffectivityDetails(ref dsAffectivityDetails, iProcessId, iDocID, CEnumerator.Objects.DOCUMENT, CEnumerator.Document.Operations.Obsolete, "document obsolete");
+                            oDTools.FillAffectivityDetails(ref dtAffectivityDetails, iProcessId, iDocID, CEnumerator.Objects.DOCUMENT, CEnumerator.Document.Operations.Obsolete, "document obsolete");
                         }
                     }
                 }
@@ -2115,7 +2115,7 @@ namespace PelvaNix
                                             }
                                             else
                                             {
-                                                oDTools.FillAffectivityDetails(ref dsAffectivityDetails, iProcessId, docID, CEnumerator.Objects.DOCUMENT, CEnumerator.Document.Operations.Edit, "document edited");
+                                                oDTools.FillAffectivityDetails(ref dtAffectivityDetails, iProcessId, docID, CEnumerator.Objects.DOCUMENT, CEnumerator.Document.Operations.Edit, "document edited");
                                             }
                                         }
                                     }
@@ -2967,15 +2967,15 @@ namespace PelvaNix
                         oChecklistTask.Start();
                     }
 
-                    if (dsAffectivityDetails != null && dsAffectivityDetails.Rows.Count > 0)
+                    if (dtAffectivityDetails != null && dtAffectivityDetails.Rows.Count > 0)
                     {
                         if (oDsInput.Tables.Contains("AFFECTIVITY_DETAILS"))
                         {
-                            oDsInput.Tables["AFFECTIVITY_DETAILS"].Merge(dsAffectivityDetails);
+                            oDsInput.Tables["AFFECTIVITY_DETAILS"].Merge(dtAffectivityDetails);
                         }
                         else
                         {
-                            oDsInput.Tables.Add(dsAffectivityDetails);
+                            oDsInput.Tables.Add(dtAffectivityDetails);
                         }
                     }
                 }
@@ -3024,7 +3024,7 @@ namespace PelvaNix
                 old_task_vendor_doc_no = null;
                 old_sheet_no = null;
                 old_apr_req_code = null;
-                dsAffectivityDetails = null;
+                dtAffectivityDetails = null;
                 dsInternalRev = null;
                 oDsTasksOfDocument = null;
                 liAuditChange = null;

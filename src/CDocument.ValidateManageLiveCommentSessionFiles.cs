@@ -33,8 +33,8 @@ namespace PelvaNix
             DataSet oDS;
             DataSet oDSIDocs = new DataSet();
             DataRow oDRIDocs;
-            List<string> nCopyDocumentIDsIDocIDs = new List<string>();
-            List<string> nRelatedIDOCIDFileIDs;
+            List<string> lstCopyDocumentIDsIDocIDs = new List<string>();
+            List<string> lstRelatedIDOCIDFileIDs;
             #endregion
 
             try
@@ -94,11 +94,11 @@ namespace PelvaNix
                     {
                         // Pairs are compared as "FILE_ID-IDOC_ID" strings. An added row with file
                         // 12 and related document 40 must find "12-40" among the stored pairs.
-                        nCopyDocumentIDsIDocIDs = oDS.Tables[0].AsEnumerable().Select(x => x.Field<int>("FILE_ID") + "-" + x.Field<int>("IDOC_ID")).Distinct().ToList();
-                        nRelatedIDOCIDFileIDs = (from x in oLiveCommentSessions.LiveCommentSessionFiles where x.OPERATION_ID == 0 select x.FILE_ID + "-" + x.RELATED_IDOC_ID).Distinct().ToList();
+                        lstCopyDocumentIDsIDocIDs = oDS.Tables[0].AsEnumerable().Select(x => x.Field<int>("FILE_ID") + "-" + x.Field<int>("IDOC_ID")).Distinct().ToList();
+                        lstRelatedIDOCIDFileIDs = (from x in oLiveCommentSessions.LiveCommentSessionFiles where x.OPERATION_ID == 0 select x.FILE_ID + "-" + x.RELATED_IDOC_ID).Distinct().ToList();
                         // Any requested pair absent from the stored pairs fails with message 481.
                         // This runs whenever the query returned a table, even one with no rows.
-                        if ((nRelatedIDOCIDFileIDs.Except(nCopyDocumentIDsIDocIDs).ToList()).Count > 0)
+                        if ((lstRelatedIDOCIDFileIDs.Except(lstCopyDocumentIDsIDocIDs).ToList()).Count > 0)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Document, 481), "");
                             return eReturnCode;

@@ -63,7 +63,7 @@ namespace PelvaNix
             DataSet ldsPreference = null;
             string lsPrefix = string.Empty;
             string lsMail = string.Empty, lsMessage = string.Empty;
-            CCryptography lo = null;
+            CCryptography oCryptography = null;
             string lsEncString = string.Empty;
             DataSet ldsTapStages = new DataSet();
             string lsServerURL = string.Empty;
@@ -88,7 +88,7 @@ namespace PelvaNix
                 }
                 CUtility loCUtility = new CUtility(ref moBaton);
                 l_oCDBManager = new CDBManager(ref moBaton);
-                lo = new CCryptography(ref moBaton);
+                oCryptography = new CCryptography(ref moBaton);
 
                 ldsPreference = new DataSet();
                 // Assumes the prefix query always returns at least one row. A null SUBJECT_PREFIX
@@ -712,7 +712,7 @@ namespace PelvaNix
                             if (lsAtomeServerURL.Length > 0)
                             {
                                 ManageMailSendApproveRejectAllButton(ref lsMessage, lsAtomeServerURL);
-                                lsEncString = lo.EncryptString(iMailId.ToString());
+                                lsEncString = oCryptography.EncryptString(iMailId.ToString());
                                 if (iMailId > 0 && lsMessage.Length > 0)
                                 {
                                     // The mail id is encrypted and then URL-encoded, because it is
@@ -817,7 +817,7 @@ namespace PelvaNix
                     CSQLManager.MakeParm(ref ldsPreference, "MAIL_FROM", DataTypes.Text, moBaton.msLoginName, DBOperators.Null);
                     // The configured prefix is placed in front of every stored subject.
                     CSQLManager.MakeParm(ref ldsPreference, "SUBJECT", DataTypes.Text, lsPrefix + lsMail, DBOperators.Null);
-                    lsEncString = lo.EncryptString(iMailId.ToString());
+                    lsEncString = oCryptography.EncryptString(iMailId.ToString());
 
                     loTool = new CTools(ref moBaton);
                     CSQLManager.MakeParm(ref ldsPreference, "DATE_SENT", DataTypes.DateTime, loTool.GetDate(TimeAccuracy.Milliseconds), DBOperators.Null);

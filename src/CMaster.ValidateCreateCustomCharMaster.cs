@@ -58,9 +58,9 @@ namespace PelvaNix
                     return enReturnCode;
                 }
 
-                CSecurity shm = new CSecurity(ref moBaton);
+                CSecurity oSecurity = new CSecurity(ref moBaton);
 
-                if (shm.CheckSecurity<CEnumerator.Masters.Security>(CEnumerator.Objects.Agency, 30, CEnumerator.Masters.Security.Create, moBaton.msLoginName) != CEnumerator.SecurityAccess.VALID)
+                if (oSecurity.CheckSecurity<CEnumerator.Masters.Security>(CEnumerator.Objects.Agency, 30, CEnumerator.Masters.Security.Create, moBaton.msLoginName) != CEnumerator.SecurityAccess.VALID)
                 {
                     return enReturnCode;
                 }
