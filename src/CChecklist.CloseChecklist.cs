@@ -22,7 +22,7 @@ namespace PelvaNix
         /// </summary>
         public CEnumerator.ReturnCode CloseChecklist(Checklist.ChecklistClosureDetail oCloseCheckList, bool bSkipValidation = false, List<Wrench_DataContract.Utilities.FilterCriteria> filterCriteria = null)
         {
-            CEnumerator.ReturnCode nRtnCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.GenericFault;
+            CEnumerator.ReturnCode nRtnCode = CEnumerator.ReturnCode.GenericFault;
             CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton);
             CDBManager oDBMgr = null;
             DataSet oDataSet = null;

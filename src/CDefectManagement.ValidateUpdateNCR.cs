@@ -897,7 +897,7 @@ namespace PelvaNix
                         row["OBJECT_TYPE"] = (int)CEnumerator.Objects.NCRSAFETY;
                     else if (iNCRTypeID == (int)CEnumerator.DefectManagement.NCRType.QUALITY)
                         row["OBJECT_TYPE"] = (int)CEnumerator.Objects.NCRQUALITY;
-                    row["OBJECT_REV_NO"] = (int)0;
+                    row["OBJECT_REV_NO"] = 0;
                     propDS.Tables["INPUT_MAIN"].Rows.Add(row);
 
                     for (i = 0; i < oNCRList.customProperty.Count; i++)
