@@ -1506,7 +1506,7 @@ CREATE TABLE WBS_TASK_RULES (
 CREATE TABLE IF NOT EXISTS MASTER_USAGE (
     MASTER_ID integer NOT NULL, USAGE_TABLE_NAME varchar(100) NOT NULL, USAGE_FIELD_NAME varchar(100) NOT NULL,
     USAGE_PROPERTY_NAME varchar(200), USAGE_TABLE_DESC varchar(200));
--- Risk categories, a tree of at most five levels (CMaster.CreateRiskCategory-92); ids from COUNTERS_RISK.NEXT_RISK_CATEGORY_ID.
+-- Risk categories, a tree of at most five levels (CMaster.CreateRiskCategory, .UpdateRiskCategory, .RemoveRiskCategory); ids from COUNTERS_RISK.NEXT_RISK_CATEGORY_ID.
 CREATE TABLE IF NOT EXISTS RISK_CATEGORY_MASTER (
     RISK_CATEGORY_ID integer PRIMARY KEY, RISK_CATEGORY_PARENT_ID integer, CATEGORY_LEVEL_NUMBER integer NOT NULL DEFAULT 0,
     RISK_CATEGORY_CODE varchar(100) NOT NULL, RISK_CATEGORY_DESC varchar(400), SL_NO integer,
@@ -1514,7 +1514,7 @@ CREATE TABLE IF NOT EXISTS RISK_CATEGORY_MASTER (
 -- The risks of a register name their category (a category still used by a risk is not removed).
 CREATE TABLE IF NOT EXISTS RISK_REGISTER_DTL (RISK_ID integer, RISK_REGISTER_ID integer);
 ALTER TABLE RISK_REGISTER_DTL ADD COLUMN IF NOT EXISTS RISK_CATEGORY_ID integer;
--- Risk consequences, a tree whose leaves carry the value (CMaster.RemoveRiskCategory-95); ids from COUNTERS_RISK.NEXT_RISK_CONSEQUENCE_ID.
+-- Risk consequences, a tree whose leaves carry the value (CMaster.RemoveRiskCategory, .CreateRiskConsequence, .UpdateRiskConsequence, .CreateMessageToUser); ids from COUNTERS_RISK.NEXT_RISK_CONSEQUENCE_ID.
 CREATE TABLE IF NOT EXISTS RISK_CONSEQUENCE_MASTER (
     RISK_CONSEQUENCE_ID integer PRIMARY KEY, RISK_CONSEQUENCE_PARENT_ID integer, CONSEQUENCE_LEVEL_NUMBER integer NOT NULL DEFAULT 0,
     RISK_CONSEQUENCE_CODE varchar(100) NOT NULL, RISK_CONSEQUENCE_DESC varchar(400), RISK_CONSEQUENCE_TYPE integer, SL_NO integer,
@@ -2060,7 +2060,7 @@ CREATE TABLE IF NOT EXISTS ORIGIN_SUB_ORIGIN (ORIGIN_ID integer NOT NULL, SUB_OR
 -- The results a checklist item can be checked with (GetChecklistResultMasterList; CHECK_RESULT of a checklist's items).
 CREATE TABLE IF NOT EXISTS CHECKLIST_CHECK_RESULT_MASTER (
     CHECK_RESULT_ID integer PRIMARY KEY, CHECK_RESULT_CODE varchar(50) NOT NULL, CHECK_RESULT_DESC varchar(200), IS_ACTIVE integer NOT NULL DEFAULT 1);
--- Meeting types, two levels (CMaster.CreateMeetingType-102); ids from the meeting counters (MEETING_SETTING_ID).
+-- Meeting types, two levels (CMaster.CreateMeetingType, .UpdateMeetingType, .RemoveMeetingType); ids from the meeting counters (MEETING_SETTING_ID).
 CREATE TABLE IF NOT EXISTS MEETING_TYPE_MASTER (
     MEETING_TYPE_ID integer PRIMARY KEY, MEETING_TYPE_PARENT_ID integer, LEVEL_NUMBER integer NOT NULL DEFAULT 0, MEETING_TYPE_NAME varchar(200) NOT NULL,
     SL_NO integer, CREATED_USER_ID integer, CREATED_ON timestamp, LAST_EDITED_USER_ID integer, LAST_EDITED_ON timestamp);
@@ -2074,7 +2074,7 @@ CREATE TABLE IF NOT EXISTS RFI_TYPE_MASTER (
 CREATE TABLE IF NOT EXISTS RFI_TYPE_USER_GROUPS (RFI_TYPE_ID integer NOT NULL, USER_GROUP_CODE integer NOT NULL, CREATED_BY integer, CREATED_ON timestamp);
 CREATE TABLE IF NOT EXISTS ORDER_RFI_TYPES (ORDER_ID integer NOT NULL, RFI_TYPE_ID integer NOT NULL);
 ALTER TABLE RFI_HDR ADD COLUMN IF NOT EXISTS RFI_TYPE_ID integer;
--- Activity masters (CMaster.CreateActivityMaster-25): the activity's code, its sub-activities, disciplines, project types and workflow stages;
+-- Activity masters (CMaster.CreateActivityMaster to .GetActivityMasterDetails): the activity's code, its sub-activities, disciplines, project types and workflow stages;
 -- ids from SYS_COUNTERS.NEXT_ACTIVITY_ID (activities and sub-activities).
 ALTER TABLE SYS_COUNTERS ADD COLUMN IF NOT EXISTS NEXT_ACTIVITY_ID integer NOT NULL DEFAULT 100;
 ALTER TABLE TSHT_ACTIVITY_MASTER ADD COLUMN IF NOT EXISTS ACTIVITY_CODE varchar(100), ADD COLUMN IF NOT EXISTS IS_DELETED integer NOT NULL DEFAULT 0;
