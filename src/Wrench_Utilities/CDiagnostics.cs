@@ -106,7 +106,7 @@ namespace Wrench_Utilities
         /// <summary>Traces a call between layers.</summary>
         public void WrenchDiagnosis(DiagnosisTrigger eTrigger)
         {
-            WrenchDiagnosis((CEnumerator.DiagnosisTrigger)(int)eTrigger);
+            WrenchDiagnosis((CEnumerator.DiagnosisTrigger)eTrigger);
         }
 
         /// <summary>Traces the entry or exit (the same as WrenchDiagnosis).</summary>
