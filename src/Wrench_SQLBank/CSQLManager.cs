@@ -454,7 +454,6 @@ namespace Wrench_SQLBank
             return false;
         }
 
-        /// <summary>The module's name as the enum first declares its number (aliases share the number); the message bank names modules the same way.</summary>
         /// <summary>
         /// The entry of a number for a caller: the one written for its file ("1@CDocument.Revise"), else for its class
         /// ("1@CDocument"), else the module's own ("1"); null when there is none. A gateway piece is first told from the
@@ -482,6 +481,7 @@ namespace Wrench_SQLBank
             return null;
         }
 
+        /// <summary>The module's name as the enum first declares its number (aliases share the number); the message bank names modules the same way.</summary>
         internal static string ModuleName(int iModule)
         {
             FieldInfo oField = typeof(Modules).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => (int)f.GetValue(null) == iModule);
