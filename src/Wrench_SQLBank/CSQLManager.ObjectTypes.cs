@@ -60,7 +60,7 @@ namespace Wrench_SQLBank
             }
             if (sName.Length == 0 || sName.All(char.IsDigit) || !Enum.TryParse(sName, true, out eObject))
             {
-                return -1;
+                return (int)Wrench_Shared.CEnumerator.Objects.None;
             }
             return (int)eObject;
         }

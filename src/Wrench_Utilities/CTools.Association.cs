@@ -24,7 +24,7 @@ namespace Wrench_Utilities
             {
                 return;
             }
-            iObjectType = Enum.TryParse(sName, true, out CEnumerator.Objects eObject) ? (int)eObject : -1;
+            iObjectType = Enum.TryParse(sName, true, out CEnumerator.Objects eObject) ? (int)eObject : (int)CEnumerator.Objects.None;
             sName = Regex.Replace(sName.Replace('_', ' '), "([a-z])([A-Z])", "$1 $2").Trim();
             sDescription = sName.ToUpperInvariant() == sName ? CultureInfo.CurrentCulture.TextInfo.ToTitleCase(sName.ToLowerInvariant()) : sName;
         }
