@@ -18,7 +18,7 @@ namespace Wrench_SQLBank.ProcessManager
         /// </summary>
         public static DataSet getMailDetailById(int iMailId)
         {
-            return CommonDA.ExecuteSPDS_Slave("pr_wr_get_mail_detail_by_id", new[] { new SqlParameter("@I_MAIL_ID", (object)iMailId) });
+            return CommonDA.ExecuteSPDS_Slave("pr_wr_get_mail_detail_by_id", new[] { new SqlParameter("@I_MAIL_ID", iMailId) });
         }
 
         /// <summary>
@@ -33,19 +33,19 @@ namespace Wrench_SQLBank.ProcessManager
             DBCommit();
             SqlParameter[] aParameters =
             {
-                new SqlParameter("@I_MAIL_ID", (object)iMailId),
+                new SqlParameter("@I_MAIL_ID", iMailId),
                 new SqlParameter("@I_USER_ID", sUserId),
                 new SqlParameter("@I_INTERNAL_MAIL_IDS", string.Join(",", liInternalMailIds)),
                 new SqlParameter("@I_SINGLE_MAIL", sSingleMail),
                 new SqlParameter("@I_EXTERNAL_MAIL_IDS", string.Join(",", lsExternalMailIds)),
                 new SqlParameter("@I_TL_ID", sTransmissionId),
-                new SqlParameter("@I_STAGE_ID", (object)iStageId),
+                new SqlParameter("@I_STAGE_ID", iStageId),
                 new SqlParameter("@I_INTERNAL_REPLY_MAIL_IDS", string.Join(",", liInternalReplyMailIds)),
                 new SqlParameter("@I_EXTERNAL_REPLY_MAIL_IDS", JsonConvert.SerializeObject(loExternalReplyMailIds.Select(t => new { EXTERNAL_MAIL_ID = t.Item1, MAIL_MODE = t.Item2, SL_NO = t.Item3 }))),
-                new SqlParameter("@I_RUN_ID", (object)iRunId),
+                new SqlParameter("@I_RUN_ID", iRunId),
                 new SqlParameter("@I_PROCESS_ID", (object)iProcessId ?? DBNull.Value),
                 new SqlParameter("@I_MAIL_OPERATION_IDS", sMailOperationIds),
-                new SqlParameter("@I_ENABLE_LINK", (object)iEnableLink)
+                new SqlParameter("@I_ENABLE_LINK", iEnableLink)
             };
             DataSet oDsSaved = CommonDA.ExecuteSPDS_Slave("pr_wr_save_post_mail_data", aParameters);
             DataRow oRow = oDsSaved.Tables.Count > 0 && oDsSaved.Tables[0].Rows.Count > 0 ? oDsSaved.Tables[0].Rows[0] : null;

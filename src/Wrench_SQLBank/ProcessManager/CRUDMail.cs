@@ -22,7 +22,7 @@ namespace Wrench_SQLBank.ProcessManager
             {
                 new SqlParameter("@I_PROCESS_ID", (object)oRequest.PROCESS_ID ?? DBNull.Value),
                 new SqlParameter("@I_MAIL_IDS", string.Join(",", oRequest.mailIds ?? new List<int>())),
-                new SqlParameter("@I_IS_SINGLE_MAIL", (object)oRequest.isSinglemail)
+                new SqlParameter("@I_IS_SINGLE_MAIL", oRequest.isSinglemail)
             };
             DataSet oDsMails = CommonDA.ExecuteSPDS_Slave("pr_wr_get_internal_mail_id", aParameters);
             return new InternalMailId

@@ -20,8 +20,8 @@ namespace Wrench_SQLBank.ProcessManager
             DBCommit();
             SqlParameter[] aParameters =
             {
-                new SqlParameter("@I_TL_ID", (object)oTransmission.TL_ID),
-                new SqlParameter("@I_BY_MAIL", (object)(bByMail ? 1 : 0))
+                new SqlParameter("@I_TL_ID", oTransmission.TL_ID),
+                new SqlParameter("@I_BY_MAIL", bByMail ? 1 : 0)
             };
             DataSet oDsPosted = CommonDA.ExecuteSPDS_Slave("pr_wr_post_transmission", aParameters);
             PostOutput oOutput = new PostOutput();
