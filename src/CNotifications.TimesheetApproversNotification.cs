@@ -75,7 +75,7 @@ using Wrench_DataContract.Utilities;
                     
                     if(!string.IsNullOrWhiteSpace(strDocumentId))
                     {
-                        strParamsList.Add(strDocumentId.ToString());
+                        strParamsList.Add(strDocumentId);
                         oLstResult.Add(SQLFmt.GetSQL(Enums.Modules.WRENCH_COMMUNICATION, 5, strParamsList));
                         oLstResult.Add(SQLFmt.GetSQL(Enums.Modules.WRENCH_COMMUNICATION, 6, strParamsList));
                     }

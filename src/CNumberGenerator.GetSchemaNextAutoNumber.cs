@@ -517,7 +517,7 @@ namespace PelvaNix
                 msSQLTables = new List<string>();
                 msSQLTables.Add(iTemplateId.ToString());
                 msSQLTables.Add(iBlkId.ToString());
-                msSQLTables.Add(sTemp.ToString());
+                msSQLTables.Add(sTemp);
                 msSQLTables.Add(sDepWhereClause + sResWhereClause);
                 sSQL = CSQLManager.GetSQL(Modules.NUCLEUS_BIZLOGIC, (int)BizLogicSql.TRANSL_GETNEXTAUTONUMBER_BY_VALUE, msSQLTables);
                 oDsTemp = oDBManager.GetData(sSQL);

@@ -340,7 +340,7 @@ namespace PelvaNix
                     oParmDS = null;
                     oParmDS = new DataSet();
 
-                    _ = CSQLManager.MakeParm(ref oParmDS, "GEN_NO", CEnumerator.DBManager.DataTypes.STRING, strPackNo.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    _ = CSQLManager.MakeParm(ref oParmDS, "GEN_NO", CEnumerator.DBManager.DataTypes.STRING, strPackNo, CEnumerator.DBManager.DBOperators.EQUAL);
                     _ = CSQLManager.MakeParm(ref oParmDS, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.INTEGER, 40.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
 
                     _ = oDBMgr.GetFieldValue("NGEN_NUMBER_DETAILS", "TEMPLATE_ID", ref nTemplateId, oParmDS);
@@ -348,7 +348,7 @@ namespace PelvaNix
                     oParmDS = null;
                     oParmDS = new DataSet();
 
-                    _ = CSQLManager.MakeParm(ref oParmDS, "LAST_GENERATED_NO", CEnumerator.DBManager.DataTypes.STRING, strPackNo.ToString(), CEnumerator.DBManager.DBOperators.EQUAL);
+                    _ = CSQLManager.MakeParm(ref oParmDS, "LAST_GENERATED_NO", CEnumerator.DBManager.DataTypes.STRING, strPackNo, CEnumerator.DBManager.DBOperators.EQUAL);
 
                     saTemp = new List<string>();
                     saTemp.Add(CSQLManager.GetSetStatement(moBaton.clientTimeZone, oParmDS));

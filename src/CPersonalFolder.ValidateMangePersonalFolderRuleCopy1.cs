@@ -904,14 +904,14 @@ namespace PelvaNix
                     if (sV2pPropertys.Length > 0)
                     {
                         oMessageParms = new List<string>();
-                        oMessageParms.Add(sV2pPropertys.ToString());
+                        oMessageParms.Add(sV2pPropertys);
                         oSqlStmts.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZ_PERSONAL_FOLDER, (int)CEnumerator.PersonalFolder.SqlStatement.V2P_VALIDATE_ADDED_PROPERTY_HASVALID_DETAILS, oMessageParms));
                     }
 
                     if (sV3pCpropertys.Length > 0)
                     {
                         oMessageParms = new List<string>();
-                        oMessageParms.Add(sV3pCpropertys.ToString());
+                        oMessageParms.Add(sV3pCpropertys);
                         oSqlStmts.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZ_PERSONAL_FOLDER, (int)CEnumerator.PersonalFolder.SqlStatement.V3P_VALIDATE_ADDED_PROPERTY_HASVALID_DETAILS, oMessageParms));
 
                     }

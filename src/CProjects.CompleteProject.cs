@@ -299,7 +299,7 @@ namespace PelvaNix
                         bIsReleaseMandatory = false;
                     }
 
-                    if (sLogMessage == null || sLogMessage.ToString().Length == 0)
+                    if (sLogMessage == null || sLogMessage.Length == 0)
                     {
                         valueList = new List<string>();
                         valueList.Add(sObjectIDText);

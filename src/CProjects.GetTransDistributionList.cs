@@ -48,12 +48,12 @@ namespace PelvaNix
                 // code.
                 oParameters = new List<string>();
                 oParameters.Add(iOrderId.ToString());
-                oParameters.Add(sTransTypeCode.ToString());
+                oParameters.Add(sTransTypeCode);
                 sSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.Project, (Int16)CEnumerator.ProjectSql.CO_09_010, oParameters));
 
                 oParameters = new List<string>();
                 oParameters.Add(iOrderId.ToString());
-                oParameters.Add(sTransTypeCode.ToString());
+                oParameters.Add(sTransTypeCode);
                 sSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.Project, (Int16)CEnumerator.ProjectSql.CO_09_011, oParameters));
                 
                 // Both statements go to GetData in one call, which is why the two result tables

@@ -227,7 +227,7 @@ namespace PelvaNix
 					loStrParams = new List<string>();
 
 					// Check which templates are available for update 
-					loStrParams.Add(sRemoveList.ToString());
+					loStrParams.Add(sRemoveList);
 					loStrParams.Add(iOrderId.ToString());
 					loSQL.Add(
 						CSQLManager.GetSQL(Modules.BizLogic, 22, loStrParams)

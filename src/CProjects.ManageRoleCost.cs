@@ -91,7 +91,7 @@ namespace PelvaNix
 
                         asDBParams = new List<string>();
                         oGroupMatch = new List<string>();
-                        oGroupMatch.Add(sRoleCostId.ToString());
+                        oGroupMatch.Add(sRoleCostId);
                         asDBParams.Add(CSQLManager.GetSQL(CEnumerator.Modules.ATTACHMENTS, 54, oGroupMatch));
 
                         // oGroupMatch is reused on purpose. Query 292 receives [id list, orderid],
@@ -154,7 +154,7 @@ namespace PelvaNix
 
                         asDBParams = new List<string>();
                         oGroupMatch = new List<string>();
-                        oGroupMatch.Add(sRoleCostIdUpdate.ToString());
+                        oGroupMatch.Add(sRoleCostIdUpdate);
                         asDBParams.Add(CSQLManager.GetSQL(CEnumerator.Modules.ORDERS, 293, oGroupMatch));
 
 

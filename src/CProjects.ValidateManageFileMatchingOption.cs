@@ -113,7 +113,7 @@ namespace PelvaNix
                     {
 
                         loDs1 = new DataSet();
-                        Sql.MakeParm(ref loDs1, "FILE_MATCHING_DESC", CEnumerator.DBManager.DataTypes.clsSTRING, lsFileMatchDesc.ToString(), CEnumerator.DBManager.DBOperators.IS_EQUAL);
+                        Sql.MakeParm(ref loDs1, "FILE_MATCHING_DESC", CEnumerator.DBManager.DataTypes.clsSTRING, lsFileMatchDesc, CEnumerator.DBManager.DBOperators.IS_EQUAL);
                         Sql.MakeParm(ref loDs1, "ORDER_ID", CEnumerator.DBManager.DataTypes.clsINT, oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString(), CEnumerator.DBManager.DBOperators.IS_EQUAL);
 
                         if (oDBManager.GetRowCount("ORDER_FILE_MATCHING_HDR", "FILE_MATCHING_DESC", loDs1) > 0)
@@ -223,7 +223,7 @@ namespace PelvaNix
                         loValueNM = new List<string>();
 
                         loValue.Add(lnOrderId.ToString());
-                        loValue.Add(oTools.CompileSQL(lsFileMatchDesc.ToString()));
+                        loValue.Add(oTools.CompileSQL(lsFileMatchDesc));
                         loValueNM.Add(Sql.GetSQL(CEnumerator.Modules.PBSM, 179, loValue));
 
                         loDs = new DataSet();

@@ -113,7 +113,7 @@ namespace PelvaNix
                             if (sEmailAddressID.Length > 0)
                             {
                                 arrParam = new List<string>();
-                                arrParam.Add(sEmailAddressID.ToString());
+                                arrParam.Add(sEmailAddressID);
                                 arrParamVal.Add(CSQLManager.GetSQL((int)CEnumerator.Modules.Utility, 48, arrParam));
                             }
 							
@@ -195,7 +195,7 @@ namespace PelvaNix
                         if (sEmailAddressID.Length > 0)
                         {
                             arrParam = new List<string>();
-                            arrParam.Add(sEmailAddressID.ToString());
+                            arrParam.Add(sEmailAddressID);
                             arrParamVal.Add(CSQLManager.GetSQL((int)CEnumerator.Modules.Utility, 48, arrParam));
                         }
 						

@@ -305,7 +305,7 @@ namespace PelvaNix
                     {
                         oDs = new DataSet();
                         sMessageArguments = new List<string>();
-                        sMessageArguments.Add(sDisciplineCode.ToString());
+                        sMessageArguments.Add(sDisciplineCode);
                         oDs = oDBManager.GetData(CSQLManager.GetSQL(Modules.Activity, (int)Activity.GetDisciplineByDisciplineCodeFilter, sMessageArguments));
                         if (oDs == null || oDs.Tables.Count <= 0 || oDs.Tables[0].Rows.Count <= 0)
                         {
@@ -550,7 +550,7 @@ namespace PelvaNix
                         {
                             oDs = new DataSet();
                             sMessageArguments = new List<string>();
-                            sMessageArguments.Add(sDisciplineCode.ToString());
+                            sMessageArguments.Add(sDisciplineCode);
                             oDs = oDBManager.GetData(CSQLManager.GetSQL(Modules.Activity, (int)Activity.GetDisciplineByDisciplineCodeFilter, sMessageArguments));
                             if (oDs == null || oDs.Tables.Count <= 0 || oDs.Tables[0].Rows.Count <= 0)
                             {

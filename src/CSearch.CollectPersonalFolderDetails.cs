@@ -108,12 +108,12 @@ namespace PelvaNix
                     lstSQLArgs.Add(oDsInput.Tables[0].Rows[N]["FOLDER_ID"].ToString());
                     if (iViewMode == (int)CEnumerator.PersonalFolder.ViewMode.Separated)
                     {
-                        lstSQLArgs.Add(sRule_Inter.ToString().Replace("'", "*_ZENDAVO_SINGLE_QUOTES_*"));
+                        lstSQLArgs.Add(sRule_Inter.Replace("'", "*_ZENDAVO_SINGLE_QUOTES_*"));
                         lstSQLArgs.Add(oDsInput.Tables[0].Rows[N]["FOLDER_ID"].ToString());
                     }
                     else if (iViewMode == (int)CEnumerator.PersonalFolder.ViewMode.Simple)
                     {
-                        lstSQLArgs.Add(sRule_Inter.ToString().Replace("'", "*_ZENDAVO_SINGLE_QUOTES_*"));
+                        lstSQLArgs.Add(sRule_Inter.Replace("'", "*_ZENDAVO_SINGLE_QUOTES_*"));
                         lstSQLArgs.Add("-1");
                     }
                     else if (iViewMode == (int)CEnumerator.PersonalFolder.ViewMode.Common_Separated)

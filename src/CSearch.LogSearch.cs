@@ -289,7 +289,7 @@ namespace PelvaNix
 
                                                         if (iDataType == (int)CDataType.INT || iDataType == (int)CDataType.BOOL)
                                                         {
-                                                            if (sSqlOperator.ToString().Length == 0)
+                                                            if (sSqlOperator.Length == 0)
                                                             {
                                                                 sSubQuery += " " + oArrDataRowUniqueField[iCounter2]["FIELD_NAME"].ToString() +
                                                                              " = " + LogNumericValue(oArrDataRowUniqueField[iCounter2]["FIELD_VALUE"].ToString());
@@ -309,7 +309,7 @@ namespace PelvaNix
                                                         }
                                                         else if (iDataType == (int)CDataType.DATE)
                                                         {
-                                                            if (sSqlOperator.ToString().Length == 0)
+                                                            if (sSqlOperator.Length == 0)
                                                             {
                                                                 sSubQuery += " " + "CAST(" +
                                                                                             oArrDataRowUniqueField[iCounter2]["FIELD_NAME"].ToString() + " AS DATE)" +

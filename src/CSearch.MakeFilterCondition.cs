@@ -251,7 +251,7 @@ namespace PelvaNix
                                                         if (sWhereCondition3.Length > 0)
                                                         {
                                                             sParams = new List<string>();
-                                                            sParams.Add(sAttribute.ToString() + arrDrLovFields[iRow1]["CHAR_ID"].ToString());
+                                                            sParams.Add(sAttribute + arrDrLovFields[iRow1]["CHAR_ID"].ToString());
                                                             sParams.Add(((int)eObjectType).ToString());
                                                             if (eMakeFor == CEnumerator.Search.MakeFilterFor.SearchEntry)
                                                                 sParams.Add("LOV_DISPLAY");
@@ -343,7 +343,7 @@ namespace PelvaNix
 
                                                                 attName = "LOV_ID";
 
-                                                            if (sOperatorString.ToString().Length == 0)
+                                                            if (sOperatorString.Length == 0)
                                                             {
                                                                 switch (iOperator)
                                                                 {
@@ -737,11 +737,11 @@ namespace PelvaNix
                                                                 sFieldValue = iInvalidIntValue.ToString();
                                                             }
 
-                                                            if (sOperatorString.ToString().Length == 0)
+                                                            if (sOperatorString.Length == 0)
                                                             {
                                                                 sWhereCondition1 = sWhereCondition1 + " (DOC_STATUS  = " + sFieldValue + " )";
                                                             }
-                                                            else if (sOperatorString.ToString().Equals("{}"))
+                                                            else if (sOperatorString.Equals("{}"))
                                                             {
                                                                 sWhereCondition1 = sWhereCondition1 + " (ISNULL(DOC_STATUS," + iInvalidIntValue + ") = " + iInvalidIntValue + " )";
                                                             }
@@ -782,7 +782,7 @@ namespace PelvaNix
                                                         sLocalPredicate = string.Empty;
                                                         #region sOperatorSymbol
 
-                                                        if (sOperatorString.ToString().Length == 0)
+                                                        if (sOperatorString.Length == 0)
                                                         {
                                                             if ((iOperator == 0) || (iOperator == 2))
                                                             {

@@ -239,7 +239,7 @@ namespace PelvaNix
 
                                                                     sClauseColumn = "USER_ID";
 
-                                                                    if (sOperator.ToString().Length == 0)
+                                                                    if (sOperator.Length == 0)
                                                                     {
                                                                         if ((iDataType == (int)CEnumerator.Search.UserInput.Numeric) || (iDataType == (int)CEnumerator.Search.UserInput.Year) || (eMakeFor == CEnumerator.Search.MakeFilterFor.ORACLE))
                                                                         {

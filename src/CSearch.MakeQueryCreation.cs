@@ -684,7 +684,7 @@ namespace PelvaNix
                                 if (startindex > 0)
                                 {
                                     lsfileidstring = lsfilename.Substring(0, startindex);
-                                    int.TryParse(lsfileidstring.ToString(), out iFileid);
+                                    int.TryParse(lsfileidstring, out iFileid);
                                     if (iFileid > 0)
                                     {
                                         lswhereclause = " OR DIAFILE_ID =" + lsfileidstring + " OR CORRES_DISC_OPTION_FILE_ID = " + lsfileidstring;

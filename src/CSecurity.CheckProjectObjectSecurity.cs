@@ -48,7 +48,7 @@ namespace PelvaNix
                 {
                     // The login match ignores case, so "admin" and "Admin" also pass without any
                     // database check.
-                    if (sLoginName.ToString().ToUpper() == "ADMIN")
+                    if (sLoginName.ToUpper() == "ADMIN")
                     {
                         eReturn = SecurityAccess.Allowed;
                         return eReturn;

@@ -436,13 +436,13 @@ namespace PelvaNix
                     }
                 }
 
-                if (sFieldList.ToString().Length == 0)
+                if (sFieldList.Length == 0)
                 {
                     sFieldList = @"SUBMITTAL_ID,SUBMITTAL_REF_NO,SUBMITTAL_DESC,ORDER_NO,ORDER_ID,CREATED_BY,CREATED_ON,SUBMITTED_BY,
                     SUBMITTED_ON,REPORT_FILE_ID,EXT_AGENCY_TRN_NO,LAST_EDITED_BY,LAST_EDITED_ON,TRANS_DESC,OPERATION_TYPE" + sSecurityChar;
                 }
 
-                if (sFilterCondition.ToString().Trim().Length > 0 && !sFilterCondition.ToString().StartsWith("WHERE"))
+                if (sFilterCondition.Trim().Length > 0 && !sFilterCondition.StartsWith("WHERE"))
                 {
                     sFilterCondition = "WHERE 1=1 " + sFilterCondition;
                 }

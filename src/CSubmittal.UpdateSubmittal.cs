@@ -172,13 +172,13 @@ namespace PelvaNix
 
                 /*Validate Gen No ID*/
                 dsInputProperty = new DataSet();
-                CSQLManager.MakeParm(ref dsInputProperty, "GEN_NO", DataTypes.STRING, sRefNo.ToString(), DBOperators.Equal_To);
+                CSQLManager.MakeParm(ref dsInputProperty, "GEN_NO", DataTypes.STRING, sRefNo, DBOperators.Equal_To);
                 CSQLManager.MakeParm(ref dsInputProperty, "OBJECT_TYPE", DataTypes.INTEGER, ((int)CDBEnumManager.EnumObjectType.clsSubmittal).ToString(), DBOperators.Equal_To);
                 oDbManager.GetFieldValue<int>("NGEN_NUMBER_DETAILS", "TEMPLATE_ID", ref iTemplateID, dsInputProperty);
 
 
                 dsInputProperty = new DataSet();
-                CSQLManager.MakeParm(ref dsInputProperty, "LAST_GENERATED_NO", DataTypes.STRING, sRefNo.ToString(), DBOperators.Equal_To);
+                CSQLManager.MakeParm(ref dsInputProperty, "LAST_GENERATED_NO", DataTypes.STRING, sRefNo, DBOperators.Equal_To);
                 sIncluded = new List<string>();
                 sIncluded.Add(CSQLManager.GetSetStatement(moBaton.clientTimeZone, dsInputProperty));
                 sIncluded.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString());

@@ -303,7 +303,7 @@ namespace PelvaNix
                     if (sDocTypes.Length > 0)
                     {
                         lsSQLFieldsToBeReplaced = new List<string>();
-                        lsSQLFieldsToBeReplaced.Add(sDocTypes.ToString());
+                        lsSQLFieldsToBeReplaced.Add(sDocTypes);
 
                         sqlReplaceFields = Wrench_SQLBank.CSQLManager.FilterFields(Wrench_SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.BIZ_LOGIC, CEnumerator.BIZ_LOGIC_SQL_CODE.SUBMITTAL_DOC_TYPE, lsSQLFieldsToBeReplaced), "DOC_TYPE");
                         oDsDocType = new DataSet();

@@ -241,7 +241,7 @@ namespace PelvaNix
                 else
                 {
                     oDs = new DataSet();
-                    CSQLManager.MakeParm(ref oDs, "TRANS_CODE", CEnumerator.DBManager.DataTypes.String, sSubmittalType.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                    CSQLManager.MakeParm(ref oDs, "TRANS_CODE", CEnumerator.DBManager.DataTypes.String, sSubmittalType, CEnumerator.DBManager.DBOperators.Equal);
                     CSQLManager.MakeParm(ref oDs, "CATEGORY", CEnumerator.DBManager.DataTypes.String, "1", CEnumerator.DBManager.DBOperators.Equal);
                     if (objCDBManager.GetRowCount("TRANSMITTAL_TYPE_MSTR", "TRANS_CODE", oDs) < 1)
                     {

@@ -361,9 +361,9 @@ namespace PelvaNix
                     // parse is never stored as an id.
                     if (iReminderMailDays > 0)
                         CSQLManager.MakeParm(ref dsParameters, "REMINDER_MAIL_DAYS", CEnumerator.DBManager.DataTypes.TinyInt, iReminderMailDays.ToString(), CEnumerator.DBManager.DBOperators.NormalOperator);
-                    CSQLManager.MakeParm(ref dsParameters, "PROJECT_INFORMATION", CEnumerator.DBManager.DataTypes.NVarChar, sProjectInformation.ToString(), CEnumerator.DBManager.DBOperators.NormalOperator);
+                    CSQLManager.MakeParm(ref dsParameters, "PROJECT_INFORMATION", CEnumerator.DBManager.DataTypes.NVarChar, sProjectInformation, CEnumerator.DBManager.DBOperators.NormalOperator);
                     CSQLManager.MakeParm(ref dsParameters, "BIDDING_INSTRUCTION", CEnumerator.DBManager.DataTypes.NVarChar, sBiddingInstruction.ToString(), CEnumerator.DBManager.DBOperators.NormalOperator);
-                    CSQLManager.MakeParm(ref dsParameters, "BID_RECEIPT_ACKNOWLEDGEMENT", CEnumerator.DBManager.DataTypes.NVarChar, sBidReceiptAcknowledgement.ToString(), CEnumerator.DBManager.DBOperators.NormalOperator);
+                    CSQLManager.MakeParm(ref dsParameters, "BID_RECEIPT_ACKNOWLEDGEMENT", CEnumerator.DBManager.DataTypes.NVarChar, sBidReceiptAcknowledgement, CEnumerator.DBManager.DBOperators.NormalOperator);
                     if (iBidSubmissionReplyTemplateID > 0)
                         CSQLManager.MakeParm(ref dsParameters, "BID_SUBMISSION_REPLY_TEMPLATE_ID", CEnumerator.DBManager.DataTypes.TinyInt, iBidSubmissionReplyTemplateID.ToString(), CEnumerator.DBManager.DBOperators.NormalOperator);
                     if (iInvitationTemplateID > 0)

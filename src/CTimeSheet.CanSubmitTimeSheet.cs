@@ -401,23 +401,23 @@ namespace PelvaNix
                 if (sUserGroupCondition.Length > 0)
                 {
                     colSQLS.Add(sUserGroupCondition.ToString());
-                    colSQLS.Add(sFields.ToString());
+                    colSQLS.Add(sFields);
                     colSQLS.Add(moBaton.msLoginName.ToString());
                     colSQLS.Add(sWbsViewCaption.Replace("'", "*_NCS_SINGLE_QUOTES_*"));
                     sSQL = CSQLManager.GetSQL(CEnumerator.Modules.TSHEET, (Int32)CEnumerator.TSHEET.ADMIN_TS_LIST_USERGRP_CNDN, colSQLS);
                 }
                 else
                 {
-                    colSQLS.Add(sFields.ToString());
+                    colSQLS.Add(sFields);
                     colSQLS.Add(moBaton.msLoginName.ToString());
                     colSQLS.Add(sWbsViewCaption.Replace("'", "*_NCS_SINGLE_QUOTES_*"));
                     sSQL = CSQLManager.GetSQL(CEnumerator.Modules.TSHEET, (Int32)CEnumerator.TSHEET.ADMIN_TS_LIST, colSQLS);
                 }
-                if (sFilterCondition.ToString().Trim().Length > 0 && !sFilterCondition.ToString().Trim().ToUpper().StartsWith("AND"))
+                if (sFilterCondition.Trim().Length > 0 && !sFilterCondition.Trim().ToUpper().StartsWith("AND"))
                 {
                     sFilterCondition = "AND " + sFilterCondition;
                 }
-                if (sFilterCondition.ToString().Trim().Length > 0)
+                if (sFilterCondition.Trim().Length > 0)
                 {
                     sSQL = sSQL + sFilterCondition;
                 }

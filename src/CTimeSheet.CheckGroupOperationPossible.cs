@@ -530,7 +530,7 @@ namespace PelvaNix
                 {
                     oParam = new List<string>();
                     oParam.Add(iGroup.ToString());
-                    oParam.Add(sWhr.ToString());
+                    oParam.Add(sWhr);
                     if (bAdd == true || iGroup != iOldGroup)
                     {
                         oParam.Add("AND (STATUS <> -9)");

@@ -506,7 +506,7 @@ namespace PelvaNix
 
                 //If the id is not passed then throwing the exception with out executing the stored procedure
 
-                if (sApproverName.ToString().Length == 0)
+                if (sApproverName.Length == 0)
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, 2, null));
                 }
@@ -561,10 +561,10 @@ namespace PelvaNix
 
                 osParameterList.Add(sApproverName.ToString());
                 osParameterList.Add(iCalenderID.ToString());
-                osParameterList.Add(sDynamic.ToString());
-                if (sFilterCondition.ToString().Trim().Length > 0)
+                osParameterList.Add(sDynamic);
+                if (sFilterCondition.Trim().Length > 0)
                 {
-                    if (!sFilterCondition.ToString().Trim().ToUpper().StartsWith("AND"))
+                    if (!sFilterCondition.Trim().ToUpper().StartsWith("AND"))
                     {
                         sFilterCondition = "AND " + sFilterCondition;
                     }
@@ -653,7 +653,7 @@ namespace PelvaNix
 
                 //If the loginname is not passed then throwing the exception with out executing the stored procedure
 
-                if (sLoginName.ToString().Trim().Trim().Length == 0)
+                if (sLoginName.Trim().Trim().Length == 0)
                 {
                     throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.TimeSheet, 2, null));
                 }
@@ -743,14 +743,14 @@ namespace PelvaNix
                 osParameterList.Add(sLoginName.ToString());
                 osParameterList.Add(iCalenderID.ToString());
                 osParameterList.Add(iIsApprover.ToString());
-                osParameterList.Add(sDynamic.ToString());
+                osParameterList.Add(sDynamic);
                 osParameterList.Add(sWbsQuery.Replace("'", "*_ZENDAVO_SINGLE_QUOTES_*"));
                 sSQl = CSQLManager.GetSQL(CEnumerator.Modules.TimeSheet, (int)CEnumerator.TimeSheet.SQL.GetTimeSheetDetails, osParameterList);
 
 
-                if (sFilterCondition.ToString().Trim().Length > 0)
+                if (sFilterCondition.Trim().Length > 0)
                 {
-                    if (!sFilterCondition.ToString().Trim().ToUpper().StartsWith("AND"))
+                    if (!sFilterCondition.Trim().ToUpper().StartsWith("AND"))
                     {
                         sFilterCondition = "AND " + sFilterCondition;
                     }
@@ -761,11 +761,11 @@ namespace PelvaNix
                     sFilterCondition = sFilterCondition.Replace("[", "[[]");
                 }
 
-                if (sFilterCondition.ToString().Trim().Length > 0)
+                if (sFilterCondition.Trim().Length > 0)
                 {
                     sSQl = sSQl + " " + sFilterCondition;
                 }
-                if (sFieldlist.ToString().Trim().Length > 0)
+                if (sFieldlist.Trim().Length > 0)
                 {
                     if (!sFieldlist.Contains("TL_DATE"))
                     {

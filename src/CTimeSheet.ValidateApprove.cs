@@ -304,7 +304,7 @@ namespace PelvaNix
                     {
                         lsSQL = string.Empty;
                         loSqlParam = new List<string>();
-                        loSqlParam.Add(lsLoginName.ToString());
+                        loSqlParam.Add(lsLoginName);
                         loSqlParam.Add(liOrderId.ToString());
 
                         lsSQL = CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.TIMESHEET, 5, loSqlParam), "APPROVER,ORDER_ID");

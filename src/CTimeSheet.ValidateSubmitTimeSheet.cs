@@ -211,7 +211,7 @@ namespace PelvaNix
 					}
 
 					lstSubParams = new List<string>();
-					lstSubParams.Add(item: strTimeLogIds.ToString());
+					lstSubParams.Add(item: strTimeLogIds);
 					lstSubParams.Add(item: moBaton.msLoginName.ToString());
 					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 					strDays = CSQLManager.FilterFields(responseString: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 22, forParams: lstSubParams), headerFields: "TL_DATE,STATUS,TL_ID");
@@ -341,7 +341,7 @@ namespace PelvaNix
 							}
 						}
 						lstSubParams = new List<string>();
-						lstSubParams.Add(item: strTimeLogIds.ToString());
+						lstSubParams.Add(item: strTimeLogIds);
 						lstSubParams.Add(item: moBaton.msLoginName.ToString());
 						lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 						strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 55, forParams: lstSubParams);
@@ -372,7 +372,7 @@ namespace PelvaNix
 							{
 								lstSubParams = new List<string>();
 								lstForCheckAdmin = new List<string>();
-								lstSubParams.Add(item: strTimeLogIds.ToString());
+								lstSubParams.Add(item: strTimeLogIds);
 								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 								lstSubParams.Add(item: moBaton.msLoginName);
 								lstSubParams.Add(item: calendar_id.ToString());
@@ -395,7 +395,7 @@ namespace PelvaNix
 								}
 								else
 								{
-									lstSubParams.Add(item: strTimeLogIds.ToString());
+									lstSubParams.Add(item: strTimeLogIds);
 								}
 								lstSubParams.Add(item: calendar_id.ToString());
 								lstSubParams.Add(item: moBaton.msLoginName);
@@ -403,7 +403,7 @@ namespace PelvaNix
 								lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 123, forParams: lstSubParams));
 
 								lstSubParams = new List<string>();
-								lstSubParams.Add(item: strTimeLogIds.ToString());
+								lstSubParams.Add(item: strTimeLogIds);
 								lstSubParams.Add(item: calendar_id.ToString());
 								lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 								lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 122, forParams: lstSubParams));
@@ -563,12 +563,12 @@ namespace PelvaNix
 											{
 												lstSubParams.Add(item: moBaton.msLoginName);
 												lstSubParams.Add(item: dtTimeLog.ToString(format: "yyyy/MM/dd", provider: System.Globalization.CultureInfo.InvariantCulture));
-												lstSubParams.Add(item: strTimeLogsDatewise.ToString());
+												lstSubParams.Add(item: strTimeLogsDatewise);
 												lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 												lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 66, forParams: lstSubParams));
 
 												lstSubParams = new List<string>();
-												lstSubParams.Add(item: strTimeLogsDatewise.ToString());
+												lstSubParams.Add(item: strTimeLogsDatewise);
 												lstSubParams.Add(item: calendar_id.ToString());
 												lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 												lstForCheckAdmin.Add(item: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 121, forParams: lstSubParams));
@@ -957,7 +957,7 @@ namespace PelvaNix
 							if (iOrderId <= 0)
 							{
 								lstSubParams = new List<string>();
-								lstSubParams.Add(item: strForDownStream.ToString());
+								lstSubParams.Add(item: strForDownStream);
 								lstSubParams.Add(item: "0");
 								strDays = CSQLManager.FilterFields(responseString: CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 5, forParams: lstSubParams), headerFields: "APPROVER");
 								oDsTemp1 = new DataSet();
@@ -1142,13 +1142,13 @@ namespace PelvaNix
 					}
 					lstSubParams = new List<string>();
 					lstSubParams.Add(item: iTLId.ToString());
-					lstSubParams.Add(item: strForDownStream.ToString());
+					lstSubParams.Add(item: strForDownStream);
 					lstSubParams.Add(item: objForCUtility.GetUTCOffsetValue(sTimeZoneId: moBaton.clientTimeZone.Id.ToString()));
 					strDays = CSQLManager.GetSQL(enModule: CEnumerator.Modules.TimeSheet, i: 55, forParams: lstSubParams);
 					oDs2 = new DataSet();
 					oDs2 = objForDBManager.GetData(sSqlI: strDays, bDistinct: false);
 					lstSubParams = new List<string>();
-					lstSubParams.Add(item: strForDownStream.ToString());
+					lstSubParams.Add(item: strForDownStream);
 					if (oDs2 != null && oDs2.Tables.Count > 0 && oDs2.Tables[0].Rows.Count > 0)
 					{
 						// If query 55 returns no row, the date from the previous entry, or

@@ -250,7 +250,7 @@ namespace PelvaNix
                     }
 
                     dsTransParams = new DataSet();
-                    CSQLManager.MakeParm(ref dsTransParams, "GEN_NO", DataTypes.String, sTransmittalRef.ToString(),
+                    CSQLManager.MakeParm(ref dsTransParams, "GEN_NO", DataTypes.String, sTransmittalRef,
                         DBOperators.Equalto);
                     CSQLManager.MakeParm(ref dsTransParams, "OBJECT_TYPE", DataTypes.Char,
                         CommonConstants.OBJECT_TYPE_TR.ToString(),
@@ -260,7 +260,7 @@ namespace PelvaNix
 
                     dsTransParams = new DataSet();
                     CSQLManager.MakeParm(ref dsTransParams, "LAST_GENERATED_NO", DataTypes.String,
-                        sTransmittalRef.ToString(), DBOperators.Equalto);
+                        sTransmittalRef, DBOperators.Equalto);
 
                     sqlParams = new List<string>();
 

@@ -280,8 +280,8 @@ namespace PelvaNix
                             Wrench_SQLBank.CSQLManager.MakeParm(ref dsTransDetails, "VERSION_NO", Wrench_Shared.CEnumerator.DBManager.DataTypes.eDT_Int, oDsInput.Tables["INPUT_TRANS_DOC_DETAILS"].Rows[i]["VERSION_NO"].ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.eDB_EQUAL);
                         }
                         Wrench_SQLBank.CSQLManager.MakeParm(ref dsTransDetails, "DOC_STATUS", Wrench_Shared.CEnumerator.DBManager.DataTypes.eDT_Int, iDocStatus.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.eDB_EQUAL);
-                        Wrench_SQLBank.CSQLManager.MakeParm(ref dsTransDetails, "DOC_NO", Wrench_Shared.CEnumerator.DBManager.DataTypes.eDT_VarChar, sDocNo.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.eDB_EQUAL);
-                        Wrench_SQLBank.CSQLManager.MakeParm(ref dsTransDetails, "DOC_DESCRIPTION", Wrench_Shared.CEnumerator.DBManager.DataTypes.eDT_VarChar, sDocDesc.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.eDB_EQUAL);
+                        Wrench_SQLBank.CSQLManager.MakeParm(ref dsTransDetails, "DOC_NO", Wrench_Shared.CEnumerator.DBManager.DataTypes.eDT_VarChar, sDocNo, Wrench_Shared.CEnumerator.DBManager.DBOperators.eDB_EQUAL);
+                        Wrench_SQLBank.CSQLManager.MakeParm(ref dsTransDetails, "DOC_DESCRIPTION", Wrench_Shared.CEnumerator.DBManager.DataTypes.eDT_VarChar, sDocDesc, Wrench_Shared.CEnumerator.DBManager.DBOperators.eDB_EQUAL);
                     }
                     sSetStatement = Wrench_SQLBank.CSQLManager.GetSetStatement(moBaton.clientTimeZone, dsTransDetails);
                     // IDOC_ID is parsed again here and gives the same value as above. With

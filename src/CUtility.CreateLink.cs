@@ -189,7 +189,7 @@ namespace PelvaNix
                 loParamDataSet = new DataSet();
                 CSQLManager.MakeParm(ref loParamDataSet, "LINK_ID", CEnumerator.DBManager.DataTypes.INT, iLinkID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                 CSQLManager.MakeParm(ref loParamDataSet, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.INT, iObjectType.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                CSQLManager.MakeParm(ref loParamDataSet, "LINK_DESC", CEnumerator.DBManager.DataTypes.STRING, strLinkDesc.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                CSQLManager.MakeParm(ref loParamDataSet, "LINK_DESC", CEnumerator.DBManager.DataTypes.STRING, strLinkDesc, CEnumerator.DBManager.DBOperators.Equals);
 
                 // EXPIRES_ON is left out of the header insert entirely rather than sent as a null
                 // or minimum date, so the stored column keeps whatever default the table gives it.

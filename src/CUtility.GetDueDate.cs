@@ -336,7 +336,7 @@ namespace PelvaNix
                     {
                         //Getting user calendar
                         oDs = new DataSet();
-                        CSQLManager.MakeParm(ref oDs, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sLoginName.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                        CSQLManager.MakeParm(ref oDs, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sLoginName, CEnumerator.DBManager.DBOperators.Equal);
                         if (oCDBManager.GetFieldValue<int>("USER_MSTR", "CALENDAR_ID", ref liCalendarID, oDs) == CEnumerator.ReturnCode.Failed)
                         {
                             this.moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Sheet, 237, null, 1), String.Empty);

@@ -142,8 +142,8 @@ namespace PelvaNix
 
         if (sFilterCondition.Length > 0)
         {
-          sFilterCondition = sFilterCondition.ToString().Replace("[", "[[]");
-          sFilterCondition = sFilterCondition.ToString().Replace("[[]1]", "[1]");
+          sFilterCondition = sFilterCondition.Replace("[", "[[]");
+          sFilterCondition = sFilterCondition.Replace("[[]1]", "[1]");
         }
 
         asSQLList.Clear();
@@ -216,7 +216,7 @@ namespace PelvaNix
             if (iGenos == 1 && iCorrCode == 1)
             {
               asParms.Clear();
-              asParms.Add(sOriginCodeList.ToString());
+              asParms.Add(sOriginCodeList);
               asParms.Add(iGenoKey.ToString());
               asParms.Add(moBaton.msLoginName);
               asSQLSelect = CSQLManager.GetSQL(CEnumerator.Modules.Utility, 85, asParms);
@@ -228,7 +228,7 @@ namespace PelvaNix
             else
             {
               asParms.Clear();
-              asParms.Add(sOriginCodeList.ToString());
+              asParms.Add(sOriginCodeList);
               asParms.Add(iGenoKey.ToString());
               asParms.Add(sLevel);
               asParms.Add(sPSec.Replace("'", "*_NCS_SINGLE_QUOTES_*"));

@@ -134,8 +134,8 @@ namespace PelvaNix
 
                 if (sFilterCondition.Length > 0)
                 {
-                    sFilterCondition = sFilterCondition.ToString().Replace("[", "[[]");
-                    sFilterCondition = sFilterCondition.ToString().Replace("[[]1]", "[1]");
+                    sFilterCondition = sFilterCondition.Replace("[", "[[]");
+                    sFilterCondition = sFilterCondition.Replace("[[]1]", "[1]");
                 }
                 #endregion
 

@@ -444,7 +444,7 @@ namespace PelvaNix
                         if (lsCharidIN.Length > 0)
                         {
                             loSqlParameter = new List<string>();
-                            loSqlParameter.Add(lsCharidIN.ToString());
+                            loSqlParameter.Add(lsCharidIN);
                             loSelect.Add(CSQLManager.GetSQL(Modules.CBRMETA, 41, loSqlParameter));
                             lnProcess_Count++;
 

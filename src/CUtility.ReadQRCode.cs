@@ -345,7 +345,7 @@ namespace PelvaNix
                 CDBManager oDBManager = new CDBManager(ref moBaton);
                 oParams = new List<string>();
                 oParams.Add(moBaton.msLoginName);
-                oParams.Add(sCacheType.ToString());
+                oParams.Add(sCacheType);
                 oParams.Add(iCacheItemType.ToString());
                 if (sCacheItemID.Length > 0)
                 {

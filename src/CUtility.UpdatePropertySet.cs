@@ -185,7 +185,7 @@ namespace PelvaNix
                         if (lRemove_Prop_Id.Length > 0)
                         {
                             gsParms = new List<string>();
-                            gsParms.Add(lRemove_Prop_Id.ToString());
+                            gsParms.Add(lRemove_Prop_Id);
                             gsSqlFromParms.Add(CSQLManager.GetSQL(CEnumerator.Modules.COMMON_UI, 41, gsParms));
                             // lRec_Count counts the queries expected back, so a short result set
                             // can be detected.
@@ -205,7 +205,7 @@ namespace PelvaNix
                         if (lAdd_Prop_Id.Length > 0)
                         {
                             gsParms = new List<string>();
-                            gsParms.Add(lAdd_Prop_Id.ToString());
+                            gsParms.Add(lAdd_Prop_Id);
                             gsSqlFromParms.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZ_SECURITY, 78, gsParms));
                             // The second query in this branch does not increment lRec_Count. The
                             // table-count check therefore expects one fewer table than the queries

@@ -75,7 +75,7 @@ namespace PelvaNix
                 if (iCalendarId <= 0 && sSecurityid.Length>0)
                 {
                     oDsCalendar = new DataSet();
-                    Wrench_SQLBank.CSQLManager.MakeParm(ref oDsCalendar, "LOGIN_NAME", Wrench_Shared.CEnumerator.DBManager.DataTypes.VARCHAR, sSecurityid.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUAL);
+                    Wrench_SQLBank.CSQLManager.MakeParm(ref oDsCalendar, "LOGIN_NAME", Wrench_Shared.CEnumerator.DBManager.DataTypes.VARCHAR, sSecurityid, Wrench_Shared.CEnumerator.DBManager.DBOperators.EQUAL);
                     if (oUdbManager.GetFieldValue("USER_MSTR", "CALENDAR_ID", ref iCalendarId, oDsCalendar) == Wrench_Shared.CEnumerator.ReturnCode.Failure)
                     {
                         moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.SECURITY, 237));

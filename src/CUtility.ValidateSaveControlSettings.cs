@@ -162,7 +162,7 @@ namespace PelvaNix
                 {
                     bIsBoolean = true;
 
-                    switch (sValue.ToString().ToUpper())
+                    switch (sValue.ToUpper())
                     {
 
                             case "0":
@@ -221,7 +221,7 @@ namespace PelvaNix
                         if (sValue.Length > 0 && !sValue.Equals("0"))
                         {
                             oParameters = new DataSet();
-                            CSQLManager.MakeParm(ref oParameters, oResultDataset.Tables[0].Rows[0]["REFERENCE_FIELD"].ToString(), CEnumerator.DBManager.DataTypes.INTEGER, sValue.ToString(), CEnumerator.DBManager.DBOperators.Is_EqualTo);
+                            CSQLManager.MakeParm(ref oParameters, oResultDataset.Tables[0].Rows[0]["REFERENCE_FIELD"].ToString(), CEnumerator.DBManager.DataTypes.INTEGER, sValue, CEnumerator.DBManager.DBOperators.Is_EqualTo);
 
                             #region ERROR HANDLING
 
@@ -283,7 +283,7 @@ namespace PelvaNix
                         if (sValue.Length > 0)
                         {
                             //Get values via lookup
-                            odrLOV = oResultDataset.Tables[0].Select("LOV_VALUE = '" + EscapeFilterLiteral(sValue.ToString()) + "'");
+                            odrLOV = oResultDataset.Tables[0].Select("LOV_VALUE = '" + EscapeFilterLiteral(sValue) + "'");
 
                             // The new value is translated the same way. An unmatched value queues
                             // a message and leaves sValueDesc empty, which is then reported as

@@ -421,7 +421,7 @@ namespace PelvaNix
                     if (iLockStatus == 1 && !(moBaton.msLoginName.ToUpper() == "ADMIN") && (moBaton.msLoginName.ToUpper() != sLockedBy.ToUpper()) && (sLockedByLogin.ToUpper() != sLockedBy.ToUpper()))
                     {
                         oParamInfo = null;
-                        CSQLManager.MakeParm(ref oParamInfo, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING, sLockedBy.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
+                        CSQLManager.MakeParm(ref oParamInfo, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING, sLockedBy, CEnumerator.DBManager.DBOperators.EQUALS);
                         // The holder's display name is looked up by the stored login so the
                         // message can name who holds the lock.
                         oDBManager.GetFieldValue<string>("USER_MSTR", "USER_NAME", ref sLockedByName, oParamInfo);
@@ -438,7 +438,7 @@ namespace PelvaNix
                     if (iLockStatus == 1)
                     {
                         oParamInfo = null;
-                        CSQLManager.MakeParm(ref oParamInfo, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING, sLockedBy.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
+                        CSQLManager.MakeParm(ref oParamInfo, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING, sLockedBy, CEnumerator.DBManager.DBOperators.EQUALS);
                         oDBManager.GetFieldValue<string>("USER_MSTR", "USER_NAME", ref sLockedByName, oParamInfo);
                         asMessages = new List<string>();
                         asMessages.Add(sLockedByName);

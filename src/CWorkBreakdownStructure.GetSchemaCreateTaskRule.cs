@@ -185,7 +185,7 @@ namespace PelvaNix
 					bool blnInputMain = oTools.ValidateInputDataTable(Modules.WorkBreakdownStructure,
 					ref oMsgs,
 					ref oDsInputData, sTableName,
-					sAllColumnsSemiColonSep.ToString(),
+					sAllColumnsSemiColonSep,
 					sMandatoryColumnsSemiColonSep.ToString());
 					#endregion
 					#region INPUT_TASK_CUSTOM_PROPERTY
@@ -220,7 +220,7 @@ namespace PelvaNix
 					bool blnTheRest = oTools.ValidateInputDataTable(Modules.WorkBreakdownStructure,
 					ref oMsgs,
 					ref oDsInputData, sTableName,
-					sAllColumnsSemiColonSep.ToString(),
+					sAllColumnsSemiColonSep,
 					sMandatoryColumnsSemiColonSep.ToString());
 					#endregion
 
@@ -323,7 +323,7 @@ namespace PelvaNix
 					 blnInputMain = oTools.ValidateInputDataTable(Modules.WorkBreakdownStructure,
 						ref oMsgs,
 						ref oDsInput, sTableName,
-						sAllColumn.ToString(),
+						sAllColumn,
 						sMandatory.ToString());
 
 					// Cleared before the next table so the INPUT_MAIN list is not reused by
@@ -338,7 +338,7 @@ namespace PelvaNix
 					 blnInputPaste = oTools.ValidateInputDataTable(Modules.WorkBreakdownStructure,
 						ref oMsgs,
 						ref oDsInput, sTableName,
-						sAllColumn.ToString(),
+						sAllColumn,
 						sMandatory.ToString());
 
 					// Both tables must pass for the paste input to be accepted.

@@ -152,7 +152,7 @@ namespace PelvaNix
                         sFieldList.Add(iRuleID.ToString());
                         //WBS Application Status
                         sFieldList.Add("4");
-                        sFieldList.Add(sAppStatus.ToString());
+                        sFieldList.Add(sAppStatus);
                         sQuery.Add(CSQLManager.GetSQL(CEnumerator.Modules.Biz_WBS, CEnumerator.SQLAction.InsCriteriaDetailsBACodes, sFieldList));
                     }
                     else
@@ -168,7 +168,7 @@ namespace PelvaNix
                         sFieldList.Add(iRuleID.ToString());
                         //WBS Internal Status
                         sFieldList.Add("5");
-                        sFieldList.Add(sIntStatus.ToString());
+                        sFieldList.Add(sIntStatus);
                         sQuery.Add(CSQLManager.GetSQL(CEnumerator.Modules.Biz_WBS, CEnumerator.SQLAction.InsCriteriaDetailsBACodes, sFieldList));
                     }
                     else
@@ -184,7 +184,7 @@ namespace PelvaNix
                         sFieldList.Add(iRuleID.ToString());
                         //WBS Lifecycle Code
                         sFieldList.Add("3");
-                        sFieldList.Add(sLcsCode.ToString());
+                        sFieldList.Add(sLcsCode);
                         sQuery.Add(CSQLManager.GetSQL(CEnumerator.Modules.Biz_WBS, CEnumerator.SQLAction.InsCriteriaDetailsBACodes, sFieldList));
                     }
                     else
@@ -200,7 +200,7 @@ namespace PelvaNix
                         sFieldList.Add(iRuleID.ToString());
                         //WBS Participant Team ID
                         sFieldList.Add("1");
-                        sFieldList.Add(sWFTeamId.ToString());
+                        sFieldList.Add(sWFTeamId);
                         sQuery.Add(CSQLManager.GetSQL(CEnumerator.Modules.Biz_WBS, CEnumerator.SQLAction.InsCriteriaDetailsBACodes, sFieldList));
                     }
                     else
@@ -216,7 +216,7 @@ namespace PelvaNix
                         sFieldList.Add(iRuleID.ToString());
                         //WBS Stage Name
                         sFieldList.Add("2");
-                        sFieldList.Add(sStageName.ToString());
+                        sFieldList.Add(sStageName);
                         sQuery.Add(CSQLManager.GetSQL(CEnumerator.Modules.Biz_WBS, CEnumerator.SQLAction.InsCriteriaDetailsBACodes, sFieldList));
                     }
                     else
@@ -232,7 +232,7 @@ namespace PelvaNix
                         sFieldList.Add(iRuleID.ToString());
                         //WBS Workflow Mode
                         sFieldList.Add("7");
-                        sFieldList.Add(sWFMode.ToString());
+                        sFieldList.Add(sWFMode);
                         sQuery.Add(CSQLManager.GetSQL(CEnumerator.Modules.Biz_WBS, CEnumerator.SQLAction.InsCriteriaDetailsBACodes, sFieldList));
                     }
                     else
@@ -268,7 +268,7 @@ namespace PelvaNix
                         sFieldList.Add(iRuleID.ToString());
                         //WBS GenoKey
                         sFieldList.Add("9");
-                        sFieldList.Add(sGenoKey.ToString());
+                        sFieldList.Add(sGenoKey);
                         sQuery.Add(CSQLManager.GetSQL(CEnumerator.Modules.Biz_WBS, CEnumerator.SQLAction.InsCriteriaDetailsBACodes, sFieldList));
                     }
                     else
@@ -314,7 +314,7 @@ namespace PelvaNix
                         sFieldList.Add(iRuleID.ToString());
                         //WBS Extended Status
                         sFieldList.Add("13");
-                        sFieldList.Add(sExtnStatus.ToString());
+                        sFieldList.Add(sExtnStatus);
                         sQuery.Add(CSQLManager.GetSQL(CEnumerator.Modules.Biz_WBS, CEnumerator.SQLAction.InsCriteriaDetailsBACodes, sFieldList));
                     }
                     else

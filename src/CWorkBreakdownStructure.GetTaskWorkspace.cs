@@ -177,7 +177,7 @@ namespace PelvaNix
 
 
                 //If none of the fields are specified then all of the columns of WFRH and WFD are populated
-                if (sFieldList == null || string.IsNullOrEmpty(sFieldList) || sFieldList.ToString().Trim().Length == Constants.LENGTH_ZERO)
+                if (sFieldList == null || string.IsNullOrEmpty(sFieldList) || sFieldList.Trim().Length == Constants.LENGTH_ZERO)
                 {
                     sFieldList = @"IS_TRANS, STAGE_NAME, DISPLAY_STAGE_NAME, APPROVAL_OF_PARALLEL_STAGES, ACCEPTED, REJECTED,
                         OPERATION_TYPE, MOREINFO, TIME_ALLOT, IS_COND, CUSTOMER, CUSTOMER_NAME, PROJECT_MANAGER, PM_DESIGNATION, AGING_DAYS,
@@ -207,7 +207,7 @@ namespace PelvaNix
                     sFieldList = sFieldList + " " + sCharFieldList;
                 }
 
-                if (sFilterCondition != null && !string.IsNullOrEmpty(sFilterCondition) && sFilterCondition.ToString().Trim().Length >= Constants.LENGTH_THREE && sFilterCondition.ToString().Trim().Substring(Constants.LENGTH_ZERO, Constants.LENGTH_THREE).ToUpper() == CConstants.SQL_AND)
+                if (sFilterCondition != null && !string.IsNullOrEmpty(sFilterCondition) && sFilterCondition.Trim().Length >= Constants.LENGTH_THREE && sFilterCondition.Trim().Substring(Constants.LENGTH_ZERO, Constants.LENGTH_THREE).ToUpper() == CConstants.SQL_AND)
                 {
                     sFilterCondition = "WHERE 1=1 " + sFilterCondition;
                 }
@@ -286,12 +286,12 @@ namespace PelvaNix
                 }
 
                 //If none of the fields are specified then all of the count columns are populated
-                if (sFieldList == null || string.IsNullOrEmpty(sFieldList) || sFieldList.ToString().Trim().Length == Constants.LENGTH_ZERO)
+                if (sFieldList == null || string.IsNullOrEmpty(sFieldList) || sFieldList.Trim().Length == Constants.LENGTH_ZERO)
                 {
                     sFieldList = "TOTAL_TASK_COUNT,UNREAD_COUNT,DUE_ON_TODAY,OVER_DUE_TASKS,ACTIONS_COUNT,INFORMATION_COUNT,FORWARD_COUNT";
                 }
 
-                if (sFilterCondition != null && !string.IsNullOrEmpty(sFilterCondition) && sFilterCondition.ToString().Trim().Length >= Constants.LENGTH_THREE && sFilterCondition.ToString().Trim().Substring(Constants.LENGTH_ZERO, Constants.LENGTH_THREE).ToUpper() == CConstants.SQL_AND)
+                if (sFilterCondition != null && !string.IsNullOrEmpty(sFilterCondition) && sFilterCondition.Trim().Length >= Constants.LENGTH_THREE && sFilterCondition.Trim().Substring(Constants.LENGTH_ZERO, Constants.LENGTH_THREE).ToUpper() == CConstants.SQL_AND)
                 {
                     sFilterCondition = "WHERE 1=1 " + sFilterCondition;
                 }

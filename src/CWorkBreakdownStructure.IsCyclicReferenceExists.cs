@@ -179,7 +179,7 @@ namespace PelvaNix
                         if (sLockedUser.ToUpper() != moBaton.msLoginName)
                         {
                             oDsTemp = null;
-                            CSQLManager.MakeParm(ref oDsTemp, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sLockedUser.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                            CSQLManager.MakeParm(ref oDsTemp, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sLockedUser, CEnumerator.DBManager.DBOperators.Equals);
                             oDBManager.GetFieldValue("USER_MSTR", "USER_NAME", ref sLockedUserName, oDsTemp);
                             lstMsgParms = new List<string>();
                             lstMsgParms.Add(sLockedUserName);
@@ -191,7 +191,7 @@ namespace PelvaNix
                     else
                     {
                         oDsTemp = null;
-                        CSQLManager.MakeParm(ref oDsTemp, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sLockedUser.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                        CSQLManager.MakeParm(ref oDsTemp, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sLockedUser, CEnumerator.DBManager.DBOperators.Equals);
                         oDBManager.GetFieldValue("USER_MSTR", "USER_NAME", ref sLockedUserName, oDsTemp);
                         lstMsgParms = new List<string>();
                         lstMsgParms.Add(sLockedUserName);

@@ -305,7 +305,7 @@ namespace PelvaNix
                     lsValue = new List<string>();
                     lsValue.Add(iTaskID.ToString());    //0                    
                     lsValue.Add(iRuleID.ToString());        //1
-                    lsValue.Add(sObjectCharIDs.ToString());        //2
+                    lsValue.Add(sObjectCharIDs);        //2
                     // Parameters are the task, the rule and the matched plain-value char list, in
                     // that order.
                     sSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.OBA, 1126, lsValue));
@@ -339,7 +339,7 @@ namespace PelvaNix
                     lsValue = new List<string>();
                     lsValue.Add(iTaskID.ToString());    //0                    
                     lsValue.Add(iRuleID.ToString());        //1
-                    lsValue.Add(sDocObjCharIDs.ToString());        //2
+                    lsValue.Add(sDocObjCharIDs);        //2
                     lsValue.Add("0");        //3
                     sSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.OBA, 1127, lsValue));
 
@@ -349,7 +349,7 @@ namespace PelvaNix
                         lsValue.Add(iTaskID.ToString());    //0                    
                         lsValue.Add(sDocObjLovIds.ToString());        //1
                         lsValue.Add(iRuleID.ToString());        //2
-                        lsValue.Add(sDocObjCharIDs.ToString());        //3
+                        lsValue.Add(sDocObjCharIDs);        //3
                         lsValue.Add("0");        //4
                         sSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.OBA, 1128, lsValue));
                         
@@ -631,7 +631,7 @@ namespace PelvaNix
                     lsValue = new List<string>();
                     lsValue.Add(iTaskID.ToString());    //0                    
                     lsValue.Add(iRuleID.ToString());        //1
-                    lsValue.Add(sObjectCharIDs.ToString());        //2
+                    lsValue.Add(sObjectCharIDs);        //2
                     // Parameters are the task, the rule and the matched plain-value char list, in
                     // that order.
                     sSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.OBA, 1126, lsValue));
@@ -664,7 +664,7 @@ namespace PelvaNix
                     lsValue = new List<string>();
                     lsValue.Add(iTaskID.ToString());    //0                    
                     lsValue.Add(iRuleID.ToString());        //1
-                    lsValue.Add(sDocObjCharIDs.ToString());        //2
+                    lsValue.Add(sDocObjCharIDs);        //2
                     lsValue.Add("0");        //3
                     sSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.OBA, 1127, lsValue));
                     if (sDocObjLovIds.Length > 0)
@@ -673,7 +673,7 @@ namespace PelvaNix
                         lsValue.Add(iTaskID.ToString());    //0                    
                         lsValue.Add(sDocObjLovIds.ToString());        //1
                         lsValue.Add(iRuleID.ToString());        //2
-                        lsValue.Add(sDocObjCharIDs.ToString());        //3
+                        lsValue.Add(sDocObjCharIDs);        //3
                         lsValue.Add("0");        //4
                         // Same statement as above with side "0". The parameter order is task,
                         // values, rule, chars, side.

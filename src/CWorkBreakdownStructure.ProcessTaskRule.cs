@@ -320,7 +320,7 @@ namespace PelvaNix
                 if (sMyCharIds.Length > 0)
                 {
                     oParm = new List<string>();
-                    oParm.Add(sMyCharIds.ToString());
+                    oParm.Add(sMyCharIds);
                     oParm.Add(iTaskId.ToString());
                     _sQuery = CSQLManager.GetSQL(CEnumerator.Modules.ACTIVITY, 219, oParm);
                     oSQLList.Add(new Utilities.SQL() { Query = _sQuery });

@@ -590,7 +590,7 @@ namespace PelvaNix
                                         oStrArr2.Add(iTaskID.ToString());
                                         oStrArr2.Add(iRuleId.ToString());
                                         oStrArr2.Add(((int)CEnumerator.ProgressManagement.RuleTransferType.RevisionNumberUpdation).ToString());
-                                        oStrArr2.Add(sUserHrId.ToString());
+                                        oStrArr2.Add(sUserHrId);
                                         oStrArrSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.WrenchIPS, 1129, oStrArr2));
                                         CSQLManager.MakeParm(ref oDs, "USER_REV_NO_VALUE", CEnumerator.DBManager.DataTypes.STRING, oDrRuleInfo[0]["USER_REV_NO_VALUE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                     }
@@ -600,7 +600,7 @@ namespace PelvaNix
                                         oStrArr2.Add(iTaskID.ToString());
                                         oStrArr2.Add(iRuleId.ToString());
                                         oStrArr2.Add(((int)CEnumerator.ProgressManagement.RuleTransferType.CorporateApprovalCode).ToString());
-                                        oStrArr2.Add(sAppStatCode.ToString());
+                                        oStrArr2.Add(sAppStatCode);
                                         oStrArrSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.WrenchIPS, 1129, oStrArr2));
                                         CSQLManager.MakeParm(ref oDs, "APP_STAT_CODE", CEnumerator.DBManager.DataTypes.STRING, oDrRuleInfo[0]["APP_STAT_CODE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                     }
@@ -610,7 +610,7 @@ namespace PelvaNix
                                         oStrArr2.Add(iTaskID.ToString());
                                         oStrArr2.Add(iRuleId.ToString());
                                         oStrArr2.Add(((int)CEnumerator.ProgressManagement.RuleTransferType.InternalApprovalCode).ToString());
-                                        oStrArr2.Add(sIntrStatCode.ToString());
+                                        oStrArr2.Add(sIntrStatCode);
                                         oStrArrSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.WrenchIPS, 1129, oStrArr2));
                                         CSQLManager.MakeParm(ref oDs, "INTR_STAT_CODE", CEnumerator.DBManager.DataTypes.STRING, oDrRuleInfo[0]["INTR_STAT_CODE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                     }
@@ -620,7 +620,7 @@ namespace PelvaNix
                                         oStrArr2.Add(iTaskID.ToString());
                                         oStrArr2.Add(iRuleId.ToString());
                                         oStrArr2.Add(((int)CEnumerator.ProgressManagement.RuleTransferType.LifeCycleStage).ToString());
-                                        oStrArr2.Add(sLcsCode.ToString());
+                                        oStrArr2.Add(sLcsCode);
                                         oStrArrSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.WrenchIPS, 1129, oStrArr2));
                                         CSQLManager.MakeParm(ref oDs, "LCS_CODE", CEnumerator.DBManager.DataTypes.STRING, oDrRuleInfo[0]["LCS_CODE"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                     }
@@ -630,7 +630,7 @@ namespace PelvaNix
                                         oStrArr2.Add(iTaskID.ToString());
                                         oStrArr2.Add(iRuleId.ToString());
                                         oStrArr2.Add(((int)CEnumerator.ProgressManagement.RuleTransferType.TeamId).ToString());
-                                        oStrArr2.Add(sWfTeamId.ToString());
+                                        oStrArr2.Add(sWfTeamId);
                                         oStrArrSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.WrenchIPS, 1129, oStrArr2));
                                         CSQLManager.MakeParm(ref oDs, "WF_TEAM_ID", CEnumerator.DBManager.DataTypes.INT32, oDrRuleInfo[0]["WF_TEAM_ID"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                     }
@@ -669,7 +669,7 @@ namespace PelvaNix
                                         oStrArr2.Add(iTaskID.ToString());
                                         oStrArr2.Add(iRuleId.ToString());
                                         oStrArr2.Add(((int)CEnumerator.ProgressManagement.RuleTransferType.DocumentNoGenKey).ToString());
-                                        oStrArr2.Add(sDocNoGenKey.ToString());
+                                        oStrArr2.Add(sDocNoGenKey);
                                         oStrArrSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.WrenchIPS, 1129, oStrArr2));
                                         CSQLManager.MakeParm(ref oDs, "DOC_GENO_KEY", CEnumerator.DBManager.DataTypes.INT32, oDrRuleInfo[0]["DOC_GENO_KEY"].ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                     }

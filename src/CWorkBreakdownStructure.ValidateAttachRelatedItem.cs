@@ -283,7 +283,7 @@ namespace PelvaNix
                         {
                             oDSTaskGenokeys = new DataSet();
                             oDocumentgenokeyParams = new List<string>();
-                            oDocumentgenokeyParams.Add(sObjType.ToString());
+                            oDocumentgenokeyParams.Add(sObjType);
                             sSql = CSQLManager.GetSQL(CEnumerator.Modules.DOCUMENT, CEnumerator.SqlID.DOCUMENT_GET_MULTIPLE_GENO_KEY_BY_ID, oDocumentgenokeyParams);
                             oDSTaskGenokeys = oDBManager.GetData(sSql, false);
 

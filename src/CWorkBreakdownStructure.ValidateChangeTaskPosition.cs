@@ -228,7 +228,7 @@ namespace PelvaNix
                                 dsUserParms = null;
                                 // The lock holder's login is turned into a display name for the
                                 // message. sLockedByName stays empty if no user row matches.
-                                CSQLManager.MakeParm(ref dsUserParms, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sLockedBy.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
+                                CSQLManager.MakeParm(ref dsUserParms, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sLockedBy, CEnumerator.DBManager.DBOperators.EqualTo);
                                 oObjDBManager.GetFieldValue("USER_MSTR", "USER_NAME", ref sLockedByName, dsUserParms);
                                 MessageLabels = new List<string>();
                                 MessageLabels.Add(sLockedByName);
@@ -239,7 +239,7 @@ namespace PelvaNix
                         else
                         {
                             dsUserParms = null;
-                            CSQLManager.MakeParm(ref dsUserParms, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sLockedBy.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
+                            CSQLManager.MakeParm(ref dsUserParms, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sLockedBy, CEnumerator.DBManager.DBOperators.EqualTo);
                             oObjDBManager.GetFieldValue("USER_MSTR", "USER_NAME", ref sLockedByName, dsUserParms);
                             MessageLabels = new List<string>();
                             MessageLabels.Add(sLockedByName);

@@ -505,7 +505,7 @@ namespace PelvaNix
                         if (sLockedBy.ToUpper() != moBaton.msLoginName)
                         {
                             dsProps = null;
-                            Wrench_SQLBank.CSQLManager.MakeParm(ref dsProps, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING, sLockedBy.ToString());
+                            Wrench_SQLBank.CSQLManager.MakeParm(ref dsProps, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING, sLockedBy);
                             objDBManager.GetFieldValue<string>("USER_MSTR", "USER_NAME", ref sUserName, dsProps);
                             arrlstParam = new List<string>();
                             arrlstParam.Add(sUserName);
@@ -516,7 +516,7 @@ namespace PelvaNix
                     else
                     {
                         dsProps = null;
-                        Wrench_SQLBank.CSQLManager.MakeParm(ref dsProps, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING, sLockedBy.ToString());
+                        Wrench_SQLBank.CSQLManager.MakeParm(ref dsProps, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING, sLockedBy);
                         objDBManager.GetFieldValue<string>("USER_MSTR", "USER_NAME", ref sUserName, dsProps);
                         arrlstParam = new List<string>();
                         arrlstParam.Add(sUserName);

@@ -136,7 +136,7 @@ namespace PelvaNix
 
                     loSQLQueries = new List<string>();
                     loArgList = new List<string>();
-                    loArgList.Add(lsConcatenatedLoginName.ToString());
+                    loArgList.Add(lsConcatenatedLoginName);
                     lsSQLQuery = CSQLManager.GetSQL(CEnumerator.Modules.Interface, (int)CEnumerator.Interface.CSQL.GET_CONTACTS_BY_IDS, loArgList);
                     loSQLQueries.Add(lsSQLQuery);
 

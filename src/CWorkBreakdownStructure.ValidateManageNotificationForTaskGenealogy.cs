@@ -95,7 +95,7 @@ namespace PelvaNix
                     oQueryStrings = new List<string>();
                     oOutputParameters = new List<string>();
 
-                    oOutputParameters.Add(resultString.ToString());
+                    oOutputParameters.Add(resultString);
                     sQueryCheck = CSQLManager.GetSQL(CEnumerator.Modules.BIZ_PROJECTGENEALOGY, 8, oOutputParameters);
                     oQueryStrings.Add(sQueryCheck);
 

@@ -325,7 +325,7 @@ namespace PelvaNix
                         {
                             dsParm = new DataSet();
                             arrParam = new List<string>();
-                            arrParam.Add(sDisciplineCode.ToString());
+                            arrParam.Add(sDisciplineCode);
                             dsParm = oDBMgr.GetData(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.WSA_WI_ACTIVITY, 89, arrParam), false);
                             if (dsParm == null || dsParm.Tables.Count <= 0 || dsParm.Tables[0].Rows.Count <= 0)
                             {
@@ -586,7 +586,7 @@ namespace PelvaNix
                             {
                                 dsTemp = new DataSet();
                                 arrParam = new List<string>();
-                                arrParam.Add(sDisciplineCode.ToString());
+                                arrParam.Add(sDisciplineCode);
                                 dsTemp = oDBMgr.GetData(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.WSA_WI_ACTIVITY, 89, arrParam), false);
                                 if (dsTemp == null || dsTemp.Tables.Count <= 0 || dsTemp.Tables[0].Rows.Count <= 0)
                                 {

@@ -497,7 +497,7 @@ namespace PelvaNix
                 if (iCheckedout == 1 && oDsInput.Tables["INPUT_TASK_DETAILS"].Rows[0]["AUTO_SCHEDULE_ENABLED"] != System.DBNull.Value)
                 {
                     oDsSQL = null;
-                    CSQLManager.MakeParm(ref oDsSQL, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sCheckedOutBy.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                    CSQLManager.MakeParm(ref oDsSQL, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, sCheckedOutBy, CEnumerator.DBManager.DBOperators.Equals);
                     oDBManager.GetFieldValue<string>("USER_MSTR", "USER_NAME", ref sUserName, oDsSQL);
                     lsMsgParam = new List<string>();
                     lsMsgParam.Add(sUserName);

@@ -536,7 +536,7 @@ namespace PelvaNix
                 }
 
                 lstFields = new List<string>();
-                lstFields.Add(sloginName.ToString().Replace("'", "''"));
+                lstFields.Add(sloginName.Replace("'", "''"));
                                
 
                 oDBManager = new CDBManager(ref moBaton);

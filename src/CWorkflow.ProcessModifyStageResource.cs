@@ -930,7 +930,7 @@ namespace PelvaNix
                         list.Add(sUpdateSQL);
                         list.Add(iRunId.ToString());
                         list.Add(iRoutingId.ToString());
-                        list.Add(sNewUser.ToString());
+                        list.Add(sNewUser);
                         list.Add(((int)Enumerator.Workflow.ResourceStatus.Accepted).ToString());
                         list.Add(((int)Enumerator.Workflow.ResourceType.RoutedResource).ToString());
                         oSQL.Add(CSQLManager.GetSQL(Enumerator.Modules.WORKFLOW, (int)SQL.UpdateHeldRoutingHistory, list));

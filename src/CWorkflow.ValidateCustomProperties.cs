@@ -391,7 +391,7 @@ namespace PelvaNix
                     
                     sAllColumn = "*";
 
-                    if (sFilterCondition != null && !string.IsNullOrEmpty(sFilterCondition) && sFilterCondition.ToString().Trim().Length > 0)
+                    if (sFilterCondition != null && !string.IsNullOrEmpty(sFilterCondition) && sFilterCondition.Trim().Length > 0)
                     {
                         sFilterCondition = " WHERE " + sFilterCondition;
                     }
