@@ -39,11 +39,11 @@ namespace PelvaNix
 
                 if (oDsInput == null || oDsInput.Tables.Count < 2 || !oDsInput.Tables.Contains("INPUT_MAIN") || oDsInput.Tables["INPUT_MAIN"].Rows.Count < 1)
                 {
-                    throw new NucleusException(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                             (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_INVALID_IN_DATA));
                 }
 
-                if (ValidateDataCreateLOV(oDsInput) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.Fail)
+                if (ValidateDataCreateLOV(oDsInput) == CEnumerator.ReturnCode.Fail)
                 {
                     return lnReturn;
                 }
@@ -57,7 +57,7 @@ namespace PelvaNix
 
                 // A denied permission only clears llValidationSucceeded and adds no message of its
                 // own; the later checks still run and add theirs.
-                if (oSecurity.CheckSecurity<CEnumerator.Masters.Security>((CEnumerator.Objects)CEnumerator.Objects.OBJ_PROCESS, (int)CEnumerator.NumberGenerator.Process.PROCESS_CREATE_LOV, CEnumerator.Masters.Security.PERMISSION_VIEW, moBaton.msLoginName) != CEnumerator.SecurityAccess.Allow)
+                if (oSecurity.CheckSecurity<CEnumerator.Masters.Security>(CEnumerator.Objects.OBJ_PROCESS, (int)CEnumerator.NumberGenerator.Process.PROCESS_CREATE_LOV, CEnumerator.Masters.Security.PERMISSION_VIEW, moBaton.msLoginName) != CEnumerator.SecurityAccess.Allow)
                 {
                     llValidationSucceeded = false;
                 }
@@ -93,7 +93,7 @@ namespace PelvaNix
 
                 if (oDsResults == null || oDsResults.Tables.Count < 1 || oDsResults.Tables["BLOCK_DET"].Rows.Count < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                                                   (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_BLK_NOT_EXISTS));
                     return lnReturn;
                 }
@@ -102,7 +102,7 @@ namespace PelvaNix
                 // data type and length, so the caller sees every problem with the value.
                 if (oDsResults.Tables["BLOCK_DET"].Rows[0]["BLOCK_TYPE"].ToString() != CEnumerator.NumberGenerator.BlockType.VALUE_BLOCK.ToString())
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                                                   (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_INV_BLK_TYPE_FOR_LOV));
                     llValidationSucceeded = false;
                 }
@@ -113,7 +113,7 @@ namespace PelvaNix
                 {
                     if (!(oTools.IsNumeric(oDsInput.Tables["INPUT_MAIN"].Rows[0]["VALUE"])))
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                                                     (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_INV_BLK_VAL_FOR_NT));
                         llValidationSucceeded = false;
                     }
@@ -127,7 +127,7 @@ namespace PelvaNix
                 // "12345" against a LENGTH of 4 fails.
                 if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["VALUE"].ToString().Length > lnBlockLength)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                                                 (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_LEN_VAL_EXCEEDED));
                     llValidationSucceeded = false;
                 }
@@ -208,7 +208,7 @@ namespace PelvaNix
 
                 if (llNotFound)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                                                     (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_INV_DEP_BLK_DETAILS));
                     llValidationSucceeded = false;
                 }
@@ -220,7 +220,7 @@ namespace PelvaNix
                     aParameterSQLs = new List<String>();
                     aParameterSQLs.Add("dependent block");
 
-                    moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                           (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_INVALID_DATATYPE_FOR_BLK, aParameterSQLs));
 
                     llValidationSucceeded = false;
@@ -229,7 +229,7 @@ namespace PelvaNix
 
                 if (llLengthExceeded)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                                                 (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_LEN_DEP_BLK_EXCEEDED));
                     llValidationSucceeded = false;
                 }
@@ -253,7 +253,7 @@ namespace PelvaNix
                             if (oDsResults.Tables[lnIndex].Rows[0][0].ToString().Equals("0"))
                             {
                                 moBaton.Messages.Add(
-                                      CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                                      CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                                                 (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_INVALID_DEPENDENCIES));
                                 llValidationSucceeded = false;
                             }
@@ -268,7 +268,7 @@ namespace PelvaNix
                 if (oDBManager.GetRowCount("NGEN_LIST_VALUE", "NGEN_LIST_ID", oDsSQLs) > 0)
                 {
                     moBaton.Messages.Add(
-                          CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                          CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                                     (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_DUPLICATE_LOV));
                     llValidationSucceeded = false;
                 }
@@ -283,7 +283,7 @@ namespace PelvaNix
             {
                 aParameterSQLs = new List<String>();
                 aParameterSQLs.Add(exc.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                                                 (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_INCOMPLETE, aParameterSQLs));
             }
             finally
@@ -333,11 +333,11 @@ namespace PelvaNix
                 // appears before any validation messages.
                 if (oDsInput == null || oDsInput.Tables.Count < 2 || !oDsInput.Tables.Contains("INPUT_MAIN") || oDsInput.Tables["INPUT_MAIN"].Rows.Count < 1)
                 {
-                    throw new NucleusException(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                             (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_INVALID_IN_DATA));
                 }
 
-                if (ValidateCreateLOV(oDsInput) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.Fail)
+                if (ValidateCreateLOV(oDsInput) == CEnumerator.ReturnCode.Fail)
                 {
                     return lnReturn;
                 }
@@ -426,7 +426,7 @@ namespace PelvaNix
             {
                 aParams = new List<String>();
                 aParams.Add(exc.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                                                 (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_INCOMPLETE, aParams));
             }
             finally
@@ -524,7 +524,7 @@ namespace PelvaNix
 
                 if (oDsInput == null)
                 {
-                    throw new NucleusException(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                             (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_INVALID_IN_DATA));
                 }
 
@@ -532,7 +532,7 @@ namespace PelvaNix
                 // be sent with an update.
                 if (oDsInput.Tables.Count != 1)
                 {
-                    throw new NucleusException(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                    throw new NucleusException(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                                                   (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_ERR_INVALID_IN_DATA));
                 }
 
@@ -555,7 +555,7 @@ namespace PelvaNix
             {
                 aParams = new List<String>();
                 aParams.Add(exc.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.NumberGen,
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGen,
                                                                 (int)CEnumerator.NumberGenerator.MessageIndices.MSGIDX_INCOMPLETE, aParams));
             }
             finally

@@ -68,14 +68,14 @@ namespace PelvaNix
                 if (sGeneratedNumber == null || sGeneratedNumber.Length == 0 || iObjectType < 0)
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGenerator, 2), "", -1, -1, "", 1);
-                    enmReturnCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.Failed;
+                    enmReturnCode = CEnumerator.ReturnCode.Failed;
                     return enmReturnCode;
                 }
 
                 if (IsNumberAlreadyUsed(iObjectType, sGeneratedNumber))
                 {
                     moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGenerator, 52), "", -1, -1, "", 1);
-                    enmReturnCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.Failed;
+                    enmReturnCode = CEnumerator.ReturnCode.Failed;
                     return enmReturnCode;
                 }
 
@@ -101,7 +101,7 @@ namespace PelvaNix
                         if (ds.Tables[0].Rows[0]["IS_DELETED"].ToString() == "0")
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGenerator, 52), "", -1, -1, "", 1);
-                            enmReturnCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.Failed;
+                            enmReturnCode = CEnumerator.ReturnCode.Failed;
                             return enmReturnCode;
                         }
                     }
@@ -196,7 +196,7 @@ namespace PelvaNix
                                         else
                                         {
                                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGenerator, 58), "", -1, -1, "", 1);
-                                            enmReturnCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.Failed;
+                                            enmReturnCode = CEnumerator.ReturnCode.Failed;
                                             return enmReturnCode;
                                         }
                                     }
@@ -219,7 +219,7 @@ namespace PelvaNix
                                         if (iCount > 0)
                                         {
                                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGenerator, 59), "", -1, -1, "", 1);
-                                            return enmReturnCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.Failed;
+                                            return enmReturnCode = CEnumerator.ReturnCode.Failed;
                                         }
                                     }
                                 }
@@ -233,7 +233,7 @@ namespace PelvaNix
             }
             catch (Exception exp)
             {
-                enmReturnCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.GracefulExit;
+                enmReturnCode = CEnumerator.ReturnCode.GracefulExit;
                 List<string> lstTemp = new List<string>();
                 lstTemp.Add(exp.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NumberGenerator, 1, lstTemp, 1), "", -1, -1, "", 1);
@@ -644,7 +644,7 @@ namespace PelvaNix
                 oDsDeletedNumbers = mDBManager.GetData(sSql, false);
                 if (oDsDeletedNumbers != null && oDsDeletedNumbers.Tables.Count > 0 && oDsDeletedNumbers.Tables[0].Rows.Count > 0)
                 {
-                    enmReturnCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.Success;
+                    enmReturnCode = CEnumerator.ReturnCode.Success;
                 }
             }
             catch (Exception exp)

@@ -95,7 +95,7 @@ namespace PelvaNix
 
                 // Permission is checked after the existence lookups. A denied request returns
                 // empty with a warning status and no message of its own.
-                if (loSec.CheckSecurity<CEnumerator.Part.Security>(CEnumerator.Objects.PART, Convert.ToInt32(liPartId), CEnumerator.Part.Security.PartsView, moBaton.msLoginName) != CEnumerator.SecurityAccess.Granted)
+                if (loSec.CheckSecurity<CEnumerator.Part.Security>(CEnumerator.Objects.PART, liPartId, CEnumerator.Part.Security.PartsView, moBaton.msLoginName) != CEnumerator.SecurityAccess.Granted)
                 {
                     moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Warning;
                     return loRetVal;
@@ -167,7 +167,7 @@ namespace PelvaNix
                 {
                     // liRevNo is reused for each row. A value that does not parse becomes 0.
                     int.TryParse(loRetDS.Tables[0].Rows[liRow]["INT_REV_NO"].ToString(), out liRevNo);
-                    if (loCP.GetCustomProperties(CEnumerator.Objects.PART, (int)liPartId, liRevNo, ref loCPDS) != CEnumerator.ReturnCode.Successful)
+                    if (loCP.GetCustomProperties(CEnumerator.Objects.PART, liPartId, liRevNo, ref loCPDS) != CEnumerator.ReturnCode.Successful)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 58), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Warning, null);
                         moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Warning;
@@ -186,7 +186,7 @@ namespace PelvaNix
 
                     // With no plant record (liPCNId of 0 or less) the fetch is skipped and the
                     // previous loCPDS is merged again.
-                    if (liPCNId > 0 && loCP.GetCustomProperties(CEnumerator.Objects.PART_PLANT, (int)liPCNId, -1, ref loCPDS) != CEnumerator.ReturnCode.Successful)
+                    if (liPCNId > 0 && loCP.GetCustomProperties(CEnumerator.Objects.PART_PLANT, liPCNId, -1, ref loCPDS) != CEnumerator.ReturnCode.Successful)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 59), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Warning, null);
                         moBaton.Messages.ProcessStatus = (int)CEnumerator.ReturnCode.Warning;

@@ -234,7 +234,7 @@ namespace PelvaNix
                     return iReturnCode;
                 }
                 // The log entry is written only after a successful update.
-                LogOperation((CEnumerator.Part.LogOperations)CEnumerator.Part.LogOperations.RejectPart, iPartId, 0, "Part Rejected");
+                LogOperation(CEnumerator.Part.LogOperations.RejectPart, iPartId, 0, "Part Rejected");
                 //here the return code is set. 
                 iReturnCode = CEnumerator.ReturnCode.Nominal;
                 #endregion
@@ -454,7 +454,7 @@ namespace PelvaNix
                     return iReturnCode;
                 }
                 // The log entry is written only after a successful update.
-                LogOperation((CEnumerator.Part.LogOperations)CEnumerator.Part.LogOperations.RevokePart, iPartId, 0, "Part Revoked");
+                LogOperation(CEnumerator.Part.LogOperations.RevokePart, iPartId, 0, "Part Revoked");
                 //here the return code is set. 
                 iReturnCode = CEnumerator.ReturnCode.Nominal;
                 #endregion

@@ -191,7 +191,7 @@ namespace PelvaNix
                             {
                                 args = new List<string>();
                                 args.Add(ods1.Tables[0].Rows[0]["DISPLN_CODE"].ToString());
-                                args.Add(((int)iOriginId).ToString());
+                                args.Add(iOriginId.ToString());
                                 sOriginWiseUserIdCond = Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.Document, (int)Wrench_Shared.CEnumerator.Document.GetUserIDFastResponseForOriginWiseDocPrivilege, args);
                             }
                         }

@@ -154,7 +154,7 @@ namespace PelvaNix
                 {
                     throw new Wrench_Shared.NucleusException(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.PROJECTS, 2, null, (int)CEnumerator.MessageEnviroment.BizTalk));
                 }
-                else if (ValidateDataManageInternalStatusCode(oDsInput) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.UNSUCCESSFUL)
+                else if (ValidateDataManageInternalStatusCode(oDsInput) == CEnumerator.ReturnCode.UNSUCCESSFUL)
                 {
                     // If initial validation failed, error messages will be already appended to baton by above ValidateDataManageInternalStatusCode() call
                     return meReturnCode;
@@ -317,7 +317,7 @@ namespace PelvaNix
                 {
                     throw new Wrench_Shared.NucleusException(Wrench_MessageBank.CMsgManager.GetMessage(CEnumerator.Modules.PROJECTS, 2, null, (int)CEnumerator.MessageEnviroment.BizTalk));
                 }
-                else if (ValidateManageInternalStatusCode(oDsInput) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.UNSUCCESSFUL)
+                else if (ValidateManageInternalStatusCode(oDsInput) == CEnumerator.ReturnCode.UNSUCCESSFUL)
                 {
                     // If initial validation failed, error messages will be already appended to baton by above ValidateManageInternalStatusCode() call
                     return meReturnCode;

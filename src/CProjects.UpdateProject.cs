@@ -1449,11 +1449,11 @@ namespace PelvaNix
                 {
                     CNumberGenerator OCNumbers = new CNumberGenerator(ref moBaton);
 
-                    if (OCNumbers.UpdateNumberGenerationStatus(oDsInput.Tables[InputTables.INPUT_MAIN.ToString()].Rows[0][ORDER_MASTER.ORDER_NO.ToString()].ToString(), Convert.ToInt32((int)NumberGenreationModule.PROJECT), Convert.ToInt32(iOrderId), false) != ReturnCode.Success)
+                    if (OCNumbers.UpdateNumberGenerationStatus(oDsInput.Tables[InputTables.INPUT_MAIN.ToString()].Rows[0][ORDER_MASTER.ORDER_NO.ToString()].ToString(), (int)NumberGenreationModule.PROJECT, iOrderId, false) != ReturnCode.Success)
                     {
                         functionReturn = ReturnCode.SuccessWithNotification;
                     }
-                    if (OCNumbers.MarkDeletedNumbers(oDsInput.Tables[InputTables.INPUT_MAIN.ToString()].Rows[0][ORDER_MASTER.ORDER_NO.ToString()].ToString(), Convert.ToInt32((int)NumberGenreationModule.PROJECT)) != ReturnCode.Success)
+                    if (OCNumbers.MarkDeletedNumbers(oDsInput.Tables[InputTables.INPUT_MAIN.ToString()].Rows[0][ORDER_MASTER.ORDER_NO.ToString()].ToString(), (int)NumberGenreationModule.PROJECT) != ReturnCode.Success)
                     {
                         functionReturn = ReturnCode.SuccessWithNotification;
                     }

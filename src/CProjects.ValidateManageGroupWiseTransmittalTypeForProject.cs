@@ -44,7 +44,7 @@ namespace PelvaNix
             DataSet oDS = null;
             try
             {
-                oDiagnostics.WrenchDiagnosis((CEnumerator.DiagnosisTrigger)CEnumerator.DiagnosisTrigger.Before);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Before);
                 // Rejects a null input, fewer than three tables, or a missing or empty INPUT_MAIN.
                 // Only INPUT_MAIN is checked by name; INPUT_TRANS_TYPE_CODE_ADD is indexed later
                 // without a check, so a missing table there throws and is reported through the
@@ -185,7 +185,7 @@ namespace PelvaNix
             {
                 // Runs on every path, including the early returns, so each Before diagnosis gets a
                 // matching After.
-                oDiagnostics.WrenchDiagnosis((CEnumerator.DiagnosisTrigger)CEnumerator.DiagnosisTrigger.After);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.After);
                 oDiagnostics = null;
                 oDBManager = null;
                 oUtility = null;
@@ -221,7 +221,7 @@ namespace PelvaNix
             DataSet oDS = null;
             try
             {
-                oDiagnostics.WrenchDiagnosis((CEnumerator.DiagnosisTrigger)CEnumerator.DiagnosisTrigger.Before);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Before);
                 // INPUT_SUBMITTAL_TYPE_CODE_ADD is not checked here. If it is missing, the loop
                 // below throws and the catch reports it as message 1.
                 if (oDsInput == null || oDsInput.Tables.Count < 3 || !oDsInput.Tables.Contains("INPUT_MAIN") || oDsInput != null && oDsInput.Tables["INPUT_MAIN"].Rows.Count < 1)
@@ -345,7 +345,7 @@ namespace PelvaNix
             }
             finally
             {
-                oDiagnostics.WrenchDiagnosis((CEnumerator.DiagnosisTrigger)CEnumerator.DiagnosisTrigger.After);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.After);
                 oDiagnostics = null;
                 oDBManager = null;
                 oUtility = null;
@@ -372,7 +372,7 @@ namespace PelvaNix
             List<string> orgCode = null;
             try
             {
-                oDiagnostics.WrenchDiagnosis((CEnumerator.DiagnosisTrigger)CEnumerator.DiagnosisTrigger.Before);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.Before);
 
                 // Fails only when neither a positive order id nor a non-empty login is supplied. A
                 // null sLoginName throws here and is reported as message 1.
@@ -419,7 +419,7 @@ namespace PelvaNix
 
             finally
             {
-                oDiagnostics.WrenchDiagnosis((CEnumerator.DiagnosisTrigger)CEnumerator.DiagnosisTrigger.After);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.After);
                 oDiagnostics = null;
                 oUtility = null;
                 oDataSet = null;

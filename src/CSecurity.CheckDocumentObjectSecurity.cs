@@ -31,7 +31,7 @@ namespace PelvaNix
             // Partial_Admin acts as the "undecided" state here. The Level 2 check at the end runs
             // only while the result still has this value, so a stage that leaves it unchanged
             // passes the decision on.
-            CEnumerator.SecurityAccess eRightBits = (CEnumerator.SecurityAccess)CEnumerator.SecurityAccess.Partial_Admin;
+            CEnumerator.SecurityAccess eRightBits = CEnumerator.SecurityAccess.Partial_Admin;
             CEnumerator.Document.Status eDocStatus = CEnumerator.Document.Status.Draft;
 
             #region Declarations
@@ -116,7 +116,7 @@ namespace PelvaNix
                         || eSecurityType == CEnumerator.Document.Security.Can_Manage_Comments)
                     {
                         oDataSet = new DataSet();
-                        CSQLManager.MakeParm(ref oDataSet, "IDOC_ID", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iObjectId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                        CSQLManager.MakeParm(ref oDataSet, "IDOC_ID", CEnumerator.DBManager.DataTypes.INTEGER, iObjectId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                         if (oDBManager.GetFieldValue<int>("DOC_INFO", "DOC_STATUS", ref iDocStatus, oDataSet) == CDefinitions.DBM_FAILURE)
                         {
 
@@ -151,7 +151,7 @@ namespace PelvaNix
                                 // This gate always tests Can_Move_Object at network level, not the
                                 // requested action. Only Full_Admin on that right lets the request
                                 // continue.
-                                eRightBits = this.GetSecurityAccess((CEnumerator.SecurityLevel)CEnumerator.SecurityLevel.EntireNetwork, CEnumerator.Document.Security.Can_Move_Object, sLoginName, ref sGroupId, iDocOwnerGenoId, iObjectId);
+                                eRightBits = this.GetSecurityAccess(CEnumerator.SecurityLevel.EntireNetwork, CEnumerator.Document.Security.Can_Move_Object, sLoginName, ref sGroupId, iDocOwnerGenoId, iObjectId);
                                 if (eRightBits == CEnumerator.SecurityAccess.Full_Admin)
                                 {
                                     eRightBits = CEnumerator.SecurityAccess.Full_Admin;
@@ -159,7 +159,7 @@ namespace PelvaNix
                                 else
                                 {
                                     oDataSet = new DataSet();
-                                    CSQLManager.MakeParm(ref oDataSet, "GENO_KEY", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iDocOwnerGenoId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                    CSQLManager.MakeParm(ref oDataSet, "GENO_KEY", CEnumerator.DBManager.DataTypes.INTEGER, iDocOwnerGenoId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                                     if (oDBManager.GetFieldValue<string>("GENEALOGY", "GENEALOGY_STRING", ref sGenoString, oDataSet) != CDefinitions.DBM_SUCCESS)
                                     {
 
@@ -195,7 +195,7 @@ namespace PelvaNix
                     #region Check Level 1 (General) Security
 
                     oDataSet = new DataSet();
-                    CSQLManager.MakeParm(ref oDataSet, "IDOC_ID", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iObjectId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, "IDOC_ID", CEnumerator.DBManager.DataTypes.INTEGER, iObjectId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                     if ((oDBManager.GetFieldValue<string>("DOC_INFO", "DOC_NO", ref sDocNumber, oDataSet)) == CDefinitions.DBM_FAILURE)
                     {
 
@@ -205,7 +205,7 @@ namespace PelvaNix
 
                     // Level 1 check against the document itself. Full_Admin or No_Access here is
                     // final, and Partial_Admin falls through to the later stages.
-                    eRightBits = this.GetSecurityAccess((CEnumerator.SecurityLevel)CEnumerator.SecurityLevel.EntireDocument, eSecurityType, sLoginName, ref sGroupId, iObjectId, iObjectId);
+                    eRightBits = this.GetSecurityAccess(CEnumerator.SecurityLevel.EntireDocument, eSecurityType, sLoginName, ref sGroupId, iObjectId, iObjectId);
 
                     if (eRightBits == CEnumerator.SecurityAccess.Full_Admin)
                     {
@@ -226,7 +226,7 @@ namespace PelvaNix
                         || eSecurityType == CEnumerator.Document.Security.Can_Request_Correspondence)
                     {
                         oDataSet = new DataSet();
-                        CSQLManager.MakeParm(ref oDataSet, "IDOC_ID", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iObjectId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                        CSQLManager.MakeParm(ref oDataSet, "IDOC_ID", CEnumerator.DBManager.DataTypes.INTEGER, iObjectId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                         // The return code is not checked. When the document has no correspondence
                         // row, iCorrespondenceSource stays -1, and the external-user branch is
                         // skipped.
@@ -281,7 +281,7 @@ namespace PelvaNix
                         if (iEnableUserGroupPermissionCreatedBy == 1)
                         {
                             oDataSet = new DataSet();
-                            CSQLManager.MakeParm(ref oDataSet, "IDOC_ID", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iObjectId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                            CSQLManager.MakeParm(ref oDataSet, "IDOC_ID", CEnumerator.DBManager.DataTypes.INTEGER, iObjectId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                             oDBManager.GetFieldValue<string>("DOC_INFO", "CREATED_BY", ref sDocAuthor, oDataSet);
                             // Case-insensitive comparison, so the creator gets full access
                             // regardless of how the login name is cased.
@@ -349,12 +349,12 @@ namespace PelvaNix
                                 // unchanged here.
                                 if(eSecurityType != CEnumerator.Document.Security.Can_Open_WF_Appendix)
                                 {
-                                    eRightBits = this.GetSecurityAccess((CEnumerator.SecurityLevel)CEnumerator.SecurityLevel.WorkflowRoute, eSecurityType, sLoginName, ref sGroupId, iStaticRouteId, 0);
+                                    eRightBits = this.GetSecurityAccess(CEnumerator.SecurityLevel.WorkflowRoute, eSecurityType, sLoginName, ref sGroupId, iStaticRouteId, 0);
                                 }
                                 else
                                 {
                                     oDataSet = new DataSet();
-                                    CSQLManager.MakeParm(ref oDataSet, "IDOC_ID", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iObjectId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                    CSQLManager.MakeParm(ref oDataSet, "IDOC_ID", CEnumerator.DBManager.DataTypes.INTEGER, iObjectId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                                     if ((oDBManager.GetFieldValue<int>("DOC_INFO", "DOC_STATUS", ref iDocStatus, oDataSet)) == CDefinitions.DBM_FAILURE)
                                     {
                                         throw new NucleusException(CMsgManager.GetMessage(Modules.WrenchDocument, CDefinitions.DOC_FAIL_OBJECT));
@@ -362,7 +362,7 @@ namespace PelvaNix
 
                                     if (iDocStatus == (int)CDefinitions.DOC_STATUS.DOC_STATUS_DRAFT)
                                     {
-                                        eRightBits = this.GetSecurityAccess((CEnumerator.SecurityLevel)CEnumerator.SecurityLevel.WorkflowRoute, eSecurityType, sLoginName, ref sGroupId, iStaticRouteId, 0);
+                                        eRightBits = this.GetSecurityAccess(CEnumerator.SecurityLevel.WorkflowRoute, eSecurityType, sLoginName, ref sGroupId, iStaticRouteId, 0);
                                     }
                                 }
 
@@ -386,9 +386,9 @@ namespace PelvaNix
                                     if (iActiveRoutingStageId > 0 && iActiveRoutingId > 0)
                                     {
                                         oDataSet = new DataSet();
-                                        CSQLManager.MakeParm(ref oDataSet, "STAGE_ID", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iActiveRoutingStageId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
-                                        CSQLManager.MakeParm(ref oDataSet, "ROUTING_ID", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iActiveRoutingId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
-                                        CSQLManager.MakeParm(ref oDataSet, "STATUS", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, CDefinitions.LC_STATUS_NOT_APPROVED.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                        CSQLManager.MakeParm(ref oDataSet, "STAGE_ID", CEnumerator.DBManager.DataTypes.INTEGER, iActiveRoutingStageId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                        CSQLManager.MakeParm(ref oDataSet, "ROUTING_ID", CEnumerator.DBManager.DataTypes.INTEGER, iActiveRoutingId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                        CSQLManager.MakeParm(ref oDataSet, "STATUS", CEnumerator.DBManager.DataTypes.INTEGER, CDefinitions.LC_STATUS_NOT_APPROVED.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                                         oDBManager = new CDBManager(ref moBaton);
                                         // Looks for the stage status row that is still not
                                         // approved for that stage and routing. A failed read
@@ -515,8 +515,8 @@ namespace PelvaNix
                                         int.TryParse(oDataSet30.Tables[0].Rows[0]["DOC_TYPE"].ToString(), out iDocType);
 
                                         oDataSet = new DataSet();
-                                        CSQLManager.MakeParm(ref oDataSet, "GENO_KEY", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iDocOwnerGenoId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
-                                        CSQLManager.MakeParm(ref oDataSet, "DOC_TYPE", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, CDefinitions.SEC_DOC_TYPE_ASSIGN_ASSROUTER_TO_STAGE_NORB.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                        CSQLManager.MakeParm(ref oDataSet, "GENO_KEY", CEnumerator.DBManager.DataTypes.INTEGER, iDocOwnerGenoId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                        CSQLManager.MakeParm(ref oDataSet, "DOC_TYPE", CEnumerator.DBManager.DataTypes.INTEGER, CDefinitions.SEC_DOC_TYPE_ASSIGN_ASSROUTER_TO_STAGE_NORB.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                                         // Any matching row for the genealogy with this restricted
                                         // type refuses propagated delete.
                                         if (oDBManager.GetRowCount("DP_LEVEL_STAGE_RES_DOC_TYPES", "DOC_TYPE", oDataSet) > 0)
@@ -542,8 +542,8 @@ namespace PelvaNix
                                     else if (eSecurityType == CEnumerator.Document.Security.Can_Set_Item_Applicability || eSecurityType == CEnumerator.Document.Security.Can_Set_Reply_Due_Date)
                                     {
                                         oDataSet = new DataSet();
-                                        CSQLManager.MakeParm(ref oDataSet, "GENO_KEY", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iDocOwnerGenoId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
-                                        CSQLManager.MakeParm(ref oDataSet, "DOC_TYPE", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, CDefinitions.SEC_DOC_TYPE_ROADMAP_NORB.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                        CSQLManager.MakeParm(ref oDataSet, "GENO_KEY", CEnumerator.DBManager.DataTypes.INTEGER, iDocOwnerGenoId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                        CSQLManager.MakeParm(ref oDataSet, "DOC_TYPE", CEnumerator.DBManager.DataTypes.INTEGER, CDefinitions.SEC_DOC_TYPE_ROADMAP_NORB.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                                         oDBManager = new CDBManager(ref moBaton);
                                         // Item applicability and reply due date share one
                                         // restricted type and one refusal message.
@@ -557,8 +557,8 @@ namespace PelvaNix
                                     else if (eSecurityType == CEnumerator.Document.Security.Can_Sign_Posted_Document || eSecurityType == CEnumerator.Document.Security.Can_Delete_Attached_Drawing)
                                     {
                                         oDataSet = new DataSet();
-                                        CSQLManager.MakeParm(ref oDataSet, "GENO_KEY", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iDocOwnerGenoId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
-                                        CSQLManager.MakeParm(ref oDataSet, "DOC_TYPE", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, CDefinitions.SEC_DOC_TYPE_ZDOK_POST_NORB.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                        CSQLManager.MakeParm(ref oDataSet, "GENO_KEY", CEnumerator.DBManager.DataTypes.INTEGER, iDocOwnerGenoId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                        CSQLManager.MakeParm(ref oDataSet, "DOC_TYPE", CEnumerator.DBManager.DataTypes.INTEGER, CDefinitions.SEC_DOC_TYPE_ZDOK_POST_NORB.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                                         oDBManager = new CDBManager(ref moBaton);
                                         // Signing a posted document and deleting an attached
                                         // drawing share a different restricted type, with the same
@@ -577,8 +577,8 @@ namespace PelvaNix
                                     {
 
                                         oDataSet = new DataSet();
-                                        CSQLManager.MakeParm(ref oDataSet, "GENO_KEY", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iDocOwnerGenoId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
-                                        CSQLManager.MakeParm(ref oDataSet, "DOC_TYPE", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, CDefinitions.SEC_DOC_TYPE_ASSIGN_ASSROUTERS_NORB.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                        CSQLManager.MakeParm(ref oDataSet, "GENO_KEY", CEnumerator.DBManager.DataTypes.INTEGER, iDocOwnerGenoId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                                        CSQLManager.MakeParm(ref oDataSet, "DOC_TYPE", CEnumerator.DBManager.DataTypes.INTEGER, CDefinitions.SEC_DOC_TYPE_ASSIGN_ASSROUTERS_NORB.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                                         oDBManager = new CDBManager(ref moBaton);
                                         if (oDBManager.GetRowCount("DP_LEVEL_STAGE_RES_DOC_TYPES", "DOC_TYPE", oDataSet) > 0)
                                         {
@@ -613,7 +613,7 @@ namespace PelvaNix
                     && eSecurityType != CEnumerator.Document.Security.Can_Request_Correspondence)
                 {
                     oDataSet = new DataSet();
-                    CSQLManager.MakeParm(ref oDataSet, "LOGIN_NAME", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.STRING, sLoginName, (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING, sLoginName, (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                     // This per-user flag must be readable; a missing user row throws rather than
                     // being treated as disabled.
                     if (oDBManager.GetFieldValue<int>("USER_MSTR", "ENABLE_PROJ_SECURITY", ref iEnableProjectSecurity, oDataSet) != CDefinitions.DBM_SUCCESS)
@@ -625,7 +625,7 @@ namespace PelvaNix
                     {
 
                         oDataSet = new DataSet();
-                        CSQLManager.MakeParm(ref oDataSet, "IDOC_ID", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iObjectId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                        CSQLManager.MakeParm(ref oDataSet, "IDOC_ID", CEnumerator.DBManager.DataTypes.INTEGER, iObjectId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                         if (oDBManager.GetFieldValue<int>("DOC_INFO", "ORDER_ID", ref iOrderId, oDataSet) != CDefinitions.DBM_SUCCESS)
                         {
                             throw new NucleusException(CMsgManager.GetMessage(Modules.WrenchObjectSecurity, CDefinitions.SECURITY_FAIL_GENOKEY_STRING));
@@ -636,8 +636,8 @@ namespace PelvaNix
                         if (iOrderId > 0)
                         {
                             oDataSet = new DataSet();
-                            CSQLManager.MakeParm(ref oDataSet, "ORDER_ID", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iOrderId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
-                            CSQLManager.MakeParm(ref oDataSet, "LOGIN_NAME", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.STRING, sLoginName, (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                            CSQLManager.MakeParm(ref oDataSet, "ORDER_ID", CEnumerator.DBManager.DataTypes.INTEGER, iOrderId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                            CSQLManager.MakeParm(ref oDataSet, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.STRING, sLoginName, (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                             // The user must be listed as a resource on the document's order;
                             // otherwise the action is refused, with at most one such message
                             // queued.
@@ -682,7 +682,7 @@ namespace PelvaNix
                 // Network-level rights are consulted only if no earlier stage produced a decision.
                 if (eRightBits == CEnumerator.SecurityAccess.Partial_Admin)
                 {
-                    eRightBits = this.GetSecurityAccess((CEnumerator.SecurityLevel)CEnumerator.SecurityLevel.EntireNetwork, eSecurityType, sLoginName, ref sGroupId, iDocOwnerGenoId, iObjectId);
+                    eRightBits = this.GetSecurityAccess(CEnumerator.SecurityLevel.EntireNetwork, eSecurityType, sLoginName, ref sGroupId, iDocOwnerGenoId, iObjectId);
 
                 }
 
@@ -696,7 +696,7 @@ namespace PelvaNix
                 if (eRightBits == CEnumerator.SecurityAccess.No_Access || eRightBits == CEnumerator.SecurityAccess.Partial_Admin)
                 {
                     oDataSet = new DataSet();
-                    CSQLManager.MakeParm(ref oDataSet, "GENO_KEY", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iDocOwnerGenoId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, "GENO_KEY", CEnumerator.DBManager.DataTypes.INTEGER, iDocOwnerGenoId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                     // The genealogy string is needed for the violation message parameters; failing
                     // to read it throws.
                     if (oDBManager.GetFieldValue<string>("GENEALOGY", "GENEALOGY_STRING", ref sGenoString, oDataSet) != CDefinitions.DBM_SUCCESS)
@@ -805,7 +805,7 @@ namespace PelvaNix
                                         // network document itself.
                                         if (iNetworkDocStatus == CDefinitions.DOC_STATUS_DRAFT)
                                         {
-                                            eRightBits = this.GetSecurityAccess((CEnumerator.SecurityLevel)CEnumerator.SecurityLevel.EntireNetwork, eSecurityType, sLoginName, ref sGroupId, iDocOwnerGenoId, iObjectId);
+                                            eRightBits = this.GetSecurityAccess(CEnumerator.SecurityLevel.EntireNetwork, eSecurityType, sLoginName, ref sGroupId, iDocOwnerGenoId, iObjectId);
                                         }
                                         else
                                         {
@@ -868,9 +868,9 @@ namespace PelvaNix
                     // routing history of the linked route. If no workflow is linked, the query
                     // uses route id -1.
                     oDataSet = new DataSet();
-                    CSQLManager.MakeParm(ref oDataSet, "RUN_ID", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, iStaticRouteId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
-                    CSQLManager.MakeParm(ref oDataSet, "ROUTE_SUB_TYPE", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.INTEGER, Convert.ToString(CDefinitions.ROUTE_SUBTYPE_REVIEW_AND_APPROVE), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
-                    CSQLManager.MakeParm(ref oDataSet, "SENT_TO", (CEnumerator.DBManager.DataTypes)CEnumerator.DBManager.DataTypes.STRING, sLoginName, (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, "RUN_ID", CEnumerator.DBManager.DataTypes.INTEGER, iStaticRouteId.ToString(), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, "ROUTE_SUB_TYPE", CEnumerator.DBManager.DataTypes.INTEGER, Convert.ToString(CDefinitions.ROUTE_SUBTYPE_REVIEW_AND_APPROVE), (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
+                    CSQLManager.MakeParm(ref oDataSet, "SENT_TO", CEnumerator.DBManager.DataTypes.STRING, sLoginName, (CEnumerator.DBManager.DBOperators)CDefinitions.DBM_SQL_EQUAL);
                     if (oDBManager.GetRowCount("WF_RUN_ROUTING_HISTORY", "SENT_TO", oDataSet) > 0)
                     {
                         // Granted State

@@ -117,19 +117,19 @@ namespace PelvaNix
                     switch (iObject)
                     {
                         case (int)CEnumerator.ObjectType.DOCUMENT:
-                            enmRet = oSecurity.CheckGenealogySecurity((int)iGenoKey, CEnumerator.Document.Security.MANAGE_DOCUMENT_SECURITY, moBaton.msLoginName);
+                            enmRet = oSecurity.CheckGenealogySecurity(iGenoKey, CEnumerator.Document.Security.MANAGE_DOCUMENT_SECURITY, moBaton.msLoginName);
                             break;
                         case (int)CEnumerator.ObjectType.TASK:
-                            enmRet = oSecurity.CheckGenealogySecurity((int)iGenoKey, CEnumerator.Task.Security.MANAGE_TASK_SECURITY, moBaton.msLoginName);
+                            enmRet = oSecurity.CheckGenealogySecurity(iGenoKey, CEnumerator.Task.Security.MANAGE_TASK_SECURITY, moBaton.msLoginName);
                             break;
                         case (int)CEnumerator.ObjectType.PART:
-                            enmRet = oSecurity.CheckGenealogySecurity((int)iGenoKey, CEnumerator.Part.Security.MANAGE_PART_SECURITY, moBaton.msLoginName);
+                            enmRet = oSecurity.CheckGenealogySecurity(iGenoKey, CEnumerator.Part.Security.MANAGE_PART_SECURITY, moBaton.msLoginName);
                             break;
                         case (int)CEnumerator.ObjectType.PRODUCT_STRUCTURE:
-                            enmRet = oSecurity.CheckGenealogySecurity((int)iGenoKey, CEnumerator.ProductStructure.Security.MANAGE_PRODSTRUCTURE_SECURITY, moBaton.msLoginName);
+                            enmRet = oSecurity.CheckGenealogySecurity(iGenoKey, CEnumerator.ProductStructure.Security.MANAGE_PRODSTRUCTURE_SECURITY, moBaton.msLoginName);
                             break;
                         case (int)CEnumerator.ObjectType.PROJECT:
-                            enmRet = oSecurity.CheckGenealogySecurity((int)iGenoKey, CEnumerator.Project.Security.MANAGE_PROJECT_SECURITY, moBaton.msLoginName);
+                            enmRet = oSecurity.CheckGenealogySecurity(iGenoKey, CEnumerator.Project.Security.MANAGE_PROJECT_SECURITY, moBaton.msLoginName);
                             break;
                         default:
                             // An object type outside these five cases skips the manage-security

@@ -115,7 +115,7 @@ namespace PelvaNix
                     oException.Message
                 };
 
-                moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.BIZ_TENDER, 1, oParams));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZ_TENDER, 1, oParams));
 
             }
             finally

@@ -84,11 +84,11 @@ namespace PelvaNix
                     moMailList.PROCESS_ID = (iMailJobCount + iCount);
                     moMailList.mailHeader = new MailHeader
                     {
-                        OBJECT_ID = new List<int> { (int)iTenderID },
+                        OBJECT_ID = new List<int> { iTenderID },
                         OPERATION_ID = (int)Tender.ENQUIRY,
                         SUB_OPERATION_ID = (int)Tender.VENDOR_NOTIFICATION,
                         EXT_MAIL_TYPE = (int)E_Enumerator.Mail.ExtMailOperationType.SEND,
-                        SUB_OBJECT_ID = new List<int> { (int)iBidID },
+                        SUB_OBJECT_ID = new List<int> { iBidID },
                         CONTENT_TYPE = (int)E_Enumerator.Content.Text,
                         MESSAGE = oVendorNotification.tenderMail.MESSAGE
                     };
@@ -241,11 +241,11 @@ namespace PelvaNix
                         oMoMailList.PROCESS_ID = (iMailJobCount + iCount);
                         oMoMailList.mailHeader = new MailHeader
                         {
-                            OBJECT_ID = new List<int> { (int)iTenderID },
+                            OBJECT_ID = new List<int> { iTenderID },
                             OPERATION_ID = (int)Tender.ENQUIRY,
                             SUB_OPERATION_ID = (int)Tender.VENDOR_BID_CLOSE,
                             EXT_MAIL_TYPE = (int)E_Enumerator.Mail.ExtMailOperationType.CLOSE,
-                            SUB_OBJECT_ID = new List<int> { (int)iBidID },
+                            SUB_OBJECT_ID = new List<int> { iBidID },
                            CONTENT_TYPE = (int)E_Enumerator.Content.Text
                         };
 

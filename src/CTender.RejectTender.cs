@@ -342,7 +342,7 @@ namespace PelvaNix
                             }
                         }
 
-                        LogOperation(Wrench_Shared.CEnumerator.Tender.Operations.Reject, "Tender '" + sTenderRefNo + "' has been rejected.", iTenderId, (int)iTenderIntRevNo);
+                        LogOperation(Wrench_Shared.CEnumerator.Tender.Operations.Reject, "Tender '" + sTenderRefNo + "' has been rejected.", iTenderId, iTenderIntRevNo);
                     }
                 }
 

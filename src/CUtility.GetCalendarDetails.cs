@@ -250,7 +250,7 @@ namespace PelvaNix
                     rsArgList.Add(((int)CEnumerator.Objects.EMailCampaign).ToString());
                     rsArgList.Add(((int)(CEnumerator.EntityType.EMailGroup)).ToString());
                     rsArgList.Add(sLoginName.ToString());
-                    rsArgList.Add(Convert.ToString(sSearchWord) == null ? "" : sSearchWord);
+                    rsArgList.Add(sSearchWord == null ? "" : sSearchWord);
                     lsSQL.Add(CSQLManager.MakePageWise(CSQLManager.GetSQL(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Query.GetEMailIdsWithSearch, rsArgList), iRowCount, iPageNumber));
                     roDsInput = oDBManager.GetData(lsSQL, false);
 
@@ -263,8 +263,8 @@ namespace PelvaNix
                     rsArgList.Add(Convert.ToString((int)eObjectType));
                     rsArgList.Add(Convert.ToString(liLoginId));
                     rsArgList.Add(sLoginName.ToString());
-                    rsArgList.Add(Convert.ToString(sFilterCondition) == null ? "" : " WHERE " + sFilterCondition);
-                    rsArgList.Add(Convert.ToString(sFieldList) == null ? "EMAIL_ADDRESS, EMAIL_ADDRESS EMAILS" : sFieldList);
+                    rsArgList.Add(sFilterCondition == null ? "" : " WHERE " + sFilterCondition);
+                    rsArgList.Add(sFieldList == null ? "EMAIL_ADDRESS, EMAIL_ADDRESS EMAILS" : sFieldList);
                     if (iPageNumber > 0)
                     {
                         lsSQL.Add(CSQLManager.MakePageWise(CSQLManager.GetSQL(CEnumerator.Modules.ModuleList_Utilities, (int)CEnumerator.Query.GetEMailIdsView, rsArgList), iRowCount, iPageNumber));

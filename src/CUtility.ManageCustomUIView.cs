@@ -527,7 +527,7 @@ namespace PelvaNix
                 loSQLBank = new List<string>();
                 loSQLHelperParams.Add(sLoginName.ToString());
                 loSQLHelperParams.Add(iRowCount == 0 ? "" : iRowCount.ToString());
-                loSQLHelperParams.Add(Convert.ToString(sFilterCondition) == null ? "" : sFilterCondition);
+                loSQLHelperParams.Add(sFilterCondition == null ? "" : sFilterCondition);
                 loSQLBank.Add(CSQLManager.GetSQL(CEnumerator.Modules.UTILS, CEnumerator.Utilities.UTIL_SQLBANK_GetUserOperationLogs, loSQLHelperParams));
                 roDsInput = loDBManager.GetData(loSQLBank, false);
                 lReturnValue = CEnumerator.ReturnCode.INT_POS;

@@ -264,7 +264,7 @@ namespace PelvaNix
         public CEnumerator.ReturnCode CopyPasteSFMenus(int iSourceFolderid, int iDestinationFolderid)
         {
             CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton);
-            CEnumerator.ReturnCode iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.Failure;
+            CEnumerator.ReturnCode iReturn = CEnumerator.ReturnCode.Failure;
             DataSet oDataSetSource = new DataSet();
             List<string> oException = null;
             CDBManager oDBManager;
@@ -303,7 +303,7 @@ namespace PelvaNix
                         return iReturn;
                     }
                     oSQLs.Clear();
-                    iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.Success;
+                    iReturn = CEnumerator.ReturnCode.Success;
                 }
                 else
                 {

@@ -469,7 +469,7 @@ namespace PelvaNix
                         var oConfigValue = oControlSettingList.oConfig.Find(x => x.CONFIG_ID == System.Convert.ToInt32(oDr[j]["CONFIG_ID"].ToString()));
                         // The parameter type is cast from the row's CONFIG_DATA_TYPE. A null VALUE
                         // is passed as null.
-                        Wrench_SQLBank.CSQLManager.MakeParm(ref oDSRecChk, oDr[j]["CONFIG_FIELD_NAME"].ToString(), (Wrench_Shared.CEnumerator.DBManager.DataTypes)nConfigDataType, oConfigValue.VALUE?.ToString(), (Wrench_Shared.CEnumerator.DBManager.DBOperators)Wrench_Shared.CEnumerator.DBManager.DBOperators.Equal);
+                        Wrench_SQLBank.CSQLManager.MakeParm(ref oDSRecChk, oDr[j]["CONFIG_FIELD_NAME"].ToString(), (Wrench_Shared.CEnumerator.DBManager.DataTypes)nConfigDataType, oConfigValue.VALUE?.ToString(), Wrench_Shared.CEnumerator.DBManager.DBOperators.Equal);
                         // AuditChanges fills dicConfigKeyValue through ref. A null value is
                         // audited as an empty string.
                         if (AuditChanges(nObjectID, System.Convert.ToInt32(oDr[j]["CONFIG_ID"].ToString()), oConfigValue.VALUE == null ? string.Empty : oConfigValue.VALUE.ToString(), ref dicConfigKeyValue) != Wrench_Shared.CEnumerator.ReturnCode.Successful)

@@ -120,7 +120,7 @@ namespace PelvaNix
                 {
                     if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENT"] != DBNull.Value && oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENT"].ToString().Length > 0)
                     {
-                        RecipeintMailAddress = Convert.ToString(oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENT"].ToString());
+                        RecipeintMailAddress = oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENT"].ToString();
                         if (ValidateEmailID(RecipeintMailAddress) == CEnumerator.ReturnCode.Functional_Error)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 110), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error);

@@ -137,7 +137,7 @@ namespace PelvaNix
                 //Validate Recipient
                 if (oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENT"] != DBNull.Value && oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENT"].ToString().Length > 0)
                 {
-                    lsRecipient = Convert.ToString(oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENT"].ToString());
+                    lsRecipient = oDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENT"].ToString();
                     if (ValidateEmailID(lsRecipient) == CEnumerator.ReturnCode.GSBFailure)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.RADARSERV, CEnumerator.Messages.InvalidEmailId, null), String.Empty, -1, -1, String.Empty);
@@ -289,7 +289,7 @@ namespace PelvaNix
                 // branch and the update branch store the same value.
                 liOTP = GenerateRandomLinkOTP(liLinkId);
                 DateTime.TryParse(moTools.GetDate(CEnumerator.TimeAccuracy.FullDate, false, CEnumerator.Utilities.CustomDateFormat.DateTimeSeconds), out DateTime liGeneratedOn);
-                lsRecipient = Convert.ToString(roDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENT"].ToString());
+                lsRecipient = roDsInput.Tables["INPUT_MAIN"].Rows[0]["RECIPIENT"].ToString();
                 /* Check if the OTP need to be sent regardless while retrieving other details */
                 ldsParams = new DataSet();
                 CSQLManager.MakeParm(ref ldsParams, "LINK_ID", CEnumerator.DBManager.DataTypes.Number, liLinkId.ToString(), CEnumerator.DBManager.DBOperators.Equal);

@@ -93,7 +93,7 @@ namespace PelvaNix
                 _ = Enum.TryParse(oDsTemp.Tables[0].Rows[0][nameof(CEnumerator.Link.Links.OBJECT_TYPE)].ToString(), out oObjectType);
                 _ = int.TryParse(oDsTemp.Tables[0].Rows[0][nameof(CEnumerator.Link.Links.VERSION_SPECIFIC)].ToString(), out nVersionSpecific);
                 _ = int.TryParse(oDsTemp.Tables[0].Rows[0][nameof(CEnumerator.Link.Links.ALLOW_EXT_ACCESS)].ToString(), out nAllowExtAccess);
-                sCreatedBy = Convert.ToString(oDsTemp.Tables[0].Rows[0][nameof(CEnumerator.Link.Links.CREATED_BY)].ToString());
+                sCreatedBy = oDsTemp.Tables[0].Rows[0][nameof(CEnumerator.Link.Links.CREATED_BY)].ToString();
 
                 // An empty recipient skips the OTP lookup entirely. nOTPId then stays -1, and the
                 // audit row stores -1 as its OTP_ID.

@@ -62,7 +62,7 @@ namespace PelvaNix
 				if (oDsInput == null || oDsInput.Tables.Count < 2 || oDsInput.Tables["INPUT_MAIN"].Rows.Count < 1 || oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows.Count < 1)
 				{
 
-					moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.Task, (int)Error.UserWarning), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+					moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Task, (int)Error.UserWarning), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
 					return eReturnCode;
 				}
 
@@ -89,14 +89,14 @@ namespace PelvaNix
 
                 objSQLs.Add(new Wrench_DataContract.Utilities.SQL
                 {
-                    Query = CSQLManager.FilterFields(CSQLManager.GetSQL((Modules)Modules.Task, 4), "TASK_REVNO,DOC_CREATED_ON,IS_DOCUMENTTASK,STATUS_UPDATE_METHOD"),
+                    Query = CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.Task, 4), "TASK_REVNO,DOC_CREATED_ON,IS_DOCUMENTTASK,STATUS_UPDATE_METHOD"),
                     Parameter = oParameters
                 });
                 oDataset = oDBManager.GetData(objSQLs);
 
 				if (oDataset == null || oDataset.Tables.Count == 0)
 				{
-					moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+					moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
 					return eReturnCode;
 				}
 
@@ -104,7 +104,7 @@ namespace PelvaNix
 				// Task Does not Exist
 				if (oDataset.Tables[0].Rows.Count == 0)
 				{
-					moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.Task, (int)Error.TaskDoesNotExist), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+					moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Task, (int)Error.TaskDoesNotExist), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
 					return eReturnCode;
 				}
 
@@ -148,7 +148,7 @@ namespace PelvaNix
                             oParameters.Add(oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows[i]["OBJECT_ID"].ToString());
                             objSQLs.Add(new Wrench_DataContract.Utilities.SQL
                             {
-                                Query = CSQLManager.FilterFields(CSQLManager.GetSQL((Modules)Modules.Doc, (int)SQLDocument.GetDoc), "INT_REV_NO,PERCENTAGE_COMPLETED_DOC,GENO_KEY"),
+                                Query = CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.Doc, (int)SQLDocument.GetDoc), "INT_REV_NO,PERCENTAGE_COMPLETED_DOC,GENO_KEY"),
                                 Parameter = oParameters
                             });
                             oDsCreate = oDBManager.GetData(objSQLs);
@@ -156,7 +156,7 @@ namespace PelvaNix
 
 							if (oDsCreate == null || oDsCreate.Tables.Count < 1 || oDsCreate.Tables[0].Rows.Count < 1)
 							{
-								moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.Doc, (int)Error.NoDocument), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+								moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Doc, (int)Error.NoDocument), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
 								return eReturnCode;
 							}
 							int.TryParse(oDsCreate.Tables[0].Rows[0]["INT_REV_NO"].ToString(), out iDocCreated);
@@ -205,7 +205,7 @@ namespace PelvaNix
                             oParameters.Add(oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows[i]["OBJECT_ID"].ToString());
                             objSQLs.Add(new Wrench_DataContract.Utilities.SQL
                             {
-                                Query = CSQLManager.FilterFields(CSQLManager.GetSQL((Modules)Modules.Task, 4), "TASK_REVNO,PERCENT_COMPLETED"),
+                                Query = CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.Task, 4), "TASK_REVNO,PERCENT_COMPLETED"),
                                 Parameter = oParameters
                             });
                             oDsCreate = oDBManager.GetData(objSQLs);
@@ -213,7 +213,7 @@ namespace PelvaNix
 							if (oDsCreate == null || oDsCreate.Tables.Count < 1 || oDsCreate.Tables[0].Rows.Count < 1)
 							{
 								// ErrorMsg: Task Does not Exist
-								moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.Task, (int)Error.TaskDoesNotExist), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+								moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Task, (int)Error.TaskDoesNotExist), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
 								return eReturnCode;
 							}
 
@@ -226,11 +226,11 @@ namespace PelvaNix
                         case Objects.Worksheet:
                             oDsCreate = null; oParameters = new List<string>();
                             oParameters.Add(oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows[i]["OBJECT_ID"].ToString());
-                            oDsCreate = oDBManager.GetData(CSQLManager.FilterFields(CSQLManager.GetSQL((Modules)Modules.WorkSheet, (int)SQLWorkSheet.GetDocumentDetail, oParameters), "INT_REV_NO,PERCENT_COMPLETED"), false);
+                            oDsCreate = oDBManager.GetData(CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.WorkSheet, (int)SQLWorkSheet.GetDocumentDetail, oParameters), "INT_REV_NO,PERCENT_COMPLETED"), false);
 
                             if (oDsCreate == null || oDsCreate.Tables.Count < 1 || oDsCreate.Tables[0].Rows.Count < 1)
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.WorkSheet, (int)Error.WorksheetDoesNotExist), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+                                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WorkSheet, (int)Error.WorksheetDoesNotExist), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
                                 return eReturnCode;
                             }
 
@@ -243,11 +243,11 @@ namespace PelvaNix
                         case Objects.Form:
                             oDsCreate = new DataSet(); oParameters = new List<string>();
                             oParameters.Add(oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows[i]["OBJECT_ID"].ToString());
-                            oDsCreate = oDBManager.GetData(CSQLManager.FilterFields(CSQLManager.GetSQL((Modules)Modules.Forms, (int)SQLForms.GetFormDetail, oParameters), "INT_REV_NO,PERCENT_COMPLETED"), false);
+                            oDsCreate = oDBManager.GetData(CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.Forms, (int)SQLForms.GetFormDetail, oParameters), "INT_REV_NO,PERCENT_COMPLETED"), false);
 
                             if (oDsCreate == null || oDsCreate.Tables.Count < 1 || oDsCreate.Tables[0].Rows.Count < 1)
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.Forms, (int)Error.FormDoesNotExist), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+                                moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Forms, (int)Error.FormDoesNotExist), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
                                 return eReturnCode;
                             }
 
@@ -302,7 +302,7 @@ namespace PelvaNix
                     if (oDBManager.GetRowCount("WF_RUN", "RUN_ID", oDsExistingItems) > 0 && (oDBManager.GetFieldValue("WF_RUN", "RUN_ID", ref iWFRunId, oDsExistingItems) == ReturnCode.Failure))
                     {
                         // ErrorMsg: Unable to fetch WFMDWKEY
-                        moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.Task, (int)Error.NoMDWKey), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Task, (int)Error.NoMDWKey), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
                         return eReturnCode;
                     }
                     if (iWFRunId > 0)
@@ -317,9 +317,9 @@ namespace PelvaNix
 
                 // Refresh the template for processes, workflow activities and workflow items once
                 // per call, after all links are queued and in this order.
-                lstQueryRepo.Add(CSQLManager.GetSQL((Modules)Modules.Task, (int)SQLTask.UpdateTaskTemplateForAllProcesses, oParameters));
-                lstQueryRepo.Add(CSQLManager.GetSQL((Modules)Modules.Task, (int)SQLTask.UpdateTaskTemplateForAllWFActivities, oParameters));
-                lstQueryRepo.Add(CSQLManager.GetSQL((Modules)Modules.Task, (int)SQLTask.UpdateTaskTemplateForAllWFItems, oParameters));
+                lstQueryRepo.Add(CSQLManager.GetSQL(Modules.Task, (int)SQLTask.UpdateTaskTemplateForAllProcesses, oParameters));
+                lstQueryRepo.Add(CSQLManager.GetSQL(Modules.Task, (int)SQLTask.UpdateTaskTemplateForAllWFActivities, oParameters));
+                lstQueryRepo.Add(CSQLManager.GetSQL(Modules.Task, (int)SQLTask.UpdateTaskTemplateForAllWFItems, oParameters));
 
                 // The transaction starts only after every per-item lookup has passed. An early
                 // return before this point therefore has nothing to roll back, and the finally
@@ -331,7 +331,7 @@ namespace PelvaNix
 
 				if (oDBManager.ExecuteSQL(lstQueryRepo) != ReturnCode.Success)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
                     return eReturnCode;
                 }
 
@@ -348,12 +348,12 @@ namespace PelvaNix
                     objSQLs = new List<Wrench_DataContract.Utilities.SQL>();
                     objSQLs.Add(new Wrench_DataContract.Utilities.SQL
                     {
-                        Query = CSQLManager.GetSQL((Modules)Modules.Task, (int)SQLTask.UpdateTaskTemplateItemDetails),
+                        Query = CSQLManager.GetSQL(Modules.Task, (int)SQLTask.UpdateTaskTemplateItemDetails),
                         Parameter = oParameters
                     });
                     if (oDBManager.ExecuteSQL(objSQLs) != ReturnCode.Success)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
                         return eReturnCode;
                     }
                 }
@@ -368,12 +368,12 @@ namespace PelvaNix
 
                     objSQLs.Add(new Wrench_DataContract.Utilities.SQL
                     {
-                        Query = CSQLManager.GetSQL((Modules)Modules.Task, (int)SQLTask.InsertIntoTaskTemplateItemDetails),
+                        Query = CSQLManager.GetSQL(Modules.Task, (int)SQLTask.InsertIntoTaskTemplateItemDetails),
                         Parameter = oParameters
                     });
                     if (oDBManager.ExecuteSQL(objSQLs) != ReturnCode.Success)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
                         return eReturnCode;
                     }
                 }
@@ -392,7 +392,7 @@ namespace PelvaNix
 
                         oParameters.Add(iObjectID.ToString());
 
-                        assign_string = CSQLManager.FilterFields(CSQLManager.GetSQL((Modules)Modules.Doc, (int)SQLDocument.GetDoc), "TRANSMITTAL_NEEDED");
+                        assign_string = CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.Doc, (int)SQLDocument.GetDoc), "TRANSMITTAL_NEEDED");
 
                         objSQLs.Add(new Wrench_DataContract.Utilities.SQL
                         {
@@ -403,7 +403,7 @@ namespace PelvaNix
 
                         if (oDsWorkAutomation == null || oDsWorkAutomation.Tables.Count < 1 || oDsWorkAutomation.Tables[0].Rows.Count < 1)
                         {
-                            moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.Doc, (int)Error.NoDocument), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+                            moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Doc, (int)Error.NoDocument), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
                             return eReturnCode;
                         }
 
@@ -457,11 +457,11 @@ namespace PelvaNix
                         oParameters.Add(iObjectID.ToString());
                         
                         // The work-status update runs per document, keyed by the document id.
-                        lstQueryRepo.Add(CSQLManager.GetSQL((Modules)Modules.Task, (int)SQLTask.UpdateWorkStatus, oParameters));
+                        lstQueryRepo.Add(CSQLManager.GetSQL(Modules.Task, (int)SQLTask.UpdateWorkStatus, oParameters));
                         if (oDBManager.ExecuteSQL(lstQueryRepo) != ReturnCode.Success)
                         {
                             // ErrorMsg: Unable to Update Task Status.
-                            moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+                            moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
                             return eReturnCode;
                         }
                     }
@@ -496,14 +496,14 @@ namespace PelvaNix
                     oParameters.Add(dTaskID.ToString());
                     objSQLs.Add(new Wrench_DataContract.Utilities.SQL
                     {
-                        Query = CSQLManager.FilterFields(CSQLManager.GetSQL((Modules)Modules.Task, (int)SQLTask.GetTask), "WF_TEAM_ID,STATUS"),
+                        Query = CSQLManager.FilterFields(CSQLManager.GetSQL(Modules.Task, (int)SQLTask.GetTask), "WF_TEAM_ID,STATUS"),
                         Parameter = oParameters
                     });
                     oDsExistingItems = oDBManager.GetData(objSQLs);
 
                     if (oDsExistingItems == null || oDsExistingItems.Tables.Count == 0)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
                         return eReturnCode;
                     }
 
@@ -540,11 +540,11 @@ namespace PelvaNix
 
                     oParameters.Add(SQL);
                     oParameters.Add(dTaskID.ToString());
-                    lstQueryRepo.Add(CSQLManager.GetSQL((Modules)Modules.Task, (int)SQLTask.UpdateTask, oParameters));
+                    lstQueryRepo.Add(CSQLManager.GetSQL(Modules.Task, (int)SQLTask.UpdateTask, oParameters));
 
                     if (oDBManager.ExecuteSQL(lstQueryRepo) != ReturnCode.Success)
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+                        moBaton.Messages.Add(CMsgManager.GetMessage(Modules.BizLogicLayer, (int)Error.DatabaseAPIError), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
                         return eReturnCode;
                     }
                 }
@@ -572,7 +572,7 @@ namespace PelvaNix
 				oParameters.Add(err.Message);
 
 				// ErrorMsg: Unexpected Error '%1'
-				moBaton.Messages.Add(CMsgManager.GetMessage((Modules)Modules.Task, (int)Error.UnexpectedError, oParameters), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
+				moBaton.Messages.Add(CMsgManager.GetMessage(Modules.Task, (int)Error.UnexpectedError, oParameters), string.Empty, -1, -1, string.Empty, (int)MessageType.User, null, MessageType.User, null, ReturnCode.Failure);
 			}
 			finally
 			{

@@ -511,7 +511,7 @@ namespace PelvaNix
                             {
                                 oCCPObj = new CCustomProperties(ref moBaton);
                                 ouPropertyCustPropValue = new DataSet();
-                                oCCPObj.GetCustomProperties((CEnumerator.Objects)CEnumerator.Objects.Task, (int)nDefTaskGenoKey, 0, ref ouPropertyCustPropValue);
+                                oCCPObj.GetCustomProperties(CEnumerator.Objects.Task, nDefTaskGenoKey, 0, ref ouPropertyCustPropValue);
                                 if (ouPropertyCustPropValue != null)
                                 {
                                     if (ouPropertyCustPropValue.Tables.Count > 0 && ouPropertyCustPropValue.Tables[0].Rows.Count > 0)

@@ -74,7 +74,7 @@ namespace PelvaNix
                 {
                     moBaton.Messages.Add(
                         CMsgManager.GetMessage(
-                                (CEnumerator.Modules)CEnumerator.Modules.BusinessLogic,
+                                CEnumerator.Modules.BusinessLogic,
                                 (int)CEnumerator.NucleusMessageBank.MISSING_PARAMETERS
                         )
                     );
@@ -1088,7 +1088,7 @@ namespace PelvaNix
                 oReturnValue = CEnumerator.ReturnCode.Error;
                 lsMessageDetail = new List<string>();
                 lsMessageDetail.Add(odException.Message);
-                moBaton.Messages.Add(CMsgManager.GetMessage((CEnumerator.Modules)CEnumerator.Modules.BusinessLogic, (int)CEnumerator.NucleusMessageBank.EDIT_ERROR, lsMessageDetail));
+                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BusinessLogic, (int)CEnumerator.NucleusMessageBank.EDIT_ERROR, lsMessageDetail));
             }
             finally
             {

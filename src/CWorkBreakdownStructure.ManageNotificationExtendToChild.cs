@@ -213,7 +213,7 @@ namespace PelvaNix
                                 }
 
                                 odrNewRow = odsInputDataSecurity.Tables["INPUT_MAIN"].NewRow();
-                                odrNewRow["PROCESS_ID"] = Convert.ToInt32(miProcessId);
+                                odrNewRow["PROCESS_ID"] = miProcessId;
                                 odrNewRow["TASK_ID"] = odtTaskDt.Rows[iTaskIndex]["TASK_ID"];
                                 // Carried in INPUT_MAIN for every child call and never in the
                                 // single-task branch. The column is added only when the schema
@@ -229,7 +229,7 @@ namespace PelvaNix
                                     for (int i = 0; i < odrRows.Length; i++)
                                     {
                                         odrNewRow = odsInputDataSecurity.Tables["INPUT_ADD_TASK_NOTIFICATION"].NewRow();
-                                        odrNewRow["PROCESS_ID"] = Convert.ToInt32(miProcessId);
+                                        odrNewRow["PROCESS_ID"] = miProcessId;
                                         odrNewRow["LOGIN_NAME"] = odrRows[i]["LOGIN_NAME"];
                                         odrNewRow["NOTIFICATION_EVENT_TYPE"] = odrRows[i]["NOTIFICATION_EVENT_TYPE"];
                                         if (odrRows[i]["ON_EVENT"].ToString().Length > 0)
@@ -259,7 +259,7 @@ namespace PelvaNix
                                     for (int i = 0; i < odrRows.Length; i++)
                                     {
                                         odrNewRow = odsInputDataSecurity.Tables["INPUT_UPDATE_TASK_NOTIFICATION"].NewRow();
-                                        odrNewRow["PROCESS_ID"] = Convert.ToInt32(miProcessId);
+                                        odrNewRow["PROCESS_ID"] = miProcessId;
                                         odrNewRow["NOTIFICATION_ID"] = odrRows[i]["NOTIFICATION_ID"];
                                         if (odrRows[i]["ON_EVENT"].ToString().Length > 0)
                                         {
@@ -442,7 +442,7 @@ namespace PelvaNix
                                         odsInputDataSecurity.Tables["INPUT_MAIN"].Columns.Add(odcNewColumn);
                                     }
                                     odrNewRow = odsInputDataSecurity.Tables["INPUT_MAIN"].NewRow();
-                                    odrNewRow["PROCESS_ID"] = Convert.ToInt32(miProcessId);
+                                    odrNewRow["PROCESS_ID"] = miProcessId;
                                     odrNewRow["TASK_ID"] = odtTaskDt.Rows[iTaskIndex]["TASK_ID"];
                                     odrNewRow["SKIP_EDIT_SECURITY"] = 1;
                                     odsInputDataSecurity.Tables["INPUT_MAIN"].Rows.Add(odrNewRow);
@@ -457,7 +457,7 @@ namespace PelvaNix
                                         for (int i = 0; i < odrRows.Length; i++)
                                         {
                                             odrNewRow = odsInputDataSecurity.Tables["INPUT_ADD_TASK_RULE_NOTIFICATION"].NewRow();
-                                            odrNewRow["PROCESS_ID"] = Convert.ToInt32(miProcessId);
+                                            odrNewRow["PROCESS_ID"] = miProcessId;
                                             odrNewRow["RULE_ID"] = odrRows[i]["RULE_ID"];
                                             odrNewRow["LOGIN_NAME"] = odrRows[i]["LOGIN_NAME"];
                                             odrNewRow["NOTIFICATION_EVENT_TYPE"] = odrRows[i]["NOTIFICATION_EVENT_TYPE"];
@@ -490,7 +490,7 @@ namespace PelvaNix
                                         for (int i = 0; i < odrRows.Length; i++)
                                         {
                                             odrNewRow = odsInputDataSecurity.Tables["INPUT_UPDATE_TASK_RULE_NOTIFICATION"].NewRow();
-                                            odrNewRow["PROCESS_ID"] = Convert.ToInt32(miProcessId);
+                                            odrNewRow["PROCESS_ID"] = miProcessId;
                                             odrNewRow["NOTIFICATION_ID"] = odrRows[i]["NOTIFICATION_ID"];
                                             if (odrRows[i]["ON_EVENT"].ToString().Length > 0)
                                             {
@@ -759,7 +759,7 @@ namespace PelvaNix
 
                             //Populate Parameters
                             odrNewRow = odsNotificationDs.Tables["INPUT_MAIN"].NewRow();
-                            odrNewRow["PROCESS_ID"] = Convert.ToInt32(iProcessId);
+                            odrNewRow["PROCESS_ID"] = iProcessId;
                             odrNewRow["TASK_ID"] = odsData.Tables[0].Rows[iChildTaskIndex]["TASK_ID"];
                             odrNewRow["SKIP_EDIT_SECURITY"] = 1;
                             odsNotificationDs.Tables["INPUT_MAIN"].Rows.Add(odrNewRow);

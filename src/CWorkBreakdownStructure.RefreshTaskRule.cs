@@ -585,7 +585,7 @@ namespace PelvaNix
                     {
                         // The time is taken to the minute. It is converted through the client time
                         // zone when the SET clause is built.
-                        CSQLManager.MakeParm(ref oDsTemp, "LAST_REFRESH_ON", CEnumerator.DBManager.DataTypes.DateTime, oTool.GetDate((CEnumerator.TimeAccuracy)CEnumerator.TimeAccuracy.Minute, true, (CEnumerator.Utilities.CustomDateFormat)CEnumerator.Utilities.CustomDateFormat.Slashed), CEnumerator.DBManager.DBOperators.Equals);
+                        CSQLManager.MakeParm(ref oDsTemp, "LAST_REFRESH_ON", CEnumerator.DBManager.DataTypes.DateTime, oTool.GetDate(CEnumerator.TimeAccuracy.Minute, true, CEnumerator.Utilities.CustomDateFormat.Slashed), CEnumerator.DBManager.DBOperators.Equals);
                         CSQLManager.MakeParm(ref oDsTemp, "LAST_REFRESH_BY", CEnumerator.DBManager.DataTypes.String, moBaton.msLoginName, CEnumerator.DBManager.DBOperators.Equals);
                     }
                     else

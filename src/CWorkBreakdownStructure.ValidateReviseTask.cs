@@ -26,7 +26,7 @@ namespace PelvaNix
             CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton);
             CDBManager oDbManager;
 
-            ReturnCode eReturn = (ReturnCode)ReturnCode.Failure;
+            ReturnCode eReturn = ReturnCode.Failure;
             List<string> sParams1 = null;
             List<string> oSql1 = null;
 
@@ -52,13 +52,13 @@ namespace PelvaNix
                 // from the validators.
                 ReturnCode eRet = (ReturnCode)ValidateDataRemoveTaskResource(oDsInput);
 
-                if (eRet != (ReturnCode)ReturnCode.Success)
+                if (eRet != ReturnCode.Success)
                 {
                     return eReturn;
                 }
                 eRet = (ReturnCode)ValidateRemoveTaskResource(oDsInput);
 
-                if (eRet != (ReturnCode)ReturnCode.Success)
+                if (eRet != ReturnCode.Success)
                 {
                     return eReturn;
                 }
@@ -170,7 +170,7 @@ namespace PelvaNix
         private ReturnCode ValidateDataReviseTask(DataSet oDsInput)
         {
             CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton);
-            ReturnCode eRet = (ReturnCode)ReturnCode.Failure;
+            ReturnCode eRet = ReturnCode.Failure;
             List<String> sMsgDetails = null;
             List<CMessage> oMessages = null;
             String sTableName = string.Empty;
@@ -200,7 +200,7 @@ namespace PelvaNix
 
                     if (oTools.ValidateInputDataTable(Modules.WBS, ref oMessages, ref oDsInput, sTableName, sRequiredFields, sKeyFields) == true)
                     {
-                        eRet = (ReturnCode)ReturnCode.Success;
+                        eRet = ReturnCode.Success;
                     }
                 }
                 else
@@ -242,7 +242,7 @@ namespace PelvaNix
 
             CTools oTools;
 
-            ReturnCode eRet = (ReturnCode)ReturnCode.Failure;
+            ReturnCode eRet = ReturnCode.Failure;
 
             Objects eObject = Objects.Task;
 
@@ -529,7 +529,7 @@ namespace PelvaNix
                         {
                             bIsAuthorised = false;
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WBS, 121, null, 1));
-                            eRet = (ReturnCode)ReturnCode.FailWarning;
+                            eRet = ReturnCode.FailWarning;
                             oTools.FillProcessDetails(oDtErrors, iChildTaskId, sRevise, Objects.Task, iChildTaskId, oDS.Tables[0].Rows[iChild]["TASK_NAME"].ToString(), ReturnCode.Failure, moBaton.Messages[moBaton.Messages.Count - 1], -1, ErrorType.Custom);
                         }
                         // CHECK_OUT_INFO is read as a single count row. CNT must be present and
@@ -538,7 +538,7 @@ namespace PelvaNix
                         {
                             bIsAuthorised = false;
                             moBaton.Messages.Add(CMsgManager.GetMessage(Modules.WBS, 122, null, 1));
-                            eRet = (ReturnCode)ReturnCode.FailWarning;
+                            eRet = ReturnCode.FailWarning;
                             oTools.FillProcessDetails(oDtErrors, iChildTaskId, sRevise, Objects.Task, iChildTaskId, oDS.Tables[0].Rows[iChild]["TASK_NAME"].ToString(), ReturnCode.Failure, moBaton.Messages[moBaton.Messages.Count - 1], -1, ErrorType.Custom);
                         }
                     }

@@ -44,9 +44,9 @@ namespace PelvaNix
             CEnumerator.ReturnCode iRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
             CEnumerator.ReturnCode iMailRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
             CEnumerator.ReturnCode iLogRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
-            CEnumerator.ReturnCode iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS;
-            CEnumerator.ReturnCode iTransCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_NONE;
-            CEnumerator.Workflow.OutboxStatus iOutBoxStatus = (CEnumerator.Workflow.OutboxStatus)CEnumerator.Workflow.OutboxStatus.Pending;
+            CEnumerator.ReturnCode iReturn = CEnumerator.ReturnCode.RETURN_SUCCESS;
+            CEnumerator.ReturnCode iTransCode = CEnumerator.ReturnCode.RETURN_NONE;
+            CEnumerator.Workflow.OutboxStatus iOutBoxStatus = CEnumerator.Workflow.OutboxStatus.Pending;
             bool bISProcessLocked = false;
             DataSet oDsParams;
             DataSet oDsInputSchema;
@@ -103,7 +103,7 @@ namespace PelvaNix
                 }
                 // Validation failure returns before any transaction is opened, so nothing needs to
                 // be undone.
-                if (ValidateInputData(eOperations, ref oDsInput) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                if (ValidateInputData(eOperations, ref oDsInput) == CEnumerator.ReturnCode.RETURN_FAIL)
                 {
                     return iRetVal;
                 }
@@ -117,13 +117,13 @@ namespace PelvaNix
 
                 //Begin the Transaction..............
                 iTransCode = (CEnumerator.ReturnCode)oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Start);
-                if (iTransCode == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                if (iTransCode == CEnumerator.ReturnCode.RETURN_FAIL)
                 {
-                    return (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                    return CEnumerator.ReturnCode.RETURN_FAIL;
                 }
 
                 //Lock the process for all operations other than assign
-                if (eOperations != (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ASSIGN)
+                if (eOperations != CEnumerator.Workflow.Operations.RUN_ASSIGN)
                 {
                     LockProcess(oDsInput, ref bISProcessLocked);
                 }
@@ -133,8 +133,8 @@ namespace PelvaNix
                 // transaction started just above.
                 if (bISProcessLocked == true)
                 {
-                    iTransCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_NONE;
-                    return (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                    iTransCode = CEnumerator.ReturnCode.RETURN_NONE;
+                    return CEnumerator.ReturnCode.RETURN_FAIL;
                 }
 
                 if (!oDsInput.Tables["INPUT_MAIN"].Columns.Contains("AUTO_CLOSE_CHECKLIST"))
@@ -153,7 +153,7 @@ namespace PelvaNix
 
                 // The commit/rollback logic sits inside this branch. When ValidateWFOperations
                 // does not return success, the else branch rolls back and nothing runs.
-                if (ValidateWFOperations(eOperations, ref oDsInput) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                if (ValidateWFOperations(eOperations, ref oDsInput) == CEnumerator.ReturnCode.RETURN_SUCCESS)
                 {
                     switch (eOperations)
                     {
@@ -162,7 +162,7 @@ namespace PelvaNix
                             // set the OBJECT_ID and OBJECT_TYPE "IN" criteria  and RUNID if it is already running
                             iRetVal = ProcessAssign(oDsInput);
 
-                            if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                            if (iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
                                 oDsParams = null;
                                 CSQLManager.MakeParm(ref oDsParams, "OBJECT_ID", CEnumerator.DBManager.DataTypes.STRING,
@@ -195,9 +195,9 @@ namespace PelvaNix
                                 // be skipped further down when it equals 1. If this read fails,
                                 // the assignment is reported as failed and the finally block rolls
                                 // it back.
-                                if (oDBManager.GetFieldValue<int>("WF_TEAM_MST", "BYPASS_FIRST_STAGE_ON_START", ref iWFTeamUpdateOnStart, oDsParams) != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                                if (oDBManager.GetFieldValue<int>("WF_TEAM_MST", "BYPASS_FIRST_STAGE_ON_START", ref iWFTeamUpdateOnStart, oDsParams) != CEnumerator.ReturnCode.RETURN_SUCCESS)
                                 {
-                                    iRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                    iRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                     return iRetVal;
                                 }
                             }
@@ -210,7 +210,7 @@ namespace PelvaNix
                             // Run and routing ids are read from INPUT_MAIN only after success. On
                             // failure they keep -1 and are not used, because the method returns
                             // before logging.
-                            if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                            if (iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
                                 // These ids are for logging. iInputRoutingId is the routing the
                                 // caller acted on, while iRoutingId below is the routing left open
@@ -229,7 +229,7 @@ namespace PelvaNix
                         case CEnumerator.Workflow.Operations.RUN_HOLD:
                             iRetVal = ProcessHold(oDsInput);
 
-                            if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                            if (iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
                                 int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["RUN_ID"].ToString(), out iWFRunId);
                                 int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ROUTING_ID"].ToString(), out iInputRoutingId);
@@ -244,7 +244,7 @@ namespace PelvaNix
                         case CEnumerator.Workflow.Operations.RUN_RESUME:
                             iRetVal = ProcessResume(oDsInput);
 
-                            if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                            if (iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
                                 int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["RUN_ID"].ToString(), out iWFRunId);
                                 int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ROUTING_ID"].ToString(), out iInputRoutingId);
@@ -378,7 +378,7 @@ namespace PelvaNix
                             iRetVal = ProcessAutoRoute(oDsInput, ref oDsListOfMails);
                             int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["RUN_ID"].ToString(), out iWFRunId);
                             int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ROUTING_ID"].ToString(), out iInputRoutingId);
-                            if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                            if (iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
                                 int.TryParse(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ROUTING_SUB_ID"].ToString(), out iRoutingSubId);
                                 oDtInputParams = oDsInput.Tables["INPUT_RESOURCES"].Copy();
@@ -394,15 +394,15 @@ namespace PelvaNix
                     }
 
                     // update percentage after the WF operation
-                    if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ASSIGN
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ROUTE
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_HOLD
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ACTIVATE_DE_ACTIVATE_STAGE
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_COMPLETE
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_RESUME)
+                    if (eOperations == CEnumerator.Workflow.Operations.RUN_ASSIGN
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_ROUTE
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_HOLD
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_ACTIVATE_DE_ACTIVATE_STAGE
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_COMPLETE
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_RESUME)
                     {
-                        if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             oDt = new DataTable();
                             oDt = GetWFRunDetails(iWFRunId);
@@ -448,7 +448,7 @@ namespace PelvaNix
                                             // A failure on one linked task is only noted in the
                                             // message text. It does not change iRetVal, so the
                                             // transaction still commits.
-                                            if (oDBManager.ExecuteSQL(sarrParams) != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                                            if (oDBManager.ExecuteSQL(sarrParams) != CEnumerator.ReturnCode.RETURN_SUCCESS)
                                             {
                                                 sUpdateTaskPercentageMail = sUpdateTaskPercentageMail + "Failed to update related task" + "; ";
                                             }
@@ -461,7 +461,7 @@ namespace PelvaNix
                                 // take the rollback branch and undo the whole workflow operation,
                                 // not just the percentage.
                                 iRetVal = UpdateObjectPercentage(iWFRunId);
-                                if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                if (iRetVal == CEnumerator.ReturnCode.RETURN_FAIL)
                                 {
                                     sUpdateTaskPercentageMail = sUpdateTaskPercentageMail + "Failed to update percentage" + "; ";
                                 }
@@ -471,33 +471,33 @@ namespace PelvaNix
 
                     // Only a successful assignment marks the task in progress, passing the
                     // workflow team id from INPUT_MAIN.
-                    if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ASSIGN
-                        && iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                    if (eOperations == CEnumerator.Workflow.Operations.RUN_ASSIGN
+                        && iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                     {
                         if (iObjectType == 1)
                         {
                             // UpdateTaskStatus also overwrites iRetVal before the commit check. A
                             // failed status update rolls back the assignment itself.
                             iRetVal = UpdateTaskStatus(iObjectId, CEnumerator.Task.Status.INPROGRESS, iWFId);
-                            if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                            if (iRetVal == CEnumerator.ReturnCode.RETURN_FAIL)
                             {
                                 sUpdateTaskPercentageMail = sUpdateTaskPercentageMail + "Failed to update task status" + "; ";
                             }
                         }
                         if ((iObjectType == 1 || iObjectType == 0)
-                            && iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                            && iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             // Same rule: a failure clearing the linked task workflow team rolls
                             // back the whole assignment.
                             iRetVal = ClearLinkedTaskWFTeam(iObjectId, iObjectType);
-                            if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                            if (iRetVal == CEnumerator.ReturnCode.RETURN_FAIL)
                             {
                                 sUpdateTaskPercentageMail = sUpdateTaskPercentageMail + "Failed to clear linked task workflow team" + "; ";
                             }
                         }
                     }
-                    else if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_FLUSH
-                        && iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                    else if (eOperations == CEnumerator.Workflow.Operations.RUN_FLUSH
+                        && iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                     {
                         // A flushed task goes back to pending with team 0. A failure is only
                         // noted, because the next assignment to iRetVal is the status result
@@ -505,7 +505,7 @@ namespace PelvaNix
                         if (iObjectType == 1)
                         {
                             iRetVal = UpdateTaskStatus(iObjectId, CEnumerator.Task.Status.PENDING, 0);
-                            if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                            if (iRetVal == CEnumerator.ReturnCode.RETURN_FAIL)
                             {
                                 sUpdateTaskPercentageMail = sUpdateTaskPercentageMail + "Failed to update task status" + "; ";
                             }
@@ -538,11 +538,11 @@ namespace PelvaNix
 
                     // The return value of UpdateNextLCS is not checked, so it cannot stop the
                     // commit.
-                    if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ROUTE
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_HOLD
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY)
+                    if (eOperations == CEnumerator.Workflow.Operations.RUN_ROUTE
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_HOLD
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY)
                     {
-                        if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             oDocument.UpdateNextLCS(iWFRunId);
                         }
@@ -550,20 +550,20 @@ namespace PelvaNix
 
                     // Everything the switch and the follow-up updates did is committed or rolled
                     // back together, based only on the final iRetVal.
-                    if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                    if (iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                     {
                         //Commit the Transaction..............
-                        if (iTransCode == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iTransCode == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             // Reset before the commit so the finally block does not also try to
                             // roll back a transaction that has already been committed, whether or
                             // not the commit succeeds.
-                            iTransCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_NONE;
-                            if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Commit) != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                            iTransCode = CEnumerator.ReturnCode.RETURN_NONE;
+                            if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Commit) != CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
                                 oTools.TransactionErrorLogger("Method Name : WFOperations"
                                     + "\t" + " Transaction Commit Failed", null);
-                                return (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                return CEnumerator.ReturnCode.RETURN_FAIL;
                             }
                         }
                         // The outbox status is the only gate for logging and mail further down.
@@ -573,16 +573,16 @@ namespace PelvaNix
                     else
                     {
                         //Rollback the Transaction..............
-                        if (iTransCode == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iTransCode == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             // Reset before the rollback for the same reason: the finally block
                             // rolls back only while iTransCode is still RETURN_SUCCESS.
-                            iTransCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_NONE;
-                            if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Rollback) != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                            iTransCode = CEnumerator.ReturnCode.RETURN_NONE;
+                            if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Rollback) != CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
                                 oTools.TransactionErrorLogger("Method Name : WFOperations"
                                     + "\t" + " Transaction Rollback Failed", null);
-                                return (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                return CEnumerator.ReturnCode.RETURN_FAIL;
                             }
                         }
                         iOutBoxStatus = CEnumerator.Workflow.OutboxStatus.Pending;
@@ -591,8 +591,8 @@ namespace PelvaNix
                     // Checklist processing runs after the commit on a background task. It gets a
                     // copied baton, so it does not share this call's messages or transaction
                     // state. Nothing waits for it or observes its exceptions.
-                    if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ASSIGN
-                        && iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                    if (eOperations == CEnumerator.Workflow.Operations.RUN_ASSIGN
+                        && iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                     {
                         //Check Checklist is available for task/document
                         if (iObjectType == 1 || iObjectType == 0)
@@ -607,8 +607,8 @@ namespace PelvaNix
                         }
                     }
 
-                    if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_COMPLETE
-                        && iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                    if (eOperations == CEnumerator.Workflow.Operations.RUN_COMPLETE
+                        && iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                     {
                         oDt = new DataTable();
                         oDt = GetWFRunDetails(iWFRunId);
@@ -620,7 +620,7 @@ namespace PelvaNix
                             {
                                 // id document with optional workflow completed then complete linked tasks
                                 iRetVal = oWBS.CompleteLinkedTasks(iObjectId);
-                                if (iRetVal != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                                if (iRetVal != CEnumerator.ReturnCode.RETURN_SUCCESS)
                                 {
                                     sUpdateTaskPercentageMail = sUpdateTaskPercentageMail + "Failed to complete linked task; ";
                                 }
@@ -639,7 +639,7 @@ namespace PelvaNix
                         oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsListOfMails, true);
                     }
 
-                    if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                    if (iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                     {
                         // The parent-percentage request runs when progress is known to be above
                         // zero, when the object is a task, or always for RUN_COMPLETE.
@@ -649,44 +649,44 @@ namespace PelvaNix
                             // RUN_FLUSH is listed here but not in the earlier percentage block.
                             // For flush, dblPercentage stays 0, so only a task object or a
                             // complete reaches this point.
-                            if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ASSIGN
-                                || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ROUTE
-                                || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY
-                                || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_HOLD
-                                || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_COMPLETE
-                                || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_FLUSH)
+                            if (eOperations == CEnumerator.Workflow.Operations.RUN_ASSIGN
+                                || eOperations == CEnumerator.Workflow.Operations.RUN_ROUTE
+                                || eOperations == CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY
+                                || eOperations == CEnumerator.Workflow.Operations.RUN_HOLD
+                                || eOperations == CEnumerator.Workflow.Operations.RUN_COMPLETE
+                                || eOperations == CEnumerator.Workflow.Operations.RUN_FLUSH)
                             {
                                 // A second, separate transaction covers the scheduled
                                 // parent-percentage request. The main workflow change is already
                                 // committed, so a failure here only sets bISMailFlag and turns the
                                 // result into a warning.
-                                iTransCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_NONE;
+                                iTransCode = CEnumerator.ReturnCode.RETURN_NONE;
                                 iTransCode = (CEnumerator.ReturnCode)oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Start);
 
                                 // RETURN_NONE is accepted as well as RETURN_SUCCESS, so the
                                 // request still runs when no new transaction was opened. Commit
                                 // and rollback below only act when the start actually returned
                                 // RETURN_SUCCESS.
-                                if (iTransCode == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS
-                                    || iTransCode == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_NONE)
+                                if (iTransCode == CEnumerator.ReturnCode.RETURN_SUCCESS
+                                    || iTransCode == CEnumerator.ReturnCode.RETURN_NONE)
                                 {
                                     // The object type id is cast straight to CEnumerator.Objects
                                     // here, unlike the earlier calls that pass Objects.TASK
                                     // explicitly.
                                     CEnumerator.ReturnCode iParentRetVal = oUtility.ScheduledProcessRequest(iObjectId, (CEnumerator.Objects)iObjectType, 1, 0);
-                                    if (iParentRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                    if (iParentRetVal == CEnumerator.ReturnCode.RETURN_FAIL)
                                     {
                                         sUpdateTaskPercentageMail = sUpdateTaskPercentageMail + "Failed to update task related percentage" + "; ";
                                         bISMailFlag = true;
                                     }
 
-                                    if (iParentRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                                    if (iParentRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                                     {
                                         //Commit the Transaction..............
-                                        if (iTransCode == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                                        if (iTransCode == CEnumerator.ReturnCode.RETURN_SUCCESS)
                                         {
-                                            iTransCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_NONE;
-                                            if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Commit) != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                                            iTransCode = CEnumerator.ReturnCode.RETURN_NONE;
+                                            if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Commit) != CEnumerator.ReturnCode.RETURN_SUCCESS)
                                             {
                                                 oTools.TransactionErrorLogger("Method Name : WFOperations" + "(Parent Task updation)"
                                                     + "\t" + " Transaction Commit Failed", null);
@@ -697,10 +697,10 @@ namespace PelvaNix
                                     else
                                     {
                                         //Rollback the Transaction..............
-                                        if (iTransCode == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                                        if (iTransCode == CEnumerator.ReturnCode.RETURN_SUCCESS)
                                         {
-                                            iTransCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_NONE;
-                                            if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Rollback) != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                                            iTransCode = CEnumerator.ReturnCode.RETURN_NONE;
+                                            if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Rollback) != CEnumerator.ReturnCode.RETURN_SUCCESS)
                                             {
                                                 oTools.TransactionErrorLogger("Method Name : WFOperations" + "(Parent Task updation)"
                                                     + "\t" + " Transaction Rollback Failed", null);
@@ -717,22 +717,22 @@ namespace PelvaNix
                 {
                     // The operation failed validation, so no process method ran. Any transaction
                     // that is open is rolled back here and the method reports failure.
-                    iRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
-                    if (iTransCode == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                    iRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
+                    if (iTransCode == CEnumerator.ReturnCode.RETURN_SUCCESS)
                     {
-                        iTransCode = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_NONE;
-                        if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Rollback) != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        iTransCode = CEnumerator.ReturnCode.RETURN_NONE;
+                        if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Rollback) != CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             oTools.TransactionErrorLogger("Method Name : WFOperations"
                                 + "\t" + " Transaction Rollback Failed", null);
-                            return (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                            return CEnumerator.ReturnCode.RETURN_FAIL;
                         }
                     }
                 }
 
                 // Routing-detail updates return right after the commit or rollback. They are never
                 // logged and send no mail.
-                if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_UPDATE_ROUTING_DETAILS)
+                if (eOperations == CEnumerator.Workflow.Operations.RUN_UPDATE_ROUTING_DETAILS)
                 {
                     return iRetVal;
                 }
@@ -740,7 +740,7 @@ namespace PelvaNix
                 // A failure that happens after the commit (for example CompleteLinkedTasks) also
                 // returns here. Logging and mail are then skipped even though the workflow change
                 // is already stored.
-                if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                if (iRetVal == CEnumerator.ReturnCode.RETURN_FAIL)
                 {
                     return iRetVal;
                 }
@@ -749,12 +749,12 @@ namespace PelvaNix
                 {
                     // Stage-resource changes skip the per-row log. They are still logged by the
                     // generic call at the end of this block.
-                    if (eOperations != (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_MODIFYSTAGERESOURCE)
+                    if (eOperations != CEnumerator.Workflow.Operations.RUN_MODIFYSTAGERESOURCE)
                     {
                         DataRow oRow = null;
                         DataSet oDsLogInputSchema = GetSchemaLogOperation();
                         new DataSet();
-                        if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ASSIGN)
+                        if (eOperations == CEnumerator.Workflow.Operations.RUN_ASSIGN)
                         {
                             //log the routing comments given in the first stage routing...
                             DataRow[] drRoutingcomments;
@@ -805,9 +805,9 @@ namespace PelvaNix
                             iRetVal = LogOperation(oDsLogInputSchema, eOperations);
                         }
 
-                        else if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ROUTE
-                             || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_HOLD
-                             || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_RESUME)
+                        else if (eOperations == CEnumerator.Workflow.Operations.RUN_ROUTE
+                             || eOperations == CEnumerator.Workflow.Operations.RUN_HOLD
+                             || eOperations == CEnumerator.Workflow.Operations.RUN_RESUME)
                         {
                             // One log row is written for each resource row (a hold's and a resume's
                             // input has none). A missing or non-positive ROUTING_ID falls back to the
@@ -851,7 +851,7 @@ namespace PelvaNix
                             iRetVal = LogOperation(oDsLogInputSchema, eOperations);
                         }
 
-                        else if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_FORWARD)
+                        else if (eOperations == CEnumerator.Workflow.Operations.RUN_FORWARD)
                         {
                             if (oDsInput != null && oDsInput.Tables != null
                                 && oDsInput.Tables["INPUT_RESOURCES"].Rows.Count > 0)
@@ -891,13 +891,13 @@ namespace PelvaNix
 
                             iRetVal = LogOperation(oDsLogInputSchema, eOperations);
                         }
-                        else if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_COMPLETE
-                              || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_CLOSE
-                              || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_BREAK
-                              || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_START
-                              || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ACK
-                              || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_REGRET
-                              || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY)
+                        else if (eOperations == CEnumerator.Workflow.Operations.RUN_COMPLETE
+                              || eOperations == CEnumerator.Workflow.Operations.RUN_CLOSE
+                              || eOperations == CEnumerator.Workflow.Operations.RUN_BREAK
+                              || eOperations == CEnumerator.Workflow.Operations.RUN_START
+                              || eOperations == CEnumerator.Workflow.Operations.RUN_ACK
+                              || eOperations == CEnumerator.Workflow.Operations.RUN_REGRET
+                              || eOperations == CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY)
                         {
                             // These operations log one row for each INPUT_MAIN row. Normally that
                             // is one row, because the input is read through Rows[0] elsewhere.
@@ -956,18 +956,18 @@ namespace PelvaNix
                         // because the change is already committed.
                         iLogRetVal = LogOperation(iWFRunId, eOperations, oDtInputParams, iInputRoutingId > 0 ? iInputRoutingId : iRoutingId, iRoutingSubId, iStageId);
 
-                        if (iLogRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                        if (iLogRetVal == CEnumerator.ReturnCode.RETURN_FAIL)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VAU, 248, oErrParams, 1),
-                                                "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                                (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                            iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                                                "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                                CEnumerator.ReturnCode.RETURN_FAIL, null);
+                            iReturn = CEnumerator.ReturnCode.RETURN_WARNING;
                         }
 
                     }
 
                     //Mail
-                    if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ASSIGN)
+                    if (eOperations == CEnumerator.Workflow.Operations.RUN_ASSIGN)
                     {
                         // When the team bypasses the first stage on start, no assignment mail is
                         // queued.
@@ -981,11 +981,11 @@ namespace PelvaNix
 
                             // Meetings get no assignment mail details. The loop below then sees
                             // only whatever the empty schema holds.
-                            if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS && iObjLocal != (int)CEnumerator.Objects.MEETING)
+                            if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS && iObjLocal != (int)CEnumerator.Objects.MEETING)
                             {
                                 iMailRetVal = GetMailDetails(oDsInput, CEnumerator.Workflow.Operations.RUN_ASSIGN, ref oDsInputSchema);
                             }
-                            if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                            if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
                                 // there will only one record / mail 
                                 iTotalMails = oDsInputSchema.Tables["INPUT_MAIN"].Rows.Count;
@@ -1026,9 +1026,9 @@ namespace PelvaNix
                                     }
 
                                     // call the mail utility function for this mail
-                                    if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                    if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == CEnumerator.ReturnCode.RETURN_FAIL)
                                     {
-                                        iMailRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                        iMailRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                     }
 
                                     // mail operation successful
@@ -1047,16 +1047,16 @@ namespace PelvaNix
                                 }
 
                             }
-                            if (iMailRetVal != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                            if (iMailRetVal != CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VAU, 249, oErrParams, 1),
-                                                    "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                                    (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                                iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                                                    "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                                    CEnumerator.ReturnCode.RETURN_FAIL, null);
+                                iReturn = CEnumerator.ReturnCode.RETURN_WARNING;
                             }
                         }
                     }
-                    else if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_FORWARD)
+                    else if (eOperations == CEnumerator.Workflow.Operations.RUN_FORWARD)
                     {
                         // Subject and content are read into locals that nothing uses afterwards.
                         // The mail content comes from GetMailDetails.
@@ -1071,11 +1071,11 @@ namespace PelvaNix
                         oDsInputSchema = new DataSet();
                         oMail = new CMail(ref moBaton);
                         iMailRetVal = oMail.GetInputSchema(CEnumerator.Mail.Operations.Insert, ref oDsInputSchema);
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             iMailRetVal = GetMailDetails(oDsInput, eOperations, ref oDsInputSchema);
                         }
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             // there will only one record / mail 
                             iTotalMails = oDsInputSchema.Tables["INPUT_MAIN"].Rows.Count;
@@ -1109,9 +1109,9 @@ namespace PelvaNix
                                     }
                                 }
                                 // call the mail utility function for this mail
-                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == CEnumerator.ReturnCode.RETURN_FAIL)
                                 {
-                                    iMailRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                    iMailRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                 }
                                 //mail operation successful
                                 // form the csv of successfully sent mail id
@@ -1128,25 +1128,25 @@ namespace PelvaNix
                                 }
                             }
                         }
-                        if (iMailRetVal != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal != CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VAU, 249, oErrParams, 1),
-                                    "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                    (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                            iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                                    "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                    CEnumerator.ReturnCode.RETURN_FAIL, null);
+                            iReturn = CEnumerator.ReturnCode.RETURN_WARNING;
                         }
                     }
-                    else if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_CLOSE)
+                    else if (eOperations == CEnumerator.Workflow.Operations.RUN_CLOSE)
                     {
                         // set the data schema for mail operation
                         oDsInputSchema = new DataSet();
                         oMail = new CMail(ref moBaton);
                         iMailRetVal = oMail.GetInputSchema(CEnumerator.Mail.Operations.Insert, ref oDsInputSchema);
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             iMailRetVal = GetMailDetails(oDsInput, eOperations, ref oDsInputSchema);
                         }
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             // there will only one record / mail 
                             iTotalMails = oDsInputSchema.Tables["INPUT_MAIN"].Rows.Count;
@@ -1179,9 +1179,9 @@ namespace PelvaNix
                                     }
                                 }
                                 // call the mail utility function for this mail
-                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == CEnumerator.ReturnCode.RETURN_FAIL)
                                 {
-                                    iMailRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                    iMailRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                 }
                                 // mail operation successful
                                 // form the csv of successfully sent mail id
@@ -1198,16 +1198,16 @@ namespace PelvaNix
                                 }
                             }
                         }
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_FAIL)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VAU, 249, null, 1),
-                                    "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                    (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                            iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                                    "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                    CEnumerator.ReturnCode.RETURN_FAIL, null);
+                            iReturn = CEnumerator.ReturnCode.RETURN_WARNING;
                         }
                     }
-                    else if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ROUTE
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY)
+                    else if (eOperations == CEnumerator.Workflow.Operations.RUN_ROUTE
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY)
                     {
                         if (oDsInput.Tables.Contains("INPUT_MAIL") && oDsInput.Tables["INPUT_MAIL"].Rows.Count > 0)
                         {
@@ -1226,7 +1226,7 @@ namespace PelvaNix
                         oDsInputSchema = new DataSet();
                         oMail = new CMail(ref moBaton);
                         iMailRetVal = oMail.GetInputSchema(CEnumerator.Mail.Operations.Insert, ref oDsInputSchema);
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             // Manual routing builds its mails here with the RUN_ROUTE template.
                             // The separate RUN_ROUTING_MANUALLY block further down queues a second
@@ -1246,13 +1246,13 @@ namespace PelvaNix
                                 }
                                 // For route and hold the object type comes from the run record.
                                 // Meetings get no routing mail details.
-                                if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS && iObjectTypeLocal != (int)CEnumerator.Objects.MEETING)
+                                if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS && iObjectTypeLocal != (int)CEnumerator.Objects.MEETING)
                                 {
                                     iMailRetVal = GetMailDetails(oDsInput, eOperations, ref oDsInputSchema);
                                 }
                             }
                         }
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             iTotalMails = oDsInputSchema.Tables["INPUT_MAIN"].Rows.Count;
                             if (!oDsInputSchema.Tables["INPUT_MAIN"].Columns.Contains("MESSAGE_CONTENT_ID"))
@@ -1287,9 +1287,9 @@ namespace PelvaNix
                                 }
 
                                 // call the mail utility function for this mail
-                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == CEnumerator.ReturnCode.RETURN_FAIL)
                                 {
-                                    iMailRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                    iMailRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                 }
                                 // mail operation successful
                                 // form the csv of successfully sent mail id
@@ -1306,16 +1306,16 @@ namespace PelvaNix
                                 }
                             }
                         }
-                        if (iMailRetVal != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal != CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VAU, 249, null, 1),
-                                    "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                    (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                            iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                                    "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                    CEnumerator.ReturnCode.RETURN_FAIL, null);
+                            iReturn = CEnumerator.ReturnCode.RETURN_WARNING;
                         }
 
                     }
-                    else if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_MODIFYSTAGERESOURCE)
+                    else if (eOperations == CEnumerator.Workflow.Operations.RUN_MODIFYSTAGERESOURCE)
                     {
                         // mail is skipped only when it is explicitly not required
                         if (oDsInput.Tables["INPUT_MAIN"].Columns.Contains("MAIL_REQUIRED")
@@ -1356,11 +1356,11 @@ namespace PelvaNix
                             {
                                 iObjectTypeLocal = CSQLManager.GetObjectTypeId(oDt.Rows[0]["OBJECT_TYPE"].ToString());
                             }
-                            if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS && iObjectTypeLocal != (int)CEnumerator.Objects.MEETING)
+                            if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS && iObjectTypeLocal != (int)CEnumerator.Objects.MEETING)
                             {
                                 iMailRetVal = GetMailDetails(oDsInput, eOperations, ref oDsInputSchema);
                             }
-                            if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                            if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
                                 iTotalMails = oDsInputSchema.Tables["INPUT_MAIN"].Rows.Count;
                                 if (!oDsInputSchema.Tables["INPUT_MAIN"].Columns.Contains("MESSAGE_CONTENT_ID"))
@@ -1393,9 +1393,9 @@ namespace PelvaNix
                                     }
 
                                     // call the mail utility function for this mail
-                                    if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                    if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == CEnumerator.ReturnCode.RETURN_FAIL)
                                     {
-                                        iMailRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                        iMailRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                     }
                                     // form the csv of successfully sent mail id
                                     if (oDsSingleProcessMail.Tables["INPUT_MAIN"].Columns.Contains("MAIL_ID") && oDsSingleProcessMail.Tables["INPUT_MAIN"].Rows[0]["MAIL_ID"].ToString().Length > 0)
@@ -1411,16 +1411,16 @@ namespace PelvaNix
                                     }
                                 }
                             }
-                            if (iMailRetVal != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                            if (iMailRetVal != CEnumerator.ReturnCode.RETURN_SUCCESS)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VAU, 249, oErrParams, 1),
-                                                    "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                                    (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                                iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                                                    "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                                    CEnumerator.ReturnCode.RETURN_FAIL, null);
+                                iReturn = CEnumerator.ReturnCode.RETURN_WARNING;
                             }
                         }
                     }
-                    else if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_HOLD)
+                    else if (eOperations == CEnumerator.Workflow.Operations.RUN_HOLD)
                     {
                         if (oDsInput.Tables.Contains("INPUT_MAIL") && oDsInput.Tables["INPUT_MAIL"].Rows.Count > 0)
                         {
@@ -1433,11 +1433,11 @@ namespace PelvaNix
                         oDsInputSchema = new DataSet();
                         oMail = new CMail(ref moBaton);
                         iMailRetVal = oMail.GetInputSchema(CEnumerator.Mail.Operations.Insert, ref oDsInputSchema);
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             iMailRetVal = GetMailDetails(oDsInput, eOperations, ref oDsInputSchema);
                         }
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             iTotalMails = oDsInputSchema.Tables["INPUT_MAIN"].Rows.Count;
                             if (!oDsInputSchema.Tables["INPUT_MAIN"].Columns.Contains("MESSAGE_CONTENT_ID"))
@@ -1470,9 +1470,9 @@ namespace PelvaNix
                                 }
 
                                 // call the mail utility function for this mail
-                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == CEnumerator.ReturnCode.RETURN_FAIL)
                                 {
-                                    iMailRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                    iMailRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                 }
                                 // form the csv of successfully sent mail id
                                 if (oDsSingleProcessMail.Tables["INPUT_MAIN"].Columns.Contains("MAIL_ID") && oDsSingleProcessMail.Tables["INPUT_MAIN"].Rows[0]["MAIL_ID"].ToString().Length > 0)
@@ -1488,25 +1488,25 @@ namespace PelvaNix
                                 }
                             }
                         }
-                        if (iMailRetVal != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal != CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VAU, 249, null, 1),
-                                    "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                    (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                            iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                                    "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                    CEnumerator.ReturnCode.RETURN_FAIL, null);
+                            iReturn = CEnumerator.ReturnCode.RETURN_WARNING;
                         }
                     }
-                    else if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_COMPLETE)
+                    else if (eOperations == CEnumerator.Workflow.Operations.RUN_COMPLETE)
                     {
                         // set the data schema for mail operation
                         oDsInputSchema = new DataSet();
                         oMail = new CMail(ref moBaton);
                         iMailRetVal = oMail.GetInputSchema(CEnumerator.Mail.Operations.Insert, ref oDsInputSchema);
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             iMailRetVal = GetMailDetails(oDsInput, eOperations, ref oDsInputSchema);
                         }
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             // there will only one record / mail 
                             iTotalMails = oDsInputSchema.Tables["INPUT_MAIN"].Rows.Count;
@@ -1540,9 +1540,9 @@ namespace PelvaNix
                                     }
                                 }
                                 // call the mail utility function for this mail
-                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == CEnumerator.ReturnCode.RETURN_FAIL)
                                 {
-                                    iMailRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                    iMailRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                 }
                                 // mail operation successful
                                 // form the csv of successfully sent mail id
@@ -1559,27 +1559,27 @@ namespace PelvaNix
                                 }
                             }
                         }
-                        if (iMailRetVal != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal != CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VAU, 249, oErrParams, 1),
-                                                "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                                (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                            iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                                                "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                                CEnumerator.ReturnCode.RETURN_FAIL, null);
+                            iReturn = CEnumerator.ReturnCode.RETURN_WARNING;
                         }
 
 
                     }
-                    else if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_RESUME)
+                    else if (eOperations == CEnumerator.Workflow.Operations.RUN_RESUME)
                     {
                         // set the data schema for mail operation
                         oDsInputSchema = new DataSet();
                         oMail = new CMail(ref moBaton);
                         iMailRetVal = oMail.GetInputSchema(CEnumerator.Mail.Operations.Insert, ref oDsInputSchema);
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             iMailRetVal = GetMailDetails(oDsInput, eOperations, ref oDsInputSchema);
                         }
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             iTotalMails = oDsInputSchema.Tables["INPUT_MAIN"].Rows.Count;
                             if (!oDsInputSchema.Tables["INPUT_MAIN"].Columns.Contains("MESSAGE_CONTENT_ID"))
@@ -1612,9 +1612,9 @@ namespace PelvaNix
                                 }
 
                                 // call the mail utility function for this mail
-                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == CEnumerator.ReturnCode.RETURN_FAIL)
                                 {
-                                    iMailRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                    iMailRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                 }
                                 // form the csv of successfully sent mail id
                                 if (oDsSingleProcessMail.Tables["INPUT_MAIN"].Columns.Contains("MAIL_ID") && oDsSingleProcessMail.Tables["INPUT_MAIN"].Rows[0]["MAIL_ID"].ToString().Length > 0)
@@ -1630,27 +1630,27 @@ namespace PelvaNix
                                 }
                             }
                         }
-                        if (iMailRetVal != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal != CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VAU, 249, oErrParams, 1),
-                                                "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                                (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                            iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                                                "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                                CEnumerator.ReturnCode.RETURN_FAIL, null);
+                            iReturn = CEnumerator.ReturnCode.RETURN_WARNING;
                         }
                     }
 
                     // This block is separate from the else-if chain above, so manual routing
                     // queues both the RUN_ROUTE mails and these.
-                    if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY)
+                    if (eOperations == CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY)
                     {
                         oDsInputSchema = new DataSet();
                         oMail = new CMail(ref moBaton);
                         iMailRetVal = oMail.GetInputSchema(CEnumerator.Mail.Operations.Insert, ref oDsInputSchema);
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             iMailRetVal = GetMailDetails(oDsInput, CEnumerator.Workflow.Operations.RUN_ROUTING_MANUALLY, ref oDsInputSchema);
                         }
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             // there will only one record / mail 
                             iTotalMails = oDsInputSchema.Tables["INPUT_MAIN"].Rows.Count;
@@ -1684,9 +1684,9 @@ namespace PelvaNix
                                 }
 
                                 // call the mail utility function for this mail
-                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == CEnumerator.ReturnCode.RETURN_FAIL)
                                 {
-                                    iMailRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                    iMailRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                 }
                                 // mail operation successful
                                 // form the csv of successfully sent mail id
@@ -1703,25 +1703,25 @@ namespace PelvaNix
                                 }
                             }
                         }
-                        if (iMailRetVal != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal != CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VAU, 249, oErrParams, 1),
-                                                "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                                (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                            iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                                                "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                                CEnumerator.ReturnCode.RETURN_FAIL, null);
+                            iReturn = CEnumerator.ReturnCode.RETURN_WARNING;
                         }
                     }
 
-                    if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ACK)
+                    if (eOperations == CEnumerator.Workflow.Operations.RUN_ACK)
                     {
                         oDsInputSchema = new DataSet();
                         oMail = new CMail(ref moBaton);
                         iMailRetVal = oMail.GetInputSchema(CEnumerator.Mail.Operations.Insert, ref oDsInputSchema);
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             iMailRetVal = GetMailDetails(oDsInput, CEnumerator.Workflow.Operations.RUN_ACK, ref oDsInputSchema);
                         }
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             iTotalMails = oDsInputSchema.Tables["INPUT_MAIN"].Rows.Count;
                             if (!oDsInputSchema.Tables["INPUT_MAIN"].Columns.Contains("MESSAGE_CONTENT_ID"))
@@ -1754,9 +1754,9 @@ namespace PelvaNix
                                 }
 
                                 // call the mail utility function for this mail
-                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == CEnumerator.ReturnCode.RETURN_FAIL)
                                 {
-                                    iMailRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                    iMailRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                 }
                                 // form the csv of successfully sent mail id
                                 if (oDsSingleProcessMail.Tables["INPUT_MAIN"].Columns.Contains("MAIL_ID") && oDsSingleProcessMail.Tables["INPUT_MAIN"].Rows[0]["MAIL_ID"].ToString().Length > 0)
@@ -1772,16 +1772,16 @@ namespace PelvaNix
                                 }
                             }
                         }
-                        if (iMailRetVal != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal != CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VAU, 249, oErrParams, 1),
-                                                "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                                (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                            iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                                                "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                                CEnumerator.ReturnCode.RETURN_FAIL, null);
+                            iReturn = CEnumerator.ReturnCode.RETURN_WARNING;
                         }
                     }
-                    else if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ACTIVATE_DE_ACTIVATE_STAGE
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_DE_ACTIVATE_STAGE)
+                    else if (eOperations == CEnumerator.Workflow.Operations.RUN_ACTIVATE_DE_ACTIVATE_STAGE
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_DE_ACTIVATE_STAGE)
                     {
                         if (oDsInput.Tables.Contains("INPUT_MAIL") && oDsInput.Tables["INPUT_MAIL"].Rows.Count > 0)
                         {
@@ -1798,7 +1798,7 @@ namespace PelvaNix
                         oDsInputSchema = new DataSet();
                         oMail = new CMail(ref moBaton);
                         iMailRetVal = oMail.GetInputSchema(CEnumerator.Mail.Operations.Insert, ref oDsInputSchema);
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             iMailRetVal = GetMailDetails(oDsInput, eOperations, ref oDsInputSchema);
                             // ROUTING_ID is removed from the mail schema for stage activation, so
@@ -1808,7 +1808,7 @@ namespace PelvaNix
                                 oDsInputSchema.Tables["INPUT_MAIN"].Columns.Remove("ROUTING_ID");
                             }
                         }
-                        if (iMailRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             // there will only one record / mail 
                             iTotalMails = oDsInputSchema.Tables["INPUT_MAIN"].Rows.Count;
@@ -1842,9 +1842,9 @@ namespace PelvaNix
                                 }
 
                                 // call the mail utility function for this mail
-                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                if (oMail.MailOperations(CEnumerator.Mail.Operations.Insert, ref oDsSingleProcessMail, true) == CEnumerator.ReturnCode.RETURN_FAIL)
                                 {
-                                    iMailRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                    iMailRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                 }
                                 // mail operation successful
                                 // form the csv of successfully sent mail id
@@ -1861,12 +1861,12 @@ namespace PelvaNix
                                 }
                             }
                         }
-                        if (iMailRetVal != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                        if (iMailRetVal != CEnumerator.ReturnCode.RETURN_SUCCESS)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.VAU, 249, null, 1),
-                                                "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                                (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                            iReturn = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                                                "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                                CEnumerator.ReturnCode.RETURN_FAIL, null);
+                            iReturn = CEnumerator.ReturnCode.RETURN_WARNING;
                         }
                     }
                 }
@@ -1876,7 +1876,7 @@ namespace PelvaNix
                 // RETURN_SUCCESS.
                 if (bISMailFlag)
                 {
-                    iRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                    iRetVal = CEnumerator.ReturnCode.RETURN_WARNING;
                 }
 
 
@@ -1890,14 +1890,14 @@ namespace PelvaNix
 
                 // Document access is granted only when the result is still a clean success, so
                 // warnings from mail or logging skip it.
-                if (iRetVal == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                if (iRetVal == CEnumerator.ReturnCode.RETURN_SUCCESS)
                 {
-                    if (eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ASSIGN
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_ROUTE
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_MODIFYSTAGERESOURCE
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_FORWARD
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_HOLD
-                        || eOperations == (CEnumerator.Workflow.Operations)CEnumerator.Workflow.Operations.RUN_RESUME)
+                    if (eOperations == CEnumerator.Workflow.Operations.RUN_ASSIGN
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_ROUTE
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_MODIFYSTAGERESOURCE
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_FORWARD
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_HOLD
+                        || eOperations == CEnumerator.Workflow.Operations.RUN_RESUME)
                     {
                         // get the object details of the run if they are not known yet
                         if ((iObjectId <= 0 || iObjectType < 0))
@@ -1915,9 +1915,9 @@ namespace PelvaNix
                         {
                             // Access is granted for the open routing first. A failure sets iRetVal
                             // to failure even though the workflow change is already committed.
-                            if (oDocument.CreateDocUserOriginAccess(iRoutingId, 12) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                            if (oDocument.CreateDocUserOriginAccess(iRoutingId, 12) == CEnumerator.ReturnCode.RETURN_FAIL)
                             {
-                                iRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                iRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                             }
 
                             // With more than one stage, access is granted for each distinct
@@ -1932,9 +1932,9 @@ namespace PelvaNix
                                 oListRoutingId = oDsInput.Tables["INPUT_STAGES"].AsEnumerable().Where(x => ((Convert.ToInt32(x.Field<int?>("ROUTING_ID")) > 0) && (x.Field<int>("ROUTING_ID") != iRoutingId))).Select(x => Convert.ToInt32(x.Field<int?>("ROUTING_ID"))).Distinct().ToList();
                                 for (int i = 0; i < oListRoutingId.Count; i++)
                                 {
-                                    if (oDocument.CreateDocUserOriginAccess(oListRoutingId[i], 12) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                    if (oDocument.CreateDocUserOriginAccess(oListRoutingId[i], 12) == CEnumerator.ReturnCode.RETURN_FAIL)
                                     {
-                                        iRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                        iRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                     }
                                 }
                             }
@@ -1946,9 +1946,9 @@ namespace PelvaNix
                                 oListRoutingId = oDsInput.Tables["INPUT_RESOURCES"].AsEnumerable().Where(x => ((Convert.ToInt32(x.Field<int?>("ROUTING_ID")) > 0) && (x.Field<int>("ROUTING_ID") != iRoutingId))).Select(x => Convert.ToInt32(x.Field<int?>("ROUTING_ID"))).Distinct().ToList();
                                 for (int i = 0; i < oListRoutingId.Count; i++)
                                 {
-                                    if (oDocument.CreateDocUserOriginAccess(oListRoutingId[i], 12) == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL)
+                                    if (oDocument.CreateDocUserOriginAccess(oListRoutingId[i], 12) == CEnumerator.ReturnCode.RETURN_FAIL)
                                     {
-                                        iRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                        iRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
                                     }
                                 }
                             }
@@ -1962,9 +1962,9 @@ namespace PelvaNix
                 oErrParams = new List<string>();
                 oErrParams.Add(oEx.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PRJ, 1, oErrParams, 1),
-                                    "", -1, -1, "", 1, null, (CEnumerator.MessageType)CEnumerator.MessageType.Information, null,
-                                    (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL, null);
-                iRetVal = (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_FAIL;
+                                    "", -1, -1, "", 1, null, CEnumerator.MessageType.Information, null,
+                                    CEnumerator.ReturnCode.RETURN_FAIL, null);
+                iRetVal = CEnumerator.ReturnCode.RETURN_FAIL;
             }
             finally
             {
@@ -1980,9 +1980,9 @@ namespace PelvaNix
                 // This is the safety net for exceptions and early returns. Any transaction still
                 // marked as started is rolled back. The early returns above reset iTransCode
                 // first, so it is not rolled back twice.
-                if (iTransCode == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                if (iTransCode == CEnumerator.ReturnCode.RETURN_SUCCESS)
                 {
-                    if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Rollback) != (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_SUCCESS)
+                    if (oDBManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Rollback) != CEnumerator.ReturnCode.RETURN_SUCCESS)
                     {
                         oTools.TransactionErrorLogger("Method Name : WFOperations"
                             + "\t" + " Transaction Rollback Failed", null);
@@ -2007,11 +2007,11 @@ namespace PelvaNix
                 sarrParams = null;
             }
 
-            if (iReturn == (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING)
+            if (iReturn == CEnumerator.ReturnCode.RETURN_WARNING)
             {
                 // Warnings from logging or mail never hide a failure. For example, FAIL plus a
                 // mail warning stays FAIL, and SUCCESS plus a mail warning becomes WARNING.
-                iRetVal = (iRetVal == CEnumerator.ReturnCode.RETURN_FAIL) ? iRetVal : (CEnumerator.ReturnCode)CEnumerator.ReturnCode.RETURN_WARNING;
+                iRetVal = (iRetVal == CEnumerator.ReturnCode.RETURN_FAIL) ? iRetVal : CEnumerator.ReturnCode.RETURN_WARNING;
             }
 
             return iRetVal;
