@@ -178,8 +178,7 @@ namespace PelvaNix
                     if (oObjectViewMode != null && oObjectViewMode.Tables.Count > 0 && oObjectViewMode.Tables[0].Rows.Count > 0)
                     {
                         oPersonalFolderRuleSequenceNumber = new List<PersonalFolderRule>();
-                        var dfsdf = oPropertyID.Where(y => y.OPERATION_ID == (int)CEnumerator.CommonData.AutoSearch.DELETE);
-                        oPersonalFolderRuleSequenceNumber = dfsdf.ToList();
+                        oPersonalFolderRuleSequenceNumber = oPropertyID.Where(y => y.OPERATION_ID == (int)CEnumerator.CommonData.AutoSearch.DELETE).ToList();
                         if (oPersonalFolderRuleSequenceNumber != null)
                         {
                             for (index1 = 0; index1 < oPersonalFolderRuleSequenceNumber.Count(); index1++)
@@ -198,8 +197,7 @@ namespace PelvaNix
                         }
                     }
                     oPersonalFolderOprerator = new List<PersonalFolderRule>();
-                    var y1 = oPropertyID.Where(y => y.OPERATION_ID == (int)CEnumerator.CommonData.AutoSearch.ADD);
-                    oPersonalFolderOprerator = y1.ToList();
+                    oPersonalFolderOprerator = oPropertyID.Where(y => y.OPERATION_ID == (int)CEnumerator.CommonData.AutoSearch.ADD).ToList();
                     if (oPersonalFolderOprerator != null)
                     {
                         DataRow newDataRow;
@@ -344,8 +342,7 @@ namespace PelvaNix
                         oObjectViewMode.AcceptChanges();
                     }
                     oPersonalFolderRuleSequenceNumberWithFieldsChange = new List<PersonalFolderRule>();
-                    var ythy = oPropertyID.Where(y => y.OPERATION_ID == (int)CEnumerator.CommonData.AutoSearch.EDIT);
-                    oPersonalFolderRuleSequenceNumberWithFieldsChange = ythy.ToList();
+                    oPersonalFolderRuleSequenceNumberWithFieldsChange = oPropertyID.Where(y => y.OPERATION_ID == (int)CEnumerator.CommonData.AutoSearch.EDIT).ToList();
                     if (oPersonalFolderRuleSequenceNumberWithFieldsChange != null)
                     {
                         for (int i = 0; i < oPersonalFolderRuleSequenceNumberWithFieldsChange.Count(); i++)

@@ -1220,9 +1220,7 @@ namespace PelvaNix
                         // only after the project is committed. Nothing here waits for it or sees
                         // its exceptions.
                         Wrench_Shared.CBaton moBaton1 = oUtilitys.CopyBaton(moBaton);
-                        CMail oMailThread = new CMail(ref moBaton1);
-
-                        oMailSender = oMailThread;
+                        oMailSender = new CMail(ref moBaton1);
                     }
                 }
 

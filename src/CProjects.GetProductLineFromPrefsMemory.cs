@@ -169,9 +169,7 @@ namespace PelvaNix
         /// </summary>
         public List<string> GetProductLineFromExternalStorage()
         {
-            List<string> PT_WF_GVN_PL_SCOPE = new List<string>();
-
-            return PT_WF_GVN_PL_SCOPE;
+            return new List<string>();
         }
 
 

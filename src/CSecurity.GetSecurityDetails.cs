@@ -33,8 +33,7 @@ namespace PelvaNix
 
             try
             {
-                var _with1 = oDiagnostics;
-                _with1.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
                 oParamInfo = new List<string>();
                 oDBManager = new CDBManager(ref moBaton);
                 if (iGenoKey > 0)
@@ -84,8 +83,7 @@ namespace PelvaNix
             }
             finally
             {
-                var _with2 = oDiagnostics;
-                _with2.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
                 oDiagnostics = null;
                 oDBManager = null;
                 oParamInfo = null;
@@ -105,8 +103,7 @@ namespace PelvaNix
 
             try
             {
-                var _with3 = oDiagnostics;
-                _with3.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
 
                 oParamInfo = new List<string>();
                 if (iMasterItemId < 0)
@@ -126,8 +123,7 @@ namespace PelvaNix
             }
             finally
             {
-                var _with4 = oDiagnostics;
-                _with4.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
                 oDiagnostics = null;
                 oParamInfo = null;
             }
@@ -146,8 +142,7 @@ namespace PelvaNix
 
             try
             {
-                var _with5 = oDiagnostics;
-                _with5.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
 
                 oParamInfo = new List<string>();
                 if (iModuleId <= 0)
@@ -167,8 +162,7 @@ namespace PelvaNix
             }
             finally
             {
-                var _with6 = oDiagnostics;
-                _with6.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
                 oDiagnostics = null;
                 oParamInfo = null;
             }
@@ -188,8 +182,7 @@ namespace PelvaNix
 
             try
             {
-                var _with7 = oDiagnostics;
-                _with7.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
 
                 oParamInfo = new List<string>();
                 if ((int)eObjectType == -1)
@@ -212,8 +205,7 @@ namespace PelvaNix
             }
             finally
             {
-                var _with8 = oDiagnostics;
-                _with8.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
                 oDiagnostics = null;
                 oParamInfo = null;
             }
@@ -231,8 +223,7 @@ namespace PelvaNix
 
             try
             {
-                var _with9 = oDiagnostics;
-                _with9.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
 
                 oTools = new CTools(ref moBaton);
                 oDsResult = new DataSet();
@@ -308,8 +299,7 @@ namespace PelvaNix
             }
             finally
             {
-                var _with10 = oDiagnostics;
-                _with10.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
                 oDiagnostics = null;
                 oTools = null;
                 oDtInput = null;
@@ -334,8 +324,7 @@ namespace PelvaNix
 
             try
             {
-                var _with11 = oDiagnostics;
-                _with11.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
                 oDBManager = new CDBManager(ref moBaton);
                 if (iGenoKey > 0)
                 {
@@ -383,8 +372,7 @@ namespace PelvaNix
             }
             finally
             {
-                var _with12 = oDiagnostics;
-                _with12.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
                 oDiagnostics = null;
                 oDBManager = null;
                 oParamInfo = null;
@@ -404,8 +392,7 @@ namespace PelvaNix
 
             try
             {
-                var _with13 = oDiagnostics;
-                _with13.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
 
                 oParamInfo = new List<string>();
 
@@ -426,8 +413,7 @@ namespace PelvaNix
             }
             finally
             {
-                var _with14 = oDiagnostics;
-                _with14.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
                 oDiagnostics = null;
                 oParamInfo = null;
             }
@@ -445,8 +431,7 @@ namespace PelvaNix
 
             try
             {
-                var _with15 = oDiagnostics;
-                _with15.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
 
                 oParamInfo = new List<string>();
 
@@ -467,8 +452,7 @@ namespace PelvaNix
             }
             finally
             {
-                var _with16 = oDiagnostics;
-                _with16.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
                 oDiagnostics = null;
                 oParamInfo = null;
             }
@@ -485,8 +469,7 @@ namespace PelvaNix
             List<string> oParamInfo = null;
             try
             {
-                var _with17 = oDiagnostics;
-                _with17.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
 
                 oParamInfo = new List<string>();
                 oParamInfo.Add(((int)eObjectType).ToString());
@@ -502,8 +485,7 @@ namespace PelvaNix
             }
             finally
             {
-                var _with18 = oDiagnostics;
-                _with18.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
                 oDiagnostics = null;
                 oParamInfo = null;
             }
@@ -521,8 +503,7 @@ namespace PelvaNix
 
             try
             {
-                var _with19 = oDiagnostics;
-                _with19.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
                 oParamInfo = new List<string>();
                 if (iWFId < 0)
                 {
@@ -554,8 +535,7 @@ namespace PelvaNix
             }
             finally
             {
-                var _with20 = oDiagnostics;
-                _with20.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
                 oDiagnostics = null;
                 oParamInfo = null;
             }
@@ -571,8 +551,7 @@ namespace PelvaNix
 
             try
             {
-                var _with21 = oDiagnostics;
-                _with21.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_ENTRY);
                 oDsResult = new DataSet();
 
                 if (!oDsInput.Tables.Contains("INPUT_MAIN") || oDsInput.Tables["INPUT_MAIN"].Rows.Count <= 0) {
@@ -640,8 +619,7 @@ namespace PelvaNix
             }
             finally
             {
-                var _with22 = oDiagnostics;
-                _with22.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ON_METHOD_EXIT);
                 oDiagnostics = null;
             }
         }

@@ -58,11 +58,10 @@ namespace PelvaNix
                 oDiag.WrenchDiagnosis(DiagnosisTrigger.Watcher);
                 if (oGetTenderMailMsgRequest == null || oGetTenderMailMsgRequest.objectProperties == null)
                 {
-                    var _with1 = moBaton;
                     // A missing request or property list returns an empty response, with a warning
                     // status on the baton instead of an exception.
-                    _with1.Messages.Add(CMsgManager.GetMessage(Modules.TENDER, TenderMessages.MissingRequestParam), "", -1, -1, "", (int)Wrench_Shared.CEnumerator.ProcessStatus.UnsuccessWithWarning);
-                    _with1.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ProcessStatus.UnsuccessWithWarning;
+                    moBaton.Messages.Add(CMsgManager.GetMessage(Modules.TENDER, TenderMessages.MissingRequestParam), "", -1, -1, "", (int)Wrench_Shared.CEnumerator.ProcessStatus.UnsuccessWithWarning);
+                    moBaton.Messages.ProcessStatus = (int)Wrench_Shared.CEnumerator.ProcessStatus.UnsuccessWithWarning;
                     return oResponse;
                 }
                 #region FORCE-FIT REQUEST PARAMETERS BASED ON MAIL OPERATION ID
