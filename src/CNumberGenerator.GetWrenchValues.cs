@@ -36,7 +36,7 @@ namespace PelvaNix
             List<string> lsMessage = null;
 
             List<string> l_rsKeys = null;
-            string sBlockXXX = string.Empty;
+            string sDependentQuery = string.Empty;
             string sSQL = string.Empty;
 
             int l_riTemplateId = -1;
@@ -168,10 +168,10 @@ namespace PelvaNix
                 {
                     // DEPENDENT_QUERY holds the SQL text to run. It may contain <<BLOCK_CODE>>
                     // placeholders for dependent blocks.
-                    sBlockXXX = l_rdsTemplate.Tables["BLOCK_DETAILS"].Rows[0]["DEPENDENT_QUERY"].ToString();
+                    sDependentQuery = l_rdsTemplate.Tables["BLOCK_DETAILS"].Rows[0]["DEPENDENT_QUERY"].ToString();
 
-                    // Validate sBlockXXX.
-                    if (DBNull.Value.Equals(sBlockXXX) || sBlockXXX.Length <= 0)
+                    // Validate sDependentQuery.
+                    if (DBNull.Value.Equals(sDependentQuery) || sDependentQuery.Length <= 0)
                     {
                         // An empty query ends the call with Failure and adds no message.
                         eRC = Wrench_Shared.CEnumerator.ReturnCode.Failure;
@@ -179,7 +179,7 @@ namespace PelvaNix
                     }
 
                     // Fetch the WRENCH values based on template and block id.
-                    if (GetWrenchValues(l_riTemplateId, (int)l_rdsTemplate.Tables["BLOCK_DETAILS"].Rows[0]["BLOCK_ID"], iIsIndependent, sBlockXXX, l_rdrDependentBlocks, ref sSQL, ref oDsWrenchValues) != ReturnCode.Success)
+                    if (GetWrenchValues(l_riTemplateId, (int)l_rdsTemplate.Tables["BLOCK_DETAILS"].Rows[0]["BLOCK_ID"], iIsIndependent, sDependentQuery, l_rdrDependentBlocks, ref sSQL, ref oDsWrenchValues) != ReturnCode.Success)
                     {
                         eRC = Wrench_Shared.CEnumerator.ReturnCode.Failure;
                         return eRC;

@@ -223,8 +223,8 @@ namespace PelvaNix
                     // The audit entry is recorded against the parent risk (ri), with the action as
                     // the sub-object, and the same message is used as both text arguments.
                     oTools.AuditChange(oLogDetails, CEnumerator.Objects.Risk, ri, 0, (int)CEnumerator.Risk_Action_Log_Operations.update, CEnumerator.Objects.RiskAction, oReopenRiskAction.riskAction.RISK_ACTION_ID.Value, (int)CEnumerator.CRUD_Operations.Update, strOldMessage, "", "", null, strOldMessage, false);
-                    CUtility obj = new CUtility(ref moBaton);
-                    obj.LogOperation(oLogDetails);
+                    CUtility oLogUtility = new CUtility(ref moBaton);
+                    oLogUtility.LogOperation(oLogDetails);
                     #endregion
                     eReturnCode = CEnumerator.ReturnCode.SuccessCompletedWithTran;
                 }
@@ -247,15 +247,15 @@ namespace PelvaNix
                 oMailRequest.mailList = new List<MailList>();
                 oMailRequest.mailList.Add(oMaillist);
                 oDsMailDetails = new DataSet();
-                CMail obj1 = new CMail(ref moBaton);
-                if (obj1.FrameMailStructure(oMailRequest, ref oDsMailDetails) == CEnumerator.ReturnCode.SuccessWithData)
+                CMail oMailFramer = new CMail(ref moBaton);
+                if (oMailFramer.FrameMailStructure(oMailRequest, ref oDsMailDetails) == CEnumerator.ReturnCode.SuccessWithData)
                 {
                     if (oDsMailDetails != null && oDsMailDetails.Tables.Count > 0 && oDsMailDetails.Tables[0].Rows.Count > 0)
                     {
-                        CUtility obj2 = new CUtility(ref moBaton);
+                        CUtility oCopyUtility = new CUtility(ref moBaton);
                         // The mail runs on a copy of the baton so the background task does not
                         // share the caller's baton, which is released once this method returns.
-                        CBaton oThreadingBaton = obj2.CopyBaton(moBaton);
+                        CBaton oThreadingBaton = oCopyUtility.CopyBaton(moBaton);
                         oMailThread = new CMail(ref oThreadingBaton);
                         // The task is not awaited: this method returns before mail is sent, and
                         // any failure inside the task never reaches the catch below or the return

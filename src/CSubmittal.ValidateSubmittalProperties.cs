@@ -415,8 +415,8 @@ namespace PelvaNix
                 if (personlist != null && personlist.Count > 0 && iOrderId > 0)
                 {
                     CProjects oProject = new CProjects(ref moBaton);
-                    bool validaaa = oProject.IsProjectResource(personlist, iOrderId);
-                    if (!validaaa)
+                    bool bIsProjectResource = oProject.IsProjectResource(personlist, iOrderId);
+                    if (!bIsProjectResource)
                     {
                         bIsValid = false;
                     }

@@ -227,9 +227,9 @@ namespace PelvaNix
                 // republishing continues without mail.
                 if (oMail.FrameMailStructure(oRequest, ref dsMailDetails) == CEnumerator.ReturnCode.Success && dsMailDetails != null && dsMailDetails.Tables.Count > 0 && dsMailDetails.Tables[0].Rows.Count > 0)
                 {
-                    CUtility obj = new CUtility(ref moBaton);
-                    CBaton obj2 = obj.CopyBaton(moBaton);
-                    CMail oMailThread = new CMail(ref obj2);
+                    CUtility oCopyUtility = new CUtility(ref moBaton);
+                    CBaton oThreadBaton = oCopyUtility.CopyBaton(moBaton);
+                    CMail oMailThread = new CMail(ref oThreadBaton);
                     // Mail is sent on a background task that has its own copy of the baton, so the
                     // mail thread does not share moBaton with this request. It is prepared here
                     // and started only after the transaction below commits.

@@ -605,7 +605,7 @@ namespace PelvaNix
             System.Data.DataSet oCheckDS = new System.Data.DataSet();
             List<string> slrtn = new List<string>();
             List<string> sQryLst = null;
-            bool resulttnb = true;
+            bool bResult = true;
 
             try
             {
@@ -697,8 +697,8 @@ namespace PelvaNix
                             break;
                     }
                 }
-                // resulttnb is never set to false, so reaching this point always means success.
-                if (resulttnb)
+                // bResult is never set to false, so reaching this point always means success.
+                if (bResult)
                 {
                     oReturnCode = Wrench_Shared.CEnumerator.ReturnCode.Successful;
                 }

@@ -79,14 +79,14 @@ namespace PelvaNix
 
                     string result_NotificationEvent = string.Join(",", arrayOfInt);
 
-                    var arrIntTest = from alpha in odsInputData.Tables["INPUT_ADD_TASK_GENO_USER_NOTIFICATION"].AsEnumerable()
+                    var arrValidEventRows = from alpha in odsInputData.Tables["INPUT_ADD_TASK_GENO_USER_NOTIFICATION"].AsEnumerable()
                                      join enu in Enum.GetValues(typeof(CEnumerator.WorkBreakdownStructure.NotificationEventType)).Cast<CEnumerator.WorkBreakdownStructure.NotificationEventType>()
                                      on alpha.Field<CEnumerator.WorkBreakdownStructure.NotificationEventType>("NOTIFICATION_EVENT_TYPE") equals enu
                                      select
                                     alpha;
 
                     List<string> objOfStatus = new List<string>();
-                    List<string> arrOfStatus = arrIntTest.Select<DataRow, string>(r => r["NOTIFICATION_EVENT_TYPE"].ToString()).ToList<string>();
+                    List<string> arrOfStatus = arrValidEventRows.Select<DataRow, string>(r => r["NOTIFICATION_EVENT_TYPE"].ToString()).ToList<string>();
 
                     string[] arrayConditon = odsInputData.Tables["INPUT_ADD_TASK_GENO_USER_NOTIFICATION"].AsEnumerable().Where(row => row.Field<string>("LOGIN_NAME") != string.Empty).Select(row => "(LOGIN_NAME = " + "*_NCS_SINGLE_QUOTES_*" + row.Field<string>("LOGIN_NAME") + "*_NCS_SINGLE_QUOTES_*" + " AND NOTIFICATION_EVENT_TYPE = " + row.Field<int>("NOTIFICATION_EVENT_TYPE") + ")").Distinct().ToArray();
 
@@ -214,14 +214,14 @@ namespace PelvaNix
 
                     string result_NotificationEvent = string.Join(",", arrayOfInt);
 
-                    var arrIntTest = from alpha in odsInputData.Tables["INPUT_ADD_TASK_GENO_GROUP_NOTIFICATION"].AsEnumerable()
+                    var arrValidEventRows = from alpha in odsInputData.Tables["INPUT_ADD_TASK_GENO_GROUP_NOTIFICATION"].AsEnumerable()
                                      join enu in Enum.GetValues(typeof(CEnumerator.WorkBreakdownStructure.NotificationEventType)).Cast<CEnumerator.WorkBreakdownStructure.NotificationEventType>()
                                      on alpha.Field<CEnumerator.WorkBreakdownStructure.NotificationEventType>("NOTIFICATION_EVENT_TYPE") equals enu
                                      select
                                     alpha;
 
                     List<string> objOfStatus = new List<string>();
-                    List<string> arrOfStatus = arrIntTest.Select<DataRow, string>(r => r["NOTIFICATION_EVENT_TYPE"].ToString()).ToList<string>();
+                    List<string> arrOfStatus = arrValidEventRows.Select<DataRow, string>(r => r["NOTIFICATION_EVENT_TYPE"].ToString()).ToList<string>();
 
                     string[] arrayConditon = odsInputData.Tables["INPUT_ADD_TASK_GENO_GROUP_NOTIFICATION"].AsEnumerable().Select(row => "(GROUP_CODE = " + row.Field<int>("GROUP_CODE") + " AND NOTIFICATION_EVENT_TYPE = " + row.Field<int>("NOTIFICATION_EVENT_TYPE") + ")").Distinct().ToArray();
 

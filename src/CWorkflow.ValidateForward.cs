@@ -57,7 +57,7 @@ namespace PelvaNix
             List<string> sUsers = null;
             string sProjectOrders = string.Empty;
             DataSet oDsProjectOrder = null;
-            CProjects o880 = null;
+            CProjects oProjects = null;
             DataSet oDsPurpose = null;
 
             try
@@ -346,7 +346,7 @@ namespace PelvaNix
                 //DCN#822
                 if (iObjectType == CEnumerator.Objects.Document || iObjectType == CEnumerator.Objects.WBSTask)
                 {
-                    o880 = new CProjects(ref moBaton);
+                    oProjects = new CProjects(ref moBaton);
 
                     if (sUsersNames != null && sUsersNames.Count > 0)
                     {
@@ -355,7 +355,7 @@ namespace PelvaNix
                         // passes. When a recipient is not a project resource, the method returns
                         // Empty without adding a message of its own here.
                         if (iOrderId > 0 &&
-                            !o880.IsProjectResource(sUsersNames, iOrderId))
+                            !oProjects.IsProjectResource(sUsersNames, iOrderId))
                         {
                             return iReturnCode;
                         }
