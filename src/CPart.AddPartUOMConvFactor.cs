@@ -34,7 +34,7 @@ namespace PelvaNix
 			CEnumerator.ReturnCode rc = CEnumerator.ReturnCode.BusinessRuleException;
 			DataSet ds = new DataSet();
 			List<string> parmlist = new List<string>();
-			List<string> dummylist = new List<string>();
+			List<string> lstSQL = new List<string>();
 			List<PartOrders> parlst = null;
 			List<string> lst = null;
 			string tempstr = string.Empty;
@@ -74,13 +74,13 @@ namespace PelvaNix
 							parmlist.Add(oPart.PartInfo.INT_REV_NO.ToString());
 							parmlist.Add(parlst[i].ORDER_ID.ToString());
 
-							dummylist.Add(CSQLManager.GetSQL(CEnumerator.Modules.BUSINESSRULES, (int)CEnumerator.Part.SQLs.DeletePartOrder, parmlist));
+							lstSQL.Add(CSQLManager.GetSQL(CEnumerator.Modules.BUSINESSRULES, (int)CEnumerator.Part.SQLs.DeletePartOrder, parmlist));
 
 
 						} // end for
 
 						// now execute the statement
-						if (oDB.ExecuteSQL(dummylist) != CEnumerator.ReturnCode.Success)
+						if (oDB.ExecuteSQL(lstSQL) != CEnumerator.ReturnCode.Success)
 						{
 							moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COMPONENTS,
 																	   (int)CEnumerator.MsgComponent.ERROR_IN_DELETE), "", -1, -1, "");
@@ -214,9 +214,9 @@ namespace PelvaNix
 			ProcessDetail oProcDetail = new ProcessDetail();
 			CEnumerator.ReturnCode rc = CEnumerator.ReturnCode.BusinessRuleException;
 			DataSet ds = new DataSet();
-			DataSet dummyds = new DataSet();
+			DataSet dsParams = new DataSet();
 			List<string> parmlist = new List<string>();
-			List<string> dummylist = new List<string>();
+			List<string> lstSQL = new List<string>();
 			List<PartUOMConvFactor> lst = null;
 			string tempstr = string.Empty;
 			int partid = -1;
@@ -234,38 +234,38 @@ namespace PelvaNix
 					{
 						// Resetting to null makes MakeParm build a fresh DataSet for each item, so
 						// no parameters carry over from the previous row.
-						dummyds = null;
-						CSQLManager.MakeParm(ref dummyds, "PART_ID", CEnumerator.DBManager.DataTypes.TypeString,
+						dsParams = null;
+						CSQLManager.MakeParm(ref dsParams, "PART_ID", CEnumerator.DBManager.DataTypes.TypeString,
 												partid.ToString(),
 												CEnumerator.DBManager.DBOperators.EqualTo);
 
-						CSQLManager.MakeParm(ref dummyds, "CON_ID", CEnumerator.DBManager.DataTypes.TypeString,
+						CSQLManager.MakeParm(ref dsParams, "CON_ID", CEnumerator.DBManager.DataTypes.TypeString,
 											lst[i].CON_ID.ToString(),
 											CEnumerator.DBManager.DBOperators.EqualTo);
 
-						CSQLManager.MakeParm(ref dummyds, "CON_TYPE", CEnumerator.DBManager.DataTypes.TypeString,
+						CSQLManager.MakeParm(ref dsParams, "CON_TYPE", CEnumerator.DBManager.DataTypes.TypeString,
 											 lst[i].CONV_TYPE.ToString(),
 											 CEnumerator.DBManager.DBOperators.EqualTo);
 
-						CSQLManager.MakeParm(ref dummyds, "CON_UOM_ID", CEnumerator.DBManager.DataTypes.TypeString,
+						CSQLManager.MakeParm(ref dsParams, "CON_UOM_ID", CEnumerator.DBManager.DataTypes.TypeString,
 											lst[i].CON_UOM_ID.ToString(),
 											CEnumerator.DBManager.DBOperators.EqualTo);
 
 						// CON_FACT is passed as Int32, while the other parameters are passed as
 						// strings.
-						CSQLManager.MakeParm(ref dummyds, "CON_FACT", CEnumerator.DBManager.DataTypes.TypeInt32,
+						CSQLManager.MakeParm(ref dsParams, "CON_FACT", CEnumerator.DBManager.DataTypes.TypeInt32,
 									lst[i].CON_FACT.ToString(),
 									CEnumerator.DBManager.DBOperators.EqualTo);
 
 						// The statement is built from the table name plus the five parameters
 						// above. It is only queued here and runs in the single ExecuteSQL call
 						// below.
-						dummylist.Add(CSQLManager.GetSQL("PART_UOM_CONV_FACTOR", dummyds));
+						lstSQL.Add(CSQLManager.GetSQL("PART_UOM_CONV_FACTOR", dsParams));
 
 					} // end for 
 
 					// now execute the statement
-					if (oDB.ExecuteSQL(dummylist) != CEnumerator.ReturnCode.Success)
+					if (oDB.ExecuteSQL(lstSQL) != CEnumerator.ReturnCode.Success)
 					{
 						moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COMPONENTS,
 																	(int)CEnumerator.MsgComponent.ERROR_IN_DELETE), "", -1, -1, "");
@@ -403,7 +403,7 @@ namespace PelvaNix
 			CEnumerator.ReturnCode rc = CEnumerator.ReturnCode.BusinessRuleException;
 			DataSet ds = new DataSet();
 			List<string> parmlist = null;
-			List<string> dummylist = new List<string>();
+			List<string> lstSQL = new List<string>();
 			List<PartUOMConvFactor> lst = null;
 			string tempstr = string.Empty;
 			int partid = -1;
@@ -426,14 +426,14 @@ namespace PelvaNix
 						parmlist.Add(partid.ToString());
 						parmlist.Add(lst[i].CON_ID.ToString());
 
-						dummylist.Add(CSQLManager.GetSQL(CEnumerator.Modules.BUSINESSRULES,
+						lstSQL.Add(CSQLManager.GetSQL(CEnumerator.Modules.BUSINESSRULES,
 														 (int)CEnumerator.Part.SQLs.DeletePartUOMConFactor,
 														 parmlist));
 
 					} // end for 
 
 					// now execute the statement
-					if (oDB.ExecuteSQL(dummylist) != CEnumerator.ReturnCode.Success)
+					if (oDB.ExecuteSQL(lstSQL) != CEnumerator.ReturnCode.Success)
 					{
 						moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.COMPONENTS,
 																	(int)CEnumerator.MsgComponent.ERROR_IN_DELETE), "", -1, -1, "");

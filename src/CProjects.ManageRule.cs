@@ -450,10 +450,10 @@ namespace PelvaNix
 					oReturnCode = CEnumerator.ReturnCode.Success;
 				}
 			}
-			catch (Exception obj)
+			catch (Exception ex)
 			{
 				parmValues = new List<string>();
-				parmValues.Add(obj.Message);
+				parmValues.Add(ex.Message);
 				moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.BIZLOGIC, 1, parmValues));
 			}
 			finally

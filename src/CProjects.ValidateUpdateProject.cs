@@ -724,10 +724,10 @@ namespace PelvaNix
                                 nStatus = nGenoKey;
 
                             DataSet oDsLOD = new DataSet();
-                            List<string> obj = new List<string>();
-                            obj.Add(((int)enums.Objects.Projects).ToString());                            
-                            obj.Add(nStatus.ToString());
-                            strSQL = CSQLManager.GetSQL(Modules.CustomProperties, 14, obj);
+                            List<string> oSQLParams = new List<string>();
+                            oSQLParams.Add(((int)enums.Objects.Projects).ToString());                            
+                            oSQLParams.Add(nStatus.ToString());
+                            strSQL = CSQLManager.GetSQL(Modules.CustomProperties, 14, oSQLParams);
                             strSQL = CSQLManager.FilterFields(strSQL, "FIELD_NAME,CHAR_NAME");
                             oDsLOD = oDBManager.GetData(strSQL, false);
 

@@ -33,13 +33,13 @@ namespace PelvaNix
             int iOrderId = -1;
             try
             {
-                CDBManager obj = new CDBManager(ref moBaton);
+                CDBManager oDBManager = new CDBManager(ref moBaton);
 
                 string sOrderIdSql = @"SELECT WH.ORDER_ID FROM WBS_HEADER WH
                                 INNER JOIN WBS_DETAILS WD ON WH.WBS_ID= WD.WBS_ID
                                 WHERE WD.TASK_ID=" + iTaskId.ToString();
 
-                odsOrderId = obj.GetData(sOrderIdSql, false);
+                odsOrderId = oDBManager.GetData(sOrderIdSql, false);
                 if (odsOrderId == null || odsOrderId.Tables.Count == 0)
                 {
                     iRetVal = -1;
@@ -107,7 +107,7 @@ namespace PelvaNix
                 }
                 if (lstQueries != null && lstQueries.Count > 0)
                 {
-                    odsTaskResDetails = obj.GetData(lstQueries, false);
+                    odsTaskResDetails = oDBManager.GetData(lstQueries, false);
                 }
                 if (odsTaskResDetails == null || odsTaskResDetails.Tables.Count == 0)
                 {

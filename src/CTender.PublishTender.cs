@@ -258,8 +258,8 @@ namespace PelvaNix
                             // insertion does not share message or state objects with this call
                             // once it returns. The task is started and not awaited, so its outcome
                             // never affects the return value.
-                            CBaton obj = oUtility1.CopyBaton(moBaton);
-                            CMail oMailThread = new CMail(ref obj);
+                            CBaton oThreadBaton = oUtility1.CopyBaton(moBaton);
+                            CMail oMailThread = new CMail(ref oThreadBaton);
 
                             System.Threading.Tasks.Task.Factory.StartNew(() =>
                             {
@@ -396,8 +396,8 @@ namespace PelvaNix
                             {
                                 CUtility oUtility1 = new CUtility(ref moBaton);
 
-                                CBaton obj = oUtility1.CopyBaton(moBaton);
-                                CMail oMailThread = new CMail(ref obj);
+                                CBaton oThreadBaton = oUtility1.CopyBaton(moBaton);
+                                CMail oMailThread = new CMail(ref oThreadBaton);
 
                                 System.Threading.Tasks.Task.Factory.StartNew(() =>
                                 {

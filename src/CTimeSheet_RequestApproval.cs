@@ -136,7 +136,7 @@ namespace PelvaNix
             DataSet oDSR = null;
             int iStatus = -1;
             int iOrderID = -1;
-            CWorkflow obj = new CWorkflow(ref moBaton);
+            CWorkflow oWorkflow = new CWorkflow(ref moBaton);
             
 
             try
@@ -258,7 +258,7 @@ namespace PelvaNix
                             {
                                 oDS = new DataSet();
                                 // check if the login user is not have access rights of Edit Approval type Time Request
-                                if (obj.IsActiveUser(iRequestId,
+                                if (oWorkflow.IsActiveUser(iRequestId,
                                                      CEnumerator.Objects.TimeRequest,
                                                      moBaton.msLoginName,
                                                      ref oDS,

@@ -26,7 +26,7 @@ namespace PelvaNix
             DataSet oDataSet = null;
             DataSet oInputDataset = null;
             DataRow dr;
-            DataTable dt2 = null;
+            DataTable dtResult = null;
 
             List<string> lsMessage = null;
             List<string> lArguments = null;
@@ -82,17 +82,17 @@ namespace PelvaNix
                 lsMessage = new List<string>();
                 lsMessage.Add("<p>The following WBS is scheduled and baselined  </p>");
                 
-                dt2 = new DataTable();
-                dt2.Columns.Add("Name");
-                dt2.Columns.Add("Result");
-                dt2.Rows.Add("Project", oDataSet.Tables[0].Rows[0]["ORDER_DESCRIPTION"].ToString());
-                dt2.Rows.Add("WBS Name", oDataSet.Tables[0].Rows[0][CSQLManager.WBS_NAME].ToString());
-                dt2.Rows.Add("Scheduled and Baselined by", moBaton.msLoginName);
+                dtResult = new DataTable();
+                dtResult.Columns.Add("Name");
+                dtResult.Columns.Add("Result");
+                dtResult.Rows.Add("Project", oDataSet.Tables[0].Rows[0]["ORDER_DESCRIPTION"].ToString());
+                dtResult.Rows.Add("WBS Name", oDataSet.Tables[0].Rows[0][CSQLManager.WBS_NAME].ToString());
+                dtResult.Rows.Add("Scheduled and Baselined by", moBaton.msLoginName);
                 // The "by" and "on" rows describe the current login and the time the mail is
                 // built, not values stored with the WBS.
-                dt2.Rows.Add("Scheduled and Baselined on", oTools.GetDate(CEnumerator.TimeAccuracy.NanoSec, true));
+                dtResult.Rows.Add("Scheduled and Baselined on", oTools.GetDate(CEnumerator.TimeAccuracy.NanoSec, true));
 
-                lsMessage.Add(oTools.CreateHTMLTable(dt2));
+                lsMessage.Add(oTools.CreateHTMLTable(dtResult));
                 strMessage = oTools.AlignText(lsMessage);
 
                 // OPEN INPUT DATASETS TO ADD RECORDS
@@ -176,7 +176,7 @@ namespace PelvaNix
                 strMessage = null;
                 strMessage = null;
                 strSubject = null;
-                dt2 = null;
+                dtResult = null;
             }
         
             return lReturnCode;            

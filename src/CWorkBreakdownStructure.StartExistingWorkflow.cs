@@ -42,7 +42,7 @@ namespace PelvaNix
             DataSet oDsInputWFResources = null;
             DataSet oDsInputWFVerify = null;
             DataSet oDsInputWFFirstStageRes = null;
-            DataSet ds1;
+            DataSet dsLookup;
             DataRow[] oDrTeams = null;
             DataRow oDrNewRow = null;
             int nTaskID = -1;
@@ -131,15 +131,15 @@ namespace PelvaNix
                             // Otherwise the related-item workflow is tried.
                             if (nWFTemplateID > 0)
                             {
-                                ds1 = new DataSet();
-                                CSQLManager.MakeParm(ref ds1, "OBJECT_ID", CEnumerator.DBManager.DataTypes.Int, nTaskID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
-                                CSQLManager.MakeParm(ref ds1, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.String, CSQLManager.GetObjectTypeCode(CEnumerator.Objects.Task, CEnumerator.Modules.Task), CEnumerator.DBManager.DBOperators.Equals);
-                                CSQLManager.MakeParm(ref ds1, "STATUS", CEnumerator.DBManager.DataTypes.Int, ((int)CEnumerator.Workflow.RunStatus.NotStarted).ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                                dsLookup = new DataSet();
+                                CSQLManager.MakeParm(ref dsLookup, "OBJECT_ID", CEnumerator.DBManager.DataTypes.Int, nTaskID.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                                CSQLManager.MakeParm(ref dsLookup, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.String, CSQLManager.GetObjectTypeCode(CEnumerator.Objects.Task, CEnumerator.Modules.Task), CEnumerator.DBManager.DBOperators.Equals);
+                                CSQLManager.MakeParm(ref dsLookup, "STATUS", CEnumerator.DBManager.DataTypes.Int, ((int)CEnumerator.Workflow.RunStatus.NotStarted).ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                 int nrunid = -1;
                                 // If a NotStarted run already exists for this task, it is verified
                                 // first. A failed verification only downgrades to Warning, and the
                                 // start below still goes ahead.
-                                if (oDBManager.GetFieldValue<int>("WF_RUN", "RUN_ID", ref nrunid, ds1) == CEnumerator.ReturnCode.Success && nrunid > 0)
+                                if (oDBManager.GetFieldValue<int>("WF_RUN", "RUN_ID", ref nrunid, dsLookup) == CEnumerator.ReturnCode.Success && nrunid > 0)
                                 {
                                     if (oWFBizLogic.GetInputSchema(CEnumerator.Workflow.Operations.VerifyGenaralWFDetails, ref oDsInputWFVerify) == CEnumerator.ReturnCode.Success && oDsInputWFVerify != null && oDsInputWFVerify.Tables.Count > 0)
                                     {
@@ -182,12 +182,12 @@ namespace PelvaNix
 
                                         // If Append on top Exists
 
-                                        ds1 = new DataSet();
-                                        CSQLManager.MakeParm(ref ds1, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, moBaton.msLoginName.ToString(), CEnumerator.DBManager.DBOperators.Equals);
+                                        dsLookup = new DataSet();
+                                        CSQLManager.MakeParm(ref dsLookup, "LOGIN_NAME", CEnumerator.DBManager.DataTypes.String, moBaton.msLoginName.ToString(), CEnumerator.DBManager.DBOperators.Equals);
                                         // If the user is not found in USER_MSTR, sUserName keeps
                                         // whatever it held before, which may be a previous task's
                                         // value or empty.
-                                        oDBManager.GetFieldValue<string>("USER_MSTR", "USER_NAME", ref sUserName, ds1);
+                                        oDBManager.GetFieldValue<string>("USER_MSTR", "USER_NAME", ref sUserName, dsLookup);
                                         arrParms = new List<string>();
                                         arrParmValues = new List<string>();
                                         arrParmValues.Add(nWFTemplateID.ToString());
@@ -469,7 +469,7 @@ namespace PelvaNix
                 arrParameters = null;
                 arrParmValues = null;
                 arrParms = null;
-                ds1 = null;
+                dsLookup = null;
                 oDsCurrDir = null;
                 oDsResultSet = null;
             }

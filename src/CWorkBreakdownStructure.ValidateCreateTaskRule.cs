@@ -248,8 +248,8 @@ namespace PelvaNix
                         // means a rule id appears more than once.
                         if (oDsBuisnessValidation != null && oDsBuisnessValidation.Tables.Count > 2 && oDsBuisnessValidation.Tables[2].Rows.Count > 0)
                         {
-                            DataRow[] affec = oDsBuisnessValidation.Tables[2].Select("CNT > 1");
-                            if (affec.Length > 0)
+                            DataRow[] arrDuplicateRuleRows = oDsBuisnessValidation.Tables[2].Select("CNT > 1");
+                            if (arrDuplicateRuleRows.Length > 0)
                             {
                                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.TaskManager
                                                         , 325
