@@ -87,7 +87,7 @@ namespace PelvaNix
         public Wrench_Shared.CEnumerator.Part.Status GetStatus(int iPartId)
         {
             const string METHOD_NAME = NAMESPACE_CONTROLLER + "." + nameof(CPart) + "." + nameof(GetStatus);
-            CDiagnostics t = new CDiagnostics(ref moBaton);
+            CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton);
             CDBManager db = new CDBManager(ref moBaton);
             Wrench_Shared.CEnumerator.Part.Status Status = Wrench_Shared.CEnumerator.Part.Status.NOT_APPLICABLE;
             DataSet dsDataSet = null;
@@ -99,7 +99,7 @@ namespace PelvaNix
             try
             {
                 // DIAGNOSTICS START
-                t.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ENTERING);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ENTERING);
                 // DIAGNOSTICS END
 
                 // 1. Validate incoming parameters
@@ -134,7 +134,7 @@ namespace PelvaNix
             finally
             {
                 // DIAGNOSTICS START
-                t.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.EXITING);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.EXITING);
                 // DIAGNOSTICS END
 
                 dsDataSet = null;
@@ -142,7 +142,7 @@ namespace PelvaNix
 
                 // Clean up
                 db = null;
-                t = null;
+                oDiagnostics = null;
             }
 
 
@@ -164,7 +164,7 @@ namespace PelvaNix
             CEnumerator.ReturnCode ReturnCode = CEnumerator.ReturnCode.UNKNOWN;
             CAccessControl access = new CAccessControl(ref moBaton);
             PartResponse oResponse = new PartResponse();
-            CDiagnostics t = new CDiagnostics(ref moBaton);
+            CDiagnostics oDiagnostics = new CDiagnostics(ref moBaton);
             CTools tool = new CTools(ref moBaton);
 
             List<ProcessDetail> oProcessDetails = new List<ProcessDetail>();
@@ -174,7 +174,7 @@ namespace PelvaNix
             try
             {
                 // DIAGNOSTICS START
-                t.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ENTERING);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.ENTERING);
                 //--  DIAGNOSTICS END
 
                 moBaton.Messages.ProcessStatus = -1;
@@ -322,10 +322,10 @@ namespace PelvaNix
             finally
             {
                 // DIAGNOSTICS START
-                t.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.EXITING);
+                oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.EXITING);
                 //--  DIAGNOSTICS END
                 oParameterCollection = null;
-                t = null;
+                oDiagnostics = null;
 
             }
 

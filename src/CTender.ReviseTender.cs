@@ -326,8 +326,8 @@ namespace PelvaNix
 					if (oDBMan.ExecuteSQL(oDBQueries) == CEnumerator.ReturnCode.Success)
 					{
 						oReturn = CEnumerator.ReturnCode.Success;
-						CUtility u = new CUtility(ref moBaton);
-						u.LogOperation(aLogDetails);
+						CUtility oUtility = new CUtility(ref moBaton);
+						oUtility.LogOperation(aLogDetails);
 
 						ds = new DataSet();
 						CSQLManager.MakeParm(ref ds, "TENDER_ID", CEnumerator.DBManager.DataTypes.TinyInt, iTenderId.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
@@ -336,7 +336,7 @@ namespace PelvaNix
 						// process request.
 						if (iTaskId > 0)
 						{
-							u.ScheduledProcessRequest(iTaskId, CEnumerator.Objects.Task, (int)CEnumerator.DBRecord.RecordOperations.SaveEdit, (int)CEnumerator.Schedule.SourceTarget.MSTEAM);
+							oUtility.ScheduledProcessRequest(iTaskId, CEnumerator.Objects.Task, (int)CEnumerator.DBRecord.RecordOperations.SaveEdit, (int)CEnumerator.Schedule.SourceTarget.MSTEAM);
 						}
 					}
 				}
