@@ -68,7 +68,7 @@ namespace PelvaNix
                     {
                         oDsAreaDetails = new DataSet();
                         oSqlParams = new List<string>();
-                        oSqlParams.Add(oDsInput.Tables["REMOVE_AREA"].Rows[i]["ORD_AREA_ID"].ToString().ToString());
+                        oSqlParams.Add(oDsInput.Tables["REMOVE_AREA"].Rows[i]["ORD_AREA_ID"].ToString());
                         sQuery = CSQLManager.GetSQL(Modules.PM, (int)PMSQLs.GetAreaDetailsByOrdAreaId, oSqlParams);
                         oDsAreaDetails = oDbManager.GetData(sQuery, false);
 
@@ -81,15 +81,15 @@ namespace PelvaNix
                         if (oDsInput.Tables["REMOVE_AREA"].Rows[i]["DELETE_SUB_AREA"] == System.DBNull.Value || !oDsInput.Tables["REMOVE_AREA"].Rows[i]["DELETE_SUB_AREA"].ToString().Equals("1"))
                         {
                             oSqlParams = new List<string>();
-                            oSqlParams.Add(oDsInput.Tables["REMOVE_AREA"].Rows[i]["ORD_AREA_ID"].ToString().ToString());
+                            oSqlParams.Add(oDsInput.Tables["REMOVE_AREA"].Rows[i]["ORD_AREA_ID"].ToString());
                             olstQueries.Add(CSQLManager.GetSQL(Modules.PM, (int)PMSQLs.RemoveOrderAreaSUb, oSqlParams));
 
                             oSqlParams = new List<string>();
-                            oSqlParams.Add(oDsInput.Tables["REMOVE_AREA"].Rows[i]["ORD_AREA_ID"].ToString().ToString());
+                            oSqlParams.Add(oDsInput.Tables["REMOVE_AREA"].Rows[i]["ORD_AREA_ID"].ToString());
                             olstQueries.Add(CSQLManager.GetSQL(Modules.PM, (int)PMSQLs.RemoveOrderAreaResourcesSub, oSqlParams));
 
                             oSqlParams = new List<string>();
-                            oSqlParams.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString().ToString());
+                            oSqlParams.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString());
                             oSqlParams.Add(oDsAreaDetails.Tables[0].Rows[0]["SL_NO"].ToString());
                             olstQueries.Add(CSQLManager.GetSQL(Modules.PM, (int)PMSQLs.UpdateInstanceOrderAreaMap, oSqlParams));
                         }
@@ -97,15 +97,15 @@ namespace PelvaNix
                         {
 
                             oSqlParams = new List<string>();
-                            oSqlParams.Add(oDsInput.Tables["REMOVE_AREA"].Rows[i]["ORD_AREA_ID"].ToString().ToString());
+                            oSqlParams.Add(oDsInput.Tables["REMOVE_AREA"].Rows[i]["ORD_AREA_ID"].ToString());
                             olstQueries.Add(CSQLManager.GetSQL(Modules.PM, (int)PMSQLs.RemoveOrderAreaSUbByORDAREAID, oSqlParams));
 
                             oSqlParams = new List<string>();
-                            oSqlParams.Add(oDsInput.Tables["REMOVE_AREA"].Rows[i]["ORD_AREA_ID"].ToString().ToString());
+                            oSqlParams.Add(oDsInput.Tables["REMOVE_AREA"].Rows[i]["ORD_AREA_ID"].ToString());
                             olstQueries.Add(CSQLManager.GetSQL(Modules.PM, (int)PMSQLs.RemoveOrderAreaResources, oSqlParams));
 
                             oSqlParams = new List<string>();
-                            oSqlParams.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString().ToString());
+                            oSqlParams.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString());
                             oSqlParams.Add(oDsAreaDetails.Tables[0].Rows[0]["SL_NO"].ToString());
                             olstQueries.Add(CSQLManager.GetSQL(Modules.PM, (int)PMSQLs.UpdateInstanceOrderAreaMap, oSqlParams));
                         }
@@ -265,7 +265,7 @@ namespace PelvaNix
 
                             oSqlParams = new List<string>();
                             oSqlParams.Add(sSetStatement.ToString());
-                            oSqlParams.Add(oDsInput.Tables["UPDATE_AREA"].Rows[i]["ORD_AREA_ID"].ToString().ToString());
+                            oSqlParams.Add(oDsInput.Tables["UPDATE_AREA"].Rows[i]["ORD_AREA_ID"].ToString());
                             olstQueries.Add(CSQLManager.GetSQL(Modules.PM, (int)PMSQLs.UpdateOrderArea, oSqlParams));
                         }
 
@@ -280,10 +280,10 @@ namespace PelvaNix
                     for (int i = 0; i < oDsInput.Tables["REMOVE_AREA_RESOURCES"].Rows.Count; ++i)
                     {
                         oSqlParams = new List<string>();
-                        oSqlParams.Add(oDsInput.Tables["REMOVE_AREA_RESOURCES"].Rows[i]["ORD_AREA_ID"].ToString().ToString());
-                        oSqlParams.Add(oDsInput.Tables["REMOVE_AREA_RESOURCES"].Rows[i]["USER_GROUP_ID"].ToString().ToString());
-                        oSqlParams.Add(oDsInput.Tables["REMOVE_AREA_RESOURCES"].Rows[i]["LOGIN_NAME"].ToString().ToString());
-                        oSqlParams.Add(oDsInput.Tables["REMOVE_AREA_RESOURCES"].Rows[i]["RESOURCE_TYPE"].ToString().ToString());
+                        oSqlParams.Add(oDsInput.Tables["REMOVE_AREA_RESOURCES"].Rows[i]["ORD_AREA_ID"].ToString());
+                        oSqlParams.Add(oDsInput.Tables["REMOVE_AREA_RESOURCES"].Rows[i]["USER_GROUP_ID"].ToString());
+                        oSqlParams.Add(oDsInput.Tables["REMOVE_AREA_RESOURCES"].Rows[i]["LOGIN_NAME"].ToString());
+                        oSqlParams.Add(oDsInput.Tables["REMOVE_AREA_RESOURCES"].Rows[i]["RESOURCE_TYPE"].ToString());
                         olstQueries.Add(CSQLManager.GetSQL(Modules.PM, (int)PMSQLs.RemoveOrderAreaResources1, oSqlParams));
 
                     }

@@ -65,9 +65,9 @@ namespace PelvaNix
                 {
                     return iRetVal;
                 }
-                int.TryParse(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString().ToString(), out iOrder_ID);
+                int.TryParse(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString(), out iOrder_ID);
                 oParms = new List<string>();
-                oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString().ToString());
+                oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString());
                 oSql = new List<string>();
                 sFields = " " + DBMembers.PROJECT_ENQUIRY + "," + DBMembers.PROJECT_MANAGER;
                 oSql.Add(CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.RESOURCE,
@@ -98,37 +98,37 @@ namespace PelvaNix
                     for (int i = 0; i < oDsInput.Tables[C_REMOVE_ORDER_RESOURCES].Rows.Count; i++)
                     {
                         oParms = new List<string>();
-                        oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString().ToString());
-                        oParms.Add(oDsInput.Tables[C_REMOVE_ORDER_RESOURCES].Rows[i][InputManageResourceRemoveOrderResources.Login_Name].ToString().ToString());
+                        oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString());
+                        oParms.Add(oDsInput.Tables[C_REMOVE_ORDER_RESOURCES].Rows[i][InputManageResourceRemoveOrderResources.Login_Name].ToString());
                         oSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.RESOURCE,
                                 (int)CRMSEnumerator.DEL_RESOURCEMAN.DEL_ORDER_RESOURCES_TIMELOG,
                                 oParms));
 
                         oParms = new List<string>();
-                        oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString().ToString());
-                        oParms.Add(oDsInput.Tables[C_REMOVE_ORDER_RESOURCES].Rows[i][InputManageResourceRemoveOrderResources.Login_Name].ToString().ToString());
+                        oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString());
+                        oParms.Add(oDsInput.Tables[C_REMOVE_ORDER_RESOURCES].Rows[i][InputManageResourceRemoveOrderResources.Login_Name].ToString());
                         oSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.RESOURCE,
                                 (int)CRMSEnumerator.DEL_RESOURCEMAN.DEL_ORDERRESOURCES_TS,
                                 oParms));
 
                         oParms = new List<string>();
-                        oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString().ToString());
-                        oParms.Add(oDsInput.Tables[C_REMOVE_ORDER_RESOURCES].Rows[i][InputManageResourceRemoveOrderResources.Login_Name].ToString().ToString());
+                        oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString());
+                        oParms.Add(oDsInput.Tables[C_REMOVE_ORDER_RESOURCES].Rows[i][InputManageResourceRemoveOrderResources.Login_Name].ToString());
                         oSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.RESOURCE,
                                 (int)CRMSEnumerator.DEL_RESOURCEMAN.DEL_ORDERRESOURCE,
                                 oParms));
 
                         oParms = new List<string>();
-                        oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString().ToString());
-                        oParms.Add(oDsInput.Tables[C_REMOVE_ORDER_RESOURCES].Rows[i][InputManageResourceRemoveOrderResources.Login_Name].ToString().ToString());
+                        oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString());
+                        oParms.Add(oDsInput.Tables[C_REMOVE_ORDER_RESOURCES].Rows[i][InputManageResourceRemoveOrderResources.Login_Name].ToString());
                         oSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.RESOURCE,
                                 (int)CRMSEnumerator.DEL_RESOURCEMAN.DEL_CONFIG_ORDERS_USERS,
                                 oParms));
 
                         oParms = new List<string>();
-                        oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString().ToString());
+                        oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString());
                         oParms.Add((int)CEnumerator.OperationType.Order + CFileConstants.C_EMPTY);
-                        oParms.Add(oDsInput.Tables[C_REMOVE_ORDER_RESOURCES].Rows[i][InputManageResourceRemoveOrderResources.Login_Name].ToString().ToString());
+                        oParms.Add(oDsInput.Tables[C_REMOVE_ORDER_RESOURCES].Rows[i][InputManageResourceRemoveOrderResources.Login_Name].ToString());
                         oParms.Add((int)CEnumerator.UserAccessType.Internal + CFileConstants.C_EMPTY); // Permission type
                         oSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.WRENCH,
                         (int)CWRMSEnumerator.DEL_WINDOWS_ACCESS.SEC_USER, oParms));
@@ -304,8 +304,8 @@ namespace PelvaNix
                         if (iAddUserRole == (int)CEnumerator.YESNO.Yes)
                         {
                             oParms = new List<string>();
-                            oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString().ToString());
-                            oParms.Add(oDsInput.Tables[C_ADD_ORDER_RESOURCES].Rows[i][InputManageResourceRemoveOrderResources.Login_Name].ToString().ToString());
+                            oParms.Add(oDsInput.Tables[C_INPUT_MAIN].Rows[0][InputManageResource.Order_Id].ToString());
+                            oParms.Add(oDsInput.Tables[C_ADD_ORDER_RESOURCES].Rows[i][InputManageResourceRemoveOrderResources.Login_Name].ToString());
                             oSql.Add(CSQLManager.GetSQL(CEnumerator.Modules.RESOURCE,
                                     (int)CRMSEnumerator.INS_RESOURCEMAN.INS_ORDERS_USERS,
                                     oParms));

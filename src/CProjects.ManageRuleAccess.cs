@@ -269,9 +269,9 @@ namespace PelvaNix
                     {
                         // A value that does not parse leaves the variable at 0. Type 0 never
                         // matches the group type, so such a row is skipped without an error.
-                        int.TryParse(oDsInput.Tables["REMOVE_RULE_ACCESS"].Rows[i]["OBJECT_ID"].ToString().ToString(), out iOId);
-                        int.TryParse(oDsInput.Tables["REMOVE_RULE_ACCESS"].Rows[i]["OBJECT_TYPE"].ToString().ToString(), out iOType);
-                        int.TryParse(oDsInput.Tables["REMOVE_RULE_ACCESS"].Rows[i]["RULE_ID"].ToString().ToString(), out iRuleId);
+                        int.TryParse(oDsInput.Tables["REMOVE_RULE_ACCESS"].Rows[i]["OBJECT_ID"].ToString(), out iOId);
+                        int.TryParse(oDsInput.Tables["REMOVE_RULE_ACCESS"].Rows[i]["OBJECT_TYPE"].ToString(), out iOType);
+                        int.TryParse(oDsInput.Tables["REMOVE_RULE_ACCESS"].Rows[i]["RULE_ID"].ToString(), out iRuleId);
 
                         // The object type of removal rows is not checked by validation. Rows with
                         // any other type are silently ignored here.
@@ -298,9 +298,9 @@ namespace PelvaNix
                 {
                     for (int i = 0; i < oDsInput.Tables["ADD_RULE_ACCESS"].Rows.Count; i++)
                     {
-                        int.TryParse(oDsInput.Tables["ADD_RULE_ACCESS"].Rows[i]["OBJECT_ID"].ToString().ToString(), out iOId);
-                        int.TryParse(oDsInput.Tables["ADD_RULE_ACCESS"].Rows[i]["OBJECT_TYPE"].ToString().ToString(), out iOType);
-                        int.TryParse(oDsInput.Tables["ADD_RULE_ACCESS"].Rows[i]["RULE_ID"].ToString().ToString(), out iRuleId);
+                        int.TryParse(oDsInput.Tables["ADD_RULE_ACCESS"].Rows[i]["OBJECT_ID"].ToString(), out iOId);
+                        int.TryParse(oDsInput.Tables["ADD_RULE_ACCESS"].Rows[i]["OBJECT_TYPE"].ToString(), out iOType);
+                        int.TryParse(oDsInput.Tables["ADD_RULE_ACCESS"].Rows[i]["RULE_ID"].ToString(), out iRuleId);
 
                         oDsTemp = new DataSet();
                         #region Order Access

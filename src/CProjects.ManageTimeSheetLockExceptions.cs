@@ -88,7 +88,7 @@ namespace PelvaNix
                     for (int index = 0; index < oDsInput.Tables["REMOVE_TIMELOG_LOCK_EXCEPTIONS"].Rows.Count; index++)
                     {
                         asParamValues = new List<string>();
-                        asParamValues.Add(oDsInput.Tables["REMOVE_TIMELOG_LOCK_EXCEPTIONS"].Rows[index]["EXCEPTION_ID"].ToString().ToString());
+                        asParamValues.Add(oDsInput.Tables["REMOVE_TIMELOG_LOCK_EXCEPTIONS"].Rows[index]["EXCEPTION_ID"].ToString());
                         asSQLsCollection.Add(CSQLManager.GetSQL(CEnumerator.Modules.Projects, (int)CEnumerator.Project.SQLs.DeleteTimelogLockExceptionsByExceptionId, asParamValues));
                     }
 

@@ -244,20 +244,20 @@ namespace PelvaNix
                     {
                          sResourceContactID = string.Join(",", oDsInput.Tables["REMOVE_ORDER_RESOURCES"].AsEnumerable().Select(row => "N*_NCS_SINGLE_QUOTES_*" + row.Field<string>("LOGIN_NAME") + "*_NCS_SINGLE_QUOTES_*"));
                         arrParam = new List<string>();
-                        arrParam.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString().ToString());
+                        arrParam.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString());
                         arrSQLs = new List<string>();
                         sEmailAddress = " PROJECT_ENQUIRY,PROJECT_MANAGER";
                         arrSQLs.Add(CSQLManager.FilterFields(CSQLManager.GetSQL((int)CEnumerator.Modules.Bizlogic, 1, arrParam), sEmailAddress));
                         arrParam = new List<string>();
                         arrParam.Add(sResourceContactID);
-                        arrParam.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString().ToString());
+                        arrParam.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString());
                         arrSQLs.Add(CSQLManager.GetSQL((int)CEnumerator.Modules.Bizlogic, 65, arrParam));
                         arrParam = new List<string>();
                         arrParam.Add(sResourceContactID);
                         arrParam.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString());
                         arrSQLs.Add(CSQLManager.GetSQL((int)CEnumerator.Modules.Bizlogic, 17, arrParam));
                         arrParam = new List<string>();
-                        arrParam.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString().ToString());
+                        arrParam.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["ORDER_ID"].ToString());
                         arrParam.Add(sResourceContactID);
                         arrSQLs.Add(CSQLManager.GetSQL((int)CEnumerator.Modules.Bizlogic, 268, arrParam));
 

@@ -74,7 +74,7 @@ namespace PelvaNix
                 sqlParameter = new List<string>();
 
                 aSqlMaster = new List<SQL>();
-                sqlParameter.Add(oVendorPrequalificationHeader.PREQUALIFICATION_ID.ToString().ToString());
+                sqlParameter.Add(oVendorPrequalificationHeader.PREQUALIFICATION_ID.ToString());
                 oDataSetPrequalDtl = new DataSet();
                 aSqlMaster.Add(new SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.PREQUALIFICATION, 2), Parameter = sqlParameter });
                 oDataSetPrequalDtl = oDBManager.GetData(aSqlMaster);
@@ -275,7 +275,7 @@ namespace PelvaNix
                 sqlParameter = new List<string>();
 
                 aSqlMaster = new List<SQL>();
-                sqlParameter.Add(oVendorPrequalificationHeader.PREQUALIFICATION_ID.ToString().ToString());
+                sqlParameter.Add(oVendorPrequalificationHeader.PREQUALIFICATION_ID.ToString());
                 oDataSetPrequal = new DataSet();
                 aSqlMaster.Add(new SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.PREQUALIFICATION, 1, null), Parameter = sqlParameter });
                 oDataSetPrequal = oDBManager.GetData(aSqlMaster);
@@ -294,7 +294,7 @@ namespace PelvaNix
                 sqlParameter = new List<string>();
 
                 aSqlMaster = new List<SQL>();
-                sqlParameter.Add(oVendorPrequalificationHeader.PREQUALIFICATION_ID.ToString().ToString());
+                sqlParameter.Add(oVendorPrequalificationHeader.PREQUALIFICATION_ID.ToString());
                 oDataSetPrequal = new DataSet();
                 aSqlMaster.Add(new SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.PREQUALIFICATION, 55, null), Parameter = sqlParameter });
                 oDataSetPrequal = oDBManager.GetData(aSqlMaster);

@@ -1015,7 +1015,7 @@ namespace PelvaNix
                             dsTempTable = null;
                             items = new List<string>();
                             items.Add(iOrderID.ToString());
-                            items.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["PART_NO"].ToString().ToString());
+                            items.Add(oDsInput.Tables["INPUT_MAIN"].Rows[0]["PART_NO"].ToString());
                             strSQL = Wrench_SQLBank.CSQLManager.FilterFields(Wrench_SQLBank.CSQLManager.GetSQL(CEnumerator.Modules.WORKORDER, 12, items), "ORD_SYS_ID");
                         }
                         else
