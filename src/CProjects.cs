@@ -325,7 +325,7 @@ namespace PelvaNix
                     parameters = new List<string>();
                     loSetting = new DataSet();
                     parameters.Add(sLoginName);
-                    loSetting = loDBMgr.GetData(CSQLManager.GetSQL((int)Modules.GENERAL_SETTINGS, (int)(int)NmGENERAL_SETTINGS.EnmQueries.GET_USR_SETTINGS, parameters), false);
+                    loSetting = loDBMgr.GetData(CSQLManager.GetSQL((int)Modules.GENERAL_SETTINGS, (int)NmGENERAL_SETTINGS.EnmQueries.GET_USR_SETTINGS, parameters), false);
 
                     if (loSetting != null && loSetting.Tables.Count > 0 && loSetting.Tables[0].Rows.Count > 0)
                     {

@@ -871,10 +871,10 @@ namespace PelvaNix
 
 						// The stored level is shifted by iIndex. Example: with iIndex 1, level 4
 						// becomes 3.
-						oDScopyData.Tables[0].Rows[k]["TASK_LEVEL"] = (int)int.Parse(oDScopyData.Tables[0].Rows[k]["TASK_LEVEL"].ToString()) - iIndex;
+						oDScopyData.Tables[0].Rows[k]["TASK_LEVEL"] = int.Parse(oDScopyData.Tables[0].Rows[k]["TASK_LEVEL"].ToString()) - iIndex;
 						// The sequence number is stored negated, so 3 becomes -3. CutCopyTask runs
 						// on these rows after the loop.
-						oDScopyData.Tables[0].Rows[k]["SLNO"] = (int)int.Parse(oDScopyData.Tables[0].Rows[k]["SLNO"].ToString()) * -1;
+						oDScopyData.Tables[0].Rows[k]["SLNO"] = int.Parse(oDScopyData.Tables[0].Rows[k]["SLNO"].ToString()) * -1;
 						// A copy always starts at revision 0 with no progress or work done.
 						oDScopyData.Tables[0].Rows[k]["PERCENT_COMPLETED"] = 0;
 						oDScopyData.Tables[0].Rows[k]["WORK_PERCENT"] = 0;
