@@ -113,8 +113,6 @@ namespace PelvaNix
                     else if (eObjectType == CEnumerator.Search.SearchableObject.Action)
                         sIdColumn = "WD.TASK_ID";
 
-                    var getObjectType = eObjectType;
-
                     //Fetch only filed of LOV type
                     DataTable objLovType = new DataTable();
                     #region Condition for common LOV
@@ -277,7 +275,7 @@ namespace PelvaNix
                                                         if (blnLovPresence)
                                                         {
                                                             sQueryJoins += "" + sQueryColumn + "" + sAttribute + "" + arrDrLovFields[iRow1]["CHAR_ID"] + " ON " + sIdColumn + "= LV" + sAttribute + "" + arrDrLovFields[iRow1]["CHAR_ID"] + ".OBJECT_ID " +
-                                                                            " AND  LV" + sAttribute + "" + arrDrLovFields[iRow1]["CHAR_ID"] + ".OBJECT_TYPE =" + (int)getObjectType +
+                                                                            " AND  LV" + sAttribute + "" + arrDrLovFields[iRow1]["CHAR_ID"] + ".OBJECT_TYPE =" + (int)eObjectType +
                                                                              "  AND LV" + sAttribute + "" + arrDrLovFields[iRow1]["CHAR_ID"] + ".CHAR_ID=" + arrDrLovFields[iRow1]["CHAR_ID"] + "" + sQueryColumn1 + "" + sAttribute + "" + arrDrLovFields[iRow1]["CHAR_ID"] +
                                                                              " ON LM" + sAttribute + "" + arrDrLovFields[iRow1]["CHAR_ID"] + ".CHAR_ID= LV" + sAttribute + "" + arrDrLovFields[iRow1]["CHAR_ID"] + ".CHAR_ID" +
                                                                              " AND  LM" + sAttribute + "" + arrDrLovFields[iRow1]["CHAR_ID"] + ".LOV_ID= LV" + sAttribute + "" + arrDrLovFields[iRow1]["CHAR_ID"] + ".LOV_ID ";
