@@ -352,7 +352,7 @@ namespace PelvaNix
 
                else if (lFetchMode == (long)CEnumerator.FetchMode.Refresh)
                {
-                  if (lCorrFilterCriteria != (long)((long)CEnumerator.CorrespondenceFilterCriteria.SentToMe))
+                  if (lCorrFilterCriteria != (long)CEnumerator.CorrespondenceFilterCriteria.SentToMe)
                   {
                      oPar = new();
                      oPar.Add(sFilterCriteria.Replace("'", "*_ZENDAVO_SINGLE_QUOTES_*"));

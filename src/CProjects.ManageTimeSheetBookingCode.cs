@@ -101,14 +101,14 @@ namespace PelvaNix
                     {
                         lstIds = oDsInput.Tables["REMOVE_BOOKING_CODE"].AsEnumerable().Select(x => x.Field<int>("BOOKING_CODE_ID")).Distinct().ToList();
                     }
-                    if (oDsInput.Tables["ADD_BOOKING_CODE"].AsEnumerable().Select(x => (string)x.Field<string>("BOOKING_CODE")).Distinct().ToArray().Length.ToString() != oDsInput.Tables["ADD_BOOKING_CODE"].Rows.Count.ToString())
+                    if (oDsInput.Tables["ADD_BOOKING_CODE"].AsEnumerable().Select(x => x.Field<string>("BOOKING_CODE")).Distinct().ToArray().Length.ToString() != oDsInput.Tables["ADD_BOOKING_CODE"].Rows.Count.ToString())
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Project, (int)CEnumerator.Project.InformationCodes.Booking_Code_Not_allow_Duplicates), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Error);
                         blnValidationsPassed = false;
                     }
 
                     //Validation to check if booking code already exists in system 
-                    freedForSelect = oDsInput.Tables["ADD_BOOKING_CODE"].AsEnumerable().Select(x => "N*_NCS_SINGLE_QUOTES_*" + (string)x.Field<string>("BOOKING_CODE") + "*_NCS_SINGLE_QUOTES_*").Distinct().ToList();
+                    freedForSelect = oDsInput.Tables["ADD_BOOKING_CODE"].AsEnumerable().Select(x => "N*_NCS_SINGLE_QUOTES_*" + x.Field<string>("BOOKING_CODE") + "*_NCS_SINGLE_QUOTES_*").Distinct().ToList();
                     FunctionParameters = new List<string>();
                     ListOfString = new List<string>();
                     FunctionParameters.Add(intOrderId.ToString());
@@ -142,7 +142,7 @@ namespace PelvaNix
                 if (oDsInput.Tables.Contains("UPDATE_BOOKING_CODE") && oDsInput.Tables["UPDATE_BOOKING_CODE"].Rows.Count > 0)
                 {
                     //Validation to check if booking code already exists in system 
-                    freedForSelect = oDsInput.Tables["UPDATE_BOOKING_CODE"].AsEnumerable().Select(x => "N*_NCS_SINGLE_QUOTES_*" + (string)x.Field<string>("BOOKING_CODE") + "*_NCS_SINGLE_QUOTES_*").Distinct().ToList();
+                    freedForSelect = oDsInput.Tables["UPDATE_BOOKING_CODE"].AsEnumerable().Select(x => "N*_NCS_SINGLE_QUOTES_*" + x.Field<string>("BOOKING_CODE") + "*_NCS_SINGLE_QUOTES_*").Distinct().ToList();
                     FunctionParameters = new List<string>();
                     ListOfString = new List<string>();
                     FunctionParameters.Add(intOrderId.ToString());
@@ -151,7 +151,7 @@ namespace PelvaNix
                     dsInputs = DBManager.GetData(ListOfString);
                     if (dsInputs != null && dsInputs.Tables.Count > 0 && dsInputs.Tables[0].Rows.Count > 0)
                     {
-                        if (dsInputs.Tables[0].AsEnumerable().Join(oDsInput.Tables["UPDATE_BOOKING_CODE"].AsEnumerable(), a => (string)a.Field<string>("BOOKING_CODE"), b => (string)b.Field<string>("BOOKING_CODE"), (a, b) => new { a, b }).Where(a => a.a.Field<int>("BOOKING_CODE_ID") != a.b.Field<int>("BOOKING_CODE_ID")).Select(a => (string)a.a.Field<string>("BOOKING_CODE")).ToList().Count > 0)
+                        if (dsInputs.Tables[0].AsEnumerable().Join(oDsInput.Tables["UPDATE_BOOKING_CODE"].AsEnumerable(), a => a.Field<string>("BOOKING_CODE"), b => b.Field<string>("BOOKING_CODE"), (a, b) => new { a, b }).Where(a => a.a.Field<int>("BOOKING_CODE_ID") != a.b.Field<int>("BOOKING_CODE_ID")).Select(a => a.a.Field<string>("BOOKING_CODE")).ToList().Count > 0)
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Project, (int)CEnumerator.Project.InformationCodes.Booking_Code_Already_exists_in_system), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Error);
                             blnValidationsPassed = false;
@@ -185,7 +185,7 @@ namespace PelvaNix
                         List<SubObject> lstErrorInfo = new List<SubObject>();
                         for (int i = 0; i < dsInputs.Tables[0].Rows.Count; i++)
                         {
-                            oTool.FillProcessDetails(oDsInput.Tables["PROCESS_DETAILS"], intProcessId, "booking code validation", CEnumerator.Objects.BookingCode, (int)dsInputs.Tables[0].Rows[i]["BOOKING_CODE_ID"], (string)dsInputs.Tables[0].Rows[i]["BOOKING_CODE"].ToString(), CEnumerator.ReturnCode.Fail, CMsgManager.GetMessage(CEnumerator.Modules.Project, (int)CEnumerator.Project.InformationCodes.Booking_code_validation), -1, CEnumerator.ErrorType.Error);
+                            oTool.FillProcessDetails(oDsInput.Tables["PROCESS_DETAILS"], intProcessId, "booking code validation", CEnumerator.Objects.BookingCode, (int)dsInputs.Tables[0].Rows[i]["BOOKING_CODE_ID"], dsInputs.Tables[0].Rows[i]["BOOKING_CODE"].ToString(), CEnumerator.ReturnCode.Fail, CMsgManager.GetMessage(CEnumerator.Modules.Project, (int)CEnumerator.Project.InformationCodes.Booking_code_validation), -1, CEnumerator.ErrorType.Error);
                         }
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Project, (int)CEnumerator.Project.InformationCodes.Booking_code_validation), string.Empty, -1, -1, string.Empty, 1, null, CEnumerator.MessageType.Error);
                         blnValidationsPassed = false;

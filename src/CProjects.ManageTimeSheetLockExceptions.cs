@@ -80,7 +80,7 @@ namespace PelvaNix
                 if (oDsInput.Tables["REMOVE_TIMELOG_LOCK_EXCEPTIONS"].Rows.Count > 0)
                 {
                     // Getting unique list of exception ids
-                    string[] ids = oDsInput.Tables["REMOVE_TIMELOG_LOCK_EXCEPTIONS"].AsEnumerable().Select(row => ((int?)row.Field<int?>("EXCEPTION_ID")).ToString()).Distinct().ToArray();
+                    string[] ids = oDsInput.Tables["REMOVE_TIMELOG_LOCK_EXCEPTIONS"].AsEnumerable().Select(row => row.Field<int?>("EXCEPTION_ID").ToString()).Distinct().ToArray();
                     ids = ids.Where((removeValue) => removeValue != null).ToArray();
                     string removeExceptionIDs = string.Join(",", ids);
                     // One delete statement is built per input row, straight from EXCEPTION_ID. If

@@ -109,7 +109,7 @@ namespace PelvaNix
                     // A conversation entry is always required. Its text is required only when SEND
                     // is YES, so an unsent entry may be empty.
                     if (oRfi.rfiConversations == null || oRfi.rfiConversations.conversationDetails ==null
-                        || (oRfi.rfiConversations.conversationDetails.SEND == (short)Convert.ToInt16(RFISend.YES) 
+                        || (oRfi.rfiConversations.conversationDetails.SEND == Convert.ToInt16(RFISend.YES) 
                         && (oRfi.rfiConversations.conversationDetails.CONVERSATION_TEXT == null || oRfi.rfiConversations.conversationDetails.CONVERSATION_TEXT.Length < 1)))
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.RequestForInformation,

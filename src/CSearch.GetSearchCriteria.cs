@@ -113,7 +113,7 @@ namespace PelvaNix
                         // TryParse leaves IntegratePart at 0 when the preference is empty or not
                         // numeric, so any value other than exactly 1 hides the part-number
                         // criterion.
-                        int.TryParse(oDsSearchCriteria.Tables[1].Rows[0][(string)CEnumerator.Preferences.INTEGRATE_PART.ToString()].ToString(), out IntegratePart);
+                        int.TryParse(oDsSearchCriteria.Tables[1].Rows[0][CEnumerator.Preferences.INTEGRATE_PART.ToString()].ToString(), out IntegratePart);
                         if (IntegratePart != 1)
                         {
                             // Only the first row whose CRITERIA_FIELD_NAME is PART_NO is removed.
@@ -624,9 +624,9 @@ namespace PelvaNix
                 }
 
                 //  Add Default columns
-                if (!oDsInput.Tables[(string)CEnumerator.StructTables.INPUT_CRITERIA_DETAILS.ToString()].Columns.Contains(CEnumerator.MasterColumn.DATA_TYPE.ToString()))
+                if (!oDsInput.Tables[CEnumerator.StructTables.INPUT_CRITERIA_DETAILS.ToString()].Columns.Contains(CEnumerator.MasterColumn.DATA_TYPE.ToString()))
                 {
-                    oDsInput.Tables[(string)CEnumerator.StructTables.INPUT_CRITERIA_DETAILS.ToString()].Columns.Add(CEnumerator.MasterColumn.DATA_TYPE.ToString(),
+                    oDsInput.Tables[CEnumerator.StructTables.INPUT_CRITERIA_DETAILS.ToString()].Columns.Add(CEnumerator.MasterColumn.DATA_TYPE.ToString(),
                                                                                                                   typeof(Int32));
                 }
 
@@ -634,7 +634,7 @@ namespace PelvaNix
                 {
                     sData = string.Empty;
 
-                    if (oDsInput.Tables[indx].TableName == (string)CEnumerator.StructTables.INPUT_CRITERIA_DETAILS.ToString() && oDsInput.Tables[indx].Rows.Count > 0)
+                    if (oDsInput.Tables[indx].TableName == CEnumerator.StructTables.INPUT_CRITERIA_DETAILS.ToString() && oDsInput.Tables[indx].Rows.Count > 0)
                     {
                         oDt = null;
                         oDt = new DataTable();
@@ -653,11 +653,11 @@ namespace PelvaNix
                                     // CRITERIA_FIELD_NAME
                                     // =*_NCS_SINGLE_QUOTES_*B*_NCS_SINGLE_QUOTES_*". Each value
                                     // passes through CompileSQL first.
-                                    sData = (string)CEnumerator.DatabaseColumn.CRITERIA_FIELD_NAME.ToString() + " =*_NCS_SINGLE_QUOTES_*" + oTools.CompileSQL(oDt.Rows[indxD][CEnumerator.DatabaseColumn.FIELD_NAME.ToString()].ToString()) + "*_NCS_SINGLE_QUOTES_*";
+                                    sData = CEnumerator.DatabaseColumn.CRITERIA_FIELD_NAME.ToString() + " =*_NCS_SINGLE_QUOTES_*" + oTools.CompileSQL(oDt.Rows[indxD][CEnumerator.DatabaseColumn.FIELD_NAME.ToString()].ToString()) + "*_NCS_SINGLE_QUOTES_*";
                                 }
                                 else
                                 {
-                                    sData += " " + "OR"+ " " + (string)CEnumerator.DatabaseColumn.CRITERIA_FIELD_NAME.ToString() + " =*_NCS_SINGLE_QUOTES_*" + oTools.CompileSQL(oDt.Rows[indxD][CEnumerator.DatabaseColumn.FIELD_NAME.ToString()].ToString()) + "*_NCS_SINGLE_QUOTES_*";
+                                    sData += " " + "OR"+ " " + CEnumerator.DatabaseColumn.CRITERIA_FIELD_NAME.ToString() + " =*_NCS_SINGLE_QUOTES_*" + oTools.CompileSQL(oDt.Rows[indxD][CEnumerator.DatabaseColumn.FIELD_NAME.ToString()].ToString()) + "*_NCS_SINGLE_QUOTES_*";
                                 }
                             }
 
@@ -702,7 +702,7 @@ namespace PelvaNix
 
                                 // Every input row must name a known criterion. If even one row is
                                 // unknown, the count differs and the whole search is rejected.
-                                if (oDsInput.Tables[indx].Select((string)CEnumerator.DatabaseColumn.FIELD_NAME.ToString() + " IN(" + sData + ")").Length != oDsInput.Tables[indx].Rows.Count)
+                                if (oDsInput.Tables[indx].Select(CEnumerator.DatabaseColumn.FIELD_NAME.ToString() + " IN(" + sData + ")").Length != oDsInput.Tables[indx].Rows.Count)
                                 {
                                     bDataValid = true;
                                 }

@@ -124,7 +124,7 @@ namespace PelvaNix
                     if (!oDsInput.Tables[CEnumerator.TagName.INPUT_USERS].AsEnumerable().Select(row => row.Field<string>
                         (CEnumerator.TagName.LOGIN_NAME)).Distinct().ToArray().Length.ToString().Equals(loDs.Tables[0].Rows[0][0].ToString()))
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM, CEnumerator.MessageID.INVALID_USER));
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM, CEnumerator.MessageID.INVALID_USER));
                         lbIsValid = false;
                     }
                 }
@@ -143,13 +143,13 @@ namespace PelvaNix
                     if (!oDsInput.Tables[CEnumerator.TagName.INPUT_GROUPS].AsEnumerable().Select(row => row.Field<int>
                         (CEnumerator.TagName.GROUP_ID)).Distinct().ToArray().Length.ToString().Equals(loDs.Tables[0].Rows[0][0].ToString()))
                     {
-                        moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM, CEnumerator.MessageID.INVALID_GROUPS));
+                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM, CEnumerator.MessageID.INVALID_GROUPS));
                         lbIsValid = false;
                     }
                 }
                 if (oDsInput.Tables[CEnumerator.TagName.INPUT_USERS].Rows.Count < 1 && oDsInput.Tables[CEnumerator.TagName.INPUT_GROUPS].Rows.Count < 1)
                 {
-                    moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM, (int)CEnumerator.MessageID.EDM_ACL_TYPE_EMPTY));
+                    moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM, (int)CEnumerator.MessageID.EDM_ACL_TYPE_EMPTY));
                     lbIsValid = false;
                 }
 
@@ -171,7 +171,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.TRN:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Transmittal.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                     (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -179,7 +179,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.MTG:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Meeting.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                     (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -217,7 +217,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.TMS:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.TimeSheet.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                     (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -225,7 +225,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.RPT:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Reports.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                     (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -233,7 +233,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.PFD:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.PersonalFolder.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                     (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -241,7 +241,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.ABD:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.CertificationBreakdownStructure.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                    (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -249,7 +249,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.IDS:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Ideation.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                    (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -257,7 +257,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.DSB:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.DashBoard.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                    (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -265,7 +265,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.FOR:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.FactoryOrder.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                    (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -273,7 +273,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.SUB:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Submittal.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                    (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -281,7 +281,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.PKG:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Package.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                    (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -289,7 +289,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.CST:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Cost.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                    (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -297,7 +297,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.FBD:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.FileManager.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                    (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -305,7 +305,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.RSK:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Risk.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                    (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -313,7 +313,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.SLS:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.SnagList.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                     (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -321,7 +321,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.ISL:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.IssueList.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                     (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -329,7 +329,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.NQA:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.NCRQuality.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                     (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -337,7 +337,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.SHE:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.NCRSafety.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                     (int)CEnumerator.MessageID.SECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -345,7 +345,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.TEN:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.Tender.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                     (int)CEnumerator.MessageID.TENDERSECURITY_INVALID));
                                 lbIsValid = false;
                             }
@@ -353,7 +353,7 @@ namespace PelvaNix
                         case CEnumerator.Modules.LCM:
                             if (!Enum.IsDefined(typeof(Wrench_Shared.CEnumerator.LiveCommenting.Security), liSecurityId))
                             {
-                                moBaton.Messages.Add(CMsgManager.GetMessage((Wrench_Shared.CEnumerator.Modules)CEnumerator.Modules.ADM,
+                                moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.ADM,
                                     (int)CEnumerator.MessageID.LIVESECURITY_INVALID));
                                 lbIsValid = false;
                             }

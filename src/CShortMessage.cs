@@ -186,7 +186,7 @@ namespace PelvaNix
 
                 for (int i = 0; i < oDataRequest.objectProperties.Count; i++)
                 {
-                    if (oDataRequest.objectProperties[i].PROPERTY is string && (string)((string)oDataRequest.objectProperties[i].PROPERTY).ToUpper() == "SMS_PROVIDER_ID")
+                    if (oDataRequest.objectProperties[i].PROPERTY is string && ((string)oDataRequest.objectProperties[i].PROPERTY).ToUpper() == "SMS_PROVIDER_ID")
                     {
                         if (oDataRequest.objectProperties[i].PROPERTY_VALUE is long || oDataRequest.objectProperties[i].PROPERTY_VALUE is int)
                         {
@@ -273,7 +273,7 @@ namespace PelvaNix
 
                 for (int i = 0; i < oDataRequest.objectProperties.Count; i++)
                 {
-                    if (oDataRequest.objectProperties[i].PROPERTY is string && (string)((string)oDataRequest.objectProperties[i].PROPERTY).ToUpper() == "SMS_TEMPLATE_ID")
+                    if (oDataRequest.objectProperties[i].PROPERTY is string && ((string)oDataRequest.objectProperties[i].PROPERTY).ToUpper() == "SMS_TEMPLATE_ID")
                     {
                         if (oDataRequest.objectProperties[i].PROPERTY_VALUE is long || oDataRequest.objectProperties[i].PROPERTY_VALUE is int)
                         {
@@ -281,7 +281,7 @@ namespace PelvaNix
                         }
                     }
 
-                    if (oDataRequest.objectProperties[i].PROPERTY is string && (string)((string)oDataRequest.objectProperties[i].PROPERTY).ToUpper() == "SMS_TEMPLATE_PROPERTIES")
+                    if (oDataRequest.objectProperties[i].PROPERTY is string && ((string)oDataRequest.objectProperties[i].PROPERTY).ToUpper() == "SMS_TEMPLATE_PROPERTIES")
                     {
                         if (oDataRequest.objectProperties[i].PROPERTY_VALUE is long || oDataRequest.objectProperties[i].PROPERTY_VALUE is int)
                         {

@@ -28,30 +28,30 @@ namespace PelvaNix
     {
       CEnumerator.ReturnCode returnCode = CEnumerator.ReturnCode.FAILED;
       CDiagnostics diagnostics = new CDiagnostics(ref this.moBaton);
-      CDBManager dbManager = (CDBManager) null;
-      List<string> pStrDetail = (List<string>) null;
-      DataSet pODSParam = (DataSet) null;
-      CUtility utility = (CUtility) null;
+      CDBManager dbManager = null;
+      List<string> pStrDetail = null;
+      DataSet pODSParam = null;
+      CUtility utility = null;
       string linkedFileIds = string.Empty;
-      DataSet data = (DataSet) null;
-      List<string> sqlArgs = (List<string>) null;
+      DataSet data = null;
+      List<string> sqlArgs = null;
       int cnt = -1;
-      List<VendorPrequalificationAttachment> addedAttachments = (List<VendorPrequalificationAttachment>) null;
-      List<VendorPrequalificationAttachment> deletedAttachments = (List<VendorPrequalificationAttachment>) null;
-      DataRow[] deletedRows = (DataRow[]) null;
+      List<VendorPrequalificationAttachment> addedAttachments = null;
+      List<VendorPrequalificationAttachment> deletedAttachments = null;
+      DataRow[] deletedRows = null;
       int attachmentCount = 0;
       long existingSize = 0;
       CFileManager fileManager = new CFileManager(ref this.moBaton);
       string tempFolderPath = string.Empty;
       string fileName = string.Empty;
       long piSize = -1;
-      List<string> strTempFolderFiles = (List<string>) null;
+      List<string> strTempFolderFiles = null;
       string pStrFileName = string.Empty;
       string pStrFileExt = string.Empty;
       long totalSize = 0;
       string path = string.Empty;
-      DataSet attachmentData = (DataSet) null;
-      List<string> strDetail = (List<string>) null;
+      DataSet attachmentData = null;
+      List<string> strDetail = null;
       try
       {
         diagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.FunctionStart);

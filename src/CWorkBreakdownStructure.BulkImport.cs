@@ -482,7 +482,7 @@ namespace PelvaNix
                         if (oDSTask.Tables["INPUT_MAIN"].Select("IS_EXPORTABLE > 0").Length > 0)
                         {
                             oDsParm = new DataSet();
-                            CSQLManager.MakeParm(ref oDsParm, "IS_EXPORTABLE", (DBManager.DataTypes)DataTypes.CBool, "1", (DBManager.DBOperators)DBOperators.Equal);
+                            CSQLManager.MakeParm(ref oDsParm, "IS_EXPORTABLE", DataTypes.CBool, "1", DBOperators.Equal);
                             if (sSQL.Length > 0)
                             {
                                 sSQL += "," + CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsParm);
@@ -498,7 +498,7 @@ namespace PelvaNix
                         if (oDSTask.Tables["INPUT_MAIN"].Select("PREDECESSORS <> ''").Length > 0)
                         {
                             oDsParm = new DataSet();
-                            CSQLManager.MakeParm(ref oDsParm, "PREDECESSORS", (DBManager.DataTypes)DataTypes.CVarString2, oDSTask.Tables["INPUT_MAIN"].Rows[0]["PREDECESSORS"].ToString(), (DBManager.DBOperators)DBOperators.Equal);
+                            CSQLManager.MakeParm(ref oDsParm, "PREDECESSORS", DataTypes.CVarString2, oDSTask.Tables["INPUT_MAIN"].Rows[0]["PREDECESSORS"].ToString(), DBOperators.Equal);
                             if (sSQL.Length > 0)
                             {
                                 sSQL += "," + CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsParm);
@@ -512,7 +512,7 @@ namespace PelvaNix
                         if (oDSTask.Tables["INPUT_MAIN"].Select("PRED_TASK_IDS <> ''").Length > 0)
                         {
                             oDsParm = new DataSet();
-                            CSQLManager.MakeParm(ref oDsParm, "PRED_TASK_IDS", (DBManager.DataTypes)DataTypes.CVarString2, oDSTask.Tables["INPUT_MAIN"].Rows[0]["PRED_TASK_IDS"].ToString(), (DBManager.DBOperators)DBOperators.Equal);
+                            CSQLManager.MakeParm(ref oDsParm, "PRED_TASK_IDS", DataTypes.CVarString2, oDSTask.Tables["INPUT_MAIN"].Rows[0]["PRED_TASK_IDS"].ToString(), DBOperators.Equal);
                             if (sSQL.Length > 0)
                             {
                                 sSQL += "," + CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsParm);
@@ -527,7 +527,7 @@ namespace PelvaNix
                         if (oDSTask.Tables["INPUT_MAIN"].Select("PRED_DETAILS <> ''").Length > 0)
                         {
                             oDsParm = new DataSet();
-                            CSQLManager.MakeParm(ref oDsParm, "PRED_DETAILS", (DBManager.DataTypes)DataTypes.CVarString2, oDSTask.Tables["INPUT_MAIN"].Rows[0]["PRED_DETAILS"].ToString(), (DBManager.DBOperators)DBOperators.Equal);
+                            CSQLManager.MakeParm(ref oDsParm, "PRED_DETAILS", DataTypes.CVarString2, oDSTask.Tables["INPUT_MAIN"].Rows[0]["PRED_DETAILS"].ToString(), DBOperators.Equal);
                             if (sSQL.Length > 0)
                             {
                                 sSQL += "," + CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsParm);
@@ -541,7 +541,7 @@ namespace PelvaNix
                         if (oDSTask.Tables["INPUT_MAIN"].Select("TASK_LEVEL > 0").Length > 0)
                         {
                             oDsParm = new DataSet();
-                            CSQLManager.MakeParm(ref oDsParm, "TASK_LEVEL", (DBManager.DataTypes)DataTypes.CBool, oDSTask.Tables["INPUT_MAIN"].Rows[0]["TASK_LEVEL"].ToString(), (DBManager.DBOperators)DBOperators.Equal);
+                            CSQLManager.MakeParm(ref oDsParm, "TASK_LEVEL", DataTypes.CBool, oDSTask.Tables["INPUT_MAIN"].Rows[0]["TASK_LEVEL"].ToString(), DBOperators.Equal);
                             if (sSQL.Length > 0)
                             {
                                 sSQL += "," + CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsParm);
@@ -555,7 +555,7 @@ namespace PelvaNix
                         if (oDSTask.Tables["INPUT_MAIN"].Select("MSP_TASK_ID <> ''").Length > 0)
                         {
                             oDsParm = new DataSet();
-                            CSQLManager.MakeParm(ref oDsParm, "MSP_TASK_ID", (DBManager.DataTypes)DataTypes.CVarString2, oDSTask.Tables["INPUT_MAIN"].Rows[0]["MSP_TASK_ID"].ToString(), (DBManager.DBOperators)DBOperators.Equal);
+                            CSQLManager.MakeParm(ref oDsParm, "MSP_TASK_ID", DataTypes.CVarString2, oDSTask.Tables["INPUT_MAIN"].Rows[0]["MSP_TASK_ID"].ToString(), DBOperators.Equal);
                             if (sSQL.Length > 0)
                             {
                                 sSQL += "," + CSQLManager.GetSetStatement(moBaton.clientTimeZone, oDsParm);

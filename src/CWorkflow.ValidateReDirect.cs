@@ -121,7 +121,7 @@ namespace PelvaNix
             try
             {
                 // Diagnosis Start Point                
-                oDiag.WrenchDiagnosis((Wrench_Shared.CEnumerator.DiagnosisTrigger)CEnumerator.DiagnosisTrigger.PerfStart);
+                oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.PerfStart);
 
                 // A null input gives a message and falls through to return GeneralFault. A missing
                 // table or row in a non-null input throws, and the catch below reports it.
@@ -719,7 +719,7 @@ namespace PelvaNix
             finally
             {
                 //Diagnosis End Point
-                oDiag.WrenchDiagnosis((Wrench_Shared.CEnumerator.DiagnosisTrigger)CEnumerator.DiagnosisTrigger.PerfEnd);
+                oDiag.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.PerfEnd);
 
                 oStageTable = null;
                 oObjInputDs = null;
