@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 using Wrench_DataContract;
 using Wrench_MessageBank;
@@ -317,22 +318,22 @@ namespace PelvaNix
                 }
 
                 //Check for DDL and DML statement keywords
-                if ((sDependentQuery.ToUpper().Contains("INSERT ")) && (sDependentQuery.ToUpper().Contains("INTO")))
+                if ((Regex.IsMatch(sDependentQuery.ToUpper(), @"INSERT\s")) && (sDependentQuery.ToUpper().Contains("INTO")))
                 {
                     bQueryRetVal = false;
                 }
 
-                if ((sDependentQuery.ToUpper().Contains("UPDATE ")) && (sDependentQuery.ToUpper().Contains("SET")))
+                if ((Regex.IsMatch(sDependentQuery.ToUpper(), @"UPDATE\s")) && (sDependentQuery.ToUpper().Contains("SET")))
                 {
                     bQueryRetVal = false;
                 }
 
-                if ((sDependentQuery.ToUpper().Contains("DELETE ")) && (sDependentQuery.ToUpper().Contains("FROM")))
+                if ((Regex.IsMatch(sDependentQuery.ToUpper(), @"DELETE\s")) && (sDependentQuery.ToUpper().Contains("FROM")))
                 {
                     bQueryRetVal = false;
                 }
 
-                if (sDependentQuery.ToUpper().Contains("DROP "))
+                if (Regex.IsMatch(sDependentQuery.ToUpper(), @"DROP\s"))
                 {
                     if (sDependentQuery.ToUpper().Contains("INDEX"))
                     {

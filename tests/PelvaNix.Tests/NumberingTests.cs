@@ -406,5 +406,22 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Remove, ref oNothing));
             Assert.Contains(oBaton.Messages, m => m.Message == "The number generator request could not be processed: The input is missing or not valid.");
         }
+
+        [Fact]
+        public void BlockQueryThatChangesDataIsRefusedWhenALineBreakFollowsItsKeyword()
+        {
+            string sToken = TestSession.Open(18621);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
+            DataSet oTemplate = null;
+            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate);
+            oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Sheet numbers", 1);
+            oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, 1, 1, 1, null, null, 0, 1, null, null, null, null);
+            Assert.True(oGenerator.IsValidQuery(1, "SELECT BLOCK_CODE\nFROM NGEN_BLOCK_MASTER", oTemplate), string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.False(oGenerator.IsValidQuery(1, "UPDATE\nNGEN_BLOCK_MASTER SET BLOCK_DESC = BLOCK_DESC WHERE BLOCK_ID = -1", oTemplate));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The numbering template could not be checked: The query of a block is missing or would change data.");
+        }
     }
 }
