@@ -124,6 +124,7 @@ namespace PelvaNix
 
 
                 moBaton.Messages.ProcessStatus = 1;
+                enRetCode = CEnumerator.ReturnCode.Success;
             }
             catch (Exception ex)
             {

@@ -371,5 +371,20 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oChange.CloseCR(new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = 24999 } }));
             Assert.Equal(new[] { "The change request does not exist." }, System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message));
         }
+
+        /// <summary>GetCRList gives success with the change requests it read.</summary>
+        [Fact]
+        public void TheChangeRequestListReturnsSuccess()
+        {
+            int iOrderId = ProjectWithCategory(65963, out CBaton oBaton);
+            CChangeManagement oChange = new CChangeManagement(ref oBaton);
+            DataSet oInput = oChange.GetSchemaCreateCR();
+            oInput.Tables["INPUT_MAIN"].Rows.Add(1, TestSession.Unique("CR"), 0, 65963, iOrderId, "Remarks");
+            Assert.True(oChange.CreateCR(oInput) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            Wrench_DataContract.Utilities.DataResponse oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Wrench_DataContract.Utilities.DataRequest oList = new Wrench_DataContract.Utilities.DataRequest { filterCriteria = new System.Collections.Generic.List<Wrench_DataContract.Utilities.FilterCriteria> { new Wrench_DataContract.Utilities.FilterCriteria { PROPERTY = "ORDER_ID", PROPERTY_VALUE = iOrderId.ToString(), OPERATOR = (int)CEnumerator.Utilities.Operator.EqualTo, DATA_TYPE = (int)CEnumerator.DBManager.DataTypes.INTEGER } } };
+            Assert.Equal(ReturnCode.Success, oChange.GetCRList(oList, ref oResponse));
+            Assert.Single(oResponse.DataList["CR_LIST"]);
+        }
     }
 }
