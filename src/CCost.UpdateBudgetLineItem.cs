@@ -73,8 +73,20 @@ namespace PelvaNix
                                             oBudgetLineItemRequest.BUDGET_RATE.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);
                     }
                 }
+                if (oBudgetLineItemRequest.BUDGET_QUANTITY.HasValue != oBudgetLineItemRequest.BUDGET_RATE.HasValue)
+                {
+                    // The one of quantity and rate not given is the stored one, so the amount follows both.
+                    DataSet dsItem = null;
+                    CSQLManager.MakeParm(ref dsItem, "BUDGET_LINEITEM_ID", CEnumerator.DBManager.DataTypes.Long, oBudgetLineItemRequest.BUDGET_LINEITEM_ID.ToString(),
+                                        CEnumerator.DBManager.DBOperators.EqualTo);
+                    oCDBManager = new CDBManager(ref moBaton);
+                    if (oBudgetLineItemRequest.BUDGET_QUANTITY.HasValue)
+                        oCDBManager.GetFieldValue("COST_BUDGET_LINEITEM", "BUDGET_RATE", ref lnRate, dsItem);
+                    else
+                        oCDBManager.GetFieldValue("COST_BUDGET_LINEITEM", "BUDGET_QUANTITY", ref lnQuantity, dsItem);
+                }
                 lnAmount = (lnQuantity * lnRate);
-                if (lnAmount > 0)
+                if (oBudgetLineItemRequest.BUDGET_QUANTITY.HasValue || oBudgetLineItemRequest.BUDGET_RATE.HasValue)
                 {
                     CSQLManager.MakeParm(ref dsParam, "BUDGET_AMOUNT", CEnumerator.DBManager.DataTypes.Double,
                                             lnAmount.ToString(), CEnumerator.DBManager.DBOperators.EqualTo);

@@ -119,5 +119,19 @@ namespace PelvaNix.Tests
             DataResponse oItems = oCost.GetBaselineItemDetails(Request(sToken, ("BASELINE_ID", lBaselineId), ("BUDGET_LINEITEM_ID", Newtonsoft.Json.Linq.JToken.FromObject(new[] { oFirst.BUDGET_LINEITEM_ID.Value }))));
             Assert.Equal("Excavation", Field(Assert.Single(oItems.DataList["BASELINE_ITEMS"]), "BUDGET_LINEITEM_DESC").ToString());
         }
+
+        /// <summary>An update that gives only the quantity, only the rate, or a quantity of zero leaves the amount of the stored quantity and rate.</summary>
+        [Fact]
+        public void AnUpdateOfTheQuantityOrTheRateAloneGivesTheAmountOfBoth()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = CostTests.Budgeted(26063);
+            CCost oCost = new CCost(ref oBaton);
+            foreach ((decimal? dQuantity, decimal? dRate, decimal dAmount) in new (decimal?, decimal?, decimal)[] { (20, null, 2000), (null, 50, 1000), (0, null, 0) })
+            {
+                Assert.True(oCost.UpdateBudgetLineItem(new BudgetLineItem { PROCESS_ID = 1, ORDER_ID = iOrderId, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, BUDGET_QUANTITY = dQuantity, BUDGET_RATE = dRate }) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+                DataResponse oDetails = oCost.GetBudgetLineItemDetails(Request(sToken, ("BUDGET_LINEITEM_ID", (long)aoItems[0].BUDGET_LINEITEM_ID.Value)));
+                Assert.Equal(dAmount, Convert.ToDecimal(Field(Assert.Single(oDetails.DataList["LINE_ITEM_DETAILS"]), "BUDGET_AMOUNT")));
+            }
+        }
     }
 }
