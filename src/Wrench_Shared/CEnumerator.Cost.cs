@@ -209,7 +209,8 @@ namespace Wrench_Shared
                 /// <summary>A document attached to an invoice: UpdateCommitmentInvoice pins it to its revision as Documents.DocumentRegister,
                 /// CreateCommitmentInvoice as object type 0 (its literal).</summary>
                 Document = (int)DocumentObjectType.InvoiceDocument,
-                File_Tracker = 2,
+                /// <summary>A stored file attached to an invoice, of the type ValidateCreateCommitmentInvoice checks as DocumentObjectType.Attachments.</summary>
+                File_Tracker = (int)DocumentObjectType.Attachments,
             }
             /// <summary>Operations values as the callers name them; spellings of one name are aliases.</summary>
             public enum Operations

@@ -707,5 +707,21 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { 0, 0 }, Query("SELECT BOQ_ITEM_STATUS FROM BOQ_ITEM_DTL WHERE BOQ_ITEM_ID IN ({0}::int, {1}::int) ORDER BY BOQ_ITEM_ID", aiItems[0].ToString(), aiItems[1].ToString()).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[0])));
             Assert.True(Scalar("SELECT COMMITMENT_ID FROM JMS_HDR WHERE JMS_ID = {0}::int", sSheet) is DBNull);
         }
+
+        /// <summary>An invoice update that adds a file of the type the create takes for files checks it: a file that is not stored is refused.</summary>
+        [Fact]
+        public void AnInvoiceUpdateChecksAnAddedFile()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(67663);
+            CCost oCost = new CCost(ref oBaton);
+            Commitment oCommitment = new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = "Invoiced", COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "1000", CURRENCY_ID = 1 };
+            Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            CommitmentInvoice oInvoice = new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { COMMITMENT_ID = oCommitment.COMMITMENT_ID, INVOICE_REF_NO = Unique("INV"), INVOICE_DESC = "Open invoice", INVOICE_DATE = new DateTime(2026, 5, 21), INVOICE_AMOUNT = 50, CONVERSION_RATE = 1 } };
+            Assert.True(oCost.CreateCommitmentInvoice(oInvoice) == ReturnCode.Success, Said(oBaton));
+            int iInvoice = Convert.ToInt32(Field(oCost.GetCommitmentInvoiceList(Request(sToken, ("ORDER_ID", (long)iOrderId))).DataList["COMMITMENT_INVOICE_LIST"].Single(r => Field(r, "INVOICE_REF_NO").ToString() == oInvoice.invoiceHeader.INVOICE_REF_NO), "INVOICE_ID"));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oCost.UpdateCommitmentInvoice(new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { INVOICE_ID = iInvoice }, invoiceAttachments = new List<InvoiceAttachment> { new InvoiceAttachment { OPERATION_ID = (int)CEnumerator.Operations.Add, INVOICE_ID = iInvoice, OBJECT_TYPE = (int)CEnumerator.DocumentObjectType.Attachments, OBJECT_ID = 2147000001, INVOICE_ATTACHMENTS_REMARKS = "Delivery note" } } }));
+            Assert.Contains("The attached file was not found.", Said(oBaton));
+        }
     }
 }
