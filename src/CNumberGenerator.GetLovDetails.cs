@@ -58,10 +58,11 @@ namespace PelvaNix
                     lstValues.Add(sGeneratedNumbers);
                     lstValues.Add(iObjectType.ToString());
 
-                    sSQL = CSQLManager.GetSQL(Modules.NUMBER_GENERATOR, (int)NumberGenerator.SQL.MarkNumbersAsDeleted, lstValues);
+                    // The SET list is written into the statement; the number and the object type are bound.
+                    sSQL = CSQLManager.GetSQL(Modules.NUMBER_GENERATOR, (int)NumberGenerator.SQL.MarkNumbersAsDeleted, lstValues.GetRange(0, 1));
 
                     CDBManager oDBMgr = new CDBManager(ref moBaton);
-                    if (oDBMgr.ExecuteSQL(sSQL) != Wrench_Shared.CEnumerator.ReturnCode.Failure)
+                    if (oDBMgr.ExecuteSQL(new List<Wrench_DataContract.Utilities.SQL> { new Wrench_DataContract.Utilities.SQL { Query = sSQL, Parameter = lstValues } }) != Wrench_Shared.CEnumerator.ReturnCode.Failure)
                     {
                         oRet = ReturnCode.Success;
                     }

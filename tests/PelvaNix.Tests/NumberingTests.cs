@@ -423,5 +423,17 @@ namespace PelvaNix.Tests
             Assert.False(oGenerator.IsValidQuery(1, "UPDATE\nNGEN_BLOCK_MASTER SET BLOCK_DESC = BLOCK_DESC WHERE BLOCK_ID = -1", oTemplate));
             Assert.Contains(oBaton.Messages, m => m.Message == "The numbering template could not be checked: The query of a block is missing or would change data.");
         }
+
+        [Fact]
+        public void NumberWithAnApostropheIsMarkedDeleted()
+        {
+            string sToken = TestSession.Open(18622);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
+            Assert.True(oGenerator.MarkDeletedNumbers(Unique("PRJ"), (int)CEnumerator.NumberType.Project) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.True(oGenerator.MarkDeletedNumbers(Unique("O'HARE"), (int)CEnumerator.NumberType.Project) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+        }
     }
 }
