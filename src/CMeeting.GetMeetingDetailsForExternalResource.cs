@@ -403,6 +403,21 @@ namespace PelvaNix
           return dataResponse;
         }
 
+        // The guest must be an external user of the minute's meeting, as GetMeetingDetailsForExternalResource checks.
+        int meetingId = -1;
+        string summaryNo = string.Empty;
+        DataSet authenticateData = new DataSet();
+        SQLM.MakeParm(ref authenticateData, "MINUTES_ID", enumShared.DBManager.DataTypes.INT, oGetMinute.MINUTES_ID.ToString(), enumShared.DBManager.DBOperators.EQUAL);
+        dbm.GetFieldValue<int>("MEETING_MINUTES", "MEETING_ID", ref meetingId, authenticateData);
+        authenticateData = new DataSet();
+        SQLM.MakeParm(ref authenticateData, "MEETING_ID", enumShared.DBManager.DataTypes.INT, meetingId.ToString(), enumShared.DBManager.DBOperators.EQUAL);
+        SQLM.MakeParm(ref authenticateData, "EXTERNAL_EMAIL_ID", enumShared.DBManager.DataTypes.STRING, moBaton.sGuestAuthenticationId, enumShared.DBManager.DBOperators.EQUAL);
+        if (dbm.GetFieldValue<string>("MEETING_EXT_USERS", "EXTERNAL_EMAIL_ID", ref summaryNo, authenticateData) != enumShared.ReturnCode.SUCCESSFUL)
+        {
+          moBaton.Messages.Add(MsgM.CMsgManager.GetMessage(enumShared.Modules.MEETING, 92)).ProcessId = -1;
+          return dataResponse;
+        }
+
         // Step 1: Get minutes for the selected Meeting and Minutes ID
 
         sqlDict = new Dictionary<string, string>();

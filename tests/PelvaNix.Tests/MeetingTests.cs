@@ -946,6 +946,26 @@ namespace PelvaNix.Tests
             Assert.Equal("You are not a user of this meeting.", oGuest.Messages.Single().ToString());
             Assert.Equal((int)CEnumerator.DecisionStatus.DecisionHeld, MinuteStatus(sToken, iMinuteId));
         }
+        /// <summary>An external user reads the minutes of its own meeting: a minute of another meeting is refused.</summary>
+        [Fact]
+        public void ExternalUserIsRefusedTheMinuteOfAnotherMeeting()
+        {
+            string sToken = TestSession.Open(55505);
+            string sExternal = "ext." + Guid.NewGuid().ToString("N").Substring(0, 6) + "@example.com";
+            Meeting oMeeting = NewMeeting(Unique("MTG-"), new DateTime(2027, 10, 2, 10, 0, 0), new DateTime(2027, 10, 2, 11, 0, 0));
+            oMeeting.meetingExternalUsers = new List<MeetingExternalUser> { new MeetingExternalUser { EXTERNAL_EMAIL_ID = sExternal, USER_TYPE = (int)CEnumerator.UserType.Invitee } };
+            MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
+            Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
+            string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            OpenUser(55506, sParticipant);
+            int iOwnMinuteId, iOtherMinuteId;
+            ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
+
+            CBaton oGuest;
+            Assert.Null(ExternalSession(sExternal, out oGuest).GetMinuteDetailsForExternalResource(new GetMinute { MINUTES_ID = iOwnMinuteId }));
+            Assert.Equal("You are not a user of this meeting.", oGuest.Messages.Single().ToString());
+        }
+
         [Fact]
         public void MeetingMailsKeepOneCopyOfARepeatedUserAndGoToExternalUsersAlone()
         {
