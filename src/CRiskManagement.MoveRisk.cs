@@ -65,9 +65,9 @@ namespace PelvaNix
                 }
 
                 CSecurity oCSecurity = new CSecurity(ref moBaton);
-                // A denied read permission sets the result to failure, but no message is added
+                // A denied modify permission sets the result to failure, but no message is added
                 // here, so the caller can get a failure with no explanation from this check.
-                if (oCSecurity.CheckSecurity(CEnumerator.Objects.RISK, oMoveRisk.risk.RISK_ID.Value, CEnumerator.Risk.Security.READ, moBaton.msLoginName) != CEnumerator.SecurityAccess.Granted)
+                if (oCSecurity.CheckSecurity(CEnumerator.Objects.RISK, oMoveRisk.risk.RISK_ID.Value, CEnumerator.Risk.Security.Modify, moBaton.msLoginName) != CEnumerator.SecurityAccess.Granted)
                 {
                     // Validation keeps going after a failed check so that later checks can still
                     // add their own messages. Only a database failure or a missing row returns at

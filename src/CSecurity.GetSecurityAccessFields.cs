@@ -171,7 +171,7 @@ namespace PelvaNix
                         case nameof(CEnumerator.Project.Security.WO_SEC_View):
                         // Reading a class's characteristic links (GetCustomClassCharLinkList/Details pass Operations.View with it) is the masters' View right.
                         case nameof(CEnumerator.Masters.Security.CustomPropertyTemplate):
-                        // Reading a risk (MoveRisk's check, Risk.Security.READ) is the View right of risk objects.
+                        // Reading a risk (Risk.Security.READ) is the View right of risk objects.
                         case nameof(CEnumerator.Risk.Security.READ):
                         // Setting a notification rule on a project's snags, issues, NCRs or risks (ValidateCreateNotificationConfiguration) asks the View right of that type.
                         case nameof(CEnumerator.SnagList.Security.SnagListView):

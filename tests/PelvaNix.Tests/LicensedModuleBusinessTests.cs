@@ -396,14 +396,32 @@ namespace PelvaNix.Tests
             // ReopenRisk: a closed risk of an open register is open (1) again; MoveRisk puts Theft first.
             Assert.True(oRisk.ReopenRisk(new RiskDetail { risk = new Risk { RISK_ID = oFire.risk.RISK_ID } }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal(1, System.Convert.ToInt32(Status(oFire)));
-            // MoveRisk asks the View right of risk objects (Risk.Security.READ): refused with the Edit right alone.
+            // MoveRisk asks the Edit right of risk objects (Risk.Security.Modify, as ReopenRisk).
             RiskDetail oMove = new RiskDetail { risk = new Risk { RISK_ID = oTheft.risk.RISK_ID, SL_NO = 1 } };
-            Assert.NotEqual(ReturnCode.Success, oRisk.MoveRisk(oMove));
-            Assert.Contains("You have not been given the rights this operation needs on the object.", Messages(oBaton));
-            oBaton.Messages.Clear();
-            TestSession.GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Risk, "ADMIN", (int)CEnumerator.Masters.Security.Edit, (int)CEnumerator.Masters.Security.VIEW);
             Assert.True(oRisk.MoveRisk(oMove) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1 2", TestSession.Scalar("SELECT string_agg(SL_NO::text, ' ' ORDER BY RISK_NUMBER DESC) FROM RISK_REGISTER_DTL WHERE RISK_REGISTER_ID = {0}", oRegister.RISK_REGISTER_ID.ToString()));
+        }
+
+        /// <summary>Moving a risk changes the register's order: a user who may only view risks is refused and the order stays.</summary>
+        [Fact]
+        public void RiskIsNotMovedByAUserWhoMayOnlyViewRisks()
+        {
+            CBaton oBaton = SignedIn(55501);
+            Order(555001, "T-RISK-555");
+            TestSession.Query("INSERT INTO RISK_CATEGORY_MASTER (RISK_CATEGORY_ID, RISK_CATEGORY_CODE, RISK_CATEGORY_DESC) VALUES (55501, 'SITE555', 'Site risks') RETURNING RISK_CATEGORY_ID");
+            CRiskManagement oRisk = new CRiskManagement(ref oBaton);
+            RiskRegister oRegister = new RiskRegister { ORDER_ID = 555001, RISK_REGISTER_REF_NO = "T-RBS-555", SKIP_EDIT_SECURITY = 1 };
+            Assert.True(oRisk.CreateRiskRegister(oRegister) == ReturnCode.Success, Messages(oBaton));
+            GrantRiskEdit(oBaton);
+            RiskDetail oFire = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-551", RISK_NAME = "Fire", RISK_CATEGORY_ID = 55501 } };
+            RiskDetail oTheft = new RiskDetail { risk = new Risk { RISK_REGISTER_ID = oRegister.RISK_REGISTER_ID, RISK_NUMBER = "R-552", RISK_NAME = "Theft", RISK_CATEGORY_ID = 55501 } };
+            Assert.True(oRisk.CreateRisk(oFire) == ReturnCode.Success, Messages(oBaton));
+            Assert.True(oRisk.CreateRisk(oTheft) == ReturnCode.Success, Messages(oBaton));
+
+            CBaton oViewer = PlanningTests.SignedInAs(55502, out string sViewer, true);
+            TestSession.GrantOnMasterItem(oBaton, (int)CEnumerator.Objects.Risk, sViewer, (int)CEnumerator.Masters.Security.VIEW);
+            Assert.NotEqual(ReturnCode.Success, new CRiskManagement(ref oViewer).MoveRisk(new RiskDetail { risk = new Risk { RISK_ID = oTheft.risk.RISK_ID, SL_NO = 1 } }));
+            Assert.Equal("2", TestSession.Scalar("SELECT SL_NO || '' FROM RISK_REGISTER_DTL WHERE RISK_ID = {0}", oTheft.risk.RISK_ID.ToString()));
         }
 
         #endregion
