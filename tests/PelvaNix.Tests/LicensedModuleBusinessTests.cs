@@ -424,6 +424,19 @@ namespace PelvaNix.Tests
             Assert.Equal("2", TestSession.Scalar("SELECT SL_NO || '' FROM RISK_REGISTER_DTL WHERE RISK_ID = {0}", oTheft.risk.RISK_ID.ToString()));
         }
 
+        /// <summary>A register request as a client sends it cannot skip the Create right: without it the register is refused and not written.</summary>
+        [Fact]
+        public void RiskRegisterRequestedByAClientAsksTheCreateRight()
+        {
+            SignedIn(55503);
+            Order(555003, "T-RISK-556");
+            CBaton oUser = PlanningTests.SignedInAs(55504, out string sUser, true);
+            RiskRegister oRegister = Newtonsoft.Json.JsonConvert.DeserializeObject<RiskRegister>("{\"ORDER_ID\": 555003, \"RISK_REGISTER_REF_NO\": \"T-RBS-556\", \"SKIP_EDIT_SECURITY\": 1}");
+            Assert.Equal(ReturnCode.Failure, new CRiskManagement(ref oUser).CreateRiskRegister(oRegister));
+            Assert.Contains("You have not been given the right to add on risk objects.", Messages(oUser));
+            Assert.Equal("0", TestSession.Scalar("SELECT count(*) || '' FROM RISK_REGISTER WHERE ORDER_ID = {0}::int", "555003"));
+        }
+
         #endregion
 
         #region Defects (snag groups and snags are refused before the order's rights are checked)

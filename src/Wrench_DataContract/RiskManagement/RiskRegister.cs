@@ -19,7 +19,7 @@ namespace Wrench_DataContract.RiskManagement
         public string RISK_REGISTER_REF_NO { get; set; }
         [DataMember]
         public string RISK_REGISTER_REMARKS { get; set; }
-        [DataMember]
+        /// <summary>Set only by the program's own calls (CProjects.CreateProject, RemoveProject) after their rights checks: no request carries it.</summary>
         public int? SKIP_EDIT_SECURITY { get; set; }
     }
 }
