@@ -34,18 +34,18 @@ namespace PelvaNix
                     sCustomColumnNames = new List<string>();
                     if (bConsiderNull)
                         sChrFieldParams = (from row in dt.AsEnumerable()
-                                           select "*_NCS_SINGLE_QUOTES_*" + row.Field<string>("CHAR_FIELD") + "*_NCS_SINGLE_QUOTES_*").Distinct().ToList();
+                                           select row.Field<string>("CHAR_FIELD")).Distinct().ToList();
                     else
                     {
                         sChrFieldParams = (from row in dt.AsEnumerable()
                                            where row.Field<string>("CHAR_VALUE") != null
-                                           select "*_NCS_SINGLE_QUOTES_*" + row.Field<string>("CHAR_FIELD") + "*_NCS_SINGLE_QUOTES_*").ToList();
+                                           select row.Field<string>("CHAR_FIELD")).ToList();
                         sLovChrFieldParams = (from row in dt.AsEnumerable()
                                               where row.Field<int?>("LOV_ID") != null && row.Field<int?>("LOV_ID") != 0
-                                              select "*_NCS_SINGLE_QUOTES_*" + row.Field<string>("CHAR_FIELD") + "*_NCS_SINGLE_QUOTES_*").Distinct().ToList();
+                                              select row.Field<string>("CHAR_FIELD")).Distinct().ToList();
                     }
 
-                    List<string> sSQLs = new List<string>();
+                    List<SQL> sSQLs = new List<SQL>();
 
                     if (sChrFieldParams != null && sChrFieldParams.Count() > 0)
                         sCustomColumnNames.AddRange(sChrFieldParams);
@@ -54,8 +54,8 @@ namespace PelvaNix
                     if (sCustomColumnNames != null && sCustomColumnNames.Count() > 0)
                     {
                         sParameters = new List<string>();
-                        sParameters.Add(string.Join(",", sCustomColumnNames));
-                        sSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.MainRepository, 86, sParameters));                       
+                        sParameters.Add(string.Join(",", sCustomColumnNames.Select((sField, iIndex) => "{" + iIndex + "}")));
+                        sSQLs.Add(new SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.MainRepository, 86, sParameters), Parameter = sCustomColumnNames });
                     }
 
                     if (sSQLs.Count > 0)
@@ -113,6 +113,7 @@ namespace PelvaNix
             CCustomProperties oCustomProperty = new CCustomProperties(ref moBaton);
             string sCHAR_VALUE = string.Empty;
             DataSet oData = null;
+            DataSet oParms = null;
             DataSet dsMaxRev = new DataSet();
             int iMaxRevNo = -1;
             bool isCurrentRevNoEqualToMaxRevNo = false;
@@ -209,6 +210,13 @@ namespace PelvaNix
                     else
                     {
                         sCHAR_VALUE = dtLOV.Rows[iCtr]["CHAR_VALUE"].ToString().Replace("'", "''");
+                        //The field is taken as a column: only a field of a characteristic is looked for
+                        oParms = new DataSet();
+                        CSQLManager.MakeParm(ref oParms, "FIELD_NAME", CEnumerator.DBManager.DataTypes.String, dtLOV.Rows[iCtr]["CHAR_FIELD"].ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                        if (oDBManager.GetRowCount("CUSTOM_CHAR_MSTR", "FIELD_NAME", oParms) < 1)
+                        {
+                            continue;
+                        }
                         if (isCurrentRevNoEqualToMaxRevNo)
                         {
                             sParameters = new List<string>();
@@ -217,8 +225,8 @@ namespace PelvaNix
                             sParameters.Add(iObjectId.ToString());
                             sParameters.Add(iObjectRevNo.ToString());
                             //Changed this to NVARCHAR since CC_81182_1 was not getting identified if datatype is INT
-                            sParameters.Add(" AND ISNULL( CAST ( " + dtLOV.Rows[iCtr]["CHAR_FIELD"].ToString() + " AS NVARCHAR) ,*_NCS_SINGLE_QUOTES_**_NCS_SINGLE_QUOTES_*) = *_NCS_SINGLE_QUOTES_*" + sCHAR_VALUE + "*_NCS_SINGLE_QUOTES_*");
-                            oData = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Administration, 82, sParameters));
+                            sParameters.Add(" AND ISNULL( CAST ( " + dtLOV.Rows[iCtr]["CHAR_FIELD"].ToString() + " AS NVARCHAR) ,*_NCS_SINGLE_QUOTES_**_NCS_SINGLE_QUOTES_*) = {0}");
+                            oData = oDBManager.GetData(new List<SQL> { new SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.Administration, 82, sParameters), Parameter = new List<string> { dtLOV.Rows[iCtr]["CHAR_VALUE"].ToString() } } });
 
                         }
                         else
@@ -230,9 +238,9 @@ namespace PelvaNix
                             sParameters.Add(iObjectId.ToString());
                             sParameters.Add(iObjectRevNo.ToString());
                             //Changed this to NVARCHAR since CC_81182_1 was not getting identified if datatype is INT
-                            sParameters.Add(" AND ISNULL( CAST ( " + dtLOV.Rows[iCtr]["CHAR_FIELD"].ToString() + " AS NVARCHAR) ,*_NCS_SINGLE_QUOTES_**_NCS_SINGLE_QUOTES_*) = *_NCS_SINGLE_QUOTES_*" + sCHAR_VALUE + "*_NCS_SINGLE_QUOTES_*");
+                            sParameters.Add(" AND ISNULL( CAST ( " + dtLOV.Rows[iCtr]["CHAR_FIELD"].ToString() + " AS NVARCHAR) ,*_NCS_SINGLE_QUOTES_**_NCS_SINGLE_QUOTES_*) = {0}");
 
-                            oData = oDBManager.GetData(CSQLManager.GetSQL(CEnumerator.Modules.Administration, 82, sParameters));
+                            oData = oDBManager.GetData(new List<SQL> { new SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.Administration, 82, sParameters), Parameter = new List<string> { dtLOV.Rows[iCtr]["CHAR_VALUE"].ToString() } } });
 
                         }
 

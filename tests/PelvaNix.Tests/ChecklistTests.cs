@@ -742,5 +742,30 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "The input is missing." }, oGateway.ManageManualCheckpointAssignment(new ChecklistTransactionRequest { Token = sToken,
                 checklistTransaction = new List<ChecklistTransaction> { new ChecklistTransaction { PROCESS_ID = 1 } } }).ProcessDetails.SelectMany(d => d.Errors));
         }
+
+        /// <summary>
+        /// UpdateDocument given a value of a field that no characteristic has (DOCUMENT_CUSTOM_PROPERTY) leaves it out of the
+        /// check of values already held (CChecklist.RemoveAllExistingCustomPropertyColumnNames, which takes the field as a column):
+        /// the update is made.
+        /// </summary>
+        [Fact]
+        public void AFieldOfNoCharacteristicGivenToAnUpdateReachesNoQuery()
+        {
+            new DocumentTests();
+            CDocument oDocument = DocumentTests.SignedIn(66830, out CBaton oBaton);
+            DataSet oDoc = DocumentTests.AddInput(oDocument, TestSession.Unique("DOC").Replace(' ', '-'));
+            Assert.Equal(ReturnCode.Success, oDocument.AddDocument(ref oDoc));
+            string sDoc = oDoc.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString();
+            DataSet oUpdate = oDocument.GetSchemaUpdateDocument();
+            DataRow oEdit = oUpdate.Tables["INPUT_MAIN"].NewRow();
+            oEdit["PROCESS_ID"] = "1";
+            oEdit["IDOC_ID"] = sDoc;
+            oEdit["DOC_DESCRIPTION"] = "Edited";
+            oUpdate.Tables["INPUT_MAIN"].Rows.Add(oEdit);
+            oUpdate.Tables["DOCUMENT_CUSTOM_PROPERTY"].Rows.Add("1", sDoc, "0", "NO_SUCH_FIELD", "x", System.DBNull.Value);
+            oBaton.Messages.Clear();
+            Assert.True(oDocument.UpdateDocument(oUpdate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal("Edited", TestSession.Scalar("SELECT DOC_DESCRIPTION FROM DOC_INFO WHERE IDOC_ID = {0}::int", sDoc));
+        }
     }
 }
