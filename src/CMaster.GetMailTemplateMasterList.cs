@@ -59,13 +59,22 @@ namespace PelvaNix
                     switch (oMailTemplateMaster.mailTemplateHeader.OPERATION_ID.Value)
                     {
                         case (int)CEnumerator.Operations.ADD:
-                            moSecurity.CheckSecurity(CEnumerator.Objects.MailTemplateMaster, 43, CEnumerator.Masters.Security.C, moBaton.msLoginName, false);
+                            if (moSecurity.CheckSecurity(CEnumerator.Objects.MailTemplateMaster, 43, CEnumerator.Masters.Security.C, moBaton.msLoginName, false) != CEnumerator.SecurityAccess.Write)
+                            {
+                                return renValidate;
+                            }
                             break;
                         case (int)CEnumerator.Operations.MODIFY:
-                            moSecurity.CheckSecurity(CEnumerator.Objects.MailTemplateMaster, 43, CEnumerator.Masters.Security.U, moBaton.msLoginName, false);
+                            if (moSecurity.CheckSecurity(CEnumerator.Objects.MailTemplateMaster, 43, CEnumerator.Masters.Security.U, moBaton.msLoginName, false) != CEnumerator.SecurityAccess.Write)
+                            {
+                                return renValidate;
+                            }
                             break;
                         case (int)CEnumerator.Operations.DELETE:
-                            moSecurity.CheckSecurity(CEnumerator.Objects.MailTemplateMaster, 43, CEnumerator.Masters.Security.D, moBaton.msLoginName, false);
+                            if (moSecurity.CheckSecurity(CEnumerator.Objects.MailTemplateMaster, 43, CEnumerator.Masters.Security.D, moBaton.msLoginName, false) != CEnumerator.SecurityAccess.Write)
+                            {
+                                return renValidate;
+                            }
                             break;
                     }
                 }

@@ -695,6 +695,25 @@ namespace PelvaNix.Tests
         }
 
         [Fact]
+        public void MailTemplateIsAddedByAnotherUserThanTheAdministratorOnlyWithTheCreateRight()
+        {
+            CBaton oAdmin = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oAdmin).ManageLogin(TestSession.Open(44171), ref bIdle);
+            CBaton oUser = SecurityTests.SignedInAs(44172, out string sUser);
+            string sCode = Unique("MT");
+            MailTemplateMaster oTemplate = new MailTemplateMaster { PROCESS_ID = 1, mailTemplateHeader = new MailTemplateHeader { OPERATION_ID = (int)CEnumerator.Operations.ADD, TEMPLATE_CODE = sCode, TEMPLATE_DESCRIPTION = sCode, OBJECT_TYPE = 2, SUBJECT = "S", HEADER_MESSAGE = "H" } };
+            Assert.NotEqual(ReturnCode.Success, new CMaster(ref oUser).ManageMailTemplateMaster(oTemplate));
+            Assert.Contains("You have not been given the right to add on masters objects.", oUser.Messages.Select(m => m.Message));
+            Assert.Null(Scalar("SELECT TRANS_MAIL_TMPL_ID FROM TRANS_MAIL_TMPL_MSTR WHERE CODE = {0}", sCode));
+
+            GrantOnMasterItem(oAdmin, (int)CEnumerator.Objects.Masters, sUser, (int)CEnumerator.Masters.Security.Create);
+            oUser.Messages.Clear();
+            Assert.True(new CMaster(ref oUser).ManageMailTemplateMaster(oTemplate) == ReturnCode.Success, string.Join(" | ", oUser.Messages.Select(m => m.Message)));
+            Assert.NotNull(Scalar("SELECT TRANS_MAIL_TMPL_ID FROM TRANS_MAIL_TMPL_MSTR WHERE CODE = {0}", sCode));
+        }
+
+        [Fact]
         public void DistributionListMastersAreMadeChangedAndRemoved()
         {
             string sToken = TestSession.Open(20151);
