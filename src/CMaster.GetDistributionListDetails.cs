@@ -288,6 +288,8 @@ namespace PelvaNix
                     moBaton.Messages.Add(CMsgManager.GetMessage(Modules.eBizLogicMaster, 2));
                     return oData;
                 }
+                sWhereCondition = sWhereCondition + " AND (DL.OBJECT_TYPE <> " + (int)CEnumerator.Objects.eUser +
+                    " OR DL.OBJECT_ID = " + moBaton.iUserId + " OR DL.DL_CATEGORY = " + (int)DistributionListCategory.ePublic + ")";
                 if (sWhereCondition.Length > 0)
                 {
                     oSQL = new Dictionary<string, string>();
@@ -423,6 +425,8 @@ namespace PelvaNix
                     sWhereCondition = sWhereCondition + " AND " +
                        " DL.DL_CATEGORY = " + iDLCategory;
                 }
+                sWhereCondition = sWhereCondition + " AND (DL.OBJECT_TYPE <> " + (int)CEnumerator.Objects.eUser +
+                    " OR DL.OBJECT_ID = " + moBaton.iUserId + " OR DL.DL_CATEGORY = " + (int)DistributionListCategory.ePublic + ")";
                 oSQL = new Dictionary<string, string>();
                 oParamList = new List<string>();
                 oParamList.Add(sWhereCondition);

@@ -155,6 +155,23 @@ namespace PelvaNix.Tests
             Assert.Equal(oSecond.DL_DESC, Scalar("SELECT DL_DESC FROM DISTRIBUTION_LIST WHERE DL_ID = {0}::int", oSecond.DL_ID.ToString()));
         }
 
+        [Fact]
+        public void PrivateDistributionListOfAUserIsReadByHimAloneAndNotByAnother()
+        {
+            string sToken = TestSession.Open(44173);
+            int iAdminId = AdminUserId();
+            DlHeader oOwn = new DlHeader { DL_DESC = Unique("Own"), OBJECT_TYPE = (int)CEnumerator.Objects.eUser, OBJECT_ID = iAdminId, DL_TYPE = (int)CEnumerator.DistributionListType.Manual, DL_CATEGORY = (int)DistributionListCategory.ePrivate };
+            AssertSucceeded(CreateDistributionList(sToken, new DistributonList { PROCESS_ID = 1, dlHeader = oOwn }));
+            System.Func<DataResponse, IEnumerable<string>> fnNames = r => r.DataList["DISTRIBUTION_LIST"].Select(x => Field(x, "DL_DESC").ToString());
+            Assert.Contains(oOwn.DL_DESC, fnNames(new GateWay.CMaster().GetDistributionList(Request(sToken, ("OBJECT_TYPE", (int)CEnumerator.Objects.eUser)))));
+
+            CBaton oOther = SecurityTests.SignedInAs(44174, out string sOther);
+            CMaster oMaster = new CMaster(ref oOther);
+            Assert.DoesNotContain(oOwn.DL_DESC, fnNames(oMaster.GetDistributionList(Request(null, ("OBJECT_TYPE", (int)CEnumerator.Objects.eUser), ("OBJECT_ID", iAdminId)))));
+            Assert.DoesNotContain(oOwn.DL_DESC, fnNames(oMaster.GetDistributionList(Request(null))));
+            Assert.Empty(oMaster.GetDistributionListDetails(Request(null, ("DL_ID", oOwn.DL_ID.Value))).DataList["DL_DETAILS"]);
+        }
+
         #endregion
 
         #region Custom characteristics
