@@ -436,7 +436,7 @@ namespace PelvaNix
                     eRetSecurityAccess_Checkout = oCSecurity.CheckSecurity<CEnumerator.ProductStructure.Security>(
                                                     (CEnumerator.Objects)iObjectType, iObjectID, CEnumerator.ProductStructure.Security.View_Only_If_Assembly_Created, moBaton.msLoginName, false);
                     eRetSecurityAccess_Modify = oCSecurity.CheckSecurity<CEnumerator.ProductStructure.Security>(
-                                                    (CEnumerator.Objects)iObjectType, iObjectID, CEnumerator.ProductStructure.Security.View_Only_If_Assembly_Released, moBaton.msLoginName, false);
+                                                    (CEnumerator.Objects)iObjectType, iObjectID, CEnumerator.ProductStructure.Security.CanEdit, moBaton.msLoginName, false);
                 }
                 else
                 {
