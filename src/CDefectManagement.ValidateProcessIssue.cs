@@ -391,7 +391,7 @@ namespace PelvaNix
                         lstParam.Add(GetStatusMessage(issueStatus));
                         lstParam.Add(GetStatusMessage(newIssueStatus));
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DefectManagement, (int)CMsgManager.enumDefectMgmt.MSG_ILLEGAL_STATUS_TRANSITION_DETAILED, lstParam));
-                        break;
+                        return ReturnCode;
                     default:
                         break;
                 }

@@ -363,6 +363,24 @@ namespace PelvaNix.Tests
             Assert.Equal((int)CEnumerator.enumIssueStatus.CLOSED, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(oHeader), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
         }
 
+        /// <summary>A move of an issue pending approval to Rejected is refused with its message, and the status stays.</summary>
+        [Fact]
+        public void AMoveOfAPendingIssueToRejectedIsRefused()
+        {
+            CBaton oBaton = SignedIn(70907);
+            int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(70907, oBaton), TestSession.Unique("ISJ"));
+            TestSession.Query("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME) VALUES (70907, 'Issue rejection origin') ON CONFLICT DO NOTHING RETURNING ORIGIN_ID");
+            Grant(oBaton, CEnumerator.Modules.ISS, (int)CEnumerator.IssueList.Security.CREATE);
+            CDefectManagement oDefects = new CDefectManagement(ref oBaton);
+            IssueList oIssue = new IssueList { issueHeader = new IssueHeader { ORDER_ID = iOrderId, ISSUE_REF_NO = "IS-J", ISSUE_DESCRIPTION = "Cracked sill", ORIGIN_ID = 70907, APPROVER = oBaton.iUserId, TARGET_DATE = System.DateTime.Today.AddDays(7) },
+                issueResolveUsers = new List<IssueResolveUser> { new IssueResolveUser { USER_ID = oBaton.iUserId } }, issueClosureUsers = new List<IssueClosureUser> { new IssueClosureUser { USER_ID = oBaton.iUserId } } };
+            Assert.True(oDefects.CreateIssue(oIssue) == ReturnCode.Success, Messages(oBaton));
+            oBaton.Messages.Clear();
+            Assert.NotEqual(ReturnCode.Success, oDefects.ProcessIssue(new IssueProcessLog { issueProcessHeader = new IssueProcessHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_STATUS = (int)CEnumerator.enumIssueStatus.REJECTED } }));
+            Assert.StartsWith("The issue cannot go from status ", Assert.Single(oBaton.Messages).Message);
+            Assert.Equal((int)CEnumerator.enumIssueStatus.PENDING_FOR_APPROVAL, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
+        }
+
         /// <summary>
         /// On a project as created (ORDER_SETTINGS lets its issues be reassigned to be rectified), a user who is
         /// neither the issue's creator, approver nor closure user needs the Edit right to update it; and an issue in progress
