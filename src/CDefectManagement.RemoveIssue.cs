@@ -206,13 +206,13 @@ namespace PelvaNix
                 // Because the list is shared, that query also sees two entries when it runs.
                 oLstParameter.Add("");
 
-                // Result tables keep this order: 0 holds the issue row, 1 the assigned users, 2
-                // the assigned roles and 3 the creator rows. The mail code below indexes them by
+                // Result tables keep this order: 0 holds the issue row, 1 the creator rows, 2 the
+                // assigned users and 3 the assigned roles. The mail code below indexes them by
                 // position.
+                oLstSQL.Add(new SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.DefectManagement, ((int)CSQLFiles.getCreatedBy), oLstParameter) });
                 oLstSQL.Add(new SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.DefectManagement, ((int)CSQLFiles.getAssignedToUser), oLstParameter) });
                 oLstSQL.Add(new SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.DefectManagement, ((int)CSQLFiles.getAssignedToRole), oLstParameter) });
                 
-                oLstSQL.Add(new SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.DefectManagement, ((int)CSQLFiles.getCreatedBy), oLstParameter) });
 
                 oDsRevision=new DataSet();
                 oDsRevision = oDBManager.GetData(oLstSQL);

@@ -81,11 +81,11 @@ INSERT INTO NCR_GROUP_NOTIFICATION_USERS (NCR_GROUP_ID, USER_ID) VALUES ({0}, {1
 INSERT INTO NCR_GROUP_CLOSURE_USERS (NCR_GROUP_ID, USER_ID) VALUES ({0}, {1})
 --#201@CDefectManagement.RemoveIssue ValidateRemoveIssue (CDefectManagement.ValidateRemoveIssue, RemoveIssue table 0): the stored issue {0} (status, approver, creator, reference number, notification status)
 SELECT ISSUE_ID, ORDER_ID, ISSUE_REF_NO, ISSUE_STATUS, APPROVER, CREATED_BY, NOTIFICATION_STATUS FROM ISSUE_HDR WHERE ISSUE_ID = {0}
---#215@CDefectManagement.RemoveIssue getAssignedToUser (RemoveIssue table 1, told with the creator): the resolve users (USER_ID) of issue {0}
+--#215@CDefectManagement.RemoveIssue getAssignedToUser (RemoveIssue table 2, told with the approver): the resolve users (USER_ID) of issue {0}
 SELECT USER_ID FROM ISSUE_RESOLVE_USERS WHERE ISSUE_ID = {0}
---#216@CDefectManagement.RemoveIssue getAssignedToRole (RemoveIssue table 2, told with the approver): the closure users (USER_ID) of issue {0}
+--#216@CDefectManagement.RemoveIssue getAssignedToRole (RemoveIssue table 3, told with the approver): the closure users (USER_ID) of issue {0}
 SELECT USER_ID FROM ISSUE_CLOSURE_USERS WHERE ISSUE_ID = {0}
---#204@CDefectManagement.RemoveIssue getCreatedBy (RemoveIssue table 3, told with the approver): the notification users (USER_ID) of issue {0}
+--#204@CDefectManagement.RemoveIssue getCreatedBy (RemoveIssue table 1, told with the creator): the notification users (USER_ID) of issue {0}
 SELECT USER_ID FROM ISSUE_NOTIFICATION_USERS WHERE ISSUE_ID = {0}
 --#205@CDefectManagement.RemoveIssue GetIssueFile (RemoveIssue): the files (FILE_ID) of issue {0}, deleted from storage after the batch
 SELECT FILE_ID FROM ISSUE_FILES WHERE ISSUE_ID = {0}
