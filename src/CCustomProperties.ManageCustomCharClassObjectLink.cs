@@ -224,6 +224,7 @@ namespace PelvaNix
                             case (int)CEnumerator.ObjectCharClassLinkType.ACCESSORY:
                             case (int)CEnumerator.ObjectCharClassLinkType.FIXED_ASSET:
                             case (int)CEnumerator.ObjectCharClassLinkType.TEST_EQUIPMENT:
+                            case (int)CEnumerator.ObjectCharClassLinkType.SUPPLIER:
                             case (int)CEnumerator.ObjectCharClassLinkType.DELIVERY_EMAIL:
                             case (int)CEnumerator.ObjectCharClassLinkType.CUST_FEEDBACK_EMAIL:
                             case (int)CEnumerator.ObjectCharClassLinkType.IOT_DEVICES:
