@@ -387,11 +387,16 @@ namespace PelvaNix
                         }
                         break;
                     case (int)CEnumerator.enumIssueStatus.REJECTED:
-                        lstParam = new List<string>();
-                        lstParam.Add(GetStatusMessage(issueStatus));
-                        lstParam.Add(GetStatusMessage(newIssueStatus));
-                        moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DefectManagement, (int)CMsgManager.enumDefectMgmt.MSG_ILLEGAL_STATUS_TRANSITION_DETAILED, lstParam));
-                        return ReturnCode;
+                        // An open issue or one pending approval may be rejected (as checked above); any other move to Rejected is refused.
+                        if (!(issueStatus == (int)CEnumerator.enumIssueStatus.OPEN || issueStatus == (int)CEnumerator.enumIssueStatus.PENDING_FOR_APPROVAL))
+                        {
+                            lstParam = new List<string>();
+                            lstParam.Add(GetStatusMessage(issueStatus));
+                            lstParam.Add(GetStatusMessage(newIssueStatus));
+                            moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.DefectManagement, (int)CMsgManager.enumDefectMgmt.MSG_ILLEGAL_STATUS_TRANSITION_DETAILED, lstParam));
+                            return ReturnCode;
+                        }
+                        break;
                     default:
                         break;
                 }

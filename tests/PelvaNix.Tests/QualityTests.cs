@@ -363,9 +363,9 @@ namespace PelvaNix.Tests
             Assert.Equal((int)CEnumerator.enumIssueStatus.CLOSED, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(oHeader), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
         }
 
-        /// <summary>A move of an issue pending approval to Rejected is refused with its message, and the status stays.</summary>
+        /// <summary>An issue pending approval is rejected without a message; a move of the rejected issue to Rejected again is refused with its message.</summary>
         [Fact]
-        public void AMoveOfAPendingIssueToRejectedIsRefused()
+        public void APendingIssueIsRejectedOnceAndARejectedOneIsRefused()
         {
             CBaton oBaton = SignedIn(70907);
             int iOrderId = ProjectTests.CreatedProject(oBaton, ProjectTests.ProjectNode(70907, oBaton), TestSession.Unique("ISJ"));
@@ -376,9 +376,11 @@ namespace PelvaNix.Tests
                 issueResolveUsers = new List<IssueResolveUser> { new IssueResolveUser { USER_ID = oBaton.iUserId } }, issueClosureUsers = new List<IssueClosureUser> { new IssueClosureUser { USER_ID = oBaton.iUserId } } };
             Assert.True(oDefects.CreateIssue(oIssue) == ReturnCode.Success, Messages(oBaton));
             oBaton.Messages.Clear();
+            Assert.True(oDefects.ProcessIssue(new IssueProcessLog { issueProcessHeader = new IssueProcessHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_STATUS = (int)CEnumerator.enumIssueStatus.REJECTED } }) == ReturnCode.Success, Messages(oBaton));
+            Assert.Empty(oBaton.Messages);
             Assert.NotEqual(ReturnCode.Success, oDefects.ProcessIssue(new IssueProcessLog { issueProcessHeader = new IssueProcessHeader { ISSUE_ID = oIssue.issueHeader.ISSUE_ID, ISSUE_STATUS = (int)CEnumerator.enumIssueStatus.REJECTED } }));
             Assert.StartsWith("The issue cannot go from status ", Assert.Single(oBaton.Messages).Message);
-            Assert.Equal((int)CEnumerator.enumIssueStatus.PENDING_FOR_APPROVAL, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
+            Assert.Equal((int)CEnumerator.enumIssueStatus.REJECTED, System.Convert.ToInt32(Rows(oDefects.GetIssueDetails(By(("ISSUE_ID", (long)oIssue.issueHeader.ISSUE_ID), ("ISSUE_PROPERTIES", 0L))), "ISSUE_HEADER", oBaton)[0]["ISSUE_STATUS"]));
         }
 
         /// <summary>
