@@ -165,7 +165,7 @@ namespace PelvaNix.Tests
             System.Func<DataResponse, IEnumerable<string>> fnNames = r => r.DataList["DISTRIBUTION_LIST"].Select(x => Field(x, "DL_DESC").ToString());
             Assert.Contains(oOwn.DL_DESC, fnNames(new GateWay.CMaster().GetDistributionList(Request(sToken, ("OBJECT_TYPE", (int)CEnumerator.Objects.eUser)))));
 
-            CBaton oOther = SecurityTests.SignedInAs(44174, out string sOther);
+            CBaton oOther = SecurityTests.SignedInAs(44174, out string sOther, 44174);
             CMaster oMaster = new CMaster(ref oOther);
             Assert.DoesNotContain(oOwn.DL_DESC, fnNames(oMaster.GetDistributionList(Request(null, ("OBJECT_TYPE", (int)CEnumerator.Objects.eUser), ("OBJECT_ID", iAdminId)))));
             Assert.DoesNotContain(oOwn.DL_DESC, fnNames(oMaster.GetDistributionList(Request(null))));
@@ -717,7 +717,7 @@ namespace PelvaNix.Tests
             CBaton oAdmin = new CBaton();
             bool bIdle = false;
             new CAccessControl(ref oAdmin).ManageLogin(TestSession.Open(44171), ref bIdle);
-            CBaton oUser = SecurityTests.SignedInAs(44172, out string sUser);
+            CBaton oUser = SecurityTests.SignedInAs(44172, out string sUser, 44172);
             string sCode = Unique("MT");
             MailTemplateMaster oTemplate = new MailTemplateMaster { PROCESS_ID = 1, mailTemplateHeader = new MailTemplateHeader { OPERATION_ID = (int)CEnumerator.Operations.ADD, TEMPLATE_CODE = sCode, TEMPLATE_DESCRIPTION = sCode, OBJECT_TYPE = 2, SUBJECT = "S", HEADER_MESSAGE = "H" } };
             Assert.NotEqual(ReturnCode.Success, new CMaster(ref oUser).ManageMailTemplateMaster(oTemplate));
