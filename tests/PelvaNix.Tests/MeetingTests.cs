@@ -257,12 +257,13 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>A user of the meeting signed in as Login would open his session.</summary>
-        private static string OpenUser(int iLoginId, string sLogin)
+        private static string OpenUser(int iLoginId, string sLogin, int? iUserId = null)
         {
             CBaton oBaton = new CBaton();
             new CDBManager(ref oBaton).ExecuteSQL(new List<SQL>
             {
-                new SQL { Query = "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE) VALUES ({0}, {0}, 'en-US')", Parameter = new List<string> { sLogin } },
+                iUserId == null ? new SQL { Query = "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE) VALUES ({0}, {0}, 'en-US')", Parameter = new List<string> { sLogin } }
+                    : new SQL { Query = "INSERT INTO USER_MSTR (LOGIN_NAME, USER_NAME, LANGUAGE, USER_ID) VALUES ({0}, {0}, 'en-US', {1}::int)", Parameter = new List<string> { sLogin, iUserId.ToString() } },
                 new SQL { Query = "INSERT INTO LOGIN_DETAILS (LOGIN_ID, LOGIN_NAME, WORKSTATION_ID, WORKSTATION_NAME, SERVER_ID) VALUES ({0}, {1}, '127.0.0.1', 'tests', 1)", Parameter = new List<string> { iLoginId.ToString(), sLogin } }
             });
             return new CAccessControl(ref oBaton).GenerateToken("1", iLoginId.ToString(), sLogin, "127.0.0.1", "");
@@ -957,7 +958,7 @@ namespace PelvaNix.Tests
             MeetingReponse oCreated = new GateWay.CMeeting().ManageMeeting(new MeetingRequest { Token = sToken, meeting = new List<Meeting> { oMeeting } });
             Assert.True(oCreated.OutputCreateMeetings != null, Errors(oCreated));
             string sParticipant = "PARTICIPANT." + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
-            OpenUser(55506, sParticipant);
+            OpenUser(55506, sParticipant, 55506);
             int iOwnMinuteId, iOtherMinuteId;
             ScheduledMeetingWithMinutes(sToken, sParticipant, out iOwnMinuteId, out iOtherMinuteId);
 
