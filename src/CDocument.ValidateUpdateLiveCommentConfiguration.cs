@@ -69,12 +69,11 @@ namespace PelvaNix
                 if (oLiveCommentSessionConfig.IS_DEFAULT_VIEWER == 1)
                 {
                     oDataSet = new DataSet();
-                    // No operator is passed here, unlike the other parameters, so the viewer
-                    // parameter takes the MakeParm default.
-                    CSQLManager.MakeParm(ref oDataSet, "VIEWER_TYPE_ID", CEnumerator.DBManager.DataTypes.CHAR, oLiveCommentSessionConfig.VIEWER_TYPE_ID.ToString());
+                    // NotEqualTo leaves out this config's own viewer type, as the create check does.
+                    CSQLManager.MakeParm(ref oDataSet, "VIEWER_TYPE_ID", CEnumerator.DBManager.DataTypes.CHAR, oLiveCommentSessionConfig.VIEWER_TYPE_ID.ToString(), CEnumerator.DBManager.DBOperators.NotEqualTo);
                     CSQLManager.MakeParm(ref oDataSet, "IS_DEFAULT_VIEWER", CEnumerator.DBManager.DataTypes.CHAR, oLiveCommentSessionConfig.IS_DEFAULT_VIEWER.ToString(), CEnumerator.DBManager.DBOperators.ET);
-                    // Any existing row with the same viewer and default flag fails the check. The
-                    // config's own stored row is not excluded from the count.
+                    // Any row of another viewer flagged as default fails the check; the config's
+                    // own stored row is not counted.
                     if (oDBManager.GetRowCount("CONFIG_LIVE_COMMENT_SESSION", "VIEWER_TYPE_ID", oDataSet) > 0)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.Document, 488), "");

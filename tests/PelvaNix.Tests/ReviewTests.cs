@@ -385,5 +385,19 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oDocument.ProcessReviewedComments(oReviewed));
             Assert.Contains("The file does not exist.", Messages(oBaton));
         }
+
+        /// <summary>The default viewer's configuration is changed while it stays the default: its own row is no other default viewer.</summary>
+        [Fact]
+        public void TheDefaultViewersConfigurationIsChangedKeepingItDefault()
+        {
+            CDocument oDocument = SignedIn(72402, out CBaton oBaton);
+            LiveCommentSessionConfig oConfig = new LiveCommentSessionConfig { VIEWER_TYPE_ID = 1, IS_DEFAULT_VIEWER = 1, DENY_FILE_EDIT = 1, INVITE_TRANSMITTAL_CC_RESOURCES = 1 };
+            oDocument.RemoveLiveCommentConfiguration(oConfig);
+            Assert.True(oDocument.CreateLiveCommentConfiguration(oConfig) == ReturnCode.Success, Messages(oBaton));
+            oConfig.DENY_FILE_EDIT = 0;
+            Assert.True(oDocument.UpdateLiveCommentConfiguration(oConfig) == ReturnCode.Success, Messages(oBaton));
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT DENY_FILE_EDIT FROM CONFIG_LIVE_COMMENT_SESSION WHERE VIEWER_TYPE_ID = 1")));
+            oDocument.RemoveLiveCommentConfiguration(oConfig);
+        }
     }
 }
