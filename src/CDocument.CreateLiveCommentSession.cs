@@ -150,10 +150,9 @@ namespace PelvaNix
                                 }
                             }
 
-                            // These run whenever the session row was inserted, even if no
-                            // resources or files were sent, because the null checks above guard
-                            // only the Manage calls; a null list here throws and the catch leaves
-                            // enRetVal at SUCCESS while the finally block rolls back.
+                            // These run whenever the session row was inserted; the validation
+                            // refuses a request without resources or files, and an exception here
+                            // is answered FAILURE by the catch while the finally block rolls back.
                             liResourceType = oLiveCommentSessions.LiveCommentSessionResources.Select(x => Convert.ToInt32(x.USER_ID)).ToList();
                             liFileType = oLiveCommentSessions.LiveCommentSessionFiles.Select(x => Convert.ToInt32(x.FILE_ID)).Distinct().ToList();
                             // liActivityType holds the distinct related document ids of the
@@ -254,6 +253,7 @@ namespace PelvaNix
 
             catch (Exception oEx)
             {
+                enRetVal = CEnumerator.ReturnCode.FAILURE;
                 lsResult = new List<string>();
 
                 lsResult.Add(oEx.Message);
