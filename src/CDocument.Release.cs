@@ -23,7 +23,7 @@ namespace PelvaNix
         /// <summary>
         /// Releases the document in INPUT_MAIN row 0 (IDOC_ID, PROCESS_ID, REMARKS,
         /// SEND_CORRESPONDENCE, CORRESPONDENCE_ACCESS_KEY_TYPE, CORRESPONDENCE_ACCESS_KEY) together
-        /// with its dependent children. All reads and checks run before the transaction starts, so
+        /// with its dependent children. Its checks run before the transaction starts, so
         /// an early return there leaves nothing to roll back. bSkipTransNeededForApproval is only
         /// passed on to ValidateRelease.
         /// </summary>
@@ -299,10 +299,18 @@ namespace PelvaNix
                     }
                 }
 
+                //Begin Transaction
+                sqlExecuteCode = oDBManager.DBTransaction(DBManager.DBTransactionCode.DBBEGIN);
+                // If the transaction cannot begin, the method returns before sqlExecuteCode
+                // becomes Success, so finally neither commits nor rolls back.
+                if (sqlExecuteCode == FromDiagnosis.ReturnCode.Failure)
+                {
+                    return FromDiagnosis.ReturnCode.Failure;
+                }
                 // Each row is the main document or a merged dependent child. The status,
                 // correspondence and MAIL_FROM statements are only queued in lstFilter here and
-                // run together once the transaction is open. Task completion through ManageTask
-                // runs immediately, outside the transaction.
+                // run together after the loop. Task completion through ManageTask runs
+                // immediately, inside the transaction, so a later failure rolls it back too.
                 for (int j = 0; j < dsDocRevFileAll.Tables[0].Rows.Count; j++)
                 {
                     dsChildsToUpdateBasedOnLevelNo = null;
@@ -403,14 +411,6 @@ namespace PelvaNix
                     oParam.Add(((int)FromDiagnosis.CorrespondenceSource.Internal).ToString());
                     lstFilter.Add(CSQLManager.GetSQL(FromDiagnosis.Modules.Document, 1032, oParam));
 
-                }
-                //Begin Transaction
-                sqlExecuteCode = oDBManager.DBTransaction(DBManager.DBTransactionCode.DBBEGIN);
-                // If the transaction cannot begin, the method returns before sqlExecuteCode
-                // becomes Success, so finally neither commits nor rolls back.
-                if (sqlExecuteCode == FromDiagnosis.ReturnCode.Failure)
-                {
-                    return FromDiagnosis.ReturnCode.Failure;
                 }
                 //Release Document
                 //Update Document Status/Dependant Child Status to Released
