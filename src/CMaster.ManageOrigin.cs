@@ -79,8 +79,8 @@ namespace PelvaNix
                     }
                     cColValue.Add(CSQLManager.GetSQL(Modules.eMaster, (int)(CSQLBank.eMaster.eDeleteOriginSpecialisationLinkAll), cVarValues));
                     cColValue.Add(CSQLManager.GetSQL(Modules.eMaster, (int)(CSQLBank.eMaster.eDeleteOriginLocationLinkAll), cVarValues));
-                    cColValue.Add(CSQLManager.GetSQL(Modules.eMaster, (int)(CSQLBank.eMaster.eDeleteOrigin), cVarValues));
                     cColValue.Add(CSQLManager.GetSQL(Modules.eMaster, (int)(CSQLBank.eMaster.eDeleteOriginWrenchXchangeDetails), cVarValues));
+                    cColValue.Add(CSQLManager.GetSQL(Modules.eMaster, (int)(CSQLBank.eMaster.eDeleteOrigin), cVarValues));
 
                     if (oOriginMaster.ORIGIN_TYPE == 1)
                     {
