@@ -602,8 +602,8 @@ namespace PelvaNix
                         //WF_TEAM_STAGE_ORIGIN_DTLS
                         if (oWFTeamMaster.wfTeamStageDetails[index].wfTeamOriginLink != null && oWFTeamMaster.wfTeamStageDetails[index].wfTeamOriginLink.Count > 0)
                         {
-                            // One row is added for each origin link, and each row holds only the
-                            // team and stage ids.
+                            // One row is added for each origin link, holding the team and stage
+                            // ids and the link's origin.
                             for (int subindex = 0; subindex < oWFTeamMaster.wfTeamStageDetails[index].wfTeamOriginLink.Count; subindex++)
                             {
                                 dsParams = new DataSet();
@@ -611,6 +611,8 @@ namespace PelvaNix
                                       CEnumerator.DBManager.DataTypes.Number, lTeamId.ToString(), CEnumerator.DBManager.DBOperators.Input);
                                 CSQLManager.MakeParm(ref dsParams, "STAGE_ID",
                                      CEnumerator.DBManager.DataTypes.Number, lStageId.ToString(), CEnumerator.DBManager.DBOperators.Input);
+                                CSQLManager.MakeParm(ref dsParams, "ORIGIN_ID",
+                                     CEnumerator.DBManager.DataTypes.Number, oWFTeamMaster.wfTeamStageDetails[index].wfTeamOriginLink[subindex].ORIGIN_ID.ToString(), CEnumerator.DBManager.DBOperators.Input);
 
                                 lstSQLs.Add(CSQLManager.GetSQL(CEnumerator.TableNames.WF_TEAM_STAGE_ORIGIN_DTLS, dsParams));
                             }

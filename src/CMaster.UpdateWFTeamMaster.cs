@@ -671,10 +671,10 @@ namespace PelvaNix
                                     //delete
                                     aDataset = new List<string>();
 
-                                    // The origin delete is keyed by team id and origin id only;
-                                    // the stage id is not passed to template 2071.
+                                    // The origin delete is keyed by team id, stage id and origin
+                                    // id, so the origin stays on the team's other stages.
                                     aDataset.Add(nWFTeamId.ToString());
-                                    
+                                    aDataset.Add(nTeamStageID.ToString());
                                     aDataset.Add(oWFTeamMaster.wfTeamStageDetails[i].wfTeamOriginLink[p].ORIGIN_ID.ToString());
 
                                     aAuditSQLs.Add(CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.PWRLDR, 2071, aDataset));

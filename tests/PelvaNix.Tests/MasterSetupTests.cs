@@ -898,7 +898,7 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>Creates and releases a design through the gateway, then a team on it with ADMIN on its second stage; returns the team id.</summary>
-        internal static int NewTeam(string sToken, string sName)
+        internal static int NewTeam(string sToken, string sName, params int[] aiOrigins)
         {
             Grant(sToken, CEnumerator.Objects.Workflow, CEnumerator.Masters.Security.Create, CEnumerator.Masters.Security.Edit, CEnumerator.Masters.Security.Delete);
             WorkFlowDesignMaster oDesign = NewDesign(Unique("WF"));
@@ -910,8 +910,8 @@ namespace PelvaNix.Tests
                 wfTeamMasterInfo = new WfTeamMasterInfo { WF_ID = oDesign.wfMasterInfo.WF_ID, WF_TEAM_NAME = sName },
                 wfTeamStageDetails = new List<WfTeamStageDetail>
                 {
-                    new WfTeamStageDetail { wfTeamStageProperties = new WfTeamStageProperties { STAGE_ID = 1, OPERATION_ID = 1 } },
-                    new WfTeamStageDetail { wfTeamStageProperties = new WfTeamStageProperties { STAGE_ID = 2, OPERATION_ID = 1 }, wfTeamResUsers = new List<WfTeamResUser> { new WfTeamResUser { USER_ID = AdminUserId(), OPERATION_ID = 1, SEQUENCE = 1, USER_TYPE = (int)CEnumerator.USER_TYPE.ALL } } }
+                    new WfTeamStageDetail { wfTeamStageProperties = new WfTeamStageProperties { STAGE_ID = 1, OPERATION_ID = 1 }, wfTeamOriginLink = aiOrigins.Select(o => new WfTeamOriginLinkItem { ORIGIN_ID = o }).ToList() },
+                    new WfTeamStageDetail { wfTeamStageProperties = new WfTeamStageProperties { STAGE_ID = 2, OPERATION_ID = 1 }, wfTeamOriginLink = aiOrigins.Select(o => new WfTeamOriginLinkItem { ORIGIN_ID = o }).ToList(), wfTeamResUsers = new List<WfTeamResUser> { new WfTeamResUser { USER_ID = AdminUserId(), OPERATION_ID = 1, SEQUENCE = 1, USER_TYPE = (int)CEnumerator.USER_TYPE.ALL } } }
                 }
             };
             AssertSucceeded(new GateWay.CMaster().CreateWFTeamMaster(new WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new List<WorkFlowTeamMaster> { oTeam } }));
@@ -1045,6 +1045,21 @@ namespace PelvaNix.Tests
             DataResponse oRefused = GetTeamDetails(sToken, 1);
             Assert.Contains("Give a valid workflow team or design id", string.Join(" ", oRefused.ProcessDetails[0].Errors));
             Assert.Empty(oRefused.DataList);
+        }
+
+        /// <summary>A team's stages keep the origins they are given or are added, and an origin taken off one stage stays on the other.</summary>
+        [Fact]
+        public void WorkflowTeamStageOriginsAreKeptAddedAndRemovedPerStage()
+        {
+            string sToken = TestSession.Open(86401);
+            Func<int> NewOrigin = () => new GateWay.CMaster().ManageOrigin(new OriginMasterRequest { Token = sToken, originMaster = new List<OriginMaster> { new OriginMaster { PROCESS_ID = 1, OPERATION_ID = 1, ORIGIN_TYPE = 0, ORIGIN_CODE = Unique("O").Replace(" ", ""), ORIGIN_NAME = "Site" } } }).ObjectInfo[0].ObjectId;
+            int iFirst = NewOrigin(), iSecond = NewOrigin(), iThird = NewOrigin();
+            int iTeam = NewTeam(sToken, Unique("Team"), iFirst, iSecond);
+            WfTeamStageDetail oStage = new WfTeamStageDetail { wfTeamStageProperties = new WfTeamStageProperties { STAGE_ID = 1 },
+                wfTeamOriginLink = new List<WfTeamOriginLinkItem> { new WfTeamOriginLinkItem { OPERATION_ID = (int)CEnumerator.Operations.Delete, ORIGIN_ID = iFirst }, new WfTeamOriginLinkItem { OPERATION_ID = (int)CEnumerator.Operations.New, ORIGIN_ID = iThird } } };
+            AssertSucceeded(new GateWay.CMaster().UpdateWFTeamMaster(new WorkFlowTeamMasterRequest { Token = sToken, wfTeamMaster = new List<WorkFlowTeamMaster> { new WorkFlowTeamMaster { PROCESS_ID = 1,
+                wfTeamMasterInfo = new WfTeamMasterInfo { WF_TEAM_ID = iTeam, WF_ID = Convert.ToInt32(Scalar("SELECT WF_ID FROM WF_TEAM_MST WHERE WF_TEAM_ID = {0}::int", iTeam.ToString())) }, wfTeamStageDetails = new List<WfTeamStageDetail> { oStage } } } }));
+            Assert.Equal(new[] { "1:" + iSecond, "1:" + iThird, "2:" + iFirst, "2:" + iSecond }.OrderBy(s => s), GetTeamDetails(sToken, iTeam).DataList["WF_TEAM_STAGE_ORIGINS"].Select(r => Field(r, "STAGE_ID") + ":" + Field(r, "ORIGIN_ID")).OrderBy(s => s));
         }
 
         #endregion

@@ -24,8 +24,8 @@ DELETE FROM WF_TEAM_ESCAL_GROUP WHERE WF_TEAM_ID = {0} AND STAGE_ID = {1} AND GR
 DELETE FROM WF_TEAM_CUS_MAIL_RES_DET WHERE WF_TEAM_ID = {0} AND STAGE_ID = {1} AND USER_ID = {2}
 --#2076 removes mailed group {2} from stage {1} of team {0}
 DELETE FROM WF_TEAM_CUS_MAIL_GROUP_DET WHERE WF_TEAM_ID = {0} AND STAGE_ID = {1} AND GROUP_CODE = {2}
---#2071 removes origin {1} from the stages of team {0}
-DELETE FROM WF_TEAM_STAGE_ORIGIN_DTLS WHERE WF_TEAM_ID = {0} AND ORIGIN_ID = {1}
+--#2071 removes origin {2} from stage {1} of team {0}
+DELETE FROM WF_TEAM_STAGE_ORIGIN_DTLS WHERE WF_TEAM_ID = {0} AND STAGE_ID = {1} AND ORIGIN_ID = {2}
 --#2072 removes module {1} from team {0}
 DELETE FROM WF_MODULE_MANGER WHERE WF_TEAM_ID = {0} AND MODULE_ID = {1}
 --#201 the origins of {0} with their type and code
