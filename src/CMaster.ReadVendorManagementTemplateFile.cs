@@ -23,8 +23,8 @@ namespace PelvaNix
         /// <summary>
         /// Reads the template file and fills two tables: Tables[0] has one row per field and
         /// Tables[1] has one row per option of a choice field. Returns Success only when the whole
-        /// file was walked without an exception. sError is always replaced by a fresh list, and the
-        /// finally block sets the local reference to null, so the caller's list is not kept.
+        /// file was walked without an exception. sError is always replaced by a fresh list, which
+        /// the caller receives with the read errors in it.
         /// bIstemplateCreate picks where option ids come from: data-value when false, data-filter
         /// when true.
         /// </summary>
@@ -471,7 +471,6 @@ namespace PelvaNix
                 wrenchTemplatePropertyValue = null;
                 drMapping = null;
                 drLOVMapping = null;
-                sError = null;
                 separators = null;
             }
             return Ret;

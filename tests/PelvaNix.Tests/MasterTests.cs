@@ -678,6 +678,15 @@ namespace PelvaNix.Tests
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM TEMPLATE_DETAIL_MORE_INFO WHERE TEMPLATE_DETAILS_ID = {0}::int", sDetail)));
         }
 
+        [Fact]
+        public void VendorTemplateWhoseFileCannotBeReadIsRefusedWithTheReadError()
+        {
+            TemplateMaster oTemplate = new TemplateMaster { PROCESS_ID = 1, templateHeader = new TemplateHeader { OPERATION_ID = (int)CEnumerator.OperationType.Add, TEMPLATE_NAME = Unique("Sheet"),
+                TEMPLATE_CATEGORY_ID = (int)CEnumerator.TemplateCategory.VendorManagement, OBJECT_TYPE = 5, TEMPLATE_FILE_TYPE = "xlsx", TEMPLATE_FILE_NAME = "Vendor.xlsx", TEMPLATE_FILE_URL = "Vendor.xlsx" } };
+            ProcessResponse oRefused = new GateWay.CMaster().ManageTemplateMaster(new TemplateMasterRequest { Token = TestSession.Open(86403), templateMaster = new List<TemplateMaster> { oTemplate } });
+            Assert.Equal(new[] { "The file manager does not support reading .xlsx files on this installation." }, oRefused.ProcessDetails[0].Errors.Distinct());
+        }
+
         #endregion
     }
 }
