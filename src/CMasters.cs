@@ -124,7 +124,7 @@ namespace PelvaNix
 
                         if (oMailTemplateMaster.mailTemplateHeader.HEADER_MESSAGE != null)
                         {
-                            CSQLManager.MakeParm(ref oData, "HEADER_MESSAGE", CEnumerator.DBManager.DataTypes.Int, oMailTemplateMaster.mailTemplateHeader.HEADER_MESSAGE.ToString(), CEnumerator.DBManager.DBOperators.Equal);
+                            CSQLManager.MakeParm(ref oData, "HEADER_MESSAGE", CEnumerator.DBManager.DataTypes.String, oMailTemplateMaster.mailTemplateHeader.HEADER_MESSAGE.ToString(), CEnumerator.DBManager.DBOperators.Equal);
                         }
 
                         // The header update is added even when no header field was sent, and it is

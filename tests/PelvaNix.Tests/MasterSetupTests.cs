@@ -1062,6 +1062,19 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { "1:" + iSecond, "1:" + iThird, "2:" + iFirst, "2:" + iSecond }.OrderBy(s => s), GetTeamDetails(sToken, iTeam).DataList["WF_TEAM_STAGE_ORIGINS"].Select(r => Field(r, "STAGE_ID") + ":" + Field(r, "ORIGIN_ID")).OrderBy(s => s));
         }
 
+        [Fact]
+        public void MailTemplateHeaderMessageIsChangedAsText()
+        {
+            string sToken = TestSession.Open(86402);
+            Grant(sToken, CEnumerator.Objects.Masters, CEnumerator.Masters.Security.Read);
+            string sCode = Unique("MT");
+            AssertSucceeded(ManageMailTemplate(sToken, new MailTemplateHeader { OPERATION_ID = (int)CEnumerator.Operations.ADD, TEMPLATE_CODE = sCode, TEMPLATE_DESCRIPTION = sCode, OBJECT_TYPE = 2, SUBJECT = "S", HEADER_MESSAGE = "H" }, CEnumerator.Operations.ADD));
+            int iTemplate = Convert.ToInt32(Scalar("SELECT TRANS_MAIL_TMPL_ID FROM TRANS_MAIL_TMPL_MSTR WHERE CODE = {0}", sCode));
+            AssertSucceeded(ManageMailTemplate(sToken, new MailTemplateHeader { OPERATION_ID = (int)CEnumerator.Operations.MODIFY, TEMPLATE_ID = iTemplate, TEMPLATE_CODE = sCode, HEADER_MESSAGE = "Week-1" }, CEnumerator.Operations.ADD));
+            DataResponse oDetails = new GateWay.CMaster().GetMailTemplateMaster(Request(sToken, ("MAIL_TEMPLATE_ID", iTemplate)));
+            Assert.Equal("Week-1", Field(oDetails.DataList["TemplateHeader"].Single(), "HEADER_MESSAGE").ToString());
+        }
+
         #endregion
     }
 }
