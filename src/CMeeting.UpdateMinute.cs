@@ -316,6 +316,7 @@ namespace PelvaNix
                 sqlCommands.Add(CSQLManager.GetSQL(CEnumerator.Modules.MEETING_MINUTES, (int)CEnumerator.Meeting.SPId.DELETE_ALL_MINUTES_ACTIONEE, iParams));
                 sqlCommands.Add(CSQLManager.GetSQL(CEnumerator.Modules.MEETING_MINUTES, (int)CEnumerator.Meeting.SPId.DELETE_ALL_MINUTES_NONINVITEES, iParams));
                 sqlCommands.Add(CSQLManager.GetSQL(CEnumerator.Modules.MEETING_MINUTES, (int)CEnumerator.Meeting.SPId.DELETE_ALL_MINUTES_COMMENTS, iParams));
+                sqlCommands.Add(CSQLManager.GetSQL(CEnumerator.Modules.MEETING_MINUTES, (int)CEnumerator.Meeting.SPId.DELETE_MINUTES, iParams));
                 oMinutesDataSet = new DataSet();
                 CSQLManager.MakeParm(ref oMinutesDataSet, "MINUTES_ID", CEnumerator.DBManager.DataTypes.NUMBER, oRemoveMinute.MinuteHeader.MINUTES_ID.ToString(), CEnumerator.DBManager.DBOperators.EQUALS);
                 oDBManager.GetFieldValue<string>("MEETING_MINUTES", "DESCRIPTION", ref sDesc, oMinutesDataSet);

@@ -435,6 +435,7 @@ namespace Wrench_Shared
                 DELETE_MINUTES_NONINVITEE = 10,
                 UPDATE_MINUTES = 11,
                 UPDATE_MINUTES_ESCALATION = 12,
+                DELETE_MINUTES = 13,
             }
             /// <summary>SQL values as the callers name them; spellings of one name are aliases.</summary>
             public enum SQL

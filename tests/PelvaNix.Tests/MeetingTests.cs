@@ -1076,5 +1076,17 @@ namespace PelvaNix.Tests
             Assert.Contains("An action item (a task) to be attached to the minutes does not exist.", Errors(Operate(sToken, iMeetingId, MeetingEnums.Operations.Edit, new List<Minute> { fnAttach((int)CEnumerator.MODULE.NONE) })));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MEETING_MINUTES_ATTACHMENTS WHERE MINUTES_ID = {0}", iMinuteId.ToString())));
         }
+
+        [Fact]
+        public void RemovedMinuteIsGoneFromItsMeeting()
+        {
+            string sToken = TestSession.Open(60560);
+            string sParticipant = Unique("ACTIONEE").Replace(' ', '.');
+            OpenUser(60561, sParticipant, 60561);
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out int iMinuteId, out int iOtherMinuteId);
+            AssertDone(OperateMinute(sToken, iMeetingId, iMinuteId, MeetingEnums.Operations.DELETE_MINUTE));
+            DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId });
+            Assert.Equal(iOtherMinuteId, Convert.ToInt32(Field(oDetails.DataList["MINUTES_DETAILS"].Single(), "MINUTES_ID")));
+        }
 }
 }
