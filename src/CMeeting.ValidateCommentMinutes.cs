@@ -381,7 +381,7 @@ namespace PelvaNix
                 }
                 else if (oResultSet.Tables.Count == 2 && oResultSet.Tables[1].Rows.Count > 0 && oResultSet.Tables[0].Rows.Count == 0 && 
                                 int.TryParse(oResultSet.Tables[1].Rows[0]["USER_STATUS"].ToString(), out iStatus) &&
-                                iStatus != (int)CEnumerator.Meeting.CommonCode.HighPriority)
+                                iStatus != (int)CEnumerator.UserStatus.Active)
                 {
                     oInParam = new List<string>();
                     oInParam.Add("commenting");

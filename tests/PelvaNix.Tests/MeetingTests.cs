@@ -1088,5 +1088,18 @@ namespace PelvaNix.Tests
             DataResponse oDetails = new GateWay.CMeeting().GetMeetingDetails(new GetMeeting { Token = sToken, MEETING_ID = iMeetingId });
             Assert.Equal(iOtherMinuteId, Convert.ToInt32(Field(oDetails.DataList["MINUTES_DETAILS"].Single(), "MINUTES_ID")));
         }
+
+        [Fact]
+        public void ClosedMinutesAreCommentedOnByAnActiveInviteeNotMarkedPresent()
+        {
+            string sToken = TestSession.Open(60562);
+            string sParticipant = Unique("INVITEE").Replace(' ', '.');
+            string sParticipantToken = OpenUser(60563, sParticipant, 60563);
+            int iMeetingId = ScheduledMeetingWithMinutes(sToken, sParticipant, out int iOwnMinuteId, out int _);
+            AddUser(sToken, iMeetingId, "ADMIN", (int)CEnumerator.UserType.Actionee);
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.APPROVE_MINUTE));
+            AssertDone(OperateMinute(sToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.CLOSE_MINUTE));
+            AssertDone(OperateMinute(sParticipantToken, iMeetingId, iOwnMinuteId, MeetingEnums.Operations.COMMENTING_MINUTE, "Seen in the minutes"));
+        }
 }
 }
