@@ -233,6 +233,8 @@ namespace PelvaNix
 			int status = -1;
 			int transID = 0;
 			int serverID = 0;
+			// The result table of each query that is added only when its condition holds: -1 when it was not added.
+			int supplementTable = -1, serverTable = -1, customPropertyTable = -1, folderTable = -1;
 
 			try
 			{
@@ -271,6 +273,7 @@ namespace PelvaNix
 						lstReplacements = new List<string>();
 						lstReplacements.Add(transID.ToString());
 						//Query for getting the transmittal supplement document list data
+						supplementTable = lstMessages.Count;
 						lstMessages.Add(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.NOTIFICATIONS, (int)Wrench_Shared.CEnumerator.SQL.GET_TRANS_SUPPLEMENT_DOC_RELATED_ATTRIBUTES, lstReplacements));
 					}
 
@@ -280,6 +283,7 @@ namespace PelvaNix
 						lstReplacements = new List<string>();
 						lstReplacements.Add(serverID.ToString());
 						//Query for getting the transmittal incoming document list data
+						serverTable = lstMessages.Count;
 						lstMessages.Add(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.NOTIFICATIONS, (int)Wrench_Shared.CEnumerator.SQL.GET_TRANS_INCOMING_DOC_RELATED_ATTRIBUTES, lstReplacements));
 					}
 					// Custom property values are only fetched when a transmittal is known and the
@@ -290,6 +294,7 @@ namespace PelvaNix
 						lstReplacements.Add(transID.ToString());
 						lstReplacements.Add(documentCustomPropertyColumnsToMap);
 						//Query for getting the transmittal supplement custom property list values
+						customPropertyTable = lstMessages.Count;
 						lstMessages.Add(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.NOTIFICATIONS, (int)Wrench_Shared.CEnumerator.SQL.GET_TRANS_SUPPLEMENT_DOC_CUST_PROPERTY_LOV_VALUES, lstReplacements));
 					}
 					if (transID > 0 && !string.IsNullOrWhiteSpace(documentCustomPropertyColumnsToMap))
@@ -311,6 +316,7 @@ namespace PelvaNix
 						lstReplacements = new List<string>();
 						lstReplacements.Add(distinctNeededDocumentIdsQueryFilter.ToString());
 						//Query for getting folder details
+						folderTable = lstMessages.Count;
 						lstMessages.Add(Wrench_SQLBank.CSQLManager.GetSQL(Wrench_Shared.CEnumerator.Modules.NOTIFICATIONS, (int)Wrench_Shared.CEnumerator.SQL.GET_TRANS_FOLDER_FULL_PATH, lstReplacements));
 					}
 
@@ -339,23 +345,23 @@ namespace PelvaNix
 							transmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(getAdditionalDataForTransmittalDocDetailRow.Tables[1]);
 						}
 						//Merge transmittal incoming document list data with common primary key column
-						if (getAdditionalDataForTransmittalDocDetailRow.Tables.Count > 2 && getAdditionalDataForTransmittalDocDetailRow.Tables[2].Rows.Count > 0)
+						if (supplementTable >= 0 && getAdditionalDataForTransmittalDocDetailRow.Tables[supplementTable].Rows.Count > 0)
 						{
-							transmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(getAdditionalDataForTransmittalDocDetailRow.Tables[2]);
+							transmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(getAdditionalDataForTransmittalDocDetailRow.Tables[supplementTable]);
 						}
 						//Getting the server configured URL for Internal and External
-						if (getAdditionalDataForTransmittalDocDetailRow.Tables.Count > 3 && getAdditionalDataForTransmittalDocDetailRow.Tables[3].Rows.Count > 0)
+						if (serverTable >= 0 && getAdditionalDataForTransmittalDocDetailRow.Tables[serverTable].Rows.Count > 0)
 						{
-							internalAtomURL = getAdditionalDataForTransmittalDocDetailRow.Tables[3].Rows[0]["INTERNAL_ATOM_URL"].ToString();
-							externalAtomURL = getAdditionalDataForTransmittalDocDetailRow.Tables[3].Rows[0]["EXTERNAL_ATOM_URL"].ToString();
+							internalAtomURL = getAdditionalDataForTransmittalDocDetailRow.Tables[serverTable].Rows[0]["INTERNAL_ATOM_URL"].ToString();
+							externalAtomURL = getAdditionalDataForTransmittalDocDetailRow.Tables[serverTable].Rows[0]["EXTERNAL_ATOM_URL"].ToString();
 						}
 						//Merge transmittal supplement or document list custom property values with common primary key column
-						if (getAdditionalDataForTransmittalDocDetailRow.Tables.Count > 4 && getAdditionalDataForTransmittalDocDetailRow.Tables[4].Rows.Count > 0)
+						if (customPropertyTable >= 0 && getAdditionalDataForTransmittalDocDetailRow.Tables[customPropertyTable].Rows.Count > 0)
 						{
-							transmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(getAdditionalDataForTransmittalDocDetailRow.Tables[4]);
+							transmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(getAdditionalDataForTransmittalDocDetailRow.Tables[customPropertyTable]);
 						}
 						//Merge folder details data with common primary key column
-						if (getAdditionalDataForTransmittalDocDetailRow.Tables.Count > 5 && getAdditionalDataForTransmittalDocDetailRow.Tables[5].Rows.Count > 0)
+						if (folderTable >= 0 && getAdditionalDataForTransmittalDocDetailRow.Tables[folderTable].Rows.Count > 0)
 						{
 							//Remove columns from table that hold only null values
 							try
@@ -363,19 +369,19 @@ namespace PelvaNix
 								// The columns are copied to an array first because removing a
 								// column while enumerating the live Columns collection would
 								// throw.
-								DataColumn[] allColumn = getAdditionalDataForTransmittalDocDetailRow.Tables[5].Columns.Cast<DataColumn>().ToArray();
+								DataColumn[] allColumn = getAdditionalDataForTransmittalDocDetailRow.Tables[folderTable].Columns.Cast<DataColumn>().ToArray();
 								foreach (DataColumn column in allColumn)
 								{
 									// A column whose rows are all null is dropped so that merging
 									// it cannot overwrite existing DOC_DETAILS values with nulls.
-									if (getAdditionalDataForTransmittalDocDetailRow.Tables[5].AsEnumerable().All(dr => dr.IsNull(column)))
+									if (getAdditionalDataForTransmittalDocDetailRow.Tables[folderTable].AsEnumerable().All(dr => dr.IsNull(column)))
 									{
-										getAdditionalDataForTransmittalDocDetailRow.Tables[5].Columns.Remove(column as DataColumn);
+										getAdditionalDataForTransmittalDocDetailRow.Tables[folderTable].Columns.Remove(column as DataColumn);
 									}
 								}
 
 								//Adding the folder full path column to document details table using the common column
-								transmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(getAdditionalDataForTransmittalDocDetailRow.Tables[5], false, MissingSchemaAction.Ignore);
+								transmittalDocumentRelatedDetails.Tables["DOC_DETAILS"].Merge(getAdditionalDataForTransmittalDocDetailRow.Tables[folderTable], false, MissingSchemaAction.Ignore);
 							}
 							catch
 							{ }
