@@ -1063,11 +1063,11 @@ namespace PelvaNix
 
                     if (oHTMLTableDetails.hTMLTableFormat == (int)HTMLTableFormat.PLAIN)
                     {
-                        sInsertTable = otools.CreateHTMLTableForConfiguredMail(dbTemplate.Tables["MAIL_TEMPLATE_DTLS"], dsData.Tables[0]);
+                        sInsertTable = dbTemplate == null ? otools.CreateHTMLTable(dsData.Tables[0]) : otools.CreateHTMLTableForConfiguredMail(dbTemplate.Tables["MAIL_TEMPLATE_DTLS"], dsData.Tables[0]);
                     }
                     else if (oHTMLTableDetails.hTMLTableFormat == (int)HTMLTableFormat.VERTICAL)
                     {
-                        sInsertTable = otools.CreateVerticalHTMLTableForConfiguredMail(dbTemplate.Tables["MAIL_TEMPLATE_DTLS"], dsData.Tables[0]);
+                        sInsertTable = dbTemplate == null ? otools.CreateHTMLTableVertical(dsData.Tables[0]) : otools.CreateVerticalHTMLTableForConfiguredMail(dbTemplate.Tables["MAIL_TEMPLATE_DTLS"], dsData.Tables[0]);
                     }
                 }
                 eRetVal = Wrench_Shared.CEnumerator.ReturnCode.Success;
