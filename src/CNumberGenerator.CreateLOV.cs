@@ -27,6 +27,7 @@ namespace PelvaNix
             DataSet oDsResults = null, oDsSQLs = null;
             DataRow[] oDrArray = null;
             List<String> aParametersList = null, aParameterSQLs=null, aParms = null;
+            List<Wrench_DataContract.Utilities.SQL> aDependencySQLs = null;
             String lsDependentBlockType = String.Empty;
             Int32 lnTemplateId = -1, lnBlockId = -1, lnBlockLength=-1, lnCount = -1;
             Boolean llValidationSucceeded = true, llInvalidDataType = false, llNotFound = false, llLengthExceeded = false;
@@ -143,7 +144,7 @@ namespace PelvaNix
                     oDsResults.Tables["DEPENDENT_BLOCK_DET"].Columns.Add("DEPENDENT_BLOCK_VALUE", typeof(String));
                 }
 
-                aParms = new List<String>();
+                aDependencySQLs = new List<Wrench_DataContract.Utilities.SQL>();
 
                 oDsSQLs = new DataSet();
                 CSQLManager.MakeParm(ref oDsSQLs, "TEMPLATE_ID", CEnumerator.DBManager.DataTypes.INTEGER,
@@ -195,6 +196,14 @@ namespace PelvaNix
                         CSQLManager.MakeParm(ref oDsSQLs, "DEPENDENT_BLOCK_VALUE_" + lnCount.ToString(), CEnumerator.DBManager.DataTypes.TEXT,
                                                    oDsResults.Tables["DEPENDENT_BLOCK_DET"].Rows[lnIndex]["DEPENDENT_BLOCK_VALUE"].ToString(),
                                                    CEnumerator.DBManager.DBOperators.Nothing);
+
+                        // A value block's value must be one its own list holds in this template;
+                        // the count of such list values is checked after the loop.
+                        if (lsDependentBlockType == CEnumerator.NumberGenerator.BlockType.VALUE_BLOCK.ToString())
+                        {
+                            aDependencySQLs.Add(new Wrench_DataContract.Utilities.SQL { Query = CSQLManager.GetSQL(CEnumerator.Modules.NumberGen, (int)CBizSQLManager.Indices.NUM_GET_DOMAIN_LOV_VALUE_COUNT),
+                                Parameter = new List<String> { lnTemplateId.ToString(), oDsResults.Tables["DEPENDENT_BLOCK_DET"].Rows[lnIndex]["DEPENDENT_BLOCK_ID"].ToString(), oDsResults.Tables["DEPENDENT_BLOCK_DET"].Rows[lnIndex]["DEPENDENT_BLOCK_VALUE"].ToString() } });
+                        }
                     }
                     else
                     {
@@ -236,13 +245,12 @@ namespace PelvaNix
 
                 #endregion // Dependent Block Level
 
-                // aParms is reset to an empty list before the dependent block loop and nothing in
-                // this method adds to it again, so this second query runs only if an entry is
-                // added between the reset and this check.
-                if (aParms.Count > 0)
+                // One count query for each dependent value block that the caller gave a value for;
+                // with none, this check is skipped.
+                if (aDependencySQLs.Count > 0)
                 {
                     oDsResults = new DataSet();
-                    oDsResults = oDBManager.GetData(aParms);
+                    oDsResults = oDBManager.GetData(aDependencySQLs);
                     if (oDsResults != null && oDsResults.Tables.Count > 0)
                     {
                         for (int lnIndex = 0; lnIndex < oDsResults.Tables.Count; lnIndex++)
@@ -298,6 +306,7 @@ namespace PelvaNix
                 aParameterSQLs = null;
                 aParametersList = null;
                 aParms = null;
+                aDependencySQLs = null;
             }
 
             return lnReturn;

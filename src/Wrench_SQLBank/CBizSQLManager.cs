@@ -9,6 +9,7 @@ namespace Wrench_SQLBank
         {
             NUM_GET_DOMAIN_SINGLE_BLOCK_DEPENDENCIES = 1,
             NUM_GET_DOMAIN_SINGLE_BLOCK_DETAILS = 2,
+            NUM_GET_DOMAIN_LOV_VALUE_COUNT = 3,
         }
     }
 }

@@ -435,5 +435,38 @@ namespace PelvaNix.Tests
             Assert.True(oGenerator.MarkDeletedNumbers(Unique("PRJ"), (int)CEnumerator.NumberType.Project) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
             Assert.True(oGenerator.MarkDeletedNumbers(Unique("O'HARE"), (int)CEnumerator.NumberType.Project) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
         }
+
+        [Fact]
+        public void ListValueIsRefusedWhenTheValueOfABlockItDependsOnIsNotInThatBlocksList()
+        {
+            string sToken = TestSession.Open(10746);
+            BlockMaster oDiscipline = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("DSC"), BLOCK_DESC = "Discipline", BLOCK_TYPE = (int)BlockType.VALUE_BLOCK, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 3 };
+            BlockMaster oArea = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("ARE"), BLOCK_DESC = "Area", BLOCK_TYPE = (int)BlockType.VALUE_BLOCK, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 3 };
+            AssertSucceeded(CreateBlock(sToken, oDiscipline));
+            AssertSucceeded(CreateBlock(sToken, oArea));
+            GrantOnMasters(sToken, CEnumerator.Masters.Security.CREATE, CEnumerator.Masters.Security.EDIT, CEnumerator.Masters.Security.VIEW, CEnumerator.Masters.Security.DELETE);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
+            DataSet oTemplate = null;
+            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate);
+            oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Areas by discipline", 1);
+            oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, oDiscipline.BLOCK_ID, 1, 1, null, null, 0, 1, null, null, null, null);
+            oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(2, oArea.BLOCK_ID, 2, 0, null, null, 0, 2, null, null, null, null);
+            oTemplate.Tables["INPUT_BLOCK_LINKS"].Rows.Add(1, oArea.BLOCK_ID, oDiscipline.BLOCK_ID);
+            Assert.True(oGenerator.ManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            object oTemplateId = oTemplate.Tables["INPUT_MAIN"].Rows[0]["TEMPLATE_ID"];
+            ReturnCode[] aeResults = new[] { (oDiscipline.BLOCK_ID, "CIV", null), (oArea.BLOCK_ID, "N1", "CIV"), (oArea.BLOCK_ID, "N2", "XYZ") }.Select(v =>
+            {
+                DataSet oValue = null;
+                oGenerator.GetSchemaManageLOV(CEnumerator.NumberGenerator.Operations.Create, ref oValue);
+                oValue.Tables["INPUT_MAIN"].Rows.Add(1, oTemplateId, v.Item1, v.Item2, v.Item2);
+                if (v.Item3 != null) oValue.Tables["INPUT_DEPENDENT_BLOCK_DETAILS"].Rows.Add(1, oDiscipline.BLOCK_ID, v.Item3);
+                return oGenerator.ManageLOV(CEnumerator.NumberGenerator.Operations.Create, ref oValue);
+            }).ToArray();
+            Assert.Equal(new[] { ReturnCode.Success, ReturnCode.Success, ReturnCode.Failure }, aeResults);
+            Assert.Contains(oBaton.Messages, m => m.Message == "The blocks the list value depends on are not valid.");
+        }
     }
 }
