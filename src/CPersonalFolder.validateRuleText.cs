@@ -173,11 +173,11 @@ namespace PelvaNix
 
             List<String> sMessageParameters = null;
             List<String> lsSQLs = null;
-            DataSet oRuleText = null;
+            DataSet oRuleText = new DataSet();
             List<PersonalFolderRule> lstPersonalFolderRules = null;
             List<PersonalFolderRule> lstMandatoryPPRules = null;
             List<PersonalFolderRule> lstCompoundRules = null;
-            List<PersonalFolderRule> lstSubRules = null;
+            List<PersonalFolderRule> lstSubRules = new List<PersonalFolderRule>();
             DataSet oRulePPText = null;
             int iObjectType = -1;
 
@@ -199,7 +199,8 @@ namespace PelvaNix
                     oManagePersonalFolderRule.personalFolderHeader.FOLDER_ID.HasValue ? oManagePersonalFolderRule.personalFolderHeader.FOLDER_ID.ToString() : "-1", 
                     CEnumerator.DBManager.DBOperators.Equals);
                 // iObjectType stays -1 unless a value is found. The criteria query below runs only
-                // for a non-negative type.
+                // for a non-negative type; otherwise lstSubRules and oRuleText stay empty and no
+                // rule is taken.
                 moDBManager.GetFieldValue<int>("PERSONAL_FOLDER", "OBJECT_TYPE", ref iObjectType, oDataSet);
                 if (iObjectType >= 0)
                 {

@@ -331,5 +331,18 @@ namespace PelvaNix.Tests
             Assert.Contains("A custom characteristic value given does not exist.", oRefused.ProcessDetails.SelectMany(d => d.Errors));
             Assert.Empty(Details(sToken, iFolderId, 4)["PERSONAL_FOLDER_CUSTOMLOV_DETAILS"]);
         }
+
+        /// <summary>The rule text of a folder whose object type is not found (one not stored yet) is built from no rules and throws nothing (CPersonalFolder.validateRuleText).</summary>
+        [Fact]
+        public void RuleTextOfAFolderWithNoObjectTypeTakesNoRules()
+        {
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(Open(10749), ref bIdle);
+            PersonalFolder oFolder = Folder(1, null);
+            oFolder.personalFolderRules = new List<PersonalFolderRule> { new PersonalFolderRule { SL_NO = 1, OPERATION_ID = (int)CEnumerator.RuleConditions.IF } };
+            string sRule = string.Empty;
+            Assert.Equal(CEnumerator.ReturnCode.UNINITIALIZED, new CPersonalFolder(ref oBaton).validateRuleText(oFolder, ref sRule));
+        }
     }
 }
