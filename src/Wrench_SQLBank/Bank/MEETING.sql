@@ -192,8 +192,8 @@ UPDATE MEETING_MINUTES_STATUS_HISTORY SET {0} WHERE HISTORY_ID = (SELECT MAX(HIS
 SELECT MINUTES_ID, MEETING_ID, DESCRIPTION, STATUS AS MINUTES_STATUS FROM MEETING_MINUTES WHERE MINUTES_ID = {0}
 --#10@CMeeting.ValidateCommentMinutes ValidateCommentMinutes GetEmailFlagValues: the action of login {0} (a quoted literal) on minutes {1} with its status (Meeting.CommonCode.Checked 1: checked)
 SELECT MINUTES_ID, ACTIONEE, STATUS FROM MEETING_MINUTES_ACTIONEE WHERE ACTIONEE = {0} AND MINUTES_ID = {1}
---#3@CMeeting.ValidateCommentMinutes ValidateCommentMinutes CheckInvitedUser: login {1} in meeting {0}, USER_STATUS 1 (UserStatus.Active, which the caller wants) unless he declined it (MeetingUserStatus.Declined 3)
-SELECT LOGIN_NAME, CASE WHEN COALESCE(STATUS, 0) = 3 THEN 3 ELSE 1 END AS USER_STATUS FROM MEETING_USERS WHERE MEETING_ID = {0} AND LOGIN_NAME = '{1}'
+--#3@CMeeting.ValidateCommentMinutes ValidateCommentMinutes CheckInvitedUser: login {1} in meeting {0}, USER_STATUS 1 (UserStatus.Active, which the caller wants) unless his account is disabled or deleted (a guest has no account: 1)
+SELECT M.LOGIN_NAME, CASE WHEN isnull(U.USERDISABLED, 0) = 0 AND isnull(U.IS_DELETED, 0) = 0 THEN 1 ELSE 0 END AS USER_STATUS FROM MEETING_USERS M LEFT JOIN USER_MSTR U ON U.LOGIN_NAME = M.LOGIN_NAME WHERE M.MEETING_ID = {0} AND M.LOGIN_NAME = '{1}'
 --#15@CMeeting.ValidateCommentMinutes CommentingMinutes InsertMinuteCommentHistory: a history row of minutes {1} by login {2} (a comment), with the set statement {0}
 INSERT INTO MEETING_MINUTES_STATUS_HISTORY (MINUTES_ID, ACTIONEE) VALUES ({1}, '{2}');
 UPDATE MEETING_MINUTES_STATUS_HISTORY SET {0} WHERE HISTORY_ID = (SELECT MAX(HISTORY_ID) FROM MEETING_MINUTES_STATUS_HISTORY WHERE MINUTES_ID = {1})
