@@ -146,7 +146,7 @@ namespace PelvaNix
                         // Checking for the REV IDs passed in the input (whether they are Estimate type IDs):
                         if (!(from row in oDsInput.Tables["ADD_LINE_ITEMS"].AsEnumerable()
                               where row.Field<int>("OBJECT_TYPE").ToString().Equals(((int)CEnumerator.REV.Completion).ToString())
-                              select row.Field<int>("OBJECT_ID")).Distinct<int>().ToArray<int>().Length.ToString().Equals(dsTemp.Tables[0].Rows[0]["COUNT"].ToString()))
+                              select row.Field<int>("OBJECT_ID")).Distinct<int>().ToArray<int>().Length.ToString().Equals(dsTemp.Tables[engagementIdSql != string.Empty ? 1 : 0].Rows[0]["COUNT"].ToString()))
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.PROJECTS, 322, null), "", -1, -1, "", 1);
                             blnValidateReturn = false;
