@@ -984,7 +984,7 @@ namespace PelvaNix
                                                 rowsRuleSet = oDsProject.Tables["RULE_DETAILS"].Select("RULE_SET_NAME ='" + oTools.CompileSQL(oDsInputProj.Tables["RULE_DETAILS"].Rows[iRow]["RULE_SET_NAME"].ToString()) + "'");
                                                 if (rowsRuleSet != null && rowsRuleSet.Length > 0)
                                                 {
-                                                    oDsProject.Tables["RULE_DETAILS"].Rows.Remove(rowsRuleSet[0]);
+                                                    rowsRuleSet.ToList().ForEach(r => oDsProject.Tables["RULE_DETAILS"].Rows.Remove(r));
                                                 }
                                             }
                                         }
