@@ -484,7 +484,7 @@ namespace PelvaNix
                     if (oDsInput.Tables.Count < 4)
                     {
                         moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WJC, 36), "", -1, -1, "", 1, null, CEnumerator.MessageType.Error, null, CEnumerator.ReturnCode.Failure);
-                        return enRetValue;
+                        return CEnumerator.ReturnCode.Failure;
                     }
 
                     oMessages = new List<CMessage>();
