@@ -76,12 +76,19 @@ namespace PelvaNix
                             // value leaves the item untouched and writes no audit entry.
                             if (orfi.rfiObjects[i].OPERATION_ID == 0) // insert
                             {
+                                // A linked document or tender is stored with its current revision
+                                // (INT_REV_NO, a tender's latest); any other object keeps -1.
+                                liObjectVersion = -1;
+                                if (orfi.rfiObjects[i].OBJECT_TYPE == (int)CEnumerator.Objects.DOCUMENT || orfi.rfiObjects[i].OBJECT_TYPE == (int)CEnumerator.Objects.TENDER)
+                                {
+                                    lodtsParms = new DataSet();
+                                    CSQLManager.MakeParm(ref lodtsParms, orfi.rfiObjects[i].OBJECT_TYPE == (int)CEnumerator.Objects.DOCUMENT ? "IDOC_ID" : "TENDER_ID", CEnumerator.DBManager.DataTypes.Number, orfi.rfiObjects[i].OBJECT_ID.ToString(), CEnumerator.DBManager.DBOperators.EqualsTo);
+                                    loDBManager.GetFieldValue<int>(orfi.rfiObjects[i].OBJECT_TYPE == (int)CEnumerator.Objects.DOCUMENT ? "DOC_INFO" : "TENDER_DTL", "MAX(INT_REV_NO)", ref liObjectVersion, lodtsParms);
+                                }
                                 lodtsParms = new DataSet();
                                 CSQLManager.MakeParm(ref lodtsParms, "RFI_ID", CEnumerator.DBManager.DataTypes.Number, liOID.ToString(), CEnumerator.DBManager.DBOperators.EqualsTo);
                                 CSQLManager.MakeParm(ref lodtsParms, "OBJECT_TYPE", CEnumerator.DBManager.DataTypes.Number, orfi.rfiObjects[i].OBJECT_TYPE.ToString(), CEnumerator.DBManager.DBOperators.EqualsTo);
                                 CSQLManager.MakeParm(ref lodtsParms, "OBJECT_ID", CEnumerator.DBManager.DataTypes.Number, orfi.rfiObjects[i].OBJECT_ID.ToString(), CEnumerator.DBManager.DBOperators.EqualsTo);
-                                // liObjectVersion is never reassigned after its declaration, so
-                                // every inserted object row gets -1 as its revision number.
                                 CSQLManager.MakeParm(ref lodtsParms, "OBJECT_REV_NO", CEnumerator.DBManager.DataTypes.Number, liObjectVersion.ToString(), CEnumerator.DBManager.DBOperators.EqualsTo);
                                 CSQLManager.MakeParm(ref lodtsParms, "CREATED_BY", CEnumerator.DBManager.DataTypes.Number, moBaton.iUserId.ToString(), CEnumerator.DBManager.DBOperators.EqualsTo);
                                 CSQLManager.MakeParm(ref lodtsParms, "CREATED_ON", CEnumerator.DBManager.DataTypes.DateTime, loTools.GetDate(CEnumerator.TimeAccuracy.Minute), CEnumerator.DBManager.DBOperators.EqualsTo);

@@ -281,7 +281,26 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, new CRequestForInformation(ref oReader).GetRFIDetails(Request(sReaderToken, ("RFI_ID", (long)oRaised.rfiDetails.RFI_ID.Value), ("RFI_PROPERTIES", new List<int> { 0 })), ref oDetails));
         }
 
-
-
+        /// <summary>
+        /// An RFI raised on a tender keeps the tender's revision with the link (RFI_OBJECTS.OBJECT_REV_NO, read back by GetRFIDetails).
+        /// </summary>
+        [Fact]
+        public void AnRfiKeepsItsTendersRevision()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, int iTypeId) = RfiProject(73400);
+            CRequestForInformation oRfi = new CRequestForInformation(ref oBaton);
+            Wrench_DataContract.Tender.Tender oTender = new Wrench_DataContract.Tender.Tender { PROCESS_ID = 1, tenderDetails = new Wrench_DataContract.Tender.TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Category.RFT, TENDER_REF_NO = Unique("T56"), TENDER_DESCRIPTION = "Piling" }, tenderSettings = new Wrench_DataContract.Tender.TenderSettings() };
+            Assert.True(new CTender(ref oBaton).DraftTender(oTender) == ReturnCode.Success, TenderTests.Said(oBaton));
+            // Linking a tender asks the tender module's Edit right (CSecurity.CheckTenderObjectSecurity).
+            QualityTests.Grant(oBaton, CEnumerator.Modules.TND, (int)CEnumerator.Tender.Security.Edit);
+            int iImpact = iTypeId + 1;
+            Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 2, {1}, {2}::int) RETURNING RFI_TYPE_ID", iImpact.ToString(), Unique("Impact"), ((int)CEnumerator.RequestForInformation.Category.IMPACT).ToString());
+            RFI oRaised = NewRfi(iOrderId, iImpact, "Piles");
+            oRaised.rfiObjects = new List<RfiObject> { new RfiObject { OPERATION_ID = 0, OBJECT_ID = oTender.tenderDetails.TENDER_ID, OBJECT_TYPE = (int)CEnumerator.Objects.TENDER } };
+            Assert.True(oRfi.CreateRFI(oRaised) == ReturnCode.Success, TenderTests.Said(oBaton));
+            DataResponse oDetails = new DataResponse();
+            Assert.True(oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", (long)oRaised.rfiDetails.RFI_ID.Value), ("RFI_PROPERTIES", new List<int> { 1 })), ref oDetails) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal("0", Field(Assert.Single(oDetails.DataList["RFI_OBJECTS"]), "OBJECT_REV_NO").ToString());
+        }
     }
 }
