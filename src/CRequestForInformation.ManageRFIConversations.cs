@@ -379,7 +379,7 @@ namespace PelvaNix
                                     arrList.Add("0");
                                 }
 
-                                arrSQL.Add(CSQLManager.GetSQL(CEnumerator.Modules.RequestForInformation, (int)CEnumerator.RequestForInformation.SQLSessions.RemoveConversationAttachment, arrList));
+                                arrSQL.Add(CSQLManager.GetSQL(CEnumerator.Modules.RequestForInformation, (int)CEnumerator.RequestForInformation.SQLSessions.RemoveConversationRecipient, arrList));
 
                                 // log changes
                                 oCTools.AuditChange(olstLogs, CEnumerator.Objects.RequestForInformation, iRfiId, -1, (int)CEnumerator.Utilities.Operations.Update,

@@ -324,6 +324,7 @@ namespace Wrench_Shared
                 RemoveConversationAttachments = 4,
                 UpdateConversation = 5,
                 UpdateConversationAttachment = 6,
+                RemoveConversationRecipient = 7,
             }
             /// <summary>Status values as the callers name them; spellings of one name are aliases.</summary>
             public enum Status

@@ -282,10 +282,11 @@ namespace PelvaNix.Tests
         }
 
         /// <summary>
-        /// An RFI raised on a tender keeps the tender's revision with the link (RFI_OBJECTS.OBJECT_REV_NO, read back by GetRFIDetails).
+        /// An RFI raised on a tender keeps the tender's revision with the link (RFI_OBJECTS.OBJECT_REV_NO, read back by GetRFIDetails),
+        /// and a recipient that EditRFI takes off its opening conversation is gone from it.
         /// </summary>
         [Fact]
-        public void AnRfiKeepsItsTendersRevision()
+        public void AnRfiKeepsItsTendersRevisionAndARecipientTakenOffItsConversationIsGone()
         {
             (CBaton oBaton, string sToken, int iOrderId, int iTypeId) = RfiProject(73400);
             CRequestForInformation oRfi = new CRequestForInformation(ref oBaton);
@@ -295,12 +296,20 @@ namespace PelvaNix.Tests
             QualityTests.Grant(oBaton, CEnumerator.Modules.TND, (int)CEnumerator.Tender.Security.Edit);
             int iImpact = iTypeId + 1;
             Query("INSERT INTO RFI_TYPE_MASTER (RFI_TYPE_ID, RFI_TYPE, DESCRIPTION, RFI_CATEGORY) VALUES ({0}::int, 2, {1}, {2}::int) RETURNING RFI_TYPE_ID", iImpact.ToString(), Unique("Impact"), ((int)CEnumerator.RequestForInformation.Category.IMPACT).ToString());
+            int iAdmin = Convert.ToInt32(Scalar("SELECT USER_ID FROM USER_MSTR WHERE LOGIN_NAME = 'ADMIN'"));
             RFI oRaised = NewRfi(iOrderId, iImpact, "Piles");
             oRaised.rfiObjects = new List<RfiObject> { new RfiObject { OPERATION_ID = 0, OBJECT_ID = oTender.tenderDetails.TENDER_ID, OBJECT_TYPE = (int)CEnumerator.Objects.TENDER } };
+            oRaised.rfiConversations.conversationRecipients = new List<ConversationRecipient> { new ConversationRecipient { OPERATION_ID = 0, USER_ID = iAdmin, RECIPIENT_TYPE = 1 } };
             Assert.True(oRfi.CreateRFI(oRaised) == ReturnCode.Success, TenderTests.Said(oBaton));
             DataResponse oDetails = new DataResponse();
-            Assert.True(oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", (long)oRaised.rfiDetails.RFI_ID.Value), ("RFI_PROPERTIES", new List<int> { 1 })), ref oDetails) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.True(oRfi.GetRFIDetails(Request(sToken, ("RFI_ID", (long)oRaised.rfiDetails.RFI_ID.Value), ("RFI_PROPERTIES", new List<int> { 1, 4 })), ref oDetails) == ReturnCode.Success, TenderTests.Said(oBaton));
             Assert.Equal("0", Field(Assert.Single(oDetails.DataList["RFI_OBJECTS"]), "OBJECT_REV_NO").ToString());
+            int iConversation = Convert.ToInt32(Field(Assert.Single(oDetails.DataList["RFI_CONVERSATIONS"]), "RFI_CONVERSATION_ID"));
+            RFI oEdit = new RFI { rfiDetails = new RfiDetails { RFI_ID = oRaised.rfiDetails.RFI_ID, ORDER_ID = iOrderId, RFI_TYPE_ID = iImpact } };
+            oEdit.rfiConversations = new RFIConversation { conversationDetails = new ConversationDetails { OPERATION_ID = (int)CEnumerator.Utilities.Operations.Update, RFI_CONVERSATION_ID = iConversation } };
+            oEdit.rfiConversations.conversationRecipients = new List<ConversationRecipient> { new ConversationRecipient { OPERATION_ID = 2, USER_ID = iAdmin, RECIPIENT_TYPE = 1 } };
+            Assert.True(oRfi.EditRFI(oEdit) == ReturnCode.Success, TenderTests.Said(oBaton));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM RFI_CONVERSATION_RECIPIENTS WHERE RFI_CONVERSATION_ID = {0}::int", iConversation.ToString())));
         }
     }
 }

@@ -10,6 +10,8 @@ DELETE FROM RFI_CONVERSATION_ATTACHMENTS WHERE RFI_CONVERSATION_ID = {0}
 UPDATE RFI_CONVERSATIONS SET {0} WHERE RFI_CONVERSATION_ID = {1}
 --#6 UpdateConversationAttachment ({0} SET list, {1} conversation id, {2} object id, {3} object type)
 UPDATE RFI_CONVERSATION_ATTACHMENTS SET {0} WHERE RFI_CONVERSATION_ID = {1} AND OBJECT_ID = {2} AND OBJECT_TYPE = {3}
+--#7 RemoveConversationRecipient: one recipient of a conversation ({0} conversation id, {1} user id, {2} recipient type)
+DELETE FROM RFI_CONVERSATION_RECIPIENTS WHERE RFI_CONVERSATION_ID = {0} AND USER_ID = {1} AND RECIPIENT_TYPE = {2}
 --#101 GetRFIDetails: a request's header with its coordinator and creator ({0} RFI id)
 SELECT RH.RFI_ID, RH.INT_REV_NO, RH.ORDER_ID, RH.RFI_REF_NO, RH.RFI_SUBJECT, RH.RFI_CATEGORY, RH.RFI_STATUS, RH.RFI_COORDINATOR, RH.CREATED_BY FROM RFI_HDR RH WHERE RH.RFI_ID = {0}
 --#103 GetRFIRecipientsWithTypes: the recipients of a request with their types ({0} condition on RH)
