@@ -44,9 +44,8 @@ namespace PelvaNix
         // The revision number is not checked. When the caller omits it, -1 is written as is.
         Wrench_SQLBank.CSQLManager.MakeParm(ref dsParms, "INT_REV_NO", CEnumerator.DBManager.DataTypes.Integer, iIntRevNo.ToString(), CEnumerator.DBManager.DBOperators.Equal);
         Wrench_SQLBank.CSQLManager.MakeParm(ref dsParms, "USER_ID", CEnumerator.DBManager.DataTypes.Integer, moBaton.iUserId.ToString(), CEnumerator.DBManager.DBOperators.Equal);
-        // The log time is taken at day accuracy, so entries on the same tender from one day carry
-        // the same LOG_TIME. Within a day, only OPERATION_LOG_ID tells them apart.
-        Wrench_SQLBank.CSQLManager.MakeParm(ref dsParms, "LOG_TIME", CEnumerator.DBManager.DataTypes.DDateTime, cTools.GetDate(CEnumerator.TimeAccuracy.Day, false, CEnumerator.Utilities.CustomDateFormat.Default), CEnumerator.DBManager.DBOperators.Equal);
+        // The log time is taken to the second, so each entry keeps the time of its operation.
+        Wrench_SQLBank.CSQLManager.MakeParm(ref dsParms, "LOG_TIME", CEnumerator.DBManager.DataTypes.DDateTime, cTools.GetDate(CEnumerator.TimeAccuracy.Second, false, CEnumerator.Utilities.CustomDateFormat.Default), CEnumerator.DBManager.DBOperators.Equal);
         Wrench_SQLBank.CSQLManager.MakeParm(ref dsParms, "LOG_DESCRIPTION", CEnumerator.DBManager.DataTypes.String, sDescription, CEnumerator.DBManager.DBOperators.Equal);
         // The IP_ADDRESS column is filled from the baton's workstation ID, not from a network
         // lookup.

@@ -331,6 +331,8 @@ namespace PelvaNix.Tests
                 Assert.True(oTender.AcceptTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor } }) == ReturnCode.Success, Said(oBaton));
             }
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int AND INVITATION_ACCEPTED_ON IS NOT NULL", sTenderId, ((int)CEnumerator.TenderStatus.Accepted).ToString())));
+            // Each acceptance is logged with its time of day (CTender.LogOperation), not its day alone.
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_OPERATION_LOG WHERE TENDER_ID = {0}::int AND LOG_DESCRIPTION LIKE '% has been accepted.' AND LOG_TIME <> date_trunc('day', LOG_TIME)", sTenderId)));
 
             // InviteTender (project right ADD_TENDER, the right to add tenders) invites the third vendor, not selected as
             // COPY_VENDORS put it on (VENDOR_STATUS 1, Invited); the invited vendor declines the published tender.
