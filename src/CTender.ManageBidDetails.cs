@@ -352,8 +352,8 @@ namespace PelvaNix
                         // the revised line changes nothing.
                         lsSql = CSQLManager.GetSetStatement(moBaton.clientTimeZone, loRevData);
 
-                        // A revised line with no field changes is skipped entirely, including its
-                        // split-ups.
+                        // A revised line with no field changes of its own is not updated; its
+                        // split-ups are still added and revised.
                         if (lsSql.Length != 0)
                         {
                             loBindVars.Add(lsSql);
@@ -365,95 +365,95 @@ namespace PelvaNix
                             // The update targets the row by bid id and BOQ item id, so one row
                             // exists per item in a bid.
                             lsSQLS.Add(CSQLManager.GetSQL(CEnumerator.Modules.TENDER, CEnumerator.Tender.SQLS.UPDATE_REVISED_BID, loBindVars));
-                            splitUpDetails = null;
+                        }
+                        splitUpDetails = null;
 
-                            if (lnRevisedBidDetails[iIndex].bidsplitupdetails != null)
+                        if (lnRevisedBidDetails[iIndex].bidsplitupdetails != null)
+                        {
+                            splitUpDetails = lnRevisedBidDetails[iIndex].bidsplitupdetails.ToList();
+                        }
+
+                        if (splitUpDetails != null && splitUpDetails.Count > 0)
+                        {
+                            lnBidSplitUpDetails = splitUpDetails.Where(x => x.OPERATION_ID == (int)CEnumerator.Tender.Operations.ADD_SPLIT_UP).ToList();
+                            // The new and revised split-ups of a revised line are separated
+                            // here. New ones become inserts, and revised ones become updates.
+                            splitUpListExceptRevise = splitUpDetails.Where(x => x.OPERATION_ID == (int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP).ToList();
+
+                            if (lnBidSplitUpDetails != null && lnBidSplitUpDetails.Count > 0)
                             {
-                                splitUpDetails = lnRevisedBidDetails[iIndex].bidsplitupdetails.ToList();
+                                for (int iIndexInside = 0; iIndexInside < lnBidSplitUpDetails.Count; iIndexInside++)
+                                {
+                                    loBindVars = new List<string>();
+                                    DataSet loData = new DataSet();
+                                    CSQLManager.MakeParm(ref loData, "BID_ID", CEnumerator.DBManager.DataTypes.INT, lnBidId.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
+                                    CSQLManager.MakeParm(ref loData, "BOQ_ITEM_ID", CEnumerator.DBManager.DataTypes.INT, lnIsExisting.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
+                                    CSQLManager.MakeParm(ref loData, "RATE_TYPE_ID", CEnumerator.DBManager.DataTypes.INT, lnBidSplitUpDetails[iIndexInside].RATE_TYPE_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
+
+                                    if (lnBidSplitUpDetails[iIndexInside].RATE != null)
+                                    {
+                                        if (lnBidSplitUpDetails[iIndexInside].RATE != -1)
+                                        {
+                                            CSQLManager.MakeParm(ref loData, "RATE", CEnumerator.DBManager.DataTypes.DOUBLE, lnBidSplitUpDetails[iIndexInside].RATE.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
+                                        }
+                                    }
+
+                                    if (lnBidSplitUpDetails[iIndexInside].TAX_PERCENTAGE != null)
+                                    {
+                                        if (lnBidSplitUpDetails[iIndexInside].TAX_PERCENTAGE != -1)
+                                        {
+                                            CSQLManager.MakeParm(ref loData, "TAX_PERCENTAGE", CEnumerator.DBManager.DataTypes.DOUBLE, lnBidSplitUpDetails[iIndexInside].TAX_PERCENTAGE.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
+                                        }
+                                    }
+
+                                    if (lnBidSplitUpDetails[iIndexInside].TAX_AMOUNT != null)
+                                    {
+                                        if (lnBidSplitUpDetails[iIndexInside].TAX_AMOUNT != -1)
+                                        {
+                                            CSQLManager.MakeParm(ref loData, "TAX_AMOUNT", CEnumerator.DBManager.DataTypes.DOUBLE, lnBidSplitUpDetails[iIndexInside].TAX_AMOUNT.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
+                                        }
+                                    }
+
+                                    lsSQLS.Add(CSQLManager.GetSQL("TENDER_BID_DTL_RATE_SPLITUP", loData));
+                                }
                             }
 
-                            if (splitUpDetails != null && splitUpDetails.Count > 0)
+                            if (splitUpListExceptRevise != null && splitUpListExceptRevise.Count > 0)
                             {
-                                lnBidSplitUpDetails = splitUpDetails.Where(x => x.OPERATION_ID == (int)CEnumerator.Tender.Operations.ADD_SPLIT_UP).ToList();
-                                // The new and revised split-ups of a revised line are separated
-                                // here. New ones become inserts, and revised ones become updates.
-                                splitUpListExceptRevise = splitUpDetails.Where(x => x.OPERATION_ID == (int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP).ToList();
-
-                                if (lnBidSplitUpDetails != null && lnBidSplitUpDetails.Count > 0)
+                                for (int iIndexInside = 0; iIndexInside < splitUpListExceptRevise.Count; iIndexInside++)
                                 {
-                                    for (int iIndexInside = 0; iIndexInside < lnBidSplitUpDetails.Count; iIndexInside++)
+                                    loBindVars = new List<string>();
+                                    DataSet loData = new DataSet();
+                                    if (splitUpListExceptRevise[iIndexInside].RATE != null)
                                     {
-                                        loBindVars = new List<string>();
-                                        DataSet loData = new DataSet();
-                                        CSQLManager.MakeParm(ref loData, "BID_ID", CEnumerator.DBManager.DataTypes.INT, lnBidId.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
-                                        CSQLManager.MakeParm(ref loData, "BOQ_ITEM_ID", CEnumerator.DBManager.DataTypes.INT, lnIsExisting.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
-                                        CSQLManager.MakeParm(ref loData, "RATE_TYPE_ID", CEnumerator.DBManager.DataTypes.INT, lnBidSplitUpDetails[iIndexInside].RATE_TYPE_ID.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
-
-                                        if (lnBidSplitUpDetails[iIndexInside].RATE != null)
-                                        {
-                                            if (lnBidSplitUpDetails[iIndexInside].RATE != -1)
-                                            {
-                                                CSQLManager.MakeParm(ref loData, "RATE", CEnumerator.DBManager.DataTypes.DOUBLE, lnBidSplitUpDetails[iIndexInside].RATE.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
-                                            }
-                                        }
-
-                                        if (lnBidSplitUpDetails[iIndexInside].TAX_PERCENTAGE != null)
-                                        {
-                                            if (lnBidSplitUpDetails[iIndexInside].TAX_PERCENTAGE != -1)
-                                            {
-                                                CSQLManager.MakeParm(ref loData, "TAX_PERCENTAGE", CEnumerator.DBManager.DataTypes.DOUBLE, lnBidSplitUpDetails[iIndexInside].TAX_PERCENTAGE.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
-                                            }
-                                        }
-
-                                        if (lnBidSplitUpDetails[iIndexInside].TAX_AMOUNT != null)
-                                        {
-                                            if (lnBidSplitUpDetails[iIndexInside].TAX_AMOUNT != -1)
-                                            {
-                                                CSQLManager.MakeParm(ref loData, "TAX_AMOUNT", CEnumerator.DBManager.DataTypes.DOUBLE, lnBidSplitUpDetails[iIndexInside].TAX_AMOUNT.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
-                                            }
-                                        }
-
-                                        lsSQLS.Add(CSQLManager.GetSQL("TENDER_BID_DTL_RATE_SPLITUP", loData));
+                                        CSQLManager.MakeParm(ref loData, "RATE", CEnumerator.DBManager.DataTypes.DOUBLE, splitUpListExceptRevise[iIndexInside].RATE.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
                                     }
-                                }
 
-                                if (splitUpListExceptRevise != null && splitUpListExceptRevise.Count > 0)
-                                {
-                                    for (int iIndexInside = 0; iIndexInside < splitUpListExceptRevise.Count; iIndexInside++)
+                                    if (splitUpListExceptRevise[iIndexInside].TAX_PERCENTAGE != null)
                                     {
-                                        loBindVars = new List<string>();
-                                        DataSet loData = new DataSet();
-                                        if (splitUpListExceptRevise[iIndexInside].RATE != null)
-                                        {
-                                            CSQLManager.MakeParm(ref loData, "RATE", CEnumerator.DBManager.DataTypes.DOUBLE, splitUpListExceptRevise[iIndexInside].RATE.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
-                                        }
+                                        CSQLManager.MakeParm(ref loData, "TAX_PERCENTAGE", CEnumerator.DBManager.DataTypes.DOUBLE, splitUpListExceptRevise[iIndexInside].TAX_PERCENTAGE.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
+                                    }
 
-                                        if (splitUpListExceptRevise[iIndexInside].TAX_PERCENTAGE != null)
-                                        {
-                                            CSQLManager.MakeParm(ref loData, "TAX_PERCENTAGE", CEnumerator.DBManager.DataTypes.DOUBLE, splitUpListExceptRevise[iIndexInside].TAX_PERCENTAGE.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
-                                        }
+                                    if (splitUpListExceptRevise[iIndexInside].TAX_AMOUNT != null)
+                                    {
+                                        CSQLManager.MakeParm(ref loData, "TAX_AMOUNT", CEnumerator.DBManager.DataTypes.DOUBLE, splitUpListExceptRevise[iIndexInside].TAX_AMOUNT.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
+                                    }
 
-                                        if (splitUpListExceptRevise[iIndexInside].TAX_AMOUNT != null)
-                                        {
-                                            CSQLManager.MakeParm(ref loData, "TAX_AMOUNT", CEnumerator.DBManager.DataTypes.DOUBLE, splitUpListExceptRevise[iIndexInside].TAX_AMOUNT.Value.ToString(), CEnumerator.DBManager.DBOperators.EQUALTO);
-                                        }
+                                    lsSql = CSQLManager.GetSetStatement(moBaton.clientTimeZone, loData);
 
-                                        lsSql = CSQLManager.GetSetStatement(moBaton.clientTimeZone, loData);
-
-                                        // A revised split-up with no changed values produces no
-                                        // update.
-                                        if (lsSql.Length != 0)
-                                        {
-                                            loBindVars.Add(lsSql);
-                                            loBindVars.Add(lnBidId.ToString());
-                                            loBindVars.Add(lnIsExisting.ToString());
-                                            // A revised split-up is matched by bid, item and rate
-                                            // type. RATE_TYPE_ID is converted without .Value, so a
-                                            // null rate type gives an empty bind value instead of
-                                            // an exception.
-                                            loBindVars.Add(splitUpListExceptRevise[iIndexInside].RATE_TYPE_ID.ToString());
-                                            lsSQLS.Add(CSQLManager.GetSQL(CEnumerator.Modules.TENDER, CEnumerator.Tender.SQLS.UPDATE_BID_SPLIT_UP, loBindVars));
-                                        }
+                                    // A revised split-up with no changed values produces no
+                                    // update.
+                                    if (lsSql.Length != 0)
+                                    {
+                                        loBindVars.Add(lsSql);
+                                        loBindVars.Add(lnBidId.ToString());
+                                        loBindVars.Add(lnIsExisting.ToString());
+                                        // A revised split-up is matched by bid, item and rate
+                                        // type. RATE_TYPE_ID is converted without .Value, so a
+                                        // null rate type gives an empty bind value instead of
+                                        // an exception.
+                                        loBindVars.Add(splitUpListExceptRevise[iIndexInside].RATE_TYPE_ID.ToString());
+                                        lsSQLS.Add(CSQLManager.GetSQL(CEnumerator.Modules.TENDER, CEnumerator.Tender.SQLS.UPDATE_BID_SPLIT_UP, loBindVars));
                                     }
                                 }
                             }

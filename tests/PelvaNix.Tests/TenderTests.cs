@@ -391,6 +391,11 @@ namespace PelvaNix.Tests
             Assert.True(oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.ADD_SPLIT_UP, 67401, 3)) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP, 67401, 2)) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(2m, Convert.ToDecimal(Scalar("SELECT RATE FROM TENDER_BID_DTL_RATE_SPLITUP WHERE BID_ID = {0}::int AND RATE_TYPE_ID = 67401", iBidId.ToString())));
+            // A revised line that changes its split-up alone (no rate, tax, make or model of its own) revises the split-up.
+            Bid oSplitUpOnly = fSplitUp((int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP, 67401, 1);
+            oSplitUpOnly.bidDetails[0].RATE = null;
+            Assert.True(oTender.UpdateBid(oSplitUpOnly) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(1m, Convert.ToDecimal(Scalar("SELECT RATE FROM TENDER_BID_DTL_RATE_SPLITUP WHERE BID_ID = {0}::int AND RATE_TYPE_ID = 67401", iBidId.ToString())));
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP, 67419, 2)));
             Assert.Contains("names a rate type that does not exist", Said(oBaton));
             oBaton.Messages.Clear();
