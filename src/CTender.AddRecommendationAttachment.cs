@@ -172,11 +172,6 @@ namespace PelvaNix
                 asParam = new List<string>();
                 asParam.Add(iTenderId.ToString());
                 asSQLs.Add(CSQLManager.GetSQL(CEnumerator.Modules.BIZLOGIC, 2017, asParam));
-                // TenderId is still -1 at this point because the lookup that fills it runs after
-                // this call, so the audit entry is recorded against -1 rather than the tender read
-                // below.
-                olTools.AuditChange(AuditLogCollection, CEnumerator.Objects.TENDER, TenderId, -1, (int)CEnumerator.OperationType.RemoveRecommendation,
-                    CEnumerator.Objects.NONE, -1, -1, "TENDER_RECOMMENDATION", "TENDER_ID");
 
                 asParam = new List<string>();
                 asParam.Add(iTenderId.ToString());
@@ -201,6 +196,9 @@ namespace PelvaNix
                         }
                     }
                 }
+                // The audit entry is recorded against the tender read above.
+                olTools.AuditChange(AuditLogCollection, CEnumerator.Objects.TENDER, TenderId, -1, (int)CEnumerator.OperationType.RemoveRecommendation,
+                    CEnumerator.Objects.NONE, -1, -1, "TENDER_RECOMMENDATION", "TENDER_ID");
                 //Update Tender Vendor Status
                 moDataSet = new DataSet();
                 CSQLManager.MakeParm(ref moDataSet, "VENDOR_STATUS", CEnumerator.DBManager.DataTypes.ucNumber, ((int)CEnumerator.Tender.VendorStatus.ReSolicitation).ToString(), CEnumerator.DBManager.DBOperators.ucEqual);

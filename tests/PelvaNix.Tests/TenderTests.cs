@@ -499,6 +499,8 @@ namespace PelvaNix.Tests
             Assert.Equal((int)CEnumerator.Tender.TenderStatus.Re_bid, Convert.ToInt32(Field(Assert.Single(oRecommended.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
             Assert.Equal((int)CEnumerator.Tender.VendorStatus.ReSolicitation, Convert.ToInt32(Field(oRecommended.DataList["VENDOR_DETAILS"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[0]), "VENDOR_STATUS")));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int", sTenderId)));
+            // The removal is audited on its tender (TENDER_OPERATION_LOG through CUtility.LogOperation).
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_OPERATION_LOG WHERE TENDER_ID = {0}::int AND OPERATION_TYPE = {1}::int", sTenderId, ((int)CEnumerator.OperationType.RemoveRecommendation).ToString())));
 
             // A reverse auction is drafted and submitted in one step (in the currency written above as the master would be); one
             // of category 2 asks the project right RevTenderSubmit (the right to edit tenders): refused without it, it leaves no
