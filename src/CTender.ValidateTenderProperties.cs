@@ -85,9 +85,9 @@ namespace PelvaNix
                 }
 
                 // For a new tender, tenderID stays -1. The lookup below then finds no row, which
-                // leaves orderId, statusID and tenderCategory at -1. As a result, the
-                // category-specific reference and date checks are skipped, and the tender counts
-                // as non-draft.
+                // leaves orderId and statusID at -1, so the tender counts as non-draft; its
+                // category is the one it is given, for the category-specific reference and date
+                // checks.
                 if (oTenderProperties.tenderDetails.TENDER_ID != null)
                 {
                     tenderID = (int)oTenderProperties.tenderDetails.TENDER_ID;
@@ -117,6 +117,10 @@ namespace PelvaNix
                     int.TryParse(dsTender.Tables[0].Rows[0]["TENDER_STATUS"].ToString(), out statusID);
                     int.TryParse(dsTender.Tables[0].Rows[0]["CATEGORY"].ToString(), out tenderCategory);
 
+                }
+                else if (oTenderProperties.tenderDetails.CATEGORY != null)
+                {
+                    tenderCategory = (int)oTenderProperties.tenderDetails.CATEGORY;
                 }
 
                 // The order check runs before the reference check because the new-tender reference
@@ -189,8 +193,7 @@ namespace PelvaNix
                     }
                     else
                     {
-                        // A new tender has tenderCategory -1 here, because the stored lookup found
-                        // nothing, so neither branch runs unless a stored row supplied a category.
+                        // A new tender is checked by the category it is given.
                         if (tenderCategory == (int)CEnumerator.TenderCategory.Procurring)
                         {
                             objDS = new DataSet();

@@ -671,6 +671,21 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 27, RECOMMENDATION_ATTACHMENT_ID = aiAttachments[0] } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("34101:2:signed award", fAttached());
         }
+
+        /// <summary>
+        /// A new tender of category 4 (TenderCategory.Procurring) is validated against the project's tenders by its own
+        /// category: a reference number another tender of the project has is refused.
+        /// </summary>
+        [Fact]
+        public void ANewTenderWithAReferenceNumberOfTheProjectIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId) = TenderProject(34200);
+            CTender oTender = new CTender(ref oBaton);
+            TenderDetails oDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("T64"), TENDER_DESCRIPTION = "Drainage" };
+            Assert.True(oTender.DraftTender(new Tender { PROCESS_ID = 1, tenderDetails = oDetails }) == ReturnCode.Success, Said(oBaton));
+            Assert.NotEqual(ReturnCode.NoErrorFound, oTender.ValidateTenderProperties(new Tender { tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = oDetails.CATEGORY, TENDER_REF_NO = oDetails.TENDER_REF_NO, TENDER_DESCRIPTION = "Drainage" } }));
+            Assert.Contains("already used by another tender of the project", Said(oBaton));
+        }
     
 }
 }
