@@ -288,7 +288,7 @@ namespace PelvaNix
                     }
                     oParamList.Add(lBidRoomLinkId.ToString());
                     oParamList.Add(moBaton.iUserId.ToString());
-                    oSQLList.Add("ALLOWANCE", CSQLManager.GetSQL(Modules.Tender, 2129, oParamList));
+                    oSQLList.Add("ALLOWANCE", CSQLManager.GetSQL(Modules.Tender, 2130, oParamList));
                 }
 
                 // ADDONS
