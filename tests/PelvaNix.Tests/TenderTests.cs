@@ -331,6 +331,8 @@ namespace PelvaNix.Tests
                 Assert.True(oTender.AcceptTender(new Bid { bidHeader = new BidHeader { TENDER_ID = oDraft.tenderDetails.TENDER_ID, ORIGIN_ID = iVendor } }) == ReturnCode.Success, Said(oBaton));
             }
             Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_VENDORS WHERE TENDER_ID = {0}::int AND VENDOR_STATUS = {1}::int AND INVITATION_ACCEPTED_ON IS NOT NULL", sTenderId, ((int)CEnumerator.TenderStatus.Accepted).ToString())));
+            // Each acceptance is logged with its time of day (CTender.LogOperation), not its day alone.
+            Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_OPERATION_LOG WHERE TENDER_ID = {0}::int AND LOG_DESCRIPTION LIKE '% has been accepted.' AND LOG_TIME <> date_trunc('day', LOG_TIME)", sTenderId)));
 
             // InviteTender (project right ADD_TENDER, the right to add tenders) invites the third vendor, not selected as
             // COPY_VENDORS put it on (VENDOR_STATUS 1, Invited); the invited vendor declines the published tender.
@@ -389,6 +391,11 @@ namespace PelvaNix.Tests
             Assert.True(oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.ADD_SPLIT_UP, 67401, 3)) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP, 67401, 2)) == ReturnCode.Success, Said(oBaton));
             Assert.Equal(2m, Convert.ToDecimal(Scalar("SELECT RATE FROM TENDER_BID_DTL_RATE_SPLITUP WHERE BID_ID = {0}::int AND RATE_TYPE_ID = 67401", iBidId.ToString())));
+            // A revised line that changes its split-up alone (no rate, tax, make or model of its own) revises the split-up.
+            Bid oSplitUpOnly = fSplitUp((int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP, 67401, 1);
+            oSplitUpOnly.bidDetails[0].RATE = null;
+            Assert.True(oTender.UpdateBid(oSplitUpOnly) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(1m, Convert.ToDecimal(Scalar("SELECT RATE FROM TENDER_BID_DTL_RATE_SPLITUP WHERE BID_ID = {0}::int AND RATE_TYPE_ID = 67401", iBidId.ToString())));
             Assert.NotEqual(ReturnCode.Success, oTender.UpdateBid(fSplitUp((int)CEnumerator.Tender.Operations.REVISED_SPLIT_UP, 67419, 2)));
             Assert.Contains("names a rate type that does not exist", Said(oBaton));
             oBaton.Messages.Clear();
@@ -492,6 +499,8 @@ namespace PelvaNix.Tests
             Assert.Equal((int)CEnumerator.Tender.TenderStatus.Re_bid, Convert.ToInt32(Field(Assert.Single(oRecommended.DataList["TENDER_DETAILS"]), "TENDER_STATUS")));
             Assert.Equal((int)CEnumerator.Tender.VendorStatus.ReSolicitation, Convert.ToInt32(Field(oRecommended.DataList["VENDOR_DETAILS"].First(r => Convert.ToInt32(Field(r, "ORIGIN_ID")) == aiVendors[0]), "VENDOR_STATUS")));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_RECOMMENDATION WHERE TENDER_ID = {0}::int", sTenderId)));
+            // The removal is audited on its tender (TENDER_OPERATION_LOG through CUtility.LogOperation).
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT count(*) FROM TENDER_OPERATION_LOG WHERE TENDER_ID = {0}::int AND OPERATION_TYPE = {1}::int", sTenderId, ((int)CEnumerator.OperationType.RemoveRecommendation).ToString())));
 
             // A reverse auction is drafted and submitted in one step (in the currency written above as the master would be); one
             // of category 2 asks the project right RevTenderSubmit (the right to edit tenders): refused without it, it leaves no
@@ -661,6 +670,21 @@ namespace PelvaNix.Tests
             Assert.True(oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 26, RECOMMENDATION_ATTACHMENT_ID = aiAttachments[1], DESCRIPTION = "signed award" } }) == ReturnCode.Success, Said(oBaton));
             Assert.True(oTender.ManageRecommendation(new TenderRecommendation { recommendationAttachment = new RecommendationAttachment { OPERATION_ID = 27, RECOMMENDATION_ATTACHMENT_ID = aiAttachments[0] } }) == ReturnCode.Success, Said(oBaton));
             Assert.Equal("34101:2:signed award", fAttached());
+        }
+
+        /// <summary>
+        /// A new tender of category 4 (TenderCategory.Procurring) is validated against the project's tenders by its own
+        /// category: a reference number another tender of the project has is refused.
+        /// </summary>
+        [Fact]
+        public void ANewTenderWithAReferenceNumberOfTheProjectIsRefused()
+        {
+            (CBaton oBaton, string sToken, int iOrderId) = TenderProject(34200);
+            CTender oTender = new CTender(ref oBaton);
+            TenderDetails oDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = (int)CEnumerator.Tender.Category.OPEN, TENDER_REF_NO = Unique("T64"), TENDER_DESCRIPTION = "Drainage" };
+            Assert.True(oTender.DraftTender(new Tender { PROCESS_ID = 1, tenderDetails = oDetails }) == ReturnCode.Success, Said(oBaton));
+            Assert.NotEqual(ReturnCode.NoErrorFound, oTender.ValidateTenderProperties(new Tender { tenderDetails = new TenderDetails { ORDER_ID = iOrderId, CATEGORY = oDetails.CATEGORY, TENDER_REF_NO = oDetails.TENDER_REF_NO, TENDER_DESCRIPTION = "Drainage" } }));
+            Assert.Contains("already used by another tender of the project", Said(oBaton));
         }
     
 }
