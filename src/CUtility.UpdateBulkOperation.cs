@@ -302,6 +302,7 @@ namespace PelvaNix
             }
             catch (Exception generalException)
             {
+                oRetVal = CEnumerator.ReturnCode.FAILED;
                 arrErrorParams = new List<string>();
                 arrErrorParams.Add(generalException.Message);
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.GENERAL, 1, arrErrorParams, subId: 1));

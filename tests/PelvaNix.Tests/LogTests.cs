@@ -133,5 +133,14 @@ namespace PelvaNix.Tests
             Assert.Equal("Checked item L", oLogs.Tables["OBJECT_LOG_DETAILS"].Rows.Cast<DataRow>().Single()["DESCRIPTION"]);
             Assert.NotEqual(CEnumerator.ReturnCode.Success, oUtility.GetObjectLogDetails(5, 0, new List<int> { 15401 }, ref oLogs));
         }
+
+        [Fact]
+        public void BulkOperationDetailsOfAnIdWithNoRecordAreRefused()
+        {
+            CUtility oUtility = SignedIn(15402, out CBaton oBaton);
+            DataSet oDetails = null;
+            Assert.Equal(CEnumerator.ReturnCode.Failure, oUtility.GetBulkOperationDetails(915402, ref oDetails));
+            Assert.Contains(oBaton.Messages, m => m.Message == "The request failed: The bulk operation does not exist.");
+        }
     }
 }
