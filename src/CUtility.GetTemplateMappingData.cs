@@ -206,6 +206,7 @@ namespace PelvaNix
                                 {
                                     sFieldsParameters = sFieldsParameters.Substring(0, sFieldsParameters.Length - 1);
                                 }
+                                oAlSQLs = new List<string>();
                                 if (iSystemObject == (int)CEnumerator.Object.ORD_WORKORDER)
                                 {
                                     if (iSection == 0)
@@ -243,6 +244,8 @@ namespace PelvaNix
                                             break;
                                     }
                                 }
+
+                                odsTemplateData = oDbManager.GetData(oAlSQLs, false);
                             }
 
                             if (odsTemplateData != null && odsTemplateData.Tables.Count > 0 && odsTemplateData.Tables[0].Rows.Count > 0)
