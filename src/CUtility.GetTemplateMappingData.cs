@@ -250,14 +250,14 @@ namespace PelvaNix
 
                             if (odsTemplateData != null && odsTemplateData.Tables.Count > 0 && odsTemplateData.Tables[0].Rows.Count > 0)
                             {
-                                for (int k = 0; k < odrowArray.Length; k++)
+                                for (int k = 0; k < odsTemplateData.Tables[0].Rows.Count; k++)
                                 {
                                     for (int j = 0; j < odrowArray.Length; j++)
                                     {
                                         odrow = odtMappingData.NewRow();
                                         odrow["ROW_ID"] = k;
                                         odrow["SL_NO"] = j;
-                                        odrow["PROPERTY_ID"] = odrowArray[j]["SECTION"];
+                                        odrow["SECTION"] = odrowArray[j]["SECTION"];
                                         odrow["PROPERTY_ID"] = odrowArray[j]["PROPERTY_ID"];
                                         odrow["VALUE"] = odsTemplateData.Tables[0].Rows[k][odrowArray[j]["FIELD_NAME"].ToString()];
                                         odtMappingData.Rows.Add(odrow);
