@@ -427,7 +427,7 @@ namespace PelvaNix
                                     // the message.
                                     liArgsList = new List<string>();
                                     liArgsList.Add(string.Join(",", liRequiredMailFields));
-                                    liArgsList.Add(oMailHeader.OBJECT_ID.ToString());
+                                    liArgsList.Add(oMailHeader.OBJECT_ID[0].ToString());
                                     liArgsList.Add(sInternalWebLink);
                                     liArgsList.Add(sExternalWebLink);
                                     sQueryText = CSQLManager.FilterFields(CSQLManager.GetSQL(CEnumerator.Modules.MAL, 327, liArgsList), string.Join(",", liMsgContentFields.ToArray()));
