@@ -392,6 +392,7 @@ namespace PelvaNix
                     else
                     {
                         lReturnCode = CEnumerator.ReturnCode.Failed;
+                        return lReturnCode;
                     }
                 }
                 lReturnCode = CEnumerator.ReturnCode.Succeeded;

@@ -688,5 +688,20 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+
+        /// <summary>A row after the first whose start date lies past the days of its calendar gets no due date, and GetDueDate says it failed.</summary>
+        [Fact]
+        public void DueDatePastTheDaysOfTheCalendarIsNotReportedAsFound()
+        {
+            string sToken = TestSession.Open(9303);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            CUtility oUtility = new CUtility(ref oBaton);
+            DataSet oDue = oUtility.GetSchemaDueDate();
+            oDue.Tables[0].Rows.Add(1, new DateTime(2030, 1, 7), 3m, 0, "ADMIN");
+            oDue.Tables[0].Rows.Add(2, new DateTime(2040, 1, 9), 3m, 0, "ADMIN");
+            Assert.NotEqual(ReturnCode.Success, oUtility.GetDueDate(ref oDue));
+        }
     }
 }
