@@ -235,30 +235,30 @@ namespace PelvaNix
 
                                 sDMLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.BOF, 2054, sValueList));//Child Info
                                 sDMLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.BOF, 2053, sValueList));// Child objects
-                                //To remove the data entry with object, if it exists
-                                if (iObjectId > 0)
-                                {
-                                    sValueList = new List<string>();
-                                    sValueList.Add(iObjectId.ToString());
-                                    sValueList.Add(iViewId.ToString());
-                                    sValueList.Add(oDsInput.Tables["INPUT_UNPUBLISH_USER_GROUP"].Rows[i]["GROUP_CODE"].ToString().Replace("'", "''"));
-                                    sDMLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.BOF, 2050, sValueList));//Child Info without object
-                                }
-                                //To remove the data entry without object
+                            }
+                            //To remove the data entry with object, if it exists
+                            if (iObjectId > 0)
+                            {
                                 sValueList = new List<string>();
+                                sValueList.Add(iObjectId.ToString());
                                 sValueList.Add(iViewId.ToString());
                                 sValueList.Add(oDsInput.Tables["INPUT_UNPUBLISH_USER_GROUP"].Rows[i]["GROUP_CODE"].ToString().Replace("'", "''"));
-                                if (iObjectId > 0)
-                                {
-                                    sValueList.Add(" = " + iObjectId.ToString());
-                                }
-                                else
-                                {
-                                    sValueList.Add(" IS NULL");
-
-                                }
-                                sDMLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.BOF, 2005, sValueList));//Default Info
+                                sDMLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.BOF, 2050, sValueList));//Child Info without object
                             }
+                            //To remove the data entry without object
+                            sValueList = new List<string>();
+                            sValueList.Add(iViewId.ToString());
+                            sValueList.Add(oDsInput.Tables["INPUT_UNPUBLISH_USER_GROUP"].Rows[i]["GROUP_CODE"].ToString().Replace("'", "''"));
+                            if (iObjectId > 0)
+                            {
+                                sValueList.Add(" = " + iObjectId.ToString());
+                            }
+                            else
+                            {
+                                sValueList.Add(" IS NULL");
+
+                            }
+                            sDMLList.Add(CSQLManager.GetSQL(CEnumerator.Modules.BOF, 2005, sValueList));//Default Info
                         }
                     }
 

@@ -305,5 +305,29 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oUtility.DeleteView(oUtility.GetSchemaDeleteView()));
             Assert.Contains(oBaton.Messages, m => m.ToString() == "The view to delete is missing.");
         }
+
+        /// <summary>A view published to a group with no folder is unpublished with extend to child folders set, as without it.</summary>
+        [Fact]
+        public void ViewPublishedWithoutAFolderIsUnpublishedWithExtendToChild()
+        {
+            SignedIn(15604, out CBaton oBaton);
+            CUtility oUtility = new CUtility(ref oBaton);
+            string sName = Unique("View");
+            DataSet oView = oUtility.GetSchemaCreateView();
+            oView.Tables["INPUT_MAIN"].Rows.Add(1, sName, null, 1, (int)CEnumerator.Modules.Document, (int)CEnumerator.Objects.DOCUMENT, 1, 0, 1, null);
+            Assert.Equal(ReturnCode.Success, oUtility.CreateView(oView));
+            string sView = Scalar("SELECT VIEW_ID FROM VIEW_HEADER WHERE VIEW_NAME = {0}", sName).ToString();
+            Query("INSERT INTO USER_GROUP_MSTR (GROUP_CODE, GROUP_DESC) VALUES (15604, {0}) ON CONFLICT DO NOTHING RETURNING GROUP_CODE", sName);
+            DataSet oPublish = oUtility.GetSchemaPublishView();
+            oPublish.Tables["INPUT_MAIN"].Rows.Add(1, sView, null, 0);
+            oPublish.Tables["INPUT_PUBLISH_USER_GROUP"].Rows.Add(1, 15604, 1);
+            Assert.Equal(ReturnCode.Success, oUtility.ManagePublishView(oPublish));
+
+            DataSet oUnpublish = oUtility.GetSchemaUnPublishView();
+            oUnpublish.Tables["INPUT_MAIN"].Rows.Add(1, sView, null, 1);
+            oUnpublish.Tables["INPUT_UNPUBLISH_USER_GROUP"].Rows.Add(1, "15604");
+            Assert.Equal(ReturnCode.Success, oUtility.UnPublishView(oUnpublish));
+            Assert.Null(Scalar("SELECT VIEW_ID FROM VIEW_PUBLISH WHERE VIEW_ID = {0}", sView));
+        }
     }
 }
