@@ -189,10 +189,13 @@ namespace PelvaNix
                     }
                 }
 
-                // This block runs after the same-code block, so when extend to child also ran,
+                // This block runs after the same-code block and only when extend to child ran, so
                 // loDs holds the child query result and oUIObjectLinks is replaced, dropping the
-                // same-code links built above.
-                if (loDs != null && loDs.Tables.Count > 0 && loDs.Tables[0].Rows.Count > 0)
+                // same-code links built above. With apply to same code alone, loDs holds the
+                // same-code rows, which are already in oUIObjectLinks.
+                if (ouiS.EXTEND_TO_CHILD.HasValue &&
+                    ouiS.EXTEND_TO_CHILD.Value == CEnumerator.ExtendtoChild.ExtendChild.GetHashCode() &&
+                    loDs != null && loDs.Tables.Count > 0 && loDs.Tables[0].Rows.Count > 0)
                 {
                     oUIObjectLinks = new List<UIObjectLinks>();
                     oUIObjectLinks.AddRange(loDs.Tables[0].AsEnumerable().Select(x => new UIObjectLinks

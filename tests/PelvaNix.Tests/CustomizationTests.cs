@@ -329,5 +329,24 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oUtility.UnPublishView(oUnpublish));
             Assert.Null(Scalar("SELECT VIEW_ID FROM VIEW_PUBLISH WHERE VIEW_ID = {0}", sView));
         }
+
+        /// <summary>A screen linked to a node and applied to the same code is linked to the other node of that level code, under the node's link.</summary>
+        [Fact]
+        public void ScreenAppliedToTheSameCodeIsLinkedToTheOtherNodesOfThatCode()
+        {
+            CUICustomization oCustomization = SignedIn(15605, out CBaton oBaton);
+            string sDescription = Unique("Same code");
+            Assert.Equal(ReturnCode.Success, oCustomization.ManageCustomUI(Screen(SystemScreen(1560500), sDescription)));
+            string sUIId = Scalar("SELECT UI_ID FROM UI_MASTER WHERE UI_DESCRIPTION = {0}", sDescription).ToString();
+            Query("INSERT INTO GENEALOGY (GENO_KEY, OBJECT, LEVEL_NUMBER, LEVEL_CODE, LEVEL_DESCRIPTION) VALUES (1560501, 0, 1, 'SAME15605', 'A'), (1560502, 0, 1, 'SAME15605', 'B'), (1560503, 0, 1, 'OTHER15605', 'C') RETURNING GENO_KEY");
+            Func<int, UIs> fnLink = iOperation => new UIs { UI_ID = int.Parse(sUIId), uiObjectLinks = new List<UIObjectLinks> { new UIObjectLinks { OPERATION_ID = iOperation, OBJECT_TYPE = 1, OBJECT_ID = 1560501, IS_DEFAULT = "0", STATUS = 1 } } };
+            Assert.Equal(ReturnCode.Success, oCustomization.ManageUIObjectLInks(fnLink((int)UICustomization.ActionTypes.CREATE)));
+
+            UIs oSameCode = fnLink((int)UICustomization.ActionTypes.INSERT);
+            oSameCode.APPLY_TO_SAME_CODE = 1;
+            Assert.True(oCustomization.ManageUIObjectLInks(oSameCode) == ReturnCode.Success, string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+            Assert.Equal(new object[] { 1560501, 1560502 }, Query("SELECT OBJECT_ID FROM UI_OBJECT_LINKS WHERE UI_ID = {0}::int AND OBJECT_TYPE = 1 ORDER BY OBJECT_ID", sUIId).Rows.Cast<DataRow>().Select(r => r[0]));
+            Assert.Equal(Scalar("SELECT UI_OBJECT_LINK_ID FROM UI_OBJECT_LINKS WHERE UI_ID = {0}::int AND OBJECT_ID = 1560501", sUIId), Scalar("SELECT PARENT_UI_OBJECT_LINK_ID FROM UI_OBJECT_LINKS WHERE UI_ID = {0}::int AND OBJECT_ID = 1560502", sUIId));
+        }
     }
 }

@@ -1,3 +1,5 @@
+--#2 GetGenoKeyFroMLevelCode: the other hierarchy nodes (link type {0}) whose level code ({1}) is that of node {2}, as ID
+SELECT G.GENO_KEY AS ID FROM GENEALOGY G WHERE G.LEVEL_CODE = (SELECT S.LEVEL_CODE FROM GENEALOGY S WHERE S.GENO_KEY = {2}) AND G.GENO_KEY <> {2} ORDER BY G.GENO_KEY
 --#3 GetUIObjLinksInfo: the type of screen {0} whose object links are managed
 SELECT UI_ID, UI_TYPE, STATUS FROM UI_MASTER WHERE UI_ID = {0}
 --#44@CVendorManagement.GetPrequalificationProcessDetails GetPrequalificationProcessDetails (PROCESS_DETAILS): the vendors of prequalification {0} with the status and consolidated score ProcessPrequalificationRequest gave them; {1} the caller's filter (" AND (...)" or empty)
