@@ -514,13 +514,12 @@ namespace PelvaNix
                 // own message.
                 if (oDBManager.ExecuteSQL(osQueries) == CEnumerator.ReturnCode.SUCCESS)
                 {
-                    // The new ID is written back only when the caller supplied no header. An
-                    // existing header keeps whatever VENDOR_REGISTRATION_ID it already had.
+                    // The new ID is written back to the caller's header, made when it supplied none.
                     if (oCreateVendorRegistration.vendorRegistrationHeader == null)
                     {
                         oCreateVendorRegistration.vendorRegistrationHeader = new VendorRegistrationHeader();
-                        oCreateVendorRegistration.vendorRegistrationHeader.VENDOR_REGISTRATION_ID = iRegistrationId;
                     }
+                    oCreateVendorRegistration.vendorRegistrationHeader.VENDOR_REGISTRATION_ID = iRegistrationId;
 
                     eReturnCode = CEnumerator.ReturnCode.SUCCESS;
                     // The result of LogOperation is not checked, so a failed log entry still

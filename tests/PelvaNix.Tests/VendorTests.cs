@@ -439,5 +439,21 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oVendor.RemovePrequalificationDetails(new VendorPrequalificationInfo { vendorPrequalificationHeader = new VendorPrequalificationHeader { PREQUALIFICATION_ID = -35010 } }));
             Assert.NotEmpty(oBaton.Messages);
         }
+
+        /// <summary>
+        /// A registration created with a header the caller supplied gets the new row's id written back into it.
+        /// </summary>
+        [Fact]
+        public void ARegistrationCreatedWithAHeaderAnswersItsNewId()
+        {
+            string sToken = Open(35020);
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            Assert.Equal(ReturnCode.Success, new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle));
+            string sMail = Guid.NewGuid().ToString("N").Substring(0, 10) + "@vendor.test";
+            VendorRegistration oCreate = new VendorRegistration { vendorAuthentication = new GuestAuthentication { AUTHENTICATION_ID = sMail }, vendorRegistrationHeader = new VendorRegistrationHeader { VENDOR_REGISTRATION_ID = 0 } };
+            Assert.True(new CVendorManagement(ref oBaton).CreateVendorRegistration(oCreate) == ReturnCode.Success, Said(oBaton));
+            Assert.Equal(Convert.ToInt32(Scalar("SELECT VENDOR_REGISTRATION_ID FROM VENDOR_REGISTRATION WHERE REG_EMAIL_ID = {0}", sMail)), oCreate.vendorRegistrationHeader.VENDOR_REGISTRATION_ID);
+        }
     }
 }
