@@ -285,7 +285,7 @@ namespace PelvaNix
                        lPartConfig.Tables[0].Rows[0]["DOC_NO_EQLTO_PART_NO_GENO_CODE"].Equals("1"))
                 {
                     /*get documents configured under document combination */
-                    lDocument = lRDbManager.GetData(CSQLManager.GetSQL(Modules.Part, SQLBank_Part.DOCUMENT_COMBINATION), false);
+                    lDocument = lRDbManager.GetData(CSQLManager.GetSQL(Modules.Part, SQLBank_Part.DOCUMENT_COMBINATION, new List<string> { li_PartId.ToString() }), false);
 
                     /*update document number using part number biz function*/
                     if (lDocument != null && lDocument.Tables.Count > 0 && lDocument.Tables[0].Rows.Count > 0)
