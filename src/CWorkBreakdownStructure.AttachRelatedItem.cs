@@ -383,7 +383,7 @@ namespace PelvaNix
                 {
                     int.TryParse(oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows[i]["OBJECT_ID"].ToString(), out iObjectID);
 
-                    if (oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows[0]["OBJECT_TYPE"].ToString().Equals(((int)Objects.DOCUMENT).ToString()))
+                    if (oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows[i]["OBJECT_TYPE"].ToString().Equals(((int)Objects.DOCUMENT).ToString()))
                     {
                         #region Manage Trn Queues for Documents
                         oDsWorkAutomation = new DataSet();
@@ -444,7 +444,7 @@ namespace PelvaNix
                         }
                         #endregion
 
-                        int.TryParse(oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows[0]["LINK_TYPE"].ToString(), out iLinkType);
+                        int.TryParse(oDsInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows[i]["LINK_TYPE"].ToString(), out iLinkType);
                         if (iLinkType == (int)(LinkType.Basline_Revision))
                         {
                             // Task document properties are resolved only for baseline-revision

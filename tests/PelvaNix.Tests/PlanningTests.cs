@@ -2297,5 +2297,27 @@ namespace PelvaNix.Tests
             Assert.Contains("The checklist of the task is not closed.", oBaton.Messages.Select(m => m.ToString()));
             Assert.Equal(100, Convert.ToInt32(TestSession.Scalar("SELECT PERCENT_COMPLETED FROM WBS_DETAILS WHERE TASK_ID = {0}::int", iTaskId.ToString())));
         }
+
+        /// <summary>
+        /// ManageTask's update relates a document and a task to a task in one call, the document first: each row is taken as its own
+        /// type (a task is not looked up as a document), and GetTaskDetails' RelatedItems reads both back.
+        /// </summary>
+        [Fact]
+        public void TaskUpdateRelatesADocumentAndATaskTogether()
+        {
+            CBaton oBaton = SignedInAs(76400, out string sUser, true);
+            int iWBSId = WBSForTasks(oBaton, sUser, 76401, 76410, "RLM");
+            CWorkBreakdownStructure oWBS = new CWorkBreakdownStructure(ref oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Draw", 76420, out int iTaskId), oBaton);
+            Succeeded(CreateTask(oWBS, iWBSId, "Check", 76420, out int iOtherId), oBaton);
+            int iDoc = RelatedDocument(76405);
+            DataSet oInput = TaskInput(oWBS, TaskOperations.Update, iTaskId);
+            oInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows.Add(1, 0, iDoc, 0, 1, 0);
+            oInput.Tables["INPUT_TASK_RELATED_ITEMS_CREATE"].Rows.Add(1, 0, iOtherId, (int)CEnumerator.Objects.TASK, 1, 0);
+            Succeeded(oWBS.ManageTask(ref oInput, TaskOperations.Update), oBaton);
+            DataSet oDetails = null;
+            Succeeded(oWBS.GetTaskDetails(new List<CEnumerator.Task.TaskProperties> { CEnumerator.Task.TaskProperties.RelatedItems }, ref oDetails, iTaskId), oBaton);
+            Assert.Equal(new[] { iDoc, iOtherId }, oDetails.Tables["RELATED_ITEM_DETAILS"].Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["OBJECT_ID"])).OrderBy(i => i != iDoc));
+        }
     }
 }
