@@ -303,10 +303,11 @@ namespace PelvaNix
             {
                 oCaption = new List<string>();
                 oCaption.Add(ex.Message);
-                // The exception text goes to the user as message 1 of the WBS module. The finally
-                // block then commits or rolls back according to whatever iReturnValue held when
-                // the exception was thrown.
+                // The exception text goes to the user as message 1 of the WBS module, and the
+                // result is INVALID_PARAMETER whatever a workflow step had set, so the finally
+                // block rolls back.
                 moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.WBS, 1, oCaption, (int)CEnumerator.MessageType.VALIDATION_MSG), "", -1, -1, "", (int)CEnumerator.Lock.Column.NONE);
+                iReturnValue = CEnumerator.ReturnCode.INVALID_PARAMETER;
             }
             finally
             {
