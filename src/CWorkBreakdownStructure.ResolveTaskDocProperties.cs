@@ -461,9 +461,9 @@ namespace PelvaNix
                     return eRC;
                 }
 
-                // For a plan, row 1 is the source and row 0 is the target. The schema and the new
-                // row are built only in this branch, because drNewRow is filled only for plans.
-                if (eObjectType == CEnumerator.Objects.PlanID)
+                // For a plan, row 1 is the source and row 0 is the target; a task sets its own
+                // below. The document's schema and new row are built for both.
+                if (eObjectType == CEnumerator.Objects.PlanID || eObjectType == CEnumerator.Objects.Task)
                 {
                     iSource = 1;
                     iTarget = 0;
@@ -489,9 +489,7 @@ namespace PelvaNix
                     drNewRow["IDOC_ID"] = iDocID;
                 }
 
-                // For a task, row 0 is the source. drNewRow stays null here, so if any column
-                // differs, the assignment below throws and the method returns Failed through the
-                // catch block.
+                // For a task, row 0 is the source and row 1 is the target.
                 if (eObjectType == CEnumerator.Objects.Task)
                 {
                     iSource = 0;
@@ -528,7 +526,7 @@ namespace PelvaNix
 
                 // The document is updated only when at least one property was copied. With nothing
                 // to copy, the method returns Succeeded without writing.
-                if (blnData && eObjectType == CEnumerator.Objects.PlanID)
+                if (blnData)
                 {   //new field added to AddUpdateDoc proc
                     // Both skip flags are set to 1 so that the update skips edit security and
                     // custom property handling for this propagated write.
