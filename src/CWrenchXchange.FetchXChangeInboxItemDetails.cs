@@ -125,6 +125,7 @@ namespace PelvaNix
                                     drTemp[j].Delete();
                                 }
                                 loUserProcessData.Tables["XchangeInfo"].AcceptChanges();
+                                oLoginDataResponse.DataList["XchangeInfo"] = oCTools.DataSetToList(loUserProcessData)["XchangeInfo"];
                             }
                         }
                     }

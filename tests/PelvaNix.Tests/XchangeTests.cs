@@ -227,5 +227,30 @@ namespace PelvaNix.Tests
             oUtility.InvokeCustomAPI(new CustomAPI { REGISTRATION_CODE = new Wrench_Utilities.CCryptography(ref oBaton).EncryptString("ADMIN:17199"), TOKEN = sToken });
             Assert.Contains(oBaton.Messages, m => m.ToString().Contains("not active"));
         }
+        /// <summary>
+        /// FetchXChangeInboxItemDetails answers the requests of a code that are sent to this system: a partner's request
+        /// to another system is left out.
+        /// </summary>
+        [Fact]
+        public void InboxItemDetailsLeaveOutARequestToAnotherSystem()
+        {
+            PelvaNix.StandIns.CStandIns.EnsureStarted();
+            string sSystem = Scalar("SELECT SYSTEM_ID FROM SYS_CONFIG").ToString(), sCode = "300-" + Unique("T").Replace(" ", "") + "-17107";
+            CBaton oBaton = Session(Open(17107));
+            CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
+            System.Func<string, string, DataResponse> fSentTo = (sRowKey, sTarget) =>
+            {
+                AssertSucceeded(new Wrench_Utilities.CWebAPIManager(ref oBaton).Post<XchangeInfoRequest, ProcessResponse>("Xchange/CreateXchangeRequest", new XchangeInfoRequest
+                {
+                    xchangeInfo = new List<XchangeInfo> { new XchangeInfo { rowKey = sRowKey, partitionKey = "17107-" + sTarget, sourceSystemId = "17107", targetSystemId = sTarget, objectType = 300, objectId = 17107, status = 1 } }
+                }));
+                DataRequest oItem = new DataRequest();
+                oItem.objectProperties.Add(new ObjectProperty { PROPERTY = "XCHANGE_CODE", PROPERTY_VALUE = sRowKey });
+                return oXchange.FetchXChangeInboxItemDetails(oItem);
+            };
+            Assert.Equal(sSystem, Field(Assert.Single(fSentTo(sCode, sSystem).DataList["XchangeInfo"]), "targetSystemId").ToString());
+            Assert.Empty(fSentTo(sCode + "-2", "17199").DataList["XchangeInfo"]);
+            Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
+        }
     }
 }
