@@ -15,7 +15,8 @@ namespace PelvaNix
     {
         /// <summary>
         /// Records one reply per action mail entry and collects a result object for each one. Any
-        /// exception is swallowed, and partial results come back with PROCESS_ID 0.
+        /// exception ends the loop: its text goes to the baton's messages, and partial results come
+        /// back with PROCESS_ID 0.
         /// </summary>
         public MailReplyOutput ProcessMailReply(MailReplyInfo mailReplyInfo)
         {
@@ -194,6 +195,7 @@ namespace PelvaNix
             {
                 mailOutObj.PROCESS_ID = 0;
                 mailOutObj.MAIL_TO = "";
+                moBaton.Messages.Add(Wrench_MessageBank.CMsgManager.GetMessage(Wrench_Shared.CEnumerator.Modules.MAIL, 1, new List<string> { ex.Message }, 1));
             }
             return mailOutObj;
         }

@@ -659,5 +659,16 @@ namespace PelvaNix.Tests
             Assert.Empty(oMail.ProcessMailReply(new MailReplyInfo { content = "No action" }).resultExtObj);
             Assert.Equal("2", TestSession.Scalar("SELECT count(*) FROM PM_MAIL_REPLY").ToString());
         }
+
+        /// <summary>A reply to an action whose performers have no reply mail set up stops, and says why on the baton.</summary>
+        [Fact]
+        public void AMailReplyThatStopsSaysWhy()
+        {
+            PelvaNix.CMail oMail = MailOf("ADMIN", 60840, out CBaton oBaton);
+            TestSession.Query("INSERT INTO PM_ACTION_PERFORMER (ACTION_ID, RECIPIENT_USERID, MAIL_MODE, PROCESS_ID) VALUES (6084, 'ADMIN', 1, 12) RETURNING ACTION_ID");
+            MailReplyOutput oReplied = oMail.ProcessMailReply(new MailReplyInfo { content = "Approved.", actionMailList = new List<ActionMailList> { ReplyTo(6084, "PI-60841", "client.60841@example.org") } });
+            Assert.Equal(0, oReplied.PROCESS_ID);
+            Assert.Contains(oBaton.Messages, m => m.ToString().StartsWith("The mail request failed: "));
+        }
     }
 }
