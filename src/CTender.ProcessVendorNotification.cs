@@ -115,8 +115,8 @@ namespace PelvaNix
                         {
                             moBaton.Messages.Add(CMsgManager.GetMessage((int)E_Enumerator.Modules.BIZ_MAIL, (int)Mail.MAIL_FAILED, null), "", -1, -1, "", 1);
                             moBaton.Messages.ProcessStatus = -1;
-                            return _retCode;
                         }
+                        return _retCode;
                     }
 
                     // Add Lazy Wrench Mail to Queue
