@@ -313,7 +313,7 @@ namespace PelvaNix
                             oDsData = oDBManager.GetData(sQueryList, false);
 
                             iObjectIds = new int[] { iObjectId };
-                            enmObjectType = CEnumerator.Objects.DOC;
+                            enmObjectType = CEnumerator.Objects.Task;
                             oDtWebLinkData = new DataTable();
                             enmReturn = oUtility.GenerateWebLink(iObjectIds, enmObjectType, ref oDtWebLinkData);
                         }
