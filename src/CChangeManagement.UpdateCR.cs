@@ -1004,7 +1004,7 @@ namespace PelvaNix
                                         oParams.Add(nCRId.ToString());
                                         oParams.Add(nCrObjectId.ToString());
                                         oParams.Add(oChangeRequest.cRObjects[j].cRObjectResources[k].USER_ID.ToString());
-                                        oArgs.Add(CSQLManager.GetSQL(CEnumerator.Modules.CHANGE_MANAGEMENT, (int)CEnumerator.ChangeManagement.DeleteCRObjComments, oParams));
+                                        oArgs.Add(CSQLManager.GetSQL(CEnumerator.Modules.CHANGE_MANAGEMENT, (int)CEnumerator.ChangeManagement.DeleteCRObjResource, oParams));
                                     }
                                 }
                             }

@@ -421,6 +421,7 @@ namespace Wrench_Shared
             public const int UpdateChangeRequestObject = 13;
             public const int UpdateComment = 14;
             public const int UpdateCRRequest = 15;
+            public const int DeleteCRObjResource = 16;
             /// <summary>CHANGE_MANAGEMENT_STORED_PROC values as the callers name them; spellings of one name are aliases.</summary>
             public enum CHANGE_MANAGEMENT_STORED_PROC
             {

@@ -386,5 +386,24 @@ namespace PelvaNix.Tests
             Assert.Equal(ReturnCode.Success, oChange.GetCRList(oList, ref oResponse));
             Assert.Single(oResponse.DataList["CR_LIST"]);
         }
+
+        /// <summary>
+        /// UpdateCR gives an object of a change request its users (CR_OBJECT_RESOURCES) and removes one of them (resource
+        /// operation 2, CHANGEMANAGEMENT #16); the other stays. The object entry leaves the object as it is (operation 3).
+        /// </summary>
+        [Fact]
+        public void AUserRemovedFromAChangeRequestObjectIsGoneAndTheOtherStays()
+        {
+            int iOrderId = ProjectWithCategory(66680, out CBaton oBaton);
+            CChangeManagement oChange = CreatedOnAPart(oBaton, 66680, iOrderId, "Pump casing", "Thicker wall", "Leaks", out int _, out int iPart);
+            int iCrId = System.Convert.ToInt32(TestSession.Scalar("SELECT max(CR_ID) FROM CR_MST WHERE ORDER_ID = {0}::int", iOrderId.ToString()));
+            int iCrObjId = System.Convert.ToInt32(TestSession.Scalar("SELECT CR_OBJ_ID FROM CR_OBJECTS WHERE CR_ID = {0}::int", iCrId.ToString()));
+            CR Users(params CRObjectResource[] aoUsers) => new CR { PROCESS_ID = 1, cRHeader = new CRHeader { CR_ID = iCrId }, cRObjects = new System.Collections.Generic.List<CRObject> { new CRObject { cRObjectDetails = new CRObjectDetails { OPERATION_ID = 3, CR_OBJ_ID = iCrObjId, OBJECT_ID = iPart, OBJECT_TYPE = (int)CEnumerator.Objects.PART }, cRObjectResources = new System.Collections.Generic.List<CRObjectResource>(aoUsers) } } };
+            Assert.True(oChange.UpdateCR(Users(new CRObjectResource { OPERATION_ID = 0, SEQUENCE = "1", USER_ID = 66681 }, new CRObjectResource { OPERATION_ID = 0, SEQUENCE = "2", USER_ID = 66682 })) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            Assert.True(oChange.UpdateCR(Users(new CRObjectResource { OPERATION_ID = 2, USER_ID = 66681 })) == ReturnCode.Success, string.Join(" | ", System.Linq.Enumerable.Select(oBaton.Messages, m => m.Message)));
+            Wrench_DataContract.Utilities.DataResponse oResponse = new Wrench_DataContract.Utilities.DataResponse();
+            Assert.Equal(ReturnCode.Success, oChange.GetCRDetails(TestSession.Request(null, ("CR_ID", (long)iCrId), ("CR_PROPERTIES", new System.Collections.Generic.List<int> { 5 })), ref oResponse));
+            Assert.Equal("66682", TestSession.Field(System.Linq.Enumerable.Single(oResponse.DataList["CR_OBJECT_RESOURCES"]), "USER_ID").ToString());
+        }
     }
 }

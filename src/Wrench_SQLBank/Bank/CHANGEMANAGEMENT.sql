@@ -5,6 +5,8 @@ JOIN CUSTOM_OBJ_TYPE_CLASS_LINK L ON L.CLASS_ID = CC.CLASS_ID WHERE L.OBJ_TYPE =
 SELECT CR_ID, CR_REF_NO, CR_CATEGORY, STATUS, ORDER_ID, REMARKS, CREATED_BY FROM CR_MST WHERE CR_ID = {0}
 --#12 UpdateChangeRequest (UpdateCR): sets the header columns of SET list {0} on CR id {1}
 UPDATE CR_MST SET {0} WHERE CR_ID = {1}
+--#16 DeleteCRObjResource (UpdateCR): removes user {2} from object {1} of CR id {0} (a resource of operation 2)
+DELETE FROM CR_OBJECT_RESOURCES WHERE CR_ID = {0} AND CR_OBJ_ID = {1} AND USER_ID = {2}
 --#48 GET_CR_DETAILS_FOR_VALIDATIONS (ValidateUpdateCR): owner and project of CR id {0}
 SELECT CR_ID, CREATED_BY, ORDER_ID, STATUS FROM CR_MST WHERE CR_ID = {0}
 --#2@CChangeManagement.FlushCRWorkflow FLUSH_CR (FlushCRWorkflow): sets the columns of SET list {0} (STATUS, SUBMITTED_ON, SUBMITTED_BY) on CR id {1}
