@@ -181,7 +181,7 @@ namespace PelvaNix
                                     // comparing equal under the DataTable's expression parsing.
                                     // Only the first matching row is updated. Any other rows with
                                     // the same date stay at 0 and fall into the cleanup pass.
-                                    foundRow = dsData.Tables[1].Select("CERT_PLAN_FINISH_DATE = '" + IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_FINISH_DATE.Value.ToString() + "'");
+                                    foundRow = IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_FINISH_DATE.HasValue ? dsData.Tables[1].Select("CERT_PLAN_FINISH_DATE = '" + IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_FINISH_DATE.Value.ToString() + "'") : null;
                                     if (foundRow != null && foundRow.Length > 0)
                                     {
                                         if (IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_AMOUNT.HasValue)
@@ -203,7 +203,7 @@ namespace PelvaNix
 
                                         bIsAdded = true;
                                     }
-                                    else
+                                    else if (IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_FINISH_DATE.HasValue)
                                     {
                                         // If no row has this plan date in the plan column, the
                                         // same date is tried against the forecast column. A match
@@ -349,10 +349,10 @@ namespace PelvaNix
                                         }
 
                                         // The description is the parent's description, a space,
-                                        // and the plan date in the display format. With the
-                                        // fallback format, that reads as day/month/year after the
-                                        // parent description.
-                                        drTemp["PAYMENT_TERM_DESC"] = strPaymentTermDesc + " " + IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_FINISH_DATE.Value.ToString(dateToDisplay);
+                                        // and the plan date (the forecast date of a term without
+                                        // one) in the display format. With the fallback format,
+                                        // that reads as day/month/year after the parent description.
+                                        drTemp["PAYMENT_TERM_DESC"] = strPaymentTermDesc + " " + (IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_FINISH_DATE ?? IndvPaymentTerms[j].paymentTermDetail.CERT_FORECAST_FINISH_DATE).Value.ToString(dateToDisplay);
                                         drTemp["PROCESS_ID"] = IndvPaymentTerms[j].PROCESS_ID;
 
                                         if (IndvPaymentTerms[j].paymentTermDetail.CERT_ACTUAL_AMOUNT.HasValue)
@@ -368,13 +368,13 @@ namespace PelvaNix
                                         dsData.Tables[1].Rows.Add(drTemp);
                                     }
                                 }
-                                else if (iPaymentDistribution == 0)//Plan
+                                else if (iPaymentDistribution == 0 && IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_FINISH_DATE.HasValue && IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_AMOUNT.HasValue)//Plan
                                 {
                                     foundRow = dsData.Tables[1].Select("CERT_PLAN_FINISH_DATE = '" + IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_FINISH_DATE.Value.ToString() + "'");
                                     if (foundRow != null && foundRow.Length > 0)
                                     {
-                                        // Unlike the default mode, the plan amount is always
-                                        // overwritten here, not only when it is supplied.
+                                        // Unlike the default mode, a term reaches here only with
+                                        // a plan date and amount, and the amount is overwritten.
                                         foundRow[0]["CERT_PLAN_AMOUNT"] = IndvPaymentTerms[j].paymentTermDetail.CERT_PLAN_AMOUNT.Value;
                                         foundRow[0]["EDIT_STATUS"] = 3;//Edit
                                         foundRow[0]["PROCESS_ID"] = IndvPaymentTerms[j].PROCESS_ID;
@@ -437,7 +437,7 @@ namespace PelvaNix
                                         }
                                     }
                                 }
-                                else if (iPaymentDistribution == 1) //Forecast
+                                else if (iPaymentDistribution == 1 && IndvPaymentTerms[j].paymentTermDetail.CERT_FORECAST_FINISH_DATE.HasValue && IndvPaymentTerms[j].paymentTermDetail.CERT_FORECAST_AMOUNT.HasValue) //Forecast
                                 {
                                     foundRow = dsData.Tables[1].Select("CERT_PLAN_FINISH_DATE = '" + IndvPaymentTerms[j].paymentTermDetail.CERT_FORECAST_FINISH_DATE.Value.ToString() + "'");
                                     if (foundRow != null && foundRow.Length > 0)

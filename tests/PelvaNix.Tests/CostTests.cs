@@ -723,5 +723,36 @@ namespace PelvaNix.Tests
             Assert.NotEqual(ReturnCode.Success, oCost.UpdateCommitmentInvoice(new CommitmentInvoice { PROCESS_ID = 1, invoiceHeader = new InvoiceHeader { INVOICE_ID = iInvoice }, invoiceAttachments = new List<InvoiceAttachment> { new InvoiceAttachment { OPERATION_ID = (int)CEnumerator.Operations.Add, INVOICE_ID = iInvoice, OBJECT_TYPE = (int)CEnumerator.DocumentObjectType.Attachments, OBJECT_ID = 2147000001, INVOICE_ATTACHMENTS_REMARKS = "Delivery note" } } }));
             Assert.Contains("The attached file was not found.", Said(oBaton));
         }
+
+        /// <summary>
+        /// ManageCommitmentPaymentTermDistribution spreads a term on its plan (PAYMENT_DISTRIBUTION 0) from the shares that give a plan
+        /// date and amount, passing over one that gives only a forecast or no plan amount; on its forecast (1) the other way round; in the
+        /// default mode (PAYMENT_DISTRIBUTION_MODE 1) a share that gives only a forecast is kept as a forecast.
+        /// </summary>
+        [Fact]
+        public void ASpreadTermTakesTheSharesOfItsDistributionAndPassesOverTheOthers()
+        {
+            (CBaton oBaton, string sToken, int iOrderId, BudgetLineItem[] aoItems) = Budgeted(89531);
+            CCost oCost = new CCost(ref oBaton);
+            Commitment oCommitment = new Commitment { PROCESS_ID = 1, CATEGORY_ID = 2, BUDGET_LINEITEM_ID = aoItems[0].BUDGET_LINEITEM_ID, COMMITMENT_REF_NO = Unique("CM"), COMMITMENT_DESCRIPTION = "Spread", COMMITMENT_TYPE = 1, COMMITMENT_DATE = new DateTime(2026, 2, 2), PAYMENT_DAYS = 30, TOTAL_AMOUNT = "1000", CURRENCY_ID = 1 };
+            Assert.True(oCost.CreateCommitment(oCommitment) == ReturnCode.Success, Said(oBaton));
+            DateTime dApril = new DateTime(2026, 4, 28), dMay = new DateTime(2026, 5, 28), dJune = new DateTime(2026, 6, 28);
+            foreach ((int iDistribution, int iMode, PaymentTermDetail[] aoShares, decimal dPlan, decimal dForecast) in new[]
+            {
+                (0, 2, new[] { new PaymentTermDetail { CERT_PLAN_FINISH_DATE = dApril, CERT_PLAN_AMOUNT = 100 }, new PaymentTermDetail { CERT_FORECAST_FINISH_DATE = dMay, CERT_FORECAST_AMOUNT = 50 }, new PaymentTermDetail { CERT_PLAN_FINISH_DATE = dJune } }, 100m, 0m),
+                (1, 2, new[] { new PaymentTermDetail { CERT_FORECAST_FINISH_DATE = dApril, CERT_FORECAST_AMOUNT = 100 }, new PaymentTermDetail { CERT_PLAN_FINISH_DATE = dMay, CERT_PLAN_AMOUNT = 50 }, new PaymentTermDetail { CERT_FORECAST_FINISH_DATE = dJune } }, 0m, 100m),
+                (0, 1, new[] { new PaymentTermDetail { CERT_PLAN_FINISH_DATE = dApril, CERT_PLAN_AMOUNT = 100 }, new PaymentTermDetail { CERT_FORECAST_FINISH_DATE = dMay, CERT_FORECAST_AMOUNT = 50 } }, 100m, 50m),
+            })
+            {
+                PaymentTerm oTerm = new PaymentTerm { PROCESS_ID = 1, paymentTermDetail = new PaymentTermDetail { OBJECT_ID = oCommitment.COMMITMENT_ID, OBJECT_TYPE = (int)CEnumerator.Objects.COST_COMMITMENT, PAYMENT_TERM_DESC = "Spread " + iDistribution + iMode, PAYMENT_PERCENTAGE = 10, CERT_PLAN_START_DATE = new DateTime(2026, 4, 1), CERT_PLAN_FINISH_DATE = new DateTime(2026, 6, 30), CERT_PLAN_AMOUNT = 100 },
+                    paymentTermDistributionHeader = new PaymentTermDistributionHeader { PAYMENT_DISTRIBUTION = iDistribution, PAYMENT_DISTRIBUTION_MODE = iMode } };
+                Assert.True(oCost.CreatePaymentTerms(oTerm) == ReturnCode.Success, Said(oBaton));
+                oBaton.Messages.Clear();
+                oCost.ManageCommitmentPaymentTermDistribution(new PaymentTermsRequest { Token = sToken, paymentTerms = aoShares.Select((d, i) => { d.PARENT_PAYMENT_TERM_ID = oTerm.paymentTermDetail.PAYMENT_TERM_ID; return new PaymentTerm { PROCESS_ID = i + 1, paymentTermDetail = d }; }).ToList() });
+                List<List<BaseDataType>> oShares = oCost.GetPaymentTerms(Request(sToken, ("OBJECT_ID", (long)oCommitment.COMMITMENT_ID.Value), ("OBJECT_TYPE", (long)CEnumerator.PaymentTermType.CONTRACTS))).DataList["PAYMENT_TERMS"]
+                    .Where(r => Convert.ToString(Field(r, "PARENT_PAYMENT_TERM_ID")) == oTerm.paymentTermDetail.PAYMENT_TERM_ID.ToString()).ToList();
+                Assert.True(new[] { dPlan, dForecast }.SequenceEqual(new[] { "CERT_PLAN_AMOUNT", "CERT_FORECAST_AMOUNT" }.Select(f => oShares.Sum(r => Convert.ToDecimal(Field(r, f) is DBNull ? null : Field(r, f))))), iDistribution + "/" + iMode + ": " + Said(oBaton));
+            }
+        }
     }
 }
