@@ -35,6 +35,7 @@ namespace PelvaNix
             int iFileId = -1, iXrefId = -1, iInternalRevNum = -1, iVersionNum = -1, iDocId = -1, iVaultype = -1, iCheckOut = -1;
             int iIsEncrypted = 0;
             var isFileCheckedOut = false;
+            var bInTransaction = false;
 
             DataSet oDs = null;
             DataSet oMetaDs = null;
@@ -124,7 +125,8 @@ namespace PelvaNix
 
                     oMetaDs.Tables["INPUT_MAIN"].Rows.Add(oMetaRow);
                     // The revision update is written before ValidateCheckOut and the checked-out
-                    // test, so it stays in place when the check out is then refused.
+                    // test, in a transaction that the finally block commits only with the check out.
+                    bInTransaction = oDbManager.DBTransaction(CEnumerator.DBManager.DBTransactionCode.Begin) == CEnumerator.ReturnCode.GSSuccess;
                     var oReturnValue = UpdateDocument(oMetaDs, false, false);
                     if(oReturnValue == CEnumerator.ReturnCode.GSFailed)
                     {
@@ -387,6 +389,11 @@ namespace PelvaNix
                     oMetaDs.Tables["INPUT_MAIN"].Columns.Remove("SKIP_EDIT_METADATA_SECURITY");
                 }
 
+
+                if (bInTransaction && oDbManager.DBTransaction(oRetValue == CEnumerator.ReturnCode.GSSuccess ? CEnumerator.DBManager.DBTransactionCode.Commit : CEnumerator.DBManager.DBTransactionCode.Rollback) != CEnumerator.ReturnCode.GSSuccess)
+                {
+                    oRetValue = CEnumerator.ReturnCode.GSFailed;
+                }
 
                 oDiagnostics.WrenchDiagnosis(CEnumerator.DiagnosisTrigger.End);
 

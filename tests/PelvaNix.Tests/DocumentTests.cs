@@ -1973,5 +1973,32 @@ namespace PelvaNix.Tests
             Assert.True(oDocument.GetDocumentDetails(Convert.ToInt32(oEdit["IDOC_ID"]), ref oDetails, new List<CEnumerator.Document.DocumentProperties> { CEnumerator.Document.DocumentProperties.DocumentDetails }) == ReturnCode.Success, Messages(oBaton));
             Assert.Equal("1", oDetails.Tables["DOC_DETAILS"].Rows[0]["REV_REQ"].ToString());
         }
+
+        /// <summary>
+        /// An external document's check-out that is refused (the same login's second, from the same machine) leaves the
+        /// user revision sent with it unwritten: the revision data of a check-out is written only with the check-out.
+        /// </summary>
+        [Fact]
+        public void ExternalDocumentCheckOutRefusedLeavesItsRevisionAsItWas()
+        {
+            CDocument oDocument = SignedIn(22092, out CBaton oBaton);
+            DataSet oInput = AddInput(oDocument, Unique("EXT").Replace(' ', '-'));
+            oInput.Tables["INPUT_MAIN"].Rows[0]["DOC_TYPE"] = (int)CEnumerator.Document.DocumentType.GSExternal;
+            oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_URL"] = TempFile(oDocument, "external");
+            oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_NAME"] = Unique("ext").Replace(' ', '-') + ".txt";
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            string sDocId = oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"].ToString(), sRevision = "SELECT USER_REV_NO_INDEX || '/' || USER_REV_NO_VALUE FROM DOC_INFO WHERE IDOC_ID = {0}::int";
+            string sAdded = Scalar(sRevision, sDocId).ToString();
+            DataSet oCheckOut = oDocument.GetSchemaCheckOut(), oXref = null;
+            oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"], "tests", "/tmp/tests");
+            Assert.True(oDocument.CheckOut(ref oCheckOut, ref oXref) == ReturnCode.Success, Messages(oBaton));
+            oCheckOut = oDocument.GetSchemaCheckOut();
+            oCheckOut.Tables["INPUT_MAIN"].Rows.Add(1, oInput.Tables["INPUT_MAIN"].Rows[0]["FILE_ID"], "tests", "/tmp/tests");
+            (oCheckOut.Tables["INPUT_MAIN"].Rows[0]["USER_REV_SERIES_ID"], oCheckOut.Tables["INPUT_MAIN"].Rows[0]["USER_REV_NO_INDEX"]) = (1, 1);
+            oCheckOut.Tables["INPUT_MAIN"].Rows[0]["USER_REV_NO_VALUE"] = SeriesOneAtIndexOne();
+            Assert.NotEqual(ReturnCode.Success, oDocument.CheckOut(ref oCheckOut, ref oXref));
+            Assert.Contains("already checked out", Messages(oBaton));
+            Assert.Equal(sAdded, Scalar(sRevision, sDocId).ToString());
+        }
     }
 }
