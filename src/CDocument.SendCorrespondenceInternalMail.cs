@@ -375,10 +375,10 @@ namespace PelvaNix {
                         odr = odsMail.Tables["INPUT_MAIN"].NewRow();
                         odr["PROCESS_ID"] = 1;
                         odr["SUBJECT"] = sSubject;
-                        // With the flag at 0, the view link text is removed from the message for
-                        // external recipients. The removal modifies sWebLinkATOM itself, not just
-                        // this row.
-                        if (iUniformCorrespondence == 0) {
+                        // With the flag at 0, the view link text, when there is one, is removed from
+                        // the message for external recipients. The removal modifies sWebLinkATOM
+                        // itself, not just this row.
+                        if (iUniformCorrespondence == 0 && sViewLinkAtomUrl.Length > 0) {
                             sWebLinkATOM = sWebLinkATOM.Replace(sViewLinkAtomUrl, "");
                             odr["MESSAGE"] = sWebLinkATOM;
                         }

@@ -2000,5 +2000,30 @@ namespace PelvaNix.Tests
             Assert.Contains("already checked out", Messages(oBaton));
             Assert.Equal(sAdded, Scalar(sRevision, sDocId).ToString());
         }
+        /// <summary>
+        /// A correspondence with an internal and an external recipient, mailed where the server has no web address to link
+        /// it by (no view link), is still saved and queued for both.
+        /// </summary>
+        [Fact]
+        public void CorrespondenceMailWithoutAViewLinkGoesToItsExternalRecipientToo()
+        {
+            CDocument oDocument = SignedIn(67382, out CBaton oBaton);
+            DataSet oInput = CorrespondenceInput(oDocument, Unique("CORX").Replace(' ', '-'), null, 0);
+            oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows.Add(oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[0].ItemArray);
+            (oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[1]["RECIPIENTS"], oInput.Tables["CORRESPONDENCE_RECIPIENTS"].Rows[1]["RECIPIENTS_MODE"]) = ("partner@example.org", 2);
+            Assert.True(oDocument.AddDocument(ref oInput) == ReturnCode.Success, Messages(oBaton));
+            DataSet oExternal = null;
+            DataRow oServer = Query("SELECT INTERNAL_ATOM_URL, EXTERNAL_ATOM_URL FROM SERVER_MST WHERE SERVER_ID = 1").Rows[0];
+            Query("UPDATE SERVER_MST SET INTERNAL_ATOM_URL = '', EXTERNAL_ATOM_URL = '' WHERE SERVER_ID = 1 RETURNING SERVER_ID");
+            try
+            {
+                Assert.True(oDocument.SendCorrespondenceInternalMail(Convert.ToInt32(oInput.Tables["INPUT_MAIN"].Rows[0]["IDOC_ID"]), "", 0, ref oExternal) == ReturnCode.Success, Messages(oBaton));
+            }
+            finally
+            {
+                Query("UPDATE SERVER_MST SET INTERNAL_ATOM_URL = {0}, EXTERNAL_ATOM_URL = {1} WHERE SERVER_ID = 1 RETURNING SERVER_ID", oServer[0].ToString(), oServer[1].ToString());
+            }
+            Assert.Equal(2, oExternal.Tables["INPUT_MAIN"].Rows.Count);
+        }
     }
 }
