@@ -406,6 +406,7 @@ namespace PelvaNix
                         {/*If a block has a dependency on another block, then the Block Link has to be ttaken*/
                             moBaton.Messages.Add(CMsgManager.GetMessage(CEnumerator.Modules.NEUTRINO, NEUTRINO_MESSAGES.INVALID_BLOCK_LINK), "", -1, -1, "", 1, null,
                                     CEnumerator.MessageType.ERROR, null, CEnumerator.ReturnCode.UNHANDLED_EXCEPTION);
+                            return false;
                         }
 
                         /*Substitute NUMERIC for integer and Alphabet for alphabets in the Dependent Query*/

@@ -468,5 +468,27 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { ReturnCode.Success, ReturnCode.Success, ReturnCode.Failure }, aeResults);
             Assert.Contains(oBaton.Messages, m => m.Message == "The blocks the list value depends on are not valid.");
         }
+        /// <summary>A block query that takes another block's value (named between double angle brackets) is valid only with a link to that block.</summary>
+        [Fact]
+        public void BlockQueryOnAnotherBlockIsValidOnlyWithItsLink()
+        {
+            string sToken = TestSession.Open(18623);
+            BlockMaster oSerial = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("SER"), BLOCK_DESC = "Serial", BLOCK_TYPE = (int)BlockType.Autogenerate, DATA_TYPE = (int)BlockDataType.Numeric, LENGTH = 4 };
+            AssertSucceeded(CreateBlock(sToken, oSerial));
+            CBaton oBaton = new CBaton();
+            bool bIdle = false;
+            new CAccessControl(ref oBaton).ManageLogin(sToken, ref bIdle);
+            CNumberGenerator oGenerator = new CNumberGenerator(ref oBaton);
+            DataSet oTemplate = null;
+            oGenerator.GetSchemaManageNumberingTemplate(CEnumerator.NumberGenerator.Operations.Create, ref oTemplate);
+            oTemplate.Tables["INPUT_MAIN"].Rows.Add(1, Unique("TPL"), "Sheet numbers", 1);
+            oTemplate.Tables["INPUT_BLOCK_DETAILS"].Rows.Add(1, 1, 1, 1, null, null, 0, 1, null, null, null, null);
+            string sQuery = "SELECT BLOCK_CODE FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = <<" + oSerial.BLOCK_CODE + ">>";
+            Assert.False(oGenerator.IsValidQuery(1, sQuery, oTemplate));
+            Assert.Contains(oBaton.Messages, m => m.Message == "A block whose query names another block needs its link to that block.");
+            oTemplate.Tables["INPUT_BLOCK_LINKS"].Rows.Add(1, 1, oSerial.BLOCK_ID);
+            oBaton.Messages.Clear();
+            Assert.True(oGenerator.IsValidQuery(1, sQuery, oTemplate), string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+        }
     }
 }
