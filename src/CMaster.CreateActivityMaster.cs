@@ -147,7 +147,7 @@ namespace PelvaNix
                                 CSQLManager.MakeParm(ref loParms, "ACTIVITY_ID", CEnumerator.DBManager.DataTypes.Int, lnMasterId.ToString(), CEnumerator.DBManager.DBOperators.Eq);
                                 CSQLManager.MakeParm(ref loParms, "WF_TEAM_ID", CEnumerator.DBManager.DataTypes.Int, oActivityMasters.activityWorkflow[i].WF_TEAM_ID.ToString(), CEnumerator.DBManager.DBOperators.Eq);
                                 CSQLManager.MakeParm(ref loParms, "STAGE_ID", CEnumerator.DBManager.DataTypes.Int, oActivityMasters.activityWorkflow[i].STAGE_ID.ToString(), CEnumerator.DBManager.DBOperators.Eq);
-                                laSQL.Add(CSQLManager.GetSQL("TSHT_ACTIVITY_ORDER_TYPE", loParms));
+                                laSQL.Add(CSQLManager.GetSQL("TSHT_ACTIVITY_WORKFLOW", loParms));
                             }
                         }
                     }
