@@ -305,17 +305,17 @@ namespace PelvaNix
                 // templates 169 and 170.
                 oSqlParamValues.Add(sNullThresholdValue);
 
-                if (nLoadOption > -1 || nLoadOption == 0)
+                if (nLoadOption == -1 || nLoadOption == 0)
                 {
                     oSQLs.Add("BlockMaster", CSQLManager.GetSQL(CEnumerator.Modules.BizLogic, 169, oSqlParamValues));
                 }
 
-                if (nLoadOption > -1 || nLoadOption == 1)
+                if (nLoadOption == -1 || nLoadOption == 1)
                 {
                     oSQLs.Add("DateFormats", CSQLManager.GetSQL(CEnumerator.Modules.BizLogic, 168));
                 }
 
-                if (nLoadOption > -1 || nLoadOption == 2)
+                if (nLoadOption == -1 || nLoadOption == 2)
                 {
                     oSQLs.Add("Usage", CSQLManager.GetSQL(CEnumerator.Modules.BizLogic, 170, oSqlParamValues));
                 }

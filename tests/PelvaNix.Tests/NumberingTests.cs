@@ -61,7 +61,7 @@ namespace PelvaNix.Tests
             Assert.True(oBlock.BLOCK_ID.HasValue, string.Join(" | ", oCreated.ProcessDetails.SelectMany(d => d.Errors)));
             Assert.Equal("Manual", Scalar("SELECT BLOCK_TYPE FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0} AND BLOCK_CODE = {1}", oBlock.BLOCK_ID.ToString(), sCode));
 
-            DataResponse oDetails = new GateWay.CMaster().GetBlockMasterDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "BLOCK_ID", PROPERTY_VALUE = oBlock.BLOCK_ID.ToString() }, new ObjectProperty { PROPERTY = "BlockProperty", PROPERTY_VALUE = 0 } } });
+            DataResponse oDetails = new GateWay.CMaster().GetBlockMasterDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "BLOCK_ID", PROPERTY_VALUE = oBlock.BLOCK_ID.ToString() } } });
             Assert.True(oDetails.ProcessDetails[0].ProcessStatus == (int)ReturnCode.Success, string.Join(" | ", oDetails.ProcessDetails.SelectMany(d => d.Errors)));
             List<BaseDataType> oRow = Assert.Single(oDetails.DataList["BlockMaster"]);
             Assert.Equal("Discipline code", oRow.First(f => f.FieldName.Equals("BLOCK_DESC", StringComparison.OrdinalIgnoreCase)).Value);
@@ -467,6 +467,21 @@ namespace PelvaNix.Tests
             }).ToArray();
             Assert.Equal(new[] { ReturnCode.Success, ReturnCode.Success, ReturnCode.Failure }, aeResults);
             Assert.Contains(oBaton.Messages, m => m.Message == "The blocks the list value depends on are not valid.");
+        }
+
+        /// <summary>A block read for one section (BlockProperty 0, 1 or 2) gives that section alone; without one it gives all three.</summary>
+        [Fact]
+        public void BlockReadForOneSectionGivesThatSectionAlone()
+        {
+            string sToken = TestSession.Open(10747);
+            BlockMaster oBlock = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("BLK"), BLOCK_DESC = "Zone", BLOCK_TYPE = (int)BlockType.Manual, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 2 };
+            AssertSucceeded(CreateBlock(sToken, oBlock));
+            string[] asSections = { "BlockMaster", "DateFormats", "Usage" };
+            for (int i = 0; i < asSections.Length; i++)
+            {
+                DataResponse oDetails = new GateWay.CMaster().GetBlockMasterDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "BLOCK_ID", PROPERTY_VALUE = oBlock.BLOCK_ID.ToString() }, new ObjectProperty { PROPERTY = "BlockProperty", PROPERTY_VALUE = i } } });
+                Assert.Equal(new[] { asSections[i] }, oDetails.DataList.Keys);
+            }
         }
     }
 }
