@@ -64,7 +64,7 @@ namespace PelvaNix
                         return iReturnValue;
                     }
                 }
-                else if(oDistributionList != null && oDistributionList.dlHeader != null && !(moBaton.msLoginName.ToUpper().Equals("ADMIN")))
+                else if(oDistributionList != null && oDistributionList.dlHeader != null && oDistributionList.dlHeader.OBJECT_ID != null && !(moBaton.msLoginName.ToUpper().Equals("ADMIN")))
                 {
                     if (oCBLSecurity.CheckSecurity<CEnumerator.Project.Security>(CEnumerator.Objects.Project, (int)oDistributionList.dlHeader.OBJECT_ID,
                         CEnumerator.Project.Security.Add, moBaton.msLoginName) !=  CEnumerator.SecurityAccess.Allowed)

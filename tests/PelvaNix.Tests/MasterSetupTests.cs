@@ -1076,5 +1076,16 @@ namespace PelvaNix.Tests
         }
 
         #endregion
+
+        /// <summary>A user other than the administrator makes a master distribution list that names no object: no project's rights are asked.</summary>
+        [Fact]
+        public void MasterDistributionListWithNoObjectIsMadeByAnotherUserThanTheAdministrator()
+        {
+            CBaton oUser = SecurityTests.SignedInAs(9803, out string sUser);
+            string sName = Unique("DL");
+            DistributonList oList = new DistributonList { PROCESS_ID = 1, dlHeader = new DlHeader { DL_DESC = sName, OBJECT_TYPE = (int)CEnumerator.SecurityEunm.Master, DL_TYPE = (int)CEnumerator.DistributionListType.Manual } };
+            Assert.True(new CMaster(ref oUser).CreateDistributionList(oList) == ReturnCode.Success, string.Join(" | ", oUser.Messages.Select(m => m.Message)));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM DISTRIBUTION_LIST WHERE DL_DESC = {0} AND OBJECT_ID IS NULL", sName)));
+        }
     }
 }
