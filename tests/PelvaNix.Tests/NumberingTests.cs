@@ -61,7 +61,7 @@ namespace PelvaNix.Tests
             Assert.True(oBlock.BLOCK_ID.HasValue, string.Join(" | ", oCreated.ProcessDetails.SelectMany(d => d.Errors)));
             Assert.Equal("Manual", Scalar("SELECT BLOCK_TYPE FROM NGEN_BLOCK_MASTER WHERE BLOCK_ID = {0} AND BLOCK_CODE = {1}", oBlock.BLOCK_ID.ToString(), sCode));
 
-            DataResponse oDetails = new GateWay.CMaster().GetBlockMasterDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "BLOCK_ID", PROPERTY_VALUE = oBlock.BLOCK_ID.ToString() }, new ObjectProperty { PROPERTY = "BlockProperty", PROPERTY_VALUE = 0 } } });
+            DataResponse oDetails = new GateWay.CMaster().GetBlockMasterDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "BLOCK_ID", PROPERTY_VALUE = oBlock.BLOCK_ID.ToString() } } });
             Assert.True(oDetails.ProcessDetails[0].ProcessStatus == (int)ReturnCode.Success, string.Join(" | ", oDetails.ProcessDetails.SelectMany(d => d.Errors)));
             List<BaseDataType> oRow = Assert.Single(oDetails.DataList["BlockMaster"]);
             Assert.Equal("Discipline code", oRow.First(f => f.FieldName.Equals("BLOCK_DESC", StringComparison.OrdinalIgnoreCase)).Value);
@@ -489,6 +489,21 @@ namespace PelvaNix.Tests
             oTemplate.Tables["INPUT_BLOCK_LINKS"].Rows.Add(1, 1, oSerial.BLOCK_ID);
             oBaton.Messages.Clear();
             Assert.True(oGenerator.IsValidQuery(1, sQuery, oTemplate), string.Join(" | ", oBaton.Messages.Select(m => m.Message)));
+        }
+
+        /// <summary>A block read for one section (BlockProperty 0, 1 or 2) gives that section alone; without one it gives all three.</summary>
+        [Fact]
+        public void BlockReadForOneSectionGivesThatSectionAlone()
+        {
+            string sToken = TestSession.Open(10747);
+            BlockMaster oBlock = new BlockMaster { PROCESS_ID = 1, BLOCK_CODE = Unique("BLK"), BLOCK_DESC = "Zone", BLOCK_TYPE = (int)BlockType.Manual, DATA_TYPE = (int)BlockDataType.AlphaNumeric, LENGTH = 2 };
+            AssertSucceeded(CreateBlock(sToken, oBlock));
+            string[] asSections = { "BlockMaster", "DateFormats", "Usage" };
+            for (int i = 0; i < asSections.Length; i++)
+            {
+                DataResponse oDetails = new GateWay.CMaster().GetBlockMasterDetails(new DataRequest { Token = sToken, objectProperties = new List<ObjectProperty> { new ObjectProperty { PROPERTY = "BLOCK_ID", PROPERTY_VALUE = oBlock.BLOCK_ID.ToString() }, new ObjectProperty { PROPERTY = "BlockProperty", PROPERTY_VALUE = i } } });
+                Assert.Equal(new[] { asSections[i] }, oDetails.DataList.Keys);
+            }
         }
     }
 }
