@@ -2000,6 +2000,7 @@ namespace PelvaNix.Tests
             Assert.Contains("already checked out", Messages(oBaton));
             Assert.Equal(sAdded, Scalar(sRevision, sDocId).ToString());
         }
+
         /// <summary>
         /// A correspondence with an internal and an external recipient, mailed where the server has no web address to link
         /// it by (no view link), is still saved and queued for both.

@@ -468,6 +468,7 @@ namespace PelvaNix.Tests
             Assert.Equal(new[] { ReturnCode.Success, ReturnCode.Success, ReturnCode.Failure }, aeResults);
             Assert.Contains(oBaton.Messages, m => m.Message == "The blocks the list value depends on are not valid.");
         }
+
         /// <summary>A block query that takes another block's value (named between double angle brackets) is valid only with a link to that block.</summary>
         [Fact]
         public void BlockQueryOnAnotherBlockIsValidOnlyWithItsLink()

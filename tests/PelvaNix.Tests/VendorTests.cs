@@ -227,6 +227,7 @@ namespace PelvaNix.Tests
             int iTemplate = Convert.ToInt32(Scalar("INSERT INTO TEMPLATE_HEADER (TEMPLATE_ID, TEMPLATE_NAME, TEMPLATE_CATEGORY_ID, TEMPLATE_OBJECT_TYPE, FILE_ID) SELECT greatest(coalesce(max(TEMPLATE_ID), 0) + 1, 35010), {0}, 5, {1}::int, 1 FROM TEMPLATE_HEADER RETURNING TEMPLATE_ID",
                 Unique("Prequalification form"), ((int)CEnumerator.Objects.VENDOR_MANAGEMENT).ToString()));
             int[] aiVendors = Enumerable.Range(0, 3).Select(i => Convert.ToInt32(Scalar("INSERT INTO ORIGIN (ORIGIN_ID, ORIGIN_NAME, ORIGIN) SELECT greatest(coalesce(max(ORIGIN_ID), 0) + 1, 35010), {0}, 1 FROM ORIGIN RETURNING ORIGIN_ID", Unique("Vendor")))).ToArray();
+
             Scalar("UPDATE ORIGIN SET EMAIL = 'vendor' || ORIGIN_ID || '@vendor.test' WHERE ORIGIN_ID IN ({0}::int, {1}::int) RETURNING ORIGIN_ID", aiVendors[0].ToString(), aiVendors[1].ToString());
             CVendorManagement oVendor = new CVendorManagement(ref oBaton);
             // The prequalification right asks that the user be told of vendor registrations.

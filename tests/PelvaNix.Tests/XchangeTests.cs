@@ -117,6 +117,7 @@ namespace PelvaNix.Tests
             });
             AssertSucceeded(oSent);
 
+
             CWrenchXchange oXchange = new CWrenchXchange(ref oBaton);
             DataResponse oInbox = oXchange.FetchXChangeInbox(new DataRequest());
             Assert.True(oBaton.Messages.Count == 0, string.Join(" | ", oBaton.Messages));
