@@ -1081,7 +1081,7 @@ namespace PelvaNix.Tests
         [Fact]
         public void MasterDistributionListWithNoObjectIsMadeByAnotherUserThanTheAdministrator()
         {
-            CBaton oUser = SecurityTests.SignedInAs(9803, out string sUser);
+            CBaton oUser = SecurityTests.SignedInAs(9803, out string sUser, 9803);
             string sName = Unique("DL");
             DistributonList oList = new DistributonList { PROCESS_ID = 1, dlHeader = new DlHeader { DL_DESC = sName, OBJECT_TYPE = (int)CEnumerator.SecurityEunm.Master, DL_TYPE = (int)CEnumerator.DistributionListType.Manual } };
             Assert.True(new CMaster(ref oUser).CreateDistributionList(oList) == ReturnCode.Success, string.Join(" | ", oUser.Messages.Select(m => m.Message)));
